@@ -1,0 +1,50 @@
+using Dominio.RotinasAutomaticas.Core.DomainModel.Paging;
+using Dominio.RotinasAutomaticas.Core.DomainModel.Saga;
+
+namespace Dominio.RotinasAutomaticas.Core.DomainModel.Services;
+
+/// <summary>
+/// Serviço para gerenciamento de ExecucaoState (Sagas)
+/// </summary>
+public interface IExecucaoStateService
+{
+    /// <summary>
+    /// Obtém todas as execuções da saga com paginação
+    /// </summary>
+    Task<PagedResult<ExecucaoState>> ObterExecucaoStatesPaginadoAsync(int pageSize, string? token);
+
+    /// <summary>
+    /// Obtém uma execução da saga por CorrelationId
+    /// </summary>
+    Task<ExecucaoState?> ObterExecucaoStatePorCorrelationIdAsync(Guid correlationId);
+
+    /// <summary>
+    /// Obtém execuções da saga por estado
+    /// </summary>
+    Task<IEnumerable<ExecucaoState>> ObterExecucaoStatesPorEstadoAsync(string estado);
+
+    /// <summary>
+    /// Obtém execuções da saga dentro de um período
+    /// </summary>
+    Task<IEnumerable<ExecucaoState>> ObterExecucaoStatesPorPeriodoAsync(DateTime dataInicio, DateTime? dataFim);
+
+    /// <summary>
+    /// Obtém execuções da saga por sucesso/falha
+    /// </summary>
+    Task<IEnumerable<ExecucaoState>> ObterExecucaoStatesPorSucessoAsync(bool? sucesso);
+
+    /// <summary>
+    /// Obtém execuções da saga que falharam (Sucesso = false)
+    /// </summary>
+    Task<IEnumerable<ExecucaoState>> ObterExecucoesComFalhaAsync();
+
+    /// <summary>
+    /// Salva ou atualiza uma execução da saga
+    /// </summary>
+    Task SalvarExecucaoStateAsync(ExecucaoState state);
+
+    /// <summary>
+    /// Deleta uma execução da saga por CorrelationId
+    /// </summary>
+    Task DeletarExecucaoStatePorCorrelationIdAsync(Guid correlationId);
+}

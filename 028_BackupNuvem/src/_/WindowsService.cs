@@ -1,0 +1,803 @@
+namespace 꺢
+{
+  using System;
+  using System.Collections.Generic;
+  using System.Data;
+  using System.IO;
+  using System.Linq;
+  using System.ServiceProcess;
+  using System.Threading;
+  using System.Net;
+  using System.Net.Http;
+  using System.Net.Http.Headers;
+  using Newtonsoft.Json;
+  using Newtonsoft.Json.Linq;
+  using BackupNuvem.Banco;
+  using BackupNuvem.BancoBase;
+  using ConexoesDBODBC.Connection;
+  using ConexoesDBODBC.Util;
+
+  public class 꺡 : 껎
+  {
+    public const int 껓껚 = 0;
+    private int executionMode;
+    private Guid targetBackup;
+    private 꺣 repository;
+    private volatile 꺲 activeUploader;
+    private long currentSendSequence;
+    private bool cancelRequested;
+
+    public int 꼊()
+    {
+      return executionMode;
+    }
+
+    public void 꺢(int mode)
+    {
+      executionMode = mode;
+    }
+
+    public Guid 꼔()
+    {
+      return targetBackup;
+    }
+
+    public void 꺢(Guid backupId)
+    {
+      targetBackup = backupId;
+    }
+
+    public bool 꼑()
+    {
+      return cancelRequested;
+    }
+
+    public void 꺢(bool cancel)
+    {
+      cancelRequested = cancel;
+    }
+
+    public 꺡(string name)
+      : base(name, 3)
+    {
+    }
+
+    public override void 껙()
+    {
+      this.꺢(껬.껙());
+      껙(껹.꺢());
+      this.꺢(껹.꺼());
+      ((껀) this).꺢(60);
+    }
+
+    public override void 껠()
+    {
+      repository = new 꺣(base.꼔());
+    }
+
+    public override void 꺼()
+    {
+      ((껀) this).꺢(60);
+      껝();
+    }
+
+    /// <summary>
+    /// Sets the cancel flag before stopping the active uploader so workers see it and stop taking
+    /// new parts.
+    /// </summary>
+    public override void 꺺()
+    {
+      this.꺢(true);
+      꺲 uploader = activeUploader;
+      if (uploader != null)
+        uploader.껙();
+      base.꺺();
+    }
+
+    public void 껝()
+    {
+      꺙 result = new 꺙();
+      DadosBackup backup = null;
+      DadosBackup latestBackup = null;
+      const int maxAttempts = 3;
+      bool retry;
+      for (int attempt = 0; attempt < maxAttempts; ++attempt)
+      {
+        retry = false;
+        try
+        {
+          this.currentSendSequence = 0L;
+          if (!껬.껨())
+            껽.꺢(this.repository.껨());
+          string filter = a.m.껣() + 0.ToString() + a.m.껓꺤();
+          latestBackup = this.repository.껝();
+          ODBCManager odbcManager = new ODBCManager();
+          odbcManager.CommandModel = DadosEnvio.isSQL + filter;
+          using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).GetDataTable(odbcManager, a.m.껙꺮(), false))
+          {
+            foreach (DataRow row in dataTable.Rows)
+            {
+              DadosEnvio dadosEnvio = new DadosEnvio(row);
+              this.currentSendSequence = dadosEnvio.sequencial;
+              DadosRequisicao dadosRequisicao = this.repository.껙(dadosEnvio);
+              string str;
+              if (dadosRequisicao != null)
+              {
+                if (dadosRequisicao is DadosBackup)
+                {
+                  backup = (DadosBackup) dadosRequisicao;
+                  // In mode 1 backups in status 5 are skipped; in mode 2 only the target backup is
+                  // processed.
+                  if (껬.껨() && (this.꼊() == 1 && backup.situacao == 5 || this.꼊() == 2 && backup.sequencial != this.꼔()))
+                    continue;
+                  if (backup.situacao != -9)
+                  {
+                    this.Log(dadosRequisicao, a.m.껓꺣() + JsonConvert.SerializeObject(dadosRequisicao, Formatting.Indented));
+                    result = 껽.꺢((DadosRequisicao) backup, dadosEnvio.acao);
+                    if (result.껨껴)
+                    {
+                      // Only the most recent backup is uploaded; older pending ones are logged and
+                      // skipped.
+                      if (!껬.껨() && latestBackup != null && (backup.sequencial != latestBackup.sequencial && backup.situacao == 5))
+                      {
+                        this.Log(dadosRequisicao, a.m.껓껸() + backup.sequencial.ToString() + a.m.껓꺲() + latestBackup.sequencial.ToString() + a.m.껓꺧());
+                        continue;
+                      }
+                      if (backup.situacao == 5)
+                      {
+                        if (backup.adaptarUploadS3 == 1)
+                        {
+                          this.Log(dadosRequisicao, a.m.껓껯() + backup.sequencial.ToString() + a.m.껓껞());
+                          backup.adaptarUploadS3 = 2;
+                          backup.hashArquivoResultado = 꺤.껓(backup.caminhoArquivoResultado);
+                          this.repository.꺢(backup);
+                        }
+                        result = this.SendBackup(backup);
+                      }
+                      if (result.껨껴)
+                      {
+                        if (backup.situacao == 7)
+                        {
+                          if (backup.adaptarUploadS3 == 1)
+                          {
+                            this.Log(dadosRequisicao, a.m.껓껯() + backup.sequencial.ToString() + a.m.껓껞());
+                            backup.situacao = 5;
+                            backup.adaptarUploadS3 = 2;
+                            backup.hashArquivoResultado = 꺤.껓(backup.caminhoArquivoResultado);
+                            this.repository.꺢(backup);
+                            // Code -4 makes the finally block call HandleFailure, which
+                            // reschedules with no delay so the backup is sent as status 5.
+                            result.껨껴 = false;
+                            result.껨껚 = -4;
+                          }
+                          else
+                          {
+                            result = this.VerifyAndFinalize(backup);
+                            if (result.껨껴)
+                              result = 껽.꺢((DadosRequisicao) backup, 1);
+                          }
+                        }
+                      }
+                    }
+                    else if (result.껨껚 == -3)
+                    {
+                      this.Log(backup, result.껨껿);
+                      if (dadosEnvio.acao == 1)
+                      {
+                        // Only when the action is 1 is the backup marked -9, so it is skipped on
+                        // later passes.
+                        backup.situacao = -9;
+                        this.repository.꺢(backup);
+                      }
+                      result.껨껴 = true;
+                    }
+                  }
+                  else
+                    result.껨껴 = true;
+                }
+                else
+                {
+                  this.Log(dadosRequisicao, a.m.껓꺹() + JsonConvert.SerializeObject(dadosRequisicao, Formatting.Indented));
+                  result = 껽.꺢(dadosRequisicao, dadosEnvio.acao);
+                }
+              }
+              else if (dadosEnvio.acao == 1)
+              {
+                if (dadosEnvio.tipoDado == 6)
+                  str = dadosEnvio.valorChavePrimariaGuid.ToString();
+                else
+                  str = dadosEnvio.valorChavePrimaria.ToString();
+                DadosLog dadosLog = new DadosLog();
+                dadosLog.mensagem = a.m.껓껣() + dadosEnvio.tipoDado.ToString() + a.m.껓꺠() + str + a.m.껓껇();
+                dadosLog.sequencialDadoEnvio = this.currentSendSequence;
+                this.꺢(dadosLog);
+                result.껨껴 = true;
+              }
+              if (result.껨껴)
+              {
+                dadosEnvio.situacao = 1;
+                dadosEnvio.dataEnvio = 꺤.꺢();
+                this.repository.꺢(dadosEnvio);
+                this.Log(dadosRequisicao, a.m.껓껅());
+              }
+              else
+              {
+                this.Log(dadosRequisicao, result.껨껿);
+                // Stops at the first failed record so records are sent in order; later ones wait
+                // for the next run.
+                break;
+              }
+              if (((껀) this).꼊())
+              {
+                this.Log(dadosRequisicao, a.m.껓껁());
+                break;
+              }
+            }
+          }
+        }
+        catch (WebException ex)
+        {
+          // On the last attempt the error is not retried and the loop ends.
+          if (attempt == maxAttempts - 1)
+          {
+            result.껨껴 = false;
+            retry = false;
+          }
+          else
+          {
+            retry = true;
+            if (result != null && result.껨껿 != null && !result.껨껿.Equals(a.m.껫()))
+              this.LogError(result.껨껿 + a.m.껳(), ex);
+            else
+              this.LogError(a.m.껓꺩(), ex);
+          }
+        }
+        catch (Exception ex)
+        {
+          result.껨껴 = false;
+          this.LogError(a.m.껓꼏(), ex);
+        }
+        finally
+        {
+          // Failure handling runs for backups in status 5 or 6, or for codes -1, -2 and -4, even
+          // when an exception ended the pass.
+          if (!result.껨껴 && (backup != null && (backup.situacao == 5 || backup.situacao == 6) || (result.껨껚 == -1 || result.껨껚 == -2 || result.껨껚 == -4)))
+            this.HandleFailure(backup, result.껨껚);
+        }
+        if (!retry)
+          break;
+        // Waits between retries of the whole pass after a network error.
+        Thread.Sleep(TimeSpan.FromMinutes((double) 껆.꺢(10, a.m.껙껱(), a.m.껓껎(), 2)));
+      }
+    }
+
+    private 꺙 UploadFile(DadosBackup backup, int maxSpeed = 0)
+    {
+      Dictionary<int, long> uploadedParts = null;
+      껸 upload = new 껸(backup.caminhoArquivoResultado, backup.sequencial);
+      꺙 result = this.PrepareUpload(upload, backup, out uploadedParts);
+      if (result.껨껴)
+        result = this.UploadRemainingParts(upload, backup, uploadedParts, maxSpeed);
+      return result;
+    }
+
+    private 꺙 PrepareUpload(껸 upload, DadosBackup backup, out Dictionary<int, long> uploadedParts)
+    {
+      꺙 result = new 꺙();
+      uploadedParts = new Dictionary<int, long>();
+      if (string.IsNullOrEmpty(backup.uploadID))
+        return this.StartNewUpload(upload, backup);
+      upload.껠(backup.uploadID);
+      try
+      {
+        result = upload.꺢(out uploadedParts);
+      }
+      catch (Exception ex)
+      {
+        result.껨껴 = false;
+        result.껨껿 = a.m.껓껮() + ex.Message;
+      }
+      return result;
+    }
+
+    private 꺙 UploadRemainingParts(껸 upload, DadosBackup backup, Dictionary<int, long> uploadedParts, int maxSpeed)
+    {
+      bool restart;
+      List<꺧> parts = BuildPendingParts(backup.tamanhoArquivo, uploadedParts, out restart);
+      if (restart)
+      {
+        this.Log(backup, a.m.껓껏());
+        꺙 startResult = this.StartNewUpload(upload, backup);
+        if (!startResult.껨껴)
+          return startResult;
+        // After a restart nothing counts as uploaded, so every part is pending again.
+        parts = BuildPendingParts(backup.tamanhoArquivo, new Dictionary<int, long>(), out restart);
+      }
+      꺙 result = this.UploadParts(upload, backup, parts, maxSpeed);
+      // 껨껰 marks an interrupted or failed part stage; completion is only requested when every part
+      // went up.
+      if (result.껨껴 && !result.껨껰)
+        result = upload.꺦();
+      return result;
+    }
+
+    private 꺙 UploadParts(껸 upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    {
+      if (parts.Count == 0)
+        return new 꺙()
+        {
+          껨껴 = true
+        };
+      if (maxSpeed == 0)
+      {
+        this.Log(backup, a.m.껓꺡() + parts.Count.ToString() + a.m.껓꼆());
+        return this.UploadPartsParallel(upload, backup, parts);
+      }
+      this.Log(backup, a.m.껓꺡() + parts.Count.ToString() + a.m.껓꼐());
+      return this.UploadPartsSequential(upload, backup, parts, maxSpeed);
+    }
+
+    private 꺙 StartNewUpload(껸 upload, DadosBackup backup)
+    {
+      꺙 result = upload.껂();
+      backup.uploadID = result.껨껿;
+      this.repository.꺢(backup);
+      return result;
+    }
+
+    private static List<꺧> BuildPendingParts(long fileSize, Dictionary<int, long> uploadedParts, out bool restart)
+    {
+      List<꺧> parts = new List<꺧>();
+      int partSize = 꺤.꺢(fileSize);
+      int partCount = (int) Math.Ceiling((double) fileSize / (double) partSize);
+      restart = false;
+      foreach (int key in uploadedParts.Keys)
+      {
+        // A stored part number beyond the current part count means the file or part size no longer
+        // matches the earlier upload, so it must start over.
+        if (key > partCount)
+        {
+          restart = true;
+          return parts;
+        }
+      }
+      for (int partNumber = 1; partNumber <= partCount; ++partNumber)
+      {
+        // Parts are numbered from 1; for example with a 10 MB file and 4 MB parts, part 3 starts
+        // at 8 MB and holds the remaining 2 MB.
+        long offset = (long) (partNumber - 1) * (long) partSize;
+        int length = (int) Math.Min((long) partSize, fileSize - offset);
+        long uploadedLength;
+        // A part is resent when it was never uploaded or its stored length differs from the
+        // expected one.
+        if (!uploadedParts.TryGetValue(partNumber, out uploadedLength) || uploadedLength != (long) length)
+          parts.Add(new 꺧(partNumber, offset, length));
+      }
+      return parts;
+    }
+
+    private 꺙 UploadPartsParallel(껸 upload, DadosBackup backup, List<꺧> parts)
+    {
+      꺙 result = new 꺙();
+      PartUploadState state = new PartUploadState();
+      // At most six workers, and never more workers than pending parts.
+      int threadCount = Math.Min(6, parts.Count);
+      int bufferSize = 0;
+      foreach (꺧 part in parts)
+        bufferSize = Math.Max(bufferSize, part.꺼());
+      using (꺲 uploader = upload.꼋())
+      {
+        this.activeUploader = uploader;
+        try
+        {
+          // A cancel that arrived before the uploader was published in activeUploader would
+          // otherwise be missed by 꺺, so it is applied here.
+          if (this.꼑())
+            uploader.껙();
+          Thread[] threadArray = new Thread[threadCount];
+          string filePath = backup.caminhoArquivoResultado;
+          for (int index = 0; index < threadCount; ++index)
+          {
+            // Every worker shares the same parts list and state and opens its own read-only
+            // stream, so seeks by one thread never move another's position.
+            threadArray[index] = new Thread(() => this.UploadPartsWorker(uploader, filePath, parts, bufferSize, state));
+            threadArray[index].IsBackground = true;
+            Thread thread = threadArray[index];
+            string str = a.m.껓껻() + (index + 1).ToString();
+            thread.Name = str;
+            threadArray[index].Start();
+          }
+          foreach (Thread thread in threadArray)
+            thread.Join();
+        }
+        finally
+        {
+          // Cleared before logging so that a later stop request does not act on an uploader that
+          // is about to be disposed.
+          this.activeUploader = null;
+        }
+        foreach (string message in uploader.꺼())
+          this.Log(backup, message);
+      }
+      if (this.꼑())
+      {
+        result.껨껴 = false;
+        result.껨껰 = true;
+        result.껨껿 = a.m.껓꺬();
+      }
+      else if (state.failed)
+      {
+        result = state.firstError;
+        result.껨껴 = false;
+        result.껨껰 = true;
+      }
+      else
+        result.껨껴 = true;
+      return result;
+    }
+
+    private void UploadPartsWorker(꺲 uploader, string filePath, List<꺧> parts, int bufferSize, PartUploadState state)
+    {
+      try
+      {
+        // One buffer per worker, sized to the largest pending part, so parts can be read without
+        // reallocating; only the first part.꺼() bytes are sent.
+        byte[] buffer = new byte[bufferSize];
+        using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+        {
+          while (!state.failed && !this.cancelRequested)
+          {
+            // The counter starts at -1, so the first increment hands out index 0; each index goes
+            // to exactly one worker, and workers stop once it passes the last part.
+            int index = Interlocked.Increment(ref state.nextIndex);
+            if (index < parts.Count)
+            {
+              꺧 part = parts[index];
+              ReadPart(stream, part, buffer);
+              꺙 partResult = uploader.꺢(part.꺢(), buffer, part.꺼());
+              if (!partResult.껨껴)
+              {
+                RegisterFailure(state, partResult);
+                break;
+              }
+            }
+            else
+              break;
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        RegisterFailure(state, new 꺙(false, a.m.껓꼂() + ex.Message));
+      }
+    }
+
+    private static void ReadPart(FileStream stream, 꺧 part, byte[] buffer)
+    {
+      stream.Seek(part.껙(), SeekOrigin.Begin);
+      int num;
+      for (int index = 0; index < part.꺼(); index += num)
+      {
+        // Read may return fewer bytes than asked, so it loops until the whole part is filled; a
+        // zero read means the file ended early and the part cannot be sent.
+        num = stream.Read(buffer, index, part.꺼() - index);
+        if (num == 0)
+          throw new IOException(a.m.껓껐() + part.꺢().ToString() + a.m.꺜());
+      }
+    }
+
+    private static void RegisterFailure(PartUploadState state, 꺙 failure)
+    {
+      lock (state.sync)
+      {
+        // Only the first failure is kept; later failures from other workers still set failed so
+        // the rest stop taking parts.
+        if (state.firstError == null)
+          state.firstError = failure;
+      }
+      // Set after the lock so workers polling failed without locking see it as soon as possible;
+      // firstError is already stored by then.
+      state.failed = true;
+    }
+
+    private 꺙 UploadPartsSequential(껸 upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    {
+      꺙 result = new 꺙(true);
+      byte[] buffer = null;
+      Random random = CreateRandom();
+      using (FileStream stream = new FileStream(backup.caminhoArquivoResultado, FileMode.Open, FileAccess.Read, FileShare.Read))
+      {
+        foreach (꺧 part in parts)
+        {
+          if (this.꼑())
+          {
+            result.껨껴 = false;
+            result.껨껰 = true;
+            break;
+          }
+          // Parts normally share one size, so the buffer is reused and only reallocated for a part
+          // of a different length, such as the last one.
+          if (buffer == null || buffer.Length != part.꺼())
+            buffer = new byte[part.꺼()];
+          ReadPart(stream, part, buffer);
+          result = this.UploadPartWithRetry(upload, backup, part, buffer, maxSpeed, random);
+          if (!result.껨껴 || this.꼑())
+          {
+            result.껨껴 = false;
+            result.껨껰 = true;
+            // The code is reset so a part failure is not taken for one of the codes that
+            // HandleFailure treats specially.
+            result.껨껚 = 0;
+            break;
+          }
+        }
+      }
+      return result;
+    }
+
+    private 꺙 UploadPartWithRetry(껸 upload, DadosBackup backup, 꺧 part, byte[] buffer, int maxSpeed, Random random)
+    {
+      꺙 result = new 꺙();
+      for (int attempt = 1; attempt <= 3; ++attempt)
+      {
+        result = upload.꺢(part.꺢(), buffer, ref this.cancelRequested, maxSpeed);
+        if (!result.껨껴 && !this.꼑() && IsRetryable(result))
+        {
+          this.Log(backup, a.m.꺼껡() + part.꺢().ToString() + a.m.꺼꺶() + attempt.ToString() + a.m.껹() + 3.ToString() + a.m.꺼꼄() + result.껨껿);
+          if (attempt < 3)
+            this.WaitBeforeRetry(attempt, random);
+        }
+        else
+          break;
+      }
+      return result;
+    }
+
+    private static bool IsRetryable(꺙 result)
+    {
+      // Codes from 400 to 499 are not retried; 500 and above, and any code below 400, are.
+      if (result.껨껚 >= 400)
+        return result.껨껚 >= 500;
+      return true;
+    }
+
+    private static Random CreateRandom()
+    {
+      return new Random();
+    }
+
+    private void WaitBeforeRetry(int attempt, Random random)
+    {
+      double num1 = random.NextDouble() * 0.3;
+      // Exponential wait with up to 30% jitter: attempt 1 waits 2 to 2.6 seconds, attempt 2 waits
+      // 4 to 5.2 seconds.
+      int num2 = (int) ((double) 2 * (double) (1 << attempt - 1) * 1000.0 * (1.0 + num1));
+      // Sleeps in 250 ms steps so a cancel request ends the wait within a quarter second.
+      for (int index = 0; index < num2 && !this.꼑(); index += 250)
+        Thread.Sleep(250);
+    }
+
+    private 꺙 SendBackup(DadosBackup backup)
+    {
+      int maxSpeed = 0;
+      꺙 result = new 꺙();
+      if (File.Exists(backup.caminhoArquivoResultado))
+      {
+        DadosConfiguracoes dadosConfiguracoes = this.repository.꺼();
+        if (!껬.껨())
+          maxSpeed = dadosConfiguracoes == null || dadosConfiguracoes.limitarVelocidadeEnvio != 1 ? 0 : dadosConfiguracoes.velocidadeMaximaEnvio;
+        // Status 6 is saved before the upload starts, so an interrupted run can be recognised
+        // later.
+        backup.situacao = 6;
+        this.repository.꺢(backup);
+        this.Log(backup, a.m.껓꺽());
+        // Clears any earlier cancel flag so a previous stop does not abort this upload.
+        this.꺢(false);
+        const int maxAttempts = 3;
+        for (int index = 0; index < maxAttempts; ++index)
+        {
+          result = this.UploadFile(backup, maxSpeed);
+          if (result.껨껴)
+          {
+            this.Log(backup, a.m.껓꺨());
+            // The returned hash is stored after the 꺼껇 text is removed, so it can be compared with
+            // the local hash.
+            backup.hashArquivoS3 = result.껨껿.Replace(a.m.꺼껇(), a.m.껫());
+            backup.situacao = 7;
+            this.repository.꺢(backup);
+            break;
+          }
+          this.Log(backup, a.m.껓껾() + (index + 1).ToString() + a.m.껓껡());
+          // Also sleeps after the last failed attempt before giving up.
+          Thread.Sleep(TimeSpan.FromMinutes(10.0));
+        }
+        if (!result.껨껴)
+        {
+          string message = a.m.껓꺶() + this.MarkBackupFailed(backup.sequencial) + a.m.껓꼄() + DateTime.Now.ToString(a.m.껓껈()) + a.m.껓꺖();
+          backup.situacao = -6;
+          this.Log(backup, message);
+        }
+      }
+      else
+      {
+        backup.situacao = -7;
+        this.repository.꺢(backup);
+        result.껨껿 = a.m.껓껗() + backup.caminhoArquivoResultado + a.m.껓껥() + backup.sequencial.ToString() + a.m.껓껴();
+      }
+      return result;
+    }
+
+    private string MarkBackupFailed(Guid backupId)
+    {
+      string description = a.m.껫();
+      string filter = a.m.껓껿() + backupId.ToString() + a.m.껙껼();
+      ODBCManager odbcManager = new ODBCManager();
+      odbcManager.CommandModel = DadosBackup.isSQL + filter;
+      try
+      {
+        using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).GetDataTable(odbcManager, a.m.껅(), false))
+        {
+          foreach (DataRow row in dataTable.Rows)
+          {
+            DadosBackup dadosBackup = new DadosBackup(row);
+            dadosBackup.situacao = -6;
+            // With no type set, the description is chosen from the fifth character from the end of
+            // the result path.
+            description = dadosBackup.tipo != 0 ? DadosBackup.꺢(dadosBackup.tipo) : DadosBackup.꺢(dadosBackup.caminhoArquivoResultado[dadosBackup.caminhoArquivoResultado.Length - 5]);
+            this.repository.꺢(dadosBackup);
+          }
+        }
+      }
+      catch
+      {
+      }
+      return description;
+    }
+
+    public 꺙 껙(DadosBackup backup)
+    {
+      if (base.꼔() == null)
+      {
+        ConnectionString connString = new ConnectionString(base.꼑(), base.껝(), base.껂(), this.GetType().ToString());
+        base.꺢(new ConexoesDBODBC.Sybase.MultiConexaoSybase(connString));
+        ConexoesDBODBC.Sybase.MultiConexaoSybase dbODBC = base.꼔();
+        dbODBC.AlterouEstadoConexao += base.껙;
+        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).Conectar();
+      }
+      this.껠();
+      꺙 result = this.SendBackup(backup);
+      if (result.껨껴)
+      {
+        this.Log(backup, a.m.껓꺨());
+        backup.hashArquivoS3 = result.껨껿.Replace(a.m.꺼껇(), a.m.껫());
+        backup.situacao = 7;
+        this.repository.꺢(backup);
+      }
+      return result;
+    }
+
+    private 꺙 VerifyAndFinalize(DadosBackup backup)
+    {
+      꺙 result = this.VerifyHash(backup);
+      if (result.껨껴)
+        this.FinalizeBackup(backup, result);
+      return result;
+    }
+
+    private 꺙 VerifyHash(DadosBackup backup)
+    {
+      꺙 result = new 꺙();
+      // Hashes already equal means the upload matches without rereading the file.
+      if (string.Equals(backup.hashArquivoResultado, backup.hashArquivoS3))
+      {
+        result.껨껴 = true;
+        result.껨껚 = 2;
+        return result;
+      }
+      // Otherwise the local file is hashed again; an empty hash never counts as a match.
+      string hash = 꺤.껓(backup.caminhoArquivoResultado);
+      if (!string.IsNullOrEmpty(hash) && hash.Equals(backup.hashArquivoS3))
+      {
+        this.Log(backup, a.m.껓껚());
+        backup.hashArquivoResultado = hash;
+        this.repository.꺢(backup);
+        result.껨껴 = true;
+        result.껨껚 = 2;
+      }
+      else
+      {
+        result.껨껴 = false;
+        result.껨껚 = -1;
+        // Clearing the upload id makes the next send start a new upload instead of resuming.
+        backup.uploadID = a.m.껫();
+      }
+      return result;
+    }
+
+    private void FinalizeBackup(DadosBackup backup, 꺙 verification)
+    {
+      if (verification.껨껚 != 2)
+      {
+        verification.껨껴 = false;
+      }
+      else
+      {
+        this.Log(backup, a.m.껓껰());
+        backup.situacao = 8;
+        this.repository.꺢(backup);
+        if (껬.껨())
+          return;
+        꺙 deleteResult = 꺤.껙(backup.caminhoArquivoResultado);
+        if (deleteResult.껨껴)
+          this.Log(backup, a.m.껓껧() + backup.caminhoArquivoResultado + a.m.껓껪());
+        else
+          this.Log(backup, a.m.껓껑() + backup.caminhoArquivoResultado + a.m.껓꺰() + deleteResult.껨껿);
+      }
+    }
+
+    private void Log(DadosRequisicao requisicao, string message)
+    {
+      DadosLog dadosLog = new DadosLog();
+      dadosLog.sequencialDadoEnvio = this.currentSendSequence;
+      dadosLog.mensagem = message;
+      if (requisicao is DadosBackup)
+      {
+        DadosBackup dadosBackup = (DadosBackup) requisicao;
+        dadosLog.sequencialBackup = dadosBackup.sequencial;
+        dadosLog.situacaoBackup = dadosBackup.situacao;
+      }
+      this.꺢(dadosLog);
+    }
+
+    private void LogError(string message, Exception exception)
+    {
+      string str1 = message;
+      string str2 = a.m.껫();
+      껫.꺢(exception, ref str1, ref str2);
+      DadosLog dadosLog = new DadosLog();
+      dadosLog.sequencialDadoEnvio = this.currentSendSequence;
+      dadosLog.mensagem = str2;
+      this.꺢(dadosLog);
+    }
+
+    private void HandleFailure(DadosBackup backup, int errorCode)
+    {
+      if (this.꼑())
+      {
+        backup.situacao = 5;
+        this.Log(backup, a.m.껓꺱());
+      }
+      else if (backup.quantidadeTentativaReenvio == 3)
+        backup.situacao = -6;
+      else
+      {
+        backup.situacao = 5;
+        // Code -6 reschedules without counting a resend; -4 reschedules immediately; other codes
+        // count one resend.
+        if (errorCode != -6)
+        {
+          if (errorCode == -4)
+          {
+            ((껀) this).꺢(0);
+          }
+          else
+          {
+            ++backup.quantidadeTentativaReenvio;
+            ((껀) this).꺢(180);
+          }
+        }
+        else
+          ((껀) this).꺢(180);
+      }
+      this.repository.꺢(backup);
+    }
+
+    private sealed class PartUploadState
+    {
+      public volatile bool failed;
+      public 꺙 firstError;
+      public int nextIndex = -1;
+      public readonly object sync = new object();
+    }
+  }
+}

@@ -1,0 +1,270 @@
+using System;
+using System.Data;
+using System.Security.Cryptography;
+
+using ConexoesDBODBC.Util;
+using static ConexoesDBODBC.ConexoesDBBase;
+using static ConexoesDBODBC.Util.ODBCManager;
+
+namespace 꺢
+{
+    /// <summary>
+    /// Continuous scheduler worker: prepares the database, repairs interrupted jobs at startup,
+    /// then starts due backups every cycle.
+    /// </summary>
+    public class 껏 : 껎 {
+
+        #region ATRIBUTES
+
+        private BackupNuvem.Banco.DadosConfiguracoes configuracoes;
+        private BackupNuvem.Banco.DadosConfiguracaoNotificacoes configuracaoNotificacoes;
+
+        private 꺚 estruturaBanco;
+        private 꺣 dados;
+
+        #endregion
+
+        #region METHODS
+
+        public 껏(string escopo) : base(escopo, TIPO_THREAD.CONTINUO) {
+        }
+
+        public override void 껙() {
+
+            꺢(껬.껙());
+            껙(껹.꺢());
+            꺢(껹.꺼());
+
+            // Sets the cycle interval to 60.
+            껨(60);
+
+        }
+
+        public override void 껠() {
+
+            estruturaBanco = new 꺚(꼔());
+            dados = new 꺣(꼔());
+
+            estruturaBanco.꺢();
+
+            // Jobs left mid-step by a stopped service are moved to a settled status before any
+            // scheduling.
+            RestaurarSituacoes();
+
+        }
+
+        public override void 꺼() {
+
+            if (CarregarConfiguracoes())
+                VerificarAgendamentos();
+
+        }
+
+        /// <summary>
+        /// An upload in progress is treated as done, a validated job is made pending again with a
+        /// deadline of 1, and any other interrupted job expires.
+        /// </summary>
+        private void RestaurarSituacoes() {
+
+            string consulta = a.m.꺼꼑();
+
+            consulta += ((int)SituacaoBackup.ExecutandoBackupValidacao).ToString() + a.m.꺼껓();
+            consulta += ((int)SituacaoBackup.Validando).ToString() + a.m.꺼껓();
+            consulta += ((int)SituacaoBackup.ExecutandoBackup).ToString() + a.m.꺼껓();
+            consulta += ((int)SituacaoBackup.Compactando).ToString() + a.m.꺼껓();
+            consulta += ((int)SituacaoBackup.Enviando).ToString() + a.m.꺼껝();
+
+            ODBCManager odbc = new ODBCManager();
+
+            odbc.CommandModel = BackupNuvem.Banco.DadosBackup.isSQL + consulta;
+
+            using (DataTable tabela = ((ConexaoDBODBC)꼔()).GetDataTable(odbc, a.m.껅(), false)) {
+
+                foreach (DataRow linha in tabela.Rows) {
+
+                    BackupNuvem.Banco.DadosBackup escopo = new BackupNuvem.Banco.DadosBackup(linha);
+
+                    if (escopo.situacao == (int)SituacaoBackup.Enviando) {
+
+                        escopo.situacao = (int)SituacaoBackup.Concluido;
+
+                    } else if (escopo.tipo == (int)TipoBackup.ComValidacao) {
+
+                        escopo.prazo = 1;
+                        escopo.situacao = (int)SituacaoBackup.Pendente;
+
+                    } else {
+
+                        escopo.situacao = (int)SituacaoBackup.Expirado;
+
+                    }
+
+                    dados.꺢(escopo);
+
+                }
+
+            }
+
+        }
+
+        private bool CarregarConfiguracoes() {
+
+            bool carregado = false;
+
+            try {
+
+                configuracoes = dados.꺼();
+                configuracaoNotificacoes = dados.껙();
+
+                if (configuracoes != null && configuracaoNotificacoes != null)
+                    carregado = true;
+                else
+                    꺼(a.m.껓껷());
+
+            } catch (Exception e) {
+                껫.껙(꼔(), a.m.껓꺕(), e);
+            }
+
+            return carregado;
+        }
+
+        /// <summary>
+        /// Searches pending jobs in a one-minute window ending now, so a slot is found even if a
+        /// cycle runs a little late.
+        /// </summary>
+        private void VerificarAgendamentos() {
+
+            string comando, consulta, horaInicial, horaFinal;
+
+            DateTime agora = 꺤.껠(DateTime.Now);
+
+            horaInicial = 꺤.꺢(agora.AddMinutes(-1));
+            horaFinal = 꺤.꺢(agora);
+
+            consulta = a.m.껣() + ((int)SituacaoBackup.Pendente).ToString() + a.m.껓껱();
+            consulta += a.m.껓께() + horaInicial + a.m.꺼꼊() + horaFinal + a.m.꼃();
+            consulta += a.m.껓꺴() + horaInicial + a.m.껏() + 1.ToString() + a.m.껓껩();
+            consulta += a.m.껓껀();
+
+            comando = BackupNuvem.Banco.DadosBackup.isSQL + consulta;
+
+            ODBCManager odbc = new ODBCManager();
+
+            odbc.CommandModel = comando;
+
+            using (DataTable resultado = ((ConexaoDBODBC)꼔()).GetDataTable(odbc, a.m.껅(), false)) {
+
+                꺙 resposta;
+
+                bool iniciado = false;
+
+                BackupNuvem.Banco.DadosBackup pendente, emAndamento;
+
+                emAndamento = dados.꼑();
+                pendente = dados.껝();
+
+                foreach (DataRow linha in resultado.Rows) {
+
+                    bool executar = true;
+
+                    BackupNuvem.Banco.DadosBackup escopo = new BackupNuvem.Banco.DadosBackup(linha);
+
+                    // At most one job starts per cycle, and none starts while another execution is
+                    // already active.
+                    if (dados.껂() || iniciado)
+                        executar = false;
+
+                    if (executar) {
+
+                        if (emAndamento != null) {
+
+                            // A validated job takes priority: it expires the running job; a simple
+                            // job just waits.
+                            if (escopo.tipo == (int)TipoBackup.ComValidacao) {
+
+                                emAndamento.situacao = (int)SituacaoBackup.Expirado;
+                                dados.꺢(emAndamento);
+
+                            } else {
+                                executar = false;
+                            }
+
+                        }
+
+                        if (executar && pendente != null) {
+
+                            // A validated job also clears the pending job; the result is only
+                            // logged and does not block the start.
+                            if (escopo.tipo == (int)TipoBackup.ComValidacao) {
+
+                                resposta = dados.꼋();
+
+                                if (resposta.껨껴) {
+                                    꺼(a.m.껓껢() + escopo.sequencial.ToString());
+                                } else {
+                                    꺼(a.m.껓꺙() + escopo.sequencial.ToString() + a.m.껳() + resposta.껨껿);
+                                }
+
+                            } else {
+                                executar = false;
+                            }
+
+                        }
+
+                    }
+
+                    if (executar) {
+
+                        iniciado = true;
+                        IniciarExecucao(escopo);
+
+                    } else {
+
+                        // Skipped validated jobs get deadline 1 and stay pending; skipped simple
+                        // jobs expire.
+                        if (escopo.tipo == (int)TipoBackup.ComValidacao) {
+                            escopo.prazo = 1;
+                        }else {
+                            escopo.situacao = (int)SituacaoBackup.Expirado;
+                        }
+
+                        escopo.alteraDataRow(linha);
+
+                    }
+
+                } //foreach
+
+                // Only changed rows are written back; GetChanges returns null when nothing
+                // changed.
+                using (DataTable alteracoes = resultado.GetChanges()) {
+
+                    if (alteracoes != null) {
+                        ((ConexaoDBODBC)꼔()).UpdateDataTable(alteracoes.GetChanges(), odbc, false);
+                    }
+
+                }
+
+            }
+
+        }
+
+        /// <summary>
+        /// Hands the loaded settings to a new job worker before starting it.
+        /// </summary>
+        private void IniciarExecucao(BackupNuvem.Banco.DadosBackup escopo) {
+
+            껮 execucao = new 껮(escopo);
+            execucao.Configuracoes = configuracoes;
+            execucao.ConfiguracaoNotificacoes = configuracaoNotificacoes;
+
+            꺼(a.m.껓껍() + escopo.sequencial.ToString());
+
+            ((껀)execucao).꺦();
+
+        }
+
+        #endregion
+
+    }
+
+}

@@ -1,0 +1,117 @@
+using System;
+using System.Xml;
+
+using atendimento.Util;
+using atendimento.Enums;
+
+using ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.Sybase;
+
+using OnvioMessengerCommons.Message;
+namespace 꽇
+{
+    /// <summary>
+    /// Writes one row per matching item with its identifier and value. The reading rules are the
+    /// same as in 꽇꽋, but there is no additional value.
+    /// </summary>
+    public class 꽇꽰 : 꼻.꼻꽈
+    {
+        private string identificador;
+        private string ObterIdentificador()
+        {
+            return identificador;
+        }
+        private void DefinirIdentificador(string novoValor)
+        {
+            identificador = novoValor;
+        }
+
+        private decimal valor;
+        private decimal ObterValor()
+        {
+            return valor;
+        }
+        private void DefinirValor(decimal novoValor)
+        {
+            valor = novoValor;
+        }
+
+        public 꽇꽰(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto)
+            : base(conexao, log, documento, contexto)
+        {
+        }
+
+        /// <summary>
+        /// Always returns true. Failed writes are only logged, so the caller cannot tell from the
+        /// result that rows were lost.
+        /// </summary>
+        public override bool 꽀()
+        {
+            foreach (XmlNode item in base.꽒()[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꾉()))
+            {
+                // Items without child elements are skipped.
+                if (!item.HasChildNodes)
+                {
+                    continue;
+                }
+                // Neither field is reset per item. A missing identifier or value repeats the one
+                // from the previous item, or the default before the first item.
+                foreach (XmlNode campo in item.ChildNodes)
+                {
+                    if (campo.Name == a.gv.꽡꽄())
+                    {
+                        this.DefinirIdentificador(campo.InnerText);
+                    }
+                    if (campo.Name != a.gv.꽡꼵())
+                    {
+                        continue;
+                    }
+                    // Non-numeric text throws here, outside the try in GravarRegistro, and stops
+                    // the remaining items.
+                    this.DefinirValor(Convert.ToDecimal(campo.InnerText));
+                }
+                this.GravarRegistro();
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Non-concurrency errors are logged with the contract key and swallowed. Concurrency
+        /// errors are rethrown without the original details.
+        /// </summary>
+        private bool GravarRegistro()
+        {
+            try
+            {
+                string comando = global::꼻.꼻꾓.꼠();
+                ConexoesDBODBC.Util.ODBCManager gerenciador = new ConexoesDBODBC.Util.ODBCManager
+                {
+                    CommandModel = comando.ToString()
+                };
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
+                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+            }
+            catch (System.Data.DBConcurrencyException)
+            {
+                throw new System.Data.DBConcurrencyException();
+            }
+            catch (Exception erro)
+            {
+                base.꼻().꽀(
+                    a.gv.꽡꽸() +
+                    base.꼨().꼻().꽀().ToString() +
+                    a.gv.꾅꽺() +
+                    erro.Message,
+                    1L,
+                    0L,
+                    SolutionCodes.None
+                );
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,537 @@
+using System;
+using System.Net;
+using System.Text;
+using atendimento.Enums;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+
+namespace 꽷
+{
+	/// <summary>
+	/// The token, credentials and base URL are static, so every instance shares them and the last
+	/// constructor call wins.
+	/// </summary>
+	public class AtendimentoApiClient : 꽫.꽫꾂
+	{
+		private static string baseUrl;
+
+		private static string AccessToken
+		{
+			get;
+			set;
+		}
+
+		private static string ClientId
+		{
+			get;
+			set;
+		}
+
+		private static string ClientSecret
+		{
+			get;
+			set;
+		}
+
+		private static string AlternateClientId
+		{
+			get;
+			set;
+		}
+
+		private static string AlternateClientSecret
+		{
+			get;
+			set;
+		}
+
+		private static bool UseAlternateAuthentication
+		{
+			get;
+			set;
+		}
+
+		private 꽀.꼝 Logger
+		{
+			get;
+			set;
+		}
+
+		public AtendimentoApiClient(꽀.꼝 logger)
+		{
+			// Each of these reads the registry again, so the environment can differ between calls
+			// if the setting changes meanwhile.
+			baseUrl = BuildBaseUrl();
+			ClientId = global::꼻.꼻꼟.꼨();
+			ClientSecret = GetClientSecret();
+			AlternateClientId = GetAlternateClientId();
+			AlternateClientSecret = GetAlternateClientSecret();
+			Logger = logger;
+		}
+
+		/// <summary>
+		/// Any registry failure, a missing key or a missing value falls back to the default result
+		/// instead of throwing.
+		/// </summary>
+		private static string ReadEnvironment()
+		{
+			string result = a.gv.꽵();
+			try
+			{
+				RegistryKey localMachine = Registry.LocalMachine;
+				RegistryKey registryKey = localMachine.OpenSubKey(a.gv.꽨());
+				// A missing intermediate key yields null and throws on the next call, which the
+				// outer catch turns into the default.
+				RegistryKey registryKey2 = registryKey.OpenSubKey(a.gv.꽅());
+				RegistryKey registryKey3 = registryKey2.OpenSubKey(a.gv.꽧());
+				RegistryKey registryKey4 = registryKey3.OpenSubKey(a.gv.꼴꼞());
+				if (registryKey4 != null)
+				{
+					try
+					{
+						// Lower-cased so the comparisons below do not depend on letter case.
+						result = registryKey4.GetValue(a.gv.꼰꽧()).ToString().ToLower();
+						return result;
+					}
+					catch
+					{
+						result = a.gv.꽵();
+						return result;
+					}
+				}
+				return result;
+			}
+			catch
+			{
+				result = a.gv.꽵();
+				return result;
+			}
+		}
+
+		private static string BuildBaseUrl()
+		{
+			string result = a.gv.꽵();
+			string environment = a.gv.꽵();
+			environment = ReadEnvironment();
+			// An empty or default environment selects the production settings; any other value is
+			// placed into the URL template.
+			if (string.IsNullOrEmpty(environment) || environment.Equals(a.gv.꼨꾋()))
+			{
+				result = a.gv.꼳꾎().Replace(a.gv.꼴꽺(), a.gv.꽵());
+			}
+			else
+			{
+				result = a.gv.꼳꾎().Replace(a.gv.꼴꽺(), environment + a.gv.꼻꽊());
+			}
+			return result;
+		}
+
+		private static string GetClientSecret()
+		{
+			string result = a.gv.꽵();
+			string environment = a.gv.꽵();
+			environment = ReadEnvironment();
+			if (string.IsNullOrEmpty(environment) || environment.Equals(a.gv.꼨꾋()))
+			{
+				result = global::꼻.꼻꼟.꽋();
+			}
+			else
+			{
+				result = global::꼻.꼻꼟.꽰();
+			}
+			return result;
+		}
+
+		private static string GetAlternateClientSecret()
+		{
+			string result = a.gv.꽵();
+			string environment = a.gv.꽵();
+			environment = ReadEnvironment();
+			if (string.IsNullOrEmpty(environment) || environment.Equals(a.gv.꼨꾋()))
+			{
+				result = global::꼻.꼻꼟.꽇();
+			}
+			else
+			{
+				result = global::꼻.꼻꼟.꾈();
+			}
+			return result;
+		}
+
+		private static string GetAlternateClientId()
+		{
+			string result = a.gv.꽵();
+			string environment = a.gv.꽵();
+			environment = ReadEnvironment();
+			if (string.IsNullOrEmpty(environment) || environment.Equals(a.gv.꼨꾋()))
+			{
+				result = global::꼻.꼻꼟.꽷();
+			}
+			else
+			{
+				result = global::꼻.꼻꼟.꽒();
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Only requests a token when none is cached, so a stale token stays in use until a 401
+		/// clears it.
+		/// </summary>
+		private bool Authenticate()
+		{
+			bool result = false;
+			if (string.IsNullOrEmpty(AccessToken))
+			{
+				꼻.꼻꼳 credentials = new 꼻.꼻꼳();
+				credentials.꼣꾆 = ClientId;
+				credentials.꼣꽁 = ClientSecret;
+				// Sent without authentication, which keeps CreateRequest from calling back into
+				// this method.
+				꽀.꾇 response = Post<꼻.꼻꼙>(a.gv.꼳꾌(), (object)credentials, null, false);
+				if (response.꼨() is 꼻.꼻꼙)
+				{
+					AccessToken = ((꼻.꼻꼙)response.꼨()).꼣꽳;
+					return true;
+				}
+				return result;
+			}
+			return true;
+		}
+
+		private 꽀.꾇 AuthenticateAlternate()
+		{
+			꽀.꾇 response = new 꽀.꾇();
+			// Shares the one cached token with the main credentials, so a token from either flow
+			// is reused by the other.
+			if (string.IsNullOrEmpty(AccessToken))
+			{
+				꼻.꼻꼳 credentials = new 꼻.꼻꼳();
+				credentials.꼣꾆 = AlternateClientId;
+				credentials.꼣꽁 = AlternateClientSecret;
+				response = Post<꼻.꼻꼙>(a.gv.꼳꼤(), (object)credentials, null, false);
+				if (response.꼨() is 꼻.꼻꼙)
+				{
+					AccessToken = ((꼻.꼻꼙)response.꼨()).꼣꽳;
+				}
+				else
+				{
+					response.꽀(false);
+					response.꽀(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), a.gv.꼳꽙()));
+				}
+				return response;
+			}
+			// Reports success with status 200 when a token is already cached, without any network
+			// call.
+			response.꽀(true);
+			response.꽀((long)HttpStatusCode.OK);
+			return response;
+		}
+
+		private 꽀.꽲 CreateRequest(string path, 꽀.꽲.EMethod method, bool authenticate = true)
+		{
+			return CreateRequest(baseUrl, path, method, authenticate);
+		}
+
+		private 꽀.꽲 CreateRequest(string url, string path, 꽀.꽲.EMethod method, bool authenticate = true)
+		{
+			// Returns null when authentication fails; callers treat null as "send nothing" and
+			// keep their default failed response.
+			꽀.꽲 request = base.꽀(url, path, method);
+			if (authenticate)
+			{
+				if (!UseAlternateAuthentication)
+				{
+					if (Authenticate())
+					{
+						request.꼻(HttpRequestHeader.Authorization.ToString(), AccessToken);
+					}
+					else
+					{
+						request = null;
+					}
+				}
+				else if (AuthenticateAlternate().꽀())
+				{
+					request.꼻(HttpRequestHeader.Authorization.ToString(), AccessToken);
+				}
+				else
+				{
+					request = null;
+				}
+			}
+			return request;
+		}
+
+		public 꽀.꾇 Post<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			return PostRawWithRetry<T>(url, body, headers, authenticate);
+		}
+
+		public 꽀.꾇 Post<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			return SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
+		}
+
+		/// <summary>
+		/// The flag is static, so concurrent calls can see each other's setting; it is reset after
+		/// the call but not if the call throws.
+		/// </summary>
+		public 꽀.꾇 Post<T>(string url, object body, bool useAlternateAuthentication, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			UseAlternateAuthentication = useAlternateAuthentication;
+			꽀.꾇 result = SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
+			UseAlternateAuthentication = false;
+			return result;
+		}
+
+		public 꽀.꾇 Get<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			return SendWithRetry<T>(global::꽀.꽲.EMethod.GET, url, body, headers, authenticate);
+		}
+
+		public 꽀.꾇 Put<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			return SendWithRetry<T>(global::꽀.꽲.EMethod.PUT, url, body, headers, authenticate);
+		}
+
+		public 꽀.꾇 Delete<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			return SendWithRetry<T>(global::꽀.꽲.EMethod.DELETE, url, body, headers, authenticate);
+		}
+
+		private 꽀.꾇 PostRawWithRetry<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			꽀.꾇 response = new 꽀.꾇(false);
+			response = SendRawPost<T>(url, body, headers, authenticate);
+			// Clears the token and retries once, so a 401 from an expired token gets one fresh
+			// authentication.
+			if (response.꼻() == 401)
+			{
+				AccessToken = a.gv.꽵();
+				response = SendRawPost<T>(url, body, headers, authenticate);
+				// A second 401 is final and is not retried again.
+				if (response.꼻() == 401)
+				{
+					response.꽀(false);
+					response.꽀(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+					Logger.꽀(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
+				}
+			}
+			return response;
+		}
+
+		private 꽀.꾇 SendRawPost<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			꽀.꾇 response = new 꽀.꾇(false);
+			Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
+			try
+			{
+				꽀.꽲 request = CreateRequest(url, global::꽀.꽲.EMethod.POST, authenticate);
+				if (request != null)
+				{
+					request.꼨(Encoding.UTF8.BodyName);
+					request.꽒(a.gv.꽋꽽());
+					if (headers != null)
+					{
+						foreach (꼻.꼻꼣 item in headers.꽀())
+						{
+							request.꼻(item.꽀(), item.꽫());
+						}
+					}
+					// Posts the body as given, without JSON serialization, unlike Send.
+					꽀.꽊 httpResponse = request.꽀(body, a.gv.꽵(), a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
+					response = HandleResponse<T>(httpResponse, url);
+				}
+			}
+			catch (Exception ex)
+			{
+				response.꽀(false);
+				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+				Logger.꽀(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
+			}
+			return response;
+		}
+
+		private 꽀.꾇 SendWithRetry<T>(꽀.꽲.EMethod method, string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			꽀.꾇 response = Send<T>(method, url, body, headers, authenticate);
+			// Same single retry as the raw path, but the message set by HandleResponse is kept
+			// instead of being replaced.
+			if (response.꼻() == 401)
+			{
+				AccessToken = a.gv.꽵();
+				response = Send<T>(method, url, body, headers, authenticate);
+				if (response.꼻() == 401)
+				{
+					Logger.꽀(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
+				}
+			}
+			return response;
+		}
+
+		private 꽀.꾇 Send<T>(꽀.꽲.EMethod method, string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		{
+			꽀.꾇 response = new 꽀.꾇(false);
+			try
+			{
+				Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
+				// Serialized before the request is built, so a body that cannot be serialized
+				// fails without requesting a token.
+				string json = JsonConvert.SerializeObject(body);
+				꽀.꽲 request = CreateRequest(url, method, authenticate);
+				if (request != null)
+				{
+					if (headers != null)
+					{
+						foreach (꼻.꼻꼣 item in headers.꽀())
+						{
+							request.꼻(item.꽀(), item.꽫());
+						}
+					}
+					request.꼻(json);
+					request.꼨(Encoding.UTF8.BodyName);
+					request.꽫(a.gv.꽋꽽());
+					request.꽒(a.gv.꽋꽽());
+					꽀.꽊 httpResponse = request.꽋(a.gv.꽵());
+					response = HandleResponse<T>(httpResponse, url);
+				}
+			}
+			catch (Exception ex)
+			{
+				response.꽀(false);
+				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+				Logger.꽀(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
+			}
+			return response;
+		}
+
+		private 꽀.꾇 HandleResponse<T>(꽀.꽊 httpResponse, string url) where T : class
+		{
+			꽀.꾇 response = new 꽀.꾇(false);
+			bool failed = false;
+			bool rejected = false;
+			string message = a.gv.꽵();
+			string errorDetail = a.gv.꽵();
+			response.꽀((long)httpResponse.꽀());
+			// For the one special URL, timeout, conflict and server error are rejections with a
+			// specific message instead of generic failures.
+			if (url == a.gv.꽎꼨() && (httpResponse.꽀() == HttpStatusCode.RequestTimeout || httpResponse.꽀() == HttpStatusCode.Conflict || httpResponse.꽀() == HttpStatusCode.InternalServerError))
+			{
+				switch (httpResponse.꽀())
+				{
+				case HttpStatusCode.RequestTimeout:
+					message = a.gv.꼳꾏();
+					break;
+				case HttpStatusCode.Conflict:
+					message = a.gv.꼳꽈();
+					break;
+				case HttpStatusCode.InternalServerError:
+					message = a.gv.꼳꾓();
+					break;
+				}
+				rejected = true;
+				message = a.gv.꼙꽀().Replace(a.gv.꽇꾒(), a.gv.꼳꽺()) + message;
+			}
+			else
+			{
+				switch (httpResponse.꽀())
+				{
+				case HttpStatusCode.OK:
+				case HttpStatusCode.Created:
+				case HttpStatusCode.Accepted:
+				case HttpStatusCode.NoContent:
+					try
+					{
+						// NoContent is treated as success; an empty body deserializes to null, so
+						// the payload can be null with success true.
+						response.꽀((object)JsonConvert.DeserializeObject<T>(httpResponse.꽫()));
+						response.꽀(true);
+					}
+					catch (Exception ex)
+					{
+						errorDetail = ex.Message;
+						message = a.gv.꼙꽫() + ex.Message;
+						failed = true;
+					}
+					break;
+				case HttpStatusCode.Unauthorized:
+					// Clears the cached token so the retry in the caller authenticates again.
+					AccessToken = a.gv.꽵();
+					failed = true;
+					message = a.gv.꼙꼻();
+					break;
+				case HttpStatusCode.PreconditionFailed:
+					// A precondition failure counts as a rejection only for URLs with the matching
+					// ending; elsewhere it is a plain failure.
+					if (url.EndsWith(a.gv.꼙꼨()))
+					{
+						rejected = true;
+						message = a.gv.꼙꽒().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀());
+					}
+					else
+					{
+						failed = true;
+					}
+					break;
+				default:
+					failed = true;
+					break;
+				}
+			}
+			if (failed)
+			{
+				response.꽀(false);
+				if (!string.IsNullOrEmpty(httpResponse.꽫()))
+				{
+					try
+					{
+						// The error body is parsed into the error model; if parsing fails, the
+						// earlier message is kept when it is set.
+						꼻.꼻꽹 error = JsonConvert.DeserializeObject<꼻.꼻꽹>(httpResponse.꽫());
+						response.꽀((object)error);
+						message = a.gv.꼙꾈();
+						response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.꼣꼷);
+					}
+					catch (Exception ex2)
+					{
+						response.꽀(false);
+						if (string.IsNullOrEmpty(message))
+						{
+							errorDetail = ex2.Message;
+							message = a.gv.꼙꽷() + errorDetail;
+							response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + errorDetail);
+						}
+						// The payload is reset to the default value so callers do not get a
+						// half-parsed object.
+						response.꽀((object)a.gv.꽵());
+					}
+					Logger.꽀(message + a.gv.꽷꼲() + httpResponse.꽫(), 1u, 0u, SolutionCodes.None);
+				}
+				else
+				{
+					response.꽀(false);
+					// With no body, the deserialization exception text, if any, becomes the
+					// message.
+					if (string.IsNullOrEmpty(errorDetail))
+					{
+						message = a.gv.꼙꽇();
+					}
+					else
+					{
+						message = errorDetail;
+					}
+					Logger.꽀(message, 1u, 0u, SolutionCodes.None);
+					response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + message);
+				}
+			}
+			else if (rejected)
+			{
+				response.꽀(false);
+				Logger.꽀(message, 1u, 0u, SolutionCodes.None);
+				response.꽀(message);
+			}
+			return response;
+		}
+	}
+}

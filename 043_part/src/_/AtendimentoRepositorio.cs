@@ -1,0 +1,660 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using atendimento.Solbenor.Contabil.Database.Attributes;
+using atendimento.Solbenor.Comunicacao.Enums;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Repository over the office database, the Windows registry and the 꽀.꽶 service. Read methods
+    /// swallow failures and return an empty list, a default value or a partly filled object, so
+    /// callers cannot tell "not found" from "query failed".
+    /// </summary>
+    public class AtendimentoRepositorio
+    {
+        public readonly MultiConexaoSybase Conexao;
+
+        private readonly 꽀.꽶 servico;
+
+        public 꽫꽹 Complemento { get; private set; }
+
+        public AtendimentoRepositorio(MultiConexaoSybase multiConexao)
+        {
+            this.Conexao = multiConexao;
+            this.servico = new 꽀.꽶(multiConexao);
+            this.Complemento = new 꽫꽹(multiConexao);
+        }
+
+        public List<AtendimentoCodigoEmpresa> ListarCodigosEmpresa()
+        {
+            var list = new List<AtendimentoCodigoEmpresa>();
+            var item = new AtendimentoCodigoEmpresa
+            {
+                Status = AtendimentoCodigoEmpresa.StatusPadrao
+            };
+
+            item.꽀(a.gv.꽍꽊());
+            try
+            {
+                var command = item.꽫(true);
+                item.꽫().Add(new PredicateValue(a.gv.꼨꼢(), 1));
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꽲()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    foreach (DataRow dr in result.Rows)
+                    {
+                        // A fresh instance per row keeps values from the previous row from leaking
+                        // into fields the row leaves empty.
+                        item = new AtendimentoCodigoEmpresa();
+                        item.꽀(dr);
+                        // Only the two key codes are copied out, so the stored objects carry
+                        // nothing else from the row.
+                        list.Add(new AtendimentoCodigoEmpresa
+                        {
+                            CodigoSequencialAtendimento = item.CodigoSequencialAtendimento,
+                            CodigoEmpresaContabil = item.CodigoEmpresaContabil
+                        });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                
+            }
+
+            return list;
+        }
+
+        public List<Empresa> ListarEmpresas()
+        {
+            var list = new List<Empresa>();
+            var item = new Empresa();
+
+            item.꽀(a.gv.꽍꾇());
+            try
+            {
+                var command = item.꽫(true);
+                item.꽫().Add(new PredicateValue(a.gv.꼨꼢(), 1));
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꽴()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    foreach (DataRow dr in result.Rows)
+                    {
+                        item = new Empresa();
+                        item.꽀(dr);
+                        list.Add(new Empresa
+                        {
+                            Codigo = item.Codigo,
+                            GuidOnvio = item.GuidOnvio
+                        });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                
+            }
+
+            return list;
+        }
+
+        public List<꽫꽶> ListarAtendimentos()
+        {
+            var list = new List<꽫꽶>();
+            var item = new 꽫꽶();
+            try
+            {
+                var command = item.꽫(true);
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꾕()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    foreach (DataRow dr in result.Rows)
+                    {
+                        item = new 꽫꽶();
+                        item.꽀(dr);
+                        list.Add(new 꽫꽶
+                        {
+                            꼩꽟 = item.꼩꽟,
+                            꼩꽌 = item.꼩꽌,
+                            꼩꼫 = item.꼩꼫,
+                            꼩꽤 = item.꼩꽤,
+                            꼩꾂 = item.꼩꾂,
+                            꼩꾔 = item.꼩꾔,
+                            꼩꽢 = item.꼩꽢,
+                            꼩꽖 = item.꼩꽖,
+                            꼩꾋 = item.꼩꾋,
+                            꼩꽐 = item.꼩꽐
+                        });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                
+            }
+
+            return list;
+        }
+
+        public 꽫꽶 ObterAtendimento(int? codigo)
+        {
+            var item = new 꽫꽶();
+            try
+            {
+                item.꽀(a.gv.꽍꽬());
+                var command = item.꽫(true);
+                item.꽫().Add(new PredicateValue(a.gv.꽇꽭(), codigo));
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꾕()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    // Only an exact single-row result fills the item. Zero or several rows return
+                    // the defaults, and a query failure returns null.
+                    if (result.Rows.Count == 1)
+                    {
+                        item.꽀(result.Rows[0]);
+                    }
+                }
+            }
+            catch
+            {
+                item = null;
+            }
+
+            return item;
+        }
+
+        private void AdicionarEmpresasDoRegistro(List<AtendimentoCodigoEmpresa> lista)
+        {
+            try
+            {
+                var chave = 꽫꽢.꽀();
+                foreach (var sub in chave.GetSubKeyNames())
+                {
+                    // Only subkey names that parse as positive integers count. "0", "-3" and
+                    // non-numeric names are ignored.
+                    if (int.TryParse(sub, out var codigo) && codigo > 0)
+                    {
+                        if (lista.Find(x => x.CodigoEmpresaContabil == codigo) == null)
+                        {
+                            // A sequential code of 0 marks entries that came from the registry
+                            // rather than the database.
+                            lista.Add(new AtendimentoCodigoEmpresa
+                            {
+                                CodigoEmpresaContabil = codigo,
+                                CodigoSequencialAtendimento = 0
+                            });
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        private void AdicionarGuidsDoRegistro(List<Empresa> lista)
+        {
+            try
+            {
+                var chave = 꽫꽢.꽀();
+                foreach (var sub in chave.GetSubKeyNames())
+                {
+                    try
+                    {
+                        // A name that is not a GUID throws here. The inner catch skips only that
+                        // subkey, so the loop continues.
+                        var codigo = new Guid(sub);
+                        if (codigo != Guid.Empty)
+                        {
+                            if (lista.Find(x => x.GuidOnvio == codigo) == null)
+                            {
+                                lista.Add(new Empresa
+                                {
+                                    GuidOnvio = codigo,
+                                    Codigo = 0
+                                });
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        private List<AtendimentoCodigoEmpresa> FiltrarCodigosEmpresaLicenciados()
+        {
+            var registros = this.ListarCodigosEmpresa();
+            var list = this.ListarAtendimentos();
+
+            var result = new List<AtendimentoCodigoEmpresa>();
+
+            foreach (var registro in registros)
+            {
+                // Records with no matching attendance are dropped. If two attendances share the
+                // code, only the first one found decides.
+                var empre = list.Find(x => x.꼩꽟 == registro.CodigoSequencialAtendimento);
+                if (empre != null)
+                {
+                    var is_free_trial = empre.꼩꽐 == 1;
+                    // is_free_trial is passed as permitir, so a record is kept only when 꼩꽐 is 1
+                    // and the license type is one of the four listed in DeveSalvar.
+                    if (this.DeveSalvar(empre.꼩꼫, false, is_free_trial))
+                    {
+                        result.Add(registro);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        private List<Empresa> FiltrarEmpresasLicenciadas()
+        {
+            var registros = this.ListarEmpresas();
+            var list = this.ListarAtendimentos();
+
+            var result = new List<Empresa>();
+
+            foreach (var registro in registros)
+            {
+                // Matching is by GuidOnvio. A company with a null GuidOnvio matches only an
+                // attendance whose 꼩꽌 is also null.
+                var empre = list.Find(x => x.꼩꽌 == registro.GuidOnvio);
+                if (empre != null)
+                {
+                    var is_free_trial = empre.꼩꽐 == 1;
+                    if (this.DeveSalvar(empre.꼩꼫, false, is_free_trial))
+                    {
+                        result.Add(registro);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public List<AtendimentoCodigoEmpresa> ObterCodigosEmpresa()
+        {
+            var registros = this.FiltrarCodigosEmpresaLicenciados();
+
+            // Registry entries are added after filtering, so they never pass the license check.
+            // Codes already in the list are skipped.
+            this.AdicionarEmpresasDoRegistro(registros);
+
+            return registros;
+        }
+
+        public List<Empresa> ObterEmpresas()
+        {
+            var registros = this.FiltrarEmpresasLicenciadas();
+
+            // Registry GUIDs are added after the license filter. GUIDs already present are not
+            // added twice.
+            this.AdicionarGuidsDoRegistro(registros);
+
+            return registros;
+        }
+
+        public int ObterCodigoCliente()
+        {
+            var codigoCliente = 0;
+
+            var dados = new AtendimentoDadosEscritorio();
+
+            dados.CodigoCliente.꽀(a.gv.꽒꽇());
+            try
+            {
+                var command = dados.꽫(true);
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽒꽋()
+                };
+                dados.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    // Uses the first row only. Returns 0 when there are no rows or the query
+                    // fails.
+                    if (result.Rows.Count > 0)
+                    {
+                        dados.꽀(result.Rows[0]);
+                        codigoCliente = dados.CodigoCliente.꽫();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+
+            return codigoCliente;
+        }
+
+        public bool ExisteVinculo(int codigo, Guid guid)
+        {
+            try
+            {
+                var command = a.gv.꽍꽕();
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꼶()
+                };
+
+                parameters.AddArgumentsValue(a.gv.꽷(), codigo);
+                parameters.AddArgumentsValue(a.gv.꽍꼟(), guid);
+
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    // Returns false on failure as well, which cannot be told apart from "no link".
+                    if (result.Rows.Count > 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+
+            return false;
+        }
+
+        private DateTime ObterData(int codigo)
+        {
+            DateTime value = default;
+            var item = new 꽫꽴
+            {
+                꼩꼚 = codigo
+            };
+            try
+            {
+                var command = item.꽫(true);
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꾒()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    if (result.Rows.Count > 0)
+                    {
+                        item.꽀(result.Rows[0]);
+                        // A missing or null date yields DateTime.MinValue (default), not null.
+                        value = item.꼩꽹 ?? default;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+
+            return value;
+        }
+
+        public 꽫꽡 ObterDados(int codigo)
+        {
+            var item = new 꽫꽡
+            {
+                꼩꾉 = codigo
+            };
+            try
+            {
+                var command = item.꽫(true);
+                var parameters = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꽍꽞()
+                };
+                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(parameters, false))
+                {
+                    if (result.Rows.Count > 0)
+                    {
+                        item.꽀(result.Rows[0]);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+            // Each missing field falls back to the date from ObterData. This may query the same
+            // table up to three times for one code.
+            if (string.IsNullOrEmpty(item.꼩꽄))
+            {
+                item.꽀(this.ObterData(codigo));
+            }
+
+            if (item.꼩꽪 == null)
+            {
+                item.꽫(this.ObterData(codigo));
+            }
+
+            if (string.IsNullOrEmpty(item.꼩꽮))
+            {
+                item.꼨(this.ObterData(codigo));
+            }
+
+            return item;
+        }
+
+        public void Salvar(꽫꽡 novo, 꽫꽡 atual)
+        {
+            // Nothing is written unless the check of novo against atual returns true.
+            if (novo.꽀(atual))
+            {
+                try
+                {
+                    // If BeginTransaction returns false, nothing is written and no error is
+                    // raised.
+                    if (this.Conexao.BeginTransaction())
+                    {
+                        var odbcmanager = new ODBCManager();
+                        // The update and the log insert run in one transaction. Failure of either
+                        // rolls back both.
+                        var command = novo.꽀(DbProperty.PrimaryKey, true);
+                        odbcmanager.CommandModel = command.ToString();
+                        novo.꽫().ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
+                        var is_ok = this.Conexao.ExecuteCommand(odbcmanager, true);
+                        // Only a negative result counts as failure. An update touching zero rows
+                        // still goes on to write the log and commit.
+                        if (is_ok >= 0)
+                        {
+                            var odbcmanager2 = new ODBCManager();
+                            var commandlog = novo.꽀(true);
+                            odbcmanager2.CommandModel = commandlog.ToString();
+                            novo.꽫().ForEach(x => odbcmanager2.AddArgumentsValue(x.Predicate, x.Value));
+                            is_ok = this.Conexao.ExecuteCommand(odbcmanager2, true);
+                            if (is_ok >= 0)
+                            {
+                                this.Conexao.CommitTransaction();
+                            }
+                            else
+                            {
+                                this.Conexao.RollbackTransaction();
+                            }
+                        }
+                        else
+                        {
+                            this.Conexao.RollbackTransaction();
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // Rolls back before rethrowing, so the transaction is not left open. The
+                    // caller still receives the exception.
+                    this.Conexao.RollbackTransaction();
+                    throw ex;
+                }
+            }
+        }
+
+        public bool Executar(꽫꾕 registro)
+        {
+            var command = registro.꽀(false, false);
+            var parameters = new ODBCManager
+            {
+                CommandModel = command.ToString()
+            };
+
+            // Only a negative result is treated as failure.
+            return this.Conexao.ExecuteCommand(parameters, false) >= 0;
+        }
+
+        public bool Executar(꽫꾕 registro, DbProperty propriedade)
+        {
+            var command = registro.꽀(propriedade, false);
+            var parameters = new ODBCManager
+            {
+                CommandModel = command.ToString()
+            };
+
+            return this.Conexao.ExecuteCommand(parameters, false) >= 0;
+        }
+
+        public bool Registrar(꽫꾔 registro)
+        {
+            var log_command = a.gv.꽵();
+            var command = a.gv.꽵();
+            var url_separada = registro.꽫().꾅().꾅();
+            var endpoint_separado = registro.꽫().꾅().꽿();
+            var sucesso = false;
+            try
+            {
+                // Takes the text after the first separator. If the separator is absent, IndexOf
+                // gives -1, so Substring(0) keeps the whole string.
+                command = registro.꾈().Substring(registro.꾈().IndexOf(a.gv.꽍꼧()) + 1);
+
+                // The log is written only when 꽒() is non-null. The ExecuteCommand result is not
+                // checked, so a write that affects no rows still returns true.
+                if (registro.꽒() != null)
+                {
+                    log_command = a.gv.꽍꽝() + endpoint_separado + a.gv.꼻꽊() + url_separada + a.gv.꽍꼜();
+                    var parameters = new ODBCManager
+                    {
+                        CommandModel = log_command.ToString()
+                    };
+
+                    // A value that is not a GUID throws here, and Registrar then returns false.
+                    parameters.AddArgumentsValue(a.gv.꼨꽣(), new Guid(registro.꽒()));
+                    parameters.AddArgumentsValue(a.gv.꼨꽘(), new Guid(command));
+
+                    this.Conexao.ExecuteCommand(parameters, false);
+                }
+
+                sucesso = true;
+            }
+            catch (Exception ex)
+            {
+                sucesso = false;
+            }
+            return sucesso;
+        }
+
+        /// <summary>
+        /// A null or unlisted license type returns forcar as given. A listed type returns permitir
+        /// and overrides forcar. For example, forcar true with FreeTrial and permitir false gives
+        /// false.
+        /// </summary>
+        public bool DeveSalvar(SgdTipoLicenca? tipoLicenca, bool forcar = false, bool permitir = true)
+        {
+            var salvar = false;
+
+            if (forcar)
+            {
+                salvar = true;
+            }
+
+            //Somenta as licenças Free Trial, Golden Ticket, Paga escritorio e Paga cliente irão salvar as informações
+            if (tipoLicenca == SgdTipoLicenca.FreeTrial || tipoLicenca == SgdTipoLicenca.GoldenTicket || tipoLicenca == SgdTipoLicenca.Paga || tipoLicenca == SgdTipoLicenca.PagaEscritorio)
+            {
+                salvar = true;
+
+                if (!permitir)
+                {
+                    salvar = false;
+                }
+            }
+
+            return salvar;
+        }
+
+        public bool ConsultarStatus()
+        {
+            return this.servico.꽒();
+        }
+
+        public bool ConsultarDisponibilidade()
+        {
+            return this.servico.꾈();
+        }
+
+        public int ObterCodigo(Guid guid)
+        {
+            return this.servico.꽀(guid);
+        }
+
+        public Guid ObterGuidParceiro()
+        {
+            var id = Guid.Empty;
+            try
+            {
+                var attributes = new 꼻.꼻꾔
+                {
+                    꼣꽶 = 1
+                };
+                var command = attributes.꽫(true);
+                var odbcmanager = new ODBCManager
+                {
+                    CommandModel = command.ToString(),
+                    TableName = a.gv.꾃꼵()
+                };
+                attributes.꽫().ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
+                using (var result = this.Conexao.GetDataTable(odbcmanager, false))
+                {
+                    if (result.Rows.Count > 0)
+                    {
+                        var interno = new 꼻.꼻꾔();
+                        interno.꽀(result.Rows[0]);
+                        // Stays Guid.Empty when there is no row, the value is null, or the query
+                        // fails.
+                        id = interno.꼣꽊.GetValueOrDefault();
+                    }
+                }
+            }
+            catch
+            {
+            }
+            return id;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Ninject.Modules;
+using 꽀;
+using 꽷;
+
+namespace 꽋
+{
+    public class Bootstraper : 꽋꾅
+    {
+        /// <summary>
+        /// Registers the base configurations and then the second module, in that order.
+        /// </summary>
+        public Bootstraper()
+        {
+            this.꽀((꽔)new 꽇.BaseConfigurations());
+            this.꽀((꽷꽞)new 꽋꽰());
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Diagnostics;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Job entry that drains the invoice-event queues once per run and reports Success or Error to
+    /// the base class.
+    /// </summary>
+    public class ConsumoNFEventos : 꽷.꽷꼡
+    {
+        protected override atendimento.Enums.GeneralReturns 꼻()
+        {
+            // Started before any work so the logged duration covers scope creation and the whole
+            // drain, on both the success and failure paths.
+            Stopwatch stopwatch = Stopwatch.StartNew();
+            꽰꽁.꽀(atendimento.Enums.TransferTables.NFEventos);
+            try
+            {
+                this.RegistrarLog(global::a.gv.꽲꽳());
+                // A fresh scope per run, disposed at the end, so scoped services never outlive one
+                // drain.
+                using (var scope = global::꼻.EventosServiceProvider.CriarEscopo())
+                {
+                    꽷.꽷꼢 repository = new 꽷.꽷꼢(scope.ServiceProvider, 꽰꼸);
+                    System.Action<string> logAction = this.RegistrarLog;
+                    global::꼻.EventosDrainManager manager = new global::꼻.EventosDrainManager(꽰꼸, repository, logAction);
+                    manager.Executar(꽰꼛.꼲().Token);
+                }
+                stopwatch.Stop();
+                this.RegistrarLog(string.Concat(global::a.gv.꽲꽛(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽰꽄()));
+                // Called on both paths, so it runs whether the drain finishes or throws.
+                this.꼰();
+                return atendimento.Enums.GeneralReturns.Success;
+            }
+            catch (System.Exception exc)
+            {
+                stopwatch.Stop();
+                this.RegistrarLog(string.Concat(global::a.gv.꽲꽂(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽲꾄(), exc.Message));
+                this.꼰();
+                return atendimento.Enums.GeneralReturns.Error;
+            }
+        }
+        private void RegistrarLog(string message)
+        {
+            ((꽫.꽫꽟)this).꽀(message);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+namespace 꽷
+{
+    using 꽫;
+
+    /// <summary>
+    /// Wraps a column value together with the format the select uses for its column expression.
+    /// </summary>
+    public class DbField<T0> : 꽫꽬
+    {
+        private T0 _value;
+        private string _format;
+
+        public T0 Value
+        {
+            get { return _value; }
+            set { _value = value; }
+        }
+
+        public string Format
+        {
+            get { return _format; }
+            set { _format = value; }
+        }
+
+        /// <summary>
+        /// The cast throws on a null for a value-type T0 and on a mismatched type.
+        /// </summary>
+        public void SetValue(object value)
+        {
+            Value = (T0)value;
+        }
+
+        string 꽫꽬.꽀()
+        {
+            return Format;
+        }
+
+        void 꽫꽬.꽀(object value)
+        {
+            SetValue(value);
+        }
+    }
+}

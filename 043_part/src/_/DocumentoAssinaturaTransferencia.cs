@@ -1,0 +1,91 @@
+using 꼨;
+using ConexoesDBODBC.Sybase;
+using Newtonsoft.Json;
+using System;
+using MultipleSubscribers = 꽒.MensagemAssinatura;
+
+namespace 꽇
+{
+    internal class DocumentoAssinaturaTransferencia : 꼨꼨
+    {
+        public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
+        {
+            꼨꾆 consultaUltimaAtualizacao = new 꼨꾆();
+
+            MultipleSubscribers multipleSubscribers = new MultipleSubscribers();
+            multipleSubscribers.Conteudo.TipoMensagem = this.꽀();
+            // lastEventDate is set only when a last-update date exists. Otherwise it stays null
+            // and NullValueHandling.Ignore leaves it out of the JSON.
+            DateTime? nullable = consultaUltimaAtualizacao.꽀(conexao, false);
+            if (nullable.HasValue)
+            {
+                // ToString with a format string uses the current culture.
+                multipleSubscribers.Conteudo.DataUltimoEvento = nullable.Value.ToString(a.gv.꽽꽯());
+            }
+            return JsonConvert.SerializeObject(multipleSubscribers);
+        }
+
+        public string 꽒()
+        {
+            return string.Empty;
+        }
+
+
+        public string 꼻()
+        {
+            return string.Empty;
+        }
+
+
+        public string 꼨()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Obtém o tipo da conexão multiplos.
+        /// </summary>
+        /// <returns>Tipo da conexão multiplos.</returns>
+        public string 꽀()
+        {
+            // This message type is what the subscription content carries as messageType.
+            return a.gv.꽘꽬();
+        }
+
+
+        /// <summary>
+        /// Troca de fila da tabela.
+        /// </summary>
+        /// <returns></returns>
+        public string 꽫()
+        {
+            return string.Empty;
+        }
+
+
+
+        public void 꽀(string conteudo, MultiConexaoSybase conexao, out bool continuar)
+        {
+            // Always stops after one send, because this document never pages.
+            continuar = false;
+            꼨꼸 envio = new 꼨꼸();
+
+
+            envio.꽀(conteudo, conexao);
+        }
+
+        /// <summary>
+        /// Representa se o serviço deve mudar de página.
+        /// </summary>
+        /// <returns>True se o serviço deve mudar de página.</returns>
+        public bool 꾈()
+        {
+            return false;
+        }
+
+
+        public void 꽀(MultiConexaoSybase conexao, System.Net.WebSockets.Managed.ClientWebSocket socket, System.Threading.CancellationToken cancelamento)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using Recurso = 꼨.꼨꽍;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Envelope whose "content" JSON property carries a 꼨꽍 resource.
+    /// </summary>
+    public class DocumentoConteudoRecurso : 꽇꾂
+    {
+        [JsonProperty("content")]
+        public Recurso Conteudo { get => conteudo; set => conteudo = value; }
+
+        private Recurso conteudo;
+    }
+}

@@ -1,0 +1,16 @@
+using Newtonsoft.Json;
+using Resposta = 꽒.RespostaConsulta;
+
+namespace 꽇
+{
+    public class DocumentoRespostaConsulta : 꽇꾂
+    {
+        /// <summary>
+        /// Uses a capital "Data", unlike the lowercase "content" in the other envelopes.
+        /// </summary>
+        [JsonProperty("Data")]
+        public Resposta Dados { get => dados; set => dados = value; }
+
+        private Resposta dados;
+    }
+}

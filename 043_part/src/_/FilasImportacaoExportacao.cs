@@ -1,0 +1,421 @@
+using System;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Base for queue workers that read pending actions, hand each to a handler and write the
+    /// outcome back to the queue row; subclasses supply the per-queue work in ProcessarFila.
+    /// </summary>
+    public abstract class FilasImportacaoExportacao : 꽫.꽫꽟
+    {
+        protected abstract atendimento.Enums.GeneralReturns ProcessarFila();
+        protected bool modoAlternativo;
+        protected bool usarTempoEsperaRetorno;
+        protected int tempoEsperaRetorno;
+
+        protected override void 꽫()
+        {
+            base.꽫();
+            // The mode is read once at start-up and kept for the whole run; it also picks which
+            // notifier is built when a cycle ends.
+            modoAlternativo = VerificarModoAlternativo();
+        }
+
+        private bool VerificarModoAlternativo()
+        {
+            꽀.꽶 verificador = new 꽀.꽶(꽰꼸);
+            return !verificador.꽒();
+        }
+
+        /// <summary>
+        /// One cycle: the queue is processed only when every gate passes, and every rejected gate
+        /// takes the same path as the ODBC -306 error.
+        /// </summary>
+        protected override atendimento.Enums.GeneralReturns 꼻()
+        {
+            var retorno = atendimento.Enums.GeneralReturns.Success;
+            try
+            {
+                if (PodeProcessar())
+                    if (꽪())
+                    {
+                        if (ValidarProcessamento())
+                        {
+                            // The group is marked Started and the queue processed only when this
+                            // check is false; the sleep-or-flag step below runs either way.
+                            if (!꽰꽳.꼨())
+                            {
+                                꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
+                                ProcessarFila();
+                            }
+                            if (!꽰꼛.꽰())
+                            {
+                                꼨();
+                            }
+                            else
+                            {
+                                꽰꼛.꼨(꽰꼭);
+                            }
+                        }
+                        else
+                        {
+                            꼰();
+                        }
+                    }
+                    else
+                    {
+                        꼰();
+                    }
+                else
+                {
+                    꼰();
+                }
+            }
+            catch (System.Data.Odbc.OdbcException ex)
+            {
+                // Only native error -306 is absorbed and turned into an Error return; any other
+                // ODBC failure is rethrown to the caller.
+                if (ex.Errors[0].NativeError == -306)
+                {
+                    retorno = atendimento.Enums.GeneralReturns.Error;
+                    꽀(a.gv.꽹꾒() + ex.Message);
+                    꼰();
+                }
+                else
+                {
+                    // "throw ex" resets the stack trace, so callers see this line as the origin of
+                    // the failure.
+                    throw ex;
+                }
+            }
+            return retorno;
+        }
+
+        protected 꽷꽁 CriarAcao(System.Data.DataRow linha)
+        {
+            var acao = new 꽷꽁();
+            ((꽀.꽉)acao).꽀(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
+            if (!(linha[a.gv.꼨꽘()] is System.DBNull))
+            {
+                (acao).꽀((System.Guid)linha[a.gv.꼨꽘()]);
+            }
+            ((꽀.꽉)acao).꽀(linha[a.gv.꽫꾃()].ToString());
+            ((꽀.꽉)acao).꽀(System.Convert.ToInt64(linha[a.gv.꾔()]));
+            ((꽀.꽉)acao).꽀((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
+            acao.꽀(linha[a.gv.꽹꽞()].ToString());
+            ((꽀.꽉)acao).꽒(System.Convert.ToInt64(linha[a.gv.꽷()]));
+            acao.꾈(System.Convert.ToInt64(linha[a.gv.꽫꽃()]));
+            // The stored attempt count is raised by one here, so an action read with 3 prior
+            // attempts is handled as attempt 4.
+            acao.꽇(System.Convert.ToInt64(linha[a.gv.꽫꽦()]) + 1);
+            acao.꽀(System.Convert.ToInt32(linha[a.gv.꽃꾀()]));
+            ((꽀.꽉)acao).꽀((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
+            acao.꽫(System.Convert.ToBoolean(linha[a.gv.꽹꼧()]));
+            acao.꽫(linha[a.gv.꽹꽝()].ToString());
+            acao.꽀(System.Convert.ToBoolean(linha[a.gv.꼣꼫()]));
+            // A Delete with an empty value here is filled from a matching Started row, and that
+            // row's values are copied back into the queue row.
+            if (((꽀.꽉)acao).꼨() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
+                if (LocalizarAcaoIniciada(acao))
+                {
+                    linha[a.gv.꼨꽣()] = acao.꼨();
+                    linha[a.gv.꽹꽞()] = acao.꽫();
+                    // An empty Guid is not copied so that it never overwrites the row's column
+                    // with a blank identifier.
+                    if (acao.꽇() != System.Guid.Empty)
+                    {
+                        linha[a.gv.꽹꼜()] = acao.꽇();
+                    }
+                }
+            return acao;
+        }
+
+        /// <summary>
+        /// Looks for a row with the same table, key and Started status; only the first match is
+        /// used, and the action is left unchanged when none exists.
+        /// </summary>
+        protected bool LocalizarAcaoIniciada(꽷꽁 acao)
+        {
+            var sql = new System.Text.StringBuilder();
+            var encontrada = false;
+            sql.Append(a.gv.꽹꽠());
+            sql.Append(a.gv.꽹꼽());
+            sql.Append(a.gv.꽹꼡());
+            sql.Append(a.gv.꽹꼯());
+            sql.Append(a.gv.꽹꼿());
+            sql.Append(a.gv.꽹꽔());
+            sql.Append(a.gv.꽹꽉());
+            sql.Append(a.gv.꽹꼷());
+            ConexoesDBODBC.Util.ODBCManager odbc = new ConexoesDBODBC.Util.ODBCManager()
+            {
+                CommandModel = sql.ToString(),
+                TableName = a.gv.꾈꾐()
+            };
+            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.꽉)acao).꾅().꼨());
+            odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
+            odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
+            using (var tabela = 꽰꼸.GetDataTable(odbc, false))
+            {
+                if (tabela.Rows.Count > 0)
+                {
+                    acao.꽫((System.Guid)tabela.Rows[0][a.gv.꼨꽣()]);
+                    acao.꽀(tabela.Rows[0][a.gv.꽹꽞()].ToString());
+                    // The column may be DBNull; the cast is done only when a value is present so a
+                    // missing value cannot make the cast throw.
+                    if (!(tabela.Rows[0][a.gv.꽹꼜()] is System.DBNull))
+                    {
+                        acao.꼨((System.Guid)tabela.Rows[0][a.gv.꽹꼜()]);
+                    }
+                    encontrada = true;
+                }
+            }
+            return encontrada;
+        }
+
+        protected bool PodeProcessar()
+        {
+            return 꽰꽑.꾈();
+        }
+
+        /// <summary>
+        /// Pause between cycles: by default the setting is taken as minutes (5 becomes 300
+        /// seconds), but after a retry request the handler's wait in seconds is used instead.
+        /// </summary>
+        protected override void 꼨()
+        {
+            long tempoEspera;
+            if (!usarTempoEsperaRetorno)
+                tempoEspera = 꽰꼛.꼻() * 60;
+            else
+                tempoEspera = tempoEsperaRetorno;
+
+            꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+
+            // The first call after the flag is cleared only sets it and returns, so that cycle
+            // runs again without waiting.
+            if (!꽰꼭)
+            {
+                꽰꼭 = true;
+                return;
+            }
+
+            if (꽰꼛.꾈())
+                return;
+
+            // Each wait ends early when the cancellation token is signalled; the result of WaitOne
+            // is stored so cancellation is seen by later checks.
+            while (!꽰꼛.꾈() && 꽰꼛.꽇())
+            {
+                TimeSpan intervalo = System.TimeSpan.FromSeconds(tempoEspera);
+                꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            }
+            // One more full wait always follows the loop, unless cancellation was already seen
+            // above.
+            TimeSpan espera = System.TimeSpan.FromSeconds(tempoEspera);
+            꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(espera));
+
+            꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
+        }
+
+        /// <summary>
+        /// Copies action results onto the queue row; empty Guids, empty strings and a missing or
+        /// MinValue date are skipped so existing column values stay.
+        /// </summary>
+        protected void AtualizarLinhaAcao(System.Data.DataRow linha, 꽷꽁 acao)
+        {
+            linha[a.gv.꽹꼼()] = System.DateTime.Now;
+            if (acao.꽒() != System.Guid.Empty)
+            {
+                linha[a.gv.꼘꼩()] = acao.꽒();
+            }
+            if (acao.꼻() != System.Guid.Empty)
+            {
+                linha[a.gv.꼨꽘()] = acao.꼻();
+            }
+            if (acao.꼨() != System.Guid.Empty)
+            {
+                linha[a.gv.꼨꽣()] = acao.꼨();
+            }
+            if (!string.IsNullOrEmpty(acao.꽫()))
+            {
+                linha[a.gv.꽹꽞()] = acao.꽫();
+            }
+            if (acao.꽋().HasValue && acao.꽋().GetValueOrDefault() != System.DateTime.MinValue)
+            {
+                linha[a.gv.꽹꽚()] = acao.꽋();
+            }
+            if (!string.IsNullOrEmpty(acao.꽰()))
+            {
+                linha[a.gv.꽹꽝()] = acao.꽰();
+            }
+            // The flag is stored as 1 or 0 rather than as a bool.
+            linha[a.gv.꼣꼫()] = acao.꽀() ? 1 : 0;
+        }
+
+        /// <summary>
+        /// Adds one request row for the failed action through a DataSet update; each call inserts a
+        /// new row, so repeated failures create repeated requests.
+        /// </summary>
+        protected virtual void RegistrarRequisicao(꽷꽁 acao)
+        {
+            var sql = new System.Text.StringBuilder();
+            sql.Length = 0;
+            sql.Append(a.gv.꽹꼪());
+            sql.Append(a.gv.꼵꽝() + global::꽀.꽴.꼻(atendimento.Enums.DestinationType.OnvioViaOperations));
+            // Cria uma requisição no schema onvio
+            var odbc = new ConexoesDBODBC.Util.ODBCManager()
+            {
+                CommandModel = sql.ToString(),
+                TableName = a.gv.꽇꾏()
+            };
+            using (var dados = 꽰꼸.GetDataSet(odbc))
+            {
+                var novaLinha = dados.Tables[a.gv.꽇꾏()].NewRow();
+                novaLinha[a.gv.꽫꼣()] = ((꽀.꽉)acao).꾅().꾈();
+                novaLinha[a.gv.꽫꽩()] = ((꽀.꽉)acao).꾅().꼨();
+                novaLinha[a.gv.꽫꽥()] = ((꽀.꽉)acao).꼻();
+                novaLinha[a.gv.꽷()] = ((꽀.꽉)acao).꽋();
+                novaLinha[a.gv.꼨꽘()] = acao.꼻();
+                var tenantId = ObterTenantId(acao);
+                novaLinha[a.gv.꽫꽸()] = tenantId;
+                novaLinha[a.gv.꽫꼚()] = global::꽀.꼯.꽀();
+                novaLinha[a.gv.꼦꼶()] = acao.꾅() ? 1 : 0;
+                dados.Tables[a.gv.꽇꾏()].Rows.Add(novaLinha);
+                꽰꼸.UpdateDataSet(dados, odbc, false);
+            }
+        }
+
+        /// <summary>
+        /// Marks the row as Error, registers a request and resets the attempt counter to 0, so a
+        /// later retry of this row starts counting again.
+        /// </summary>
+        protected atendimento.Enums.GeneralReturns RegistrarErroAcao(System.Data.DataRow linha, 꽷꽁 acao)
+        {
+            var mensagem = new System.Text.StringBuilder();
+            if (string.IsNullOrEmpty(((꽀.꽉)acao).꽄()))
+            {
+                mensagem.Append(a.gv.꽹꽓());
+                mensagem.Append(a.gv.꽹꽨() + ObterTenantId(acao));
+            }
+            else
+            {
+                mensagem.Append(((꽀.꽉)acao).꽄());
+            }
+            ((꽀.꽉)acao).꽫(mensagem.ToString());
+            linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.Error;
+            // The -1 is cast to the enum as is, so the caller gets whatever member, if any, has
+            // that value.
+            var retorno = -1;
+            RegistrarRequisicao(acao);
+            linha[a.gv.꽫꽦()] = 0;
+            return (atendimento.Enums.GeneralReturns)retorno;
+        }
+
+        /// <summary>
+        /// The action's own value wins; otherwise the first non-empty entry from the related data
+        /// is used, and a display label made of type and table is built if reading that data
+        /// throws.
+        /// </summary>
+        private string ObterTenantId(꽷꽁 acao)
+        {
+            string tenantId = a.gv.꽵();
+            if (string.IsNullOrEmpty(((꽀.꽉)acao).꽫()))
+            {
+                try
+                {
+                    if (string.IsNullOrEmpty(acao.꾉().꼘꽺.꾍꾋))
+                    {
+                        // Percorre os tenantids do acoes, encerra no primeiro encontrado
+                        foreach (꼻.꼻꾐.ch item in acao.꾉().꼘꽺.꾍꽐)
+                        {
+                            if (!string.IsNullOrEmpty(item.꾍꼘))
+                            {
+                                tenantId = item.꾍꼘;
+                                break;
+                            }
+                        }
+                    }
+                    else
+                    {
+                        tenantId = acao.꾉().꼘꽺.꾍꾋;
+                    }
+                }
+                catch (Exception)
+                {
+                    // Monta um tenant default para exibição
+                    tenantId = a.gv.꽹꽅() + ((꽀.꽉)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.꽉)acao).꾅().꼨().ToString();
+                }
+            }
+            else
+            {
+                tenantId = ((꽀.꽉)acao).꽫();
+            }
+
+            return tenantId;
+        }
+
+        /// <summary>
+        /// Always true at present, so the branch in the cycle that rejects a failed check never
+        /// runs.
+        /// </summary>
+        protected bool ValidarProcessamento()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Ticks once a second; once the limit is hit or the flag is cleared it leaves only on
+        /// cancellation or when the other check fails, otherwise it resets the counter and keeps
+        /// ticking.
+        /// </summary>
+        protected override void 꽒()
+        {
+            long limite;
+            long contador = 0;
+
+            if (!usarTempoEsperaRetorno)
+                limite = global::꽀.꼛.꽒꾂;
+            else
+                limite = tempoEsperaRetorno;
+
+            while (true)
+            {
+                if (contador >= limite || 꽰꼛.꾈() || !꽰꼭)
+                {
+                    if (꽰꼛.꾈() || !꽰꼛.꽇())
+                        break;
+                    contador = 0;
+                }
+
+                contador = (contador + 1);
+                global::System.Threading.Thread.Sleep(1000);
+            }
+        }
+
+        /// <summary>
+        /// Notifier errors are swallowed so a failed notification never stops the cycle that has
+        /// already finished.
+        /// </summary>
+        protected override void 꽀(atendimento.Enums.GeneralReturns retorno)
+        {
+            base.꽀(retorno);
+            try
+            {
+                꽷꽂 notificador;
+                if (modoAlternativo)
+                {
+                    notificador = new 꼻.꼻꼵().꽒();
+                }
+                else
+                {
+                    notificador = new 꽷꼬().꽒();
+                }
+                notificador.꽿();
+            }
+            catch
+            {
+            }
+        }
+
+    }
+}

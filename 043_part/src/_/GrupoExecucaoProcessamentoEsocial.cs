@@ -1,0 +1,104 @@
+using System;
+using System.Threading;
+using atendimento.Enums;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Grupo de execução que roda periodicamente o processamento do eSocial quando não houver impedimento.
+    /// </summary>
+    public class GrupoExecucaoProcessamentoEsocial : global::꽫.꽫꽟
+    {
+        protected override void 꽀()
+        {
+            try
+            {
+                if (꾉())
+                {
+                    this.꽫();
+                    if (꽰꼛.꽰())
+                    {
+                        this.꼻();
+                    }
+                    else
+                    {
+                        while (!꽰꼛.꾈())
+                        {
+                            this.꼻();
+                        }
+                    }
+
+                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                }
+            }
+            catch (Exception ex)
+            {
+                꽰꽁.꽀(a.gv.꽹꽐() + ex.Message, 1L, 0L, SolutionCodes.None);
+            }
+            finally
+            {
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꽰꼸).Desconectar();
+                꽰꼛.꽫(false);
+            }
+        }
+
+        protected override GeneralReturns 꼻()
+        {
+            GeneralReturns resultado = GeneralReturns.Success;
+            try
+            {
+                꽰꽳.꽀(ExecutionGroupStatus.Started);
+                // When this check is positive the cycle does no processing and only pauses, still
+                // reporting success.
+                if (global::꽀.꾏.꽀(꽰꼸))
+                {
+                    this.꼨();
+                    return resultado;
+                }
+
+                // Runs the processing only when the check above is negative.
+                global::꽀.꼬.꽀(꽰꼸);
+            }
+            catch (Exception ex)
+            {
+                // A failed cycle is logged and marked with error without ending the loop.
+                resultado = GeneralReturns.Error;
+                this.꽀(a.gv.꽹꼾() + ex.Message);
+                꽰꽳.꽀(ExecutionGroupStatus.WithError);
+            }
+
+            // Pause after each cycle; the early return above pauses on its own path, so a skipped
+            // cycle is never paused twice.
+            this.꼨();
+            return resultado;
+        }
+
+        protected override void 꼨()
+        {
+            꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            if (꽰꼛.꾈())
+            {
+                return;
+            }
+
+            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.꼻());
+            // Cancellation wakes the wait at once, so a stop takes effect without waiting out the
+            // full interval.
+            꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            꽰꽳.꽀(ExecutionGroupStatus.Started);
+        }
+
+        protected override void 꽒()
+        {
+            long limite = global::꽀.꼛.꽒꾂;
+            long segundos = 0L;
+            // One-second polling bounds how long a stop request waits to be seen, to about a
+            // second.
+            while (segundos < limite && !꽰꼛.꾈() && 꽰꼭)
+            {
+                segundos++;
+                Thread.Sleep(1000);
+            }
+        }
+    }
+}

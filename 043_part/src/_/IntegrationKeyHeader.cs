@@ -1,0 +1,15 @@
+using System.Net.Http;
+using System.Net.Http.Headers;
+
+namespace 꼻
+{
+    public class 꼻꽒
+    {
+        #region Propriedades
+
+        public string Key { get; set; }
+        public string Value { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,1196 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Microsoft.Win32;
+using atendimento.Enums;
+
+namespace 꽀
+{
+    /// <summary>
+    /// Creates, starts and stops the execution threads of the integration service.
+    /// </summary>
+    public class IntegrationWorkerManager
+    {
+        private global::꽫.꽫꼦 bankingImport;
+
+        private global::꽫.꽫꼱 bankingProcessing;
+
+        private global::꽫.꽫꼹 bankingMessages;
+
+        private 꽒.꽒꽝 bankingJobs;
+
+        private 꽒.꽒꽏 bankingOrchestration;
+
+        private 꽒.꽒꾓 implantationOrchestration;
+
+        private 꽒.꽒꼜 implantationIntegration;
+
+        private Thread bankingJobsThread;
+
+        public global::꽫.꽫꽏 OnvioMessenger;
+
+        private global::꽫.꽫꾊 bankingPeriodicQueries;
+
+        private global::꽫.꽫꼥 bankingQueuedQueries;
+
+        public 꽠 ServiceEnvironment;
+
+        private global::꽫.꽫꾑 onvioApiImport;
+
+        private 꼻.꼻꽀 limitWorker;
+
+        private global::꾈.꾈꽿 secondLimitWorker;
+
+        private global::꽫.꽫꽆 thirdLimitWorker;
+
+        private global::꽫.꽫꽼 clipWorker;
+
+        private global::꽫.꽫꼴 eSocialWorker;
+
+        private global::꽫.꽫꽦 reinfWorker;
+
+        private global::꽫.꽫꽎 deReWorker;
+
+        private 꽒.꽒꽻 initializer;
+
+        private 꼨.꼨꽩 licenseControl;
+
+        private 꼨.꼨꼠 summary;
+
+        private CancellationTokenSource bankingJobsCancellation;
+
+        private CancellationTokenSource offloadingCancellation;
+
+        private CancellationTokenSource integrationCancellation;
+
+        private CancellationTokenSource queueCancellation;
+
+        private CancellationTokenSource jobsCancellation;
+
+        private 꼨.꼨꽀 serviceMonitoring;
+
+        private 꽒.꽒꼘 calculationOffloading;
+
+        private 꽷.꽷꼨 environmentManager;
+
+        /// <summary>
+        /// Environment manager.
+        /// </summary>
+        public 꽷.꽷꼨 EnvironmentManager
+        {
+            get { return environmentManager; }
+            set { environmentManager = value; }
+        }
+
+        /// <summary>
+        /// Contains a list with the execution jobs.
+        /// </summary>
+        private List<꼣> executionJobs = new List<꼣>();
+
+        /// <summary>
+        /// Class constructor.
+        /// </summary>
+        /// <param name="environment"> Environment of the service. </param>
+        public IntegrationWorkerManager(꽠 environment)
+        {
+            ServiceEnvironment = environment;
+            EnvironmentManager = new 꽷.꽷꼨();
+            environmentManager.꽀(global::꽷.꽷꼨.꽀(), a.gv.꼹());
+        }
+
+        /// <summary>
+        /// Starts the execution of the service with the connection of the current environment.
+        /// </summary>
+        /// <returns> Returns the object from type <see cref="InitializationReturn"/> with the result of the initialization of the services. </returns>
+        public InitializationReturn Initialize()
+        {
+            return Initialize(ServiceEnvironment.꼨꼧);
+        }
+
+        /// <summary>
+        /// Starts the execution of the service with the selected connection.
+        /// </summary>
+        /// <param name="connection"> Connection with database. </param>
+        /// <returns> Returns the object from type <see cref="InitializationReturn"/> with the result of the initialization of the services. </returns>
+        public InitializationReturn Initialize(MultiConexaoSybase connection)
+        {
+            // Every exit of this method returns Error unless the try block completes; a thrown
+            // ThreadStartException instead yields AppAbort so the caller can tell a thread-start
+            // failure from any other failure.
+            var sql = new StringBuilder();
+            꼶.꽫(true);
+            꼶.꽒(true);
+            global::꼻.꼻꽗.꽫(true);
+            InitializationReturn result;
+            bool OneWorkerEnabled = false;
+            bool web_socket_enabled = false;
+            // A fresh token source is created on every call and handed to each job below, so Stop
+            // only cancels the jobs of the most recent initialization.
+            jobsCancellation = new CancellationTokenSource();
+            result = InitializationReturn.Error;
+            try
+            {
+                /* Clear previous list */
+                executionJobs.Clear();
+                /* Verify if have information */
+                if (IsFidelizeConnection(connection) == false || IsRestrictedMode())
+                {
+                    꼟.꽀(a.gv.꼺(), Thread.CurrentThread.Name, a.gv.꼥(), a.gv.꽵(), (MultiConexaoSybase)null);
+                    /* Fill query with predefined structure */
+                    sql.Length = 0;
+                    sql.Append(a.gv.꼦());
+                    sql.Append(a.gv.꽆());
+                    sql.Append(a.gv.꽏());
+                    sql.Append(a.gv.꾑());
+                    sql.Append(a.gv.꼱());
+                    sql.Append(a.gv.꾊());
+                    sql.Append(a.gv.꽟());
+
+                    // The extra SQL fragment and the extra argument below are guarded by the same
+                    // condition, so the command text and its argument list stay in step; changing
+                    // one condition without the other breaks the query.
+                    if (IsFidelizeConnection(connection) && IsRestrictedMode())
+                    {
+                        꼟.꽀(a.gv.꽌(), Thread.CurrentThread.Name, a.gv.꼫(), a.gv.꽵(), (MultiConexaoSybase)null);
+                        sql.Append(a.gv.꽤());
+                    }
+
+                    ODBCManager obj = new ODBCManager
+                    {
+                        CommandModel = sql.ToString(),
+                        TableName = a.gv.꾂()
+                    };
+                    obj.AddArgumentsValue(a.gv.꽖(), 1);
+
+                    if (IsFidelizeConnection(connection) && IsRestrictedMode())
+                    {
+                        obj.AddArgumentsValue(a.gv.꾔(), 18);
+                    }
+
+                    // This settings read decides whether a job of the OnvioWebSocket destination
+                    // is kept at all; GetIntegrationThread reads the same setting again for each
+                    // job.
+                    꽶 settings = new 꽶(connection);
+                    OneWorkerEnabled = settings.꽒();
+
+                    using (var dataTable = connection.GetDataTable(obj, false))
+                    {
+                        foreach (DataRow dr in dataTable.Rows)
+                        {
+                            꼣 item = new 꼣();
+
+                            // Columns are read by position, 0 to 4, so the select list order in
+                            // the query above must not change; a null or non-numeric value in the
+                            // first four columns throws and aborts the whole initialization
+                            // through the catch below.
+                            item.꽀((ExecutionGroup)Convert.ToInt32(dr.ItemArray[0]));
+                            item.꽀((ExecutionGroupType)Convert.ToInt32(dr.ItemArray[1]));
+                            item.꽀(Convert.ToInt32(dr.ItemArray[2]));
+                            item.꽀((DestinationType)Convert.ToInt32(dr.ItemArray[3]));
+                            item.꽀(Convert.ToString(dr.ItemArray[4]));
+                            item.꽀(false);
+                            item.꽫(true);
+                            item.꼨(ServiceEnvironment.꼨꽕);
+                            item.꽒(ServiceEnvironment.꼨꽕);
+                            item.꽀(jobsCancellation);
+                            item.꾈(꼟.꼨꽯);
+                            // Only a job whose destination is OnvioWebSocket is skipped, and only
+                            // when the setting is false; every other row is always started.
+                            if (!(OneWorkerEnabled == false & item.꼨() == DestinationType.OnvioWebSocket))
+                            {
+                                // The flag is set for every started job, not only WebSocket ones,
+                                // so license control runs whenever at least one job is started.
+                                web_socket_enabled = true;
+                                executionJobs.Add(item);
+
+                                global::꽫.꽫꽟 thread = null;
+
+                                // The mapping from destination and group to a worker class lives
+                                // here and in the helpers below; a new destination that has no
+                                // case falls through to GetDefaultThread.
+                                switch (item.꼨())
+                                {
+                                    case DestinationType.AtendimentoOnvio:
+                                    case DestinationType.ContaAzul:
+                                    case DestinationType.OnvioMessenger:
+                                    case DestinationType.OnvioWebSocket:
+                                    case DestinationType.IcebergWebSocket:
+                                    case DestinationType.BankingPayroll:
+                                        thread = GetIntegrationThread(item.꽀(), connection);
+                                        break;
+                                    case DestinationType.BankingAccountsPayable:
+                                        thread = GetIntegrationThread(item.꽀(), connection);
+                                        break;
+                                    case DestinationType.AuditorAsis:
+                                        thread = GetAuditorAsisThread();
+                                        break;
+                                    case DestinationType.OnvioViaOperations:
+                                        thread = GetOperationsThread(item.꽀());
+                                        break;
+                                    case DestinationType.EfdReinf:
+                                        thread = GetReinfThread();
+                                        break;
+                                    case DestinationType.DeRE:
+                                        thread = GetDeReThread();
+                                        break;
+                                    case DestinationType.ReceitaIntegra:
+                                        thread = GetReceitaIntegraThread(item.꽀());
+                                        break;
+                                    case DestinationType.IngestaoESocial:
+                                        thread = GetESocialIngestionThread(item.꽀());
+                                        break;
+                                    case DestinationType.NFEventos:
+                                        thread = GetNFEventosThread();
+                                        break;
+                                    default:
+                                        thread = GetDefaultThread(item.꽀());
+                                        break;
+                                }
+                                // The environment manager must be attached before Start, because
+                                // the job object is the argument the worker thread receives.
+                                item.꽀(environmentManager);
+
+                                // If a helper returned null, as GetReceitaIntegraThread does for
+                                // any group but CredenciaisReceitaIntegra, this line throws and
+                                // the catch turns it into an Error result after earlier jobs have
+                                // already been started.
+                                Thread obj1 = new Thread(new ParameterizedThreadStart(thread.꽀));
+                                // The managed thread id is known as soon as the Thread object
+                                // exists, so it is stored before the thread starts; the thread
+                                // takes its name from column 4.
+                                item.꽫(obj1.ManagedThreadId);
+                                obj1.Name = dr.ItemArray[4].ToString();
+                                obj1.Start(item);
+                            }
+                        }
+                    }
+
+                    // The monitor receives the live list, so it sees the jobs added above; it has
+                    // no cancellation token and is not stopped by Stop.
+                    if (ServiceEnvironment.꼨꽕)
+                    {
+                        global::꽫.꽫꼺 jobsMonitor = new global::꽫.꽫꼺();
+                        jobsMonitor.꽀(executionJobs);
+                        Thread monitorThread = new Thread(new ThreadStart(jobsMonitor.꽫));
+                        monitorThread.Name = a.gv.꽢();
+                        monitorThread.Start();
+                    }
+
+                    if (web_socket_enabled)
+                    {
+                        licenseControl = new 꼨.꼨꽩();
+                        licenseControl.꽀(connection);
+                    }
+
+                    // Summary and monitoring are started on every successful load, so Stop always
+                    // finds them set after that.
+                    summary = new 꼨.꼨꼠();
+                    summary.꽀(connection);
+
+                    serviceMonitoring = new 꼨.꼨꽀();
+                    serviceMonitoring.꽀(connection);
+
+                    // Banking jobs and offloading start last; each helper catches and logs its own
+                    // failure, so a failure there still leaves the result as Success.
+                    StartBankingJobs(connection);
+
+                    StartCalculationOffloading(connection);
+                }
+                else
+                {
+                    꼟.꽀(a.gv.꾋(), Thread.CurrentThread.Name, a.gv.꽐(), a.gv.꽵(), connection);
+                }
+
+                result = InitializationReturn.Success;
+            }
+            catch (ThreadStartException ex)
+            {
+                result = InitializationReturn.AppAbort;
+                꼟.꽀(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼘(), a.gv.꼣(), connection);
+            }
+            catch (Exception ex)
+            {
+                꼟.꽀(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾗(), a.gv.꼣(), connection);
+                result = InitializationReturn.Error;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Gets an instance of the thread for the Receita Integra credentials group.
+        /// </summary>
+        /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
+        /// <returns> Returns an instance of the thread, or null for other groups. </returns>
+        private global::꽫.꽫꽟 GetReceitaIntegraThread(ExecutionGroup executionGroup)
+        {
+            global::꽫.꽫꽟 thread = null;
+
+            if (executionGroup == ExecutionGroup.CredenciaisReceitaIntegra)
+            {
+                thread = new 꽋.꽋꽎();
+            }
+            return thread;
+        }
+
+        /// <summary>
+        /// Starts the banking jobs thread.
+        /// </summary>
+        /// <param name="connection"> Connection with database. </param>
+        private void StartBankingJobs(MultiConexaoSybase connection)
+        {
+            try
+            {
+                // The token source is replaced on each call; a thread started earlier keeps the
+                // old token, and Stop can no longer cancel it.
+                bankingJobsCancellation = new CancellationTokenSource();
+                bankingJobs = new 꽒.꽒꽝(bankingJobsCancellation, null, true, null);
+                bankingJobsThread = new Thread(new ParameterizedThreadStart(bankingJobs.꽀));
+                bankingJobsThread.Name = a.gv.꽯();
+                bankingJobsThread.Start(environmentManager);
+            }
+            catch (Exception ex)
+            {
+                꼟.꽀(a.gv.꽻() + ex.Message, Thread.CurrentThread.Name, a.gv.꽥(), a.gv.꼣(), connection);
+            }
+        }
+
+        /// <summary>
+        /// Starts the calculation offloading thread.
+        /// </summary>
+        /// <param name="connection"> Connection with database. </param>
+        private void StartCalculationOffloading(MultiConexaoSybase connection)
+        {
+            try
+            {
+                offloadingCancellation = new CancellationTokenSource();
+                calculationOffloading = new 꽒.꽒꼘(offloadingCancellation, null, true);
+                Thread offloadingThread = new Thread(new ParameterizedThreadStart(calculationOffloading.꽀));
+                offloadingThread.Name = a.gv.꽸();
+
+                offloadingThread.Start(environmentManager);
+            }
+            catch (Exception ex)
+            {
+                꼟.꽀(a.gv.꼚() + ex.Message, Thread.CurrentThread.Name, a.gv.꽹(), a.gv.꼣(), connection);
+            }
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute from a correct group in the integration worker.
+        /// </summary>
+        /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
+        /// <param name="connection"> Connection with database. </param>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetIntegrationThread(ExecutionGroup executionGroup, MultiConexaoSybase connection)
+        {
+            global::꽫.꽫꽟 thread = null;
+            switch (executionGroup)
+            {
+                case ExecutionGroup.IntegrationBanking:
+                    thread = new 꽋.꽋꼻();
+                    break;
+                case ExecutionGroup.OnvioMigrationSync:
+                    thread = new 꽇.꽇꽓();
+                    break;
+                case ExecutionGroup.Costs:
+                    // Cases that read the setting pick the first class when it is true and the
+                    // second when it is false.
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꾋();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꼘();
+                    }
+
+                    break;
+                case ExecutionGroup.OnvioPayroll:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꽐();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꽖();
+                    }
+
+                    break;
+                case ExecutionGroup.OnvioPublication:
+                case ExecutionGroup.OnvioMessengerPublication:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꾅();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꽖();
+                    }
+
+                    break;
+                case ExecutionGroup.API:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꾊();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꼾();
+                    }
+
+                    break;
+                case ExecutionGroup.OnvioBoxe:
+                case ExecutionGroup.BaixaEncargosContaAzul:
+                case ExecutionGroup.LancamentosContabeis:
+                case ExecutionGroup.LancamentosIceberg:
+                case ExecutionGroup.ContasFinanceirasIceberg:
+                case ExecutionGroup.LoanInformationBanking:
+                case ExecutionGroup.PayrollLoan:
+                case ExecutionGroup.PlanoContasContaAzul:
+                case ExecutionGroup.BrClientWebSocket:
+                case ExecutionGroup.DominioBeneficios:
+                case ExecutionGroup.ApuracaoAssistidaRecebimento:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꽼();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꾔();
+                    }
+
+                    break;
+                case ExecutionGroup.DadosAdicionaisEmpresa:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽋.꽋꽄();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꾂();
+                    }
+
+                    break;
+                case ExecutionGroup.CargaInicialBRClient:
+                    thread = new 꽋.꽋꽵();
+                    break;
+                case ExecutionGroup.BankingAccountsPayable:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽇.꽇꽚();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꽿();
+                    }
+
+                    break;
+                case ExecutionGroup.Monitoring:
+                    thread = new 꽋.꽋꽦();
+                    break;
+                case ExecutionGroup.LancamentosContabeisContaAzul:
+                    thread = new 꽋.꽋꼹();
+                    break;
+                // Any group not listed takes the same pair of classes as BankingAccountsPayable.
+                default:
+                    if (IsSingleThreadEnabled(connection))
+                    {
+                        thread = new 꽇.꽇꽚();
+                    }
+                    else
+                    {
+                        thread = new 꽋.꽋꽿();
+                    }
+
+                    break;
+            }
+            return thread;
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute Auditor Asis ETL.
+        /// </summary>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetAuditorAsisThread()
+        {
+            return new 꽷.꽷꼡();
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute from a correct group in the integration operations.
+        /// </summary>
+        /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetOperationsThread(ExecutionGroup executionGroup)
+        {
+            global::꽫.꽫꽟 thread = null;
+            if (executionGroup == ExecutionGroup.Operations)
+            {
+                thread = new 꽇.꽇꽠();
+            }
+            else
+            {
+                thread = new 꽇.꽇꼽();
+            }
+            return thread;
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute Reinf ETL.
+        /// </summary>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetReinfThread()
+        {
+            return new 꽇.꽇꽁();
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute DE-RE ETL.
+        /// </summary>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetDeReThread()
+        {
+            return new 꽇.꽇꼸();
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute from a correct group in the eSocial ingestion.
+        /// </summary>
+        /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetESocialIngestionThread(ExecutionGroup executionGroup)
+        {
+            global::꽫.꽫꽟 thread = null;
+
+            if (executionGroup == ExecutionGroup.IngestaoESocialCargaInicial)
+            {
+                thread = new 꽷.꽷꼜();
+            }
+            else
+            {
+                thread = new 꽷.꽷꽝();
+            }
+            return thread;
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute the NFEventos ETL.
+        /// </summary>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetNFEventosThread()
+        {
+            return new 꽇.꽇꼭();
+        }
+
+        /// <summary>
+        /// Gets an instance of a thread to execute from a correct group not covered by the other destinations.
+        /// </summary>
+        /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
+        /// <returns> Returns an instance of the thread. </returns>
+        private global::꽫.꽫꽟 GetDefaultThread(ExecutionGroup executionGroup)
+        {
+            global::꽫.꽫꽟 thread = null;
+
+            switch (executionGroup)
+            {
+                case ExecutionGroup.RestrictedESocial:
+                    thread = new 꽋.꽋꽒();
+                    break;
+                case ExecutionGroup.OfficialESocial:
+                    thread = new 꽋.꽋꼨();
+                    break;
+                case ExecutionGroup.Quantum:
+                    thread = new 꽇.꽇꼜();
+                    break;
+                case ExecutionGroup.BankingBaixaParcelaNF:
+                    thread = new 꽇.꽇꼡();
+                    break;
+                case ExecutionGroup.ApiFolha:
+                    thread = new 꽇.꽇꼤();
+                    break;
+                case ExecutionGroup.MonitorSindical:
+                    thread = new 꽇.꽇꽙();
+                    break;
+                case ExecutionGroup.ContratacaoDominioIA:
+                    thread = new 꽇.꽇꾀();
+                    break;
+                // Any group not listed falls back to the same worker class used for AuditorAsis.
+                default:
+                    thread = new 꽷.꽷꼡();
+                    break;
+            }
+
+            return thread;
+        }
+
+        /// <summary>
+        /// Initialization for the Integration Banking service. This method must be called with a delay after the main thread initialization.
+        /// </summary>
+        /// <param name="connection"> Connection with database used for logging. </param>
+        /// <returns> A <see cref="InitializationReturn"/> with information about the result. </returns>
+        public InitializationReturn InitializeIntegrationBanking(MultiConexaoSybase connection = null)
+        {
+
+            InitializationReturn result = InitializationReturn.Error;
+            try
+            {
+
+                // Calling this twice replaces the token sources and worker fields, so workers from
+                // the first call can no longer be cancelled or waited on through this object.
+                integrationCancellation = new CancellationTokenSource();
+                queueCancellation = new CancellationTokenSource();
+                bankingImport = new global::꽫.꽫꼦(integrationCancellation, this);
+                Thread bankingImportThread = new Thread(new ParameterizedThreadStart(bankingImport.꽀));
+                bankingImportThread.Name = a.gv.꽜();
+                bankingImportThread.Start(environmentManager);
+                onvioApiImport = new global::꽫.꽫꾑(integrationCancellation);
+                Thread onvioApiImportThread = new Thread(new ParameterizedThreadStart(onvioApiImport.꽀));
+                onvioApiImportThread.Name = a.gv.꽾();
+                onvioApiImportThread.Start(environmentManager);
+                bankingProcessing = new global::꽫.꽫꼱(integrationCancellation);
+                Thread bankingProcessingThread = new Thread(new ParameterizedThreadStart(bankingProcessing.꽀));
+                bankingProcessingThread.Name = a.gv.꾍();
+                // Some workers receive this manager as their thread argument instead of the
+                // environment manager, which gives them access to its public members.
+                bankingProcessingThread.Start(this);
+                bankingMessages = new global::꽫.꽫꼹(integrationCancellation);
+                Thread bankingMessagesThread = new Thread(new ParameterizedThreadStart(bankingMessages.꽀));
+                bankingMessagesThread.Name = a.gv.꼳();
+                bankingMessagesThread.Start(this);
+                // The messenger worker starts only when this flag is false, while the eSocial,
+                // implantation-integration and second limit workers start only when it is true;
+                // the two sets never run together.
+                if (!꼟.꼨꼣)
+                {
+                    OnvioMessenger = new global::꽫.꽫꽏(integrationCancellation);
+                    OnvioMessenger.꽀(GetDatabaseName());
+                    Thread messengerThread = new Thread(new ParameterizedThreadStart(OnvioMessenger.꽀));
+                    messengerThread.Name = a.gv.꼙();
+                    messengerThread.Start(environmentManager);
+                }
+                bankingPeriodicQueries = new global::꽫.꽫꾊(integrationCancellation);
+                Thread periodicQueriesThread = new Thread(new ParameterizedThreadStart(bankingPeriodicQueries.꽀));
+                periodicQueriesThread.Name = a.gv.꽡();
+                periodicQueriesThread.Start(environmentManager);
+                bankingQueuedQueries = new global::꽫.꽫꼥(queueCancellation);
+                Thread queuedQueriesThread = new Thread(new ParameterizedThreadStart(bankingQueuedQueries.꽀));
+                queuedQueriesThread.Name = a.gv.꽽();
+                queuedQueriesThread.Start(this);
+                limitWorker = new 꼻.꼻꽀(integrationCancellation);
+                Thread limitThread = new Thread(new ParameterizedThreadStart(limitWorker.꽀));
+                limitThread.Name = a.gv.꽘();
+                limitThread.Start(this);
+                thirdLimitWorker = new global::꽫.꽫꽆(integrationCancellation);
+                Thread thirdLimitThread = new Thread(new ParameterizedThreadStart(thirdLimitWorker.꽀));
+                thirdLimitThread.Name = a.gv.꼝();
+                thirdLimitThread.Start(environmentManager);
+                clipWorker = new global::꽫.꽫꽼(integrationCancellation);
+                Thread clipThread = new Thread(new ParameterizedThreadStart(clipWorker.꽀));
+                clipThread.Name = a.gv.꽶();
+                clipThread.Start(environmentManager);
+                // The eSocial worker needs both the flag and the WebSocket registry value; if
+                // either fails, eSocialWorker stays null and is skipped during stop and wait.
+                if (꼟.꼨꼣 && IsWebSocketEnabled())
+                {
+                    eSocialWorker = new global::꽫.꽫꼴(integrationCancellation);
+                    Thread eSocialThread = new Thread(new ParameterizedThreadStart(eSocialWorker.꽀));
+                    eSocialThread.Name = a.gv.꽊();
+                    eSocialThread.Start(environmentManager);
+                }
+                implantationOrchestration = new 꽒.꽒꾓(integrationCancellation, null, true);
+                Thread implantationOrchestrationThread = new Thread(new ParameterizedThreadStart(implantationOrchestration.꽀));
+                implantationOrchestrationThread.Name = a.gv.꽲();
+                implantationOrchestrationThread.Start(environmentManager);
+                if (꼟.꼨꼣)
+                {
+                    implantationIntegration = new 꽒.꽒꼜(integrationCancellation, null, true, null, null, null, null);
+                    Thread implantationIntegrationThread = new Thread(new ParameterizedThreadStart(implantationIntegration.꽀));
+                    implantationIntegrationThread.Name = a.gv.꾇();
+                    implantationIntegrationThread.Start(environmentManager);
+                }
+                bankingOrchestration = new 꽒.꽒꽏(integrationCancellation, null, true);
+                Thread bankingOrchestrationThread = new Thread(new ParameterizedThreadStart(bankingOrchestration.꽀));
+                bankingOrchestrationThread.Name = a.gv.꽴();
+                bankingOrchestrationThread.Start(environmentManager);
+                if (꼟.꼨꼣)
+                {
+                    secondLimitWorker = new global::꾈.꾈꽿(integrationCancellation);
+                    Thread secondLimitThread = new Thread(new ParameterizedThreadStart(secondLimitWorker.꽀));
+                    secondLimitThread.Name = a.gv.꾕();
+                    secondLimitThread.Start(environmentManager);
+                }
+                reinfWorker = new global::꽫.꽫꽦(integrationCancellation);
+                Thread reinfThread = new Thread(new ParameterizedThreadStart(reinfWorker.꽀));
+                reinfThread.Name = a.gv.꽬();
+                reinfThread.Start(environmentManager);
+                deReWorker = new global::꽫.꽫꽎(integrationCancellation);
+                Thread deReThread = new Thread(new ParameterizedThreadStart(deReWorker.꽀));
+                deReThread.Name = a.gv.꽕();
+                deReThread.Start(environmentManager);
+                initializer = new 꽒.꽒꽻(integrationCancellation);
+                Thread initializerThread = new Thread(new ThreadStart(initializer.꽀));
+                initializerThread.Name = a.gv.꼶();
+                initializerThread.Start();
+                // Success is set only after every thread has started; an exception part way
+                // through leaves the threads that already started running.
+                result = InitializationReturn.Success;
+            }
+            catch (ThreadStartException ex)
+            {
+                result = InitializationReturn.AppAbort;
+                꼟.꽀(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼟(), a.gv.꼣(), connection);
+            }
+            catch (Exception ex)
+            {
+                꼟.꽀(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꼣(), connection);
+                result = InitializationReturn.Error;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Stops the thread of the queued queries and waits for it to finish.
+        /// </summary>
+        public void StopQueueProcessing()
+        {
+            // Cancelling the token and setting the worker's stop flag both happen before waiting,
+            // so the worker is asked to stop through both paths.
+            if (queueCancellation != null)
+            {
+                queueCancellation.Cancel();
+            }
+            if (bankingQueuedQueries != null)
+            {
+                bankingQueuedQueries.꽰꽩 = true;
+            }
+
+            WaitQueueProcessing();
+        }
+
+        /// <summary>
+        /// Waits until the thread of the queued queries is stopped.
+        /// </summary>
+        public void WaitQueueProcessing()
+        {
+            if (bankingQueuedQueries != null)
+            {
+                // This polls every 2 seconds and has no timeout; if the worker never clears its
+                // running flag, this call never returns.
+                while (bankingQueuedQueries.꽰꽗)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stops the execution jobs and the services started with them.
+        /// </summary>
+        public void Stop()
+        {
+            // Tokens are cancelled first, then each job is flagged, then the method waits; license
+            // control, summary and monitoring are stopped only after every job reports it is no
+            // longer running.
+            if (jobsCancellation != null)
+            {
+                jobsCancellation.Cancel();
+            }
+            if (bankingJobsCancellation != null)
+            {
+                bankingJobsCancellation.Cancel();
+            }
+            if (offloadingCancellation != null)
+            {
+                offloadingCancellation.Cancel();
+            }
+
+            // This runs over the list filled by the last Initialize; jobs from earlier calls are
+            // not in it.
+            foreach (꼣 job in executionJobs)
+            {
+                job.꽀(true);
+            }
+
+            WaitJobs();
+
+            if (licenseControl != null)
+            {
+                licenseControl.꽀();
+            }
+
+            if (summary != null)
+            {
+                summary.꽀();
+            }
+
+            if (serviceMonitoring != null)
+            {
+                serviceMonitoring.꽀();
+            }
+        }
+
+        /// <summary>
+        /// Stops the integration of the WebSockets.
+        /// </summary>
+        public void StopWebSockets()
+        {
+            // Only a flag on each job is changed; no thread is stopped or started here, and each
+            // job decides what to do with the flag.
+            foreach (꼣 job in executionJobs)
+            {
+                job.꼻(true);
+            }
+        }
+
+        /// <summary>
+        /// Restarts the WebSockets.
+        /// </summary>
+        public void RestartWebSockets()
+        {
+            foreach (꼣 job in executionJobs)
+            {
+                job.꼻(false);
+            }
+        }
+
+        /// <summary>
+        /// Stops the integration Banking service and waits for its threads.
+        /// </summary>
+        public void StopIntegrationBanking()
+        {
+            // Offloading and banking jobs are cancelled here as well as in Stop; cancelling a
+            // token source a second time has no further effect.
+            if (integrationCancellation != null)
+            {
+                integrationCancellation.Cancel();
+            }
+            if (offloadingCancellation != null)
+            {
+                offloadingCancellation.Cancel();
+            }
+            if (bankingJobsCancellation != null)
+            {
+                bankingJobsCancellation.Cancel();
+            }
+
+            // Each worker is told to stop before any waiting starts, so they can all shut down in
+            // parallel rather than one after another.
+            if (bankingImport != null)
+            {
+                bankingImport.꼨();
+            }
+
+            if (onvioApiImport != null)
+            {
+                onvioApiImport.꽫();
+            }
+
+            if (secondLimitWorker != null)
+            {
+                secondLimitWorker.꽒();
+            }
+
+            if (thirdLimitWorker != null)
+            {
+                thirdLimitWorker.꽀();
+            }
+
+            if (clipWorker != null)
+            {
+                clipWorker.꽇();
+            }
+
+            if (eSocialWorker != null)
+            {
+                eSocialWorker.꽿();
+            }
+
+            if (reinfWorker != null)
+            {
+                reinfWorker.꽷();
+            }
+
+            if (deReWorker != null)
+            {
+                deReWorker.꽷();
+            }
+
+            if (initializer != null)
+            {
+                initializer.꽰();
+            }
+
+            WaitIntegrationBankingThreads();
+        }
+
+        /// <summary>
+        /// Waiting for all running jobs to be stopped.
+        /// </summary>
+        public void WaitJobs()
+        {
+            // The loop has no timeout and logs the jobs still running every 2 seconds until none
+            // report running; an empty job list returns on the first pass.
+            var interval = TimeSpan.FromSeconds(2);
+
+            while (true)
+            {
+                var jobs = executionJobs.Where(item => item.꽷()).ToArray();
+                if (jobs.Any())
+                {
+                    if (꼟.꼨꼣)
+                    {
+                        for (int i = 0; i < jobs.Length; i++)
+                        {
+                            var item = jobs[i];
+                            // The job is checked again because it may have finished since the
+                            // snapshot was taken a moment earlier.
+                            if (item.꽷())
+                            {
+                                꼟.꽀(a.gv.꽞() + item.꾅() + a.gv.꼧(), Thread.CurrentThread.Name, a.gv.꽝(), a.gv.꽵(), (MultiConexaoSybase)null);
+                            }
+                        }
+
+                        꼟.꽀(string.Format(a.gv.꼜(), jobs.Count()), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
+                    }
+                }
+                else
+                {
+                    if (꼟.꼨꼣)
+                    {
+                        꼟.꽀(a.gv.꼽(), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
+                    }
+                    break;
+                }
+                Thread.Sleep(interval);
+            }
+        }
+
+        /// <summary>
+        /// Waits until the threads of the integration Banking service are stopped.
+        /// </summary>
+        private void WaitIntegrationBankingThreads()
+        {
+            bool finished = false;
+
+            // This combined wait happens only when all four workers exist; bankingProcessing is
+            // required here but its own running state is never checked.
+            if (bankingImport != null && bankingProcessing != null && bankingPeriodicQueries != null && onvioApiImport != null)
+            {
+                while (finished == false)
+                {
+                    finished = bankingImport.꽀() == false &&
+                    bankingPeriodicQueries.꽰꽚 == false &&
+                    onvioApiImport.꽀() == false;
+                    if (finished == false)
+                    {
+                        Thread.Sleep(2000);
+                    }
+                }
+            }
+
+            if (OnvioMessenger != null)
+            {
+                while (OnvioMessenger.꽰꽾)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (bankingMessages != null)
+            {
+                while (bankingMessages.꽫())
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (secondLimitWorker != null)
+            {
+                while (secondLimitWorker.꽫())
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (thirdLimitWorker != null)
+            {
+                while (thirdLimitWorker.꽰꼫)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (clipWorker != null)
+            {
+                while (clipWorker.꽋꼬)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (eSocialWorker != null)
+            {
+                while (eSocialWorker.꽀())
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (reinfWorker != null)
+            {
+                while (reinfWorker.꽋꼡)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (deReWorker != null)
+            {
+                while (deReWorker.꽋꼭)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (initializer != null)
+            {
+                while (initializer.꽣꽫)
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+
+            if (limitWorker != null)
+            {
+                while (limitWorker.꽀())
+                {
+                    Thread.Sleep(2000);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Gets the name of the database
+        /// </summary>
+        /// <returns>database name in string</returns>
+        public string GetDatabaseName()
+        {
+            // If the query returns no rows, the method returns the default value set on the next
+            // line instead of throwing.
+            var model = 꽴.꽰();
+            var result = a.gv.꽵();
+            ODBCManager obj = new ODBCManager
+            {
+                CommandModel = model.ToString(),
+                TableName = a.gv.꼡()
+            };
+
+            using (var dataTable = ServiceEnvironment.꼨꼧.GetDataTable(obj, false))
+            {
+                if (dataTable.Rows.Count > 0)
+                {
+                    result = dataTable.Rows[0][a.gv.꼯()].ToString();
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Validates if the connection is a Fidelize or Concorrent.
+        /// </summary>
+        /// <param name="connection"> Connection with database.</param>
+        /// <returns>database type</returns>
+        private bool IsFidelizeConnection(MultiConexaoSybase connection)
+        {
+            string sql = a.gv.꼿();
+            ODBCManager obj = new ODBCManager
+            {
+                CommandModel = sql,
+                TableName = a.gv.꽔()
+            };
+
+            obj.AddArgumentsValue(a.gv.꽉(), a.gv.꼷());
+            obj.AddArgumentsValue(a.gv.꼼(), a.gv.꽚());
+
+            using (var ds = connection.GetDataSet(obj))
+            {
+                return ds.Tables[a.gv.꽔()].Rows.Count > 0 && ds.Tables[a.gv.꽔()].Rows[0][a.gv.꼪()].ToString().ToUpper().Equals(a.gv.꽓());
+            }
+        }
+
+        /// <summary>
+        /// Gets if Restricted mode is set in Windows registry
+        /// </summary>
+        /// <returns> Boolean value indicating whether this Domain Integration Service is configured on Restricted Mode </returns>
+        private bool IsRestrictedMode()
+        {
+            bool isRestricted = false;
+
+            // Each registry level is opened only if the one above exists, so any missing key gives
+            // null and the result is false.
+            RegistryKey reg = Registry.LocalMachine.OpenSubKey(a.gv.꽨())?
+                .OpenSubKey(a.gv.꽅())?.OpenSubKey(a.gv.꽧())?.OpenSubKey(a.gv.꾁());
+
+            if (reg != null)
+            {
+                try
+                {
+                    // A missing value makes ToString throw; the catch turns that into false
+                    // instead of letting it fail the caller.
+                    var value = reg.GetValue(a.gv.꼭()).ToString();
+
+                    // The first comparison is case-sensitive and the other two ignore case by
+                    // upper-casing.
+                    isRestricted =
+                            (value.Equals(a.gv.꼛())) ||
+                            (value.ToUpper().Equals(a.gv.꽓())) ||
+                            (value.ToUpper().Equals(a.gv.꼸()));
+                }
+                catch
+                {
+                    isRestricted = false;
+                }
+            }
+
+            return isRestricted;
+        }
+
+        /// <summary>
+        /// Gets the value that define if the execution threads should run in a single thread mode or
+        /// if the jobs should be executed in a multithread environment.
+        /// </summary>
+        /// <param name="connection">Connection with database.</param>
+        /// <returns>returns true if the single thread is enabled, and false if the multithread is enabled</returns>
+        protected bool IsSingleThreadEnabled(MultiConexaoSybase connection)
+        {
+            꽶 settings = new 꽶(connection);
+            return settings.꽒();
+        }
+
+        /// <summary>
+        /// Get if web socket is enabled
+        /// </summary>
+        /// <returns>
+        /// Return true if web socket  is enabled
+        /// </returns>
+        private bool IsWebSocketEnabled()
+        {
+            try
+            {
+                // A missing key or value gives null, which never matches the expected text, so the
+                // result is false; registry errors also return false.
+                return Registry.GetValue(a.gv.꾆(), a.gv.꽁(), a.gv.꽳())?.ToString() == a.gv.꼛();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,555 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text;
+using System.Text.RegularExpressions;
+using 꽀;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Base for the service routines: owns the Sybase connection, the task list loaded for the
+    /// execution group, the log and the group status, and leaves the per-cycle work and the waits
+    /// to subclasses.
+    /// </summary>
+    public abstract class RotinaBase
+    {
+
+        #region Constantes
+        protected const int RetornoSucesso = 1;
+        protected const int RetornoAlerta = 2;
+        protected const int RetornoErro = 3;
+        #endregion
+
+        #region Propriedades
+        public bool Ativo;
+        public 꼣 Controle;
+        public MultiConexaoSybase Conexao;
+        protected List<꼸> Tarefas;
+        protected 꼝 Log;
+        protected 꼡 StatusGrupo;
+        protected 꼯 VerificadorServicos;
+        protected 꽶 Auxiliar;
+        #endregion
+
+        #region Métodos abstratos
+        protected abstract GeneralReturns ProcessarTarefas();
+        protected abstract void AguardarIntervalo();
+        protected abstract void AguardarCiclo();
+        #endregion
+
+        #region Construtor
+        /// <summary>
+        /// Log, status and helper objects share the one connection created here, so reconnecting in
+        /// Conectar reaches all of them without rewiring.
+        /// </summary>
+        public RotinaBase()
+        {
+            Ativo = true;
+            Log = new 꼝();
+            Conexao = new MultiConexaoSybase();
+            VerificadorServicos = new 꼯();
+            Auxiliar = new 꽶();
+            Tarefas = new List<꼸>();
+            StatusGrupo = new 꼡();
+            StatusGrupo.꼨꼿 = Conexao;
+            Log.꽀(Conexao);
+            Auxiliar.꽀(Conexao);
+        }
+        #endregion
+
+        #region Métodos públicos
+        /// <summary>
+        /// parametros must be a 꼣; any other type throws InvalidCastException before anything runs.
+        /// </summary>
+        public void Iniciar(Object parametros)
+        {
+            this.Controle = (꼣)parametros;
+            Int32 identificador = 꽷.꽷꼨.꽀();
+            this.Controle.꼰().꽀(identificador, this.Controle.꾅());
+
+            // When 꽰 is true the routine repeats Executar until 꾈 says to stop, skipping a cycle
+            // whenever 꽋 is true; otherwise Executar runs exactly once.
+            if (this.Controle.꽰())
+            {
+                while (true)
+                {
+                    if (!this.Controle.꽋())
+                    {
+                        this.Executar();
+                    }
+
+                    if (this.Controle.꾈())
+                    {
+                        break;
+                    }
+
+                    this.AguardarCiclo();
+                }
+            }
+            else
+            {
+                this.Executar();
+            }
+
+            // Cleared on every exit path of this method, after the loop or the single run.
+            this.Controle.꽫(false);
+        }
+
+        /// <summary>
+        /// Connection failure is silent here: Conectar returns false and the body is skipped,
+        /// leaving the group status untouched.
+        /// </summary>
+        protected virtual void Executar()
+        {
+            GeneralReturns retorno = GeneralReturns.Success;
+            try
+            {
+                if (this.Conectar())
+                {
+                    // ValidarExecucao must come before CarregarTarefas, because it sets the group
+                    // on the log that CarregarTarefas writes to when the filter type is unknown.
+                    this.ValidarExecucao();
+                    this.CarregarTarefas();
+
+                    // Note the inverse of Iniciar: when 꽰 is true ProcessarTarefas runs once per
+                    // Executar, otherwise it loops here until 꾈 returns true.
+                    if (this.Controle.꽰())
+                    {
+                        retorno = this.ProcessarTarefas();
+                    }
+                    else
+                    {
+                        while (true)
+                        {
+                            if (this.Controle.꾈())
+                            {
+                                break;
+                            }
+
+                            retorno = this.ProcessarTarefas();
+                        }
+                    }
+
+                    this.FinalizarExecucao(retorno);
+                    // Desconectar also runs again in finally, so it is called twice on the success
+                    // path.
+                    this.Conexao.Desconectar();
+                }
+            }
+            catch (Exception erro)
+            {
+                // Any exception marks the group WithError, even though FinalizarExecucao was never
+                // reached.
+                this.StatusGrupo.꽀(ExecutionGroupStatus.WithError);
+                this.GravarLog(a.gv.꼠꾇() + erro.Message);
+            }
+            finally
+            {
+                this.Conexao.Desconectar();
+                this.Controle.꽫(false);
+            }
+        }
+        #endregion
+
+        #region Métodos auxiliares
+
+        //Conecta no Banco de Dados
+        protected bool Conectar()
+        {
+            try
+            {
+                // The session identification passed last is built from the group code and the
+                // normalized control text, capped at 255 characters by ObterIdentificacao.
+                this.Conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
+
+                this.Conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
+
+                return true;
+            }
+            catch (Exception)
+            {
+                // Any connection exception is swallowed; callers see only false, with no log
+                // entry.
+                return false;
+            }
+        }
+
+        //Seleciona o CommandCode com base no tipo de execução
+        protected void CarregarTarefas()
+        {
+            this.CarregarTarefas(this.Controle.꽀());
+        }
+        protected void CarregarTarefas(ExecutionGroup grupo)
+        {
+            String comando = a.gv.꽵();
+
+            // This assignment overwrites the initial value, so only the result of 꽴.꽀 is used as
+            // the command.
+            comando = 꽴.꽀();
+
+            this.CarregarTarefas(comando, (Object)grupo);
+        }
+        protected void CarregarTarefas(TransferTables tabela)
+        {
+            String comando = a.gv.꽵();
+
+            comando = 꽴.꽀(tabela);
+
+            this.CarregarTarefas(comando, (Object)tabela);
+        }
+        /// <summary>
+        /// The filter picks the query argument by its runtime type name: TransferTables binds a
+        /// table code, ExecutionGroup binds a group code, and any other type is only logged, so the
+        /// query runs without that argument.
+        /// </summary>
+        protected void CarregarTarefas(String comando, Object filtro)
+        {
+            // Cleared first so a reload replaces the previous list; if the query then fails the
+            // list stays empty.
+            this.Tarefas.Clear();
+
+            ConexoesDBODBC.Util.ODBCManager consulta = new ConexoesDBODBC.Util.ODBCManager()
+            {
+                CommandModel = comando,
+                TableName = a.gv.꼠꽴()
+            };
+
+            String tipo = filtro.GetType().Name;
+            if (tipo == a.gv.꼠꾕())
+            {
+                consulta.AddArgumentsValue(a.gv.꾔(), (Int32)(TransferTables)filtro);
+            }
+            else if (tipo == a.gv.꼠꽬())
+            {
+                consulta.AddArgumentsValue(a.gv.꽷꽹(), (Int32)(ExecutionGroup)filtro);
+            }
+            else
+            {
+                this.GravarLog(a.gv.꼠꽕() + filtro.ToString());
+            }
+
+            this.PreencherTarefas(consulta);
+        }
+        /// <summary>
+        /// A failure part way through the rows is logged and keeps the tasks already added, so the
+        /// list can be partial.
+        /// </summary>
+        private void PreencherTarefas(ConexoesDBODBC.Util.ODBCManager consulta)
+        {
+            try
+            {
+                using (DataTable tabela = this.Conexao.GetDataTable(consulta, false))
+                {
+                    foreach (DataRow linha in tabela.Rows)
+                    {
+                        꼸 tarefa = this.CriarTarefa(linha);
+
+                        this.Tarefas.Add(tarefa);
+                    }
+                }
+            }
+            catch (Exception erro)
+            {
+                this.GravarLog(a.gv.꼠꼶() + erro.Message);
+            }
+        }
+        /// <summary>
+        /// Every column read here must exist in the result set, except the one tested by
+        /// Columns.Contains below; a missing column or a DBNull in a Convert call throws, and
+        /// PreencherTarefas logs the error.
+        /// </summary>
+        protected 꼸 CriarTarefa(DataRow linha)
+        {
+            꼸 tarefa = new 꼸();
+
+            tarefa.꽀((ExecutionGroup)Convert.ToInt32(linha[a.gv.꽷꽹()]));
+            tarefa.꽀((TransferTables)Convert.ToInt32(linha[a.gv.꾔()]));
+            tarefa.꽀(linha[a.gv.꽋꼲()].ToString());
+            tarefa.꽫(linha[a.gv.꽋꽿()].ToString());
+            tarefa.꼻(linha[a.gv.꽋꾉()].ToString());
+            tarefa.꼨(linha[a.gv.꽋꽄()].ToString());
+
+            tarefa.꽀(Convert.ToBoolean(linha[a.gv.꼠꼟()]));
+            tarefa.꽫(Convert.ToInt32(linha[a.gv.꽋꽜()]));
+            tarefa.꽒(linha[a.gv.꼠꾒()].ToString());
+            tarefa.꼻(Convert.ToInt32(linha[a.gv.꼠꽞()]));
+            tarefa.꼨(Convert.ToInt32(linha[a.gv.꽫꼴()]));
+            tarefa.꽒(Convert.ToInt32(linha[a.gv.꼠꼧()]));
+
+            tarefa.꾈(linha[a.gv.꼠꽝()].ToString());
+            tarefa.꼻(Convert.ToBoolean(linha[a.gv.꼠꼜()]));
+            tarefa.꼨(Convert.ToBoolean(linha[a.gv.꼠꽠()]));
+            tarefa.꾈(Convert.ToBoolean(linha[a.gv.꼠꼽()]));
+            tarefa.꽒(Convert.ToBoolean(linha[a.gv.꼠꼡()]));
+            tarefa.꽀((ReturnBodyType)Convert.ToInt32(linha[a.gv.꼠꼯()]));
+            tarefa.꽷(linha[a.gv.꼠꽝()].ToString());
+            tarefa.꽷(Convert.ToInt32(linha[a.gv.꼠꼿()]));
+            tarefa.꽷(Convert.ToBoolean(linha[a.gv.꼠꽔()]));
+            tarefa.꽇(linha[a.gv.꼠꽉()].ToString());
+            tarefa.꽋(linha[a.gv.꼠꼷()].ToString());
+            tarefa.꽇(Convert.ToBoolean(linha[a.gv.꼠꼼()]));
+            tarefa.꽰(linha[a.gv.꼠꽚()].ToString());
+            tarefa.꾈(Convert.ToInt32(linha[a.gv.꼠꼪()]));
+            tarefa.꾅(linha[a.gv.꼠꽓()].ToString());
+
+            // Optional column: older result sets without it default the flag to false.
+            if (linha.Table.Columns.Contains(a.gv.꼠꽨()))
+            {
+                tarefa.꽋(Convert.ToBoolean(linha[a.gv.꼠꽨()]));
+            }
+            else
+            {
+                tarefa.꽋(false);
+            }
+
+            // This extra column is read only for API tasks, so other groups' queries need not
+            // return it.
+            if (tarefa.꾈() == ExecutionGroup.API)
+            {
+                tarefa.꼲(linha[a.gv.꼠꽅()].ToString());
+            }
+
+            // The connection and identifying values are handed to the task before 꽏 and 꽆 run,
+            // since those calls may rely on them.
+            tarefa.꽀(this.Conexao);
+            tarefa.꽒꾕.꽀(tarefa.꽀());
+            tarefa.꽒꾕.꽀(tarefa.꾈());
+            tarefa.꽒꾕.꽀(tarefa.꼨());
+            tarefa.꽒꾕.꽀(this.Controle.꽒());
+
+            tarefa.꽏();
+
+            if (tarefa.꼵())
+            {
+                tarefa.꽆();
+            }
+
+            return tarefa;
+        }
+        /// <summary>
+        /// Joins the table codes with a separator placed only between items; for tables 5, 7 and 9
+        /// and a comma separator this gives "5,7,9". Empty list gives an empty string.
+        /// </summary>
+        protected String ListarTabelas()
+        {
+            StringBuilder texto = new StringBuilder();
+            Int64 contador = 0;
+            foreach (꼸 tarefa in this.Tarefas)
+            {
+                if (contador > 0)
+                {
+                    texto.Append(a.gv.꽎());
+                }
+
+                texto.Append((Int32)tarefa.꼨());
+                contador++;
+            }
+
+            return texto.ToString();
+        }
+        protected List<Int32> ObterTabelas()
+        {
+            List<Int32> tabelas = new List<Int32>();
+
+            this.Tarefas.ForEach(
+                delegate (꼸 tarefa)
+                {
+                    tabelas.Add((int)tarefa.꼨());
+                });
+
+            return tabelas;
+        }
+        /// <summary>
+        /// Returns the first task for the table, or null when none matches; duplicates after the
+        /// first are ignored.
+        /// </summary>
+        protected 꼸 ObterTarefa(TransferTables tabela)
+        {
+            꼸 encontrada = null;
+            foreach (꼸 tarefa in this.Tarefas)
+            {
+                if (tarefa.꼨() == tabela)
+                {
+                    encontrada = tarefa;
+                    break;
+                }
+            }
+
+            return encontrada;
+        }
+
+        protected void GravarLog(String mensagem, ExecutionGroup grupo, TransferTables tabela)
+        {
+            this.Log.꽀(grupo);
+            this.Log.꽀(tabela);
+            // Both overloads always log with the same fixed counters and SolutionCodes.None.
+            this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+        }
+        protected void GravarLog(String mensagem)
+        {
+            this.Log.꽀(this.Controle.꽀());
+            this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+        }
+        #endregion
+
+        #region Métodos auxiliares da base
+
+        //Testes para aguardar todos os serviços serem parados
+        protected Boolean ServicosParados()
+        {
+            Int32 resultado;
+            Boolean parados = false;
+
+            if (!꼶.꼨())
+            {
+                this.VerificadorServicos.꼨꼪 = this.Conexao;
+                String mensagem;
+                resultado = this.VerificadorServicos.꽀(this.Controle.꽰(), out String detalhe);
+
+                if (resultado == 1)
+                {
+                    parados = true;
+                    꼶.꼨(false);
+                }
+                else
+                {
+                    parados = false;
+
+                    // Only result -3 is written to the log; other non-success codes just set the
+                    // flag.
+                    if (resultado == -3)
+                    {
+                        mensagem = this.VerificadorServicos.꽀(resultado);
+                        this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+                    }
+
+                    꼶.꼨(true);
+                }
+            }
+
+            return parados;
+        }
+
+        //Intervalo de tempo para processar
+        protected void AguardarProcessamento()
+        {
+            // In repeat mode the wait is delegated to the control object instead of sleeping here.
+            if (!this.Controle.꽰())
+            {
+                this.AguardarIntervalo();
+            }
+            else
+            {
+                this.Controle.꼨(this.Ativo);
+            }
+        }
+
+        //Grava o nível de isolamento na Sessao
+        protected void DefinirNivelIsolamento(SybaseIsolationLevel nivel)
+        {
+            String comando = a.gv.꼠꽧() + ((Int32)nivel).ToString();
+
+            var consulta = new ConexoesDBODBC.Util.ODBCManager()
+            {
+                CommandModel = comando,
+            };
+
+            this.Conexao.ExecuteCommand(consulta, false);
+        }
+
+        //Faz validações anteriores ao 'Executar' as TASKs
+        protected virtual void ValidarExecucao()
+        {
+            this.StatusGrupo.꽀(this.Controle.꽀());
+            this.StatusGrupo.꽀(this.Controle.꼨());
+            this.Log.꽀(this.Controle.꽀());
+        }
+
+        //Atribui o status de finalizado nos registro utilizados na execução, no final do processo de tarefas dos serviços
+        protected virtual void FinalizarExecucao(GeneralReturns retorno)
+        {
+            // WithError is recorded only for send-type groups; an error in any other group type
+            // still ends as Stopped.
+            if ((retorno == GeneralReturns.Error) && (this.Controle.꽫() == ExecutionGroupType.send))
+            {
+
+                this.StatusGrupo.꽀(ExecutionGroupStatus.WithError);
+            }
+            else
+            {
+                this.StatusGrupo.꽀(ExecutionGroupStatus.Stopped);
+            }
+        }
+
+        protected String ObterIdentificacao(Int32 codigo)
+        {
+            String identificacao = a.gv.꼠꾁() + codigo.ToString() + this.NormalizarTexto(this.Controle.꾅());
+
+            // Capped at 255 characters to fit the session identification passed to Conectar.
+            if (identificacao.Length > 255)
+            {
+                identificacao = identificacao.Substring(0, 255);
+            }
+
+            return identificacao;
+        }
+
+        /// <summary>
+        /// Null or empty input returns the empty value unchanged. Otherwise a series of
+        /// replacements is applied in order, then a regex, then the result is trimmed and prefixed;
+        /// reordering the replacements can change the output because later ones see earlier
+        /// results.
+        /// </summary>
+        private String NormalizarTexto(String texto)
+        {
+            if (String.IsNullOrEmpty(texto))
+            {
+                return a.gv.꽵();
+            }
+
+            texto = texto.Replace(a.gv.꼠꼭(), a.gv.꼠꼛());
+            texto = texto.Replace(a.gv.꼠꼸(), a.gv.꼠꼛());
+            texto = texto.Replace(a.gv.꼠꾆(), a.gv.꼠꼛());
+            texto = texto.Replace(a.gv.꼠꽁(), a.gv.꼠꼛());
+            texto = texto.Replace(a.gv.꼠꽳(), a.gv.꼠꽛());
+            texto = texto.Replace(a.gv.꼠꽑(), a.gv.꼠꽛());
+            texto = texto.Replace(a.gv.꼠꽂(), a.gv.꼠꾄());
+            texto = texto.Replace(a.gv.꼠꼬(), a.gv.꼠꾄());
+            texto = texto.Replace(a.gv.꼠꽭(), a.gv.꼠꽱());
+            texto = texto.Replace(a.gv.꼠꾖(), a.gv.꼠꽱());
+            texto = texto.Replace(a.gv.꼠꾎(), a.gv.꼠꽱());
+            texto = texto.Replace(a.gv.꼠꾌(), a.gv.꼠꽱());
+            texto = texto.Replace(a.gv.꼠꼤(), a.gv.꼠꽙());
+            texto = texto.Replace(a.gv.꼠꾀(), a.gv.꼠꽙());
+            texto = texto.Replace(a.gv.꼠꽺(), a.gv.꼠꽙());
+            texto = texto.Replace(a.gv.꼠꼞(), a.gv.꼠꼢());
+            texto = texto.Replace(a.gv.꼠꾏(), a.gv.꼠꼢());
+            texto = texto.Replace(a.gv.꼠꽈(), a.gv.꼠꼢());
+            texto = texto.Replace(a.gv.꼠꾓(), a.gv.꼠꼢());
+            texto = texto.Replace(a.gv.꽍꽀(), a.gv.꽍꽫());
+            texto = texto.Replace(a.gv.꽍꼻(), a.gv.꽍꽫());
+            texto = texto.Replace(a.gv.꽍꼨(), a.gv.꽍꽒());
+            texto = texto.Replace(a.gv.꽍꾈(), a.gv.꽍꽒());
+            texto = texto.Replace(a.gv.꽍꽷(), a.gv.꽍꽇());
+            texto = texto.Replace(a.gv.꽍꽋(), a.gv.꽍꽇());
+            texto = texto.Replace(a.gv.꽍꽰(), a.gv.꽍꽇());
+            texto = texto.Replace(a.gv.꽍꾅(), a.gv.꽍꽇());
+            texto = texto.Replace(a.gv.꽍꼲(), a.gv.꽍꽿());
+            texto = texto.Replace(a.gv.꽍꾉(), a.gv.꽍꽿());
+            texto = texto.Replace(a.gv.꽍꽄(), a.gv.꽍꼵());
+            texto = texto.Replace(a.gv.꽍꾐(), a.gv.꽍꽪());
+            texto = texto.Replace(a.gv.꽍꼰(), a.gv.꼠꽛());
+            texto = texto.Replace(a.gv.꽍꾃(), a.gv.꽍꽫());
+            texto = texto.Replace(a.gv.꼻꼝(), a.gv.꽵());
+            texto = Regex.Replace(texto, a.gv.꽍꽩(), a.gv.꼻꼝());
+
+            texto = a.gv.꼻꼝() + texto.Trim();
+
+            return texto;
+        }
+        #endregion
+    }
+}

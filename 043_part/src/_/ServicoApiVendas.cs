@@ -1,0 +1,81 @@
+using ConexoesDBODBC.Sybase;
+using a;
+using 꽀;
+using 꽫;
+using 꽷;
+
+namespace 꽋
+{
+    /// <summary>Chamadas autenticadas a API de vendas, com renovacao do token em 401.</summary>
+    public class ServicoApiVendas : 꽇.꽇꼷
+    {
+        /// <summary>
+        /// Nested result objects: the outer one carries the token, and the inner one carries the
+        /// HTTP response.
+        /// </summary>
+        public 꾇 Requisitar(string url, string corpo, 꽲.EMethod metodo, bool renovarToken = true)
+        {
+            꾇 jo = 꾅();
+            if (jo.꽀())
+            {
+                꽊 retorno;
+                꽷꽂 token = (꽷꽂)jo.꼨();
+
+                jo = this.꽀(global::꽫.꽫꽐.꾅꾂, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
+                if (jo.꽀())
+                {
+                    retorno = (꽊)jo.꼨();
+
+                    switch (retorno.꽀())
+                    {
+                        case System.Net.HttpStatusCode.OK:
+                        case System.Net.HttpStatusCode.Created:
+                        case System.Net.HttpStatusCode.Accepted:
+                        case System.Net.HttpStatusCode.NoContent:
+                        // 400 and 404 are reported as success with the status code, so callers
+                        // must check the code as well as the flag.
+                        case System.Net.HttpStatusCode.BadRequest:
+                        case System.Net.HttpStatusCode.NotFound:
+                            jo.꽀(true);
+                            jo.꽀((long)retorno.꽀());
+                            break;
+
+                        case System.Net.HttpStatusCode.Unauthorized:
+                            jo.꽀(false);
+
+                            // The retry call passes false, so a second 401 cannot recurse again.
+                            if (!renovarToken)
+                            {
+                                break;
+                            }
+
+                            // On 401 the token is invalidated and renewal is attempted. The
+                            // request is repeated only when renewal succeeds.
+                            token.꽿();
+                            ((꽫꼞)this).꽀(true);
+
+                            if (!this.꽋().꾈() && ((꽫꼞)this).꼻(token.꼨()))
+                            {
+                                jo = this.Requisitar(url, corpo, metodo, false);
+                                break;
+                            }
+
+                            // -2 marks a failed token renewal, as opposed to an HTTP status code.
+                            jo.꽀(-2L);
+                            ((꽉)this.꽰()).꽫(gv.꼚꾖());
+                            jo.꽀(false);
+                            break;
+
+                        default:
+                            jo.꽀(false);
+                            break;
+                    }
+
+                    this.꼻(0);
+                }
+            }
+
+            return jo;
+        }
+    }
+}

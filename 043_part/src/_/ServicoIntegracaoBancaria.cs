@@ -1,0 +1,178 @@
+using System;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using atendimento.Enums;
+using a;
+using 꽷;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Background service that opens its own Sybase connection for the integration database and
+    /// runs the banking payroll transfer when the logs show inconsistencies.
+    /// </summary>
+    public class ServicoIntegracaoBancaria : 꽷꼡
+    {
+        #region Propriedades
+
+        public MultiConexaoSybase ConexaoIntegracao { get; set; }
+
+        #endregion
+
+        #region Construtor e Destrutor
+
+        public ServicoIntegracaoBancaria() : base()
+        {
+            base.꽀(new 꽋꽫());
+            base.꽄().꽀(new global::꽀.꼝());
+        }
+
+        #endregion
+
+        #region Métodos Virtuais
+
+        protected override void 꽫()
+        {
+            base.꽫();
+            ((꽋꽫)base.꽄()).꽀(꽰꼛);
+        }
+
+        protected override GeneralReturns 꼻()
+        {
+            // Both checks must pass: the integration connection must report a data center and the
+            // service must not be blocked; otherwise the cycle only runs 꼨 and still reports
+            // Success.
+            if (PodeExecutar() && this.꽷())
+            {
+                // A new processor is built on every cycle, so no processor state carries over
+                // between runs.
+                ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((꽋꽫)base.꽄(), this);
+                servico.ConexaoIntegracao = this.ConexaoIntegracao;
+                servico.ConexaoServico = 꽰꼸;
+                // Each run is pinned to the banking people transfer table; the execution group
+                // comes from the current group settings.
+                servico.Parametros = new ParametrosIntegracao() { GrupoExecucao = 꽰꼛.꽀(), TabelaTransferencia = TransferTables.IntegrationBankingPeople };
+                servico.Executar();
+            }
+            this.꼨();
+            return GeneralReturns.Success;
+        }
+
+        protected override void 꽀()
+        {
+            try
+            {
+                // Nothing else happens, not even the finally cleanup beyond disconnects, unless
+                // this check passes.
+                if (((global::꽫.꽫꽟)this).꾉())
+                {
+                    // 꽫 must run before Conectar so the manager is bound to the current group
+                    // before any cycle executes.
+                    this.꽫();
+                    if (Conectar())
+                    {
+                        // Either a single pass, or repeated passes until 꾈 reports true; the loop
+                        // has no delay of its own between cycles.
+                        if (꽰꼛.꽰())
+                        {
+                            this.꼻();
+                        }
+                        else
+                        {
+                            while (!꽰꼛.꾈())
+                            {
+                                this.꼻();
+                            }
+                        }
+                    }
+                    // The group is marked stopped even when the connection failed and no cycle
+                    // ran.
+                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    this.Desconectar(꽰꼸);
+                    this.Desconectar(ConexaoIntegracao);
+                }
+            }
+            catch (Exception ex)
+            {
+                // Exceptions are logged and swallowed, so the finally block always runs the
+                // cleanup.
+                꽰꽁.꽀(ex.Message + gv.꾕꽀(), 1, 0, SolutionCodes.None);
+            }
+            finally
+            {
+                // Disconnect also happens in the normal path above, so each connection may be
+                // closed twice; the integration one is skipped only if Conectar never created it.
+                this.Desconectar(꽰꼸);
+                if (ConexaoIntegracao != null)
+                {
+                    this.Desconectar(ConexaoIntegracao);
+                }
+                // Always cleared here, whether the run succeeded, failed or was skipped.
+                꽰꼛.꽫(false);
+            }
+        }
+
+        protected override Boolean 꽷()
+        {
+            ((global::꽫.꽫꼞)base.꽄()).꽀(ConexaoIntegracao);
+            // The destination is set before the block check so any block message is logged against
+            // banking payroll.
+            base.꽄().꽀(DestinationType.BankingPayroll, false);
+            if (ServicoBloqueado())
+                global::꽀.꼟.꽀(gv.꼚꽛() + DescricaoBloqueio(), Thread.CurrentThread.Name, gv.꾕꽫(), 3, gv.꽵());
+            base.꽄().꼨();
+            // ServicoBloqueado is evaluated a second time; the value returned may differ from the
+            // one that drove the log line.
+            return !ServicoBloqueado();
+        }
+
+        #endregion
+
+        #region Metodos Locais e Privados
+
+        private Boolean Conectar()
+        {
+            // A fresh connection object replaces any previous one on every call.
+            this.ConexaoIntegracao = new MultiConexaoSybase();
+            try
+            {
+                ConexaoIntegracao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꾕꼻());
+                ConexaoIntegracao.IsDataCenter = global::꽀.꼟.꼨꼣;
+                // Any exception while connecting turns into false instead of propagating.
+                return ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)ConexaoIntegracao).IsConexaoAberta();
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private void Desconectar(MultiConexaoSybase conexao)
+        {
+            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)conexao).Desconectar();
+        }
+
+        protected virtual Boolean ServicoBloqueado()
+        {
+            return global::꽀.꼶.꽫();
+        }
+
+        protected virtual String DescricaoBloqueio()
+        {
+            return global::꽀.꼶.꾈();
+        }
+
+        protected virtual Boolean PodeExecutar()
+        {
+            Boolean ret = false;
+            // Only a connection that reports a data center can run; a failed check yields false.
+            if (UtilitariosSybase.IsDataCenter(ConexaoIntegracao))
+            {
+                ret = global::꽀.꾒.꽀(꽰꼛.꼨(), ConexaoIntegracao);
+            }
+            return ret;
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,129 @@
+using 꽇;
+using atendimento.Enums;
+using System;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Execução da rota de lançamentos contábeis do Onvio.
+    /// Aumenta o intervalo entre ciclos (backoff) quando o remoto não tem novos documentos,
+    /// limitado ao intervalo máximo.
+    /// </summary>
+    public class TarefaLancamentosContabeis : global::꽇.꽇꽚
+    {
+        /// <summary>
+        /// Each backoff level adds 10 to the base interval, capped at 60.
+        /// </summary>
+        private const int PASSO_BACKOFF = 10;
+        private const int INTERVALO_MAXIMO = 60;
+
+        /// <summary>
+        /// Read once from the group on the first run and cached, so later interval changes made
+        /// here don't move the base.
+        /// </summary>
+        private int? intervaloBase;
+        private int nivelBackoff;
+
+        public TarefaLancamentosContabeis()
+        {
+            this.꽀((global::꽀.꽔)new RotaLancamentosContabeis());
+            this.꽀((global::꽷.꽷꽞)new 꽋꼦());
+        }
+
+        /// <summary>
+        /// Runs the route, then adjusts the next interval from the result and the counters the
+        /// route left.
+        /// </summary>
+        protected override GeneralReturns 꽋()
+        {
+            GeneralReturns retorno;
+
+            RotaLancamentosContabeis rota = (RotaLancamentosContabeis)this.꾉();
+            this.꽄().꽀(this.꽰꽁);
+            this.꾉().꼨꼛 = this.꽰꽁;
+            retorno = rota.꽀(DestinationType.AtendimentoOnvio);
+            this.AjustarIntervalo(retorno, rota);
+            return retorno;
+        }
+
+        /// <summary>Intervalo base do grupo; o backoff só aumenta quando o remoto não tem novos documentos.</summary>
+        private void AjustarIntervalo(GeneralReturns resultado, RotaLancamentosContabeis rota)
+        {
+            // When this check is true, the interval is left untouched.
+            if (this.꽰꼛.꽰())
+            {
+                return;
+            }
+
+            if (!intervaloBase.HasValue)
+            {
+                intervaloBase = this.꽰꼛.꼻();
+            }
+            // A zero or negative base disables the backoff.
+            if (intervaloBase.Value <= 0)
+            {
+                return;
+            }
+
+            // Any item or pending work resets to the base interval; a failed run with nothing new
+            // keeps the current level.
+            if (rota.totalItens > 0 || rota.haPendentes)
+            {
+                nivelBackoff = 0;
+            }
+            else if (resultado == GeneralReturns.Success)
+            {
+                // The level is capped at the number of steps needed to reach the maximum. With
+                // base 15: (45+9)/10 = 5, giving 25, 35, 45, 55 and then 60.
+                nivelBackoff = Math.Min(nivelBackoff + 1, PassosAteMaximo(intervaloBase.Value, PASSO_BACKOFF, INTERVALO_MAXIMO));
+            }
+
+            int intervalo = CalcularIntervalo(intervaloBase.Value, nivelBackoff, PASSO_BACKOFF, INTERVALO_MAXIMO);
+            // Logs only when the interval changes or stays above the base.
+            if (intervalo != this.꽰꼛.꼻() || intervalo > intervaloBase.Value)
+            {
+                if (nivelBackoff == 0)
+                {
+                    ((global::꽫.꽫꽟)this).꽀(a.gv.꽬꽣() + intervalo + a.gv.꽬꽃());
+                }
+                else
+                {
+                    ((global::꽫.꽫꽟)this).꽀(a.gv.꽬꽦() + nivelBackoff + a.gv.꽬꽎() + intervalo + a.gv.꽬꽼() + intervaloBase.Value + a.gv.꽬꽵() + INTERVALO_MAXIMO + a.gv.꽰꼤());
+                }
+            }
+
+            // Always written back, so a reset to level 0 also restores the base.
+            this.꽰꼛.꽀(intervalo);
+        }
+
+        /// <summary>Intervalo com backoff, limitado ao máximo (ou ao intervalo base, se este for maior).</summary>
+        public static int CalcularIntervalo(int intervaloBase, int nivel, int passo, int maximo)
+        {
+            // Level 0 or below returns the base unchanged.
+            if (nivel <= 0)
+            {
+                return intervaloBase;
+            }
+
+            // The cap is the larger of the maximum and the base, so a base of 90 is never cut down
+            // to 60.
+            return Math.Min(
+                intervaloBase + (nivel * passo),
+                Math.Max(maximo, intervaloBase));
+        }
+
+        /// <summary>
+        /// Levels needed to reach the maximum, rounded up; 0 when the base is already at or above
+        /// the maximum, or the step is not positive.
+        /// </summary>
+        public static int PassosAteMaximo(int intervaloBase, int passo, int maximo)
+        {
+            if (maximo <= intervaloBase || passo <= 0)
+            {
+                return 0;
+            }
+
+            return ((maximo - intervaloBase) + (passo - 1)) / passo;
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Sends a processing request and expects 202 Accepted. It keeps the returned identifier and
+    /// wait value for the follow-up query.
+    /// </summary>
+    public class 꽋꾈 : 꽇.꽇꼯
+    {
+        private string identificador;
+
+        protected string 꽇() { return this.identificador; }
+        protected void 꽫(string value) { this.identificador = value; }
+
+        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.꼝 objetoRequisicao, 꽀.꼣 objextoConversao)
+            : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
+        {
+        }
+
+        protected override atendimento.Enums.GeneralReturns 꽀(out string dsMensagemErro)
+        {
+            꽷.꽷꼸 objetoRequisicaoProcessarAguardandoResposta = new 꽷.꽷꼸();
+            var _construtorReqT_Processar = new 꽷.꽷꼭(this.꽰(), this.꽿꾆);
+            string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
+
+            ((꽀.꼿)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());
+            objetoRequisicaoProcessarAguardandoResposta.꽀((꽀.꽉)((꽷.꽷꽅)this).꽷());
+            objetoRequisicaoProcessarAguardandoResposta.꽀(this.꼲());
+
+            return objetoRequisicaoProcessarAguardandoResposta.꽀(jsonPostAguardandoResposta, out dsMensagemErro, true);
+        }
+
+        protected override bool 꽀(꽀.꽊 dsMessage)
+        {
+            try
+            {
+                this.꽫(dsMessage.꼨().ContainsKey(a.gv.꾕꽰()) ? (string)dsMessage.꼨()[a.gv.꾕꽰()] : string.Empty);
+                // A missing key means a wait of 0. A value that is not a number throws, and the
+                // catch below turns that into false.
+                this.꼻(dsMessage.꼨().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.꼨()[a.gv.꾕꾅()]) : 0);
+
+                if (!string.IsNullOrEmpty(dsMessage.꽫()))
+                {
+                    try
+                    {
+                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.꽫()));
+                    }
+                    catch
+                    {
+                        꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
+                        retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
+                        retornoErro.꼘꽺.꾍꾋 = dsMessage.꽫();
+                    }
+                    ((꽷.꽷꽅)this).꽷().꽀(new 꼻.꼻꾐());
+                }
+            }
+            catch (Exception ex)
+            {
+                this.꼲().꽀(a.gv.꾕꼲() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                return false;
+            }
+            return true;
+        }
+
+        protected override atendimento.Enums.GeneralReturns 꽀(System.Net.HttpStatusCode httpStatusCode, int serviceUnavailableRetryCount, out bool repeatRequest)
+        {
+            atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.None;
+            repeatRequest = false;
+            bool controlaLimite = ((꽀.꽉)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+
+            // A 429 counts as a rate limit only when rate control is on; otherwise it falls to the
+            // default, AbortRequest.
+            if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
+            {
+                global::꽫.꽫꼣.꽫();
+                return atendimento.Enums.GeneralReturns.RateLimitExceeded;
+            }
+            if (controlaLimite)
+            {
+                global::꽫.꽫꼣.꼻();
+            }
+
+            switch (httpStatusCode)
+            {
+                case System.Net.HttpStatusCode.Accepted:
+                    ((꽷.꽷꽅)this).꽷().꽫(this.꽇());
+                    ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                    result = atendimento.Enums.GeneralReturns.Success;
+                    break;
+
+                case System.Net.HttpStatusCode.BadRequest:
+                    ((꽀.꽉)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
+                    result = atendimento.Enums.GeneralReturns.Error;
+                    break;
+
+                case System.Net.HttpStatusCode.Unauthorized:
+                    repeatRequest = false;
+                    result = atendimento.Enums.GeneralReturns.InvalidLogin;
+                    // Re-login happens only on the first response. A second 401 returns
+                    // InvalidLogin.
+                    if (serviceUnavailableRetryCount == 1 && this.꼻(true))
+                    {
+                        result = atendimento.Enums.GeneralReturns.None;
+                        repeatRequest = true;
+                    }
+                    break;
+
+                case System.Net.HttpStatusCode.InternalServerError:
+                    ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                    result = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
+                    break;
+
+                case System.Net.HttpStatusCode.ServiceUnavailable:
+                    // The wait is set to 1 for 503, and the request repeats while the count is 3
+                    // or less.
+                    this.꼻(1);
+                    result = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
+                    repeatRequest = serviceUnavailableRetryCount <= 꽢꽐;
+                    break;
+
+                default:
+                    result = atendimento.Enums.GeneralReturns.AbortRequest;
+                    break;
+            }
+
+            return result;
+        }
+
+        protected override 꽀.꽲.EMethod 꾈()
+        {
+            return ((꽷.꽷꽅)this).꽷().꼴();
+        }
+    }
+}

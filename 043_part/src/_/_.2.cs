@@ -1,0 +1,99 @@
+using atendimento.Enums;
+using System;
+using System.Collections.Concurrent;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽀
+{
+    /// <summary>
+    /// Base for destination handlers; it reads the API token, pipe id and request id once, during
+    /// construction.
+    /// </summary>
+    public class 꼮
+    {
+        protected MultiConexaoSybase fnBaseConexões;
+        protected 꼝 fnAmbiente;
+        protected 꼣 fnControleDestino;
+        protected string sqnTokenPipefy;
+        protected string sqnPipeId;
+        protected long sqnIDSolicitacao;//ID da solicitação que está sendo processada - Tarefa
+        private 꽷.꽷꾒 fnDB2;
+        private 꽷.꽷꽬 fnEVENTBOOK;
+
+        public 꼮(MultiConexaoSybase conexão, 꼝 conexaoAmbiente, 꼣 destinoControle)
+        {
+            fnBaseConexões = conexão;
+            fnAmbiente = conexaoAmbiente;
+            fnControleDestino = destinoControle;
+            // The constructor queries the database, so building this object fails if the
+            // connection is unavailable.
+            fnSetIDDestino();
+        }
+        private void fnSetIDDestino()
+        {
+            string SQLCommands = a.gv.꽫꾈();
+            ODBCManager fnConsulta = new ODBCManager
+            {
+                CommandModel = SQLCommands,
+                TableName = a.gv.꽗()
+            };
+            using (DataTable Consulta = fnBaseConexões.GetDataTable(fnConsulta))
+            {
+                // With no configuration row the fields keep their defaults: null token and pipe
+                // id, and request id 0.
+                if (Consulta.Rows.Count > 0)
+                {
+                    sqnTokenPipefy = Consulta.Rows[0][a.gv.꽫꽷()].ToString();
+                    sqnPipeId = Consulta.Rows[0][a.gv.꽫꽇()].ToString();
+                    sqnIDSolicitacao = Convert.ToInt64(Consulta.Rows[0][a.gv.꽮()]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Passed by ref, so the caller keeps the same configuration object with the token and pipe
+        /// id applied.
+        /// </summary>
+        protected void SetGlobalConfigs(ref 꽲 oConfigurations)
+        {
+            //TOKEN
+            oConfigurations.꼻(a.gv.꽫꽋(), this.sqnTokenPipefy);
+            //Id do setor para envio da solicitação.
+            oConfigurations.꼻(a.gv.꽫꽰(), this.sqnPipeId);
+        }
+        /// <summary>
+        /// Routes by destination id; an unrecognised id returns Error without calling either
+        /// handler.
+        /// </summary>
+        public GeneralReturns 꽀(string requesterID, string destinationID, long solicitationID)
+        {
+            GeneralReturns retorno = GeneralReturns.Error;
+
+            if (destinationID == a.gv.꽄() || destinationID == a.gv.꾉())
+            {
+                // Handlers are created lazily and reused for later calls on this instance.
+                if (fnDB2 == null)
+                {
+                    fnDB2 = new 꽷.꽷꾒(fnBaseConexões, fnAmbiente, fnControleDestino);
+                }
+                retorno = fnDB2.꽀(requesterID, destinationID, solicitationID);
+            }
+            else if (destinationID == a.gv.꾃())
+            {
+                if (fnEVENTBOOK == null)
+                {
+                    fnEVENTBOOK = new 꽷.꽷꽬(fnBaseConexões, fnAmbiente, fnControleDestino);
+                }
+                retorno = fnEVENTBOOK.꽀(requesterID, destinationID, solicitationID);
+            }
+
+            return retorno;
+        }
+        public GeneralReturns 꽫()
+        {
+            return GeneralReturns.None;
+        }
+    }
+}

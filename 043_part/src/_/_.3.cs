@@ -1,0 +1,285 @@
+namespace 꽇 {
+	
+	using System;
+	using System.Collections.Generic;
+	using System.Data;
+	using System.Text;
+	using ConexoesDBODBC.Util;
+	using global::atendimento.Enums;
+
+
+	public class 꽇꼽 : 꽷.꽷꼽 {
+
+		/// <summary>
+		/// This is the core function that processes all the data in the send table
+		/// </summary>
+		protected override GeneralReturns 꾈() {
+			
+			GeneralReturns by;
+			
+			// Only the send execution group is supported; any other group throws.
+			if (꽰꼛.꽫() == ExecutionGroupType.send) {
+				by = ProcessSendQueue();
+			} else {
+				throw new NotSupportedException();
+			}
+			
+			return by;
+		}
+		
+		/// <summary>
+		/// get all the data that is eligible for processing from send
+		/// </summary>
+		private GeneralReturns ProcessSendQueue() {
+			
+			// The second pass runs only when the first pass's last result is Success.
+			GeneralReturns by = this.꽀(1);
+			
+			if (by == GeneralReturns.Success) {
+				by = this.꽀(2);
+			}
+			return by;
+		}
+		
+		protected virtual GeneralReturns 꽀(int Action) {
+			
+			GeneralReturns by;
+			string BaseStatement;
+			Boolean Exit = false;
+
+			꽰꼭 = true;
+			by = GeneralReturns.Success;
+			
+			꽀.꼸 TransferTable;
+			꽷.꽷꽁 DataTransferModel;
+			// The 300-minute wait applies until an Insert row sets it through its out value. That
+			// value then carries over to later rows in the same pass.
+			int MinMinutesBetweeAttempts = 300;
+
+			// The queue is read under ReadCommitted, then the isolation drops to ReadUncommitted
+			// (66) while rows are handled and written back.
+			base.꽀(SybaseIsolationLevel.ReadCommitted);
+			// The order clause passed here replaces the default ORDER BY in the query builder, so
+			// the default is used only by other callers.
+			BaseStatement = this.꽀(Action, null, a.gv.꽶꼡());
+
+			ODBCManager ODBCManager = new ODBCManager() { CommandModel = BaseStatement, TableName = a.gv.꽹꾌() };
+			
+			using (DataSet Queue = 꽰꼸.GetDataSet(ODBCManager)) {
+				
+				base.꽀(SybaseIsolationLevel.ReadUncommitted);
+				using (DataTable QueueTable = Queue.Tables[a.gv.꽹꾌()]) {
+				
+					foreach (DataRow DataRow in QueueTable.Rows) {
+						DataTransferModel = this.꽀(DataRow);
+						DataTransferModel.꼻(false);
+						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꼻());
+						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꾅().꾈());
+						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꾅().꼨());
+						DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.꽉)DataTransferModel).꼻());
+						TransferTable = base.꽫((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
+
+						switch (((꽀.꽉)DataTransferModel).꼨()) {
+							case ActionType.InitialLoad:
+							case ActionType.DeleteLoadOrQueryKeys:
+								by = this.꽀(DataTransferModel);
+								break;
+							case ActionType.Insert:
+								by = this.꽀(DataTransferModel, out MinMinutesBetweeAttempts);
+								break;
+							case ActionType.Delete:
+								by = this.꽫(DataTransferModel);
+								break;
+							default:
+								by = GeneralReturns.Error;
+								break;
+						}
+
+						switch (by) {
+
+							case GeneralReturns.InvalidLogin:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
+								break;
+
+							case GeneralReturns.AbortRequest:
+							case GeneralReturns.CancelProcessingWaitNextCycle:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
+								꾑꼦 = true;
+								꾑꽆 = MinMinutesBetweeAttempts;
+								DataRow[a.gv.꽫꽦()] = ((꽀.꽉)DataTransferModel).꽿();
+
+								// From the tenth attempt on, the result of this call replaces the
+								// cancel result, so the loop can go on to the next row instead of
+								// stopping.
+								if (((꽀.꽉)DataTransferModel).꽿() >= 10L) {
+									by = this.꽫(DataRow, DataTransferModel);
+								}
+
+								break;
+
+							// A rate limit becomes a cancel result, so the row stays Pending and
+							// the loop stops at the check on line 154.
+							case GeneralReturns.RateLimitExceeded:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
+								DataTransferModel.꼨(global::꽫.꽫꼣.꽒());
+								by = GeneralReturns.CancelProcessingWaitNextCycle;
+								break;
+
+							case GeneralReturns.RecordNotFound:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Success;
+								break;
+							case GeneralReturns.Success:
+								DataRow[a.gv.꽫꽍()] = (((꽀.꽉)DataTransferModel).꼨() == ActionType.Insert) ? ActionStatus.PendingQuery : ActionStatus.Success;
+
+								ActionStatus DataStatus;
+
+								// An Insert that succeeds moves to PendingQuery only when both
+								// returned values are present; otherwise the row goes back to
+								// Pending and is sent again.
+								if (Enum.TryParse(DataRow[a.gv.꽫꽍()].ToString(), out DataStatus) && DataStatus == ActionStatus.PendingQuery && (!DataTransferModel.꽋().HasValue || String.IsNullOrEmpty(DataTransferModel.꽰()))) {
+									DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
+								}
+								break;
+							case GeneralReturns.Error:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
+								base.꽫(DataTransferModel);
+								break;
+							default:
+								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
+								((꽀.꽉)DataTransferModel).꽫(a.gv.꽶꽯());
+								base.꽫(DataTransferModel);
+								break;
+						}
+
+						this.꽀(DataRow, DataTransferModel);
+
+						try {
+							// The data set is saved after each row, so statuses already written
+							// survive a later stop. A save failure sets Error but does not end the
+							// loop.
+							꽰꼸.UpdateDataSet(Queue, ODBCManager, false);
+						} catch (Exception e) {
+							DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꽻() + e.Message);
+							by = GeneralReturns.Error;
+						}
+
+						TransferTable.꽒꾕.꽀(0L);
+						Exit = (꽰꼛.꾈() || 꽰꼛.꽇());
+
+						// The loop stops on a wait-next-cycle result or when an exit is signalled.
+						// The method returns the last row's result, and an empty queue returns
+						// Success.
+						if (by == GeneralReturns.CancelProcessingWaitNextCycle || Exit) {
+							break;
+						}
+					}
+				}
+			}
+			
+			return by;
+		}
+		
+		protected virtual GeneralReturns 꽀(꽷.꽷꽁 Data2Process) {
+			
+			꽷.꽷꾁 frDataBase = new 꽷.꽷꾁() { 꼨꽃 = 꽰꼸 };
+			
+			frDataBase.꽀(꽰꽁);
+			return frDataBase.꽀((꽀.꽉)Data2Process);
+		}
+		
+		protected virtual GeneralReturns 꽀(꽷.꽷꽁 Data2Process, out int MinMinutes2NextAttempt) {
+			
+			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(꾑꼥, Data2Process, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛) {
+			};
+
+			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
+		}
+
+		protected virtual GeneralReturns 꽫(꽷.꽷꽁 Data2Process) {
+			
+			GeneralReturns by = GeneralReturns.Error;
+
+			// A delete with no value is treated as RecordNotFound, which marks the row Success
+			// without calling the delete handler.
+			if (String.IsNullOrEmpty(Data2Process.꽫())) {
+				by = GeneralReturns.RecordNotFound;
+			} else {
+				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(꾑꼥, Data2Process, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛);
+				by = frProcessaDelete.꽇();
+			}
+
+			return by;
+		}
+		
+		#region aux
+		private string GetActionLabel(int Action) {
+			
+			string by = a.gv.꽵();
+
+			switch (Action) {
+				case 1:
+					by = a.gv.꽶꼿();
+					break;
+				case 2:
+					by = a.gv.꽶꽔();
+					break;
+				case 3:
+					by = a.gv.꽶꽉();
+					break;
+			}
+
+			return by;
+
+		}
+		/// <summary>
+		/// Builds the query that selects the queue entries
+		/// </summary>
+		/// <param name="Action">parameter to identify the action</param>
+		/// <param name="ActionStatus">optional parameter to select according to the status</param>
+		/// <returns>return the querystring</returns>
+		protected string 꽀(int Action, ActionStatus[] ActionStatus = null, string OrderClausure = " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO") {
+			
+			System.Text.StringBuilder QueryStatement = new StringBuilder();
+			string ACAO, ACAO_Value, ACAO_Key;
+			List<String> tempList = new List<String>();
+
+			ACAO = a.gv.꽵();
+			ACAO_Value = this.꼵();
+			ACAO_Key = a.gv.꽵();
+			
+			// A null array becomes one default element, so the filter selects status value 0.
+			if (ActionStatus == null)
+				ActionStatus = new ActionStatus[1];
+			
+			switch (Action) {
+				case 1:
+					// The digit 4 is appended as text to the key fragment. For action 3, both the
+					// key and the order clause stay at their initial value.
+					ACAO_Key = a.gv.꽶꼷() + 4;
+					ACAO = OrderClausure;
+					break;
+				case 2:
+					ACAO_Key = a.gv.꽶꼼() + 4;
+					ACAO = OrderClausure;
+					break;
+			}
+			
+			foreach (ActionStatus StatusEnum in ActionStatus) {
+				tempList.Add(((int)StatusEnum).ToString());
+			}
+
+			string StatusValue = string.Join(a.gv.꽎(), tempList.ToArray());
+
+			QueryStatement.Append(a.gv.꽶꽚());
+			QueryStatement.Append(a.gv.꽶꼪());
+			QueryStatement.Append(a.gv.꽾꽏());
+			QueryStatement.Append(a.gv.꽶꽓() + StatusValue + a.gv.꾈꽎());
+			QueryStatement.Append(a.gv.꽶꽨() + ACAO_Value + a.gv.꼻꽴());
+			QueryStatement.Append(ACAO_Key);
+			QueryStatement.Append(ACAO);
+			
+			return QueryStatement.ToString();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,23 @@
+namespace 꽋
+{
+    public class 꽋꾅 : 꽇.꽇꽚
+    {
+      
+        public 꽋꾅()
+        {
+            // Two components are registered here, once per instance, in this fixed order.
+            this.꽀(new 꽷.꽷꾄());
+            this.꽀(new 꽋꽰());
+        }      
+   
+        /// <summary>
+        /// Whether the module may run comes only from the shared check's result.
+        /// </summary>
+        protected override bool 꽰()
+        {
+            bool result = 꽰꽑.꾈();       
+            return result;            
+        }
+
+    }
+}

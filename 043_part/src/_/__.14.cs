@@ -1,0 +1,13 @@
+using 꼨;
+
+namespace 꽇
+{
+    public class 꽇꼬 : 꽇꾂
+    {
+        /// <summary>
+        /// Capitalized "Data" key, unlike the lowercase "data" used by the other event types.
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty("Data")]
+        public 꼨꽥 꼳꾊 { get; set; }
+    }
+}

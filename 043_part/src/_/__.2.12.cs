@@ -1,0 +1,31 @@
+namespace 꽋
+{
+    using ConexoesDBODBC.Util;
+    using atendimento.Enums;
+    using 꽇;
+
+    /// <summary>
+    /// Classe Base dos processos de Consulta
+    /// </summary>
+    public class 꽋꽵 : 꽇.꽇꽚
+    {
+        public 꽋꽵()
+        {
+            // Registers this destination handler together with its source model.
+            this.꽀(new 꽇꾏());
+            this.꽀(new 꽋꼱());
+        }
+        protected override ODBCManager 꽫(int parametro, long identificador = 0)
+        {
+            // Both Pending and WaitingPriorities actions are selected, so waiting loads are picked
+            // up again once prioritization ends.
+            var status = new[]
+            {
+                ActionStatus.Pending,
+                ActionStatus.WaitingPriorities
+            };
+            var gerenciador = this.꽫(parametro, status, a.gv.꽶꼡(), identificador);
+            return gerenciador;
+        }
+    }
+}

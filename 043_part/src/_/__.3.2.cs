@@ -1,0 +1,30 @@
+using atendimento.Enums;
+
+namespace 꽋
+{
+    internal class 꽋꼨 : 꽇.꽇꽝
+    {
+        #region Métodos (methods)
+
+        protected override void 꽀(꽀.꼝 parametro)
+        {
+            base.꽢꽖.꽀(ExecutionGroup.OfficialESocial);
+            base.꽢꽖.꽀(TransferTables.ESocialOficial);
+
+            base.꽢꽖.꽫(a.gv.꾕꼨());
+            base.꽢꽖.꽀(a.gv.꾕꽒());
+
+            // This flavour uses 2, and the restricted flavour uses 1.
+            base.꽢꽖.꽀(2);
+
+            // In a data center each run gets its own temp path with a fresh Guid, so concurrent
+            // runs do not share it. Otherwise the path is under the working directory.
+            if (global::꽀.꼟.꼨꼣)
+                base.꽢꽖.꼻(System.IO.Path.GetTempPath() + a.gv.꾕꾈() + System.Guid.NewGuid().ToString() + a.gv.꽷꾅());
+            else
+                base.꽢꽖.꼻(System.Environment.CurrentDirectory + a.gv.꾕꾈());
+        }
+
+        #endregion Métodos (methods)
+    }
+}

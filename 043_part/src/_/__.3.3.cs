@@ -1,0 +1,162 @@
+using System;
+using Newtonsoft.Json;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Polls an operation's status with GET; on 200 it passes the parsed result on according to its
+    /// status.
+    /// </summary>
+    public class 꽋꽇 : 꽇.꽇꼯
+    {
+        private 꼻.꼻꽎 resultadoOperacao;
+
+        protected 꼻.꼻꽎 꽇() { return this.resultadoOperacao; }
+
+        protected void 꽀(꼻.꼻꽎 value) { this.resultadoOperacao = value; }
+
+        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.꼝 objetoRequisicao, 꽀.꼣 objextoConversao)
+            : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
+        {
+        }
+
+        protected override atendimento.Enums.GeneralReturns 꽀(out string dsMensagemErro)
+        {
+            dsMensagemErro = string.Empty;
+            return atendimento.Enums.GeneralReturns.Success;
+        }
+
+        protected override bool 꽀(꽀.꽊 dsMessage)
+        {
+            try
+            {
+                this.꼻(dsMessage.꼨().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.꼨()[a.gv.꾕꾅()]) : 0);
+
+                // Only a 200 body is parsed as the operation result. Any other body is treated as
+                // an error payload.
+                if (dsMessage.꽀() == System.Net.HttpStatusCode.OK)
+                {
+                    this.꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꽎>(dsMessage.꽫()));
+                }
+                else
+                {
+                    try
+                    {
+                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.꽫()));
+                    }
+                    catch
+                    {
+                        꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
+                        retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
+                        retornoErro.꼘꽺.꾍꾋 = dsMessage.꽫();
+                    }
+
+                    ((꽷.꽷꽅)this).꽷().꽀(new 꼻.꼻꾐());
+                }
+            }
+            catch (Exception ex)
+            {
+                // The raw body is added to the log, since the parse failure may come from its
+                // content.
+                this.꼲().꽀(a.gv.꾕꼲() + ex.Message + a.gv.꾕꽿() + dsMessage.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                return false;
+            }
+
+            return true;
+        }
+
+        public override string 꽀(꽷.꽷꽁 approvingObject)
+        {
+            return approvingObject.꽰();
+        }
+
+        protected override 꽀.꽲.EMethod 꾈()
+        {
+            return global::꽀.꽲.EMethod.GET;
+        }
+
+        protected override atendimento.Enums.GeneralReturns 꽀(System.Net.HttpStatusCode httpStatusCode, int serviceUnavailableRetryCount, out bool repeatRequest)
+        {
+            atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.Success;
+            repeatRequest = false;
+            bool controlaLimite = ((꽀.꽉)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+
+            if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
+            {
+                global::꽫.꽫꼣.꽫();
+                return atendimento.Enums.GeneralReturns.RateLimitExceeded;
+            }
+
+            if (controlaLimite)
+            {
+                global::꽫.꽫꼣.꼻();
+            }
+
+            switch (httpStatusCode)
+            {
+                case System.Net.HttpStatusCode.OK:
+                    {
+                        ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+
+                        // Pending and InProgress return ProcessingNotStarted so the operation is
+                        // polled again later. Any status not listed leaves the result at Success.
+                        switch (this.꽇().꼣꽄)
+                        {
+                            case atendimento.Enums.OperationStatus.Pending:
+                            case atendimento.Enums.OperationStatus.InProgress:
+                                {
+                                    ((꽷.꽷꽅)this).꽷().꼨(a.gv.꾕꾉() + ((꽷.꽷꽅)this).꽷().꾈().ToString() + a.gv.꾕꽄() + this.꽇().꼣꽄.ToString());
+                                    generalReturns = atendimento.Enums.GeneralReturns.ProcessingNotStarted;
+                                    break;
+                                }
+                            case atendimento.Enums.OperationStatus.Completed:
+                            case atendimento.Enums.OperationStatus.Failed:
+                                {
+                                    generalReturns = global::꽫.꽫꽌.꽀(((꽷.꽷꽅)this).꽷(), this.꽰()).꽀(this.꽇());
+                                    break;
+                                }
+                        }
+                        break;
+                    }
+                case System.Net.HttpStatusCode.Unauthorized:
+                    {
+                        repeatRequest = false;
+                        generalReturns = atendimento.Enums.GeneralReturns.InvalidLogin;
+                        if (serviceUnavailableRetryCount == 1 && this.꼻(true))
+                        {
+                            generalReturns = atendimento.Enums.GeneralReturns.None;
+                            repeatRequest = true;
+                        }
+                        break;
+                    }
+                case System.Net.HttpStatusCode.InternalServerError:
+                    {
+                        ((꽷.꽷꽅)this).꽷().꼻(true);
+                        ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                        generalReturns = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
+                        break;
+                    }
+                case System.Net.HttpStatusCode.ServiceUnavailable:
+                    {
+                        this.꼻(1);
+                        generalReturns = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
+                        repeatRequest = serviceUnavailableRetryCount <= 꽢꽐;
+                        break;
+                    }
+                // 404 maps to its own OperationNotFound result instead of AbortRequest.
+                case System.Net.HttpStatusCode.NotFound:
+                    {
+                        generalReturns = atendimento.Enums.GeneralReturns.OperationNotFound;
+                        break;
+                    }
+                default:
+                    {
+                        generalReturns = atendimento.Enums.GeneralReturns.AbortRequest;
+                        break;
+                    }
+            }
+
+            return generalReturns;
+        }
+    }
+}

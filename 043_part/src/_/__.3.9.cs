@@ -1,0 +1,161 @@
+namespace 꽋
+{
+    using System.Collections.Generic;
+    using ConexoesDBODBC.Util;
+    using atendimento.Enums;
+
+    /// <summary>
+    /// Classe Base dos processos do Atendimento Onvio para o Atendimento Publicacao
+    /// </summary>
+    public class 꽋꽐 : 꽋꾅
+    {
+        /// <summary>
+        /// Only PublicacaoPortalEmpregado gets the second check against company data.
+        /// </summary>
+        public static bool 꽀(TransferTables tabela)
+        {
+            switch (tabela)
+            {
+                case TransferTables.PublicacaoPortalEmpregado:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+        /// <summary>
+        /// Decides whether a publication action may run. Actions outside the three Onvio groups,
+        /// and actions with no company (id 0), are always allowed.
+        /// </summary>
+        protected override bool 꽀(꽀.꽉 acao)
+        {
+            var comando = new System.Text.StringBuilder();
+            bool permitido = true;
+            List<ExecutionGroup> grupos = new List<ExecutionGroup>
+            {
+                ExecutionGroup.OnvioPayroll,
+                ExecutionGroup.OnvioPublication,
+                ExecutionGroup.OnvioMessengerPublication
+            };
+            if (grupos.Contains(acao.꾅().꾈()))
+            {
+                bool possuiEmpresa = acao.꽋() != 0;
+                bool possuiEstabelecimento = acao.꽰() != 0;
+
+                if (possuiEmpresa)
+                {
+                    comando.Length = 0;
+                    comando.Append(a.gv.꼨꼤());
+                    comando.Append(a.gv.꽜꼹());
+                    comando.Append(a.gv.꽬꽞());
+                    comando.Append(a.gv.꽜꼥());
+                    var gerenciador = new ODBCManager
+                    {
+                        CommandModel = comando.ToString(),
+                        TableName = a.gv.꽜꼦()
+                    };
+                    gerenciador.AddArgumentsValue(a.gv.꽬꼧(), acao.꽋());
+                    gerenciador.AddArgumentsValue(a.gv.꽬꽝(), acao.꽋());
+                    using (var tabela = this.꽰꼸.GetDataTable(gerenciador, false))
+                    {
+                        // The first check passes when the company query returns at least one row.
+                        // The checks that follow can only overturn or re-grant this result in the
+                        // order shown.
+                        permitido = tabela.Rows.Count > 0;
+
+                        List<TransferTables> tabelas = new List<TransferTables>
+                        {
+                            TransferTables.EmpregadosOnvio,
+                            TransferTables.PublicacaoPortalEmpregado
+                        };
+                        // When 꼰() is false, employee actions and employee portal publication are
+                        // refused, whatever the first query found.
+                        if (!this.꼰() && tabelas.Contains(acao.꾅().꼨()))
+                        {
+                            permitido = false;
+                        }
+
+                        if (!permitido && 꽀(acao.꾅().꼨()))
+                        {
+                            comando.Length = 0;
+                            comando.Append(a.gv.꼨꼤());
+                            comando.Append(a.gv.꽜꽏());
+                            comando.Append(a.gv.꽜꾑());
+                            comando.Append(a.gv.꽦꽙());
+
+                            gerenciador = new ODBCManager
+                            {
+                                CommandModel = comando.ToString(),
+                                TableName = a.gv.꽦꾀()
+                            };
+                            gerenciador.AddArgumentsValue(a.gv.꽒꽫(), 1);
+                            gerenciador.AddArgumentsValue(a.gv.꽷(), acao.꽋().ToString());
+                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            {
+                                permitido = resultado.Rows.Count > 0;
+                            }
+                        }
+
+                        // Process publication falls back to a single flag in a settings table. A
+                        // missing row, or a value that does not parse as a boolean, means not
+                        // allowed.
+                        if (!permitido && acao.꾅().꼨() == TransferTables.PublicacaoDranenexProcessos)
+                        {
+                            comando.Length = 0;
+                            comando.Append(a.gv.꽜꼱());
+
+                            gerenciador = new ODBCManager
+                            {
+                                CommandModel = comando.ToString(),
+                                TableName = a.gv.꼴꼘()
+                            };
+                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            {
+                                if (resultado.Rows.Count > 0)
+                                {
+                                    if (!bool.TryParse(resultado.Rows[0][a.gv.꽜꾊()].ToString(), out bool ativo))
+                                    {
+                                        ativo = false;
+                                    }
+                                    permitido = ativo;
+                                }
+                                else
+                                {
+                                    permitido = false;
+                                }
+                            }
+                        }
+
+                        // The establishment check runs last and can only turn an allowed action
+                        // into a refused one. Its ids are appended to the command text as numbers.
+                        if (possuiEstabelecimento && permitido)
+                        {
+                            comando.Length = 0;
+                            comando.Append(a.gv.꼨꼤());
+                            comando.Append(a.gv.꽜꽟());
+                            comando.Append(a.gv.꽜꽌());
+                            comando.Append(a.gv.꽜꼫() + acao.꽋().ToString());
+                            comando.Append(a.gv.꽜꽤() + acao.꽰().ToString());
+
+                            gerenciador = new ODBCManager
+                            {
+                                CommandModel = comando.ToString(),
+                                TableName = a.gv.꽜꾂()
+                            };
+                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            {
+                                permitido = resultado.Rows.Count > 0;
+                            }
+                        }
+                    }
+                }
+            }
+
+            return permitido;
+        }
+
+        public 꽋꽐()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using atendimento.Enums;
+
+namespace 꽋
+{
+    internal class 꽋꽒 : 꽇.꽇꽝
+    {
+        #region Métodos (methods)
+
+        protected override void 꽀(꽀.꼝 parametro)
+        {
+            base.꽢꽖.꽀(ExecutionGroup.RestrictedESocial);
+            base.꽢꽖.꽀(TransferTables.ESocialRestrito);
+
+            base.꽢꽖.꽫(a.gv.꾕꽷());
+            base.꽢꽖.꽀(a.gv.꾕꽇());
+
+            // This flavour uses 1, and the official flavour uses 2.
+            base.꽢꽖.꽀(1);
+
+            // In a data center each run gets its own temp path with a fresh Guid, so concurrent
+            // runs do not share it. Otherwise the path is under the working directory.
+            if (global::꽀.꼟.꼨꼣)
+                base.꽢꽖.꼻(System.IO.Path.GetTempPath() + a.gv.꾕꽋() + System.Guid.NewGuid().ToString() + a.gv.꽷꾅());
+            else
+                base.꽢꽖.꼻(System.Environment.CurrentDirectory + a.gv.꾕꽋());
+        }
+
+        #endregion Métodos (methods)
+    }
+}

@@ -1,0 +1,24 @@
+using System.Threading;
+using System;
+using 꽒;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Holds the MultiConexaoSybase given at construction. Derived handlers decide what runs per
+    /// table.
+    /// </summary>
+    public abstract class 꽇꽻 : 꽒꽊
+    {
+        protected const int 꾂꼴 = 1000;
+        protected readonly ConexoesDBODBC.Sybase.MultiConexaoSybase 꾂꽗;
+
+        public 꽇꽻(ConexoesDBODBC.Sybase.MultiConexaoSybase conexaoSybase) => 꾂꽗 = conexaoSybase;
+
+        public abstract void 꽀(
+            꽒꼶 Object,
+            꽒꾒 TableParameters,
+            CancellationToken CT
+        );
+    }
+}

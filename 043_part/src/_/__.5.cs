@@ -1,0 +1,198 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using System;
+
+namespace 꽇
+{
+    public class 꽇꽝 : 꽷.꽷꼡
+    {
+        #region Campos (fields) e Propriedades (properties)
+
+        public MultiConexaoSybase 꽢꾔;
+        protected 꽫.꽫꽩 꽢꽖 = new 꽫.꽫꽩();
+
+        #endregion Campos (fields) e Propriedades (properties)
+
+        #region Métodos (methods)
+
+        /// <summary>
+        /// Hook for subclasses to set up the execution group before anything runs. The base does
+        /// nothing, so a direct instance runs with 꽢꽖 left at its defaults.
+        /// </summary>
+        protected virtual void 꽀(꽀.꼝 parametro)
+        {
+        }
+
+        /// <summary>
+        /// Creates a new connection object on every call. Any failure is logged, not thrown, so the
+        /// caller only sees false and never starts any cycles.
+        /// </summary>
+        private Boolean ConectarBanco()
+        {
+            꽢꾔 = new MultiConexaoSybase();
+            try
+            {
+                꽢꾔.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.꽫꽟)this).꽀((Int32)꽢꽖.꽀()));
+                꽢꾔.IsDataCenter = global::꽀.꼟.꼨꼣;
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                꽰꽁.꽀(a.gv.꽶꼱() + ex.Message, 1L, 0, SolutionCodes.None);
+
+                return false;
+            }
+        }
+
+        private void 꽀(MultiConexaoSybase conexao)
+        {
+            conexao.Desconectar();
+        }
+
+        protected override void 꽀()
+        {
+            try
+            {
+                // Subclass setup must run before the check below and before the connect, because
+                // the connection arguments are read from 꽢꽖.
+                꽀(꽰꽁);
+
+                if (((꽫.꽫꽟)this).꾉())
+                {
+                    꽫();
+
+                    if (ConectarBanco())
+                    {
+                        // A one-shot mode runs a single cycle. Otherwise cycles repeat until the
+                        // stop flag is seen. Each cycle includes its own wait, so the flag is
+                        // checked between waits.
+                        if (꽰꼛.꽰())
+                        {
+                            꼻();
+                        }
+                        else
+                        {
+                            while (true)
+                            {
+                                if (꽰꼛.꾈())
+                                {
+                                    꽰꽁.꽀(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
+
+                                    break;
+                                }
+                                else
+                                {
+                                    꼻();
+                                }
+                            }
+                        }
+                    }
+                    else
+                    {
+                        꽰꽁.꽀(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
+                    }
+
+                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+
+                    꽀(꽰꼸);
+                    꽀(꽢꾔);
+                }
+            }
+            catch (Exception ex)
+            {
+                꽰꽁.꽀(a.gv.꽶꽌() + ex.Message, 1L, 0, SolutionCodes.None);
+            }
+            finally
+            {
+                꽀(꽰꼸);
+
+                if (꽢꾔 != null)
+                    꽀(꽢꾔);
+
+                // Always clears the flag, even after an exception, so the next run does not start
+                // already marked.
+                꽰꼛.꽫(false);
+            }
+        }
+
+        /// <summary>
+        /// Waits in one-second steps so a stop request ends the wait within about a second. For
+        /// example, a multiplier of 2 with a registry value of 30 gives 60 one-second sleeps.
+        /// </summary>
+        protected override void 꼨()
+        {
+            Int64 innerSleepTimeSec;
+            Int64 dummyTimeCounter = 0;
+
+            innerSleepTimeSec = 꽰꼛.꼻() * ObterTempoEspera();
+
+            꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            while (true)
+            {
+                // When both the time is up and stop is requested, the stop branch logs. Either way
+                // the loop exits, and the status returns to Started.
+                if ((dummyTimeCounter >= innerSleepTimeSec) || 꽰꼛.꾈())
+                {
+                    if (!꽰꼛.꾈())
+                    {
+                        break;
+                    }
+                    else
+                    {
+                        꽰꽁.꽀(a.gv.꽶꼫(), 1L, 0, SolutionCodes.None);
+
+                        break;
+                    }
+                }
+                else
+                {
+                    dummyTimeCounter++;
+                    System.Threading.Thread.Sleep(1000);
+                }
+            }
+            꽰꽳.꽀(ExecutionGroupStatus.Started);
+        }
+
+        protected override GeneralReturns 꼻()
+        {
+            꽫.꽫꼰 processador = new 꽫.꽫꼰(꽢꾔, 꽰꼸, 꽢꽖, this);
+            processador.꾈();
+
+            꼨();
+
+            return GeneralReturns.Success;
+        }
+
+        /// <summary>
+        /// Seconds between cycles, with 60 as the default. A missing key keeps 60. A missing or
+        /// non-numeric value throws inside the try and also falls back to 60. Values below 10 are
+        /// replaced by 60, not clamped to 10.
+        /// </summary>
+        private Int64 ObterTempoEspera()
+        {
+            Int64 tempo = 60;
+
+            try
+            {
+                Microsoft.Win32.RegistryKey chave = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(a.gv.꽶꽤());
+
+                if (chave != null)
+                {
+                    tempo = Int64.Parse(chave.GetValue(a.gv.꽶꾂()).ToString());
+
+                    if (tempo < 10)
+                        tempo = 60;
+                }
+            }
+            catch
+            {
+                tempo = 60;
+            }
+
+            return tempo;
+        }
+
+        #endregion Métodos (methods)
+    }
+}

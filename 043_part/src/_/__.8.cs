@@ -1,0 +1,306 @@
+using System;
+using System.Threading;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Base for the remote operation requests. It handles the rate-limit gate, login, retries on
+    /// 503 and the wait time before the next request. When usarSessaoCompartilhada is true, session
+    /// and login state go through 꽷꼬 and the static fields of 꼻꽮 instead of the base class.
+    /// </summary>
+    public abstract class 꽇꼯 : 꽷.꽷꽅
+    {
+        /// <summary>
+        /// Default wait returned to the caller, used when no response sets one.
+        /// </summary>
+        public const int 꽢꾋 = 300;
+        /// <summary>
+        /// Limit on 503 retries. Since subclasses repeat while the count is 3 or less, a request is
+        /// sent at most four times.
+        /// </summary>
+        protected const int 꽢꽐 = 3;
+        private int tempoEspera;
+        private 꽀.꼣 objetoConversao;
+        private bool usarSessaoCompartilhada;
+
+        protected abstract atendimento.Enums.GeneralReturns 꽀(out string conteudo);
+        protected abstract bool 꽀(꽀.꽊 dsMessage);
+        protected abstract atendimento.Enums.GeneralReturns 꽀(System.Net.HttpStatusCode httpStatusCode, int serviceUnavailableRetryCount, out bool repeatRequest);
+        protected abstract 꽀.꽲.EMethod 꾈();
+
+        protected int 꽷() { return this.tempoEspera; }
+
+        protected void 꼻(int value) { this.tempoEspera = value; }
+
+        public override 꽷.꽷꽂 꽫()
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return new 꽷.꽷꼬().꽒();
+            }
+            return base.꽫();
+        }
+
+        protected override 꽷.꽷꽂 꽒()
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return new 꽷.꽷꼬().꼻(base.꽷().꾈());
+            }
+            return base.꽒();
+        }
+
+        protected override atendimento.Enums.GeneralReturns 꽀(int retryCount = 0)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return new 꽷.꽷꼬().꽀(this.꽰(), retryCount, true);
+            }
+            // Unlike the shared branch, retryCount is not passed on here; the base call always
+            // gets 0.
+            return base.꽀(0);
+        }
+
+        protected override 꽷.꽷꽂 꽫(int requestID)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return new 꽷.꽷꼬().꼻(requestID);
+            }
+            return base.꽫(requestID);
+        }
+
+        protected override void 꽀(bool modificouFormatacao)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                global::꼻.꼻꽗.꽫(modificouFormatacao);
+                return;
+            }
+            base.꽀(modificouFormatacao);
+        }
+
+        protected override bool 꽀()
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return global::꼻.꼻꽮.꽄꽿;
+            }
+            return base.꽀();
+        }
+
+        protected override void 꽫(bool value)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                global::꼻.꼻꽮.꽄꽿 = value;
+                return;
+            }
+            base.꽫(value);
+        }
+
+        protected override void 꽀(long value)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                global::꼻.꼻꽮.꽄꼲 = value;
+                return;
+            }
+            base.꽀(value);
+        }
+
+        protected override void 꽀(ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽷.꽷꽂 requisicao)
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                new 꽷.꽷꼬().꽀(objetoConexao, requisicao, true);
+                return;
+            }
+            base.꽀(objetoConexao, requisicao);
+        }
+
+        protected override int 꼻()
+        {
+            if (this.usarSessaoCompartilhada)
+            {
+                return 10;
+            }
+            return base.꼻();
+        }
+
+        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.꼝 objetoRequisicao, 꽀.꼣 objetoConversao)
+        {
+            this.usarSessaoCompartilhada = usarSessaoCompartilhada;
+            this.꽿꾆 = objetoParametros;
+            base.꽀(objetoConexao);
+            this.꽀(objetoEvento);
+            this.꽀(objetoRequisicao);
+            this.objetoConversao = objetoConversao;
+        }
+
+        public atendimento.Enums.GeneralReturns 꽇()
+        {
+            int tempoAguardar;
+            return this.꽀(out tempoAguardar);
+        }
+
+        /// <summary>
+        /// tempoAguardar starts at 300 and is replaced with the subclass's wait value only after a
+        /// response is received. If the rate limit blocks the request, it stays at 300.
+        /// </summary>
+        public atendimento.Enums.GeneralReturns 꽀(out int tempoAguardar)
+        {
+            tempoAguardar = 꽢꾋;
+            string conteudo;
+            atendimento.Enums.GeneralReturns generalReturns;
+            bool? controlaLimite = ((꽀.꽉)base.꽷())?.꾅()?.꼹();
+            // When rate control is on and the gate refuses, the method returns before preparing or
+            // sending anything.
+            if (controlaLimite.GetValueOrDefault() && !global::꽫.꽫꼣.꼨())
+            {
+                this.꼲().꽀(global::꽫.꽫꼣.꽒(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                return atendimento.Enums.GeneralReturns.RateLimitExceeded;
+            }
+
+            generalReturns = this.꽀(out conteudo);
+            if (generalReturns == atendimento.Enums.GeneralReturns.Success)
+            {
+                int tentativas = 0;
+                bool repetir = false;
+                // Login is checked once before the loop. Later logins happen only through the 401
+                // handling in the subclasses.
+                if (this.꼻(false))
+                {
+                    do
+                    {
+                        꽀.꾇 resposta = this.꽀(conteudo);
+                        if (resposta.꽀())
+                        {
+                            System.Net.HttpStatusCode httpStatusCode = (System.Net.HttpStatusCode)(int)resposta.꼻();
+                            // The count goes up only when a response arrives, so subclasses see 1
+                            // on the first response. Their 401 re-login happens only when this
+                            // count is 1.
+                            tentativas++;
+                            generalReturns = this.꽀(httpStatusCode, tentativas, out repetir);
+                            if (repetir && httpStatusCode == System.Net.HttpStatusCode.ServiceUnavailable)
+                            {
+                                // Waits 2 s only before repeating a 503. A repeat after re-login
+                                // goes out at once.
+                                Thread.Sleep(2000);
+                            }
+                            tempoAguardar = this.꽷();
+                        }
+                    }
+                    while (repetir);
+                }
+                else
+                {
+                    generalReturns = atendimento.Enums.GeneralReturns.InvalidLogin;
+                }
+            }
+
+            return generalReturns;
+        }
+
+        /// <summary>
+        /// Returns false and sets requisicao to null when the stored request cannot be loaded.
+        /// </summary>
+        protected bool 꽀(out 꽷.꽷꽂 requisicao)
+        {
+            requisicao = null;
+            꽀.꾇 retorno = this.꽫(base.꽷());
+            if (retorno.꽀())
+            {
+                requisicao = (꽷.꽷꽂)retorno.꼨();
+            }
+            return retorno.꽀();
+        }
+
+        protected 꽀.꾇 꽀(string conteudo)
+        {
+            // Starts as a failed result with code -1, so the caller skips status handling when no
+            // request could be loaded.
+            꽀.꾇 retorno = new 꽀.꾇(false);
+            retorno.꽀(-1L);
+            retorno.꽀((object)null);
+            꽷.꽷꽂 requisicao;
+            if (this.꽀(out requisicao))
+            {
+                retorno = this.꽀(global::꽫.꽫꽐.꾅꾂, this.꾈(), requisicao, this.꽀(base.꽷()), conteudo, a.gv.꽵(), a.gv.꽋꽽());
+                if (retorno.꽀())
+                {
+                    // An empty body is not logged.
+                    if (conteudo != string.Empty)
+                    {
+                        this.꼲().꽀(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.꽉)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                    }
+                    꽀.꽊 mensagem = (꽀.꽊)retorno.꼨();
+                    if (this.꽀(mensagem))
+                    {
+                        if (mensagem.꽫() != string.Empty)
+                        {
+                            this.꼲().꽀(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.꽉)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        }
+                        // The HTTP status goes into the result so the caller can map it.
+                        retorno.꽀((long)(int)mensagem.꽀());
+                    }
+                    else
+                    {
+                        retorno.꽀(false);
+                    }
+                    base.꽷().꼻(this.꽫(mensagem));
+                }
+            }
+            return retorno;
+        }
+
+        /// <summary>
+        /// Returns false without waiting when the destination check fails. Otherwise it waits until
+        /// no other login is running, then logs in.
+        /// </summary>
+        protected bool 꼻(bool forcarLogin = false)
+        {
+            if (global::꽀.꾒.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, this.꽰()))
+            {
+                this.AguardarLiberacaoLogin();
+                return this.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, forcarLogin);
+            }
+            return false;
+        }
+
+        private void AguardarLiberacaoLogin()
+        {
+            while (this.꽀())
+            {
+                if (this.꾅() != null)
+                {
+                    this.꾅().꽀(atendimento.Enums.ExecutionGroupStatus.WaitingLogin);
+                }
+                if (this.꾉())
+                {
+                    // When 꾉() is true, it checks every second for a random 10 to 30 seconds, so
+                    // several waiting workers do not all retry at once. The wait stops early when
+                    // 꼣 reports or 꾉() becomes false. Otherwise it waits a flat 5 s.
+                    for (int limite = new Random().Next(10, 30), segundo = 0; segundo <= limite; segundo++)
+                    {
+                        Thread.Sleep(1000);
+                        if (this.objetoConversao.꾈() || !this.꾉())
+                        {
+                            break;
+                        }
+                    }
+                }
+                else
+                {
+                    Thread.Sleep(5000);
+                }
+            }
+        }
+
+        protected DateTime 꼨(int valor = 0)
+        {
+            꽀.꽶 calculadora = new 꽀.꽶(this.꽰());
+            return calculadora.꽀(valor);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Net;
+using atendimento.Enums;
+using 꽀;
+using 꽫;
+
+namespace 꽋
+{
+    public class 꽋꽰 : 꽇.꽇꼷
+    {
+        protected override void 꽀(꽀.꾇 execution, 꽀.꽊 response, 꽷.꽷꽂 account)
+        {
+            // The validator is built before the base call runs, so it works from the state as it
+            // stood before the base handling.
+            꽀.꽶 validator = new 꽀.꽶(((꽫.꽫꼞)this).꽰());
+            base.꽀(execution, response, account);
+
+            if (((꽀.꽉)꽰()).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
+                response.꽀() == HttpStatusCode.BadRequest &&
+                !validator.꽀(((꽀.꽉)꽰()).꽋()) &&
+                validator.꽀(꽰()))
+            {
+                ((꽫.꽫꼞)this).꾅().꽀(ExecutionGroupStatus.Started);
+                // A rejected company transfer is sent back to the started state and the execution
+                // is given a retry flag and a code of -5.
+                execution.꽀(true);
+                execution.꽀(-5L);
+            }
+        }
+    }
+}

@@ -1,0 +1,762 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Newtonsoft.Json;
+using atendimento.Enums;
+using atendimento.Transmissao.Enums;
+namespace 꽷
+{
+    public class 꽷꽏
+    {
+        private const int MaximoTentativas = 4;
+        private const int AtrasoPrimeiraTentativa = 60;
+        private const int AtrasoSegundaTentativa = 300;
+        private const int AtrasoTerceiraTentativa = 900;
+        private const int AtrasoQuartaTentativa = 3600;
+        private 꽀.꼣 variaveisGlobais;
+        private MultiConexaoSybase multiConexao;
+        private 꽇.꽇꼷 orientacoesProcessamento;
+        private 꽷꽁 requisicao;
+        private 꽀.꼝 logger;
+        private 꽀.꼣 ObterVariaveisGlobais()
+        {
+            return variaveisGlobais;
+        }
+
+        private void DefinirVariaveisGlobais(꽀.꼣 valor)
+        {
+            variaveisGlobais = valor;
+        }
+
+        private MultiConexaoSybase ObterMultiConexao()
+        {
+            return multiConexao;
+        }
+
+        private void DefinirMultiConexao(MultiConexaoSybase valor)
+        {
+            multiConexao = valor;
+        }
+
+        private 꽇.꽇꼷 ObterOrientacoesProcessamento()
+        {
+            return orientacoesProcessamento;
+        }
+
+        private void DefinirOrientacoesProcessamento(꽇.꽇꼷 valor)
+        {
+            orientacoesProcessamento = valor;
+        }
+
+        private 꽷꽁 ObterRequisicao()
+        {
+            return requisicao;
+        }
+
+        private void DefinirRequisicao(꽷꽁 valor)
+        {
+            requisicao = valor;
+        }
+
+        private 꽀.꼝 ObterLogger()
+        {
+            return logger;
+        }
+
+        private void DefinirLogger(꽀.꼝 valor)
+        {
+            logger = valor;
+        }
+
+        public 꽷꽏(꽀.꼣 oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.꼝 oLoggerPar,
+            꽷꽁 requestPar)
+        {
+            DefinirVariaveisGlobais(oVariaveisGlobaisPar);
+            DefinirMultiConexao(oMultiConexao);
+            DefinirOrientacoesProcessamento(oOrientacoesProcessamentoPar);
+            DefinirLogger(oLoggerPar);
+            DefinirRequisicao(requestPar);
+        }
+
+        public atendimento.Enums.GeneralReturns 꽀(string comandoSql)
+        {
+            GeneralReturns retorno;
+            string mensagemErro = string.Empty;
+            var mensagemAviso = string.Empty;
+            string tabelaOrigem = ((꽀.꽉)ObterRequisicao()).꾅().꾅();
+
+            // The command is copied before use, so the caller's string is never handed to the ODBC
+            // manager.
+            string comando = comandoSql.Clone().ToString();
+            ObterLogger().꽀(a.gv.꼘꽜(), 1, 0, SolutionCodes.None);
+            var gerenciadorOdbc = new ODBCManager
+                { CommandModel = comando, TableName = a.gv.꽗꼲() };
+            try
+            {
+                using (DataTable tabela = ObterMultiConexao().GetDataTable(gerenciadorOdbc, false))
+                {
+                    // Only the first row is processed. When the global flag is set, the row is
+                    // ignored and the method still ends with Success.
+                    if (tabela.Rows.Count > 0
+                        && !ObterVariaveisGlobais().꾈())
+                    {
+                        string identificadorConta = string.Empty;
+                        string valorTexto = string.Empty;
+                        var linha = tabela.Rows[0];
+                        // A null default here reaches ToString, so that read depends on the column
+                        // being present and filled.
+                        string idCliente = 꽷꽿.꽀(linha, a.gv.꼨꽘(), null)
+                            .ToString();
+                        // The account identifier comes from a different column for the Escrita
+                        // table than for the Fees and Payroll tables.
+                        if (((꽀.꽉)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
+                        {
+                            identificadorConta = 꽷꽿.꽀(linha, a.gv.꼘꽾(), null)
+                                .ToString() ?? string.Empty;
+                        }
+                        else
+                        {
+                            identificadorConta = 꽷꽿.꽀(linha, a.gv.꼲꼠(), null)
+                                .ToString() ?? string.Empty;
+                        }
+
+                        var dadosPagador = ObterDadosCliente(꽷꽿.꽀(linha, a.gv.꽷(), null)
+                            .ToString() ?? string.Empty);
+                        string codigoPagamento = 꽷꽿.꽀(linha, a.gv.꼘꾍(), string.Empty).ToString();
+                        string codigoBoleto = codigoPagamento;
+                        string chavePix = 꽷꽿.꽀(linha, a.gv.꼘꼳(), string.Empty).ToString();
+                        int formaPagamentoId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꼙(), 0));
+                        int operacaoId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꽡(), 0));
+                        int tipoChavePixId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꽽(), 0));
+                        string instituicaoPix = 꽷꽿.꽀(linha, a.gv.꼘꽘(), string.Empty).ToString();
+                        string agenciaDestino = 꽷꽿.꽀(linha, a.gv.꼘꼝(), string.Empty).ToString();
+                        string documentoFavorecido = 꽷꽿.꽀(linha, a.gv.꼘꽶(), string.Empty).ToString();
+                        string bancoDestino = 꽷꽿.꽀(linha, a.gv.꼘꽊(), string.Empty).ToString();
+                        string contaPix = 꽷꽿.꽀(linha, a.gv.꼘꽲(), string.Empty).ToString();
+                        // The Pix account is the two columns joined as text, with no separator
+                        // between them.
+                        contaPix += 꽷꽿.꽀(linha, a.gv.꼘꾇(), string.Empty).ToString();
+                        int tipoContaPix = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꽗꽍(), 0).ToString());
+                        // If the date is empty or cannot be parsed, TryParse leaves
+                        // DateTime.MinValue, and that value is sent as both due date and effective
+                        // date.
+                        DateTime.TryParse(꽷꽿.꽀(linha, a.gv.꼱꽉()
+                            , string.Empty).ToString(), out DateTime dataVencimento);
+                        int sequencial = 1;
+                        DateTime dataEfetiva = dataVencimento;
+                        // Unknown or zero ids become the enum default through GetValueOrDefault,
+                        // so they are caught by the None checks below.
+                        PaymentMethodType formaPagamento =
+                            global::꽫.꽫꽈.꽀<PaymentMethodType>(formaPagamentoId)
+                                .GetValueOrDefault();
+                        BankingOperationCode codigoOperacao =
+                            global::꽫.꽫꽈.꽀<BankingOperationCode>(operacaoId)
+                                .GetValueOrDefault();
+                        BankingPixKeyType tipoChavePix =
+                            global::꽫.꽫꽈.꽀<BankingPixKeyType>(tipoChavePixId)
+                                .GetValueOrDefault();
+                        // The request is stopped before anything is built when it has no usable
+                        // payment method or banking operation.
+                        if (formaPagamento.Equals(PaymentMethodType.None)
+                            || codigoOperacao.Equals(BankingOperationCode.None))
+                        {
+                            ObterLogger().꽀(a.gv.꼘꽴(), 1, 0, SolutionCodes.None);
+                            retorno = GeneralReturns.Error;
+                            ((꽀.꽉)ObterRequisicao()).꽫(a.gv.꼘꾕());
+                            ObterRequisicao().꼻(true);
+                            return retorno;
+                        }
+
+                        // The amount column depends on the table, in the same way as the account
+                        // identifier above.
+                        if (((꽀.꽉)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
+                        {
+                            valorTexto = 꽷꽿.꽀(linha, a.gv.꼘꽬(), string.Empty)
+                                .ToString();
+                        }
+                        else
+                        {
+                            valorTexto = 꽷꽿.꽀(linha, a.gv.꼘꽕(), string.Empty)
+                                .ToString();
+                        }
+
+                        ObterLogger().꽀(a.gv.꼘꼶(), 1, 0, SolutionCodes.None);
+                        ObterLogger().꽀(a.gv.꼘꼟(), 1, 0, SolutionCodes.None);
+                        var identificacaoPagador =
+                            new 꽇.꽇꽲
+                            {
+                                꼳꽇 = dadosPagador.Item1,
+                                꼳꽋 = dadosPagador.Item2
+                            };
+                        var pagador =
+                            new 꽇.꽇꽊
+                            {
+                                꼳꾈 = PaymentPayerType.Document,
+                                꼳꽷 = identificacaoPagador
+                            };
+                        ObterLogger().꽀(string.Format(a.gv.꼘꾒(), pagador), 1, 0, SolutionCodes.None);
+
+                        꽷꽤<꽇.꽇꽕> operacaoHonorarios = null;
+                        꽷꽤<꽇.꽇꽕> operacaoFolhaConta = null;
+                        꽷꽤<꽇.꽇꽕> operacaoEscrita = null;
+                        꽷꽤<꽇.꽇꼶> operacaoFolhaTransferencia = null;
+                        꽷꾋 condicoesPagamento = null;
+                        꽷꾂 dadosBoleto;
+                        꽷꾊 contaBancaria;
+
+                        ObterLogger().꽀(string.Format(a.gv.꼘꽞(), ((꽀.꽉)ObterRequisicao()).꾅().꼨()),
+                                1, 0, SolutionCodes.None);
+                        // Each table produces a banking operation. Fees and Escrita always pay by
+                        // bar code, while Payroll takes its payment conditions from the payment
+                        // method.
+                        switch (((꽀.꽉)ObterRequisicao()).꾅().꼨())
+                        {
+                            case TransferTables.BankingContasHonorarios:
+
+                                contaBancaria = new 꽇.꽇꼝()
+                                {
+                                    꾍꽺 = codigoPagamento,
+                                    꾍꼞 = dataVencimento,
+                                    꾍꼢 = identificadorConta
+                                };
+                                operacaoHonorarios =
+                                    MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao, contaBancaria);
+                                ObterLogger().꽀(string.Format(a.gv.꼘꼧(), operacaoHonorarios),
+                                    1, 0, SolutionCodes.None);
+                                dadosBoleto = new 꽇.꽇꽴
+                                {
+                                    꼳꼲 = codigoBoleto
+                                };
+                                condicoesPagamento =
+                                    new 꽇.꽇꾇
+                                    {
+                                        꼳꽰 = PaymentMethodType.BarCode,
+                                        꼳꾅 = dadosBoleto
+                                    };
+                                ObterLogger().꽀(
+                                    a.gv.꼘꽝() + condicoesPagamento.ToString(),
+                                    1, 0,
+                                    SolutionCodes.None);
+                                break;
+                            case TransferTables.BankingContasFolha:
+                                // Any operation code not listed leaves both payroll operations
+                                // null, and the request then goes out without operation data.
+                                switch (codigoOperacao)
+                                {
+                                    case BankingOperationCode.CHECKING_ACCOUNT:
+                                    case BankingOperationCode.SAVINGS_ACCOUNT:
+                                        contaBancaria = new 꽇.꽇꼝()
+                                        {
+                                            꾍꽺 = codigoPagamento,
+                                            꾍꼞 = dataVencimento,
+                                            꾍꼢 = identificadorConta
+                                        };
+                                        operacaoFolhaConta =
+                                            MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao,
+                                                contaBancaria
+                                            );
+                                        ObterLogger().꽀(string.Format(a.gv.꼘꼜(), operacaoFolhaConta),
+                                            1, 0, SolutionCodes.None);
+                                        break;
+                                    case BankingOperationCode.TED_ANOTHER_OWNERSHIP:
+                                    case BankingOperationCode.TED_SAME_OWNERSHIP:
+                                    case BankingOperationCode.DOC:
+                                    case BankingOperationCode.TEC:
+                                    case BankingOperationCode.DEPOSIT_SAME_OWNERSHIP:
+                                    case BankingOperationCode.DEPOSIT_ANOTHER_OWNERSHIP:
+                                    case BankingOperationCode.INFORMATION:
+                                        var contaTransferencia = new 꽇.꽇꼝()
+                                        {
+                                            꾍꾏 = bancoDestino,
+                                            꾍꽈 = sequencial,
+                                            꾍꾓 = agenciaDestino,
+                                            꼳꽀 = tipoChavePixId
+                                        };
+                                        operacaoFolhaTransferencia =
+                                            MontarOperacaoBancaria<꽇.꽇꼶>(codigoOperacao,
+                                                contaTransferencia
+                                            );
+                                        ObterLogger().꽀(string.Format(a.gv.꼘꽠(), operacaoFolhaTransferencia),
+                                            1, 0, SolutionCodes.None);
+                                        break;
+                                }
+
+                                // Payroll with a payment method other than Pix or BarCode leaves
+                                // condicoesPagamento null, and that null is left out of the JSON.
+                                switch (formaPagamento)
+                                {
+                                    case PaymentMethodType.Pix:
+                                        // A Pix payment with no key type is rejected and the
+                                        // external id is cleared with Guid.Empty. This happens
+                                        // after the operation has already been built, and it skips
+                                        // the retry logic.
+                                        if (tipoChavePix.Equals(BankingPixKeyType.NONE))
+                                        {
+                                            ObterLogger().꽀(a.gv.꼘꼽(), 1, 0, SolutionCodes.None);
+                                            retorno = GeneralReturns.Error;
+                                            ((꽀.꽉)ObterRequisicao()).꽫(a.gv.꼘꼡());
+                                            ObterRequisicao().꼻(true);
+                                            ObterRequisicao().꽒(Guid.Empty);
+                                            return retorno;
+                                        }
+
+                                        꽷꼱 dadosPix = new 꽇.꽇꽘()
+                                        {
+                                            꾍꾖 = tipoChavePixId,
+                                            꾍꾎 = chavePix,
+                                            꾍꾌 = contaPix,
+                                            꾍꼤 = instituicaoPix,
+                                            꾍꽙 = documentoFavorecido,
+                                            꾍꾀 = tipoContaPix
+                                        };
+                                        condicoesPagamento =
+                                            MontarOperacaoPix(tipoChavePix, dadosPix);
+                                        ObterLogger().꽀(string.Format(a.gv.꼘꼯(), condicoesPagamento),
+                                            1, 0, SolutionCodes.None);
+                                        break;
+                                    case PaymentMethodType.BarCode:
+
+                                        dadosBoleto = new 꽇.꽇꽴
+                                        {
+                                            꼳꼲 = codigoBoleto
+                                        };
+                                        condicoesPagamento =
+                                            new 꽇.꽇꾇
+                                            {
+                                                꼳꽰 = PaymentMethodType.BarCode,
+                                                꼳꾅 = dadosBoleto
+                                            };
+                                        ObterLogger().꽀(
+                                            string.Format(
+                                                a.gv.꼘꼿(), condicoesPagamento), 1, 0,
+                                            SolutionCodes.None);
+                                        break;
+                                }
+
+                                break;
+                            case TransferTables.BankingContasEscrita:
+                                contaBancaria = new 꽇.꽇꼝()
+                                {
+                                    꾍꽺 = codigoPagamento,
+                                    꾍꼞 = dataVencimento,
+                                    꾍꼢 = identificadorConta
+                                };
+                                operacaoEscrita =
+                                    MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao,
+                                        contaBancaria
+                                    );
+                                ObterLogger().꽀(string.Format(a.gv.꼘꽔(), operacaoEscrita),
+                                    1, 0, SolutionCodes.None);
+                                dadosBoleto = new 꽇.꽇꽴
+                                {
+                                    꼳꼲 = codigoBoleto
+                                };
+                                condicoesPagamento =
+                                    new 꽇.꽇꾇
+                                    {
+                                        꼳꽰 = PaymentMethodType.BarCode,
+                                        꼳꾅 = dadosBoleto
+                                    };
+                                ObterLogger().꽀(string.Format(a.gv.꼘꽉(), condicoesPagamento),
+                                    1, 0,
+                                    SolutionCodes.None);
+                                break;
+                        }
+
+                        ObterLogger().꽀(a.gv.꼘꼷(), 1, 0, SolutionCodes.None);
+
+                        // If the amount text does not parse, the value stays 0 and the request is
+                        // still sent.
+                        decimal.TryParse(valorTexto, out decimal valor);
+                        object dadosOperacao = null;
+                        // At most one operation is set for a given table and code, and this order
+                        // only fixes which one is used if more than one is set.
+                        if (operacaoFolhaTransferencia != null) dadosOperacao = operacaoFolhaTransferencia;
+                        else if (operacaoHonorarios != null) dadosOperacao = operacaoHonorarios;
+                        else if (operacaoFolhaConta != null) dadosOperacao = operacaoFolhaConta;
+                        else if (operacaoEscrita != null) dadosOperacao = operacaoEscrita;
+
+                        var requisicaoPagamento = new 꽷꽹
+                        {
+                            꽾꼧 = pagador,
+                            꽾꽝 = dadosOperacao,
+                            꽾꼜 = condicoesPagamento,
+                            꽾꼽 = valor,
+                            꽾꽠 = Currency.BRL,
+                            꽾꼡 = dataEfetiva,
+                            꽾꼯 = new 꽇.꽇꽽
+                            {
+                                꾍꽭 = idCliente
+                            }
+                        };
+                        // If serialization fails, mensagemErro stays empty, so the error path
+                        // below never schedules a retry.
+                        if (SerializarRequisicao(out string json, requisicaoPagamento))
+                        {
+                            ObterLogger().꽀(
+                                a.gv.꼘꼼() +
+                                json,
+                                1, 0,
+                                SolutionCodes.None);
+                            var gateway = new 꽷꽆(ObterLogger(), ObterMultiConexao());
+
+                            꽀.꾇 retornoGateway = gateway.꽀(json);
+                            if (retornoGateway.꽀())
+                            {
+                                // Status 400 is treated as a business rejection: it produces a
+                                // customer warning and not an error, and it is never retried.
+                                if (retornoGateway.꼻() == 400)
+                                {
+                                    mensagemAviso = retornoGateway.꽫();
+                                    retorno = GeneralReturns.Warning;
+                                    ObterLogger().꽀(
+                                        string.Format(
+                                            a.gv.꼘꽚(),
+                                            ObterRequisicao().꼵()),
+                                        1, 0,
+                                        SolutionCodes.None);
+                                }
+                                else
+                                {
+                                    var respostaApi = (꽷꼙)retornoGateway.꼨();
+                                    // Guid.Parse throws on a malformed id, and the outer catch
+                                    // then reports Error even though the gateway accepted the
+                                    // payment.
+                                    ObterRequisicao().꽒(Guid.Parse(respostaApi.꽾꽅.꽾꾁));
+                                    retorno = GeneralReturns.Success;
+                                    ObterLogger().꽀(
+                                        string.Format(
+                                            a.gv.꼘꼪(),
+                                            ObterRequisicao().꼵()),
+                                        1, 0,
+                                        SolutionCodes.None);
+                                }
+
+                                if (retorno == GeneralReturns.Warning)
+                                {
+                                    var aviso = new 꽀.꽶();
+                                    aviso.꽀(ObterMultiConexao());
+                                    aviso.꼨꽒 = ObterRequisicao();
+                                    aviso.꽀(DestinationType.AtendimentoOnvio, WarningType.InovaNotice, false,
+                                        mensagemAviso, false);
+                                }
+
+                                return retorno;
+                            }
+
+                            mensagemErro = retornoGateway.꽫();
+
+                            ObterLogger().꽀(a.gv.꼘꽓() + mensagemErro, 1, 0,
+                                SolutionCodes.None);
+                        }
+
+                        // Shared failure path for gateway errors and serialization errors. The
+                        // request is marked as an error first, and AvaliarNovaTentativa may then
+                        // reopen it for retry.
+                        new 꽀.꽶(ObterMultiConexao()).꼻(((꽀.꽉)ObterRequisicao()).꽋());
+                        // The result is discarded, so this call has no effect on the flow.
+                        ObterTipoTabela(tabelaOrigem);
+                        retorno = GeneralReturns.Error;
+                        ((꽀.꽉)ObterRequisicao()).꽫(mensagemErro ?? string.Empty);
+                        ObterRequisicao().꼻(true);
+                        return AvaliarNovaTentativa(retorno, mensagemErro ?? string.Empty);
+                    }
+
+                    if (ObterVariaveisGlobais().꾈())
+                    {
+                        ObterLogger().꽀(a.gv.꼘꽨(), 1, 0, SolutionCodes.None);
+                    }
+                    else
+                    {
+                        ObterLogger().꽀(a.gv.꼘꽅(), 1, 0, SolutionCodes.None);
+                    }
+
+                    retorno = GeneralReturns.Success;
+                    return retorno;
+                }
+            }
+            catch (Exception ex)
+            {
+                retorno = GeneralReturns.Error;
+                ((꽀.꽉)ObterRequisicao()).꽫(ex.Message);
+                ObterRequisicao().꼻(true);
+                ObterLogger().꽀(a.gv.꼘꽓() + ex.Message, 1, 0, SolutionCodes.None);
+                return retorno;
+            }
+        }
+        private bool SerializarRequisicao(out string json, 꽷꽹 request)
+        {
+            json = string.Empty;
+            try
+            {
+                var configuracoes = new JsonSerializerSettings
+                {
+                    ContractResolver = new 꽷꽐()
+                        , NullValueHandling = NullValueHandling.Ignore
+                };
+                json = JsonConvert.SerializeObject(request, configuracoes);
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                ObterLogger().꽀(a.gv.꼘꽧() + e.Message, 1, 0, SolutionCodes.None);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Returns the payer id and description for the customer key, or (0, "") when the key is
+        /// empty or no row is found.
+        /// </summary>
+        private (long, string) ObterDadosCliente(string chaveCliente)
+        {
+            // Equals throws if the key is null. The caller passes ToString results, so an empty
+            // string is the normal sign that the key is missing.
+            if (chaveCliente.Equals(string.Empty))
+            {
+                return (0, string.Empty);
+            }
+
+            string consulta = 꽷꼘.꽀();
+            var gerenciadorOdbc = new ODBCManager
+                { CommandModel = consulta, TableName = a.gv.꽗꼲() };
+            gerenciadorOdbc.AddArgumentsValue(a.gv.꽷(), chaveCliente);
+            using (DataTable tabela = ObterMultiConexao().GetDataTable(gerenciadorOdbc, false))
+            {
+                if (tabela.Rows.Count > 0)
+                {
+                    var linha = tabela.Rows[0];
+                    // A DataRow returns DBNull and not null, so the ?? fallback never applies, and
+                    // Convert.ToInt64(DBNull) throws.
+                    long id = Convert.ToInt64(linha[a.gv.꼘꾁()] ?? 0);
+                    string descricao = linha[a.gv.꼘꼭()].ToString() ?? string.Empty;
+
+                    return (id, descricao);
+                }
+            }
+
+            return (0, string.Empty);
+        }
+        /// <summary>
+        /// Any unmatched name falls back to TAX, the same result as the first branch.
+        /// </summary>
+        private global::꾈.꾈꽺.TypeTable ObterTipoTabela(string tabela)
+        {
+            global::꾈.꾈꽺.TypeTable tipoTabela = global::꾈.꾈꽺.TypeTable.TAX;
+            if (tabela == a.gv.꼘꼛())
+            {
+                tipoTabela = global::꾈.꾈꽺.TypeTable.TAX;
+            }
+            else if (tabela == a.gv.꼘꼸())
+            {
+                tipoTabela = global::꾈.꾈꽺.TypeTable.PAYROLL;
+            }
+            else if (tabela == a.gv.꾆())
+            {
+                tipoTabela = global::꾈.꾈꽺.TypeTable.FEES;
+            }
+
+            return tipoTabela;
+        }
+
+        /// <summary>
+        /// Returns null for codes outside the enum or not handled here. TDados must match the shape
+        /// that the code produces, or the cast throws InvalidCastException.
+        /// </summary>
+        private 꽷꽤<TDados> MontarOperacaoBancaria<TDados>(BankingOperationCode codigoOperacao
+            , 꽷꾊 bankAccountPar)
+        {
+            if (Enum.IsDefined(typeof(BankingOperationCode), codigoOperacao))
+            {
+                switch (codigoOperacao)
+                {
+                    case BankingOperationCode.CHECKING_ACCOUNT:
+                    case BankingOperationCode.SAVINGS_ACCOUNT:
+
+                        var paymentOperationDataBankAccountDefault =
+                            new 꽇.꽇꽕
+                            {
+                                꼳꼰 = bankAccountPar.꽀(),
+                                꼳꽩 = bankAccountPar.꽫()
+                                ,
+                                꼳꽗 = bankAccountPar.꼻()
+                            };
+                        return (꽷꽤<TDados>)(object)new 꽷꽻<
+                                꽇.꽇꽕>
+                        {
+                            꽾꽲 = codigoOperacao,
+                            꽾꾇 = paymentOperationDataBankAccountDefault
+                        };
+
+                    case BankingOperationCode.TED_ANOTHER_OWNERSHIP:
+                    case BankingOperationCode.TED_SAME_OWNERSHIP:
+                    case BankingOperationCode.DOC:
+                    case BankingOperationCode.TEC:
+                    case BankingOperationCode.INFORMATION:
+                    case BankingOperationCode.DEPOSIT_SAME_OWNERSHIP:
+                    case BankingOperationCode.DEPOSIT_ANOTHER_OWNERSHIP:
+                        var bankAccount = new 꽷꽥
+                        {
+                            꽾꽬 = bankAccountPar.꼨()
+                            ,
+                            꽾꾕 = bankAccountPar.꽒()
+                            ,
+                            꽾꽴 = bankAccountPar.꾈()
+                        };
+                        // The account type is always sent as 2, whatever the source row holds.
+                        var creditAccount =
+                            new 꽇.꽇꼟
+                            {
+                                꼳꽣 = 2,
+                                꼳꽃 = bankAccount
+                            };
+                        var transferencia =
+                            new 꽇.꽇꼶
+                            {
+                                꼳꽮 = creditAccount
+                            };
+                        return (꽷꽤<TDados>)(object)new 꽷꽯<
+                                꽇.꽇꼶>
+                        {
+                            꽾꽶 = codigoOperacao,
+                            꽾꽊 = transferencia
+                        };
+                }
+            }
+
+            return null;
+        }
+        // Verifica se a tabela pertence a Contas a Pagar/Folha
+        private bool EhTabelaFolha()
+        {
+            if (((꽀.꽉)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasFolha)
+                return true;
+            return false;
+        }
+        //Verifica se o erro informado pode definir uma nova tentativa de comunicação
+        private bool PermiteNovaTentativa(string mensagem)
+        {
+            if (string.IsNullOrEmpty(mensagem)
+                || !mensagem.StartsWith(a.gv.꼘꽁()))
+            {
+                return false;
+            }
+
+            return true;
+        }
+        // Atualizar as projeções recebidas para definir tentativas, caso necessário
+        private atendimento.Enums.GeneralReturns AvaliarNovaTentativa(GeneralReturns retorno
+            , string mensagem)
+        {
+            // Retry applies only when the request allows it, the table is Payroll, and the error
+            // message starts with the retryable prefix.
+            if (!ObterRequisicao().꾅() || !EhTabelaFolha() || !PermiteNovaTentativa(mensagem))
+            {
+                return retorno;
+            }
+
+            // The attempt counter is incremented before it is compared, so attempts 1 through 4
+            // are rescheduled and the fifth failure keeps Error.
+            ObterRequisicao().꼨(ObterRequisicao().꼠() + 1);
+            if (ObterRequisicao().꼠() <= MaximoTentativas)
+            {
+                int atraso = ObterAtrasoTentativa(ObterRequisicao().꼠());
+                // The delays grow as 60 s, 300 s, 900 s and then 3600 s. For example, the second
+                // attempt runs 5 minutes after the failure.
+                ObterRequisicao().꼻(DateTime.Now.AddSeconds(atraso));
+                // .Value throws if that nullable is empty, so a retryable request must carry a
+                // value there.
+                ObterRequisicao().꽫(ObterRequisicao().꽍().Value);
+                // The error flag set on the failure path is cleared, so the request is picked up
+                // again in a later cycle.
+                ObterRequisicao().꼻(false);
+                ObterLogger().꽀(
+                    string.Format(a.gv.꼘꽳(), ObterRequisicao().꼠(),
+                        MaximoTentativas, atraso, mensagem), 1, 0, SolutionCodes.None);
+                ((꽀.꽉)ObterRequisicao()).꽫(mensagem);
+                return GeneralReturns.CancelProcessingWaitNextCycle;
+            }
+
+            ObterLogger().꽀(
+                string.Format(a.gv.꼘꽛(), MaximoTentativas, mensagem),
+                1, 0, SolutionCodes.None);
+            return retorno;
+        }
+        /// <summary>
+        /// Attempts above 4 reuse the longest delay.
+        /// </summary>
+        private int ObterAtrasoTentativa(int tentativa)
+        {
+            switch (tentativa)
+            {
+                case 1:
+                    return AtrasoPrimeiraTentativa;
+                case 2:
+                    return AtrasoSegundaTentativa;
+                case 3:
+                    return AtrasoTerceiraTentativa;
+                case 4:
+                    return AtrasoQuartaTentativa;
+                default:
+                    return AtrasoQuartaTentativa;
+            }
+        }
+        /// <summary>
+        /// Returns null for undefined key types. A defined type that is not listed here still
+        /// returns a Pix wrapper, but with null operation data.
+        /// </summary>
+        private 꽇.꽇꾕 MontarOperacaoPix(BankingPixKeyType tipoChave
+            , 꽷꼱 dadosPix)
+        {
+            꽇.꽇꽬 subPaymentOperationData = null;
+            if (Enum.IsDefined(typeof(BankingPixKeyType), tipoChave))
+            {
+                switch (tipoChave)
+                {
+                    case BankingPixKeyType.CPF:
+                    case BankingPixKeyType.E_MAIL:
+                    case BankingPixKeyType.CELL_PHONE:
+                    case BankingPixKeyType.RANDOM:
+                    case BankingPixKeyType.COPY_AND_PASTE:
+                        subPaymentOperationData = new 꽇.꽇꽬
+                        {
+                            꼳꽄 = dadosPix.꽀(),
+                            꼳꼵 = dadosPix.꽫()
+                        };
+                        break;
+
+                    // Only CREDIT_ACCOUNT sends the destination account details together with the
+                    // key.
+                    case BankingPixKeyType.CREDIT_ACCOUNT:
+                        var creditAccount = new 꽇.꽇꽶
+                        {
+                            꼳꼨 = dadosPix.꼻(),
+                            꼳꽫 = dadosPix.꼨()
+                            ,
+                            꼳꼻 = dadosPix.꽒(),
+                            꼳꽒 = dadosPix.꾈()
+                        };
+                        subPaymentOperationData = new 꽇.꽇꽬
+                        {
+                            꼳꽄 = dadosPix.꽀(),
+                            꼳꼵 = dadosPix.꽫(),
+                            꼳꽪 = creditAccount
+                        };
+                        break;
+                }
+
+                var pixKeyType = new 꽇.꽇꾕
+                {
+                    꼳꽿 = PaymentMethodType.Pix,
+                    꼳꾉 = subPaymentOperationData
+                };
+
+                return pixKeyType;
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,86 @@
+namespace 꼨
+{
+    /// <summary>
+    /// Receiver that routes each incoming message to the first handler whose action matches.
+    /// </summary>
+    public class 꼨꾅
+        : 꼨꼻<꽇.꽇꾃>
+    {
+        public 꼨꾅(System.Collections.Generic.List<꼨꼨> tratadores,
+                    꽒.꽒꽗 conexao,
+                    꽒.꽒꽍 fabricaWebSocket,
+                    꽒.꽒꼠 validador)
+            : base(tratadores, conexao, fabricaWebSocket, validador) { }
+
+        protected override System.Threading.Tasks.Task 꽀(
+            System.IO.MemoryStream fluxo)
+        {
+            // The copy wraps the same underlying buffer, so the base class still gets the content
+            // after the reader disposes the original stream.
+            System.IO.MemoryStream copia = new System.IO.MemoryStream(fluxo.GetBuffer());
+            using (System.IO.StreamReader leitor =
+                new System.IO.StreamReader(
+                    fluxo, System.Text.Encoding.UTF8))
+            {
+                FiltroAcao filtro = new FiltroAcao();
+                string conteudo = leitor.ReadToEnd();
+                // Throws on empty content; the catch below still forwards the message to the base
+                // class.
+                if (conteudo.Substring(0, 1) == a.gv.꾈꼧())
+                {
+                    // Wraps content whose first character matches a.gv.꾈꼧() in a fixed prefix and
+                    // suffix before deserializing.
+                    conteudo = a.gv.꼺꽺()
+                         + conteudo
+                         + a.gv.꽇꽝();
+                }
+
+                try
+                {
+                    filtro.mensagem = Newtonsoft.Json.JsonConvert
+                        .DeserializeObject<꽇.꽇꾃>(conteudo);
+                    
+                    int indice = 0;
+                    // FindIndex returns the first match, so a handler with an empty action catches
+                    // every message it comes before.
+                    indice = 꼰꽀.FindIndex(filtro.Corresponde);
+                    if (indice >= 0)
+                    {
+                        꼨꼨 tratador = 꼰꽀[indice];
+                        bool processado = false;
+                        tratador.꽀(conteudo, 꽪꾓, out processado);
+                    }
+                    
+                    // The base class always receives the message, whether or not a handler
+                    // matched.
+                    return base.꽀(copia);
+                }
+                catch
+                {
+                    // Any parse or handler failure is swallowed and the message still goes to the
+                    // base class.
+                    return base.꽀(copia);
+                }
+            }          
+        }
+
+        private sealed class FiltroAcao
+        {
+            public 꽇.꽇꾃 mensagem;
+
+            public FiltroAcao() { }
+
+            /// <summary>
+            /// Matches when the handler's action equals the message action, or when the handler's
+            /// action is empty.
+            /// </summary>
+            internal bool Corresponde(꼨꼨 tratador)
+            {
+                return tratador.꽀()
+                      .Equals(mensagem.꾍꽴)
+                      || tratador.꽀()
+                      .Equals(string.Empty);
+            }
+        }
+    }
+}

@@ -1,0 +1,133 @@
+using ConexoesDBODBC.Sybase;
+using System;
+using System.Net.WebSockets.Managed;
+using System.Threading;
+using Newtonsoft.Json;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Handler whose action method returns empty, so the filter selects it for any message it comes
+    /// before.
+    /// </summary>
+    public class 꽇꽦 : 꼨.꼨꼨
+    {
+        private ClientWebSocket clienteWebSocket;
+        private CancellationToken tokenCancelamento;
+        private MultiConexaoSybase conexaoSybase;
+
+
+        public string 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        {
+            꽇꼴 resposta = new 꽇꼴();
+            꼨.꼨꾈 repositorio = new 꼨.꼨꾈(conexao);
+
+            resposta.꾍꽝 = repositorio.꽷();
+            return JsonConvert.SerializeObject(resposta);
+        }
+
+        public string 꽒()
+        {
+            return string.Empty;
+        }
+
+        public string 꼻()
+        {
+            return string.Empty;
+        }
+
+        public string 꼨()
+        {
+            return string.Empty;
+        }
+
+        public string 꽀()
+        {
+            return string.Empty;
+        }
+
+        public string 꽫()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Checks run in a fixed order and each branch returns, so a message is handled by at most
+        /// one path.
+        /// </summary>
+        public void 꽀(string mensagem, MultiConexaoSybase conexao, out bool processado)
+        {
+            // Never set to true, so callers always get false.
+            processado = false;
+            꼨.꼨꽷 retorno;
+            try
+            {
+                retorno = JsonConvert.DeserializeObject<꼨.꼨꽷>(mensagem);
+            }
+            catch (Exception)
+            {
+                // Malformed JSON is ignored without a log entry.
+                return;
+            }
+
+            // A message with notification data is stored whole and takes priority over every other
+            // field.
+            if(retorno.꼮꽃 != null)
+            {
+                꼨.꼨꾈 repositorioNotificacao = new 꼨.꼨꾈(conexao);
+                repositorioNotificacao.꽀(mensagem);
+                return;
+            }
+
+            if (retorno.꼮꽎 == true)
+            {
+                꼨.꼨꾈 repositorioLiberacao = new 꼨.꼨꾈(conexao);
+                repositorioLiberacao.꽀(mensagem);
+                return;
+            }
+
+            if (retorno.꼮꽦 == a.gv.꽖꽢())
+            {
+                global::꽀.꼟.꽀(a.gv.꽽꾅()
+                     + retorno.꼮꽣,
+                      Thread.CurrentThread.Name,
+                      a.gv.꽽꼲(),
+                      a.gv.꽽꽿(),
+                      conexao);
+                return;
+            }
+            else if (retorno.꼮꽦 == a.gv.꽽꾉())
+            {
+                // Uses the socket and token saved by the setup method below; before setup these
+                // are null and default.
+                new 꽒.꽒꼺().꼻(clienteWebSocket, tokenCancelamento);
+                return;
+            }
+
+            // Stored only when no earlier branch matched.
+            if (retorno.꼮꽼 != null)
+            {
+                꼨.꼨꾈 repositorioMensagem = new 꼨.꼨꾈(conexao);
+                repositorioMensagem.꽀(retorno.꼮꽼);
+            }
+
+        }
+
+        public bool 꾈()
+        {
+            return true;
+        }
+
+        public void 꽀(MultiConexaoSybase conexao, ClientWebSocket webSocket, CancellationToken token)
+        {
+            // Saved first so later messages handled by this instance can reuse this connection.
+            clienteWebSocket = webSocket;
+            tokenCancelamento = token;
+
+            new 꽒.꽒꼺().꽀(conexao, clienteWebSocket, tokenCancelamento);
+            new global::꽒.꽒꼺().꽀(conexao, tokenCancelamento);
+            new 꽒.꽒꼺().꽀(webSocket, token);
+            new 꽒.꽒꼺().꽫(conexao, token);
+        }
+    }
+}

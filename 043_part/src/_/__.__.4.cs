@@ -1,0 +1,41 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Gate that runs before connecting to the Iceberg socket; it throws when the destination is
+    /// blocked or when the configuration check fails.
+    /// </summary>
+    public class 꽇꽎 : 꽒.꽒꼠
+    {
+        public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        {
+            꼨.꼨꽫 repositorio = new 꼨.꼨꽫();
+            bool bloqueado;
+
+            if (configuracao.꾈())
+            {
+                bloqueado = repositorio.꽀(conexao, DestinationType.IcebergWebSocket);
+            }
+            else
+            {
+                bloqueado = repositorio.꽫(conexao, DestinationType.IcebergWebSocket);
+            }
+
+            // The block is handled and the exception thrown before the configuration check, so it
+            // is reported first.
+            if (bloqueado)
+            {
+                repositorio.꽀(conexao);
+                throw new 꽒.꽒꽮(a.gv.꽡꾏());
+            }
+
+            // Reached when nothing is blocked; this still stops the connection.
+            if (configuracao.꾈() == false)
+            { 
+                throw new 꽒.꽒꽮(a.gv.꽡꽈());
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using ConexoesDBODBC.Sybase;
+using System.Net.WebSockets.Managed;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Same gate as the Iceberg one, applied to the Onvio destination.
+    /// </summary>
+    public class 꽇꽼 : 꽒.꽒꼠
+    {
+        public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        {
+            꼨.꼨꽫 repositorio = new 꼨.꼨꽫();
+            bool bloqueado;
+
+            if (configuracao.꾈())
+            {
+                bloqueado = repositorio.꽀(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
+            }
+            else
+            {
+                bloqueado = repositorio.꽫(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
+            }
+
+            // Handles the block and throws before the configuration check.
+            if (bloqueado)
+            {
+                repositorio.꽀(conexao);
+                throw new 꽒.꽒꽮(a.gv.꽡꾏());
+            }
+
+            if (configuracao.꾈() == false)
+            { 
+                throw new 꽒.꽒꽮(a.gv.꽡꽈());
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace 꼨 {
+    /// <summary>
+    /// Payload carrying just the messageId of an event.
+    /// </summary>
+    public class 꼨꽻 {
+        [JsonProperty("messageId")]
+        public string 꽯꼨 { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace atendimento.Compartilhados
+{
+    /// <summary>
+    /// Parameterless callback used to signal an event.
+    /// </summary>
+    public delegate void Notificador();
+}

@@ -1,0 +1,13 @@
+namespace atendimento.Enums
+{
+    /// <summary>
+    /// NoRows is 0 and is the default, so an unset result reads as no rows. The only failure value
+    /// is -6.
+    /// </summary>
+    public enum BuildXMLResult
+    {
+        MissingRequiredFields = -6,
+        NoRows = 0,
+        HasRows = 1,
+    }
+}

@@ -1,0 +1,20 @@
+namespace atendimento.Enums
+{
+    /// <summary>
+    /// None is 0, so default(ContabilWarningCode) means no warning. ContactFoundByCustomSearch
+    /// carries no Message attribute.
+    /// </summary>
+    public enum ContabilWarningCode
+    {
+        None = 0,
+        /// <summary>
+        /// The {codigo_empregado} placeholder is literal text in the attribute. Whatever fills it
+        /// must use this exact name.
+        /// </summary>
+        [Message("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
+        UnableToLinkEmail = 1,
+        [Message("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
+        CouldNotUpdateEmail = 2,
+        ContactFoundByCustomSearch = 3,
+    }
+}

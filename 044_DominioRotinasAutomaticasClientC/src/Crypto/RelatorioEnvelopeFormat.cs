@@ -1,0 +1,14 @@
+namespace Dominio.RotinasAutomaticas.Client.Common.Crypto;
+
+public static class RelatorioEnvelopeFormat
+{
+    /// <summary>
+    /// These sizes must match the literals used by RelatorioEncryptionService to write and read
+    /// envelopes.
+    /// </summary>
+    public const int NonceSizeBytes = 12;
+    public const int TagSizeBytes = 16;
+    public const string EncryptionContextKey = "escritorio";
+    public const string EncryptedExtension = ".gz.enc";
+    public const string CompressedExtension = ".gz";
+}

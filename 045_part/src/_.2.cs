@@ -1,0 +1,8 @@
+namespace 쌔 {
+  using System.Web.Services;
+  using System.Xml.Serialization;
+  
+  
+  [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36415")]
+  public delegate void ServiceOperation2CompletedEventHandler(object sender, 쌩 e);
+}

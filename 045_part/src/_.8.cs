@@ -1,0 +1,8 @@
+namespace 쌔 {
+  using System.Web.Services;
+  using System.Xml.Serialization;
+  
+  
+  [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36373")]
+  public delegate void ServiceOperation8CompletedEventHandler(object sender, 싐 e);
+}

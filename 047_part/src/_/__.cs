@@ -1,0 +1,986 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Entity;
+using System.Diagnostics;
+using System.DirectoryServices;
+using System.DirectoryServices.AccountManagement;
+using System.IO;
+using System.Linq;
+using System.Management;
+using System.Threading;
+using System.Windows.Forms;
+using AgenteExecucaoAssistente.ModelDto;
+using ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.Util;
+using EFIntegration.PGSQL;
+using Newtonsoft.Json;
+using Npgsql;
+using OnvioMessengerCommons.Database.Tables;
+using OnvioMessengerCommons.Enums;
+
+namespace 싲
+{
+    public class 싣 : 싢
+    {
+        private const string ServerRegistryKey = @"Software\Northwind Systems\NorthwindServer";
+        private System.Collections.Generic.List<슚> _runningProcesses;
+        private System.DateTime _lastDailyCheck;
+
+        public 싣(string o)
+          : base(o)
+        {
+        }
+
+        protected override void 슬()
+        {
+            // Runs before any dispatch on every tick, but the work itself happens at most once per
+            // calendar day.
+            this.RunDailyCheck();
+            // In the first mode the agent uses the local chatbot context and tracks the processes
+            // it started in memory. In the other mode run state is kept on the ODBC action rows,
+            // so timeouts are found by querying the database.
+            if (this.식.싲())
+            {
+                this.KillTimedOutProcesses();
+                this.DispatchLocalActions();
+            }
+            else
+            {
+                this.ResetTimedOutActions();
+                this.DispatchPendingActions();
+            }
+        }
+
+        private void RunDailyCheck()
+        {
+            // _lastDailyCheck starts at DateTime.MinValue, so the first tick after start-up always
+            // runs the check.
+            if (!(this._lastDailyCheck < DateTime.Today))
+                return;
+            this.슑.싲(this.식.슬());
+            this.심.싲(this.a.i.슬쌀(), this.a.i.슬싊());
+            this._lastDailyCheck = DateTime.Today;
+        }
+
+        private void KillTimedOutProcesses()
+        {
+            try
+            {
+                // With nothing tracked there is nothing to time out.
+                if (this._runningProcesses.Count <= 0)
+                    return;
+                // Collects the ids of runs that have passed their timeout, so they can be removed
+                // from _runningProcesses once the loop has finished.
+                List<Guid> expired = new List<Guid>();
+                foreach (슚 q in this._runningProcesses)
+                {
+                    DateTime now1 = DateTime.Now;
+                    // Round-trips the current time through its default string form, which drops
+                    // the sub-second part so the difference below is in whole seconds. It also
+                    // makes the value depend on the machine's culture settings. The same pattern
+                    // appears wherever a timeout or lock age is measured.
+                    now1 = DateTime.Parse(now1.ToString());
+                    TimeSpan timeSpan = now1.Subtract(q.싺());
+                    // A run is killed only once it has gone strictly past its timeout in minutes.
+                    // With a timeout of 10, a run started 10 minutes and 1 second ago is killed,
+                    // and one at exactly 10 minutes is not.
+                    if (timeSpan.TotalMinutes > (double)q.슬())
+                    {
+                        this.KillProcessTree(new int?(q.싲().Id));
+                        expired.Add(q.슨());
+                    }
+                }
+                // Expired entries are removed after the loop, not inside it, because removing
+                // items from a List while a foreach walks it throws an InvalidOperationException.
+                this._runningProcesses.RemoveAll(f => expired.Contains(f.슨()));
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싁(), this.a.i.슬슢(), ex);
+            }
+        }
+
+        private void ResetTimedOutActions()
+        {
+            try
+            {
+                // Only actions owned by this machine's agent row are checked. If the agent row is
+                // missing, agent is null and the exception is caught and logged below.
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
+                var actionsModel = base.승().싲();
+                string str = this.a.i.슬슏();
+                // Filter arguments in format order: three state codes as short, then the agent id.
+                // The order has to match the placeholders in the filter template.
+                object[] objArray = new object[4]
+                {
+                    (short) 0,
+                    (short) 1,
+                    (short) 2,
+                    agent.Id
+                };
+                string filter = string.Format(str, objArray);
+                foreach (ChatbotActions q in DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(actionsModel, filter))
+                {
+                    DateTime now1 = DateTime.Now;
+                    now1 = DateTime.Parse(now1.ToString());
+                    TimeSpan timeSpan = now1.Subtract(q.ProcessingStartDate);
+                    // The start date comes from the database row, so this comparison relies on the
+                    // database and this machine agreeing on the clock.
+                    if (timeSpan.TotalMinutes > (double)q.ExecutionTimeout)
+                    {
+                        // The process is killed before the row is reset, so a still-running
+                        // process can never be left behind by a row that looks free.
+                        this.KillProcessTree(q.PidContabil);
+                        q.State = OnvioMessengerProcessingSituation.Error;
+                        q.ChatbotExecutionAgentId = new int?();
+                        q.PidContabil = new int?();
+                        q.DependsCompany = ChatbotYesNo.Yes;
+                        ODBCManager odbcManager = new ODBCManager();
+                        // The in-memory field changes above are not saved by themselves. This
+                        // command is what writes the reset to the row, including the state code -2
+                        // and the cleared agent and PID.
+                        odbcManager.CommandModel = this.a.i.슬싐();
+                        odbcManager.AddArgumentsValue(this.a.i.슬싞(), (object)-2);
+                        odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(this.a.i.슬싆(), (object)1);
+                        odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)q.Id);
+                        ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+                        // Records the timeout as an error entry keyed by the action id.
+                        // InsertOrUpdate means a repeated timeout overwrites the entry instead of
+                        // adding a duplicate.
+                        base.승().싰().InsertOrUpdate(new ChatbotError()
+                        {
+                            Id = q.Id,
+                            ErrorDateTime = DateTime.Now,
+                            MessageReason = this.a.i.슬싒()
+                        });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싣(), this.a.i.슬싋(), ex);
+            }
+        }
+
+        /// <summary>
+        /// Recursively kills the children first, found through a WMI query on this PID, and then
+        /// the process itself. The process is killed only when its name matches the expected
+        /// program, so a PID that has been reused by another program is left alone.
+        /// </summary>
+        private void KillProcessTree(int? _pidContabil)
+        {
+            try
+            {
+                this.심.슨(this.a.i.슬쌃(), string.Format(this.a.i.슬슷(), (object)_pidContabil));
+                // Builds the query by appending the PID as text. A null PID gives an empty suffix,
+                // and the ArgumentException handler below logs that case.
+                foreach (ManagementBaseObject result in new ManagementObjectSearcher(this.a.i.슬쌂() + (object)_pidContabil).Get())
+                    this.KillProcessTree(new int?(Convert.ToInt32(result[this.a.i.슬슲()])));
+            }
+            catch (ArgumentException ex)
+            {
+                this.심.싲(this.a.i.슬시(), string.Format(this.a.i.슬싴(), (object)_pidContabil), (Exception)ex);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬슟(), string.Format(this.a.i.슬싈(), (object)_pidContabil), ex);
+            }
+            finally
+            {
+                // The kill runs in finally, so the process itself is still attempted even when
+                // listing its children failed. Calling Value on a null PID throws here, and that
+                // exception is logged rather than thrown.
+                try
+                {
+                    Process processById = Process.GetProcessById(_pidContabil.Value);
+                    if (processById.ProcessName.ToLower().Equals(this.a.i.슬슮()))
+                        processById.Kill();
+                }
+                catch (Exception ex)
+                {
+                    this.심.싲(this.a.i.슬슖(), string.Format(this.a.i.슬싚(), (object)_pidContabil), ex);
+                }
+            }
+        }
+
+        private void DispatchPendingActions()
+        {
+            try
+            {
+                // When the blocking-session query returns any row, nothing is dispatched on this
+                // tick.
+                if (this.HasBlockingSession(base.승()))
+                    return;
+                int freeSlots = this.GetFreeSlots();
+                this.심.슨(this.a.i.슬싮(), string.Format(this.a.i.슬싨(), (object)freeSlots));
+                if (freeSlots <= 0)
+                    return;
+                // Takes the shared table lock first, so two agents do not claim the same pending
+                // rows. It is released only on the normal path: if an exception is thrown, the row
+                // stays until another agent's wait treats it as stale after 3 minutes.
+                this.WaitForRequestControl();
+                var actionsModel = base.승().싲();
+                string str = this.a.i.슬슽();
+                object[] objArray = new object[1]
+                {
+                    (object) (short) 0
+                };
+                string filter = string.Format(str, objArray);
+                // Take(freeSlots) caps this batch to the capacity left, so the running count never
+                // goes past the configured limit.
+                List<ChatbotActions> list1 = DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(actionsModel, filter).Take<ChatbotActions>(freeSlots).ToList<ChatbotActions>();
+                this.심.슨(this.a.i.슬싍(), string.Format(this.a.i.슬슒(), (object)list1.Count));
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
+                foreach (ChatbotActions list2 in list1)
+                {
+                    this.심.슨(this.a.i.슬슶(), this.a.i.슬슰());
+                    this.StartAction(list2, agent);
+                    // Stops starting more actions as soon as the base class reports a stop
+                    // request. Actions already started keep running.
+                    if (((슫)this).싟())
+                        break;
+                }
+                this.ReleaseRequestControl();
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싾(), this.a.i.슬싃(), ex);
+            }
+        }
+
+        private void DispatchLocalActions()
+        {
+            try
+            {
+                int freeSlots = this.GetFreeLocalSlots();
+                this.심.슨(this.a.i.슬싌(), string.Format(this.a.i.슬싔(), freeSlots));
+                if (freeSlots <= 0)
+                    return;
+                // Only the local path removes each queue row after starting it (see
+                // StartLocalAction). The ODBC path instead marks the row with the agent and PID.
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                {
+                    this.WaitForChatBotRequestControl();
+                    List<ChatbotActionsDtoDW> list = ((DbContext)contextChatBot).Database.SqlQuery<ChatbotActionsDtoDW>(this.a.i.슬싅(), new object[2]
+                    {
+                        (object) new NpgsqlParameter(this.a.i.슬슻(), (object) this.식.쌅()),
+                        (object) new NpgsqlParameter(this.a.i.슬싩(), (object) freeSlots)
+                    }).ToList<ChatbotActionsDtoDW>();
+                    this.심.슨(this.a.i.슬쌄(), string.Format(this.a.i.슬싇(), (object)list.Count));
+                    foreach (ChatbotActionsDtoDW dtoDw in list)
+                    {
+                        // Makes sure the ODBC data source for this action exists, building it from
+                        // the directory if needed, before the program that uses it is started.
+                        this.CreateDsnFromDirectory(dtoDw.Connection.ToString());
+                        this.CheckConnection(dtoDw.Connection.ToString());
+                        this.심.슨(this.a.i.슬습(), this.a.i.슬십());
+                        this.StartLocalAction(dtoDw);
+                        if (((슫)this).싟())
+                            break;
+                    }
+                    this.ReleaseChatBotRequestControl();
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬슍(), this.a.i.슬쌊(), ex);
+            }
+        }
+
+        private void CheckConnection(string connection)
+        {
+            try
+            {
+                // Tests the DSN by opening and then closing a connection. On failure the DSN is
+                // deleted and built again from directory data, so a DSN that is present but broken
+                // gets repaired.
+                this.심.싲(this.a.i.슬싿(), this.a.i.슬슾() + connection);
+                base.싲(new 쌀(this.GetType().ToString(), this.식.슥));
+                base.승().ConnectDatabase();
+                base.승().DisconnectDatabase();
+                this.심.싲(this.a.i.슬싯(), this.a.i.슬싪() + connection + this.a.i.슬싖());
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싥(), this.a.i.슬쌇(), ex);
+                this.심.싲(this.a.i.슬싛(), this.a.i.슬싎() + connection);
+                DSNHelper.Remove(connection, true);
+                this.CreateDsnFromDirectory(connection);
+            }
+        }
+
+        private string FindRelatedGroupName(PrincipalContext _principalContext, string _groupName)
+        {
+            try
+            {
+                string empty = string.Empty;
+                GroupPrincipal byIdentity = GroupPrincipal.FindByIdentity(_principalContext, _groupName);
+                if (byIdentity != null)
+                {
+                    if (byIdentity.GetUnderlyingObject() is DirectoryEntry underlyingObject && underlyingObject.Properties.Contains(this.a.i.슬싀()))
+                    {
+                        foreach (object obj in underlyingObject.Properties[this.a.i.슬싀()])
+                        {
+                            foreach (string str in obj.ToString().Split(','))
+                            {
+                                // Substring(3, 4) assumes each comma-separated part of the DN has
+                                // at least 7 characters. Shorter parts throw, the catch below
+                                // handles it, and the method returns empty.
+                                if (str.Substring(3, 4) == this.a.i.슬슋())
+                                    return ((IEnumerable<string>)str.Split('=')).Last<string>();
+                            }
+                        }
+                    }
+                }
+                // If no matching part is found, the result is empty, never null.
+                return empty;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싄(), this.a.i.슬싸(), ex);
+                return string.Empty;
+            }
+        }
+
+        private string GetGroupOption(PrincipalContext _principalContext, string _groupName)
+        {
+            try
+            {
+                if (GroupPrincipal.FindByIdentity(_principalContext, _groupName) is GroupPrincipal byIdentity)
+                {
+                    if (byIdentity.GetUnderlyingObject() is DirectoryEntry underlyingObject)
+                    {
+                        foreach (string propertyName in underlyingObject.Properties.PropertyNames)
+                        {
+                            if (propertyName.ToString().Trim() == this.a.i.슬쌉())
+                            {
+                                PropertyValueCollection propertyValue = underlyingObject.Properties[propertyName];
+                                if (string.Join<object>(this.a.i.슬쌆(), propertyValue.Cast<object>()).Contains(this.a.i.슬슡()))
+                                    return this.a.i.슬슴();
+                            }
+                        }
+                    }
+                    else
+                        return this.a.i.슬슧();
+                }
+                return this.a.i.슬슧();
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬슺(), this.a.i.슬슦(), ex);
+                return this.a.i.슬슧();
+            }
+        }
+
+        private string GetGroupDescription(PrincipalContext _principalContext, string _groupName)
+        {
+            try
+            {
+                string str = string.Empty;
+                if (GroupPrincipal.FindByIdentity(_principalContext, _groupName) is GroupPrincipal byIdentity)
+                    str = byIdentity.Description;
+                return str;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싱(), this.a.i.슬실(), ex);
+                return string.Empty;
+            }
+        }
+
+        private void CreateDsnFromDirectory(string _name)
+        {
+            try
+            {
+                if (DSNHelper.Exists(_name, true))
+                    return;
+                PrincipalContext principalContext = new PrincipalContext(ContextType.Domain);
+                string group = this.FindRelatedGroupName(principalContext, _name);
+                this.심.싲(this.a.i.슬쌁(), this.a.i.슬슠() + group);
+                // FindRelatedGroupName never returns null, so this guard never fires. An empty
+                // group name goes on to the description lookup, which returns empty, and the
+                // method stops at the next check.
+                if (group == null)
+                    return;
+                string str1 = this.GetGroupDescription(principalContext, group);
+                if (!(str1 != string.Empty))
+                    return;
+                // Takes the last '-'-separated part of the group name. For "grp-a-prod" that is
+                // "prod".
+                string str2 = ((IEnumerable<string>)group.Split('-')).Last<string>();
+                // The host and the value after '=' are both read from the first ';'-separated part
+                // of the description. For example, "srv:db01=5432;x" gives "db01=5432" after ':'
+                // and "5432" after '='.
+                string str3 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split(':')).Last<string>();
+                string str4 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split('=')).Last<string>();
+                string str5 = this.GetGroupOption(principalContext, _name);
+                this.심.싲(this.a.i.슬슙(), this.a.i.슬싙() + str1);
+                this.심.싲(this.a.i.슬싫(), this.a.i.슬신() + str2 + this.a.i.슬슥() + str3 + this.a.i.슬슌() + str4 + this.a.i.슬싵() + str5);
+                DSNHelper.Create(_name, str2, str4, _name, this.a.i.싡(), this.a.i.슬싧() + str5, true, false, true, this.a.i.싡());
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬스(), this.a.i.슬싂() + _name, ex);
+            }
+        }
+
+        private void WaitForRequestControl()
+        {
+            try
+            {
+                // Polls once a second, up to (base interval − 5) times, so the wait finishes
+                // before the next tick. If the lock is still held when the loop ends, the method
+                // returns without holding the lock and the caller dispatches anyway.
+                for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
+                {
+                    var requestModel = base.승().슬();
+                    ChatbotRequestControl firstOrDefault = DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel);
+                    if (firstOrDefault != null)
+                    {
+                        DateTime now = DateTime.Now;
+                        now = DateTime.Parse(now.ToString());
+                        TimeSpan timeSpan = now.Subtract(firstOrDefault.UpdateDateTime);
+                        // A lock that has not been updated for more than 3 minutes is treated as
+                        // abandoned and deleted. The next iteration then takes it.
+                        if (timeSpan.TotalMinutes > 3.0)
+                            this.ReleaseRequestControl();
+                        Thread.Sleep(1000);
+                    }
+                    else
+                    {
+                        // The lock is a single row with a fixed id of 1. Whether the row exists is
+                        // what decides who holds the lock.
+                        base.승().슬().InsertOrUpdate(new ChatbotRequestControl()
+                        {
+                            Id = 1,
+                            UpdateDateTime = DateTime.Now
+                        });
+                        break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬슩(), this.a.i.슬슝(), ex);
+            }
+        }
+
+        private void WaitForChatBotRequestControl()
+        {
+            try
+            {
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                {
+                    for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
+                    {
+                        QueryableExtensions.Load(contextChatBot.ControleRequisicoes);
+                        List<ChatbotRequestControl> list = contextChatBot.ControleRequisicoes.Local.ToList<ChatbotRequestControl>();
+                        // Exactly one row means the lock is held. Any other count, including a
+                        // stray second row, falls through to insert, so with duplicates present
+                        // more rows are added rather than cleaned up.
+                        if (list.Count == 1)
+                        {
+                            DateTime now = DateTime.Now;
+                            now = DateTime.Parse(now.ToString());
+                            TimeSpan timeSpan = now.Subtract(DateTime.Parse(list[0].UpdateDateTime.ToString()));
+                            if (timeSpan.TotalMinutes > 3.0)
+                                this.ReleaseChatBotRequestControl();
+                            Thread.Sleep(1000);
+                        }
+                        else
+                        {
+                            ChatbotRequestControl entity = new ChatbotRequestControl();
+                            entity.UpdateDateTime = DateTime.Now;
+                            contextChatBot.ControleRequisicoes.Add(entity);
+                            ((DbContext)contextChatBot).SaveChanges();
+                            break;
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싗(), this.a.i.슬슣(), ex);
+            }
+        }
+
+        private void ReleaseRequestControl()
+        {
+            try
+            {
+                var requestModel = base.승().슬();
+                if (DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel) == null)
+                    return;
+                var odbcModel = base.승().슬();
+                DatabaseIntegration.QueryExtensions.Delete<ChatbotRequestControl>(odbcModel);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싽(), this.a.i.슬싓(), ex);
+            }
+        }
+
+        private void ReleaseChatBotRequestControl()
+        {
+            try
+            {
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                {
+                    QueryableExtensions.Load(contextChatBot.ControleRequisicoes);
+                    List<ChatbotRequestControl> list = contextChatBot.ControleRequisicoes.Local.ToList<ChatbotRequestControl>();
+                    // Deletes only when exactly one lock row exists. With duplicates present,
+                    // nothing is released.
+                    if (list.Count != 1)
+                        return;
+                    contextChatBot.ControleRequisicoes.RemoveRange((IEnumerable<ChatbotRequestControl>)list);
+                    ((DbContext)contextChatBot).SaveChanges();
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬싻(), this.a.i.슬슿(), ex);
+            }
+        }
+
+        private void StartAction(ChatbotActions _chatbotActions, ChatbotExecutionAgent _chatbotExecutionAgent)
+        {
+            try
+            {
+                string shortPath = 슭.슨(this.a.i.슨심());
+                // The program is started only if the path passes the check in 싞 and the file
+                // exists. Otherwise the action is silently left pending.
+                if (!this.싞.싲(shortPath) || !File.Exists(shortPath))
+                    return;
+                Process process = new Process();
+                process.StartInfo.FileName = shortPath;
+                process.StartInfo.Arguments = string.Format(this.a.i.슬슱(), this.식.싰(), (object)_chatbotActions.Id);
+                if (!process.Start())
+                    return;
+                this.MarkActionStarted(_chatbotActions, process, _chatbotExecutionAgent);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.슬슐(), this.a.i.슬슜(), ex);
+            }
+        }
+
+        private void StartLocalAction(ChatbotActionsDtoDW _chatbotActions)
+        {
+            try
+            {
+                string shortPath = 슭.슨(this.a.i.슨심());
+                if (!string.IsNullOrEmpty(this.식.슩) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
+                {
+                    // Builds a version-specific install folder. If that folder holds the program,
+                    // it is used in place of the default path.
+                    string str = _chatbotActions.VSisContabil.Replace(this.a.i.슨싉(), this.a.i.싡()).Replace(this.a.i.슨싹(), this.a.i.싡()) + this.a.i.슨싉() + string.Format(this.a.i.슨싒(), (object)_chatbotActions.ASisContabil);
+                    string path = Path.Combine(this.식.슩, str, Path.GetFileName(shortPath));
+                    this.심.싲(this.a.i.슬싳(), this.a.i.슬싏() + path);
+                    if (File.Exists(path))
+                        shortPath = path;
+                }
+                this.심.싲(this.a.i.싺싲(), this.a.i.싺슨() + shortPath);
+                if (!this.싞.싲(shortPath) || !File.Exists(shortPath))
+                    return;
+                this.심.싲(this.a.i.싺슬(), this.a.i.싺싺() + shortPath);
+                Process process = new Process();
+                process.StartInfo.FileName = shortPath;
+                process.StartInfo.Arguments = string.Format(this.a.i.슬슱(), _chatbotActions.Connection, (object)_chatbotActions.Id);
+                if (!process.Start())
+                    return;
+                // Tracked in memory only, so after a restart these processes are no longer timed
+                // out by KillTimedOutProcesses.
+                슚 trackedProcess = new 슚();
+                trackedProcess.싲(process);
+                trackedProcess.싲(_chatbotActions.Id);
+                trackedProcess.싲(DateTime.Now);
+                trackedProcess.싲(_chatbotActions.ExecutionTimeout);
+                this._runningProcesses.Add(trackedProcess);
+                // The queue row is logged as JSON and then deleted. Log first: once RemoveAction
+                // runs, Find would return null and the log entry would be lost.
+                this.LogAction(_chatbotActions);
+                this.ExecuteAfterStartCommand();
+                this.RemoveAction(_chatbotActions);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슎(), this.a.i.싺쌅(), ex);
+            }
+        }
+
+        private void MarkActionStarted(
+          ChatbotActions _chatbotAction,
+          Process _process,
+          ChatbotExecutionAgent _chatbotExecutionAgent)
+        {
+            try
+            {
+                _chatbotAction.ChatbotExecutionAgentId = new int?(_chatbotExecutionAgent.Id);
+                _chatbotAction.PidContabil = new int?(_process.Id);
+                // As in the timeout reset, the in-memory fields are not persisted by themselves.
+                // The ODBC update below is what records the claim on the row.
+                _chatbotAction.ProcessingStartDate = DateTime.Now;
+                ODBCManager odbcManager = new ODBCManager();
+                odbcManager.CommandModel = this.a.i.싺싰();
+                odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)_chatbotExecutionAgent.Id);
+                odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)_process.Id);
+                odbcManager.AddArgumentsValue(this.a.i.싺싟(), (object)DateTime.Now);
+                odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)_chatbotAction.Id);
+                ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺승(), this.a.i.싺슔(), ex);
+            }
+        }
+
+        private void LogAction(ChatbotActionsDtoDW _chatbotActions)
+        {
+            try
+            {
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                {
+                    ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
+                    ChatbotActionLog chatbotActionLog = new ChatbotActionLog();
+                    chatbotActionLog.Action = JsonConvert.SerializeObject((object)entity);
+                    contextChatBot.AcoesLog.Add(chatbotActionLog);
+                    ((DbContext)contextChatBot).SaveChanges();
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슪(), this.a.i.싺싶(), ex);
+            }
+        }
+
+        private void ExecuteAfterStartCommand()
+        {
+            try
+            {
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                    contextChatBot.Database.ExecuteSqlCommand(this.a.i.싺싷());
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슞(), this.a.i.싺슯(), ex);
+            }
+        }
+
+        private void RemoveAction(ChatbotActionsDtoDW _chatbotActions)
+        {
+            try
+            {
+                using (Context contextChatBot = base.슔().GetContextChatBot())
+                {
+                    ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
+                    contextChatBot.Acoes.Remove(entity);
+                    ((DbContext)contextChatBot).SaveChanges();
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺싦(), this.a.i.싺슛(), ex);
+            }
+        }
+
+        private int GetFreeLocalSlots()
+        {
+            try
+            {
+                this._runningProcesses.RemoveAll(p => p.싲().HasExited);
+                // Exited processes are pruned first, so finished runs free their slots. The result
+                // can go negative if the limit was lowered while processes were running.
+                return this.식.싺() - this._runningProcesses.Count;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺싼(), this.a.i.싺싑(), ex);
+                return 0;
+            }
+        }
+
+        private int GetFreeSlots()
+        {
+            try
+            {
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
+                var odbcModel = base.승().싲();
+                string filter = string.Format(this.a.i.싺싕(), (object)(short)1, (object)agent.Id);
+                // Free slots are the configured limit minus the rows in state 1 owned by this
+                // agent.
+                return this.식.싺() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슓(), this.a.i.싺슸(), ex);
+                return 0;
+            }
+        }
+
+        private int GetProcessorCount()
+        {
+            try
+            {
+                return Environment.ProcessorCount;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슳(), this.a.i.싺슼(), ex);
+                return 1;
+            }
+        }
+
+        protected override void 슨()
+        {
+            ((슫)this).싲(10L);
+            this._runningProcesses = new System.Collections.Generic.List<슚>();
+        }
+
+        protected override void 쌅()
+        {
+            this.RegisterExecutionAgent();
+            this.RecoverOrphanActions();
+        }
+
+        private void RegisterExecutionAgent()
+        {
+            try
+            {
+                // Agents are registered in the ODBC mode only, and at most once per MAC address.
+                if (this.식.싲() || this.FindExecutionAgent(base.승()) != null)
+                    return;
+                ChatbotExecutionAgent entity = new ChatbotExecutionAgent();
+                entity.LastExecution = DateTime.Now;
+                entity.MacAddress = this.싞.싲();
+                base.승().쌅().InsertOrUpdate(entity);
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슭(), this.a.i.싺쌈(), ex);
+                // Rethrown so that start-up fails when the agent cannot be registered.
+                throw;
+            }
+        }
+
+        private void RecoverOrphanActions()
+        {
+            try
+            {
+                if (this.식.싲())
+                    return;
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
+                var odbcModel1 = base.승().싲();
+                string filter1 = string.Format(this.a.i.싺식(), (object)(short)0, (object)(short)1, (object)agent.Id);
+                foreach (ChatbotActions chatbotActions in DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel1, filter1))
+                {
+                    try
+                    {
+                        // A row whose PID is null, no longer exists, or now belongs to another
+                        // program is treated as orphaned and reset to pending.
+                        Process processById = Process.GetProcessById(chatbotActions.PidContabil.Value);
+                        if (!processById.ProcessName.ToLower().Equals(this.a.i.슬슮()))
+                            throw new Exception(this.a.i.싺싡());
+                    }
+                    catch (Exception)
+                    {
+                        this.심.슨(this.a.i.싺싉(), string.Format(this.a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
+                        chatbotActions.State = OnvioMessengerProcessingSituation.Pending;
+                        chatbotActions.ChatbotExecutionAgentId = new int?();
+                        chatbotActions.PidContabil = new int?();
+                        chatbotActions.DependsCompany = ChatbotYesNo.Null;
+                        ODBCManager odbcManager = new ODBCManager();
+                        odbcManager.CommandModel = this.a.i.싺슑();
+                        odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)DBNull.Value);
+                        // State is set back to 0 and the agent and PID are cleared, so any agent
+                        // can pick the row up again.
+                        odbcManager.AddArgumentsValue(this.a.i.슬싞(), (object)0);
+                        odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)chatbotActions.Id);
+                        ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슚(), this.a.i.싺슘(), ex);
+                throw;
+            }
+        }
+
+        private ChatbotExecutionAgent FindExecutionAgent(쌀 _employeeChatbotDb)
+        {
+            try
+            {
+                string str = this.싞.싲();
+                var odbcModel = _employeeChatbotDb.쌅();
+                // The agent is identified by the MAC address, which is put straight into the
+                // filter text.
+                string filter = this.a.i.싺슗() + str + this.a.i.슨쌈();
+                return DatabaseIntegration.QueryExtensions.Get<ChatbotExecutionAgent>(odbcModel, filter).FirstOrDefault<ChatbotExecutionAgent>();
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슕(), this.a.i.싺싘(), ex);
+                throw;
+            }
+        }
+
+        protected override void 싰()
+        {
+            if (this.식.싲())
+            {
+                try
+                {
+                    base.싲(new PGSQL());
+                    if (!base.슔().ConnectDatabase(this.식.슌, this.식.싵, this.식.싧, this.식.스, this.식.싂, SystemDbContextEnum.CHATBOT))
+                        this.심.싲(this.a.i.싺쌀(), this.a.i.싺싊() + base.슔().Error, (Exception)null);
+                }
+                catch (Exception ex)
+                {
+                    this.심.싲(this.a.i.싺싁(), this.a.i.싺슢(), ex);
+                }
+            }
+            else
+                base.싰();
+        }
+
+        public override void 싲(bool _force = false)
+        {
+            if (!_force)
+            {
+                base.싲(false);
+            }
+            else
+            {
+                if (this.식.싲())
+                {
+                    if (this._runningProcesses.Count > 0)
+                    {
+                        // In local mode, a forced stop asks the user first. Declining throws 슏,
+                        // which aborts the stop; accepting waits until every tracked process
+                        // exits, without killing any.
+                        if (MessageBox.Show(this.a.i.싺슏(), this.a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                            throw new 슏();
+                        base.싲(false);
+                        while (this._runningProcesses.Count > 0)
+                        {
+                            this._runningProcesses.RemoveAll(f => f.싲().HasExited);
+                            Thread.Sleep(1000);
+                        }
+                    }
+                }
+                else
+                {
+                    쌀 employeeChatbotDb;
+                    try
+                    {
+                        employeeChatbotDb = new 쌀(this.GetType().ToString(), this.식.슥);
+                        employeeChatbotDb.ConnectDatabase();
+                    }
+                    catch (Exception ex)
+                    {
+                        this.심.싲(this.a.i.싺싐(), this.a.i.싺싞(), ex);
+                        base.싲(false);
+                        return;
+                    }
+                    try
+                    {
+                        ChatbotExecutionAgent agent = this.FindExecutionAgent(employeeChatbotDb);
+                        var odbcModel = employeeChatbotDb.싲();
+                        string str = this.a.i.싺슫();
+                        object[] objArray = new object[2]
+                        {
+                            (object) (short) 1,
+                            (object) agent.Id
+                        };
+                        string filter = string.Format(str, objArray);
+                        List<ChatbotActions> list = DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter);
+                        if (list.Count > 0)
+                        {
+                            // In ODBC mode, accepting cancels this agent's database queries and
+                            // kills the process trees. A kill failure for one action does not stop
+                            // the others.
+                            if (MessageBox.Show(this.a.i.싺싢(), this.a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                                throw new 슏();
+                            base.싲(false);
+                            this.CancelRunningQueries(employeeChatbotDb);
+                            foreach (ChatbotActions chatbotActions in list)
+                            {
+                                try
+                                {
+                                    this.KillProcessTree(chatbotActions.PidContabil);
+                                }
+                                catch (Exception)
+                                {
+                                }
+                            }
+                        }
+                    }
+                    catch (슏)
+                    {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        this.심.싲(this.a.i.싺싆(), this.a.i.싺싹(), ex);
+                        throw;
+                    }
+                }
+                base.싲(false);
+            }
+        }
+
+        private void CancelRunningQueries(쌀 _employeeChatbotDb)
+        {
+            try
+            {
+                if (this.식.싲())
+                    return;
+                string commandModel = this.a.i.싺싒();
+                ODBCManager odbcManager = new ODBCManager();
+                odbcManager.CommandModel = commandModel;
+                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcManager, this.a.i.싺싣(), false))
+                {
+                    foreach (DataRow row in dataTable.Rows)
+                    {
+                        string str1 = row[0].ToString();
+                        string str2 = row[1].ToString();
+                        // Only sessions whose second column matches the expected state, compared
+                        // in upper case, are cancelled, by the id in the first column.
+                        if (this.a.i.싺싋().Equals(str2.ToUpper()))
+                        {
+                            ODBCManager odbcModel = new ODBCManager();
+                            odbcModel.CommandModel = string.Format(this.a.i.싺쌃(), (object)long.Parse(str1));
+                            ((ConexaoDBODBC)_employeeChatbotDb.Connection).ExecuteCommand(odbcModel, false);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺슷(), this.a.i.싺쌂(), ex);
+                throw;
+            }
+        }
+
+        private bool HasBlockingSession(쌀 _employeeChatbotDb)
+        {
+            try
+            {
+                string commandModel = this.a.i.싺슲();
+                ODBCManager odbcModel = new ODBCManager();
+                odbcModel.CommandModel = commandModel;
+                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcModel, this.a.i.싺시(), false))
+                    return dataTable.Rows.Count > 0;
+            }
+            catch (Exception ex)
+            {
+                this.심.싲(this.a.i.싺싴(), this.a.i.싺슟(), ex);
+                throw;
+            }
+        }
+    }
+}

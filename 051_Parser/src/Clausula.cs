@@ -1,0 +1,8 @@
+namespace Parser
+{
+    public class Clausula
+    {
+        public string coluna { get; set; }
+        public object valor { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Parser
+{
+    public class ListaClausulas
+    {
+        public IList<Clausula> clausula { get; set; }
+    }
+}

@@ -1,0 +1,44 @@
+using ConexoesDBODBC.Util;
+using System;
+using System.Data;
+
+namespace ConexoesDBODBC.ConexoesDBBase {
+    /// <summary>
+    /// Base contract for database connections; the state constants below are the values passed to
+    /// AlterouEstadoConexao.
+    /// </summary>
+    public abstract class ConexaoDBODBC {
+        public const int ESTADO_CONEXAO_CONECTADO = 1;
+        public const int ESTADO_CONEXAO_DESCONECTADO = 2;
+        public const int ESTADO_CONEXAO_PERDIDA = 3;
+        public const int ESTADO_CONEXAO_RECUPERADA = 4;
+
+        /// <summary>
+        /// Called with one of the ESTADO_CONEXAO_* codes when the connection state changes.
+        /// </summary>
+        public abstract Action<int> AlterouEstadoConexao { get; set; }
+        public bool IsAbortarReconexao { get; set; }
+
+        public abstract void Conectar();
+        public abstract void Desconectar();
+        public abstract bool VerificaReconexao();
+        public abstract bool VerificaUsuarioConectado(string asUsuario);
+        public abstract int QuantidadeConexoesUsuarioConectado(string asUsuario);
+        public abstract bool VerificaTipoConexao(string asConexao);
+        public abstract bool BeginTransaction();
+        public abstract bool CommitTransaction();
+        public abstract bool RollbackTransaction();
+        public abstract bool IsTransactionValid();
+        /// <summary>
+        /// withTransaction asks the implementation to run inside an open transaction; some
+        /// implementations ignore it.
+        /// </summary>
+        public abstract int ExecuteCommand(ODBCManager manager, bool withTransaction = false);
+        public abstract DataTable GetDataTable(ODBCManager manager, string dataTableName, bool withTransaction = false);
+        public abstract DataSet GetDataSet(ODBCManager manager, string dataTableName);
+        public abstract DataSet GetSchema(ODBCManager manager, string dataTableName);
+        public abstract void UpdateDataTable(DataTable dataTable, ODBCManager manager, bool withTransaction = false);
+        public abstract void UpdateDataSet(DataSet dataset, ODBCManager manager, string dataTableName, bool withTransaction = false);
+        public abstract bool IsConexaoAberta();
+    }
+}

@@ -1,0 +1,18 @@
+using atendimento.Enums;
+
+namespace atendimento.AtendimentoOnvio
+{
+    /// <summary>
+    /// Same Onvio processing, but receiving uses the API variant of the information receiver.
+    /// </summary>
+    public class ProcessarAcaoOnvioAPI : ProcessarAcaoOnvio
+    {
+        public ProcessarAcaoOnvioAPI()
+        {
+            iAcaoCargaInicial = new AcaoCargaInicialOnvio();
+            iControleMontarSelect = new ControleMontarSelectOnvio();
+            iControleXml = new ControleXmlOnvio();
+            iControleRecebimentoInformacoes = new ControleRecebimentoInformacoesOnvioAPI();
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using atendimento.AtendimentoSolbenor.AtendimentoSolbenorGlobal;
+using atendimento.Solbenor.Comunicacao.Session;
+
+namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
+{
+    /// <summary>
+    /// Selects the legacy module's user and password columns and its own user list.
+    /// </summary>
+    public class ControleSessoesSolbenorDALegado : ControleSessoesSolbenor
+    {
+        protected override string getColunaUsuario()
+        {
+            return "USUARIO_SOLBENOR";
+        }
+
+        protected override string getColunaSenha()
+        {
+            return "SENHA_SOLBENOR";
+        }
+
+        protected override string getColunaLoginValido()
+        {
+            return "LOGIN_SOLBENOR_MODULOS_VALIDO";
+        }
+
+        protected override List<SolbenorCredentialsUsuario> getLista()
+        {
+            return listaUsuariosDALegado;
+        }
+
+        protected override string getSelectUsuarios(int aiCodigoUsuario)
+        {
+            return Selects.getSelectUsuariosDALegado(aiCodigoUsuario);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+namespace atendimento
+{
+    [XmlRoot("PermissionDominioProcessosResponse")]
+    public class DadosTemPermissaoDominioProcessos
+    {
+        [XmlElement("hasPermission")]
+        public string hasPermission { get; set; }
+    }
+}

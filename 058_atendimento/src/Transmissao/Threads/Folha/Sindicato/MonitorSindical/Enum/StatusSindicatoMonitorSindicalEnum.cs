@@ -1,0 +1,18 @@
+namespace atendimento.Transmissao.Threads.Folha.Sindicato.MonitorSindical.Enum
+{
+    /// <summary>
+    /// Starts at 1; 4 asks for a resync.
+    /// </summary>
+    public enum StatusSindicatoMonitorSindicalEnum
+    {
+        Enviado = 1,
+
+        Erro = 2,
+
+        Sucesso = 3,
+
+        Resincronizar = 4,
+
+        NaoEncontradoInstrumentos = 5
+    }
+}

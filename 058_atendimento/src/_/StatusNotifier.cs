@@ -1,0 +1,39 @@
+using 굔;
+
+namespace 굔
+{
+  /// <summary>
+  /// Keeps a state reference; all other members do nothing, and both checks return false.
+  /// </summary>
+  class StatusNotifier
+  {
+    private 굔굤 _state;
+    public void SetState(굔굤 state)
+    {
+      _state = state;
+    }
+
+    public void Start()
+    {
+
+    }
+
+    public void Stop()
+    {
+
+    }
+
+    private bool ShowWarning()
+    {
+      return false;
+
+    }
+
+    private bool ConfirmDisable()
+    {
+      return false;
+
+    }
+
+  }
+}

@@ -1,0 +1,242 @@
+using ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using a;
+
+
+namespace 굔
+{
+  /// <summary>
+  /// Background loop that checks the database and, when no user is connected, stages and launches
+  /// an update.
+  /// </summary>
+  internal class UpdateWorker
+  {
+    public bool StopRequested;
+    public bool IsBusy;
+    public const int DefaultWaitCycles= 10;
+
+    private MultiConexaoSybase _connection= new MultiConexaoSybase();
+
+    public void Run()
+    {
+      IsBusy= true;
+      while (!StopRequested)
+      {
+        // The default wait is 10 cycles of one minute each; busy states shorten it to a single
+        // minute.
+        int num = DefaultWaitCycles;
+        if (Connect())
+        {
+            if (IsUserConnected())
+            {
+              num = 1;
+            }
+            else
+            {
+              if (HasPendingExecutions())
+              {
+                num = 1;
+              }
+
+              // The conditions short-circuit in order: the staging folder is created and filled
+              // only after the flag and package directory checks pass.
+              if (IsUpdateEnabled() && PackageDirectoryExists() && EnsureStagingDirectory() && CopyStagingFiles())
+              {
+                DeleteStagingDirectory();
+                StartUpdater();
+              }
+            }
+          Disconnect();
+        }
+        // IsBusy is cleared after the first pass and never set again during the loop.
+        IsBusy= false;
+        Wait(num);
+      }
+    }
+
+    private bool IsUpdateEnabled()
+    {
+        string query = hj.굔귎();
+        bool enabled = false;
+
+      query = hj.귅궤();
+      try
+      {
+        ODBCManager command = new ODBCManager();
+        command.CommandModel = query;
+        command.TableName = hj.궷궷();
+        command.AddArgumentsValue(hj.궠(), 1);
+        string value = _connection.GetDataTable(command, false).Rows[0][hj.궄귋()].ToString();
+        // Only the value 1 enables updates; a missing row or non-numeric value leaves it disabled.
+        enabled = (int.Parse(value) == 1);
+      }
+      catch (Exception e)
+      {
+        Console.Write(e.Message);
+      }
+      return enabled;
+    }
+
+    private bool Connect()
+    {
+      try
+      {
+          string connectionName = hj.굔귎();
+        connectionName = global::궊.궀.궊();
+        // If no connection name is configured, it is read from the registry; a missing key throws
+        // and Connect returns false.
+        if (connectionName == null || connectionName.Equals(hj.굔귎()))
+          connectionName = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(hj.굡귋()).OpenSubKey(hj.굡귒()).OpenSubKey(hj.굶궆()).GetValue(hj.굶귈()).ToString();
+        _connection.Conectar(connectionName, global::귀.귀귍.궊(), global::귀.귀귍.굔(), hj.귅궢());
+        _connection.IsDataCenter = global::궊.궕.굡궾;
+        return true;
+      }
+      catch (Exception)
+      {
+        return false;
+      }
+    }
+
+    private bool Disconnect()
+    {
+      try
+      {
+        ((ConexaoDBODBC)_connection).Desconectar();
+        return true;
+      }
+      catch
+      {
+        return false;
+      }
+    }
+
+    private void Wait(int cycles)
+    {
+      // Each cycle is two 30-second sleeps, one minute in total, with the stop flag checked
+      // between them.
+      int num = cycles * 2;
+      for (int i = 0; i < num && !StopRequested; i++)
+      {
+        Thread.Sleep(30000);
+      }
+    }
+
+    public string GetUpdatePath()
+    {
+      return GetBaseDirectory() + hj.귅굨();
+    }
+
+    public string GetBaseDirectory()
+    {
+      return AppDomain.CurrentDomain.BaseDirectory;
+    }
+
+    public void StartUpdater()
+    {
+        string result = hj.굔귎();
+      result = GetUpdatePath();
+      Process process = new Process();
+      process.StartInfo.FileName = GetBaseDirectory() + hj.궄궺();
+      // The update path is passed Base64-encoded as UTF-8 so spaces and quotes survive.
+      process.StartInfo.Arguments = ToBase64(result);
+      process.StartInfo.UseShellExecute = false;
+      process.StartInfo.CreateNoWindow = true;
+      process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+      try
+      {
+        process.Start();
+        process.Close();
+      }
+      catch (Exception ex)
+      {
+        Console.WriteLine(ex.Message);
+      }
+    }
+
+    public bool StagingDirectoryExists()
+    {
+      return Directory.Exists(GetBaseDirectory() + hj.궄궩());
+    }
+
+    public bool PackageDirectoryExists()
+    {
+      return Directory.Exists(GetBaseDirectory() + hj.궄궕());
+    }
+
+    public bool CopyStagingFiles()
+    {
+      string text = GetBaseDirectory() + hj.궄궩();
+      bool result = false;
+      try
+      {
+        string[] files = Directory.GetFiles(text);
+        foreach (string text2 in files)
+        {
+          // Files overwrite those in the base directory; a copy failure stops partway and returns
+          // false.
+          File.Copy(text2, Path.Combine(GetBaseDirectory(), Path.GetFileName(text2)), true);
+        }
+        result = true;
+      }
+      catch
+      {
+        result = false;
+      }
+
+      return result;
+    }
+
+    public void DeleteStagingDirectory()
+    {
+      if (Directory.Exists(GetBaseDirectory() + hj.궄궩()))
+      {
+        Directory.Delete(GetBaseDirectory() + hj.궄궩(), true);
+      }
+    }
+
+    private bool HasPendingExecutions()
+    {
+      global::궊.궒 checker = new global::궊.궒(_connection);
+      // The checker returning anything other than 1 counts as pending work.
+      return checker.궊(false, out string message) != 1;
+    }
+
+    private bool IsUserConnected()
+    {
+      return ((ConexaoDBODBC)_connection).VerificaUsuarioConectado(hj.굡굔());
+    }
+
+    private bool EnsureStagingDirectory()
+    {
+      bool result;
+
+      if (!StagingDirectoryExists())
+      {
+        try
+        {
+          Directory.CreateDirectory(GetBaseDirectory() + hj.궄궩());
+          result = true;
+        }
+        catch (Exception)
+        {
+          result = false;
+        }
+      }
+      else
+      {
+        result = true;
+      }
+      return result;
+    }
+
+    public static string ToBase64(string text)
+    {
+      return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+    }
+  }
+}

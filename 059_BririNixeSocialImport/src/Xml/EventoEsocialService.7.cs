@@ -1,0 +1,80 @@
+using System;
+using System.Xml.Serialization;
+using BririNix.eSocial.Import.Enums;
+using BririNix.eSocial.Import.Services;
+using BririNix.eSocial.Import.Services.Base;
+using BririNix.eSocial.Import.Util;
+
+namespace BririNix.eSocial.Import.Xml
+{
+    internal partial class EventoEsocialService
+    {
+        /// <summary>
+        /// Returns the requested value from the non-employee end event, or an empty string when the
+        /// event, an intermediate node or the value is missing, or when the field is not one of the
+        /// two handled here.
+        /// </summary>
+        internal string GetFieldTSVTermino(FieldsEmployee fieldsEmployee, int[] indexador)
+        {
+            string Ret = string.Empty;
+
+            var evtTSVTermino = GetEsocial().EvtTSVTermino;
+
+            switch (fieldsEmployee)
+            {
+                case FieldsEmployee.TRABALHADOR_CPF:
+                    return evtTSVTermino?.IdeTrabSemVinculo?.CpfTrab ?? Ret;
+
+                case FieldsEmployee.NUMERO_PROCESSO_TRABALHISTA:
+                    return evtTSVTermino?.InfoTSVTermino?.NrProcTrab ?? Ret;
+            }
+
+            return Ret;
+        }
+
+        /// <summary>
+        /// Reads the non-employee end event but hands back an empty string for every field, so
+        /// callers get nothing from this overload.
+        /// </summary>
+        internal string GetField(FieldsEmployee FieldsEmployee, int[] indexador = null)
+        {
+            string Ret = string.Empty;
+
+            var evtTSVTermino = GetEsocial().EvtTSVTermino;
+
+            return Ret;
+        }
+    }
+
+    /// <summary>
+    /// Opt-in serialization: only members marked JsonProperty are written, so the raw XML text is
+    /// left out of the JSON.
+    /// </summary>
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptIn)]
+    internal sealed class EventoEsocialEntity
+    {
+        public string XmlStr { get; private set; }
+
+        [Newtonsoft.Json.JsonProperty]
+        public TypeEvent Evento { get; set; }
+
+        [Newtonsoft.Json.JsonProperty]
+        public System.DateTime DataEvento { get; set; }
+
+        [Newtonsoft.Json.JsonProperty]
+        public VersaoEsocial Versao { get; set; }
+
+        [Newtonsoft.Json.JsonProperty]
+        public Entities.ESocialRoot EsocialRoot { get; set; }
+
+        /// <summary>
+        /// The root starts as an empty object so later steps can fill it in without a null check on
+        /// the root itself.
+        /// </summary>
+        public EventoEsocialEntity(string xmlStr)
+        {
+            EsocialRoot = new Entities.ESocialRoot();
+            XmlStr = xmlStr;
+        }
+    }
+}
