@@ -7,6 +7,9 @@
 // A static method is called directly; for an instance method the class is created once (public
 // constructor without arguments) and every call after a "+" goes to the same object. An argument
 // "@path" is read from that file; "null" passes null. Ref and out values are printed after the call.
+// Like the host's OLE objects: "new <name> <Namespace.Type>" creates a further object of the DLL,
+// "$name" passes it as an argument, and a method or property may be a path ("Prop.Method",
+// "name.Prop.Method") that walks properties from the class's object or from a named one.
 // Flags (before the dll): --events prints every event the object raises; --show puts the object
 // (a Control) in a Form and runs the calls on its UI thread; --wait N keeps the Form open N seconds;
 // --screenshot file.png saves the Form before it closes.
@@ -29,6 +32,7 @@ namespace PbHost
         private static bool show;
         private static int waitSeconds = 2;
         private static string screenshot;
+        private static readonly Dictionary<string, object> named = new Dictionary<string, object>();
 
         [STAThread]
         public static int Main(string[] args)
@@ -72,7 +76,8 @@ namespace PbHost
                     if (call.Count == 0) continue;
                     try
                     {
-                        Call(type, ref target, call[0], call.Skip(1).ToArray());
+                        if (call[0] == "new" && call.Count == 3) named[call[1]] = CreateTarget(assembly.GetType(call[2], true));
+                        else Call(type, ref target, call[0], call.Skip(1).ToArray());
                     }
                     catch (Exception ex)
                     {
@@ -136,6 +141,17 @@ namespace PbHost
 
         private static void Call(Type type, ref object target, string name, string[] args)
         {
+            int dot = name.LastIndexOf('.');
+            if (dot > 0)
+            {
+                string[] path = name.Substring(0, dot).Split('.');
+                object owner;
+                if (!named.TryGetValue(path[0], out owner)) owner = target ?? (target = CreateTarget(type));
+                foreach (string step in path.Skip(named.ContainsKey(path[0]) ? 1 : 0))
+                    owner = owner.GetType().GetProperty(step).GetValue(owner);
+                Call(owner.GetType(), ref owner, name.Substring(dot + 1), args);
+                return;
+            }
             MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance)
                 .Where(m => m.Name == name && m.GetParameters().Length == args.Length)
                 .OrderBy(m => m.IsStatic ? 0 : 1)
@@ -170,6 +186,7 @@ namespace PbHost
         private static object Convert(string text, Type type)
         {
             if (text == "null") return null;
+            if (text.StartsWith("$") && named.ContainsKey(text.Substring(1))) return named[text.Substring(1)];
             if (text.StartsWith("@") && File.Exists(text.Substring(1))) text = File.ReadAllText(text.Substring(1));
             if (type == typeof(string) || type == typeof(object)) return text;
             Type underlying = Nullable.GetUnderlyingType(type) ?? type;

@@ -12,6 +12,7 @@ namespace Dominio.Mail.ConsoleApp
     using Dominio.Mail.Infrastructure;
     using Dominio.Mail.ApplicationCore.DomainModel.Commands;
     using Dominio.Mail.ApplicationCore.DomainModel.Services;
+    using IMailService = Dominio.Mail.ApplicationCore.DomainModel.Services.IMailService;
 
     using NLog;
 

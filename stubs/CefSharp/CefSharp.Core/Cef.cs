@@ -1,0 +1,24 @@
+// Stand-in for CefSharp's Cef class and settings base (CefSharp is not served here, and Chromium
+// can't run): Initialize only records the settings, so the browser controls render nothing.
+namespace CefSharp
+{
+    public static class Cef
+    {
+        public static bool IsInitialized { get; private set; }
+
+        public static CefSettingsBase Settings { get; private set; }
+
+        public static bool Initialize(CefSettingsBase settings, bool performDependencyCheck, IBrowserProcessHandler browserProcessHandler)
+        {
+            if (IsInitialized) return false;
+            Settings = settings;
+            return IsInitialized = true;
+        }
+    }
+
+    public abstract class CefSettingsBase
+    {
+        public string CachePath { get; set; }
+        public string AcceptLanguageList { get; set; }
+    }
+}
