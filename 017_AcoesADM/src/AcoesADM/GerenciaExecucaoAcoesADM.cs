@@ -77,7 +77,7 @@ namespace AcoesADM
 
             Process lProcess;
             lProcess = new Process();
-            lProcess.StartInfo.FileName = isDiretorioAplicacao + @"\AcoesADM.exe ";
+            lProcess.StartInfo.FileName = isDiretorioAplicacao + @"\AcoesADM.exe";
             lProcess.StartInfo.Arguments = lsAcoes;
             lProcess.StartInfo.UseShellExecute = true;
             lProcess.StartInfo.CreateNoWindow = true;
