@@ -19,6 +19,12 @@ namespace Internet
         public const int BAIXADO = 1;
         public const int ERRO = 2;
         public const int ABORTADO = 3;
+        /// <summary>Status values under the names some callers compare them by.</summary>
+        public static class downLoadStatus
+        {
+            public const int Executando = NAO_BAIXADO;
+            public const int Terminou = BAIXADO;
+        }
         public CallBackErro Erro;
         public CallBackAtualizaPercentual AtualizaPercentual;
         public CallBackAtualizaVelocidade AtualizaVelocidade;

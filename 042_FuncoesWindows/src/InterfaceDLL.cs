@@ -84,8 +84,11 @@ namespace FuncoesWindows
         {
             // Uses only the first resolved address; an IPv6 address first would not match the
             // InterNetwork socket.
-            string ipv4 = Dns.GetHostEntry(SNTP).AddressList[0].ToString();
-            return new IPEndPoint(IPAddress.Parse(ipv4), PORTA_NTP);
+            // The environment variable FUNCOESWINDOWS_SNTP ("host" or "host:port") replaces the
+            // default server.
+            string[] servidor = (Environment.GetEnvironmentVariable("FUNCOESWINDOWS_SNTP") ?? SNTP).Split(':');
+            string ipv4 = Dns.GetHostEntry(servidor[0]).AddressList[0].ToString();
+            return new IPEndPoint(IPAddress.Parse(ipv4), servidor.Length > 1 ? int.Parse(servidor[1]) : PORTA_NTP);
         }
     }
 }

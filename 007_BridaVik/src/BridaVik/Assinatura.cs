@@ -78,7 +78,7 @@ namespace BridaVik
                 XmlDsigEnvelopedSignatureTransform env = new XmlDsigEnvelopedSignatureTransform();
                 env.Algorithm = "http://www.w3.org/2000/09/xmldsig#enveloped-signature";
                 XmlDsigEnvelopedSignatureTransform c14 = new XmlDsigEnvelopedSignatureTransform();
-                c14.Algorithm = "http://www.w3.org/QUADARIO/2001/REC-xml-c14n-20010315";
+                c14.Algorithm = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
                 // Enveloped transform goes first so the Signature element is left out of the
                 // digest.
                 reference.AddTransform(env);

@@ -252,7 +252,7 @@ namespace TalbeRel
             }
             if (string.IsNullOrEmpty(BridaVik.DadosAssinatura.Canonicalization))
             {
-                BridaVik.DadosAssinatura.Canonicalization = "http://www.w3.org/QUADARIO/2001/REC-xml-c14n-20010315";
+                BridaVik.DadosAssinatura.Canonicalization = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
             }
             BridaVik.AssinaturaLote assinaturaLote = new BridaVik.AssinaturaLote();
             return assinaturaLote.AssinarXMLLote(asArquivoCertificado, asSenha, asTagPrincipal, asTagLote, asTagItems, asTagIDItem, asXml);

@@ -17,7 +17,11 @@ namespace Datadog.Client.Core
     /// </summary>
     public class DatadogClient : IDatadogClient
     {
-        private const string _baseUrl = "https://api.datadoghq.com";
+        private const string _baseUrlPadrao = "https://api.datadoghq.com";
+        /// <summary>
+        /// The environment variables DATADOG_API_URL and DATADOG_LOGS_URL replace the default hosts.
+        /// </summary>
+        private readonly string _baseUrl = Environment.GetEnvironmentVariable("DATADOG_API_URL") ?? _baseUrlPadrao;
         /// <summary>
         /// Largest number of metrics in one series request; a bigger list is split into pages of
         /// this size.
@@ -28,7 +32,7 @@ namespace Datadog.Client.Core
         /// Largest number of logs in one intake request.
         /// </summary>
         private readonly int _takeLogs = 900;
-        private readonly string _baseUrlLogs = "https://http-intake.logs.datadoghq.com";
+        private readonly string _baseUrlLogs = Environment.GetEnvironmentVariable("DATADOG_LOGS_URL") ?? "https://http-intake.logs.datadoghq.com";
 
         /// <summary>
         /// Static so sockets are reused across instances. Because of this, headers are added to
@@ -47,7 +51,7 @@ namespace Datadog.Client.Core
         {
             _httpClient = new HttpClient()
             {
-                BaseAddress = new Uri(_baseUrl)
+                BaseAddress = new Uri(_baseUrlPadrao)
             };
         }
 

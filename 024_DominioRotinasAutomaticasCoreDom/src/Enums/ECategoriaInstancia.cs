@@ -13,5 +13,9 @@ public enum ECategoriaInstancia
 
     Ociosa,
 
-    Desconectada
+    Desconectada,
+
+    LivreSemExecucao,
+
+    OciosaAposConclusao
 }

@@ -9,6 +9,9 @@ namespace SolutionCenterComponents.Enums
         Warning,
         Question,
         Error,
-        WithoutIcon
+        WithoutIcon,
+        // Named by callers (058: SUCESSO, 060: Exclamation); the dialogs show no picture for them.
+        SUCESSO,
+        Exclamation
     }
 }

@@ -84,6 +84,9 @@ namespace EstruturaDocumentsOnvio
             {
                 isUrlAmbienteOnvio = ambiente == Ambientes.prod ? "" : ambiente.ToString("G") + ".";
                 isUrlAmbienteOnvio = "https://" + isUrlAmbienteOnvio + SUFIXO_ONVIO;
+                // A "url" value in the same key, when set, points the requests at that server.
+                string lsUrl = RootPath?.GetValue("url") as string;
+                if (!string.IsNullOrEmpty(lsUrl)) isUrlAmbienteOnvio = lsUrl;
             }
             return retorno;
         }

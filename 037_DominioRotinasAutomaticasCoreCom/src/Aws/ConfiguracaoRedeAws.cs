@@ -218,7 +218,8 @@ public sealed class Ec2InstanceProfileCredentials : RefreshingAWSCredentials
         new(new HttpClientHandler { UseProxy = false })
         {
             // The short timeout keeps startup from hanging when no metadata service is reachable.
-            BaseAddress = new Uri(ImdsBaseUrl),
+            // AWS_EC2_METADATA_SERVICE_ENDPOINT (the SDK's own setting) points it elsewhere.
+            BaseAddress = new Uri(Environment.GetEnvironmentVariable("AWS_EC2_METADATA_SERVICE_ENDPOINT") ?? ImdsBaseUrl),
             Timeout = TimeSpan.FromSeconds(10)
         };
 }

@@ -13,8 +13,9 @@ public static class Ec2InstanceMetadataServiceCollectionExtensions
             .ConfigureHttpClient(client =>
             {
                 // Link-local instance metadata address; only reachable from inside an EC2
-                // instance.
-                client.BaseAddress = new Uri("http://169.254.169.254");
+                // instance. AWS_EC2_METADATA_SERVICE_ENDPOINT (the SDK's own setting) points it
+                // elsewhere.
+                client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("AWS_EC2_METADATA_SERVICE_ENDPOINT") ?? "http://169.254.169.254");
                 // Keeps startup off EC2 from hanging on an unreachable metadata address.
                 client.Timeout = TimeSpan.FromSeconds(10);
             })

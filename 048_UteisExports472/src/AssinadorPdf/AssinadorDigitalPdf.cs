@@ -9,6 +9,7 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.X509;
 using System.Linq;
+using System.util;
 
 namespace AssinadorPdf
 {
@@ -142,8 +143,8 @@ namespace AssinadorPdf
                     try
                     {
                         var currentInfo = pdfReader.Info != null
-                            ? new Hashtable(pdfReader.Info)
-                            : new Hashtable();
+                            ? new NullValueDictionary<string, string>(pdfReader.Info)
+                            : new NullValueDictionary<string, string>();
                         // Author and Subject are filled only when they are empty, so existing
                         // metadata is preserved. ModDate is always set.
                         var existingAuthor = currentInfo["Author"] as string;
@@ -317,7 +318,7 @@ namespace AssinadorPdf
                 // The certificate is exported to PFX with no password and read back into
                 // BouncyCastle. This requires the key to be exportable.
                 byte[] certBytes = certificado.Export(X509ContentType.Pfx);
-                var store = new Pkcs12Store();
+                var store = new Pkcs12StoreBuilder().Build();
                 store.Load(new MemoryStream(certBytes), "".ToCharArray());
 
                 string alias = null;
@@ -355,7 +356,7 @@ namespace AssinadorPdf
             // Configurar dicionário de assinatura com SHA256 explícito
             appearance.SetCrypto(null, chain, null, null);
 
-            var dic = new PdfSignature(PdfName.ADOBE_PPKLITE, PdfName.ADBE_PKCS7_DETACHED);
+            var dic = new PdfSignature(PdfName.AdobePpklite, PdfName.AdbePkcs7Detached);
             dic.Date = new PdfDate(appearance.SignDate);
             dic.Name = nomeAssinante;
             if (!string.IsNullOrEmpty(appearance.Reason))
@@ -364,10 +365,10 @@ namespace AssinadorPdf
                 dic.Location = appearance.Location;
             appearance.CryptoDictionary = dic;
 
-            var exc = new Hashtable();
+            var exc = new NullValueDictionary<PdfName, int>();
             // Reserves room for 15000 signature bytes written as hex: 15000 * 2 = 30000
             // characters, plus 2 for the angle brackets, giving 30002.
-            exc.Add(PdfName.CONTENTS, 15000 * 2 + 2);
+            exc.Add(PdfName.Contents, 15000 * 2 + 2);
             appearance.PreClose(exc);
 
             // Hash SHA256 dos bytes da assinatura
@@ -381,14 +382,14 @@ namespace AssinadorPdf
 
             // Criar assinatura PKCS7 destacada
             var signedAt = appearance.SignDate;
-            var pk7 = new PdfPKCS7(privateKey, chain, null, "SHA256", false);
-            var attributeBytes = pk7.GetAuthenticatedAttributeBytes(hash, signedAt, null);
+            var pk7 = new PdfPkcs7(privateKey, chain, null, "SHA256", false);
+            var attributeBytes = PdfPkcs7.GetAuthenticatedAttributeBytes(hash, signedAt, null);
 
             // Atualiza o PKCS7 com os bytes dos atributos autenticados
             pk7.Update(attributeBytes, 0, attributeBytes.Length);
 
             // Gera a assinatura destacada
-            var signatureBytes = pk7.GetEncodedPKCS7(hash, signedAt);
+            var signatureBytes = pk7.GetEncodedPkcs7(hash, signedAt);
 
             // A signature larger than the reservation cannot be written without changing the byte
             // offsets that were already hashed.
@@ -400,7 +401,7 @@ namespace AssinadorPdf
             Array.Copy(signatureBytes, 0, paddedSig, 0, signatureBytes.Length);
 
             var dic2 = new PdfDictionary();
-            dic2.Put(PdfName.CONTENTS, new PdfString(paddedSig).SetHexWriting(true));
+            dic2.Put(PdfName.Contents, new PdfString(paddedSig).SetHexWriting(true));
             appearance.Close(dic2);
         }
 
@@ -409,7 +410,7 @@ namespace AssinadorPdf
             try
             {
                 byte[] certBytes = certificado.Export(X509ContentType.Pfx);
-                var store = new Pkcs12Store();
+                var store = new Pkcs12StoreBuilder().Build();
                 store.Load(new MemoryStream(certBytes), "".ToCharArray());
 
                 string alias = null;

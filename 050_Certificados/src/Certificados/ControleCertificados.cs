@@ -411,7 +411,7 @@ namespace Certificados
         {
             Retorno retorno;
             List<string> listaCertificados = new List<string>();
-            X509Store store = new X509Store(StoreLocation.CurrentUser);
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
             try
             {
 

@@ -3,7 +3,7 @@ using System;
 using System.Data.Odbc;
 using System.Linq;
 using System.Text;
-using static ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.ConexoesDBBase;
 
 namespace ConexoesDBODBC.Sybase
 {
