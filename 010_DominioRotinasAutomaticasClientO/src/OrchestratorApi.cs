@@ -1,3 +1,5 @@
+using Dominio.RotinasAutomaticas.Core.DomainModel.Models;
+
 namespace Dominio.RotinasAutomaticas.Client.OrchestratorApi
 {
 	#pragma warning disable // Disable all warnings

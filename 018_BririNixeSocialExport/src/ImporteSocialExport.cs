@@ -585,8 +585,7 @@ namespace BririNix.eSocial.Export
         public static string GetVersionEventByMovtoA(int id_movto) => ImporteSocialExport.GetVersaoEventoByMovto(id_movto, doc: string.Empty);
 
         /// <summary>
-        /// An empty or null XML only writes a log line. It leaves ErrorLastOperation false and
-        /// creates nothing.
+        /// An empty or null XML writes a log line, sets ErrorLastOperation and creates nothing.
         /// </summary>
         private static void AddXmlString(string str_xml, string doc)
         {
@@ -617,13 +616,13 @@ namespace BririNix.eSocial.Export
 
                     if (ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.Error)
                     {
-                        Exception e = new Exception("Erro adicionando Xml");
+                        throw new Exception("Erro adicionando Xml");
                     }
                 }
                 else
                 {
                     ImporteSocialExport.SetLog("Identify não existe.", "");
-                    Exception e = new Exception("Identify não existe.");
+                    throw new Exception("Identify não existe.");
                 }
             }
             catch (Exception ex)
@@ -705,7 +704,7 @@ namespace BririNix.eSocial.Export
 
                 if (ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.Error)
                 {
-                    Exception e = new Exception("Erro buscando numero de recibo");
+                    throw new Exception("Erro buscando numero de recibo");
                 }
             }
             catch (System.Exception ex)
@@ -1133,7 +1132,7 @@ namespace BririNix.eSocial.Export
         }
 
         /// <summary>
-        /// An empty input only logs. It sets no error flag and loads nothing.
+        /// An empty input is logged, sets the error flag and loads nothing.
         /// </summary>
         private static void AddXmlServices(string xmlBase64, string aggregator)
         {
@@ -1156,7 +1155,7 @@ namespace BririNix.eSocial.Export
                 else
                 {
                     LogService.WriteLineLog("xml não preenchido", "", LogType.Error);
-                    Exception e = new Exception("xml não preenchido");
+                    throw new Exception("xml não preenchido");
                 }
             }
             catch (Exception ex)
@@ -1190,7 +1189,7 @@ namespace BririNix.eSocial.Export
                 else
                 {
                     ImporteSocialExport.SetLog("Identify não existe.", "");
-                    Exception e = new Exception("Identify não existe.");
+                    throw new Exception("Identify não existe.");
                 }
             }
             catch (Exception ex)
@@ -1302,7 +1301,7 @@ namespace BririNix.eSocial.Export
                 else
                 {
                     LogService.WriteLineLog("Identify não existe.", "", LogType.Error);
-                    Exception e = new Exception("Identify não existe.");
+                    throw new Exception("Identify não existe.");
                 }
             }
             catch (Exception ex)

@@ -43,14 +43,14 @@ namespace OrchestratorApiData
         /// Unknown numbers fall back to the enum's default instead of casting an undefined value;
         /// for example, if 99 is not defined, the default is returned.
         /// </summary>
-        public static Dominio.RotinasAutomaticas.Client.OrchestratorApi.PeriodicidadeAgendamento ParaPeriodicidade(int value)
+        public static Dominio.RotinasAutomaticas.Core.DomainModel.Models.PeriodicidadeAgendamento ParaPeriodicidade(int value)
         {
-            if (System.Enum.IsDefined(typeof(Dominio.RotinasAutomaticas.Client.OrchestratorApi.PeriodicidadeAgendamento), value))
+            if (System.Enum.IsDefined(typeof(Dominio.RotinasAutomaticas.Core.DomainModel.Models.PeriodicidadeAgendamento), value))
             {
-                return (Dominio.RotinasAutomaticas.Client.OrchestratorApi.PeriodicidadeAgendamento)value;
+                return (Dominio.RotinasAutomaticas.Core.DomainModel.Models.PeriodicidadeAgendamento)value;
             }
 
-            return default(Dominio.RotinasAutomaticas.Client.OrchestratorApi.PeriodicidadeAgendamento);
+            return default(Dominio.RotinasAutomaticas.Core.DomainModel.Models.PeriodicidadeAgendamento);
         }
 
         private static AgendamentoPeriodo CriarAgendamentoPeriodo(DadosAgendamento meusDados)

@@ -16,6 +16,7 @@ namespace BririNix.eSocial.Import.Util
         Debug,
         Test,
         Trace,
-        Other
+        Other,
+        Fatal = Emergency // the name the export facade logs its failures under
     }
 }

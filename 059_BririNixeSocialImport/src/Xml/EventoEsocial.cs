@@ -1,8 +1,6 @@
 using BririNix.eSocial.Import.Enums;
-using BririNix.eSocial.Import.Services;
 using BririNix.eSocial.Import.Util;
 using System;
-using BririNix.eSocial.Import.Services.Base;
 
 namespace BririNix.eSocial.Import.Xml
 {
@@ -40,21 +38,23 @@ namespace BririNix.eSocial.Import.Xml
         public int Order { get; set; }
 
         /// <summary>
-        /// Read from the receipt path inside the parsed return; any missing node on that path
-        /// throws. The setter ignores its value, so assigning a receipt has no effect on what is
-        /// read back.
+        /// Read from the receipt path inside the parsed return; when the return carries no
+        /// receipt, the number assigned here (SetNumeroRecibo*) is read back instead.
         /// </summary>
         [Newtonsoft.Json.JsonProperty]
         public string NumRecibo
         {
             get
             {
-                return EsocialService.EventoEsocial.EsocialRoot.EventoRecebido.RetornoEvento.Recibo.Esocial.NumeroRecibo.NumeroRecibo.NumeroRecibo;
+                return EsocialService.EventoEsocial.EsocialRoot?.EventoRecebido?.RetornoEvento?.Recibo?.Esocial?.NumeroRecibo?.NumeroRecibo?.NumeroRecibo ?? numRecibo;
             }
             set
             {
+                numRecibo = value;
             }
         }
+
+        private string numRecibo;
 
         [Newtonsoft.Json.JsonProperty]
         public int IdMovto { get; set; }

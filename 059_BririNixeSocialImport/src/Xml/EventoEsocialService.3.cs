@@ -1,11 +1,7 @@
 using Newtonsoft.Json;
 using System.Xml;
-using BririNix.eSocial.Import.Const;
 using BririNix.eSocial.Import.Enums;
-using BririNix.eSocial.Import.Exceptions;
-using BririNix.eSocial.Import.Model;
 using BririNix.eSocial.Import.Util;
-using BririNix.eSocial.Import.Validators;
 using BririNix.eSocial.Import.Xml.Entities;
 
 namespace BririNix.eSocial.Import.Xml

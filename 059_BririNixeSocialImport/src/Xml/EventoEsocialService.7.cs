@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using BririNix.eSocial.Import.Enums;
-using BririNix.eSocial.Import.Services;
-using BririNix.eSocial.Import.Services.Base;
 using BririNix.eSocial.Import.Util;
 
 namespace BririNix.eSocial.Import.Xml

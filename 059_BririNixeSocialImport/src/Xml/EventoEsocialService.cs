@@ -13,7 +13,7 @@ namespace BririNix.eSocial.Import.Xml
     /// XmlDocument forms stay out of the output.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
-    class EventoEsocialService
+    partial class EventoEsocialService
     {
         [JsonProperty]
         public EventoEsocialEntity EventoEsocial { get; set; }

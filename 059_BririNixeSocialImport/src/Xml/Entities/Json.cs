@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using BririNix.eSocial.Generator.Helpers;
 
 namespace BririNix.eSocial.Import.Xml.Entities
 {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using BririNix.eSocial.Generator.Helpers;
 
 namespace BririNix.eSocial.Import.Xml.Entities
 {

@@ -188,7 +188,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         }
 
         /// <summary>
-        /// Every event goes through the NumRecibo setter, which discards the value.
+        /// Every event goes through the NumRecibo setter; events whose return has a receipt keep it.
         /// </summary>
         public void SetNumeroReciboDefault(string recibo)
         {
@@ -340,8 +340,8 @@ namespace BririNix.eSocial.Import.Xml.Services
         }
 
         /// <summary>
-        /// Id is the count plus one, so ids stay unique only while nothing is removed. Decoding
-        /// errors are checked over the events already added, not over the new one.
+        /// Id is the count plus one, so ids stay unique only while nothing is removed. An XML that
+        /// fails to decode is refused and not added.
         /// </summary>
         public void AddXml(string str_xml)
         {
@@ -351,7 +351,7 @@ namespace BririNix.eSocial.Import.Xml.Services
 
                 EventoEsocial esocial = new EventoEsocial(Evento.Count + 1, new EventoEsocialService(str_xml), 0);
 
-                if (!HasErrorDecode())
+                if (!esocial.EsocialService.ErrorDecode)
                 {
                     Evento.Add(esocial);
                 }

@@ -1,5 +1,5 @@
 using PeldaTix.Esocial.Enums;
-using PeldaTix.Esocial.Extensions;
+using Payroll = BririNix; // the original name of BririNix.eSocial.Import, still written below
 using PeldaTix.Esocial.Services.EstabObra;
 
 namespace PeldaTix.Esocial.eSocial.GetField
