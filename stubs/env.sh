@@ -5,3 +5,4 @@ export AGENTE_ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)"
 export MONO_IOMAP=all
 export MONO_REGISTRY_PATH="${MONO_REGISTRY_PATH:-/tmp/agente-registry}"
 mkdir -p "$MONO_REGISTRY_PATH"
+. "$AGENTE_ROOT/stubs/Sybase/env.sh"

@@ -1,12 +1,10 @@
-using ConexoesDBODBC.Exception;
-using SolbenorMessengerCommons.Database.Tables;
-using SolbenorMessengerCommons.Enums;
-using SolbenorMessengerCommons.Models;
+using OnvioMessengerCommons.Database.Tables;
+using OnvioMessengerCommons.Enums;
+using OnvioMessengerCommons.Models;
 using SyleTor.Converter;
 using SyleTor.Database;
 using SyleTor.Enums;
 using SyleTor.Model;
-using SyleTor.Model.ChatbotKnowledge;
 using SyleTor.Model.Enums;
 using SyleTor.Properties;
 using SyleTor.Util;
@@ -21,7 +19,6 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Serialization;
-using SyleTor.Exceptions;
 using EFIntegration.PGSQL;
 using Newtonsoft.Json;
 using ConexoesDBODBC.Util;
@@ -37,7 +34,7 @@ namespace SyleTor
         #endregion
 
         #region Constructors
-        public SolbenorMessengerCommunication(SolbenorMessengerConfiguration configuration)
+        public SolbenorMessengerCommunication(OnvioMessengerConfiguration configuration)
         {
             Configuration = configuration;
             DbContext = new DbContextMesseger(Configuration);
@@ -51,7 +48,7 @@ namespace SyleTor
         #endregion
 
         #region Private Atributes
-        private SolbenorMessengerConfiguration Configuration { get; set; }
+        private OnvioMessengerConfiguration Configuration { get; set; }
         private DbContextMesseger DbContext { get; set; }
         private DranenexWebSocket Socket { get; set; }
         #endregion
@@ -84,8 +81,8 @@ namespace SyleTor
             // Only actions in Waiting state reach the warehouse, and main actions of a
             // multi-report are never sent. The version fields are refreshed just before insertion.
             if ((Configuration.Datacenter) && (chatBotAction != null) &&
-                (chatBotAction.ActionType != SolbenorMessegerActionType.MainAction) &&
-                (chatBotAction.State == SolbenorMessengerProcessingSituation.Waiting))
+                (chatBotAction.ActionType != OnvioMessegerActionType.MainAction) &&
+                (chatBotAction.State == OnvioMessengerProcessingSituation.Pending))
             {
                 var generalSystemProperties = DbContext.GeneralSystemProperties.GetFirstOrDefault();
                 chatBotAction.VSisContabil = generalSystemProperties.ContabilVersion;
@@ -106,29 +103,29 @@ namespace SyleTor
             string actionsParams, int responseType)
         {
             return SendMenssegeResponse(dranenexActionGuid, responseJson, responseLayout, actionsParams,
-                (SolbenorMessengerResponseType)responseType);
+                (OnvioMessengerResponseType)responseType);
         }
 
         public bool SendMenssegeResponse(Guid dranenexActionGuid, string responseJson, string responseLayout,
-            string actionsParams, SolbenorMessengerResponseType responseType)
+            string actionsParams, OnvioMessengerResponseType responseType)
         {
             string responseMessege = "";
             bool result = false;
             switch (responseType)
             {
-                case SolbenorMessengerResponseType.DocumentResponse:
-                case SolbenorMessengerResponseType.DocumentsResponse:
+                case OnvioMessengerResponseType.DocumentResponse:
+                case OnvioMessengerResponseType.DocumentsResponse:
                     XmlDocument xmlDoc = GenerateResponseXML(responseLayout, responseJson, responseType);
                     responseMessege = ResponseXMLToText(xmlDoc);
                     responseMessege = PopulateParams(actionsParams, responseMessege);
                     result = Socket.SendMessageConclusion(dranenexActionGuid, responseMessege);
                     break;
-                case SolbenorMessengerResponseType.ManualResponse:
+                case OnvioMessengerResponseType.ManualResponse:
                     // For a manual response, only the Text field of the JSON is sent.
                     SolbenorMessegerTextResponse responseModel = Newtonsoft.Json.JsonConvert.DeserializeObject<SolbenorMessegerTextResponse>(responseJson);
                     result = Socket.SendMessageConclusion(dranenexActionGuid, responseModel.Text);
                     break;
-                case SolbenorMessengerResponseType.Ignore:
+                case OnvioMessengerResponseType.Ignore:
                     result = Socket.SendMessageIgnore(dranenexActionGuid);
                     break;
             }
@@ -179,8 +176,8 @@ namespace SyleTor
                 {
                     // The warehouse is read once without tracking. Local waiting actions whose Id
                     // is missing there are then resent one by one.
-                    List<ChatbotActions> dwActions = ctx.Acoes.AsNoTracking().Where(a => a.SolbenorCompanyId == solbenorCompany).ToList();
-                    foreach (ChatbotActions pendingActionOnContabil in DbContext.ChatbotActions.Get($@"SITUACAO = {(short)SolbenorMessengerProcessingSituation.Waiting}"))
+                    List<ChatbotActions> dwActions = ctx.Acoes.AsNoTracking().Where(a => a.OnvioCompanyId == solbenorCompany).ToList();
+                    foreach (ChatbotActions pendingActionOnContabil in DbContext.ChatbotActions.Get($@"SITUACAO = {(short)OnvioMessengerProcessingSituation.Pending}"))
                     {
                         if (!dwActions.Any(a => a.Id == pendingActionOnContabil.Id))
                         {
@@ -228,7 +225,7 @@ namespace SyleTor
                 {
                     // The error is applied only once: a response on an already-Concluded action is
                     // ignored.
-                    if (!string.IsNullOrEmpty(returnMessage.Response) && chatbotAction.State != SolbenorMessengerProcessingSituation.Concluded)
+                    if (!string.IsNullOrEmpty(returnMessage.Response) && chatbotAction.State != OnvioMessengerProcessingSituation.Concluded)
                     {
                         // Old error rows are deleted first, then the action is closed, then the
                         // new reason is stored under the same action Id.
@@ -238,7 +235,7 @@ namespace SyleTor
                         DbContext.Connection.ExecuteCommand(manager);
                         manager = new ODBCManager();
                         manager.CommandModel = "UPDATE BETHADBA.GECHATBOT_ACOES SET SITUACAO = ?, DEPENDE_ESCRITORIO = ? WHERE GUID_ACAO = ?";
-                        manager.AddArgumentsValue("SITUACAO", (int)SolbenorMessengerProcessingSituation.Concluded);
+                        manager.AddArgumentsValue("SITUACAO", (int)OnvioMessengerProcessingSituation.Concluded);
                         manager.AddArgumentsValue("DEPENDE_ESCRITORIO", (int)ChatbotYesNo.No);
                         manager.AddArgumentsValue("GUID_ACAO", chatbotAction.Id);
                         DbContext.Connection.ExecuteCommand(manager);
@@ -348,12 +345,12 @@ namespace SyleTor
             ChatbotActions chatbotAction = new ChatbotActions()
             {
                 Id = chatbotActionId,
-                State = done ? SolbenorMessengerProcessingSituation.Concluded : SolbenorMessengerProcessingSituation.Waiting,
+                State = done ? OnvioMessengerProcessingSituation.Concluded : OnvioMessengerProcessingSituation.Pending,
                 ExternalId = messageUuid,
-                SolbenorCompanyId = Configuration.CompanyId,
-                SolbenorClientId = dranenexMessage.ClientId,
-                SolbenorContactData = JsonConvert.SerializeObject(dranenexMessage.RequestedByClientUserContact),
-                SolbenorReportId = dranenexMessage.WorkId,
+                OnvioCompanyId = Configuration.CompanyId,
+                OnvioClientId = dranenexMessage.ClientId,
+                OnvioContactData = JsonConvert.SerializeObject(dranenexMessage.RequestedByClientUserContact),
+                OnvioReportId = dranenexMessage.WorkId,
                 ReportId = chatbotReport?.Id,
                 Params = JsonConvert.SerializeObject(dranenexMessage.Workload),
                 ExternalReceivedDate = receivedAt,
@@ -361,7 +358,7 @@ namespace SyleTor
                 ContabilRequestDate = DateTime.Now,
                 Connection = Configuration.DBServer,
                 ExecutionTimeout = chatbotReport.ExecutionTimeout,
-                ActionType = isMultiReport ? SolbenorMessegerActionType.MainAction : SolbenorMessegerActionType.OnlyAction,
+                ActionType = isMultiReport ? OnvioMessegerActionType.MainAction : OnvioMessegerActionType.Normal,
                 OrigemDominioWeb = Configuration.Datacenter ? ChatbotYesNo.Yes : ChatbotYesNo.No,
                 VSisContabil = generalSystemProperties.ContabilVersion,
                 ASisContabil = generalSystemProperties.ContabilMinorRelease
@@ -380,7 +377,7 @@ namespace SyleTor
                     chatbotError = new ChatbotError() { ErrorDateTime = DateTime.Now};
                     if (!validVersion)
                     {
-                        chatbotAction.State = SolbenorMessengerProcessingSituation.Error;
+                        chatbotAction.State = OnvioMessengerProcessingSituation.Error;
                         chatbotAction.DependsCompany = ChatbotYesNo.Yes;
                         chatbotError.MessageReason = Resources.UnsupportedVersion;
                     }
@@ -389,21 +386,21 @@ namespace SyleTor
                         switch(chatbotReport.Situation)
                         {
                             case ChatbotReportSituation.Nonexistent:
-                                chatbotAction.State = SolbenorMessengerProcessingSituation.Error;
+                                chatbotAction.State = OnvioMessengerProcessingSituation.Error;
                                 chatbotAction.DependsCompany = ChatbotYesNo.Yes;
                                 chatbotError.MessageReason = Resources.NonExistentReport;
                                 break;
                             case ChatbotReportSituation.OutOfDateIntenal:
-                                chatbotAction.State = SolbenorMessengerProcessingSituation.Error;
+                                chatbotAction.State = OnvioMessengerProcessingSituation.Error;
                                 chatbotAction.DependsCompany = ChatbotYesNo.Yes;
                                 chatbotError.MessageReason = Resources.UnsupportedVersion;
                                 break;
                             case ChatbotReportSituation.OutOfDateExternal:
                                 // A report newer than the requester needs no office action. A
                                 // fixed manual text reply is queued to go back to the client.
-                                chatbotAction.State = SolbenorMessengerProcessingSituation.WaitingClientResponseSend;
+                                chatbotAction.State = OnvioMessengerProcessingSituation.WaitingClientResponseSend;
                                 chatbotAction.DependsCompany = ChatbotYesNo.No;
-                                chatbotAction.ResponseType = SolbenorMessengerResponseType.ManualResponse;
+                                chatbotAction.ResponseType = OnvioMessengerResponseType.ManualResponse;
                                 SolbenorMessegerTextResponse textResponse = new SolbenorMessegerTextResponse()
                                 {
                                     Text = Resources.ProcessingError
@@ -431,12 +428,12 @@ namespace SyleTor
                         chatbotAction = new ChatbotActions()
                         {
                             Id = childrenReportStateId,
-                            State = done ? SolbenorMessengerProcessingSituation.Processed : SolbenorMessengerProcessingSituation.Waiting,
+                            State = done ? OnvioMessengerProcessingSituation.Processed : OnvioMessengerProcessingSituation.Pending,
                             ExternalId = messageUuid,
-                            SolbenorCompanyId = Configuration.CompanyId,
-                            SolbenorClientId = dranenexMessage.ClientId,
-                            SolbenorContactData = JsonConvert.SerializeObject(dranenexMessage.RequestedByClientUserContact),
-                            SolbenorReportId = childReport.ReportGuid,
+                            OnvioCompanyId = Configuration.CompanyId,
+                            OnvioClientId = dranenexMessage.ClientId,
+                            OnvioContactData = JsonConvert.SerializeObject(dranenexMessage.RequestedByClientUserContact),
+                            OnvioReportId = childReport.ReportGuid,
                             ReportId = childReport?.Id,
                             Params = JsonConvert.SerializeObject(dranenexMessage.Workload),
                             ExternalReceivedDate = receivedAt,
@@ -444,7 +441,7 @@ namespace SyleTor
                             ContabilRequestDate = DateTime.Now,
                             Connection = Configuration.DBServer,
                             ExecutionTimeout = chatbotReport.ExecutionTimeout,
-                            ActionType = SolbenorMessegerActionType.SubAction,
+                            ActionType = OnvioMessegerActionType.SubAction,
                             MainAction = chatbotActionId,
                             OrigemDominioWeb = Configuration.Datacenter ? ChatbotYesNo.Yes : ChatbotYesNo.No,
                             VSisContabil = generalSystemProperties.ContabilVersion,
@@ -476,14 +473,14 @@ namespace SyleTor
             }
         }
 
-        private XmlDocument GenerateResponseXML(string responseLayout, string responseJson, SolbenorMessengerResponseType responseType)
+        private XmlDocument GenerateResponseXML(string responseLayout, string responseJson, OnvioMessengerResponseType responseType)
         {
             string responseMessege = responseLayout;
             Log.WriteLine("responseMessege" + responseMessege);
             // A single document layout may be a bare fragment, so it is wrapped in one mensagem
             // element. Everything is then wrapped in mensagens so that LoadXml receives a single
             // root.
-            if (responseType == SolbenorMessengerResponseType.DocumentResponse && !responseMessege.Contains("</mensagem>"))
+            if (responseType == OnvioMessengerResponseType.DocumentResponse && !responseMessege.Contains("</mensagem>"))
             {
                 responseMessege = "<mensagem>" + responseLayout + "</mensagem>";
             }
@@ -522,14 +519,15 @@ namespace SyleTor
 
         private ChatbotReport GetChatbotReport(Guid workId, string actionVersion)
         {
-            // An unknown report is replaced by an empty instance, so callers always receive a
-            // non-null report. GetReportSituation's null branch is never reached from here.
+            // The situation is taken before an unknown report is replaced by an empty instance, so
+            // it is Nonexistent and callers still always receive a non-null report.
             ChatbotReport chatbotReport = DbContext.ChatbotReport.GetFirstOrDefault(r => r.ReportGuid == workId);
+            ChatbotReportSituation situation = GetReportSituation(chatbotReport, actionVersion);
             if (chatbotReport == null)
             {
                 chatbotReport = new ChatbotReport();
             }
-            chatbotReport.Situation = GetReportSituation(chatbotReport, actionVersion);
+            chatbotReport.Situation = situation;
             return chatbotReport;
         }
 
@@ -797,7 +795,7 @@ namespace SyleTor
                 {
                     CommandModel = "UPDATE BETHADBA.GECHATBOT_ACOES SET SITUACAO = ?, RETENTATIVAS_RESPOSTA = RETENTATIVAS_RESPOSTA + 1  WHERE GUID_EXTERNO = ?"
                 };
-                manager.AddArgumentsValue("SITUACAO", (int)SolbenorMessengerProcessingSituation.WaitingClientResponseSend);
+                manager.AddArgumentsValue("SITUACAO", (int)OnvioMessengerProcessingSituation.WaitingClientResponseSend);
                 manager.AddArgumentsValue("GUID_EXTERNO", messageUuid);
                 DbContext.Connection.ExecuteCommand(manager);
             }
@@ -821,7 +819,7 @@ namespace SyleTor
             {
                 CommandModel = "UPDATE BETHADBA.GECHATBOT_ACOES SET SITUACAO = ?  WHERE GUID_EXTERNO = ?"
             };
-            manager.AddArgumentsValue("SITUACAO", (int)SolbenorMessengerProcessingSituation.Error);
+            manager.AddArgumentsValue("SITUACAO", (int)OnvioMessengerProcessingSituation.Error);
             manager.AddArgumentsValue("GUID_EXTERNO", messageUuid);
             DbContext.Connection.ExecuteCommand(manager);
         }

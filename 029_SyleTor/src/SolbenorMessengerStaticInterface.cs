@@ -1,4 +1,5 @@
-using SolbenorMessengerCommons.Models;
+using OnvioMessengerCommons.Enums;
+using OnvioMessengerCommons.Models;
 using SyleTor.Converter;
 using SyleTor.Model.Enums;
 using SyleTor.Util;
@@ -18,7 +19,7 @@ namespace SyleTor
         /// Holds whatever ConfigComunication last decoded; stays unchanged when decoding throws, so
         /// StartComunication then uses the previous value, or null if none was ever set.
         /// </summary>
-        private static SolbenorMessengerConfiguration SolbenorMessengerConfiguration { get; set; }
+        private static OnvioMessengerConfiguration SolbenorMessengerConfiguration { get; set; }
 
         /// <summary>
         /// Set Endpoint e Token do Dranenex
@@ -46,16 +47,16 @@ namespace SyleTor
             try
             {
                 Status = (int)SolbenorMessengerCommunication.CommunicationStatus;
-                // An Open state is double-checked against the close status, because the socket can
+                // A Running (open) state is double-checked against the close status, because the socket can
                 // already carry a close status from the server before its state changes.
-                if (Status == (int)CommunicationStatus.Open)
+                if (Status == (int)CommunicationStatus.Running)
                 {
                     var erro = SolbenorMessengerCommunication.GetCloseStatus(out string closeStatusDescription);
                     if (erro.HasValue)
                     {
                         Log.WriteLine(closeStatusDescription);
                         // Reported as NeedStart so the caller restarts communication instead of
-                        // trusting the Open state.
+                        // trusting the Running state.
                         Status = (int)CommunicationStatus.NeedStart;
                     }
                 }

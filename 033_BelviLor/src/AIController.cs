@@ -1049,6 +1049,9 @@ namespace BelviLor
                 case ChatUIStyle.Orquestrador:
                     _chatUIHelper = new ChatUIHelperOrquestrador();
                     break;
+                case ChatUIStyle.Dashboard:
+                    _chatUIHelper = new ChatUIHelperDashboard();
+                    break;
                 default:
                     _chatUIHelper = new ChatUIHelper();
                     break;

@@ -52,7 +52,7 @@ namespace EFIntegration.PGSQL
                 Database = ConnectionData.Database,
                 Host = ConnectionData.Host,
                 Port = ConnectionData.Port,
-                UserName = ConnectionData.Username,
+                Username = ConnectionData.Username,
                 Password = ConnectionData.Password
             };
 

@@ -4,14 +4,17 @@ using System.Data.Odbc;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using ConexoesDBODBC.Util;
 
 namespace ConexoesDBODBC
 {
     /// <summary>
     /// Multi conexão com o Sybase via ODBC.
     /// Data: 18/05/2015
+    /// The transaction, schema and data-center members come from the newer
+    /// Sybase.MultiConexaoSybase, which shares this class's connection.
     /// </summary>
-    public class MultiConexaoSybase
+    public class MultiConexaoSybase : Sybase.MultiConexaoSybase
     {
         private OdbcDataAdapter Adapter;                                                        //Adapter de conexão com o Sybase
         public Action<Int32> alterouEstadoConexao;                                              //Evento disparado quando altera o estado da conexão. Utilizado para terceiros saberem caso esteja desconectado
@@ -20,6 +23,12 @@ namespace ConexoesDBODBC
         public const Int32 ESTADO_CONEXAO_DESCONECTADO = 2;                                     //Desconectado com sucesso
         public const Int32 ESTADO_CONEXAO_PERDIDA = 3;                                          //Conexão perdida por algum motivo
         public const Int32 ESTADO_CONEXAO_RECUPERADA = 4;                                       //Conexão recuperada após a conexão ser perdida
+        public const Int32 CONECTADO = ESTADO_CONEXAO_CONECTADO;
+        public const Int32 DESCONECTADO = ESTADO_CONEXAO_DESCONECTADO;
+        public const Int32 CONEXAO_PERDIDA = ESTADO_CONEXAO_PERDIDA;
+        public const Int32 CONEXAO_RECONECTOU = ESTADO_CONEXAO_RECUPERADA;
+        public const Int32 COMMERROR = -85;                                                     //Erro nativo: erro de comunicação com o banco de dados
+        public const Int32 AUTHERROR = -98;                                                     //Erro nativo: autenticação violada
 
         public const Int32 MODO_RECONEXAO_AUTOMATICA_TENTATIVAS_INFINITAS = 0;                  //Tentar reconectar infinitamente - será reconectado apenas quando a conexão ODBC perdida passar a retornar o estado aberto
         /// <summary>
@@ -34,6 +43,7 @@ namespace ConexoesDBODBC
         public Boolean ibReconexaoAutomatica { get; set; }                                      //Indica se haverá a tentativa de reconexão caso conexão seja perdida.
         public Int32 iiModoReconexaoAutomatica { get; set; }                                    //Modo de operação da conexão automática - verifique acima os possíveis valores
         public Int32 iiQuantidadeMaximaTentativasReconexao { get; set; }                        //Define a quantidade máxima de reconexão que será respeitada caso o modo seja por quantidade de tentativas - no caso MODO_RECONEXAO_AUTOMATICA_TENTATIVAS_FINITAS
+        public Boolean ibDataCenter { get { return IsDataCenter; } set { IsDataCenter = value; } }
 
         
         private Int64 ilNumeroBanco { get; set; }                                               //Número do banco conectado para consultas que necessitem dele
@@ -41,7 +51,7 @@ namespace ConexoesDBODBC
         private String isUsuario { get; set; }                                                  //Armazena o valor do usuario do Sybase passada para conexão
         private String isSenha { get; set; }                                                    //Armazena o valor da senha do usuario do Sybase passada para conexão
         private String isIdentificadorConexao { get; set; }                                     //Armazena o valor do identificador de conexão passado para conexão
-        private OdbcConnection Conexao { get; set; }
+        private OdbcConnection Conexao { get { return _conexao; } set { _conexao = value; } }
 
         #region Tudo relacionado a conexão
        
@@ -255,6 +265,42 @@ namespace ConexoesDBODBC
             }
 
             return lbReconectado;
+        }
+
+        /// <summary>
+        /// The inherited data and transaction methods reconnect by this class's rules.
+        /// </summary>
+        public override bool VerificaReconexao()
+        {
+            return verificaReconexao();
+        }
+        #endregion
+
+        #region Comandos dentro da transação aberta por BeginTransaction
+
+        public Boolean isTransactionValid()
+        {
+            return IsTransactionValid();
+        }
+
+        public Boolean executaSQLWithTransaction(String as_sql)
+        {
+            return ExecuteCommand(new ODBCManager { CommandModel = as_sql }, true) > 0;
+        }
+
+        public DataTable getDadosSelectWithTransaction(String asSql, String asnome)
+        {
+            return GetDataTable(new ODBCManager { CommandModel = asSql }, asnome, true);
+        }
+
+        public void updateDataTableWithTransaction(DataTable adtDados, String asSql)
+        {
+            UpdateDataTable(adtDados, new ODBCManager { CommandModel = asSql }, true);
+        }
+
+        public DataSet getSchemaSelect(String asSql, String asnome)
+        {
+            return GetSchema(new ODBCManager { CommandModel = asSql }, asnome);
         }
         #endregion
 

@@ -10,6 +10,8 @@
 // Like the host's OLE objects: "new <name> <Namespace.Type>" creates a further object of the DLL,
 // "$name" passes it as an argument, and a method or property may be a path ("Prop.Method",
 // "name.Prop.Method") that walks properties from the class's object or from a named one.
+// "sleep N" waits N milliseconds, pumping the window messages, so that later calls run after the
+// asynchronous work that earlier ones started.
 // Flags (before the dll): --events prints every event the object raises; --show puts the object
 // (a Control) in a Form and runs the calls on its UI thread; --wait N keeps the Form open N seconds;
 // --screenshot file.png saves the Form before it closes.
@@ -76,7 +78,8 @@ namespace PbHost
                     if (call.Count == 0) continue;
                     try
                     {
-                        if (call[0] == "new" && call.Count == 3) named[call[1]] = CreateTarget(assembly.GetType(call[2], true));
+                        if (call[0] == "sleep" && call.Count == 2) Sleep(int.Parse(call[1]));
+                        else if (call[0] == "new" && call.Count == 3) named[call[1]] = CreateTarget(assembly.GetType(call[2], true));
                         else Call(type, ref target, call[0], call.Skip(1).ToArray());
                     }
                     catch (Exception ex)
@@ -112,7 +115,7 @@ namespace PbHost
                     {
                         using (var bitmap = new Bitmap(form.Width, form.Height))
                         {
-                            form.DrawToBitmap(bitmap, new Rectangle(0, 0, form.Width, form.Height));
+                            using (var graphics = Graphics.FromImage(bitmap)) graphics.CopyFromScreen(form.Location, Point.Empty, form.Size);
                             bitmap.Save(screenshot, System.Drawing.Imaging.ImageFormat.Png);
                         }
                         Console.WriteLine("screenshot: " + screenshot);
@@ -130,6 +133,16 @@ namespace PbHost
             Console.Error.WriteLine(error);
             Console.Error.WriteLine("usage: PbHost [--events] [--show] [--wait N] [--screenshot file.png] <dll> <Namespace.Type> <Method> [arg ...] [+ <Method> [arg ...]] ...");
             return 2;
+        }
+
+        private static void Sleep(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
         }
 
         private static object CreateTarget(Type type)

@@ -1,6 +1,6 @@
 using DatabaseIntegration;
-using SolbenorMessengerCommons.Database.Tables;
-using SolbenorMessengerCommons.Models;
+using OnvioMessengerCommons.Database.Tables;
+using OnvioMessengerCommons.Models;
 
 namespace SyleTor.Database
 {
@@ -9,7 +9,7 @@ namespace SyleTor.Database
     /// </summary>
     public class DbContextMesseger : DbContext
     {
-        public DbContextMesseger(SolbenorMessengerConfiguration solbenorMessengerConfiguration) : base(
+        public DbContextMesseger(OnvioMessengerConfiguration solbenorMessengerConfiguration) : base(
 
             solbenorMessengerConfiguration.DBServer,
 

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using SolbenorMessengerCommons.Models;
+using OnvioMessengerCommons.Models;
 using SyleTor.Converter;
 using SyleTor.Model;
 using SyleTor.Model.Enums;
@@ -36,7 +36,7 @@ namespace SyleTor.WebSocket
 
         public delegate void ProcessStatusCodeMessageCallback(SocketMessage returnMessage);
 
-        public DranenexWebSocket(SolbenorMessengerConfiguration configuration, ErroCallback erroReturn, GeneralCallback generalReturn,
+        public DranenexWebSocket(OnvioMessengerConfiguration configuration, ErroCallback erroReturn, GeneralCallback generalReturn,
             ActionCallback actionReturn, GetOffsetCallBack getOffset, NotificationCallback notificationReturn,
             ProcessStatusCodeMessageCallback processStatusCodeMessageError, DranenexParametrosWebSocketCallback dranenexParametrosWebSocketCallback)
         {
@@ -56,7 +56,7 @@ namespace SyleTor.WebSocket
 
         private ActionCallback ActionReturn { get; set; }
 
-        private SolbenorMessengerConfiguration CommunicationConfiguration { get; set; }
+        private OnvioMessengerConfiguration CommunicationConfiguration { get; set; }
 
         private ErroCallback ErroReturn { get; set; }
 

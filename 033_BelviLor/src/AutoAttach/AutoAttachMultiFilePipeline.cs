@@ -50,7 +50,7 @@ namespace BelviLor.AutoAttach
                     for (int i = 0; i < pathCount; i++)
                         _host.AddAutoAttachMultiFileResult(i, errorJson);
                 });
-                _host.InvokeUploadFailureAndResetUI(limparSugestoesEmFalha, showError: true);
+                _host.InvokeUploadFailureAndResetUI(limparSugestoesEmFalha, omitMessageBoxFallback: false);
                 return;
             }
 

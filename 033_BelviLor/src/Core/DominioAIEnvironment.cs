@@ -14,6 +14,7 @@ namespace BelviLor.Core
         private const string CustoAcumuladoValueName = "custoAcumuladoAI";
         private const string EscolherModeloValueName = "escolherModeloAI";
         private const string LogValueName = "logAI";
+        private const string ModelApiUrlValueName = "modelApiUrlAI";
         private const string ApiUrlSuffix = "assistant.example/proxyapi";
 
         public static string ResolveApiBaseUrl()
@@ -132,6 +133,22 @@ namespace BelviLor.Core
             catch
             {
                 return true;
+            }
+        }
+
+        /// <summary>
+        /// Endereço da Model API usada pelo vínculo headless; null (endereço padrão do cliente) sem o valor.
+        /// </summary>
+        public static string ResolveModelApiUrl()
+        {
+            try
+            {
+                string valor = Registry.LocalMachine.OpenSubKey(RegistryPath)?.GetValue(ModelApiUrlValueName)?.ToString()?.Trim();
+                return string.IsNullOrEmpty(valor) ? null : valor;
+            }
+            catch
+            {
+                return null;
             }
         }
 

@@ -299,7 +299,7 @@ namespace BelviLor.Providers
         /// Requer subscribeSessionAsync() prévio.
         /// </summary>
         public async Task SendAgentRequestAsync(string sessionId, string message,
-            string[] files, object userContext)
+            string[] files, object userContext = null)
         {
             if (_ws == null || !_isConnected)
             {

@@ -432,7 +432,7 @@ namespace BelviLor.UI
         /// Monta automaticamente a primeira mensagem do chat com base no submodo e no contexto.
         /// Retorna null se não houver monitoramento automático para o submodo.
         /// </summary>
-        public virtual string GetAutoInitialMessage(string submode, object context)
+        public virtual string GetAutoInitialMessage(string submode, object context = null)
         {
             return null;
         }

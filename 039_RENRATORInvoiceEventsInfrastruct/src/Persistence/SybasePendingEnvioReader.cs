@@ -4,6 +4,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using RENRATOR.InvoiceEvents.Application.Models;
 using RENRATOR.InvoiceEvents.Application.Ports;
 using ConexoesDBODBC.Sybase;

@@ -104,14 +104,18 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Soap
             return null;
         }
 
+        /// <summary>
+        /// The environment variables INVOICEEVENTS_HOMOLOGATION_URL and INVOICEEVENTS_PRODUCTION_URL,
+        /// when set, replace the service addresses.
+        /// </summary>
         private static string GetUrl(EnvironmentType environment)
         {
             switch (environment)
             {
                 case EnvironmentType.Homologation:
-                    return HomologationUrl;
+                    return Environment.GetEnvironmentVariable("INVOICEEVENTS_HOMOLOGATION_URL") ?? HomologationUrl;
                 case EnvironmentType.Production:
-                    return ProductionUrl;
+                    return Environment.GetEnvironmentVariable("INVOICEEVENTS_PRODUCTION_URL") ?? ProductionUrl;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(environment));
             }

@@ -9,6 +9,7 @@ namespace OnvioMessengerCommons.Enums
         Running,
         Stopped,
         LoginError,
-        GeneralError
+        GeneralError,
+        NeedStart
     }
 }

@@ -19,6 +19,7 @@ namespace OnvioMessengerCommons.Enums
         WaitingClientPortalPublish = 2,
         WaitingClientResponseSend = 3,
         Concluded = 4,
-        ConcludedRecoveredBackup = 5
+        ConcludedRecoveredBackup = 5,
+        Processed = 6
     }
 }

@@ -23,7 +23,7 @@ namespace ConexoesDBODBC.Sybase
         /// </summary>
         public bool IsVerificarTipoConexao { get; set; } = true;
 
-        private OdbcConnection _conexao { get; set; }
+        protected OdbcConnection _conexao { get; set; }
 
         private OdbcTransaction _transaction { get; set; }
 
@@ -328,7 +328,7 @@ namespace ConexoesDBODBC.Sybase
                 {
                     // Each OpenSubKey returns null for a missing key, so a DSN not registered
                     // under the local machine key ends in an exception here.
-                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(conexao);
+                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(conexao.Split(';')[0]);
                     foreach (String keyName in readKey.GetValueNames())
                     {
                         if (keyName == "tipoConexao" && readKey.GetValue(keyName).ToString() == "2")

@@ -37,9 +37,10 @@ namespace CefSharp
     }
 
     public enum CefJsDialogType { Alert, Confirm, Prompt }
+    public enum KeyType { RawKeyDown, KeyDown, KeyUp, Char }
     public enum CefMenuCommand { }
     [Flags]
-    public enum CefEventFlags { None = 0 }
+    public enum CefEventFlags { None = 0, ShiftDown = 2, ControlDown = 4, AltDown = 8 }
 
     public interface IJsDialogHandler
     {
@@ -60,6 +61,14 @@ namespace CefSharp
         bool OnContextMenuCommand(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame,
             IContextMenuParams parameters, CefMenuCommand commandId, CefEventFlags eventFlags);
         void OnContextMenuDismissed(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame);
+    }
+
+    public interface IKeyboardHandler
+    {
+        bool OnPreKeyEvent(IWebBrowser chromiumWebBrowser, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode,
+            CefEventFlags modifiers, bool isSystemKey, ref bool isKeyboardShortcut);
+        bool OnKeyEvent(IWebBrowser chromiumWebBrowser, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode,
+            CefEventFlags modifiers, bool isSystemKey);
     }
 
     public interface IRequestHandler

@@ -7,6 +7,7 @@ namespace SyleTor.Model.Enums
     {
         NONE,
         PENDING,
-        DONE
+        DONE,
+        SENDING
     }
 }

@@ -1,0 +1,6 @@
+namespace RENRATOR.InvoiceEvents.Application.Ports;
+
+public interface IEventEnvelopeBuilder
+{
+    string Build(string signedXml, string idLote);
+}

@@ -1,0 +1,37 @@
+// Part of the Sybase SQL Anywhere stand-in (start.sh beside this file): lets a test start it and
+// names its DSN and login. A test project that reaches the database compiles this file in:
+//   <Compile Include="../../stubs/Sybase/SybaseStandIn.cs" />
+// and calls SybaseStandIn.Start() first. The test run must have sourced stubs/env.sh (MONO_CONFIG).
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+public static class SybaseStandIn
+{
+    public const string Dsn = "Contabil";
+    public const string Usuario = "dba";
+    public const string Senha = "sql";
+
+    static readonly Lazy<bool> iniciado = new Lazy<bool>(Iniciar);
+
+    public static void Start() { _ = iniciado.Value; }
+
+    static string Pasta([CallerFilePath] string arquivo = "") { return Path.GetDirectoryName(arquivo); }
+
+    static bool Iniciar()
+    {
+        var info = new ProcessStartInfo("bash", "\"" + Path.Combine(Pasta(), "start.sh") + "\"")
+        {
+            UseShellExecute = false,
+            RedirectStandardError = true
+        };
+        using (var p = Process.Start(info))
+        {
+            string erros = p.StandardError.ReadToEnd();
+            if (!p.WaitForExit(120000) || p.ExitCode != 0)
+                throw new InvalidOperationException("stubs/Sybase/start.sh failed: " + erros);
+        }
+        return true;
+    }
+}
