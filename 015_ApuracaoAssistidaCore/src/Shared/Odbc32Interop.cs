@@ -55,6 +55,8 @@ namespace ApuracaoAssistida.Core.Shared
         /// Returned in a length or indicator to mark a NULL column or parameter.
         /// </summary>
         internal const int SQL_NULL_DATA = -1;
+        /// <summary>Length of a null-terminated string.</summary>
+        internal const int SQL_NTS = -3;
 
         [DllImport("odbc32.dll", CallingConvention = CallingConvention.StdCall)]
         internal static extern short SQLAllocHandle(

@@ -30,9 +30,9 @@ namespace ApuracaoAssistida.Core.Shared
 
         public static void ExecuteWithParameters(IntPtr hstmt, string sql, IReadOnlyList<object> parametros)
         {
-            // The length passed is the char count, matching byte count only for single-byte text
-            // as with code page 1252.
-            ThrowIfError(Odbc32Interop.SQLPrepareA(hstmt, sql ?? string.Empty, sql?.Length ?? 0), "SQLPrepare", Odbc32Interop.SQL_HANDLE_STMT, hstmt);
+            // The text goes null-terminated (SQL_NTS): the marshalled byte count matches the char
+            // count only for a single-byte code page such as 1252, not for UTF-8 (Mono's ANSI).
+            ThrowIfError(Odbc32Interop.SQLPrepareA(hstmt, sql ?? string.Empty, Odbc32Interop.SQL_NTS), "SQLPrepare", Odbc32Interop.SQL_HANDLE_STMT, hstmt);
 
             // Bound buffers must stay alive until SQLExecute returns, so they are freed only in
             // the finally after execution.
@@ -89,7 +89,9 @@ namespace ApuracaoAssistida.Core.Shared
                         break;
                 }
 
-                dataTable.Columns.Add(string.IsNullOrEmpty(nome.ToString()) ? "COL" + numeroColuna : nome.ToString(), tipoDotnet);
+                // A column without a name, or with one already taken (expressions the server names
+                // alike), gets its position as name.
+                dataTable.Columns.Add(string.IsNullOrEmpty(nome.ToString()) || dataTable.Columns.Contains(nome.ToString()) ? "COL" + numeroColuna : nome.ToString(), tipoDotnet);
             }
 
             short retorno;
