@@ -7,16 +7,6 @@ using System.Windows.Forms;
 namespace wfa_gerenciador_atualizacoes
 {
     /// <summary>
-    /// One column name with the value bound to its parameter.
-    /// </summary>
-    public class ColumnValues
-    {
-        public string Column { get; set; }
-
-        public object Value { get; set; }
-    }
-
-    /// <summary>
     /// Base settings panel: subclasses fill SelectDados and UpdateGravar and override the load,
     /// validation and save hooks.
     /// </summary>

@@ -498,9 +498,10 @@ namespace wfa_gerenciador_atualizacoes
                     throw new System.Exception(Validacao.getErroValidacao(Validacao.CAMPOS.AUT_IMAP));
                 #endregion
 
-                // Late-bound COM: the MailBee.SMTP ProgID must be registered on the machine. If it
-                // is not, CreateInstance fails and the catch shows the generic warning.
-                Type Type = Type.GetTypeFromProgID("MailBee.SMTP");
+                // Late-bound: a managed MailBee.SMTP beside the program (stubs/MailBee) comes first,
+                // else the MailBee.SMTP COM ProgID must be registered on the machine. If neither
+                // is, CreateInstance fails and the catch shows the generic warning.
+                Type Type = Type.GetType("MailBee.SMTP, MailBee") ?? Type.GetTypeFromProgID("MailBee.SMTP");
                 dynamic mailMessageObject = Activator.CreateInstance(Type);
                 mailMessageObject.LicenseKey = licenca;               
                 // Set parameters and call methods

@@ -121,7 +121,7 @@ namespace wfa_gerenciador_atualizacoes
             catch (Exception ex)
             {
                 Notificacao.Erro("Erro requisitando link de download: " + ex.Message);
-                Notificacao.GravaLog("ucHistorico->verificaLinkDisponivel");
+                Notificacao.Log("ucHistorico->verificaLinkDisponivel");
             }
             finally
             {

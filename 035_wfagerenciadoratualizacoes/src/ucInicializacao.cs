@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Criptografia;
-using InterfaceAcoesADM;
+using InterfaceAcoesADMManagedExports;
 using System.ServiceProcess;
 
 namespace wfa_gerenciador_atualizacoes

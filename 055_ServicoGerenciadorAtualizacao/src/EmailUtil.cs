@@ -75,12 +75,12 @@ namespace ServicoGerenciadorAtualizacao
         /// Joins the addresses with ';' and no separator after the last one. An empty list gives
         /// null, not "".
         /// </summary>
-        public static string getContatos(List<ServicoGerenciadorAtualizacao.Email.Contato> alista)
+        public static string getContatos(List<global::ServicoGerenciadorAtualizacao.Email.Contato> alista)
         {
             string lista = null;
             int k = 0;
             int q = alista.Count;
-            foreach (ServicoGerenciadorAtualizacao.Email.Contato Item in alista)
+            foreach (global::ServicoGerenciadorAtualizacao.Email.Contato Item in alista)
             {
                 k++;
                 lista = lista + Item.Email.ToString();
@@ -93,13 +93,13 @@ namespace ServicoGerenciadorAtualizacao
         /// Splits on ';' without trimming or removing empty parts, so "a;;b" gives an empty
         /// contact.
         /// </summary>
-        public static List<ServicoGerenciadorAtualizacao.Email.Contato> getContatos(string alista)
+        public static List<global::ServicoGerenciadorAtualizacao.Email.Contato> getContatos(string alista)
         {
-            List<ServicoGerenciadorAtualizacao.Email.Contato> lista = new List<ServicoGerenciadorAtualizacao.Email.Contato>();
+            List<global::ServicoGerenciadorAtualizacao.Email.Contato> lista = new List<global::ServicoGerenciadorAtualizacao.Email.Contato>();
             List<string> disting = alista.Split(';').ToList();
             foreach (string Item in disting)
             {
-                lista.Add(new ServicoGerenciadorAtualizacao.Email.Contato(Item));
+                lista.Add(new global::ServicoGerenciadorAtualizacao.Email.Contato(Item));
             }
             return lista;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Threading;
-using ServicoGerenciadorAtualizacao.Repository;
 
 namespace ServicoGerenciadorAtualizacao
 {

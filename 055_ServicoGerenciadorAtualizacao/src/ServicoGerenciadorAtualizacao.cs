@@ -42,7 +42,7 @@ namespace ServicoGerenciadorAtualizacao
             InitializeComponent();
             // The database must open before the data classes are built; without it the service
             // cannot run, so construction fails and Main logs the exception.
-            if (ConexaoSQLite.Conecta(AppDomain.CurrentDomain.BaseDirectory + "DadosUtilitarios.db3"))
+            if (ConexaoSQLite.Conecta(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DadosUtilitarios.db3")))
             {
                 bgwDownload.WorkerReportsProgress = true;
                 bgwDownload.WorkerSupportsCancellation = true;

@@ -55,9 +55,10 @@ namespace ServicoGerenciadorAtualizacao.Email
         /// </summary>
         private void ConnectOcx()
         {
-            // If the MailBee.SMTP ProgID is not registered, GetTypeFromProgID returns null and
-            // CreateInstance throws, so construction fails.
-            var type = Type.GetTypeFromProgID("MailBee.SMTP");
+            // A managed MailBee.SMTP beside the program (the stand-in in stubs/MailBee, where COM
+            // activation is missing) comes first. Otherwise, if the MailBee.SMTP ProgID is not
+            // registered, GetTypeFromProgID returns null and CreateInstance throws, so construction fails.
+            var type = Type.GetType("MailBee.SMTP, MailBee") ?? Type.GetTypeFromProgID("MailBee.SMTP");
 
             dynamic script = Activator.CreateInstance(type);
 
@@ -65,8 +66,7 @@ namespace ServicoGerenciadorAtualizacao.Email
 
             this.Smtp.LicenseKey = this.LicencaBee;
             this.Smtp.EnableLogging = true;
-            // Plain concatenation relies on BaseDirectory ending with a path separator.
-            this.Smtp.LogFilePath = AppDomain.CurrentDomain.BaseDirectory + "email.log";
+            this.Smtp.LogFilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "email.log");
             this.Smtp.BodyFormat = 1;
         }
     }

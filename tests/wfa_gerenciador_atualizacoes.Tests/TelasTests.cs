@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using ServicoGerenciadorAtualizacao;
+using wfa_gerenciador_atualizacoes;
+using Xunit;
+
+// The screens run in the main window on a thread of their own, against a new database of the
+// service made by its schema updater; a timer closes each message box, keeping its caption.
+public class TelasTests
+{
+    private static List<string> NaJanela(Action<FormPrincipal> usuario)
+    {
+        string banco = Path.GetTempFileName();
+        Assert.True(ConexaoSQLite.Conecta(banco));
+        var mensagens = new List<string>();
+        Exception erro = null;
+        var tela = new Thread(() =>
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    mensagens.Add(f.Text);
+                    f.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                using (var janela = new FormPrincipal())
+                {
+                    janela.Show();
+                    Application.DoEvents();
+                    usuario(janela);
+                    janela.Close();
+                }
+            }
+            catch (Exception ex) { erro = ex; }
+            timer.Dispose();
+        }) { IsBackground = true };
+        tela.SetApartmentState(ApartmentState.STA);
+        tela.Start();
+        Assert.True(tela.Join(60000), "the window did not close");
+        if (erro != null) throw erro;
+        return mensagens;
+    }
+
+    private static void Abre(FormPrincipal janela, ucBase tela)
+    {
+        janela.Abas.SelectedTab = (TabPage)tela.Parent;
+        for (int i = 0; i < 10; i++, Thread.Sleep(20)) Application.DoEvents();
+    }
+
+    private static string Valor(string sql) => ConexaoSQLite.SelectSQL(sql).Rows[0][0].ToString();
+
+    [Fact]
+    public void AbreCadaTelaComOsDadosDoBanco()
+    {
+        var carregadas = new List<bool>();
+        var mensagens = NaJanela(janela =>
+        {
+            foreach (ucBase tela in new ucBase[] { janela.Inicializacao, janela.Configuracao, janela.Conexao, janela.Email, janela.Download, janela.Historico })
+                Abre(janela, tela);
+            carregadas.AddRange(new ucBase[] { janela.Inicializacao, janela.Configuracao, janela.Conexao, janela.Email }.Select(t => t.DadosCarregados));
+        });
+        Assert.Equal(new[] { true, true, true, true }, carregadas);
+        Assert.Empty(mensagens);
+    }
+
+    [Fact]
+    public void GravaAConexaoQueOServicoLe()
+    {
+        NaJanela(janela =>
+        {
+            Abre(janela, janela.Conexao);
+            janela.Conexao.UsaProxy = true;
+            janela.Conexao.EnderecoProxy = "127.0.0.1";
+            janela.Conexao.PortaProxy = "3128";
+            janela.Conexao.UsuarioProxy = "proxy";
+            janela.Conexao.SenhaProxy = "segredo";
+            Assert.True(janela.Gravar());
+        });
+        var proxy = new DadosProxy();
+        proxy.CarregaDados();
+        Assert.True(proxy.UsaProxy);
+        Assert.Equal(new Uri("http://127.0.0.1:3128/"), proxy.Proxy.Address);
+        Assert.Equal("proxy", proxy.Usuario);
+        Assert.Equal("segredo", new Criptografia.Senha().Descriptografa(Valor("select senha from atualizacoes_conexao")));
+    }
+
+    [Fact]
+    public void EnderecoDeProxyEmBrancoNaoGrava()
+    {
+        bool gravou = true;
+        string aba = null;
+        var mensagens = NaJanela(janela =>
+        {
+            Abre(janela, janela.Conexao);
+            janela.Conexao.UsaProxy = true;
+            Abre(janela, janela.Inicializacao);
+            gravou = janela.Gravar();
+            aba = janela.Abas.SelectedTab.Text;
+        });
+        Assert.False(gravou);
+        Assert.Equal("Conexão", aba);
+        Assert.Equal(new[] { "Contoso Software" }, mensagens);
+        Assert.Equal("0", Valor("select usa_proxy from atualizacoes_conexao"));
+    }
+
+    [Fact]
+    public void GravaOEmailQueOServicoUsaEEnviaOTeste()
+    {
+        using (var smtp = new SmtpSink.Server(0, "gerenciador", "senha-smtp"))
+        {
+            var mensagens = NaJanela(janela =>
+            {
+                ucEmail email = janela.Email;
+                Abre(janela, email);
+                email.NotificarFinalizarDownload = true;
+                email.EnviarPara = "ti@example.com";
+                email.EnviarCC = "copia@example.com";
+                email.Usuario = "gerenciador";
+                email.Senha = "senha-smtp";
+                email.Email = "gerenciador@example.com";
+                email.ServerSmtp = "127.0.0.1";
+                email.PortSmtp = smtp.Port;
+                email.AutSmtp = 2;
+                email.ServerImap = "127.0.0.1";
+                email.PortImap = 143;
+                email.AutImap = 0;
+                Assert.True(janela.Gravar());
+                ((Button)email.Controls.Find("btnTestConexao", true)[0]).PerformClick();
+            });
+            // the test mail stops at MailBee's licence check: the screen warns, nothing is sent
+            Assert.Equal(new[] { "Aviso" }, mensagens);
+            Assert.Empty(smtp.Messages);
+        }
+        Assert.False(EmailUtil.notificaEmail(1));
+        Assert.True(EmailUtil.notificaEmail(2));
+        var dados = new DadosEmail();
+        dados.CarregaDados();
+        Assert.Equal("ti@example.com", dados.Para);
+        Assert.Equal("copia@example.com", dados.CC);
+        Assert.Equal("senha-smtp", new Criptografia.Senha().Descriptografa(Valor("select senha from atualizacoes_email")));
+    }
+}
