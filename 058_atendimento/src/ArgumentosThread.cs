@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ConexoesDBODBC;
 using atendimento.Enums;
-using atendimento.Dados;
-using Utilidades;
 
 namespace atendimento
 {

@@ -1,7 +1,7 @@
-using atendimento.Auditor;
 using ConexoesDBODBC;
 using System;
 using System.Data;
+using atendimento.Enums;
 
 namespace atendimento
 {

@@ -1,4 +1,5 @@
 using System;
+using atendimento.Enums;
 
 namespace atendimento
 {

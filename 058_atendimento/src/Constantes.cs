@@ -1,4 +1,3 @@
-using atendimento.DB;
 
 namespace atendimento
 {

@@ -52,7 +52,7 @@ namespace atendimento
 
         private void preencheLog(string as_conexao)
         {
-            EventLog ControlLog = new EventLog(AppDefinicoes.NomeLog);
+            EventLog ControlLog = new EventLog(ControleEventLog.NomePastaLog);
 
             // Walks backwards so the newest entries come first.
             for (int i = ControlLog.Entries.Count - 1; i >= 0; i--)

@@ -1,5 +1,4 @@
 using System;
-using Ferramentas.Conexoes;
 
 namespace atendimento
 {

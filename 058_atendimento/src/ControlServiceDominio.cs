@@ -6,7 +6,7 @@ using System.Management.Instrumentation;
 using System.Diagnostics;
 using System.IO;
 using System.ComponentModel;
-using ControleAtendimento;
+using System.Linq;
 
 namespace atendimento
 {
@@ -83,10 +83,13 @@ namespace atendimento
         {
             bool retorno = false;
 
-            string pars = asParametros;
+            // AgenteRegedit.exe reads its settings as one base64 JSON object, so the Name="value"
+            // pairs of the callers become its fields.
+            string pars = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(
+                System.Text.RegularExpressions.Regex.Matches(asParametros, "(\\w+)=\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value))));
 
             Process process = new Process();
-            process.StartInfo.FileName = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + "\\AgenteRegedit.exe ";
+            process.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), "AgenteRegedit.exe");
             process.StartInfo.Arguments = pars;
             process.StartInfo.UseShellExecute = true;
             process.StartInfo.CreateNoWindow = true;

@@ -1,8 +1,8 @@
-using atendimento.Atendimento;
 using ConexoesDBODBC;
 using System;
 using System.Data;
 using System.Text;
+using atendimento.Enums;
 
 namespace atendimento
 {

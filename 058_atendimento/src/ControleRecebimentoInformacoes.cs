@@ -1,4 +1,3 @@
-using atendimento.Dados;
 using ConexoesDBODBC;
 using System;
 using System.Collections.Generic;

@@ -32,7 +32,7 @@ namespace atendimento
 
         public Integra iIntegra { get; set; }
 
-        public Onvio.Onvio iOnvio { get; set; }
+        public Solbenor.Solbenor iOnvio { get; set; }
 
         /// <summary>
         /// Efetua o login no Dominio de acordo com o destino especificado

@@ -16,6 +16,8 @@ using System;
 using System.Data;
 using System.Text;
 using System.Threading;
+using atendimento.AtendimentoSolbenor.Migracao;
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 
 namespace atendimento
 {
@@ -195,7 +197,7 @@ namespace atendimento
             switch ( aExecutionGroup )
             {
                 case ExecutionGroup.OnvioMigrationSync:
-                    laRetorno = new ThreadAcaoSincronizacaoOnvio();
+                    laRetorno = new ThreadAcaoSincronizacaoSolbenor();
                     break;
                 case ExecutionGroup.Costs:
                     // Each isAtendimentoOnvio call opens a new InteracaoBanco and asks the

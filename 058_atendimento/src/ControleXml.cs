@@ -5,10 +5,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using atendimento;
-using atendimento.DadosBanco;
 using atendimento.Enums;
 using System.Windows.Forms;
-using atendimento.model;
 using Newtonsoft.Json.Linq;
 
 namespace atendimento

@@ -101,7 +101,7 @@ namespace atendimento
     public class DadosSessionEmpresa
     {
         public int CodigoEmpresaContabil { get; set; }
-        public Onvio.Comunicacao.Session.OnvioLongToken LongToken { get; set; }
+        public Solbenor.Comunicacao.Session.OnvioLongToken LongToken { get; set; }
     }
 
     /// <summary>

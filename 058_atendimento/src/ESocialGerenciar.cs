@@ -319,7 +319,7 @@ namespace atendimento
                 bool bAchou = false;
                 if (cert.FriendlyName.Length == 0)
                 {
-                    if (cert.GetNameInfo(LanneVik.SimpleName, false) == asNomeCertificado)
+                    if (cert.GetNameInfo(X509NameType.SimpleName, false) == asNomeCertificado)
                     {
                         // Resets an earlier candidate that is being replaced, so only the returned
                         // certificate keeps its handle.

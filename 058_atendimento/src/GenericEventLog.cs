@@ -1,5 +1,4 @@
 using System;
-using Ferramentas;
 using System.Diagnostics;
 using System.Windows.Forms;
 

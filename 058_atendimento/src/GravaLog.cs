@@ -14,6 +14,8 @@ namespace atendimento
     {
         public const int TIPO_MENSAGEM = 1;
         public const int TIPO_LOG = 2;
+        public const int NORMAL = TIPO_MENSAGEM;
+        public const int ERRO = TIPO_LOG;
 
         public ExecutionGroup iiGrupo { get; set; }
         public TransferTables iiTabela { get; set; }

@@ -520,7 +520,7 @@ namespace atendimento
     {
         #region Constants
 
-        public static string NomePastaLog = "Dominio Sistemas - Now Part of Minerex Calleria";
+        public static string NomePastaLog = "Dominio Sistemas - Now Part of CyvaVio";
         public static string NomeServico = "TorreTroLog";
         public static string NomeConexao = "";
         public static string CaminhoLog = "";

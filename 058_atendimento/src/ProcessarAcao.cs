@@ -9,7 +9,6 @@ namespace atendimento
     using System.Data.Common;
     using System.Net;
     using System.Threading;
-    using UtilitariosGenericos;
 
     public class ProcessarAcao
     {
@@ -24,7 +23,7 @@ namespace atendimento
         public GravaLog iGravaLog;
         public ArgumentosThread iArgumento;
         public Integra iIntegra;
-        public atendimento.Solbenor.Onvio iOnvio;
+        public atendimento.Solbenor.Solbenor iOnvio;
         public ControleXml iControleXml;
         public AcaoCargaInicial iAcaoCargaInicial;
 

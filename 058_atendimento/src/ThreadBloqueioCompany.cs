@@ -15,7 +15,7 @@ namespace atendimento
     /// </summary>
     class ThreadBloqueioCompany
     {
-        private OnvioHttpRequester onvioHttpRequester = new OnvioHttpRequester();
+        private SolbenorHttpRequester onvioHttpRequester = new SolbenorHttpRequester();
 
         private const string ENDPOINT = "/api/dominio/integration/v2/companies/{0}/check-redis-company-blocked";
         /// <summary>
@@ -153,7 +153,7 @@ namespace atendimento
                 {
                     string lEndPoint = string.Format(ENDPOINT, companyId);
 
-                    result = executarRequisicaoRest(OnvioEnvironment.sessionBaseAddress, RequisicaoRESTFul.EMethod.GET, lEndPoint);
+                    result = executarRequisicaoRest(SolbenorEnvironment.sessionBaseAddress, RequisicaoRESTFul.EMethod.GET, lEndPoint);
                     RequisicaoRESTFulResposta retorno = (RequisicaoRESTFulResposta)result.objetoAdicional;
 
                     switch (retorno.StatusCode)
@@ -216,7 +216,7 @@ namespace atendimento
             quidCompany = null;
             try
             {
-                new atendimento.Solbenor.Contabil.OnvioDadosContabil(iConexao);
+                new atendimento.Solbenor.Contabil.SolbenorDadosContabil(iConexao);
                 dadosSessaoCompanyDao = new atendimento.AtendimentoOnvio.Banco.DadosSessaoCompanyDao();
                 dadosSessaoCompanyDao.chave = 1;
                 using (DataTable lDataSet = iConexao.getDadosSelect(dadosSessaoCompanyDao.GetSelectSQL(), "DadosSessaoCompanyDao"))

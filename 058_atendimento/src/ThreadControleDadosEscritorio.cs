@@ -5,30 +5,13 @@ using System.Text;
 using System.Data;
 using System.IO;
 using System.Xml.Serialization;
-using atendimento.DadosProvidos;
 using atendimento.AtendimentoOnvio.Migracao;
-using DominioRequisicoes;
 using Microsoft.Win32;
-using Sybase.Data.AseClient;
 using System.Dynamic;
-using atendimento.iAtualizaApp;
 using System.ServiceProcess;
 using System.Threading;
-using atendimento.Adiantamento;
-using atendimento.AtendimentoOnvio.Trava;
-using atendimento.InformacoesAtendimento;
 using System.Net;
 using ConexoesDBODBC;
-using atendimento.BalcaoDigital;
-using atendimento.Licencas;
-using atendimento.Logger;
-using atendimento.AutoRelogin;
-using DominioExceptionLibrary.Exceptions;
-using atendimento.Distribuicao;
-using atendimento.Migracao.UpLevel;
-using atendimento.Migracao.PreSync;
-using DominioRequisicoes.Model.Escritorio.RecolhimentoImpostoRetido.Response;
-using DominioRequisicoes.Model.Escritorio.TemPermissaoDominioProcesso.Response;
 using atendimento.Solbenor.Exceptions;
 #endregion
 
@@ -219,7 +202,7 @@ namespace atendimento
         public void processoThread(object aControleThread)
         {
             iControleThread = (ControleThread)aControleThread;
-            iControleEstagiosMigracao = new ControleEstagiosMigracao(iControleThread, this);
+            iControleEstagiosMigracao = new ControleEstagiosMigracao(iControleThread, this) { iGravaLog = iGravaLog };
 
             ibThreadIniciada = true;
             while (ibParar == false)
@@ -408,7 +391,7 @@ namespace atendimento
                     {
                         loSituacaoBD = (DadosEscritorio.Situacao)Enum.Parse(typeof(DadosEscritorio.Situacao), loDataRow["SITUACAO"].ToString());
 
-                        if (iSituacaoAtualServico == DadosEscritorio.Situacao.Indefinida)
+                        if (iSituacaoAtualServico == DadosEscritorio.Situacao.SemInformacao)
                         {
                             iSituacaoAtualServico = loSituacaoBD;
                         }

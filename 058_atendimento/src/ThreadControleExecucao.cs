@@ -2,15 +2,11 @@ using System;
 using System.Text;
 using ConexoesDBODBC;
 using System.Net;
-using atendimento.Acoes;
-using atendimento.DBAcessos;
-using atendimento.Erros;
 using System.IO;
 using System.Data;
 using System.Windows.Forms;
 using atendimento.AtendimentoOnvio;
 
-using atendimento.Acoes.ControleAcoes;
 
 namespace atendimento
 {
@@ -29,7 +25,7 @@ namespace atendimento
 
         private ConexoesDBODBC.MultiConexaoSybase iConexao = new MultiConexaoSybase();
         private AtendimentoOnvio.Custos.ControleCustos controleCustos;
-        private AtendimentoOnvio.PortalEmpregado.ControlePortalEmpregado controlePortalEmpregado;
+        private AtendimentoSolbenor.PortalEmpregado.ControlePortalEmpregado controlePortalEmpregado;
 
         /// <summary>
         /// Contrutor da classe.
@@ -109,9 +105,9 @@ namespace atendimento
             if (conectarBanco())
             {
                 controleCustos = new AtendimentoOnvio.Custos.ControleCustos(iConexao);
-                controlePortalEmpregado = new AtendimentoOnvio.PortalEmpregado.ControlePortalEmpregado(iConexao);
+                controlePortalEmpregado = new AtendimentoSolbenor.PortalEmpregado.ControlePortalEmpregado(iConexao);
 
-                Onvio.OnvioEnvironment.lastConnectionCheck = null;
+                Solbenor.SolbenorEnvironment.lastConnectionCheck = null;
                 
                 while (ibExecutarThread)
                 {
@@ -210,9 +206,9 @@ namespace atendimento
             {
                 try
                 {
-                    llretorno = Onvio.OnvioEnvironment.VerifiyDominioIntegrationServicesConnection() ? 1 : 0;
+                    llretorno = Solbenor.SolbenorEnvironment.VerifiyDominioIntegrationServicesConnection() ? 1 : 0;
                 }
-                catch (Onvio.Exceptions.TLSException fe)
+                catch (Solbenor.Exceptions.TLSException fe)
                 {
                     ControleEventLog.of_incluir_log(fe.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro de conexão na comunicação com o ONVIO Atendimento"), "Erro");
                 }
@@ -486,7 +482,7 @@ namespace atendimento
 
         private bool isAtendimentoOnvio(MultiConexaoSybase aConexao)
         {
-            AtendimentoOnvio.InteracaoBanco interacaoBanco = new AtendimentoOnvio.InteracaoBanco(aConexao);
+            InteracaoBanco interacaoBanco = new InteracaoBanco(aConexao);
             return interacaoBanco.isAtendimentoOnvio();
         }
 
@@ -495,33 +491,33 @@ namespace atendimento
         /// </summary>
         private void verificaStatusSessaoSieg()
         {
-            API.RequisicaoRESTFul requisicao;
-            API.RequisicaoRESTFulResposta resposta;
-            Onvio.OnvioHttpRequester requisitante = new Onvio.OnvioHttpRequester();
-            Onvio.Contabil.OnvioDadosContabil banco = new Onvio.Contabil.OnvioDadosContabil(iConexao);
+            RequisicaoRESTFul requisicao;
+            RequisicaoRESTFulResposta resposta;
+            Solbenor.SolbenorHttpRequester requisitante = new Solbenor.SolbenorHttpRequester();
+            Solbenor.Contabil.SolbenorDadosContabil banco = new Solbenor.Contabil.SolbenorDadosContabil(iConexao);
 
             // Realiza a verificação caso seja nulo ou o tempo de verificação tenha passado do limite
             if (!idtUltimaConsultaSessaoSieg.HasValue || DateTime.Now.Subtract(idtUltimaConsultaSessaoSieg.Value).TotalMinutes >= 720)
             {
                 // Realiza consulta junto a SIEg sobre o status da conexão da Sessão e do TrApiActivated
-                AtendimentoOnvio.OnvioCredentialsUsuario ec;
+                AtendimentoSolbenor.SolbenorCredentialsUsuario ec;
                 if (isAtendimentoOnvio(iConexao))
                     ec = (new AtendimentoOnvio.ControleSessoesOnvio().getUsuarioSupervisor());
                 else
-                    ec = (new AtendimentoOnvio.OnvioDALegado.ControleSessoesOnvioDALegado().getUsuarioSupervisor());
+                    ec = (new AtendimentoSolbenor.SolbenorDALegado.ControleSessoesSolbenorDALegado().getUsuarioSupervisor());
 
-                if (ec != null && ec.LongToken != null && ec.dadosSessionOnvio != null)
+                if (ec != null && ec.LongToken != null && ec.dadosSessionSolbenor != null)
                 {
-                    requisicao = requisitante.NewRestRequest(Onvio.OnvioEnvironment.sessionBaseAddress,
-                        "/api/br-invoice-integration/v1/companies/status", API.RequisicaoRESTFul.EMethod.GET, ec.LongToken);
+                    requisicao = requisitante.NewRestRequest(Solbenor.SolbenorEnvironment.sessionBaseAddress,
+                        "/api/br-invoice-integration/v1/companies/status", RequisicaoRESTFul.EMethod.GET, ec.LongToken);
                     requisicao.ContentType = "application/json";
                     resposta = requisicao.ExecutaRequisicao("");
                     if (resposta.StatusCode == System.Net.HttpStatusCode.OK)
                     {
-                        AtendimentoOnvio.API.DadosSessaoSieg objetoDeserializado = Newtonsoft.Json.JsonConvert.DeserializeObject<AtendimentoOnvio.API.DadosSessaoSieg>(resposta.Conteudo);
+                        AtendimentoSolbenor.API.DadosSessaoSieg objetoDeserializado = Newtonsoft.Json.JsonConvert.DeserializeObject<AtendimentoSolbenor.API.DadosSessaoSieg>(resposta.Conteudo);
 
                         // Realiza a atualização dos dados do objeto deserializado no banco de dados.
-                        AtendimentoOnvio.API.DadosSessaoSieg DadosConsulta = new AtendimentoOnvio.API.DadosSessaoSieg();
+                        AtendimentoSolbenor.API.DadosSessaoSieg DadosConsulta = new AtendimentoSolbenor.API.DadosSessaoSieg();
                                             
                         DadosConsulta.chave = 1;
                         using (DataTable listaregistrosSessao = iConexao.getDadosSelect(DadosConsulta.GetSelectSQL(), "DadosSessaoSieg"))

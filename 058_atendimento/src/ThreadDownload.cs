@@ -2,15 +2,12 @@ using System;
 using System.IO;
 using System.Diagnostics;
 using System.Collections.Generic;
-using atendimento.Erros;
 using ConexoesDBODBC;
 using Internet;
 using System.Data;
 using System.Threading;
 using System.Net;
-using atendimento.Acoes;
 using atendimento.AtendimentoOnvio.API;
-using atendimento.AtendimentoOnvio.Contabil;
 
 namespace atendimento
 {
@@ -420,7 +417,8 @@ namespace atendimento
         {
             string args = "";
 
-            args = "\"" + getDiretorioPastaDownloads() + "\"";
+            // AtualizaArquivosAgente.exe takes the download folder base64-encoded (UTF-8).
+            args = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(getDiretorioPastaDownloads()));
 
             Process meuProcesso = new Process();
             meuProcesso.StartInfo.FileName = getDiretorioAgente() + "\\AtualizaArquivosAgente.exe";

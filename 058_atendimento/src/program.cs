@@ -40,7 +40,7 @@ namespace atendimento
             // that selected it.
             if (ranParamESocial)
             {
-                Application.Run(new w_esocial(asArgumentosInicializacao));                
+                Application.Run(new Agente_comunicacao.FormAgente(asArgumentosInicializacao));                
             }
             else
             {

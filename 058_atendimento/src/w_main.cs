@@ -9,6 +9,8 @@ using System.ComponentModel;
 using atendimento;
 using System.Text;
 using atendimento.Enums;
+using Agente_comunicacao;
+using 굔;
 using System.Linq;
 using atendimento.Solbenor;
 using atendimento.Solbenor.Exceptions;
@@ -45,8 +47,8 @@ namespace atendimento {
         private Boolean ibAlteracaoESocial = false;
         //Faça seus códigos em português, mas não use acentos ou caracteres especiais
 
-        private w_logview log_view = new w_logview();
-        private w_history window_history = new w_history();
+        private FormEventos log_view = new FormEventos();
+        private FormHistorico window_history = new FormHistorico();
 
         private ControlLogView iControlLog = new ControlLogView();
 
@@ -55,7 +57,7 @@ namespace atendimento {
 
         Thread iThread;
 
-        ThreadAtualizaAgente iThreadAtualizaAgente;
+        UpdateWorker iThreadAtualizaAgente;
         private Boolean ibAbertoPeloContabil = false;
 
         GenericEventLog iEventLog = new GenericEventLog();
@@ -69,9 +71,9 @@ namespace atendimento {
 
         List<ControlDVG> icDvg = new List<ControlDVG>();
 
-        DadosEscritorio.Situacao iSituacaoAmbiente = DadosEscritorio.Situacao.Atendimento;
+        DadosEscritorio.Situacao iSituacaoAmbiente = DadosEscritorio.Situacao.AmbienteAtendimento;
 
-        ControleEstagiosMigracao.Estagio iEstagio = ControleEstagiosMigracao.Estagio.SemMigracao;
+        ControleEstagiosMigracao.Estagio iEstagio = ControleEstagiosMigracao.Estagio.SemMigracaoCadastrada;
 
         /// <summary>
         /// This is the Win32 message number of WM_QUERYENDSESSION. It must stay 17 for shutdown
@@ -1319,8 +1321,8 @@ namespace atendimento {
                         }else {
                             //Carregar o nome do banco de dados a patir do Garrovio Contábil
                             try {
-                                IniParser ini = new IniParser(lsAppDataPath + "\\Garrovio\\contabil.ini");
-                                String lsConexaoContabil = ini.GetSetting("Banco", "conectar");
+                                IniFile ini = new IniFile(lsAppDataPath + "\\Garrovio\\contabil.ini");
+                                String lsConexaoContabil = ini.GetValue("Banco", "conectar");
 
                                 String[] lsLista = AppDominio.Regedit.of_get_ListODBC();
 
@@ -1795,7 +1797,7 @@ namespace atendimento {
 
                     // The modal dialog loads the log for the clicked CODIGO through the current
                     // connection.
-                    window_history.of_load_table(rowIDindex, AppDominio.iConnection);
+                    window_history.Carregar(rowIDindex, AppDominio.iConnection);
                     window_history.Text = AppDominio.of_get_text("w_history_Title") + " " + lTipo;
                     window_history.ShowDialog();
                     // The guard is cleared after ShowDialog returns. An exception before that line
@@ -2143,9 +2145,9 @@ namespace atendimento {
         /// </summary>
         void iniciarThreadComplementar() {
             if(!ControleEventLog.ibDataCenter) {
-                iThreadAtualizaAgente = new ThreadAtualizaAgente();
+                iThreadAtualizaAgente = new UpdateWorker();
                 // The thread is named so that it can be identified in debuggers and logs.
-                Thread lThreadAtualizaAgente = new Thread(iThreadAtualizaAgente.processoThread);
+                Thread lThreadAtualizaAgente = new Thread(iThreadAtualizaAgente.Run);
                 lThreadAtualizaAgente.Name = "Thread Atualiza Agente";
                 lThreadAtualizaAgente.Start();
             }
@@ -2158,7 +2160,7 @@ namespace atendimento {
         void pararThreadComplementar() {
             if(iThreadAtualizaAgente != null) {
                 // ibParar asks the thread to stop after its current work.
-                iThreadAtualizaAgente.ibParar = true;
+                iThreadAtualizaAgente.StopRequested = true;
             }
 
             /*
@@ -2175,7 +2177,7 @@ namespace atendimento {
         public void aguardarThreadsComplementares() {
             if(iThreadAtualizaAgente != null) {
                 while(true) {
-                    if(!iThreadAtualizaAgente.ibThreadExecutando) {
+                    if(!iThreadAtualizaAgente.IsBusy) {
                         break;
                     }
                     Thread.Sleep(2000);
@@ -2542,7 +2544,7 @@ namespace atendimento {
                 iControleTransmissao.carregarInformacoesProxy();
                 // The proxy is loaded before the test, so the TLS check uses the same proxy as the
                 // transmission.
-                llRetorno = OnvioEnvironment.VerifiyDominioIntegrationServicesConnection();
+                llRetorno = SolbenorEnvironment.VerifiyDominioIntegrationServicesConnection();
             }catch(TLSException ex) {
                 // The placeholder in the exception text is replaced with a readable environment
                 // message before logging.

@@ -1,8 +1,9 @@
 namespace atendimento
 {
     /// <summary>
-    /// The values are implicit: Desconhecido 0, Ok 1, Lento 2, Travado 3, Indisponivel 4.
-    /// Desconhecido is the default. Inserting or reordering members changes every number after the
+    /// The values are implicit: Desconhecido 0, Ok 1, Lento 2, Travado 3, Indisponivel 4,
+    /// IndisponivelTemporario 5; Disponivel is Ok. Desconhecido is the default. Inserting or
+    /// reordering members changes every number after the
     /// change, which affects any stored value or ordering comparison.
     /// </summary>
     public enum EstadoBanco
@@ -11,7 +12,9 @@ namespace atendimento
         Ok,
         Lento,
         Travado,
-        Indisponivel
+        Indisponivel,
+        Disponivel = Ok,
+        IndisponivelTemporario = 5
     }
 }
 namespace atendimento.AtendimentoOnvio.Publicacao.Util.Enum

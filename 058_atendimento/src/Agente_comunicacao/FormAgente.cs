@@ -1,7 +1,6 @@
 namespace Agente_comunicacao
 {
 	using 궊;
-	using 귀;
 	using 굔;
 	using a;
 	using atendimento.Enums;
@@ -36,7 +35,7 @@ namespace Agente_comunicacao
 
 		private Thread threadProcessamento;
 
-		private 궅 processador;
+		private atendimento.ESocialGerenciar processador;
 
 		private IContainer components;
 
@@ -44,9 +43,9 @@ namespace Agente_comunicacao
 
 		public RichTextBox rtbLog;
 
-		public MultiConexaoSybase conexaoBase = new MultiConexaoSybase();
+		public ConexoesDBODBC.MultiConexaoSybase conexaoBase = new ConexoesDBODBC.MultiConexaoSybase();
 
-		public MultiConexaoSybase conexaoControle = new MultiConexaoSybase();
+		public ConexoesDBODBC.MultiConexaoSybase conexaoControle = new ConexoesDBODBC.MultiConexaoSybase();
 
 		private 궚 parametros = new 궚();
 
@@ -110,7 +109,7 @@ namespace Agente_comunicacao
 			set { this.threadProcessamento = value; }
 		}
 
-		private 궅 Processador
+		private atendimento.ESocialGerenciar Processador
 		{
 			get { return this.processador; }
 			set { this.processador = value; }
@@ -165,7 +164,7 @@ namespace Agente_comunicacao
 				else if (chave == hj.궨귋())
 				{
 					this.IsDataCenter = true;
-					궕.굡궾 = true;
+					atendimento.ControleEventLog.ibDataCenter = true;
 				}
 				else if (chave == hj.궨귒())
 				{
@@ -202,8 +201,8 @@ namespace Agente_comunicacao
 				// This lets the worker thread write to rtbLog and other controls without a
 				// cross-thread exception.
 				Control.CheckForIllegalCrossThreadCalls = false;
-				this.Processador = new 궅(conexaoBase, conexaoControle, this.Parametros, null);
-				this.ThreadProcessamento = new Thread(new ThreadStart(this.Processador.굶))
+				this.Processador = new atendimento.ESocialGerenciar(conexaoBase, conexaoControle, this.Parametros, null);
+				this.ThreadProcessamento = new Thread(new ThreadStart(this.Processador.gerenciar))
 				{
 					Name = hj.궨궺() + this.IdConfiguracao.ToString()
 				};
@@ -255,9 +254,9 @@ namespace Agente_comunicacao
 			this.Desconectar();
 			this.Parando = false;
 			// The message is shown only for runs without a company list.
-			if (this.Processador != null && this.Processador.궏귂.궊() && !this.Parametros.귇().Any<string>())
+			if (this.Processador != null && this.Processador.eSocialLog.ibEmitirMensagemA3 && !this.Parametros.귇().Any<string>())
 			{
-				MessageBox.Show(this.Processador.궏귂.굔(), hj.궨귃(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				MessageBox.Show(this.Processador.eSocialLog.isMensagemA3, hj.궨귃(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 
@@ -280,7 +279,7 @@ namespace Agente_comunicacao
 				config.궊(hj.궨궴());
 			}
 			config.귀(Environment.CurrentDirectory + hj.궨굖());
-			if (궕.굡궾)
+			if (atendimento.ControleEventLog.ibDataCenter)
 			{
 				config.귀(Path.GetTempPath() + hj.궨굖() + Guid.NewGuid().ToString() + hj.굶궽());
 			}
@@ -313,10 +312,10 @@ namespace Agente_comunicacao
 			{
 				conexaoControle.IsESocial = true;
 				conexaoControle.IsDataCenter = this.IsDataCenter;
-				conexaoControle.Conectar(ParametrosConexaoControle.Dsn, 귀귍.국(), 귀귍.굷(), hj.궨굣());
+				conexaoControle.Conectar(ParametrosConexaoControle.Dsn, atendimento.DadosConexao.isUsuario, atendimento.DadosConexao.isSenha, hj.궨굣());
 				conexaoBase.IsESocial = true;
 				conexaoBase.IsDataCenter = this.IsDataCenter;
-				conexaoBase.Conectar(ParametrosConexaoBase.Dsn, 귀귍.굯(), 귀귍.굾(), hj.궨궂());
+				conexaoBase.Conectar(ParametrosConexaoBase.Dsn, atendimento.DadosConexao.isUsuario, atendimento.DadosConexao.isSenha, hj.궨궂());
 			}
 			catch
 			{

@@ -33,9 +33,9 @@ namespace Agente_comunicacao
 
 		private DataGridViewButtonColumn colArquivo;
 
-		private 굔굮 consultas = new 굔굮();
+		private QueryBuilder consultas = new QueryBuilder();
 
-		private 굔굤 traducao = new 굔굤();
+		private atendimento.ControlApp traducao = new atendimento.ControlApp();
 
 		public FormHistorico()
 		{
@@ -43,10 +43,10 @@ namespace Agente_comunicacao
 			try
 			{
 				this.InitializeComponent();
-				btnFechar.Text = traducao.궊(hj.궨궠());
-				gridHistorico.Columns[0].HeaderText = traducao.궊(hj.궨궉());
-				gridHistorico.Columns[1].HeaderText = traducao.궊(hj.궨굼());
-				gridHistorico.Columns[2].HeaderText = traducao.궊(hj.궨궮());
+				btnFechar.Text = traducao.of_get_text(hj.궨궠());
+				gridHistorico.Columns[0].HeaderText = traducao.of_get_text(hj.궨궉());
+				gridHistorico.Columns[1].HeaderText = traducao.of_get_text(hj.궨굼());
+				gridHistorico.Columns[2].HeaderText = traducao.of_get_text(hj.궨궮());
 			}
 			catch
 			{
@@ -59,7 +59,7 @@ namespace Agente_comunicacao
 			this.conexao = conexao;
 			try
 			{
-				string comando = consultas.굡();
+				string comando = consultas.GetQuery4();
 				ODBCManager manager = new ODBCManager()
 				{
 					CommandModel = comando,
@@ -84,7 +84,7 @@ namespace Agente_comunicacao
 			// RowIndex >= 0 excludes clicks on the column header.
 			if (e.ColumnIndex == ColunaArquivo && gridHistorico.Rows.Count > 0 && e.RowIndex >= 0)
 			{
-				굔귁.궊(gridHistorico.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString());
+				Cadastro.CentralSolucoes.AbrirSolucao(gridHistorico.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString());
 			}
 		}
 

@@ -1,5 +1,4 @@
 using atendimento.Enums;
-using atendimento.Dados;
 using ConexoesDBODBC;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,5 @@
-using atendimento.Dominio;
 using atendimento.Enums;
-using atendimento.Transmissao.AtendimentoOnvio.API.Dto;
+using atendimento.Transmissao.AtendimentoSolbenor.API.Dto;
 using ConexoesDBODBC;
 using System;
 using System.Data;
@@ -8,6 +7,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Xml.Serialization;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.AtendimentoOnvio
 {
@@ -63,7 +63,7 @@ namespace atendimento.AtendimentoOnvio
                 vrRetorno = iControleRequisicaoOnvio.getOnvioCredentialsUsuario();
                 if (vrRetorno.sucesso)
                 {
-                    OnvioCredentialsUsuario vaCredenciais = (OnvioCredentialsUsuario)vrRetorno.objetoAdicional;
+                    SolbenorCredentialsUsuario vaCredenciais = (SolbenorCredentialsUsuario)vrRetorno.objetoAdicional;
 
                     iGravaLog.gravarLog("Iniciando download das notas");
 
@@ -151,11 +151,11 @@ namespace atendimento.AtendimentoOnvio
                                                 {
                                                     try
                                                     {
-                                                        XmlSerializer ser = new XmlSerializer(typeof(OnvioErrorResponse));
+                                                        XmlSerializer ser = new XmlSerializer(typeof(SolbenorErrorResponse));
 
                                                         using (StringReader sr = new StringReader(vsXml))
                                                         {
-                                                            OnvioErrorResponse vaRespostaErro = (OnvioErrorResponse)ser.Deserialize(sr);
+                                                            SolbenorErrorResponse vaRespostaErro = (SolbenorErrorResponse)ser.Deserialize(sr);
                                                             // If the wrapped error format fails to parse, the
                                                             // flat error format is tried next. Only when neither
                                                             // yields a message is it treated as the proxy
@@ -166,11 +166,11 @@ namespace atendimento.AtendimentoOnvio
                                                     }
                                                     catch
                                                     {
-                                                        XmlSerializer ser = new XmlSerializer(typeof(OnvioError));
+                                                        XmlSerializer ser = new XmlSerializer(typeof(SolbenorError));
 
                                                         using (StringReader sr = new StringReader(vsXml))
                                                         {
-                                                            OnvioError vaRespostaErro = (OnvioError)ser.Deserialize(sr);
+                                                            SolbenorError vaRespostaErro = (SolbenorError)ser.Deserialize(sr);
                                                             if (string.IsNullOrEmpty(vaRespostaErro.Message))
                                                                 vbCaiuErro = true;
                                                         }

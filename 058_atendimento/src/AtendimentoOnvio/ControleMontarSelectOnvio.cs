@@ -4,8 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using atendimento;
-using atendimento.DadosBanco;
-using atendimento.model;
+using atendimento.Enums;
 
 namespace atendimento.AtendimentoOnvio
 {

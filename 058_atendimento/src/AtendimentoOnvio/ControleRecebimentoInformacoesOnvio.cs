@@ -1,4 +1,3 @@
-using atendimento.Dados;
 using System;
 using System.Collections.Generic;
 using System.Data;

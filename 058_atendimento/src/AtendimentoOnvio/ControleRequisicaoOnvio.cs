@@ -5,10 +5,10 @@ using Newtonsoft.Json;
 using System.Web;
 using System.Xml.Serialization;
 using atendimento.Enums;
-using atendimento.AtendimentoOnvio.ContabilDocuments;
 using System.Net;
 using System.Threading;
 using atendimento.Solbenor;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.AtendimentoOnvio
 {
@@ -123,13 +123,13 @@ namespace atendimento.AtendimentoOnvio
 
             if (lRetorno.sucesso)
             {
-                OnvioCredentialsUsuario lOnvioCredentialsUsuario;
+                SolbenorCredentialsUsuario lOnvioCredentialsUsuario;
                 RequisicaoRESTFulResposta lResposta;
                 RequisicaoRESTFul.EMethod loRequestMethodRest = iDadosAcaoOnvio.getMethodOnvio();
 
-                lOnvioCredentialsUsuario = (OnvioCredentialsUsuario)lRetorno.objetoAdicional;
+                lOnvioCredentialsUsuario = (SolbenorCredentialsUsuario)lRetorno.objetoAdicional;
                 
-                lRetorno = executarRequisicaoRest(OnvioEnvironment.sessionBaseAddress, loRequestMethodRest, 
+                lRetorno = executarRequisicaoRest(SolbenorEnvironment.sessionBaseAddress, loRequestMethodRest, 
                     lOnvioCredentialsUsuario, getEndpointDadosTabela(loRequestMethodRest), asConteudo, 
                     asParametros, aMediaType);
 
@@ -431,9 +431,9 @@ namespace atendimento.AtendimentoOnvio
             {
                 RequisicaoRESTFul loRequisicaoRESTFul;
                 RequisicaoRESTFulResposta lResposta;
-                OnvioCredentialsUsuario lUsuario = (OnvioCredentialsUsuario)lRetorno.objetoAdicional;
+                SolbenorCredentialsUsuario lUsuario = (SolbenorCredentialsUsuario)lRetorno.objetoAdicional;
 
-                loRequisicaoRESTFul = new RequisicaoRESTFul(OnvioEnvironment.sessionBaseAddress + asEndPoint);
+                loRequisicaoRESTFul = new RequisicaoRESTFul(SolbenorEnvironment.sessionBaseAddress + asEndPoint);
                 // The long token goes in the Authorization header with the UDSLongToken scheme.
                 loRequisicaoRESTFul.addHeader("Authorization", string.Format("{0} {1}", "UDSLongToken", lUsuario.LongToken));
                 loRequisicaoRESTFul.UserAgent = "ContabilAgente/9.21";
@@ -508,9 +508,9 @@ namespace atendimento.AtendimentoOnvio
             if (lRetorno.sucesso)
             {
                 RequisicaoRESTFulResposta lResposta;
-                OnvioCredentialsUsuario lUsuario = (OnvioCredentialsUsuario)lRetorno.objetoAdicional;
+                SolbenorCredentialsUsuario lUsuario = (SolbenorCredentialsUsuario)lRetorno.objetoAdicional;
 
-                lRetorno = this.executarRequisicaoRest(OnvioEnvironment.baseAddress, aMethod, lUsuario, asEndPoint, asJson, "", "application/json");
+                lRetorno = this.executarRequisicaoRest(SolbenorEnvironment.baseAddress, aMethod, lUsuario, asEndPoint, asJson, "", "application/json");
 
                 if (lRetorno.sucesso)
                 {
@@ -560,7 +560,7 @@ namespace atendimento.AtendimentoOnvio
         /// <param name="aRetorno">Objeto que irá conter o retorno da verificação.</param>
         /// <param name="aResposta">Objeto da resposta recebida da requisição.</param>
         /// <param name="aOnvioCredentialsUsuario">Objeto do usuário da requisição.</param>
-        protected virtual void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected virtual void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             // lotratado marks statuses given a specific code. Everything else becomes -1 and puts
             // the group into WithError.
@@ -708,12 +708,12 @@ namespace atendimento.AtendimentoOnvio
             lRetorno = getOnvioCredentialsUsuario();
             if (lRetorno.sucesso)
             {
-                OnvioCredentialsUsuario lOnvioCredentialsUsuario;
+                SolbenorCredentialsUsuario lOnvioCredentialsUsuario;
                 RequisicaoRESTFulResposta lResposta;
 
-                lOnvioCredentialsUsuario = (OnvioCredentialsUsuario)lRetorno.objetoAdicional;
+                lOnvioCredentialsUsuario = (SolbenorCredentialsUsuario)lRetorno.objetoAdicional;
 
-                lRetorno = executarRequisicaoRest(OnvioEnvironment.sessionBaseAddress, aDadosRequisicao.iMethod,
+                lRetorno = executarRequisicaoRest(SolbenorEnvironment.sessionBaseAddress, aDadosRequisicao.iMethod,
                     lOnvioCredentialsUsuario, aDadosRequisicao.isEndPoint, aDadosRequisicao.isConteudo,
                     aDadosRequisicao.isParametros, aDadosRequisicao.iMediaType);
 
@@ -863,7 +863,7 @@ namespace atendimento.AtendimentoOnvio
 
         #region _5: Controle dos usuários
         
-        protected virtual OnvioCredentialsUsuario getUsuario()
+        protected virtual SolbenorCredentialsUsuario getUsuario()
         {
             return getUsuario(iDadosAcaoOnvio.iiCodigoUsuario);
         }

@@ -1,9 +1,8 @@
 using ConexoesDBODBC;
 using System.Net;
 using atendimento;
-using atendimento.DadosBanco;
 using atendimento.Enums;
-using atendimento.model;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.AtendimentoOnvio
 {
@@ -13,7 +12,7 @@ namespace atendimento.AtendimentoOnvio
         /// A bad request when registering a company is accepted as success for companies without
         /// the client portal, and only if the ignored error could be recorded.
         /// </summary>
-        protected override void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected override void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             InteracaoBanco oBanco = new InteracaoBanco(iConexao);
             base.verificaErroRequisicao(aRetorno, aResposta, aOnvioCredentialsUsuario);

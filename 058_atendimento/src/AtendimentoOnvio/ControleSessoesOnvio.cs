@@ -2,25 +2,25 @@ using ConexoesDBODBC;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using atendimento.DadosBanco;
 using atendimento.Enums;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.AtendimentoOnvio
 {
 	public class ControleSessoesOnvio
     {
         //Lista é estático para manter usuários do global e comercial na mesma instância
-        public static List<OnvioCredentialsUsuario> listaUsuarios;
+        public static List<SolbenorCredentialsUsuario> listaUsuarios;
 
         //Este também é estático para manter a lista entre os serviços, e evitar criar outra lista para carregar os mesmos usuários
-        public static List<OnvioCredentialsUsuario> listaUsuariosDALegado;
+        public static List<SolbenorCredentialsUsuario> listaUsuariosDALegado;
 
         /// <summary>
         /// Both lists exist before any instance is made, so every subclass shares them.
         /// </summary>
         static ControleSessoesOnvio() {
-            listaUsuarios = new List<OnvioCredentialsUsuario>();
-            listaUsuariosDALegado = new List<OnvioCredentialsUsuario>();
+            listaUsuarios = new List<SolbenorCredentialsUsuario>();
+            listaUsuariosDALegado = new List<SolbenorCredentialsUsuario>();
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace atendimento.AtendimentoOnvio
                     lsSenha = Criptografia.descriptografar(lsSenha);
 
                     //Verifica se o usuário já está na lista. Pode ter sido carregado em alguma execução anterior
-                    OnvioCredentialsUsuario loUsuario = getUsuario(liCodigoUsuario);
+                    SolbenorCredentialsUsuario loUsuario = getUsuario(liCodigoUsuario);
 
                     if (loUsuario != null)
                     {
@@ -64,12 +64,12 @@ namespace atendimento.AtendimentoOnvio
                             getLista().Remove(loUsuario);
                             // A new object replaces the old one, so callers still holding the old
                             // instance keep the outdated credentials.
-                            getLista().Add(new OnvioCredentialsUsuario(lsUsuario, lsSenha, liCodigoUsuario, lbSupervisor, lbCredenciaisValidadas, liCodigoEscritorio.ToString()));
+                            getLista().Add(new SolbenorCredentialsUsuario(lsUsuario, lsSenha, liCodigoUsuario, lbSupervisor, lbCredenciaisValidadas, liCodigoEscritorio.ToString()));
                         }
                     }
                     else
                     {
-                        getLista().Add(new OnvioCredentialsUsuario(lsUsuario, lsSenha, liCodigoUsuario, lbSupervisor, lbCredenciaisValidadas, liCodigoEscritorio.ToString()));
+                        getLista().Add(new SolbenorCredentialsUsuario(lsUsuario, lsSenha, liCodigoUsuario, lbSupervisor, lbCredenciaisValidadas, liCodigoEscritorio.ToString()));
                     }
 
                     retorno = GeneralReturns.Success;
@@ -97,7 +97,7 @@ namespace atendimento.AtendimentoOnvio
         /// Subclasses override this and the column getters to read a different user set into a
         /// different static list.
         /// </summary>
-        protected virtual List<OnvioCredentialsUsuario> getLista()
+        protected virtual List<SolbenorCredentialsUsuario> getLista()
         {
             return listaUsuarios;
         }
@@ -110,10 +110,10 @@ namespace atendimento.AtendimentoOnvio
         /// <summary>
         /// Returns the first user flagged as manager, or null when none is loaded.
         /// </summary>
-        public OnvioCredentialsUsuario getUsuarioSupervisor()
+        public SolbenorCredentialsUsuario getUsuarioSupervisor()
         {
-            OnvioCredentialsUsuario loUserManager = null;
-            foreach (OnvioCredentialsUsuario loUsuario in getLista())
+            SolbenorCredentialsUsuario loUserManager = null;
+            foreach (SolbenorCredentialsUsuario loUsuario in getLista())
             {
                 if (loUsuario.userManager)
                 {
@@ -128,11 +128,11 @@ namespace atendimento.AtendimentoOnvio
         /// <summary>
         /// Returns null when the code has not been loaded into the current list.
         /// </summary>
-        public OnvioCredentialsUsuario getUsuario(int aiCodigoUsuario)
+        public SolbenorCredentialsUsuario getUsuario(int aiCodigoUsuario)
         {
-            OnvioCredentialsUsuario loUsuario = null;
+            SolbenorCredentialsUsuario loUsuario = null;
 
-            foreach (OnvioCredentialsUsuario loUsuarioProcura in getLista())
+            foreach (SolbenorCredentialsUsuario loUsuarioProcura in getLista())
             {
                 if (loUsuarioProcura.userCode == aiCodigoUsuario)
                 {
@@ -144,7 +144,7 @@ namespace atendimento.AtendimentoOnvio
             return loUsuario;
         }
 
-        public void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, OnvioCredentialsUsuario aUsuario)
+        public void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, SolbenorCredentialsUsuario aUsuario)
         {
             if (aUsuario != null)
             {

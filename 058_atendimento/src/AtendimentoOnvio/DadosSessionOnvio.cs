@@ -122,7 +122,7 @@ namespace atendimento.AtendimentoOnvio
             try
             {
                 DadosSessaoCompanyDao dados;
-                OnvioDadosContabil onvioDadosContabil = new OnvioDadosContabil(this.conexao);
+                SolbenorDadosContabil onvioDadosContabil = new SolbenorDadosContabil(this.conexao);
                 dados = new DadosSessaoCompanyDao();
                 // The key is set before GetSelectSQL so the select targets row 1.
                 dados.chave = 1;

@@ -1,4 +1,5 @@
 using atendimento.Enums;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.AtendimentoOnvio
 {
@@ -12,7 +13,7 @@ namespace atendimento.AtendimentoOnvio
             iAcaoCargaInicial = new AcaoCargaInicialOnvio();
             iControleMontarSelect = new ControleMontarSelectOnvio();
             iControleXml = new ControleXmlOnvio();
-            iControleRecebimentoInformacoes = new ControleRecebimentoInformacoesOnvioAPI();
+            iControleRecebimentoInformacoes = new ControleRecebimentoInformacoesSolbenorAPI();
         }
     }
 }

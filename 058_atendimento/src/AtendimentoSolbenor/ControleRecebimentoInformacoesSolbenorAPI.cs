@@ -4,20 +4,15 @@ using System.Data;
 using System.Linq;
 using System.Xml;
 using atendimento.Comum;
-using atendimento.Comum.Memoria;
-using atendimento.ControleConexoes;
-using atendimento.Log;
-using atendimento.ServicoSistema;
 using atendimento.Transmissao.AtendimentoSolbenor.API.Dto;
-using atendimento.AtendimentoSolbenor.Service;
 using atendimento.AtendimentoSolbenor.API;
-using atendimento.Solbenor.Contabil.WinApp.AtendimentoSolbenor;
 using System.Xml.Serialization;
 using System.Web;
+using atendimento.AtendimentoOnvio;
 
 namespace atendimento.AtendimentoSolbenor {
-    public class ControleRecebimentoInformacoesSolbenorAPI : ControleRecebimentoInformacoesSolbenor {
-        private DadosAcaoSolbenor iDadosAcaoSolbenor { get { return (DadosAcaoSolbenor)iDadosAcao; } }
+    public class ControleRecebimentoInformacoesSolbenorAPI : ControleRecebimentoInformacoesOnvio {
+        private DadosAcaoOnvio iDadosAcaoSolbenor { get { return (DadosAcaoOnvio)iDadosAcao; } }
 
         public override bool atualizarTabela(string asXml) {
             bool retorno = false;
@@ -66,7 +61,7 @@ namespace atendimento.AtendimentoSolbenor {
                             }
 
                             //Concatena o WHERE de acordo com as notas selecionadas, caso houver
-                            API.ControleNotas iControleNotas = new API.ControleNotas(dataSetXml, tabelaDestino);
+                            AtendimentoOnvio.API.ControleNotas iControleNotas = new AtendimentoOnvio.API.ControleNotas(dataSetXml, tabelaDestino);
                             string selectComFiltro = select;
                             if (!iControleNotas.Empty && select.ToUpper().IndexOf(" WHERE ") > 0) {
                                 foreach (ClausulaValor cv in iControleNotas.ClausulaValores) {

@@ -4,6 +4,7 @@ using Microsoft.Win32;
 using atendimento.Solbenor.Comunicacao;
 using System.Net;
 using ConexoesDBODBC;
+using atendimento.AtendimentoOnvio;
 
 namespace atendimento.AtendimentoSolbenor
 {
@@ -15,13 +16,13 @@ namespace atendimento.AtendimentoSolbenor
     {
         public int userCode { get; private set; }
         public bool userManager { get; private set; }
-        public SolbenorLongToken LongToken { get { return longToken; } }
+        public OnvioLongToken LongToken { get { return longToken; } }
         public string User { get { return user; } }
         public string Password { get { return password; } }
         public bool validCredentials { get; set; }
         public string firmId { get; set; }
 
-        public DadosSessionSolbenor dadosSessionSolbenor { get; set; }
+        public DadosSessionOnvio dadosSessionSolbenor { get; set; }
 
         public SolbenorCredentialsUsuario(string asUsuario, string asSenha, int aiCodigoUsuario, bool abUsuarioSupervisor, bool abLoginValido, string asFirmId)
         {
@@ -36,7 +37,7 @@ namespace atendimento.AtendimentoSolbenor
             // Runs after the constructor values are assigned, so registry values for user and
             // password replace the ones passed in.
             LoadCredentialsFromRegistry();
-            dadosSessionSolbenor = new DadosSessionSolbenor();
+            dadosSessionSolbenor = new DadosSessionOnvio();
         }
 
         protected override RegistryKey GetRegistryKeyCredentials()
@@ -49,7 +50,7 @@ namespace atendimento.AtendimentoSolbenor
         /// <summary>
         /// Never used here, because usePasswordToCreateSession is always true for this class.
         /// </summary>
-        protected override SolbenorLongToken CreateSessionSpecialized()
+        protected override OnvioLongToken CreateSessionSpecialized()
         {
             return null;
         }
@@ -75,7 +76,7 @@ namespace atendimento.AtendimentoSolbenor
             // checked at this point.
             return longToken != null;
         }
-        protected virtual SolbenorLongToken CreateSessionUserPassword(WebHeaderCollection aAdditionalHeaders = null, string asEncodingPost = "iso-8859-1")
+        protected virtual OnvioLongToken CreateSessionUserPassword(WebHeaderCollection aAdditionalHeaders = null, string asEncodingPost = "iso-8859-1")
         {
             BlueMoonCreateSessionRequestV2Dto request = new BlueMoonCreateSessionRequestV2Dto()
             {
@@ -86,9 +87,9 @@ namespace atendimento.AtendimentoSolbenor
 
             // userManager is passed along, so supervisor and regular users may be handled
             // differently by the session call.
-            string retorno = SolbenorSession.CreateSession(request, endPointSessionUser, userManager, aAdditionalHeaders, asEncodingPost);
+            string retorno = OnvioSession.CreateSession(request, endPointSessionUser, userManager, aAdditionalHeaders, asEncodingPost);
 
-            return new SolbenorLongToken(retorno);
+            return new OnvioLongToken(retorno);
         }
     }
 

@@ -1,4 +1,5 @@
 namespace Cadastro {
+    using Recursos = Agente_comunicacao.Recursos;
     using SolutionCenterComponents;
     using SolutionCenterComponents.Enums;
     using SolutionCenterComponents.Models;

@@ -25,7 +25,7 @@ namespace atendimento.Chatbot
         public const int SIM = 1;
 
         private ConexoesDBODBC.MultiConexaoSybase iConexao;
-        private OnvioHttpRequester onvioHttpRequester = new OnvioHttpRequester();
+        private SolbenorHttpRequester onvioHttpRequester = new SolbenorHttpRequester();
 
         public bool ibParar { get; set; }
         public bool ibThreadIniciada { get; set; }

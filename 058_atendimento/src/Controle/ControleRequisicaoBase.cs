@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text;
 using System.Threading;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.Controle
 {
@@ -78,7 +79,7 @@ namespace atendimento.Controle
             return iControleSessoesOnvio.carregarUsuarios(iConexao, aiCodigoUsuario);
         }
 
-        public virtual OnvioCredentialsUsuario getUsuarioSupervisor()
+        public virtual SolbenorCredentialsUsuario getUsuarioSupervisor()
         {
             return new ControleSessoesOnvio().getUsuarioSupervisor();
         }
@@ -87,7 +88,7 @@ namespace atendimento.Controle
         /// A new chain id per call; the call id prefixes it with group and table codes, e.g.
         /// "3-7-&lt;guid&gt;" when iDadosAcao is set.
         /// </summary>
-        protected WebHeaderCollection getHeadersMonitoria(OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected WebHeaderCollection getHeadersMonitoria(SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             Guid lChainId = Guid.NewGuid();
             String lsChainId = lChainId.ToString();
@@ -108,19 +109,19 @@ namespace atendimento.Controle
 
             // Session ids are sent only once known; before the first session read they are
             // Guid.Empty and left out.
-            if (aOnvioCredentialsUsuario.dadosSessionOnvio.userId != Guid.Empty)
+            if (aOnvioCredentialsUsuario.dadosSessionSolbenor.userId != Guid.Empty)
             {
-                lHeader.Add(HEADER_USER_ID, aOnvioCredentialsUsuario.dadosSessionOnvio.userId.ToString());
+                lHeader.Add(HEADER_USER_ID, aOnvioCredentialsUsuario.dadosSessionSolbenor.userId.ToString());
             }
 
-            if (aOnvioCredentialsUsuario.dadosSessionOnvio.companyId != Guid.Empty)
+            if (aOnvioCredentialsUsuario.dadosSessionSolbenor.companyId != Guid.Empty)
             {
-                lHeader.Add(HEADER_COMPANY_ID, aOnvioCredentialsUsuario.dadosSessionOnvio.companyId.ToString());
+                lHeader.Add(HEADER_COMPANY_ID, aOnvioCredentialsUsuario.dadosSessionSolbenor.companyId.ToString());
             }
 
-            if (aOnvioCredentialsUsuario.dadosSessionOnvio.udsSessionId != Guid.Empty)
+            if (aOnvioCredentialsUsuario.dadosSessionSolbenor.udsSessionId != Guid.Empty)
             {
-                lHeader.Add(HEADER_SESSION_ID, aOnvioCredentialsUsuario.dadosSessionOnvio.udsSessionId.ToString());
+                lHeader.Add(HEADER_SESSION_ID, aOnvioCredentialsUsuario.dadosSessionSolbenor.udsSessionId.ToString());
             }
 
             return lHeader;
@@ -130,11 +131,11 @@ namespace atendimento.Controle
         /// Returns true only on HTTP 200 with JSON that parsed and, for a manager, was saved; the
         /// FRP row is built even when saving failed.
         /// </summary>
-        protected bool buscaDadosSessao(OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected bool buscaDadosSessao(SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             bool lOk = false;
 
-            Retorno lRetorno = executarRequisicaoRest(OnvioEnvironment.sessionBaseAddress,
+            Retorno lRetorno = executarRequisicaoRest(SolbenorEnvironment.sessionBaseAddress,
                 RequisicaoRESTFul.EMethod.GET,
                 aOnvioCredentialsUsuario,
                 "/api/dominio/integration/v1/sessions");
@@ -159,7 +160,7 @@ namespace atendimento.Controle
         /// </summary>
         public Retorno executarRequisicaoRest(string asUrl,
             RequisicaoRESTFul.EMethod aMethod,
-            OnvioCredentialsUsuario aOnvioCredentialsUsuario,
+            SolbenorCredentialsUsuario aOnvioCredentialsUsuario,
             string asEndPoint = "",
             string asConteudoPost = "",
             string asParametros = "",
@@ -170,7 +171,7 @@ namespace atendimento.Controle
 
             try
             {
-                RequisicaoRESTFul lRequisicaoRESTFul = new OnvioHttpRequester().NewRestRequest(asUrl, asEndPoint, aMethod, aOnvioCredentialsUsuario.LongToken);
+                RequisicaoRESTFul lRequisicaoRESTFul = new SolbenorHttpRequester().NewRestRequest(asUrl, asEndPoint, aMethod, aOnvioCredentialsUsuario.LongToken);
                 lRequisicaoRESTFul.Accept = aMediaType;
                 lRequisicaoRESTFul.ContentType = aMediaType;
                 lRequisicaoRESTFul.PostData = asConteudoPost;
@@ -205,7 +206,7 @@ namespace atendimento.Controle
         /// The session is stored on the credentials only when fully processed, so a failed read
         /// keeps the previous session data.
         /// </summary>
-        private bool salvarDadosSessao(string asJson, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        private bool salvarDadosSessao(string asJson, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             var lOk = false;
 
@@ -224,7 +225,7 @@ namespace atendimento.Controle
 
             if (lOk)
             {
-                aOnvioCredentialsUsuario.dadosSessionOnvio = lDadosSessionOnvio;
+                aOnvioCredentialsUsuario.dadosSessionSolbenor = lDadosSessionOnvio;
             }
 
             return lOk;
@@ -243,7 +244,7 @@ namespace atendimento.Controle
         /// Appends to iSqlLogFRP rather than running it, so rows build up until InsertLogFrp; the
         /// builder is never cleared here, so later inserts resend earlier rows.
         /// </summary>
-        private void MontarLogFrpSession(OnvioCredentialsUsuario aOnvioCredentialsUsuario, RequisicaoRESTFulResposta lResposta)
+        private void MontarLogFrpSession(SolbenorCredentialsUsuario aOnvioCredentialsUsuario, RequisicaoRESTFulResposta lResposta)
         {
             iSqlLogFRP.Append("INSERT INTO BETHADBA.GEATENDIMENTOLOG_FRP(" +
                 "REQUEST_DATA, " +
@@ -259,11 +260,11 @@ namespace atendimento.Controle
                     DateTimeOffset.Now.ToString("yyyy/MM/dd HH:mm") + "','" +
                     "/api/dominio/integration/v1/sessions','" +
                     "Agente" + "','" +
-                    escaparSql(aOnvioCredentialsUsuario.dadosSessionOnvio.UdsLongToken) + "','" +
-                    escaparSql(aOnvioCredentialsUsuario.dadosSessionOnvio.FeatureResourcePermissions) + "','" +
-                    aOnvioCredentialsUsuario.dadosSessionOnvio.companyId + "','" +
-                    escaparSql(aOnvioCredentialsUsuario.dadosSessionOnvio.ContactId) + "'," +
-                    aOnvioCredentialsUsuario.dadosSessionOnvio.ContabilFirmId + ",'" +
+                    escaparSql(aOnvioCredentialsUsuario.dadosSessionSolbenor.UdsLongToken) + "','" +
+                    escaparSql(aOnvioCredentialsUsuario.dadosSessionSolbenor.FeatureResourcePermissions) + "','" +
+                    aOnvioCredentialsUsuario.dadosSessionSolbenor.companyId + "','" +
+                    escaparSql(aOnvioCredentialsUsuario.dadosSessionSolbenor.ContactId) + "'," +
+                    aOnvioCredentialsUsuario.dadosSessionSolbenor.ContabilFirmId + ",'" +
                     escaparSql(lResposta.Headers[HEADER_CHAIN_ID]) + "');");
         }
 
@@ -271,7 +272,7 @@ namespace atendimento.Controle
         /// Converting LongToken through Guid throws when the token is not a GUID string, which ends
         /// the login in the general catch.
         /// </summary>
-        protected void MontarLogFrpSessionStaff(OnvioCredentialsUsuario lOnvioCredentialsUsuario, WebHeaderCollection headers)
+        protected void MontarLogFrpSessionStaff(SolbenorCredentialsUsuario lOnvioCredentialsUsuario, WebHeaderCollection headers)
         {
             iSqlLogFRP.Append("INSERT INTO BETHADBA.GEATENDIMENTOLOG_FRP(" +
                 "REQUEST_DATA, " +
@@ -330,7 +331,7 @@ namespace atendimento.Controle
         /// Sets the shared login error message before marking the user, and swallows failures so
         /// the caller's catch block stays intact.
         /// </summary>
-        protected void marcarUsuarioErroLogin(OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected void marcarUsuarioErroLogin(SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             try
             {
@@ -344,7 +345,7 @@ namespace atendimento.Controle
             }
         }
 
-        protected virtual void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected virtual void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             new ControleSessoesOnvio().marcarUsuarioErroLogin(aConexao, aOnvioCredentialsUsuario);
         }
@@ -366,7 +367,7 @@ namespace atendimento.Controle
         {
             Retorno lRetorno = new Retorno();
             lRetorno.codigoAdicional = ERRO_LOGIN;
-            OnvioCredentialsUsuario lOnvioCredentialsUsuario = null;
+            SolbenorCredentialsUsuario lOnvioCredentialsUsuario = null;
 
             // Without per-user login, or with no action data, the supervisor is used.
             if (aDadosAcaoOnvio != null && aDadosAcaoOnvio.iDadosTabela.ibLoginPorUsuario)
@@ -409,7 +410,7 @@ namespace atendimento.Controle
             return lRetorno;
         }
 
-        protected virtual OnvioCredentialsUsuario getUsuario(int aiCodigoUsuario)
+        protected virtual SolbenorCredentialsUsuario getUsuario(int aiCodigoUsuario)
         {
             return new ControleSessoesOnvio().getUsuario(aiCodigoUsuario);
         }
@@ -421,7 +422,7 @@ namespace atendimento.Controle
         protected bool efetuarLoginUsuarioEspecifico(int aiCodigoUsuario)
         {
             Boolean lbRetorno = false;
-            OnvioCredentialsUsuario lOnvioCredentialsUsuario = null;
+            SolbenorCredentialsUsuario lOnvioCredentialsUsuario = null;
 
             try
             {
@@ -446,7 +447,7 @@ namespace atendimento.Controle
 
                 }
             }
-            catch (OnvioSendDataException e)
+            catch (SolbenorSendDataException e)
             {
                 iGravaLog.gravarLog("Erro ao fazer login de usuário específico: " + e.Message + " - " + e.StackTrace, GravaLog.NORMAL);
 
@@ -493,7 +494,7 @@ namespace atendimento.Controle
         }
         private Boolean efetuarLoginOnvio(Boolean abRefazerLogin = false)
         {
-            OnvioCredentialsUsuario lOnvioCredentialsUsuario = null;
+            SolbenorCredentialsUsuario lOnvioCredentialsUsuario = null;
             Boolean lbRetorno = false;
             String lsLogin = "";
 
@@ -583,7 +584,7 @@ namespace atendimento.Controle
                         this.setTempoEsperaMono(TEMPO_THREADMONO_ERRO);
                     }
                 }
-                catch (OnvioSendDataException e)
+                catch (SolbenorSendDataException e)
                 {
                     setOcorreuErroLogin(true);
 
@@ -621,7 +622,7 @@ namespace atendimento.Controle
                         if (!String.IsNullOrEmpty(lsLogin))
                         {
                             ControleConcorrencia lControleConcorrencia = new ControleConcorrencia(iConexao);
-                            lControleConcorrencia.atualizaTabelaConcorrencia(getColunaStatusLoginAtendimento(), lsLogin);
+                            lControleConcorrencia.atualizaTabelaConcorrencia(getColunaStatusLoginAtendimento(), lsLogin, "");
                         }
                     }
                     catch (Exception e)

@@ -1,5 +1,6 @@
 using atendimento.AtendimentoOnvio;
 using atendimento.Enums;
+using atendimento.AtendimentoSolbenor;
 
 namespace atendimento.Controle
 {
@@ -14,7 +15,7 @@ namespace atendimento.Controle
         /// <summary>
         /// Uses the user code from the current action.
         /// </summary>
-        protected virtual OnvioCredentialsUsuario getUsuario()
+        protected virtual SolbenorCredentialsUsuario getUsuario()
         {
             return getUsuario(iDadosAcaoOnvio.iiCodigoUsuario);
         }

@@ -46,5 +46,8 @@ namespace atendimento.Enums
         ResendActionOnvioMessengerToDWError = 9,
         
         InovaNotice = 10,
+        DocumentBlockedOnChatbot = 11,
+        AwaitingInformation = 12,
+        InformationSend = 13,
     }
 }

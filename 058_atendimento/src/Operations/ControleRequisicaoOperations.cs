@@ -5,16 +5,17 @@ using System.Net;
 using System.Windows.Forms.VisualStyles;
 using atendimento.AtendimentoOnvio;
 using atendimento.AtendimentoOnvio.Dto;
-using atendimento.AtendimentoOnvio.GuidCorrelacionado;
-using atendimento.AtendimentoOnvio.OnvioApiOperations;
 using atendimento.AtendimentoOnvio.OnvioDALegado;
 using atendimento.Controle;
 using atendimento.Enums;
 using atendimento.Solbenor;
 using atendimento.Operations.Payload;
 using Newtonsoft.Json;
-using RequisicaoRESTFul;
+using static atendimento.RequisicaoRESTFul;
 using ConexoesDBODBC;
+using atendimento;
+using atendimento.AtendimentoSolbenor;
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 
 #endregion
 
@@ -78,19 +79,19 @@ namespace atendimento.Operations
         #endregion
 
         #region public Methods
-        public override OnvioCredentialsUsuario getUsuarioSupervisor()
+        public override SolbenorCredentialsUsuario getUsuarioSupervisor()
         {
             if (ibLegacy)
             {
-                return new ControleSessoesOnvioDALegado().getUsuarioSupervisor();
+                return new ControleSessoesSolbenorDALegado().getUsuarioSupervisor();
             }
             return base.getUsuarioSupervisor();
         }
-        protected override OnvioCredentialsUsuario getUsuario()
+        protected override SolbenorCredentialsUsuario getUsuario()
         {
             if (ibLegacy)
             {
-                return new ControleSessoesOnvioDALegado().getUsuario(this.iDadosAcaoOnvio.iiCodigoUsuario);
+                return new ControleSessoesSolbenorDALegado().getUsuario(this.iDadosAcaoOnvio.iiCodigoUsuario);
             }
             return base.getUsuario();
         }
@@ -98,17 +99,17 @@ namespace atendimento.Operations
         {
             if (ibLegacy)
             {
-                return new ControleSessoesOnvioDALegado().carregarUsuarios(this.iConexao, aiCodigoUsuario);               
+                return new ControleSessoesSolbenorDALegado().carregarUsuarios(this.iConexao, aiCodigoUsuario);               
             }
             // The user code is not passed on in this branch; the base class is always called with
             // 0.
             return base.carregarUsuarios(0);
         }
-        protected override OnvioCredentialsUsuario getUsuario(int aiCodigoUsuario)
+        protected override SolbenorCredentialsUsuario getUsuario(int aiCodigoUsuario)
         {
             if (ibLegacy)
             {
-                return new ControleSessoesOnvioDALegado().getUsuario(aiCodigoUsuario);               
+                return new ControleSessoesSolbenorDALegado().getUsuario(aiCodigoUsuario);               
             }
             return base.getUsuario(aiCodigoUsuario);
         }
@@ -147,11 +148,11 @@ namespace atendimento.Operations
             }
             base.setTempoEsperaMono(aTempoEsperaMono);
         }
-        protected override void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected override void marcarUsuarioErroLogin(MultiConexaoSybase aConexao, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             if (ibLegacy)
             {
-                new ControleSessoesOnvioDALegado().marcarUsuarioErroLogin(aConexao, aOnvioCredentialsUsuario);
+                new ControleSessoesSolbenorDALegado().marcarUsuarioErroLogin(aConexao, aOnvioCredentialsUsuario);
                 return;
             }
             base.marcarUsuarioErroLogin(aConexao, aOnvioCredentialsUsuario);
@@ -229,13 +230,13 @@ namespace atendimento.Operations
             return loResult;
         }
 
-        protected bool GetUserCredentials(out OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected bool GetUserCredentials(out SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             aOnvioCredentialsUsuario = null;
             var loGetCredentials = getOnvioCredentialsUsuario(this.iDadosAcaoOnvio);
             if (loGetCredentials.sucesso)
             {
-                aOnvioCredentialsUsuario = (OnvioCredentialsUsuario)loGetCredentials.objetoAdicional;
+                aOnvioCredentialsUsuario = (SolbenorCredentialsUsuario)loGetCredentials.objetoAdicional;
             }
 
             return loGetCredentials.sucesso;
@@ -252,7 +253,7 @@ namespace atendimento.Operations
             loReturn.objetoAdicional = null;
             if (GetUserCredentials(out var loCredentials))
             {
-                loReturn = executarRequisicaoRest(OnvioEnvironment.baseAddress, GetMethod(), loCredentials,
+                loReturn = executarRequisicaoRest(SolbenorEnvironment.baseAddress, GetMethod(), loCredentials,
                     getEndpointDadosTabela(this.iDadosAcaoOnvio), asParameterJson, string.Empty, "application/json");
                 if (loReturn.sucesso)
                 {

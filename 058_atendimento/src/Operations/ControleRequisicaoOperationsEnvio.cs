@@ -9,8 +9,9 @@ using atendimento.Enums;
 using atendimento.Solbenor;
 using atendimento.Operations.Payload;
 using Newtonsoft.Json;
-using RequisicaoRESTFul;
+using static atendimento.RequisicaoRESTFul;
 using ConexoesDBODBC;
+using atendimento;
 
 
 

@@ -6,14 +6,13 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using atendimento.AtendimentoOnvio;
 using atendimento.AtendimentoOnvio.Dto;
-using atendimento.AtendimentoOnvio.GuidCorrelacionado;
-using atendimento.AtendimentoOnvio.OnvioApiOperations;
 using atendimento.Enums;
 using atendimento.Solbenor;
 using atendimento.Operations.Payload;
 using Newtonsoft.Json;
-using RequisicaoRESTFul;
+using static atendimento.RequisicaoRESTFul;
 using ConexoesDBODBC;
+using atendimento;
 
 
 #endregion

@@ -2,8 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using atendimento.Enums;
-using atendimento.rh.historico;
-using Wind.Platform.Util;
 using atendimento.Solbenor.Contabil;
 using atendimento.Solbenor.Exceptions;
 

@@ -1,9 +1,8 @@
-using atendimento.Util;
 using atendimento.Enums;
 using System;
 using System.Net;
 using Microsoft.Win32;
-using Solbenor.Service;
+using atendimento.Solbenor;
 
 namespace atendimento.Solbenor
 {

@@ -1,38 +1,18 @@
 using atendimento.Solbenor.Comunicacao;
-using atendimento.Solbenor.Comunicacao.Converter;
-using atendimento.Solbenor.Comunicacao.Exceptions;
-using atendimento.Solbenor.Comunicacao.Infrastructure;
 using atendimento.Solbenor.Comunicacao.Models;
-using atendimento.Solbenor.Comunicacao.Models.Data;
-using atendimento.Solbenor.Comunicacao.Models.Request;
-using atendimento.Solbenor.Comunicacao.Models.Response;
-using atendimento.Solbenor.Comunicacao.Services;
 using atendimento.Solbenor.Comunicacao.Session;
 using atendimento.Solbenor.Contabil;
 using atendimento.Solbenor.Contabil.Models;
 using atendimento.Solbenor.Exceptions;
 using atendimento.Threads.Acao.Legado;
-using atendimento.Threads.Acao.Legado.Threads.Solbenor;
 using ConexoesDBODBC;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Solbenor.Service;
 using System;
 using System.Collections.Generic;
 using System.Net;
-using atendimento.Solbenor.Comunicacao.Constants;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Categorias;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Eletronica;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Emissoes;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Financeiro;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.NaturezaOperacao;
-using atendimento.Util;
-using atendimento.DTO;
 using atendimento.Enums;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.EmissoesModeloC;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.DetalhesComplementaresModeloD;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.DetalhesListagemModeloD;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.FinanceiroModeloD;
+using atendimento.Solbenor;
 
 namespace atendimento.Solbenor
 {
@@ -46,7 +26,7 @@ namespace atendimento.Solbenor
         private readonly ControleStatusGrupos controleStatusGrupo;
         private readonly SolbenorDadosContabil dadosContabil;
         private readonly ThreadAcao threadAcao;
-        private readonly SolbenorControleConsulta controleConsultaSolbenor;
+        private readonly OnvioControleConsulta controleConsultaSolbenor;
         private readonly GravaLog gravaLogGeral;
         /// <summary>
         /// Static and shared by every instance. Each new Solbenor replaces the list, so tokens
@@ -64,7 +44,7 @@ namespace atendimento.Solbenor
             // this instance's writer.
             SolbenorLog.SetGravaLogGeral(this.gravaLogGeral);
             dadosContabil = new SolbenorDadosContabil(conexao);
-            controleConsultaSolbenor = new SolbenorControleConsulta(dadosContabil, this.threadAcao);
+            controleConsultaSolbenor = new OnvioControleConsulta(dadosContabil, this.threadAcao);
             ListaTokensEmpresas = new List<DadosSessionEmpresa>();
         }
 

@@ -1,27 +1,13 @@
 using atendimento.Solbenor.Comunicacao;
-using atendimento.Solbenor.Comunicacao.Converter;
-using atendimento.Solbenor.Comunicacao.Exceptions;
-using atendimento.Solbenor.Comunicacao.Infrastructure;
 using atendimento.Solbenor.Comunicacao.Models;
-using atendimento.Solbenor.Comunicacao.Models.Data;
-using atendimento.Solbenor.Comunicacao.Services;
 using atendimento.Solbenor.Comunicacao.Session;
 using atendimento.Solbenor.Contabil;
 using atendimento.Solbenor.Exceptions;
-using atendimento.Util;
-using atendimento.DTO;
 using atendimento.Enums;
-using atendimento.Record;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using ServicosSGDSolbenor;
 using System;
 using System.Net;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Emissoes;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.Eletronica;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.EmissoesModeloC;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.DetalhesComplementaresModeloD;
-using atendimento.Solbenor.Comunicacao.Models.Data.Faturamento.DetalhesListagemModeloD;
 
 namespace atendimento.Solbenor
 {
@@ -46,7 +32,7 @@ namespace atendimento.Solbenor
         /// On a 401 the token is discarded, a new session is created and the GET is repeated once
         /// with the new token. A second 401 is returned as is.
         /// </summary>
-        public static T GetDataFromDominioIntegrationServices<T>(SolbenorCredentialsEmpresa credentials,
+        public static T GetDataFromDominioIntegrationServices<T>(OnvioCredentialsEmpresa credentials,
             string endpointAddress)
         {
             var item = httpRequester.GetDataObject<T>(baseAddress,
@@ -63,7 +49,7 @@ namespace atendimento.Solbenor
             return item;
         }
 
-        public static bool IsLongTokenValid(SolbenorLongToken longToken)
+        public static bool IsLongTokenValid(OnvioLongToken longToken)
         {
             return httpRequester.GetData(sessionBaseAddress, SolbenorConstants.EndpointSessions, longToken);
         }
@@ -84,13 +70,13 @@ namespace atendimento.Solbenor
             return httpRequester.PostJsonData<T>(sessionBaseAddress, endpoint, data, out responseObject, out responseStatusCode, null, aAdditionalHeaders, asEncodingPost);
         }
 
-        public static bool PostJsonData<T>(string endpoint, object data, out T responseObject, out HttpStatusCode responseStatusCode, SolbenorLongToken longToken = null)
+        public static bool PostJsonData<T>(string endpoint, object data, out T responseObject, out HttpStatusCode responseStatusCode, OnvioLongToken longToken = null)
             where T : new()
         {
             return httpRequester.PostJsonData<T>(baseAddress, endpoint, data, out responseObject, out responseStatusCode, longToken);
         }
 
-        public static bool PostJsonDataString(string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, SolbenorCredentialsEmpresa credentials)
+        public static bool PostJsonDataString(string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, OnvioCredentialsEmpresa credentials)
         {
             // The token is read once before the first call and reused for the retry, so the retry
             // sends the same token even after the session has been renewed. The token is keyed by
@@ -105,7 +91,7 @@ namespace atendimento.Solbenor
             return retorno;
         }
 
-        public static bool DeleteJsonDataString(string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, SolbenorCredentialsEmpresa credentials)
+        public static bool DeleteJsonDataString(string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, OnvioCredentialsEmpresa credentials)
         {
             var token = credentials.getLongToken(credentials.CodigoEmpresaContabil);
 
@@ -199,7 +185,7 @@ namespace atendimento.Solbenor
         /// Returns false only on 401, and in that case it has already renewed the session so the
         /// caller can retry once.
         /// </summary>
-        private static bool IsRequisicaoAutorizada(HttpStatusCode responseStatusCode, SolbenorCredentialsEmpresa credentials)
+        private static bool IsRequisicaoAutorizada(HttpStatusCode responseStatusCode, OnvioCredentialsEmpresa credentials)
         {
             if (responseStatusCode == HttpStatusCode.Unauthorized)
             {

@@ -1,7 +1,6 @@
 using atendimento.Solbenor.Comunicacao.Session;
 using Newtonsoft.Json;
 using System.Net;
-using atendimento.Util;
 using atendimento.Enums;
 
 namespace atendimento.Solbenor
@@ -12,7 +11,7 @@ namespace atendimento.Solbenor
     /// </summary>
     public class SolbenorHttpRequester : HttpRequester
     {
-        public RequisicaoRESTFul NewRestRequest(string baseUrl, string endpoint, RequisicaoRESTFul.EMethod method, SolbenorLongToken longToken = null)
+        public RequisicaoRESTFul NewRestRequest(string baseUrl, string endpoint, RequisicaoRESTFul.EMethod method, OnvioLongToken longToken = null)
         {
             var request = base.NewRestRequest(baseUrl, endpoint, method);
 
@@ -25,7 +24,7 @@ namespace atendimento.Solbenor
             return request;
         }
 
-        public bool GetData(string baseUrl, string endpoint, SolbenorLongToken longToken)
+        public bool GetData(string baseUrl, string endpoint, OnvioLongToken longToken)
         {
             var restReq = NewRestRequest(baseUrl, endpoint, RequisicaoRESTFul.EMethod.GET, longToken);
 
@@ -34,7 +33,7 @@ namespace atendimento.Solbenor
             return restRes.StatusCode == HttpStatusCode.OK;
         }
 
-        public T GetDataObject<T>(string baseUrl, string endpoint, SolbenorLongToken longToken, out HttpStatusCode statusRequisicao)
+        public T GetDataObject<T>(string baseUrl, string endpoint, OnvioLongToken longToken, out HttpStatusCode statusRequisicao)
         {
             var restReq = NewRestRequest(baseUrl, endpoint, RequisicaoRESTFul.EMethod.GET, longToken);
             restReq.ContentType = "application/json";
@@ -44,7 +43,7 @@ namespace atendimento.Solbenor
             return retorno;
         }
 
-        public bool PostJsonData<T>(string baseUrl, string endpoint, object data, out T responseObject, out HttpStatusCode responseStatusCode, SolbenorLongToken longToken = null, WebHeaderCollection aAdditionalHeaders = null, string asEncodingPost = "iso-8859-1") where T : new()
+        public bool PostJsonData<T>(string baseUrl, string endpoint, object data, out T responseObject, out HttpStatusCode responseStatusCode, OnvioLongToken longToken = null, WebHeaderCollection aAdditionalHeaders = null, string asEncodingPost = "iso-8859-1") where T : new()
         {
             var restReq = NewRestRequest(baseUrl, endpoint, RequisicaoRESTFul.EMethod.POST, longToken);
             restReq.ContentType = "application/json";
@@ -76,7 +75,7 @@ namespace atendimento.Solbenor
                 
         }
 
-        public bool PostJsonDataString(string baseUrl, string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, SolbenorLongToken longToken = null)
+        public bool PostJsonDataString(string baseUrl, string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, OnvioLongToken longToken = null)
         {
             responseObject = null;
             var retorno = false;
@@ -120,7 +119,7 @@ namespace atendimento.Solbenor
             return retorno;
         }
 
-        public bool DeleteJsonDataString(string baseUrl, string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, SolbenorLongToken longToken = null)
+        public bool DeleteJsonDataString(string baseUrl, string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, OnvioLongToken longToken = null)
         {
             responseObject = null;
             var retorno = false;

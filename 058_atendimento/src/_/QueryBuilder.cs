@@ -32,35 +32,35 @@ namespace 굔
 
     public string GetGroupQuery(ExecutionGroup group, DestinationType destination)
     {
-      string destinationName = global::궊.궬.귀(destination);
+      string destinationName = atendimento.Selects.getNomeTabelaAcoes(destination);
 
       return hj.귅궑() + destinationName + hj.귅굣() + (int)group + hj.귅궂();
     }
 
     public string GetDestinationQuery(DestinationType destination)
     {
-      string destinationName = global::궊.궬.귀(destination);
+      string destinationName = atendimento.Selects.getNomeTabelaAcoes(destination);
 
       return hj.귅궑() + destinationName + hj.귅궒();
     }
 
     public string GetErrorFactorQuery(ExecutionGroup group, DestinationType destination)
     {
-      string destinationName = global::궊.궬.굡(destination);
+      string destinationName = atendimento.Selects.getNomeTabelaErros(destination);
 
       return hj.귅궭() + destinationName + hj.귅군() + ((int)ExecutionFactor.Error).ToString() + hj.귅귂() + (int)group + hj.귅굢();
     }
 
     public string GetFactorQuery(DestinationType destination)
     {
-      string destinationName = global::궊.궬.굡(destination);
+      string destinationName = atendimento.Selects.getNomeTabelaErros(destination);
 
       return hj.귅궭() + destinationName + hj.귅굪();
     }
 
     public string GetSelectFactorQuery(ExecutionGroup group, DestinationType destination)
     {
-      string destinationName = global::궊.궬.굡(destination);
+      string destinationName = atendimento.Selects.getNomeTabelaErros(destination);
 
       // The Checkpoint group filters on two factor codes, while other groups filter on the group
       // number.

@@ -7,8 +7,8 @@ namespace 굔
   /// </summary>
   class StatusNotifier
   {
-    private 굔굤 _state;
-    public void SetState(굔굤 state)
+    private atendimento.ControlApp _state;
+    public void SetState(atendimento.ControlApp state)
     {
       _state = state;
     }

@@ -20,7 +20,7 @@ namespace 굔
     public bool IsBusy;
     public const int DefaultWaitCycles= 10;
 
-    private MultiConexaoSybase _connection= new MultiConexaoSybase();
+    private ConexoesDBODBC.MultiConexaoSybase _connection= new ConexoesDBODBC.MultiConexaoSybase();
 
     public void Run()
     {
@@ -87,13 +87,13 @@ namespace 굔
       try
       {
           string connectionName = hj.굔귎();
-        connectionName = global::궊.궀.궊();
+        connectionName = atendimento.ControleEventLog.NomeConexao;
         // If no connection name is configured, it is read from the registry; a missing key throws
         // and Connect returns false.
         if (connectionName == null || connectionName.Equals(hj.굔귎()))
           connectionName = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(hj.굡귋()).OpenSubKey(hj.굡귒()).OpenSubKey(hj.굶궆()).GetValue(hj.굶귈()).ToString();
-        _connection.Conectar(connectionName, global::귀.귀귍.궊(), global::귀.귀귍.굔(), hj.귅궢());
-        _connection.IsDataCenter = global::궊.궕.굡궾;
+        _connection.Conectar(connectionName, atendimento.DadosConexao.isUsuario, atendimento.DadosConexao.isSenha, hj.귅궢());
+        _connection.IsDataCenter = atendimento.ControleEventLog.ibDataCenter;
         return true;
       }
       catch (Exception)
@@ -201,9 +201,9 @@ namespace 굔
 
     private bool HasPendingExecutions()
     {
-      global::궊.궒 checker = new global::궊.궒(_connection);
+      atendimento.ControleVersao checker = new atendimento.ControleVersao(_connection);
       // The checker returning anything other than 1 counts as pending work.
-      return checker.궊(false, out string message) != 1;
+      return checker.realizaVerificacoesVersaoAgente(false, out string message) != 1;
     }
 
     private bool IsUserConnected()

@@ -1,12 +1,14 @@
 namespace atendimento.Enums
 {
     /// <summary>
-    /// Failure-like states are negative and normal states are zero or positive. The numbers 4 and 6
-    /// to 9 are unassigned, so values may be compared or stored numerically.
+    /// Failure-like states are negative and normal states are zero or positive, so values may be
+    /// compared or stored numerically.
     /// </summary>
     public enum ActionStatus
     {
          
+        WithError = -4,
+
         Ignore = -3,
         
         WaitingPriorities = -2,
@@ -23,8 +25,18 @@ namespace atendimento.Enums
         Warning = 2,
         
         PendingQuery = 3,
+
+        Posted = 4,
         
         InactiveWithDataMigration = 5,
+
+        Validated = 6,
+
+        ProgressOnOnvio = 7,
+
+        Finished = 8,
+
+        NotSent = 9,
         
         SQLCommand = 10,
     }

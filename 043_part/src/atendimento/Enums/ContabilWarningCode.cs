@@ -11,9 +11,9 @@ namespace atendimento.Enums
         /// The {codigo_empregado} placeholder is literal text in the attribute. Whatever fills it
         /// must use this exact name.
         /// </summary>
-        [Message("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
+        [Texto("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
         UnableToLinkEmail = 1,
-        [Message("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
+        [Texto("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
         CouldNotUpdateEmail = 2,
         ContactFoundByCustomSearch = 3,
     }

@@ -1,12 +1,13 @@
 namespace atendimento.Enums
 {
     /// <summary>
-    /// Values are explicit and not contiguous: 2 and 22 are skipped and no member is 0.
+    /// Values are explicit and not contiguous: no member is 0.
     /// default(DestinationType) therefore matches no named destination.
     /// </summary>
     public enum DestinationType
     {
         DorleVex = 1,
+        Integra = 2,
         ServicosTreinamento = 3,
         Garvelia = 4,
         AtendimentoOnvio = 5,
@@ -26,9 +27,9 @@ namespace atendimento.Enums
         Folha = 19,
         NFEventos = 20,
         IngestaoESocial = 21,
+        AtendimentoEscritorio = 22,
         /// <summary>
-        /// DeRE is 23 because 22 is unassigned. A new member must not reuse a number another member
-        /// already has.
+        /// A new member must not reuse a number another member already has.
         /// </summary>
         DeRE = 23,
         DominioIA = 24,

@@ -2,9 +2,7 @@ using System;
 using atendimento;
 using Newtonsoft.Json;
 using atendimento.Enums;
-using atendimento.Contrato;
 using System.Collections.Generic;
-using atendimento.Dominio;
 
 namespace atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono
 {

@@ -2,7 +2,6 @@ using System;
 using atendimento.Enums;
 using System.Data;
 using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
-using atendimento.Dominio;
 
 namespace atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono
 {

@@ -17,13 +17,13 @@ namespace atendimento.AtendimentoOnvio.Custos
     {
         private DateTime ultimaDataVerificacao;
         private MultiConexaoSybase conexao;
-        private OnvioDadosContabil onvioDadosContabil;
+        private SolbenorDadosContabil onvioDadosContabil;
         private GravaLog gravaLog;
 
         public ControleCustos(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
-            this.onvioDadosContabil = new OnvioDadosContabil(this.conexao);
+            this.onvioDadosContabil = new SolbenorDadosContabil(this.conexao);
             gravaLog = new GravaLog();
             gravaLog.iConexao = this.conexao;
         }
@@ -169,10 +169,10 @@ namespace atendimento.AtendimentoOnvio.Custos
 
             if (supervisorOnvio != null
                 && supervisorOnvio.LongToken != null
-                && supervisorOnvio.dadosSessionOnvio != null
-                && supervisorOnvio.dadosSessionOnvio.BRCustosGranted)
+                && supervisorOnvio.dadosSessionSolbenor != null
+                && supervisorOnvio.dadosSessionSolbenor.BRCustosGranted)
             {
-                var resultado = controleRequisicao.executarRequisicao(OnvioEnvironment.sessionBaseAddress, RequisicaoRESTFul.EMethod.GET, "/api/accountant-cost/v1/cancellation?last=true");
+                var resultado = controleRequisicao.executarRequisicao(SolbenorEnvironment.sessionBaseAddress, RequisicaoRESTFul.EMethod.GET, "/api/accountant-cost/v1/cancellation?last=true");
                 if (resultado.sucesso)
                 {
                     var resposta = (RequisicaoRESTFulResposta)resultado.objetoAdicional;

@@ -2,6 +2,8 @@ using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
 using atendimento.Solbenor;
 using Newtonsoft.Json;
 using System;
+using atendimento.AtendimentoSolbenor;
+using atendimento.Enums;
 
 namespace atendimento.AtendimentoOnvio.Custos
 {
@@ -11,7 +13,7 @@ namespace atendimento.AtendimentoOnvio.Custos
         /// The cost-specific rules run first; the base handling is used only when they do not
         /// recognize the response.
         /// </summary>
-        protected override void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, OnvioCredentialsUsuario aOnvioCredentialsUsuario)
+        protected override void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, SolbenorCredentialsUsuario aOnvioCredentialsUsuario)
         {
             var llColocarErroRetorno = false;
             var custos = new ControleCustos(iConexao);
@@ -32,7 +34,7 @@ namespace atendimento.AtendimentoOnvio.Custos
             }
         }
 
-        private OnvioHttpRequester onvioHttpRequester = new OnvioHttpRequester();
+        private SolbenorHttpRequester onvioHttpRequester = new SolbenorHttpRequester();
         /// <summary>
         /// Sends an empty body with the user's long token; any exception comes back as a failed
         /// Retorno instead of being thrown.
@@ -46,7 +48,7 @@ namespace atendimento.AtendimentoOnvio.Custos
                 requisicao = getOnvioCredentialsUsuario();
 
                 RequisicaoRESTFulResposta resposta;
-                var loUsuario = (OnvioCredentialsUsuario)requisicao.objetoAdicional;
+                var loUsuario = (SolbenorCredentialsUsuario)requisicao.objetoAdicional;
 
                 var lo = onvioHttpRequester.NewRestRequest(asUrl, asEndPoint, aMethod, loUsuario.LongToken);
                 lo.EncodingPost = System.Text.Encoding.UTF8.BodyName;

@@ -1,6 +1,6 @@
 using System;
-using atendimento.AtendimentoOnvio.Dranenex.Api;
-using atendimento.AtendimentoOnvio.Dranenex.Api.Body;
+using atendimento.AtendimentoSolbenor.Dranenex.Api;
+using atendimento.AtendimentoSolbenor.Dranenex.Api.Body;
 using atendimento.Enums;
 using ConexoesDBODBC;
 

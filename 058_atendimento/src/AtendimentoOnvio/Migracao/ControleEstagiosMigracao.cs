@@ -6,6 +6,7 @@ using System.Text;
 using System.Xml;
 
 using ConexoesDBODBC;
+using atendimento.Enums;
 
 namespace atendimento.AtendimentoOnvio.Migracao
 {
@@ -331,9 +332,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
 				String lsResponseContent = new ControleRequisicao() { iGravaLog = iGravaLog }.getRequisicao(
 					DadosSessao.isUrlAtendimento,
 					"ps_sessao=" + DadosSessao.isSessionID + "&" +
-					"ps_xml=" + asXML,
-					abSalvarXMLRequisicao: true,
-					abSalvarXMLRetorno: false);
+					"ps_xml=" + asXML);
 
 				// Assume o retorno como falso caso alguma condição a seguir não seja satisfatória.
 				loRetorno.sucesso = false;
@@ -1066,7 +1065,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
 		{
 			bool lbRetorno = false;
 			try {
-				lbRetorno = atendimento.Solbenor.OnvioEnvironment.VerifiyDominioIntegrationServicesConnection();
+				lbRetorno = atendimento.Solbenor.SolbenorEnvironment.VerifiyDominioIntegrationServicesConnection();
 			} catch(atendimento.Solbenor.Exceptions.TLSException TlsEx) {
 				gravarLog(TlsEx.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro de conexão na comunicação com o ONVIO Atendimento"));
 			} catch(Exception ex) {

@@ -1,5 +1,4 @@
 using atendimento.Enums;
-using atendimento.Models;
 using atendimento.Properties;
 using System;
 using System.Text;
@@ -26,7 +25,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
         public override bool efetuarLogin(DestinationType ai_tipo_destino, bool abRefazerLogin = false)
         {
             bool lbRetorno = false;
-            SwHRefWebServices.root ldr_root_login;
+            root ldr_root_login;
             string lsRequeicao = "";
             string lsRetornoLogin = "";
             string lsMonoStatus = "";
@@ -49,8 +48,8 @@ namespace atendimento.AtendimentoOnvio.Migracao
 
                     if (!ControleErro.ibOcorreuErroInternet)
                     {
-                        xml = new XmlSerializer(typeof(SwHRefWebServices.root));
-                        ldr_root_login = (SwHRefWebServices.root)xml.Deserialize(new MemoryStream(System.Text.Encoding.Default.GetBytes(lsRetornoLogin)));
+                        xml = new XmlSerializer(typeof(root));
+                        ldr_root_login = (root)xml.Deserialize(new MemoryStream(System.Text.Encoding.Default.GetBytes(lsRetornoLogin)));
 
                         // Server code "0" means login accepted. Any other code keeps the server
                         // message as the login error.

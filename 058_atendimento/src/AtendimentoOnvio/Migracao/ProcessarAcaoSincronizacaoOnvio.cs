@@ -1,9 +1,6 @@
 using System;
 using atendimento.Enums;
 using System.Windows.Forms;
-using atendimento.Models;
-using atendimento.Telas;
-using atendimento.DadosAcaoNS;
 using System.Linq;
 using System.Data;
 using System.Text;

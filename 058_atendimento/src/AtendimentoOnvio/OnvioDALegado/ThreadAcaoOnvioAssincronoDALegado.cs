@@ -1,4 +1,5 @@
 using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 
 namespace atendimento.AtendimentoOnvio.OnvioDALegado
 {
@@ -16,7 +17,7 @@ namespace atendimento.AtendimentoOnvio.OnvioDALegado
         {
             // Replaces the request controller the base constructor set and keeps the base action
             // processor.
-            iControleRequisicao = new ControleRequisicaoOnvioAssincronoDALegado();
+            iControleRequisicao = new ControleRequisicaoSolbenorAssincronoDALegado();
         }
 
         #endregion

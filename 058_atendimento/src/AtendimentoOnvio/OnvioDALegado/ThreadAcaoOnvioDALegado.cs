@@ -1,3 +1,4 @@
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 namespace atendimento.AtendimentoOnvio.OnvioDALegado
 {
     /// <summary>
@@ -8,7 +9,7 @@ namespace atendimento.AtendimentoOnvio.OnvioDALegado
     {
         public ThreadAcaoOnvioDALegado()
         {
-            iControleRequisicao = new ControleRequisicaoOnvioDALegado();
+            iControleRequisicao = new ControleRequisicaoSolbenorDALegado();
         }
 
         protected override bool isOcorreuErroLogin()

@@ -1,3 +1,4 @@
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 namespace atendimento.AtendimentoOnvio.OnvioDALegado
 {
     public class ThreadAcaoOnvioGlobalDALegado : ThreadAcaoOnvioDALegado
@@ -5,7 +6,7 @@ namespace atendimento.AtendimentoOnvio.OnvioDALegado
         public ThreadAcaoOnvioGlobalDALegado() : base()
         {
             // Replaces the request controller the base constructor created.
-            iControleRequisicao = new ControleRequisicaoOnvioGlobalDALegado();
+            iControleRequisicao = new ControleRequisicaoSolbenorGlobalDALegado();
         }
 
         /// <summary>

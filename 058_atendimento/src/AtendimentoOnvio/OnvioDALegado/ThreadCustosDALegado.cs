@@ -1,4 +1,5 @@
 using atendimento.AtendimentoOnvio.Custos;
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 
 namespace atendimento.AtendimentoOnvio.OnvioDALegado
 {

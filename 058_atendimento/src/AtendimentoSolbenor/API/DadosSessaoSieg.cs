@@ -1,4 +1,3 @@
-using atendimento.Log;
 using atendimento.Solbenor.Contabil.Database.Attributes;
 using atendimento.Solbenor.Contabil.Database;
 

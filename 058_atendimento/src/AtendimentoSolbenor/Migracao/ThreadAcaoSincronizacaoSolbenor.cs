@@ -1,7 +1,6 @@
 using atendimento.Threads.Acao.Legado;
 using atendimento.Enums;
-using atendimento.Key;
-using atendimento.Relatorio;
+using atendimento.AtendimentoOnvio.Migracao;
 namespace atendimento.AtendimentoSolbenor.Migracao
 {
     /// <summary>
@@ -12,8 +11,8 @@ namespace atendimento.AtendimentoSolbenor.Migracao
     {
         public ThreadAcaoSincronizacaoSolbenor()
         {
-            iProcessarAcao = new ProcessarAcaoSincronizacaoSolbenor();
-            iControleRequisicao = new ControleRequisicaoSincronizacaoSolbenor();
+            iProcessarAcao = new ProcessarAcaoSincronizacaoOnvio();
+            iControleRequisicao = new ControleRequisicaoSincronizacaoOnvio();
         }
 
         protected override bool RealizaLogin()
@@ -21,14 +20,14 @@ namespace atendimento.AtendimentoSolbenor.Migracao
             bool lb_logado;
             // With every table already synced there is nothing to do, so this returns false
             // without trying to log in.
-            if (iListTabelas.Exists(tabela => !tabela.ibSincroniaSolbenorConcluida))
+            if (iListTabelas.Exists(tabela => !tabela.ibSincroniaOnvioConcluida))
             {
                 iControleRequisicao.iGravaLog = iGravaLogGeral;
                 iControleRequisicao.iConexao = iConexao;
                 // A new login is attempted only when the login error flag is set. Otherwise the
                 // current session is taken as still valid.
                 if (ControleErro.ibOcorreuErroLoginSwift)
-                    lb_logado = iControleRequisicao.efetuarLogin(DestinationType.AtendimentoSolbenor, false);
+                    lb_logado = iControleRequisicao.efetuarLogin(DestinationType.AtendimentoOnvio, false);
                 else
                     lb_logado = true;
                 if (!lb_logado)
@@ -52,7 +51,7 @@ namespace atendimento.AtendimentoSolbenor.Migracao
             iProcessarAcao.iArgumento = iArgumento;
             // Each pending table is processed in turn. The shared action object is repointed to
             // the table and its log before each pass.
-            foreach (var tabela in iListTabelas.FindAll(tabela => !tabela.ibSincroniaSolbenorConcluida))
+            foreach (var tabela in iListTabelas.FindAll(tabela => !tabela.ibSincroniaOnvioConcluida))
             {
                 iProcessarAcao.iDadosAcao.iDadosTabela = tabela;
                 iProcessarAcao.iGravaLog = tabela.iGravaLog;
@@ -66,7 +65,7 @@ namespace atendimento.AtendimentoSolbenor.Migracao
                     (li_retorno != GeneralReturns.Error &&
                        !iArgumento.ibParar &&
                        li_retorno == GeneralReturns.Success &&
-                       !tabela.ibSincroniaSolbenorConcluida);
+                       !tabela.ibSincroniaOnvioConcluida);
                 
                 // An error or a stop request abandons the remaining tables, and that last result
                 // is returned.
@@ -80,7 +79,7 @@ namespace atendimento.AtendimentoSolbenor.Migracao
         protected override void inicializa()
         {
             base.inicializa();
-            ((ControleRequisicaoSincronizacaoSolbenor)iControleRequisicao).iArgumentosThread = iArgumento;
+            ((ControleRequisicaoSincronizacaoOnvio)iControleRequisicao).iArgumentosThread = iArgumento;
         }
     }
 }

@@ -1,8 +1,10 @@
 using ConexoesDBODBC;
-using atendimento.AtendimentoSolbenor.Banco;
+using atendimento.AtendimentoOnvio.Banco;
 using atendimento.AtendimentoSolbenor.PortalEmpregado.Banco;
 using atendimento.Solbenor.Contabil;
 using System;
+using atendimento.AtendimentoOnvio.PortalEmpregado.Banco;
+using atendimento.Enums;
 
 namespace atendimento.AtendimentoSolbenor.PortalEmpregado
 {

@@ -1,10 +1,10 @@
 using ConexoesDBODBC;
 using Newtonsoft.Json.Linq;
-using atendimento.AtendimentoSolbenor.AtendimentoSolbenorAssincrono;
+using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
 using atendimento.Enums;
 using atendimento.Solbenor.Comunicacao.Models;
 using atendimento.Solbenor.Comunicacao.Session;
-using atendimento.AtendimentoSolbenor.Custos;
+using atendimento.AtendimentoOnvio.Custos;
 
 
 namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
@@ -18,8 +18,8 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
         protected override void verificaErroRequisicao(Retorno aRetorno, RequisicaoRESTFulResposta aResposta, SolbenorCredentialsUsuario aSolbenorCredentialsUsuario)
         {
             bool possoProcessar;
-            var controleCustos = new atendimento.AtendimentoSolbenor.Custos.ControleCustos(iConexao);
-            possoProcessar = controleCustos.verificaErroRequisicao(aRetorno, aResposta, this.iDadosAcaoSolbenor);
+            var controleCustos = new atendimento.AtendimentoOnvio.Custos.ControleCustos(iConexao);
+            possoProcessar = controleCustos.verificaErroRequisicao(aRetorno, aResposta, this.iDadosAcaoOnvio);
             if (possoProcessar) {
                 //CasoEspecial: Refazer o login.
                 if(aRetorno.codigoAdicional == -106){

@@ -1,6 +1,6 @@
 using ConexoesDBODBC;
 using Newtonsoft.Json.Linq;
-using atendimento.AtendimentoSolbenor.AtendimentoSolbenorAssincrono;
+using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
 using atendimento.Enums;
 using atendimento.Solbenor.Comunicacao.Models;
 using atendimento.Solbenor.Comunicacao.Session;
@@ -11,7 +11,7 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
     /// Async request control for the legacy module. Users are read from the legacy columns, and
     /// session state is kept in the static DadosSessaoDALegado and ControleErroDALegado.
     /// </summary>
-    public class ControleRequisicaoSolbenorAssincronoDALegado : ControleRequisicaoSolbenorAssincrono
+    public class ControleRequisicaoSolbenorAssincronoDALegado : ControleRequisicaoOnvioAssincrono
     {
         public override SolbenorCredentialsUsuario getUsuarioSupervisor()
         {
@@ -22,7 +22,7 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
 
         protected override SolbenorCredentialsUsuario getUsuario()
         {
-            return new ControleSessoesSolbenorDALegado().getUsuario(iDadosAcaoSolbenor.iiCodigoUsuario);
+            return new ControleSessoesSolbenorDALegado().getUsuario(iDadosAcaoOnvio.iiCodigoUsuario);
         }
 
         protected override GeneralReturns carregarUsuarios(int aiCodigoUsuario = 0)

@@ -1,9 +1,10 @@
 using ConexoesDBODBC;
 using Newtonsoft.Json.Linq;
-using atendimento.AtendimentoSolbenor.AtendimentoSolbenorAssincrono;
+using atendimento.AtendimentoOnvio.AtendimentoOnvioAssincrono;
 using atendimento.Enums;
 using atendimento.Solbenor.Comunicacao.Models;
 using atendimento.Solbenor.Comunicacao.Session;
+using atendimento.AtendimentoOnvio;
 
 namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
 {
@@ -11,7 +12,7 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
     /// Synchronous twin of the async legacy controller. It shares the same static flags and the
     /// same user columns.
     /// </summary>
-    public class ControleRequisicaoSolbenorDALegado : ControleRequisicaoSolbenor
+    public class ControleRequisicaoSolbenorDALegado : ControleRequisicaoOnvio
     {
         public override SolbenorCredentialsUsuario getUsuarioSupervisor()
         {
@@ -20,7 +21,7 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
 
         protected override SolbenorCredentialsUsuario getUsuario()
         {
-            return new ControleSessoesSolbenorDALegado().getUsuario(iDadosAcaoSolbenor.iiCodigoUsuario);
+            return new ControleSessoesSolbenorDALegado().getUsuario(iDadosAcaoOnvio.iiCodigoUsuario);
         }
 
         protected override GeneralReturns carregarUsuarios(int aiCodigoUsuario = 0)

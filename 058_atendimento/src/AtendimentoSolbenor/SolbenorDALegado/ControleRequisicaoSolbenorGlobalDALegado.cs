@@ -1,8 +1,6 @@
 using System.Net;
 using ConexoesDBODBC;
-using atendimento.AtendimentoSolbenor.AtendimentoSolbenorGlobal;
 using atendimento.Enums;
-using StatusEscritorioSolbenor = atendimento.AtendimentoSolbenor.AtendimentoSolbenorGlobal.StatusEscritorioSolbenor;
 
 namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
 {
@@ -20,11 +18,11 @@ namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
             // The error is ignored only when a company upload got HTTP 400, the company uses
             // neither portal, and the ignored error was recorded. The checks stop at the first
             // false, so the record is written only when the others pass.
-            if (iDadosAcaoSolbenor.iDadosTabela.iTransferTables == TransferTables.EmpresaSolbenor &&
+            if (iDadosAcaoOnvio.iDadosTabela.iTransferTables == TransferTables.EmpresaSolbenor &&
                 aResposta.StatusCode == HttpStatusCode.BadRequest &&
-                !lInteracaoBanco.isEmpresaUsaPortalDoCliente(iDadosAcaoSolbenor.ilCodigoEmpresa) &&
-                !lInteracaoBanco.isEmpresaUsaPortalDoEmpregado(iDadosAcaoSolbenor.ilCodigoEmpresa) &&
-                lInteracaoBanco.registraEmpresaSolbenorErroIgnorado(iDadosAcaoSolbenor))
+                !lInteracaoBanco.isEmpresaUsaPortalDoCliente(iDadosAcaoOnvio.ilCodigoEmpresa) &&
+                !lInteracaoBanco.isEmpresaUsaPortalDoEmpregado(iDadosAcaoOnvio.ilCodigoEmpresa) &&
+                lInteracaoBanco.registraEmpresaOnvioErroIgnorado(iDadosAcaoOnvio))
             {
                 iControleStatusGrupo.atualizaStatusGrupo(ExecutionGroupStatus.Started);
                 aRetorno.sucesso = true;

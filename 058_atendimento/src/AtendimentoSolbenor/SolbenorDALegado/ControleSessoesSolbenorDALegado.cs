@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using atendimento.AtendimentoSolbenor.AtendimentoSolbenorGlobal;
 using atendimento.Solbenor.Comunicacao.Session;
+using atendimento.AtendimentoOnvio;
 
 namespace atendimento.AtendimentoSolbenor.SolbenorDALegado
 {
     /// <summary>
     /// Selects the legacy module's user and password columns and its own user list.
     /// </summary>
-    public class ControleSessoesSolbenorDALegado : ControleSessoesSolbenor
+    public class ControleSessoesSolbenorDALegado : ControleSessoesOnvio
     {
         protected override string getColunaUsuario()
         {

@@ -11,7 +11,6 @@ using System.Xml;
 
 using System.Xml.Serialization;
 using atendimento.Solbenor.Exceptions;
-using atendimento.Model;
 
 using ConexoesDBODBC;
 

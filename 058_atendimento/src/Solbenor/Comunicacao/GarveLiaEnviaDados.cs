@@ -3,6 +3,7 @@ using System;
 using System.Net;
 using atendimento.Solbenor.Comunicacao.Session;
 using atendimento.Solbenor.Contabil;
+using atendimento.Enums;
 
 namespace atendimento.Solbenor.Comunicacao {
     class GarveLiaEnviaDados {
@@ -16,7 +17,7 @@ namespace atendimento.Solbenor.Comunicacao {
         /// Creates a company session first; if that fails, nothing is sent and false is returned
         /// with aChainId empty. aResponseStatusCode stays Continue unless the insert path sets it.
         /// </summary>
-        public bool EnviarDados(SolbenorCredentialsEmpresa credenciais, GarveLiaDadosAcao lDadosAcao, out Guid aChainId, out HttpStatusCode aResponseStatusCode) {
+        public bool EnviarDados(OnvioCredentialsEmpresa credenciais, GarveLiaDadosAcao lDadosAcao, out Guid aChainId, out HttpStatusCode aResponseStatusCode) {
             Guid loaChainId = Guid.Empty;
             Boolean lResultadoEnvio = false;
             aResponseStatusCode = HttpStatusCode.Continue;
@@ -73,7 +74,7 @@ namespace atendimento.Solbenor.Comunicacao {
             return lResultadoEnvio;
         }
 
-        public bool ConcluirEnvio(SolbenorCredentialsEmpresa credenciais, GarveLiaDadosAcao lDadosAcao) {
+        public bool ConcluirEnvio(OnvioCredentialsEmpresa credenciais, GarveLiaDadosAcao lDadosAcao) {
             Guid loaChainId = Guid.Empty;
             Boolean lResultadoEnvio = false;
             // create session

@@ -1,3 +1,5 @@
+using atendimento.AtendimentoSolbenor;
+using atendimento.AtendimentoSolbenor.SolbenorDALegado;
 namespace atendimento.Solbenor.Comunicacao
 {
     using atendimento.Enums;
@@ -6,7 +8,6 @@ namespace atendimento.Solbenor.Comunicacao
     using atendimento.Solbenor.Contabil.Models;
     using atendimento.Threads.Acao.Legado;
     using atendimento.AtendimentoOnvio;
-    using atendimento.AtendimentoOnvio.Data;
     using atendimento.AtendimentoOnvio.OnvioDALegado;
     using atendimento.Solbenor.Exceptions;
     using System;
@@ -23,10 +24,10 @@ namespace atendimento.Solbenor.Comunicacao
         /// <summary>
         /// Collaborators built once in the constructor and shared by every fetch and upload run.
         /// </summary>
-        private readonly OnvioDadosContabil dadosContabil;
-        private readonly OnvioConsultaSgd consultaSgd;
-        private readonly OnvioConsultaEscritorio consultaEscritorio;
-        private readonly OnvioConsultaEmpresa consultaEmpresa;
+        private readonly SolbenorDadosContabil dadosContabil;
+        private readonly SolbenorConsultaSgd consultaSgd;
+        private readonly SolbenorConsultaEscritorio consultaEscritorio;
+        private readonly SolbenorConsultaEmpresa consultaEmpresa;
         private readonly GarveLiaEnviaDados garveLiaEnviaDados;
         /// <summary>
         /// Not set by the constructor; setGarveLiaDadosAcao must be called before EnviarDados,
@@ -40,13 +41,13 @@ namespace atendimento.Solbenor.Comunicacao
             garveLiaDadosAcao = agarveLiaDadosAcao;
         }
 
-        public OnvioControleConsulta(OnvioDadosContabil dadosContabil, ThreadAcao threadAcao)
+        public OnvioControleConsulta(SolbenorDadosContabil dadosContabil, ThreadAcao threadAcao)
         {
             this.dadosContabil = dadosContabil;
             this.threadAcao = threadAcao;
-            consultaSgd = new OnvioConsultaSgd(dadosContabil);
-            consultaEscritorio = new OnvioConsultaEscritorio(dadosContabil);
-            consultaEmpresa = new OnvioConsultaEmpresa(dadosContabil);
+            consultaSgd = new SolbenorConsultaSgd(dadosContabil);
+            consultaEscritorio = new SolbenorConsultaEscritorio(dadosContabil);
+            consultaEmpresa = new SolbenorConsultaEmpresa(dadosContabil);
             garveLiaEnviaDados = new GarveLiaEnviaDados(dadosContabil);
         }
 
@@ -70,19 +71,19 @@ namespace atendimento.Solbenor.Comunicacao
         private IList<OnvioCredentialsEmpresa> BuscaCredenciaisEmpresas(int codigoEscritorio)
         {
             var lCredentialEmpresas = new List<OnvioCredentialsEmpresa>();
-            if (dadosContabil.isAtendimentoOnvioUsuarioGerente())
+            if (dadosContabil.isAtendimentoSolbenorUsuarioGerente())
             {
                 // CodigoEmpresa and GuidOnvio are nullable; the .Value calls below throw if a row
                 // has either one null.
-                List<EmpresaDao> lEmpresasDao = dadosContabil.BuscaListaEmpresasConsultaOnvio();
-                OnvioCredentialsUsuario usuarioGerenteOnvio;
-                if (dadosContabil.isAtendimentoOnvio())
+                List<EmpresaDao> lEmpresasDao = dadosContabil.BuscaListaEmpresasConsultaSolbenor();
+                SolbenorCredentialsUsuario usuarioGerenteOnvio;
+                if (dadosContabil.isAtendimentoSolbenor())
                 {
                     usuarioGerenteOnvio = new ControleSessoesOnvio().getUsuarioSupervisor();
                 }
                 else
                 {
-                    usuarioGerenteOnvio = new ControleSessoesOnvioDALegado().getUsuarioSupervisor();
+                    usuarioGerenteOnvio = new ControleSessoesSolbenorDALegado().getUsuarioSupervisor();
                 }
                 // Default to waiting between cycles; only the no-token branch below may clear
                 // this.
@@ -131,7 +132,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// </summary>
         private void BuscarDadosSgd(int codigoEscritorio)
         {
-            OnvioLog.GravarLogTabela("Buscando empresas habilitadas no GarveLia.", null);
+            SolbenorLog.GravarLogTabela("Buscando empresas habilitadas no GarveLia.", null);
             consultaSgd.BuscaDados(codigoEscritorio);
         }
 
@@ -144,10 +145,10 @@ namespace atendimento.Solbenor.Comunicacao
             {
                 try
                 {
-                    OnvioLog.GravarLogTabela("Verificando comunicação com GarveLia.", null);
+                    SolbenorLog.GravarLogTabela("Verificando comunicação com GarveLia.", null);
                     // Office and company data are fetched only after the integration service
                     // answers. Office data comes before company data.
-                    if (OnvioEnvironment.VerifiyDominioIntegrationServicesConnection())
+                    if (SolbenorEnvironment.VerifiyDominioIntegrationServicesConnection())
                     {
                         BuscarDadosEscritorio(codigoEscritorio);
                         BuscarDadosEmpresas(credenciaisEmpresas);
@@ -155,8 +156,8 @@ namespace atendimento.Solbenor.Comunicacao
                 }
                 catch (WebException exception)
                 {
-                    OnvioLog.GravarLogTabela("Erro comunicando com GarveLia.", null);
-                    ExceptionHandler.HandleOnvioWebException(exception);
+                    SolbenorLog.GravarLogTabela("Erro comunicando com GarveLia.", null);
+                    ExceptionHandler.HandleSolbenorWebException(exception);
                 }
             }
         }
@@ -175,8 +176,8 @@ namespace atendimento.Solbenor.Comunicacao
             {
                 try
                 {
-                    OnvioLog.GravarLogTabela("Enviado dados das empresas para o GarveLia.", null);
-                    if (OnvioEnvironment.VerifiyDominioIntegrationServicesConnection())
+                    SolbenorLog.GravarLogTabela("Enviado dados das empresas para o GarveLia.", null);
+                    if (SolbenorEnvironment.VerifiyDominioIntegrationServicesConnection())
                     {
                         retorno = EnviarDadosEmpresas(credenciaisEmpresas, out aResponseStatusCode);
                     }
@@ -184,8 +185,8 @@ namespace atendimento.Solbenor.Comunicacao
                 catch (WebException exception)
                 {
                     retorno = false;
-                    OnvioLog.GravarLogTabela("EnviarDadosGarveLiaErro enviado dados das empresas para o GarveLia.", null);
-                    ExceptionHandler.HandleOnvioWebException(exception);
+                    SolbenorLog.GravarLogTabela("EnviarDadosGarveLiaErro enviado dados das empresas para o GarveLia.", null);
+                    ExceptionHandler.HandleSolbenorWebException(exception);
                 }
             }
 
@@ -194,14 +195,14 @@ namespace atendimento.Solbenor.Comunicacao
 
         private void BuscarDadosEscritorio(int codigoEscritorio)
         {
-            OnvioLog.GravarLogTabela("Buscando dados do escritório no GarveLia.", null);
+            SolbenorLog.GravarLogTabela("Buscando dados do escritório no GarveLia.", null);
             var credenciaisEscritorio = BuscaCredenciaisEscritorio(codigoEscritorio);
             consultaEscritorio.BuscaDados(credenciaisEscritorio);
         }
 
         private void BuscarDadosEmpresas(IList<OnvioCredentialsEmpresa> credenciaisEmpresas)
         {
-            OnvioLog.GravarLogTabela("Buscando dados das empresas no GarveLia.", null);
+            SolbenorLog.GravarLogTabela("Buscando dados das empresas no GarveLia.", null);
             // A failure for one company is logged and the loop moves on, so the other companies
             // are still queried.
             foreach (OnvioCredentialsEmpresa credenciaisEmpresa in credenciaisEmpresas)
@@ -212,7 +213,7 @@ namespace atendimento.Solbenor.Comunicacao
                 }
                 catch (Exception)
                 {
-                    OnvioLog.GravarLogTabela(string.Format("Erro buscando dados da empresa {0} no GarveLia.", credenciaisEmpresa.CodigoEmpresaContabil), null);
+                    SolbenorLog.GravarLogTabela(string.Format("Erro buscando dados da empresa {0} no GarveLia.", credenciaisEmpresa.CodigoEmpresaContabil), null);
                 }
             }
         }
@@ -230,7 +231,7 @@ namespace atendimento.Solbenor.Comunicacao
             // logs carry an all-empty id.
             Guid ldsLogCorrelationId = Guid.Empty;
 
-            OnvioLog.GravarLogTabela("Buscando dados das empresas no GarveLia.", null);
+            SolbenorLog.GravarLogTabela("Buscando dados das empresas no GarveLia.", null);
             OnvioCredentialsEmpresa credenciaisEmpresaEnviarDados = null;
             try
             {
@@ -249,12 +250,12 @@ namespace atendimento.Solbenor.Comunicacao
                 else
                 {
                     controleEnvio = true;
-                    OnvioLog.GravarLogTabela("EnviarDadosEmpresas: Login não encontrado para a empresa : " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa, null, ldsLogCorrelationId.ToString());
+                    SolbenorLog.GravarLogTabela("EnviarDadosEmpresas: Login não encontrado para a empresa : " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa, null, ldsLogCorrelationId.ToString());
                 }
             }
             catch (Exception exception)
             {
-                 OnvioLog.GravarLogTabela("EnviarDadosEmpresas: Erro enviando dados das empresas para o GarveLia : \n", exception, ldsLogCorrelationId.ToString());
+                 SolbenorLog.GravarLogTabela("EnviarDadosEmpresas: Erro enviando dados das empresas para o GarveLia : \n", exception, ldsLogCorrelationId.ToString());
             }
            
             return controleEnvio;
@@ -296,36 +297,36 @@ namespace atendimento.Solbenor.Comunicacao
                 // TLSException messages carry a placeholder that is filled with the GarveLia text
                 // before logging.
                 string lsMensagem = ex.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro de conexão na comunicação com o GarveLia");
-                OnvioLog.GravarLogTabela(lsMensagem, null);
+                SolbenorLog.GravarLogTabela(lsMensagem, null);
             }
-            catch (OnvioException ex)
+            catch (SolbenorException ex)
             {
                 // Failure messages depend on the table being transferred. When an interstate rate
                 // table is being deleted, the log says it is removed only locally.
                 switch (garveLiaDadosAcao.getDadosAcao().iDadosTabela.iTransferTables)
                 {
                     case (TransferTables.SimplesNacionalAliquota):
-                        OnvioLog.GravarLogTabela("Não foi possível realizar a comunicação com o sistema GarveLia, a alíquota de ICMS do Simples Nacional da empresa código " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa + " não foi exportada.", null);
+                        SolbenorLog.GravarLogTabela("Não foi possível realizar a comunicação com o sistema GarveLia, a alíquota de ICMS do Simples Nacional da empresa código " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa + " não foi exportada.", null);
                         break;
                     case (TransferTables.InterestadualAliquota):
                         // 3 is the action type for deletion, as the inline note says.
                         if (garveLiaDadosAcao.getTipo() == 3 /* excluir*/)
                         {
-                            OnvioLog.GravarLogTabela("Não foi possível realizar a comunicação com o sistema GarveLia, a tabela de Alíquota Interestadual de ICMS da empresa código " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa + " será excluída somente no Contábil.", null);
+                            SolbenorLog.GravarLogTabela("Não foi possível realizar a comunicação com o sistema GarveLia, a tabela de Alíquota Interestadual de ICMS da empresa código " + garveLiaDadosAcao.getDadosAcao().ilCodigoEmpresa + " será excluída somente no Contábil.", null);
                         }
                         else
                         {
-                            OnvioLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
+                            SolbenorLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
                         }
                         break;
                     default:
-                        OnvioLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
+                        SolbenorLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
                         break;
                 }
             }
             catch (Exception ex)
             {
-                OnvioLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
+                SolbenorLog.GravarLogTabela("Erro enviando dados das empresas para o GarveLia: \n" + ex.Message, null);
             }
             
             return retorno;

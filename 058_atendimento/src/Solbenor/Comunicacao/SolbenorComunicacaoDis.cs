@@ -108,7 +108,7 @@ namespace atendimento.Solbenor.Comunicacao
 
 
 
-        public static List<ContabilNotificationV1Dto> ConsultaNotificacoes(SolbenorCredentialsEscritorio credenciais)
+        public static List<ContabilNotificationV1Dto> ConsultaNotificacoes(OnvioCredentialsEscritorio credenciais)
         {
             // delete=false is part of the fixed query string, so the notifications are read
             // without asking the server to remove them.
@@ -117,14 +117,14 @@ namespace atendimento.Solbenor.Comunicacao
             return result;
         }
 
-        public static List<ContabilCategoryV1Dto> ConsultaCategorias(SolbenorCredentialsEmpresa credenciais)
+        public static List<ContabilCategoryV1Dto> ConsultaCategorias(OnvioCredentialsEmpresa credenciais)
         {
             string lEndereco = "/api/dominio/integration/v1/contabil-integration/categories";
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<List<ContabilCategoryV1Dto>>(credenciais, lEndereco);
             return result;
         }
 
-        public static List<ContabilFinancialAccountV1Dto> ConsultaContasFinanceiras(SolbenorCredentialsEmpresa credenciais)
+        public static List<ContabilFinancialAccountV1Dto> ConsultaContasFinanceiras(OnvioCredentialsEmpresa credenciais)
         {
             string lEndereco = "/api/dominio/integration/v1/contabil-integration/financial-accounts";
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<List<ContabilFinancialAccountV1Dto>>(credenciais, lEndereco);
@@ -132,14 +132,14 @@ namespace atendimento.Solbenor.Comunicacao
         }
 
 
-        public static ContabilIntegrationV3Dto ConsultaDadosLiberados(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        public static ContabilIntegrationV3Dto ConsultaDadosLiberados(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             string lEndereco = MontaEnderecoDadosLiberados(ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV3Dto>(credenciais, lEndereco);
             return result;
         }
 
-        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosProduto(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosProduto(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             string lEndereco = MontaEnderecoDadosLiberadosProduto(ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV3Dto>(credenciais, lEndereco);
@@ -147,35 +147,35 @@ namespace atendimento.Solbenor.Comunicacao
         }
 
 
-        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosPagamento(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosPagamento(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             string lEndereco = MontaEnderecoDadosLiberadosPagamento(ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV3Dto>(credenciais, lEndereco);
             return result;
         }
 
-        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosProdutoPagamento(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        public static ContabilIntegrationV3Dto ConsultaDadosLiberadosProdutoPagamento(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             string lEndereco = MontaEnderecoDadosLiberadosProdutoPagamento(ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV3Dto>(credenciais, lEndereco);
             return result;
         }
 
-        public static ContabilIntegrationV1Dto ConsultaNotasServico(SolbenorCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasServico)
+        public static ContabilIntegrationV1Dto ConsultaNotasServico(OnvioCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasServico)
         {
             string lEndereco = MontaEnderecoNotasServicos(ultimaConsultaNotasServico);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV1Dto>(credenciais, lEndereco);
             return result;
         }
 
-        public static ContabilIntegrationV1Dto ConsultaNotasSaida(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaNotasSaida)
+        public static ContabilIntegrationV1Dto ConsultaNotasSaida(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaNotasSaida)
         {
             string lEndereco = MontaEnderecoNotasSaida(ultimaConsultaNotasSaida);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV1Dto>(credenciais, lEndereco);
             return result;
         }
 
-        public static ContabilIntegrationV1Dto ConsultaNotasInutilizadas(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaNotasInutilizadas)
+        public static ContabilIntegrationV1Dto ConsultaNotasInutilizadas(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaNotasInutilizadas)
         {
             string lEndereco = MontaEnderecoNotasInutilizadas(ultimaConsultaNotasInutilizadas);
             var result = SolbenorEnvironment.GetDataFromDominioIntegrationServices<ContabilIntegrationV1Dto>(credenciais, lEndereco);
@@ -192,7 +192,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// the POST threw before it set the status. On success, the "id" from the response body is
         /// stored on aDadosAcaoGarveLia with setGUIDGarveLia, for a later ExcluiDadosGarveLia.
         /// </summary>
-        public static bool EnviaDadosGarvelia(SolbenorCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia,  out Guid aChainId, out HttpStatusCode aResponseStatusCode)
+        public static bool EnviaDadosGarvelia(OnvioCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia,  out Guid aChainId, out HttpStatusCode aResponseStatusCode)
         {
             Guid lIDRequisicao = Guid.Empty;
             bool lSucesso = false;
@@ -263,7 +263,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// step. The returned status code is ignored here, and only the bool and the chain id come
         /// back.
         /// </summary>
-        public static bool ConcluirEnvioGarveLia(SolbenorCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia, out Guid aChainId)
+        public static bool ConcluirEnvioGarveLia(OnvioCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia, out Guid aChainId)
         {
 
             Guid lIDRequisicao = Guid.Empty;
@@ -321,7 +321,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// Deletes using the value that setGUIDGarveLia stored during EnviaDadosGarvelia. Without
         /// a prior successful send, that value is whatever aDadosAcaoGarveLia holds.
         /// </summary>
-        public static bool ExcluiDadosGarveLia(SolbenorCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia, out Guid aChainId)
+        public static bool ExcluiDadosGarveLia(OnvioCredentialsEmpresa credenciais, GarveLiaDadosAcao aDadosAcaoGarveLia, out Guid aChainId)
         {
 
             Guid lIDRequisicao = Guid.Empty;

@@ -25,7 +25,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// Categories with type 0 are skipped; every other one is inserted each run, so repeats
         /// depend on how InsereDados treats existing rows.
         /// </summary>
-        private bool BuscaCategorias(SolbenorCredentialsEmpresa credenciais)
+        private bool BuscaCategorias(OnvioCredentialsEmpresa credenciais)
         {
             List<ContabilCategoryV1Dto> listaDadosOnline = SolbenorComunicacaoDis.ConsultaCategorias(credenciais);
             foreach (ContabilCategoryV1Dto contabilCategoryDto in listaDadosOnline)
@@ -52,7 +52,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// <summary>
         /// Every account returned is inserted on each run with no existence check here.
         /// </summary>
-        private bool BuscaContasFinanceiras(SolbenorCredentialsEmpresa credenciais)
+        private bool BuscaContasFinanceiras(OnvioCredentialsEmpresa credenciais)
         {
             List<ContabilFinancialAccountV1Dto> listaDadosOnline = SolbenorComunicacaoDis.ConsultaContasFinanceiras(credenciais);
             foreach (ContabilFinancialAccountV1Dto contaFinanceiraDto in listaDadosOnline)
@@ -106,7 +106,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// Released data from every query is stored as XML content version 2, while invoice records
         /// use the default version 1.
         /// </summary>
-        private GarveLiaBuscaDadosRetorno BuscaDadosLiberados(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        private GarveLiaBuscaDadosRetorno BuscaDadosLiberados(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             ContabilIntegrationV3Dto listaDadosOnline = SolbenorComunicacaoDis.ConsultaDadosLiberados(credenciais, ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             foreach (ContabilIntegrationDataV1Dto integrationData in listaDadosOnline.Data) 
@@ -123,7 +123,7 @@ namespace atendimento.Solbenor.Comunicacao
             return retorno;
         }
 
-        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosProduto(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosProduto(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             ContabilIntegrationV3Dto listaDadosOnline = SolbenorComunicacaoDis.ConsultaDadosLiberadosProduto(credenciais, ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
 
@@ -140,7 +140,7 @@ namespace atendimento.Solbenor.Comunicacao
             return retorno;
         }
 
-        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosPagamento(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosPagamento(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             ContabilIntegrationV3Dto listaDadosOnline = SolbenorComunicacaoDis.ConsultaDadosLiberadosPagamento(credenciais, ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
             foreach (ContabilIntegrationDataV1Dto integrationData in listaDadosOnline.Data)
@@ -157,7 +157,7 @@ namespace atendimento.Solbenor.Comunicacao
             return retorno;
         }
 
-        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosProdutoPagamento(SolbenorCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
+        private GarveLiaBuscaDadosRetorno BuscaDadosLiberadosProdutoPagamento(OnvioCredentialsEmpresa credenciais, DateTime? ultimaConsultaDadosLiberados, long ultimaRevisaoConsultada)
         {
             ContabilIntegrationV3Dto listaDadosOnline = SolbenorComunicacaoDis.ConsultaDadosLiberadosProdutoPagamento(credenciais, ultimaConsultaDadosLiberados, ultimaRevisaoConsultada);
 
@@ -178,7 +178,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// Only invoices, cancellations, operation natures and service items are handled; any other
         /// information type in the reply is ignored.
         /// </summary>
-        private DateTime BuscaNotasServico(SolbenorCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasServico)
+        private DateTime BuscaNotasServico(OnvioCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasServico)
         {
             ContabilIntegrationV1Dto listaNotasServicoOnline = SolbenorComunicacaoDis.ConsultaNotasServico(credenciais, ultimaConsultaNotasServico);
             foreach (ContabilIntegrationDataV1Dto integrationData in listaNotasServicoOnline.Data)
@@ -205,7 +205,7 @@ namespace atendimento.Solbenor.Comunicacao
             return listaNotasServicoOnline.InformationDate;
         }
 
-        private DateTime BuscaNotasSaida(SolbenorCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasSaida)
+        private DateTime BuscaNotasSaida(OnvioCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasSaida)
         {
             ContabilIntegrationV1Dto listaNotasSaidaOnline = SolbenorComunicacaoDis.ConsultaNotasSaida(credenciais, ultimaConsultaNotasSaida);
             foreach (ContabilIntegrationDataV1Dto integrationData in listaNotasSaidaOnline.Data) //Representam notas de saída no XML
@@ -222,7 +222,7 @@ namespace atendimento.Solbenor.Comunicacao
             return listaNotasSaidaOnline.InformationDate;
         }
 
-        private DateTime BuscaNotasInutilizadas(SolbenorCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasInutilizadas)
+        private DateTime BuscaNotasInutilizadas(OnvioCredentialsEmpresa credenciais, DateTime ultimaConsultaNotasInutilizadas)
         {
             ContabilIntegrationV1Dto listaNotasInutilizadasOnline = SolbenorComunicacaoDis.ConsultaNotasInutilizadas(credenciais, ultimaConsultaNotasInutilizadas);
             foreach (ContabilIntegrationDataV1Dto integrationData in listaNotasInutilizadasOnline.Data)
@@ -277,7 +277,7 @@ namespace atendimento.Solbenor.Comunicacao
         /// next run starts from the old values again, reprocessing records that catalog GUID checks
         /// absorb.
         /// </summary>
-        private void BuscaDadosPorPeriodo(SolbenorCredentialsEmpresa credenciais)
+        private void BuscaDadosPorPeriodo(OnvioCredentialsEmpresa credenciais)
         {
             GarveLiaCatalogoControleConsultaDao ultimaConsultaDao = dadosContabil.BuscaUltimaDataConsulta(credenciais.CodigoEmpresaContabil);
             GarveLiaCatalogoControleConsultaDao novaConsultaDao = new GarveLiaCatalogoControleConsultaDao();
@@ -316,7 +316,7 @@ namespace atendimento.Solbenor.Comunicacao
             dadosContabil.AtualizaUltimaDataConsulta(ultimaConsultaDao, novaConsultaDao);
         }
 
-        public bool BuscaDados(SolbenorCredentialsEmpresa credenciais)
+        public bool BuscaDados(OnvioCredentialsEmpresa credenciais)
         {
             // All fetches need a session for the company; when it cannot be created nothing is
             // fetched and the method still returns true.

@@ -1,9 +1,6 @@
-using atendimento.Solbenor.Comunicacao.Interfaces;
 using atendimento.Solbenor.Comunicacao.Models.Dis;
 using atendimento.Solbenor.Comunicacao.Models.Sgd;
 using atendimento.Solbenor.Comunicacao.Session;
-using atendimento.Solbenor.Comunicacao.Sgd;
-using atendimento.Solbenor.Comunicacao.Sgd.Database;
 using atendimento.Solbenor.Contabil;
 using atendimento.Solbenor.Contabil.Models;
 using System;
@@ -23,7 +20,7 @@ namespace atendimento.Solbenor.Comunicacao
             this.dadosContabil = dadosContabil;
         }
 
-        private bool BuscaNotificacoes(SolbenorCredentialsEscritorio credenciais)
+        private bool BuscaNotificacoes(OnvioCredentialsEscritorio credenciais)
         {
             List<ContabilNotificationV1Dto> listaDadosOnline = SolbenorComunicacaoDis.ConsultaNotificacoes(credenciais);
             List<AtendimentoCodigoEmpresaDao> listaEmpresasAtendimento = dadosContabil.CarregaListaEmpresasAtendimentoBanco();
@@ -60,7 +57,7 @@ namespace atendimento.Solbenor.Comunicacao
             return true;
         }
 
-        public bool BuscaDados(SolbenorCredentialsEscritorio credenciaisEscritorio)
+        public bool BuscaDados(OnvioCredentialsEscritorio credenciaisEscritorio)
         {
             try
             {

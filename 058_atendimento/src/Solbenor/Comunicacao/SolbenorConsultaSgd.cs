@@ -5,8 +5,6 @@ using atendimento.Solbenor.Comunicacao.Session;
 using atendimento.Solbenor.Comunicacao.Enums;
 using atendimento.Solbenor.Comunicacao.Models.Sgd;
 using atendimento.Solbenor.Comunicacao.Models.Dis;
-using atendimento.Solbenor.Comunicacao.Sgd;
-using atendimento.Solbenor.Comunicacao.Sgd.Database;
 using atendimento.Solbenor.Contabil;
 using atendimento.Solbenor.Contabil.Models;
 

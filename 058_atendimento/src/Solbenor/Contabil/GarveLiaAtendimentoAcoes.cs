@@ -1,5 +1,4 @@
 using atendimento.Solbenor;
-using atendimento.Solbenor.GlobalLibrary;
 using ConexoesDBODBC;
 using System;
 using System.Data;

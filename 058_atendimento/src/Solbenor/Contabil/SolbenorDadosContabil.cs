@@ -85,7 +85,7 @@ namespace atendimento.Solbenor.Contabil
                         empresas.Add(new EmpresaDao()
                         {
                             CodigoEmpresa = dao.CodigoEmpresa,
-                            GuidSolbenor = dao.GuidSolbenor
+                            GuidOnvio = dao.GuidOnvio
                         });
                     }
                 }
@@ -215,12 +215,12 @@ namespace atendimento.Solbenor.Contabil
                         // company.
                         if (guidEmpresa != Guid.Empty)
                         {
-                            var empresa = empresas.Find(item => item.GuidSolbenor == guidEmpresa); //Do not use FirstOrDefault (Imcompatibility with .NET < 3.5)
+                            var empresa = empresas.Find(item => item.GuidOnvio == guidEmpresa); //Do not use FirstOrDefault (Imcompatibility with .NET < 3.5)
                             if (empresa == null)
                             {
                                 empresas.Add(new EmpresaDao()
                                 {
-                                    GuidSolbenor = guidEmpresa,
+                                    GuidOnvio = guidEmpresa,
                                     CodigoEmpresa = 0
                                 });
                             }
@@ -261,7 +261,7 @@ namespace atendimento.Solbenor.Contabil
             List<EmpresaDao> empresasLicenca = new List<EmpresaDao>();
             foreach (var empresaAtendimento in empresas)
             {
-                GarveLiaEmpresaDao empresa = empresasGarveLia.Find(item => item.GuidSolbenorEmpresa == empresaAtendimento.GuidSolbenor); //Do not use FirstOrDefault (Imcompatibility with .NET < 3.5)
+                GarveLiaEmpresaDao empresa = empresasGarveLia.Find(item => item.GuidSolbenorEmpresa == empresaAtendimento.GuidOnvio); //Do not use FirstOrDefault (Imcompatibility with .NET < 3.5)
                 if (empresa != null)
                 {
                     if (permiteComunicacao(empresa.TipoLicenca) == true)
@@ -513,17 +513,17 @@ namespace atendimento.Solbenor.Contabil
 
         public bool isAtendimentoSolbenor()
         {
-            return this.interacaoBanco.isAtendimentoSolbenor();
+            return this.interacaoBanco.isAtendimentoOnvio();
         }
 
         public bool isAtendimentoSolbenorUsuarioGerente()
         {
-            return this.interacaoBanco.isAtendimentoSolbenorUsuarioGerente();
+            return this.interacaoBanco.isAtendimentoOnvioUsuarioGerente();
         }
 
         public int getCodiSeqSolbenorEmpresa(Guid aGUIDEmpresa)
         {
-            return this.interacaoBanco.getCodiSeqSolbenorEmpresa(aGUIDEmpresa);
+            return this.interacaoBanco.getCodiSeqOnvioEmpresa(aGUIDEmpresa);
         }
     }
 }

@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Globalization;
-using Onvio.Api;
-using Onvio.Api.Enums;
-using Onvio.Dto.Documents3;
 using System.IO;
 using atendimento.Enums;
 using System.Data;
@@ -12,7 +9,7 @@ using ConexoesDBODBC;
 using atendimento.AtendimentoOnvio.Publicacao.Util;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using atendimento.AtendimentoOnvio.Dranenex.Api.Body;
+using atendimento.AtendimentoSolbenor.Dranenex.Api.Body;
 using atendimento.Solbenor;
 
 namespace atendimento.AtendimentoOnvio.Publicacao.Documents
@@ -280,7 +277,7 @@ namespace atendimento.AtendimentoOnvio.Publicacao.Documents
                             lContratoTipo = null;
                             ContratoPublicacao<DranenexConclusionRequest> lContratoDranenex = JsonConvert.DeserializeObject<ContratoPublicacao<DranenexConclusionRequest>>(lsJsonTipoContrato);
                             /// Preencher o link do documento para a dranenex assinar
-                            var lUriBase = new Uri(OnvioEnvironment.sessionBaseAddress);
+                            var lUriBase = new Uri(SolbenorEnvironment.sessionBaseAddress);
                             // Builds an absolute link from the session base address and the staff
                             // view path returned by the upload. This requires the upload to have
                             // stored its DTO.

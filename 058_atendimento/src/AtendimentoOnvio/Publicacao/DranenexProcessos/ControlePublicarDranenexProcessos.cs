@@ -1,5 +1,5 @@
 using atendimento.AtendimentoOnvio.Dranenex;
-using atendimento.AtendimentoOnvio.Dranenex.Api.Body;
+using atendimento.AtendimentoSolbenor.Dranenex.Api.Body;
 using atendimento.AtendimentoOnvio.Publicacao.Util;
 using atendimento.Enums;
 using ConexoesDBODBC;

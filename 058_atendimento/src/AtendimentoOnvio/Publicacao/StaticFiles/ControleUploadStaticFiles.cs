@@ -174,7 +174,7 @@ namespace atendimento.AtendimentoOnvio.Publicacao.StaticFiles
                         string lsJsonContrato = aDataRow["JSON_CONTRATO"].ToString();
                         lsJsonContrato = lsJsonContrato
                             .Replace("{actionType}", "CREATE") // Só ocorre criação, nunca update, pois o onvio não permite updates no conteúdo de publicações
-                            .Replace("{staticFilesUri}", OnvioEnvironment.sessionBaseAddress + lsTipoArquivo);
+                            .Replace("{staticFilesUri}", SolbenorEnvironment.sessionBaseAddress + lsTipoArquivo);
 
                         aDataRow["JSON_CONTRATO"] = lsJsonContrato;
                     }

@@ -4,7 +4,8 @@ using Newtonsoft.Json;
 using System;
 using System.Net;
 using System.Text;
-using static atendimento.Solbenor.RequisicaoRESTFul;
+using static atendimento.RequisicaoRESTFul;
+using atendimento;
 
 namespace atendimento.AtendimentoSolbenor.Dranenex.Api
 {

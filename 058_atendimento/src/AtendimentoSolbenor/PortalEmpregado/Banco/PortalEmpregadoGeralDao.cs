@@ -1,4 +1,5 @@
 using System;
+using atendimento.AtendimentoOnvio.PortalEmpregado.Banco;
 using PortalEmpregado = atendimento.AtendimentoSolbenor.PortalEmpregado;
 
 namespace atendimento.AtendimentoSolbenor.PortalEmpregado.Banco {

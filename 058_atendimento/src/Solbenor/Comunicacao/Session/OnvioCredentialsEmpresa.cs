@@ -5,7 +5,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
     /// <summary>
     /// Company credentials read from a registry subkey named after the accounting company code.
     /// </summary>
-    public class OnvioCredentialsEmpresa : OnvioCredentials
+    public class OnvioCredentialsEmpresa : SolbenorCredentials
     {
         public int CodigoEscritorio
         {
@@ -38,7 +38,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
 
         protected override RegistryKey GetRegistryKeyCredentials()
         {
-            RegistryKey rootKey = Onvio.GetOnvioRootRegistryKey();
+            RegistryKey rootKey = Solbenor.GetSolbenorRootRegistryKey();
             // OpenSubKey returns null when no subkey exists for this company.
             rootKey = rootKey.OpenSubKey(CodigoEmpresaContabil.ToString());
             return rootKey;

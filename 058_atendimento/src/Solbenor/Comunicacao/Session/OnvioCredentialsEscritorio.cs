@@ -5,7 +5,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
     /// <summary>
     /// Office credentials, always read from the fixed "escritorio" registry subkey.
     /// </summary>
-    public class OnvioCredentialsEscritorio : OnvioCredentials
+    public class OnvioCredentialsEscritorio : SolbenorCredentials
     {
         public int CodigoEscritorio
         {
@@ -24,7 +24,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
 
         protected override RegistryKey GetRegistryKeyCredentials()
         {
-            RegistryKey rootKey = Onvio.GetOnvioRootRegistryKey();
+            RegistryKey rootKey = Solbenor.GetSolbenorRootRegistryKey();
             rootKey = rootKey.OpenSubKey("escritorio");
             return rootKey;
         }

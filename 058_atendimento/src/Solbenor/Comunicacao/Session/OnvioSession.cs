@@ -13,7 +13,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
         /// </summary>
         public static bool IsLongTokenValid(OnvioLongToken longToken)
         {
-            return longToken != null && OnvioEnvironment.IsLongTokenValid(longToken);
+            return longToken != null && SolbenorEnvironment.IsLongTokenValid(longToken);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
             string retorno = string.Empty;
             BlueMoonCreateSessionResponseDto dto;
             HttpStatusCode responseStatusCode;
-            if (OnvioEnvironment.CreateSession(user, password, endPoint, out dto, out responseStatusCode, aAdditionalHeaders, asEncodingPost))
+            if (SolbenorEnvironment.CreateSession(user, password, endPoint, out dto, out responseStatusCode, aAdditionalHeaders, asEncodingPost))
             {
                 retorno = dto.LongToken;  
                                              
@@ -34,11 +34,11 @@ namespace atendimento.Solbenor.Comunicacao.Session
             else {
                 if (responseStatusCode == HttpStatusCode.Unauthorized)
                 {
-                    throw new OnvioSendDataException("Credenciais inválidas. Por favor acesse o cadastro de usuários no menu 'Controle', sub menu 'Permissões', opção 'Usuários', usuário GERENTE e ajuste os dados de acesso ao Onvio.", responseStatusCode);
+                    throw new SolbenorSendDataException("Credenciais inválidas. Por favor acesse o cadastro de usuários no menu 'Controle', sub menu 'Permissões', opção 'Usuários', usuário GERENTE e ajuste os dados de acesso ao Onvio.", responseStatusCode);
                 }
                 else
                 {
-                    throw new OnvioSendDataException("Erro criando sessão para o usuário: " + user, responseStatusCode);
+                    throw new SolbenorSendDataException("Erro criando sessão para o usuário: " + user, responseStatusCode);
                 }
             }
             return retorno;
@@ -59,7 +59,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
 
             BlueMoonCreateSessionResponseDto dto;
             HttpStatusCode responseStatusCode;
-            if (OnvioEnvironment.CreateSession(data, endPoint, out dto, out responseStatusCode, aAdditionalHeaders, asEncodingPost))
+            if (SolbenorEnvironment.CreateSession(data, endPoint, out dto, out responseStatusCode, aAdditionalHeaders, asEncodingPost))
             {
                 retorno = dto.LongToken;
             }
@@ -72,7 +72,7 @@ namespace atendimento.Solbenor.Comunicacao.Session
                 }
                 else
                 {
-                    throw new OnvioSendDataException("Erro criando sessão para o usuário: " + data.username, responseStatusCode);
+                    throw new SolbenorSendDataException("Erro criando sessão para o usuário: " + data.username, responseStatusCode);
                 }
             }
             return retorno;
@@ -85,11 +85,11 @@ namespace atendimento.Solbenor.Comunicacao.Session
         private static void CriaExcpetionCredencial(BlueMoonCreateSessionRequestV2Dto data, bool isGerente, HttpStatusCode responseStatusCode) {
             if (isGerente)
             {
-                throw new OnvioSendDataException("Credenciais inválidas. Por favor acesse o cadastro de usuários no menu 'Controle', sub menu 'Permissões', opção 'Usuários', usuário GERENTE e ajuste os dados de acesso ao Onvio.", responseStatusCode);
+                throw new SolbenorSendDataException("Credenciais inválidas. Por favor acesse o cadastro de usuários no menu 'Controle', sub menu 'Permissões', opção 'Usuários', usuário GERENTE e ajuste os dados de acesso ao Onvio.", responseStatusCode);
             }
             else
             {
-                throw new OnvioSendDataException("Credenciais inválidas, usuário: " + data.username, responseStatusCode);
+                throw new SolbenorSendDataException("Credenciais inválidas, usuário: " + data.username, responseStatusCode);
             }
         }
 
@@ -102,12 +102,12 @@ namespace atendimento.Solbenor.Comunicacao.Session
             string retorno = string.Empty;
             BlueMoonCreateSessionResponseDto dto;
             HttpStatusCode responseStatusCode;
-            if (OnvioEnvironment.PostJsonData("/api/dominio/integration/v1/atendimento/firm/session", new CreateSessionEscritorioRequestDto { CodigoEscritorio = codigoEscritorio }, out dto, out responseStatusCode))
+            if (SolbenorEnvironment.PostJsonData("/api/dominio/integration/v1/atendimento/firm/session", new CreateSessionEscritorioRequestDto { CodigoEscritorio = codigoEscritorio }, out dto, out responseStatusCode))
             {
                 retorno = dto.LongToken;
             }
             else {
-                throw new OnvioSendDataException("Erro criando sessão para o escritório");
+                throw new SolbenorSendDataException("Erro criando sessão para o escritório");
             }
             return retorno;
         }
@@ -121,13 +121,13 @@ namespace atendimento.Solbenor.Comunicacao.Session
             string retorno = string.Empty;
             BlueMoonCreateSessionResponseDto dto;
             HttpStatusCode responseStatusCode;
-            if (OnvioEnvironment.PostJsonData("/api/dominio/integration/v1/atendimento/client/session", new CreateSessionEmpresaRequestDto { CodigoEscritorio = codigoEscritorio, CodigoEmpresa = codigoEmpresaAtendimento }, out dto, out responseStatusCode))
+            if (SolbenorEnvironment.PostJsonData("/api/dominio/integration/v1/atendimento/client/session", new CreateSessionEmpresaRequestDto { CodigoEscritorio = codigoEscritorio, CodigoEmpresa = codigoEmpresaAtendimento }, out dto, out responseStatusCode))
             {
                 retorno = dto.LongToken;
             }
             else
             {
-                throw new OnvioSendDataException("Erro criando sessão para empresa: " + codigoEmpresaAtendimento);
+                throw new SolbenorSendDataException("Erro criando sessão para empresa: " + codigoEmpresaAtendimento);
             }
             return retorno;
         }
@@ -144,13 +144,13 @@ namespace atendimento.Solbenor.Comunicacao.Session
             HttpStatusCode responseStatusCode;
             JObject obj = new JObject();
             obj.Add("clientId", guidOnvioEmpresa);
-            if (OnvioEnvironment.PostJsonData("/api/dominio/integration/v2/atendimento/client/session", obj, out dto, out responseStatusCode, onvioLongToken))
+            if (SolbenorEnvironment.PostJsonData("/api/dominio/integration/v2/atendimento/client/session", obj, out dto, out responseStatusCode, onvioLongToken))
             {
                 retorno = dto.LongToken;
             }
             else
             {
-                throw new OnvioSendDataException("Erro criando sessão para empresa de guid: " + guidOnvioEmpresa);
+                throw new SolbenorSendDataException("Erro criando sessão para empresa de guid: " + guidOnvioEmpresa);
             }
 
             return retorno;

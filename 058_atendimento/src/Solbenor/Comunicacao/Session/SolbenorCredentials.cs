@@ -14,10 +14,10 @@ namespace atendimento.Solbenor.Comunicacao.Session
         protected string user;
         protected string password;
         protected string endPointSessionUser = "/api/security/v1/sessions";
-        protected SolbenorLongToken longToken;
+        protected OnvioLongToken longToken;
 
         protected abstract Microsoft.Win32.RegistryKey GetRegistryKeyCredentials();
-        protected abstract SolbenorLongToken CreateSessionSpecialized();
+        protected abstract OnvioLongToken CreateSessionSpecialized();
 
         /// <summary>
         /// Registry values are optional. If the key or a value is missing, the exception is
@@ -37,16 +37,16 @@ namespace atendimento.Solbenor.Comunicacao.Session
             }
         }
 
-        private SolbenorLongToken CreateSessionUserPassword()
+        private OnvioLongToken CreateSessionUserPassword()
         {
-            string json = SolbenorSession.CreateSession(user, password, endPointSessionUser);
-            return new SolbenorLongToken(json);
+            string json = OnvioSession.CreateSession(user, password, endPointSessionUser);
+            return new OnvioLongToken(json);
         }
 
         /// <summary>
         /// The default of -1 returns the cached token without opening or looking up a session.
         /// </summary>
-        public SolbenorLongToken getLongToken(int codigoEmprega = -1)
+        public OnvioLongToken getLongToken(int codigoEmprega = -1)
         {
             if (codigoEmprega != -1)
                 CreateSession(codigoEmprega);

@@ -1,6 +1,5 @@
 using atendimento.Solbenor.Contabil.Database;
 using atendimento.Solbenor.Contabil.Database.Attributes;
-using atendimento.Solbenor.Contabil.Properties;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -15,7 +15,7 @@ namespace atendimento.Threads.Acao.Legado
         protected ControleRequisicao iControleRequisicao { get; set; }
         protected ControleSequenciais iControleSequenciais = new ControleSequenciais();
         public Integra iIntegra = new Integra();
-        private atendimento.Solbenor.Onvio iOnvio;
+        private atendimento.Solbenor.Solbenor iOnvio;
         private AuditorAsis iAuditorAsis;
         public ThreadAcao()
             : base()
@@ -535,7 +535,7 @@ namespace atendimento.Threads.Acao.Legado
 
             iIntegra.iConexao = iConexao;
             iIntegra.iThreadAcao = this;
-            iOnvio = new atendimento.Solbenor.Onvio(iConexao, iControleStatusGrupo, iGravaLogGeral, this);
+            iOnvio = new atendimento.Solbenor.Solbenor(iConexao, iControleStatusGrupo, iGravaLogGeral, this);
 
             iProcessarAcao.iControleStatusGrupo = this.iControleStatusGrupo;
             iProcessarAcao.iControleRequisicao = iControleRequisicao;

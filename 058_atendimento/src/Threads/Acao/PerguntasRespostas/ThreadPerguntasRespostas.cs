@@ -4,7 +4,6 @@ using System.Data;
 using System.Windows.Forms;
 using atendimento.Enums;
 using atendimento.Threads.Acao;
-using atendimento.Threads.Acao.Legado.TransferReceive;
 using atendimento.Controle.PerguntasRespostas;
 using System.Threading;
 using atendimento.Solbenor;

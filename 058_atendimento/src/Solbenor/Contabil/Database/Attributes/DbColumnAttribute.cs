@@ -2,33 +2,6 @@ namespace atendimento.Solbenor.Contabil.Database.Attributes
 {
     using System;
 
-    #region Atributos web configuráveis
-
-    /// <summary>
-    /// Representa os tipos de propriedae de um objeto de banco de dados no banco de dados
-    /// </summary>
-    public enum DbType
-    {
-        DateTime = 0,
-        Date,
-        String,
-        Number,
-        Custom,
-        Guid
-    };
-
-    /// <summary>
-    /// Representa a propriedade da coluna para criar querys
-    /// </summary>
-    public enum DbProperty
-    {
-        SimpleColumn = 0,
-
-        PrimaryKey
-    }
-
-    #endregion
-
     /// <summary>
     /// Turns property values into SQL literals for building queries.
     /// </summary>
