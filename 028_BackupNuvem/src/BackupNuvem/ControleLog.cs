@@ -87,7 +87,7 @@ namespace BackupNuvem
                         String lsTexto = "";
 
                         /// Para cada coluna na lista recuperar e valor da propriedade
-                        foreach (BackupNuvem.BancoBase.ParColunaPropriedade liItem in DadosLog.listaColunas)
+                        foreach (BackupNuvem.BancoBase.ParColunaPropriedade liItem in DadosLog._ar)
                         {
                             // Each column is read by reflection from the property named in
                             // listaColunas; a property that is missing or returns null throws here
@@ -157,7 +157,7 @@ namespace BackupNuvem
                 // only to the text file.
                 if (aConexaoSybase != null && aConexaoSybase.ibConectada && aDadosLog.tipo != 1)
                 {
-                    String lsSQL = aDadosLog.preencheParametrosInsert(DadosLog.isSQLInsert, DadosLog.listaColunas);
+                    String lsSQL = aDadosLog.preencheParametrosInsert(DadosLog.isSQLInsert, DadosLog._ar);
 
                     aConexaoSybase.executaSQL(lsSQL);
 

@@ -5,6 +5,7 @@ using ConexoesDBODBC;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using ServicoBackupNuvem;
 
 namespace BackupNuvem
 {
@@ -23,7 +24,7 @@ namespace BackupNuvem
         /// <summary>
         /// Thread responsável por gerenciar os backups.
         /// </summary>
-        private static ThreadGerenciaBackups iThreadGerenciaBackups;
+        private static 꺢.껏 iThreadGerenciaBackups;
 
 
         /// <summary>
@@ -35,7 +36,7 @@ namespace BackupNuvem
         /// <summary>
         /// Thread responsável por enviar os dados do backup para a nuvem.
         /// </summary>
-        private static ThreadEnvio iThreadEnvio;
+        private static 꺢.꺡 iThreadEnvio;
 
 
         /// <summary>
@@ -86,7 +87,7 @@ namespace BackupNuvem
                     lsModo = "processo";
                 }
 
-                ControleLog.inserirLogBanco(iConexao, "Iniciando " + lsModo + " " + DadosAplicacao.getVersaoAtualCompleta() + " na estação " + Environment.MachineName + " utilizando o servidor " + ControleInternet.getUrl());
+                ControleLog.inserirLogBanco(iConexao, "Iniciando " + lsModo + " " + DadosAplicacao.getVersaoAtualCompleta() + " na estação " + Environment.MachineName + " utilizando o servidor " + funcoesWeb.ObterUrlServidor());
 
                 if (lsRetorno.ibSucesso)
                 {
@@ -102,7 +103,7 @@ namespace BackupNuvem
                         iThreadParadaProcesso = new ThreadParadaProcesso("Thread de parada do processo");
                         // The stop thread is kept outside iListaThreads, so interromperThreads
                         // never waits on it; interromperProcesso only raises its flag.
-                        iThreadParadaProcesso.iniciarThread();
+                        iThreadParadaProcesso.Start();
                     }
                 }
             }
@@ -125,20 +126,20 @@ namespace BackupNuvem
             iListaThreads = new List<ThreadBaseConexao>();
         
             /// Iniciando thread de gerenciar os backups
-            iThreadGerenciaBackups = new ThreadGerenciaBackups("Thread de verificação dos backups agendados");
-            iThreadGerenciaBackups.iniciarThread();
+            iThreadGerenciaBackups = new 꺢.껏("Thread de verificação dos backups agendados");
+            iThreadGerenciaBackups.Start();
             iListaThreads.Add(iThreadGerenciaBackups);
 
 
             /// Iniciando thread auxiliar de ciclo de 1 dia
             iThreadAuxiliar = new ThreadAuxiliar("Thread auxiliar de ciclo de 1 dia");
-            iThreadAuxiliar.iniciarThread();
+            iThreadAuxiliar.Start();
             iListaThreads.Add(iThreadAuxiliar);
 
         
             /// Inicia thread de envio
-            iThreadEnvio = new ThreadEnvio("Thread de envio dos dados para o servidor");
-            iThreadEnvio.iniciarThread();
+            iThreadEnvio = new 꺢.꺡("Thread de envio dos dados para o servidor");
+            iThreadEnvio.Start();
             iListaThreads.Add(iThreadEnvio);
         }
 
@@ -156,7 +157,7 @@ namespace BackupNuvem
                 // are shutting down.
                 if (iThreadParadaProcesso != null)
                 {
-                    iThreadParadaProcesso.ibPararThread = true;
+                    iThreadParadaProcesso.SetStopRequested(true);
                 }
 
                 interromperThreads();
@@ -211,7 +212,7 @@ namespace BackupNuvem
                 {
                     if (loThread != null)
                     {
-                        loThread.pararThreadAguardarFinalizacao();
+                        loThread.Stop();
                     }
                 }
             }
@@ -248,9 +249,9 @@ namespace BackupNuvem
             {
                 // The directory must be read before any text log, because the log file path is
                 // built from it.
-                DadosAplicacao.isDiretorioAplicacao = ControleRegistro.getValorRegistroBackupNuvem("diretorio", 1);
-                DadosAplicacao.isConexao            = ControleRegistro.getValorRegistroBackupNuvem("conexao", 1);
-                ControleLog.ibGerarLogTxt           = ControleRegistro.getValorRegistroBackupNuvem("gerar_log", 1) == "1" ? true : false;
+                DadosAplicacao.isDiretorioAplicacao = RegistroSistema.LerValor("diretorio", 1);
+                DadosAplicacao.isConexao            = RegistroSistema.LerValor("conexao", 1);
+                ControleLog.ibGerarLogTxt           = RegistroSistema.LerValor("gerar_log", 1) == "1" ? true : false;
 
 
                 if (!String.IsNullOrEmpty(DadosAplicacao.isConexao)) 

@@ -69,6 +69,31 @@ namespace BackupNuvem
         /// </summary>
         public static Boolean ibDominioWeb { get; set; }
 
+        private static string nomeCliente;
+
+        public static string NomeCliente
+        {
+            get
+            {
+                return nomeCliente;
+            }
+            set
+            {
+                nomeCliente = value;
+            }
+        }
+
+        public static string InformacoesAgente
+        {
+            get
+            {
+                // Version? tolerates a missing version, but GetEntryAssembly returns null when
+                // called from unmanaged hosts, which would throw here.
+                return a.m.꼒() + Assembly.GetEntryAssembly().GetName().Version?.ToString() + a.m.껲() + Environment.OSVersion.ToString() + a.m.꼌() + Environment.MachineName + a.m.꼌() + iiCodigoCliente.ToString() + a.m.꼌() + NomeCliente + a.m.꼃();
+            }
+        }
+
+
         /// <summary>
         /// Verifica se a aplicação está no modo de desenvolvimento.
         /// </summary>
@@ -105,7 +130,7 @@ namespace BackupNuvem
         {
             // Unlike the other modes, monitoring mode is read from the registry rather than the
             // INI.
-            String lsValor   = ControleRegistro.getValorRegistroBackupNuvem("monitoria", 1);
+            String lsValor   = global::ServicoBackupNuvem.RegistroSistema.LerValor("monitoria", 1);
             Boolean lbModoDesenv = Utils.compararString(lsValor, "sim") == 0 ? true : false;
 
             return lbModoDesenv;
@@ -136,7 +161,7 @@ namespace BackupNuvem
                     /// Atualiza textos dos forms com versão completa e a url do servidor
                     lsTexto = lsTexto + getVersaoAtualCompleta() + " [DEBUG]";
 
-                    String lsUrl = ControleInternet.getUrl();
+                    String lsUrl = global::ServicoBackupNuvem.funcoesWeb.ObterUrlServidor();
 
                     if (!String.IsNullOrEmpty(lsUrl))
                     {

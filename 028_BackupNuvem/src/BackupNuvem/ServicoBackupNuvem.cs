@@ -10,18 +10,18 @@ namespace BackupNuvem
     {
         protected override void OnStart(string[] args)
         {
-            꺢.껬.꺢(true);
+            DadosAplicacao.ibModoServico = true;
 
-            꺢.꺙 resposta = 꺢.껃.꼊();
+            Comum.Retorno resposta = ControleThreads.conectar();
 
-            if (resposta.껨껴)
+            if (resposta.ibSucesso)
             {
                 // The second check runs only when the first succeeded, so one failed response
                 // covers both.
-                resposta = 꺢.껃.꺼();
+                resposta = ControleThreads.iniciarProcesso();
             }
 
-            if (!resposta.껨껴)
+            if (!resposta.ibSucesso)
             {
                 // A nonzero exit code lets the service control manager record why the service
                 // stopped itself.
@@ -33,8 +33,8 @@ namespace BackupNuvem
 
         protected override void OnStop()
         {
-            꺢.껃.꺺();
-            꺢.껃.꼔();
+            ControleThreads.interromperProcesso();
+            ControleThreads.desconectar();
         }
 
         /// <summary>

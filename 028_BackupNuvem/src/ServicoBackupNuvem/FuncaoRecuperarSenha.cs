@@ -2,7 +2,8 @@ namespace ServicoBackupNuvem
 {
     using BackupNuvem;
     using BackupNuvem.Banco;
-    using ConexoesDBODBC.Sybase;
+    using BackupNuvem.Comum;
+    using ConexoesDBODBC;
     using ConexoesDBODBC.Util;
 
     /// <summary>
@@ -11,23 +12,23 @@ namespace ServicoBackupNuvem
     public class FuncaoRecuperarSenha
     {
         private MultiConexaoSybase conexao;
-        private ConsultasBackup consultas;
+        private ControleBanco consultas;
 
         public FuncaoRecuperarSenha(MultiConexaoSybase conexaoBanco)
         {
             conexao = conexaoBanco;
-            consultas = new ConsultasBackup(conexao);
+            consultas = new ControleBanco(conexao);
         }
 
         /// <summary>
         /// Returns an empty string when the query yields no rows; otherwise the first row's value
-        /// is passed through Cifra with mode 2 using the key from Credenciais.
+        /// is passed through krip.Dominios with mode 2 using the key from krip.GeradorChave.
         /// </summary>
         public string ObterSenha()
         {
             string senha = string.Empty;
 
-            var chave = Credenciais.ObterChave();
+            var chave = krip.GeradorChave.gerarChave();
 
             ODBCManager comando = new ODBCManager();
             comando.CommandModel = a.m.껺();
@@ -37,10 +38,10 @@ namespace ServicoBackupNuvem
                 if (tabela.Rows.Count > 0)
                 {
                     senha = tabela.Rows[0][a.m.꼇()].ToString();
-                    // The key is set on the static Cifra right before use, so it must not be
+                    // The key is set on the static krip.Dominios right before use, so it must not be
                     // shared with another thread using a different key.
-                    Cifra.Chave = chave;
-                    senha = Cifra.Processar(senha, 2);
+                    krip.Dominios.Chave = chave;
+                    senha = krip.Dominios.Criptografar(senha, 2);
                 }
             }
 
@@ -58,36 +59,36 @@ namespace ServicoBackupNuvem
                 if (!string.IsNullOrEmpty(senha))
                 {
                     retorno = funcoesWeb.RecuperarSenha(senha);
-                    if (!retorno.Sucesso)
+                    if (!retorno.ibSucesso)
                     {
-                        Log.Registrar(conexao, a.m.꼁() + retorno.Mensagem);
+                        ControleLog.inserirLogBanco(conexao, a.m.꼁() + retorno.isMensagemRetorno);
                         // Only debug or test mode shows the server's own message; production gets
                         // a fixed message, and the server text is always logged either way.
-                        if (Configuracao.ModoDepuracao() || Configuracao.ModoTeste())
+                        if (DadosAplicacao.isModoDesenv() || DadosAplicacao.isModoTeste())
                         {
-                            retorno.Mensagem = a.m.꼀() + retorno.Mensagem;
+                            retorno.isMensagemRetorno = a.m.꼀() + retorno.isMensagemRetorno;
                         }
                         else
                         {
-                            retorno.Mensagem = a.m.꼎();
+                            retorno.isMensagemRetorno = a.m.꼎();
                         }
                     }
                 }
                 else
                 {
-                    retorno.Mensagem = a.m.꺚();
+                    retorno.isMensagemRetorno = a.m.꺚();
                 }
             }
             catch (System.Net.WebException)
             {
-                retorno = Log.Erro(conexao, a.m.껽());
+                retorno = ControleLog.novoRetornoErroComLog(conexao, a.m.껽());
                 // Network failures carry ErroConexao so callers can tell them apart from other
                 // errors.
-                retorno.Codigo = funcoesWeb.ErroConexao;
+                retorno.iiCodigoAdicional = funcoesWeb.ErroConexao;
             }
             catch (System.Exception)
             {
-                retorno = Log.Erro(conexao, a.m.꼓());
+                retorno = ControleLog.novoRetornoErroComLog(conexao, a.m.꼓());
             }
 
             return retorno;

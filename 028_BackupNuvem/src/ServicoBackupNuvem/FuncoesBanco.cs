@@ -6,6 +6,7 @@ namespace ServicoBackupNuvem
     using ConexoesDBODBC.Util;
     using BackupNuvem;
     using BackupNuvem.Banco;
+    using BackupNuvem.Comum;
 
     /// <summary>
     /// Parses command-line parameters and sends a single database backup file to the cloud.
@@ -55,27 +56,27 @@ namespace ServicoBackupNuvem
 
             // The directory is set from the entry assembly before reading parameters, so the
             // configuration is in place before any of them is applied.
-            Configuracao.DefinirDiretorio(Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location));
+            DadosAplicacao.isDiretorioAplicacao = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
 
             foreach (var parametro in parametros)
             {
                 this.LerParametro(parametro, retorno, ref cliente, ref conexao);
             }
 
-            Configuracao.DefinirCliente(cliente);
-            Configuracao.DefinirConexao(conexao);
+            DadosAplicacao.iiCodigoCliente = cliente;
+            DadosAplicacao.isConexao = conexao;
 
-            retorno.Sucesso = cliente != 0 && !string.IsNullOrEmpty(conexao) && this.Acao != 0;
+            retorno.ibSucesso = cliente != 0 && !string.IsNullOrEmpty(conexao) && this.Acao != 0;
 
-            if (!retorno.Sucesso)
+            if (!retorno.ibSucesso)
             {
-                retorno.Codigo = ErroParametros;
+                retorno.iiCodigoAdicional = ErroParametros;
 
                 // A specific message set by LerParametro is kept; the generic one is used only
                 // when none was set.
-                if (string.IsNullOrEmpty(retorno.Mensagem))
+                if (string.IsNullOrEmpty(retorno.isMensagemRetorno))
                 {
-                    retorno.Mensagem = a.m.꺕();
+                    retorno.isMensagemRetorno = a.m.꺕();
                 }
             }
 
@@ -108,7 +109,7 @@ namespace ServicoBackupNuvem
                 // it at zero and validation fails.
                 if (!LerInteiro(valor, ref cliente))
                 {
-                    retorno.Mensagem = a.m.꺙();
+                    retorno.isMensagemRetorno = a.m.꺙();
                 }
             }
             else if (nome == a.m.꺴())
@@ -120,7 +121,7 @@ namespace ServicoBackupNuvem
             {
                 if (!this.DefinirAcao(valor))
                 {
-                    retorno.Mensagem = a.m.껍();
+                    retorno.isMensagemRetorno = a.m.껍();
                 }
             }
             else if (nome == a.m.껀())
@@ -161,12 +162,12 @@ namespace ServicoBackupNuvem
 
         private static void DefinirCaminhoLog(string conexao)
         {
-            Log.CaminhoLog = a.m.꺤() + conexao + a.m.꺣();
+            ControleLog.isNomeArquivoLog = a.m.꺤() + conexao + a.m.꺣();
         }
 
         private static void AtivarLog()
         {
-            Log.GerarLog = true;
+            ControleLog.ibGerarLogTxt = true;
         }
 
         /// <summary>
@@ -179,7 +180,7 @@ namespace ServicoBackupNuvem
 
             if (!File.Exists(ArquivoBanco))
             {
-                Log.Registrar(null, a.m.껸() + ArquivoBanco);
+                ControleLog.inserirLogBanco(null, a.m.껸() + ArquivoBanco);
                 return retorno;
             }
 
@@ -193,7 +194,7 @@ namespace ServicoBackupNuvem
                 // server accepts it.
                 retorno = funcoesWeb.EnviarDados(dados, 1);
 
-                if (retorno.Sucesso)
+                if (retorno.ibSucesso)
                 {
                     retorno = gerarBackup.Enviar(ArquivoBanco, dados.sequencial, ErroEnvio);
                     // Situation 8 is reported after the upload whatever its outcome, and the
@@ -201,17 +202,17 @@ namespace ServicoBackupNuvem
                     dados.situacao = 8;
                     funcoesWeb.EnviarDados(dados, 1);
                 }
-                else if (retorno.Codigo == -3)
+                else if (retorno.iiCodigoAdicional == -3)
                 {
-                    Log.Registrar(null, retorno.Mensagem);
-                    retorno.Sucesso = true;
+                    ControleLog.inserirLogBanco(null, retorno.isMensagemRetorno);
+                    retorno.ibSucesso = true;
                     funcoesWeb.EnviarDados(dados, -3);
                 }
             }
             catch (Exception ex)
             {
-                retorno = Log.Erro(null, a.m.꺲(), ex);
-                retorno.Codigo = ErroEnvio;
+                retorno = ControleLog.novoRetornoErroComLog(null, a.m.꺲(), ex);
+                retorno.iiCodigoAdicional = ErroEnvio;
             }
 
             return retorno;
@@ -226,7 +227,7 @@ namespace ServicoBackupNuvem
             dados.situacao = 5;
             dados.caminhoArquivoResultado = caminho;
             dados.tamanhoArquivo = new FileInfo(caminho).Length;
-            dados.hashArquivoResultado = Utilitarios.CalcularHash(caminho);
+            dados.hashArquivoResultado = Utils.calcularHashArquivoS3(caminho);
             return dados;
         }
     }

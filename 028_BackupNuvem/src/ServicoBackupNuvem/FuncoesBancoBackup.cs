@@ -5,18 +5,19 @@ namespace ServicoBackupNuvem
     using System.Data;
     using BackupNuvem;
     using BackupNuvem.Banco;
-    using ConexoesDBODBC.Sybase;
+    using BackupNuvem.Comum;
+    using ConexoesDBODBC;
     using ConexoesDBODBC.Util;
 
     public class FuncoesBancoBackup
     {
         private MultiConexaoSybase conexao;
-        private ConsultasBackup consultas;
+        private ControleBanco consultas;
 
         public FuncoesBancoBackup(MultiConexaoSybase conexaoBanco)
         {
             conexao = conexaoBanco;
-            consultas = new ConsultasBackup(conexaoBanco);
+            consultas = new ControleBanco(conexaoBanco);
         }
 
         public DadosBackup Reagendar(DadosBackup backup)
@@ -42,13 +43,13 @@ namespace ServicoBackupNuvem
                 }
 
                 backup.dataHoraAgendada = novaData;
-                Log.Registrar(conexao, a.m.꺧() + backup.sequencial + a.m.껯() + backup.dataHoraAgendada);
+                ControleLog.inserirLogBanco(conexao, a.m.꺧() + backup.sequencial + a.m.껯() + backup.dataHoraAgendada);
             }
             else
             {
                 backup.prazo = -1;
                 backup.situacao = -5;
-                Log.Registrar(conexao, a.m.껞() + backup.sequencial + a.m.꺹());
+                ControleLog.inserirLogBanco(conexao, a.m.껞() + backup.sequencial + a.m.꺹());
             }
 
             return backup;
@@ -60,7 +61,7 @@ namespace ServicoBackupNuvem
         /// </summary>
         public void AtualizarAtrasados()
         {
-            DateTime now = Utilitarios.AjustarData(DateTime.Now);
+            DateTime now = Utils.getDateTimeSegundosZerado(DateTime.Now);
             bool completoVerificado = false;
 
             var filtro = a.m.껣() + 0 + a.m.꺠() + 1;
@@ -69,7 +70,7 @@ namespace ServicoBackupNuvem
             ODBCManager comando = new ODBCManager();
             comando.CommandModel = sql;
 
-            Log.Registrar(conexao, a.m.껇());
+            ControleLog.inserirLogBanco(conexao, a.m.껇());
             using (var tabela = conexao.GetDataTable(comando, a.m.껅(), false))
             {
                 foreach (DataRow linha in tabela.Rows)
@@ -85,16 +86,16 @@ namespace ServicoBackupNuvem
                             if (!completoVerificado)
                             {
                                 completoVerificado = true;
-                                var anterior = consultas.ObterBackupAnterior(now.AddMinutes(-1));
+                                var anterior = consultas.getProximoBackupCompletoAgendado(now.AddMinutes(-1));
                                 if (anterior != null && anterior.dataHoraAgendada == backup.dataHoraAgendada)
                                 {
-                                    Log.Registrar(conexao, a.m.껁() + backup.sequencial + a.m.꺩() + anterior.sequencial + a.m.꼏() + anterior.dataHoraAgendada);
+                                    ControleLog.inserirLogBanco(conexao, a.m.껁() + backup.sequencial + a.m.꺩() + anterior.sequencial + a.m.꼏() + anterior.dataHoraAgendada);
                                     linha.Delete();
                                 }
                             }
                             else
                             {
-                                Log.Registrar(conexao, a.m.껁() + backup.sequencial + a.m.껎());
+                                ControleLog.inserirLogBanco(conexao, a.m.껁() + backup.sequencial + a.m.껎());
                                 linha.Delete();
                             }
                         }
@@ -125,11 +126,11 @@ namespace ServicoBackupNuvem
         {
             Retorno retorno = new Retorno();
             string sql;
-            DateTime now = Utilitarios.AjustarData(DateTime.Now);
+            DateTime now = Utils.getDateTimeSegundosZerado(DateTime.Now);
             DateTime limite;
             DateTime hoje = DateTime.Now;
             hoje = hoje.Date;
-            limite = Utilitarios.LimiteAgenda(hoje.AddDays(10));
+            limite = Utils.getDateTimeUltimaHoraDia(hoje.AddDays(10));
 
             try
             {
@@ -138,14 +139,14 @@ namespace ServicoBackupNuvem
                 comando.CommandModel = sql;
                 conexao.ExecuteCommand(comando, false);
 
-                retorno.Sucesso = true;
+                retorno.ibSucesso = true;
             }
             catch (Exception ex)
             {
-                retorno = Log.Erro(conexao, a.m.꺡(), ex);
+                retorno = ControleLog.novoRetornoErroComLog(conexao, a.m.꺡(), ex);
             }
 
-            if (retorno.Sucesso)
+            if (retorno.ibSucesso)
             {
                 retorno = this.Agendar(now, limite);
             }
@@ -160,7 +161,7 @@ namespace ServicoBackupNuvem
         public void CompletarAgenda()
         {
             var filtro = a.m.껣() + 0 + a.m.꼆();
-            DateTime limite = Utilitarios.LimiteAgenda(DateTime.Now.AddDays(10));
+            DateTime limite = Utils.getDateTimeUltimaHoraDia(DateTime.Now.AddDays(10));
             DateTime ultimaData;
 
             ODBCManager comando = new ODBCManager();
@@ -170,7 +171,7 @@ namespace ServicoBackupNuvem
                 if (tabela.Rows.Count > 0)
                 {
                     DadosBackup backup = new DadosBackup(tabela.Rows[0]);
-                    ultimaData = Utilitarios.ObterData(backup.dataHoraAgendada);
+                    ultimaData = Utils.getDateTimePrimeiraHoraDia(backup.dataHoraAgendada);
 
                     DateTime proximaData = ultimaData.AddDays(1);
 
@@ -226,15 +227,15 @@ namespace ServicoBackupNuvem
 
                 using (DataTable tabela = conexao.GetDataTable(comando, a.m.껅(), false))
                 {
-                    DadosAgenda agenda = consultas.ObterAgenda();
+                    DadosAgenda agenda = consultas.getDadosAgenda();
 
                     DadosBackup completo = null;
 
-                    foreach (DateTime dia in Utilitarios.Dias(inicio, fim))
+                    foreach (DateTime dia in Utils.diasEntre(inicio, fim))
                     {
                         // A full backup is added only when none exists for that day, so calling
                         // this again does not duplicate full entries.
-                        if (agenda.ExecutaNoDia(dia.DayOfWeek, 2) && consultas.ObterBackupCompleto(dia) == null)
+                        if (agenda.executaDia(dia.DayOfWeek, 2) && consultas.ObterPrimeiroBackupDoDia(dia) == null)
                         {
                             completo = new DadosBackup();
                             completo.adaptarUploadS3 = 3;
@@ -247,11 +248,11 @@ namespace ServicoBackupNuvem
                             }
                         }
 
-                        if (agenda.ExecutaNoDia(dia.DayOfWeek, 1))
+                        if (agenda.executaDia(dia.DayOfWeek, 1))
                         {
                             DadosBackup modificacoes;
 
-                            foreach (TimeSpan horario in Utilitarios.Horarios(agenda.horaInicioModificacoes, agenda.horaFimModificacoes, agenda.intervaloModificacoes))
+                            foreach (TimeSpan horario in Utils.horasEntre(agenda.horaInicioModificacoes, agenda.horaFimModificacoes, agenda.intervaloModificacoes))
                             {
                                 modificacoes = new DadosBackup();
                                 modificacoes.adaptarUploadS3 = 3;
@@ -282,7 +283,7 @@ namespace ServicoBackupNuvem
             }
             catch (System.Exception ex)
             {
-                retorno = Log.Erro(conexao, a.m.꼐(), ex);
+                retorno = ControleLog.novoRetornoErroComLog(conexao, a.m.꼐(), ex);
             }
 
             return retorno;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using BackupNuvem;
 using BackupNuvem.Banco;
+using BackupNuvem.Comum;
 using a;
 
 namespace ServicoBackupNuvem
@@ -61,7 +62,7 @@ namespace ServicoBackupNuvem
 			}
 			catch (Exception ex)
 			{
-				UtilityMensagem.Registrar(m.껙꺕(), ex);
+				ControleLog.inserirLogTXT(m.껙꺕(), ex);
 			}
 			return result;
 		}
@@ -83,7 +84,7 @@ namespace ServicoBackupNuvem
 					string[] valueNames = registryKey.GetValueNames();
 					foreach (string nome in valueNames)
 					{
-						if (꺤.꺢(registryKey.GetValue(nome).ToString(), m.껙꺴()) == 0 || 꺤.꺢(registryKey.GetValue(nome).ToString(), m.껙껩()) == 0)
+						if (Utils.compararString(registryKey.GetValue(nome).ToString(), m.껙꺴()) == 0 || Utils.compararString(registryKey.GetValue(nome).ToString(), m.껙껩()) == 0)
 						{
 							list.Add(nome);
 						}
@@ -92,7 +93,7 @@ namespace ServicoBackupNuvem
 			}
 			catch (Exception ex)
 			{
-				UtilityMensagem.Registrar(m.껙껀(), ex);
+				ControleLog.inserirLogTXT(m.껙껀(), ex);
 			}
 			return list.ToArray();
 		}
@@ -124,7 +125,7 @@ namespace ServicoBackupNuvem
 			}
 			catch (Exception ex)
 			{
-				UtilityMensagem.Registrar(m.껙껢(), ex);
+				ControleLog.inserirLogTXT(m.껙껢(), ex);
 			}
 			return result;
 		}
@@ -154,7 +155,7 @@ namespace ServicoBackupNuvem
 			}
 			catch (Exception ex)
 			{
-				UtilityMensagem.Registrar(m.껙꺙(), ex);
+				ControleLog.inserirLogTXT(m.껙꺙(), ex);
 			}
 			return result;
 		}

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.ServiceProcess;
 using BackupNuvem;
 using BackupNuvem.Banco;
+using BackupNuvem.Comum;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using ConexoesDBODBC.ConexoesDBBase;
@@ -13,7 +14,7 @@ namespace ServicoBackupNuvem
 {
 	/// <summary>
 	/// Starts and stops the backup run either through the Windows service or in-process through
-	/// Sessao, depending on UtilityGeral.IsServico.
+	/// Sessao, depending on DadosAplicacao.ibModoServico.
 	/// </summary>
 	public class ServicoBackupNuvemController
 	{
@@ -25,9 +26,9 @@ namespace ServicoBackupNuvem
 
 		private ServiceController servico;
 
-		private 꺣 acessoDados;
+		private ControleBanco acessoDados;
 
-		public ServicoBackupNuvemController(꺣 acessoDados)
+		public ServicoBackupNuvemController(ControleBanco acessoDados)
 		{
 			this.acessoDados = acessoDados;
 		}
@@ -36,54 +37,54 @@ namespace ServicoBackupNuvem
 		/// Asking to start while already running counts as success, so repeated clicks are
 		/// harmless.
 		/// </summary>
-		public 꺙 IniciarServico()
+		public Retorno IniciarServico()
 		{
-			꺙 retorno = new 꺙();
+			Retorno retorno = new Retorno();
 			if (IsParado())
 			{
-				if (UtilityGeral.IsServico)
+				if (DadosAplicacao.ibModoServico)
 				{
 					retorno = Iniciar();
 				}
 				else
 				{
-					retorno = Sessao.Iniciar();
+					retorno = ControleThreads.iniciarProcesso();
 				}
 			}
 			else
 			{
-				retorno.껨껴 = true;
+				retorno.ibSucesso = true;
 			}
 			return retorno;
 		}
 
-		public 꺙 PararServico()
+		public Retorno PararServico()
 		{
-			꺙 retorno = new 꺙();
+			Retorno retorno = new Retorno();
 			if (IsExecutando())
 			{
-				// When acessoDados.껂() reports true the run is not stopped and the result carries
+				// When acessoDados.verificarBackupEmExecucao() reports true the run is not stopped and the result carries
 				// the two messages set below instead.
-				if (!acessoDados.껂())
+				if (!acessoDados.verificarBackupEmExecucao())
 				{
-					if (UtilityGeral.IsServico)
+					if (DadosAplicacao.ibModoServico)
 					{
 						retorno = Parar();
 					}
 					else
 					{
-						retorno = Sessao.Finalizar();
+						retorno = ControleThreads.interromperProcesso();
 					}
 				}
 				else
 				{
-					retorno.껨껿 = m.꺱();
-					retorno.껨껪 = m.껤();
+					retorno.isMensagemRetorno = m.꺱();
+					retorno.isSolucaoOnline = m.껤();
 				}
 			}
 			else
 			{
-				retorno.껨껴 = true;
+				retorno.ibSucesso = true;
 			}
 			return retorno;
 		}
@@ -91,7 +92,7 @@ namespace ServicoBackupNuvem
 		public bool IsExecutando()
 		{
 			bool executando;
-			if (UtilityGeral.IsServico)
+			if (DadosAplicacao.ibModoServico)
 			{
 				// servico stays null until Inicializar succeeds, and an uninitialized controller
 				// reports not running.
@@ -106,7 +107,7 @@ namespace ServicoBackupNuvem
 			}
 			else
 			{
-				executando = Sessao.EmExecucao;
+				executando = ControleThreads.ibProcessoIniciado;
 			}
 			return executando;
 		}
@@ -114,7 +115,7 @@ namespace ServicoBackupNuvem
 		public bool IsParado()
 		{
 			bool parado;
-			if (UtilityGeral.IsServico)
+			if (DadosAplicacao.ibModoServico)
 			{
 				if (servico != null)
 				{
@@ -129,28 +130,28 @@ namespace ServicoBackupNuvem
 			}
 			else
 			{
-				parado = !Sessao.EmExecucao;
+				parado = !ControleThreads.ibProcessoIniciado;
 			}
 			return parado;
 		}
 
-		public 꺙 VerificarServicoInstalado()
+		public Retorno VerificarServicoInstalado()
 		{
-			꺙 retorno = new 꺙();
+			Retorno retorno = new Retorno();
 			ServiceController[] services = ServiceController.GetServices();
 			foreach (ServiceController item in services)
 			{
 				// The whole list is scanned because ServiceController has no lookup that reports
 				// absence without throwing.
-				if (꺤.꺢(item.ServiceName, m.껄()) == 0)
+				if (Utils.compararString(item.ServiceName, m.껄()) == 0)
 				{
-					retorno.껨껴 = true;
+					retorno.ibSucesso = true;
 					break;
 				}
 			}
-			if (!retorno.껨껴)
+			if (!retorno.ibSucesso)
 			{
-				retorno = UtilityMensagem.RetornarErro(Sessao.Conexao, m.껼());
+				retorno = ControleLog.novoRetornoErroComLog(ControleThreads.iConexao, m.껼());
 			}
 			return retorno;
 		}
@@ -159,48 +160,48 @@ namespace ServicoBackupNuvem
 		/// Only builds the controller once the service is known to be installed, so servico is
 		/// never bound to a missing name.
 		/// </summary>
-		public 꺙 Inicializar()
+		public Retorno Inicializar()
 		{
-			꺙 retorno = VerificarServicoInstalado();
-			if (retorno.껨껴)
+			Retorno retorno = VerificarServicoInstalado();
+			if (retorno.ibSucesso)
 			{
 				retorno = CriarController();
 			}
 			return retorno;
 		}
 
-		private 꺙 CriarController()
+		private Retorno CriarController()
 		{
-			꺙 retorno = new 꺙();
+			Retorno retorno = new Retorno();
 			try
 			{
 				servico = new ServiceController(m.껄());
-				retorno.껨껴 = true;
+				retorno.ibSucesso = true;
 			}
 			catch (Exception ex)
 			{
-				retorno = UtilityMensagem.RetornarErro(Sessao.Conexao, m.껶(), ex);
+				retorno = ControleLog.novoRetornoErroComLog(ControleThreads.iConexao, m.껶(), ex);
 			}
 			return retorno;
 		}
 
-		private 꺙 Iniciar()
+		private Retorno Iniciar()
 		{
-			꺙 retorno;
+			Retorno retorno;
 			try
 			{
 				// The same validations as the desktop run happen here before the service is asked
 				// to start, so a failing check never starts it.
-				retorno = Sessao.Validar();
-				if (retorno.껨껴)
+				retorno = ControleThreads.validarInicializacao();
+				if (retorno.ibSucesso)
 				{
 					servico.Start();
-					retorno = new 꺙(true);
+					retorno = new Retorno(true);
 				}
 			}
 			catch (Exception ex)
 			{
-				retorno = UtilityMensagem.RetornarErro(Sessao.Conexao, m.껵(), ex);
+				retorno = ControleLog.novoRetornoErroComLog(ControleThreads.iConexao, m.껵(), ex);
 				// Start wraps the Windows error in an InvalidOperationException, so the native
 				// code is read from InnerException.
 				if (ex.InnerException != null && ex.InnerException is System.ComponentModel.Win32Exception)
@@ -209,12 +210,12 @@ namespace ServicoBackupNuvem
 					{
 					// Error 5, matching ErroAcessoNegado, is flagged with code -4 for the caller.
 					case 5:
-						retorno.껨껚 = -4;
+						retorno.iiCodigoAdicional = -4;
 						break;
 					// Error 1069, matching ErroLogonServico, replaces the user message with a
 					// specific one.
 					case 1069:
-						retorno.껨껿 = m.껒();
+						retorno.isMensagemRetorno = m.껒();
 						break;
 					}
 				}
@@ -222,17 +223,17 @@ namespace ServicoBackupNuvem
 			return retorno;
 		}
 
-		private 꺙 Parar()
+		private Retorno Parar()
 		{
-			꺙 retorno = new 꺙();
+			Retorno retorno = new Retorno();
 			try
 			{
 				servico.Stop();
-				retorno = new 꺙(true);
+				retorno = new Retorno(true);
 			}
 			catch (Exception ex)
 			{
-				retorno = UtilityMensagem.RetornarErro(Sessao.Conexao, m.껉(), ex);
+				retorno = ControleLog.novoRetornoErroComLog(ControleThreads.iConexao, m.껉(), ex);
 			}
 			return retorno;
 		}

@@ -33,8 +33,6 @@ namespace ServicoBackupNuvem
 
 		private static int codigoCliente;
 
-		private static string nomeCliente;
-
 		private static bool gravarLogArquivo;
 
 		public static string Diretorio
@@ -82,28 +80,6 @@ namespace ServicoBackupNuvem
 			set
 			{
 				codigoCliente = value;
-			}
-		}
-
-		public static string NomeCliente
-		{
-			get
-			{
-				return nomeCliente;
-			}
-			set
-			{
-				nomeCliente = value;
-			}
-		}
-
-		public static string InformacoesAgente
-		{
-			get
-			{
-				// Version? tolerates a missing version, but GetEntryAssembly returns null when
-				// called from unmanaged hosts, which would throw here.
-				return m.꼒() + Assembly.GetEntryAssembly().GetName().Version?.ToString() + m.껲() + Environment.OSVersion.ToString() + m.꼌() + Environment.MachineName + m.꼌() + CodigoCliente.ToString() + m.꼌() + NomeCliente + m.꼃();
 			}
 		}
 

@@ -241,7 +241,7 @@ namespace ServicoBackupNuvem {
             string configured = a.m.껫();
             string environment = a.m.껫();
 
-            configured = 꺫.껙(a.m.껙껿(), 1);
+            configured = RegistroSistema.LerValor(a.m.껙껿(), 1);
 
             if (string.IsNullOrEmpty(configured) == false) {
                 environment = configured;

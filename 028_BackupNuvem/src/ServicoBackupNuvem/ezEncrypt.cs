@@ -4,6 +4,7 @@ namespace ServicoBackupNuvem
     using System.Collections.Generic;
     using System.Diagnostics;
     using System.IO;
+    using BackupNuvem;
 
     /// <summary>
     /// Wraps an external encryption tool that packs a list of files into one encrypted destination
@@ -80,24 +81,24 @@ namespace ServicoBackupNuvem
                     }
                 }
 
-                Log.Registrar(a.m.꺥());
+                ControleLog.inserirLogTXT(a.m.꺥());
                 sucesso = true;
             }
             catch (ArgumentException ex)
             {
-                Log.Registrar($"{a.m.껊()}{ex.Message}");
+                ControleLog.inserirLogTXT($"{a.m.껊()}{ex.Message}");
             }
             catch (FileNotFoundException ex)
             {
-                Log.Registrar($"{a.m.껭()}{ex.Message}");
+                ControleLog.inserirLogTXT($"{a.m.껭()}{ex.Message}");
             }
             catch (InvalidOperationException ex)
             {
-                Log.Registrar($"{a.m.꺘()}{ex.Message}");
+                ControleLog.inserirLogTXT($"{a.m.꺘()}{ex.Message}");
             }
             catch (Exception ex)
             {
-                Log.Registrar($"{a.m.껛()}{ex.Message}");
+                ControleLog.inserirLogTXT($"{a.m.껛()}{ex.Message}");
             }
 
             return sucesso;

@@ -9,6 +9,7 @@ namespace ServicoBackupNuvem
     using BackupNuvem;
     using BackupNuvem.Banco;
     using BackupNuvem.BancoBase;
+    using BackupNuvem.Comum;
 
     /// <summary>
     /// Static HTTP client for the cloud server; the session cookies are shared by all requests.
@@ -69,7 +70,7 @@ namespace ServicoBackupNuvem
 
             cookies = new CookieContainer();
 
-            Ambiente = ConfiguracaoAmbiente.Obter();
+            Ambiente = EnvironmentInfo.GetEnvironment();
         }
 
         public static string ObterUrlServidor()
@@ -112,12 +113,12 @@ namespace ServicoBackupNuvem
 
         private static string LerUrlServidor()
         {
-            return Registro.Ler(a.m.꺽(), 1);
+            return RegistroSistema.LerValor(a.m.꺽(), 1);
         }
 
         public static string LerUrlAlternativa()
         {
-            return Registro.Ler(a.m.꺨(), 1);
+            return RegistroSistema.LerValor(a.m.꺨(), 1);
         }
 
         public static Retorno EnviarDados(DadosRequisicao dados, int operacao)
@@ -162,7 +163,7 @@ namespace ServicoBackupNuvem
         /// </summary>
         public static Retorno Autenticar()
         {
-            Ambiente = ConfiguracaoAmbiente.Obter();
+            Ambiente = EnvironmentInfo.GetEnvironment();
 
             string parametros;
             string ambienteAtual = Ambiente;
@@ -192,8 +193,8 @@ namespace ServicoBackupNuvem
 
             using (StreamReader leitor = new StreamReader(CriarRequisicao(url).GetResponse().GetResponseStream()))
             {
-                retorno.Mensagem = leitor.ReadToEnd();
-                retorno.Sucesso = true;
+                retorno.isMensagemRetorno = leitor.ReadToEnd();
+                retorno.ibSucesso = true;
             }
 
             return retorno;
@@ -209,8 +210,8 @@ namespace ServicoBackupNuvem
 
             // The repeat call receives these already-extended parameters and adds client and
             // connection again, so the repeated body carries them twice.
-            parametros = parametros + a.m.껧() + Configuracao.ObterCliente().ToString();
-            parametros = parametros + a.m.껪() + Configuracao.ObterConexao();
+            parametros = parametros + a.m.껧() + DadosAplicacao.iiCodigoCliente.ToString();
+            parametros = parametros + a.m.껪() + DadosAplicacao.isConexao;
 
             // The body is encoded as ASCII, so any non-ASCII character not escaped beforehand is
             // replaced.
@@ -230,10 +231,10 @@ namespace ServicoBackupNuvem
                 retorno = JsonConvert.DeserializeObject<Retorno>(leitor.ReadToEnd());
             }
 
-            if (!retorno.Sucesso && retorno.Codigo == -100)
+            if (!retorno.ibSucesso && retorno.iiCodigoAdicional == -100)
             {
                 retorno = Autenticar();
-                if (retorno.Sucesso)
+                if (retorno.ibSucesso)
                 {
                     retorno = Postar(pagina, parametros);
                 }
@@ -248,7 +249,7 @@ namespace ServicoBackupNuvem
             requisicao.Method = a.m.꺰();
             requisicao.Timeout = TempoLimite;
             requisicao.CookieContainer = cookies;
-            requisicao.UserAgent = Configuracao.ObterUserAgent();
+            requisicao.UserAgent = DadosAplicacao.InformacoesAgente;
 
             // This is a process-wide setting and disables the 100-Continue handshake for every
             // request, not only this one.
@@ -256,7 +257,7 @@ namespace ServicoBackupNuvem
 
             if (Internet != null)
             {
-                requisicao.Proxy = Internet.ObterProxy();
+                requisicao.Proxy = Internet.webProxy();
             }
 
             return requisicao;

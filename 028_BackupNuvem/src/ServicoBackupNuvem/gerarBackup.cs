@@ -3,7 +3,9 @@ namespace ServicoBackupNuvem
     using System;
     using System.IO;
     using System.Threading;
+    using BackupNuvem;
     using BackupNuvem.Banco;
+    using BackupNuvem.Comum;
 
     public static class gerarBackup
     {
@@ -26,7 +28,7 @@ namespace ServicoBackupNuvem
 
             // A match makes the backup a full one (tipo 2); any other letter makes it incremental
             // (tipo 1).
-            if (Utilitarios.Comparar(partes[2].Substring(partes[2].Length - 1, 1), a.m.껃()) == 0)
+            if (Utils.compararString(partes[2].Substring(partes[2].Length - 1, 1), a.m.껃()) == 0)
             {
                 backup.tipo = 2;
             }
@@ -55,29 +57,29 @@ namespace ServicoBackupNuvem
             Retorno retorno = new Retorno(true);
             long tamanho = new FileInfo(caminho).Length;
 
-            Log.Registrar(null, a.m.꺫() + caminho + a.m.꼉() + tamanho + a.m.꼈());
+            ControleLog.inserirLogBanco(null, a.m.꺫() + caminho + a.m.꼉() + tamanho + a.m.꼈());
 
             var tentativas = 3;
             for (int tentativa = 0; tentativa < tentativas; tentativa++)
             {
                 retorno = EnviarTentativa(caminho, sequencial, tamanho);
-                if (retorno.Sucesso)
+                if (retorno.ibSucesso)
                 {
-                    Log.Registrar(null, a.m.껆() + caminho);
+                    ControleLog.inserirLogBanco(null, a.m.껆() + caminho);
                     break;
                 }
 
-                Log.Registrar(null, a.m.꺸() + (tentativa + 1) + a.m.껹() + tentativas + a.m.꺾() + retorno.Mensagem);
+                ControleLog.inserirLogBanco(null, a.m.꺸() + (tentativa + 1) + a.m.껹() + tentativas + a.m.꺾() + retorno.isMensagemRetorno);
                 if (tentativa < tentativas - 1)
                 {
                     Thread.Sleep(TimeSpan.FromMinutes(1));
                 }
             }
 
-            if (!retorno.Sucesso)
+            if (!retorno.ibSucesso)
             {
-                retorno = Log.Erro(null, a.m.꺿() + tentativas + a.m.껷() + caminho);
-                retorno.Codigo = codigoErro;
+                retorno = ControleLog.novoRetornoErroComLog(null, a.m.꺿() + tentativas + a.m.껷() + caminho);
+                retorno.iiCodigoAdicional = codigoErro;
             }
 
             return retorno;
@@ -91,11 +93,11 @@ namespace ServicoBackupNuvem
         {
             Retorno retorno;
             var ultimaParte = false;
-            var envio = new EnvioArquivo(caminho, sequencial);
-            retorno = envio.Iniciar();
-            if (retorno.Sucesso)
+            var envio = new API(caminho, sequencial);
+            retorno = envio.RegistraEnvio();
+            if (retorno.ibSucesso)
             {
-                var tamanhoParte = Utilitarios.TamanhoParte(tamanho);
+                var tamanhoParte = Utils.getTamanhoPartes(tamanho);
                 var parte = 1;
                 // The buffer is never larger than the file, so a file smaller than one part goes
                 // in a single part of its exact size.
@@ -104,8 +106,8 @@ namespace ServicoBackupNuvem
                 {
                     while (arquivo.Read(buffer, 0, buffer.Length) != 0)
                     {
-                        retorno = envio.EnviarParte(parte, buffer, ref ultimaParte, 0);
-                        if (!retorno.Sucesso)
+                        retorno = envio.EnviaParte(parte, buffer, ref ultimaParte, 0);
+                        if (!retorno.ibSucesso)
                         {
                             break;
                         }
@@ -123,9 +125,9 @@ namespace ServicoBackupNuvem
                     }
                 }
 
-                if (retorno.Sucesso)
+                if (retorno.ibSucesso)
                 {
-                    retorno = envio.Finalizar();
+                    retorno = envio.FinalizaEnvio();
                 }
             }
 

@@ -10,14 +10,14 @@ namespace 꺢
 
         static void Main(string[] args) {
 
-            꼎 argumentos = new 꼎(args);
+            ServicoBackupNuvem.FuncoesBanco argumentos = new ServicoBackupNuvem.FuncoesBanco(args);
 
-            if (argumentos.꺼().껨껴) {
+            if (argumentos.ValidarParametros().ibSucesso) {
 
                 // Argument mode 3 returns an exit code and ends the process before any service
                 // starts.
-                if (argumentos.꺢() == 3) {
-                    Environment.ExitCode = argumentos.꺺().껨껚;
+                if (argumentos.Acao == 3) {
+                    Environment.ExitCode = argumentos.EnviarBackup().iiCodigoAdicional;
                     return;
                 }
             }

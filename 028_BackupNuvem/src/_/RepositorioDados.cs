@@ -269,32 +269,6 @@ namespace 꺢
             }
         }
 
-        public string ObterPrefixoPropriedade(MultiConexaoSybase conexaoBanco)
-        {
-            StringBuilder comando = new StringBuilder();
-            comando.Append(a.m.껙껦());
-
-            ODBCManager Odbc = new ODBCManager()
-            {
-                CommandModel = comando.ToString(),
-                TableName = a.m.껙꺜()
-            };
-
-            using (DataTable tabela = conexaoBanco.GetDataTable(Odbc, Odbc.TableName))
-            {
-                if (tabela.Rows.Count > 0)
-                {
-                    // The stored value must have at least two characters. A shorter one makes
-                    // Substring throw ArgumentOutOfRangeException. A null cell becomes an empty
-                    // string through ToString and throws the same way.
-                    return tabela.Rows[0][a.m.껙꺜()].ToString().Substring(0, 2);
-                }
-            }
-
-            // This fallback is returned only when the query finds no row.
-            return a.m.껙꺝();
-        }
-
         public void Salvar(DadosConfiguracaoNotificacoes dados)
         {
             ODBCManager ODBCManager = new ODBCManager();
@@ -586,36 +560,10 @@ namespace 꺢
             return this.ObterBackup(sql);
         }
 
-        /// <summary>
-        /// Takes the first type-2 backup of the day in the order the period query returns them.
-        /// Returns null when there is none.
-        /// </summary>
-        public DadosBackup ObterPrimeiroBackupDoDia(DateTime data)
-        {
-            DadosBackup resultado = null;
-            List<DadosBackup> list = this.ListarBackupsDoDia(data, 2);
-            if (0 < list.Count)
-            {
-                resultado = list[0];
-            }
-            return resultado;
-        }
-
         public DadosBackup ObterBackupPorData(DateTime data)
         {
             string sql = a.m.꺼껙() + (2).ToString() + a.m.꺼껠() + 꺤.꺢(data);
             return this.ObterBackup(sql);
-        }
-
-        /// <summary>
-        /// The day bounds come from 꺤.껙 and 꺤.꺼 applied to the same date, and the result is then
-        /// passed to the period query.
-        /// </summary>
-        public List<DadosBackup> ListarBackupsDoDia(DateTime data, int tipo = 0)
-        {
-            DateTime inicio = 꺤.껙(data);
-            DateTime fim = 꺤.꺼(data);
-            return this.ListarBackupsPeriodo(inicio, fim, tipo);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace 꺢{
+namespace BackupNuvem.Comum{
 	/// <summary>
 	/// Result of an operation, serialized to JSON under the same property names, so renaming a
 	/// JsonProperty changes the wire format.
@@ -11,7 +11,7 @@ namespace 꺢{
 		private string _isMensagemRetorno;
 		private int _iiCodigoAdicional;
 		private bool _ibOperacaoAbortada;
-		private 껱 _iFocoTela;
+		private global::ServicoBackupNuvem.FocusTarget _iFocoTela;
 		private string _isSolucaoOnline;
 
 		[JsonProperty("ibSucesso")]
@@ -23,7 +23,7 @@ namespace 꺢{
 		[JsonProperty("ibOperacaoAbortada")]
 		public bool ibOperacaoAbortada {get => this._ibOperacaoAbortada; set => this._ibOperacaoAbortada = value; }
 		[JsonProperty("iFocoTela")]
-		public 껱 iFocoTela {get => this._iFocoTela; set => this._iFocoTela = value; }
+		public global::ServicoBackupNuvem.FocusTarget iFocoTela {get => this._iFocoTela; set => this._iFocoTela = value; }
 		[JsonProperty("isSolucaoOnline")]
 		public string isSolucaoOnline {get => this._isSolucaoOnline; set => this._isSolucaoOnline = value; }
 		#region construct, dest
@@ -44,7 +44,7 @@ namespace 꺢{
 		/// <summary>
 		/// The third argument carries the screen-focus value back with the result.
 		/// </summary>
-		public Retorno(bool ibSucesso, string isMensagemRetorno, 껱 iFocoTela){
+		public Retorno(bool ibSucesso, string isMensagemRetorno, global::ServicoBackupNuvem.FocusTarget iFocoTela){
 			this.ibSucesso = ibSucesso;
 			this.isMensagemRetorno = isMensagemRetorno;
 			this.iFocoTela = iFocoTela;

@@ -9,6 +9,8 @@ using System.Web;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using 꺢;
+using BackupNuvem.Comum;
+using ServicoBackupNuvem;
 
 namespace 꺢
 {
@@ -99,10 +101,10 @@ namespace 꺢
         // -------------------------------------------------------------------------
         // Retentativa (até 3 tentativas) com backoff exponencial + jitter
         // -------------------------------------------------------------------------
-        public resultado_dos_eventos enviar_parte_com_retentativa(
+        public Retorno enviar_parte_com_retentativa(
             int numeroparte, byte[] binario, int tamanho)
         {
-            resultado_dos_eventos resultado = new resultado_dos_eventos();
+            Retorno resultado = new Retorno();
 
             // There are at most three attempts in total. Pauses happen only between attempts,
             // never after the third.
@@ -112,12 +114,12 @@ namespace 꺢
 
                 // A cancellation or a non-transient error, such as a 4xx or an unexpected
                 // exception, ends the loop at once with that attempt's result.
-                if (resultado.ok || resultado.cancelado || !eraErroTransiente)
+                if (resultado.ibSucesso || resultado.ibOperacaoAbortada || !eraErroTransiente)
                     break;
 
                 // This is logged for every failed transient attempt, including the last one.
                 _logRetentativas.Enqueue(a.m.꺼껡() + numeroparte.ToString() + a.m.꺼꺶() + tentativa.ToString() + a.m.껹() + 3.ToString()
-                              + a.m.꺼꼄() + resultado.resultado);
+                              + a.m.꺼꼄() + resultado.isMensagemRetorno);
 
                 // Backoff exponencial + jitter antes de tentar de novo
                 // quando ainda há próxima tentativa
@@ -128,15 +130,15 @@ namespace 꺢
                     if (!aguardar_backoff(tentativa)) continue;
                     // When a cancel arrives during the pause, the result becomes a cancellation
                     // instead of the last error.
-                    resultado.cancelado   = true;
-                    resultado.resultado   = a.m.꺼껈() + numeroparte.ToString() + a.m.꺼꺖();
+                    resultado.ibOperacaoAbortada   = true;
+                    resultado.isMensagemRetorno   = a.m.꺼껈() + numeroparte.ToString() + a.m.꺼꺖();
                     break;
                 }
 
                 // This runs only after the third failed transient attempt, because every earlier
                 // attempt either continues or breaks above. It wraps the last error message.
-                resultado.resultado = a.m.꺼껗() + numeroparte.ToString()
-                         + a.m.꺼껥() + 3.ToString() + a.m.꺼껴() + resultado.resultado;
+                resultado.isMensagemRetorno = a.m.꺼껗() + numeroparte.ToString()
+                         + a.m.꺼껥() + 3.ToString() + a.m.꺼껴() + resultado.isMensagemRetorno;
             }
 
             return resultado;
@@ -161,10 +163,10 @@ namespace 꺢
         // -------------------------------------------------------------------------
         // Orquestrador: solicita link → envia → trata exceções
         // -------------------------------------------------------------------------
-        private resultado_dos_eventos enviar_parte(
+        private Retorno enviar_parte(
             int numeroparte, byte[] binario, int tamanho, int tentativa, out bool eraErroTransiente)
         {
-            resultado_dos_eventos resultado = new resultado_dos_eventos();
+            Retorno resultado = new Retorno();
             // The flag stays false unless a step or a caught exception marks the error as worth
             // retrying.
             eraErroTransiente = false;
@@ -174,10 +176,10 @@ namespace 꺢
                 // Etapa 1: solicitar link pré-assinado ao servidor
                 resultado = solicitar_link_presignado(numeroparte, out bool erroLinkTransiente);
 
-                if (resultado.ok)
+                if (resultado.ibSucesso)
                 {
                     // Etapa 2: enviar os bytes do chunk via PUT
-                    resultado = enviar_com_link_presignado(resultado.resultado, numeroparte, binario, tamanho, out bool erroEnvioTransiente);
+                    resultado = enviar_com_link_presignado(resultado.isMensagemRetorno, numeroparte, binario, tamanho, out bool erroEnvioTransiente);
                     eraErroTransiente = erroEnvioTransiente;
                 }
                 else
@@ -191,41 +193,41 @@ namespace 꺢
                 // token tells a user cancel apart from a 60-minute timeout.
                 if (_cts.Token.IsCancellationRequested)
                 {
-                    resultado.ok        = false;
-                    resultado.cancelado = true;
-                    resultado.resultado = a.m.꺼껈() + numeroparte.ToString() + a.m.꺼꺖();
+                    resultado.ibSucesso        = false;
+                    resultado.ibOperacaoAbortada = true;
+                    resultado.isMensagemRetorno = a.m.꺼껈() + numeroparte.ToString() + a.m.꺼꺖();
                 }
                 else
                 {
                     // Timeout do HttpClient (60 min) — erro transiente, faz retry
                     eraErroTransiente   = true;
-                    resultado.ok        = false;
-                    resultado.resultado = a.m.꺼껿() + numeroparte.ToString()
+                    resultado.ibSucesso        = false;
+                    resultado.isMensagemRetorno = a.m.꺼껿() + numeroparte.ToString()
                                  + a.m.꺼껚() + tentativa.ToString() + a.m.꺼껰();
                     // The timeout is logged here as well as by the retry loop, so it appears twice
                     // in the log.
-                    _logRetentativas.Enqueue(resultado.resultado);
+                    _logRetentativas.Enqueue(resultado.isMensagemRetorno);
                 }
             }
             catch (HttpRequestException ex)
             {
                 eraErroTransiente   = true; // erro de rede — vale retentar
-                resultado.ok        = false;
-                resultado.resultado = a.m.꺼껧() + numeroparte.ToString()
+                resultado.ibSucesso        = false;
+                resultado.isMensagemRetorno = a.m.꺼껧() + numeroparte.ToString()
                              + a.m.꺼꼄() + extrair_mensagem(ex);
             }
             catch (IOException ex)
             {
                 eraErroTransiente   = true; // disco — vale retentar
-                resultado.ok        = false;
-                resultado.resultado = a.m.꺼껪() + numeroparte.ToString()
+                resultado.ibSucesso        = false;
+                resultado.isMensagemRetorno = a.m.꺼껪() + numeroparte.ToString()
                              + a.m.꺼꼄() + extrair_mensagem(ex);
             }
             catch (Exception ex)
             {
                 // Any other exception is treated as not transient, so the part is not retried.
-                resultado.ok        = false;
-                resultado.resultado = a.m.꺼껑() + numeroparte.ToString()
+                resultado.ibSucesso        = false;
+                resultado.isMensagemRetorno = a.m.꺼껑() + numeroparte.ToString()
                              + a.m.꺼꼄() + extrair_mensagem(ex);
             }
 
@@ -236,9 +238,9 @@ namespace 꺢
         // Etapa 1: solicitar link pré-assinado ao servidor de subida
         // Retorna erroTransiente = true em HTTP 5xx
         // -------------------------------------------------------------------------
-        private resultado_dos_eventos solicitar_link_presignado(int numeroparte, out bool erroTransiente)
+        private Retorno solicitar_link_presignado(int numeroparte, out bool erroTransiente)
         {
-            resultado_dos_eventos resultado = new resultado_dos_eventos();
+            Retorno resultado = new Retorno();
 
             // Only the file name is URL-encoded. _dataHora and the part number are added
             // unchanged.
@@ -263,17 +265,17 @@ namespace 꺢
                     // reported as an error.
                     if (resposta.StatusCode == HttpStatusCode.OK)
                     {
-                        resultado.ok        = true;
+                        resultado.ibSucesso        = true;
                         // After this replacement, the body is used as-is as the URL for the PUT.
-                        resultado.resultado = retornoBruto.Replace(a.m.꺼껇(), a.m.껫());
+                        resultado.isMensagemRetorno = retornoBruto.Replace(a.m.꺼껇(), a.m.껫());
                     }
                     else
                     {
                         // Only 5xx errors are retried. A 4xx error, such as a rejected token,
                         // fails at once.
                         erroTransiente      = IsStatusTransiente(resposta.StatusCode);
-                        resultado.ok        = false;
-                        resultado.resultado = a.m.꺼꺰() + numeroparte.ToString()
+                        resultado.ibSucesso        = false;
+                        resultado.isMensagemRetorno = a.m.꺼꺰() + numeroparte.ToString()
                                      + a.m.꺼꺱() + ((int)resposta.StatusCode).ToString()
                                      + a.m.꺼껎() + retornoBruto;
                     }
@@ -288,11 +290,11 @@ namespace 꺢
         // Verifica MD5: calcula localmente → compara com ETag retornado pelo S3
         // Retorna erroTransiente = true em HTTP 5xx e MD5 mismatch
         // -------------------------------------------------------------------------
-        private resultado_dos_eventos enviar_com_link_presignado(
+        private Retorno enviar_com_link_presignado(
             string urlPresignada, int numeroparte, byte[] binario, int tamanho,
             out bool erroTransiente)
         {
-            resultado_dos_eventos resp_final = new resultado_dos_eventos();
+            Retorno resp_final = new Retorno();
             erroTransiente = false;
 
             // Only the first tamanho bytes are sent, so the buffer may be larger than the part.
@@ -309,19 +311,19 @@ namespace 꺢
                     string eTagLimpo  = eTag.Trim('"');
                     // Both values are compared with exact string equality, so case and formatting
                     // on both sides must match.
-                    string md5Local   = 껸.꺢(binario, tamanho);
+                    string md5Local   = API.CalculaMd5(binario, tamanho);
 
                     if (eTagLimpo == md5Local)
                     {
-                        resp_final.ok        = true;
-                        resp_final.resultado = eTag;
+                        resp_final.ibSucesso        = true;
+                        resp_final.isMensagemRetorno = eTag;
                     }
                     else
                     {
                         // A mismatch is retried, and the whole part is sent again with a new link.
                         erroTransiente       = true; // MD5 mismatch — rede corrompeu, vale retentar
-                        resp_final.ok        = false;
-                        resp_final.resultado = a.m.꺼껤() + numeroparte.ToString()
+                        resp_final.ibSucesso        = false;
+                        resp_final.isMensagemRetorno = a.m.꺼껤() + numeroparte.ToString()
                                      + a.m.꺼껄() + eTag
                                      + a.m.꺼꺬() + md5Local;
                     }
@@ -330,8 +332,8 @@ namespace 꺢
                 {
                     string corpoErro      = respPut.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     erroTransiente        = IsStatusTransiente(respPut.StatusCode);
-                    resp_final.ok         = false;
-                    resp_final.resultado  = a.m.꺼껼() + numeroparte.ToString()
+                    resp_final.ibSucesso         = false;
+                    resp_final.isMensagemRetorno  = a.m.꺼껼() + numeroparte.ToString()
                                   + a.m.꺼꺱() + ((int)respPut.StatusCode).ToString()
                                   + a.m.꺼껎() + corpoErro;
                 }
@@ -456,9 +458,9 @@ namespace 꺢
         public long? NextPartNumberMarker { get; set; }        [JsonProperty("MaxParts", NullValueHandling = NullValueHandling.Ignore)]
         public long? MaxParts { get; set; }        [JsonProperty("IsTruncated", NullValueHandling = NullValueHandling.Ignore)]
         public bool? IsTruncated { get; set; }        [JsonProperty("Parts", NullValueHandling = NullValueHandling.Ignore)]
-        public List<listpart_resposta_item> Parts { get; set; }        [JsonProperty("Initiator", NullValueHandling = NullValueHandling.Ignore)]
-        public listpart_usuario Initiator { get; set; }        [JsonProperty("Owner", NullValueHandling = NullValueHandling.Ignore)]
-        public listpart_usuario Owner { get; set; }        [JsonProperty("StorageClass", NullValueHandling = NullValueHandling.Ignore)]
+        public List<S3Part> Parts { get; set; }        [JsonProperty("Initiator", NullValueHandling = NullValueHandling.Ignore)]
+        public S3Owner Initiator { get; set; }        [JsonProperty("Owner", NullValueHandling = NullValueHandling.Ignore)]
+        public S3Owner Owner { get; set; }        [JsonProperty("StorageClass", NullValueHandling = NullValueHandling.Ignore)]
         public string StorageClass { get; set; }
     }
 
@@ -468,7 +470,7 @@ namespace 꺢
         public string RequestId { get; set; }        [JsonProperty("HostId", NullValueHandling = NullValueHandling.Ignore)]
         public string HostId { get; set; }        [JsonProperty("HTTPStatusCode", NullValueHandling = NullValueHandling.Ignore)]
         public long? HTTPStatusCode { get; set; }        [JsonProperty("HTTPHeaders", NullValueHandling = NullValueHandling.Ignore)]
-        public listpart_cabecalhos_http HTTPHeaders { get; set; }        [JsonProperty("RetryAttempts", NullValueHandling = NullValueHandling.Ignore)]
+        public S3ResponseHeaders HTTPHeaders { get; set; }        [JsonProperty("RetryAttempts", NullValueHandling = NullValueHandling.Ignore)]
         public long? RetryAttempts { get; set; }
     }
 }

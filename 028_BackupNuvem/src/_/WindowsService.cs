@@ -12,18 +12,21 @@ namespace 꺢
   using System.Net.Http.Headers;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;
+  using BackupNuvem;
+  using BackupNuvem.Comum;
   using BackupNuvem.Banco;
+  using ServicoBackupNuvem;
   using BackupNuvem.BancoBase;
   using ConexoesDBODBC.Connection;
   using ConexoesDBODBC.Util;
 
-  public class 꺡 : 껎
+  public class 꺡 : ThreadBaseConexao
   {
     public const int 껓껚 = 0;
     private int executionMode;
     private Guid targetBackup;
-    private 꺣 repository;
-    private volatile 꺲 activeUploader;
+    private ControleBanco repository;
+    private volatile S3SubidaClient activeUploader;
     private long currentSendSequence;
     private bool cancelRequested;
 
@@ -62,22 +65,22 @@ namespace 꺢
     {
     }
 
-    public override void 껙()
+    public override void OnStart()
     {
-      this.꺢(껬.껙());
-      껙(껹.꺢());
-      this.꺢(껹.꺼());
-      ((껀) this).꺢(60);
+      isConexao = DadosAplicacao.isConexao;
+      isUsuario = DadosAplicacao.USUARIO_BANCO;
+      isSenha = DadosAplicacao.SENHA_BANCO;
+      SetInterval(60);
     }
 
-    public override void 껠()
+    public override void depoisConexao()
     {
-      repository = new 꺣(base.꼔());
+      repository = new ControleBanco(iConexao);
     }
 
-    public override void 꺼()
+    public override void Execute()
     {
-      ((껀) this).꺢(60);
+      SetInterval(60);
       껝();
     }
 
@@ -85,18 +88,18 @@ namespace 꺢
     /// Sets the cancel flag before stopping the active uploader so workers see it and stop taking
     /// new parts.
     /// </summary>
-    public override void 꺺()
+    public override void Stop()
     {
       this.꺢(true);
-      꺲 uploader = activeUploader;
+      S3SubidaClient uploader = activeUploader;
       if (uploader != null)
-        uploader.껙();
-      base.꺺();
+        uploader.Cancelar();
+      base.Stop();
     }
 
     public void 껝()
     {
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       DadosBackup backup = null;
       DadosBackup latestBackup = null;
       const int maxAttempts = 3;
@@ -107,19 +110,19 @@ namespace 꺢
         try
         {
           this.currentSendSequence = 0L;
-          if (!껬.껨())
-            껽.꺢(this.repository.껨());
+          if (!DadosAplicacao.ibDominioWeb)
+            funcoesWeb.Internet = this.repository.getDadosInternet();
           string filter = a.m.껣() + 0.ToString() + a.m.껓꺤();
-          latestBackup = this.repository.껝();
+          latestBackup = this.repository.getBackupCompletoErroEnvio();
           ODBCManager odbcManager = new ODBCManager();
           odbcManager.CommandModel = DadosEnvio.isSQL + filter;
-          using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).GetDataTable(odbcManager, a.m.껙꺮(), false))
+          using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) iConexao).GetDataTable(odbcManager, a.m.껙꺮(), false))
           {
             foreach (DataRow row in dataTable.Rows)
             {
               DadosEnvio dadosEnvio = new DadosEnvio(row);
               this.currentSendSequence = dadosEnvio.sequencial;
-              DadosRequisicao dadosRequisicao = this.repository.껙(dadosEnvio);
+              DadosRequisicao dadosRequisicao = this.repository.getDadosRequisicaoCorrespondente(dadosEnvio);
               string str;
               if (dadosRequisicao != null)
               {
@@ -128,17 +131,17 @@ namespace 꺢
                   backup = (DadosBackup) dadosRequisicao;
                   // In mode 1 backups in status 5 are skipped; in mode 2 only the target backup is
                   // processed.
-                  if (껬.껨() && (this.꼊() == 1 && backup.situacao == 5 || this.꼊() == 2 && backup.sequencial != this.꼔()))
+                  if (DadosAplicacao.ibDominioWeb && (this.꼊() == 1 && backup.situacao == 5 || this.꼊() == 2 && backup.sequencial != this.꼔()))
                     continue;
                   if (backup.situacao != -9)
                   {
                     this.Log(dadosRequisicao, a.m.껓꺣() + JsonConvert.SerializeObject(dadosRequisicao, Formatting.Indented));
-                    result = 껽.꺢((DadosRequisicao) backup, dadosEnvio.acao);
-                    if (result.껨껴)
+                    result = funcoesWeb.EnviarDados((DadosRequisicao) backup, dadosEnvio.acao);
+                    if (result.ibSucesso)
                     {
                       // Only the most recent backup is uploaded; older pending ones are logged and
                       // skipped.
-                      if (!껬.껨() && latestBackup != null && (backup.sequencial != latestBackup.sequencial && backup.situacao == 5))
+                      if (!DadosAplicacao.ibDominioWeb && latestBackup != null && (backup.sequencial != latestBackup.sequencial && backup.situacao == 5))
                       {
                         this.Log(dadosRequisicao, a.m.껓껸() + backup.sequencial.ToString() + a.m.껓꺲() + latestBackup.sequencial.ToString() + a.m.껓꺧());
                         continue;
@@ -149,12 +152,12 @@ namespace 꺢
                         {
                           this.Log(dadosRequisicao, a.m.껓껯() + backup.sequencial.ToString() + a.m.껓껞());
                           backup.adaptarUploadS3 = 2;
-                          backup.hashArquivoResultado = 꺤.껓(backup.caminhoArquivoResultado);
-                          this.repository.꺢(backup);
+                          backup.hashArquivoResultado = Utils.calcularHashArquivoS3(backup.caminhoArquivoResultado);
+                          this.repository.salvarDadosBackup(backup);
                         }
                         result = this.SendBackup(backup);
                       }
-                      if (result.껨껴)
+                      if (result.ibSucesso)
                       {
                         if (backup.situacao == 7)
                         {
@@ -163,42 +166,42 @@ namespace 꺢
                             this.Log(dadosRequisicao, a.m.껓껯() + backup.sequencial.ToString() + a.m.껓껞());
                             backup.situacao = 5;
                             backup.adaptarUploadS3 = 2;
-                            backup.hashArquivoResultado = 꺤.껓(backup.caminhoArquivoResultado);
-                            this.repository.꺢(backup);
+                            backup.hashArquivoResultado = Utils.calcularHashArquivoS3(backup.caminhoArquivoResultado);
+                            this.repository.salvarDadosBackup(backup);
                             // Code -4 makes the finally block call HandleFailure, which
                             // reschedules with no delay so the backup is sent as status 5.
-                            result.껨껴 = false;
-                            result.껨껚 = -4;
+                            result.ibSucesso = false;
+                            result.iiCodigoAdicional = -4;
                           }
                           else
                           {
                             result = this.VerifyAndFinalize(backup);
-                            if (result.껨껴)
-                              result = 껽.꺢((DadosRequisicao) backup, 1);
+                            if (result.ibSucesso)
+                              result = funcoesWeb.EnviarDados((DadosRequisicao) backup, 1);
                           }
                         }
                       }
                     }
-                    else if (result.껨껚 == -3)
+                    else if (result.iiCodigoAdicional == -3)
                     {
-                      this.Log(backup, result.껨껿);
+                      this.Log(backup, result.isMensagemRetorno);
                       if (dadosEnvio.acao == 1)
                       {
                         // Only when the action is 1 is the backup marked -9, so it is skipped on
                         // later passes.
                         backup.situacao = -9;
-                        this.repository.꺢(backup);
+                        this.repository.salvarDadosBackup(backup);
                       }
-                      result.껨껴 = true;
+                      result.ibSucesso = true;
                     }
                   }
                   else
-                    result.껨껴 = true;
+                    result.ibSucesso = true;
                 }
                 else
                 {
                   this.Log(dadosRequisicao, a.m.껓꺹() + JsonConvert.SerializeObject(dadosRequisicao, Formatting.Indented));
-                  result = 껽.꺢(dadosRequisicao, dadosEnvio.acao);
+                  result = funcoesWeb.EnviarDados(dadosRequisicao, dadosEnvio.acao);
                 }
               }
               else if (dadosEnvio.acao == 1)
@@ -210,24 +213,24 @@ namespace 꺢
                 DadosLog dadosLog = new DadosLog();
                 dadosLog.mensagem = a.m.껓껣() + dadosEnvio.tipoDado.ToString() + a.m.껓꺠() + str + a.m.껓껇();
                 dadosLog.sequencialDadoEnvio = this.currentSendSequence;
-                this.꺢(dadosLog);
-                result.껨껴 = true;
+                this.inserirLogThread(dadosLog);
+                result.ibSucesso = true;
               }
-              if (result.껨껴)
+              if (result.ibSucesso)
               {
                 dadosEnvio.situacao = 1;
-                dadosEnvio.dataEnvio = 꺤.꺢();
-                this.repository.꺢(dadosEnvio);
+                dadosEnvio.dataEnvio = Utils.getDateTimeAtualMilisegundosTrucados();
+                this.repository.salvarDadosEnvio(dadosEnvio);
                 this.Log(dadosRequisicao, a.m.껓껅());
               }
               else
               {
-                this.Log(dadosRequisicao, result.껨껿);
+                this.Log(dadosRequisicao, result.isMensagemRetorno);
                 // Stops at the first failed record so records are sent in order; later ones wait
                 // for the next run.
                 break;
               }
-              if (((껀) this).꼊())
+              if (GetStopRequested())
               {
                 this.Log(dadosRequisicao, a.m.껓껁());
                 break;
@@ -240,29 +243,29 @@ namespace 꺢
           // On the last attempt the error is not retried and the loop ends.
           if (attempt == maxAttempts - 1)
           {
-            result.껨껴 = false;
+            result.ibSucesso = false;
             retry = false;
           }
           else
           {
             retry = true;
-            if (result != null && result.껨껿 != null && !result.껨껿.Equals(a.m.껫()))
-              this.LogError(result.껨껿 + a.m.껳(), ex);
+            if (result != null && result.isMensagemRetorno != null && !result.isMensagemRetorno.Equals(a.m.껫()))
+              this.LogError(result.isMensagemRetorno + a.m.껳(), ex);
             else
               this.LogError(a.m.껓꺩(), ex);
           }
         }
         catch (Exception ex)
         {
-          result.껨껴 = false;
+          result.ibSucesso = false;
           this.LogError(a.m.껓꼏(), ex);
         }
         finally
         {
           // Failure handling runs for backups in status 5 or 6, or for codes -1, -2 and -4, even
           // when an exception ended the pass.
-          if (!result.껨껴 && (backup != null && (backup.situacao == 5 || backup.situacao == 6) || (result.껨껚 == -1 || result.껨껚 == -2 || result.껨껚 == -4)))
-            this.HandleFailure(backup, result.껨껚);
+          if (!result.ibSucesso && (backup != null && (backup.situacao == 5 || backup.situacao == 6) || (result.iiCodigoAdicional == -1 || result.iiCodigoAdicional == -2 || result.iiCodigoAdicional == -4)))
+            this.HandleFailure(backup, result.iiCodigoAdicional);
         }
         if (!retry)
           break;
@@ -271,62 +274,62 @@ namespace 꺢
       }
     }
 
-    private 꺙 UploadFile(DadosBackup backup, int maxSpeed = 0)
+    private Retorno UploadFile(DadosBackup backup, int maxSpeed = 0)
     {
       Dictionary<int, long> uploadedParts = null;
-      껸 upload = new 껸(backup.caminhoArquivoResultado, backup.sequencial);
-      꺙 result = this.PrepareUpload(upload, backup, out uploadedParts);
-      if (result.껨껴)
+      API upload = new API(backup.caminhoArquivoResultado, backup.sequencial);
+      Retorno result = this.PrepareUpload(upload, backup, out uploadedParts);
+      if (result.ibSucesso)
         result = this.UploadRemainingParts(upload, backup, uploadedParts, maxSpeed);
       return result;
     }
 
-    private 꺙 PrepareUpload(껸 upload, DadosBackup backup, out Dictionary<int, long> uploadedParts)
+    private Retorno PrepareUpload(API upload, DadosBackup backup, out Dictionary<int, long> uploadedParts)
     {
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       uploadedParts = new Dictionary<int, long>();
       if (string.IsNullOrEmpty(backup.uploadID))
         return this.StartNewUpload(upload, backup);
-      upload.껠(backup.uploadID);
+      upload.IdBackup = backup.uploadID;
       try
       {
-        result = upload.꺢(out uploadedParts);
+        result = upload.ObtemPartesEnviadas(out uploadedParts);
       }
       catch (Exception ex)
       {
-        result.껨껴 = false;
-        result.껨껿 = a.m.껓껮() + ex.Message;
+        result.ibSucesso = false;
+        result.isMensagemRetorno = a.m.껓껮() + ex.Message;
       }
       return result;
     }
 
-    private 꺙 UploadRemainingParts(껸 upload, DadosBackup backup, Dictionary<int, long> uploadedParts, int maxSpeed)
+    private Retorno UploadRemainingParts(API upload, DadosBackup backup, Dictionary<int, long> uploadedParts, int maxSpeed)
     {
       bool restart;
       List<꺧> parts = BuildPendingParts(backup.tamanhoArquivo, uploadedParts, out restart);
       if (restart)
       {
         this.Log(backup, a.m.껓껏());
-        꺙 startResult = this.StartNewUpload(upload, backup);
-        if (!startResult.껨껴)
+        Retorno startResult = this.StartNewUpload(upload, backup);
+        if (!startResult.ibSucesso)
           return startResult;
         // After a restart nothing counts as uploaded, so every part is pending again.
         parts = BuildPendingParts(backup.tamanhoArquivo, new Dictionary<int, long>(), out restart);
       }
-      꺙 result = this.UploadParts(upload, backup, parts, maxSpeed);
-      // 껨껰 marks an interrupted or failed part stage; completion is only requested when every part
+      Retorno result = this.UploadParts(upload, backup, parts, maxSpeed);
+      // ibOperacaoAbortada marks an interrupted or failed part stage; completion is only requested when every part
       // went up.
-      if (result.껨껴 && !result.껨껰)
-        result = upload.꺦();
+      if (result.ibSucesso && !result.ibOperacaoAbortada)
+        result = upload.FinalizaEnvio();
       return result;
     }
 
-    private 꺙 UploadParts(껸 upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    private Retorno UploadParts(API upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
     {
       if (parts.Count == 0)
-        return new 꺙()
+        return new Retorno()
         {
-          껨껴 = true
+          ibSucesso = true
         };
       if (maxSpeed == 0)
       {
@@ -337,18 +340,18 @@ namespace 꺢
       return this.UploadPartsSequential(upload, backup, parts, maxSpeed);
     }
 
-    private 꺙 StartNewUpload(껸 upload, DadosBackup backup)
+    private Retorno StartNewUpload(API upload, DadosBackup backup)
     {
-      꺙 result = upload.껂();
-      backup.uploadID = result.껨껿;
-      this.repository.꺢(backup);
+      Retorno result = upload.RegistraEnvio();
+      backup.uploadID = result.isMensagemRetorno;
+      this.repository.salvarDadosBackup(backup);
       return result;
     }
 
     private static List<꺧> BuildPendingParts(long fileSize, Dictionary<int, long> uploadedParts, out bool restart)
     {
       List<꺧> parts = new List<꺧>();
-      int partSize = 꺤.꺢(fileSize);
+      int partSize = Utils.getTamanhoPartes(fileSize);
       int partCount = (int) Math.Ceiling((double) fileSize / (double) partSize);
       restart = false;
       foreach (int key in uploadedParts.Keys)
@@ -376,24 +379,24 @@ namespace 꺢
       return parts;
     }
 
-    private 꺙 UploadPartsParallel(껸 upload, DadosBackup backup, List<꺧> parts)
+    private Retorno UploadPartsParallel(API upload, DadosBackup backup, List<꺧> parts)
     {
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       PartUploadState state = new PartUploadState();
       // At most six workers, and never more workers than pending parts.
       int threadCount = Math.Min(6, parts.Count);
       int bufferSize = 0;
       foreach (꺧 part in parts)
         bufferSize = Math.Max(bufferSize, part.꺼());
-      using (꺲 uploader = upload.꼋())
+      using (S3SubidaClient uploader = upload.CriaConexaoEnvio())
       {
         this.activeUploader = uploader;
         try
         {
           // A cancel that arrived before the uploader was published in activeUploader would
-          // otherwise be missed by 꺺, so it is applied here.
+          // otherwise be missed by Stop, so it is applied here.
           if (this.꼑())
-            uploader.껙();
+            uploader.Cancelar();
           Thread[] threadArray = new Thread[threadCount];
           string filePath = backup.caminhoArquivoResultado;
           for (int index = 0; index < threadCount; ++index)
@@ -416,27 +419,27 @@ namespace 꺢
           // is about to be disposed.
           this.activeUploader = null;
         }
-        foreach (string message in uploader.꺼())
+        foreach (string message in uploader.LerLogRetentativas())
           this.Log(backup, message);
       }
       if (this.꼑())
       {
-        result.껨껴 = false;
-        result.껨껰 = true;
-        result.껨껿 = a.m.껓꺬();
+        result.ibSucesso = false;
+        result.ibOperacaoAbortada = true;
+        result.isMensagemRetorno = a.m.껓꺬();
       }
       else if (state.failed)
       {
         result = state.firstError;
-        result.껨껴 = false;
-        result.껨껰 = true;
+        result.ibSucesso = false;
+        result.ibOperacaoAbortada = true;
       }
       else
-        result.껨껴 = true;
+        result.ibSucesso = true;
       return result;
     }
 
-    private void UploadPartsWorker(꺲 uploader, string filePath, List<꺧> parts, int bufferSize, PartUploadState state)
+    private void UploadPartsWorker(S3SubidaClient uploader, string filePath, List<꺧> parts, int bufferSize, PartUploadState state)
     {
       try
       {
@@ -454,8 +457,8 @@ namespace 꺢
             {
               꺧 part = parts[index];
               ReadPart(stream, part, buffer);
-              꺙 partResult = uploader.꺢(part.꺢(), buffer, part.꺼());
-              if (!partResult.껨껴)
+              Retorno partResult = uploader.enviar_parte_com_retentativa(part.꺢(), buffer, part.꺼());
+              if (!partResult.ibSucesso)
               {
                 RegisterFailure(state, partResult);
                 break;
@@ -468,7 +471,7 @@ namespace 꺢
       }
       catch (Exception ex)
       {
-        RegisterFailure(state, new 꺙(false, a.m.껓꼂() + ex.Message));
+        RegisterFailure(state, new Retorno(false, a.m.껓꼂() + ex.Message));
       }
     }
 
@@ -486,7 +489,7 @@ namespace 꺢
       }
     }
 
-    private static void RegisterFailure(PartUploadState state, 꺙 failure)
+    private static void RegisterFailure(PartUploadState state, Retorno failure)
     {
       lock (state.sync)
       {
@@ -500,9 +503,9 @@ namespace 꺢
       state.failed = true;
     }
 
-    private 꺙 UploadPartsSequential(껸 upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    private Retorno UploadPartsSequential(API upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
     {
-      꺙 result = new 꺙(true);
+      Retorno result = new Retorno(true);
       byte[] buffer = null;
       Random random = CreateRandom();
       using (FileStream stream = new FileStream(backup.caminhoArquivoResultado, FileMode.Open, FileAccess.Read, FileShare.Read))
@@ -511,8 +514,8 @@ namespace 꺢
         {
           if (this.꼑())
           {
-            result.껨껴 = false;
-            result.껨껰 = true;
+            result.ibSucesso = false;
+            result.ibOperacaoAbortada = true;
             break;
           }
           // Parts normally share one size, so the buffer is reused and only reallocated for a part
@@ -521,13 +524,13 @@ namespace 꺢
             buffer = new byte[part.꺼()];
           ReadPart(stream, part, buffer);
           result = this.UploadPartWithRetry(upload, backup, part, buffer, maxSpeed, random);
-          if (!result.껨껴 || this.꼑())
+          if (!result.ibSucesso || this.꼑())
           {
-            result.껨껴 = false;
-            result.껨껰 = true;
+            result.ibSucesso = false;
+            result.ibOperacaoAbortada = true;
             // The code is reset so a part failure is not taken for one of the codes that
             // HandleFailure treats specially.
-            result.껨껚 = 0;
+            result.iiCodigoAdicional = 0;
             break;
           }
         }
@@ -535,15 +538,15 @@ namespace 꺢
       return result;
     }
 
-    private 꺙 UploadPartWithRetry(껸 upload, DadosBackup backup, 꺧 part, byte[] buffer, int maxSpeed, Random random)
+    private Retorno UploadPartWithRetry(API upload, DadosBackup backup, 꺧 part, byte[] buffer, int maxSpeed, Random random)
     {
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       for (int attempt = 1; attempt <= 3; ++attempt)
       {
-        result = upload.꺢(part.꺢(), buffer, ref this.cancelRequested, maxSpeed);
-        if (!result.껨껴 && !this.꼑() && IsRetryable(result))
+        result = upload.EnviaParte(part.꺢(), buffer, ref this.cancelRequested, maxSpeed);
+        if (!result.ibSucesso && !this.꼑() && IsRetryable(result))
         {
-          this.Log(backup, a.m.꺼껡() + part.꺢().ToString() + a.m.꺼꺶() + attempt.ToString() + a.m.껹() + 3.ToString() + a.m.꺼꼄() + result.껨껿);
+          this.Log(backup, a.m.꺼껡() + part.꺢().ToString() + a.m.꺼꺶() + attempt.ToString() + a.m.껹() + 3.ToString() + a.m.꺼꼄() + result.isMensagemRetorno);
           if (attempt < 3)
             this.WaitBeforeRetry(attempt, random);
         }
@@ -553,11 +556,11 @@ namespace 꺢
       return result;
     }
 
-    private static bool IsRetryable(꺙 result)
+    private static bool IsRetryable(Retorno result)
     {
       // Codes from 400 to 499 are not retried; 500 and above, and any code below 400, are.
-      if (result.껨껚 >= 400)
-        return result.껨껚 >= 500;
+      if (result.iiCodigoAdicional >= 400)
+        return result.iiCodigoAdicional >= 500;
       return true;
     }
 
@@ -577,19 +580,19 @@ namespace 꺢
         Thread.Sleep(250);
     }
 
-    private 꺙 SendBackup(DadosBackup backup)
+    private Retorno SendBackup(DadosBackup backup)
     {
       int maxSpeed = 0;
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       if (File.Exists(backup.caminhoArquivoResultado))
       {
-        DadosConfiguracoes dadosConfiguracoes = this.repository.꺼();
-        if (!껬.껨())
+        DadosConfiguracoes dadosConfiguracoes = this.repository.getDadosConfiguracoes();
+        if (!DadosAplicacao.ibDominioWeb)
           maxSpeed = dadosConfiguracoes == null || dadosConfiguracoes.limitarVelocidadeEnvio != 1 ? 0 : dadosConfiguracoes.velocidadeMaximaEnvio;
         // Status 6 is saved before the upload starts, so an interrupted run can be recognised
         // later.
         backup.situacao = 6;
-        this.repository.꺢(backup);
+        this.repository.salvarDadosBackup(backup);
         this.Log(backup, a.m.껓꺽());
         // Clears any earlier cancel flag so a previous stop does not abort this upload.
         this.꺢(false);
@@ -597,21 +600,21 @@ namespace 꺢
         for (int index = 0; index < maxAttempts; ++index)
         {
           result = this.UploadFile(backup, maxSpeed);
-          if (result.껨껴)
+          if (result.ibSucesso)
           {
             this.Log(backup, a.m.껓꺨());
             // The returned hash is stored after the 꺼껇 text is removed, so it can be compared with
             // the local hash.
-            backup.hashArquivoS3 = result.껨껿.Replace(a.m.꺼껇(), a.m.껫());
+            backup.hashArquivoS3 = result.isMensagemRetorno.Replace(a.m.꺼껇(), a.m.껫());
             backup.situacao = 7;
-            this.repository.꺢(backup);
+            this.repository.salvarDadosBackup(backup);
             break;
           }
           this.Log(backup, a.m.껓껾() + (index + 1).ToString() + a.m.껓껡());
           // Also sleeps after the last failed attempt before giving up.
           Thread.Sleep(TimeSpan.FromMinutes(10.0));
         }
-        if (!result.껨껴)
+        if (!result.ibSucesso)
         {
           string message = a.m.껓꺶() + this.MarkBackupFailed(backup.sequencial) + a.m.껓꼄() + DateTime.Now.ToString(a.m.껓껈()) + a.m.껓꺖();
           backup.situacao = -6;
@@ -621,8 +624,8 @@ namespace 꺢
       else
       {
         backup.situacao = -7;
-        this.repository.꺢(backup);
-        result.껨껿 = a.m.껓껗() + backup.caminhoArquivoResultado + a.m.껓껥() + backup.sequencial.ToString() + a.m.껓껴();
+        this.repository.salvarDadosBackup(backup);
+        result.isMensagemRetorno = a.m.껓껗() + backup.caminhoArquivoResultado + a.m.껓껥() + backup.sequencial.ToString() + a.m.껓껴();
       }
       return result;
     }
@@ -635,7 +638,7 @@ namespace 꺢
       odbcManager.CommandModel = DadosBackup.isSQL + filter;
       try
       {
-        using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).GetDataTable(odbcManager, a.m.껅(), false))
+        using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) iConexao).GetDataTable(odbcManager, a.m.껅(), false))
         {
           foreach (DataRow row in dataTable.Rows)
           {
@@ -643,8 +646,8 @@ namespace 꺢
             dadosBackup.situacao = -6;
             // With no type set, the description is chosen from the fifth character from the end of
             // the result path.
-            description = dadosBackup.tipo != 0 ? DadosBackup.꺢(dadosBackup.tipo) : DadosBackup.꺢(dadosBackup.caminhoArquivoResultado[dadosBackup.caminhoArquivoResultado.Length - 5]);
-            this.repository.꺢(dadosBackup);
+            description = dadosBackup.tipo != 0 ? DadosBackup.converteModoBackupAscII(dadosBackup.tipo) : DadosBackup.converteModoBackupAscII(dadosBackup.caminhoArquivoResultado[dadosBackup.caminhoArquivoResultado.Length - 5]);
+            this.repository.salvarDadosBackup(dadosBackup);
           }
         }
       }
@@ -654,84 +657,80 @@ namespace 꺢
       return description;
     }
 
-    public 꺙 껙(DadosBackup backup)
+    public Retorno 껙(DadosBackup backup)
     {
-      if (base.꼔() == null)
+      if (iConexao == null)
       {
-        ConnectionString connString = new ConnectionString(base.꼑(), base.껝(), base.껂(), this.GetType().ToString());
-        base.꺢(new ConexoesDBODBC.Sybase.MultiConexaoSybase(connString));
-        ConexoesDBODBC.Sybase.MultiConexaoSybase dbODBC = base.꼔();
-        dbODBC.AlterouEstadoConexao += base.껙;
-        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) base.꼔()).Conectar();
+        conectar();
       }
-      this.껠();
-      꺙 result = this.SendBackup(backup);
-      if (result.껨껴)
+      this.depoisConexao();
+      Retorno result = this.SendBackup(backup);
+      if (result.ibSucesso)
       {
         this.Log(backup, a.m.껓꺨());
-        backup.hashArquivoS3 = result.껨껿.Replace(a.m.꺼껇(), a.m.껫());
+        backup.hashArquivoS3 = result.isMensagemRetorno.Replace(a.m.꺼껇(), a.m.껫());
         backup.situacao = 7;
-        this.repository.꺢(backup);
+        this.repository.salvarDadosBackup(backup);
       }
       return result;
     }
 
-    private 꺙 VerifyAndFinalize(DadosBackup backup)
+    private Retorno VerifyAndFinalize(DadosBackup backup)
     {
-      꺙 result = this.VerifyHash(backup);
-      if (result.껨껴)
+      Retorno result = this.VerifyHash(backup);
+      if (result.ibSucesso)
         this.FinalizeBackup(backup, result);
       return result;
     }
 
-    private 꺙 VerifyHash(DadosBackup backup)
+    private Retorno VerifyHash(DadosBackup backup)
     {
-      꺙 result = new 꺙();
+      Retorno result = new Retorno();
       // Hashes already equal means the upload matches without rereading the file.
       if (string.Equals(backup.hashArquivoResultado, backup.hashArquivoS3))
       {
-        result.껨껴 = true;
-        result.껨껚 = 2;
+        result.ibSucesso = true;
+        result.iiCodigoAdicional = 2;
         return result;
       }
       // Otherwise the local file is hashed again; an empty hash never counts as a match.
-      string hash = 꺤.껓(backup.caminhoArquivoResultado);
+      string hash = Utils.calcularHashArquivoS3(backup.caminhoArquivoResultado);
       if (!string.IsNullOrEmpty(hash) && hash.Equals(backup.hashArquivoS3))
       {
         this.Log(backup, a.m.껓껚());
         backup.hashArquivoResultado = hash;
-        this.repository.꺢(backup);
-        result.껨껴 = true;
-        result.껨껚 = 2;
+        this.repository.salvarDadosBackup(backup);
+        result.ibSucesso = true;
+        result.iiCodigoAdicional = 2;
       }
       else
       {
-        result.껨껴 = false;
-        result.껨껚 = -1;
+        result.ibSucesso = false;
+        result.iiCodigoAdicional = -1;
         // Clearing the upload id makes the next send start a new upload instead of resuming.
         backup.uploadID = a.m.껫();
       }
       return result;
     }
 
-    private void FinalizeBackup(DadosBackup backup, 꺙 verification)
+    private void FinalizeBackup(DadosBackup backup, Retorno verification)
     {
-      if (verification.껨껚 != 2)
+      if (verification.iiCodigoAdicional != 2)
       {
-        verification.껨껴 = false;
+        verification.ibSucesso = false;
       }
       else
       {
         this.Log(backup, a.m.껓껰());
         backup.situacao = 8;
-        this.repository.꺢(backup);
-        if (껬.껨())
+        this.repository.salvarDadosBackup(backup);
+        if (DadosAplicacao.ibDominioWeb)
           return;
-        꺙 deleteResult = 꺤.껙(backup.caminhoArquivoResultado);
-        if (deleteResult.껨껴)
+        Retorno deleteResult = Utils.excluiArquivo(backup.caminhoArquivoResultado);
+        if (deleteResult.ibSucesso)
           this.Log(backup, a.m.껓껧() + backup.caminhoArquivoResultado + a.m.껓껪());
         else
-          this.Log(backup, a.m.껓껑() + backup.caminhoArquivoResultado + a.m.껓꺰() + deleteResult.껨껿);
+          this.Log(backup, a.m.껓껑() + backup.caminhoArquivoResultado + a.m.껓꺰() + deleteResult.isMensagemRetorno);
       }
     }
 
@@ -746,18 +745,18 @@ namespace 꺢
         dadosLog.sequencialBackup = dadosBackup.sequencial;
         dadosLog.situacaoBackup = dadosBackup.situacao;
       }
-      this.꺢(dadosLog);
+      this.inserirLogThread(dadosLog);
     }
 
     private void LogError(string message, Exception exception)
     {
       string str1 = message;
       string str2 = a.m.껫();
-      껫.꺢(exception, ref str1, ref str2);
+      ControleLog.detalharMensagemFormal(exception, ref str1, ref str2);
       DadosLog dadosLog = new DadosLog();
       dadosLog.sequencialDadoEnvio = this.currentSendSequence;
       dadosLog.mensagem = str2;
-      this.꺢(dadosLog);
+      this.inserirLogThread(dadosLog);
     }
 
     private void HandleFailure(DadosBackup backup, int errorCode)
@@ -778,24 +777,24 @@ namespace 꺢
         {
           if (errorCode == -4)
           {
-            ((껀) this).꺢(0);
+            SetInterval(0);
           }
           else
           {
             ++backup.quantidadeTentativaReenvio;
-            ((껀) this).꺢(180);
+            SetInterval(180);
           }
         }
         else
-          ((껀) this).꺢(180);
+          SetInterval(180);
       }
-      this.repository.꺢(backup);
+      this.repository.salvarDadosBackup(backup);
     }
 
     private sealed class PartUploadState
     {
       public volatile bool failed;
-      public 꺙 firstError;
+      public Retorno firstError;
       public int nextIndex = -1;
       public readonly object sync = new object();
     }

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.Mail;
 using System.Text;
-using static ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.ConexoesDBBase;
+using BackupNuvem;
+using BackupNuvem.Banco;
+using BackupNuvem.Comum;
+using ServicoBackupNuvem;
 using static ConexoesDBODBC.Util.ODBCManager;
 
 namespace 꺢
@@ -12,7 +16,7 @@ namespace 꺢
     /// Worker that runs one backup job: optional test backup and restore, final backup, archive,
     /// hash and optional local copy.
     /// </summary>
-    public class 껮 : 껎 {
+    public class 껮 : ThreadBaseConexao {
 
         #region ATRIBUTES
 
@@ -47,7 +51,7 @@ namespace 꺢
         private string nomeArquivoValidacao;
         private string nomeArquivoBackup;
 
-        private 꺣 dados;
+        private ControleBanco dados;
 
         bool cancelado = false;
 
@@ -65,19 +69,19 @@ namespace 꺢
 
         }
 
-        public override void 껠() {
+        public override void depoisConexao() {
 
-            dados = new 꺣(꼔());
+            dados = new ControleBanco(iConexao);
 
         }
 
-        public override void 껙() {
+        public override void OnStart() {
 
-            base.꺢(껬.껙());
-            껙(껹.꺢());
-            꺢(껹.꺼());
+            isConexao = DadosAplicacao.isConexao;
+            isUsuario = DadosAplicacao.USUARIO_BANCO;
+            isSenha = DadosAplicacao.SENHA_BANCO;
 
-            ((껀)this).껙(true);
+            SetRunOnce(true);
 
         }
 
@@ -85,7 +89,7 @@ namespace 꺢
         /// With validation, the final backup runs only after the test backup and restore both
         /// succeed; a simple job goes straight to the final backup.
         /// </summary>
-        public override void 꺼() {
+        public override void Execute() {
 
             bool validado = false;
 
@@ -135,7 +139,7 @@ namespace 꺢
         /// Error handler: maps the step that was running to its failure status, or cleans up when
         /// the job was cancelled.
         /// </summary>
-        public override void 꺢(Exception e) {
+        public override void OnError(Exception e) {
 
             bool registrarErro = true;
 
@@ -161,7 +165,7 @@ namespace 꺢
 
                     } catch (Exception ex) {
 
-                        껫.꺢(base.꼔(), a.m.껓꼇(), ex);
+                        ControleLog.inserirLogBanco(iConexao, a.m.껓꼇(), ex);
                     }
 
                     break;
@@ -201,7 +205,7 @@ namespace 꺢
         private string ArquivoValidacao() {
 
             if (String.IsNullOrEmpty(nomeArquivoValidacao))
-                nomeArquivoValidacao = dados.꺻();
+                nomeArquivoValidacao = dados.getNomeBanco();
 
             return caminhoTemporario + a.m.꼍() + nomeArquivoValidacao;
         
@@ -210,7 +214,7 @@ namespace 꺢
         private string ArquivoBackup() {
 
             if (String.IsNullOrEmpty(nomeArquivoBackup)) { 
-                nomeArquivoBackup = dados.꺦();
+                nomeArquivoBackup = dados.getNomeLog();
             }
 
             return caminhoTemporario + a.m.꼍() + nomeArquivoBackup;
@@ -240,49 +244,49 @@ namespace 꺢
 
             // The engine reported by the connection picks which backup library and parameter type
             // are used.
-            if (dados.꺢(꼔()).Equals(a.m.껓꺚())) {
+            if (dados.ObterPrefixoPropriedade(iConexao).Equals(a.m.껓꺚())) {
 
-                껷.껙 parametros = new 껷.껙();
-                parametros.꺢(껬.껙());
-                parametros.o(껹.꺢());
-                parametros.꺼(껹.껙());
-                parametros.o(true);
+                InteracaoUtilSyb16.ConfiguracoesBackup parametros = new InteracaoUtilSyb16.ConfiguracoesBackup();
+                parametros.isConexao = DadosAplicacao.isConexao;
+                parametros.isUsuario = DadosAplicacao.USUARIO_BANCO;
+                parametros.isSenha = DadosAplicacao.SENHA_BANCO;
+                parametros.ibArquivoLog = true;
 
                 if (paraValidacao) {
-                    parametros.꺢(true);
-                    parametros.꺼(true);
+                    parametros.ibArquivoBanco = true;
+                    parametros.ibContinuarLog = true;
                 } else if (Backup.tipo == (int)TipoBackup.ComValidacao) {
-                    parametros.꺢(true);
-                    parametros.껓(true);
+                    parametros.ibArquivoBanco = true;
+                    parametros.ibApagarLog = true;
                 } else {
-                    parametros.꺼(true);
+                    parametros.ibContinuarLog = true;
                 }
 
-                parametros.껓(caminhoTemporario);
+                parametros.isDiretorioBackup = caminhoTemporario;
 
-                sucesso = 껷.꺢(parametros, new 껷.f(RegistrarDepuracao));
+                sucesso = InteracaoUtilSyb16.executarBackup(parametros, new InteracaoUtilSyb16.FuncaoCallback(RegistrarDepuracao));
 
             } else {
 
-                껢.껙 parametros = new 껢.껙();
-                parametros.꺢(껬.껙());
-                parametros.q(껹.꺢());
-                parametros.꺼(껹.껙());
-                parametros.q(true);
+                UtilSybase17.BackupOptions parametros = new UtilSybase17.BackupOptions();
+                parametros.SetServer(DadosAplicacao.isConexao);
+                parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
+                parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
+                parametros.SetOption2(true);
 
                 if (paraValidacao) {
-                    parametros.꺢(true);
-                    parametros.꺼(true);
+                    parametros.SetOption1(true);
+                    parametros.SetOption5(true);
                 } else if (Backup.tipo == (int)TipoBackup.ComValidacao) {
-                    parametros.꺢(true);
-                    parametros.껓(true);
+                    parametros.SetOption1(true);
+                    parametros.SetOption4(true);
                 } else {
-                    parametros.꺼(true);
+                    parametros.SetOption5(true);
                 }
 
-                parametros.껓(caminhoTemporario);
+                parametros.SetDirectory(caminhoTemporario);
 
-                sucesso = 껢.꺢(parametros, new 껢.g(RegistrarDepuracao));
+                sucesso = UtilSybase17.RunBackup(parametros, new UtilSybase17.Callback(RegistrarDepuracao));
 
             }
 
@@ -306,35 +310,35 @@ namespace 꺢
 
             bool validado = false;
 
-            if (dados.꺢(꼔()).Equals(a.m.껓꺚())) {
+            if (dados.ObterPrefixoPropriedade(iConexao).Equals(a.m.껓꺚())) {
 
                 RegistrarLog(a.m.껓꺗(), (int)TipoLog.Informacao);
                 AlterarSituacao((int)SituacaoBackup.Validando);
 
-                껷.꺼 parametros = new 껷.꺼();
-                parametros.껙(껹.꺢());
-                parametros.p(껹.껙());
-                parametros.꺢(Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA);
-                parametros.꺢(Configuracoes.memoriaMaximaValidacao);
-                parametros.꺢(ArquivoValidacao());
-                parametros.껙(1);
+                InteracaoUtilSyb16.ConfiguracoesValida parametros = new InteracaoUtilSyb16.ConfiguracoesValida();
+                parametros.isUsuario = DadosAplicacao.USUARIO_BANCO;
+                parametros.isSenha = DadosAplicacao.SENHA_BANCO;
+                parametros.ibLimitarMemoria = Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA;
+                parametros.iiQuantidadeMemoria = Configuracoes.memoriaMaximaValidacao;
+                parametros.isArquivoBanco = ArquivoValidacao();
+                parametros.iiValidateComplete = 1;
 
-                validado = 껷.꺢(parametros, new 껷.f(RegistrarDepuracao));
+                validado = InteracaoUtilSyb16.executarValida(parametros, new InteracaoUtilSyb16.FuncaoCallback(RegistrarDepuracao));
 
             } else {
 
                 RegistrarLog(a.m.껓꺗(), (int)TipoLog.Informacao);
                 AlterarSituacao((int)SituacaoBackup.Validando);
 
-                껢.꺼 parametros = new 껢.꺼();
-                parametros.껙(껹.꺢());
-                parametros.r(껹.껙());
-                parametros.꺢(Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA);
-                parametros.꺢(Configuracoes.memoriaMaximaValidacao);
-                parametros.꺢(ArquivoValidacao());
-                parametros.껙(1);
+                UtilSybase17.ValidationOptions parametros = new UtilSybase17.ValidationOptions();
+                parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
+                parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
+                parametros.SetUsePort(Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA);
+                parametros.SetPort(Configuracoes.memoriaMaximaValidacao);
+                parametros.SetServer(ArquivoValidacao());
+                parametros.SetMode(1);
 
-                validado = 껢.꺢(parametros, new 껢.g(RegistrarDepuracao));
+                validado = UtilSybase17.RunValidation(parametros, new UtilSybase17.Callback(RegistrarDepuracao));
             }
 
             RegistrarLog(a.m.껓껫(), (int)TipoLog.Informacao);
@@ -377,7 +381,7 @@ namespace 꺢
 
                 // The archive name joins an identifier, the scheduled date and time, the suffix
                 // and an extension, so reruns of the same slot produce the same name.
-                nomeArquivo = 껬.껓().ToString() + a.m.껬() + Backup.dataHoraAgendada.ToString(a.m.껓껃()) + sufixo + a.m.꺗();
+                nomeArquivo = DadosAplicacao.iiCodigoCliente.ToString() + a.m.껬() + Backup.dataHoraAgendada.ToString(a.m.껓껃()) + sufixo + a.m.꺗();
                 caminhoArquivo = caminhoTemporario + a.m.꼍() + nomeArquivo;
 
                 // The result path is stored before compression so cancellation cleanup can delete
@@ -389,7 +393,7 @@ namespace 꺢
 
             // Compression runs even if password generation failed; its result replaces the earlier
             // flag.
-            sucesso = 껕.꺢(arquivos, caminhoArquivo, Backup.senhaArquivoCompactado);
+            sucesso = ezEncrypt.Criptografar(arquivos, caminhoArquivo, Backup.senhaArquivoCompactado);
 
             if (sucesso) {
 
@@ -431,7 +435,7 @@ namespace 꺢
                     string mensagem = a.m.껓꼉();
                     string detalhes = a.m.껫();
 
-                    껫.꺢(e, ref mensagem, ref detalhes);
+                    ControleLog.detalharMensagemFormal(e, ref mensagem, ref detalhes);
 
                     RegistrarLog(detalhes, (int)TipoLog.Informacao);
 
@@ -453,7 +457,7 @@ namespace 꺢
             log.mensagem = mensagem.Trim();
             log.tipo = tipo;
 
-            꺢(log);
+            inserirLogThread(log);
 
         }
 
@@ -466,11 +470,11 @@ namespace 꺢
             log.sequencialBackup = Backup.sequencial;
             log.situacaoBackup = Backup.situacao;
 
-            껫.꺢(e, ref titulo, ref detalhes);
+            ControleLog.detalharMensagemFormal(e, ref titulo, ref detalhes);
 
             log.mensagem = detalhes;
             log.tipo = (int)TipoLog.Erro;
-            꺢(log);
+            inserirLogThread(log);
 
         }
 
@@ -479,14 +483,14 @@ namespace 꺢
         /// </summary>
         void RegistrarDepuracao(string mensagem, short codigo) {
 
-            if (껫.껙껭)
+            if (ControleLog.ibGerarLogTxt)
                 RegistrarLog(a.m.껓꼈() + mensagem + a.m.껓껆() + codigo.ToString() + a.m.껓꺸(), (int)TipoLog.Depuracao);
 
         }
 
         void RegistrarDepuracao(string mensagem) {
 
-            if (껫.껙껭)
+            if (ControleLog.ibGerarLogTxt)
                 RegistrarLog(mensagem, (int)TipoLog.Depuracao);
 
         }
@@ -499,7 +503,7 @@ namespace 꺢
 
             if (!cancelado) {
 
-                BackupNuvem.Banco.DadosBackup atual = new 꺣(꼔()).꺢(Backup.sequencial);
+                BackupNuvem.Banco.DadosBackup atual = new ControleBanco(iConexao).getDadosBackup(Backup.sequencial);
                 cancelado = (atual.situacao == (int)SituacaoBackup.Cancelado);
 
             }
@@ -517,7 +521,7 @@ namespace 꺢
             // The new status is saved only after the log line, so that line still shows the
             // previous status.
             Backup.situacao = situacao;
-            dados.꺢(Backup);
+            dados.salvarDadosBackup(Backup);
 
         }
 
@@ -530,7 +534,7 @@ namespace 꺢
 
             RegistrarLog(a.m.껓꺾(), (int)TipoLog.Informacao);
 
-            string hash = 꺤.껓(Backup.caminhoArquivoResultado);
+            string hash = Utils.calcularHashArquivoS3(Backup.caminhoArquivoResultado);
 
             if (!String.IsNullOrEmpty(hash)) {
 

@@ -3,7 +3,11 @@ using System.Data;
 using System.Security.Cryptography;
 
 using ConexoesDBODBC.Util;
-using static ConexoesDBODBC.ConexoesDBBase;
+using ConexoesDBODBC.ConexoesDBBase;
+using BackupNuvem;
+using BackupNuvem.Banco;
+using BackupNuvem.Comum;
+using ServicoBackupNuvem;
 using static ConexoesDBODBC.Util.ODBCManager;
 
 namespace 꺢
@@ -12,15 +16,15 @@ namespace 꺢
     /// Continuous scheduler worker: prepares the database, repairs interrupted jobs at startup,
     /// then starts due backups every cycle.
     /// </summary>
-    public class 껏 : 껎 {
+    public class 껏 : ThreadBaseConexao {
 
         #region ATRIBUTES
 
         private BackupNuvem.Banco.DadosConfiguracoes configuracoes;
         private BackupNuvem.Banco.DadosConfiguracaoNotificacoes configuracaoNotificacoes;
 
-        private 꺚 estruturaBanco;
-        private 꺣 dados;
+        private FuncoesBancoBackup estruturaBanco;
+        private ControleBanco dados;
 
         #endregion
 
@@ -29,23 +33,23 @@ namespace 꺢
         public 껏(string escopo) : base(escopo, TIPO_THREAD.CONTINUO) {
         }
 
-        public override void 껙() {
+        public override void OnStart() {
 
-            꺢(껬.껙());
-            껙(껹.꺢());
-            꺢(껹.꺼());
+            isConexao = DadosAplicacao.isConexao;
+            isUsuario = DadosAplicacao.USUARIO_BANCO;
+            isSenha = DadosAplicacao.SENHA_BANCO;
 
             // Sets the cycle interval to 60.
-            껨(60);
+            SetInterval(60);
 
         }
 
-        public override void 껠() {
+        public override void depoisConexao() {
 
-            estruturaBanco = new 꺚(꼔());
-            dados = new 꺣(꼔());
+            estruturaBanco = new FuncoesBancoBackup(iConexao);
+            dados = new ControleBanco(iConexao);
 
-            estruturaBanco.꺢();
+            estruturaBanco.AtualizarAtrasados();
 
             // Jobs left mid-step by a stopped service are moved to a settled status before any
             // scheduling.
@@ -53,7 +57,7 @@ namespace 꺢
 
         }
 
-        public override void 꺼() {
+        public override void Execute() {
 
             if (CarregarConfiguracoes())
                 VerificarAgendamentos();
@@ -78,7 +82,7 @@ namespace 꺢
 
             odbc.CommandModel = BackupNuvem.Banco.DadosBackup.isSQL + consulta;
 
-            using (DataTable tabela = ((ConexaoDBODBC)꼔()).GetDataTable(odbc, a.m.껅(), false)) {
+            using (DataTable tabela = ((ConexaoDBODBC)iConexao).GetDataTable(odbc, a.m.껅(), false)) {
 
                 foreach (DataRow linha in tabela.Rows) {
 
@@ -99,7 +103,7 @@ namespace 꺢
 
                     }
 
-                    dados.꺢(escopo);
+                    dados.salvarDadosBackup(escopo);
 
                 }
 
@@ -113,16 +117,16 @@ namespace 꺢
 
             try {
 
-                configuracoes = dados.꺼();
-                configuracaoNotificacoes = dados.껙();
+                configuracoes = dados.getDadosConfiguracoes();
+                configuracaoNotificacoes = dados.getDadosConfiguracaoNotificacoes();
 
                 if (configuracoes != null && configuracaoNotificacoes != null)
                     carregado = true;
                 else
-                    꺼(a.m.껓껷());
+                    inserirLogThread(a.m.껓껷());
 
             } catch (Exception e) {
-                껫.껙(꼔(), a.m.껓꺕(), e);
+                ControleLog.novoRetornoErroComLog(iConexao, a.m.껓꺕(), e);
             }
 
             return carregado;
@@ -136,10 +140,10 @@ namespace 꺢
 
             string comando, consulta, horaInicial, horaFinal;
 
-            DateTime agora = 꺤.껠(DateTime.Now);
+            DateTime agora = Utils.getDateTimeSegundosZerado(DateTime.Now);
 
-            horaInicial = 꺤.꺢(agora.AddMinutes(-1));
-            horaFinal = 꺤.꺢(agora);
+            horaInicial = Utils.getDateTimeFormatoBanco(agora.AddMinutes(-1));
+            horaFinal = Utils.getDateTimeFormatoBanco(agora);
 
             consulta = a.m.껣() + ((int)SituacaoBackup.Pendente).ToString() + a.m.껓껱();
             consulta += a.m.껓께() + horaInicial + a.m.꺼꼊() + horaFinal + a.m.꼃();
@@ -152,16 +156,16 @@ namespace 꺢
 
             odbc.CommandModel = comando;
 
-            using (DataTable resultado = ((ConexaoDBODBC)꼔()).GetDataTable(odbc, a.m.껅(), false)) {
+            using (DataTable resultado = ((ConexaoDBODBC)iConexao).GetDataTable(odbc, a.m.껅(), false)) {
 
-                꺙 resposta;
+                Retorno resposta;
 
                 bool iniciado = false;
 
                 BackupNuvem.Banco.DadosBackup pendente, emAndamento;
 
-                emAndamento = dados.꼑();
-                pendente = dados.껝();
+                emAndamento = dados.getBackupCompletoErro();
+                pendente = dados.getBackupCompletoErroEnvio();
 
                 foreach (DataRow linha in resultado.Rows) {
 
@@ -171,7 +175,7 @@ namespace 꺢
 
                     // At most one job starts per cycle, and none starts while another execution is
                     // already active.
-                    if (dados.껂() || iniciado)
+                    if (dados.verificarBackupEmExecucao() || iniciado)
                         executar = false;
 
                     if (executar) {
@@ -183,7 +187,7 @@ namespace 꺢
                             if (escopo.tipo == (int)TipoBackup.ComValidacao) {
 
                                 emAndamento.situacao = (int)SituacaoBackup.Expirado;
-                                dados.꺢(emAndamento);
+                                dados.salvarDadosBackup(emAndamento);
 
                             } else {
                                 executar = false;
@@ -197,12 +201,12 @@ namespace 꺢
                             // logged and does not block the start.
                             if (escopo.tipo == (int)TipoBackup.ComValidacao) {
 
-                                resposta = dados.꼋();
+                                resposta = dados.excluirBackupsPendentesEnvio();
 
-                                if (resposta.껨껴) {
-                                    꺼(a.m.껓껢() + escopo.sequencial.ToString());
+                                if (resposta.ibSucesso) {
+                                    inserirLogThread(a.m.껓껢() + escopo.sequencial.ToString());
                                 } else {
-                                    꺼(a.m.껓꺙() + escopo.sequencial.ToString() + a.m.껳() + resposta.껨껿);
+                                    inserirLogThread(a.m.껓꺙() + escopo.sequencial.ToString() + a.m.껳() + resposta.isMensagemRetorno);
                                 }
 
                             } else {
@@ -239,7 +243,7 @@ namespace 꺢
                 using (DataTable alteracoes = resultado.GetChanges()) {
 
                     if (alteracoes != null) {
-                        ((ConexaoDBODBC)꼔()).UpdateDataTable(alteracoes.GetChanges(), odbc, false);
+                        ((ConexaoDBODBC)iConexao).UpdateDataTable(alteracoes.GetChanges(), odbc, false);
                     }
 
                 }
@@ -257,9 +261,9 @@ namespace 꺢
             execucao.Configuracoes = configuracoes;
             execucao.ConfiguracaoNotificacoes = configuracaoNotificacoes;
 
-            꺼(a.m.껓껍() + escopo.sequencial.ToString());
+            inserirLogThread(a.m.껓껍() + escopo.sequencial.ToString());
 
-            ((껀)execucao).꺦();
+            execucao.Start();
 
         }
 

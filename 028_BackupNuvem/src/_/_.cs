@@ -16,7 +16,7 @@ namespace 꺢
 
             try {
 
-                string valor = 꺫.꺢(secao, chave, indice);
+                string valor = ServicoBackupNuvem.RegistroSistema.LerValor(secao, chave, indice);
 
                 int numero;
 
@@ -35,7 +35,7 @@ namespace 꺢
 
             } catch (Exception ex) {
 
-                껫.꺢(a.m.껙꺣(), ex);
+                BackupNuvem.ControleLog.inserirLogTXT(a.m.껙꺣(), ex);
             }
 
             return padrao;

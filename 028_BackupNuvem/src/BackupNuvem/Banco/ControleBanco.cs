@@ -6,6 +6,8 @@ using BackupNuvem.Comum;
 using System.IO;
 using System.Runtime.Versioning;
 using System.Runtime.CompilerServices;
+using System.Text;
+using ConexoesDBODBC.Util;
 
 namespace BackupNuvem.Banco
 {
@@ -168,7 +170,7 @@ namespace BackupNuvem.Banco
 
             loDadosInicial.isSecao = "senha";
             loDados.isSenha = iConexao.getInicial(loDadosInicial);
-            loDados.isSenha = DadosInternet.descriptografarSenha(loDados.isSenha);
+            loDados.isSenha = DadosInternet.DescriptografaSenha(loDados.isSenha);
 
             return loDados;
         }
@@ -387,7 +389,7 @@ namespace BackupNuvem.Banco
             iConexao.setInicial(loDadosInicial);
 
             loDadosInicial.isSecao = "senha";
-            loDadosInicial.isValor = DadosInternet.criptografarSenha(aDadosInternet.isSenha);
+            loDadosInicial.isValor = DadosInternet.CriptografaSenha(aDadosInternet.isSenha);
             iConexao.setInicial(loDadosInicial);
         }
 
@@ -472,7 +474,7 @@ namespace BackupNuvem.Banco
 
             // Finds one complete backup in any error state. The -4 is a status code kept as a bare
             // number beside the named ones.
-            lsFiltro = " WHERE TIPO = " + ((int)BackupNuvem.BancoBase.DadosBackup.TipoBackup.Completo).ToString()
+            lsFiltro = " WHERE TIPO = " + ((int)DadosBackup.TipoBackup.Completo).ToString()
               + " AND SITUACAO IN (";
             lsFiltro += ((int)DadosBackup.Situacao.Erro).ToString() + ", ";
             lsFiltro += ((int)DadosBackup.Situacao.ArquivoInexistente).ToString() + ", ";
@@ -488,7 +490,7 @@ namespace BackupNuvem.Banco
         {
             String lsFiltro;
             DadosBackup loDados;
-            lsFiltro = " WHERE TIPO = " + ((int)BackupNuvem.BancoBase.DadosBackup.TipoBackup.Completo).ToString()
+            lsFiltro = " WHERE TIPO = " + ((int)DadosBackup.TipoBackup.Completo).ToString()
               + " AND SITUACAO = " + ((int)DadosBackup.Situacao.ErroEnvio).ToString();
             loDados = getDadosBackup(lsFiltro);
 
@@ -519,7 +521,7 @@ namespace BackupNuvem.Banco
             DadosBackup loDados;
 
 
-            lsFiltro = " WHERE TIPO = " + ((int)BackupNuvem.BancoBase.DadosBackup.TipoBackup.Completo)
+            lsFiltro = " WHERE TIPO = " + ((int)DadosBackup.TipoBackup.Completo)
               + " AND DATA_HORA_AGENDADA >= " + Utils.getDateTimeFormatoBanco(adtDataBase);
             loDados = getDadosBackup(lsFiltro);
             return loDados;
@@ -601,7 +603,7 @@ namespace BackupNuvem.Banco
             DataTable loTable;
 
 
-            lsFiltro = " WHERE (TIPO = " + ((int)BackupNuvem.BancoBase.DadosBackup.TipoBackup.Completo).ToString()
+            lsFiltro = " WHERE (TIPO = " + ((int)DadosBackup.TipoBackup.Completo).ToString()
                 + " AND SITUACAO = " + ((int)DadosBackup.Situacao.ErroEnvio) + ")";
             lsFiltro += " OR SITUACAO = " + ((int)DadosBackup.Situacao.InformandoEnvio).ToString();
 
@@ -770,6 +772,60 @@ namespace BackupNuvem.Banco
                 lbRetorno = true;
             }
             return lbRetorno;
+        }
+
+        public string ObterPrefixoPropriedade(MultiConexaoSybase conexaoBanco)
+        {
+            StringBuilder comando = new StringBuilder();
+            comando.Append(a.m.껙껦());
+
+            ODBCManager Odbc = new ODBCManager()
+            {
+                CommandModel = comando.ToString(),
+                TableName = a.m.껙꺜()
+            };
+
+            using (DataTable tabela = conexaoBanco.GetDataTable(Odbc, Odbc.TableName))
+            {
+                if (tabela.Rows.Count > 0)
+                {
+                    // The stored value must have at least two characters. A shorter one makes
+                    // Substring throw ArgumentOutOfRangeException. A null cell becomes an empty
+                    // string through ToString and throws the same way.
+                    return tabela.Rows[0][a.m.껙꺜()].ToString().Substring(0, 2);
+                }
+            }
+
+            // This fallback is returned only when the query finds no row.
+            return a.m.껙꺝();
+        }
+
+
+        /// <summary>
+        /// Takes the first type-2 backup of the day in the order the period query returns them.
+        /// Returns null when there is none.
+        /// </summary>
+        public DadosBackup ObterPrimeiroBackupDoDia(DateTime data)
+        {
+            DadosBackup resultado = null;
+            List<DadosBackup> list = this.ListarBackupsDoDia(data, 2);
+            if (0 < list.Count)
+            {
+                resultado = list[0];
+            }
+            return resultado;
+        }
+
+
+        /// <summary>
+        /// The day bounds come from Utils.getDateTimePrimeiraHoraDia and Utils.getDateTimeUltimaHoraDia
+        /// applied to the same date, and the result is then passed to the period query.
+        /// </summary>
+        public List<DadosBackup> ListarBackupsDoDia(DateTime data, int tipo = 0)
+        {
+            DateTime inicio = Utils.getDateTimePrimeiraHoraDia(data);
+            DateTime fim = Utils.getDateTimeUltimaHoraDia(data);
+            return this.getBackupsRealizadosEntre(inicio, fim, tipo);
         }
 
         public Boolean isExisteTabela(String asTabela)

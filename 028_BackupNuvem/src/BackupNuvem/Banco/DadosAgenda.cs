@@ -85,7 +85,7 @@ namespace BackupNuvem.Banco
         public TimeSpan horaInicioModificacoes { get => _horaInicioModificacoes; set => _horaInicioModificacoes = value; }
         public TimeSpan horaFimModificacoes { get => _horaFimModificacoes; set => _horaFimModificacoes = value; }
         /// <summary>
-        /// Passed as the step to Utilitarios.RangeTimeSpan between the start and end times.
+        /// Passed as the step to Utils.horasEntre between the start and end times.
         /// </summary>
         public int intervaloModificacoes { get => _intervaloModificacoes; set => _intervaloModificacoes = value; }
         /// <summary>
@@ -179,7 +179,7 @@ namespace BackupNuvem.Banco
         }
 
         /// <summary>
-        /// Counts the runs from pDataInicial through the days given by Utilitarios.EachDay up to
+        /// Counts the runs from pDataInicial through the days given by Utils.diasEntre up to
         /// pDataFinal. pTipoExecucao 0 counts both kinds, 1 only incremental runs, 2 only full
         /// runs; any other value gives 0.
         /// </summary>
@@ -191,12 +191,12 @@ namespace BackupNuvem.Banco
             List<TimeSpan> lstIntervaloModificacoes = new List<TimeSpan>();
             if (pTipoExecucao == 0 || pTipoExecucao == 1)
             {
-                foreach (TimeSpan item in Utilitarios.RangeTimeSpan(this.horaInicioModificacoes, this.horaFimModificacoes, this.intervaloModificacoes))
+                foreach (TimeSpan item in Utils.horasEntre(this.horaInicioModificacoes, this.horaFimModificacoes, this.intervaloModificacoes))
                 {
                     lstIntervaloModificacoes.Add(item);
                 }
             }
-            foreach (DateTime item in Utilitarios.EachDay(pDataInicial, pDataFinal))
+            foreach (DateTime item in Utils.diasEntre(pDataInicial, pDataFinal))
             {
                 if (pTipoExecucao == 0 || pTipoExecucao == 2)
                 {

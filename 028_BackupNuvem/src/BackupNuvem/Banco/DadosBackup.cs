@@ -1,4 +1,5 @@
 using BackupNuvem.BancoBase;
+using BackupNuvem.Comum;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -98,7 +99,7 @@ namespace BackupNuvem.Banco
             set
             {
                 _situacao = value;
-                dataHoraUltimaMudancaSituacao = MsJson.MsJsonFunctions.MsJsonDateTime();
+                dataHoraUltimaMudancaSituacao = Utils.getDateTimeAtualMilisegundosTrucados();
             }
         }
         public int prazo { get; set; }
@@ -239,7 +240,7 @@ namespace BackupNuvem.Banco
         public DadosBackup()
         {
             sequencial = Guid.NewGuid();
-            dataHoraUltimaMudancaSituacao = MsJson.MsJsonFunctions.MsJsonDateTime();
+            dataHoraUltimaMudancaSituacao = Utils.getDateTimeAtualMilisegundosTrucados();
         }
         public DadosBackup(Guid Codigo)
         {

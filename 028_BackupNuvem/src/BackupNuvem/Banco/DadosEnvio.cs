@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using BackupNuvem.BancoBase;
+using BackupNuvem.Comum;
 using System.Collections.Generic;
 
 namespace BackupNuvem.Banco
@@ -34,7 +35,7 @@ namespace BackupNuvem.Banco
         {
             // Only the parameterless constructor stamps dataInsercao. Rows loaded from a DataRow
             // keep the stored value.
-            this.dataInsercao = krip.Relogio.agora();
+            this.dataInsercao = Utils.getDateTimeAtualMilisegundosTrucados();
         }
 
         /// <summary>

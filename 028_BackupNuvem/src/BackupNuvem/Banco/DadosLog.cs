@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using BackupNuvem.BancoBase;
+using BackupNuvem.Comum;
 
 namespace BackupNuvem.Banco
 {
@@ -59,16 +60,16 @@ namespace BackupNuvem.Banco
         #region construtores
         public DadosLog()
         {
-            // Both explicit constructors stamp the current time from krip.Relogio. Rows loaded
+            // Both explicit constructors stamp the current time from Utils.getDateTimeAtualMilisegundosTrucados. Rows loaded
             // from a DataRow keep the stored time.
-            dataHora = krip.Relogio.agora();
+            dataHora = Utils.getDateTimeAtualMilisegundosTrucados();
 
         }
         public DadosLog(String psMensagem)
         {
             // The message is stored as given, and a null value is accepted.
             mensagem = psMensagem;
-            dataHora = krip.Relogio.agora();
+            dataHora = Utils.getDateTimeAtualMilisegundosTrucados();
         }
 
         public DadosLog(DataRow pdr) : base(pdr, _ar)

@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using ConexoesDBODBC.Configurador;
 using BackupNuvem.Banco;
 using Newtonsoft.Json;
 using Internet;
 using System.Web;
 using Textos;
+using ServicoBackupNuvem;
+using 꺢;
 
 namespace BackupNuvem.Comum
 {
@@ -74,14 +75,14 @@ namespace BackupNuvem.Comum
 
         private void Inicializa()
         {
-            this.Ambiente = ConfiguracaoAmbiente.Obtem();
+            this.Ambiente = EnvironmentInfo.GetEnvironment();
             this.UrlApi = this.ObtemUrlApi();
             this.ChaveApi = this.ObtemChaveApi();
             // Proxy settings go into static DadosProxy, so they affect every request in the
             // process, not just this instance.
-            if (!Execucao.IgnoraProxy())
+            if (!DadosAplicacao.ibDominioWeb)
             {
-                DadosInternet dadosInternet = ConfiguracaoInternet.Carrega();
+                DadosInternet dadosInternet = funcoesWeb.Internet;
                 if (dadosInternet != null)
                 {
                     DadosProxy.ibUtilizaProxy = dadosInternet.ibUsaProxy;
@@ -122,7 +123,7 @@ namespace BackupNuvem.Comum
         private string ObtemUrlApi()
         {
             string retorno = Texto.textoInicial();
-            string valorConfigurado = Configuracao.LeValor(Texto.chaveConfiguracaoUrl(), 1);
+            string valorConfigurado = RegistroSistema.LerValor(Texto.chaveConfiguracaoUrl(), 1);
             // A configured URL takes priority over the built-in default.
             if (!string.IsNullOrEmpty(valorConfigurado))
             {
@@ -137,22 +138,22 @@ namespace BackupNuvem.Comum
 
         private string MontaDadosRegistro()
         {
-            EnvioRequisicao q = new EnvioRequisicao();
-            DadosCliente w = new DadosCliente();
-            q.NomeArquivo = this.NomeArquivo;
-            w.Identificador = this.IdentificadorCliente.ToString();
+            respostaserve q = new respostaserve();
+            respostaserve_chave w = new respostaserve_chave();
+            q.key = this.NomeArquivo;
+            w.sequencialbackup = this.IdentificadorCliente.ToString();
             w.Ambiente = this.Ambiente;
-            w.NomeArquivo = this.NomeArquivo;
-            w.Aplicacao = Texto.nomeAplicacao();
-            w.Versao = Execucao.Versao().ToString();
-            q.Cliente = w;
+            w.nomearquivo = this.NomeArquivo;
+            w.Produto = Texto.nomeAplicacao();
+            w.codigocliente = DadosAplicacao.iiCodigoCliente.ToString();
+            q.metadata = w;
 
             return JsonConvert.SerializeObject(q);
         }
 
-        public RetornoOperacao RegistraEnvio()
+        public Retorno RegistraEnvio()
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             RequisicaoResposta resp = null;
             Requisicao r = new Requisicao(this.UrlApi + Texto.rotaRegistro());
             r.addHeader(Texto.cabecalhoChave(), this.ChaveApi);
@@ -165,17 +166,17 @@ namespace BackupNuvem.Comum
             bool bRetOk = (resp.StatusCode == 201);
             if (bRetOk)
             {
-                RespostaEnvio obj = JsonConvert.DeserializeObject<RespostaEnvio>(resp.Conteudo);
-                this.IdBackup = obj.IdBackup;
-                retorno.Mensagem = this.IdBackup;
+                listpart_resposta obj = JsonConvert.DeserializeObject<listpart_resposta>(resp.Conteudo);
+                this.IdBackup = obj.UploadId;
+                retorno.isMensagemRetorno = this.IdBackup;
             }
-            retorno.Sucesso = bRetOk;
+            retorno.ibSucesso = bRetOk;
             return retorno;
         }
 
-        private RetornoOperacao ObtemUrlUpload(int p)
+        private Retorno ObtemUrlUpload(int p)
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             RequisicaoResposta resp = null;
             // The backup id is URL-encoded but the file name is inserted as is.
             Requisicao r = new Requisicao(this.UrlApi + Texto.rotaBackups() + HttpUtility.UrlEncode(this.IdBackup) + Texto.rotaArquivo() + this.NomeArquivo + Texto.rotaParte() + p.ToString());
@@ -188,9 +189,9 @@ namespace BackupNuvem.Comum
             {
                 // Strips the given character from the returned address before using it.
                 string conteudoRet = resp.Conteudo.Replace(Texto.caractereRemovido(), Texto.textoInicial());
-                retorno.Mensagem = conteudoRet;
+                retorno.isMensagemRetorno = conteudoRet;
             }
-            retorno.Sucesso = bRetOk;
+            retorno.ibSucesso = bRetOk;
             return retorno;
         }
 
@@ -198,9 +199,9 @@ namespace BackupNuvem.Comum
         /// Gets a presigned address for part p, uploads c with PUT, then checks the returned ETag
         /// against the MD5 of c. A 200 with a different hash still counts as failure.
         /// </summary>
-        public RetornoOperacao EnviaParte(int p, byte[] c, ref bool ir_bProcessando, int pParametroEnvio = 0)
+        public Retorno EnviaParte(int p, byte[] c, ref bool ir_bProcessando, int pParametroEnvio = 0)
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             bool Continua = true;
             RequisicaoResposta resp = null;
             try
@@ -211,44 +212,44 @@ namespace BackupNuvem.Comum
             }
             catch (Exception e)
             {
-                retorno.Mensagem = Texto.msgErroUrlUpload() + e.Message;
+                retorno.isMensagemRetorno = Texto.msgErroUrlUpload() + e.Message;
             }
-            if (retorno.Sucesso)
+            if (retorno.ibSucesso)
             {
-                Requisicao r = new Requisicao(retorno.Mensagem);
+                Requisicao r = new Requisicao(retorno.isMensagemRetorno);
                 r.Method = Requisicao.EMethod.PUT;
                 resp = r.ExecutaUploadAmazonS3(c, ref ir_bProcessando, pParametroEnvio);
                 Continua = (resp.StatusCode == 200);
-                retorno.StatusCode = resp.StatusCode;
+                retorno.iiCodigoAdicional = resp.StatusCode;
                 if (!Continua)
                 {
-                    ErroAmazon objRet = null;
+                    RespostaErro objRet = null;
                     // -1 is the status used when there was no HTTP response, so there is no error
                     // body to parse and the raw details are reported.
                     if (resp.StatusCode == -1)
                     {
-                        retorno.Mensagem = Texto.msgFalhaCabecalhos() + resp.Headers?.ToString() + Texto.msgFalhaMensagem() + resp.Mensagem + Texto.msgFalhaStatus() + resp.StatusCode.ToString() + Texto.msgFalhaConteudo() + resp.Conteudo;
+                        retorno.isMensagemRetorno = Texto.msgFalhaCabecalhos() + resp.Headers?.ToString() + Texto.msgFalhaMensagem() + resp.Mensagem + Texto.msgFalhaStatus() + resp.StatusCode.ToString() + Texto.msgFalhaConteudo() + resp.Conteudo;
                     }
                     else
                     {
                         objRet = this.LeErro(resp.Conteudo);
-                        retorno.Mensagem = Texto.msgErroCodigo() + objRet.Codigo + Texto.msgErroMensagem() + objRet.Mensagem + Texto.msgErroRecurso() + objRet.Recurso + Texto.msgErroIdRequisicao() + objRet.IdRequisicao;
+                        retorno.isMensagemRetorno = Texto.msgErroCodigo() + objRet.Codigo + Texto.msgErroMensagem() + objRet.Mensagem + Texto.msgErroRecurso() + objRet.Recurso + Texto.msgErroIdRequisicao() + objRet.IdRequisicao;
                     }
                 }
                 else
                 {
-                    retorno.Mensagem = resp.Headers[Texto.cabecalhoETag()].ToString();
+                    retorno.isMensagemRetorno = resp.Headers[Texto.cabecalhoETag()].ToString();
                     // The ETag comes back quoted, so the quotes are trimmed before comparing it to
                     // the lowercase hex MD5.
-                    string sHead = retorno.Mensagem?.Trim('"');
+                    string sHead = retorno.isMensagemRetorno?.Trim('"');
                     string sMD5 = CalculaMd5(c, c.Length);
                     if (sHead != sMD5)
                     {
                         Continua = false;
-                        retorno.Mensagem = Texto.msgHashDivergente() + retorno.Mensagem + Texto.msgHashCalculado() + sMD5;
+                        retorno.isMensagemRetorno = Texto.msgHashDivergente() + retorno.isMensagemRetorno + Texto.msgHashCalculado() + sMD5;
                     }
                 }
-                retorno.Sucesso = Continua;
+                retorno.ibSucesso = Continua;
             }
             return retorno;
         }
@@ -265,9 +266,9 @@ namespace BackupNuvem.Comum
             }
         }
 
-        public ConexaoEnvio CriaConexaoEnvio()
+        public S3SubidaClient CriaConexaoEnvio()
         {
-            return new ConexaoEnvio(this.UrlApi, this.ChaveApi, this.IdBackup, this.NomeArquivo);
+            return new S3SubidaClient(this.UrlApi, this.ChaveApi, this.IdBackup, this.NomeArquivo);
         }
 
         /// <summary>
@@ -275,14 +276,14 @@ namespace BackupNuvem.Comum
         /// each time. Paging stops when PossuiMais is false. Any non-200 status or missing paging
         /// field fails the whole listing, and the pages already gathered stay in the list.
         /// </summary>
-        public RetornoOperacao ListaArquivosEnviados(ref List<RespostaEnvio> qr_lstObjRetorno)
+        public Retorno ListaArquivosEnviados(ref List<listpart_resposta> qr_lstObjRetorno)
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             bool bCheckLocal = true;
             bool bRetOk = false;
             int RegAtual = 0;
             string sURI = Texto.textoInicial();
-            qr_lstObjRetorno = new List<RespostaEnvio>();
+            qr_lstObjRetorno = new List<listpart_resposta>();
             while (bCheckLocal)
             {
                 bool blForceFail = false;
@@ -299,15 +300,15 @@ namespace BackupNuvem.Comum
                 bRetOk = (resp.StatusCode == 200);
                 if (bRetOk)
                 {
-                    RespostaEnvio objRet = JsonConvert.DeserializeObject<RespostaEnvio>(resp.Conteudo);
+                    listpart_resposta objRet = JsonConvert.DeserializeObject<listpart_resposta>(resp.Conteudo);
                     qr_lstObjRetorno.Add(objRet);
                     
-                    if (objRet.PossuiMais.HasValue)
+                    if (objRet.IsTruncated.HasValue)
                     {
-                        bCheckLocal = objRet.PossuiMais.Value;
-                        if (objRet.ProximoRegistro.HasValue)
+                        bCheckLocal = objRet.IsTruncated.Value;
+                        if (objRet.NextPartNumberMarker.HasValue)
                         {
-                            RegAtual = (int)objRet.ProximoRegistro.Value;
+                            RegAtual = (int)objRet.NextPartNumberMarker.Value;
                         }
                         else
                         {
@@ -329,7 +330,7 @@ namespace BackupNuvem.Comum
                     break;
                 }
             }
-            retorno.Sucesso = bRetOk;
+            retorno.ibSucesso = bRetOk;
             return retorno;
         }
 
@@ -341,31 +342,31 @@ namespace BackupNuvem.Comum
         {
             string retorno = Texto.textoInicial();
 
-            EnvioRequisicao objEnvio = new EnvioRequisicao();
-            ListaArquivosEnvio envioPai = new ListaArquivosEnvio();
-            objEnvio.NomeArquivo = this.NomeArquivo;
-            envioPai.Arquivos = new List<ArquivoEnvio>();
-            List<RespostaEnvio> lstObjRetorno = null;
-            if (this.ListaArquivosEnviados(ref lstObjRetorno).Sucesso)
+            respostaserve objEnvio = new respostaserve();
+            token_multipart envioPai = new token_multipart();
+            objEnvio.key = this.NomeArquivo;
+            envioPai.Partes = new List<respostaserve_part_tag>();
+            List<listpart_resposta> lstObjRetorno = null;
+            if (this.ListaArquivosEnviados(ref lstObjRetorno).ibSucesso)
             {
                 if (lstObjRetorno != null)
                 {
-                    foreach (RespostaEnvio itemRetorno in lstObjRetorno)
+                    foreach (listpart_resposta itemRetorno in lstObjRetorno)
                     {
-                        if (itemRetorno.Arquivos == null)
+                        if (itemRetorno.Parts == null)
                         {
                             continue;
                         }
-                        foreach (ArquivoEnviado itemPendente in itemRetorno.Arquivos)
+                        foreach (S3Part itemPendente in itemRetorno.Parts)
                         {
-                            ArquivoEnvio envioArquivoAtual = new ArquivoEnvio();
-                            envioArquivoAtual.Hash = itemPendente.Hash;
-                            envioArquivoAtual.Parte = itemPendente.Parte;
-                            envioPai.Arquivos.Add(envioArquivoAtual);
+                            respostaserve_part_tag envioArquivoAtual = new respostaserve_part_tag();
+                            envioArquivoAtual.ETag = itemPendente.ETag;
+                            envioArquivoAtual.numeroParte = itemPendente.PartNumber;
+                            envioPai.Partes.Add(envioArquivoAtual);
                         }
                     }
                 }
-                objEnvio.Arquivos = envioPai;
+                objEnvio.multipartUpload = envioPai;
                 retorno = JsonConvert.SerializeObject(objEnvio);
             }
             return retorno;
@@ -375,9 +376,9 @@ namespace BackupNuvem.Comum
         /// Sends the list of sent parts so the backend can finalize the backup; Resultado holds its
         /// reply.
         /// </summary>
-        public RetornoOperacao FinalizaEnvio()
+        public Retorno FinalizaEnvio()
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             bool bRetOk = true;
             RequisicaoResposta resp = null;
 
@@ -393,16 +394,16 @@ namespace BackupNuvem.Comum
             bRetOk = (resp.StatusCode == 200);
             if (bRetOk)
             {
-                RespostaEnvio envioDestino = JsonConvert.DeserializeObject<RespostaEnvio>(resp.Conteudo);
-                retorno.Mensagem = envioDestino.Resultado;
+                listpart_resposta envioDestino = JsonConvert.DeserializeObject<listpart_resposta>(resp.Conteudo);
+                retorno.isMensagemRetorno = envioDestino.ETag;
             }
-            retorno.Sucesso = bRetOk;
+            retorno.ibSucesso = bRetOk;
             return retorno;
         }
 
-        private RetornoOperacao ObtemUrlTeste()
+        private Retorno ObtemUrlTeste()
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             RequisicaoResposta resp = null;
             Requisicao r = new Requisicao(this.UrlApi + Texto.rotaTeste());
             r.Method = Requisicao.EMethod.GET;
@@ -412,9 +413,9 @@ namespace BackupNuvem.Comum
             if (bRetOk)
             {
                 string conteudoRet = resp.Conteudo.Replace(Texto.caractereRemovido(), Texto.textoInicial());
-                retorno.Mensagem = conteudoRet;
+                retorno.isMensagemRetorno = conteudoRet;
             }
-            retorno.Sucesso = bRetOk;
+            retorno.ibSucesso = bRetOk;
             return retorno;
         }
 
@@ -423,17 +424,17 @@ namespace BackupNuvem.Comum
         /// Two steps: gets a test address from the API, then does a plain GET on it without the key
         /// header. Success needs 200 on both.
         /// </summary>
-        public RetornoOperacao TestaConexao()
+        public Retorno TestaConexao()
         {
-            RetornoOperacao retorno = new RetornoOperacao();
+            Retorno retorno = new Retorno();
             retorno = this.ObtemUrlTeste();
-            if (retorno.Sucesso)
+            if (retorno.ibSucesso)
             {
                 RequisicaoResposta resp = null;
-                Requisicao r = new Requisicao(retorno.Mensagem);
+                Requisicao r = new Requisicao(retorno.isMensagemRetorno);
                 r.Method = Requisicao.EMethod.GET;
                 resp = r.ExecutaRequisicao(true, false);
-                retorno.Sucesso = (resp.StatusCode == 200);
+                retorno.ibSucesso = (resp.StatusCode == 200);
             }
             return retorno;
         }
@@ -442,14 +443,14 @@ namespace BackupNuvem.Comum
         /// Map of part number to size for parts already sent. A part that appears more than once
         /// keeps the last value.
         /// </summary>
-        public RetornoOperacao ObtemPartesEnviadas(out Dictionary<int, long> codigosAgendados)
+        public Retorno ObtemPartesEnviadas(out Dictionary<int, long> codigosAgendados)
         {
             codigosAgendados = new Dictionary<int, long>();
-            List<RespostaEnvio> lstObjRetorno = null;
-            RetornoOperacao retorno = this.ListaArquivosEnviados(ref lstObjRetorno);
-            if (retorno.Sucesso && lstObjRetorno != null)
+            List<listpart_resposta> lstObjRetorno = null;
+            Retorno retorno = this.ListaArquivosEnviados(ref lstObjRetorno);
+            if (retorno.ibSucesso && lstObjRetorno != null)
             {
-                foreach (RespostaEnvio envioPai in lstObjRetorno)
+                foreach (listpart_resposta envioPai in lstObjRetorno)
                 {
                     AdicionaPartes(envioPai, codigosAgendados);
                 }
@@ -457,27 +458,27 @@ namespace BackupNuvem.Comum
             return retorno;
         }
 
-        private static void AdicionaPartes(RespostaEnvio v, Dictionary<int, long> w)
+        private static void AdicionaPartes(listpart_resposta v, Dictionary<int, long> w)
         {
-            if (v.Arquivos == null)
+            if (v.Parts == null)
             {
                 return;
             }
-            foreach (ArquivoEnviado k in v.Arquivos)
+            foreach (S3Part k in v.Parts)
             {
                 // Entries without a part number or size are skipped.
-                if (k.Parte.HasValue
-                     && k.Tamanho.HasValue)
+                if (k.PartNumber.HasValue
+                     && k.Size.HasValue)
                 {
-                    w[(int)k.Parte.Value] = k.Tamanho.Value;
+                    w[(int)k.PartNumber.Value] = k.Size.Value;
                 }
             }
         }
 
-        private ErroAmazon LeErro(string r_sResposta)
+        private RespostaErro LeErro(string r_sResposta)
         {
-            ErroAmazon objEnvioDestino = new ErroAmazon();
-            objEnvioDestino = (ErroAmazon)Utilitarios.Deserializa(r_sResposta, objEnvioDestino.GetType());
+            RespostaErro objEnvioDestino = new RespostaErro();
+            objEnvioDestino = (RespostaErro)Utils.XMLParaObjeto(r_sResposta, objEnvioDestino.GetType());
             return objEnvioDestino;
         }
     }

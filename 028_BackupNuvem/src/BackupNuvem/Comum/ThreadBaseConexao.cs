@@ -8,7 +8,7 @@ namespace BackupNuvem.Comum
     /// Classe responsável por criar uma thread base genérica com as
     /// principais funções necessárias para todas as Threads.
     /// </summary>
-    public abstract class ThreadBaseConexao : ThreadBase
+    public abstract class ThreadBaseConexao : global::ServicoBackupNuvem.ThreadedTask
     {
         /// <summary>
         /// Conecta a thread com a conexão a cada ciclo.
@@ -57,9 +57,9 @@ namespace BackupNuvem.Comum
         /// <summary>
         /// Inicializa o objeto com os valores default de propriedades .
         /// </summary>
-        protected override void inicializa()
+        protected override void Initialize()
         {
-            base.inicializa();
+            base.Initialize();
 
             // By default a thread connects once and keeps that connection for its whole life;
             // subclasses set this flag to reconnect every cycle.
@@ -83,7 +83,7 @@ namespace BackupNuvem.Comum
         /// Processa exceções ocorridas no método executar.
         /// </summary>
         /// <param name="ex"></param>
-        public override void acoesExcecao(Exception ex)
+        public override void OnError(Exception ex)
         {
             inserirLogThread("Exceção na Thread", ex);
         }
@@ -92,14 +92,14 @@ namespace BackupNuvem.Comum
         /// <summary>
         /// Executa as threads de verificação das mesmas
         /// </summary>
-        protected override void executar()
+        protected override void Run()
         {
             try
             {
-                ibThreadExecutando = true;
+                SetRunning(true);
 
 
-                antesProcessaThread();
+                OnStart();
 
 
                 // In the connect-once mode depoisPrimeiraConexao is never called; it fires only in
@@ -112,7 +112,7 @@ namespace BackupNuvem.Comum
                 }
 
 
-                while (!ibPararThread)
+                while (!GetStopRequested())
                 {
                     if (ibConectaNoCiclo)
                     {
@@ -131,7 +131,7 @@ namespace BackupNuvem.Comum
                     }
 
 
-                    processoThread();
+                    Execute();
 
 
                     /// Se a conexão for efetuada a cada ciclo desconecta
@@ -144,9 +144,9 @@ namespace BackupNuvem.Comum
 
 
                     /// Se processo não executado apenas 1 vez aguarda o intervalo do ciclo
-                    if (!ibExecucaoUnica)
+                    if (!GetRunOnce())
                     {
-                        aguardar();
+                        WaitInterval();
                     }
                     else
                     {
@@ -158,7 +158,7 @@ namespace BackupNuvem.Comum
             {
                 // Any exception ends the loop; the thread does not resume by itself after logging
                 // it.
-                acoesExcecao(e);
+                OnError(e);
             }
             finally
             {
@@ -174,7 +174,7 @@ namespace BackupNuvem.Comum
                     ibPrimeiraConexao = false;
                 }
 
-                ibThreadExecutando = false;
+                SetRunning(false);
             }
         }
 
@@ -182,7 +182,7 @@ namespace BackupNuvem.Comum
         /// <summary>
         /// Faz a conexão da Thread.
         /// </summary>
-        private void conectar()
+        protected void conectar()
         {
             iConexao = new MultiConexaoSybase();            
             iConexao.ibReconexaoAutomatica = true;
@@ -238,7 +238,7 @@ namespace BackupNuvem.Comum
             }
             catch (Exception ex)
             {
-                acoesExcecao(ex);
+                OnError(ex);
             }
             finally
             {
@@ -286,11 +286,11 @@ namespace BackupNuvem.Comum
             /// outras threads que ja inserem o nome da thread no
             /// log pela ControleLog, mas para que seja possível inserir
             /// em outras colunas substituí o log
-            if (!String.IsNullOrEmpty(isNomeThread))
+            if (!String.IsNullOrEmpty(GetThreadName()))
             {
                 // The thread name is prefixed so that log lines from different threads can be told
                 // apart.
-                aDadosLog.mensagem = isNomeThread + ": " + aDadosLog.mensagem;
+                aDadosLog.mensagem = GetThreadName() + ": " + aDadosLog.mensagem;
             }
 
             aDadosLog.origem = iiOrigemLog;
@@ -304,9 +304,9 @@ namespace BackupNuvem.Comum
         /// <summary>
         /// Para a thread e todas as threads chamadas dentro dos ciclos.
         /// </summary>
-        public override void pararThreadAguardarFinalizacao()
+        public override void Stop()
         {
-            ibPararThread = true;
+            SetStopRequested(true);
 
             if (iConexao != null)
             {
@@ -315,7 +315,7 @@ namespace BackupNuvem.Comum
                 iConexao.ibAbortarReconexao = true;
             }
 
-            aguardarThreadFinalizada();
+            WaitUntilFinished();
         }
     }
 }

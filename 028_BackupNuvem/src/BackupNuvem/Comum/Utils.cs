@@ -69,8 +69,8 @@ namespace BackupNuvem.Comum
                 String lsFullPath = lsPath + "\\Garrovio\\contabil.ini";
                 if (File.Exists(lsFullPath))
                 {
-                    IniParser lIniFile = new IniParser(lsFullPath);
-                    lsValor = lIniFile.GetSetting(asSecao, asChave);
+                    꺢.ArquivoIni lIniFile = new 꺢.ArquivoIni(lsFullPath);
+                    lsValor = lIniFile.LeValor(asSecao, asChave);
 
                     if (string.IsNullOrEmpty(lsValor))
                     {

@@ -10,6 +10,7 @@ namespace BackupNuvem.Threads
     using System.IO;
     using Internet;
     using Newtonsoft.Json;
+    using global::ServicoBackupNuvem;
 
     /// <summary>Thread auxiliar do serviço. Verifica periodicamente se não existe nova versão ou agendamentos novos.</summary>
     public class ThreadAuxiliar : ThreadBaseConexao
@@ -23,7 +24,7 @@ namespace BackupNuvem.Threads
         /// <summary>Separado para controlar o download do arquivo sem atrapalhar o restante.</summary>
         private Internet.Download       iInternetDownload;
         /// <summary>Objeto para controlar os agendamentos de backup.</summary>
-        private ControleAgendamentos    iControleAgendamentos;
+        private FuncoesBancoBackup    iControleAgendamentos;
         /// <summary>URL utilizada para consultar a versão mais atual do EXE de backup.</summary>
         private string isURLAtualizacao;
 
@@ -47,7 +48,7 @@ namespace BackupNuvem.Threads
                 string psURLAtualizacao   = "";
                 string rsURLAtualizacao   = "";
 
-                psURLAtualizacao   = ControleRegistro.getValorRegistroBackupNuvem("url_atualizacao", 1);
+                psURLAtualizacao   = RegistroSistema.LerValor("url_atualizacao", 1);
                
                 //So tenta atualizar pela URL do registro quando enviada através do arquivo de configuração do backup.
                 if (!String.IsNullOrEmpty(psURLAtualizacao))
@@ -64,12 +65,12 @@ namespace BackupNuvem.Threads
 
         /// <summary>Necessita ser sobrecarregado nas classes filhas, pois nas classes filhas o tempo de cada ciclo, usuario e senha 
         /// do banco podem ser diferentes.</summary>
-        public override void antesProcessaThread()
+        public override void OnStart()
         {
             isConexao            = DadosAplicacao.isConexao;
             isUsuario            = "USUARIO_BACKUP_NUVEM";
             isSenha              = "<DB_PASSWORD>";
-            iiSegundosAguardar   = UM_DIA;
+            SetInterval(SecondsPerDay);
             ibConectaNoCiclo     = true; //a thread deve primeiro realizar a conexão A CADA CICLO.
             isURLAtualizacao = GetURLAtualizacao();
         }
@@ -81,18 +82,18 @@ namespace BackupNuvem.Threads
             this.iControleBanco         = new ControleBanco(this.iConexao);
             this.iInternetDownload      = new Internet.Download();
             this.iInternetDownload.metodoRequest = "GET";
-            this.iControleAgendamentos  = new ControleAgendamentos(this.iConexao);
+            this.iControleAgendamentos  = new FuncoesBancoBackup(this.iConexao);
         }
 
         /// <summary>Métodos que será executado depois da conexão, mas antes de settar o contexto do banco para a conexão da thread. 
         /// Não necessita ser sobrecarregado, visto que nem todas as threads pode necessitar desse comportamento.</summary>
-        public override void processoThread()
+        public override void Execute()
         {
             //raizes e filiais deleta todos agendamentos em aberto. Muitas vezes o contábil é jogado para uma filial que não estava nos agendamentos.
-            this.iControleAgendamentos.atualizarAgendamentos();
+            this.iControleAgendamentos.GerarAgenda();
 
             //Tarefas mais simples que a cada ciclo precisam ser executadas
-            this.iControleAgendamentos.ajustaAgendamentosSincronizados();
+            this.iControleAgendamentos.EnviarAgenda();
             this.limparLogs();
             this.verificaVersaoNovaDisponivel();
             this.atualizarSituacaoContratoCliente();
@@ -100,10 +101,10 @@ namespace BackupNuvem.Threads
 
         /// <summary>Método para solicitar a parada da thread. Necessita ser sobrecarregado nas classes filhas e quando sobrecarregado
         /// necessita chamar esse método.</summary>
-        public override void pararThreadAguardarFinalizacao()
+        public override void Stop()
         {
             iInternetDownload.Abortar = true;
-            base.pararThreadAguardarFinalizacao();
+            base.Stop();
         }
 
         /// <summary>Método para Deletar dados antigos do BETHADBA.GEBACKUP_NUVEM_LOGS.</summary>
@@ -137,7 +138,7 @@ namespace BackupNuvem.Threads
                 DadosInternet rDadosInternet = this.iControleBanco.getDadosInternet();
 
                 if (rDadosInternet != null)
-                    iInternetDownload.Proxy = rDadosInternet.getWebProxy();
+                    iInternetDownload.Proxy = rDadosInternet.webProxy();
 
                 if (rDadosVersao != null && rDadosVersao.novaVersaoBaixada == 0)
                 {
@@ -207,7 +208,7 @@ namespace BackupNuvem.Threads
                 sVersao = sVersao.Replace(".", "").Replace("-", "");              
 
                 //Faz requisição do link da atualização
-                rRetorno = ControleInternet.enviarRequisicaoSimples(this.isURLAtualizacao + sVersao);
+                rRetorno = funcoesWeb.Obter(this.isURLAtualizacao + sVersao);
 
                 if (rRetorno.ibSucesso)
                 {
@@ -294,7 +295,7 @@ namespace BackupNuvem.Threads
             Retorno rRetorno;
             rRetorno = new Retorno();
             
-            psCaminhoParaSalvar = Comum.DadosAplicacao.isDiretorioAplicacao + @"\" + aDadosArquivoDownload.isNomeArquivo;
+            psCaminhoParaSalvar = DadosAplicacao.isDiretorioAplicacao + @"\" + aDadosArquivoDownload.isNomeArquivo;
 
             this.inserirLogThread("Iniciando download da versão " + aDadosArquivoDownload.isVersao);
             iInternetDownload.IniciaDownload(aDadosArquivoDownload.isLink, psCaminhoParaSalvar, new Internet.Download.CallBackAtualizaPercentual(atualizaPorcentagemDownload)

@@ -4,34 +4,35 @@ namespace BackupNuvem.Threads
     using BackupNuvem.Comum;
     using System.Data;
     using System.Windows.Forms;
+    using global::ServicoBackupNuvem;
 
     public class ThreadParadaProcesso : ThreadBaseConexao
     {
         private ControleBanco iControleBanco;
-        private ControleProcessoBackup iControleProcessoBackup;
+        private ServicoBackupNuvemController iControleProcessoBackup;
         private bool ibControladorServicoCriadoComSucesso;
         private bool ibProcessoPausado;
 
         public ThreadParadaProcesso(string asNomeThread) : base(asNomeThread, 5) { }
 
-        public override void antesProcessaThread()
+        public override void OnStart()
         {
             this.isConexao          = DadosAplicacao.isConexao;
             this.isUsuario          = "USUARIO_BACKUP_NUVEM";
             this.isSenha            = "<DB_PASSWORD>";
-            this.iiSegundosAguardar = 30;
+            this.SetInterval(30);
             this.ibConectaNoCiclo   = false;
         }
 
         public override void depoisConexao()
         {
             this.iControleBanco                 = new ControleBanco(this.iConexao);
-            this.iControleProcessoBackup        = new ControleProcessoBackup(this.iControleBanco);
+            this.iControleProcessoBackup        = new ServicoBackupNuvemController(this.iControleBanco);
 
-            this.ibControladorServicoCriadoComSucesso = this.iControleProcessoBackup.inicializarControleServico().ibSucesso;
+            this.ibControladorServicoCriadoComSucesso = this.iControleProcessoBackup.Inicializar().ibSucesso;
         }
 
-        public override void processoThread()
+        public override void Execute()
         {
             bool pbInterrompido = false;
 
@@ -86,11 +87,11 @@ namespace BackupNuvem.Threads
                         this.ibProcessoPausado = false;             //Seta variavel de processo pausado como false, caso contrário não ira reiniciar o processo.
                         this.inserirLogThread("Contábil solicitou a retomada do processo...");
                         //Verifica se as dlls de prerequisito são compatíveis com a versão do backup.
-                        pbVersaoCompativel = Comum.ControleThreads.verificarVersoes().ibSucesso;
+                        pbVersaoCompativel = ControleThreads.verificarVersoes().ibSucesso;
                         if (pbVersaoCompativel)
                         {
                             this.inserirLogThread("Versão compatível, retomando o processo...");
-                            Comum.ControleThreads.iniciarThreads(); //Reinicia todas as threads
+                            ControleThreads.iniciarThreads(); //Reinicia todas as threads
                         }
                         else
                         {
@@ -98,9 +99,9 @@ namespace BackupNuvem.Threads
                             this.interromperProcesso();
 
                             ThreadAuxiliar    ltaAuto = new ThreadAuxiliar("Thread auxiliar para tentativa de autoupdate");   //Cria thread auxiliar
-                            ltaAuto.ibExecucaoUnica = true;         //Seta variavel para executar só uma vez
-                            ltaAuto.iniciarThread();                //Inicia thread de atualização do programa
-                            ltaAuto.aguardarThreadFinalizada();     //Aguarda thread finalizar
+                            ltaAuto.SetRunOnce(true);         //Seta variavel para executar só uma vez
+                            ltaAuto.Start();                //Inicia thread de atualização do programa
+                            ltaAuto.WaitUntilFinished();     //Aguarda thread finalizar
                                                              
                         }
 
@@ -120,7 +121,7 @@ namespace BackupNuvem.Threads
 
             pbInterrompido = false;
 
-            if (rDadosCliente != null && rDadosCliente.situacaoContrato != (int)EnumDadosCliente.SituacaoContrato.Ativo)
+            if (rDadosCliente != null && rDadosCliente.situacaoContrato != DadosCliente.iContratoAtivado)
             {
                 this.inserirLogThread("Processo será interrompido por situação do contrato inativo ou cancelado...");
                 rRetorno = this.interromperProcesso();
@@ -173,7 +174,7 @@ namespace BackupNuvem.Threads
         private Retorno interromperProcesso()
         {
             if (this.ibControladorServicoCriadoComSucesso)
-                return this.iControleProcessoBackup.interromperProcesso();
+                return this.iControleProcessoBackup.PararServico();
             else
                 return ControleThreads.interromperProcesso();
         }
