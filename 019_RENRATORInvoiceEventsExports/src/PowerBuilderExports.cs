@@ -33,7 +33,7 @@ namespace RENRATOR.InvoiceEvents.Exports
         public static string SendEvent(
             int codiEmp, int iEnvio,
             int codiNota, int idEvento, int sequencialEvento,
-            // Optional: when null/empty, the use case fetches the XML from the row's event_xml column.
+            // Optional: when null/empty, the use case takes the XML stored for the event (kind "E").
             [MarshalAs(UnmanagedType.LPStr)] string eventXml,
             [MarshalAs(UnmanagedType.LPStr)] string certPath,
             [MarshalAs(UnmanagedType.LPStr)] string certPassword)

@@ -110,7 +110,7 @@ namespace Criptografia
                 if (liPosicaoCaracterChave >= lsChave.Length)
                     liPosicaoCaracterChave = 0;
 
-                liAscChave = lsChave[liPosicaoCaracterChave];
+                liAscChave = System.Text.Encoding.GetEncoding("windows-1252").GetBytes(lsChave[liPosicaoCaracterChave].ToString())[0];
 
                 liTextoDecriptAsc = vBuffer2[ii] - liAscChave;
                 if (liTextoDecriptAsc < 1)

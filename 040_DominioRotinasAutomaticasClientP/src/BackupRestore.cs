@@ -358,7 +358,12 @@ namespace Dominio.RotinasAutomaticas.Client.PbInterop
 
             try
             {
-                return services.BuildServiceProvider();
+                var provider = services.BuildServiceProvider();
+                // With no host to start them, the providers start when first resolved: here, so that
+                // the restore's activities and metrics are recorded and exported.
+                provider.GetService<TracerProvider>();
+                provider.GetService<MeterProvider>();
+                return provider;
             }
             catch (Exception ex)
             {

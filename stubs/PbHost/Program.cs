@@ -10,8 +10,8 @@
 // Like the host's OLE objects: "new <name> <Namespace.Type>" creates a further object of the DLL,
 // "$name" passes it as an argument, and a method or property may be a path ("Prop.Method",
 // "name.Prop.Method") that walks properties from the class's object or from a named one.
-// "sleep N" waits N milliseconds, pumping the window messages, so that later calls run after the
-// asynchronous work that earlier ones started.
+// "sleep N" waits N milliseconds (pumping the window messages under --show), so that later calls run
+// after the asynchronous work that earlier ones started.
 // Flags (before the dll): --events prints every event the object raises; --show puts the object
 // (a Control) in a Form and runs the calls on its UI thread; --wait N keeps the Form open N seconds;
 // --screenshot file.png saves the Form before it closes.
@@ -140,7 +140,7 @@ namespace PbHost
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
             while (DateTime.Now < end)
             {
-                Application.DoEvents();
+                if (show) Application.DoEvents();
                 Thread.Sleep(10);
             }
         }

@@ -35,7 +35,8 @@ fi
 [ "$out/libutilsyb.so" -nt "$here/../UtilSyb/utilsyb.c" ] || { gcc -shared -fPIC -O2 -o "$out/libutilsyb.so.$$" "$here/../UtilSyb/utilsyb.c" -lodbcinst && mv -f "$out/libutilsyb.so.$$" "$out/libutilsyb.so"; }
 cat "$here"/rewrite/*.rules | put "$out/rewrite.rules"
 printf '[PostgreSQL Unicode]\nDriver=%s\n' "$(ls /usr/lib/*/odbc/psqlodbcw.so | head -1)" | put "$out/odbcinst.ini"
-printf '[%s]\nDriver=PostgreSQL Unicode\nServername=127.0.0.1\nPort=%s\nDatabase=%s\n' "$dsn" "$port" "$db" | put "$out/odbc.ini"
+# BoolsAsChar=0: a boolean column comes back as a bit (System.Boolean), as Sybase's bit does
+printf '[%s]\nDriver=PostgreSQL Unicode\nServername=127.0.0.1\nPort=%s\nDatabase=%s\nBoolsAsChar=0\n' "$dsn" "$port" "$db" | put "$out/odbc.ini"
 sed -e '/"i:odbc32.dll"/d' -e "s#</configuration>#\t<dllmap dll=\"i:odbc32.dll\" target=\"$out/libodbcpass.so\" os=\"!windows\"/>\n\t<dllmap dll=\"libodbc.so.2\" target=\"$out/libodbcpass.so\" os=\"!windows\"/>\n\t<dllmap dll=\"i:UtilSyb16.dll\" target=\"$out/libutilsyb.so\" os=\"!windows\"/>\n\t<dllmap dll=\"i:UtilSyb17.dll\" target=\"$out/libutilsyb.so\" os=\"!windows\"/>\n</configuration>#" \
   /etc/mono/config | put "$out/mono-config"
 

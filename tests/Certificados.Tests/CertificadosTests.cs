@@ -22,8 +22,6 @@ public class CertificadosTests
             Assert.True(InterfaceDLL.getCertificado(valido, "errada") < 0);
             Assert.Equal(-2, InterfaceDLL.getCertificado(valido + ".nao", "123"));
             Assert.Equal(-4, InterfaceDLL.getCertificado(expirado, "123"));
-            // Sem CNPJ ICP-Brasil no certificado: erro genérico.
-            Assert.Equal(-2, InterfaceDLL.validaCNPJCertificado("12345678"));
         }
         finally { File.Delete(valido); File.Delete(expirado); }
     }

@@ -71,6 +71,10 @@ public class CriptografiaTests
         Assert.Equal("bdf", cifrado);
         string base64 = Convert.ToBase64String(Encoding.Unicode.GetBytes(cifrado));
         Assert.Equal("abc", CriptografiaPB.descriptografar(base64));
+        // A key character in 0x80-0x9F ("\u2026", byte 0x85) is added and taken off as its Windows-1252 byte.
+        CriptografiaPB.ibytes = new byte[] { 66, 0, 0, 0, 0, 0, 0, 0 };
+        cifrado = CriptografiaPB.criptografar("usuario1", CriptografiaPB.TIPO_CHAVE_USUARIO, "iso-8859-1");
+        Assert.Equal("usuario1", CriptografiaPB.descriptografar(Convert.ToBase64String(Encoding.Unicode.GetBytes(cifrado))));
 
         Assert.Equal("ação", CriptografiaPB.descriptografarBase64(CriptografiaPB.criptografarBase64("ação")));
         Assert.Equal("a0b0", CriptografiaPB.trocaCaracteres("a;b\\n"));

@@ -22,11 +22,17 @@ namespace Dominio.RotinasAutomaticas.Client.PbInterop.Tests
     {
         public readonly string Raiz = Directory.CreateTempSubdirectory("pbinterop-").FullName;
         private readonly AwsStandInServer _aws;
+        public readonly OtlpCollector.Collector Otlp;
 
         public AmbienteRestore()
         {
             var bucket = Directory.CreateDirectory(Path.Combine(Raiz, "s3", "backups")).FullName;
             _aws = new AwsStandInServer(Path.Combine(Raiz, "s3"));
+            var livre = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            livre.Start();
+            var porta = ((System.Net.IPEndPoint)livre.LocalEndpoint).Port;
+            livre.Stop();
+            Otlp = new OtlpCollector.Collector(porta);
             foreach (var (nome, valor) in new[]
             {
                 ("DOMINIO_PBINTEROP_PbInterop__Bucket", "backups"),
@@ -36,7 +42,8 @@ namespace Dominio.RotinasAutomaticas.Client.PbInterop.Tests
                 ("DOMINIO_PBINTEROP_Logging__Path", Path.Combine(Raiz, "log")),
                 ("ProgramData", Raiz + "/"),
                 ("AWS_ACCESS_KEY_ID", "test"), ("AWS_SECRET_ACCESS_KEY", "test"), ("AWS_EC2_METADATA_DISABLED", "true"),
-                ("OTEL_HOST_NAME", "pbinterop-teste"), ("AWS_CA_BUNDLE", null)
+                ("OTEL_HOST_NAME", "pbinterop-teste"), ("AWS_CA_BUNDLE", null),
+                ("OTEL_EXPORTER_OTLP_TRACES_ENDPOINT", $"http://127.0.0.1:{porta}/v1/traces")
             })
                 Environment.SetEnvironmentVariable(nome, valor);
 
@@ -64,6 +71,7 @@ namespace Dominio.RotinasAutomaticas.Client.PbInterop.Tests
         public void Dispose()
         {
             _aws.Dispose();
+            Otlp.Dispose();
             Directory.Delete(Raiz, true);
         }
     }
@@ -83,6 +91,7 @@ namespace Dominio.RotinasAutomaticas.Client.PbInterop.Tests
             Assert.Equal("relatorio cifrado", File.ReadAllText(Path.Combine(destino, "relatorio.txt")));
             Assert.Equal("so gzip", File.ReadAllText(Path.Combine(destino, "plano.txt")));
             Assert.Equal(2, Directory.GetFiles(destino).Length);
+            Assert.NotNull(ambiente.Otlp.WaitFor(r => r.Path == "/v1/traces" && Encoding.UTF8.GetString(r.Body).Contains("pbinterop.restaurar-backup"), TimeSpan.FromSeconds(5)));
 
             var recursivo = Destino();
             Assert.Equal(3, com.RestaurarBackupEx("5320/Backup", recursivo, true));

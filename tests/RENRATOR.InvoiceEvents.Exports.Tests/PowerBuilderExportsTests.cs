@@ -99,6 +99,29 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     }
 
     [Fact]
+    public void SendEvent_sem_XML_envia_o_XML_gravado_do_evento()
+    {
+        const int emp = 9108;
+        Banco.Empresa(emp);
+        Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
+        Assert.StartsWith("<envEvento", PowerBuilderExports.GetOrAssembleEventXml(emp, 1, 211124, emp));
+
+        Assert.StartsWith("OK|135|", PowerBuilderExports.SendEvent(emp, 1, emp, 211124, 1, "", Banco.Certificado, "1234"));
+        Assert.Equal(2, Banco.Situacao(emp, 1, 211124));
+    }
+
+    [Fact]
+    public void SendEvent_que_falha_ao_assinar_devolve_o_evento_para_envio()
+    {
+        const int emp = 9109;
+        Banco.Empresa(emp);
+        Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
+
+        Assert.StartsWith("ERROR|", PowerBuilderExports.SendEvent(emp, 1, emp, 211124, 1, "", Banco.Certificado, "1234"));
+        Assert.Equal(1, Banco.Situacao(emp, 1, 211124));
+    }
+
+    [Fact]
     public void InitDb_sem_credenciais_nao_conecta()
     {
         ContainerFactory.Reset();

@@ -95,6 +95,7 @@ public class TalbeRelTests : IDisposable
         Assert.Equal(1, Verifica(Exports.AssinarXmlA3(nome, "evtInfoContri", xml, sha256, rsaSha256, c14n)));
 
         Assert.StartsWith("-1 ", Exports.AssinarXml(pfx, "errada", "evtInfoContri", xml, sha256, rsaSha256, c14n));
+        Assert.StartsWith("-1 ", Exports.AssinarXml(pfx, "123", "evtAusente", xml, sha256, rsaSha256, c14n));
         Assert.StartsWith("-1 ", Exports.AssinarXmlA3("inexistente " + nome, "evtInfoContri", xml, sha256, rsaSha256, c14n));
     }
 

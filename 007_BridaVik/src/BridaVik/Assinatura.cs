@@ -114,9 +114,7 @@ namespace BridaVik
             }
             catch (Exception e)
             {
-                // This branch returns the source and message with no "-1" prefix, unlike the
-                // others.
-                xmlReturn = e.Source + e.Message;
+                xmlReturn = "-1 " + e.Message;
             }
             return xmlReturn;
         }

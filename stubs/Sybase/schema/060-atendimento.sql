@@ -220,8 +220,9 @@ CREATE TABLE bethadba.geatendimentolog_frp (request_data timestamp);
 CREATE TABLE bethadba.usconfusuario (
   i_confusuario integer PRIMARY KEY, i_usuario varchar(30), tipo integer DEFAULT 0,
   usa_modulo_web integer DEFAULT 0, usava_atendimento_antes_migracao integer DEFAULT 0, usa_onvio integer DEFAULT 0,
-  usuario_modulo_web varchar(128), senha_modulo_web varchar(128), login_onvio_valido integer DEFAULT 0,
-  usuario_onvio varchar(128), senha_onvio varchar(128), login_onvio_modulos_valido integer DEFAULT 0
+  usuario_modulo_web varchar(128), senha_modulo_web varchar(128), login_onvio_valido boolean DEFAULT false,
+  usuario_onvio varchar(128), senha_onvio varchar(128), login_onvio_modulos_valido boolean DEFAULT false
 );
+-- The password as the accounting program stores it: 'senha' in the coding atendimento.Criptografia reads.
 INSERT INTO bethadba.usconfusuario (i_confusuario, i_usuario, usa_modulo_web, usuario_modulo_web, senha_modulo_web)
-VALUES (1, 'GERENTE', 1, 'gerente', 'senha');
+VALUES (1, 'GERENTE', 1, 'gerente', 'dABnAHEAbABmAA==');

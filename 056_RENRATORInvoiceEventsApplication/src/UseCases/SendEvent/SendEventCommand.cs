@@ -3,8 +3,8 @@ using RENRATOR.InvoiceEvents.Domain.ValueObjects;
 namespace RENRATOR.InvoiceEvents.Application.UseCases.SendEvent;
 
 /// <summary>
-/// Input for one send of a tax event. The four integers form the event key; the XML is sent as
-/// given and is signed with the certificate loaded from the path and password.
+/// Input for one send of a tax event. The four integers form the event key; the XML (when empty,
+/// the one stored for the event) is signed with the certificate loaded from the path and password.
 /// </summary>
 public class SendEventCommand
 {

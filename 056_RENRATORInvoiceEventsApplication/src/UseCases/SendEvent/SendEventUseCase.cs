@@ -74,14 +74,14 @@ public class SendEventUseCase
                 outcome: EventOutcome.TechnicalError);
         }
 
-        // Sign and Build sit outside any try. If they throw, the event is not returned to Pending.
-        var signedXml = _xmlSigner.Sign(command.EventXml, certificate);
-        var environment = _eventRepository.GetEnvironment(command.CodiEmp);
-        var envelope = _envelopeBuilder.Build(signedXml, command.IEnvio.ToString());
-
         string responseXml;
         try
         {
+            // An empty XML means the one stored for the event (kind "E", see GetOrAssembleEventXml).
+            var eventXml = string.IsNullOrEmpty(command.EventXml) ? Encoding.UTF8.GetString(_eventRepository.TryReadXml(key, "E") ?? new byte[0]) : command.EventXml;
+            var signedXml = _xmlSigner.Sign(eventXml, certificate);
+            var environment = _eventRepository.GetEnvironment(command.CodiEmp);
+            var envelope = _envelopeBuilder.Build(signedXml, command.IEnvio.ToString());
             // Blocks on the async call. ConfigureAwait(false) keeps the continuation off a
             // captured context, which helps avoid a deadlock on a UI or request thread.
             responseXml = _soapClient.SendAsync(envelope, environment).ConfigureAwait(false).GetAwaiter().GetResult();
