@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Threading.Tasks;
 using DatabaseIntegration;
+using InterfaceAtualizacaoAutomatica;
 
 namespace AgenteExecucaoAssistenteVirtual
 {
@@ -38,7 +39,7 @@ namespace AgenteExecucaoAssistenteVirtual
                 {
                     _logger.Log(Resources.InicioComportamento, Resources.ThreadIniciada);
 
-                    DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.DOWNLOADING);
+                    DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.DownloadingNewVersion);
                     ExcluirVersoesBaixadas();
                     DownloadVersoes();
                     //Baixa cada uma das dll's da versão.
@@ -49,7 +50,7 @@ namespace AgenteExecucaoAssistenteVirtual
 
                     if (this.sucesso)
                     {
-                        DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.DOWNLOADED);
+                        DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.ExistsDownloadVersion);
                         bool atualizacaoStartada = IniciarAtualizacao();
 
                         if (!atualizacaoStartada)
@@ -60,13 +61,13 @@ namespace AgenteExecucaoAssistenteVirtual
                     else
                     {
                         ExcluirVersoesBaixadas();
-                        DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.PENDING);
+                        DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.NoDowloadedVersion);
                     }
 
                 }
                 else
                 {
-                    DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.DOWNLOADED);
+                    DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.ExistsDownloadVersion);
                     bool _atualizacao = IniciarAtualizacao();
 
                     if (!_atualizacao)
@@ -136,7 +137,7 @@ namespace AgenteExecucaoAssistenteVirtual
         /// <returns></returns>
         private string RetornaURLAcervoAtualizacao()
         {
-            string url = GeneralSystemPropertiesManager.Instance.GetFirstOrDefault(Resources.PropVersionUpdateBaseAddress, false, Resources.Empty);
+            string url = global::싲.싊.싲().싲(Resources.PropVersionUpdateBaseAddress, false, Resources.Empty);
 
             if (string.IsNullOrEmpty(url))
                 url = Resources.ADMVersaoUpdate;
@@ -389,10 +390,10 @@ namespace AgenteExecucaoAssistenteVirtual
             {
                 _logger.Log(Resources.IniciarAtualizacao, Resources.StartandoSuporteAtualiza);
                 ChatbotVersion actualVersionObj = QueryExtensions.GetFirstOrDefault<ChatbotVersion>(Conexao.ChatbotVersions);
-                actualVersionObj.RunningUpdate = ChatbotYesNo.CHATBOT_YES;
+                actualVersionObj.RunningUpdate = ChatbotYesNo.Yes;
                 Conexao.ChatbotVersions.InsertOrUpdate(actualVersionObj);
                 InvocaAplicativoAtualiza();
-                DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.PENDING);
+                DefineSituacaoVersaoBaixada(ChatbotDownloadVersionStatus.NoDowloadedVersion);
                 FinalizarAgente();
                 return true;
             }
@@ -467,7 +468,7 @@ namespace AgenteExecucaoAssistenteVirtual
             foreach (var item in d)
             {
                 string str = (!item.Valor.Contains(Resources.TemENTER)) ? item.Valor : Resources.ABREASPAD + item.Valor + Resources.ABREASPAD;
-                linha += Resources.MyABREAPS + item.Chave + Resources.MyASPAXAPCX + str + Resources.MyASPAD;
+                linha += Resources.MyABREAPS + item.Nome + Resources.MyASPAXAPCX + str + Resources.MyASPAD;
             }
 
             return linha;

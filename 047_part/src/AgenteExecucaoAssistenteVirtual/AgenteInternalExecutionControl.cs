@@ -22,7 +22,7 @@ namespace AgenteExecucaoAssistenteVirtual
             try
             {
                 SetNotValid();
-                SetNewInternalStatus(ChatbotExecutionControlSituationType.PROCESSED);
+                SetNewInternalStatus(ChatbotExecutionControlSituationType.Stopped);
                 SetarStatusProcessValid();
             }
             catch (Exception ex)
@@ -39,9 +39,9 @@ namespace AgenteExecucaoAssistenteVirtual
                 ChatbotExecutionControlSituationType type;
 
                 if (Finalizado())
-                    type = ChatbotExecutionControlSituationType.PROCESSED;
+                    type = ChatbotExecutionControlSituationType.Stopped;
                 else
-                    type = ChatbotExecutionControlSituationType.NOTPROCESSED;
+                    type = ChatbotExecutionControlSituationType.Started;
 
                 SetNewInternalStatus(type);
             }
@@ -62,11 +62,11 @@ namespace AgenteExecucaoAssistenteVirtual
 
             double diferenciaMinutes = Math.Abs(tTotal.TotalMinutes);
 
-            ChatbotYesNo diferentTime = ChatbotYesNo.CHATBOT_NO;
+            ChatbotYesNo diferentTime = ChatbotYesNo.No;
 
             if (diferenciaMinutes > 1)
             {
-                diferentTime = ChatbotYesNo.CHATBOT_YES;
+                diferentTime = ChatbotYesNo.Yes;
             }
 
             ChatbotExecutionControl chatbotExecutionControl = new ChatbotExecutionControl()

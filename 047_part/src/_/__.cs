@@ -21,9 +21,9 @@ using OnvioMessengerCommons.Enums;
 
 namespace 싲
 {
-    public class 싣 : 싢
+    public class 싣 : DatabaseAgentBase
     {
-        private const string ServerRegistryKey = @"Software\Northwind Systems\NorthwindServer";
+        internal const string ServerRegistryKey = @"Software\Northwind Systems\NorthwindServer";
         private System.Collections.Generic.List<슚> _runningProcesses;
         private System.DateTime _lastDailyCheck;
 
@@ -40,7 +40,7 @@ namespace 싲
             // In the first mode the agent uses the local chatbot context and tracks the processes
             // it started in memory. In the other mode run state is kept on the ODBC action rows,
             // so timeouts are found by querying the database.
-            if (this.식.싲())
+            if (식.싲())
             {
                 this.KillTimedOutProcesses();
                 this.DispatchLocalActions();
@@ -58,8 +58,8 @@ namespace 싲
             // runs the check.
             if (!(this._lastDailyCheck < DateTime.Today))
                 return;
-            this.슑.싲(this.식.슬());
-            this.심.싲(this.a.i.슬쌀(), this.a.i.슬싊());
+            슑.싲(식.슬());
+            심.싲(a.i.슬쌀(), a.i.슬싊());
             this._lastDailyCheck = DateTime.Today;
         }
 
@@ -97,7 +97,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싁(), this.a.i.슬슢(), ex);
+                심.싲(a.i.슬싁(), a.i.슬슢(), ex);
             }
         }
 
@@ -107,9 +107,9 @@ namespace 싲
             {
                 // Only actions owned by this machine's agent row are checked. If the agent row is
                 // missing, agent is null and the exception is caught and logged below.
-                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
-                var actionsModel = base.승().싲();
-                string str = this.a.i.슬슏();
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
+                var actionsModel = GetDatabase().싲();
+                string str = a.i.슬슏();
                 // Filter arguments in format order: three state codes as short, then the agent id.
                 // The order has to match the placeholders in the filter template.
                 object[] objArray = new object[4]
@@ -140,28 +140,28 @@ namespace 싲
                         // The in-memory field changes above are not saved by themselves. This
                         // command is what writes the reset to the row, including the state code -2
                         // and the cleared agent and PID.
-                        odbcManager.CommandModel = this.a.i.슬싐();
-                        odbcManager.AddArgumentsValue(this.a.i.슬싞(), (object)-2);
-                        odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(this.a.i.슬싆(), (object)1);
-                        odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)q.Id);
-                        ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+                        odbcManager.CommandModel = a.i.슬싐();
+                        odbcManager.AddArgumentsValue(a.i.슬싞(), (object)-2);
+                        odbcManager.AddArgumentsValue(a.i.슬슫(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싢(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싆(), (object)1);
+                        odbcManager.AddArgumentsValue(a.i.슬싹(), (object)q.Id);
+                        ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
                         // Records the timeout as an error entry keyed by the action id.
                         // InsertOrUpdate means a repeated timeout overwrites the entry instead of
                         // adding a duplicate.
-                        base.승().싰().InsertOrUpdate(new ChatbotError()
+                        GetDatabase().싰().InsertOrUpdate(new ChatbotError()
                         {
                             Id = q.Id,
                             ErrorDateTime = DateTime.Now,
-                            MessageReason = this.a.i.슬싒()
+                            MessageReason = a.i.슬싒()
                         });
                     }
                 }
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싣(), this.a.i.슬싋(), ex);
+                심.싲(a.i.슬싣(), a.i.슬싋(), ex);
             }
         }
 
@@ -174,19 +174,19 @@ namespace 싲
         {
             try
             {
-                this.심.슨(this.a.i.슬쌃(), string.Format(this.a.i.슬슷(), (object)_pidContabil));
+                심.슨(a.i.슬쌃(), string.Format(a.i.슬슷(), (object)_pidContabil));
                 // Builds the query by appending the PID as text. A null PID gives an empty suffix,
                 // and the ArgumentException handler below logs that case.
-                foreach (ManagementBaseObject result in new ManagementObjectSearcher(this.a.i.슬쌂() + (object)_pidContabil).Get())
-                    this.KillProcessTree(new int?(Convert.ToInt32(result[this.a.i.슬슲()])));
+                foreach (ManagementBaseObject result in new ManagementObjectSearcher(a.i.슬쌂() + (object)_pidContabil).Get())
+                    this.KillProcessTree(new int?(Convert.ToInt32(result[a.i.슬슲()])));
             }
             catch (ArgumentException ex)
             {
-                this.심.싲(this.a.i.슬시(), string.Format(this.a.i.슬싴(), (object)_pidContabil), (Exception)ex);
+                심.싲(a.i.슬시(), string.Format(a.i.슬싴(), (object)_pidContabil), (Exception)ex);
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬슟(), string.Format(this.a.i.슬싈(), (object)_pidContabil), ex);
+                심.싲(a.i.슬슟(), string.Format(a.i.슬싈(), (object)_pidContabil), ex);
             }
             finally
             {
@@ -196,12 +196,12 @@ namespace 싲
                 try
                 {
                     Process processById = Process.GetProcessById(_pidContabil.Value);
-                    if (processById.ProcessName.ToLower().Equals(this.a.i.슬슮()))
+                    if (processById.ProcessName.ToLower().Equals(a.i.슬슮()))
                         processById.Kill();
                 }
                 catch (Exception ex)
                 {
-                    this.심.싲(this.a.i.슬슖(), string.Format(this.a.i.슬싚(), (object)_pidContabil), ex);
+                    심.싲(a.i.슬슖(), string.Format(a.i.슬싚(), (object)_pidContabil), ex);
                 }
             }
         }
@@ -212,18 +212,18 @@ namespace 싲
             {
                 // When the blocking-session query returns any row, nothing is dispatched on this
                 // tick.
-                if (this.HasBlockingSession(base.승()))
+                if (this.HasBlockingSession(GetDatabase()))
                     return;
                 int freeSlots = this.GetFreeSlots();
-                this.심.슨(this.a.i.슬싮(), string.Format(this.a.i.슬싨(), (object)freeSlots));
+                심.슨(a.i.슬싮(), string.Format(a.i.슬싨(), (object)freeSlots));
                 if (freeSlots <= 0)
                     return;
                 // Takes the shared table lock first, so two agents do not claim the same pending
                 // rows. It is released only on the normal path: if an exception is thrown, the row
                 // stays until another agent's wait treats it as stale after 3 minutes.
                 this.WaitForRequestControl();
-                var actionsModel = base.승().싲();
-                string str = this.a.i.슬슽();
+                var actionsModel = GetDatabase().싲();
+                string str = a.i.슬슽();
                 object[] objArray = new object[1]
                 {
                     (object) (short) 0
@@ -232,11 +232,11 @@ namespace 싲
                 // Take(freeSlots) caps this batch to the capacity left, so the running count never
                 // goes past the configured limit.
                 List<ChatbotActions> list1 = DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(actionsModel, filter).Take<ChatbotActions>(freeSlots).ToList<ChatbotActions>();
-                this.심.슨(this.a.i.슬싍(), string.Format(this.a.i.슬슒(), (object)list1.Count));
-                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
+                심.슨(a.i.슬싍(), string.Format(a.i.슬슒(), (object)list1.Count));
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 foreach (ChatbotActions list2 in list1)
                 {
-                    this.심.슨(this.a.i.슬슶(), this.a.i.슬슰());
+                    심.슨(a.i.슬슶(), a.i.슬슰());
                     this.StartAction(list2, agent);
                     // Stops starting more actions as soon as the base class reports a stop
                     // request. Actions already started keep running.
@@ -247,7 +247,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싾(), this.a.i.슬싃(), ex);
+                심.싲(a.i.슬싾(), a.i.슬싃(), ex);
             }
         }
 
@@ -256,27 +256,27 @@ namespace 싲
             try
             {
                 int freeSlots = this.GetFreeLocalSlots();
-                this.심.슨(this.a.i.슬싌(), string.Format(this.a.i.슬싔(), freeSlots));
+                심.슨(a.i.슬싌(), string.Format(a.i.슬싔(), freeSlots));
                 if (freeSlots <= 0)
                     return;
                 // Only the local path removes each queue row after starting it (see
                 // StartLocalAction). The ODBC path instead marks the row with the agent and PID.
-                using (Context contextChatBot = base.슔().GetContextChatBot())
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     this.WaitForChatBotRequestControl();
-                    List<ChatbotActionsDtoDW> list = ((DbContext)contextChatBot).Database.SqlQuery<ChatbotActionsDtoDW>(this.a.i.슬싅(), new object[2]
+                    List<ChatbotActionsDtoDW> list = ((DbContext)contextChatBot).Database.SqlQuery<ChatbotActionsDtoDW>(a.i.슬싅(), new object[2]
                     {
-                        (object) new NpgsqlParameter(this.a.i.슬슻(), (object) this.식.쌅()),
-                        (object) new NpgsqlParameter(this.a.i.슬싩(), (object) freeSlots)
+                        (object) new NpgsqlParameter(a.i.슬슻(), (object) 식.쌅()),
+                        (object) new NpgsqlParameter(a.i.슬싩(), (object) freeSlots)
                     }).ToList<ChatbotActionsDtoDW>();
-                    this.심.슨(this.a.i.슬쌄(), string.Format(this.a.i.슬싇(), (object)list.Count));
+                    심.슨(a.i.슬쌄(), string.Format(a.i.슬싇(), (object)list.Count));
                     foreach (ChatbotActionsDtoDW dtoDw in list)
                     {
                         // Makes sure the ODBC data source for this action exists, building it from
                         // the directory if needed, before the program that uses it is started.
                         this.CreateDsnFromDirectory(dtoDw.Connection.ToString());
                         this.CheckConnection(dtoDw.Connection.ToString());
-                        this.심.슨(this.a.i.슬습(), this.a.i.슬십());
+                        심.슨(a.i.슬습(), a.i.슬십());
                         this.StartLocalAction(dtoDw);
                         if (((슫)this).싟())
                             break;
@@ -286,7 +286,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬슍(), this.a.i.슬쌊(), ex);
+                심.싲(a.i.슬슍(), a.i.슬쌊(), ex);
             }
         }
 
@@ -297,16 +297,16 @@ namespace 싲
                 // Tests the DSN by opening and then closing a connection. On failure the DSN is
                 // deleted and built again from directory data, so a DSN that is present but broken
                 // gets repaired.
-                this.심.싲(this.a.i.슬싿(), this.a.i.슬슾() + connection);
-                base.싲(new 쌀(this.GetType().ToString(), this.식.슥));
-                base.승().ConnectDatabase();
-                base.승().DisconnectDatabase();
-                this.심.싲(this.a.i.슬싯(), this.a.i.슬싪() + connection + this.a.i.슬싖());
+                심.싲(a.i.슬싿(), a.i.슬슾() + connection);
+                SetDatabase(new 쌀(this.GetType().ToString(), 식.슥));
+                GetDatabase().ConnectDatabase();
+                GetDatabase().DisconnectDatabase();
+                심.싲(a.i.슬싯(), a.i.슬싪() + connection + a.i.슬싖());
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싥(), this.a.i.슬쌇(), ex);
-                this.심.싲(this.a.i.슬싛(), this.a.i.슬싎() + connection);
+                심.싲(a.i.슬싥(), a.i.슬쌇(), ex);
+                심.싲(a.i.슬싛(), a.i.슬싎() + connection);
                 DSNHelper.Remove(connection, true);
                 this.CreateDsnFromDirectory(connection);
             }
@@ -320,16 +320,16 @@ namespace 싲
                 GroupPrincipal byIdentity = GroupPrincipal.FindByIdentity(_principalContext, _groupName);
                 if (byIdentity != null)
                 {
-                    if (byIdentity.GetUnderlyingObject() is DirectoryEntry underlyingObject && underlyingObject.Properties.Contains(this.a.i.슬싀()))
+                    if (byIdentity.GetUnderlyingObject() is DirectoryEntry underlyingObject && underlyingObject.Properties.Contains(a.i.슬싀()))
                     {
-                        foreach (object obj in underlyingObject.Properties[this.a.i.슬싀()])
+                        foreach (object obj in underlyingObject.Properties[a.i.슬싀()])
                         {
                             foreach (string str in obj.ToString().Split(','))
                             {
                                 // Substring(3, 4) assumes each comma-separated part of the DN has
                                 // at least 7 characters. Shorter parts throw, the catch below
                                 // handles it, and the method returns empty.
-                                if (str.Substring(3, 4) == this.a.i.슬슋())
+                                if (str.Substring(3, 4) == a.i.슬슋())
                                     return ((IEnumerable<string>)str.Split('=')).Last<string>();
                             }
                         }
@@ -340,7 +340,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싄(), this.a.i.슬싸(), ex);
+                심.싲(a.i.슬싄(), a.i.슬싸(), ex);
                 return string.Empty;
             }
         }
@@ -355,23 +355,23 @@ namespace 싲
                     {
                         foreach (string propertyName in underlyingObject.Properties.PropertyNames)
                         {
-                            if (propertyName.ToString().Trim() == this.a.i.슬쌉())
+                            if (propertyName.ToString().Trim() == a.i.슬쌉())
                             {
                                 PropertyValueCollection propertyValue = underlyingObject.Properties[propertyName];
-                                if (string.Join<object>(this.a.i.슬쌆(), propertyValue.Cast<object>()).Contains(this.a.i.슬슡()))
-                                    return this.a.i.슬슴();
+                                if (string.Join<object>(a.i.슬쌆(), propertyValue.Cast<object>()).Contains(a.i.슬슡()))
+                                    return a.i.슬슴();
                             }
                         }
                     }
                     else
-                        return this.a.i.슬슧();
+                        return a.i.슬슧();
                 }
-                return this.a.i.슬슧();
+                return a.i.슬슧();
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬슺(), this.a.i.슬슦(), ex);
-                return this.a.i.슬슧();
+                심.싲(a.i.슬슺(), a.i.슬슦(), ex);
+                return a.i.슬슧();
             }
         }
 
@@ -386,7 +386,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싱(), this.a.i.슬실(), ex);
+                심.싲(a.i.슬싱(), a.i.슬실(), ex);
                 return string.Empty;
             }
         }
@@ -399,7 +399,7 @@ namespace 싲
                     return;
                 PrincipalContext principalContext = new PrincipalContext(ContextType.Domain);
                 string group = this.FindRelatedGroupName(principalContext, _name);
-                this.심.싲(this.a.i.슬쌁(), this.a.i.슬슠() + group);
+                심.싲(a.i.슬쌁(), a.i.슬슠() + group);
                 // FindRelatedGroupName never returns null, so this guard never fires. An empty
                 // group name goes on to the description lookup, which returns empty, and the
                 // method stops at the next check.
@@ -417,13 +417,13 @@ namespace 싲
                 string str3 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split(':')).Last<string>();
                 string str4 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split('=')).Last<string>();
                 string str5 = this.GetGroupOption(principalContext, _name);
-                this.심.싲(this.a.i.슬슙(), this.a.i.슬싙() + str1);
-                this.심.싲(this.a.i.슬싫(), this.a.i.슬신() + str2 + this.a.i.슬슥() + str3 + this.a.i.슬슌() + str4 + this.a.i.슬싵() + str5);
-                DSNHelper.Create(_name, str2, str4, _name, this.a.i.싡(), this.a.i.슬싧() + str5, true, false, true, this.a.i.싡());
+                심.싲(a.i.슬슙(), a.i.슬싙() + str1);
+                심.싲(a.i.슬싫(), a.i.슬신() + str2 + a.i.슬슥() + str3 + a.i.슬슌() + str4 + a.i.슬싵() + str5);
+                DSNHelper.Create(_name, str2, str4, _name, a.i.싡(), a.i.슬싧() + str5, true, false, true, a.i.싡());
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬스(), this.a.i.슬싂() + _name, ex);
+                심.싲(a.i.슬스(), a.i.슬싂() + _name, ex);
             }
         }
 
@@ -436,7 +436,7 @@ namespace 싲
                 // returns without holding the lock and the caller dispatches anyway.
                 for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
                 {
-                    var requestModel = base.승().슬();
+                    var requestModel = GetDatabase().슬();
                     ChatbotRequestControl firstOrDefault = DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel);
                     if (firstOrDefault != null)
                     {
@@ -453,7 +453,7 @@ namespace 싲
                     {
                         // The lock is a single row with a fixed id of 1. Whether the row exists is
                         // what decides who holds the lock.
-                        base.승().슬().InsertOrUpdate(new ChatbotRequestControl()
+                        GetDatabase().슬().InsertOrUpdate(new ChatbotRequestControl()
                         {
                             Id = 1,
                             UpdateDateTime = DateTime.Now
@@ -464,7 +464,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬슩(), this.a.i.슬슝(), ex);
+                심.싲(a.i.슬슩(), a.i.슬슝(), ex);
             }
         }
 
@@ -472,7 +472,7 @@ namespace 싲
         {
             try
             {
-                using (Context contextChatBot = base.슔().GetContextChatBot())
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
                     {
@@ -503,7 +503,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싗(), this.a.i.슬슣(), ex);
+                심.싲(a.i.슬싗(), a.i.슬슣(), ex);
             }
         }
 
@@ -511,15 +511,15 @@ namespace 싲
         {
             try
             {
-                var requestModel = base.승().슬();
+                var requestModel = GetDatabase().슬();
                 if (DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel) == null)
                     return;
-                var odbcModel = base.승().슬();
+                var odbcModel = GetDatabase().슬();
                 DatabaseIntegration.QueryExtensions.Delete<ChatbotRequestControl>(odbcModel);
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싽(), this.a.i.슬싓(), ex);
+                심.싲(a.i.슬싽(), a.i.슬싓(), ex);
             }
         }
 
@@ -527,7 +527,7 @@ namespace 싲
         {
             try
             {
-                using (Context contextChatBot = base.슔().GetContextChatBot())
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     QueryableExtensions.Load(contextChatBot.ControleRequisicoes);
                     List<ChatbotRequestControl> list = contextChatBot.ControleRequisicoes.Local.ToList<ChatbotRequestControl>();
@@ -541,7 +541,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬싻(), this.a.i.슬슿(), ex);
+                심.싲(a.i.슬싻(), a.i.슬슿(), ex);
             }
         }
 
@@ -549,21 +549,21 @@ namespace 싲
         {
             try
             {
-                string shortPath = 슭.슨(this.a.i.슨심());
+                string shortPath = 슭.슨(a.i.슨심());
                 // The program is started only if the path passes the check in 싞 and the file
                 // exists. Otherwise the action is silently left pending.
-                if (!this.싞.싲(shortPath) || !File.Exists(shortPath))
+                if (!싞.싲(shortPath) || !File.Exists(shortPath))
                     return;
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
-                process.StartInfo.Arguments = string.Format(this.a.i.슬슱(), this.식.싰(), (object)_chatbotActions.Id);
+                process.StartInfo.Arguments = string.Format(a.i.슬슱(), 식.싰(), (object)_chatbotActions.Id);
                 if (!process.Start())
                     return;
                 this.MarkActionStarted(_chatbotActions, process, _chatbotExecutionAgent);
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.슬슐(), this.a.i.슬슜(), ex);
+                심.싲(a.i.슬슐(), a.i.슬슜(), ex);
             }
         }
 
@@ -571,24 +571,24 @@ namespace 싲
         {
             try
             {
-                string shortPath = 슭.슨(this.a.i.슨심());
-                if (!string.IsNullOrEmpty(this.식.슩) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
+                string shortPath = 슭.슨(a.i.슨심());
+                if (!string.IsNullOrEmpty(식.슩) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
                 {
                     // Builds a version-specific install folder. If that folder holds the program,
                     // it is used in place of the default path.
-                    string str = _chatbotActions.VSisContabil.Replace(this.a.i.슨싉(), this.a.i.싡()).Replace(this.a.i.슨싹(), this.a.i.싡()) + this.a.i.슨싉() + string.Format(this.a.i.슨싒(), (object)_chatbotActions.ASisContabil);
-                    string path = Path.Combine(this.식.슩, str, Path.GetFileName(shortPath));
-                    this.심.싲(this.a.i.슬싳(), this.a.i.슬싏() + path);
+                    string str = _chatbotActions.VSisContabil.Replace(a.i.슨싉(), a.i.싡()).Replace(a.i.슨싹(), a.i.싡()) + a.i.슨싉() + string.Format(a.i.슨싒(), (object)_chatbotActions.ASisContabil);
+                    string path = Path.Combine(식.슩, str, Path.GetFileName(shortPath));
+                    심.싲(a.i.슬싳(), a.i.슬싏() + path);
                     if (File.Exists(path))
                         shortPath = path;
                 }
-                this.심.싲(this.a.i.싺싲(), this.a.i.싺슨() + shortPath);
-                if (!this.싞.싲(shortPath) || !File.Exists(shortPath))
+                심.싲(a.i.싺싲(), a.i.싺슨() + shortPath);
+                if (!싞.싲(shortPath) || !File.Exists(shortPath))
                     return;
-                this.심.싲(this.a.i.싺슬(), this.a.i.싺싺() + shortPath);
+                심.싲(a.i.싺슬(), a.i.싺싺() + shortPath);
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
-                process.StartInfo.Arguments = string.Format(this.a.i.슬슱(), _chatbotActions.Connection, (object)_chatbotActions.Id);
+                process.StartInfo.Arguments = string.Format(a.i.슬슱(), _chatbotActions.Connection, (object)_chatbotActions.Id);
                 if (!process.Start())
                     return;
                 // Tracked in memory only, so after a restart these processes are no longer timed
@@ -607,7 +607,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슎(), this.a.i.싺쌅(), ex);
+                심.싲(a.i.싺슎(), a.i.싺쌅(), ex);
             }
         }
 
@@ -624,16 +624,16 @@ namespace 싲
                 // The ODBC update below is what records the claim on the row.
                 _chatbotAction.ProcessingStartDate = DateTime.Now;
                 ODBCManager odbcManager = new ODBCManager();
-                odbcManager.CommandModel = this.a.i.싺싰();
-                odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)_chatbotExecutionAgent.Id);
-                odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)_process.Id);
-                odbcManager.AddArgumentsValue(this.a.i.싺싟(), (object)DateTime.Now);
-                odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)_chatbotAction.Id);
-                ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+                odbcManager.CommandModel = a.i.싺싰();
+                odbcManager.AddArgumentsValue(a.i.슬슫(), (object)_chatbotExecutionAgent.Id);
+                odbcManager.AddArgumentsValue(a.i.슬싢(), (object)_process.Id);
+                odbcManager.AddArgumentsValue(a.i.싺싟(), (object)DateTime.Now);
+                odbcManager.AddArgumentsValue(a.i.슬싹(), (object)_chatbotAction.Id);
+                ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺승(), this.a.i.싺슔(), ex);
+                심.싲(a.i.싺승(), a.i.싺슔(), ex);
             }
         }
 
@@ -641,7 +641,7 @@ namespace 싲
         {
             try
             {
-                using (Context contextChatBot = base.슔().GetContextChatBot())
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
                     ChatbotActionLog chatbotActionLog = new ChatbotActionLog();
@@ -652,7 +652,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슪(), this.a.i.싺싶(), ex);
+                심.싲(a.i.싺슪(), a.i.싺싶(), ex);
             }
         }
 
@@ -660,12 +660,12 @@ namespace 싲
         {
             try
             {
-                using (Context contextChatBot = base.슔().GetContextChatBot())
-                    contextChatBot.Database.ExecuteSqlCommand(this.a.i.싺싷());
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
+                    contextChatBot.Database.ExecuteSqlCommand(a.i.싺싷());
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슞(), this.a.i.싺슯(), ex);
+                심.싲(a.i.싺슞(), a.i.싺슯(), ex);
             }
         }
 
@@ -673,7 +673,7 @@ namespace 싲
         {
             try
             {
-                using (Context contextChatBot = base.슔().GetContextChatBot())
+                using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
                     contextChatBot.Acoes.Remove(entity);
@@ -682,7 +682,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺싦(), this.a.i.싺슛(), ex);
+                심.싲(a.i.싺싦(), a.i.싺슛(), ex);
             }
         }
 
@@ -693,11 +693,11 @@ namespace 싲
                 this._runningProcesses.RemoveAll(p => p.싲().HasExited);
                 // Exited processes are pruned first, so finished runs free their slots. The result
                 // can go negative if the limit was lowered while processes were running.
-                return this.식.싺() - this._runningProcesses.Count;
+                return 식.싺() - this._runningProcesses.Count;
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺싼(), this.a.i.싺싑(), ex);
+                심.싲(a.i.싺싼(), a.i.싺싑(), ex);
                 return 0;
             }
         }
@@ -706,16 +706,16 @@ namespace 싲
         {
             try
             {
-                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
-                var odbcModel = base.승().싲();
-                string filter = string.Format(this.a.i.싺싕(), (object)(short)1, (object)agent.Id);
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
+                var odbcModel = GetDatabase().싲();
+                string filter = string.Format(a.i.싺싕(), (object)(short)1, (object)agent.Id);
                 // Free slots are the configured limit minus the rows in state 1 owned by this
                 // agent.
-                return this.식.싺() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
+                return 식.싺() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슓(), this.a.i.싺슸(), ex);
+                심.싲(a.i.싺슓(), a.i.싺슸(), ex);
                 return 0;
             }
         }
@@ -728,7 +728,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슳(), this.a.i.싺슼(), ex);
+                심.싲(a.i.싺슳(), a.i.싺슼(), ex);
                 return 1;
             }
         }
@@ -739,7 +739,7 @@ namespace 싲
             this._runningProcesses = new System.Collections.Generic.List<슚>();
         }
 
-        protected override void 쌅()
+        protected override void OnFirstConnection()
         {
             this.RegisterExecutionAgent();
             this.RecoverOrphanActions();
@@ -750,16 +750,16 @@ namespace 싲
             try
             {
                 // Agents are registered in the ODBC mode only, and at most once per MAC address.
-                if (this.식.싲() || this.FindExecutionAgent(base.승()) != null)
+                if (식.싲() || this.FindExecutionAgent(GetDatabase()) != null)
                     return;
                 ChatbotExecutionAgent entity = new ChatbotExecutionAgent();
                 entity.LastExecution = DateTime.Now;
-                entity.MacAddress = this.싞.싲();
-                base.승().쌅().InsertOrUpdate(entity);
+                entity.MacAddress = 싞.싲();
+                GetDatabase().쌅().InsertOrUpdate(entity);
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슭(), this.a.i.싺쌈(), ex);
+                심.싲(a.i.싺슭(), a.i.싺쌈(), ex);
                 // Rethrown so that start-up fails when the agent cannot be registered.
                 throw;
             }
@@ -769,11 +769,11 @@ namespace 싲
         {
             try
             {
-                if (this.식.싲())
+                if (식.싲())
                     return;
-                ChatbotExecutionAgent agent = this.FindExecutionAgent(base.승());
-                var odbcModel1 = base.승().싲();
-                string filter1 = string.Format(this.a.i.싺식(), (object)(short)0, (object)(short)1, (object)agent.Id);
+                ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
+                var odbcModel1 = GetDatabase().싲();
+                string filter1 = string.Format(a.i.싺식(), (object)(short)0, (object)(short)1, (object)agent.Id);
                 foreach (ChatbotActions chatbotActions in DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel1, filter1))
                 {
                     try
@@ -781,31 +781,31 @@ namespace 싲
                         // A row whose PID is null, no longer exists, or now belongs to another
                         // program is treated as orphaned and reset to pending.
                         Process processById = Process.GetProcessById(chatbotActions.PidContabil.Value);
-                        if (!processById.ProcessName.ToLower().Equals(this.a.i.슬슮()))
-                            throw new Exception(this.a.i.싺싡());
+                        if (!processById.ProcessName.ToLower().Equals(a.i.슬슮()))
+                            throw new Exception(a.i.싺싡());
                     }
                     catch (Exception)
                     {
-                        this.심.슨(this.a.i.싺싉(), string.Format(this.a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
+                        심.슨(a.i.싺싉(), string.Format(a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
                         chatbotActions.State = OnvioMessengerProcessingSituation.Pending;
                         chatbotActions.ChatbotExecutionAgentId = new int?();
                         chatbotActions.PidContabil = new int?();
-                        chatbotActions.DependsCompany = ChatbotYesNo.Null;
+                        chatbotActions.DependsCompany = ChatbotYesNo.No;
                         ODBCManager odbcManager = new ODBCManager();
-                        odbcManager.CommandModel = this.a.i.싺슑();
-                        odbcManager.AddArgumentsValue(this.a.i.슬슫(), (object)DBNull.Value);
+                        odbcManager.CommandModel = a.i.싺슑();
+                        odbcManager.AddArgumentsValue(a.i.슬슫(), (object)DBNull.Value);
                         // State is set back to 0 and the agent and PID are cleared, so any agent
                         // can pick the row up again.
-                        odbcManager.AddArgumentsValue(this.a.i.슬싞(), (object)0);
-                        odbcManager.AddArgumentsValue(this.a.i.슬싢(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(this.a.i.슬싹(), (object)chatbotActions.Id);
-                        ((ConexaoDBODBC)base.승().Connection).ExecuteCommand(odbcManager, false);
+                        odbcManager.AddArgumentsValue(a.i.슬싞(), (object)0);
+                        odbcManager.AddArgumentsValue(a.i.슬싢(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싹(), (object)chatbotActions.Id);
+                        ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슚(), this.a.i.싺슘(), ex);
+                심.싲(a.i.싺슚(), a.i.싺슘(), ex);
                 throw;
             }
         }
@@ -814,37 +814,37 @@ namespace 싲
         {
             try
             {
-                string str = this.싞.싲();
+                string str = 싞.싲();
                 var odbcModel = _employeeChatbotDb.쌅();
                 // The agent is identified by the MAC address, which is put straight into the
                 // filter text.
-                string filter = this.a.i.싺슗() + str + this.a.i.슨쌈();
+                string filter = a.i.싺슗() + str + a.i.슨쌈();
                 return DatabaseIntegration.QueryExtensions.Get<ChatbotExecutionAgent>(odbcModel, filter).FirstOrDefault<ChatbotExecutionAgent>();
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슕(), this.a.i.싺싘(), ex);
+                심.싲(a.i.싺슕(), a.i.싺싘(), ex);
                 throw;
             }
         }
 
-        protected override void 싰()
+        protected override void Connect()
         {
-            if (this.식.싲())
+            if (식.싲())
             {
                 try
                 {
-                    base.싲(new PGSQL());
-                    if (!base.슔().ConnectDatabase(this.식.슌, this.식.싵, this.식.싧, this.식.스, this.식.싂, SystemDbContextEnum.CHATBOT))
-                        this.심.싲(this.a.i.싺쌀(), this.a.i.싺싊() + base.슔().Error, (Exception)null);
+                    SetPgsql(new PGSQL());
+                    if (!GetPgsql().ConnectDatabase(식.슌, 식.싵, 식.싧, 식.스, 식.싂, SystemDbContextEnum.CHATBOT))
+                        심.싲(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, (Exception)null);
                 }
                 catch (Exception ex)
                 {
-                    this.심.싲(this.a.i.싺싁(), this.a.i.싺슢(), ex);
+                    심.싲(a.i.싺싁(), a.i.싺슢(), ex);
                 }
             }
             else
-                base.싰();
+                base.Connect();
         }
 
         public override void 싲(bool _force = false)
@@ -855,14 +855,14 @@ namespace 싲
             }
             else
             {
-                if (this.식.싲())
+                if (식.싲())
                 {
                     if (this._runningProcesses.Count > 0)
                     {
                         // In local mode, a forced stop asks the user first. Declining throws 슏,
                         // which aborts the stop; accepting waits until every tracked process
                         // exits, without killing any.
-                        if (MessageBox.Show(this.a.i.싺슏(), this.a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                        if (MessageBox.Show(a.i.싺슏(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                             throw new 슏();
                         base.싲(false);
                         while (this._runningProcesses.Count > 0)
@@ -877,12 +877,12 @@ namespace 싲
                     쌀 employeeChatbotDb;
                     try
                     {
-                        employeeChatbotDb = new 쌀(this.GetType().ToString(), this.식.슥);
+                        employeeChatbotDb = new 쌀(this.GetType().ToString(), 식.슥);
                         employeeChatbotDb.ConnectDatabase();
                     }
                     catch (Exception ex)
                     {
-                        this.심.싲(this.a.i.싺싐(), this.a.i.싺싞(), ex);
+                        심.싲(a.i.싺싐(), a.i.싺싞(), ex);
                         base.싲(false);
                         return;
                     }
@@ -890,7 +890,7 @@ namespace 싲
                     {
                         ChatbotExecutionAgent agent = this.FindExecutionAgent(employeeChatbotDb);
                         var odbcModel = employeeChatbotDb.싲();
-                        string str = this.a.i.싺슫();
+                        string str = a.i.싺슫();
                         object[] objArray = new object[2]
                         {
                             (object) (short) 1,
@@ -903,7 +903,7 @@ namespace 싲
                             // In ODBC mode, accepting cancels this agent's database queries and
                             // kills the process trees. A kill failure for one action does not stop
                             // the others.
-                            if (MessageBox.Show(this.a.i.싺싢(), this.a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                            if (MessageBox.Show(a.i.싺싢(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                                 throw new 슏();
                             base.싲(false);
                             this.CancelRunningQueries(employeeChatbotDb);
@@ -925,7 +925,7 @@ namespace 싲
                     }
                     catch (Exception ex)
                     {
-                        this.심.싲(this.a.i.싺싆(), this.a.i.싺싹(), ex);
+                        심.싲(a.i.싺싆(), a.i.싺싹(), ex);
                         throw;
                     }
                 }
@@ -937,12 +937,12 @@ namespace 싲
         {
             try
             {
-                if (this.식.싲())
+                if (식.싲())
                     return;
-                string commandModel = this.a.i.싺싒();
+                string commandModel = a.i.싺싒();
                 ODBCManager odbcManager = new ODBCManager();
                 odbcManager.CommandModel = commandModel;
-                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcManager, this.a.i.싺싣(), false))
+                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcManager, a.i.싺싣(), false))
                 {
                     foreach (DataRow row in dataTable.Rows)
                     {
@@ -950,10 +950,10 @@ namespace 싲
                         string str2 = row[1].ToString();
                         // Only sessions whose second column matches the expected state, compared
                         // in upper case, are cancelled, by the id in the first column.
-                        if (this.a.i.싺싋().Equals(str2.ToUpper()))
+                        if (a.i.싺싋().Equals(str2.ToUpper()))
                         {
                             ODBCManager odbcModel = new ODBCManager();
-                            odbcModel.CommandModel = string.Format(this.a.i.싺쌃(), (object)long.Parse(str1));
+                            odbcModel.CommandModel = string.Format(a.i.싺쌃(), (object)long.Parse(str1));
                             ((ConexaoDBODBC)_employeeChatbotDb.Connection).ExecuteCommand(odbcModel, false);
                         }
                     }
@@ -961,7 +961,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺슷(), this.a.i.싺쌂(), ex);
+                심.싲(a.i.싺슷(), a.i.싺쌂(), ex);
                 throw;
             }
         }
@@ -970,15 +970,15 @@ namespace 싲
         {
             try
             {
-                string commandModel = this.a.i.싺슲();
+                string commandModel = a.i.싺슲();
                 ODBCManager odbcModel = new ODBCManager();
                 odbcModel.CommandModel = commandModel;
-                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcModel, this.a.i.싺시(), false))
+                using (DataTable dataTable = ((ConexaoDBODBC)_employeeChatbotDb.Connection).GetDataTable(odbcModel, a.i.싺시(), false))
                     return dataTable.Rows.Count > 0;
             }
             catch (Exception ex)
             {
-                this.심.싲(this.a.i.싺싴(), this.a.i.싺슟(), ex);
+                심.싲(a.i.싺싴(), a.i.싺슟(), ex);
                 throw;
             }
         }

@@ -1,0 +1,97 @@
+using System;
+using AgenteExecucaoAssistente.Enums;
+using AgenteExecucaoAssistenteVirtual;
+using EFIntegration.PGSQL;
+using OnvioMessengerCommons.Database.Tables;
+using OnvioMessengerCommons.Enums;
+using Servicos;
+
+namespace 싲 {
+    /// <summary>
+    /// The agent the form runs: the launcher of the dispatcher and the update manager, with the
+    /// server state machine and the execution control beside them.
+    /// </summary>
+    public class 슼 : Launcher {
+        private readonly AgenteExecucaoForm _form;
+        private readonly AgenteServidor _server;
+        private readonly AgenteInternalExecutionControl _executionControl;
+
+        /// <summary>Tells the handler of each state the server moves to.</summary>
+        public static void 싲(EventHandler<Estado> o) {
+            AgenteServidor.OnEstadoChanged += o;
+        }
+
+        public 슼(AgenteExecucaoForm o) {
+            _form = o;
+            _server = new AgenteServidor(typeof(AgenteServidor).Name);
+            _server.DefinirLauncher(this);
+            _executionControl = new AgenteInternalExecutionControl(typeof(AgenteInternalExecutionControl).Name);
+        }
+
+        /// <summary>Whether the agent can start: its database answers.</summary>
+        public bool 승() {
+            try {
+                if (식.싲()) {
+                    return new PGSQL().ConnectDatabase(식.슌, 식.싵, 식.싧, 식.스, 식.싂, SystemDbContextEnum.CHATBOT);
+                }
+                var database = new 쌀(GetType().ToString(), 식.슥);
+                database.ConnectDatabase();
+                database.DisconnectDatabase();
+                return true;
+            } catch (Exception ex) {
+                심.싲(GetType().Name, ex.Message, ex);
+                return false;
+            }
+        }
+
+        /// <summary>Starts the server state machine and the execution control.</summary>
+        public void 슎() {
+            _server.Start(true);
+            _executionControl.Start(true);
+        }
+
+        /// <summary>Starts the dispatch of actions and the update manager.</summary>
+        public void 슬() {
+            Kernel.Start(this);
+            ProcessManagerAtualiza.Start();
+        }
+
+        /// <summary>Stops everything; while actions run it asks first, and a no throws 슏.</summary>
+        public void 싺() {
+            Kernel.Stop(true);
+            ProcessManagerAtualiza.Stop();
+            _server.싲(false);
+            _executionControl.싲(false);
+        }
+
+        /// <summary>Started as a service: the form closes without asking.</summary>
+        public void 쌅() {
+            _form.SilentClose = true;
+        }
+
+        /// <summary>Whether an update of the agent is running (it must not start meanwhile).</summary>
+        public bool 싰() {
+            try {
+                var database = new 쌀(GetType().ToString(), 식.슥);
+                database.ConnectDatabase();
+                try {
+                    ChatbotVersion version = DatabaseIntegration.QueryExtensions.GetFirstOrDefault(database.ChatbotVersions);
+                    return version != null && version.RunningUpdate == ChatbotYesNo.Yes;
+                } finally {
+                    database.DisconnectDatabase();
+                }
+            } catch (Exception ex) {
+                심.싲(GetType().Name, ex.Message, ex);
+                return false;
+            }
+        }
+
+        /// <summary>Ends the agents and the program, for an update.</summary>
+        public override void Encerrar() {
+            base.Encerrar();
+            _server.싲(false);
+            _executionControl.싲(false);
+            _form.Invoke(new Action(_form.ForceExit));
+        }
+    }
+}

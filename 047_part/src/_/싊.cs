@@ -1,0 +1,40 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using Microsoft.Win32;
+
+namespace 싲 {
+    /// <summary>
+    /// The agent's stored settings, under the machine's key of the server (싣.ServerRegistryKey);
+    /// values marked secret are kept encrypted for the user (DPAPI).
+    /// </summary>
+    public class 싊 {
+        private static readonly 싊 instance = new 싊();
+
+        public static 싊 싲() { return instance; }
+
+        /// <summary>The value stored under the name, or the default when there is none.</summary>
+        public T 싲<T>(string o, bool p, T q) {
+            using (var key = Registry.LocalMachine.OpenSubKey(싣.ServerRegistryKey)) {
+                object value = key?.GetValue(o);
+                if (value == null) { return q; }
+                string text = p ? 슨(value.ToString(), false) : value.ToString();
+                return (T)Convert.ChangeType(text, typeof(T));
+            }
+        }
+
+        public void 슨(string o, string p, bool q) {
+            using (var key = Registry.LocalMachine.CreateSubKey(싣.ServerRegistryKey)) {
+                key.SetValue(o, q ? 슨(p, true) : p ?? string.Empty);
+            }
+        }
+
+        /// <summary>Encrypts a value for the user (p true), or decrypts one (p false).</summary>
+        public string 슨(string o, bool p) {
+            if (string.IsNullOrEmpty(o)) { return string.Empty; }
+            return p
+                ? Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(o), null, DataProtectionScope.CurrentUser))
+                : Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(o), null, DataProtectionScope.CurrentUser));
+        }
+    }
+}
