@@ -111,6 +111,15 @@ namespace ServicoBackupNuvem
             return caminho;
         }
 
+        /// <summary>
+        /// The page of the backup service on the client's portal (SGD), where a contract is
+        /// activated.
+        /// </summary>
+        public static string ObterUrlSgd()
+        {
+            return RegistroSistema.LerValor(RegistroSistema.ChaveUrlSgd, 1) + PaginaBackup;
+        }
+
         private static string LerUrlServidor()
         {
             return RegistroSistema.LerValor(a.m.꺽(), 1);

@@ -11,6 +11,8 @@ using BackupNuvem.Banco;
 using BackupNuvem.Visual;
 using BackupNuvem.Threads;
 using Newtonsoft.Json;
+using ServicoBackupNuvem;
+using 꺢;
 
 namespace BackupNuvem
 {
@@ -194,7 +196,7 @@ namespace BackupNuvem
 
             try
             {
-                ThreadEnvio lThreadEnvio;
+                꺡 lThreadEnvio;
                 DadosEstacaoVinculada lDadosEstacaoVinculada = iControleAplicacao.iControleBanco.getDadosEstacaoVinculada();
 
                 if (lDadosEstacaoVinculada == null)
@@ -214,12 +216,12 @@ namespace BackupNuvem
 
                 if (lRetorno.ibSucesso)
                 {
-                    lThreadEnvio = new ThreadEnvio("Upload DW");
-                    lThreadEnvio.ibExecucaoUnica = true;
-                    lThreadEnvio.iiAcaoDw = iiAcao;
-                    lThreadEnvio.sequencialBackupUploadDW = sequencialBackupUpload;
-                    lThreadEnvio.iniciarThread();
-                    lThreadEnvio.aguardarThreadFinalizada();
+                    lThreadEnvio = new 꺡("Upload DW");
+                    lThreadEnvio.SetRunOnce(true);
+                    lThreadEnvio.꺢(iiAcao);
+                    lThreadEnvio.꺢(sequencialBackupUpload);
+                    lThreadEnvio.Start();
+                    lThreadEnvio.WaitUntilFinished();
                 }
             }
             catch (Exception lExcecao)
@@ -236,7 +238,7 @@ namespace BackupNuvem
         /// </summary>
         private Retorno verificarLiberacao()
         {
-            Retorno lRetorno = ControleInternet.efetuarLogin();
+            Retorno lRetorno = funcoesWeb.Autenticar();
 
             if (lRetorno.ibSucesso)
             {
@@ -322,8 +324,8 @@ namespace BackupNuvem
             String lsRetorno;
             try
             {
-                IniParser lIniPparser = new IniParser(isArquivoAgenda);
-                lsRetorno = lIniPparser.GetSetting(asSecao, asChave);
+                ArquivoIni lIniPparser = new ArquivoIni(isArquivoAgenda);
+                lsRetorno = lIniPparser.LeValor(asSecao, asChave);
                 if (String.IsNullOrEmpty(lsRetorno))
                 {
                     lsRetorno = "";

@@ -3,16 +3,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC;
 using BackupNuvem.Banco;
-using InterfaceAcoesADM;
+using BackupNuvem;
+using BackupNuvem.Comum;
+using ServicoBackupNuvem;
 using 꺢;
 
 namespace 꺢
 {
 	public class ExecutorBackup : IDisposable
 	{
-		private 꺣 gerenciador;
+		private ControleBanco gerenciador;
 
 		private MultiConexaoSybase conexao;
 
@@ -25,13 +27,13 @@ namespace 꺢
 		public ExecutorBackup(MultiConexaoSybase conexao)
 		{
 			this.conexao = conexao;
-			this.gerenciador = new 꺣(conexao);
-			this.configuracoes = this.gerenciador.꺼();
+			this.gerenciador = new ControleBanco(conexao);
+			this.configuracoes = this.gerenciador.getDadosConfiguracoes();
 			this.backup = new DadosBackup();
 		}
 
 		/// <summary>
-		/// Full backup: the database copy plus the second file from 꺣.꺻 are archived together.
+		/// Full backup: the database copy plus the second file from ControleBanco.getNomeBanco are archived together.
 		/// </summary>
 		public bool ExecutarBackupCompleto()
 		{
@@ -42,9 +44,9 @@ namespace 꺢
 					return false;
 				}
 				bool sucesso = false;
-				// The value from 꺣.꺢 selects the copy routine; each routine checks it again and
+				// The value from ControleBanco.ObterPrefixoPropriedade selects the copy routine; each routine checks it again and
 				// returns false on a mismatch.
-				if (this.gerenciador.꺢(this.conexao).Equals(a.i.꼇()))
+				if (this.gerenciador.ObterPrefixoPropriedade(this.conexao).Equals(a.i.꼇()))
 				{
 					sucesso = this.GerarCopiaPrimeiroTipo(true);
 				}
@@ -60,13 +62,13 @@ namespace 꺢
 			}
 			catch (Exception ex)
 			{
-				껫.꺢(this.conexao, a.i.꼁(), ex);
+				ControleLog.inserirLogBanco(this.conexao, a.i.꼁(), ex);
 			}
 			return false;
 		}
 
 		/// <summary>
-		/// Simple backup: only the file from 꺣.꺦 is archived.
+		/// Simple backup: only the file from ControleBanco.getNomeLog is archived.
 		/// </summary>
 		public bool ExecutarBackupSimples()
 		{
@@ -77,7 +79,7 @@ namespace 꺢
 					return false;
 				}
 				bool sucesso = false;
-				if (this.gerenciador.꺢(this.conexao).Equals(a.i.꼇()))
+				if (this.gerenciador.ObterPrefixoPropriedade(this.conexao).Equals(a.i.꼇()))
 				{
 					sucesso = this.GerarCopiaPrimeiroTipo(false);
 				}
@@ -93,7 +95,7 @@ namespace 꺢
 			}
 			catch (Exception ex)
 			{
-				껫.꺢(this.conexao, a.i.꼁(), ex);
+				ControleLog.inserirLogBanco(this.conexao, a.i.꼁(), ex);
 			}
 			return false;
 		}
@@ -103,43 +105,43 @@ namespace 꺢
 			try
 			{
 				this.RegistrarDetalhe(a.i.꼀());
-				if (!this.gerenciador.꺢(this.conexao).Equals(a.i.꼇()))
+				if (!this.gerenciador.ObterPrefixoPropriedade(this.conexao).Equals(a.i.꼇()))
 				{
 					return false;
 				}
-				껷.껙 parametros = new 껷.껙();
+				InteracaoUtilSyb16.ConfiguracoesBackup parametros = new InteracaoUtilSyb16.ConfiguracoesBackup();
 				this.RegistrarDetalhe(a.i.꼎());
-				parametros.꺢(껬.껙());
-				parametros.껙(껹.꺢());
-				parametros.꺼(껹.껙());
-				parametros.껙(true);
+				parametros.isConexao = DadosAplicacao.isConexao;
+				parametros.isUsuario = DadosAplicacao.USUARIO_BANCO;
+				parametros.isSenha = DadosAplicacao.SENHA_BANCO;
+				parametros.ibArquivoLog = true;
 				this.RegistrarDetalhe(a.i.꺚());
 				if (completo)
 				{
-					parametros.꺢(true);
-					parametros.껓(true);
+					parametros.ibArquivoBanco = true;
+					parametros.ibApagarLog = true;
 				}
 				else
 				{
-					parametros.껓(true);
+					parametros.ibApagarLog = true;
 				}
 				// These calls run whether completo is true or false, so both branches end with the
 				// same settings here.
-				parametros.꺢(true);
-				parametros.껓(true);
-				parametros.껓(this.ObterPastaTemporaria());
+				parametros.ibArquivoBanco = true;
+				parametros.ibApagarLog = true;
+				parametros.isDiretorioBackup = this.ObterPastaTemporaria();
 				this.RegistrarDetalhe(a.i.껽());
 				this.RegistrarDetalhe(a.i.꼓() + this.ObterPastaTemporaria());
-				껷.꺢 callback = new 껷.꺢(this.AoReceberMensagem);
-				껫.꺢(this.conexao, a.i.꺗());
+				InteracaoUtilSyb16.FuncaoCallback callback = new InteracaoUtilSyb16.FuncaoCallback(this.AoReceberMensagem);
+				ControleLog.inserirLogBanco(this.conexao, a.i.꺗());
 				this.RegistrarDetalhe(a.i.껫());
-				bool result = 껷.꺢(parametros, callback);
+				bool result = InteracaoUtilSyb16.executarBackup(parametros, callback);
 				this.RegistrarDetalhe(a.i.껬());
 				return result;
 			}
 			catch (Exception ex)
 			{
-				껫.꺢(this.conexao, a.i.껃(), ex);
+				ControleLog.inserirLogBanco(this.conexao, a.i.껃(), ex);
 			}
 			return false;
 		}
@@ -149,23 +151,23 @@ namespace 꺢
 			try
 			{
 				this.RegistrarDetalhe(a.i.꺫());
-				if (!this.gerenciador.꺢(this.conexao).Equals(a.i.꼉()))
+				if (!this.gerenciador.ObterPrefixoPropriedade(this.conexao).Equals(a.i.꼉()))
 				{
 					return false;
 				}
 				this.RegistrarDetalhe(a.i.꼈());
-				껢.껙 parametros = new 껢.껙();
+				UtilSybase17.BackupOptions parametros = new UtilSybase17.BackupOptions();
 				this.RegistrarDetalhe(a.i.꺚());
-				parametros.꺢(껬.껙());
-				parametros.껙(껹.꺢());
-				parametros.꺼(껹.껙());
-				parametros.껙(true);
+				parametros.SetServer(DadosAplicacao.isConexao);
+				parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
+				parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
+				parametros.SetOption2(true);
 				this.RegistrarDetalhe(a.i.껽());
 				if (completo)
 				{
 					this.RegistrarDetalhe(a.i.껆());
-					parametros.꺢(true);
-					parametros.껓(true);
+					parametros.SetOption1(true);
+					parametros.SetOption4(true);
 					// tipo is 2 for full and 1 for simple; only this routine sets it.
 					this.backup.tipo = 2;
 					this.RegistrarDetalhe(a.i.꺸());
@@ -173,7 +175,7 @@ namespace 꺢
 				else
 				{
 					this.RegistrarDetalhe(a.i.껹());
-					parametros.껓(true);
+					parametros.SetOption4(true);
 					this.backup.tipo = 1;
 					this.RegistrarDetalhe(a.i.꺾());
 				}
@@ -181,18 +183,18 @@ namespace 꺢
 				this.backup.dataHoraAgendada = DateTime.Now;
 				this.backup.adaptarUploadS3 = 3;
 				this.RegistrarDetalhe(a.i.껷());
-				parametros.껓(this.ObterPastaTemporaria());
+				parametros.SetDirectory(this.ObterPastaTemporaria());
 				this.RegistrarDetalhe(a.i.꼓() + this.ObterPastaTemporaria());
-				껢.꺢 callback = new 껢.꺢(this.AoReceberMensagem);
+				UtilSybase17.Callback callback = new UtilSybase17.Callback(this.AoReceberMensagem);
 				this.RegistrarDetalhe(a.i.꺕());
 				this.RegistrarDetalhe(a.i.껱());
-				bool result = 껢.꺢(parametros, callback);
+				bool result = UtilSybase17.RunBackup(parametros, callback);
 				this.RegistrarDetalhe(a.i.께());
 				return result;
 			}
 			catch (Exception ex)
 			{
-				껫.꺢(this.conexao, a.i.꺴(), ex);
+				ControleLog.inserirLogBanco(this.conexao, a.i.꺴(), ex);
 			}
 			return false;
 		}
@@ -227,13 +229,13 @@ namespace 꺢
 				List<string> arquivos = new List<string>();
 				bool sucesso = true;
 				string caminho = string.Empty;
-				caminho = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.꺦();
+				caminho = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.getNomeLog();
 				arquivos.Add(caminho);
 				this.RegistrarDetalhe(a.i.껢() + caminho + a.i.꺙());
 				// sucesso is still true here, so this depends only on completo.
 				if (completo && sucesso)
 				{
-					caminho = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.꺻();
+					caminho = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.getNomeBanco();
 					arquivos.Add(caminho);
 					this.RegistrarDetalhe(a.i.껢() + caminho + a.i.꺙());
 				}
@@ -246,7 +248,7 @@ namespace 꺢
 				}
 				// Runs even if GerarSenhaArquivo returned false; Compactar then gets the previous
 				// password and rejects null or blank values.
-				sucesso = CompactadorArquivos.Compactar(arquivos, caminho, this.backup.senhaArquivoCompactado);
+				sucesso = ezEncrypt.Criptografar(arquivos, caminho, this.backup.senhaArquivoCompactado);
 				if (!sucesso)
 				{
 					// -4 marks the backup as failed at compression.
@@ -289,7 +291,7 @@ namespace 꺢
 			}
 			catch (Exception ex)
 			{
-				껫.꺢(this.conexao, a.i.껞(), ex);
+				ControleLog.inserirLogBanco(this.conexao, a.i.껞(), ex);
 			}
 			return false;
 		}
@@ -311,15 +313,15 @@ namespace 꺢
 				string mensagem = string.Empty;
 				string detalhe = string.Empty;
 				mensagem = a.i.꺹();
-				껫.꺢(ex, ref mensagem, ref detalhe);
+				ControleLog.detalharMensagemFormal(ex, ref mensagem, ref detalhe);
 				this.RegistrarDetalhe(detalhe);
 			}
 		}
 
 		private void ExcluirArquivosTemporarios()
 		{
-			string arquivoBanco = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.꺦();
-			string arquivoLog = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.꺻();
+			string arquivoBanco = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.getNomeLog();
+			string arquivoLog = this.ObterPastaTemporaria() + a.i.껀() + this.gerenciador.getNomeBanco();
 			if (Directory.Exists(this.ObterPastaTemporaria()))
 			{
 				if (File.Exists(arquivoLog))
@@ -341,7 +343,7 @@ namespace 꺢
 		{
 			bool result = false;
 			this.RegistrarDetalhe(a.i.껣());
-			string hash = 꺤.껓(this.backup.caminhoArquivoResultado);
+			string hash = Utils.calcularHashArquivoS3(this.backup.caminhoArquivoResultado);
 			if (!string.IsNullOrEmpty(hash))
 			{
 				this.backup.hashArquivoResultado = hash;
@@ -354,7 +356,7 @@ namespace 꺢
 		private string MontarCaminhoResultado(bool completo = false)
 		{
 			string sufixo = completo ? a.i.껅() : a.i.껇();
-			this.nomeArquivoResultado = a.i.껀() + 껬.껓().ToString() + a.i.껁() + DateTime.Now.ToString(a.i.꺩()) + sufixo + a.i.꼏();
+			this.nomeArquivoResultado = a.i.껀() + DadosAplicacao.iiCodigoCliente.ToString() + a.i.껁() + DateTime.Now.ToString(a.i.꺩()) + sufixo + a.i.꼏();
 			// The temp folder and the name are joined with no separator here, while the name
 			// itself begins with the string from a.i.껀.
 			return this.ObterPastaTemporaria() + this.nomeArquivoResultado;
@@ -386,8 +388,8 @@ namespace 꺢
 			dadosLog.tipo = tipo;
 			// The flag is cleared before writing so messages raised while logging are not logged
 			// again through AoReceberMensagem.
-			껫.껙껭 = false;
-			껫.꺢(this.conexao, dadosLog);
+			ControleLog.ibGerarLogTxt = false;
+			ControleLog.inserirLogBanco(this.conexao, dadosLog);
 		}
 
 		private void RegistrarDetalhe(string mensagem)
@@ -397,13 +399,13 @@ namespace 꺢
 				return;
 			}
 			// Setting the flag lets callback messages reach GravarLog as tipo 1.
-			껫.껙껭 = true;
-			껫.꺢(mensagem);
+			ControleLog.ibGerarLogTxt = true;
+			ControleLog.inserirLogTXT(mensagem);
 		}
 
 		private void AoReceberMensagem(string mensagem)
 		{
-			if (껫.껙껭)
+			if (ControleLog.ibGerarLogTxt)
 			{
 				this.GravarLog(mensagem, 1);
 			}
@@ -420,8 +422,8 @@ namespace 꺢
 				return false;
 			}
 			꺡 gravador = new 꺡(a.i.껏());
-			((껀)gravador).껙();
-			return gravador.껙(dados).꺢();
+			gravador.OnStart();
+			return gravador.껙(dados).ibSucesso;
 		}
 	}
 }

@@ -1,3 +1,9 @@
+using BackupNuvem;
+using BackupNuvem.Banco;
+using BackupNuvem.Comum;
+using BackupNuvem.Visual;
+using ServicoBackupNuvem;
+
 namespace 꺢
 {
     public class Principal : System.Windows.Forms.Form
@@ -6,14 +12,14 @@ namespace 꺢
 
         #region Construtores e destrutores
 
-        public Principal(꺖 aplicacao, 껥 controlador)
+        public Principal(ControleAplicacao aplicacao, ControleTelaPrincipal controlador)
         {
             this.aplicacao = aplicacao;
             this.controlador = controlador;
 
             InitializeComponent();
 
-            if (this.aplicacao.껨께.꺢())
+            if (this.aplicacao.iControleDW.ibDominioWeb)
             {
                 ReposicionarBotoes();
             }
@@ -34,7 +40,7 @@ namespace 꺢
 
         private void Principal_Load(object sender, System.EventArgs e)
         {
-            if (꺫.껙())
+            if (RegistroSistema.IsAutomacao())
             {
                 Button16.Visible = true;
                 Button17.Visible = true;
@@ -60,11 +66,11 @@ namespace 꺢
 
         private void Principal_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            if (!aplicacao.꺺())
+            if (!aplicacao.ibEncerrandoAplicacao)
             {
                 if (ConfirmarSaida())
                 {
-                    controlador.꺻();
+                    controlador.minimizarBandeja();
                 }
                 e.Cancel = true;
             }
@@ -76,7 +82,7 @@ namespace 꺢
 
         private void TabControl1_Selecting(object sender, System.Windows.Forms.TabControlCancelEventArgs e)
         {
-            controlador.껙(true);
+            controlador.ibTrocandoTabPage = true;
             AtualizarIntervalo(e.TabPage);
         }
 
@@ -86,20 +92,20 @@ namespace 꺢
 
         private void TabControl1_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            controlador.껙(false);
+            controlador.ibTrocandoTabPage = false;
         }
 
         private void ComboBox1_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            controlador.껨().diaCompleto = ComboBox1.SelectedIndex;
-            controlador.꼀();
+            controlador.iDadosAgenda.diaCompleto = ComboBox1.SelectedIndex;
+            controlador.habilitarBotaoGravar();
         }
 
         private void ComboBox2_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            controlador.꼊().tipoCaminhoCopiaLocal = ComboBox2.SelectedIndex;
-            controlador.꺿();
-            controlador.꼀();
+            controlador.iDadosConfiguracoes.tipoCaminhoCopiaLocal = ComboBox2.SelectedIndex;
+            controlador.verificaTipoCaminhoLocal();
+            controlador.habilitarBotaoGravar();
         }
 
         #endregion
@@ -108,7 +114,7 @@ namespace 꺢
 
         private void ComboBox2_EnabledChanged(object sender, System.EventArgs e)
         {
-            controlador.꺿();
+            controlador.verificaTipoCaminhoLocal();
         }
 
         #endregion
@@ -118,9 +124,9 @@ namespace 꺢
         private void NotifyIcon1_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             System.Windows.Forms.Form formulario;
-            if (!aplicacao.껓())
+            if (!aplicacao.ibLogado)
             {
-                formulario = aplicacao.껨꺕.껨꺴;
+                formulario = aplicacao.iControleTelaConectar.iFormConectar;
             }
             else
             {
@@ -139,8 +145,8 @@ namespace 꺢
         {
             while (!BackgroundWorker1.CancellationPending)
             {
-                BackgroundWorker1.ReportProgress(ProgressoHistorico, controlador.꺼().꺼());
-                BackgroundWorker1.ReportProgress(ProgressoRestauracao, controlador.꺼().껓());
+                BackgroundWorker1.ReportProgress(ProgressoHistorico, controlador.iControleProcessoBackup.IsExecutando());
+                BackgroundWorker1.ReportProgress(ProgressoRestauracao, controlador.iControleProcessoBackup.IsParado());
                 System.Threading.Thread.Sleep(250);
             }
         }
@@ -158,7 +164,7 @@ namespace 꺢
                     }
                     if (TabPage6.Enabled != habilitado)
                     {
-                        controlador.꺢(true);
+                        controlador.ibAtualizarGridsBackupsAgora = true;
                         TabPage6.Enabled = habilitado;
                     }
                     break;
@@ -175,13 +181,13 @@ namespace 꺢
         {
             while (!BackgroundWorker2.CancellationPending)
             {
-                if (((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)aplicacao.꺢()).IsConexaoAberta() && aplicacao.꼇().꺢())
+                if (((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)aplicacao.iConexao).IsConexaoAberta() && aplicacao.isProcessamentoBancoLiberado().ibSucesso)
                 {
                     if (Visible)
                     {
-                        controlador.껕();
+                        controlador.carregarGridsBackups();
                     }
-                    aplicacao.껺();
+                    aplicacao.verificarNovaVersaoBaixada();
                 }
 
                 for (int segundo = 0; segundo < intervaloSegundos; segundo++)
@@ -194,9 +200,9 @@ namespace 꺢
                         break;
                     }
 
-                    if (controlador.꺢())
+                    if (controlador.ibAtualizarGridsBackupsAgora)
                     {
-                        controlador.꺢(false);
+                        controlador.ibAtualizarGridsBackupsAgora = false;
                         System.Threading.Thread.Sleep(1000);
                         break;
                     }
@@ -208,35 +214,35 @@ namespace 꺢
         {
             if (e.ProgressPercentage == 1)
             {
-                controlador.꺢(e);
+                controlador.atualizarGrids(e);
             }
         }
 
         private void BackgroundWorker2_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            꺙 resultado = new 꺙(true);
+            Retorno resultado = new Retorno(true);
 
-            if (aplicacao.껠())
+            if (aplicacao.ibEncerrarAplicacao)
             {
-                if (controlador.꺼().꺼())
+                if (controlador.iControleProcessoBackup.IsExecutando())
                 {
-                    resultado = controlador.꺼().껙();
+                    resultado = controlador.iControleProcessoBackup.PararServico();
                 }
 
-                if (resultado.꺢())
+                if (resultado.ibSucesso)
                 {
-                    resultado = aplicacao.껕();
+                    resultado = aplicacao.iniciarAtualizacaoAutomatica();
                 }
 
-                if (resultado.꺢())
+                if (resultado.ibSucesso)
                 {
-                    껫.꺢(aplicacao.꺢(), a.i.껙꼒());
-                    aplicacao.껝();
+                    ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.껙꼒());
+                    aplicacao.finalizarAplicacao();
                     return;
                 }
 
-                껫.꺢(aplicacao.꺢(), a.i.껙껲() + resultado.껙());
-                aplicacao.껓(false);
+                ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.껙껲() + resultado.isMensagemRetorno);
+                aplicacao.ibEncerrarAplicacao = false;
 
                 for (int segundo = 0; segundo < IntervaloLongoSegundos; segundo++)
                 {
@@ -253,49 +259,49 @@ namespace 꺢
 
         private void CheckBox2_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox3_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox4_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox5_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox6_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox7_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox8_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox11_CheckedChanged(object sender, System.EventArgs e)
         {
             TextBox6.Enabled = CheckBox11.Checked;
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox10_CheckedChanged(object sender, System.EventArgs e)
         {
             TextBox8.Enabled = CheckBox10.Checked;
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox9_CheckedChanged(object sender, System.EventArgs e)
@@ -305,7 +311,7 @@ namespace 꺢
             TextBox1.Enabled = Checked;
             Button3.Enabled = Checked;
 
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox1_CheckedChanged(object sender, System.EventArgs e)
@@ -316,25 +322,25 @@ namespace 꺢
             TextBox9.Enabled = Checked;
             Button4.Enabled = Checked;
 
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox14_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꺴();
-            controlador.꼀();
+            controlador.habilitarComponentesEmails();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox13_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꺴();
-            controlador.꼀();
+            controlador.habilitarComponentesEmails();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox12_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꺴();
-            controlador.꼀();
+            controlador.habilitarComponentesEmails();
+            controlador.habilitarBotaoGravar();
         }
 
         private void CheckBox15_CheckedChanged(object sender, System.EventArgs e)
@@ -343,17 +349,17 @@ namespace 꺢
             TextBox18.Enabled = CheckBox15.Checked;
             TextBox17.Enabled = CheckBox15.Checked;
             TextBox16.Enabled = CheckBox15.Checked;
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void RadioButton2_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void RadioButton1_CheckedChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         #endregion
@@ -362,25 +368,25 @@ namespace 꺢
 
         private void DateTimePicker2_ValueChanged(object sender, System.EventArgs e)
         {
-            controlador.껨().horaCompleto = DateTimePicker2.Value.TimeOfDay;
-            controlador.꼀();
+            controlador.iDadosAgenda.horaCompleto = DateTimePicker2.Value.TimeOfDay;
+            controlador.habilitarBotaoGravar();
         }
 
         private void DateTimePicker5_ValueChanged(object sender, System.EventArgs e)
         {
-            controlador.껨().horaInicioModificacoes = DateTimePicker5.Value.TimeOfDay;
-            controlador.꼀();
+            controlador.iDadosAgenda.horaInicioModificacoes = DateTimePicker5.Value.TimeOfDay;
+            controlador.habilitarBotaoGravar();
         }
 
         private void DateTimePicker1_ValueChanged(object sender, System.EventArgs e)
         {
-            controlador.껨().horaFimModificacoes = DateTimePicker1.Value.TimeOfDay;
-            controlador.꼀();
+            controlador.iDadosAgenda.horaFimModificacoes = DateTimePicker1.Value.TimeOfDay;
+            controlador.habilitarBotaoGravar();
         }
 
         private void NumericUpDown1_ValueChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         #endregion
@@ -414,7 +420,7 @@ namespace 꺢
             uint valor;
             if (!uint.TryParse(TextBox6.Text, out valor))
             {
-                TextBox6.Text = BackupNuvem.Banco.DadosConfiguracoes.꺺꼓.ToString();
+                TextBox6.Text = BackupNuvem.Banco.DadosConfiguracoes.MEMORIA_MINIMA_VALIDACAO.ToString();
             }
             BindingSource1.EndEdit();
         }
@@ -435,52 +441,52 @@ namespace 꺢
 
         private void TextBox1_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox9_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox7_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void MaskedTextBox1_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox14_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox15_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox19_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox18_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox17_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         private void TextBox16_TextChanged(object sender, System.EventArgs e)
         {
-            controlador.꼀();
+            controlador.habilitarBotaoGravar();
         }
 
         #endregion
@@ -494,7 +500,7 @@ namespace 꺢
                 object valor = dataGridView1[e.ColumnIndex, e.RowIndex].Value;
                 if (valor != null)
                 {
-                    e.Value = BackupNuvem.Banco.DadosBackup.꺢((int)valor);
+                    e.Value = BackupNuvem.Banco.DadosBackup.converteModoBackupAscII((int)valor);
                     e.FormattingApplied = true;
                 }
             }
@@ -502,7 +508,7 @@ namespace 꺢
 
         private void dataGridView1_DataError(object sender, System.Windows.Forms.DataGridViewDataErrorEventArgs e)
         {
-            껫.꺢(aplicacao.꺢(), a.i.껙꺝(), e.Exception);
+            ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.껙꺝(), e.Exception);
             e.ThrowException = false;
         }
 
@@ -517,12 +523,12 @@ namespace 꺢
                 {
                     if (coluna == a.i.껙꺜())
                     {
-                        e.Value = BackupNuvem.Banco.DadosBackup.꺢((int)valor);
+                        e.Value = BackupNuvem.Banco.DadosBackup.converteModoBackupAscII((int)valor);
                         e.FormattingApplied = true;
                     }
                     else if (coluna == a.i.껙꺮())
                     {
-                        e.Value = BackupNuvem.Banco.DadosBackup.껙((int)valor);
+                        e.Value = BackupNuvem.Banco.DadosBackup.converteSituacaoEnvio((int)valor);
                         e.FormattingApplied = true;
                     }
                 }
@@ -536,13 +542,13 @@ namespace 꺢
 
             if (DataGridView2.Rows.Count > 0 && DataGridView2.SelectedRows.Count > 0)
             {
-                controlador.꺢(DataGridView2.SelectedRows[0].Index);
+                controlador.habilitaBotoesRefazerReenviar(DataGridView2.SelectedRows[0].Index);
             }
         }
 
         private void DataGridView2_DataError(object sender, System.Windows.Forms.DataGridViewDataErrorEventArgs e)
         {
-            껫.꺢(aplicacao.꺢(), a.i.꺼꺢(), e.Exception);
+            ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.꺼꺢(), e.Exception);
             e.ThrowException = false;
         }
 
@@ -557,12 +563,12 @@ namespace 꺢
                 {
                     if (coluna == a.i.껙꺜())
                     {
-                        e.Value = BackupNuvem.Banco.DadosBackup.꺢((int)valor);
+                        e.Value = BackupNuvem.Banco.DadosBackup.converteModoBackupAscII((int)valor);
                         e.FormattingApplied = true;
                     }
                     else if (coluna == a.i.껙꺮())
                     {
-                        e.Value = BackupNuvem.Banco.DadosBackup.껙((int)valor);
+                        e.Value = BackupNuvem.Banco.DadosBackup.converteSituacaoEnvio((int)valor);
                         e.FormattingApplied = true;
                     }
                 }
@@ -571,7 +577,7 @@ namespace 꺢
 
         private void DataGridView3_DataError(object sender, System.Windows.Forms.DataGridViewDataErrorEventArgs e)
         {
-            껫.꺢(aplicacao.꺢(), a.i.꺼꺼(), e.Exception);
+            ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.꺼꺼(), e.Exception);
             e.ThrowException = false;
         }
 
@@ -583,7 +589,7 @@ namespace 꺢
         {
             if (m.Msg == WM_QUERYENDSESSION)
             {
-                if (aplicacao.껝().꺢())
+                if (aplicacao.finalizarAplicacao().ibSucesso)
                 {
                     base.WndProc(ref m);
                 }
@@ -598,21 +604,21 @@ namespace 꺢
 
         #region Funções aninhadas
 
-        private 꺙 Salvar()
+        private Retorno Salvar()
         {
-            꺙 resultado = controlador.껊();
+            Retorno resultado = controlador.gravar();
 
-            if (resultado.꺢())
+            if (resultado.ibSucesso)
             {
-                controlador.꺢(true);
+                controlador.ibAtualizarGridsBackupsAgora = true;
                 System.Windows.Forms.MessageBox.Show(a.i.껙꼃(), a.i.껙껌(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             }
-            else if (!resultado.껓())
+            else if (!resultado.ibOperacaoAbortada)
             {
                 껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
-                if (resultado.꺺() != null)
+                if (resultado.iFocoTela != null)
                 {
-                    resultado.꺺().껓();
+                    resultado.iFocoTela.Activate();
                 }
             }
 
@@ -627,24 +633,24 @@ namespace 꺢
             {
                 if (System.Windows.Forms.MessageBox.Show(a.i.껙껜(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
-                    podeSair = Salvar().꺢();
+                    podeSair = Salvar().ibSucesso;
                 }
                 else
                 {
-                    꺙 resultado = controlador.꺥();
-                    if (resultado.꺢())
+                    Retorno resultado = controlador.recarregarDados();
+                    if (resultado.ibSucesso)
                     {
                         podeSair = true;
                     }
                     else
                     {
                         podeSair = false;
-                        System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                        System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     }
                 }
             }
 
-            if (podeSair && controlador.꺼().껓())
+            if (podeSair && controlador.iControleProcessoBackup.IsParado())
             {
                 podeSair = System.Windows.Forms.MessageBox.Show(a.i.껙꺯(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes;
             }
@@ -682,18 +688,18 @@ namespace 꺢
         {
             if (ConfirmarSaida())
             {
-                controlador.꺻();
+                controlador.minimizarBandeja();
             }
         }
 
         private void Button14_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado = new 꺙(true);
+            Retorno resultado = new Retorno(true);
 
             if (System.Windows.Forms.MessageBox.Show(a.i.껙꼌(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
             {
-                resultado = aplicacao.껝();
-                if (!resultado.꺢())
+                resultado = aplicacao.finalizarAplicacao();
+                if (!resultado.ibSucesso)
                 {
                     껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
                 }
@@ -735,14 +741,14 @@ namespace 꺢
 
             if (dialogo.ShowDialog() == System.Windows.Forms.DialogResult.OK && !string.IsNullOrEmpty(dialogo.SelectedPath))
             {
-                if (껥.꺢(dialogo.SelectedPath))
+                if (ControleTelaPrincipal.IsSubstedPath(dialogo.SelectedPath))
                 {
                     System.Windows.Forms.MessageBox.Show(a.i.껙꺭(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     Button3_Click(sender, e);
                     return;
                 }
 
-                if (껥.껙(dialogo.SelectedPath))
+                if (ControleTelaPrincipal.PathIsNetworkPath(dialogo.SelectedPath))
                 {
                     System.Windows.Forms.MessageBox.Show(a.i.껙꺵(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     Button3_Click(sender, e);
@@ -756,83 +762,83 @@ namespace 꺢
 
         private void Button10_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado;
+            Retorno resultado;
             try
             {
-                resultado = controlador.껩();
+                resultado = controlador.getListaContatos();
             }
             catch
             {
-                resultado = 껫.껙(aplicacao.꺢(), a.i.껙껋());
+                resultado = ControleLog.novoRetornoErroComLog(aplicacao.iConexao, a.i.껙껋());
             }
 
-            if (resultado.꺢())
+            if (resultado.ibSucesso)
             {
-                TextBox14.Text += resultado.껙();
+                TextBox14.Text += resultado.isMensagemRetorno;
                 return;
             }
 
-            System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+            System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
         }
 
         private void Button9_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado;
+            Retorno resultado;
             try
             {
-                resultado = controlador.껩();
+                resultado = controlador.getListaContatos();
             }
             catch
             {
-                resultado = 껫.껙(aplicacao.꺢(), a.i.껙껋());
+                resultado = ControleLog.novoRetornoErroComLog(aplicacao.iConexao, a.i.껙껋());
             }
 
-            if (resultado.꺢())
+            if (resultado.ibSucesso)
             {
-                TextBox15.Text += resultado.껙();
+                TextBox15.Text += resultado.isMensagemRetorno;
                 return;
             }
 
-            System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+            System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
         }
 
         private void Button5_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado = controlador.껍();
+            Retorno resultado = controlador.testarConexao();
 
-            if (resultado.껓())
+            if (resultado.ibOperacaoAbortada)
             {
-                aplicacao.껝();
+                aplicacao.finalizarAplicacao();
                 return;
             }
 
-            System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+            System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
         }
 
         private void Button8_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado = controlador.껸();
+            Retorno resultado = controlador.iniciarProcesso();
 
-            if (!resultado.꺢())
+            if (!resultado.ibSucesso)
             {
-                if (resultado.꺼() == -5 || resultado.꺼() == -4)
+                if (resultado.iiCodigoAdicional == -5 || resultado.iiCodigoAdicional == -4)
                 {
-                    controlador.꼀();
-                    if (resultado.꺼() == -4)
+                    controlador.habilitarBotaoGravar();
+                    if (resultado.iiCodigoAdicional == -4)
                     {
-                        resultado.꺢(resultado.껙() + a.i.껙껦());
+                        resultado.isMensagemRetorno = resultado.isMensagemRetorno + a.i.껙껦();
                     }
                 }
 
-                System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
             }
         }
 
         private void Button7_Click(object sender, System.EventArgs e)
         {
-            꺙 resultado = controlador.꺲();
+            Retorno resultado = controlador.pararProcesso();
 
-            if (!resultado.꺢())
+            if (!resultado.ibSucesso)
             {
                 껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
             }
@@ -842,10 +848,10 @@ namespace 꺢
         {
             if (DataGridView2.Rows.Count > 0 && DataGridView2.SelectedRows.Count > 0)
             {
-                꺙 resultado = controlador.껙(DataGridView2.SelectedRows[0].Index);
-                if (!resultado.꺢())
+                Retorno resultado = controlador.refazerBackup(DataGridView2.SelectedRows[0].Index);
+                if (!resultado.ibSucesso)
                 {
-                    System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.꺼껙(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                    System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.꺼껙(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 }
             }
         }
@@ -854,30 +860,30 @@ namespace 꺢
         {
             if (DataGridView2.Rows.Count > 0 && DataGridView2.SelectedRows.Count > 0)
             {
-                꺙 resultado = controlador.꺼(DataGridView2.SelectedRows[0].Index);
-                if (!resultado.꺢())
+                Retorno resultado = controlador.reenviarBackup(DataGridView2.SelectedRows[0].Index);
+                if (!resultado.ibSucesso)
                 {
-                    System.Windows.Forms.MessageBox.Show(resultado.껙(), a.i.꺼껙(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+                    System.Windows.Forms.MessageBox.Show(resultado.isMensagemRetorno, a.i.꺼껙(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 }
             }
         }
 
         private void Button1_Click(object sender, System.EventArgs e)
         {
-            꺬.꺢();
+            LinksAtendimento.AbrirChat();
         }
 
         private void Button15_Click(object sender, System.EventArgs e)
         {
-            꺬.껙();
+            LinksAtendimento.AbrirCentralSolucoes();
         }
 
         private void Button16_Click(object sender, System.EventArgs e)
         {
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-            껐 verificador = new 껐(aplicacao.꺢());
-            if (verificador.꺢())
+            ExecutorBackup verificador = new ExecutorBackup(aplicacao.iConexao);
+            if (verificador.ExecutarBackupCompleto())
             {
                 System.Windows.Forms.MessageBox.Show(a.i.꺼껓(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             }
@@ -893,8 +899,8 @@ namespace 꺢
         {
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-            껐 verificador = new 껐(aplicacao.꺢());
-            if (verificador.껙())
+            ExecutorBackup verificador = new ExecutorBackup(aplicacao.iConexao);
+            if (verificador.ExecutarBackupSimples())
             {
                 System.Windows.Forms.MessageBox.Show(a.i.꺼껓(), a.i.껙껪(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
             }
@@ -2268,8 +2274,8 @@ namespace 꺢
 
         #region Variáveis
 
-        private 꺖 aplicacao;
-        private 껥 controlador;
+        private ControleAplicacao aplicacao;
+        private ControleTelaPrincipal controlador;
 
         private System.ComponentModel.IContainer components;
 

@@ -20,6 +20,11 @@ namespace BackupNuvem.Banco
         /// applies it to the user or password strings.
         /// </summary>
         public static int LIMITE_TAMANHO_STRING_SENHA_USUARIO_CAMINHO_REDE = 256;
+        /// <summary>
+        /// Least memory (MB) the validation may be limited to (060's settings screen). Its value is
+        /// not in the checkout: 256 stands in for it.
+        /// </summary>
+        public const int MEMORIA_MINIMA_VALIDACAO = 256;
         public override int TIPO_DADO_ENVIO => CODIGO_TIPO_DADO_ENVIO;
         public static string isSQL
         {

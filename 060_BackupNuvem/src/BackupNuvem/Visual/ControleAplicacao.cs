@@ -10,6 +10,7 @@ using BackupNuvem.Banco;
 using Criptografia;
 using InterfaceAtualizacaoAutomatica;
 using Microsoft.Win32;
+using ServicoBackupNuvem;
 
 
 namespace BackupNuvem.Visual
@@ -152,7 +153,7 @@ namespace BackupNuvem.Visual
         {
             // Log generation is read from the registry before anything else, so later failures in
             // this start-up are already logged under the chosen mode.
-            ControleLog.ibGerarLogTxt = ControleRegistro.getValorRegistroBackupNuvem("gerar_log", 1) == "1";
+            ControleLog.ibGerarLogTxt = RegistroSistema.LerValor("gerar_log", 1) == "1";
 
             // The single-instance check comes first, so a second copy stops before it fills the
             // combo or connects to the database.
@@ -289,7 +290,7 @@ namespace BackupNuvem.Visual
                 {
                     // Registry value 2 is the stored last connection; the selection result is
                     // checked before the connection is attempted.
-                    loRetorno = iControleTelaConectar.selecionarConexao(ControleRegistro.getValorRegistroBackupNuvem("conexao", 2));
+                    loRetorno = iControleTelaConectar.selecionarConexao(RegistroSistema.LerValor("conexao", 2));
                     // The connection text is copied even if selection failed, because conectar
                     // reads DadosAplicacao.isConexao.
                     DadosAplicacao.isConexao = iControleTelaConectar.getConexaoSelecionada();
@@ -490,40 +491,40 @@ namespace BackupNuvem.Visual
         public void executaProgramaInstalador()
         {
             // Cria gerenciador de atualização automática
-            GerenciaExecucaoAtualizacaoAutomatica loGerenciador = new GerenciaExecucaoAtualizacaoAutomatica();
+            AtualizacaoAutomatica loGerenciador = new AtualizacaoAutomatica();
 
             // Passa parâmetros para nova aplicação
             if (ControleLog.ibGerarLogTxt)
             {
-                ParParametroValor loPar = new ParParametroValor("GerarLog", "1");
-                loGerenciador.adicionarParametro(loPar);
+                Parametro loPar = new Parametro("GerarLog", "1");
+                loGerenciador.AdicionarParametro(loPar);
             }
 
-            ParParametroValor loPar3 = new ParParametroValor("AguardarEncerramento", "1");
-            loGerenciador.adicionarParametro(loPar3);
+            Parametro loPar3 = new Parametro("AguardarEncerramento", "1");
+            loGerenciador.AdicionarParametro(loPar3);
 
-            ParParametroValor loPar0 = new ParParametroValor("DiretorioDestino", DadosAplicacao.isDiretorioAplicacao);
-            loGerenciador.adicionarParametro(loPar0);
+            Parametro loPar0 = new Parametro("DiretorioDestino", DadosAplicacao.isDiretorioAplicacao);
+            loGerenciador.AdicionarParametro(loPar0);
 
-            ParParametroValor loPar4 = new ParParametroValor("DiretorioInstalador", DadosAplicacao.isDiretorioAplicacao + @"\InstalaAgenteBackup.exe");
-            loGerenciador.adicionarParametro(loPar4);
+            Parametro loPar4 = new Parametro("DiretorioInstalador", DadosAplicacao.isDiretorioAplicacao + @"\InstalaAgenteBackup.exe");
+            loGerenciador.AdicionarParametro(loPar4);
 
-            ParParametroValor loPar1 = new ParParametroValor("Executavel", AppDomain.CurrentDomain.FriendlyName);
-            loGerenciador.adicionarParametro(loPar1);
+            Parametro loPar1 = new Parametro("Executavel", AppDomain.CurrentDomain.FriendlyName);
+            loGerenciador.AdicionarParametro(loPar1);
 
-            ParParametroValor loPar2 = new ParParametroValor("ArgumentosExecutavel", "iniciarMinimizado");
-            loGerenciador.adicionarParametro(loPar2);
+            Parametro loPar2 = new Parametro("ArgumentosExecutavel", "iniciarMinimizado");
+            loGerenciador.AdicionarParametro(loPar2);
 
-            ParParametroValor loPar5 = new ParParametroValor("NomeProcessoAguardar", Process.GetCurrentProcess().ProcessName);
-            loGerenciador.adicionarParametro(loPar5);
+            Parametro loPar5 = new Parametro("NomeProcessoAguardar", Process.GetCurrentProcess().ProcessName);
+            loGerenciador.AdicionarParametro(loPar5);
 
-            ParParametroValor loPar6 = new ParParametroValor("NomeServicoAguardar", "ServicoBackupNuvem");
-            loGerenciador.adicionarParametro(loPar6);
+            Parametro loPar6 = new Parametro("NomeServicoAguardar", "ServicoBackupNuvem");
+            loGerenciador.AdicionarParametro(loPar6);
 
-            loGerenciador.isDiretorioAplicacao = DadosAplicacao.isDiretorioAplicacao;
+            loGerenciador.DiretorioAtualizador = DadosAplicacao.isDiretorioAplicacao;
 
             //Executa atualização automática
-            loGerenciador.executarAtualizacaoAutomatica();
+            loGerenciador.Executar();
         }
 
         /// <summary>
@@ -577,7 +578,7 @@ namespace BackupNuvem.Visual
                      ControleLog.inserirLogBanco(iConexao, "Marcando para encerrar a aplicação para atualização automática.");
 
                      // Cancela o processamento auxiliar, assim os tratamentos de encerramento da aplicação são realizados
-                     iControleTelaPrincipal.iFormPrincipal.bgwAuxiliar.CancelAsync();
+                     iControleTelaPrincipal.iFormPrincipal.BackgroundWorker2.CancelAsync();
                  }
              }
              catch (Exception e)

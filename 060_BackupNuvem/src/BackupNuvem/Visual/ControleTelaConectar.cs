@@ -4,6 +4,8 @@ using Microsoft.Win32;
 using BackupNuvem.Comum;
 using BackupNuvem.Banco;
 using Criptografia;
+using ServicoBackupNuvem;
+using 꺢;
 
 namespace BackupNuvem.Visual
 {
@@ -53,17 +55,17 @@ namespace BackupNuvem.Visual
         public Retorno lerConexoes()
         {
             Retorno loRetorno = new Retorno(true);
-            string[] lasConexoes = ControleRegistro.getConexoesODBC();
+            string[] lasConexoes = RegistroSistema.ObterFontesDados();
 
             // Without any ODBC data source, start-up fails here and no connection can be chosen.
             if (lasConexoes.Length > 0)
             {
                 iFormConectar.cmbConexoes.Items.AddRange(lasConexoes);
                 // Carrega a última conexão utilizada no Agente, caso exista
-                string lsConexao = ControleRegistro.getValorRegistroBackupNuvem("conexao", 2);
+                string lsConexao = RegistroSistema.LerValor("conexao", 2);
                 // Caso o primeiro registro não exista verifica se existe nas temporárias
                 if (string.IsNullOrEmpty(lsConexao))
-                    lsConexao = ControleRegistro.getValorRegistroBackupNuvem("conexao", 1);
+                    lsConexao = RegistroSistema.LerValor("conexao", 1);
                 // Caso não exista no registro, verifica se alguma conexão foi utilizada nas aplicações de contabil/fiscal e carrega como padrão.
                 if (string.IsNullOrEmpty(lsConexao))
                     lsConexao = lerConexaoINI();
@@ -130,8 +132,8 @@ namespace BackupNuvem.Visual
 
             if (File.Exists(path))
             {
-                IniParser parser = new IniParser(path);
-                lsConexaoINI = parser.GetSetting("Banco", "conectar");
+                ArquivoIni parser = new ArquivoIni(path);
+                lsConexaoINI = parser.LeValor("Banco", "conectar");
             }
 
             return lsConexaoINI;

@@ -10,12 +10,13 @@ using Newtonsoft.Json;
 using System.Diagnostics;
 using System.Collections.Generic;
 using ConexoesDBODBC;
-using BackupNuvem.Amazon.Services.S3;
 using System.ComponentModel;
 using AcoesADM;
 using System.Threading;
 using System.Net;
 using Microsoft.Office.Interop.Outlook;
+using ServicoBackupNuvem;
+using 꺢;
 using Application = System.Windows.Forms.Application;
 using Exception = System.Exception;
 
@@ -46,11 +47,11 @@ namespace BackupNuvem.Visual
         #region Atributos
         private ListasBackups iBackupsGrids;
         private ControleAplicacao iControleAplicacao;
-        private ControleAgendamentos iControleAgendamentos;
+        private FuncoesBancoBackup iControleAgendamentos;
 
         public bool ibAtualizarGridsBackupsAgora { get; set; }
-        public FormPrincipal iFormPrincipal { get; set; }
-        public ControleProcessoBackup iControleProcessoBackup { get; set; }
+        public Principal iFormPrincipal { get; set; }
+        public ServicoBackupNuvemController iControleProcessoBackup { get; set; }
         public bool ibTrocandoTabPage { get; set; }
 
         public DadosCliente iDadosCliente { get; set; }
@@ -64,7 +65,7 @@ namespace BackupNuvem.Visual
         public ControleTelaPrincipal(ControleAplicacao aControleAplicacao)
         {
             iControleAplicacao = aControleAplicacao;
-            iFormPrincipal = new FormPrincipal(aControleAplicacao, this);
+            iFormPrincipal = new Principal(aControleAplicacao, this);
         }
 
         #region inicializar
@@ -73,14 +74,14 @@ namespace BackupNuvem.Visual
             DadosAplicacao.ibModoServico = iControleAplicacao.iConexao.isConexaoRemota(DadosAplicacao.isConexao);
 
             iFormPrincipal.Text = DadosAplicacao.getTextoVersao();
-            iFormPrincipal.txtConexao.Text = DadosAplicacao.isConexao;
+            iFormPrincipal.TextBox25.Text = DadosAplicacao.isConexao;
 
-            iControleProcessoBackup = new ControleProcessoBackup(iControleAplicacao.iControleBanco);
-            iControleAgendamentos = new ControleAgendamentos(iControleAplicacao.iConexao);
+            iControleProcessoBackup = new ServicoBackupNuvemController(iControleAplicacao.iControleBanco);
+            iControleAgendamentos = new FuncoesBancoBackup(iControleAplicacao.iConexao);
 
             iBackupsGrids = new ListasBackups();
 
-            Retorno lRetorno = iControleProcessoBackup.inicializarControleServico();
+            Retorno lRetorno = iControleProcessoBackup.Inicializar();
 
             if (lRetorno.ibSucesso)
                 lRetorno = iControleAplicacao.isProcessamentoBancoLiberado();
@@ -107,7 +108,7 @@ namespace BackupNuvem.Visual
                     if (!isAgenteConfigurado())
                     {
                         MessageBox.Show(lRetorno.isMensagemRetorno, "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConexaoInternet);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage4);
                         iControleAplicacao.ibConexaoInternetAtiva = false;
                     }
                 }
@@ -119,21 +120,21 @@ namespace BackupNuvem.Visual
                     if (iDadosEstacaoVinculada == null && iDadosConfiguracoes.definirCaminhoTemporario == 1)
                     {
                         iDadosConfiguracoes.caminhoTemporario = "";
-                        iFormPrincipal.txtCaminhoTemporario.Text = "";
+                        iFormPrincipal.TextBox1.Text = "";
 
                         MessageBox.Show("É necessário configurar o caminho da pasta temporária em que o backup será salvo ao alterar a estação.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                     }
 
                     if (iDadosEstacaoVinculada == null && iDadosConfiguracoes.salvarCopiaLocal == 1)
                     {
                         iDadosConfiguracoes.caminhoCopiaLocal = "";
-                        iFormPrincipal.txtCaminhoCopiaLocal.Text = "";
+                        iFormPrincipal.TextBox9.Text = "";
 
                         if (lRetorno.iFocoTela == null)
                         {
                             MessageBox.Show("É necessário configurar o caminho para salvar a cópia local do banco ao alterar a estação.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                            lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoCopiaLocal);
+                            lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox9);
                         }
                     }
                 }
@@ -149,8 +150,8 @@ namespace BackupNuvem.Visual
             Retorno lRetorno = new Retorno(true);
             try
             {
-                if (iControleProcessoBackup != null && iControleProcessoBackup.isProcessoIniciado())
-                    lRetorno = iControleProcessoBackup.interromperProcesso();
+                if (iControleProcessoBackup != null && iControleProcessoBackup.IsExecutando())
+                    lRetorno = iControleProcessoBackup.PararServico();
             }
             catch (Exception e)
             {
@@ -177,7 +178,7 @@ namespace BackupNuvem.Visual
             // The Save button stays disabled only when a station is linked and the registry
             // connection matches the current one. Otherwise there is something to save.
             if (iDadosEstacaoVinculada != null && Utils.compararString(
-                    ControleRegistro.getValorRegistroBackupNuvem("conexao", 1), DadosAplicacao.isConexao) == 0)
+                    RegistroSistema.LerValor("conexao", 1), DadosAplicacao.isConexao) == 0)
                 desabilitarBotaoGravar();
             else
                 habilitarBotaoGravar();
@@ -185,7 +186,7 @@ namespace BackupNuvem.Visual
         public void minimizarBandeja()
         {
             iFormPrincipal.Hide();
-            iFormPrincipal.icnBandeja.ShowBalloonTip(5000);
+            iFormPrincipal.NotifyIcon1.ShowBalloonTip(5000);
         }
         #endregion
 
@@ -227,19 +228,19 @@ namespace BackupNuvem.Visual
 
                     if (iDadosEstacaoVinculada != null)
                     {
-                        iFormPrincipal.rdBtnAutomatica.Checked = iDadosEstacaoVinculada.modoInicializacao == 1;
-                        iFormPrincipal.rdBtnManual.Checked = iDadosEstacaoVinculada.modoInicializacao == 0;
+                        iFormPrincipal.RadioButton2.Checked = iDadosEstacaoVinculada.modoInicializacao == 1;
+                        iFormPrincipal.RadioButton1.Checked = iDadosEstacaoVinculada.modoInicializacao == 0;
 
-                        if (iFormPrincipal.rdBtnAutomatica.Checked || iControleAplicacao.ibIniciadoAutomatico)
+                        if (iFormPrincipal.RadioButton2.Checked || iControleAplicacao.ibIniciadoAutomatico)
                         {
                             // The process starts automatically only when the contract is active
                             // and the process is not already running. A failure is shown but does
                             // not fail loading.
                             if (iDadosCliente != null && iDadosCliente.situacaoContrato == 1)
                             {
-                                if (!iControleProcessoBackup.isProcessoIniciado())
+                                if (!iControleProcessoBackup.IsExecutando())
                                 {
-                                    Retorno lRetornoIniciarProcesso = iControleProcessoBackup.iniciarProcesso();
+                                    Retorno lRetornoIniciarProcesso = iControleProcessoBackup.IniciarServico();
                                     if (!lRetornoIniciarProcesso.ibSucesso)
                                     {
                                         MessageBox.Show(iFormPrincipal, "Ocorreu um erro ao iniciar o processo automaticamente. " +
@@ -264,10 +265,10 @@ namespace BackupNuvem.Visual
         {
             //Limpando as fontes de dados das abas, pois ao chamar o método .Clear os eventos Binding complete estavam
             //sendo disparados causando problemas.
-            iFormPrincipal.dadosAgendaBindingSource.Clear();
-            iFormPrincipal.dadosConfiguracoesBindingSource.Clear();
-            iFormPrincipal.dadosConfiguracaoNotificacoesBindingSource.Clear();
-            iFormPrincipal.dadosInternetBindingSource.Clear();
+            iFormPrincipal.BindingSource7.Clear();
+            iFormPrincipal.BindingSource1.Clear();
+            iFormPrincipal.BindingSource6.Clear();
+            iFormPrincipal.BindingSource5.Clear();
 
             Retorno lRetorno = carregarDados();
             desabilitarBotaoGravar();
@@ -311,8 +312,8 @@ namespace BackupNuvem.Visual
             {
                 // Initial scheduled entries are regenerated only when the schedule actually
                 // changed, so saving other tabs does not rebuild them.
-                if (iDadosAgenda.isAlterada(lAgendaAntiga))
-                    lRetorno = iControleAgendamentos.gerarAgendamentosIniciais();
+                if (iDadosAgenda.foiAlterado(lAgendaAntiga))
+                    lRetorno = iControleAgendamentos.GerarAgenda();
 
                 desabilitarBotaoGravar();
             }
@@ -406,7 +407,7 @@ namespace BackupNuvem.Visual
 
                     iDadosEstacaoVinculada.nomeEstacao = Environment.MachineName;
 
-                    if (iFormPrincipal.rdBtnAutomatica.Checked)
+                    if (iFormPrincipal.RadioButton2.Checked)
                         iDadosEstacaoVinculada.modoInicializacao = 1;
                     else
                         iDadosEstacaoVinculada.modoInicializacao = 0;
@@ -434,7 +435,7 @@ namespace BackupNuvem.Visual
 
             string lsInicializacaoAutomatica;
 
-            if (iFormPrincipal.rdBtnAutomatica.Checked)
+            if (iFormPrincipal.RadioButton2.Checked)
                 lsInicializacaoAutomatica = "1";
             else
                 lsInicializacaoAutomatica = "0";
@@ -448,7 +449,7 @@ namespace BackupNuvem.Visual
                 //Add Ação para permitir a interação do usuário com o serviço
                 laAcao = new Acao("PermitirInteracaoServico");
                 laAcao.adicionarParametro("@Servico", "ServicoBackupNuvem");
-                laAcao.adicionarParametro("@SID", ControlSID.GetSid());
+                laAcao.adicionarParametro("@SID", UserSid.GetCurrentUserSid());
 
                 lAcoesADM.adicionarAcao(laAcao);
 
@@ -616,7 +617,7 @@ namespace BackupNuvem.Visual
 
             try
             {
-                lRetorno = ControleInternet.efetuarLogin();
+                lRetorno = funcoesWeb.Autenticar();
 
                 if (lRetorno.ibSucesso)
                 {
@@ -656,7 +657,7 @@ namespace BackupNuvem.Visual
                                  "Aviso", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
                             if (lResultado == DialogResult.Yes)
-                                Process.Start(ControleInternet.getUrlSGD());
+                                Process.Start(funcoesWeb.ObterUrlSgd());
 
                             lRetorno.ibOperacaoAbortada = true;
                         }
@@ -756,7 +757,7 @@ namespace BackupNuvem.Visual
                     // The lists are handed to the UI thread through ReportProgress because this
                     // method runs on the auxiliary background worker. atualizarGrids receives them
                     // as UserState.
-                    iFormPrincipal.bgwAuxiliar.ReportProgress(1, iBackupsGrids);
+                    iFormPrincipal.BackgroundWorker2.ReportProgress(1, iBackupsGrids);
                 }
             }
             catch (Exception e)
@@ -771,18 +772,18 @@ namespace BackupNuvem.Visual
 
             // While the Backups tab is disabled, the in-progress and upcoming grids are bound to
             // empty lists so they show nothing. History is always shown.
-            if (iFormPrincipal.tabPageBackups.Enabled)
+            if (iFormPrincipal.TabPage6.Enabled)
             {
-                atualizaGrid(iFormPrincipal.dgvBackupsAndamento, iFormPrincipal.dadosBackupsAndamentoBindingSource, lupListaBackups.backupsAndamento);
-                atualizaGrid(iFormPrincipal.dgvProximosBackups, iFormPrincipal.dadosBackupsProximosBindingSource, lupListaBackups.backupsProximos);
+                atualizaGrid(iFormPrincipal.DataGridView2, iFormPrincipal.BindingSource3, lupListaBackups.backupsAndamento);
+                atualizaGrid(iFormPrincipal.dataGridView1, iFormPrincipal.BindingSource8, lupListaBackups.backupsProximos);
             }
             else
             {
-                atualizaGrid(iFormPrincipal.dgvBackupsAndamento, iFormPrincipal.dadosBackupsAndamentoBindingSource, new List<DadosBackup>());
-                atualizaGrid(iFormPrincipal.dgvProximosBackups, iFormPrincipal.dadosBackupsProximosBindingSource, new List<DadosBackup>());
+                atualizaGrid(iFormPrincipal.DataGridView2, iFormPrincipal.BindingSource3, new List<DadosBackup>());
+                atualizaGrid(iFormPrincipal.dataGridView1, iFormPrincipal.BindingSource8, new List<DadosBackup>());
             }
 
-            atualizaGrid(iFormPrincipal.dgvHistorico, iFormPrincipal.dadosBackupsHistoricoBindingSource, lupListaBackups.backupsHistorico);
+            atualizaGrid(iFormPrincipal.DataGridView3, iFormPrincipal.BindingSource2, lupListaBackups.backupsHistorico);
         }
 
         private void atualizaGrid(DataGridView aDgvAtualizar, BindingSource aBindingSourceVinculado, List<DadosBackup> aListaBackups)
@@ -814,26 +815,26 @@ namespace BackupNuvem.Visual
         #region Métodos de botões de inicializacao e gravar
         private void inicializarBackgroundWorkers()
         {
-            if (!iFormPrincipal.bgwBotoesInicializacao.IsBusy)
-                iFormPrincipal.bgwBotoesInicializacao.RunWorkerAsync();
+            if (!iFormPrincipal.BackgroundWorker1.IsBusy)
+                iFormPrincipal.BackgroundWorker1.RunWorkerAsync();
 
-            if (!iFormPrincipal.bgwAuxiliar.IsBusy)
-                iFormPrincipal.bgwAuxiliar.RunWorkerAsync();
+            if (!iFormPrincipal.BackgroundWorker2.IsBusy)
+                iFormPrincipal.BackgroundWorker2.RunWorkerAsync();
         }
 
         private void finalizarBackgroundWorkers()
         {
-            iFormPrincipal.bgwBotoesInicializacao.CancelAsync();
+            iFormPrincipal.BackgroundWorker1.CancelAsync();
             // Waits for each worker to finish, pumping messages so its ReportProgress and
             // completion callbacks can run on this thread.
-            while (iFormPrincipal.bgwBotoesInicializacao.IsBusy)
+            while (iFormPrincipal.BackgroundWorker1.IsBusy)
             {
                 Application.DoEvents();
                 Thread.Sleep(100);
             }
 
-            iFormPrincipal.bgwAuxiliar.CancelAsync();
-            while (iFormPrincipal.bgwAuxiliar.IsBusy)
+            iFormPrincipal.BackgroundWorker2.CancelAsync();
+            while (iFormPrincipal.BackgroundWorker2.IsBusy)
             {
                 Application.DoEvents();
                 Thread.Sleep(100);
@@ -844,13 +845,13 @@ namespace BackupNuvem.Visual
         {
             // The Save button is not enabled while tabs are being switched, so that change events
             // fired by the switch do not count as edits.
-            if (!iFormPrincipal.btnGravar.Enabled && !ibTrocandoTabPage)
-                iFormPrincipal.btnGravar.Enabled = true;
+            if (!iFormPrincipal.Button2.Enabled && !ibTrocandoTabPage)
+                iFormPrincipal.Button2.Enabled = true;
         }
         public void desabilitarBotaoGravar()
         {
-            if (iFormPrincipal.btnGravar.Enabled)
-                iFormPrincipal.btnGravar.Enabled = false;
+            if (iFormPrincipal.Button2.Enabled)
+                iFormPrincipal.Button2.Enabled = false;
         }
         #endregion
 
@@ -870,9 +871,9 @@ namespace BackupNuvem.Visual
 
             if (lbHabilitaTabPages)
             {
-                foreach (TabPage lTabPage in iFormPrincipal.tabCrtlPrincipal.TabPages)
+                foreach (TabPage lTabPage in iFormPrincipal.TabControl1.TabPages)
                 {
-                    if (lTabPage != iFormPrincipal.tabPageConexaoInternet)
+                    if (lTabPage != iFormPrincipal.TabPage4)
                         lTabPage.Enabled = abConexaoAtiva;
                 }
             }
@@ -891,20 +892,20 @@ namespace BackupNuvem.Visual
                 if (iDadosAgenda == null)
                 {
                     iDadosAgenda = new DadosAgenda();
-                    iFormPrincipal.cmbDiaCompleto.Text = "";
+                    iFormPrincipal.ComboBox1.Text = "";
                 }
                 else
-                    iFormPrincipal.cmbDiaCompleto.SelectedIndex = iDadosAgenda.diaCompleto;
+                    iFormPrincipal.ComboBox1.SelectedIndex = iDadosAgenda.diaCompleto;
 
                 // Only the time part is used. Today's date is added just to build a valid DateTime
                 // for the pickers.
-                iFormPrincipal.dtHoraCompleto.Value = DateTime.Now.Date + iDadosAgenda.horaCompleto;
-                iFormPrincipal.dtHoraInicioModificacoes.Value = DateTime.Now.Date + iDadosAgenda.horaInicioModificacoes;
-                iFormPrincipal.dtHoraFimModificacoes.Value = DateTime.Now.Date + iDadosAgenda.horaFimModificacoes;
+                iFormPrincipal.DateTimePicker2.Value = DateTime.Now.Date + iDadosAgenda.horaCompleto;
+                iFormPrincipal.DateTimePicker5.Value = DateTime.Now.Date + iDadosAgenda.horaInicioModificacoes;
+                iFormPrincipal.DateTimePicker1.Value = DateTime.Now.Date + iDadosAgenda.horaFimModificacoes;
                 
                 //Adicionar os dados na fonte de dados
-                iFormPrincipal.dadosAgendaBindingSource.Clear();
-                iFormPrincipal.dadosAgendaBindingSource.Add(iDadosAgenda);
+                iFormPrincipal.BindingSource7.Clear();
+                iFormPrincipal.BindingSource7.Add(iDadosAgenda);
             }
             catch (Exception e)
             {
@@ -919,18 +920,18 @@ namespace BackupNuvem.Visual
         {
             Retorno lRetorno = new Retorno(true);
 
-            if (iFormPrincipal.cmbDiaCompleto.Text.Equals(""))
+            if (iFormPrincipal.ComboBox1.Text.Equals(""))
             {
                 lRetorno.ibSucesso = false;
                 lRetorno.isMensagemRetorno = "É necessário informar o dia da semana em que será realizado o backup completo.";
-                lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda, iFormPrincipal.cmbDiaCompleto);
+                lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1, iFormPrincipal.ComboBox1);
             }
 
             if (lRetorno.ibSucesso)
             {
                 // EndEdit pushes pending edits from the bound controls into iDadosAgenda before
                 // the checks read it.
-                iFormPrincipal.dadosAgendaBindingSource.EndEdit();
+                iFormPrincipal.BindingSource7.EndEdit();
 
                 lRetorno = validarBackupModificacoes();
             }
@@ -950,9 +951,9 @@ namespace BackupNuvem.Visual
 
             try
             {
-                iDadosAgenda.horaCompleto = iFormPrincipal.dtHoraCompleto.Value.TimeOfDay;
-                iDadosAgenda.horaInicioModificacoes = iFormPrincipal.dtHoraInicioModificacoes.Value.TimeOfDay;
-                iDadosAgenda.horaFimModificacoes = iFormPrincipal.dtHoraFimModificacoes.Value.TimeOfDay;
+                iDadosAgenda.horaCompleto = iFormPrincipal.DateTimePicker2.Value.TimeOfDay;
+                iDadosAgenda.horaInicioModificacoes = iFormPrincipal.DateTimePicker5.Value.TimeOfDay;
+                iDadosAgenda.horaFimModificacoes = iFormPrincipal.DateTimePicker1.Value.TimeOfDay;
 
                 iControleAplicacao.iControleBanco.salvarDadosAgenda(iDadosAgenda);
 
@@ -984,7 +985,7 @@ namespace BackupNuvem.Visual
                 {
                     lRetorno.ibSucesso = false;
                     lRetorno.ibOperacaoAbortada = true;
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda, iFormPrincipal.cmbDiaCompleto);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1, iFormPrincipal.ComboBox1);
                 }
             }
 
@@ -1005,7 +1006,7 @@ namespace BackupNuvem.Visual
                         {
                             // Searches this week for the first day that has a full backup (type 2)
                             // scheduled. If none is found, the last day of the week is used.
-                            if (iDadosAgenda.verificaAgendamentoNoDia(ldDia.DayOfWeek, 2))
+                            if (iDadosAgenda.executaDia(ldDia.DayOfWeek, 2))
                             {
                                 ldDataProximoCompleto = ldDia + iDadosAgenda.horaCompleto;
                                 break;
@@ -1039,14 +1040,14 @@ namespace BackupNuvem.Visual
         {
             Retorno lRetorno = new Retorno();
 
-            int liQuantidadeDiaModificacoes = iDadosAgenda.getQuantidadeDiasModificacoes();
+            int liQuantidadeDiaModificacoes = iDadosAgenda.qtdeDiasSelecionados();
 
             lRetorno.ibSucesso = liQuantidadeDiaModificacoes > 0;
 
             if (!lRetorno.ibSucesso)
             {
                 lRetorno.isMensagemRetorno = "É necessário que ao menos um dia seja selecionado no grupo \"Dias\".";
-                lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda, iFormPrincipal.chkDomingo);
+                lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1, iFormPrincipal.CheckBox2);
             }
             else
             {
@@ -1057,7 +1058,7 @@ namespace BackupNuvem.Visual
                 if (!lRetorno.ibSucesso)
                 {
                     lRetorno.isMensagemRetorno = "O campo \"A partir da(s)\" deve possuir uma hora menor que o campo \"até às\".";
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda, iFormPrincipal.dtHoraInicioModificacoes);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1, iFormPrincipal.DateTimePicker5);
                 }
             }
 
@@ -1082,7 +1083,7 @@ namespace BackupNuvem.Visual
             int liQuantidadeBackupAgendado = 0;
 
             ldDataAgora = Utils.getDateTimeSegundosZerado(DateTime.Now);
-            liQuantidadeDiasModificacoes = iDadosAgenda.getQuantidadeDiasModificacoes();
+            liQuantidadeDiasModificacoes = iDadosAgenda.qtdeDiasSelecionados();
 
             // Each time returned between the start and end hour, stepping by the interval, counts
             // as one modification backup per selected day.
@@ -1101,7 +1102,7 @@ namespace BackupNuvem.Visual
                 lRetorno.ibSucesso = false;
                 lRetorno.isMensagemRetorno = "A configuração atual ultrapassa o limite de backups semanais de '28'. Configuração atual '" +
                                        liQuantidadeSemanalAgendada + "'.";
-                lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda);
+                lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1);
             }
 
             if (lRetorno.ibSucesso)
@@ -1125,13 +1126,13 @@ namespace BackupNuvem.Visual
                         }
                     }
 
-                    liQuantidadeBackupAgendado = iDadosAgenda.getQuantidadeBackupsAgendados(
+                    liQuantidadeBackupAgendado = iDadosAgenda.quantidadeExecucoesFuturas(
                         ldDataAgora, Utils.getDataUltimoDiaSemana(ldDataAgora), 1);
 
                     // A full backup that already ran this week is not counted again from the
                     // schedule. This keeps one full backup per week from being counted twice.
                     if (!lbComplentoJanRealizado)
-                        liQuantidadeBackupAgendado += iDadosAgenda.getQuantidadeBackupsAgendados(
+                        liQuantidadeBackupAgendado += iDadosAgenda.quantidadeExecucoesFuturas(
                         ldDataAgora, Utils.getDataUltimoDiaSemana(ldDataAgora), 2);
 
                     liQuantidadeSemanalAgendada = liQuantidadeBackupPassado + liQuantidadeBackupAgendado;
@@ -1141,7 +1142,7 @@ namespace BackupNuvem.Visual
                         lRetorno.ibSucesso = false;
                         lRetorno.isMensagemRetorno = "A configuração anterior e atual ultrapassa o limite de backups semanais de '28'. Configuração atual '" +
                             liQuantidadeSemanalAgendada + "'.";
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageAgenda);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage1);
                     }
                 }
                 catch (Exception e)
@@ -1232,7 +1233,7 @@ namespace BackupNuvem.Visual
                 if (iDadosConfiguracoes == null)
                     iDadosConfiguracoes = new DadosConfiguracoes();
 
-                iFormPrincipal.cmbTipoCaminhoCopiaLocal.SelectedIndex = iDadosConfiguracoes.tipoCaminhoCopiaLocal;
+                iFormPrincipal.ComboBox2.SelectedIndex = iDadosConfiguracoes.tipoCaminhoCopiaLocal;
 
                 if (!string.IsNullOrEmpty(iDadosConfiguracoes.senhaUsuarioCaminhoRede))
                 {
@@ -1240,8 +1241,8 @@ namespace BackupNuvem.Visual
                     iDadosConfiguracoes.senhaUsuarioCaminhoRede = lSenha.Descriptografa(iDadosConfiguracoes.senhaUsuarioCaminhoRede);
                 }
 
-                iFormPrincipal.dadosConfiguracoesBindingSource.Clear();
-                iFormPrincipal.dadosConfiguracoesBindingSource.Add(iDadosConfiguracoes);
+                iFormPrincipal.BindingSource1.Clear();
+                iFormPrincipal.BindingSource1.Add(iDadosConfiguracoes);
             }
             catch (Exception e)
             {
@@ -1253,7 +1254,7 @@ namespace BackupNuvem.Visual
         }
         private Retorno validarDadosConfiguracoes()
         {
-            iFormPrincipal.dadosConfiguracoesBindingSource.EndEdit();
+            iFormPrincipal.BindingSource1.EndEdit();
 
             Retorno lRetorno = validarDadosOpcoes();
 
@@ -1328,7 +1329,7 @@ namespace BackupNuvem.Visual
                         {
                             lRetorno = new Retorno(false, "A quantidade de memória para realizar a validação do banco de dados não pode ser inferior a " +
                                                            DadosConfiguracoes.MEMORIA_MINIMA_VALIDACAO + " megabytes.");
-                            lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtMemoriaMaximaValidacao);
+                            lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox6);
                         }
                     }
                     else
@@ -1348,7 +1349,7 @@ namespace BackupNuvem.Visual
                 if (lsVelocidadeMaximaEnvio.Equals("") || lsVelocidadeMaximaEnvio.Equals("0"))
                 {
                     lRetorno = new Retorno(false, "É necessário informar a velocidade de upload a ser limitada.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtVelocidadeMaximaEnvio);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox8);
                 }
             }
 
@@ -1366,13 +1367,13 @@ namespace BackupNuvem.Visual
                 if (string.IsNullOrEmpty(iDadosConfiguracoes.caminhoTemporario))
                 {
                     lRetorno = new Retorno(false, "É necessário informar o caminho da pasta temporária em que o backup será realizado.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.btnProcurarCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.Button3);
                 }
 
                 if (lRetorno.ibSucesso && !Directory.Exists(iDadosConfiguracoes.caminhoTemporario))
                 {
                     lRetorno = new Retorno(false, "O caminho da pasta temporária informado não existe.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                 }
 
                 if (lRetorno.ibSucesso)
@@ -1384,7 +1385,7 @@ namespace BackupNuvem.Visual
                     if (!char.IsLetter(caminhoDriver[0]) || !(caminhoDriver[1].Equals(':')))
                     {
                         lRetorno = new Retorno(false, "O caminho da pasta temporária deve ser um caminho local do computador.");
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                     }
                 }
                 // A local-looking path can still point to the network. It is rejected if Windows
@@ -1392,12 +1393,12 @@ namespace BackupNuvem.Visual
                 if (lRetorno.ibSucesso && PathIsNetworkPath(iDadosConfiguracoes.caminhoTemporario))
                 {
                     lRetorno = new Retorno(false, "O caminho da pasta temporária não pode ser de rede.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                 }
                 if (lRetorno.ibSucesso && IsSubstedPath(iDadosConfiguracoes.caminhoTemporario))
                 {
                     lRetorno = new Retorno(false, "O caminho da pasta temporária não pode ser uma unidade mapeada.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                 }
 
                 if (lRetorno.ibSucesso)
@@ -1407,8 +1408,8 @@ namespace BackupNuvem.Visual
                         || iDadosConfiguracoes.caminhoTemporario.Contains(";"))
                     {
                         lRetorno = new Retorno(false, "O caminho da pasta temporária não pode conter os caracteres '[', ']' e/ou ';'.");
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal,
-                            iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1,
+                            iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                     }
                 }
 
@@ -1419,7 +1420,7 @@ namespace BackupNuvem.Visual
                     lRetorno = verificaPermissaoEscrita(iDadosConfiguracoes.caminhoTemporario);
                     // The focus is set even on success. It has an effect only when the check
                     // fails.
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
                 }
 
                 if (lRetorno.ibSucesso)
@@ -1427,7 +1428,7 @@ namespace BackupNuvem.Visual
                     //Remove barra final, caso o usuário tenha informado.
                     iDadosConfiguracoes.caminhoTemporario = Utils.removeBarraFinal(iDadosConfiguracoes.caminhoTemporario);
                     //Coloca o caminho novo em tela
-                    iFormPrincipal.txtCaminhoTemporario.Text = iDadosConfiguracoes.caminhoTemporario;
+                    iFormPrincipal.TextBox1.Text = iDadosConfiguracoes.caminhoTemporario;
                 }
             }
 
@@ -1436,13 +1437,13 @@ namespace BackupNuvem.Visual
                 if (string.IsNullOrEmpty(iDadosConfiguracoes.caminhoCopiaLocal))
                 {
                     lRetorno = new Retorno(false, "É necessário informar o caminho para salvar a cópia local do backup.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.btnProcurarCaminho);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.Button4);
                 }
 
                 if (lRetorno.ibSucesso && !Directory.Exists(iDadosConfiguracoes.caminhoCopiaLocal))
                 {
                     lRetorno = new Retorno(false, "O caminho para salvar a cópia local informado não existe.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoCopiaLocal);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox9);
                 }
 
                 if (lRetorno.ibSucesso)
@@ -1456,20 +1457,20 @@ namespace BackupNuvem.Visual
                         if (!(char.IsLetter(caminhoDriver[0]) && caminhoDriver[1].Equals(':'))) //Inicia com uma letra seguida de ':'
                         {
                             lRetorno = new Retorno(false, "Para o tipo do caminho 'Pasta local do computador' o caminho informado deve iniciar com uma letra seguido de ':'.");
-                            lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoCopiaLocal);
+                            lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox9);
                         }
                     }
                     else if (!caminhoDriver.Equals(@"\\")) //Pasta da rede
                     {
                         lRetorno = new Retorno(false, "Para o tipo do caminho 'Pasta da rede' o caminho informado deve iniciar com duas barras (\\).");
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoCopiaLocal);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox9);
                     }
                 }
 
                 if (lRetorno.ibSucesso)
                 {
                     lRetorno = verificaPermissaoEscrita(iDadosConfiguracoes.caminhoCopiaLocal);
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoCopiaLocal);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox9);
                 }
 
                 if (lRetorno.ibSucesso)
@@ -1480,7 +1481,7 @@ namespace BackupNuvem.Visual
 
                         // If reading the saved configuration fails, the error is only logged and
                         // validation continues as successful.
-                        if (iControleProcessoBackup.isProcessoIniciado())
+                        if (iControleProcessoBackup.IsExecutando())
                         {
                             if (iDadosConfiguracoes.tipoCaminhoCopiaLocal != lDadosConfiguracoes.tipoCaminhoCopiaLocal)
                             {
@@ -1504,7 +1505,7 @@ namespace BackupNuvem.Visual
 
                             if (!lRetorno.ibSucesso)
                             {
-                                lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageInicializacao, iFormPrincipal.btnParar);
+                                lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage5, iFormPrincipal.Button7);
                             }
                         }
                     }
@@ -1520,7 +1521,7 @@ namespace BackupNuvem.Visual
                     //Remove barra final, caso o usuário tenha informado.
                     iDadosConfiguracoes.caminhoCopiaLocal = Utils.removeBarraFinal(iDadosConfiguracoes.caminhoCopiaLocal);
                     //Coloca o caminho novo em tela
-                    iFormPrincipal.txtCaminhoCopiaLocal.Text = iDadosConfiguracoes.caminhoCopiaLocal;
+                    iFormPrincipal.TextBox9.Text = iDadosConfiguracoes.caminhoCopiaLocal;
                 }
             }
 
@@ -1531,7 +1532,7 @@ namespace BackupNuvem.Visual
                 if (Utils.compararString(iDadosConfiguracoes.caminhoTemporario, iDadosConfiguracoes.caminhoCopiaLocal) == 0)
                 {
                     lRetorno = new Retorno(false, "O caminho informado para a pasta temporária em que será realizado o backup deve ser diferente do caminho  para salvar a copia local.");
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.btnProcurarCaminhoTemporario);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.Button3);
                 }
             }
 
@@ -1609,7 +1610,7 @@ namespace BackupNuvem.Visual
                                                     + "Espaço necessário:" + tamanhoGB + "GB. Espaço livre: " + freeGB + "GB";
                 }
 
-                lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConfiguracoes, iFormPrincipal.txtCaminhoTemporario);
+                lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage2, iFormPrincipal.TextBox1);
             }
 
             return lRetorno;
@@ -1619,10 +1620,10 @@ namespace BackupNuvem.Visual
         {
             bool lbHabilitar;
 
-            lbHabilitar = iFormPrincipal.cmbTipoCaminhoCopiaLocal.Enabled && iFormPrincipal.cmbTipoCaminhoCopiaLocal.SelectedIndex == 1;
+            lbHabilitar = iFormPrincipal.ComboBox2.Enabled && iFormPrincipal.ComboBox2.SelectedIndex == 1;
 
-            iFormPrincipal.txtNomeUsuarioRede.Enabled = lbHabilitar;
-            iFormPrincipal.txtSenhaUsuarioRede.Enabled = lbHabilitar;
+            iFormPrincipal.TextBox7.Enabled = lbHabilitar;
+            iFormPrincipal.MaskedTextBox1.Enabled = lbHabilitar;
         }
 
         private Retorno verificaPermissaoEscrita(string asCaminho)
@@ -1681,8 +1682,8 @@ namespace BackupNuvem.Visual
                 if (iDadosConfiguracaoNotificacoes == null)
                     iDadosConfiguracaoNotificacoes = new DadosConfiguracaoNotificacoes();
 
-                iFormPrincipal.dadosConfiguracaoNotificacoesBindingSource.Clear();
-                iFormPrincipal.dadosConfiguracaoNotificacoesBindingSource.Add(iDadosConfiguracaoNotificacoes);
+                iFormPrincipal.BindingSource6.Clear();
+                iFormPrincipal.BindingSource6.Add(iDadosConfiguracaoNotificacoes);
             }
             catch (Exception e)
             {
@@ -1702,7 +1703,7 @@ namespace BackupNuvem.Visual
             List<string> lListaEmails = new List<string>();
             string[] lsCaracteresSplit = new string[] { ";" };
 
-            iFormPrincipal.dadosConfiguracaoNotificacoesBindingSource.EndEdit();
+            iFormPrincipal.BindingSource6.EndEdit();
 
             // Addresses are validated only when at least one notification checkbox is ticked.
             // Otherwise any content is accepted.
@@ -1750,7 +1751,7 @@ namespace BackupNuvem.Visual
                 else
                 {
                     lRetorno.isMensagemRetorno = "É necessário informar um endereço de e-mail para receber as notificações.";
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageNotificacoes, iFormPrincipal.txtEmailsDestino);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage3, iFormPrincipal.TextBox14);
                 }
             }
             else
@@ -1782,9 +1783,9 @@ namespace BackupNuvem.Visual
 
         private bool verificarCamposEmailsHabilitados()
         {
-            bool lbHabilitado = iFormPrincipal.chkBackupSucesso.Checked ||
-                                iFormPrincipal.chkErroBackup.Checked    ||
-                                iFormPrincipal.chkErroEnvio.Checked;
+            bool lbHabilitado = iFormPrincipal.CheckBox14.Checked ||
+                                iFormPrincipal.CheckBox13.Checked    ||
+                                iFormPrincipal.CheckBox12.Checked;
             return lbHabilitado;
 
         }
@@ -1793,11 +1794,11 @@ namespace BackupNuvem.Visual
         {
             bool lbHabilitar = verificarCamposEmailsHabilitados();
 
-            iFormPrincipal.txtEmailsDestino.Enabled = lbHabilitar;
-            iFormPrincipal.txtEmailsComCopia.Enabled = lbHabilitar;
+            iFormPrincipal.TextBox14.Enabled = lbHabilitar;
+            iFormPrincipal.TextBox15.Enabled = lbHabilitar;
 
-            iFormPrincipal.btnPara.Enabled = lbHabilitar;
-            iFormPrincipal.btnCC.Enabled = lbHabilitar;
+            iFormPrincipal.Button10.Enabled = lbHabilitar;
+            iFormPrincipal.Button9.Enabled = lbHabilitar;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1854,10 +1855,10 @@ namespace BackupNuvem.Visual
             {
                 iDadosInternet = iControleAplicacao.iControleBanco.getDadosInternet();
 
-                iFormPrincipal.dadosInternetBindingSource.Clear();
-                iFormPrincipal.dadosInternetBindingSource.Add(iDadosInternet);
+                iFormPrincipal.BindingSource5.Clear();
+                iFormPrincipal.BindingSource5.Add(iDadosInternet);
 
-                ControleInternet.iDadosInternet = iDadosInternet;
+                funcoesWeb.Internet = iDadosInternet;
             }
             catch (Exception e)
             {
@@ -1891,12 +1892,12 @@ namespace BackupNuvem.Visual
                     }
                     else
                     {
-                        lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConexaoInternet);
+                        lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage4);
                     }
                 }
                 else
                 {
-                    lRetorno.iFocoTela = new FocoTela(iFormPrincipal.tabCrtlPrincipal, iFormPrincipal.tabPageConexaoInternet);
+                    lRetorno.iFocoTela = new FocusTarget(iFormPrincipal.TabControl1, iFormPrincipal.TabPage4);
                 }
             }
 
@@ -1961,19 +1962,19 @@ namespace BackupNuvem.Visual
             // when both the internet check and the S3 test request succeed.
             Retorno lRetorno = new Retorno(false,
                 "Não foi possível testar a sua conexão com sucesso. Verifique se você está conectado a internet e se possui acesso aos seguintes endereços:");
-            lRetorno.isMensagemRetorno += "\r\n\r\n" + ControleInternet.getUrl();
+            lRetorno.isMensagemRetorno += "\r\n\r\n" + funcoesWeb.ObterUrlServidor();
             lRetorno.isMensagemRetorno += ", *.amazonaws.com";
 
-            iFormPrincipal.dadosInternetBindingSource.EndEdit();
+            iFormPrincipal.BindingSource5.EndEdit();
 
             try
             {
-                if (ControleInternet.verificarAcessoInternet().ibSucesso)
+                if (funcoesWeb.ConsultarServidor().ibSucesso)
                 {
                     Retorno lRetornoRequest;
-                    ControladorAmazonS3 lControladorAmazonS3= new ControladorAmazonS3();
+                    API lControladorAmazonS3= new API();
 
-                    lRetornoRequest = lControladorAmazonS3.ExecutarRequestTesteConexao();
+                    lRetornoRequest = lControladorAmazonS3.TestaConexao();
 
                     if (lRetornoRequest.ibSucesso)
                     {
@@ -2015,7 +2016,7 @@ namespace BackupNuvem.Visual
             Retorno lRetorno = new Retorno();
             try
             {
-                string lsConexao = ControleRegistro.getValorRegistroBackupNuvem("conexao", 1);
+                string lsConexao = RegistroSistema.LerValor("conexao", 1);
                 //Validações
                 if (Utils.compararString(lsConexao, DadosAplicacao.isConexao) == 0)
                 {
@@ -2030,7 +2031,7 @@ namespace BackupNuvem.Visual
                     lRetorno = iControleAplicacao.isProcessamentoBancoLiberado();
 
                 if (lRetorno.ibSucesso)
-                    lRetorno = iControleProcessoBackup.iniciarProcesso();
+                    lRetorno = iControleProcessoBackup.IniciarServico();
             }
             catch (Exception e)
             {
@@ -2045,7 +2046,7 @@ namespace BackupNuvem.Visual
         {
             try
             {
-                return iControleProcessoBackup.interromperProcesso();
+                return iControleProcessoBackup.PararServico();
             }
             catch (Exception e)
             {
@@ -2064,12 +2065,12 @@ namespace BackupNuvem.Visual
             // in-progress grid, which is bound to this same list.
             DadosBackup lDadosBackup = iBackupsGrids.backupsAndamento[aiLinhaGridSelecionada];
 
-            if (iControleProcessoBackup.isProcessoIniciado())
+            if (iControleProcessoBackup.IsExecutando())
             {
                 // Resend is enabled only for status -6, and redo only for -1, -2, -3, -4 and -7.
                 // Both require the backup process to be running.
                 if (lDadosBackup.situacao == -6)
-                    iFormPrincipal.btnReenviar.Enabled = true;
+                    iFormPrincipal.Button13.Enabled = true;
 
                 if (lDadosBackup.situacao == -1
                     || lDadosBackup.situacao == -2
@@ -2077,7 +2078,7 @@ namespace BackupNuvem.Visual
                     || lDadosBackup.situacao == -4
                     || lDadosBackup.situacao == -7)
                 {
-                    iFormPrincipal.btnRefazer.Enabled = true;
+                    iFormPrincipal.Button11.Enabled = true;
                 }
             }
         }
@@ -2097,7 +2098,7 @@ namespace BackupNuvem.Visual
 
                 iControleAplicacao.iControleBanco.salvarDadosBackup(lDadosBackup);
 
-                iFormPrincipal.btnRefazer.Enabled = false;
+                iFormPrincipal.Button11.Enabled = false;
 
                 // Sets the flag that the background refresh reads to rebuild the grids right away
                 // instead of waiting for its next cycle.
@@ -2139,7 +2140,7 @@ namespace BackupNuvem.Visual
 
                 iControleAplicacao.iControleBanco.salvarDadosBackup(lDadosBackup);
 
-                iFormPrincipal.btnReenviar.Enabled = false;
+                iFormPrincipal.Button13.Enabled = false;
 
                 ibAtualizarGridsBackupsAgora = true;
                 lRetorno.ibSucesso = true;

@@ -1,0 +1,14 @@
+namespace 꺢
+{
+    /// <summary>
+    /// Path check of the main screen's folder pickers (written from its callers in Principal):
+    /// whether the folder typed in exists, to start the picker there.
+    /// </summary>
+    internal static class 꺿
+    {
+        public static bool 꺢(string caminho)
+        {
+            return System.IO.Directory.Exists(caminho);
+        }
+    }
+}
