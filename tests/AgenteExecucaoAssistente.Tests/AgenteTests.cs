@@ -20,6 +20,9 @@ using 싲;
 // hidden table a.i, whose data resource is not in the checkout: their tests show where.
 public class AgenteTests
 {
+    // the database stand-in's port (stubs/Sybase/start.sh: SYBASE_PORT, default 55432)
+    private static readonly int SybasePort = int.Parse(System.Environment.GetEnvironmentVariable("SYBASE_PORT") ?? "55432");
+
     private static readonly string Root = FindRoot();
     private static readonly string Bin = Path.GetDirectoryName(typeof(AgenteTests).Assembly.Location);
 
@@ -40,7 +43,7 @@ public class AgenteTests
 
     private static object Sql(string sql, string database = "contabil")
     {
-        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=55432;Username=dba;Password=sql;Database=" + database))
+        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + SybasePort + ";Username=dba;Password=sql;Database=" + database))
         using (var command = new NpgsqlCommand(sql, connection))
         {
             connection.Open();
@@ -179,7 +182,7 @@ public class AgenteTests
         DwSql("DELETE FROM \"BETHADBA\".\"GECHATBOT_CONTROLE_REQUISICOES\"");
         // local mode: the data warehouse's settings as the form loads them
         식.싲(true);
-        식.슌 = "chatbotdw"; 식.싵 = "127.0.0.1"; 식.싧 = 55432; 식.스 = "dba"; 식.싂 = "sql";
+        식.슌 = "chatbotdw"; 식.싵 = "127.0.0.1"; 식.싧 = SybasePort; 식.스 = "dba"; 식.싂 = "sql";
         var dispatcher = new Dispatcher();
         try
         {

@@ -10,6 +10,9 @@ using Exports = EFIntegrationExports.InterfaceDLL;
 // The exports that 058 calls for the chatbot DW (public.gechatbot_acoes), against stubs/ChatbotDW.
 public class InterfaceDLLTests
 {
+    // the database stand-in's port (stubs/Sybase/start.sh: SYBASE_PORT, default 55432)
+    private static readonly int SybasePort = int.Parse(System.Environment.GetEnvironmentVariable("SYBASE_PORT") ?? "55432");
+
     static InterfaceDLLTests()
     {
         string root = Environment.GetEnvironmentVariable("AGENTE_ROOT") ?? AppDomain.CurrentDomain.BaseDirectory;
@@ -18,7 +21,7 @@ public class InterfaceDLLTests
             start.WaitForExit();
     }
 
-    private static void Connect() => Exports.SetConnection("chatbotdw", "127.0.0.1", 55432, "dba", "sql", "chatbot");
+    private static void Connect() => Exports.SetConnection("chatbotdw", "127.0.0.1", SybasePort, "dba", "sql", "chatbot");
 
     [Fact]
     public void InsereAcaoEListaAsEmProcessamento()
@@ -34,7 +37,7 @@ public class InterfaceDLLTests
             ["externalCreateDate"] = "2025-06-02T09:29:58", ["createDate"] = "2025-06-02T09:30:00"
         };
         Assert.True(Exports.InsertAction(acao.ToString()));
-        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=55432;Username=dba;Password=sql;Database=chatbotdw"))
+        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + SybasePort + ";Username=dba;Password=sql;Database=chatbotdw"))
         using (var command = new NpgsqlCommand("UPDATE public.gechatbot_acoes SET situacao = 1 WHERE guid_externo = @e AND situacao = 0 AND dados_contato LIKE '%Ana%'", connection))
         {
             connection.Open();

@@ -12,6 +12,9 @@ using Exports = LanneVik.InterfaceDLL;
 // database stand-ins (stubs/Sybase: DSN Contabil; stubs/ChatbotDW: the DW) and the socket stand-in.
 public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
 {
+    // the database stand-in's port (stubs/Sybase/start.sh: SYBASE_PORT, default 55432)
+    private static readonly int SybasePort = int.Parse(System.Environment.GetEnvironmentVariable("SYBASE_PORT") ?? "55432");
+
     public class Standins : IDisposable
     {
         public readonly string Root;
@@ -41,6 +44,7 @@ public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
         config = JObject.Parse(File.ReadAllText(Path.Combine(standins.Root, "stubs/MessengerSocket/config.json")));
         config["hostSocket"] = "localhost:" + standins.Socket.Port + "/messenger";
         config["token"] = "tk-test";
+        config["dbPortDW"] = SybasePort;
         while (standins.Socket.Received.TryTake(out _)) { }
     }
 
@@ -68,7 +72,7 @@ public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
 
     private static object Sql(string database, string sql, params object[] values)
     {
-        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=55432;Username=dba;Password=sql;Database=" + database))
+        using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + SybasePort + ";Username=dba;Password=sql;Database=" + database))
         using (var command = new NpgsqlCommand(sql, connection))
         {
             connection.Open();
