@@ -78,8 +78,9 @@ namespace EditorLayouts.Editor
             ibSalvandoMovendoArquivo = false;
             ibOcorreuAlteracao = false;
             isLayoutConfig = aParametrosInicializacao.isLayout;
-            // After ConfigureAwait(false), loading continues off the UI thread and still updates
-            // form and progress controls. This setting lets those calls run instead of throwing.
+            // Loading resumes on the UI thread after each read, so the loading form is closed
+            // there before it is disposed. This setting lets any call from another thread run
+            // instead of throwing.
             CheckForIllegalCrossThreadCalls = false;
         }
 
@@ -824,7 +825,7 @@ namespace EditorLayouts.Editor
                                 // bytes remain. The loop ends when ReadAsync returns 0. Example: a
                                 // 1,200,000-byte file is read as 524,288, then 524,288, then
                                 // 151,424.
-                                while ((liLidoArquivo = await lReader.ReadAsync(lcBuffer, 0, liTamanhoBuffer).ConfigureAwait(false)) > 0)
+                                while ((liLidoArquivo = await lReader.ReadAsync(lcBuffer, 0, liTamanhoBuffer)) > 0)
                                 {
                                     // Send lots of little chunks instead of 1 big chunk to the UI (non-blocking)
                                     aCancellationToken.ThrowIfCancellationRequested();
