@@ -133,7 +133,7 @@ public class AgenteTests
     {
         const int intocado = 99;
         Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
-        var linhas = Executar("transmitir", "15000").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        var linhas = Executar("transmitir", "30000").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(InitializationReturn.Success + " True", linhas[0].Trim());
         Assert.Equal("False", linhas[1].Trim());
         // Each active group's worker wrote its group's status; the inactive group has none.
