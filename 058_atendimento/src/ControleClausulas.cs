@@ -8,7 +8,7 @@ using System.Text;
 
 namespace atendimento
 {
-    class ControleClausulas
+    public class ControleClausulas
     {
         public GravaLog iGravaLog;
         public DadosTabela iDadosTabela;

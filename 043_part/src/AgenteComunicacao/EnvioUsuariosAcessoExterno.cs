@@ -109,5 +109,11 @@ namespace AgenteComunicacao
             odbcManager.AddArgumentsValue(a.gv.꼨꼸(), a.gv.꽵());
             _conexao.ExecuteCommand(odbcManager, false);
         }
+
+        // The sender (Onvio...ExternalAccessUsersSender) reads the flag and the counts through 꾈꼰.
+        bool 꾈.꾈꼰.IsFlagProcessed() { return JaExecutado(); }
+        int? 꾈.꾈꼰.GetCompanyId() { return ObterCodigoEscritorio(); }
+        int 꾈.꾈꼰.GetContagem() { return ObterQuantidadeRegistros(); }
+        void 꾈.꾈꼰.UpdateFlagProcessed() { RegistrarExecucao(); }
     }
 }

@@ -1,4 +1,6 @@
 using Newtonsoft.Json;
+using MonitorSindical.Modelos;
+using Sindicato = MonitorSindical.Modelos.EntidadeSindical;
 using System.Collections.Generic;
 
 namespace ConvencoesColetivas

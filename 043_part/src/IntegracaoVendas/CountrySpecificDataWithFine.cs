@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using 꽫;
 
 namespace IntegracaoVendas
 {

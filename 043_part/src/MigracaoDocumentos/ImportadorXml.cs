@@ -6,9 +6,9 @@ namespace MigracaoDocumentos {
     public class ImportadorXml {
         protected ConexoesDBODBC.Sybase.MultiConexaoSybase Conexao { get; set; }
         protected 꽀.꼝 Log { get; set; }
-        protected 꼻.꼻꾀 Contexto { get; set; }
+        protected 꼻.ReinfEnvioLote Contexto { get; set; }
         protected System.Xml.XmlNode Xml { get; set; }
-        public ImportadorXml(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.꼻꾀 contexto) {
+        public ImportadorXml(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto) {
             this.Conexao = conexao;
             this.Log = log;
             this.Xml = xml;

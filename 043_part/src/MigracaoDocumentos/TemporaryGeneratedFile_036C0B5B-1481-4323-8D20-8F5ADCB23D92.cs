@@ -26,7 +26,7 @@ namespace MigracaoDocumentos.Importadores {
 
         private decimal Valor { get; set; }
 
-        public ImportadorTotalizadores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.꼻꾀 contexto)
+        public ImportadorTotalizadores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
 
@@ -66,9 +66,9 @@ namespace MigracaoDocumentos.Importadores {
                 var manager = new ConexoesDBODBC.Util.ODBCManager {
                     CommandModel = command.ToString()
                 };
-                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.꼻().꽀());
-                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.꼨());
-                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.꽒());
+                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.GetEmpresa().꽀());
+                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.GetIdentificador());
+                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.GetSequencial());
                 manager.AddArgumentsValue(a.gv.꾅꽫(), this.Sequencia);
                 manager.AddArgumentsValue(a.gv.꽡꾐(), this.Codigo);
                 manager.AddArgumentsValue(a.gv.꽡꽪(), this.Valor);
@@ -77,7 +77,7 @@ namespace MigracaoDocumentos.Importadores {
             } catch (System.Data.DBConcurrencyException) {
                 throw new System.Data.DBConcurrencyException();
             } catch (System.Exception ex) {
-                this.Log.꽀($"{a.gv.꽡꼰()}{this.Contexto.꼻().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.꽀($"{a.gv.꽡꼰()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
 
             // Always true, so callers cannot tell from the result whether the row was written.

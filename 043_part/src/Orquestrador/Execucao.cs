@@ -631,41 +631,41 @@ namespace Orquestrador
             execucao.Periodicidade = Convert.ToInt32(linha[a.gv.꽢꾓()]);
             // Optional columns go through ConversorValor, so their null and DBNull handling lives
             // there and not in this method.
-            execucao.GuidExecucao = ConversorValor.ParaGuid(linha[a.gv.꾋꽀()]);
-            execucao.AgendamentoDia = ConversorValor.ParaInteiro(linha[a.gv.꾋꽫()]);
-            execucao.AgendamentoHora = ConversorValor.ParaTexto(linha[a.gv.꾋꼻()]);
-            execucao.AgendamentoData = ConversorValor.ParaData(linha[a.gv.꾋꼨()]);
-            execucao.AgendamentoAPartirDe = ConversorValor.ParaData(linha[a.gv.꾋꽒()]);
-            execucao.AgendamentoComp = ConversorValor.ParaInteiro(linha[a.gv.꾋꾈()]);
-            execucao.AgendamentoMes = ConversorValor.ParaInteiro(linha[a.gv.꾋꽷()]);
-            execucao.AgendamentoAnoHora = ConversorValor.ParaTexto(linha[a.gv.꾋꽇()]);
-            execucao.AgendamentoAnoAPartirDe = ConversorValor.ParaInteiro(linha[a.gv.꾋꽋()]);
-            execucao.AgendamentoAnoDia = ConversorValor.ParaInteiro(linha[a.gv.꾋꽰()]);
-            execucao.AgendamentoAnoMes = ConversorValor.ParaInteiro(linha[a.gv.꾋꾅()]);
-            execucao.DiaSemana = ConversorValor.ParaInteiro(linha[a.gv.꾋꼲()]);
-            execucao.Semana1 = ConversorValor.ParaBooleano(linha[a.gv.꾋꽿()]);
-            execucao.Semana2 = ConversorValor.ParaBooleano(linha[a.gv.꾋꾉()]);
-            execucao.Semana3 = ConversorValor.ParaBooleano(linha[a.gv.꾋꽄()]);
-            execucao.Semana4 = ConversorValor.ParaBooleano(linha[a.gv.꾋꼵()]);
-            execucao.SemanaUltima = ConversorValor.ParaBooleano(linha[a.gv.꾋꾐()]);
-            execucao.EmailSucesso = ConversorValor.ParaBooleano(linha[a.gv.꾋꽪()]);
-            execucao.EmailErro = ConversorValor.ParaBooleano(linha[a.gv.꾋꼰()]);
+            execucao.GuidExecucao = global::꽒.ConversoresValorBanco.ParaGuid(linha[a.gv.꾋꽀()]);
+            execucao.AgendamentoDia = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽫()]);
+            execucao.AgendamentoHora = global::꽒.ConversoresValorBanco.ParaTexto(linha[a.gv.꾋꼻()]);
+            execucao.AgendamentoData = global::꽒.ConversoresValorBanco.ParaDataHora(linha[a.gv.꾋꼨()]);
+            execucao.AgendamentoAPartirDe = global::꽒.ConversoresValorBanco.ParaDataHora(linha[a.gv.꾋꽒()]);
+            execucao.AgendamentoComp = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꾈()]);
+            execucao.AgendamentoMes = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽷()]);
+            execucao.AgendamentoAnoHora = global::꽒.ConversoresValorBanco.ParaTexto(linha[a.gv.꾋꽇()]);
+            execucao.AgendamentoAnoAPartirDe = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽋()]);
+            execucao.AgendamentoAnoDia = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽰()]);
+            execucao.AgendamentoAnoMes = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꾅()]);
+            execucao.DiaSemana = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꼲()]);
+            execucao.Semana1 = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽿()]);
+            execucao.Semana2 = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꾉()]);
+            execucao.Semana3 = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽄()]);
+            execucao.Semana4 = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꼵()]);
+            execucao.SemanaUltima = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꾐()]);
+            execucao.EmailSucesso = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽪()]);
+            execucao.EmailErro = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꼰()]);
             // The addresses are taken unchanged, with no Trim, unlike Descricao. A DBNull column
             // gives an empty string here, not null.
             execucao.EmailEndPara = Convert.ToString(linha[a.gv.꾋꾃()]);
             execucao.EmailEndCc = Convert.ToString(linha[a.gv.꾋꽩()]);
-            execucao.Notificado = ConversorValor.ParaBooleano(linha[a.gv.꾋꼠()]);
-            execucao.GerarRelatoriosIndividualizados = ConversorValor.ParaBooleano(linha[a.gv.꾋꽍()]);
-            execucao.EmpresaFiltrarAtivas = ConversorValor.ParaBooleano(linha[a.gv.꾋꼴()]);
-            execucao.InibirMensagensErrosOuAvisos = ConversorValor.ParaBooleano(linha[a.gv.꾋꽗()]);
-            execucao.ExecutarRotinaSomenteUsuario = ConversorValor.ParaBooleano(linha[a.gv.꾋꽮()]);
+            execucao.Notificado = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꼠()]);
+            execucao.GerarRelatoriosIndividualizados = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽍()]);
+            execucao.EmpresaFiltrarAtivas = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꼴()]);
+            execucao.InibirMensagensErrosOuAvisos = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽗()]);
+            execucao.ExecutarRotinaSomenteUsuario = global::꽒.ConversoresValorBanco.ParaBooleano(linha[a.gv.꾋꽮()]);
             // The folder path is also copied untrimmed. A DBNull column yields an empty string.
             execucao.PastaDestinoSalvarRelatorio = Convert.ToString(linha[a.gv.꾋꽣()]);
             // ParaInteiro returns int?. The ?? 0 folds a missing value into 0 so it fits the
             // non-nullable property. For example, a null column gives
             // QuantidadeDiasAnterioresFerias = 0.
-            execucao.QuantidadeDiasAnterioresFerias = ConversorValor.ParaInteiro(linha[a.gv.꾋꽃()]) ?? 0;
-            execucao.QuantidadeDiasAposRescisao = ConversorValor.ParaInteiro(linha[a.gv.꾋꽦()]) ?? 0;
+            execucao.QuantidadeDiasAnterioresFerias = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽃()]) ?? 0;
+            execucao.QuantidadeDiasAposRescisao = global::꽒.ConversoresValorBanco.ParaInteiro(linha[a.gv.꾋꽦()]) ?? 0;
             return execucao;
         }
         #endregion

@@ -11,7 +11,7 @@ public class PaymentAttributes {
   /// Pagador.
   /// </summary>
   [Newtonsoft.Json.JsonProperty("payer")]
-  public Payer Payer {
+  public 꽷.꽷꽖 Payer {
     get {
       return payer;
     }
@@ -20,7 +20,7 @@ public class PaymentAttributes {
     }
   }
 
-  private Payer payer;
+  private 꽷.꽷꽖 payer;
 
   /// <summary>
   /// Tipo de pagamento.

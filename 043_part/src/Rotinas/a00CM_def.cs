@@ -203,7 +203,7 @@ namespace Rotinas
             this.cancellationTokenSource = cancellationTokenSource;
             // With no connection supplied, one is built from the configured data source, the
             // credentials and the application name.
-            this.db = db ?? new MultiConexaoSybase(new ConnectionString(Conexao.ObterOrigemDados(), Credenciais.ObterUsuario(), Credenciais.ObterSenha(), Textos.NomeAplicacao()));
+            this.db = db ?? new MultiConexaoSybase(new ConnectionString(ParametrosConexao.Dsn(), Credenciais.BancoDados.Usuario(), Credenciais.BancoDados.Senha(), Textos.NomeAplicacao()));
             this.keepRecursionMode = keepRecursionMode;
 
             verificador = new VerificadorPedidosPendentes(this.db);

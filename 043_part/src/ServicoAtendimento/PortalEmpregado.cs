@@ -1,6 +1,7 @@
 namespace ServicoAtendimento
 {
-    using Persistencia;
+    // DbTable/DbColumn and DbEntity are 꽷's (the attributes DbEntity reads).
+    using 꽷;
     using DbProperty = atendimento.Solbenor.Contabil.Database.Attributes.DbProperty;
     using DbType = atendimento.Solbenor.Contabil.Database.Attributes.DbType;
     using StatusLimpezaDados = atendimento.AtendimentoOnvio.PortalEmpregado.Banco.StatusLimpezaDados;
@@ -9,15 +10,15 @@ namespace ServicoAtendimento
     /// Row with Chave 1 holds the service-wide purge state read and written by
     /// LimpezaDadosExclusao.
     /// </summary>
-    [Table("BETHADBA.FOPORTAL_EMPREGADO")]
-    public class PortalEmpregado : DatabaseModelBase<PortalEmpregado>
+    [DbTable("BETHADBA.FOPORTAL_EMPREGADO")]
+    public class PortalEmpregado : DbEntity<PortalEmpregado>
     {
         private int _chave;
 
         /// <summary>
         /// Chave identificadora
         /// </summary>
-        [Column(DbType.Number, "CHAVE", Property = DbProperty.PrimaryKey)]
+        [DbColumn(DbType.Number, "CHAVE", Property = DbProperty.PrimaryKey)]
         public int Chave
         {
             get { return _chave; }
@@ -33,7 +34,7 @@ namespace ServicoAtendimento
         /// <summary>
         /// Status de limpeza dos dados excluídos
         /// </summary>
-        [Column(DbType.Number, "STATUS_LIMPEZA_DADOS")]
+        [DbColumn(DbType.Number, "STATUS_LIMPEZA_DADOS")]
         public StatusLimpezaDados? StatusLimpeza
         {
             get { return _statusLimpeza; }
@@ -48,7 +49,7 @@ namespace ServicoAtendimento
         /// <summary>
         /// Data do sistema em que a última limpeza de dados foi realizada
         /// </summary>
-        [Column(DbType.Date, "DATA_ULTIMA_LIMPEZA")]
+        [DbColumn(DbType.Date, "DATA_ULTIMA_LIMPEZA")]
         public System.DateTime? DataUltimaLimpeza
         {
             get { return _dataUltimaLimpeza; }

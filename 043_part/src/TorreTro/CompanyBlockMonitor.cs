@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using Microsoft.Win32;
-using TorreTro.Common;
+using atendimento.Domain;
 using TorreTro.Core;
 using TorreTro.Persistence;
 using TorreTro.Resources;
@@ -37,7 +37,7 @@ namespace TorreTro
 
 
         private MultiConexaoSybase connection;
-        private ServiceHost host;
+        private global::꽀.IntegrationWorkerManager host;
         private EnvironmentValidator validator;
         private CancellationTokenSource cancellation;
         private HttpRequestFactory requestFactory = new HttpRequestFactory();
@@ -50,8 +50,8 @@ namespace TorreTro
         private void Connect()
         {
             connection = new MultiConexaoSybase();
-            connection.IsDataCenter = ServiceContext.IsDataCenter;
-            connection.Conectar(DataSource.GetName(), DatabaseCredentials.GetUser(), DatabaseCredentials.GetPassword(), Texts.BlockCheckConnectionName());
+            connection.IsDataCenter = global::꽀.꼟.꼨꼣;
+            connection.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.BlockCheckConnectionName());
             validator = new EnvironmentValidator(connection);
         }
 
@@ -102,10 +102,10 @@ namespace TorreTro
         {
             try
             {
-                this.host = (ServiceHost)state;
+                this.host = (global::꽀.IntegrationWorkerManager)state;
                 this.IsRunning = true;
-                int threadId = ThreadInfo.CurrentId();
-                this.host.GetThreadMonitor().Register(threadId, Thread.CurrentThread.Name);
+                int threadId = 꽷.ThreadNameRegistry.GetCurrentThreadId();
+                this.host.EnvironmentManager.TryRegister(threadId, Thread.CurrentThread.Name);
                 while (!this.Stopped)
                 {
                     // Disconnect does not clear the field, so after the first pass this check is
@@ -123,11 +123,11 @@ namespace TorreTro
                         // UnblockCompany rather than leaving the previous state.
                         if (this.IsCompanyBlocked())
                         {
-                            this.host.BlockCompany();
+                            this.host.StopWebSockets();
                         }
                         else
                         {
-                            this.host.UnblockCompany();
+                            this.host.RestartWebSockets();
                         }
                     }
                     this.Disconnect();
@@ -171,15 +171,15 @@ namespace TorreTro
                 if (!companyId.Equals(Texts.Empty()))
                 {
                     string resource = string.Format(Texts.CompanyBlockedPathFormat(), companyId);
-                    HttpResponse response = (HttpResponse)this.SendRequest(ApiSettings.BaseAddress, HttpRequest.EMethod.GET, resource).GetValue();
-                    HttpStatusCode statusCode = response.GetStatusCode();
+                    RespostaHttp response = (RespostaHttp)this.SendRequest(ApiSettings.BaseAddress, RequisicaoHttp.EMethod.GET, resource).objetoAdicional;
+                    HttpStatusCode statusCode = response.ObterStatus();
                     if (statusCode == HttpStatusCode.OK || statusCode == HttpStatusCode.Created || statusCode == HttpStatusCode.Accepted || statusCode == HttpStatusCode.NoContent)
                     {
-                        blocked = response.GetContent().ToString().Equals(Texts.TrueText());
+                        blocked = response.ObterConteudo().ToString().Equals(Texts.TrueText());
                     }
                     else if (statusCode == HttpStatusCode.NotAcceptable)
                     {
-                        blocked = response.GetContent().Equals(Texts.TrueText());
+                        blocked = response.ObterConteudo().Equals(Texts.TrueText());
                         this.RegisterBlock();
                     }
                     else
@@ -189,7 +189,7 @@ namespace TorreTro
                 }
                 else
                 {
-                    ServiceContext.LogEvent(Texts.BlockCheckLogTitle(), Thread.CurrentThread.Name, Texts.CompanyNotFoundMessage(), Texts.Empty(), this.connection);
+                    global::꽀.꼟.꽀(Texts.CompanyNotFoundMessage(), Thread.CurrentThread.Name, Texts.BlockCheckLogTitle(), Texts.Empty(), this.connection);
                 }
             }
             catch
@@ -244,12 +244,12 @@ namespace TorreTro
                 // Constructed only for its effect on the connection; the instance itself is not
                 // kept.
                 new ConnectionInitializer(this.connection);
-                CompanyRecord filter = new CompanyRecord
+                atendimento.AtendimentoOnvio.Custos.Banco.DadosSessaoCompany filter = new atendimento.AtendimentoOnvio.Custos.Banco.DadosSessaoCompany
                 {
-                    CompanyCode = 1
+                    Id = 1
                 };
                 string sql = filter.BuildSelect(true);
-                List<PredicateValue> predicates = filter.GetPredicates();
+                List<PredicateValue> predicates = filter.Parameters;
                 query = new ODBCManager
                 {
                     CommandModel = sql.ToString(),
@@ -263,9 +263,9 @@ namespace TorreTro
                 {
                     if (table.Rows.Count > 0)
                     {
-                        CompanyRecord company = new CompanyRecord();
-                        company.Load(table.Rows[0]);
-                        companyId = company.CompanyGuid;
+                        atendimento.AtendimentoOnvio.Custos.Banco.DadosSessaoCompany company = new atendimento.AtendimentoOnvio.Custos.Banco.DadosSessaoCompany();
+                        company.LoadFromRow(table.Rows[0]);
+                        companyId = company.CompanyId;
                     }
                 }
             }
@@ -281,23 +281,23 @@ namespace TorreTro
         /// Never throws: failures come back as an unsuccessful Result with the error text, and
         /// callers that read GetValue must allow for a missing response.
         /// </summary>
-        public Result SendRequest(string baseAddress, HttpRequest.EMethod method, string resource = "")
+        public atendimento.Retorno SendRequest(string baseAddress, RequisicaoHttp.EMethod method, string resource = "")
         {
-            Result result;
+            atendimento.Retorno result;
 
             try
             {
-                HttpRequest request = this.requestFactory.Create(baseAddress, resource, method, null);
-                request.SetCharset(System.Text.Encoding.UTF8.BodyName);
-                request.SetProxy(ProxySettings.Current());
-                request.SetContentType(Texts.JsonContentType());
-                HttpResponse response = request.Send(Texts.Empty());
-                result = new Result(true);
-                result.SetValue(response);
+                RequisicaoHttp request = this.requestFactory.Create(baseAddress, resource, method, null);
+                request.DefinirCharset(System.Text.Encoding.UTF8.BodyName);
+                request.DefinirProxy(ConfiguracaoProxy.Obter());
+                request.DefinirTipoConteudo(Texts.JsonContentType());
+                RespostaHttp response = request.Executar(Texts.Empty());
+                result = new atendimento.Retorno(true);
+                result.objetoAdicional = response;
             }
             catch (Exception e)
             {
-                result = new Result(false, Texts.RequestErrorPrefix() + e.Message);
+                result = new atendimento.Retorno(false, Texts.RequestErrorPrefix() + e.Message);
             }
 
             return result;

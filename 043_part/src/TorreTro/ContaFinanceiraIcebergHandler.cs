@@ -18,7 +18,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using System.Threading;
-using static atendimento.Transmissao.WebSocket.Onvio.Handler.Services.IcebergServices.ContaFinanceiraIcebergServices;
+using atendimento.Transmissao.WebSocket.Onvio.Handler.Services.IcebergServices.ContaFinanceiraIcebergServices;
 
 namespace TorreTro
 {

@@ -10,7 +10,7 @@ using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using Microsoft.Win32;
 using atendimento.Enums;
-using TorreTro.Common;
+using atendimento.Domain;
 using TorreTro.Core;
 using TorreTro.Persistence;
 using TorreTro.Resources;
@@ -70,10 +70,10 @@ namespace TorreTro
 
 
         private MultiConexaoSybase connection;
-        private ServiceHost host;
-        private ClientStatus.Situacao currentSituacao;
+        private global::꽀.IntegrationWorkerManager host;
+        private atendimento.DadosEscritorio.Situacao currentSituacao;
         private OnvioIntegration integration;
-        private ServiceLogger logger;
+        private global::꽀.꼝 logger;
         private CancellationTokenSource cancellation;
 
         public OnvioStatusMonitor(CancellationTokenSource cancellation)
@@ -83,7 +83,7 @@ namespace TorreTro
             this.IsRunning = false;
             this.WaitEnabled = true;
             
-            logger = new ServiceLogger();
+            logger = new global::꽀.꼝();
             this.cancellation = cancellation;
         }
 
@@ -177,7 +177,7 @@ namespace TorreTro
             int minutes;
             // Needs integration and connection to be set, so it may only run after Run has created
             // the integration.
-            if (!ClientStatus.IsSuspended(this.currentSituacao) && (this.integration.HasPendingWork(this.connection) || this.integration.HasPendingSend(this.connection)))
+            if (!atendimento.DadosEscritorio.isOnvio(this.currentSituacao) && (this.integration.HasPendingWork(this.connection) || this.integration.HasPendingSend(this.connection)))
             {
                 minutes = ShortIntervalMinutes;
             }
@@ -215,13 +215,13 @@ namespace TorreTro
         {
             try
             {
-                this.connection.Conectar(DataSource.GetName(), DatabaseCredentials.GetUser(), DatabaseCredentials.GetPassword(), Texts.OnvioConnectionName());
+                this.connection.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.OnvioConnectionName());
 
                 // Set after Conectar, unlike CompanyBlockMonitor, so the data-center flag is
                 // applied only once the connection is open.
-                this.connection.IsDataCenter = ServiceContext.IsDataCenter;
+                this.connection.IsDataCenter = global::꽀.꼟.꼨꼣;
 
-                this.logger.SetConnection(this.connection);
+                this.logger.꽀(this.connection);
                 this.integration.SetLogger(this.logger);
                 return true;
             }
@@ -246,15 +246,15 @@ namespace TorreTro
         {
             try
             {
-                this.host = (ServiceHost)state;
+                this.host = (global::꽀.IntegrationWorkerManager)state;
 
                 this.integration = new OnvioIntegration(this.host, this);
 
                 this.IsRunning = true;
-                Result response;
-                ClientStatus status;
-                int threadId = ThreadInfo.CurrentId();
-                this.host.GetThreadMonitor().Register(threadId, Thread.CurrentThread.Name);
+                atendimento.Retorno response;
+                atendimento.DadosEscritorio status;
+                int threadId = 꽷.ThreadNameRegistry.GetCurrentThreadId();
+                this.host.EnvironmentManager.TryRegister(threadId, Thread.CurrentThread.Name);
 
                 // Every pass reconnects and disconnects, so no connection is held open across
                 // waits.
@@ -264,12 +264,12 @@ namespace TorreTro
                     {
                         response = this.RequestStatus();
 
-                        if (response.IsSuccess())
+                        if (response.sucesso)
                         {
-                            status = this.ParseStatus(response.GetText());
+                            status = this.ParseStatus(response.mensagem);
                             if (status != null)
                             {
-                                SessionInfo.ClientSerialNumber = status.NumeroSerie;
+                                atendimento.DadosSessao.isNumeroSerie = status.codigoCliente.ToString();
                             }
                         }
                         else
@@ -284,7 +284,7 @@ namespace TorreTro
                         {
                             response = this.SaveStatus(status);
                         }
-                        if (response.IsSuccess() && status != null)
+                        if (response.sucesso && status != null)
                         {
                             this.ApplyEnvironment(status);
                         }
@@ -303,53 +303,53 @@ namespace TorreTro
             }
         }
 
-        private Result RequestStatus()
+        private atendimento.Retorno RequestStatus()
         {
-            return this.SendGet(this.GetServerAddress(StatusServer) + Texts.OnvioStatusCheckPath() + SessionInfo.SerialNumber, HttpRequest.EMethod.GET);
+            return this.SendGet(this.GetServerAddress(StatusServer) + Texts.OnvioStatusCheckPath() + atendimento.DadosSessao.isNumeroSerie, RequisicaoHttp.EMethod.GET);
         }
 
-        private Result RequestIrf()
+        private atendimento.Retorno RequestIrf()
         {
-            return this.SendGet(this.GetServerAddress(IrfServer) + Texts.OnvioIrfCheckPath() + SessionInfo.SerialNumber, HttpRequest.EMethod.GET);
+            return this.SendGet(this.GetServerAddress(IrfServer) + Texts.OnvioIrfCheckPath() + atendimento.DadosSessao.isNumeroSerie, RequisicaoHttp.EMethod.GET);
         }
 
-        private Result RequestProcesses()
+        private atendimento.Retorno RequestProcesses()
         {
-            return this.SendGet(this.GetServerAddress(ProcessesServer) + Texts.OnvioProcessesCheckPath() + SessionInfo.SerialNumber, HttpRequest.EMethod.GET);
+            return this.SendGet(this.GetServerAddress(ProcessesServer) + Texts.OnvioProcessesCheckPath() + atendimento.DadosSessao.isNumeroSerie, RequisicaoHttp.EMethod.GET);
         }
 
         /// <summary>
         /// Counts only HTTP 200 as success. Every other outcome is logged and leaves the Result in
         /// its default unsuccessful state, with no value set.
         /// </summary>
-        private Result SendGet(string url, HttpRequest.EMethod method)
+        private atendimento.Retorno SendGet(string url, RequisicaoHttp.EMethod method)
         {
-            Result result = new Result();
+            atendimento.Retorno result = new atendimento.Retorno();
 
             try
             {
-                HttpRequest request = new HttpRequest(url, method);
+                RequisicaoHttp request = new RequisicaoHttp(url, method);
 
-                request.AddHeader(Texts.TokenHeader(), this.BuildToken());
-                request.SetProxy(ProxySettings.Current());
-                HttpResponse response = request.Send(Texts.Empty());
-                if (response.GetStatusCode() == HttpStatusCode.OK)
+                request.AdicionarCabecalho(Texts.TokenHeader(), this.BuildToken());
+                request.DefinirProxy(ConfiguracaoProxy.Obter());
+                RespostaHttp response = request.Executar(Texts.Empty());
+                if (response.ObterStatus() == HttpStatusCode.OK)
                 {
-                    result.SetSuccess(true);
-                    result.SetValue(response.GetContent());
+                    result.sucesso = true;
+                    result.mensagem = response.ObterConteudo();
                 }
                 else
                 {
-                    this.logger.Write(Texts.HttpErrorPrefix() + response.GetStatusDescription() + Texts.Separator() + response.GetContent(), 1, 0, SolutionCodes.None);
+                    this.logger.꽀(Texts.HttpErrorPrefix() + response.ObterDescricaoStatus() + Texts.Separator() + response.ObterConteudo(), 1, 0, SolutionCodes.None);
                 }
             }
-            catch (RequestException e)
+            catch (ExcecaoWeb e)
             {
-                this.logger.Write(e.Message.Replace(Texts.MessageTextToReplace(), Texts.MessageReplacement()), 1, 0, SolutionCodes.None);
+                this.logger.꽀(e.Message.Replace(Texts.MessageTextToReplace(), Texts.MessageReplacement()), 1, 0, SolutionCodes.None);
             }
             catch (Exception e)
             {
-                this.logger.Write(Texts.OnvioRequestErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                this.logger.꽀(Texts.OnvioRequestErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }
@@ -375,52 +375,52 @@ namespace TorreTro
             return hash;
         }
 
-        private ClientStatus ParseStatus(string content)
+        private atendimento.DadosEscritorio ParseStatus(string content)
         {
-            ClientStatus status;
+            atendimento.DadosEscritorio status;
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(ClientStatus));
+                XmlSerializer serializer = new XmlSerializer(typeof(atendimento.DadosEscritorio));
                 // Encoding.Default is the machine's ANSI code page, so non-ASCII content depends
                 // on system locale.
-                status = (ClientStatus)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
+                status = (atendimento.DadosEscritorio)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
             }
             catch (Exception e)
             {
                 status = null;
-                this.logger.Write(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
 
-        private IrfStatus ParseIrf(string content)
+        private atendimento.DadosRecolhimentoImpostoRetido ParseIrf(string content)
         {
-            IrfStatus status;
+            atendimento.DadosRecolhimentoImpostoRetido status;
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(IrfStatus));
-                status = (IrfStatus)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
+                XmlSerializer serializer = new XmlSerializer(typeof(atendimento.DadosRecolhimentoImpostoRetido));
+                status = (atendimento.DadosRecolhimentoImpostoRetido)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
             }
             catch (Exception e)
             {
                 status = null;
-                this.logger.Write(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
 
-        private ProcessesStatus ParseProcesses(string content)
+        private atendimento.DadosTemPermissaoDominioProcessos ParseProcesses(string content)
         {
-            ProcessesStatus status;
+            atendimento.DadosTemPermissaoDominioProcessos status;
             try
             {
-                XmlSerializer serializer = new XmlSerializer(typeof(ProcessesStatus));
-                status = (ProcessesStatus)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
+                XmlSerializer serializer = new XmlSerializer(typeof(atendimento.DadosTemPermissaoDominioProcessos));
+                status = (atendimento.DadosTemPermissaoDominioProcessos)serializer.Deserialize(new MemoryStream(Encoding.Default.GetBytes(content)));
             }
             catch (Exception e)
             {
                 status = null;
-                this.logger.Write(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
@@ -429,10 +429,10 @@ namespace TorreTro
         /// Keeps one status row: creates it when absent, writes serial and situation only on
         /// change, and applies a changed situation to the running services.
         /// </summary>
-        private Result SaveStatus(ClientStatus status)
+        private atendimento.Retorno SaveStatus(atendimento.DadosEscritorio status)
         {
             StringBuilder sql = new StringBuilder();
-            Result result = new Result();
+            atendimento.Retorno result = new atendimento.Retorno();
 
             try
             {
@@ -472,10 +472,10 @@ namespace TorreTro
                             break;
                     }
 
-                    ClientStatus.Situacao savedSituacao;
+                    atendimento.DadosEscritorio.Situacao savedSituacao;
                     if (!string.IsNullOrEmpty(row[Texts.SituacaoColumn()].ToString()))
                     {
-                        savedSituacao = (ClientStatus.Situacao)Enum.Parse(typeof(ClientStatus.Situacao), row[Texts.SituacaoColumn()].ToString());
+                        savedSituacao = (atendimento.DadosEscritorio.Situacao)Enum.Parse(typeof(atendimento.DadosEscritorio.Situacao), row[Texts.SituacaoColumn()].ToString());
                         // Zero means nothing has been applied yet in this process, so the stored
                         // situation is taken as current and no restart is triggered for it.
                         if (this.currentSituacao == 0)
@@ -485,34 +485,34 @@ namespace TorreTro
                     }
                     else
                     {
-                        savedSituacao = ClientStatus.Situacao.SemInformacao;
+                        savedSituacao = atendimento.DadosEscritorio.Situacao.SemInformacao;
                     }
 
                     // Write only when situation or serial differ, to avoid an update and log entry
                     // on every poll.
-                    if (savedSituacao != status.Status || this.HasSerialChanged(row, status))
+                    if (savedSituacao != status.situacao || this.HasSerialChanged(row, status))
                     {
-                        this.logger.Write(Texts.StatusChangeFromLabel() + Convert.ToInt16(savedSituacao) + Texts.StatusChangeToLabel() + Convert.ToInt16(status.Status) + Texts.StatusChangeSerialLabel() + ((row[Texts.SerialColumn()] != null) ? row[Texts.SerialColumn()].ToString() : Texts.NoSerialText()) + Texts.StatusChangeNewSerialLabel() + status.NumeroSerie, 1, 0, SolutionCodes.None);
+                        this.logger.꽀(Texts.StatusChangeFromLabel() + Convert.ToInt16(savedSituacao) + Texts.StatusChangeToLabel() + Convert.ToInt16(status.situacao) + Texts.StatusChangeSerialLabel() + ((row[Texts.SerialColumn()] != null) ? row[Texts.SerialColumn()].ToString() : Texts.NoSerialText()) + Texts.StatusChangeNewSerialLabel() + status.codigoCliente, 1, 0, SolutionCodes.None);
 
-                        row[Texts.SerialColumn()] = status.NumeroSerie;
-                        row[Texts.SituacaoColumn()] = status.Status;
+                        row[Texts.SerialColumn()] = status.codigoCliente;
+                        row[Texts.SituacaoColumn()] = status.situacao;
                         this.connection.UpdateDataTable(table, query, false);
-                        this.logger.Write(Texts.StatusSavedMessage() + Convert.ToInt16(status.Status).ToString(), 1, 0, SolutionCodes.None);
-                        result.SetSuccess(true);
+                        this.logger.꽀(Texts.StatusSavedMessage() + Convert.ToInt16(status.situacao).ToString(), 1, 0, SolutionCodes.None);
+                        result.sucesso = true;
                     }
                     else
                     {
-                        result.SetSuccess(true);
+                        result.sucesso = true;
                     }
 
                     // Compared with the in-memory situation rather than the stored one, so a
                     // restart that fails is retried on the next poll.
-                    if (this.currentSituacao != status.Status)
+                    if (this.currentSituacao != status.situacao)
                     {
-                        result.SetSuccess(this.ApplySituacao(status.Status));
-                        if (result.IsSuccess())
+                        result.sucesso = this.ApplySituacao(status.situacao);
+                        if (result.sucesso)
                         {
-                            this.currentSituacao = status.Status;
+                            this.currentSituacao = status.situacao;
                         }
                     }
                 }
@@ -526,8 +526,8 @@ namespace TorreTro
             }
             catch (Exception e)
             {
-                result.SetSuccess(false);
-                this.logger.Write(Texts.StatusUpdateErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                result.sucesso = false;
+                this.logger.꽀(Texts.StatusUpdateErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }
@@ -536,7 +536,7 @@ namespace TorreTro
         /// Treats a null or DBNull serial as changed; a conversion failure is logged and counts as
         /// unchanged.
         /// </summary>
-        private bool HasSerialChanged(DataRow row, ClientStatus status)
+        private bool HasSerialChanged(DataRow row, atendimento.DadosEscritorio status)
         {
             bool changed;
             try
@@ -544,7 +544,7 @@ namespace TorreTro
                 object serial = row[Texts.SerialColumn()];
                 if (serial != null && !(serial is DBNull))
                 {
-                    changed = !(Convert.ToInt32(serial) == status.NumeroSerie);
+                    changed = !(Convert.ToInt32(serial) == status.codigoCliente);
                 }
                 else
                 {
@@ -554,7 +554,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 changed = false;
-                this.logger.Write(Texts.SerialCompareErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                this.logger.꽀(Texts.SerialCompareErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return changed;
         }
@@ -563,16 +563,16 @@ namespace TorreTro
         /// Situations that require no restart count as applied. When the database is not up to date
         /// after stopping, services stay stopped yet this still reports success.
         /// </summary>
-        private bool ApplySituacao(ClientStatus.Situacao situacao)
+        private bool ApplySituacao(atendimento.DadosEscritorio.Situacao situacao)
         {
             bool applied = true;
-            if (ClientStatus.RequiresRestart(situacao))
+            if (atendimento.DadosEscritorio.isReiniciarGrupos(situacao))
             {
-                this.logger.Write(Texts.StopServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
-                this.host.StopServices();
+                this.logger.꽀(Texts.StopServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
+                this.host.Stop();
                 if (this.IsDatabaseUpdated())
                 {
-                    this.logger.Write(Texts.RestartServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
+                    this.logger.꽀(Texts.RestartServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
                     applied = this.host.Initialize(this.connection) == InitializationReturn.Success;
                 }
             }
@@ -581,17 +581,17 @@ namespace TorreTro
 
         private bool IsDatabaseUpdated()
         {
-            EnvironmentValidator validator = new EnvironmentValidator(this.connection);
-            return validator.IsDatabaseUpdated();
+            string versaoBanco;
+            return new atendimento.VerificaExecut(this.connection).CompararVersoes(false, out versaoBanco) == atendimento.VerificaExecut.VERSAO_COMPATIVEL;
         }
 
         /// <summary>
         /// Only the attendance environment situation starts attendance; other situations do nothing
         /// here.
         /// </summary>
-        private void ApplyEnvironment(ClientStatus status)
+        private void ApplyEnvironment(atendimento.DadosEscritorio status)
         {
-            if (status.Status == ClientStatus.Situacao.AmbienteAtendimento)
+            if (status.situacao == atendimento.DadosEscritorio.Situacao.AmbienteAtendimento)
             {
                 this.integration.StartAttendance();
             }
@@ -641,11 +641,11 @@ namespace TorreTro
                 {
                     try
                     {
-                        Result response = this.RequestIrf();
-                        IrfStatus irf = this.ParseIrf(response.GetText());
+                        atendimento.Retorno response = this.RequestIrf();
+                        atendimento.DadosRecolhimentoImpostoRetido irf = this.ParseIrf(response.mensagem);
                         // A failed request returns a Result without text, and parse failure
                         // returns null, so irf.Status throws and the catch stores the error value.
-                        row[Texts.IrfStatusColumn()] = irf.Status;
+                        row[Texts.IrfStatusColumn()] = irf.showMessage;
                     }
                     catch
                     {
@@ -730,9 +730,9 @@ namespace TorreTro
                     {
                         try
                         {
-                            Result response = this.RequestProcesses();
-                            ProcessesStatus processes = this.ParseProcesses(response.GetText());
-                            row[Texts.ProcessesStatusColumn()] = processes.Status;
+                            atendimento.Retorno response = this.RequestProcesses();
+                            atendimento.DadosTemPermissaoDominioProcessos processes = this.ParseProcesses(response.mensagem);
+                            row[Texts.ProcessesStatusColumn()] = processes.hasPermission;
                         }
                         catch
                         {

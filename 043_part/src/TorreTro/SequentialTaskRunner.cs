@@ -10,8 +10,8 @@ namespace TorreTro
     /// </summary>
     class SequentialTaskRunner
     {
-        private List<ScheduledTask> tasks;
-        public List<ScheduledTask> Tasks
+        private List<global::꽀.꼣> tasks;
+        public List<global::꽀.꼣> Tasks
         {
             get { return tasks; }
             set { tasks = value; }
@@ -22,23 +22,23 @@ namespace TorreTro
             bool stop = false;
             do
             {
-                foreach (ScheduledTask task in this.Tasks)
+                foreach (global::꽀.꼣 task in this.Tasks)
                 {
                     // Only the task about to start is asked about stopping, and the break leaves
                     // the remaining tasks of that pass unrun.
-                    stop = task.IsStopRequested();
+                    stop = task.꾈();
                     if (stop)
                     {
                         break;
                     }
                     // Releasing the task and then polling every 500 ms means at most one task from
                     // this list runs at a time.
-                    task.SetWaiting(false);
-                    while (!task.IsFinished())
+                    task.꼨(false);
+                    while (!task.꽋())
                     {
                         Thread.Sleep(500);
                     }
-                    task.SetWaiting(true);
+                    task.꼨(true);
                 }
             }
             while (!stop);

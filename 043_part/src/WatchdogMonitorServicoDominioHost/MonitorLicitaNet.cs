@@ -50,7 +50,7 @@ namespace WatchdogMonitorServicoDominioHost
             // Every Debug write is flushed at once, so trace output survives an abrupt stop.
             Debug.AutoFlush = true;
             _cancellationTokenSource = cancellationTokenSource;
-            _objConexao = objConexao ?? new MultiConexaoSybase(new ConnectionString(ParametrosConexao.Dsn(), BancoDados.Usuario(), BancoDados.Senha(), Textos.NomeAplicacaoConexao()));
+            _objConexao = objConexao ?? new MultiConexaoSybase(new ConnectionString(ParametrosConexao.Dsn(), Credenciais.BancoDados.Usuario(), Credenciais.BancoDados.Senha(), Textos.NomeAplicacaoConexao()));
             _bRunning = bContinuarExecucao;
         }
 

@@ -61,9 +61,9 @@ namespace 꽷
             tentativaAtual = tentativa;
             // Resets the wait to the default of 1 before each run, so a back-off set by an earlier
             // error does not carry over.
-            if (꽫꾁.꼻() != 1)
+            if (fnControleDestino.꼻() != 1)
             {
-                꽫꾁.꽀(1);
+                fnControleDestino.꽀(1);
             }
 
             ODBCManager oDBCManager = new ODBCManager
@@ -73,7 +73,7 @@ namespace 꽷
             };
             try
             {
-                System.Data.DataTable dataTable = 꽫꽅.GetDataTable(oDBCManager, false);
+                System.Data.DataTable dataTable = fnBaseConexões.GetDataTable(oDBCManager, false);
                 try
                 {
                     // With no pending row nothing is sent and the result stays Error.
@@ -104,8 +104,8 @@ namespace 꽷
                 mensagem.Append(gv.꼣꽤());
                 mensagem.Append(ex.Message);
                 RegistrarLog(mensagem.ToString());
-                꽫꽧.꽀(TransferTables.AuditorEnvioCargaInicial);
-                꽫꽧.꽀(ExecutionGroup.AuditorSendsInitialLoad);
+                fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
+                fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
                 // Any failure while reading or sending aborts this run after it is logged.
                 retorno = GeneralReturns.AbortRequest;
             }
@@ -137,8 +137,8 @@ namespace 꽷
                 stringBuilder.Append(gv.꼣꽤());
                 stringBuilder.Append(ex.Message);
                 RegistrarLog(stringBuilder.ToString());
-                꽫꽧.꽀(TransferTables.AuditorEnvioCargaInicial);
-                꽫꽧.꽀(ExecutionGroup.AuditorSendsInitialLoad);
+                fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
+                fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
                 retorno = GeneralReturns.AbortRequest;
             }
 
@@ -181,7 +181,7 @@ namespace 꽷
 
                 // Stops the PUT loop early when the check reports true. The last reply is still
                 // returned.
-                if (꽫꾁.꾈())
+                if (fnControleDestino.꾈())
                 {
                     break;
                 }
@@ -207,7 +207,7 @@ namespace 꽷
             requisicao.꼨(Encoding.UTF8.BodyName);
             requisicao.꽫(gv.꽋꽽());
             requisicaoEnviada = requisicao;
-            꽀(ref requisicaoEnviada);
+            SetGlobalConfigs(ref requisicaoEnviada);
             return requisicaoEnviada.꽋(gv.꽵());
         }
 
@@ -254,15 +254,15 @@ namespace 꽷
                     // 360. For example, attempt 5 waits 180.
                     if (tentativaAtual <= 3)
                     {
-                        꽫꾁.꽀(IntervaloErroInternoCurto);
+                        fnControleDestino.꽀(IntervaloErroInternoCurto);
                     }
                     else if (tentativaAtual <= 6)
                     {
-                        꽫꾁.꽀(IntervaloErroInternoMedio);
+                        fnControleDestino.꽀(IntervaloErroInternoMedio);
                     }
                     else
                     {
-                        꽫꾁.꽀(IntervaloErroInternoLongo);
+                        fnControleDestino.꽀(IntervaloErroInternoLongo);
                     }
 
                     RegistrarErro(gv.꼣꾗(), gv.꼣꾂());
@@ -272,17 +272,17 @@ namespace 꽷
                     return GeneralReturns.AbortRequest;
                 case HttpStatusCode.ServiceUnavailable:
                     // 503 and 504 share the short wait of 10.
-                    꽫꾁.꽀(IntervaloServicoIndisponivel);
+                    fnControleDestino.꽀(IntervaloServicoIndisponivel);
                     RegistrarErro(gv.꼣꽻(), gv.꼣꾂());
                     return GeneralReturns.AbortRequest;
                 case HttpStatusCode.GatewayTimeout:
-                    꽫꾁.꽀(IntervaloServicoIndisponivel);
+                    fnControleDestino.꽀(IntervaloServicoIndisponivel);
                     RegistrarErro(gv.꼣꽥(), gv.꼣꾂());
                     return GeneralReturns.AbortRequest;
                 default:
                     if (num == 509)
                     {
-                        꽫꾁.꽀(IntervaloLimiteBanda);
+                        fnControleDestino.꽀(IntervaloLimiteBanda);
                         RegistrarLog(gv.꼣꽸());
                         return GeneralReturns.AbortRequest;
                     }
@@ -309,9 +309,9 @@ namespace 꽷
 
         private void RegistrarLog(string mensagem)
         {
-            꽫꽧.꽀(TransferTables.AuditorEnvioCargaInicial);
-            꽫꽧.꽀(ExecutionGroup.AuditorSendsInitialLoad);
-            꽫꽧.꽀(mensagem.ToString(), 1L, 0L, SolutionCodes.None);
+            fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
+            fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
+            fnAmbiente.꽀(mensagem.ToString(), 1L, 0L, SolutionCodes.None);
         }
     }
     #pragma warning restore IDE1006

@@ -7,10 +7,10 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-using OnvioMessengerCommons.Message;
+// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
-    public class 꽇꽋 : 꼻.꼻꽈
+    public class 꽇꽋 : MigracaoDocumentos.ImportadorXml
     {
         private string identificador;
         private string ObterIdentificador()
@@ -42,7 +42,7 @@ namespace 꽇
             valorAdicional = novoValor;
         }
 
-        public 꽇꽋(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꽋(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
@@ -50,9 +50,9 @@ namespace 꽇
         /// Always returns true. A write error is logged inside GravarRegistro, and the loop goes on
         /// with the next item.
         /// </summary>
-        public override bool 꽀()
+        public override bool Processar()
         {
-            foreach (XmlNode item in base.꽒()[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꼮()))
+            foreach (XmlNode item in base.Xml[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꼮()))
             {
                 // Items without child elements are skipped, so they never reach the database.
                 if (!item.HasChildNodes)
@@ -101,13 +101,13 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽌(), this.ObterValorAdicional());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -117,9 +117,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꽥() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

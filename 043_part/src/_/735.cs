@@ -7,14 +7,14 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-using OnvioMessengerCommons.Message;
+// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
     /// <summary>
     /// Writes one row per matching item with its identifier and value. The reading rules are the
     /// same as in 꽇꽋, but there is no additional value.
     /// </summary>
-    public class 꽇꽰 : 꼻.꼻꽈
+    public class 꽇꽰 : MigracaoDocumentos.ImportadorXml
     {
         private string identificador;
         private string ObterIdentificador()
@@ -36,7 +36,7 @@ namespace 꽇
             valor = novoValor;
         }
 
-        public 꽇꽰(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto)
+        public 꽇꽰(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, documento, contexto)
         {
         }
@@ -45,9 +45,9 @@ namespace 꽇
         /// Always returns true. Failed writes are only logged, so the caller cannot tell from the
         /// result that rows were lost.
         /// </summary>
-        public override bool 꽀()
+        public override bool Processar()
         {
-            foreach (XmlNode item in base.꽒()[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꾉()))
+            foreach (XmlNode item in base.Xml[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꾉()))
             {
                 // Items without child elements are skipped.
                 if (!item.HasChildNodes)
@@ -88,12 +88,12 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -101,9 +101,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꽸() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

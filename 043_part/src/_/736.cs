@@ -13,7 +13,7 @@ namespace 꽇
     /// Writes the contract's indicator flag, then runs the detail writers only when the flag is
     /// 'S'.
     /// </summary>
-    public class 꽇꾅 : 꼻.꼻꽈
+    public class 꽇꾅 : MigracaoDocumentos.ImportadorXml
     {
         private char indicador;
         private char ObterIndicador()
@@ -25,16 +25,16 @@ namespace 꽇
             indicador = novoValor;
         }
 
-        public 꽇꾅(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꾅(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
-        public override bool 꽀()
+        public override bool Processar()
         {
             // The flag defaults to 'N' so that a missing node or another type value leaves the
             // details unwritten.
             this.DefinirIndicador('N');
-            XmlNode noIndicador = this.꽒()[a.gv.꽡꽿()][a.gv.꽡꼚()];
+            XmlNode noIndicador = this.Xml[a.gv.꽡꽿()][a.gv.꽡꼚()];
             // When the node is absent, no indicator row is written at all, and the details are
             // skipped because the flag stays 'N'.
             if (noIndicador != null)
@@ -66,41 +66,41 @@ namespace 꽇
         private bool GravarDetalhes()
         {
             new 꽇꼲(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
             new 꽇꽿(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
             new 꽇꾉(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
             new 꽇꽄(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
             new 꽇꼵(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
-            new 꽇꼨(
-                base.꽫(),
-                base.꼻(),
-                this.꽒(),
-                base.꼨()
-            ).꽀();
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
+            new MigracaoDocumentos.Importadores.ImportadorTotalizadores(
+                base.Conexao,
+                base.Log,
+                this.Xml,
+                base.Contexto
+            ).Processar();
 
             return true;
         }
@@ -117,11 +117,11 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽹(), this.ObterIndicador());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -129,9 +129,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꼰() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

@@ -7,14 +7,14 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-using OnvioMessengerCommons.Message;
+// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
     /// <summary>
     /// Writes one row per item inside each group. Every row repeats its group's code, complement
     /// and value, and rows are numbered across all groups of the contract.
     /// </summary>
-    public class 꽇꼲 : 꼻.꼻꽈
+    public class 꽇꼲 : MigracaoDocumentos.ImportadorXml
     {
         private int sequencia;
         private int ObterSequencia()
@@ -86,16 +86,16 @@ namespace 꽇
             valorAdicional = novoValor;
         }
 
-        public 꽇꼲(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꼲(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
-        public override bool 꽀()
+        public override bool Processar()
         {
             // The sequence is reset per call, not per group. For example, with 2 groups of 3 items
             // each, the rows get 1 to 6.
             this.DefinirSequencia(0);
-            foreach (XmlNode grupo in base.꽒()[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼺()))
+            foreach (XmlNode grupo in base.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼺()))
             {
                 // Groups without child elements are skipped, and their items are never read.
                 if (!grupo.HasChildNodes)
@@ -183,9 +183,9 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꾈꽂(), this.ObterSequencia());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾊(), this.ObterCodigo());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
@@ -193,7 +193,7 @@ namespace 꽇
                 gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽟(), this.ObterComplemento());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽌(), this.ObterValorAdicional());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -203,9 +203,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꼰() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

@@ -7,14 +7,14 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-using OnvioMessengerCommons.Message;
+// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
     /// <summary>
     /// Writes one numbered row per matching item, with number, description, group value, base
     /// value, additional value and complementary value.
     /// </summary>
-    public class 꽇꽿 : 꼻.꼻꽈
+    public class 꽇꽿 : MigracaoDocumentos.ImportadorXml
     {
         private int sequencia;
         private int ObterSequencia()
@@ -86,15 +86,15 @@ namespace 꽇
             valorComplementar = novoValor;
         }
 
-        public 꽇꽿(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꽿(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
-        public override bool 꽀()
+        public override bool Processar()
         {
             // The sequence starts over on every call, and the first written row gets 1.
             this.DefinirSequencia(0);
-            foreach (XmlNode item in base.꽒()[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꽩()))
+            foreach (XmlNode item in base.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꽩()))
             {
                 // Items without child elements are skipped and do not use up a sequence number.
                 if (!item.HasChildNodes)
@@ -156,9 +156,9 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꾈꽂(), this.ObterSequencia());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽃(), this.ObterNumero());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽦(), this.ObterDescricao());
@@ -166,7 +166,7 @@ namespace 꽇
                 gerenciador.AddArgumentsValue(a.gv.꽡꽎(), this.ObterValorBase());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽼(), this.ObterValorAdicional());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽵(), this.ObterValorComplementar());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -176,9 +176,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꼰() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

@@ -7,14 +7,14 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-using OnvioMessengerCommons.Message;
+// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
     /// <summary>
     /// Writes one numbered row per matching item with its identifier, base value and value, plus a
     /// fixed argument from a.gv.꽵().
     /// </summary>
-    public class 꽇꾉 : 꼻.꼻꽈
+    public class 꽇꾉 : MigracaoDocumentos.ImportadorXml
     {
         private int sequencia;
         private int ObterSequencia()
@@ -56,15 +56,15 @@ namespace 꽇
             valor = novoValor;
         }
 
-        public 꽇꾉(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꾉(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
-        public override bool 꽀()
+        public override bool Processar()
         {
             // Numbering restarts at 1 on each call.
             this.DefinirSequencia(0);
-            foreach (XmlNode item in base.꽒()[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꽤()))
+            foreach (XmlNode item in base.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꽤()))
             {
                 // Only items that have child elements are read and written. Others are passed over
                 // without using a sequence number.
@@ -109,9 +109,9 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꾈꽂(), this.ObterSequencia());
                 // The same shared value is passed for every row and does not come from the
                 // message.
@@ -119,7 +119,7 @@ namespace 꽇
                 gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾋(), this.ObterValorBase());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -129,9 +129,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꼰() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

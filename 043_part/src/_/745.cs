@@ -11,7 +11,7 @@ namespace 꽇
     /// <summary>
     /// Writes one numbered row per matching item with its identifier and value.
     /// </summary>
-    public class 꽇꽄 : 꼻.꼻꽈
+    public class 꽇꽄 : MigracaoDocumentos.ImportadorXml
     {
         private int sequencia;
         private int ObterSequencia()
@@ -43,16 +43,16 @@ namespace 꽇
             valor = novoValor;
         }
 
-        public 꽇꽄(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.꼻꾀 contexto) : base(conexao, log, documento, contexto)
+        public 꽇꽄(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 
-        public override bool 꽀()
+        public override bool Processar()
         {
             // The sequence is reset on each call, so rows are numbered 1, 2, 3 and so on within
             // this section only.
             this.DefinirSequencia(0);
-            foreach (XmlNode item in base.꽒()[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼾()))
+            foreach (XmlNode item in base.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼾()))
             {
                 // Items with no child elements are not written and use no sequence number.
                 if (item.HasChildNodes)
@@ -92,13 +92,13 @@ namespace 꽇
                 {
                     CommandModel = comando.ToString()
                 };
-                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+                gerenciador.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+                gerenciador.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+                gerenciador.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
                 gerenciador.AddArgumentsValue(a.gv.꾈꽂(), this.ObterSequencia());
                 gerenciador.AddArgumentsValue(a.gv.꽡꾐(), this.ObterIdentificador());
                 gerenciador.AddArgumentsValue(a.gv.꽡꽪(), this.ObterValor());
-                ((ConexaoDBODBC)base.꽫()).ExecuteCommand(gerenciador, false);
+                ((ConexaoDBODBC)base.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (System.Data.DBConcurrencyException)
             {
@@ -108,9 +108,9 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.꼻().꽀(
+                base.Log.꽀(
                     a.gv.꽡꼰() +
-                    base.꼨().꼻().꽀().ToString() +
+                    base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +
                     erro.Message,
                     1L,

@@ -305,7 +305,7 @@ namespace 꽇
         private 꽀.꽲 CreateRequest(string path, 꽀.꽲.EMethod method, bool authenticate = true, bool isExternal = false)
         {
             // The base address is fixed here; isExternal is accepted but not passed on.
-            return this.CreateRequest(global::꽫.꽫꽐.꾅꾂, path, method, authenticate);
+            return this.CreateRequest(global::꽫.GarveLiaApi.UrlGarveLia, path, method, authenticate);
         }
 
         private 꽀.꽲 CreateRequest(string baseAddress, string path, 꽀.꽲.EMethod method, bool authenticate = true)
@@ -370,14 +370,14 @@ namespace 꽇
                 case HttpStatusCode.Accepted:
                     if (!skipBody)
                     {
-                        parsed.꽀(JsonConvert.DeserializeObject<꽷.꽷꼙>(response.꽫()));
+                        parsed.꽀(JsonConvert.DeserializeObject<Pagamentos.PaymentConfirmation>(response.꽫()));
                     }
 
                     parsed.꽀(true);
                     break;
 
                 case HttpStatusCode.BadRequest:
-                    parsed.꽀(JsonConvert.DeserializeObject<꽷.꽷꽲>(response.꽫()));
+                    parsed.꽀(JsonConvert.DeserializeObject<꽷.ErrorResult>(response.꽫()));
 
                     // A 400 whose body does not deserialize leaves no error object; the result
                     // stays failed with a fixed message.
@@ -388,22 +388,22 @@ namespace 꽇
                         break;
                     }
 
-                    꽷.꽷꽲 error = (꽷.꽷꽲)parsed.꼨();
+                    꽷.ErrorResult error = (꽷.ErrorResult)parsed.꼨();
 
                     if (error == null)
                     {
                         parsed.꽀(false);
                         message = a.gv.꽶꽏();
                     }
-                    else if (error.꽾꽭 != null)
+                    else if (error.Code != null)
                     {
                         // A 400 counts as success when its error code is one of the known codes,
                         // so these codes are treated as acceptable outcomes rather than failures.
-                        parsed.꽀(꽷.PaymentApiConstants.ContainsKnownCode(error.꽾꽭));
+                        parsed.꽀(꽷.PaymentApiConstants.ContainsKnownCode(error.Code));
                         StringBuilder builder = new StringBuilder();
-                        builder.Append(error.꽾꽭);
+                        builder.Append(error.Code);
                         builder.Append(a.gv.꽫꼶());
-                        builder.Append(error.꽾꽱);
+                        builder.Append(error.Cause);
                         // Appended to the starting message, so the logged text is the code, a
                         // separator, then the description.
                         message += builder.ToString();
@@ -601,6 +601,14 @@ namespace 꽇
             set { this.accountType = value; }
         }
 
+        // The getters the payment builder reads through 꽷꼱, in this class's declaration order.
+        long 꽷.꽷꼱.꽀() { return this.KeyType; }
+        string 꽷.꽷꼱.꽫() { return this.Key; }
+        string 꽷.꽷꼱.꼻() { return this.Account; }
+        string 꽷.꽷꼱.꼨() { return this.Bank; }
+        string 꽷.꽷꼱.꽒() { return this.Branch; }
+        long 꽷.꽷꼱.꾈() { return this.AccountType; }
+
         public override string ToString()
         {
             return JsonConvert.SerializeObject(this);
@@ -673,6 +681,15 @@ namespace 꽇
             get { return this.type; }
             set { this.type = value; }
         }
+
+        // The getters the payment builder reads through 꽷꾊, in this class's declaration order.
+        string 꽷.꽷꾊.꽀() { return this.BarCode; }
+        DateTime 꽷.꽷꾊.꽫() { return this.DueDate; }
+        string 꽷.꽷꾊.꼻() { return this.Subject; }
+        string 꽷.꽷꾊.꼨() { return this.DocumentNumber; }
+        long 꽷.꽷꾊.꽒() { return this.DocumentType; }
+        string 꽷.꽷꾊.꾈() { return this.Name; }
+        long 꽷.꽷꾊.꽷() { return this.Type; }
 
         public override string ToString()
         {

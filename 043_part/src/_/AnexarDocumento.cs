@@ -335,9 +335,9 @@ namespace 꽷
                 // Recupera os bytes e o nome do arquivo para manter a extensão correta.
                 byte[] documentBytes = (byte[])linha[gv.꾍꾕()];
                 // The column holds text, not the PDF itself: its bytes are read as UTF-8 and
-                // passed to 꼻꼥.꽀, whose result is what gets uploaded and whose length is logged
+                // passed to UtilPublicacao.FromBase64Stream, whose result is what gets uploaded and whose length is logged
                 // below.
-                documentBytes = global::꼻.꼻꼥.꽀(Encoding.UTF8.GetString(documentBytes));
+                documentBytes = atendimento.AtendimentoOnvio.Publicacao.Util.UtilPublicacao.FromBase64Stream(Encoding.UTF8.GetString(documentBytes));
 
                 string fileName = linha[gv.꾍꽬()]?.ToString() ?? gv.꽵();
                 // Any name not ending in gv.꽻꼿() (compared case-insensitively), including an empty

@@ -20,14 +20,14 @@ namespace 꽀
             // from a console.
             if (Environment.UserInteractive)
             {
-                TorreTro servico = new TorreTro();
+                atendimento.TorreTro servico = new atendimento.TorreTro();
                 servico.TestStartupAndStop(args);
             }
             else
             {
                 ServiceBase.Run(new ServiceBase[]
                 {
-                    new TorreTro()
+                    new atendimento.TorreTro()
                 });
             }
         }

@@ -183,15 +183,15 @@ namespace 꽷
 			bool result = false;
 			if (string.IsNullOrEmpty(AccessToken))
 			{
-				꼻.꼻꼳 credentials = new 꼻.꼻꼳();
-				credentials.꼣꾆 = ClientId;
-				credentials.꼣꽁 = ClientSecret;
+				atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginRequest credentials = new atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginRequest();
+				credentials.isClientID = ClientId;
+				credentials.isClientSecret = ClientSecret;
 				// Sent without authentication, which keeps CreateRequest from calling back into
 				// this method.
-				꽀.꾇 response = Post<꼻.꼻꼙>(a.gv.꼳꾌(), (object)credentials, null, false);
-				if (response.꼨() is 꼻.꼻꼙)
+				꽀.꾇 response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꾌(), (object)credentials, null, false);
+				if (response.꼨() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
 				{
-					AccessToken = ((꼻.꼻꼙)response.꼨()).꼣꽳;
+					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.꼨()).isToken;
 					return true;
 				}
 				return result;
@@ -206,13 +206,13 @@ namespace 꽷
 			// is reused by the other.
 			if (string.IsNullOrEmpty(AccessToken))
 			{
-				꼻.꼻꼳 credentials = new 꼻.꼻꼳();
-				credentials.꼣꾆 = AlternateClientId;
-				credentials.꼣꽁 = AlternateClientSecret;
-				response = Post<꼻.꼻꼙>(a.gv.꼳꼤(), (object)credentials, null, false);
-				if (response.꼨() is 꼻.꼻꼙)
+				atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginRequest credentials = new atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginRequest();
+				credentials.isClientID = AlternateClientId;
+				credentials.isClientSecret = AlternateClientSecret;
+				response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꼤(), (object)credentials, null, false);
+				if (response.꼨() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
 				{
-					AccessToken = ((꼻.꼻꼙)response.꼨()).꼣꽳;
+					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.꼨()).isToken;
 				}
 				else
 				{
@@ -263,12 +263,12 @@ namespace 꽷
 			return request;
 		}
 
-		public 꽀.꾇 Post<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Post<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return PostRawWithRetry<T>(url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Post<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Post<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
 		}
@@ -277,7 +277,7 @@ namespace 꽷
 		/// The flag is static, so concurrent calls can see each other's setting; it is reset after
 		/// the call but not if the call throws.
 		/// </summary>
-		public 꽀.꾇 Post<T>(string url, object body, bool useAlternateAuthentication, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Post<T>(string url, object body, bool useAlternateAuthentication, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			UseAlternateAuthentication = useAlternateAuthentication;
 			꽀.꾇 result = SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
@@ -285,22 +285,22 @@ namespace 꽷
 			return result;
 		}
 
-		public 꽀.꾇 Get<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Get<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return SendWithRetry<T>(global::꽀.꽲.EMethod.GET, url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Put<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Put<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return SendWithRetry<T>(global::꽀.꽲.EMethod.PUT, url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Delete<T>(string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		public 꽀.꾇 Delete<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return SendWithRetry<T>(global::꽀.꽲.EMethod.DELETE, url, body, headers, authenticate);
 		}
 
-		private 꽀.꾇 PostRawWithRetry<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		private 꽀.꾇 PostRawWithRetry<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			꽀.꾇 response = new 꽀.꾇(false);
 			response = SendRawPost<T>(url, body, headers, authenticate);
@@ -321,7 +321,7 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 SendRawPost<T>(string url, string body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		private 꽀.꾇 SendRawPost<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			꽀.꾇 response = new 꽀.꾇(false);
 			Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
@@ -334,9 +334,9 @@ namespace 꽷
 					request.꽒(a.gv.꽋꽽());
 					if (headers != null)
 					{
-						foreach (꼻.꼻꼣 item in headers.꽀())
+						foreach (꽷.RequestHeader item in headers.GetItems())
 						{
-							request.꼻(item.꽀(), item.꽫());
+							request.꼻(item.Name, item.Value);
 						}
 					}
 					// Posts the body as given, without JSON serialization, unlike Send.
@@ -353,7 +353,7 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 SendWithRetry<T>(꽀.꽲.EMethod method, string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		private 꽀.꾇 SendWithRetry<T>(꽀.꽲.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			꽀.꾇 response = Send<T>(method, url, body, headers, authenticate);
 			// Same single retry as the raw path, but the message set by HandleResponse is kept
@@ -370,7 +370,7 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 Send<T>(꽀.꽲.EMethod method, string url, object body, 꼻.꼻꼮 headers = null, bool authenticate = true) where T : class
+		private 꽀.꾇 Send<T>(꽀.꽲.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			꽀.꾇 response = new 꽀.꾇(false);
 			try
@@ -384,9 +384,9 @@ namespace 꽷
 				{
 					if (headers != null)
 					{
-						foreach (꼻.꼻꼣 item in headers.꽀())
+						foreach (꽷.RequestHeader item in headers.GetItems())
 						{
-							request.꼻(item.꽀(), item.꽫());
+							request.꼻(item.Name, item.Value);
 						}
 					}
 					request.꼻(json);
@@ -488,10 +488,10 @@ namespace 꽷
 					{
 						// The error body is parsed into the error model; if parsing fails, the
 						// earlier message is kept when it is set.
-						꼻.꼻꽹 error = JsonConvert.DeserializeObject<꼻.꼻꽹>(httpResponse.꽫());
+						atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError error = JsonConvert.DeserializeObject<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError>(httpResponse.꽫());
 						response.꽀((object)error);
 						message = a.gv.꼙꾈();
-						response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.꼣꼷);
+						response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.Message);
 					}
 					catch (Exception ex2)
 					{

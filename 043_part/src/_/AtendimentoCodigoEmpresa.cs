@@ -3,8 +3,8 @@ using atendimento.Solbenor.Contabil.Database.Attributes;
 namespace 꽫
 {
 
-    [꽷.꽷꼼("BETHADBA.GEATENDIMENTO_CODIGO_EMPRESA")]
-    public class AtendimentoCodigoEmpresa : 꽷.꽷꽔<AtendimentoCodigoEmpresa>
+    [꽷.DbTable("BETHADBA.GEATENDIMENTO_CODIGO_EMPRESA")]
+    public class AtendimentoCodigoEmpresa : 꽷.DbEntity<AtendimentoCodigoEmpresa>
     {
         /// <summary>
         /// Assigned to the template item in ListarCodigosEmpresa. Rows read from the table
@@ -24,7 +24,7 @@ namespace 꽫
 
         private int status { get; set; }
         
-        [꽷.꽷꼷(DbType.Number, "CODI_EMP_CONTABIL")]
+        [꽷.DbColumn(DbType.Number, "CODI_EMP_CONTABIL")]
         public int? CodigoEmpresaContabil
         {
             get
@@ -37,7 +37,7 @@ namespace 꽫
             }
         }
 
-        [꽷.꽷꼷(DbType.Number, "CODI_SEQ_ATENDIMENTO")]
+        [꽷.DbColumn(DbType.Number, "CODI_SEQ_ATENDIMENTO")]
         public int? CodigoSequencialAtendimento
         {
             get
@@ -50,7 +50,7 @@ namespace 꽫
             }
         }
 
-        [꽷.꽷꼷(DbType.Number, "STATUS")]
+        [꽷.DbColumn(DbType.Number, "STATUS")]
         public int Status
         {
             get

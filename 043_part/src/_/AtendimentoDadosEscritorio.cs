@@ -6,11 +6,11 @@ namespace 꽫
     /// Only the first row is read, through ObterCodigoCliente. A missing row leaves the client code
     /// at 0.
     /// </summary>
-    [꽷.꽷꼼("BETHADBA.GEATENDIMENTO_DADOS_ESCRITORIO")]
-    public class AtendimentoDadosEscritorio : 꽷.꽷꽔<AtendimentoDadosEscritorio>
+    [꽷.DbTable("BETHADBA.GEATENDIMENTO_DADOS_ESCRITORIO")]
+    public class AtendimentoDadosEscritorio : 꽷.DbEntity<AtendimentoDadosEscritorio>
     {
-        [꽷.꽷꼷(DbType.Number, "CODIGO_CLIENTE", Property = DbProperty.PrimaryKey)]
-        public 꽷.꽷꽉<int> CodigoCliente
+        [꽷.DbColumn(DbType.Number, "CODIGO_CLIENTE", Property = DbProperty.PrimaryKey)]
+        public 꽷.DbField<int> CodigoCliente
         {
             get
             {
@@ -22,7 +22,7 @@ namespace 꽫
             }
         }
 
-        private 꽷.꽷꽉<int> codigoCliente { get; set; }
+        private 꽷.DbField<int> codigoCliente { get; set; }
     }
 
 }

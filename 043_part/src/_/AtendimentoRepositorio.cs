@@ -5,6 +5,9 @@ using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using atendimento.Solbenor.Contabil.Database.Attributes;
 using atendimento.Solbenor.Comunicacao.Enums;
+using atendimento.AtendimentoOnvio.Custos.Banco;
+using TorreTro.Sincronizadores.Garvelia._3.Importacao.Entidades;
+using TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades;
 
 namespace 꽫
 {
@@ -36,17 +39,17 @@ namespace 꽫
                 Status = AtendimentoCodigoEmpresa.StatusPadrao
             };
 
-            item.꽀(a.gv.꽍꽊());
+            item.Condition = a.gv.꽍꽊();
             try
             {
-                var command = item.꽫(true);
-                item.꽫().Add(new PredicateValue(a.gv.꼨꼢(), 1));
+                var command = item.BuildSelect(true);
+                item.Parameters.Add(new PredicateValue(a.gv.꼨꼢(), 1));
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꽲()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     foreach (DataRow dr in result.Rows)
@@ -54,7 +57,7 @@ namespace 꽫
                         // A fresh instance per row keeps values from the previous row from leaking
                         // into fields the row leaves empty.
                         item = new AtendimentoCodigoEmpresa();
-                        item.꽀(dr);
+                        item.LoadFromRow(dr);
                         // Only the two key codes are copied out, so the stored objects carry
                         // nothing else from the row.
                         list.Add(new AtendimentoCodigoEmpresa
@@ -78,23 +81,23 @@ namespace 꽫
             var list = new List<Empresa>();
             var item = new Empresa();
 
-            item.꽀(a.gv.꽍꾇());
+            item.Condition = a.gv.꽍꾇();
             try
             {
-                var command = item.꽫(true);
-                item.꽫().Add(new PredicateValue(a.gv.꼨꼢(), 1));
+                var command = item.BuildSelect(true);
+                item.Parameters.Add(new PredicateValue(a.gv.꼨꼢(), 1));
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꽴()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     foreach (DataRow dr in result.Rows)
                     {
                         item = new Empresa();
-                        item.꽀(dr);
+                        item.LoadFromRow(dr);
                         list.Add(new Empresa
                         {
                             Codigo = item.Codigo,
@@ -111,37 +114,37 @@ namespace 꽫
             return list;
         }
 
-        public List<꽫꽶> ListarAtendimentos()
+        public List<ContabilEmpresaEntity> ListarAtendimentos()
         {
-            var list = new List<꽫꽶>();
-            var item = new 꽫꽶();
+            var list = new List<ContabilEmpresaEntity>();
+            var item = new ContabilEmpresaEntity();
             try
             {
-                var command = item.꽫(true);
+                var command = item.BuildSelect(true);
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꾕()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     foreach (DataRow dr in result.Rows)
                     {
-                        item = new 꽫꽶();
-                        item.꽀(dr);
-                        list.Add(new 꽫꽶
+                        item = new ContabilEmpresaEntity();
+                        item.LoadFromRow(dr);
+                        list.Add(new ContabilEmpresaEntity
                         {
-                            꼩꽟 = item.꼩꽟,
-                            꼩꽌 = item.꼩꽌,
-                            꼩꼫 = item.꼩꼫,
-                            꼩꽤 = item.꼩꽤,
-                            꼩꾂 = item.꼩꾂,
-                            꼩꾔 = item.꼩꾔,
-                            꼩꽢 = item.꼩꽢,
-                            꼩꽖 = item.꼩꽖,
-                            꼩꾋 = item.꼩꾋,
-                            꼩꽐 = item.꼩꽐
+                            CodigoSequenciaAtendimento = item.CodigoSequenciaAtendimento,
+                            GuidOnvioEmpresa = item.GuidOnvioEmpresa,
+                            TipoLicenca = item.TipoLicenca,
+                            EnviarClientes = item.EnviarClientes,
+                            EnviarFornecedores = item.EnviarFornecedores,
+                            EnviarProdutos = item.EnviarProdutos,
+                            EnvioICMSInterestadual = item.EnvioICMSInterestadual,
+                            EnvioICMSSimples = item.EnvioICMSSimples,
+                            EnvioConcluido = item.EnvioConcluido,
+                            Ativa = item.Ativa
                         });
                     }
                 }
@@ -154,27 +157,27 @@ namespace 꽫
             return list;
         }
 
-        public 꽫꽶 ObterAtendimento(int? codigo)
+        public ContabilEmpresaEntity ObterAtendimento(int? codigo)
         {
-            var item = new 꽫꽶();
+            var item = new ContabilEmpresaEntity();
             try
             {
-                item.꽀(a.gv.꽍꽬());
-                var command = item.꽫(true);
-                item.꽫().Add(new PredicateValue(a.gv.꽇꽭(), codigo));
+                item.Condition = a.gv.꽍꽬();
+                var command = item.BuildSelect(true);
+                item.Parameters.Add(new PredicateValue(a.gv.꽇꽭(), codigo));
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꾕()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     // Only an exact single-row result fills the item. Zero or several rows return
                     // the defaults, and a query failure returns null.
                     if (result.Rows.Count == 1)
                     {
-                        item.꽀(result.Rows[0]);
+                        item.LoadFromRow(result.Rows[0]);
                     }
                 }
             }
@@ -260,13 +263,13 @@ namespace 꽫
             {
                 // Records with no matching attendance are dropped. If two attendances share the
                 // code, only the first one found decides.
-                var empre = list.Find(x => x.꼩꽟 == registro.CodigoSequencialAtendimento);
+                var empre = list.Find(x => x.CodigoSequenciaAtendimento == registro.CodigoSequencialAtendimento);
                 if (empre != null)
                 {
-                    var is_free_trial = empre.꼩꽐 == 1;
-                    // is_free_trial is passed as permitir, so a record is kept only when 꼩꽐 is 1
+                    var is_free_trial = empre.Ativa == 1;
+                    // is_free_trial is passed as permitir, so a record is kept only when Ativa is 1
                     // and the license type is one of the four listed in DeveSalvar.
-                    if (this.DeveSalvar(empre.꼩꼫, false, is_free_trial))
+                    if (this.DeveSalvar(empre.TipoLicenca, false, is_free_trial))
                     {
                         result.Add(registro);
                     }
@@ -286,12 +289,12 @@ namespace 꽫
             foreach (var registro in registros)
             {
                 // Matching is by GuidOnvio. A company with a null GuidOnvio matches only an
-                // attendance whose 꼩꽌 is also null.
-                var empre = list.Find(x => x.꼩꽌 == registro.GuidOnvio);
+                // attendance whose GuidOnvioEmpresa is also null.
+                var empre = list.Find(x => x.GuidOnvioEmpresa == registro.GuidOnvio);
                 if (empre != null)
                 {
-                    var is_free_trial = empre.꼩꽐 == 1;
-                    if (this.DeveSalvar(empre.꼩꼫, false, is_free_trial))
+                    var is_free_trial = empre.Ativa == 1;
+                    if (this.DeveSalvar(empre.TipoLicenca, false, is_free_trial))
                     {
                         result.Add(registro);
                     }
@@ -329,24 +332,24 @@ namespace 꽫
 
             var dados = new AtendimentoDadosEscritorio();
 
-            dados.CodigoCliente.꽀(a.gv.꽒꽇());
+            dados.CodigoCliente.Format = a.gv.꽒꽇();
             try
             {
-                var command = dados.꽫(true);
+                var command = dados.BuildSelect(true);
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽒꽋()
                 };
-                dados.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                dados.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     // Uses the first row only. Returns 0 when there are no rows or the query
                     // fails.
                     if (result.Rows.Count > 0)
                     {
-                        dados.꽀(result.Rows[0]);
-                        codigoCliente = dados.CodigoCliente.꽫();
+                        dados.LoadFromRow(result.Rows[0]);
+                        codigoCliente = dados.CodigoCliente.Value;
                     }
                 }
             }
@@ -390,26 +393,26 @@ namespace 꽫
         private DateTime ObterData(int codigo)
         {
             DateTime value = default;
-            var item = new 꽫꽴
+            var item = new EfParametro
             {
-                꼩꼚 = codigo
+                CodigoEmpresa = codigo
             };
             try
             {
-                var command = item.꽫(true);
+                var command = item.BuildSelect(true);
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꾒()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     if (result.Rows.Count > 0)
                     {
-                        item.꽀(result.Rows[0]);
+                        item.LoadFromRow(result.Rows[0]);
                         // A missing or null date yields DateTime.MinValue (default), not null.
-                        value = item.꼩꽹 ?? default;
+                        value = item.InicioEfetivo ?? default;
                     }
                 }
             }
@@ -420,26 +423,26 @@ namespace 꽫
             return value;
         }
 
-        public 꽫꽡 ObterDados(int codigo)
+        public ContabilUltimaConsultaImportacaoEntity ObterDados(int codigo)
         {
-            var item = new 꽫꽡
+            var item = new ContabilUltimaConsultaImportacaoEntity
             {
-                꼩꾉 = codigo
+                CodigoPessoa = codigo
             };
             try
             {
-                var command = item.꽫(true);
+                var command = item.BuildSelect(true);
                 var parameters = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽍꽞()
                 };
-                item.꽫().ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
+                item.Parameters.ForEach(x => parameters.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(parameters, false))
                 {
                     if (result.Rows.Count > 0)
                     {
-                        item.꽀(result.Rows[0]);
+                        item.LoadFromRow(result.Rows[0]);
                     }
                 }
             }
@@ -448,28 +451,28 @@ namespace 꽫
             }
             // Each missing field falls back to the date from ObterData. This may query the same
             // table up to three times for one code.
-            if (string.IsNullOrEmpty(item.꼩꽄))
+            if (string.IsNullOrEmpty(item.UltimaConsultaNotasServico))
             {
-                item.꽀(this.ObterData(codigo));
+                item.DefinirDataUltimaConsultaNotasServico(this.ObterData(codigo));
             }
 
-            if (item.꼩꽪 == null)
+            if (item.UltimaConsultaNotasSaida == null)
             {
-                item.꽫(this.ObterData(codigo));
+                item.DefinirDataUltimaConsultaNotasSaida(this.ObterData(codigo));
             }
 
-            if (string.IsNullOrEmpty(item.꼩꽮))
+            if (string.IsNullOrEmpty(item.UltimaConsultaNotasConsumidorSaida))
             {
-                item.꼨(this.ObterData(codigo));
+                item.DefinirDataUltimaConsultaNotasConsumidorSaida(this.ObterData(codigo));
             }
 
             return item;
         }
 
-        public void Salvar(꽫꽡 novo, 꽫꽡 atual)
+        public void Salvar(ContabilUltimaConsultaImportacaoEntity novo, ContabilUltimaConsultaImportacaoEntity atual)
         {
             // Nothing is written unless the check of novo against atual returns true.
-            if (novo.꽀(atual))
+            if (novo.Atualizar(atual))
             {
                 try
                 {
@@ -480,18 +483,18 @@ namespace 꽫
                         var odbcmanager = new ODBCManager();
                         // The update and the log insert run in one transaction. Failure of either
                         // rolls back both.
-                        var command = novo.꽀(DbProperty.PrimaryKey, true);
+                        var command = novo.BuildDelete(DbProperty.PrimaryKey, true);
                         odbcmanager.CommandModel = command.ToString();
-                        novo.꽫().ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
+                        novo.Parameters.ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
                         var is_ok = this.Conexao.ExecuteCommand(odbcmanager, true);
                         // Only a negative result counts as failure. An update touching zero rows
                         // still goes on to write the log and commit.
                         if (is_ok >= 0)
                         {
                             var odbcmanager2 = new ODBCManager();
-                            var commandlog = novo.꽀(true);
+                            var commandlog = novo.BuildInsert(true);
                             odbcmanager2.CommandModel = commandlog.ToString();
-                            novo.꽫().ForEach(x => odbcmanager2.AddArgumentsValue(x.Predicate, x.Value));
+                            novo.Parameters.ForEach(x => odbcmanager2.AddArgumentsValue(x.Predicate, x.Value));
                             is_ok = this.Conexao.ExecuteCommand(odbcmanager2, true);
                             if (is_ok >= 0)
                             {
@@ -520,7 +523,7 @@ namespace 꽫
 
         public bool Executar(꽫꾕 registro)
         {
-            var command = registro.꽀(false, false);
+            var command = registro.BuildUpdate(false, false);
             var parameters = new ODBCManager
             {
                 CommandModel = command.ToString()
@@ -532,7 +535,7 @@ namespace 꽫
 
         public bool Executar(꽫꾕 registro, DbProperty propriedade)
         {
-            var command = registro.꽀(propriedade, false);
+            var command = registro.BuildDelete(propriedade, false);
             var parameters = new ODBCManager
             {
                 CommandModel = command.ToString()
@@ -628,26 +631,26 @@ namespace 꽫
             var id = Guid.Empty;
             try
             {
-                var attributes = new 꼻.꼻꾔
+                var attributes = new DadosSessaoCompany
                 {
-                    꼣꽶 = 1
+                    Id = 1
                 };
-                var command = attributes.꽫(true);
+                var command = attributes.BuildSelect(true);
                 var odbcmanager = new ODBCManager
                 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꾃꼵()
                 };
-                attributes.꽫().ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
+                attributes.Parameters.ForEach(x => odbcmanager.AddArgumentsValue(x.Predicate, x.Value));
                 using (var result = this.Conexao.GetDataTable(odbcmanager, false))
                 {
                     if (result.Rows.Count > 0)
                     {
-                        var interno = new 꼻.꼻꾔();
-                        interno.꽀(result.Rows[0]);
+                        var interno = new DadosSessaoCompany();
+                        interno.LoadFromRow(result.Rows[0]);
                         // Stays Guid.Empty when there is no row, the value is null, or the query
                         // fails.
-                        id = interno.꼣꽊.GetValueOrDefault();
+                        id = interno.CompanyId.GetValueOrDefault();
                     }
                 }
             }

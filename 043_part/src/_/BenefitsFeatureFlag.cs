@@ -387,9 +387,9 @@ namespace 꽀
                 {
                     request.Content = new FormUrlEncodedContent(form);
 
-                    // The request goes through 꽷꽪.꽀 with the timeout, not through this instance's
+                    // The request goes through HttpClientStaticWrapper.SendAsync with the timeout, not through this instance's
                     // httpClient.
-                    using (var response = await 꽷꽪.꽀(request, RequestTimeoutSeconds))
+                    using (var response = await global::DorleVexCore.Atendimento.Services.HttpClientStaticWrapper.SendAsync(request, RequestTimeoutSeconds))
                     {
                         var body = await response.Content.ReadAsStringAsync();
 
@@ -418,14 +418,14 @@ namespace 꽀
         /// </summary>
         private bool ParseToken(string body)
         {
-            var token = JsonConvert.DeserializeObject<꽷꽗>(body);
+            var token = JsonConvert.DeserializeObject<global::꽷.TokenResponse>(body);
 
-            if (token != null && !string.IsNullOrEmpty(token.꽾꽎))
+            if (token != null && !string.IsNullOrEmpty(token.AccessToken))
             {
-                this.accessToken = token.꽾꽎;
+                this.accessToken = token.AccessToken;
                 // A missing or non-positive lifetime becomes 300 seconds; with the 5-minute buffer
                 // such a token is treated as expired at once, so the next check renews it again.
-                int expiresIn = token.꽾꽼 > 0 ? token.꽾꽼 : 300; // default 5min
+                int expiresIn = token.ExpiresIn > 0 ? token.ExpiresIn : 300; // default 5min
                 this.tokenExpiry = DateTime.Now.AddSeconds(expiresIn);
                 return true;
             }
@@ -453,19 +453,19 @@ namespace 꽀
                     request.Headers.Add(a.gv.꽗꽖(), a.gv.꼚꼧() + this.accessToken);
                     request.Headers.Add(a.gv.꽒꽎(), a.gv.꽋꽽());
 
-                    using (var response = await 꽷꽪.꽀(request, RequestTimeoutSeconds))
+                    using (var response = await global::DorleVexCore.Atendimento.Services.HttpClientStaticWrapper.SendAsync(request, RequestTimeoutSeconds))
                     {
                         var body = await response.Content.ReadAsStringAsync();
 
                         if (response.IsSuccessStatusCode)
                         {
-                            var flag = JsonConvert.DeserializeObject<꽷꽃>(body);
+                            var flag = JsonConvert.DeserializeObject<global::꽷.EnabledResponse>(body);
                             if (flag != null)
                             {
                                 // The local database is updated only on a successful, parsable
                                 // response; errors leave the stored flag unchanged.
-                                this.UpdateFlag(applicationId, flag.꽾꾑);
-                                return flag.꽾꾑;
+                                this.UpdateFlag(applicationId, flag.Enabled);
+                                return flag.Enabled;
                             }
                         }
                         else if (response.StatusCode == HttpStatusCode.Unauthorized)

@@ -29,7 +29,7 @@ namespace 꼻
         /// Internal delegates default to the private methods below and can be swapped so the flow
         /// runs without a database.
         /// </summary>
-        internal Func<int, 꼻꼡> obterEstado;
+        internal Func<int, CertificadoEventosContexto> obterEstado;
         internal Func<int, List<ItemFilaEvento>> carregarItens;
         internal Func<int, ItemFilaEvento, int> registrarTentativa;
         internal Action<int, ItemFilaEvento, string> marcarErro;
@@ -74,7 +74,7 @@ namespace 꼻
                 return;
             }
 
-            꼻꼡 estado = obterEstado(registro);
+            CertificadoEventosContexto estado = obterEstado(registro);
             if (estado == null)
             {
                 log(a.gv.꽎꽞() + registro + a.gv.꽎꼧());
@@ -133,8 +133,8 @@ namespace 꼻
                                 item.Tipo,
                                 item.Sequencia,
                                 xml,
-                                estado.꽀(),
-                                estado.꽫());
+                                estado.CaminhoArquivo,
+                                estado.Senha);
 
                             SendEventResult result = eventoScope.꽀(command);
 
@@ -241,7 +241,7 @@ namespace 꼻
             {
                 // Runs on every exit path after the state was read, including early returns and
                 // exceptions.
-                this.RemoverArquivo(estado.꽀());
+                this.RemoverArquivo(estado.CaminhoArquivo);
             }
         }
 
@@ -437,9 +437,9 @@ namespace 꼻
             }
         }
 
-        private 꼻꼡 ObterEstado(int registro)
+        private CertificadoEventosContexto ObterEstado(int registro)
         {
-            return 꼻꼽.꽀(conexaoBanco, registro, log);
+            return CertificadoEventosLoader.Carregar(conexaoBanco, registro, log);
         }
     }
 

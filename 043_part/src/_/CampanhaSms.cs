@@ -75,8 +75,8 @@ namespace 꽫
 
             try
             {
-                Int32 InteiroRandomico = global::꽷.꽷꼨.꽀();
-                ((global::꽷.꽷꼨)estado).꽀(InteiroRandomico, System.Threading.Thread.CurrentThread.Name);
+                Int32 InteiroRandomico = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+                ((global::꽷.ThreadNameRegistry)estado).TryRegister(InteiroRandomico, System.Threading.Thread.CurrentThread.Name);
 
                 // Both flags are set before connecting; the busy flag is cleared in the finally
                 // block on every exit, including an early return or an exception.

@@ -147,7 +147,7 @@ namespace 꼻
                     case 1:
                         // The stored password is decrypted before use because the certificate file
                         // cannot be opened with the stored form.
-                        string senhaDescriptografada = global::꽀.꽫.꽫(System.Convert.ToString(tabela.Rows[0][a.gv.꽰꾂()]), 꼻꼟.꽄(), false);
+                        string senhaDescriptografada = Criptografia.CriptografiaAES.descriptografarAESBase64(System.Convert.ToString(tabela.Rows[0][a.gv.꽰꾂()]), 꼻꼟.꽄(), false);
                         byte[] arquivoCertificado = (byte[])tabela.Rows[0][a.gv.꾉꽓()];
                         this.SetArquivo(arquivoCertificado);
                         // Exportable lets the private key be exported again after loading; if the

@@ -130,7 +130,7 @@ namespace 꼻
                     {
                         // A decryption failure returns before the temp file exists, so nothing is
                         // left to delete.
-                        decryptedPassword = global::꽀.꽫.꽫(encryptedPassword, 꼻꼟.꽄(), false);
+                        decryptedPassword = Criptografia.CriptografiaAES.descriptografarAESBase64(encryptedPassword, 꼻꼟.꽄(), false);
                     }
                     catch (Exception exception)
                     {

@@ -73,7 +73,7 @@ namespace 꼨
                     command.AddArgumentsValue(a.gv.꽵꾖(), message.꼳꾊.꽯꾅);
                     command.AddArgumentsValue(a.gv.꼦꼴(), message.꼳꾊.꽯꾈);
                     connection.ExecuteCommand(command, false);
-                    new 꼨꼙().꽀(DateTime.Now, connection);
+                    new RegistroUltimaExecucao().AtualizarData(DateTime.Now, connection);
                     return;
                 }
                 this.ReopenRequest(message.꼳꾊.꽯꼲, connection);
@@ -116,7 +116,7 @@ namespace 꼨
                     꼟.꽀(a.gv.꼦꽦() + key, Thread.CurrentThread.Name, a.gv.꼦꽎(), a.gv.꼣(), connection);
                     return null;
                 }
-                꽀.꽊 response = api.꽀(꽫꽐.꾅꾂, 꽲.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).꼨() as 꽀.꽊;
+                꽀.꽊 response = api.꽀(global::꽫.GarveLiaApi.UrlGarveLia, 꽲.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).꼨() as 꽀.꽊;
                 if (response != null && response.꽀() == HttpStatusCode.OK)
                 {
                     return response.꽫();
@@ -251,7 +251,7 @@ namespace 꼨
                 };
                 using (DataTable requests = connection.GetDataTable(command, false))
                 {
-                    꼻꽑.꽀<DataRow>(requests.Rows.Cast<DataRow>(), shouldStop, delegate (DataRow row)
+                    꼻.ProcessadorApuracaoCbs.Percorrer<DataRow>(requests.Rows.Cast<DataRow>(), shouldStop, delegate (DataRow row)
                     {
                         string name = row[a.gv.꽼꽸()] == DBNull.Value ? null : row[a.gv.꽼꽸()].ToString();
                         string value = row[a.gv.꽵꾖()] == DBNull.Value ? null : row[a.gv.꽵꾖()].ToString();

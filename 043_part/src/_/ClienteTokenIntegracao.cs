@@ -23,7 +23,7 @@ namespace 꽷
         /// Loaded once in the constructor; if loading throws, it stays null and later requests fail
         /// and return false.
         /// </summary>
-        private readonly global::꽀.꾍 configuracao;
+        private readonly global::꽀.ConnectCredentials configuracao;
         private string urlBase;
         private string tokenEmCache;
         private DateTime expiracaoToken = DateTime.MinValue;
@@ -32,16 +32,16 @@ namespace 꽷
         {
             try
             {
-                configuracao = global::꽀.꾍.꽀();
-                configuracao.꽀(oConexao);
+                configuracao = global::꽀.ConnectCredentials.GetInstance();
+                configuracao.Load(oConexao);
 
                 // Only the second tuple element is used as the base URL; the host is ignored.
-                var (host, instancia) = global::꽀.꽾.h.꽫();
+                var (host, instancia) = global::꽀.BenefitsFeatureFlag.ConnectEnvironment.GetUrls();
                 urlBase = instancia;
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꾐() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꾐() + ex.Message, gv.꼘꽪());
             }
         }
 
@@ -64,7 +64,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꼰() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꼰() + ex.Message, gv.꼘꽪());
                 return null;
             }
         }
@@ -83,7 +83,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꾃() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꾃() + ex.Message, gv.꼘꽪());
                 return false;
             }
         }
@@ -99,7 +99,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꽩() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꽩() + ex.Message, gv.꼘꽪());
                 return false;
             }
         }
@@ -112,9 +112,9 @@ namespace 꽷
 
                 var requestTokenData = new Dictionary<string, string>
                 {
-                    { gv.꽫꽛(), configuracao.꼻() },
-                    { gv.꽫꽑(), configuracao.꼨() },
-                    { gv.꽫꽂(), configuracao.꽒() }
+                    { gv.꽫꽛(), configuracao.GetClientId() },
+                    { gv.꽫꽑(), configuracao.GetClientSecret() },
+                    { gv.꽫꽂(), configuracao.GetUserName() }
                 };
 
                 // Solicitar token OAuth 2.0
@@ -122,7 +122,7 @@ namespace 꽷
                 {
                     requestTokenMessage.Content = new FormUrlEncodedContent(requestTokenData);
 
-                    using (var responseMessage = await 꽷꽪.꽀(requestTokenMessage, TimeoutSegundos))
+                    using (var responseMessage = await DorleVexCore.Atendimento.Services.HttpClientStaticWrapper.SendAsync(requestTokenMessage, TimeoutSegundos))
                     {
                         var tokenJson = await responseMessage.Content.ReadAsStringAsync();
 
@@ -133,14 +133,14 @@ namespace 꽷
                             return ProcessarRespostaToken(tokenJson);
                         }
 
-                        global::꽀.꽜.꽫(string.Format(gv.꼝꽧(), responseMessage.StatusCode), gv.꼘꽪());
+                        global::꽀.FieldFormatting.LogDetail(string.Format(gv.꼝꽧(), responseMessage.StatusCode), gv.꼘꽪());
                         return false;
                     }
                 }
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼚꾒() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼚꾒() + ex.Message, gv.꼘꽪());
                 return false;
             }
         }
@@ -149,14 +149,14 @@ namespace 꽷
         {
             try
             {
-                var resposta = JsonConvert.DeserializeObject<꽷꽗>(respostaJson);
+                var resposta = JsonConvert.DeserializeObject<TokenResponse>(respostaJson);
 
-                if (resposta != null && !string.IsNullOrEmpty(resposta.꽾꽎))
+                if (resposta != null && !string.IsNullOrEmpty(resposta.AccessToken))
                 {
-                    tokenEmCache = resposta.꽾꽎;
+                    tokenEmCache = resposta.AccessToken;
 
                     // Calcular momento de expiração (em segundos)
-                    var expiresIn = resposta.꽾꼼 > 0 ? resposta.꽾꼼 : 300; // padrão de 5 minutos
+                    var expiresIn = resposta.RefreshExpiresIn > 0 ? resposta.RefreshExpiresIn : 300; // padrão de 5 minutos
                     expiracaoToken = DateTime.Now.AddSeconds(expiresIn);
 
 
@@ -164,13 +164,13 @@ namespace 꽷
                 }
                 else
                 {
-                    global::꽀.꽜.꽫(gv.꽫꾄(), gv.꼘꽪());
+                    global::꽀.FieldFormatting.LogDetail(gv.꽫꾄(), gv.꼘꽪());
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꼠() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꼠() + ex.Message, gv.꼘꽪());
                 return false;
             }
         }
@@ -187,7 +187,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫(gv.꼘꽍() + ex.Message, gv.꼘꽪());
+                global::꽀.FieldFormatting.LogDetail(gv.꼘꽍() + ex.Message, gv.꼘꽪());
             }
         }
     }

@@ -5,6 +5,7 @@ using a;
 using ConexoesDBODBC;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
+using MultiConexaoSybase = ConexoesDBODBC.Sybase.MultiConexaoSybase;
 using ConexoesDBODBC.Util;
 using 꽀;
 using 꽷;

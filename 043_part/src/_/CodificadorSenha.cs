@@ -70,7 +70,7 @@ namespace 꽀
         }
         public static string Codificar(string valor)
         {
-            if (string.IsNullOrEmpty(꾈.꽀(CodificadorSenha.ChaveComplemento)))
+            if (string.IsNullOrEmpty(Criptografia.CriptografiaPB.ajustaChaveUsuario(CodificadorSenha.ChaveComplemento)))
             {
                 return string.Empty;
             }
@@ -78,7 +78,7 @@ namespace 꽀
             {
                 return string.Empty;
             }
-            꾈.꽄 = CodificadorSenha.ChaveComplemento;
+            Criptografia.CriptografiaPB.ibytes = CodificadorSenha.ChaveComplemento;
             StringBuilder stringBuilder = CodificadorSenha.criptografar_(valor);
             string str = a.gv.꽵();
             string cifrado = stringBuilder.ToString();
@@ -96,7 +96,7 @@ namespace 꽀
             StringBuilder stringBuilder = new StringBuilder();
             string text = string.Empty;
             int num = 0;
-            text = 꾈.꽀(CodificadorSenha.ChaveComplemento);
+            text = Criptografia.CriptografiaPB.ajustaChaveUsuario(CodificadorSenha.ChaveComplemento);
             int i = 0;
             while (i < valor.Length)
             {

@@ -18,8 +18,8 @@ namespace 꽒
         {
             this.cancelamento = cancelamento;
             conexao = new MultiConexaoSybase();
-            coletor = new 꽇.꽇꼣();
-            agenda = new 꽇.꽇꾗();
+            coletor = new DorleVexCore.Atendimento.ConsultasExportacao();
+            agenda = new TorreTro.Acoes.JanelaManutencaoMensal();
             envio = new 꽇.꽇꼘(conexao);
             controle = new 꽇.꽇꼮(conexao);
             agendaBackup = CriarAgendaBackup();
@@ -31,11 +31,11 @@ namespace 꽒
         /// </summary>
         public ColetaAtendimento(
             CancellationTokenSource cancelamento,
-            꽒꽸 coletor,
-            꽒꽜 agenda,
-            꽒꽥 envio,
-            꽒꼚 controle = null,
-            꽒꽾 agendaBackup = null)
+            atendimento.Compartilhados.Interfaces.IExecutorAutomatico coletor,
+            TorreTro.Acoes.IJanelaExecucao agenda,
+            atendimento.Compartilhados.Interfaces.IEnvioProtocoloWSS envio,
+            atendimento.Compartilhados.Interfaces.IAcompanhadorAtendimento controle = null,
+            TorreTro.Acoes.IJanelaLiberacao agendaBackup = null)
         {
             this.cancelamento = cancelamento;
             conexao = new MultiConexaoSybase();
@@ -99,12 +99,12 @@ namespace 꽒
             // A forced run bypasses both the schedule check and the already-done check.
             if (!ForcarColetaMensal())
             {
-                if (!agenda.꽀(data))
+                if (!agenda.EstaNaJanela(data))
                 {
                     return;
                 }
 
-                if (controle.꽀(data))
+                if (controle.Verificar(data))
                 {
                     return;
                 }
@@ -153,7 +153,7 @@ namespace 꽒
                 }
 
                 // Sets already recorded count as sent and are not recorded again.
-                bool jaEnviado = controle.꽀(objeto, data);
+                bool jaEnviado = controle.Registrar(objeto, data);
                 ResultadoArquivo resultado = jaEnviado ? ResultadoArquivo.Enviado : this.EnviarObjeto(objeto, codigoCliente, data);
                 bool enviado = resultado == ResultadoArquivo.Enviado;
 
@@ -164,7 +164,7 @@ namespace 꽒
 
                 // Each new attempt is recorded whether it succeeded or not. A recording failure is
                 // logged once and does not stop the loop.
-                if(!jaEnviado && !controle.꽀(objeto, data, enviado))
+                if(!jaEnviado && !controle.Registrar(objeto, data, enviado))
                 {
                     falhaRegistro = true;
                 }
@@ -219,7 +219,7 @@ namespace 꽒
                     return ResultadoArquivo.SemCabecalho;
                 }
 
-                return envio.꽀(objeto, dados, codigoCliente, data) ? ResultadoArquivo.Enviado : ResultadoArquivo.Falhou;
+                return envio.Enviar(objeto, dados, codigoCliente, data) ? ResultadoArquivo.Enviado : ResultadoArquivo.Falhou;
             }
             catch
             {
@@ -237,7 +237,7 @@ namespace 꽒
         {
             // Callers set mesPendente before calling this. If the record fails, the value is kept
             // so the next cycle retries.
-            if (!controle.꽫(mesPendente.Value))
+            if (!controle.VerificarPendencia(mesPendente.Value))
             {
                 this.RegistrarLog(a.gv.꾔꼳(), a.gv.꼢());
                 return;
@@ -260,18 +260,18 @@ namespace 꽒
         {
             bool forcar = ForcarBackup();
 
-            if (!forcar && !agendaBackup.꽀(data))
+            if (!forcar && !agendaBackup.EstaNoPeriodo(data))
             {
                 return;
             }
 
-            string situacao = controle.꽀();
+            string situacao = controle.ObterNome();
 
-            // When 꽒꽹.꽫 accepts the status, controle.꽫() must succeed, or the cycle stops. On
+            // When 꽒꽹.꽫 accepts the status, controle.VerificarPendencia() must succeed, or the cycle stops. On
             // success the status is reset before the next check.
             if (꽒꽹.꽫(situacao))
             {
-                if (!controle.꽫())
+                if (!controle.VerificarPendencia())
                 {
                     this.RegistrarLog(a.gv.꾔꽡(), a.gv.꼢());
                     return;
@@ -296,7 +296,7 @@ namespace 꽒
             // A forced run also skips this second schedule check.
             if (!forcar)
             {
-                if (!agendaBackup.꽀(data, global::꽀.꼛.꽒꼩))
+                if (!agendaBackup.PodeExecutar(data, global::꽀.꼛.꽒꼩))
                 {
                     return;
                 }
@@ -305,10 +305,10 @@ namespace 꽒
             DateTime dataBackup = 꽒꽹.꽀();
             string codigoCliente = ObterCodigoCliente();
             this.RegistrarLog(
-                string.Format(a.gv.꾔꽘(), dataBackup) + string.Format(a.gv.꾔꼝(), agendaBackup.꽫(data)),
+                string.Format(a.gv.꾔꽘(), dataBackup) + string.Format(a.gv.꾔꼝(), agendaBackup.ObterFase(data)),
                 a.gv.꼨꽪());
 
-            DataTable dados = coletor.꽀(conexao, codigoCliente, dataBackup);
+            DataTable dados = coletor.ConsultarExecucoes(conexao, codigoCliente, dataBackup);
 
             // With no rows, nothing is sent and the next scheduled cycle tries again.
             if (dados == null || dados.Rows.Count == 0)
@@ -319,7 +319,7 @@ namespace 꽒
 
             this.RegistrarLog(string.Format(a.gv.꾔꽊(), dados.Rows.Count), a.gv.꼨꽪());
 
-            if (!envio.꽀(dados, codigoCliente, dataBackup))
+            if (!envio.Enviar(dados, codigoCliente, dataBackup))
             {
                 this.RegistrarLog(a.gv.꾔꽲(), a.gv.꼢());
                 return;
@@ -332,7 +332,7 @@ namespace 꽒
 
         private void ConcluirBackup()
         {
-            if (controle.꽫(꽒꽹.꽣꼰))
+            if (controle.VerificarPendencia(꽒꽹.꽣꼰))
             {
                 this.RegistrarLog(a.gv.꾔꾇(), a.gv.꼨꽪());
                 return;
@@ -345,7 +345,7 @@ namespace 꽒
         /// All four registry dates are required. If any is missing or unparsable, the
         /// default-constructed schedule is used.
         /// </summary>
-        private static 꽒꽾 CriarAgendaBackup()
+        private static TorreTro.Acoes.IJanelaLiberacao CriarAgendaBackup()
         {
             DateTime? inicio = LerDataRegistro(a.gv.꾔꾕());
             DateTime? fim = LerDataRegistro(a.gv.꾔꽬());
@@ -353,9 +353,9 @@ namespace 꽒
             DateTime? fimJanela = LerDataRegistro(a.gv.꾔꼶());
             if(inicio == null || fim == null || inicioJanela == null || fimJanela == null)
             {
-                return new 꽇.꽇꽯();
+                return new TorreTro.Acoes.JanelaLiberacaoFases();
             }
-            return new 꽇.꽇꽯(inicio.Value, fim.Value, inicioJanela.Value, fimJanela.Value);
+            return new TorreTro.Acoes.JanelaLiberacaoFases(inicio.Value, fim.Value, inicioJanela.Value, fimJanela.Value);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace 꽒
         {
             try
             {
-                envio.꽀();
+                envio.Finalizar();
             }
             catch
             {
@@ -393,7 +393,7 @@ namespace 꽒
             }
 
             // The agenda works out the actual wait from the 60-minute interval.
-            TimeSpan espera = agenda.꽀(DateTime.Now, TimeSpan.FromMinutes(IntervaloMinutos));
+            TimeSpan espera = agenda.ObterEspera(DateTime.Now, TimeSpan.FromMinutes(IntervaloMinutos));
             pararSolicitado = cancelamento.Token.WaitHandle.WaitOne(espera);
         }
 
@@ -544,11 +544,11 @@ namespace 꽒
         internal const string ProcessoPendente05 = "Processo 7F3A-05 pendente.";
 
         private readonly MultiConexaoSybase conexao;
-        private readonly 꽒꽸 coletor;
-        private readonly 꽒꽜 agenda;
-        private readonly 꽒꽥 envio;
-        private readonly 꽒꼚 controle;
-        private readonly 꽒꽾 agendaBackup;
+        private readonly atendimento.Compartilhados.Interfaces.IExecutorAutomatico coletor;
+        private readonly TorreTro.Acoes.IJanelaExecucao agenda;
+        private readonly atendimento.Compartilhados.Interfaces.IEnvioProtocoloWSS envio;
+        private readonly atendimento.Compartilhados.Interfaces.IAcompanhadorAtendimento controle;
+        private readonly TorreTro.Acoes.IJanelaLiberacao agendaBackup;
         private readonly CancellationTokenSource cancelamento;
     }
 }

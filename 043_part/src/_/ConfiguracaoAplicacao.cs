@@ -58,14 +58,14 @@ namespace 꾈
             string texto,
             bool alternativo = false)
         {
-            return global::꽀.꽫.꽫(texto, global::꼻.꼻꼟.꽿(), alternativo);
+            return Criptografia.CriptografiaAES.descriptografarAESBase64(texto, global::꼻.꼻꼟.꽿(), alternativo);
         }
 
         public string Criptografar(
             string texto,
             bool alternativo = false)
         {
-            return global::꽀.꽫.꽀(texto, global::꼻.꼻꼟.꽿(), alternativo);
+            return Criptografia.CriptografiaAES.criptografarAESBase64(texto, global::꼻.꼻꼟.꽿(), alternativo);
         }
 
         /// <summary>

@@ -99,9 +99,9 @@ namespace 꽀
 
                     // A failure on any column leaves earlier fields set and later ones unchanged,
                     // since the catch stops the assignments partway.
-                    this.clientId = global::꽀.꽫.꽫(table.Rows[0][a.gv.꼨꽌()].ToString(), key, false);
-                    this.clientSecret = global::꽀.꽫.꽫(table.Rows[0][a.gv.꽫꾏()].ToString(), key, false);
-                    this.userName = global::꽀.꽫.꽫(table.Rows[0][a.gv.꼨꼫()].ToString(), key, false);
+                    this.clientId = Criptografia.CriptografiaAES.descriptografarAESBase64(table.Rows[0][a.gv.꼨꽌()].ToString(), key, false);
+                    this.clientSecret = Criptografia.CriptografiaAES.descriptografarAESBase64(table.Rows[0][a.gv.꽫꾏()].ToString(), key, false);
+                    this.userName = Criptografia.CriptografiaAES.descriptografarAESBase64(table.Rows[0][a.gv.꼨꼫()].ToString(), key, false);
                 }
             }
             catch

@@ -21,7 +21,7 @@ namespace 꽇
                 // drain.
                 using (var scope = global::꼻.EventosServiceProvider.CriarEscopo())
                 {
-                    꽷.꽷꼢 repository = new 꽷.꽷꼢(scope.ServiceProvider, 꽰꼸);
+                    꽷.EventosPipelineFactory repository = new 꽷.EventosPipelineFactory(scope.ServiceProvider, 꽰꼸);
                     System.Action<string> logAction = this.RegistrarLog;
                     global::꼻.EventosDrainManager manager = new global::꼻.EventosDrainManager(꽰꼸, repository, logAction);
                     manager.Executar(꽰꼛.꼲().Token);

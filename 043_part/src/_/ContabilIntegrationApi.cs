@@ -93,86 +93,86 @@ namespace 꽫
         /// Takes a different company type than the other getters and casts it before the request.
         /// The headers are built from the same company code.
         /// </summary>
-        public static List<꽫꽅> GetModelIntegrationInformation(꽷.꽷꼪 company, 꽫꽜 sessionManager)
+        public static List<꽫꽅> GetModelIntegrationInformation(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꾆();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<List<꽫꽅>>((꽫꽠)company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<꽫꽅>>((꽫꽠)company, qry, headers);
         }
 
-        public static List<꽫꼷> GetIntegrationInformation(꽷.꽷꽚 company, 꽫꽜 sessionManager)
+        public static List<꽫꼷> GetIntegrationInformation(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽁();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<List<꽫꼷>>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<꽫꼷>>(company, qry, headers);
         }
 
-        public static List<꽫꼼> GetIntegrationParameters(꽷.꽷꽚 company, 꽫꽜 sessionManager)
+        public static List<꽫꼼> GetIntegrationParameters(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽳();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<List<꽫꼼>>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<꽫꼼>>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetSelfDocuments(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date, long position)
+        public static 꽫꽓 GetSelfDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildSelfDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetEdocDocuments(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date, long position)
+        public static 꽫꽓 GetEdocDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildEdocDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetCteDocuments(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date, long position)
+        public static 꽫꽓 GetCteDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildCteDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetNfseDocuments(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date, long position)
+        public static 꽫꽓 GetNfseDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildNfseDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetInvoiceChanges(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime date)
+        public static 꽫꼪 GetInvoiceChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime date)
         {
             string qry = BuildInvoiceChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetCteChanges(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date)
+        public static 꽫꼪 GetCteChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildCteChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetInactivatedChanges(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date)
+        public static 꽫꼪 GetInactivatedChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildInactivatedChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetNfseChanges(꽷.꽷꽚 company, 꽫꽜 sessionManager, DateTime? date)
+        public static 꽫꼪 GetNfseChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildNfseChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return 꽫꽐.꽀<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
         }
 
         // ************* Nota fiscal
 
-        public static bool SendDocument(꽷.꽷꽚 company, 꽫꾔 document, 꽫꽜 sessionManager, out Guid callId,
+        public static bool SendDocument(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId,
             out System.Net.HttpStatusCode statusCode)
         {
             Guid d = Guid.Empty;
@@ -187,11 +187,11 @@ namespace 꽫
             {
                 System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
 
-                success = 꽫꽐.꽀(document.꼨(), document.꼻(), out bodyResult, out statusCode, company, headers);
+                success = global::꽫.GarveLiaApi.Post(document.꼨(), document.꼻(), out bodyResult, out statusCode, company, headers);
             }
             catch (Exception e)
             {
-                꽫꼾.꽀(gv.꽍꽛(), e, null);
+                GarveLiaMessages.LogSystemError(gv.꽍꽛(), e, null);
                 success = false;
             }
             // Runs after the catch, so bodyResult may still be null here. GetCallId then catches
@@ -199,7 +199,7 @@ namespace 꽫
             d = GetCallId(bodyResult);
             if (success)
             {
-                꽫꼾.꽀(gv.꽍꽑(), null, d.ToString());
+                GarveLiaMessages.LogSystemError(gv.꽍꽑(), null, d.ToString());
                 // The response body is parsed only on success. If the expected field is present,
                 // its value is written back into the document.
                 Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(bodyResult.꽫());
@@ -222,11 +222,11 @@ namespace 꽫
                         erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
                     }
 
-                    꽫꼾.꽀(gv.꽍꽭() + erro, null, d.ToString());
+                    GarveLiaMessages.LogSystemError(gv.꽍꽭() + erro, null, d.ToString());
                 }
                 catch
                 {
-                    꽫꼾.꽀(gv.꽍꽱(), null, d.ToString());
+                    GarveLiaMessages.LogSystemError(gv.꽍꽱(), null, d.ToString());
                 }
             }
 
@@ -239,7 +239,7 @@ namespace 꽫
         /// Unlike SendDocument, the call id is read inside the try, so a null response on failure
         /// ends up in the outer catch.
         /// </summary>
-        public static bool SendDocumentContent(꽷.꽷꽚 company, 꽫꾔 document, 꽫꽜 sessionManager, out Guid callId)
+        public static bool SendDocumentContent(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -249,13 +249,13 @@ namespace 꽫
             try
             {
                 System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-                success = 꽫꽐.꽀(gv.꽍꾖(), document.꼻(), out bodyResult, out statusCode, company, headers);
+                success = global::꽫.GarveLiaApi.Post(gv.꽍꾖(), document.꼻(), out bodyResult, out statusCode, company, headers);
 
                 d = GetCallId(bodyResult);
 
                 if (success)
                 {
-                    꽫꼾.꽀(gv.꽍꾎(), null, d.ToString());
+                    GarveLiaMessages.LogSystemError(gv.꽍꾎(), null, d.ToString());
                 }
                 else
                 {
@@ -267,17 +267,17 @@ namespace 꽫
                             erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
                         }
 
-                        꽫꼾.꽀(gv.꽍꾌() + erro, null, d.ToString());
+                        GarveLiaMessages.LogSystemError(gv.꽍꾌() + erro, null, d.ToString());
                     }
                     catch
                     {
-                        꽫꼾.꽀(gv.꽍꼤(), null, d.ToString());
+                        GarveLiaMessages.LogSystemError(gv.꽍꼤(), null, d.ToString());
                     }
                 }
             }
             catch (Exception e)
             {
-                꽫꼾.꽀(gv.꽍꽙(), e, d.ToString());
+                GarveLiaMessages.LogSystemError(gv.꽍꽙(), e, d.ToString());
                 success = false;
             }
 
@@ -291,7 +291,7 @@ namespace 꽫
         /// Sends the update through a different transport method than SendDocument, using another
         /// document value as the body. Logging follows the same pattern.
         /// </summary>
-        public static bool UpdateDocument(꽷.꽷꽚 company, 꽫꾔 document, 꽫꽜 sessionManager, out Guid callId)
+        public static bool UpdateDocument(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -301,13 +301,13 @@ namespace 꽫
             try
             {
                 System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-                success = 꽫꽐.꽫(document.꼨(), document.꽒(), out bodyResult, out statusCode, company, headers);
+                success = global::꽫.GarveLiaApi.Delete(document.꼨(), document.꽒(), out bodyResult, out statusCode, company, headers);
 
                 d = GetCallId(bodyResult);
 
                 if (success)
                 {
-                    꽫꼾.꽀(gv.꽍꾀(), null, d.ToString());
+                    GarveLiaMessages.LogSystemError(gv.꽍꾀(), null, d.ToString());
                 }
                 else
                 {
@@ -319,17 +319,17 @@ namespace 꽫
                             erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
                         }
 
-                        꽫꼾.꽀(gv.꽍꽺() + erro, null, d.ToString());
+                        GarveLiaMessages.LogSystemError(gv.꽍꽺() + erro, null, d.ToString());
                     }
                     catch
                     {
-                        꽫꼾.꽀(gv.꽍꼞(), null, d.ToString());
+                        GarveLiaMessages.LogSystemError(gv.꽍꼞(), null, d.ToString());
                     }
                 }
             }
             catch (Exception e)
             {
-                꽫꼾.꽀(gv.꽍꼢(), e, d.ToString());
+                GarveLiaMessages.LogSystemError(gv.꽍꼢(), e, d.ToString());
                 success = false;
             }
 
@@ -361,18 +361,18 @@ namespace 꽫
             }
             catch
             {
-                꽫꼾.꽀(gv.꽍꽈(), null, null);
+                GarveLiaMessages.LogSystemError(gv.꽍꽈(), null, null);
             }
 
             return r;
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꽚 company, 꽫꽜 sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꼪 company, 꽫꽜 sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }
@@ -382,7 +382,7 @@ namespace 꽫
         /// document with related data is passed; then it is two numeric values and the call id
         /// joined by a separator.
         /// </summary>
-        private static System.Net.WebHeaderCollection CreateHeaders(long companyCode, 꽫꽜 sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(long companyCode, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
         {
             string callId = Guid.NewGuid().ToString();
 
@@ -413,7 +413,7 @@ namespace 꽫
             // static field. The numeric company code is used only while no Guid is available.
             if (CompanyId == Guid.Empty)
             {
-                CompanyId = sessionManager.꼲();
+                CompanyId = sessionManager.ObterGuidParceiro();
             }
 
             if (CompanyId != Guid.Empty)

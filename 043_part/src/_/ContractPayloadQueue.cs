@@ -88,7 +88,7 @@ namespace 꼨
                 multiConexaoSybase.BeginTransaction();
 
                 꽇.꽇꾎 payload = Newtonsoft.Json.JsonConvert.DeserializeObject<꽇.꽇꾎>(result);
-                꼨꾖 payloadConfirmacaoBD = new 꼨꾖(payload.꼳꽤.꼮꼟, multiConexaoSybase);
+                BenefitContractRepository payloadConfirmacaoBD = new BenefitContractRepository(payload.꼳꽤.꼮꼟, multiConexaoSybase);
                 ContractLastDateRepository.GetInstance().UpdateLastDate(payload.꼳꽤.꼮꾒, multiConexaoSybase, true);
 
                 PayloadOrigin payloadOrigin;
@@ -100,13 +100,13 @@ namespace 꼨
                 {
                     case PayloadOrigin.ACTIVE_BENEFITS_CONTRACT:
                         {
-                            long contractResult = payloadConfirmacaoBD.꽀(payload.꼳꽤, multiConexaoSybase);
+                            long contractResult = payloadConfirmacaoBD.Save(payload.꼳꽤, multiConexaoSybase);
 
                             // Result 1 triggers the follow-up step; 2 is accepted with no further
                             // work; anything else fails the payload.
                             if (contractResult == 1)
                             {
-                                payloadConfirmacaoBD.꽫(multiConexaoSybase);
+                                payloadConfirmacaoBD.RemoveEntries(multiConexaoSybase);
                             }
                             else if (contractResult != 2)
                             {
@@ -115,7 +115,7 @@ namespace 꼨
                             break;
                         }
                     case PayloadOrigin.RECHARGE_RECEIPT:
-                        if (!payloadConfirmacaoBD.꽒(payload.꼳꽤, multiConexaoSybase))
+                        if (!payloadConfirmacaoBD.SaveBenefits(payload.꼳꽤, multiConexaoSybase))
                         {
                             throw new Exception(꼨꽱.꽘());
                         }

@@ -16,21 +16,21 @@ namespace 꽇
         /// </summary>
         public void 꽀(꽒.꽒꼴 configuration, ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
-            꼨.꼨꽫 destinationRegistry = new 꼨.꼨꽫();
+            Atendimento.Notificacoes.IndicadoresDestino destinationRegistry = new Atendimento.Notificacoes.IndicadoresDestino();
             bool registered;
             if (configuration.꾈())
             {
-                registered = destinationRegistry.꽀(connection, atendimento.Enums.DestinationType.SGDNotificacoes);
+                registered = destinationRegistry.Ativar(connection, atendimento.Enums.DestinationType.SGDNotificacoes);
             }
             else
             {
-                registered = destinationRegistry.꽫(connection, atendimento.Enums.DestinationType.SGDNotificacoes);
+                registered = destinationRegistry.Desativar(connection, atendimento.Enums.DestinationType.SGDNotificacoes);
             }
-            // A true result ends in 꽒.꽒꽮 after calling 꽀(connection) on the registry, so this
+            // A true result ends in 꽒.꽒꽮 after calling DefinirSituacao(connection) on the registry, so this
             // method throws whenever registration reports true.
             if (registered)
             {
-                destinationRegistry.꽀(connection);
+                destinationRegistry.DefinirSituacao(connection);
                 throw new 꽒.꽒꽮(a.gv.꽡꾏());
             }
             // When 꾈() is false and registration returned false, it also throws; only the 꾈()

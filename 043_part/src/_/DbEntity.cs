@@ -392,6 +392,53 @@ namespace 꽷
         }
 
         /// <summary>
+        /// The insert of this record as SQL text with its values written in (the GarveLia sync
+        /// entities name their target table): by default into the entity's own table; with
+        /// correcaoCase the column names go in double quotes, for a target whose names are case
+        /// sensitive.
+        /// </summary>
+        public virtual string GerarSql(bool correcaoCase = false)
+        {
+            return correcaoCase ? this.InserirRegistroCorrecaoCaseSensitive(this.GetTableName()) : this.InserirRegistro(this.GetTableName());
+        }
+
+        /// <summary>
+        /// INSERT INTO tabela (columns) VALUES (values) for the record's non-null columns, each
+        /// value formatted by its column (DbColumnAttribute.FormatValue).
+        /// </summary>
+        protected string InserirRegistro(string tabela)
+        {
+            return this.MontarInsertLiteral(tabela, false);
+        }
+
+        /// <summary>The same insert with the column names in double quotes.</summary>
+        protected string InserirRegistroCorrecaoCaseSensitive(string tabela)
+        {
+            return this.MontarInsertLiteral(tabela, true);
+        }
+
+        private string MontarInsertLiteral(string tabela, bool aspas)
+        {
+            string columns = string.Empty;
+            string values = string.Empty;
+            foreach (PropertyInfo property in typeof(T0).GetProperties())
+            {
+                DbColumnAttribute column = (DbColumnAttribute)Attribute.GetCustomAttribute(property, typeof(DbColumnAttribute));
+                if (column != null)
+                {
+                    object value = property.GetValue(this, null);
+                    if (value != null)
+                    {
+                        string name = GetColumnName(column, property);
+                        AppendClause(ref columns, Separator.Comma, aspas ? "\"" + name + "\"" : name);
+                        AppendClause(ref values, Separator.Comma, column.FormatValue(value));
+                    }
+                }
+            }
+            return "INSERT INTO " + tabela + " (" + columns + ") VALUES (" + values + ")";
+        }
+
+        /// <summary>
         /// Always uses the parameterised insert, then passes Parameters in build order; any
         /// non-negative result counts as success.
         /// </summary>

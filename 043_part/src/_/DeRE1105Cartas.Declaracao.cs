@@ -154,9 +154,9 @@ namespace 꽷
         /// <returns></returns>
         private bool GravarCabecalho()
         {
-            new 꽇.꽇꽀(this.Conexao, this.Log, this.Node, this.Evento).꽀();
+            new 꽇.꽇꽀(this.Conexao, this.Log, this.Node, this.Evento).Processar();
 
-            new 꽇.꽇꽫(this.Conexao, this.Log, this.Node, this.Evento).꽀();
+            new 꽇.꽇꽫(this.Conexao, this.Log, this.Node, this.Evento).Processar();
 
             return true;
         }

@@ -15,7 +15,7 @@ namespace 꼨
             int retorno = 0;
             try
             {
-                var comando = 꼨꽭.꽀();
+                var comando = MontadorComando.Montar();
 
                 ODBCManager command = new ODBCManager();
                 command.CommandModel = comando.ToString();

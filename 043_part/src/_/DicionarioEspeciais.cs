@@ -37,7 +37,7 @@ namespace 꽀
         private void InicializarUmaVez()
         {
             Language idioma = this.Language;
-            if (idioma != Language.PT)
+            if (idioma != Language.PT_BR)
             {
                 return;
             }

@@ -88,10 +88,10 @@ namespace 꽇
         private DateTime ObterUltimaExecucao(MultiConexaoSybase conexao)
         {
             DateTime ultimaExecucao;
-            // Starts at DateTime.MinValue and keeps that value if 꼨꾌.꽀 does not assign through the
+            // Starts at DateTime.MinValue and keeps that value if LoadLastSyncDate does not assign through the
             // ref.
             ultimaExecucao = new DateTime();
-            new 꼨꾌().꽀(conexao, ref ultimaExecucao);
+            new SyncDateRepository().LoadLastSyncDate(conexao, ref ultimaExecucao);
             return ultimaExecucao;
         }
 
@@ -184,9 +184,9 @@ namespace 꽇
         /// <param name="conexao"></param>
         public void 꽀(string conteudo, MultiConexaoSybase conexao, out bool continuar)
         {
-            // While 꼨꾎.꽀 reports more data, the counter advances and the page stays the same. For
+            // While ImportEvents reports more data, the counter advances and the page stays the same. For
             // example, three pages are sent with counters 0, 1 and 2 before the reset.
-            continuar = new 꼨꾎().꽀(conteudo, conexao);
+            continuar = new EventImportService().ImportEvents(conteudo, conexao);
             if (continuar)
             {
                 this.contadorPaginas++;

@@ -1,10 +1,13 @@
 using ConexoesDBODBC.Sybase;
-using 꽷;
 using atendimento.Solbenor.Contabil.Database.Attributes;
 using System;
 
 namespace 꽫
 {
+    // Inside the namespace, so DbTable and DbColumn bind to this assembly's attributes (the ones
+    // DbEntity reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// A single key column plus a nullable date; a null date is left out of insert and update.
     /// </summary>

@@ -7,8 +7,8 @@ namespace 꽫
     /// <summary>
     /// Entries added from the registry carry Codigo 0 and only a GUID.
     /// </summary>
-    [꽷.꽷꼼("BETHADBA.GEEMPRE")]
-    public class Empresa : 꽷.꽷꽔<Empresa>
+    [꽷.DbTable("BETHADBA.GEEMPRE")]
+    public class Empresa : 꽷.DbEntity<Empresa>
     {
         private int? codigo { get; set; }
 
@@ -18,7 +18,7 @@ namespace 꽫
         /// </summary>
         private Guid? guidOnvio { get; set; }
 
-        [꽷.꽷꼷(DbType.Number, "CODI_EMP", Property = DbProperty.PrimaryKey)]
+        [꽷.DbColumn(DbType.Number, "CODI_EMP", Property = DbProperty.PrimaryKey)]
         public int? Codigo
         {
             get
@@ -31,7 +31,7 @@ namespace 꽫
             }
         }
 
-        [꽷.꽷꼷(DbType.Guid, "GUID_ONVIO")]
+        [꽷.DbColumn(DbType.Guid, "GUID_ONVIO")]
         public Guid? GuidOnvio
         {
             get

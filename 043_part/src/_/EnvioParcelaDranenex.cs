@@ -12,7 +12,7 @@ namespace 꾈
     public class EnvioParcelaDranenex
     {
         private 꽀.꼝 _status; //STATUS LOG
-        private 꽷.꽷꼞 _moduloDranenex; //MODULO DRANENEX
+        private 꽷.AtendimentoApiClient _moduloDranenex; //MODULO DRANENEX
         private MultiConexaoSybase _sybase;
         private 꽷.꽷꽁 _nomeUsuario; //NOME USUARIO GESSTA
 
@@ -25,7 +25,7 @@ namespace 꾈
             set { this._status = value; }
         }
 
-        private 꽷.꽷꼞 ModuloDranenex
+        private 꽷.AtendimentoApiClient ModuloDranenex
         {
             get { return this._moduloDranenex; }
             set { this._moduloDranenex = value; }
@@ -34,7 +34,7 @@ namespace 꾈
         public EnvioParcelaDranenex(꽀.꼝 p_oStatus, 꽷.꽷꽁 p_sNomeUsuario, MultiConexaoSybase p_oSybase)
         {
             this.Status = p_oStatus;
-            this.ModuloDranenex = new 꽷.꽷꼞(this.Status);
+            this.ModuloDranenex = new 꽷.AtendimentoApiClient(this.Status);
             this._sybase = p_oSybase;
             this._nomeUsuario = p_sNomeUsuario;
             // Authorization and path are read once here and reused for both requests, so a value
@@ -51,11 +51,11 @@ namespace 꾈
         private 꽀.꾇 EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꾗.꽀 data)
         { // parcela
             this.Status.꽀(gv.꼩꽼(), 1, 0, SolutionCodes.None);
-            꼻.꼻꼮 q_Header = new 꼻.꼻꼮();
-            q_Header.꽀(gv.꼴꽀(), p_sAuthorization);
+            꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
+            q_Header.Add(gv.꼴꽀(), p_sAuthorization);
             // The path argument is not used here; the route comes from the first argument of this
             // call.
-            꽀.꾇 r = this.ModuloDranenex.꽀<꼻.꼻꾗.꽀>(gv.꼩꽵(), data, true, q_Header, true);
+            꽀.꾇 r = this.ModuloDranenex.Post<꼻.꼻꾗.꽀>(gv.꼩꽵(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
@@ -66,9 +66,9 @@ namespace 꾈
         private 꽀.꾇 EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꽯 data)
         { // processamento
             this.Status.꽀(gv.꽎꽒(), 1, 0, SolutionCodes.None);
-            꼻.꼻꼮 q_Header = new 꼻.꼻꼮();
-            q_Header.꽀(gv.꼴꽀(), p_sAuthorization);
-            꽀.꾇 r = this.ModuloDranenex.꽀<꼻.꼻꽯>(gv.꼩꼹(), data, true, q_Header, true);
+            꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
+            q_Header.Add(gv.꼴꽀(), p_sAuthorization);
+            꽀.꾇 r = this.ModuloDranenex.Post<꼻.꼻꽯>(gv.꼩꼹(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }

@@ -1,3 +1,4 @@
+using 꽒;
 using ConexoesDBODBC.Util;
 using System.Threading;
 
@@ -22,13 +23,13 @@ namespace 꽋
         /// <param name="as">Estado de execução do lote.</param>
         /// <param name="by">Chave da tabela a excluir.</param>
         /// <param name="ci">Token de cancelamento.</param>
-        public override void 꽀(꽒.꽒꼶 @as, 꽒.꽒꾒 by, CancellationToken ci)
+        public override void 꽀(HistoricoExclusaoEmpresa @as, NomeTabela by, CancellationToken ci)
 		{
 			// Once cancellation is requested, the call returns without deleting anything and
 			// without throwing.
 			if (ci.IsCancellationRequested)
 				return;
-			var tabela = by.꽀();
+			var tabela = by.Nome;
 			// This table is skipped here because the cascade below already deletes it; deleting it
 			// a second time would only repeat work.
 			if (tabela == a.gv.꽢꾈())
@@ -47,7 +48,7 @@ namespace 꽋
 				base.꽀(@as, by, ci);
 		}
 
-		private void ExcluirEmCascata(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirEmCascata(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			// Both header deletes target the same table name, but each uses its own command
 			// template.
@@ -56,74 +57,74 @@ namespace 꽋
 			// The order of the cascade matters: the rows that reference these tables are removed
 			// before the tables themselves, and the justification items are removed before their
 			// header.
-			base.꽀(@as, (꽒.꽒꾒)a.gv.꽢꽒(), by);
-			base.꽀(@as, (꽒.꽒꾒)a.gv.꾕꽓(), by);
-			base.꽀(@as, (꽒.꽒꾒)a.gv.꽢꾈(), by);
+			base.꽀(@as, (NomeTabela)a.gv.꽢꽒(), by);
+			base.꽀(@as, (NomeTabela)a.gv.꾕꽓(), by);
+			base.꽀(@as, (NomeTabela)a.gv.꽢꾈(), by);
 			ExcluirItensJustificativa(@as, by);
 			ExcluirCabecalhoJustificativa(@as, by);
 			ExcluirDocumentoGerado(@as, by);
 		}
 
-		private void ExcluirCabecalhoGerado(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirCabecalhoGerado(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꽢꽒(),
 				CommandModel = string.Format(a.gv.꾕꽨(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirVinculoCabecalhoGerado(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirVinculoCabecalhoGerado(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꽢꽒(),
 				CommandModel = string.Format(a.gv.꾕꽅(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirCabecalhoInutilizacao(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirCabecalhoInutilizacao(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꾔꽈(),
 				CommandModel = string.Format(a.gv.꾕꽧(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
 			// The same batch identifier fills both parameters of the command.
-			odbcManager.AddArgumentsValue(a.gv.꾕꾁(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꾕꾁(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirDocumentoGed(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirDocumentoGed(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꽢꽋(),
 				CommandModel = string.Format(a.gv.꾕꼭(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
-			odbcManager.AddArgumentsValue(a.gv.꽗꽣(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
+			odbcManager.AddArgumentsValue(a.gv.꽗꽣(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirItensInutilizacao(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirItensInutilizacao(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꽢꽷(),
 				CommandModel = string.Format(a.gv.꾕꼛(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
-			odbcManager.AddArgumentsValue(a.gv.꽗꽣(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
+			odbcManager.AddArgumentsValue(a.gv.꽗꽣(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirItensJustificativa(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirItensJustificativa(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
@@ -132,29 +133,29 @@ namespace 꽋
 			};
 			// The justification tables are filtered by a different parameter name than the other
 			// tables, but with the same batch identifier.
-			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirCabecalhoJustificativa(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirCabecalhoJustificativa(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꾕꽁(),
 				CommandModel = string.Format(a.gv.꾕꽳(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 
-		private void ExcluirDocumentoGerado(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirDocumentoGerado(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var odbcManager = new ODBCManager
 			{
 				TableName = a.gv.꾕꽓(),
 				CommandModel = string.Format(a.gv.꾕꽛(), 꾂꼴),
 			};
-			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.꽻꼫);
+			odbcManager.AddArgumentsValue(a.gv.꾊꽹(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, by);
 		}
 	}

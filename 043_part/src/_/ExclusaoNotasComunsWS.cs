@@ -1,3 +1,4 @@
+using 꽒;
 using ConexoesDBODBC.Util;
 using System.Threading;
 
@@ -22,13 +23,13 @@ namespace 꽋
         /// <param name="as">Estado de execução do lote.</param>
         /// <param name="by">Chave da tabela a excluir.</param>
         /// <param name="ci">Token de cancelamento.</param>
-        public override void 꽀(꽒.꽒꼶 @as, 꽒.꽒꾒 by, CancellationToken ci)
+        public override void 꽀(HistoricoExclusaoEmpresa @as, NomeTabela by, CancellationToken ci)
 		{
 			if (ci.IsCancellationRequested)
 				return;
 			// For this one table, its dependent rows must be deleted first, before the generic
 			// delete runs on it.
-			if (by.꽀() == a.gv.꾈꾐())
+			if (by.Nome == a.gv.꾈꾐())
 			{
 				ExcluirComDependentes(@as, ci);
 				return;
@@ -36,16 +37,16 @@ namespace 꽋
 			base.꽀(@as, by, ci);
 		}
 
-		private void ExcluirComDependentes(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirComDependentes(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			// The dependent rows go first so that the later delete does not fail on the rows that
 			// reference them.
 			ExcluirDependentes(@as, by);
-			base.꽀(@as, (꽒.꽒꾒)a.gv.꾈꾐(), by);
+			base.꽀(@as, (NomeTabela)a.gv.꾈꾐(), by);
 		}
 
 		/// <summary>Executa o DELETE dos registros dependentes, repetindo enquanto houver linhas afetadas.</summary>
-		private void ExcluirDependentes(꽒.꽒꼶 @as, CancellationToken by)
+		private void ExcluirDependentes(HistoricoExclusaoEmpresa @as, CancellationToken by)
 		{
 			var cmd = new ODBCManager
 			{
@@ -53,7 +54,7 @@ namespace 꽋
 				CommandModel = string.Format(a.gv.꾕꼪(), 꾂꼴),
 			};
 			// Rows are filtered by the batch identifier taken from the execution state.
-			cmd.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
+			cmd.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
 			꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, cmd, by);
 		}
 	}

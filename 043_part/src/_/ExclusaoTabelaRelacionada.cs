@@ -22,7 +22,7 @@ namespace 꽇
         /// <param name="as">Estado de execução do lote.</param>
         /// <param name="by">Chave da tabela a excluir.</param>
         /// <param name="ci">Token de cancelamento.</param>
-        public override void 꽀(꽒.꽒꼶 @as, 꽒.꽒꾒 by, CancellationToken ci)
+        public override void 꽀(꽒.HistoricoExclusaoEmpresa @as, 꽒.NomeTabela by, CancellationToken ci)
         {
             if (ci.IsCancellationRequested)
                 return;
@@ -30,10 +30,10 @@ namespace 꽇
             // template.
             var odbcManager = new ODBCManager
             {
-                TableName = by.꽀(),
-                CommandModel = string.Format(a.gv.꾇꼵(), 꾂꼴, by.꽀()),
+                TableName = by.Nome,
+                CommandModel = string.Format(a.gv.꾇꼵(), 꾂꼴, by.Nome),
             };
-            odbcManager.AddArgumentsValue(a.gv.꽷(), @as.꽻꼫);
+            odbcManager.AddArgumentsValue(a.gv.꽷(), @as.CodigoEmpresa);
             // Failures other than driver error -17002 reach the caller.
             꽒.ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, odbcManager, ci);
         }

@@ -84,7 +84,7 @@ namespace 꽇
                             // remaining rows wait for the next one.
                             case atendimento.Enums.GeneralReturns.RateLimitExceeded:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
-                                acao.꼨(global::꽫.꽫꼣.꽒());
+                                acao.꼨(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
                                 ret = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
                                 break;
                             case atendimento.Enums.GeneralReturns.Success:

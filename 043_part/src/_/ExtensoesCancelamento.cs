@@ -9,7 +9,7 @@ namespace 꽒
     public static class ExtensoesDependenciaTabelas
     {
         /// <summary>Retorna os elementos de <paramref name="as"/> que não aparecem como dependentes em <paramref name="by"/>.</summary>
-        public static IEnumerable<꽒꾒> SemDependencias(this 꽒꾒[] @as, 꽒꼟[] by)
+        public static IEnumerable<NomeTabela> SemDependencias(this NomeTabela[] @as, DependenciaTabela[] by)
         {
             // Each element of the array is written back through 꽀 while it is being enumerated, so
             // the caller's array is changed as a side effect of iterating; nothing runs until the
@@ -19,9 +19,9 @@ namespace 꽒
                 var tabela = @as[indice];
                 // A table whose key matches this special value is never yielded, but it is still
                 // rewritten like the others.
-                if (tabela.꽀() == a.gv.꽦꾀())
+                if (tabela.Nome == a.gv.꽦꾀())
                 {
-                    @as[indice].꽀(a.gv.꽵());
+                    @as[indice].Nome = a.gv.꽵();
                     continue;
                 }
                 // Tables that appear as a dependent key in any relation are skipped and left
@@ -29,25 +29,25 @@ namespace 꽒
                 if (!NaoEhDependente(by, tabela))
                     continue;
 
-                @as[indice].꽀(a.gv.꽵());
+                @as[indice].Nome = a.gv.꽵();
                 yield return tabela;
             }
         }
 
-        private static bool NaoEhDependente(꽒꼟[] @as, 꽒꾒 by)
+        private static bool NaoEhDependente(DependenciaTabela[] @as, NomeTabela by)
         {
             // True when no relation names this table as its dependent.
-            return !@as.Any(ci => ci.꽫() == by.꽀());
+            return !@as.Any(ci => ci.TabelaReferenciada == by.Nome);
         }
         /// <summary>
         /// Devolve os dependentes de <paramref name="by"/> na ordem em que podem ser removidos,
         /// enquanto ainda houver tabelas de <paramref name="as"/> pendentes.
         /// </summary>
-        public static IEnumerable<꽒꾒> OrdenarPorDependencia(this 꽒꾒[] @as, 꽒꼟[] by, 꽒꾒[] ci)
+        public static IEnumerable<NomeTabela> OrdenarPorDependencia(this NomeTabela[] @as, DependenciaTabela[] by, NomeTabela[] ci)
         {
             // Tables are removed from this set as they are yielded, so each table is yielded at
             // most once.
-            var stillpending = new HashSet<꽒꾒>(@as);
+            var stillpending = new HashSet<NomeTabela>(@as);
             // The counter starts at the length of ci plus one and rises once per yielded table;
             // the loop ends once it reaches the length of as. For example, with 2 entries in ci
             // and 6 tables, four tables must be yielded.
@@ -58,7 +58,7 @@ namespace 꽒
             {
                 foreach (var temp in by)
                 {
-                    var chave = (꽒꾒)temp.꽫();
+                    var chave = (NomeTabela)temp.TabelaReferenciada;
                     // A table is held back while some other still-pending table relates to it
                     // through a relation in which it is the dependent.
                     if (!PodeRemover(stillpending, by, chave))
@@ -75,9 +75,9 @@ namespace 꽒
             }
         }
 
-        private static bool PodeRemover(HashSet<꽒꾒> @as, 꽒꼟[] by, 꽒꾒 ci)
+        private static bool PodeRemover(HashSet<NomeTabela> @as, DependenciaTabela[] by, NomeTabela ci)
         {
-            return !by.Any(@do => @do.꽫() == ci.꽀() && @as.Any(pendente => pendente.꽀() == @do.꽀() && @do.꽀() != ci.꽀()));
+            return !by.Any(@do => @do.TabelaReferenciada == ci.Nome && @as.Any(pendente => pendente.Nome == @do.Tabela && @do.Tabela != ci.Nome));
         }
     }
 
@@ -128,7 +128,7 @@ namespace 꽒
         /// <summary>
         /// Agrega <paramref name="by"/> à mensagem original, formatando cada entrada com sua posição.
         /// </summary>
-        public static string AnexarErros(this string @as, List<꽒꾒> by)
+        public static string AnexarErros(this string @as, List<NomeTabela> by)
         {
             var @do = new System.Text.StringBuilder(@as);
             // Each entry is formatted with the item as argument 0 and its zero-based position as

@@ -369,12 +369,12 @@ namespace 꽀
                 // generic message with the status code.
                 if (statusCode == System.Net.HttpStatusCode.BadRequest)
                 {
-                    꽷.꽷꽦 response = Newtonsoft.Json.JsonConvert.DeserializeObject<꽷.꽷꽦>(content);
+                    global::꽷.ErrorResponse response = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽷.ErrorResponse>(content);
                     // Replies whose body has no error object also fall through to the generic
                     // message.
-                    if (response?.꽾꾊 != null)
+                    if (response?.Result != null)
                     {
-                        return TranslateError(response.꽾꾊.꽾꽟, response.꽾꾊.꽾꽌);
+                        return TranslateError(response.Result.Code, response.Result.Cause);
                     }
                 }
                 return string.Format(a.gv.꼨꼰(), statusCode);

@@ -11,9 +11,9 @@ namespace 꽫
     /// </summary>
     internal class FormularioSender
     {
-        private readonly 꽫꽜 _client;
+        private readonly AtendimentoRepositorio _client;
 
-        public FormularioSender(꽫꽜 client)
+        public FormularioSender(AtendimentoRepositorio client)
         {
             _client = client;
         }
@@ -36,7 +36,7 @@ namespace 꽫
                     sent = Update(context, formulario);
                     if (!sent)
                     {
-                        꽫꼾.꽀(a.gv.꽍꽉(), null, sentId.ToString());
+                        GarveLiaMessages.LogSystemError(a.gv.꽍꽉(), null, sentId.ToString());
                     }
                 }
                 else
@@ -45,7 +45,7 @@ namespace 꽫
                     switch (formulario.꽀())
                     {
                         case (int)Formularios.Aviso:
-                            sent = 꽫꼟.꽀(context, formulario, _client, out sentId, out statusCode);
+                            sent = ContabilIntegrationApi.SendDocument(context, formulario, _client, out sentId, out statusCode);
                             if (sent)
                             {
                                 // A notice only counts as sent once the client has also confirmed
@@ -54,14 +54,14 @@ namespace 꽫
                             }
                             else
                             {
-                                꽫꼾.꽀(a.gv.꽍꼷(), null, sentId.ToString());
+                                GarveLiaMessages.LogSystemError(a.gv.꽍꼷(), null, sentId.ToString());
                             }
                             break;
                         case (int)Formularios.Etiquetas:
-                            sent = 꽫꼟.꽫(context, formulario, _client, out sentId);
+                            sent = ContabilIntegrationApi.UpdateDocument(context, formulario, _client, out sentId);
                             if (!sent)
                             {
-                                꽫꼾.꽀(a.gv.꽍꽉(), null, sentId.ToString());
+                                GarveLiaMessages.LogSystemError(a.gv.꽍꽉(), null, sentId.ToString());
                             }
                             break;
                     }
@@ -74,7 +74,7 @@ namespace 꽫
 
         public bool Confirm(꽫꾔 formulario)
         {
-            return _client.꽀(formulario);
+            return _client.Registrar(formulario);
         }
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace 꽫
             bool sent = false;
             if (context.꼻())
             {
-                sent = 꽫꼟.꽀(context, formulario, _client, out id); 
+                sent = ContabilIntegrationApi.SendDocumentContent(context, formulario, _client, out id); 
             }
             if (!sent)
             {
-                꽫꼾.꽀(a.gv.꽍꼼(), null, id.ToString());
+                GarveLiaMessages.LogSystemError(a.gv.꽍꼼(), null, id.ToString());
             }
             return sent;
         }

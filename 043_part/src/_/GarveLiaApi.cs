@@ -408,7 +408,7 @@ namespace 꽫
             #region Define URL GarveLia
 
             // With no environment value in the registry, production is used.
-            꽫꾋.BlueMoonEnvironments blueMoonEnvironments = 꽫꾋.BlueMoonEnvironments.prod;
+            atendimento.Solbenor.SolbenorConstants.BlueMoonEnvironments blueMoonEnvironments = atendimento.Solbenor.SolbenorConstants.BlueMoonEnvironments.prod;
 
             //Define a qual ambiente irá conectar
             string environment;
@@ -425,7 +425,7 @@ namespace 꽫
             {
                 try
                 {
-                    blueMoonEnvironments = 꽫꾋.꽀(environment);
+                    blueMoonEnvironments = atendimento.Solbenor.SolbenorConstants.ParseEnvironment(environment);
                 }
                 catch (Exception)
                 {
@@ -437,7 +437,7 @@ namespace 꽫
 
             // Production adds no environment segment; other environments insert their formatted
             // name plus a separator.
-            string environmentPath = blueMoonEnvironments == 꽫꾋.BlueMoonEnvironments.prod ? a.gv.꽵() : blueMoonEnvironments.ToString(a.gv.꽍꼱()) + a.gv.꼻꽊();
+            string environmentPath = blueMoonEnvironments == atendimento.Solbenor.SolbenorConstants.BlueMoonEnvironments.prod ? a.gv.꽵() : blueMoonEnvironments.ToString(a.gv.꽍꼱()) + a.gv.꼻꽊();
 
             urlProxy = a.gv.꽍꾊() + environmentPath + a.gv.꽍꽟();
 

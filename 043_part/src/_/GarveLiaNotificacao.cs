@@ -1,11 +1,14 @@
 using System;
 using ConexoesDBODBC.Sybase;
-using 꽷;
 using atendimento.Solbenor.Contabil.Database.Attributes;
 using atendimento.Solbenor.Comunicacao.Enums;
 
 namespace 꽫
 {
+    // Inside the namespace, so DbTable and DbColumn bind to this assembly's attributes (the ones
+    // DbEntity reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// Every key column is set on construction or by assignment, so the base builders treat all
     /// five columns as filled.

@@ -409,7 +409,7 @@ namespace 꼨
             if (string.IsNullOrEmpty(conteudo))
                 return;
 
-            var resposta = JsonConvert.SerializeObject(new 꽒.꽒꼻(conteudo));
+            var resposta = JsonConvert.SerializeObject(new 꽒.MensagemConfirmacao(conteudo));
             if (string.IsNullOrEmpty(resposta))
                 return;
 

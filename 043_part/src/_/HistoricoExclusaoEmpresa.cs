@@ -130,7 +130,7 @@ namespace 꽒
         /// </summary>
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         [JsonProperty("situacao_descricao")]
-        public string SituacaoDescricao => 꽒꽡.꽀(this.Situacao);
+        public string SituacaoDescricao => TorreTro.Vigencia.DescriptionExtension.ObterDescricao(this.Situacao);
 
         string observacao;
         [Column("OBSERVACAO")]
@@ -167,8 +167,8 @@ namespace 꽒
                 NomeEmpresa = Convert.ToString(linha[a.gv.꽢꽏()]),
                 Inscricao = Convert.ToString(linha[a.gv.꽼꾍()]),
                 DataAgendamento = Convert.ToDateTime(linha[a.gv.꽢꾑()]),
-                DataInicio = 꽒꽶.꽀(linha[a.gv.꽢꽌()]),
-                DataExclusao = 꽒꽶.꽀(linha[a.gv.꽗꼱()]),
+                DataInicio = ConversoresValorBanco.ParaDataHora(linha[a.gv.꽢꽌()]),
+                DataExclusao = ConversoresValorBanco.ParaDataHora(linha[a.gv.꽗꼱()]),
                 Usuario = Convert.ToString(linha[a.gv.꼨꼸()]),
                 NomeUsuario = Convert.ToString(linha[a.gv.꽢꽯()]),
                 Removida = Convert.ToBoolean(linha[a.gv.꽢꼫()]),

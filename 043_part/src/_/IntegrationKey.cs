@@ -68,7 +68,7 @@ namespace 꼻
             }
 
             string valIntegrationKey = new 꽀.꽶(_cn).꼻(((꽀.꽉)_log).꽋());
-            꾈.꾈꼞.TypeTable integrationType = GetTypeTable(envURL);
+            atendimento.Models.TabelaToken.TypeTable integrationType = GetTypeTable(envURL);
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
             {
@@ -200,7 +200,7 @@ namespace 꼻
                 return ret;
             }
 
-            if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, integrationKey, 꾈.꾈꼞.TypeTable.PLANO_CONTAS).Equals(atendimento.Enums.GeneralReturns.Success))
+            if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, integrationKey, atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS).Equals(atendimento.Enums.GeneralReturns.Success))
             {
                 ret = this.꽫(pCodScritorio);
 
@@ -362,7 +362,7 @@ namespace 꼻
         /// <param name="name">tabela origem para salvar o valor</param>
         /// <param name="typeTable">tipo da integração</param>
         /// <returns>atendimento.Enums.GeneralReturns</returns>
-        private atendimento.Enums.GeneralReturns ProcessIntegrationKey(string urlOrq, string ValInKey, string name, 꾈.꾈꼞.TypeTable typeTable)
+        private atendimento.Enums.GeneralReturns ProcessIntegrationKey(string urlOrq, string ValInKey, string name, atendimento.Models.TabelaToken.TypeTable typeTable)
         {
             try
             {
@@ -411,21 +411,21 @@ namespace 꼻
             }
         }
 
-        private 꾈.꾈꼞.TypeTable GetTypeTable(string envURL)
+        private atendimento.Models.TabelaToken.TypeTable GetTypeTable(string envURL)
         {
-            var result = 꾈.꾈꼞.TypeTable.HONORARIO;
+            var result = atendimento.Models.TabelaToken.TypeTable.HONORARIO;
 
             if (envURL == gv.꽗꽪())
             {
-                result = 꾈.꾈꼞.TypeTable.ESCRITA;
+                result = atendimento.Models.TabelaToken.TypeTable.ESCRITA;
             }
             else if (envURL == gv.꽗꼰())
             {
-                result = 꾈.꾈꼞.TypeTable.FORLHA;
+                result = atendimento.Models.TabelaToken.TypeTable.FORLHA;
             }
             else if (envURL == gv.꽗꾃())
             {
-                result = 꾈.꾈꼞.TypeTable.HONORARIO;
+                result = atendimento.Models.TabelaToken.TypeTable.HONORARIO;
             }
 
             return result;
@@ -505,12 +505,12 @@ namespace 꼻
         /// <returns>string com conceito pronta para concatenar</returns>
         private string FormatField(string fieldName, object value)
         {
-            var obj = new 꽷.꽷꼷(
+            var obj = new 꽷.DbColumnAttribute(
                 this.GetDbType(value.GetType())
                 , fieldName
             );
 
-            var campoValor = obj.꽀(value);
+            var campoValor = obj.FormatValue(value);
 
             return fieldName + gv.꾈꽠() + campoValor;
         }

@@ -5,6 +5,7 @@ using System.Data.OleDb;
 using Platform;
 using ConexoesDBODBC;
 using ConexoesDBODBC.Sybase;
+using MultiConexaoSybase = ConexoesDBODBC.Sybase.MultiConexaoSybase;
 using System.Windows.Forms;
 using ConexoesDBODBC.Util;
 namespace 꽫
@@ -80,7 +81,7 @@ namespace 꽫
 							{
 								// The stored secret goes through 꼻 before use, unlike the other
 								// values, which are taken as read.
-								Secret = new global::꽀.꽀().꼻(value);
+								Secret = new Criptografia.Senha().Descriptografa(value);
 							}
 							else if (key == a.gv.꼨꼸())
 							{

@@ -2,15 +2,17 @@ using System;
 using System.Text;
 
 using 꽷;
+using TorreTro.Sincronizadores.Garvelia._3.Importacao.Entidades;
+using TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades;
 using gv = a.gv;
 
 namespace 꽫
 {
     public class IntegrationSynchronizer
     {
-        private readonly 꽫꽜 sessionManager;
+        private readonly AtendimentoRepositorio sessionManager;
 
-        public IntegrationSynchronizer(꽫꽜 sessionManager)
+        public IntegrationSynchronizer(AtendimentoRepositorio sessionManager)
         {
             this.sessionManager = sessionManager;
         }
@@ -23,7 +25,7 @@ namespace 꽫
                 // Entries whose type is the enum default are skipped and never saved.
                 if (persona.꼩꼶 != default(atendimento.Solbenor.Comunicacao.Enums.ContabilIntegrationInformationType))
                 {
-                    ((꽷꽔<꽫꽘>)new 꽫꽘() { 꼩꼺 = company.꽒(), 꼩꼥 = persona.꼩꽬, 꼩꼦 = persona.꼩꽕, 꼩꽆 = persona.꼩꼶, 꼩꽏 = persona.꼩꼟 }).꽀(this.sessionManager.꾅꽝);
+                    ((DbEntity<ContabilCatalogoEntity>)new ContabilCatalogoEntity() { CodigoEmpresa = company.꽒(), CatalogoGuidGarvelia = persona.꼩꽬, CatalogoGuidGarveliaParent = persona.꼩꽕, TipoInformacao = persona.꼩꼶, DataInformacao = persona.꼩꼟 }).Insert(this.sessionManager.Conexao);
                 }
             }
             return true;
@@ -34,7 +36,7 @@ namespace 꽫
             var personas = ContabilIntegrationApi.GetIntegrationParameters(company, sessionManager);
             foreach (var persona in personas)
             {
-                ((꽷꽔<꽫꼝>)new 꽫꼝() { 꼩꾑 = company.꽒(), 꼩꼱 = persona.꼩꾒, 꼩꾊 = persona.꼩꽞 }).꽀(this.sessionManager.꾅꽝);
+                ((DbEntity<ContabilContaFinanceiraEntity>)new ContabilContaFinanceiraEntity() { CodigoEmpresa = company.꽒(), GuidGarvelia = persona.꼩꾒, Descricao = persona.꼩꽞 }).Insert(this.sessionManager.Conexao);
             }
             return true;
         }
@@ -65,7 +67,7 @@ namespace 꽫
 
             #endregion
 
-            using (System.Data.DataTable dataTable = this.sessionManager.꾅꽝.GetDataTable(comand, false))
+            using (System.Data.DataTable dataTable = this.sessionManager.Conexao.GetDataTable(comand, false))
             {
                 System.Data.DataRow dr;
                 if ((dataTable.Rows.Count > 0))
@@ -87,7 +89,7 @@ namespace 꽫
                 dr[gv.꼴꼲()] = System.Text.Encoding.GetEncoding(gv.꼴꽒()).GetBytes(xdoc.InnerXml);
                 dr[gv.꼴꽿()] = source;
 
-                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.sessionManager.꾅꽝).UpdateDataTable(dataTable, comand, false);
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.sessionManager.Conexao).UpdateDataTable(dataTable, comand, false);
             }
         }
 
@@ -209,23 +211,23 @@ namespace 꽫
         {
             var json = Newtonsoft.Json.JsonConvert.SerializeXmlNode(p.FirstChild, Newtonsoft.Json.Formatting.None, true);
             var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<꽫꽧>(json);
-            ((꽷꽔<꽫꽲>)new 꽫꽲()
+            ((DbEntity<ContabilNaturezaOperacaoEntity>)new ContabilNaturezaOperacaoEntity()
             {
-                꼩꼣 = organization,
-                꼩꼮 = pdaraConf.꼩꼸
-            }).꽀(this.sessionManager.꾅꽝);
+                CodigoEmpresa = organization,
+                Descricao = pdaraConf.꼩꼸
+            }).Insert(this.sessionManager.Conexao);
         }
 
         private void SaveServiceItem(int organization, System.Xml.XmlDocument p)
         {
             var json = Newtonsoft.Json.JsonConvert.SerializeXmlNode(p.FirstChild, Newtonsoft.Json.Formatting.None, true);
             var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<꽫꽨>(json);
-            ((꽷꽔<꽫꽊>)new 꽫꽊()
+            ((DbEntity<ContabilItemServicoEntity>)new ContabilItemServicoEntity()
             {
-                꼩꼾 = organization,
-                꼩꼩 = pdaraConf.꼩꼼,
-                꼩꼘 = pdaraConf.꼩꽚
-            }).꽀(this.sessionManager.꾅꽝);
+                CodigoEmpresa = organization,
+                Codigo = pdaraConf.꼩꼼,
+                Descricao = pdaraConf.꼩꽚
+            }).Insert(this.sessionManager.Conexao);
         }
 
         /// <summary>
@@ -235,24 +237,24 @@ namespace 꽫
         /// </summary>
         private void SyncDocuments(꽷꽚 company)
         {
-            var params_integracao = this.sessionManager.꽫(company.꽒());
-            var p = new 꽫꽡();
-            var self = this.SyncSelfDocuments(company, params_integracao.꼩꼵, params_integracao.꼩꾐 ?? 0);
-            p.꼩꼵 = self.꽀();
-            p.꼩꾐 = self.꽫();
-            p.꽀(this.SyncInvoiceChanges(company, params_integracao.꾉()));
-            var edoc = this.SyncEdocDocuments(company, params_integracao.꼩꼰, params_integracao.꼩꾃 ?? 0);
-            p.꼩꼰 = edoc.꽀();
-            p.꼩꾃 = edoc.꽫();
-            var cte = this.SyncCteDocuments(company, params_integracao.꼩꼠, params_integracao.꼩꽍 ?? 0);
-            p.꼩꼠 = cte.꽀();
-            p.꼩꽍 = cte.꽫();
-            var nfse = this.SyncNfseDocuments(company, params_integracao.꼩꼴, params_integracao.꼩꽗 ?? 0);
-            p.꼩꼴 = nfse.꽀();
-            p.꼩꽗 = nfse.꽫();
-            p.꽫(this.SyncCteChanges(company, params_integracao.꽄()));
-            p.꼨(this.SyncNfseChanges(company, params_integracao.꾐()));
-            this.sessionManager.꽀(params_integracao, p);
+            var params_integracao = this.sessionManager.ObterDados(company.꽒());
+            var p = new ContabilUltimaConsultaImportacaoEntity();
+            var self = this.SyncSelfDocuments(company, params_integracao.UltimaConsultaDadosLiberados, params_integracao.UltimaVersaoConsultaDados ?? 0);
+            p.UltimaConsultaDadosLiberados = self.꽀();
+            p.UltimaVersaoConsultaDados = self.꽫();
+            p.DefinirDataUltimaConsultaNotasServico(this.SyncInvoiceChanges(company, params_integracao.ObterDataUltimaConsultaNotasServico()));
+            var edoc = this.SyncEdocDocuments(company, params_integracao.UltimaConsultaDadosLiberadosSaida, params_integracao.UltimaVersaoConsultaDadosProduto ?? 0);
+            p.UltimaConsultaDadosLiberadosSaida = edoc.꽀();
+            p.UltimaVersaoConsultaDadosProduto = edoc.꽫();
+            var cte = this.SyncCteDocuments(company, params_integracao.UltimaConsultaDadosLiberadosPagamento, params_integracao.UltimaVersaoConsultaDadosPagamento ?? 0);
+            p.UltimaConsultaDadosLiberadosPagamento = cte.꽀();
+            p.UltimaVersaoConsultaDadosPagamento = cte.꽫();
+            var nfse = this.SyncNfseDocuments(company, params_integracao.UltimaConsultaDadosLiberadosProdutoPagamento, params_integracao.UltimaVersaoConsultaDadosProdutoPagamento ?? 0);
+            p.UltimaConsultaDadosLiberadosProdutoPagamento = nfse.꽀();
+            p.UltimaVersaoConsultaDadosProdutoPagamento = nfse.꽫();
+            p.DefinirDataUltimaConsultaNotasSaida(this.SyncCteChanges(company, params_integracao.ObterDataUltimaConsultaNotasSaida()));
+            p.DefinirDataUltimaConsultaNotasConsumidorSaida(this.SyncNfseChanges(company, params_integracao.ObterDataUltimaConsultaNotasConsumidorSaida()));
+            this.sessionManager.Salvar(params_integracao, p);
         }
 
         public bool Synchronize(꽷꽚 company)
@@ -268,7 +270,7 @@ namespace 꽫
                 }
                 catch (Exception)
                 {
-                    꽫꼾.꽀(string.Format(gv.꼴꾉(), company.꽒()), null, null);
+                    GarveLiaMessages.LogSystemError(string.Format(gv.꼴꾉(), company.꽒()), null, null);
                 }
                 try
                 {
@@ -276,7 +278,7 @@ namespace 꽫
                 }
                 catch (Exception)
                 {
-                    꽫꼾.꽀(string.Format(gv.꼴꽄(), company.꽒()), null, null);
+                    GarveLiaMessages.LogSystemError(string.Format(gv.꼴꽄(), company.꽒()), null, null);
                 }
                 try
                 {
@@ -284,7 +286,7 @@ namespace 꽫
                 }
                 catch (Exception e)
                 {
-                    꽫꼾.꽀(string.Format(gv.꼴꼵(), company.꽒()) + gv.꼴꾐() + e.Message, null, null);
+                    GarveLiaMessages.LogSystemError(string.Format(gv.꼴꼵(), company.꽒()) + gv.꼴꾐() + e.Message, null, null);
                 }
             }
 

@@ -16,17 +16,17 @@ namespace 꽀
     /// </summary>
     public class IntegrationWorkerManager
     {
-        private global::꽫.꽫꼦 bankingImport;
+        private global::꽫.MonitorServico bankingImport;
 
-        private global::꽫.꽫꼱 bankingProcessing;
+        private global::TorreTro.CompanyBlockMonitor bankingProcessing;
 
-        private global::꽫.꽫꼹 bankingMessages;
+        private global::꽫.ProcessadorAcoes bankingMessages;
 
-        private 꽒.꽒꽝 bankingJobs;
+        private global::atendimento.Transmissao.Threads.Rotinas.Exclusoes.RestauracaoClienteInadimplenteThread bankingJobs;
 
-        private 꽒.꽒꽏 bankingOrchestration;
+        private global::Rotinas.ExecucaoConclusaoPedidos bankingOrchestration;
 
-        private 꽒.꽒꾓 implantationOrchestration;
+        private global::WatchdogMonitorServicoDominioHost.MonitorLicitaNet implantationOrchestration;
 
         private 꽒.꽒꼜 implantationIntegration;
 
@@ -34,31 +34,31 @@ namespace 꽀
 
         public global::꽫.꽫꽏 OnvioMessenger;
 
-        private global::꽫.꽫꾊 bankingPeriodicQueries;
+        private global::꽫.ReprocessadorTabelas bankingPeriodicQueries;
 
-        private global::꽫.꽫꼥 bankingQueuedQueries;
+        private global::TorreTro.OnvioStatusMonitor bankingQueuedQueries;
 
         public 꽠 ServiceEnvironment;
 
-        private global::꽫.꽫꾑 onvioApiImport;
+        private global::꽫.ProcessadorAtendimento onvioApiImport;
 
-        private 꼻.꼻꽀 limitWorker;
+        private global::꼻.TorreTro limitWorker;
 
-        private global::꾈.꾈꽿 secondLimitWorker;
+        private global::Onvio.Transmissao.OnvioServiceMessengerAction.ActionSynchronizationWorker secondLimitWorker;
 
         private global::꽫.꽫꽆 thirdLimitWorker;
 
-        private global::꽫.꽫꽼 clipWorker;
+        private global::TorreTro.Rotinas.MonitorCertificadoDigital clipWorker;
 
         private global::꽫.꽫꼴 eSocialWorker;
 
         private global::꽫.꽫꽦 reinfWorker;
 
-        private global::꽫.꽫꽎 deReWorker;
+        private global::TorreTro.Rotinas.MonitorBeneficiosBanking deReWorker;
 
-        private 꽒.꽒꽻 initializer;
+        private global::꽒.ColetaAtendimento initializer;
 
-        private 꼨.꼨꽩 licenseControl;
+        private global::Atendimento.Notificacoes.MonitorNotificacoes licenseControl;
 
         private 꼨.꼨꼠 summary;
 
@@ -74,14 +74,14 @@ namespace 꽀
 
         private 꼨.꼨꽀 serviceMonitoring;
 
-        private 꽒.꽒꼘 calculationOffloading;
+        private global::꽒.OrquestradorExclusaoHistoricoAuditoria calculationOffloading;
 
-        private 꽷.꽷꼨 environmentManager;
+        private global::꽷.ThreadNameRegistry environmentManager;
 
         /// <summary>
         /// Environment manager.
         /// </summary>
-        public 꽷.꽷꼨 EnvironmentManager
+        public global::꽷.ThreadNameRegistry EnvironmentManager
         {
             get { return environmentManager; }
             set { environmentManager = value; }
@@ -99,8 +99,8 @@ namespace 꽀
         public IntegrationWorkerManager(꽠 environment)
         {
             ServiceEnvironment = environment;
-            EnvironmentManager = new 꽷.꽷꼨();
-            environmentManager.꽀(global::꽷.꽷꼨.꽀(), a.gv.꼹());
+            EnvironmentManager = new global::꽷.ThreadNameRegistry();
+            environmentManager.TryRegister(global::꽷.ThreadNameRegistry.GetCurrentThreadId(), a.gv.꼹());
         }
 
         /// <summary>
@@ -274,17 +274,16 @@ namespace 꽀
                     // no cancellation token and is not stopped by Stop.
                     if (ServiceEnvironment.꼨꽕)
                     {
-                        global::꽫.꽫꼺 jobsMonitor = new global::꽫.꽫꼺();
-                        jobsMonitor.꽀(executionJobs);
-                        Thread monitorThread = new Thread(new ThreadStart(jobsMonitor.꽫));
+                        global::TorreTro.SequentialTaskRunner jobsMonitor = new global::TorreTro.SequentialTaskRunner { Tasks = executionJobs };
+                        Thread monitorThread = new Thread(new ThreadStart(jobsMonitor.Run));
                         monitorThread.Name = a.gv.꽢();
                         monitorThread.Start();
                     }
 
                     if (web_socket_enabled)
                     {
-                        licenseControl = new 꼨.꼨꽩();
-                        licenseControl.꽀(connection);
+                        licenseControl = new global::Atendimento.Notificacoes.MonitorNotificacoes();
+                        licenseControl.Iniciar(connection);
                     }
 
                     // Summary and monitoring are started on every successful load, so Stop always
@@ -348,8 +347,8 @@ namespace 꽀
                 // The token source is replaced on each call; a thread started earlier keeps the
                 // old token, and Stop can no longer cancel it.
                 bankingJobsCancellation = new CancellationTokenSource();
-                bankingJobs = new 꽒.꽒꽝(bankingJobsCancellation, null, true, null);
-                bankingJobsThread = new Thread(new ParameterizedThreadStart(bankingJobs.꽀));
+                bankingJobs = new global::atendimento.Transmissao.Threads.Rotinas.Exclusoes.RestauracaoClienteInadimplenteThread(bankingJobsCancellation, null, true, null);
+                bankingJobsThread = new Thread(new ParameterizedThreadStart(bankingJobs.Executar));
                 bankingJobsThread.Name = a.gv.꽯();
                 bankingJobsThread.Start(environmentManager);
             }
@@ -368,8 +367,8 @@ namespace 꽀
             try
             {
                 offloadingCancellation = new CancellationTokenSource();
-                calculationOffloading = new 꽒.꽒꼘(offloadingCancellation, null, true);
-                Thread offloadingThread = new Thread(new ParameterizedThreadStart(calculationOffloading.꽀));
+                calculationOffloading = new global::꽒.OrquestradorExclusaoHistoricoAuditoria(offloadingCancellation, null, true);
+                Thread offloadingThread = new Thread(new ParameterizedThreadStart(calculationOffloading.Executar));
                 offloadingThread.Name = a.gv.꽸();
 
                 offloadingThread.Start(environmentManager);
@@ -392,7 +391,7 @@ namespace 꽀
             switch (executionGroup)
             {
                 case ExecutionGroup.IntegrationBanking:
-                    thread = new 꽋.꽋꼻();
+                    thread = new 꽋.ServicoIntegracaoBancaria();
                     break;
                 case ExecutionGroup.OnvioMigrationSync:
                     thread = new 꽇.꽇꽓();
@@ -494,7 +493,7 @@ namespace 꽀
                     thread = new 꽋.꽋꽦();
                     break;
                 case ExecutionGroup.LancamentosContabeisContaAzul:
-                    thread = new 꽋.꽋꼹();
+                    thread = new 꽋.TarefaLancamentosContabeis();
                     break;
                 // Any group not listed takes the same pair of classes as BankingAccountsPayable.
                 default:
@@ -569,11 +568,11 @@ namespace 꽀
 
             if (executionGroup == ExecutionGroup.IngestaoESocialCargaInicial)
             {
-                thread = new 꽷.꽷꼜();
+                thread = new global::꽷.GrupoExecucaoCargaDesligamentoEsocial();
             }
             else
             {
-                thread = new 꽷.꽷꽝();
+                thread = new global::꽷.GrupoExecucaoProcessamentoEsocial();
             }
             return thread;
         }
@@ -584,7 +583,7 @@ namespace 꽀
         /// <returns> Returns an instance of the thread. </returns>
         private global::꽫.꽫꽟 GetNFEventosThread()
         {
-            return new 꽇.꽇꼭();
+            return new global::꽇.ConsumoNFEventos();
         }
 
         /// <summary>
@@ -644,22 +643,22 @@ namespace 꽀
                 // the first call can no longer be cancelled or waited on through this object.
                 integrationCancellation = new CancellationTokenSource();
                 queueCancellation = new CancellationTokenSource();
-                bankingImport = new global::꽫.꽫꼦(integrationCancellation, this);
-                Thread bankingImportThread = new Thread(new ParameterizedThreadStart(bankingImport.꽀));
+                bankingImport = new global::꽫.MonitorServico(integrationCancellation, this);
+                Thread bankingImportThread = new Thread(new ParameterizedThreadStart(bankingImport.Executar));
                 bankingImportThread.Name = a.gv.꽜();
                 bankingImportThread.Start(environmentManager);
-                onvioApiImport = new global::꽫.꽫꾑(integrationCancellation);
-                Thread onvioApiImportThread = new Thread(new ParameterizedThreadStart(onvioApiImport.꽀));
+                onvioApiImport = new global::꽫.ProcessadorAtendimento(integrationCancellation);
+                Thread onvioApiImportThread = new Thread(new ParameterizedThreadStart(onvioApiImport.Executar));
                 onvioApiImportThread.Name = a.gv.꽾();
                 onvioApiImportThread.Start(environmentManager);
-                bankingProcessing = new global::꽫.꽫꼱(integrationCancellation);
-                Thread bankingProcessingThread = new Thread(new ParameterizedThreadStart(bankingProcessing.꽀));
+                bankingProcessing = new global::TorreTro.CompanyBlockMonitor(integrationCancellation);
+                Thread bankingProcessingThread = new Thread(new ParameterizedThreadStart(bankingProcessing.Run));
                 bankingProcessingThread.Name = a.gv.꾍();
                 // Some workers receive this manager as their thread argument instead of the
                 // environment manager, which gives them access to its public members.
                 bankingProcessingThread.Start(this);
-                bankingMessages = new global::꽫.꽫꼹(integrationCancellation);
-                Thread bankingMessagesThread = new Thread(new ParameterizedThreadStart(bankingMessages.꽀));
+                bankingMessages = new global::꽫.ProcessadorAcoes(integrationCancellation);
+                Thread bankingMessagesThread = new Thread(new ParameterizedThreadStart(bankingMessages.Executar));
                 bankingMessagesThread.Name = a.gv.꼳();
                 bankingMessagesThread.Start(this);
                 // The messenger worker starts only when this flag is false, while the eSocial,
@@ -668,29 +667,29 @@ namespace 꽀
                 if (!꼟.꼨꼣)
                 {
                     OnvioMessenger = new global::꽫.꽫꽏(integrationCancellation);
-                    OnvioMessenger.꽀(GetDatabaseName());
-                    Thread messengerThread = new Thread(new ParameterizedThreadStart(OnvioMessenger.꽀));
+                    OnvioMessenger.Configuracao = GetDatabaseName();
+                    Thread messengerThread = new Thread(new ParameterizedThreadStart(OnvioMessenger.ExecutarThread));
                     messengerThread.Name = a.gv.꼙();
                     messengerThread.Start(environmentManager);
                 }
-                bankingPeriodicQueries = new global::꽫.꽫꾊(integrationCancellation);
-                Thread periodicQueriesThread = new Thread(new ParameterizedThreadStart(bankingPeriodicQueries.꽀));
+                bankingPeriodicQueries = new global::꽫.ReprocessadorTabelas(integrationCancellation);
+                Thread periodicQueriesThread = new Thread(new ParameterizedThreadStart(bankingPeriodicQueries.Executar));
                 periodicQueriesThread.Name = a.gv.꽡();
                 periodicQueriesThread.Start(environmentManager);
-                bankingQueuedQueries = new global::꽫.꽫꼥(queueCancellation);
-                Thread queuedQueriesThread = new Thread(new ParameterizedThreadStart(bankingQueuedQueries.꽀));
+                bankingQueuedQueries = new global::TorreTro.OnvioStatusMonitor(queueCancellation);
+                Thread queuedQueriesThread = new Thread(new ParameterizedThreadStart(bankingQueuedQueries.Run));
                 queuedQueriesThread.Name = a.gv.꽽();
                 queuedQueriesThread.Start(this);
-                limitWorker = new 꼻.꼻꽀(integrationCancellation);
-                Thread limitThread = new Thread(new ParameterizedThreadStart(limitWorker.꽀));
+                limitWorker = new global::꼻.TorreTro(integrationCancellation);
+                Thread limitThread = new Thread(new ParameterizedThreadStart(limitWorker.IniciarServico));
                 limitThread.Name = a.gv.꽘();
                 limitThread.Start(this);
                 thirdLimitWorker = new global::꽫.꽫꽆(integrationCancellation);
                 Thread thirdLimitThread = new Thread(new ParameterizedThreadStart(thirdLimitWorker.꽀));
                 thirdLimitThread.Name = a.gv.꼝();
                 thirdLimitThread.Start(environmentManager);
-                clipWorker = new global::꽫.꽫꽼(integrationCancellation);
-                Thread clipThread = new Thread(new ParameterizedThreadStart(clipWorker.꽀));
+                clipWorker = new global::TorreTro.Rotinas.MonitorCertificadoDigital(integrationCancellation);
+                Thread clipThread = new Thread(new ParameterizedThreadStart(clipWorker.Iniciar));
                 clipThread.Name = a.gv.꽶();
                 clipThread.Start(environmentManager);
                 // The eSocial worker needs both the flag and the WebSocket registry value; if
@@ -702,8 +701,8 @@ namespace 꽀
                     eSocialThread.Name = a.gv.꽊();
                     eSocialThread.Start(environmentManager);
                 }
-                implantationOrchestration = new 꽒.꽒꾓(integrationCancellation, null, true);
-                Thread implantationOrchestrationThread = new Thread(new ParameterizedThreadStart(implantationOrchestration.꽀));
+                implantationOrchestration = new global::WatchdogMonitorServicoDominioHost.MonitorLicitaNet(integrationCancellation, null, true);
+                Thread implantationOrchestrationThread = new Thread(new ParameterizedThreadStart(implantationOrchestration.Executar));
                 implantationOrchestrationThread.Name = a.gv.꽲();
                 implantationOrchestrationThread.Start(environmentManager);
                 if (꼟.꼨꼣)
@@ -713,14 +712,14 @@ namespace 꽀
                     implantationIntegrationThread.Name = a.gv.꾇();
                     implantationIntegrationThread.Start(environmentManager);
                 }
-                bankingOrchestration = new 꽒.꽒꽏(integrationCancellation, null, true);
-                Thread bankingOrchestrationThread = new Thread(new ParameterizedThreadStart(bankingOrchestration.꽀));
+                bankingOrchestration = new global::Rotinas.ExecucaoConclusaoPedidos(integrationCancellation, null, true);
+                Thread bankingOrchestrationThread = new Thread(new ParameterizedThreadStart(bankingOrchestration.Executar));
                 bankingOrchestrationThread.Name = a.gv.꽴();
                 bankingOrchestrationThread.Start(environmentManager);
                 if (꼟.꼨꼣)
                 {
-                    secondLimitWorker = new global::꾈.꾈꽿(integrationCancellation);
-                    Thread secondLimitThread = new Thread(new ParameterizedThreadStart(secondLimitWorker.꽀));
+                    secondLimitWorker = new global::Onvio.Transmissao.OnvioServiceMessengerAction.ActionSynchronizationWorker(integrationCancellation);
+                    Thread secondLimitThread = new Thread(new ParameterizedThreadStart(secondLimitWorker.DoWork));
                     secondLimitThread.Name = a.gv.꾕();
                     secondLimitThread.Start(environmentManager);
                 }
@@ -728,12 +727,12 @@ namespace 꽀
                 Thread reinfThread = new Thread(new ParameterizedThreadStart(reinfWorker.꽀));
                 reinfThread.Name = a.gv.꽬();
                 reinfThread.Start(environmentManager);
-                deReWorker = new global::꽫.꽫꽎(integrationCancellation);
-                Thread deReThread = new Thread(new ParameterizedThreadStart(deReWorker.꽀));
+                deReWorker = new global::TorreTro.Rotinas.MonitorBeneficiosBanking(integrationCancellation);
+                Thread deReThread = new Thread(new ParameterizedThreadStart(deReWorker.Iniciar));
                 deReThread.Name = a.gv.꽕();
                 deReThread.Start(environmentManager);
-                initializer = new 꽒.꽒꽻(integrationCancellation);
-                Thread initializerThread = new Thread(new ThreadStart(initializer.꽀));
+                initializer = new global::꽒.ColetaAtendimento(integrationCancellation);
+                Thread initializerThread = new Thread(new ThreadStart(initializer.Executar));
                 initializerThread.Name = a.gv.꼶();
                 initializerThread.Start();
                 // Success is set only after every thread has started; an exception part way
@@ -766,7 +765,7 @@ namespace 꽀
             }
             if (bankingQueuedQueries != null)
             {
-                bankingQueuedQueries.꽰꽩 = true;
+                bankingQueuedQueries.StopRequested = true;
             }
 
             WaitQueueProcessing();
@@ -781,7 +780,7 @@ namespace 꽀
             {
                 // This polls every 2 seconds and has no timeout; if the worker never clears its
                 // running flag, this call never returns.
-                while (bankingQueuedQueries.꽰꽗)
+                while (bankingQueuedQueries.IsRunning)
                 {
                     Thread.Sleep(2000);
                 }
@@ -820,7 +819,7 @@ namespace 꽀
 
             if (licenseControl != null)
             {
-                licenseControl.꽀();
+                licenseControl.Parar();
             }
 
             if (summary != null)
@@ -882,17 +881,17 @@ namespace 꽀
             // parallel rather than one after another.
             if (bankingImport != null)
             {
-                bankingImport.꼨();
+                bankingImport.Parar();
             }
 
             if (onvioApiImport != null)
             {
-                onvioApiImport.꽫();
+                onvioApiImport.Parar();
             }
 
             if (secondLimitWorker != null)
             {
-                secondLimitWorker.꽒();
+                secondLimitWorker.Disconnect();
             }
 
             if (thirdLimitWorker != null)
@@ -902,7 +901,7 @@ namespace 꽀
 
             if (clipWorker != null)
             {
-                clipWorker.꽇();
+                clipWorker.Parar();
             }
 
             if (eSocialWorker != null)
@@ -917,12 +916,12 @@ namespace 꽀
 
             if (deReWorker != null)
             {
-                deReWorker.꽷();
+                deReWorker.Parar();
             }
 
             if (initializer != null)
             {
-                initializer.꽰();
+                initializer.Parar();
             }
 
             WaitIntegrationBankingThreads();
@@ -983,9 +982,9 @@ namespace 꽀
             {
                 while (finished == false)
                 {
-                    finished = bankingImport.꽀() == false &&
-                    bankingPeriodicQueries.꽰꽚 == false &&
-                    onvioApiImport.꽀() == false;
+                    finished = bankingImport.EmExecucao == false &&
+                    bankingPeriodicQueries.EmExecucao == false &&
+                    onvioApiImport.EmExecucao == false;
                     if (finished == false)
                     {
                         Thread.Sleep(2000);
@@ -995,7 +994,7 @@ namespace 꽀
 
             if (OnvioMessenger != null)
             {
-                while (OnvioMessenger.꽰꽾)
+                while (OnvioMessenger.EmExecucao)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1003,7 +1002,7 @@ namespace 꽀
 
             if (bankingMessages != null)
             {
-                while (bankingMessages.꽫())
+                while (bankingMessages.EmExecucao)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1011,7 +1010,7 @@ namespace 꽀
 
             if (secondLimitWorker != null)
             {
-                while (secondLimitWorker.꽫())
+                while (secondLimitWorker.IsRunning)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1027,7 +1026,7 @@ namespace 꽀
 
             if (clipWorker != null)
             {
-                while (clipWorker.꽋꼬)
+                while (clipWorker.EmExecucao)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1051,7 +1050,7 @@ namespace 꽀
 
             if (deReWorker != null)
             {
-                while (deReWorker.꽋꼭)
+                while (deReWorker.EmExecucao)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1059,7 +1058,7 @@ namespace 꽀
 
             if (initializer != null)
             {
-                while (initializer.꽣꽫)
+                while (initializer.Executando)
                 {
                     Thread.Sleep(2000);
                 }
@@ -1067,7 +1066,7 @@ namespace 꽀
 
             if (limitWorker != null)
             {
-                while (limitWorker.꽀())
+                while (limitWorker.EM_EXECUCAO)
                 {
                     Thread.Sleep(2000);
                 }

@@ -122,7 +122,7 @@ namespace 꼨
     public class 꼨꽈
     {
         private 꼨꾓 account;
-        private 꽒.꽒꽫 metadata;
+        private 꽒.CorpoEventoConsentimento metadata;
 
         [JsonProperty("account")]
         public 꼨꾓 꽯꽢
@@ -132,7 +132,7 @@ namespace 꼨
         }
 
         [JsonProperty("metadata")]
-        public 꽒.꽒꽫 꽯꾋
+        public 꽒.CorpoEventoConsentimento 꽯꾋
         {
             get { return metadata; }
             set { metadata = value; }

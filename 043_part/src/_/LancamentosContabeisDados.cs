@@ -125,7 +125,7 @@ namespace 꾈
             };
             comando.AddArgumentsValue(a.gv.꼥꽷(), item.ArquivoId);
             comando.AddArgumentsValue(a.gv.꼥꽇(), item.UrlDownload);
-            comando.AddArgumentsValue(a.gv.꼥꽋(), 꽫.꽫꽐.꾅꾂 + a.gv.꼾꼾() + item.CaminhoDownloadAlternativo);
+            comando.AddArgumentsValue(a.gv.꼥꽋(), global::꽫.GarveLiaApi.UrlGarveLia + a.gv.꼾꼾() + item.CaminhoDownloadAlternativo);
             comando.AddArgumentsValue(
                 a.gv.꼥꽰(),
                 item.DataCriacao?.ToLocalTime().ToString(a.gv.꼺꼟()));

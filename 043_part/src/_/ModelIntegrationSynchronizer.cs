@@ -1,15 +1,16 @@
 using System;
 
 using 꽷;
+using TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades;
 using gv = a.gv;
 
 namespace 꽫
 {
     public class ModelIntegrationSynchronizer
     {
-        private 꽫꽜 sessionManager;
+        private AtendimentoRepositorio sessionManager;
 
-        public ModelIntegrationSynchronizer(꽫꽜 sessionManager)
+        public ModelIntegrationSynchronizer(AtendimentoRepositorio sessionManager)
         {
             this.sessionManager = sessionManager;
         }
@@ -17,7 +18,7 @@ namespace 꽫
         private bool SyncModelInformation(꽷꼪 company)
         {
             var personeity = ContabilIntegrationApi.GetModelIntegrationInformation(company, sessionManager);
-            var params_modelo = this.sessionManager.꽫();
+            var params_modelo = this.sessionManager.ListarCodigosEmpresa();
             // Entries are saved only when a matching local model parameter exists. Unmatched
             // entries and entries with the default type are dropped.
             for(int i = 0; i < personeity.Count; i++)
@@ -25,10 +26,10 @@ namespace 꽫
                 var personeidade = personeity[i];
                 if (personeidade.꼩꽅 != default(atendimento.Solbenor.Comunicacao.Enums.ContabilIntegrationInformationType))
                 {
-                    var dt = params_modelo.Find(num => num.꼩꽋 == personeidade.꼩꼭);
+                    var dt = params_modelo.Find(num => num.CodigoSequencialAtendimento == personeidade.꼩꼭);
                     if (dt != null)
                     {
-                        ((꽷꽔<꽫꾇>)new 꽫꾇() { 꼩꾗 = dt.꼩꽇.Value, 꼩꽯 = personeidade.꼩꼪, 꼩꽻 = personeidade.꼩꽅, 꼩꽥 = personeidade.꼩꽓, 꼩꽸 = personeidade.꼩꽧 }).꽀(this.sessionManager.꾅꽝);
+                        ((DbEntity<ContabilCatalogoEntity>)new ContabilCatalogoEntity() { CodigoEmpresa = dt.CodigoEmpresaContabil.Value, CatalogoGuidGarvelia = personeidade.꼩꼪, TipoInformacao = personeidade.꼩꽅, ConteudoXml = personeidade.꼩꽓, VersaoConteudoXml = personeidade.꼩꽧 }).Insert(this.sessionManager.Conexao);
                     }
                 }
             }
@@ -42,14 +43,14 @@ namespace 꽫
             {
                 // Model sync runs only when this session check is false. Any error is logged and
                 // true is still returned.
-                if(!this.sessionManager.꽰())
+                if(!this.sessionManager.ConsultarStatus())
                 {
                     this.SyncModelInformation(company);
                 }
             }
             catch (Exception)
             {
-                꽫꼾.꽀(gv.꼴꽪(), null, null);
+                GarveLiaMessages.LogSystemError(gv.꼴꽪(), null, null);
             }
 
             return true;

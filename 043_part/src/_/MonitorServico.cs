@@ -18,7 +18,7 @@ internal class MonitorServico
 private bool emExecucao;
 private DateTime? ultimaSincronizacao;
 private DateTime? ultimaVerificacao;
-private 꽀.꼾 opcoes;
+private 꽀.IntegrationWorkerManager opcoes;
 private 꽀.꽶 verificador;
 private HttpWebRequest requisicao;
 private CancellationTokenSource cancelamento;
@@ -32,7 +32,7 @@ get => emExecucao;
 set => emExecucao = value;
 }
 
-public MonitorServico(CancellationTokenSource ct, 꽀.꼾 options)
+public MonitorServico(CancellationTokenSource ct, 꽀.IntegrationWorkerManager options)
 {
 // The address is replaced by the configured one unless that equals Valor.꽵().
 if (꽀.꼛.꽒꼣 != Valor.꽵())
@@ -84,8 +84,8 @@ public void Executar(object target)
 {
 try
 {
-int num1 = 꽷.꽷꼨.꽀();
-((꽷.꽷꼨) target).꽀(num1, Thread.CurrentThread.Name);
+int num1 = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+((global::꽷.ThreadNameRegistry)target).TryRegister(num1, Thread.CurrentThread.Name);
 continuar = true;
 EmExecucao = true;
 꽀.꼶.꼻(false);
@@ -93,8 +93,8 @@ EmExecucao = true;
 if (!Conectar())
   return;
 // The stored value is cleared on every start.
-if (꽫꽐.꾅꽐.HasValue)
-  꽫꽐.꾅꽐 = null;
+if (global::꽫.GarveLiaApi.LastAccess.HasValue)
+  global::꽫.GarveLiaApi.LastAccess = null;
 while (continuar)
 {
   AtualizarStatus();
@@ -122,7 +122,7 @@ return;
 try
 {
 if (this.ExecucaoHabilitada())
-new 꽒.꽒꾑(this.opcoes.꽀()).꽫();
+new 꽒.꽒꾑(this.opcoes.EnvironmentManager).꽫();
 }
 catch
 {
@@ -264,9 +264,9 @@ if (verificador.꾈())
 try
 {
 // If either catch runs, num stays 1, so the address check still runs.
-num = 꽫꽐.꽀() ? 1L : 0L;
+num = global::꽫.GarveLiaApi.ObterValoresGarveLiaBlueMoon() ? 1L : 0L;
 }
-catch (꽫꼚 ex)
+catch (global::꽫.GarveLiaIntegrationException ex)
 {
 꽀.꼟.꽀(ex.Message.Replace(Valor.꾃꽼(), Valor.꾃꽧()), Thread.CurrentThread.Name, Valor.꾃꾁(), Valor.꼣(), this.conexao);
 }
@@ -318,7 +318,7 @@ private void SincronizarConfiguracao()
 {
 꽀.꽊 response;
 꽷.꽷꼿 salvadorRotina = new 꽷.꽷꼿();
-꽫꽜 persistencia = new 꽫꽜(this.conexao);
+AtendimentoRepositorio persistencia = new AtendimentoRepositorio(this.conexao);
 if (this.ultimaSincronizacao.HasValue)
 {
 TimeSpan timeSpan = DateTime.Now.Subtract(this.ultimaSincronizacao.Value);
@@ -335,7 +335,7 @@ else
 configuracao = new 꽷.꽷꼬().꽒();
 if (configuracao != null && configuracao.꾈() != null && configuracao.꾅() != null)
 {
-꽀.꽲 HttpService1 = salvadorRotina.꽀(꽫꽐.꾅꾔, Valor.꾃꽁(), 꽀.꽲.EMethod.GET, configuracao.꾈());
+꽀.꽲 HttpService1 = salvadorRotina.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, Valor.꾃꽁(), 꽀.꽲.EMethod.GET, configuracao.꾈());
 HttpService1.꽫(Valor.꽋꽽());
 HttpService1.꾈(꽫꽈.꽀());
 response = HttpService1.꽋(Valor.꽵());
@@ -344,8 +344,8 @@ if (response.꽀() == HttpStatusCode.OK)
   꼻.꼻꾋 remoto = JsonConvert.DeserializeObject<꼻.꼻꾋>(response.꽫());
   꼻.꼻꾋 atual = new 꼻.꼻꾋();
   atual.꼣꼧 = 1;
-  string comando = ((꽷.꽷꽔<꼻.꼻꾋>) atual).꽫(true);
-  List<PredicateValue> parametros = ((꽷.꽷꽔<꼻.꼻꾋>) atual).꽫();
+  string comando = ((꽷.DbEntity<꼻.꼻꾋>) atual).BuildSelect(true);
+  List<PredicateValue> parametros = ((꽷.DbEntity<꼻.꼻꾋>) atual).Parameters;
   ODBCManager odbcManager = new ODBCManager()
   {
    CommandModel = comando.ToString(),
@@ -356,7 +356,7 @@ if (response.꽀() == HttpStatusCode.OK)
   {
    if (dataTable.Rows.Count > 0)
    {
-    ((꽷.꽷꽔<꼻.꼻꾋>) atual).꽀(dataTable.Rows[0]);
+    ((꽷.DbEntity<꼻.꼻꾋>) atual).LoadFromRow(dataTable.Rows[0]);
     bool alterado = false;
     if (atual.꼣꽝 != remoto.꼣꽝)
     {
@@ -374,14 +374,14 @@ if (response.꽀() == HttpStatusCode.OK)
      atual.꼣꼜 = remoto.꼣꼜;
     }
     if (alterado)
-     persistencia.꽀((꽫꾕) atual);
+     persistencia.Executar((꽫꾕) atual);
    }
    else
    {
     // When no row exists, the remote values are inserted as they are, nulls included.
     atual.꼣꽝 = remoto.꼣꽝;
     atual.꼣꼜 = remoto.꼣꼜;
-    ((꽷.꽷꽔<꼻.꼻꾋>) atual).꽀(this.conexao);
+    ((꽷.DbEntity<꼻.꼻꾋>) atual).Insert(this.conexao);
    }
   }
 }

@@ -25,7 +25,7 @@ using ConexoesDBODBC.Util;
 
         private readonly MultiConexaoSybase CONEXAO_DB_ODBC;
 
-        private readonly ControleLogEventos CONTROLE_LOG_EVENTOS;
+        private readonly global::꽀.꼝 CONTROLE_LOG_EVENTOS;
 
         private LimpezaDados TB_LIMPEZA_BASE;
 
@@ -38,7 +38,7 @@ using ConexoesDBODBC.Util;
         public MultiBasesMaintenance(MultiConexaoSybase conexaoDBODBC) {
             CONEXAO_DB_ODBC = conexaoDBODBC;
 
-            CONTROLE_LOG_EVENTOS = new ControleLogEventos();
+            CONTROLE_LOG_EVENTOS = new global::꽀.꼝();
             TB_LIMPEZA_BASE = new LimpezaDados(CONEXAO_DB_ODBC);
             ATENDIMENTO_SERVICO_RELATORIOS = new AtendimentoServicoRelatorios(CONEXAO_DB_ODBC);
         }
@@ -88,7 +88,7 @@ using ConexoesDBODBC.Util;
                 CONEXAO_DB_ODBC.ExecuteCommand(commandObject, false);
                 return true;
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.RegistrarLog(message.MSG_Erro_Limpar_Tickets_Buscar_Dados_Limpeza_Legado + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets_Buscar_Dados_Limpeza_Legado + exception.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }
@@ -117,7 +117,7 @@ using ConexoesDBODBC.Util;
                             };
                             limpezaDados.FillFromDataRow(dtLimpeza.Rows[0]);
                             if (PossuiLimpezaPendente(limpezaDados)) {
-                                CONTROLE_LOG_EVENTOS.RegistrarLog(message.MSG_Info_Limpar_Tickets_Inciada, 1, 0, SolutionCodes.None);
+                                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Info_Limpar_Tickets_Inciada, 1, 0, SolutionCodes.None);
 
                                 // The row is marked concluded and stamped with today's date only
                                 // when the delete succeeds; on failure the status stays as it was.
@@ -125,14 +125,14 @@ using ConexoesDBODBC.Util;
                                     limpezaDados.PARAM_VALOR = StatusLimpezaDados.LimpezaConcluida;
                                     limpezaDados.PARAM_DT_LIMPEZA = DateTime.Now.Date;
                                     TB_LIMPEZA_BASE.Update(limpezaDados);
-                                    CONTROLE_LOG_EVENTOS.RegistrarLog(message.MSG_Info_Limpar_Tickets_Concluida, 1, 0, SolutionCodes.None);
+                                    CONTROLE_LOG_EVENTOS.꽀(message.MSG_Info_Limpar_Tickets_Concluida, 1, 0, SolutionCodes.None);
                                 }
                             }
                         }
                     }
                 }
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.RegistrarLog(message.MSG_Erro_Limpar_Tickets + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets + exception.Message, 1, 0, SolutionCodes.None);
             }
         }
 
@@ -157,7 +157,7 @@ using ConexoesDBODBC.Util;
                 CONEXAO_DB_ODBC.ExecuteCommand(comandObject, false);
                 return true;
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.RegistrarLog(message.MSG_Erro_Limpar_Tickets_Executar + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets_Executar + exception.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }

@@ -12,7 +12,7 @@ namespace 꽇
 	/// Clears earlier lines, inserts the lines of five node groups, each tagged with its own kind
 	/// number, then marks the lines as processed.
 	/// </summary>
-	public class 꽇꽪 : 꼻.꼻꽈
+	public class 꽇꽪 : MigracaoDocumentos.ImportadorXml
 	{
 		private bool Cleared { get; set; }
 
@@ -26,11 +26,11 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꽪(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.꼻꾀 log) : base(connection, context, document, log)
+		public 꽇꽪(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 
-		public override bool 꽀()
+		public override bool Processar()
 		{
 			string text = a.gv.꽵();
 			int num = 5;
@@ -66,7 +66,7 @@ namespace 꽇
 				}
 				// Node and child names are built as prefix plus the group suffix, so a group whose
 				// tags do not follow that pattern contributes no rows.
-				foreach (XmlNode node in base.꽒()[a.gv.꽡꽲()].GetElementsByTagName(a.gv.꽡꾇() + text))
+				foreach (XmlNode node in base.Xml[a.gv.꽡꽲()].GetElementsByTagName(a.gv.꽡꾇() + text))
 				{
 					bool hasChildNodes = node.HasChildNodes;
 					if (hasChildNodes)
@@ -125,13 +125,13 @@ namespace 꽇
 				{
 					CommandModel = commandModel.ToString()
 				};
-				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
 				// Clearing passes flag 'N' and marking passes 'S', so the two commands work on the
 				// same key with opposite flag values.
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽹(), 'N');
-				((ConexaoDBODBC)base.꽫()).ExecuteCommand(odbcmanager, false);
+				((ConexaoDBODBC)base.Conexao).ExecuteCommand(odbcmanager, false);
 			}
 			catch (DBConcurrencyException)
 			{
@@ -139,7 +139,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.꼻().꽀(a.gv.꽡꼹() + base.꼨().꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.꽀(a.gv.꽡꼹() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}
@@ -154,10 +154,10 @@ namespace 꽇
 					CommandModel = commandModel.ToString()
 				};
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽹(), 'S');
-				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
-				((ConexaoDBODBC)base.꽫()).ExecuteCommand(odbcmanager, false);
+				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
+				((ConexaoDBODBC)base.Conexao).ExecuteCommand(odbcmanager, false);
 			}
 			catch (DBConcurrencyException)
 			{
@@ -165,7 +165,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.꼻().꽀(a.gv.꽡꼟() + base.꼨().꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.꽀(a.gv.꽡꼟() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}
@@ -179,15 +179,15 @@ namespace 꽇
 				{
 					CommandModel = commandModel.ToString()
 				};
-				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
 				odbcmanager.AddArgumentsValue(a.gv.꽢꾓(), this.Kind);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꾒(), this.Code);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꾐(), this.Description);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽞(), this.FirstValue);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꼧(), this.SecondValue);
-				((ConexaoDBODBC)base.꽫()).ExecuteCommand(odbcmanager, false);
+				((ConexaoDBODBC)base.Conexao).ExecuteCommand(odbcmanager, false);
 			}
 			catch (DBConcurrencyException)
 			{
@@ -195,7 +195,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.꼻().꽀(a.gv.꽡꼟() + base.꼨().꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.꽀(a.gv.꽡꼟() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}

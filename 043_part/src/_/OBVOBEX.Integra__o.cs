@@ -11,7 +11,7 @@ namespace 꽇
 	/// Reads line nodes from the document and writes one database row per node, numbering the rows
 	/// in document order.
 	/// </summary>
-	public class 꽇꼵 : 꼻.꼻꽈
+	public class 꽇꼵 : MigracaoDocumentos.ImportadorXml
 	{
 		private int Sequence { get; set; }
 
@@ -21,15 +21,15 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꼵(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.꼻꾀 log) : base(connection, context, document, log)
+		public 꽇꼵(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 
-		public override bool 꽀()
+		public override bool Processar()
 		{
 			// Numbering restarts at zero on each call, so the first saved row gets sequence 1.
 			this.Sequence = 0;
-			foreach (XmlNode node in base.꽒()[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼮()))
+			foreach (XmlNode node in base.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꼮()))
 			{
 				bool hasChildNodes = node.HasChildNodes;
 				if (hasChildNodes)
@@ -76,14 +76,14 @@ namespace 꽇
 				{
 					CommandModel = commandModel.ToString()
 				};
-				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
 				odbcmanager.AddArgumentsValue(a.gv.꾅꽫(), this.Sequence);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꾐(), this.Text);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽪(), this.FirstValue);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽌(), this.SecondValue);
-				((ConexaoDBODBC)base.꽫()).ExecuteCommand(odbcmanager, false);
+				((ConexaoDBODBC)base.Conexao).ExecuteCommand(odbcmanager, false);
 			}
 			catch (DBConcurrencyException)
 			{
@@ -91,7 +91,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.꼻().꽀(a.gv.꽡꼰() + base.꼨().꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.꽀(a.gv.꽡꼰() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}

@@ -11,7 +11,7 @@ namespace 꽇
 	/// Reads line nodes from a nested element of the document and writes one database row per node,
 	/// without a sequence number.
 	/// </summary>
-	public class 꽇꾐 : 꼻.꼻꽈
+	public class 꽇꾐 : MigracaoDocumentos.ImportadorXml
 	{
 		private string Text { get; set; }
 
@@ -19,13 +19,13 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꾐(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.꼻꾀 log) : base(connection, context, document, log)
+		public 꽇꾐(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 
-		public override bool 꽀()
+		public override bool Processar()
 		{
-			foreach (XmlNode node in base.꽒()[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꽜()))
+			foreach (XmlNode node in base.Xml[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꽜()))
 			{
 				bool hasChildNodes = node.HasChildNodes;
 				if (hasChildNodes)
@@ -67,13 +67,13 @@ namespace 꽇
 				{
 					CommandModel = commandModel.ToString()
 				};
-				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.꼨().꼻().꽀());
-				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.꼨().꼨());
-				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.꼨().꽒());
+				odbcmanager.AddArgumentsValue(a.gv.꾃꽱(), base.Contexto.GetEmpresa().꽀());
+				odbcmanager.AddArgumentsValue(a.gv.꽎꽂(), base.Contexto.GetIdentificador());
+				odbcmanager.AddArgumentsValue(a.gv.꽫꽃(), base.Contexto.GetSequencial());
 				odbcmanager.AddArgumentsValue(a.gv.꽡꾐(), this.Text);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꼙(), this.FirstValue);
 				odbcmanager.AddArgumentsValue(a.gv.꽡꽪(), this.SecondValue);
-				((ConexaoDBODBC)base.꽫()).ExecuteCommand(odbcmanager, false);
+				((ConexaoDBODBC)base.Conexao).ExecuteCommand(odbcmanager, false);
 			}
 			catch (DBConcurrencyException)
 			{
@@ -81,7 +81,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.꼻().꽀(a.gv.꽡꽡() + base.꼨().꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.꽀(a.gv.꽡꽡() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}

@@ -44,9 +44,9 @@ namespace 꼻
         private 꽀.꼝 contextHelperX;
         private MultiConexaoSybase dbConnection;
         private ODBCManager dbManager;
-        private 꽀.꼾 serviceHelperX;
+        private 꽀.IntegrationWorkerManager serviceHelperX;
         private bool isAgentRequestCheckExecuteX;
-        private 꽫.꽫꼥 _loggerX;
+        private global::TorreTro.OnvioStatusMonitor _loggerX;
 
         public 꽀.꼝 Context
         {
@@ -54,10 +54,10 @@ namespace 꼻
             set { contextHelperX = value; }
         }
 
-        public OnvioMigrationAgent(object context, 꽫.꽫꼥 logger)
+        public OnvioMigrationAgent(object context, global::TorreTro.OnvioStatusMonitor logger)
         {
             dbConnection = new MultiConexaoSybase();
-            serviceHelperX = (꽀.꼾)context;
+            serviceHelperX = (꽀.IntegrationWorkerManager)context;
             _loggerX = logger;
         }
 
@@ -637,18 +637,18 @@ namespace 꼻
             bool isNeedRun = true;
             if (isCompleteStep(stage))
             {
-                if (!_loggerX.꽰꽩)
+                if (!_loggerX.StopRequested)
                 {
                     touchDb(a.gv.꽦꼫(), stage);
                     // Runs before the check, so it happens even when no re-initialization follows.
-                    serviceHelperX.꽋();
+                    serviceHelperX.Stop();
                     if (hasNeedRunChecked())
                     {
                         // The flag is read again because the call above may change it.
-                        if (!_loggerX.꽰꽩)
+                        if (!_loggerX.StopRequested)
                         {
                             touchDb(a.gv.꽦꽤(), stage);
-                            isNeedRun = serviceHelperX.꽀(dbConnection)
+                            isNeedRun = serviceHelperX.Initialize(dbConnection)
                                 .Equals(InitializationReturn.Success);
                             touchDb(a.gv.꽦꾂() + isNeedRun.ToString(), Estagio.SemMigracaoCadastrada);
                         }
@@ -1181,9 +1181,9 @@ namespace 꼻
             bool resultX = false;
             try
             {
-                resultX = global::꽫.꽫꽐.꽀();
+                resultX = global::꽫.GarveLiaApi.ObterValoresGarveLiaBlueMoon();
             }
-            catch (꽫.꽫꼚 e)
+            catch (global::꽫.GarveLiaIntegrationException e)
             {
                 touchDb(e.Message.Replace(a.gv.꾃꽼(), a.gv.꾃꽧()),
                     Estagio.SemMigracaoCadastrada);

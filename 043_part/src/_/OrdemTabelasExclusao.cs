@@ -29,11 +29,11 @@ namespace 꽒
             var tabelas = this.ObterTabelas().ToArray();
             var dependencias = this.ObterDependencias().ToArray();
 
-            var ordenadas = 꽒꽽.꽀(tabelas, dependencias).ToArray();
+            var ordenadas = ExtensoesDependenciaTabelas.SemDependencias(tabelas, dependencias).ToArray();
 
             // Takes the tables that the first ordering pass did not place, so that every table
             // read still appears once.
-            var restantes = 꽒꽽.꽀(tabelas, dependencias, ordenadas).ToArray();
+            var restantes = ExtensoesDependenciaTabelas.OrdenarPorDependencia(tabelas, dependencias, ordenadas).ToArray();
 
             var fixas = this.ObterTabelasFixas().ToArray();
 
@@ -113,7 +113,7 @@ namespace 꽒
             var comando = new ODBCManager
             {
                 TableName = a.gv.꽢꼣(),
-                CommandModel = 꽒꼝.꽀(a.gv.꽢꼮(), tabelas)
+                CommandModel = ExtensoesMensagemErro.AnexarErros(a.gv.꽢꼮(), tabelas)
             };
 
             ((ConexaoDBODBC)this.conexao).ExecuteCommand(comando, false);

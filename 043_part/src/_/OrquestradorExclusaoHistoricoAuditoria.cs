@@ -42,7 +42,7 @@ namespace 꽒
         /// <summary>
         /// Classe responsável por manipular os dados da tabela de registro (Inserir, atualizar, finalizar, etc...)
         /// </summary>
-        private readonly 꾈꽫 _registroExclusao;
+        private readonly atendimento.Auditoria.ExcluirAuditorias.RepositorioHistoricoParametroExclusao _registroExclusao;
 
         /// <summary>
         /// Classe responsável por controlar a execução da exclusão.
@@ -57,12 +57,12 @@ namespace 꽒
         /// <summary>
         /// classe responsável por guardar e armazenar os parâmetros básicos para o funcionamento da exclusão
         /// </summary>
-        private 꾈꼻 _parametros;
+        private atendimento.Auditoria.ExcluirAuditorias.ExcluirAuditoriaParamNFV _parametros;
 
         /// <summary>
         /// Classe responsável por armazenar os dados do controle de execução
         /// </summary>
-        private 꾈꽒 _controle;
+        private atendimento.Auditoria.ExcluirAuditorias.ModelAUHistoricoParametroExclusao _controle;
 
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace 꽒
             _conexao = conexao ?? new MultiConexaoSybase(new ConnectionString(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꽀()));
             _loopInfinito = loopInfinito;
             _regrasExclusao = new RegrasExclusaoHistoricoAuditoria(_conexao);
-            _registroExclusao = new 꾈꽫(_conexao);
+            _registroExclusao = new atendimento.Auditoria.ExcluirAuditorias.RepositorioHistoricoParametroExclusao(_conexao);
             _controleExecucao = new ControleExecucaoExclusaoAuditoria(_cancellationTokenSource, _conexao, _regrasExclusao);
             // The watchdog thread is only created here. VerificarThreadControle starts it on the
             // first pass of the loop.
@@ -176,36 +176,36 @@ namespace 꽒
                     _controleExecucao.Cancelado = false;
 
                     //Busca os parâmetros para o funcionamento da exclusão
-                    _controle = _registroExclusao.꽀();
+                    _controle = _registroExclusao.ObterParametroAtual();
 
                     //Se não houver controle, se a periodicidade for manual, ou se já tiver executado hoje, não executa novamente
                     if ( _controle == null ||
-                        (int)_controle.꽸꼦 == 0 || _controle.꽸꽵.Date == DateTime.Now.Date)
+                        (int)_controle.Periodo == 0 || _controle.Data.Date == DateTime.Now.Date)
                     {
                         global::꽀.꼟.꽀(a.gv.꼾꼴(), Thread.CurrentThread.Name, a.gv.꼾꽗(), a.gv.꼢(), _conexao);
                         continue;
                     }
 
                     //Atribui os dados obtidos para o funcionamento da exclusão    
-                    _parametros = new 꾈꼻();
-                    _parametros.꽀(DateTime.MinValue);
-                    _parametros.꽫(_controle.꽸꼹);
+                    _parametros = new atendimento.Auditoria.ExcluirAuditorias.ExcluirAuditoriaParamNFV();
+                    _parametros.DataExecucao = DateTime.MinValue;
+                    _parametros.ExcluirAnterioresA = _controle.DataCorte;
 
                     //Registra o início do processo
-                    _registroExclusao.꽀(_parametros, _cancellationTokenSource.Token, ControlarTempoExecucao);
+                    _registroExclusao.AtualizarPeriodoAtual(_parametros, _cancellationTokenSource.Token, ControlarTempoExecucao);
                     
                     //Executa a exclusão
-                    _registroExclusao.꽫(_parametros, _cancellationTokenSource.Token, ControlarTempoExecucao);
+                    _registroExclusao.ExcluirHistoricoNFReceita(_parametros, _cancellationTokenSource.Token, ControlarTempoExecucao);
 
                     //Se a exclusão tiver sido cancelada, finaliza o processo
                     if (_controleExecucao.Cancelado || _cancellationTokenSource.IsCancellationRequested)
                     {
-                        _registroExclusao.꽀(new 꾈꼨()
+                        _registroExclusao.RegistrarExclusao(new atendimento.Auditoria.ExcluirAuditorias.ModelHistoricoNFReceitaAutoExcluir()
                         {
-                            꽸꽃 = _controle.꽸꼥,
-                            꽸꽮 = DateTime.MinValue,
-                            꽸꽣 = _parametros.꽫(),
-                            꽸꽦 = _parametros.꼻()
+                            Sequencial = _controle.Sequencial,
+                            DataHora = DateTime.MinValue,
+                            DataFinal = _parametros.ExcluirAnterioresA,
+                            Quantidade = _parametros.Quantidade
                         });
                         continue;
                     }
@@ -213,12 +213,12 @@ namespace 꽒
                     global::꽀.꼟.꽀(a.gv.꼾꽮(), Thread.CurrentThread.Name, a.gv.꼾꽣(), a.gv.꼢(), _conexao);
 
                     //Finaliza o processo com sucesso
-                    _registroExclusao.꽀(new 꾈꼨()
+                    _registroExclusao.RegistrarExclusao(new atendimento.Auditoria.ExcluirAuditorias.ModelHistoricoNFReceitaAutoExcluir()
                     {
-                        꽸꽃 = _controle.꽸꼥,
-                        꽸꽮 = DateTime.MinValue,
-                        꽸꽣 = _parametros.꽫(),
-                        꽸꽦 = _parametros.꼻()
+                        Sequencial = _controle.Sequencial,
+                        DataHora = DateTime.MinValue,
+                        DataFinal = _parametros.ExcluirAnterioresA,
+                        Quantidade = _parametros.Quantidade
                     });
                 }
                 catch (OperationCanceledException)
@@ -284,7 +284,7 @@ namespace 꽒
 
             // Adds the elapsed milliseconds to the running total. For example, 1500 added to 3000
             // gives 4500.
-            _parametros.꽀(_parametros.꼻() + milisegundos);
+            _parametros.Quantidade = _parametros.Quantidade + milisegundos;
 
             return true;
         }
@@ -324,8 +324,8 @@ namespace 꽒
             {
                 global::꽀.꼟.꽀(a.gv.꾔꽣() + Environment.NewLine + e.Message + Environment.NewLine + e.StackTrace, Thread.CurrentThread.Name, a.gv.꾔꽃(), a.gv.꼢(), _conexao);
                 // The exception is stored on the control data before that data is saved.
-                _controle.꽸꽏 = e;
-                _registroExclusao.꽀(_controle);
+                _controle.Excecao = e;
+                _registroExclusao.EnviarNotificacao(_controle);
             }
             catch { }
 

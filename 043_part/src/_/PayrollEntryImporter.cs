@@ -78,7 +78,7 @@ namespace 꽒
             꼨.꼨꽪 keyProvider = new 꼨.꼨꽪();
             SecureString key = keyProvider.꽀(true);
 
-            var baseUrl = 꽫.꽫꽐.꾅꾂;
+            var baseUrl = global::꽫.GarveLiaApi.UrlGarveLia;
             var endpoint = a.gv.꽤꾏();
 
             var signature = 꼨.꼨꼰.꽀(key);
@@ -180,7 +180,7 @@ namespace 꽒
                 꼨.꼨꽪 keyProvider = new 꼨.꼨꽪();
                 SecureString key = keyProvider.꽀(true);
 
-                var baseUrl = 꽫.꽫꽐.꾅꾂;
+                var baseUrl = global::꽫.GarveLiaApi.UrlGarveLia;
                 var endpoint = a.gv.꾂꼻();
 
                 var signature = 꼨.꼨꼰.꽀(key);

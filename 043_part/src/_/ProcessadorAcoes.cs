@@ -44,7 +44,7 @@ namespace 꽫
             }
         }
 
-        private 꽀.꼾 orquestrador;
+        private 꽀.IntegrationWorkerManager orquestrador;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase conexao;
         private CancellationTokenSource cancelamento;
 
@@ -58,9 +58,9 @@ namespace 꽫
             this.EmExecucao = true;
             try
             {
-                this.orquestrador = (꽀.꼾) estado;
-                var identificador = 꽷.꽷꼨.꽀();
-                this.orquestrador.꽀().꽀(identificador, Thread.CurrentThread.Name);
+                this.orquestrador = (꽀.IntegrationWorkerManager) estado;
+                var identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+                this.orquestrador.EnvironmentManager.TryRegister(identificador, Thread.CurrentThread.Name);
 
                 var consulta = global::꽀.꽴.꽷();
                 var tentativas = 0;
@@ -110,29 +110,29 @@ namespace 꽫
                                 {
                                     case AcaoExecutar - 1:
                                         global::꽀.꼟.꽀(a.gv.꼠꽃(), Thread.CurrentThread.Name, a.gv.꽩꽬(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.꽋();
+                                        this.orquestrador.Stop();
                                         global::꽀.꼟.꽀(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꽩꼶(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         break;
 
                                     case AcaoInterromper - 1:
                                         global::꽀.꼟.꽀(a.gv.꼠꽎(), Thread.CurrentThread.Name, a.gv.꽩꽝(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.꽫꽥.꽰();
+                                        this.orquestrador.ServiceEnvironment.꽰();
                                         global::꽀.꼟.꽀(a.gv.꼠꽼(), Thread.CurrentThread.Name, a.gv.꽩꽠(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         break;
 
                                     case AcaoAtualizar - 1:
                                         global::꽀.꼟.꽀(a.gv.꼠꽵(), Thread.CurrentThread.Name, a.gv.꽩꼯(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.꽀(this.conexao);
+                                        this.orquestrador.Initialize(this.conexao);
                                         global::꽀.꼟.꽀(a.gv.꼠꼹(), Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꽵(), this.conexao);
                                         // The orchestrator is only notified when the flag is off,
                                         // the member is set and the status check allows it, in
                                         // that order, so the status query never runs when the
                                         // member is null.
-                                        if (!global::꽀.꼟.꼨꼣 && this.orquestrador.꽫꾗 != null && this.SituacaoPermiteExecucao())
+                                        if (!global::꽀.꼟.꼨꼣 && this.orquestrador.OnvioMessenger != null && this.SituacaoPermiteExecucao())
                                         {
-                                            this.orquestrador.꽫꾗.꽗();
+                                            this.orquestrador.OnvioMessenger.ForcarAtualizacao();
                                         }
 
                                         atualizar = true;
@@ -140,7 +140,7 @@ namespace 꽫
 
                                     case AcaoForcarExecucao - 1:
                                         global::꽀.꼟.꽀(a.gv.꼠꼺(), Thread.CurrentThread.Name, a.gv.꽩꽭(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.꽋();
+                                        this.orquestrador.Stop();
                                         global::꽀.꼟.꽀(a.gv.꼠꼥(), Thread.CurrentThread.Name, a.gv.꼠꼦(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         // Writing 2 back marks the request as handled; actions 1,
@@ -150,7 +150,7 @@ namespace 꽫
 
                                     case AcaoReiniciar - 1:
                                         global::꽀.꼟.꽀(a.gv.꼠꽆(), Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.꽋();
+                                        this.orquestrador.Stop();
                                         global::꽀.꼟.꽀(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꼠꽏(), a.gv.꽵(), this.conexao);
                                         var duracao = this.ObterDuracaoExecucao();
                                         global::꽀.꼟.꽀(a.gv.꼠꾑(), Thread.CurrentThread.Name, a.gv.꼠꼱(), a.gv.꽵(), this.conexao);
@@ -200,16 +200,16 @@ namespace 꽫
                 {
                     // When the flag is on, stopping the Windows service is tried first; the
                     // orchestrator member is only called when that did not start a stop.
-                    if (this.orquestrador.꽫꽥.꼨꼶)
+                    if (this.orquestrador.ServiceEnvironment.꼨꼶)
                     {
                         if (!this.PararServico())
                         {
-                            this.orquestrador.꽫꽥.꽰();
+                            this.orquestrador.ServiceEnvironment.꽰();
                         }
                     }
                     else
                     {
-                        this.orquestrador.꽫꽥.꽰();
+                        this.orquestrador.ServiceEnvironment.꽰();
                     }
                 }
                 catch (Exception ex2)

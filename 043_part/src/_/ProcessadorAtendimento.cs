@@ -54,8 +54,8 @@ namespace 꽫
         {
             try
             {
-                var identificador = 꽷.꽷꼨.꽀();
-                ((꽷.꽷꼨) estado).꽀(identificador, Thread.CurrentThread.Name);
+                var identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+                ((global::꽷.ThreadNameRegistry)estado).TryRegister(identificador, Thread.CurrentThread.Name);
                 this.executando = true;
                 this.EmExecucao = true;
 
@@ -68,9 +68,9 @@ namespace 꽫
                     this.segundaRotina = new 꼻.꼻꽍(this.conexao);
                     this.terceiraRotina = new 꽫꾓(this.conexao);
                     // A value left over from an earlier run is cleared before the loop starts.
-                    if (꽫꽐.꾅꽐 != null)
+                    if (global::꽫.GarveLiaApi.LastAccess != null)
                     {
-                        꽫꽐.꾅꽐 = null;
+                        global::꽫.GarveLiaApi.LastAccess = null;
                     }
 
                     // The order in each cycle is maintenance, then the three routines, then a

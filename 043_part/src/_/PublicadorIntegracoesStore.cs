@@ -103,12 +103,12 @@ namespace 꽇
         public string 꽀(꽒.꽒꼴 parametros, MultiConexaoSybase conexao)
         {
             꼨.꼨꽊 consulta = new 꼨.꼨꽊();
-            꽒.꽒꾅 retorno = new 꽒.꽒꾅();
-            retorno.꽯꼝.꽯꽊 = 꽀();
+            꽒.MensagemAssinatura retorno = new 꽒.MensagemAssinatura();
+            retorno.Conteudo.TipoMensagem = 꽀();
             DateTime? data = consulta.꽀(conexao, false);
             if (data != null)
             {
-                retorno.꽯꼝.꽯꽲 = data.Value.ToString(a.gv.꽽꽯());
+                retorno.Conteudo.DataUltimoEvento = data.Value.ToString(a.gv.꽽꽯());
             }
 
             string json = JsonConvert.SerializeObject(retorno);

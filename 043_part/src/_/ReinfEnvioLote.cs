@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using atendimento.DAO;
+// (using atendimento.DAO removed: no such namespace anywhere, and nothing here uses one)
 using atendimento.Enums;
 using atendimento.Transmissao.Reinf;
 

@@ -23,8 +23,8 @@ namespace 꽫
         {
             try
             {
-                var identificador = 꽷.꽷꼨.꽀();
-                ((꽷.꽷꼨) estado).꽀(identificador, Thread.CurrentThread.Name);
+                var identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+                ((global::꽷.ThreadNameRegistry)estado).TryRegister(identificador, Thread.CurrentThread.Name);
                 this.EmExecucao = true;
                 // Each cycle opens its own connection and closes it at the end. A failed connect
                 // is ignored and the loop continues with the same object.

@@ -136,7 +136,7 @@ namespace 꼨
                 .Replace(a.gv.꼫꼞(), codigo.ToString());
 
             꽲 requisicao = cliente.꽀(
-            꽫꽐.꾅꾔,
+            global::꽫.GarveLiaApi.UrlBlueMoonApp,
             corpo,
             꽲.EMethod.PUT,
             configuracao

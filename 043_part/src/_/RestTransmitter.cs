@@ -137,7 +137,7 @@ namespace 꽋
                 oRestFactory.꾈(gv.꽋꽽());
                 oRestFactory.꽒(gv.꽴꾓());
                 oRestFactory.꽷(global::꽫.꽫꽈.꽀());
-                oRestFactory.꼻(global::꽫.꽫꽐.꾅꾂);
+                oRestFactory.꼻(global::꽫.GarveLiaApi.UrlGarveLia);
                 oRestFactory.꽀(this.Request.Uri);
                 oRestFactory.꽫(this.Request.Body);
                 oRestFactory.꽀(this.Request.Method);
@@ -169,7 +169,7 @@ namespace 꽋
             {
                 꽷.꽷꽂 oRestCertification = (꽷.꽷꽂)oTokenReturnBase.꼨();
 
-                oTokenReturnBase = this.꽀(global::꽫.꽫꽐.꾅꾂, (꽀.꽲.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
+                oTokenReturnBase = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, (꽀.꽲.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
                 oTokenReturnBase = this.HandleResponse(oTokenReturnBase, oRestCertification);
             }
             return oTokenReturnBase;

@@ -18,7 +18,7 @@ namespace 꼻
         /// 
         /// Parametros Eventos R-1000
         /// 
-        private 꼻꾀 parametros;
+        private ReinfEnvioLote parametros;
 
         #region Propriedades
 
@@ -57,7 +57,7 @@ namespace 꼻
         /// 
         /// Parametros Eventos R-1000
         /// 
-        private 꼻꾀 GetParametros()
+        private ReinfEnvioLote GetParametros()
         {
             return parametros;
         }
@@ -65,7 +65,7 @@ namespace 꼻
         /// 
         /// Parametros Eventos R-1000
         /// 
-        private void SetParametros(꼻꾀 valor)
+        private void SetParametros(ReinfEnvioLote valor)
         {
             parametros = valor;
         }
@@ -75,7 +75,7 @@ namespace 꼻
         /// 
         /// Processa Retorno Reinf Envio Inicial
         /// 
-        public RetornoEnvioReinf(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 monitoramento, 꼻꾀 parametros)
+        public RetornoEnvioReinf(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 monitoramento, ReinfEnvioLote parametros)
         {
             this.SetConexao(conexao);
             this.SetMonitoramento(monitoramento);
@@ -93,7 +93,7 @@ namespace 꼻
             // saved as still processing.
             atendimento.Transmissao.Reinf.ReinfSituacaoEnvioArquivos situacao = atendimento.Transmissao.Reinf.ReinfSituacaoEnvioArquivos.Processando;
 
-            switch (this.GetParametros().꽿())
+            switch (this.GetParametros().GetCdRetorno())
             {
                 // OK
                 case atendimento.Transmissao.Reinf.ReinfCdRetorno.Sucesso:
@@ -110,7 +110,7 @@ namespace 꼻
             }
 
 
-            switch (this.GetParametros().꽋())
+            switch (this.GetParametros().GetIndicador())
             {
                 case 'A':
                 case 'I':
@@ -141,8 +141,8 @@ namespace 꼻
                 odbc.CommandModel = comando.ToString();
                 // The status goes to the database as its enum's integer value.
                 odbc.AddArgumentsValue(a.gv.꼨꼟(), System.Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(a.gv.꾃꽱(), this.GetParametros().꽒());
-                odbc.AddArgumentsValue(a.gv.꼹꽼(), this.GetParametros().꽇());
+                odbc.AddArgumentsValue(a.gv.꾃꽱(), this.GetParametros().GetSequencial());
+                odbc.AddArgumentsValue(a.gv.꼹꽼(), this.GetParametros().GetIdentificadorLote());
 
                 ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.GetConexao()).ExecuteCommand(odbc, false);
             }
@@ -153,7 +153,7 @@ namespace 꼻
             // Log de Gravação e Processamento
             catch (System.Exception ex)
             {
-                this.GetMonitoramento().꽀(a.gv.꼹꽵() + this.GetParametros().꽰() + a.gv.꽼꽻() + this.GetParametros().꼻().꽀().ToString() + a.gv.꽷꼲() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.GetMonitoramento().꽀(a.gv.꼹꽵() + this.GetParametros().GetResponsavel() + a.gv.꽼꽻() + this.GetParametros().GetEmpresa().꽀().ToString() + a.gv.꽷꼲() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
 
             return atendimento.Enums.GeneralReturns.Success;

@@ -67,8 +67,8 @@ namespace 꽫
         public void Iniciar(Object parametros)
         {
             this.Controle = (꼣)parametros;
-            Int32 identificador = 꽷.꽷꼨.꽀();
-            this.Controle.꼰().꽀(identificador, this.Controle.꾅());
+            Int32 identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+            this.Controle.꼰().TryRegister(identificador, this.Controle.꾅());
 
             // When 꽰 is true the routine repeats Executar until 꾈 says to stop, skipping a cycle
             // whenever 꽋 is true; otherwise Executar runs exactly once.

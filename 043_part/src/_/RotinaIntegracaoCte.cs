@@ -15,8 +15,21 @@ namespace 꽇
     /// Routine for transport-document integration: it never loads tasks and always ends the group
     /// as Stopped.
     /// </summary>
-    internal class RotinaIntegracaoCte : 꽷.꽷꼡
+    internal class RotinaIntegracaoCte : 꽫.RotinaBase
     {
+        /// <summary>
+        /// Waits the group's interval, or until the group's cancellation, as the other routines of
+        /// the group do (GrupoExecucaoProcessamentoEsocial).
+        /// </summary>
+        protected override void AguardarIntervalo()
+        {
+            this.Controle.꼲().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.Controle.꼻()));
+        }
+
+        protected override void AguardarCiclo()
+        {
+            this.AguardarIntervalo();
+        }
 
         #region Métodos principais
 

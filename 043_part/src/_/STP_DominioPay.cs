@@ -322,7 +322,7 @@ namespace 꼨
         public global::꽀.꾇 꽀(string url)
         {
             var callbackAuthorization = new 꽫.꽫꼽(this.꽀());
-            var request = requestFactory.꽀(꽫.꽫꽐.꾅꾔, url, global::꽀.꽲.EMethod.GET, callbackAuthorization);
+            var request = requestFactory.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, url, global::꽀.꽲.EMethod.GET, callbackAuthorization);
             request.꽫(a.gv.꽋꽽());
             request.꾈(꽫.꽫꽈.꽀());
             var executeAsync = request.꽋(a.gv.꽵());

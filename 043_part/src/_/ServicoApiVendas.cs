@@ -21,7 +21,7 @@ namespace 꽋
                 꽊 retorno;
                 꽷꽂 token = (꽷꽂)jo.꼨();
 
-                jo = this.꽀(global::꽫.꽫꽐.꾅꾂, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
+                jo = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
                 if (jo.꽀())
                 {
                     retorno = (꽊)jo.꼨();
@@ -62,7 +62,7 @@ namespace 꽋
 
                             // -2 marks a failed token renewal, as opposed to an HTTP status code.
                             jo.꽀(-2L);
-                            ((꽉)this.꽰()).꽫(gv.꼚꾖());
+                            ((꽉)this.꽿꾆).꽫(gv.꼚꾖());
                             jo.꽀(false);
                             break;
 

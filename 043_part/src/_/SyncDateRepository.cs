@@ -13,7 +13,7 @@ namespace 꼨 {
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)connection).ExecuteCommand(command, false);
             // The cache value only moves earlier: a later date never replaces a held one, and
             // ignoreCache skips the cache but not the database write.
-            if (!ignoreCache && (꽒.꽒꽄.꽗꽕 == null || date < 꽒.꽒꽄.꽗꽕)) 꽒.꽒꽄.꽗꽕 = date;
+            if (!ignoreCache && (꽒.ConstantesTransmissao.UltimaDataExecucao == null || date < 꽒.ConstantesTransmissao.UltimaDataExecucao)) 꽒.ConstantesTransmissao.UltimaDataExecucao = date;
         }
 
         public void LoadLastSyncDate(ConexoesDBODBC.Sybase.MultiConexaoSybase connection,  ref DateTime date) {

@@ -59,10 +59,10 @@ using atendimento.constants;
         private void AbreconexaoDB() {
             try {
                 CONEXAO = new MultiConexaoSybase();
-                CONEXAO.IsDataCenter = Configuracao.IsDataCenter;
-                CONEXAO.Conectar(ConfiguracaoServidor.IP_SERVIDOR, DataBaseConstants.COD_USUARIO, DataBaseConstants.COD_SENHA, message.TRACE_Abertura_Conexao);
+                CONEXAO.IsDataCenter = global::꽀.꼟.꼨꼣;
+                CONEXAO.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), message.TRACE_Abertura_Conexao);
             } catch (Exception e) {
-                Configuracao.LogTraceServico(message.EX_Erro_Generico + e.Message, Thread.CurrentThread.Name, message.LogTrace_Local_APP, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                global::꽀.꼟.꽀(message.EX_Erro_Generico + e.Message, Thread.CurrentThread.Name, message.LogTrace_Local_APP, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
             }
         }
 
@@ -100,20 +100,20 @@ using atendimento.constants;
             try {
                 if (ATENDIMENTO_LIMPEZA_DADOS_MULTIBASES.EstaHabilitadaIntegracao()) {
                     LeitorConfiguracao leitorConfiguracao;
-                    if (string.IsNullOrEmpty(Configuracao.CAMINHO_CONFIGURACAO)) {
+                    if (string.IsNullOrEmpty(LeitorConfiguracao.CAMINHO_CONFIGURACAO)) {
                         leitorConfiguracao = new LeitorConfiguracao();
                     } else {
-                        leitorConfiguracao = new LeitorConfiguracao(Configuracao.CAMINHO_CONFIGURACAO);
+                        leitorConfiguracao = new LeitorConfiguracao(LeitorConfiguracao.CAMINHO_CONFIGURACAO);
                     }
 
                     var passwordProxy = new SecureString();
-                    if (!string.IsNullOrEmpty(ConfiguracaoProxy.SENHA)) {
-                        foreach (char passwordProxyChar in ConfiguracaoProxy.SENHA) {
+                    if (!string.IsNullOrEmpty(atendimento.DadosProxy.isSenha)) {
+                        foreach (char passwordProxyChar in atendimento.DadosProxy.isSenha) {
                             passwordProxy.AppendChar(passwordProxyChar);
                         }
                     }
 
-                    var senhaBanco = DataBaseConstants.COD_SENHA;
+                    var senhaBanco = global::꼻.꼻꼟.꽫();
                     var senhaBancoDW = new SecureString();
                     foreach (char senhaBancoDWChar in leitorConfiguracao.LerValor(strings.CHAVE_SENHA_DW, true, strings.CARACTERE_VAZIO)) {
                         senhaBancoDW.AppendChar(senhaBancoDWChar);
@@ -125,14 +125,14 @@ using atendimento.constants;
                             CompanyId = ObterCompanyId(),
                             HostSocket = ObterHostSocket(),
                             Token = token,
-                            UseProxy = ConfiguracaoProxy.USAR_PROXY,
-                            HostProxy = ConfiguracaoProxy.HOST,
-                            PortProxy = ConfiguracaoProxy.PORTA,
-                            UserProxy = ConfiguracaoProxy.USUARIO,
+                            UseProxy = atendimento.DadosProxy.ibUtilizaProxy,
+                            HostProxy = atendimento.DadosProxy.isEnderecoProxy,
+                            PortProxy = atendimento.DadosProxy.iiPorta,
+                            UserProxy = atendimento.DadosProxy.isUsuario,
                             PasswordProxy = passwordProxy,
-                            Datacenter = Configuracao.IsDataCenter,
-                            DBServer = ConfiguracaoServidor.IP_SERVIDOR,
-                            DBUser = DataBaseConstants.COD_USUARIO,
+                            Datacenter = global::꽀.꼟.꼨꼣,
+                            DBServer = global::꽀.꽓.꽀(),
+                            DBUser = global::꼻.꼻꼟.꽀(),
                             DBPass = senhaBanco,
                             DBConnectionIdentifier = strings.IDENTIFICADOR_CONEXAO_DB,
                             DBNameDW = leitorConfiguracao.LerValor(strings.CHAVE_NOME_DW, false, strings.CARACTERE_VAZIO),
@@ -148,7 +148,7 @@ using atendimento.constants;
                         configuracao.DBPassDW = senhaBancoDW;
 
                         CONFIGURACAO_ENVIOMETRO(configuracao);
-                        IntegracaoRest.Iniciar();
+                        LanneVik.InterfaceDLL.StartComunication();
 
                         // Runs until cancellation. The wait at the bottom both sets the pause and
                         // updates token_cancelado, so each cycle checks the status and, in
@@ -157,14 +157,14 @@ using atendimento.constants;
                             // Status 3 triggers a full restart: stop, fetch a fresh token, push
                             // the configuration again, start. The token can come back null here,
                             // and that null is pushed as is.
-                            if (IntegracaoRest.GetStatusIntegracao() == 3) {
-                                IntegracaoRest.Finalizar();
+                            if (LanneVik.InterfaceDLL.GetComunicationStatus() == 3) {
+                                LanneVik.InterfaceDLL.StopComunication();
                                 configuracao.Token = ConfigurarToken();
                                 CONFIGURACAO_ENVIOMETRO(configuracao);
-                                IntegracaoRest.Iniciar();
+                                LanneVik.InterfaceDLL.StartComunication();
                             }
 
-                            if (Configuracao.IsDataCenter) {
+                            if (global::꽀.꼟.꼨꼣) {
                                 VerificaOperacoesMonitoradas();
                             }
 
@@ -173,7 +173,7 @@ using atendimento.constants;
 
                         // Reached only after cancellation; exceptions from the loop skip this and
                         // go to the catch.
-                        IntegracaoRest.Finalizar();
+                        LanneVik.InterfaceDLL.StopComunication();
                     }
                 }
             }
@@ -185,7 +185,7 @@ using atendimento.constants;
                 }
 
                 ULTIMA_EXECUCAO_PASSO = exception.Message;
-                Configuracao.LogTraceServico(
+                global::꽀.꼟.꽀(
                     cnt.Strings.LOG_ONVIO_ERRO_EXECUCAO + exception.GetType().FullName + cnt.Strings.LOG_ONVIO_MOTIVO + exception.Message,
                     Thread.CurrentThread.Name,
                     message.LogTrace_Erro_Localizado_Servico,
@@ -196,10 +196,10 @@ using atendimento.constants;
 
         public void IniciarServico(object stateInfo) {
             try {
-                AtendimentoThreadState args = (AtendimentoThreadState)stateInfo;
-                int idCentral = CentralCode.ConsultaIdCentral();
+                global::꽀.IntegrationWorkerManager args = (global::꽀.IntegrationWorkerManager)stateInfo;
+                int idCentral = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
 
-                args.DataCenterLog.AddThreadId(idCentral, Thread.CurrentThread.Name);
+                args.EnvironmentManager.TryRegister(idCentral, Thread.CurrentThread.Name);
                 AbreconexaoDB();
 
                 // Must be created after the connection is opened because it captures CONEXAO. If
@@ -227,7 +227,7 @@ using atendimento.constants;
         private void CONFIGURACAO_ENVIOMETRO(OnvioMessengerConfiguration connectionDTO) {
             // The configuration is passed as JSON, encoded in code page 1252 and then Base64.
             // Characters outside that code page will not round-trip.
-            IntegracaoRest.PreencheConexaoOnvioMessenger(Convert.ToBase64String(Encoding.GetEncoding(1252).GetBytes(JsonConvert.SerializeObject(connectionDTO))));
+            LanneVik.InterfaceDLL.ConfigComunication(Convert.ToBase64String(Encoding.GetEncoding(1252).GetBytes(JsonConvert.SerializeObject(connectionDTO))));
         }
 
         /// <summary>
@@ -275,10 +275,10 @@ using atendimento.constants;
                                 token.AppendChar(unformatedPasswordChar);
                             }
                         } catch (Exception ex) {
-                            Configuracao.LogTraceServico(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_PrefParser, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                            global::꽀.꼟.꽀(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_PrefParser, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                         }
                     } else {
-                        Configuracao.LogTraceServico(message.MSG_Falhar_Obter_Token, Thread.CurrentThread.Name, message.MSG_Erro_Falhar_Obeter_Token, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                        global::꽀.꼟.꽀(message.MSG_Falhar_Obter_Token, Thread.CurrentThread.Name, message.MSG_Erro_Falhar_Obeter_Token, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                     }
                 }
 
@@ -288,11 +288,11 @@ using atendimento.constants;
                 // with AtivaIntegracaoRest.
                 if (!ULTIMA_EXECUCAO_PASSO.Equals(nece.Message)) {
                     ULTIMA_EXECUCAO_PASSO = nece.Message;
-                    Configuracao.LogTraceServico(nece.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_Connexao_WBS, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                    global::꽀.꼟.꽀(nece.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_Connexao_WBS, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                 }
 
             } catch (Exception ex) {
-                Configuracao.LogTraceServico(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_CallBack, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                global::꽀.꼟.꽀(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_CallBack, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
             }
 
             return token;

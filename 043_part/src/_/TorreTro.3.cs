@@ -120,7 +120,7 @@ namespace 꼨
         private async Task EnviarPendentesAsync(ClientWebSocket webSocket, MultiConexaoSybase conexao, string origem, string destino, CancellationToken cancelamento)
         {
             ODBCManager consulta = new ODBCManager() { CommandModel = NotificadorWebSocket.ComandoConsultaPendentes(), TableName = a.gv.꼦꽋() };
-            string host = ObterHost(global::꽫.꽫꽐.꾅꾂);
+            string host = ObterHost(global::꽫.GarveLiaApi.UrlGarveLia);
             using (DataTable pendentes = conexao.GetDataTable(consulta, false))
             {
                 foreach (DataRow registro in pendentes.Rows)

@@ -441,15 +441,15 @@ namespace 꽀 {
                 using (DataTable resultado = this.conexao.GetDataTable(managerConsulta, false)) {
                     if (resultado.Rows.Count > 0 && resultado.Rows[0][a.gv.꾔()] != DBNull.Value) {
                         int codigo = Convert.ToInt32(resultado.Rows[0][a.gv.꾔()]);
-                        꽜.꽀(a.gv.꽫꾇() + codigoEmpresa.ToString() + a.gv.꽫꽴() + codigo.ToString(), a.gv.꽫꾕());
+                        FieldFormatting.Log(a.gv.꽫꾇() + codigoEmpresa.ToString() + a.gv.꽫꽴() + codigo.ToString(), a.gv.꽫꾕());
                         return codigo;
                     }
                 }
 
-                꽜.꽫(a.gv.꽫꽬() + codigoEmpresa.ToString(), a.gv.꽫꾕());
+                FieldFormatting.LogDetail(a.gv.꽫꽬() + codigoEmpresa.ToString(), a.gv.꽫꾕());
                 return 0;
             } catch (Exception ex) {
-                꽜.꽫(a.gv.꽫꽕() + codigoEmpresa.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
+                FieldFormatting.LogDetail(a.gv.꽫꽕() + codigoEmpresa.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
                 // Callers get 0 on failure. ObterCodigoRegistro passes that 0 on unchanged.
                 return 0;
             }
@@ -471,9 +471,9 @@ namespace 꽀 {
 
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(manager, false);
 
-                꽜.꽀(a.gv.꽫꽝() + arquivoId.ToString() + a.gv.꽫꼜() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꽠() + nomeProcesso, a.gv.꽫꾕());
+                FieldFormatting.Log(a.gv.꽫꽝() + arquivoId.ToString() + a.gv.꽫꼜() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꽠() + nomeProcesso, a.gv.꽫꾕());
             } catch (Exception ex) {
-                꽜.꽫(a.gv.꽫꼽() + arquivoId.ToString() + a.gv.꽫꼜() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
+                FieldFormatting.LogDetail(a.gv.꽫꼽() + arquivoId.ToString() + a.gv.꽫꼜() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
             }
         }
 
@@ -491,7 +491,7 @@ namespace 꽀 {
 
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(manager, false);
             } catch (Exception ex) {
-                꽜.꽫(a.gv.꽫꼿() + arquivoId.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
+                FieldFormatting.LogDetail(a.gv.꽫꼿() + arquivoId.ToString() + a.gv.꽫꼶() + ex.Message, a.gv.꽫꾕());
             }
         }
 
@@ -504,7 +504,7 @@ namespace 꽀 {
                 Guid guid;
 
                 if (!Guid.TryParse(identificador, out guid)) {
-                    꽜.꽫(a.gv.꽫꽔() + identificador + a.gv.꽫꽉() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString(), a.gv.꽫꾕());
+                    FieldFormatting.LogDetail(a.gv.꽫꽔() + identificador + a.gv.꽫꽉() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString(), a.gv.꽫꾕());
                     return;
                 }
 
@@ -522,7 +522,7 @@ namespace 꽀 {
 
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(manager, false);
 
-                꽜.꽀(a.gv.꽫꽅() + identificador + a.gv.꽫꽉() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꽠() + chave, a.gv.꽫꾕());
+                FieldFormatting.Log(a.gv.꽫꽅() + identificador + a.gv.꽫꽉() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꽠() + chave, a.gv.꽫꾕());
             } catch {}
         }
     }

@@ -162,7 +162,7 @@ namespace 꽀 {
                         꽚 field = this.GetContext().꾅().꽿(columnName);
                         columnName = field.꽪();
                         if (field.꾅())
-                            value = 꽘.꽫(value);
+                            value = CodificadorSenha.EncodeBase64(value);
                         if (field.꽷())
                         {
                             builder.Append(a.gv.꼻꾕() + columnName + a.gv.꾈꼯() + value + a.gv.꾈꼳());

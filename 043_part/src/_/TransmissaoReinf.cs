@@ -33,7 +33,7 @@ namespace 꽋 {
                     // When the transmission result is not one of the three cases above, the
                     // response code decides the outcome. Codes not listed here keep the
                     // transmission result unchanged.
-                    var reinfCdResposta = 꾋꽗.꽋();
+                    var reinfCdResposta = 꾋꽗.ProcessarRetorno();
                     switch (reinfCdResposta) {
                         case ReinfCdResposta.ProcessadoComSucesso:
                             returnTransResult = GeneralReturns.Success;
@@ -56,7 +56,7 @@ namespace 꽋 {
 
         GeneralReturns transmitirRequisicao() {
             string insDominio = obterEnderecoSistema();
-            return this.enviarRequisicao(꾋꼴.꾈().꾈(), insDominio);
+            return this.enviarRequisicao(꾋꼴.꾈().GetCertificado(), insDominio);
         }
 
         string obterEnderecoSistema() {
@@ -82,7 +82,7 @@ namespace 꽋 {
 
             if (errorConfig == GeneralReturns.Success) {
                 if (caminhoCertificado != a.gv.꽵()) {
-                    꾋꽗 = new 꼻.꼻꽺(꽰(), 꼲(), base.꽇(), 꾋꼴, caminhoCertificado);
+                    꾋꽗 = new atendimento.Transmissao.Reinf.Retorno.ReinfProcessadorRetorno(꽰(), 꼲(), base.꽇(), 꾋꼴, caminhoCertificado);
                 } else {
                     return GeneralReturns.Error;
                 }
@@ -95,9 +95,9 @@ namespace 꽋 {
             string jsonConfigReinf;
             var returnResult = GeneralReturns.Error;
 
-            if (꽿꾆.꽀().Length > 0) {
+            if (((global::꽀.꽉)꽿꾆).꽀().Length > 0) {
                 try {
-                    global::꽀.꽧 paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.꽧>(꽿꾆.꽀());
+                    global::꽀.꽧 paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.꽉)꽿꾆).꽀());
                     foreach (global::꽀.꼼 row in paramReinf.꼾꼜) {
                         jsonConfigReinf = row.꼾꾒.ToUpper().Replace(a.gv.꾈꼳(), a.gv.꽵());
                         if (jsonConfigReinf == a.gv.꾃꽱()) {
@@ -121,7 +121,7 @@ namespace 꽋 {
 
             GeneralReturns loteReturn = GeneralReturns.Error;
             // The request address is the base address followed by the path from the query object.
-            string insExecucao = insDominio + 꾋꽗.꾈();
+            string insExecucao = insDominio + 꾋꽗.GetProtocolo();
 
             try {
                 // Turning off Expect: 100-continue avoids an extra round trip before the request
@@ -206,7 +206,7 @@ namespace 꽋 {
             // The body is read only for Success, occurrences and Error. Retry outcomes leave the
             // stored response untouched.
             if (loteReturn == GeneralReturns.Success || loteReturn == GeneralReturns.ErrorOcorrenciasEFDReinf || loteReturn == GeneralReturns.Error) {
-                꾋꽗.꽫(this.lerResposta(respStatusCode));
+                꾋꽗.SetXmlRetorno(this.lerResposta(respStatusCode));
             }
             return loteReturn;
         }

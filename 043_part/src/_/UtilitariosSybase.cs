@@ -5,6 +5,7 @@ using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.ConexoesDBBase;
 using atendimento.Enums;
 using a;
+using atendimento.AtendimentoOnvio.Custos.Banco;
 
 namespace 꽷
 {
@@ -32,10 +33,10 @@ namespace 꽷
 
             try
             {
-                var command = new 꼻.꼻꾔()
+                var command = new DadosSessaoCompany()
                 {
-                    꼣꽶 = 1
-                }.꽫(false);
+                    Id = 1
+                }.BuildSelect(false);
                 var oODBCManager = new ODBCManager()
                 {
                     CommandModel = command,
@@ -45,10 +46,10 @@ namespace 꽷
                 {
                     if (dtIsDataCenter.Rows.Count > 0)
                     {
-                        var isDataCenterModel = new 꼻.꼻꾔();
-                        isDataCenterModel.꽀(dtIsDataCenter.Rows[0]);
+                        var isDataCenterModel = new DadosSessaoCompany();
+                        isDataCenterModel.LoadFromRow(dtIsDataCenter.Rows[0]);
                         // Only the first row counts; a null value reads as false.
-                        ret = isDataCenterModel.꼣꽕.GetValueOrDefault();
+                        ret = isDataCenterModel.PossuiModuloConsignado.GetValueOrDefault();
                     }
                 }
             }

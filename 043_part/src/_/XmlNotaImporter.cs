@@ -893,11 +893,11 @@ namespace 꼻
                                 // known response shape. An empty field, or a body that does not
                                 // match that shape, lets the code go on to the fault parsing
                                 // below.
-                                var serializer = new XmlSerializer(typeof(꾈.꾈꾊));
+                                var serializer = new XmlSerializer(typeof(꾈.ServiceError));
                                 using (var reader = new System.IO.StringReader(xmlResponseContent))
                                 {
-                                    var faultResponse = (꾈.꾈꾊)serializer.Deserialize(reader);
-                                    if (String.IsNullOrEmpty(faultResponse.꽸꽁))
+                                    var faultResponse = (꾈.ServiceError)serializer.Deserialize(reader);
+                                    if (String.IsNullOrEmpty(faultResponse.Code))
                                     {
                                         bXmlSuccessMessageRead = true;
                                     }
@@ -918,11 +918,11 @@ namespace 꼻
                                 {
                                     try
                                     {
-                                        var serializer = new XmlSerializer(typeof(꾈.꾈꼱));
+                                        var serializer = new XmlSerializer(typeof(꾈.ErrorResponse));
                                         using (var reader = new System.IO.StringReader(xmlResponseContent))
                                         {
-                                            var faultResponse = (꾈.꾈꼱)serializer.Deserialize(reader);
-                                            if (String.IsNullOrEmpty(faultResponse.꽸꾆.꽸꼸))
+                                            var faultResponse = (꾈.ErrorResponse)serializer.Deserialize(reader);
+                                            if (String.IsNullOrEmpty(faultResponse.Error.Message))
                                             {
                                                 bXmlErrorMessageRead = true;
                                             }
@@ -933,11 +933,11 @@ namespace 꼻
                                         // This is used as a fallback when the first fault shape
                                         // does not deserialize. If neither shape matches, the
                                         // outer catch treats the message as unreadable.
-                                        var serializer = new XmlSerializer(typeof(꾈.꾈꾑));
+                                        var serializer = new XmlSerializer(typeof(꾈.ErrorDetail));
                                         using (var reader = new System.IO.StringReader(xmlResponseContent))
                                         {
-                                            var faultResponse = (꾈.꾈꾑)serializer.Deserialize(reader);
-                                            if (String.IsNullOrEmpty(faultResponse.꽸꼸))
+                                            var faultResponse = (꾈.ErrorDetail)serializer.Deserialize(reader);
+                                            if (String.IsNullOrEmpty(faultResponse.Message))
                                             {
                                                 bXmlErrorMessageRead = true;
                                             }

@@ -20,7 +20,7 @@ namespace 꽀
         protected string sqnPipeId;
         protected long sqnIDSolicitacao;//ID da solicitação que está sendo processada - Tarefa
         private 꽷.꽷꾒 fnDB2;
-        private 꽷.꽷꽬 fnEVENTBOOK;
+        private 꽷.AuditorEnvioCargaInicial fnEVENTBOOK;
 
         public 꼮(MultiConexaoSybase conexão, 꼝 conexaoAmbiente, 꼣 destinoControle)
         {
@@ -84,9 +84,9 @@ namespace 꽀
             {
                 if (fnEVENTBOOK == null)
                 {
-                    fnEVENTBOOK = new 꽷.꽷꽬(fnBaseConexões, fnAmbiente, fnControleDestino);
+                    fnEVENTBOOK = new 꽷.AuditorEnvioCargaInicial(fnBaseConexões, fnAmbiente, fnControleDestino);
                 }
-                retorno = fnEVENTBOOK.꽀(requesterID, destinationID, solicitationID);
+                retorno = fnEVENTBOOK.Executar(requesterID, destinationID, solicitationID);
             }
 
             return retorno;

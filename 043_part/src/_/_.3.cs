@@ -121,7 +121,7 @@ namespace 꽇 {
 							// the loop stops at the check on line 154.
 							case GeneralReturns.RateLimitExceeded:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
-								DataTransferModel.꼨(global::꽫.꽫꼣.꽒());
+								DataTransferModel.꼨(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
 								by = GeneralReturns.CancelProcessingWaitNextCycle;
 								break;
 

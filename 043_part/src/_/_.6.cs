@@ -249,7 +249,9 @@ namespace 꽷
             eGeneralReturn = oDateDomFhWS.꼻(((꽀.꽉)this.꽷()).꽀(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
-                string encontro = this.꽇().꼲();
+                // The callers' 꽇().꼲() is the address of the resource the API client's last request
+                // created (꽇.꽇꼷.UltimoRecursoCriado, i20); the name 꼲() is the client's log here.
+                string encontro = ((global::꽇.꽇꼷)this.꽇()).UltimoRecursoCriado();
                 꽀.꾇 payload;
                 if (!string.IsNullOrEmpty(encontro))
                 {
@@ -831,14 +833,14 @@ namespace 꽷
             {
                 return;
             }
-            var gravarNotificacoesJson = new 꼻.꼻꾉(this.꼨꽧, this.꼨꼸, this.꽷());
-            gravarNotificacoesJson.꽀(dttDataInicioGeracaoJson, eGeneralReturn);
+            var gravarNotificacoesJson = new 꼻.DownloadNotasApiResumo(this.꼨꽧, this.꼨꼸, this.꽷());
+            gravarNotificacoesJson.RegistrarResumo(dttDataInicioGeracaoJson, eGeneralReturn);
         }
         private atendimento.Enums.GeneralReturns RunNextCarrousel()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.꼟.꼨꼮;
-            var nextCarrousselProcessor = new 꼻.꼻꽄(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.꽇꼷)this.꽇(), this.꼨꼛, this.꽷());
             if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.꼟.꼨꾗)
@@ -847,18 +849,18 @@ namespace 꽷
                     // variant.
                     if (this.꼨꼸.꾉() > 1)
                     {
-                        eGeneralReturn = nextCarrousselProcessor.꽒();
+                        eGeneralReturn = nextCarrousselProcessor.MultiThreadRun();
                     }
                     else
                     {
-                        eGeneralReturn = nextCarrousselProcessor.꽀();
+                        eGeneralReturn = nextCarrousselProcessor.ExecuteXmlImport();
                     }
                 }
                 else
                 {
                     // Online API uses its own step. The outcome and the presence of the global
                     // helper are only logged and do not change the result.
-                    eGeneralReturn = nextCarrousselProcessor.꽫();
+                    eGeneralReturn = nextCarrousselProcessor.ExportXmlFile();
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
                         var objWSGlobal = this.꼨꾄 as 꽇.꽇꽔;
@@ -877,7 +879,7 @@ namespace 꽷
             }
             else
             {
-                eGeneralReturn = nextCarrousselProcessor.꽀();
+                eGeneralReturn = nextCarrousselProcessor.ExecuteXmlImport();
             }
             return eGeneralReturn;
         }
@@ -913,8 +915,8 @@ namespace 꽷
         }
         private object GetNextCarrousselValue()
         {
-            var nextCarrousselProcessor = new 꼻.꼻꽄(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
-            return nextCarrousselProcessor.꼨();
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.꽇꼷)this.꽇(), this.꼨꼛, this.꽷());
+            return nextCarrousselProcessor.LoadMulticastParameters();
         }
         private atendimento.Enums.GeneralReturns SendOnvioMessenger()
         {

@@ -853,10 +853,10 @@ namespace 꽇 {
             // A fresh reader is created for each status request; the false argument passed to it
             // below is fixed for every call.
             꼨.꼨꽑 reader = new 꼨.꼨꽑();
-            꽒.꽒꾅 status = new 꽒.꽒꾅();
+            꽒.MensagemAssinatura status = new 꽒.MensagemAssinatura();
             // This is filled before the reader runs, so the serialized status carries the value
             // from this.꽀() even when no last date is found.
-            status.꽯꼝.꽯꽊 = this.꽀();
+            status.Conteudo.TipoMensagem = this.꽀();
             // Only a value that is present overwrites the date field; when the reader returns
             // null, the status keeps whatever default the status object was constructed with, so
             // it still serializes.
@@ -865,7 +865,7 @@ namespace 꽇 {
                 // The date is formatted with the pattern returned by a.gv.꽽꽯() rather than the
                 // current culture, so the serialized text stays the same no matter which culture
                 // the host runs under.
-                status.꽯꼝.꽯꽲 = lastDate.Value.ToString(a.gv.꽽꽯());
+                status.Conteudo.DataUltimoEvento = lastDate.Value.ToString(a.gv.꽽꽯());
             }
 
             // The whole status object is returned as a JSON string; callers get text, not the

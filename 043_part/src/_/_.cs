@@ -58,7 +58,7 @@ namespace 꽀
         /// Web-client logger held for this destination; it stays null until assigned through the
         /// setter.
         /// </summary>
-        private 꽷.꽷꼨 fnLogWebclient;
+        private 꽷.ThreadNameRegistry fnLogWebclient;
 
         /// <summary>
         /// Overloads named 꽀 are resolved only by argument type, so a new setter with a matching
@@ -247,12 +247,12 @@ namespace 꽀
             this.contagemTempo = @as;
         }
 
-        public 꽷.꽷꼨 꼰()
+        public 꽷.ThreadNameRegistry 꼰()
         {
             return this.fnLogWebclient;
         }
 
-        public void 꽀(꽷.꽷꼨 @as)
+        public void 꽀(꽷.ThreadNameRegistry @as)
         {
             this.fnLogWebclient = @as;
         }

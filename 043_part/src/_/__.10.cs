@@ -33,7 +33,7 @@ namespace 꽷
         /// the list assigned.
         /// </summary>
         private List<꽀.꽚> missingProperties;
-        private 꼻.꼻꼰 authentication;
+        private dranenex.DTO.ContabilArquivosDtoPreUploadV1 authentication;
         private 꼻.꼻꾐 createRequest;
         private 꼻.꼻꽩 deleteRequest;
         private Guid absenceCodeId;
@@ -224,7 +224,7 @@ namespace 꽷
         /// <summary>
         /// Classe com todos os parâmetros necessários para autenticar junto ao Personio
         /// </summary>
-        public 꼻.꼻꼰 꽿()
+        public dranenex.DTO.ContabilArquivosDtoPreUploadV1 꽿()
         {
             return this.authentication;
         }
@@ -232,7 +232,7 @@ namespace 꽷
         /// <summary>
         /// Classe com todos os parâmetros necessários para autenticar junto ao Personio
         /// </summary>
-        public void 꽀(꼻.꼻꼰 @as)
+        public void 꽀(dranenex.DTO.ContabilArquivosDtoPreUploadV1 @as)
         {
             this.authentication = @as;
         }

@@ -103,7 +103,7 @@ namespace 꽷
             꽀.꾇 oParser;
             // The relative path is resolved against the configured base. Under standard Uri rules,
             // a base without a trailing slash has its last segment replaced.
-            var uri = new Uri(global::꽫.꽫꽐.꾅꾔);
+            var uri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
             uri = new Uri(uri, uploadedDocument.꼣꽡.꼣꽯);
 
             // Only "edit" sends the stored client code and id. Every other action keeps the
@@ -172,17 +172,17 @@ namespace 꽷
             var generalReturn = GeneralReturns.Success;
             var warningType = WarningType.None;
 
-            if (!document.꽿().꼘꾓)
+            if (!document.꽿().XmlFileExistsDranenex)
             {
                 //Valida as condições de envio para a Caixa de Entrada OnVio Messenger Atendimento
-                if (document.꽿().꼘꾏)
+                if (document.꽿().XmlFileLockedDranenex)
                 {
                     // The column must hold a boolean. DBNull makes this cast throw.
                     forceGoNext = (bool)oRow[@"NU_IS_VIEWED_ONVIO_MESSENGER"];
 
                     // This branch always records a warning. The type depends on whether the
                     // document was already viewed.
-                    if (document.꽿().꼘꽈)
+                    if (document.꽿().XmlPathAccessDeniedDranenex)
                     {
                         warningType = forceGoNext ? WarningType.DocumentAlreadyViewedOnvioMessenger : WarningType.OnlyWarning;
                         forceContinueExecution = false;
@@ -224,7 +224,7 @@ namespace 꽷
                 }
                 else
                 {
-                    gVersioning.꽀(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.꽿().꼣꽀, true);
+                    gVersioning.꽀(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.꽿().XmlWarningMessageDranenex, true);
                 }
 
                 generalReturn = GeneralReturns.Warning;
@@ -240,7 +240,7 @@ namespace 꽷
         private GeneralReturns gv_UploadDocumentoParaCaixaEntradaOnvioMessenger()
         {
             GeneralReturns generalReturn;
-            var json = new JObject { { gv.꾅꼴(), document.꽿().꼘꼢 }, { @"folderId", document.꽿().꼘꼞 }, { @"name", gv.꼳꽤() } };
+            var json = new JObject { { gv.꾅꼴(), document.꽿().XmlFileIdDranenex }, { @"folderId", document.꽿().XmlFolderIdDranenex }, { @"name", gv.꼳꽤() } };
             var data = json.ToString();
             var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.꽲.EMethod.POST);
 
@@ -328,7 +328,7 @@ namespace 꽷
                         case TipoContrato.DranenexProcessos:
                         {
                             var generalData = JsonConvert.DeserializeObject<꽷꾎<꼻.꼻꽡>>(id);
-                            var pgUri = new Uri(global::꽫.꽫꽐.꾅꾔);
+                            var pgUri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
                             pgUri = new Uri(pgUri, uploadedDocument.꼣꽡.꼣꽯);
                             // The payload is stored with the new document URL so the later upload
                             // can find it.
@@ -389,7 +389,7 @@ namespace 꽷
                         case TipoContrato.Chatbot:
                         {
                             var chatbotData = JsonConvert.DeserializeObject<꽷꾎<꾈.꾈꽄>>(id);
-                            var chatUri = new Uri(global::꽫.꽫꽐.꾅꾔);
+                            var chatUri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
                             var session = dranenexApi.꽫();
                             chatUri = new Uri(chatUri, uploadedDocument.꼣꽡.꼣꽯);
 
@@ -400,7 +400,7 @@ namespace 꽷
                             {
                                 { gv.꼳꽘(), chatUri.Segments[8].ToUpper() },
                                 { gv.꽖꼣(), session.꾈().ToString() },
-                                { gv.꽍꽆(), global::꽫.꽫꽐.꾅꾂 }
+                                { gv.꽍꽆(), global::꽫.GarveLiaApi.UrlGarveLia }
                             };
 
                             var responseType = OnvioMessengerResponseType.Updated;
@@ -468,7 +468,7 @@ namespace 꽷
             var sbCommand = new StringBuilder();
             try
             {
-                var uri = new Uri(global::꽫.꽫꽐.꾅꾔);
+                var uri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
                 uri = new Uri(uri, uploadedDocument.꼣꽡.꼣꽯);
                 sbCommand.Append(@"UPDATE [CHATBOTV2].[DBO].[STORAGE] SET [content] = @pUriAbsoluteUri  WHERE [ID] = @pIdStorage");
                 var odbcManager = new ODBCManager { CommandModel = sbCommand.ToString() };
@@ -483,7 +483,7 @@ namespace 꽷
         }
 
         /// <summary>
-        /// Uploads one row. The stored bytes are UTF-8 text that 꼻꼥.꽀 decodes back into the file
+        /// Uploads one row. The stored bytes are UTF-8 text that UtilPublicacao.FromBase64Stream decodes back into the file
         /// bytes. The file goes to a temporary path, the platform call is made, then the file is
         /// deleted. Any exception becomes Error through 꽀(Exception).
         /// </summary>
@@ -495,7 +495,7 @@ namespace 꽷
             {
                 var bDocs = (byte[])oRow[gv.꾍꾕()];
                 var sContent = Encoding.UTF8.GetString(bDocs);
-                bDocs = global::꼻.꼻꼥.꽀(sContent);
+                bDocs = atendimento.AtendimentoOnvio.Publicacao.Util.UtilPublicacao.FromBase64Stream(sContent);
 
                 string sIdDoc = oRow[gv.꾍꽬()].ToString();
                 var sNomeDoc = oRow[gv.꼳꽊()].ToString();
@@ -526,7 +526,7 @@ namespace 꽷
                 if (((꽀.꽉)document).꾅().꼨() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
                     ((꽀.꽉)document).꾅().꼨() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
                 {
-                    sType = sType + gv.꼳꾒() + document.꽿().꼣꽫.ToString().ToLower();
+                    sType = sType + gv.꼳꾒() + document.꽿().XmlNotifyDranenex.ToString().ToLower();
                     gestaAnnotation = gv.꼳꽞();
                 }
                 else if (ValidarDocumentosUnicos())
@@ -541,9 +541,9 @@ namespace 꽷
                 // The placeholder is replaced by the folder id with gv.꼻꼝() stripped. This must
                 // run after all suffixes are appended, so that any placeholder they contain is
                 // also replaced.
-                sType = sType.Replace(gv.꼳꼜(), document.꽿().꼘꼞.Replace(gv.꼻꼝(), @""));
+                sType = sType.Replace(gv.꼳꼜(), document.꽿().XmlFolderIdDranenex.Replace(gv.꼻꼝(), @""));
 
-                var sFile = global::꼻.꼻꼥.꽫(gv.꾍꼽());
+                var sFile = atendimento.AtendimentoOnvio.Publicacao.Util.UtilPublicacao.getNomeArquivoTemp(gv.꾍꼽());
                 File.WriteAllBytes(sFile, bDocs);
 
                 var sbAnnotation = new StringBuilder();

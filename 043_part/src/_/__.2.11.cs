@@ -7,27 +7,27 @@ namespace 꽒
     public class 꽒꾇
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase _connection;
-        private readonly 꽇.꽇꽺 _defaultProcessor;
+        private readonly 꽇.ExclusaoTabelaRelacionada _defaultProcessor;
         private readonly 꽋.꽋꽃 _firstProcessor;
         private readonly 꽋.꽋꽮 _secondProcessor;
-        private readonly 꽋.꽋꼴 _thirdProcessor;
+        private readonly 꽋.ExclusaoLoteCancJustifInutiliza _thirdProcessor;
         private readonly 꽋.꽋꽗 _fourthProcessor;
-        private readonly 꽋.꽋꽍 _fifthProcessor;
+        private readonly 꽋.ExclusaoNotasComunsWS _fifthProcessor;
         private readonly 꽋.꽋꽣 _sixthProcessor;
 
         public 꽒꾇(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             _connection = connection;
-            _defaultProcessor = new 꽇.꽇꽺(_connection);
+            _defaultProcessor = new 꽇.ExclusaoTabelaRelacionada(_connection);
             _firstProcessor = new 꽋.꽋꽃(_connection);
             _secondProcessor = new 꽋.꽋꽮(_connection);
-            _thirdProcessor = new 꽋.꽋꼴(_connection);
+            _thirdProcessor = new 꽋.ExclusaoLoteCancJustifInutiliza(_connection);
             _fourthProcessor = new 꽋.꽋꽗(_connection);
-            _fifthProcessor = new 꽋.꽋꽍(_connection);
+            _fifthProcessor = new 꽋.ExclusaoNotasComunsWS(_connection);
             _sixthProcessor = new 꽋.꽋꽣(_connection);
         }
 
-        public void 꽀(꽒꼶 item, 꽒꾒 task, System.Threading.CancellationToken cancellationToken)
+        public void 꽀(HistoricoExclusaoEmpresa item, NomeTabela task, System.Threading.CancellationToken cancellationToken)
         {
             // A cancelled token skips the work entirely, so no processor is selected or run.
             if (cancellationToken.IsCancellationRequested)
@@ -41,9 +41,9 @@ namespace 꽒
         /// Keys are compared by exact string equality, in case order; the first matching case wins,
         /// so a key listed twice goes to the earlier processor.
         /// </summary>
-        private 꽒꽊 SelectProcessor(꽒꾒 task)
+        private 꽒꽊 SelectProcessor(NomeTabela task)
         {
-            string key = task.꽀();
+            string key = task.Nome;
             // Cases use guards because the keys come from method calls rather than constants,
             // which a plain switch label cannot hold.
             switch (key)

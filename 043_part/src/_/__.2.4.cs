@@ -4,7 +4,6 @@ using atendimento.Enums;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using 꽀;
-using 꽵;
 using 꽷;
 
 namespace 꼻
@@ -28,7 +27,7 @@ namespace 꼻
             GeneralReturns result = GeneralReturns.None;
             // This sets a static value on 꽘 before any row is read, because secrets read below are
             // passed through 꽘.꽀.
-            global::꽀.꽘.꼻꾌 = 꼻꼟.꾃();
+            global::꽀.CodificadorSenha.ChaveComplemento = 꼻꼟.꾃();
 
             string command = 꽫(id);
             // The connection id is saved with each account so the account can be matched to the
@@ -67,7 +66,7 @@ namespace 꼻
                     active = Convert.ToBoolean(row[a.gv.꽃꽺()].ToString());
                     pending = Convert.ToBoolean(row[꼻()].ToString());
 
-                    secret = global::꽀.꽘.꽀(secret);
+                    secret = global::꽀.CodificadorSenha.Decodificar(secret);
 
                     account = 꼻(accountId);
                     // An account that is already cached is replaced only when its name, secret or

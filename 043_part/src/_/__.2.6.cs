@@ -24,9 +24,9 @@ namespace 꽋
 
             // A company that is not configured is not a failure: it is logged and reported as
             // Success.
-            if (!꾋꽩.꾅())
+            if (!꾋꽩.VerificarEnvioEmProcessamento())
             {
-                ((꽫.꽫꼞)this).꼲().꽀("Empresa Codigo " + 꾋꾃.꽀().ToString() + " referencia " + 꾋꽩.꾈() + " monitoramento para envio do efinanceira ereinf nao esta configurado nos seus parametros(Empresa Tributacional)", 1, 0, SolutionCodes.None);
+                ((꽫.꽫꼞)this).꼲().꽀("Empresa Codigo " + 꾋꾃.꽀().ToString() + " referencia " + 꾋꽩.Ambiente + " monitoramento para envio do efinanceira ereinf nao esta configurado nos seus parametros(Empresa Tributacional)", 1, 0, SolutionCodes.None);
                 return GeneralReturns.Success;
             }
 
@@ -41,7 +41,7 @@ namespace 꽋
             }
 
             // Response codes that have no assignment below keep the result the HTTP call returned.
-            DeRECdResposta solicitacao = 꾋꽩.꽰();
+            DeRECdResposta solicitacao = 꾋꽩.TratarRetorno();
             switch (solicitacao)
             {
                 case DeRECdResposta.ProcessadoComSucesso:
@@ -76,7 +76,7 @@ namespace 꽋
                 return;
             }
 
-            꾋꽩.꼻(mensagem);
+            꾋꽩.AtualizarEventos(mensagem);
         }
 
         private GeneralReturns ConsultarSolicitacao()
@@ -92,7 +92,7 @@ namespace 꽋
         private string ObterAcao()
         {
             string retorno = "";
-            switch (꾋꽩.꽷())
+            switch (꾋꽩.FormatoArquivoEnvio)
             {
                 case 'P': retorno = "ConsultarLoteAssincrono"; break;
                 case 'T': retorno = "ConsultarSituacaoTransmissão"; break;
@@ -112,7 +112,7 @@ namespace 꽋
                 // An empty employee code is treated as an error and no client is built.
                 if (funcionario != "")
                 {
-                    꾋꽩 = new 꼻꽧(((꽫.꽫꼞)this).꽰(), ((꽫.꽫꼞)this).꼲(), base.꽇(), 꾋꾃, funcionario, modoTransmissao);
+                    꾋꽩 = new 꼻.DeREEnvioMensagem(((꽫.꽫꼞)this).꽰(), ((꽫.꽫꼞)this).꼲(), base.꽇(), 꾋꾃, funcionario, modoTransmissao);
                 }
                 else
                 {
@@ -127,11 +127,11 @@ namespace 꽋
             string chave;
             GeneralReturns retorno = GeneralReturns.Error;
             // Empty properties return Error without attempting to parse.
-            if (꽿꾆.꽀().Length > 0)
+            if (((global::꽀.꽉)꽿꾆).꽀().Length > 0)
             {
                 try
                 {
-                    foreach (global::꽀.꼼 item in JsonConvert.DeserializeObject<global::꽀.꽧>(꽿꾆.꽀()).꼾꼜)
+                    foreach (global::꽀.꼼 item in JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.꽉)꽿꾆).꽀()).꼾꼜)
                     {
                         // Keys are upper-cased and have "ELSEIF" removed before an exact
                         // comparison. For example, "elseif:token" becomes ":TOKEN".
@@ -168,7 +168,7 @@ namespace 꽋
             string mensagem;
             // The address is the action name followed directly by the reference value, with no
             // separator.
-            string endereco = acao + 꾋꽩.꾈();
+            string endereco = acao + 꾋꽩.Ambiente;
             string token = base.꾅();
             if (string.IsNullOrEmpty(token))
             {
@@ -286,7 +286,7 @@ namespace 꽋
                 retorno == GeneralReturns.ErrorOcorrenciasEFDReinf ||
                 retorno == GeneralReturns.Error)
             {
-                꾋꽩.꽫(LerResposta(resposta));
+                꾋꽩.XmlResposta = LerResposta(resposta);
             }
 
             return retorno;

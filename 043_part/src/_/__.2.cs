@@ -88,7 +88,7 @@ namespace 꽷
             manager.CommandModel = command;
             manager.TableName = tableName;
 
-            using (DataTable table = 꽫꽅.GetDataTable(manager, false))
+            using (DataTable table = fnBaseConexões.GetDataTable(manager, false))
             {
                 if (table.Rows.Count > 0)
                 {
@@ -164,7 +164,7 @@ namespace 꽷
 
                         // This stop check runs after each row, so at most one more row is
                         // processed after a stop is requested.
-                        if (꽫꾁.꾈())
+                        if (fnControleDestino.꾈())
                         {
                             break;
                         }
@@ -193,7 +193,7 @@ namespace 꽷
                 }
                 catch (Exception ex)
                 {
-                    꽫꽧.꽀(a.gv.꼣꽂() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.꽀(a.gv.꼣꽂() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -240,7 +240,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                꽫꽧.꽀(a.gv.꼣꼬() + path + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                fnAmbiente.꽀(a.gv.꼣꼬() + path + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
 
             return Directory.Exists(path);
@@ -253,7 +253,7 @@ namespace 꽷
         {
             string digits = a.gv.꽵();
 
-            MatchCollection matches = Regex.Matches(꽫꼛, a.gv.꼣꼧());
+            MatchCollection matches = Regex.Matches(sqnTokenPipefy, a.gv.꼣꼧());
             Random random;
             if (matches.Count > 0)
             {
@@ -309,7 +309,7 @@ namespace 꽷
                 {
                     // Write failures are logged, and the path is still returned so the caller's
                     // delete step can run.
-                    꽫꽧.꽀(a.gv.꼣꽱() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.꽀(a.gv.꼣꽱() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
 
@@ -344,7 +344,7 @@ namespace 꽷
                 credentials = new 꽀.꽲(a.gv.꼣꾖());
                 // Credentials must be filled by the base class before they are logged or used. The
                 // upload call on 305 relies on this.
-                this.꽀(ref credentials);
+                this.SetGlobalConfigs(ref credentials);
 
                 if (this.logDetails)
                 {
@@ -405,9 +405,9 @@ namespace 꽷
                         // A successful response puts the timeout back to DefaultTimeout (30). This
                         // undoes any longer delay that an earlier 500 or 509 set, and it only
                         // writes the value when it differs.
-                        if (꽫꾁.꼻() != DefaultTimeout)
+                        if (fnControleDestino.꼻() != DefaultTimeout)
                         {
-                            꽫꾁.꽀(DefaultTimeout);
+                            fnControleDestino.꽀(DefaultTimeout);
                         }
 
                         break;
@@ -497,15 +497,15 @@ namespace 꽷
                         // so it waits 180.
                         if (this.attemptCount <= FirstAttemptLimit)
                         {
-                            꽫꾁.꽀(FirstRetryTimeout);
+                            fnControleDestino.꽀(FirstRetryTimeout);
                         }
                         else if (this.attemptCount <= SecondAttemptLimit)
                         {
-                            꽫꾁.꽀(SecondRetryTimeout);
+                            fnControleDestino.꽀(SecondRetryTimeout);
                         }
                         else
                         {
-                            꽫꾁.꽀(LastRetryTimeout);
+                            fnControleDestino.꽀(LastRetryTimeout);
                         }
 
                         log.Append(a.gv.꼮꼨());
@@ -547,7 +547,7 @@ namespace 꽷
                         // TooManyRequestsTimeout (180) and aborts.
                         if (statusCode == TooManyRequestsStatusCode)
                         {
-                            꽫꾁.꽀(TooManyRequestsTimeout);
+                            fnControleDestino.꽀(TooManyRequestsTimeout);
                             //estrutura mensagem
                             log.Append(a.gv.꼣꽸());
                             result = GeneralReturns.AbortRequest;
@@ -571,8 +571,8 @@ namespace 꽷
                 log.Append(a.gv.꼮꽇());
                 log.Append(ex.Message);
                 this.WriteLog(log.ToString());
-                꽫꽧.꽀(TransferTables.ImportacaoCatalogoASIS);
-                꽫꽧.꽀(ExecutionGroup.AuditorSend);
+                fnAmbiente.꽀(TransferTables.ImportacaoCatalogoASIS);
+                fnAmbiente.꽀(ExecutionGroup.AuditorSend);
                 result = GeneralReturns.AbortRequest;
             }
 
@@ -600,9 +600,9 @@ namespace 꽷
         {
             // Both context values are set before each entry is logged, so every entry is filed
             // under the same transfer table and execution group.
-            꽫꽧.꽀(TransferTables.ImportacaoCatalogoASIS);
-            꽫꽧.꽀(ExecutionGroup.AuditorSend);
-            꽫꽧.꽀(message.ToString(), 1L, 0L, SolutionCodes.None);
+            fnAmbiente.꽀(TransferTables.ImportacaoCatalogoASIS);
+            fnAmbiente.꽀(ExecutionGroup.AuditorSend);
+            fnAmbiente.꽀(message.ToString(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>
@@ -652,7 +652,7 @@ namespace 꽷
             manager.AddArgumentsValue(a.gv.꾅꽊(), sourceId.ToString());
             manager.AddArgumentsValue(a.gv.꽉(), fileName);
 
-            using (DataTable dt = 꽫꽅.GetDataTable(manager, false))
+            using (DataTable dt = fnBaseConexões.GetDataTable(manager, false))
             {
                 // Only the first row is read, so if several records match, the first one returned
                 // is the one updated.
@@ -681,7 +681,7 @@ namespace 꽷
 
             manager.AddArgumentsValue(a.gv.꼠(), attachmentId.ToString());
 
-            using (DataTable dt = 꽫꽅.GetDataTable(manager, false))
+            using (DataTable dt = fnBaseConexões.GetDataTable(manager, false))
             {
                 if (dt.Rows.Count > 0)
                 {
@@ -702,7 +702,7 @@ namespace 꽷
 
                 fallbackManager.AddArgumentsValue(a.gv.꼠(), attachmentId.ToString());
 
-                using (DataTable dt2 = 꽫꽅.GetDataTable(fallbackManager, false))
+                using (DataTable dt2 = fnBaseConexões.GetDataTable(fallbackManager, false))
                 {
                     if (dt2.Rows.Count > 0)
                     {

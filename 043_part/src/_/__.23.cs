@@ -107,7 +107,7 @@ namespace 꽒
         {
             try
             {
-                string urlBase = global::꽫.꽫꽐.꾅꾔 + a.gv.꾂꽈();
+                string urlBase = global::꽫.GarveLiaApi.UrlBlueMoonApp + a.gv.꾂꽈();
                 string configuracao = ObterConfiguracao(a.gv.꾂꼤());
                 if (string.IsNullOrWhiteSpace(urlBase) && string.IsNullOrWhiteSpace(configuracao))
                 {
@@ -177,7 +177,7 @@ namespace 꽒
                                 {
                                     try
                                     {
-                                        string urlBase = global::꽫.꽫꽐.꾅꾔 + a.gv.꾂꽈();
+                                        string urlBase = global::꽫.GarveLiaApi.UrlBlueMoonApp + a.gv.꾂꽈();
                                         // Uses the _configuracao set by CriarHttpClient above. It
                                         // throws a NullReferenceException if 꾈 is null, but that
                                         // case was already ruled out when the client was created.
@@ -230,7 +230,7 @@ namespace 꽒
                             return Task.CompletedTask;
                         }
 
-                        string urlBase = global::꽫.꽫꽐.꾅꾔 + a.gv.꾂꽈();
+                        string urlBase = global::꽫.GarveLiaApi.UrlBlueMoonApp + a.gv.꾂꽈();
                         foreach (DataRow linha in tabela.Rows)
                         {
                             string idCertificado = linha.IsNull(a.gv.꼨꽣()) ? null : Convert.ToString(linha[a.gv.꼨꽣()]);
@@ -409,7 +409,7 @@ namespace 꽒
                             return Task.CompletedTask;
                         }
 
-                        string urlBase = global::꽫.꽫꽐.꾅꾔 + a.gv.꾂꽈();
+                        string urlBase = global::꽫.GarveLiaApi.UrlBlueMoonApp + a.gv.꾂꽈();
                         foreach (DataRow linha in tabela.Rows)
                         {
                             string idCertificado = linha.IsNull(a.gv.꼨꽣()) ? null : Convert.ToString(linha[a.gv.꼨꽣()]);
@@ -618,10 +618,10 @@ namespace 꽒
                         // A public key comes back in the registration response. The certificate
                         // file and its password are encrypted with it before upload, so the raw
                         // password never goes over the wire in plain form.
-                        using (RSA chave = 꽒꽤.꽀(certificado.꽻꽄))
+                        using (RSA chave = ClienteLocalIa.Deteccao.CertificadoCriptografia.CriarChaveRsa(certificado.꽻꽄))
                         {
-                            byte[] arquivo = 꽒꽤.꽀(item.Arquivo, chave);
-                            string senha = 꽒꽤.꽀(item.Senha ?? string.Empty, chave);
+                            byte[] arquivo = ClienteLocalIa.Deteccao.CertificadoCriptografia.CifrarEnvelope(item.Arquivo, chave);
+                            string senha = ClienteLocalIa.Deteccao.CertificadoCriptografia.CifrarTexto(item.Senha ?? string.Empty, chave);
                             string urlArquivo = CombinarUrl(urlBase, a.gv.꽖꾔() + Uri.EscapeDataString(certificado.꽻꾉.Trim()));
                             // idRegistro is set only once encryption is about to start. If a
                             // failure comes earlier in the item, the catch updates situation with
@@ -1364,7 +1364,7 @@ namespace 꽒
 
             try
             {
-                return global::꽀.꽫.꽫(valor, global::꼻.꼻꼟.꽄(), false);
+                return Criptografia.CriptografiaAES.descriptografarAESBase64(valor, global::꼻.꼻꼟.꽄(), false);
             }
             catch
             {

@@ -205,13 +205,13 @@ namespace 꽒
                         InserirSindicatos(idConvencao, convencao?.꽥꼽);
                         // The labour-union step also receives the whole convention, because it
                         // compares each union's base date with the convention's.
-                        InserirSindicatosLaborais(idConvencao, convencao?.꽥꼯?.꽸꽫, convencao);
+                        InserirSindicatosLaborais(idConvencao, convencao?.꽥꼯?.PisosSalariais, convencao);
                         InserirClausulasComDataBase(idConvencao, convencao);
-                        InserirClausulas(idConvencao, convencao?.꽥꼯?.꽸꼨);
-                        InserirClausulas(idConvencao, convencao?.꽥꼯?.꽸꽒);
-                        InserirClausulas(idConvencao, convencao?.꽥꼯?.꽸꾈);
-                        InserirClausulas(idConvencao, convencao?.꽥꼯?.꽸꽷);
-                        InserirClausulas(idConvencao, convencao?.꽥꼯?.꽸꽇);
+                        InserirClausulas(idConvencao, convencao?.꽥꼯?.AuxilioAlimentacao);
+                        InserirClausulas(idConvencao, convencao?.꽥꼯?.AuxilioCreche);
+                        InserirClausulas(idConvencao, convencao?.꽥꼯?.QuebraCaixa);
+                        InserirClausulas(idConvencao, convencao?.꽥꼯?.SeguroVida);
+                        InserirClausulas(idConvencao, convencao?.꽥꼯?.HoraExtra);
                         RegistrarConvencao(idConvencao);
 
                         // The processing row is registered inside the same transaction as the
@@ -439,7 +439,7 @@ namespace 꽒
         /// <param name="idConvencao">ID da convenção cujos os sindicatos serão inseridos</param>
         /// <param name="sindicatos">Sindicatos laborais da convenção a serem inseridos</param>
         /// <param name="convencao">Convenção à qual os sindicatos pertencem</param>
-        private void InserirSindicatosLaborais(string idConvencao, IEnumerable<꽒꼤> sindicatos, 꽒꽱 convencao)
+        private void InserirSindicatosLaborais(string idConvencao, IEnumerable<PisoSalarial> sindicatos, 꽒꽱 convencao)
         {
             if (sindicatos == null || !sindicatos.Any())
             {
@@ -452,22 +452,22 @@ namespace 꽒
             foreach (var sindicato in sindicatos)
             {
                 var parametros = new Dictionary<string, object>();
-                parametros[a.gv.꾋꽸()] = sindicato.꽥꼬;
+                parametros[a.gv.꾋꽸()] = sindicato.Id;
                 parametros[a.gv.꾋꽾()] = idConvencao;
-                parametros[a.gv.꼲꼠()] = sindicato.꽥꽭;
-                if (!string.IsNullOrWhiteSpace(sindicato.꽥꾖))
+                parametros[a.gv.꼲꼠()] = sindicato.Descricao;
+                if (!string.IsNullOrWhiteSpace(sindicato.Observacao))
                 {
-                    parametros[a.gv.꽢꽤()] = sindicato.꽥꾖;
+                    parametros[a.gv.꽢꽤()] = sindicato.Observacao;
                 }
-                parametros[a.gv.꼪()] = sindicato.꽥꽱;
+                parametros[a.gv.꼪()] = sindicato.Valor;
                 // A value of zero or less is left out of the insert, so the column keeps its
                 // database default.
-                if (sindicato.꽥꾎 > 0)
+                if (sindicato.ClausulaId > 0)
                 {
-                    parametros[a.gv.꾋꼡()] = sindicato.꽥꾎;
+                    parametros[a.gv.꾋꼡()] = sindicato.ClausulaId;
                 }
 
-                var possuiDataBase = sindicato.꽥꾌.HasValue;
+                var possuiDataBase = sindicato.DataAplicacao.HasValue;
                 var dataBaseConvencaoPosterior = false;
                 // Without a convention base date the union is never treated as having an earlier
                 // base, even when it has a date of its own.
@@ -477,7 +477,7 @@ namespace 꽒
                     // decide. For example, day 20 and day 3 of the same month compare equal and
                     // count as not later.
                     var dataBaseConvencao = new DateTime(convencao.꽥꽬.Value.Year, convencao.꽥꽬.Value.Month, 1);
-                    var dataBaseSindicato = new DateTime(sindicato.꽥꾌.Value.Year, sindicato.꽥꾌.Value.Month, 1);
+                    var dataBaseSindicato = new DateTime(sindicato.DataAplicacao.Value.Year, sindicato.DataAplicacao.Value.Month, 1);
                     dataBaseConvencaoPosterior = dataBaseConvencao > dataBaseSindicato;
                 }
 
@@ -486,17 +486,17 @@ namespace 꽒
                 // the second column alone.
                 if (possuiDataBase && dataBaseConvencaoPosterior)
                 {
-                    parametros[a.gv.꾋꼯()] = sindicato.꽥꾌.Value;
+                    parametros[a.gv.꾋꼯()] = sindicato.DataAplicacao.Value;
                     parametros[a.gv.꾋꼿()] = convencao.꽥꽬.Value;
                 }
                 else if (possuiDataBase)
                 {
-                    parametros[a.gv.꾋꼿()] = sindicato.꽥꾌.Value;
+                    parametros[a.gv.꾋꼿()] = sindicato.DataAplicacao.Value;
                 }
 
                 var modeloComando = a.gv.꾋꽔();
                 var odbcManager = new ODBCManager { CommandModel = modeloComando, TableName = a.gv.꾋꽉() };
-                odbcManager.AddArgumentsValue(a.gv.꾋꽸(), sindicato.꽥꼬);
+                odbcManager.AddArgumentsValue(a.gv.꾋꽸(), sindicato.Id);
                 odbcManager.AddArgumentsValue(a.gv.꾋꽾(), idConvencao);
                 var sindicatosLaborais = conexao.GetDataTable(odbcManager, true);
 
@@ -517,7 +517,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꽚(), sindicato.꽥꼬, sindicato.꽥꽭, sindicato.꽥꽱), 1L, 0L, SolutionCodes.None);
+                    Log.꽀(string.Format(a.gv.꾋꽚(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -538,7 +538,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꽨(), sindicato.꽥꼬, sindicato.꽥꽭, sindicato.꽥꽱), 1L, 0L, SolutionCodes.None);
+                    Log.꽀(string.Format(a.gv.꾋꽨(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -755,7 +755,7 @@ namespace 꽒
         /// </summary>
         private void InserirClausulasComDataBase(string idConvencao, 꽒꽱 convencao)
         {
-            var clausulas = convencao?.꽥꼯?.꽸꼻;
+            var clausulas = convencao?.꽥꼯?.ReajustesSalariais;
             if (clausulas == null || !clausulas.Any())
             {
                 Log.꽀(a.gv.꾋꾓() + idConvencao, 1L, 0L, SolutionCodes.None);
@@ -767,35 +767,35 @@ namespace 꽒
             foreach (var clausula in clausulas)
             {
                 var parametros = new Dictionary<string, object>();
-                parametros[a.gv.꾋꾇()] = clausula.꽥꼤;
+                parametros[a.gv.꾋꾇()] = clausula.Id;
                 parametros[a.gv.꾋꽾()] = idConvencao;
-                parametros[a.gv.꽐꽫()] = clausula.꽥꾓;
-                if (!string.IsNullOrWhiteSpace(clausula.꽥꽙))
+                parametros[a.gv.꽐꽫()] = clausula.ReajusteBase;
+                if (!string.IsNullOrWhiteSpace(clausula.TipoReajuste))
                 {
-                    parametros[a.gv.꽐꼻()] = clausula.꽥꽙;
+                    parametros[a.gv.꽐꼻()] = clausula.TipoReajuste;
                 }
                 // A value of exactly zero is left out, so zero can't be distinguished from "not
                 // informed".
-                if (clausula.꽥꾀 != decimal.Zero)
+                if (clausula.Valor != decimal.Zero)
                 {
-                    parametros[a.gv.꼪()] = clausula.꽥꾀;
+                    parametros[a.gv.꼪()] = clausula.Valor;
                 }
-                if (!string.IsNullOrWhiteSpace(clausula.꽥꾏))
+                if (!string.IsNullOrWhiteSpace(clausula.Observacao))
                 {
-                    parametros[a.gv.꽢꽤()] = clausula.꽥꾏;
+                    parametros[a.gv.꽢꽤()] = clausula.Observacao;
                 }
-                parametros[a.gv.꽐꼨()] = clausula.꽸꽀;
+                parametros[a.gv.꽐꼨()] = clausula.Proporcional;
                 // Only positive values are stored. Zero or a negative value leaves the column
                 // unset.
-                if (clausula.꽥꽈 > 0)
+                if (clausula.ClausulaId > 0)
                 {
-                    parametros[a.gv.꾋꼡()] = clausula.꽥꽈;
+                    parametros[a.gv.꾋꼡()] = clausula.ClausulaId;
                 }
 
-                var possuiDataBase = clausula.꽥꼢.HasValue;
+                var possuiDataBase = clausula.DataAplicacao.HasValue;
                 if (possuiDataBase)
                 {
-                    parametros[a.gv.꽐꽒()] = clausula.꽥꼢.Value;
+                    parametros[a.gv.꽐꽒()] = clausula.DataAplicacao.Value;
                 }
 
                 var retroativo = 0;
@@ -804,7 +804,7 @@ namespace 꽒
                     // Same month truncation as for labour unions: a clause dated later within the
                     // same month as the convention is not retroactive.
                     var dataBaseConvencao = new DateTime(convencao.꽥꽬.Value.Year, convencao.꽥꽬.Value.Month, 1);
-                    var dataBaseClausula = new DateTime(clausula.꽥꼢.Value.Year, clausula.꽥꼢.Value.Month, 1);
+                    var dataBaseClausula = new DateTime(clausula.DataAplicacao.Value.Year, clausula.DataAplicacao.Value.Month, 1);
                     // The flag is stored as 1 or 0, never as a bool. It is 0 whenever either date
                     // is missing.
                     retroativo = dataBaseConvencao > dataBaseClausula ? 1 : 0;
@@ -820,19 +820,19 @@ namespace 꽒
                 }
                 else if (possuiDataBase)
                 {
-                    parametros[a.gv.꽐꽷()] = clausula.꽥꼢.Value;
+                    parametros[a.gv.꽐꽷()] = clausula.DataAplicacao.Value;
                 }
 
                 if (retroativo == 1 && possuiDataBase)
                 {
                     // The stored value is the first day of the clause's month, not the exact date
                     // it arrived with.
-                    parametros[a.gv.꾋꼯()] = new DateTime(clausula.꽥꼢.Value.Year, clausula.꽥꼢.Value.Month, 1);
+                    parametros[a.gv.꾋꼯()] = new DateTime(clausula.DataAplicacao.Value.Year, clausula.DataAplicacao.Value.Month, 1);
                 }
 
                 var modeloComando = a.gv.꽐꽇();
                 var odbcManager = new ODBCManager { CommandModel = modeloComando, TableName = a.gv.꽐꽋() };
-                odbcManager.AddArgumentsValue(a.gv.꾋꾇(), clausula.꽥꼤);
+                odbcManager.AddArgumentsValue(a.gv.꾋꾇(), clausula.Id);
                 odbcManager.AddArgumentsValue(a.gv.꾋꽾(), idConvencao);
                 var dataTable = conexao.GetDataTable(odbcManager, true);
 
@@ -850,7 +850,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꾅(), clausula.꽥꼤, clausula.꽥꽙), 1L, 0L, SolutionCodes.None);
+                    Log.꽀(string.Format(a.gv.꽐꾅(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -866,7 +866,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽿(), clausula.꽥꼤, clausula.꽥꽙), 1L, 0L, SolutionCodes.None);
+                    Log.꽀(string.Format(a.gv.꽐꽿(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1492,7 +1492,7 @@ namespace 꽒
             }
 
             var token = autenticacao.꾈();
-            string servico = global::꽫.꽫꽐.꾅꾂;
+            string servico = global::꽫.GarveLiaApi.UrlGarveLia;
             var requisicao = clienteHttp.꽀(servico, url, metodo, token);
             requisicao.꼨(Encoding.UTF8.BodyName);
             requisicao.꾈(global::꽫.꽫꽈.꽀());
@@ -1543,7 +1543,7 @@ namespace 꽒
             // Null members in the JSON are skipped. Only the inner payload of the response
             // envelope is returned.
             var configuracao = new JsonSerializerSettings { MaxDepth = 128, NullValueHandling = NullValueHandling.Ignore };
-            return JsonConvert.DeserializeObject<꽒꽺<TRetorno>>(resposta?.꽫(), configuracao).꽸꽰;
+            return JsonConvert.DeserializeObject<RespostaApi<TRetorno>>(resposta?.꽫(), configuracao).Data;
         }
 
         /// <summary>
@@ -1579,7 +1579,7 @@ namespace 꽒
 
                     // An empty but successful API answer is kept apart from a success with data,
                     // so the status shows that nothing was found for the union.
-                    statusMonitoramento = instrumentos.Count <= 0 ? StatusSindicatoMonitorSindicalEnum.SemInstrumentos : StatusSindicatoMonitorSindicalEnum.Sucesso;
+                    statusMonitoramento = instrumentos.Count <= 0 ? StatusSindicatoMonitorSindicalEnum.NaoEncontradoInstrumentos : StatusSindicatoMonitorSindicalEnum.Sucesso;
                     errosConsecutivos = 0;
                 }
                 catch (Exception erro)
@@ -1789,7 +1789,7 @@ namespace 꽒
                     throw new Exception(string.Format(a.gv.꼾꽀(), (int)resposta.꽀(), resposta.꼻()));
                 }
             }
-            catch (global::꽫.꽫꼚 erro)
+            catch (global::꽫.GarveLiaIntegrationException erro)
             {
                 Log.꽀(erro.Message.Replace(a.gv.꾃꽼(), a.gv.꾃꽵()), 1L, 0L, SolutionCodes.None);
             }

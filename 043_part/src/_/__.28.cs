@@ -323,10 +323,10 @@ namespace 꽇
         private GeneralReturns EnviarContador(DataRow linha, string id)
         {
             var retorno = GeneralReturns.Error;
-            var modelo = new 꽋.꽋꽆();
+            var modelo = new global::TorreTro.Utilidades.MetodosContador();
             꽀.꽊 resposta;
             string json;
-            modelo.꽀(linha, out json, false);
+            modelo.GerarJson(linha, out json, false);
             var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.꽲.EMethod.PUT, true);
             resposta = (꽀.꽊)requisicao.꼨();
             if (requisicao.꽀())
@@ -441,14 +441,14 @@ namespace 꽇
                                 string url = this.MontarUrlConsulta(linha[a.gv.꾇꾗()].ToString(), linha[a.gv.꾇꽯()].ToString());
                                 var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.꽲.EMethod.GET, false);
                                 var resposta = (꽀.꽊)requisicao.꼨();
-                                var consulta = JsonConvert.DeserializeObject<꾈.꾈꾖>(resposta.꽫());
+                                var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.꽫());
                                 // The returned code and message are written to the row before
                                 // success is decided, so failures are persisted too.
-                                linha[a.gv.꾇꽻()] = consulta.꽜꾑;
-                                linha[a.gv.꾇꽥()] = consulta.꽜꾊;
+                                linha[a.gv.꾇꽻()] = consulta.Result;
+                                linha[a.gv.꾇꽥()] = consulta.FailMessage;
                                 // Non-short-circuit &. Both sides are always evaluated, so a null
                                 // code throws even when the request itself failed.
-                                if (requisicao.꽀() & consulta.꽜꾑.Equals(a.gv.꼱꽙()))
+                                if (requisicao.꽀() & consulta.Result.Equals(a.gv.꼱꽙()))
                                 {
                                     linha[a.gv.꽫꽍()] =  atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Consultado;
                                 }
@@ -459,9 +459,9 @@ namespace 꽇
                                     // For one specific code, the platform's message replaces the
                                     // action message directly instead of going through
                                     // LogarRetorno.
-                                    if (consulta.꽜꾑.Equals(a.gv.꽤꼸()))
+                                    if (consulta.Result.Equals(a.gv.꽤꼸()))
                                     {
-                                        this.꼨꽅.꽫(consulta.꽜꾊);
+                                        this.꼨꽅.꽫(consulta.FailMessage);
                                     }
                                     else
                                     {
@@ -548,13 +548,13 @@ namespace 꽇
 
                 if (requisicao.꽀())
                 {
-                    var retornoConsulta = JsonConvert.DeserializeObject<꾈.꾈꾖>(resposta.꽫());
+                    var retornoConsulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.꽫());
                     this.AtualizarControleEmpresa(retornoConsulta, id, atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Enviado);
                     // An existing platform id is never overwritten. Only an empty one is filled
                     // from the response.
                     if (string.IsNullOrEmpty(idOnvio))
                     {
-                        this.AtualizarIdPessoaJuridica(retornoConsulta.꽜꽏, id);
+                        this.AtualizarIdPessoaJuridica(retornoConsulta.Id, id);
                     }
                     retorno = GeneralReturns.Success;
                 }
@@ -585,7 +585,7 @@ namespace 꽇
         /// Atualiza os dados da tabela de Controle das Empresas
         /// </summary>
         /// <param name="modelo"></param>
-        private void AtualizarControleEmpresa(꾈.꾈꾖 modelo, string id, atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa status)
+        private void AtualizarControleEmpresa(꾈.ResultadoEnvio modelo, string id, atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa status)
         {
             var comando = new StringBuilder
             {
@@ -596,9 +596,9 @@ namespace 꽇
             gerenciador.AddArgumentsValue(a.gv.꽷(), id);
             gerenciador.AddArgumentsValue(a.gv.꽫꽍(), status);
 
-            gerenciador.AddArgumentsValue(a.gv.꾇꾗(), modelo.꽜꽏);
-            gerenciador.AddArgumentsValue(a.gv.꾇꽾(), modelo.꽜꾑);
-            gerenciador.AddArgumentsValue(a.gv.꾇꽯(), modelo.꽜꼱);
+            gerenciador.AddArgumentsValue(a.gv.꾇꾗(), modelo.Id);
+            gerenciador.AddArgumentsValue(a.gv.꾇꽾(), modelo.Result);
+            gerenciador.AddArgumentsValue(a.gv.꾇꽯(), modelo.Protocol);
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
         }
 
@@ -615,20 +615,20 @@ namespace 꽇
             if (erro.꽜꽐.꽜꾋.Count > 0)
             {
                 this.꼨꽅.꽫(mensagemRetornoErro ?? a.gv.꽵());
-                if (erro.꽜꽐.꽜꾋[0].꽜꼫.ToString().Contains(a.gv.꾇꾍()))
+                if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꾍()))
                 {
                     this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꼳());
                 }
-                else if (erro.꽜꽐.꽜꾋[0].꽜꼫.ToString().Contains(a.gv.꾇꼙()))
+                else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꼙()))
                 {
                     this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꽡());
                 }
-                else if (erro.꽜꽐.꽜꾋[0].꽜꼫.ToString().ToLower().Contains(a.gv.꾇꽽()))
+                else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().ToLower().Contains(a.gv.꾇꽽()))
                 {
                     this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꽘());
                 }
 
-                this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].꽜꽌);
+                this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].Mensagem);
             }
             else if (this.꼨꽅.꽄() != null)
             {

@@ -124,16 +124,16 @@ namespace 꾈
                     return;
                 }
 
-                꾈꽃 sessao = this.IniciarSincronizacao(ultimaData, token);
+                AtualizaOrigemInformacoes.SessaoReidratacao sessao = this.IniciarSincronizacao(ultimaData, token);
                 // A session without an id cannot be paged or cancelled, so it is treated the same
                 // as a failed start.
-                if (sessao == null || string.IsNullOrEmpty(sessao.꽸꽬))
+                if (sessao == null || string.IsNullOrEmpty(sessao.RehydrationId))
                 {
                     this.Registrar(gv.꼾꽙());
                     return;
                 }
 
-                this.Registrar(gv.꼾꾀() + sessao.꽸꽬 + gv.꼾꽺() + sessao.꽸꼶.ToString());
+                this.Registrar(gv.꼾꾀() + sessao.RehydrationId + gv.꼾꽺() + sessao.TotalEntries.ToString());
 
                 this.BuscarPaginas(sessao, token);
             }
@@ -150,9 +150,9 @@ namespace 꾈
         /// exception, cancels it on the API. A failed page is cancelled inside ProcessarPagina
         /// itself.
         /// </summary>
-        private void BuscarPaginas(꾈꽃 sessao, 꽫꼽 token)
+        private void BuscarPaginas(AtualizaOrigemInformacoes.SessaoReidratacao sessao, 꽫꼽 token)
         {
-            int maximoChamadas = CalcularMaximoChamadas(sessao.꽸꼶, sessao.꽸꾒);
+            int maximoChamadas = CalcularMaximoChamadas(sessao.TotalEntries, sessao.BatchSize);
 
             // Ao usar cursor, so consome uma pagina seguinte quando a anterior indicou que existe mais conteudo.
             int chamadas = 0;
@@ -168,7 +168,7 @@ namespace 꾈
                     if (this.DevePararExecucao())
                     {
                         this.Registrar(gv.꼾꼢() + chamadas.ToString());
-                        this.CancelarSincronizacao(sessao.꽸꽬, token);
+                        this.CancelarSincronizacao(sessao.RehydrationId, token);
                         return;
                     }
 
@@ -185,7 +185,7 @@ namespace 꾈
                 if (!ultimaPagina)
                 {
                     this.Registrar(gv.꼾꾏() + maximoChamadas.ToString() + gv.꼾꽈());
-                    this.CancelarSincronizacao(sessao.꽸꽬, token);
+                    this.CancelarSincronizacao(sessao.RehydrationId, token);
                 }
                 else
                 {
@@ -195,7 +195,7 @@ namespace 꾈
             catch (Exception ex)
             {
                 this.Registrar(gv.꼩꽀() + ex.Message);
-                this.CancelarSincronizacao(sessao.꽸꽬, token);
+                this.CancelarSincronizacao(sessao.RehydrationId, token);
             }
         }
 
@@ -203,29 +203,29 @@ namespace 꾈
 
         #region URL call
 
-        private bool ProcessarPagina(꾈꽃 sessao, 꽫꼽 token, ref bool ultimaPagina, ref string cursor)
+        private bool ProcessarPagina(AtualizaOrigemInformacoes.SessaoReidratacao sessao, 꽫꼽 token, ref bool ultimaPagina, ref string cursor)
         {
             // The previous cursor is kept to detect an API that keeps returning the same cursor.
             string cursorAnterior = cursor;
-            꽊 resposta = this.Enviar(MontarUriEventos(sessao.꽸꽬, cursorAnterior), 꽲.EMethod.GET, token, gv.꽵());
+            꽊 resposta = this.Enviar(MontarUriEventos(sessao.RehydrationId, cursorAnterior), 꽲.EMethod.GET, token, gv.꽵());
 
             if (!RespostaSucesso(resposta))
             {
                 this.Registrar(gv.꼩꽫() + DescreverStatus(resposta) + gv.꼩꼻() + DescreverCursor(cursorAnterior));
-                this.CancelarSincronizacao(sessao.꽸꽬, token);
+                this.CancelarSincronizacao(sessao.RehydrationId, token);
                 return false;
             }
 
             // A body that deserializes to null is treated as an empty, final page by the fallbacks
             // below.
-            꾈꽦 pagina = JsonConvert.DeserializeObject<꾈꽦>(resposta.꽫());
-            List<꾈꽷> eventos = pagina?.꽸꼧 ?? new List<꾈꽷>();
+            AtualizaOrigemInformacoes.LoteReidratacao pagina = JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.LoteReidratacao>(resposta.꽫());
+            List<꾈꽷> eventos = pagina?.Items ?? new List<꾈꽷>();
             // A missing last-page flag defaults to true, so an incomplete reply ends the loop
             // instead of repeating.
-            ultimaPagina = pagina?.꽸꼡 ?? true;
-            cursor = pagina?.꽸꼯 ?? string.Empty;
+            ultimaPagina = pagina?.SessionCompleted ?? true;
+            cursor = pagina?.NextCursor ?? string.Empty;
 
-            this.Registrar(gv.꼩꼨() + eventos.Count.ToString() + gv.꼩꽒() + (pagina?.꽸꼜).ToString() + gv.꼩꾈() + DescreverCursor(cursor));
+            this.Registrar(gv.꼩꼨() + eventos.Count.ToString() + gv.꼩꽒() + (pagina?.DeliveredInThisBatch).ToString() + gv.꼩꾈() + DescreverCursor(cursor));
 
             foreach (꾈꽷 evento in eventos)
             {
@@ -254,7 +254,7 @@ namespace 꾈
             if (!ultimaPagina && cursor == cursorAnterior && !string.IsNullOrEmpty(cursor))
             {
                 this.Registrar(gv.꼩꽷() + DescreverCursor(cursor) + gv.꼩꽇());
-                this.CancelarSincronizacao(sessao.꽸꽬, token);
+                this.CancelarSincronizacao(sessao.RehydrationId, token);
                 return false;
             }
 
@@ -265,10 +265,10 @@ namespace 꾈
 
         #region API calls
 
-        private 꾈꽃 IniciarSincronizacao(DateTime ultimaData, 꽫꼽 token)
+        private AtualizaOrigemInformacoes.SessaoReidratacao IniciarSincronizacao(DateTime ultimaData, 꽫꼽 token)
         {
             // The start date is serialized with a fixed format string, not the thread culture.
-            string corpo = JsonConvert.SerializeObject(new 꾈꽣() { 꽸꾕 = ultimaData.ToString(gv.꾔꼜()) });
+            string corpo = JsonConvert.SerializeObject(new AtualizaOrigemInformacoes.CursorOffset() { Offset = ultimaData.ToString(gv.꾔꼜()) });
             this.Registrar(gv.꼩꽋() + corpo.Length.ToString() + gv.꼩꽰() + corpo);
 
             꽊 resposta = this.Enviar(gv.꼩꾅(), 꽲.EMethod.POST, token, corpo);
@@ -278,7 +278,7 @@ namespace 꾈
                 return null;
             }
 
-            return JsonConvert.DeserializeObject<꾈꽃>(resposta.꽫());
+            return JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.SessaoReidratacao>(resposta.꽫());
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace 꾈
 
         private 꽊 Enviar(string url, 꽲.EMethod metodo, 꽫꼽 token, string corpo = "")
         {
-            꽲 requisicao = this.clienteHttp.꽀(global::꽫.꽫꽐.꾅꾂, url, metodo, token);
+            꽲 requisicao = this.clienteHttp.꽀(global::꽫.GarveLiaApi.UrlGarveLia, url, metodo, token);
             requisicao.꽒(gv.꽋꽽());
             requisicao.꽫(gv.꽋꽽());
             requisicao.꾈(global::꽫.꽫꽈.꽀());

@@ -83,13 +83,13 @@ namespace 꽋
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {
-                global::꽫.꽫꼣.꽫();
+                global::꽫.GarveLiaCircuitBreaker.Trying();
                 return atendimento.Enums.GeneralReturns.RateLimitExceeded;
             }
 
             if (controlaLimite)
             {
-                global::꽫.꽫꼣.꼻();
+                global::꽫.GarveLiaCircuitBreaker.ResetTryCount();
             }
 
             switch (httpStatusCode)

@@ -85,7 +85,7 @@ namespace 꽷
                             value = 꽀(value, dataColumn.DataType.ToString(), field, false, true);
                             if (field.꾅())
                             {
-                                value = global::꽀.꽘.꽫(value);
+                                value = global::꽀.CodificadorSenha.EncodeBase64(value);
                             }
 
                             // An empty value leaves its element out entirely and is only recorded
@@ -450,6 +450,54 @@ namespace 꽷
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// Puts the document's values into the query's ":name" placeholders, single quotes doubled
+        /// (the agent's ControleXml.AjustarJsonBloco, 058). A name that is the prefix of another
+        /// replaces part of the longer placeholder when it comes first.
+        /// </summary>
+        protected string 꽀(JObject document, string query)
+        {
+            foreach (KeyValuePair<string, JToken> campo in document)
+            {
+                query = query.Replace(":" + campo.Key, campo.Value.ToString().Replace("'", "''"));
+            }
+            return query;
+        }
+
+        /// <summary>
+        /// A value by its column type (ControleXml.formatarValor, 058): decimals with a dot, dates as
+        /// MM/dd/yyyy; others unchanged.
+        /// </summary>
+        public string 꽀(string value, string typeName)
+        {
+            string result = value;
+            if (!string.IsNullOrEmpty(result))
+            {
+                if (typeName.Contains("decimal"))
+                {
+                    result = result.Replace(",", ".");
+                }
+                if (typeName.Contains("date"))
+                {
+                    result = Convert.ToDateTime(result).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The last step of one value: characters outside letters, digits, the accented letters
+        /// and the usual punctuation are removed (ControleXml.retiraCaracteresEspeciais, 058).
+        /// </summary>
+        protected virtual string 꽒(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+            return new System.Text.RegularExpressions.Regex(@"(?i)[^0-9a-záéíóúàèìòùâêîôûãõü!@#$§%&*¹²³ºª°(),.:;/ -_+=£¢¬{|}~`´'ç\s\""]").Replace(value, string.Empty);
         }
 
         private string EscapeSpecialCharacters(string text)

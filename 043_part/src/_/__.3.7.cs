@@ -6,7 +6,7 @@ using 꽒;
 
 namespace 꽋
 {
-    public class 꽋꽃 : 꽇꽺
+    public class 꽋꽃 : 꽇.ExclusaoTabelaRelacionada
     {
         public 꽋꽃(MultiConexaoSybase conexaoSybase) : base(conexaoSybase)
         {
@@ -15,12 +15,12 @@ namespace 꽋
         /// <summary>
         /// Only one table gets special handling here. All others fall through to the base import.
         /// </summary>
-        public override void 꽀(꽒꼶 Object, 꽒꾒 TableParameters, CancellationToken CT)
+        public override void 꽀(HistoricoExclusaoEmpresa Object, NomeTabela TableParameters, CancellationToken CT)
         {
             if (CT.IsCancellationRequested)
                 return;
 
-            string tableName = TableParameters.꽀();
+            string tableName = TableParameters.Nome;
 
             switch (tableName)
             {
@@ -33,35 +33,35 @@ namespace 꽋
             }
         }
 
-        private void RunFirstStep(꽒꼶 Object, CancellationToken CT)
+        private void RunFirstStep(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꾔꽂(),
                 CommandModel = string.Format(a.gv.꽬꼴(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void RunSecondStep(꽒꼶 Object, CancellationToken CT)
+        private void RunSecondStep(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꾔꽂(),
                 CommandModel = string.Format(a.gv.꽬꽗(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// The second command runs after the first. This table never reaches the standard import,
         /// so these two commands are all it gets.
         /// </summary>
-        private void ProcessTable(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             this.RunFirstStep(Object, CT);
             this.RunSecondStep(Object, CT);

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using ConexoesDBODBC.Sybase;
 using Newtonsoft.Json;
 using 꽷;
-using 꽾;
 
 namespace 꽀
 {
@@ -31,7 +30,7 @@ namespace 꽀
         private const int MargemRenovacaoMinutos = 5;
 
         private readonly HttpClient httpClient;
-        private readonly 꾍 credenciais;
+        private readonly ConnectCredentials credenciais;
         private string apiBaseUrl;
         private string authBaseUrl;
 
@@ -46,10 +45,10 @@ namespace 꽀
             {
                 // HttpClient sem BaseAddress
                 httpClient = new HttpClient { Timeout = TimeSpan.FromSeconds(TimeoutSegundos) };
-                credenciais = 꾍.꽀();
-                credenciais.꽀(conexao);
+                credenciais = ConnectCredentials.GetInstance();
+                credenciais.Load(conexao);
 
-                var (baseApi, baseAuth) = 꽾.h.꽫();
+                var (baseApi, baseAuth) = BenefitsFeatureFlag.ConnectEnvironment.GetUrls();
                 apiBaseUrl = baseApi;
                 authBaseUrl = baseAuth;
 
@@ -70,7 +69,7 @@ namespace 꽀
             // fails at once, with no HTTP attempt and no retry.
             if (!inicializado)
             {
-                꽜.꽫(a.gv.꽫꽧(), a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꽫꽧(), a.gv.꽫꾁());
                 return (false, null, a.gv.꽫꽧());
             }
 
@@ -102,7 +101,7 @@ namespace 꽀
                     var payload = this.MontarPayload(linha);
                     if (payload == null)
                     {
-                        꽜.꽫(a.gv.꽫꼛(), a.gv.꽫꾁());
+                        FieldFormatting.LogDetail(a.gv.꽫꼛(), a.gv.꽫꾁());
                         return (false, null, a.gv.꽫꼛());
                     }
 
@@ -126,13 +125,13 @@ namespace 꽀
                     // Demais falhas - retentar
                     if (tentativa < MaxTentativas)
                     {
-                        꽜.꽀(string.Format(a.gv.꽫꼸(), tentativa), a.gv.꽫꾁());
+                        FieldFormatting.Log(string.Format(a.gv.꽫꼸(), tentativa), a.gv.꽫꾁());
                         System.Threading.Thread.Sleep(DelayBaseMs);
                     }
                 }
                 catch (Exception exc)
                 {
-                    꽜.꽫(string.Format(a.gv.꽫꾆(), tentativa, exc.Message), a.gv.꽫꾁());
+                    FieldFormatting.LogDetail(string.Format(a.gv.꽫꾆(), tentativa, exc.Message), a.gv.꽫꾁());
                     if (tentativa < MaxTentativas)
                         System.Threading.Thread.Sleep(DelayBaseMs);
                 }
@@ -140,7 +139,7 @@ namespace 꽀
 
             // This is reached only when every attempt ended in a retryable failure or an
             // exception.
-            꽜.꽫(string.Format(a.gv.꽫꽁(), MaxTentativas), a.gv.꽫꾁());
+            FieldFormatting.LogDetail(string.Format(a.gv.꽫꽁(), MaxTentativas), a.gv.꽫꾁());
             return (false, null, string.Format(a.gv.꽫꽁(), MaxTentativas));
         }
 
@@ -168,7 +167,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                꽜.꽫(a.gv.꽫꽳() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꽫꽳() + ex.Message, a.gv.꽫꾁());
                 return false;
             }
         }
@@ -184,7 +183,7 @@ namespace 꽀
                 {
                     requisicao.Content = new FormUrlEncodedContent(parametros);
 
-                    using (var resposta = await global::꽷.꽷꽪.꽀(requisicao, TimeoutSegundos))
+                    using (var resposta = await global::DorleVexCore.Atendimento.Services.HttpClientStaticWrapper.SendAsync(requisicao, TimeoutSegundos))
                     {
                         var conteudo = await resposta.Content.ReadAsStringAsync();
 
@@ -193,23 +192,23 @@ namespace 꽀
                         if (resposta.IsSuccessStatusCode)
                             return this.ProcessarRespostaToken(conteudo);
 
-                        꽜.꽫(string.Format(a.gv.꼚꼟(), resposta.StatusCode, conteudo), a.gv.꽫꾁());
+                        FieldFormatting.LogDetail(string.Format(a.gv.꼚꼟(), resposta.StatusCode, conteudo), a.gv.꽫꾁());
                         return false;
                     }
                 }
             }
             catch (Exception ex)
             {
-                꽜.꽫(string.Concat(a.gv.꼚꾒(), ex.Message), a.gv.꽫꾁());
+                FieldFormatting.LogDetail(string.Concat(a.gv.꼚꾒(), ex.Message), a.gv.꽫꾁());
                 return false;
             }
         }
 
         private Dictionary<string, string> MontarParametrosToken() => new Dictionary<string, string>
         {
-            { a.gv.꽫꽛(), this.credenciais.꼻() },
-            { a.gv.꽫꽑(), this.credenciais.꼨() },
-            { a.gv.꽫꽂(), this.credenciais.꽒() }
+            { a.gv.꽫꽛(), this.credenciais.GetClientId() },
+            { a.gv.꽫꽑(), this.credenciais.GetClientSecret() },
+            { a.gv.꽫꽂(), this.credenciais.GetUserName() }
         };
 
         /// <summary>
@@ -218,20 +217,20 @@ namespace 꽀
         /// </summary>
         private bool ProcessarRespostaToken(string conteudo)
         {
-            var token = JsonConvert.DeserializeObject<꽷꽗>(conteudo);
+            var token = JsonConvert.DeserializeObject<global::꽷.TokenResponse>(conteudo);
 
-            if (token != null && !string.IsNullOrEmpty(token.꽾꽎))
+            if (token != null && !string.IsNullOrEmpty(token.AccessToken))
             {
-                this.accessToken = token.꽾꽎;
+                this.accessToken = token.AccessToken;
                 // When the expiry is missing or not positive, 300 s is assumed. Combined with the
                 // 5-minute margin, that token is already stale when TokenValido next runs, so it
                 // is used for this call only.
-                var segundos = token.꽾꽼 > 0 ? token.꽾꽼 : 300;
+                var segundos = token.ExpiresIn > 0 ? token.ExpiresIn : 300;
                 this.tokenExpiraEm = DateTime.Now.AddSeconds(segundos);
                 return true;
             }
 
-            꽜.꽫(a.gv.꽫꾄(), a.gv.꽫꾁());
+            FieldFormatting.LogDetail(a.gv.꽫꾄(), a.gv.꽫꾁());
             return false;
         }
 
@@ -262,7 +261,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                꽜.꽫(a.gv.꽫꽙() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꽫꽙() + ex.Message, a.gv.꽫꾁());
                 return null;
             }
         }
@@ -293,7 +292,7 @@ namespace 꽀
                         a.gv.꽫꾎(),
                         new Dictionary<string, object>
                         {
-                            { a.gv.꼻꽫(), 꽜.꽀(linha[a.gv.꽫꾀()]?.ToString()) }
+                            { a.gv.꼻꽫(), FieldFormatting.StripFormatting(linha[a.gv.꽫꾀()]?.ToString()) }
                         }
                     },
                     {
@@ -321,7 +320,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                꽜.꽫(a.gv.꼻꽷() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꼻꽷() + ex.Message, a.gv.꽫꾁());
                 // The exception is rethrown after logging so that MontarPayload's catch returns
                 // null for removals too.
                 throw;
@@ -334,14 +333,14 @@ namespace 꽀
             // cannot hit DBNull. Optional fields go through AdicionarSeValido.
             var employee = new Dictionary<string, object>
             {
-                { a.gv.꼻꽫(), 꽜.꽀(linha[a.gv.꽫꾀()].ToString()) },
+                { a.gv.꼻꽫(), FieldFormatting.StripFormatting(linha[a.gv.꽫꾀()].ToString()) },
                 { a.gv.꼻꽇(), linha[a.gv.꼻꽋()].ToString().Trim() },
-                { a.gv.꼻꽰(), 꽜.꽫(linha[a.gv.꼻꾅()]) }
+                { a.gv.꼻꽰(), FieldFormatting.FormatDate(linha[a.gv.꼻꾅()]) }
             };
 
-            this.AdicionarSeValido(employee, a.gv.꼻꼲(), 꽜.꼻(linha[a.gv.꼻꽿()]));
-            this.AdicionarSeValido(employee, a.gv.꼻꾉(), 꽜.꽀(linha[a.gv.꼻꽄()], linha[a.gv.꼻꼵()]));
-            this.AdicionarSeValido(employee, a.gv.꼻꾐(), 꽜.꽀(linha, a.gv.꼻꽪()));
+            this.AdicionarSeValido(employee, a.gv.꼻꼲(), FieldFormatting.FormatDateTime(linha[a.gv.꼻꽿()]));
+            this.AdicionarSeValido(employee, a.gv.꼻꾉(), FieldFormatting.BuildPhoneNumber(linha[a.gv.꼻꽄()], linha[a.gv.꼻꼵()]));
+            this.AdicionarSeValido(employee, a.gv.꼻꾐(), FieldFormatting.GetText(linha, a.gv.꼻꽪()));
 
             return employee;
         }
@@ -350,11 +349,11 @@ namespace 꽀
         {
             var organizacao = new Dictionary<string, object>
             {
-                { a.gv.꼻꼰(), Convert.ToInt32(linha[a.gv.꼻꾃()]) != 1 && 꽜.꽀(linha[a.gv.꼻꽩()], linha[a.gv.꼻꼠()], linha[a.gv.꼻꽍()], linha[a.gv.꼻꼴()]) }
+                { a.gv.꼻꼰(), Convert.ToInt32(linha[a.gv.꼻꾃()]) != 1 && FieldFormatting.IsEligible(linha[a.gv.꼻꽩()], linha[a.gv.꼻꼠()], linha[a.gv.꼻꽍()], linha[a.gv.꼻꼴()]) }
             };
             this.AdicionarSeValido(organizacao, a.gv.꼻꽗(), linha[a.gv.꽫꾊()]?.ToString());
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽮(), 꽜.꼻(linha[a.gv.꼻꽍()], linha[a.gv.꼻꼠()]));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꼻(), 꽜.꽀(linha));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽮(), FieldFormatting.ResolveSituation(linha[a.gv.꼻꽍()], linha[a.gv.꼻꼠()]));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꼻(), FieldFormatting.GetPreferredValue(linha));
 
             if (linha[a.gv.꼻꽣()] != null && linha[a.gv.꼻꽣()] != DBNull.Value)
             {
@@ -362,26 +361,26 @@ namespace 꽀
                 this.AdicionarSeValido(organizacao, a.gv.꼻꽃(), data.ToString(a.gv.꼻꽦()));
             }
 
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽎(), 꽜.꽀(linha, a.gv.꼻꽼()));
-            var classificacao = 꽜.꽫(linha[a.gv.꼻꽵()], linha[a.gv.꼻꼹()]);
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽎(), FieldFormatting.GetText(linha, a.gv.꼻꽼()));
+            var classificacao = FieldFormatting.ResolveCategory(linha[a.gv.꼻꽵()], linha[a.gv.꼻꼹()]);
             this.AdicionarSeValido(organizacao, a.gv.꼻꼺(), classificacao);
-            this.AdicionarSeValido(organizacao, a.gv.꼻꼥(), 꽜.꽀(linha, a.gv.꼻꼦()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽆(), 꽜.꽀(linha, a.gv.꼻꽏()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꾑(), 꽜.꽀(linha, a.gv.꼻꼱()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꾊(), 꽜.꽀(linha, a.gv.꼻꽟()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽌(), 꽜.꽀(linha, a.gv.꼻꼫()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽤(), 꽜.꽀(linha, a.gv.꼻꾂()));
-            this.AdicionarSeValido(organizacao, a.gv.꼻꽖(), 꽜.꽀(linha[a.gv.꼻꾔()]));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꼥(), FieldFormatting.GetText(linha, a.gv.꼻꼦()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽆(), FieldFormatting.GetText(linha, a.gv.꼻꽏()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꾑(), FieldFormatting.GetText(linha, a.gv.꼻꼱()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꾊(), FieldFormatting.GetText(linha, a.gv.꼻꽟()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽌(), FieldFormatting.GetText(linha, a.gv.꼻꼫()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽤(), FieldFormatting.GetText(linha, a.gv.꼻꾂()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꽖(), FieldFormatting.MapIndicator(linha[a.gv.꼻꾔()]));
 
             // Fields derived from the classification depend on its value. For one classification
             // the extra field is left out, and the value field is built from a different helper.
             if (classificacao != a.gv.꼻꽢())
-                this.AdicionarSeValido(organizacao, a.gv.꼻꾋(), 꽜.꼨(linha[a.gv.꼻꽐()]));
+                this.AdicionarSeValido(organizacao, a.gv.꼻꾋(), FieldFormatting.DescribeGroup(linha[a.gv.꼻꽐()]));
 
-            var valor = (classificacao == a.gv.꼻꽢()) ? 꽜.꾈(linha[a.gv.꼻꼹()]) :
-                        (classificacao == a.gv.꼻꼾()) ? classificacao : 꽜.꽒(linha[a.gv.꼻꼹()]);
+            var valor = (classificacao == a.gv.꼻꽢()) ? FieldFormatting.DescribeKind(linha[a.gv.꼻꼹()]) :
+                        (classificacao == a.gv.꼻꼾()) ? classificacao : FieldFormatting.DescribeClass(linha[a.gv.꼻꼹()]);
             this.AdicionarSeValido(organizacao, a.gv.꼻꼩(), valor);
-            this.AdicionarSeValido(organizacao, a.gv.꼻꼘(), 꽜.꽀(linha, a.gv.꼻꼣()));
+            this.AdicionarSeValido(organizacao, a.gv.꼻꼘(), FieldFormatting.GetText(linha, a.gv.꼻꼣()));
 
             return organizacao;
         }
@@ -404,7 +403,7 @@ namespace 꽀
         /// </summary>
         private void AdicionarSeValido(Dictionary<string, object> destino, string chave, string valor)
         {
-            if (꽜.꽫(valor))
+            if (FieldFormatting.HasText(valor))
                 destino[chave] = valor;
         }
 
@@ -467,7 +466,7 @@ namespace 꽀
 
                     requisicao.Content = new StringContent(json, Encoding.UTF8, a.gv.꽋꽽());
 
-                    using (var resposta = await global::꽷.꽷꽪.꽀(requisicao, TimeoutSegundos))
+                    using (var resposta = await global::DorleVexCore.Atendimento.Services.HttpClientStaticWrapper.SendAsync(requisicao, TimeoutSegundos))
                     {
                         var conteudo = await resposta.Content.ReadAsStringAsync();
 
@@ -484,17 +483,17 @@ namespace 꽀
             }
             catch (HttpRequestException ex)
             {
-                꽜.꽫(a.gv.꼚꼜() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꼚꼜() + ex.Message, a.gv.꽫꾁());
                 return (false, null, a.gv.꼚꼜() + ex.Message, false);
             }
             catch (TaskCanceledException ex)
             {
-                꽜.꽫(a.gv.꼚꽠() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꼚꽠() + ex.Message, a.gv.꽫꾁());
                 return (false, null, a.gv.꼚꽠() + ex.Message, false);
             }
             catch (Exception ex)
             {
-                꽜.꽫(a.gv.꼚꼽() + ex.Message, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꼚꼽() + ex.Message, a.gv.꽫꾁());
                 return (false, null, a.gv.꼚꼽() + ex.Message, false);
             }
         }
@@ -516,17 +515,17 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                꽜.꽫(a.gv.꼻꼳() + ex.Message + a.gv.꼻꼙() + conteudo, a.gv.꽫꾁());
+                FieldFormatting.LogDetail(a.gv.꼻꼳() + ex.Message + a.gv.꼻꼙() + conteudo, a.gv.꽫꾁());
                 return (true, null);
             }
         }
 
         private (string error, bool temErroCliente) ProcessarRespostaErro(System.Net.HttpStatusCode statusCode, string conteudo)
         {
-            var error_msg = 꽜.꽀(conteudo, statusCode);
+            var error_msg = FieldFormatting.ExtractErrorMessage(conteudo, statusCode);
             var temErroCliente = (statusCode == System.Net.HttpStatusCode.BadRequest); // HTTP 400 - erro de dados
 
-            꽜.꽫(string.Format(a.gv.꼻꽡(), statusCode, conteudo), a.gv.꽫꾁());
+            FieldFormatting.LogDetail(string.Format(a.gv.꼻꽡(), statusCode, conteudo), a.gv.꽫꾁());
 
             // Limpa cache do token em caso de 401 para forçar renovação
             if (statusCode == System.Net.HttpStatusCode.Unauthorized)

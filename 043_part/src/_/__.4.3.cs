@@ -6,7 +6,7 @@ using 꽒;
 
 namespace 꽋
 {
-    public class 꽋꽗 : 꽇꽺
+    public class 꽋꽗 : 꽇.ExclusaoTabelaRelacionada
     {
         public 꽋꽗(MultiConexaoSybase conexaoSybase) : base(conexaoSybase)
         {
@@ -17,12 +17,12 @@ namespace 꽋
         /// reach the standard import. Only the paths for 06, 07, 08, 20 and 21 call the base
         /// import.
         /// </summary>
-        public override void 꽀(꽒꼶 Object, 꽒꾒 TableParameters, CancellationToken CT)
+        public override void 꽀(HistoricoExclusaoEmpresa Object, NomeTabela TableParameters, CancellationToken CT)
         {
             if (CT.IsCancellationRequested)
                 return;
 
-            string tableName = TableParameters.꽀();
+            string tableName = TableParameters.Nome;
 
             // Cases are tested top to bottom, so if two accessors return the same name, the
             // earlier case handles it.
@@ -121,79 +121,79 @@ namespace 꽋
         /// Binds the same value under two argument names. The template is formatted with 꾂꼴 as its
         /// only argument.
         /// </summary>
-        private void ProcessTable01(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable01(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽰(),
                 CommandModel = string.Format(a.gv.꾕꽑(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꾕꽂(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꾕꽂(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable02(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable02(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꼫꽑(),
                 CommandModel = string.Format(a.gv.꾕꾄(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꾕꼬(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꾕꼬(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// Tables 03, 04 and 05 bind the same two argument names, but each uses its own template.
         /// </summary>
-        private void ProcessTable03(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable03(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꼵(),
                 CommandModel = string.Format(a.gv.꾕꽭(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable04(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable04(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽄(),
                 CommandModel = string.Format(a.gv.꾕꾖(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable05(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable05(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꾔꾓(),
                 CommandModel = string.Format(a.gv.꾕꾎(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꾕꽱(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// The 꾕꾌 command runs before the standard import and 꾕꼤 runs after it, neither with
         /// arguments. Only TableName differs from ProcessTable07, 08 and 20.
         /// </summary>
-        private void ProcessTable06(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable06(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -202,7 +202,7 @@ namespace 꽋
             }, false);
 
             // The closing command runs only when this import returns without throwing.
-            base.꽀(Object, (꽒꾒)a.gv.꽢꽪(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꽢꽪(), CT);
 
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -211,7 +211,7 @@ namespace 꽋
             }, false);
         }
 
-        private void ProcessTable07(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable07(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -219,7 +219,7 @@ namespace 꽋
                 CommandModel = a.gv.꾕꾌()
             }, false);
 
-            base.꽀(Object, (꽒꾒)a.gv.꽢꼻(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꽢꼻(), CT);
 
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -228,7 +228,7 @@ namespace 꽋
             }, false);
         }
 
-        private void ProcessTable08(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable08(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -236,7 +236,7 @@ namespace 꽋
                 CommandModel = a.gv.꾕꾌()
             }, false);
 
-            base.꽀(Object, (꽒꾒)a.gv.꽢꼠(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꽢꼠(), CT);
 
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -249,7 +249,7 @@ namespace 꽋
         /// The preparatory command runs before the main one. This table never gets the standard
         /// import.
         /// </summary>
-        private void ProcessTable09(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable09(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             PrepareTable09(Object, CT);
 
@@ -258,23 +258,23 @@ namespace 꽋
                 TableName = a.gv.꾂꼣(),
                 CommandModel = string.Format(a.gv.꾕꽙(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// Runs through ExecuteCommand directly, which takes no cancellation token, and uses its
         /// template unformatted.
         /// </summary>
-        private void PrepareTable09(꽒꼶 Object, CancellationToken CT)
+        private void PrepareTable09(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꾂꼣(),
                 CommandModel = a.gv.꾕꾀()
             };
-            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾈꽘(), Object.CodigoEmpresa);
 
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(manager, false);
         }
@@ -282,136 +282,136 @@ namespace 꽋
         /// <summary>
         /// Tables 10, 11 and 12 share the 꾕꼞 argument name, each with a different template.
         /// </summary>
-        private void ProcessTable10(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable10(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽼(),
                 CommandModel = string.Format(a.gv.꾕꽺(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable11(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable11(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽎(),
                 CommandModel = string.Format(a.gv.꾕꼢(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable12(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable12(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽦(),
                 CommandModel = string.Format(a.gv.꾕꾏(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾕꼞(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable13(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable13(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽮(),
                 CommandModel = string.Format(a.gv.꾕꽈(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꾕꾓(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꾕꾓(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// Tables 14 to 18 each bind 꽷 plus a table-specific second argument name, both to the same
         /// value.
         /// </summary>
-        private void ProcessTable14(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable14(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꾔꼢(),
                 CommandModel = string.Format(a.gv.꽬꽀(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽗꽣(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽗꽣(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable15(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable15(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽣(),
                 CommandModel = string.Format(a.gv.꽬꽫(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽬꼻(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽬꼻(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable16(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable16(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽃(),
                 CommandModel = string.Format(a.gv.꽬꼨(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽬꽒(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽬꽒(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable17(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable17(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꼴(),
                 CommandModel = string.Format(a.gv.꽬꾈(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽬꽷(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽬꽷(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
-        private void ProcessTable18(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable18(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꾉(),
                 CommandModel = string.Format(a.gv.꽬꽇(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽬꽋(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽬꽋(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
         /// Unlike 14 to 18, this binds only 꽷.
         /// </summary>
-        private void ProcessTable19(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable19(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꾐(),
                 CommandModel = string.Format(a.gv.꽬꽰(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽷(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽷(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace 꽋
         /// the dispatcher otherwise skips. The closing command runs only if both imports return
         /// normally.
         /// </summary>
-        private void ProcessTable20(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable20(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -427,8 +427,8 @@ namespace 꽋
                 CommandModel = a.gv.꾕꾌()
             }, false);
 
-            base.꽀(Object, (꽒꾒)a.gv.꼲꽗(), CT);
-            base.꽀(Object, (꽒꾒)a.gv.꾔꽺(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꼲꽗(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꾔꽺(), CT);
 
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꾂꽗).ExecuteCommand(new ODBCManager()
             {
@@ -441,25 +441,25 @@ namespace 꽋
         /// Imports the 꽢꾐 table before this one. The 꽢꾐 case itself runs only the ProcessTable19
         /// command, so this is where its standard import happens.
         /// </summary>
-        private void ProcessTable21(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable21(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
-            base.꽀(Object, (꽒꾒)a.gv.꽢꾐(), CT);
-            base.꽀(Object, (꽒꾒)a.gv.꾔꾖(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꽢꾐(), CT);
+            base.꽀(Object, (NomeTabela)a.gv.꾔꾖(), CT);
         }
 
         /// <summary>
         /// Binds only the 꽬꼲 argument name, and no standard import follows.
         /// </summary>
-        private void ProcessTable22(꽒꼶 Object, CancellationToken CT)
+        private void ProcessTable22(HistoricoExclusaoEmpresa Object, CancellationToken CT)
         {
             var manager = new ODBCManager()
             {
                 TableName = a.gv.꽢꽇(),
                 CommandModel = string.Format(a.gv.꽬꾅(), 꾂꼴)
             };
-            manager.AddArgumentsValue(a.gv.꽬꼲(), Object.꽻꼫);
+            manager.AddArgumentsValue(a.gv.꽬꼲(), Object.CodigoEmpresa);
 
-            꽒꽘.꽀(꾂꽗, manager, CT, null);
+            ExtensoesExecucaoComando.ExecutarComRetentativa(꾂꽗, manager, CT, null);
         }
     }
 }

@@ -16,19 +16,19 @@ namespace 꽒
             _connection = connection;
         }
 
-        public bool 꽀(꽒꼶 request)
+        public bool 꽀(HistoricoExclusaoEmpresa request)
         {
             var manager = new ConexoesDBODBC.Util.ODBCManager { TableName = a.gv.꽢꼦() , CommandModel = a.gv.꽢꽆() };
-            manager.AddArgumentsValue(a.gv.꾃꾏() , request.꽻꼫);
-            manager.AddArgumentsValue(a.gv.꽢꽏() , request.꽻꽤);
-            manager.AddArgumentsValue(a.gv.꽼꾍() , request.꽻꾂);
-            manager.AddArgumentsValue(a.gv.꽢꾑() , request.꽻꽖);
-            manager.AddArgumentsValue(a.gv.꼨꼸() , request.꽻꾋);
+            manager.AddArgumentsValue(a.gv.꾃꾏() , request.CodigoEmpresa);
+            manager.AddArgumentsValue(a.gv.꽢꽏() , request.NomeEmpresa);
+            manager.AddArgumentsValue(a.gv.꽼꾍() , request.Inscricao);
+            manager.AddArgumentsValue(a.gv.꽢꾑() , request.DataAgendamento);
+            manager.AddArgumentsValue(a.gv.꼨꼸() , request.Usuario);
             // True only when the insert affects at least one row.
             return ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)_connection).ExecuteCommand(manager, false) > 0;
         }
 
-        public 꽒꼶 꽀(int id)
+        public HistoricoExclusaoEmpresa 꽀(int id)
         {
             var manager = new ConexoesDBODBC.Util.ODBCManager { TableName = a.gv.꽢꼦() , CommandModel = a.gv.꽢꼱() };
             manager.AddArgumentsValue(a.gv.꾔() , id);
@@ -39,7 +39,7 @@ namespace 꽒
                 return null;
             }
             var requests = from System.Data.DataRow row in table.Rows
-                      select 꽒꼶.꽀(row);
+                      select HistoricoExclusaoEmpresa.FromDataRow(row);
             // Only the first row is mapped back; further matches for the same id are ignored.
             return requests?.FirstOrDefault();
         }
@@ -48,7 +48,7 @@ namespace 꽒
         /// With no argument this looks for requests still waiting, and returns one of them or null
         /// when none wait.
         /// </summary>
-        public 꽒꼶 꽀(atendimento.Transmissao.Threads.Empresas.Exclusoes.Models.SituacaoExclusao situation = atendimento.Transmissao.Threads.Empresas.Exclusoes.Models.SituacaoExclusao.Aguardando)
+        public HistoricoExclusaoEmpresa 꽀(atendimento.Transmissao.Threads.Empresas.Exclusoes.Models.SituacaoExclusao situation = atendimento.Transmissao.Threads.Empresas.Exclusoes.Models.SituacaoExclusao.Aguardando)
         {
             var manager = new ConexoesDBODBC.Util.ODBCManager { TableName = a.gv.꽢꼦() , CommandModel = a.gv.꽢꾊() };
             manager.AddArgumentsValue(a.gv.꼨꼟() , situation);
@@ -58,7 +58,7 @@ namespace 꽒
                 return null;
             }
             var requests = from System.Data.DataRow row in table.Rows
-                      select 꽒꼶.꽀(row);
+                      select HistoricoExclusaoEmpresa.FromDataRow(row);
             // Which waiting request comes back depends on the row order the command returns.
             return requests?.FirstOrDefault();
         }
@@ -66,36 +66,36 @@ namespace 꽒
         /// <summary>
         /// Updates the stored request by its id; the returned flag is false when no row matched.
         /// </summary>
-        public bool 꽫(꽒꼶 request)
+        public bool 꽫(HistoricoExclusaoEmpresa request)
         {
             var manager = new ConexoesDBODBC.Util.ODBCManager { TableName = a.gv.꽢꼦() , CommandModel = a.gv.꽢꽟() };
-            manager.AddArgumentsValue(a.gv.꽗꼱() , request.꽻꽢);
-            manager.AddArgumentsValue(a.gv.꽢꽌() , request.꽻꾔);
-            manager.AddArgumentsValue(a.gv.꼨꼸() , request.꽻꾋);
-            manager.AddArgumentsValue(a.gv.꽢꼫() , request.꽻꼾);
-            manager.AddArgumentsValue(a.gv.꼨꼟() , request.꽻꼩);
-            manager.AddArgumentsValue(a.gv.꽢꽤() , request.꽻꼣);
-            manager.AddArgumentsValue(a.gv.꾔() , request.꽻꽌);
+            manager.AddArgumentsValue(a.gv.꽗꼱() , request.DataExclusao);
+            manager.AddArgumentsValue(a.gv.꽢꽌() , request.DataInicio);
+            manager.AddArgumentsValue(a.gv.꼨꼸() , request.Usuario);
+            manager.AddArgumentsValue(a.gv.꽢꼫() , request.Removida);
+            manager.AddArgumentsValue(a.gv.꼨꼟() , request.Situacao);
+            manager.AddArgumentsValue(a.gv.꽢꽤() , request.Observacao);
+            manager.AddArgumentsValue(a.gv.꾔() , request.Codigo);
             return ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)_connection).ExecuteCommand(manager, false) > 0;
         }
 
-        public void 꼻(꽒꼶 request)
+        public void 꼻(HistoricoExclusaoEmpresa request)
         {
             // Builds the report before writing it, so every lookup below runs first and any lookup
             // that finds no row leaves its field null.
-            var report = Newtonsoft.Json.JsonConvert.SerializeObject(new 꾈꼢
+            var report = Newtonsoft.Json.JsonConvert.SerializeObject(new atendimento.Models.CargaEmpresaModel
              {
-                 꽜꾗 = this.ReadInstallationField() ,
-                 꽜꽯 = this.ReadFirstSetting() ,
-                 꽜꽻 = this.ReadSecondSetting() ,
-                 꽜꽸 = this.ReadGlobalIdentifier() ,
-                 꽜꾍 = System.DateTime.Now.ToString(a.gv.꼲꼰()),
-                 꽜꼚 = request?.꽻꼫 ,
-                 꽜꽹 = this.ReadCompanyField((long)request.꽻꼫) ,
-                 꽜꽥 = request.꽻꽐 ,
-                 꽜꽾 = a.gv.꽢꾂() ,
-                 꽜꽜 = a.gv.꽢꽖() ,
-                 꽜꼳 = request
+                 Escritorio = this.ReadInstallationField() ,
+                 EscritorioNome = this.ReadFirstSetting() ,
+                 UsuarioOnvio = this.ReadSecondSetting() ,
+                 CompanyId = this.ReadGlobalIdentifier() ,
+                 Horario = System.DateTime.Now.ToString(a.gv.꼲꼰()),
+                 Empresa = request?.CodigoEmpresa ,
+                 EmpresaGuidOnvio = this.ReadCompanyField((long)request.CodigoEmpresa) ,
+                 Usuario = request.NomeUsuario ,
+                 Objeto = a.gv.꽢꾂() ,
+                 Funcionalidade = a.gv.꽢꽖() ,
+                 Geral = request
              }
              ,Newtonsoft.Json.Formatting.Indented);
 

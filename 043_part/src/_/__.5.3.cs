@@ -16,8 +16,8 @@ namespace 꽇
         public 꽇꽻(ConexoesDBODBC.Sybase.MultiConexaoSybase conexaoSybase) => 꾂꽗 = conexaoSybase;
 
         public abstract void 꽀(
-            꽒꼶 Object,
-            꽒꾒 TableParameters,
+            HistoricoExclusaoEmpresa Object,
+            NomeTabela TableParameters,
             CancellationToken CT
         );
     }

@@ -254,7 +254,7 @@ namespace 꽫
             }
             catch (Exception en)
             {
-                global::꽀.꽜.꽫("BankingBeneficiosEmpregados - Erro ao inicializar: " + en.Message, 메.싆);
+                global::꽀.FieldFormatting.LogDetail("BankingBeneficiosEmpregados - Erro ao inicializar: " + en.Message, 메.싆);
                 this.inicializado = false;
             }
         }
@@ -283,7 +283,7 @@ namespace 꽫
             }
             catch (Exception en)
             {
-                global::꽀.꽜.꽫("BankingBeneficiosEmpregados - Erro no processamento: " + en.Message, 메.싆);
+                global::꽀.FieldFormatting.LogDetail("BankingBeneficiosEmpregados - Erro no processamento: " + en.Message, 메.싆);
             }
         }
 
@@ -362,9 +362,10 @@ namespace 꽫
 
         public void 꽀(object obj)
         {
-            // The object passed in must be a 꽷.꽷꼨, or the cast throws before the loop starts.
-            int source = global::꽷.꽷꼨.꽀();
-            ((global::꽷.꽷꼨)obj).꽀(source, System.Threading.Thread.CurrentThread.Name);
+            // The object passed in must be a 꽷.ThreadNameRegistry, or the cast throws before the
+            // loop starts.
+            int source = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+            ((global::꽷.ThreadNameRegistry)obj).TryRegister(source, System.Threading.Thread.CurrentThread.Name);
             this.pararSolicitado = false;
             this.Executar();
         }
@@ -392,11 +393,11 @@ namespace 꽫
                 // The timestamp only moves forward after a successful command. A failed keepalive
                 // is therefore retried on the next five-minute cycle.
                 this.ultimoKeepalive = System.DateTime.Now;
-                global::꽀.꽜.꽀("BankingBeneficiosEmpregados - Keepalive Sybase executado", 메.싆);
+                global::꽀.FieldFormatting.Log("BankingBeneficiosEmpregados - Keepalive Sybase executado", 메.싆);
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫("BankingBeneficiosEmpregados - Erro no keepalive Sybase: " + ex.Message, 메.싆);
+                global::꽀.FieldFormatting.LogDetail("BankingBeneficiosEmpregados - Erro no keepalive Sybase: " + ex.Message, 메.싆);
             }
         }
 
@@ -477,11 +478,11 @@ namespace 꽫
 
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(cmd, false);
 
-                global::꽀.꽜.꽀($"BankingBeneficiosEmpregados - Carga inicial Portal Benefícios marcada | CODI_EMP: {codigoEmpresa} | CLIENT_ID: {clientId} | FLAG: {FLAG_ENVIADO}", 메.싆);
+                global::꽀.FieldFormatting.Log($"BankingBeneficiosEmpregados - Carga inicial Portal Benefícios marcada | CODI_EMP: {codigoEmpresa} | CLIENT_ID: {clientId} | FLAG: {FLAG_ENVIADO}", 메.싆);
             }
             catch (Exception ex)
             {
-                global::꽀.꽜.꽫($"BankingBeneficiosEmpregados - Falha ao marcar carga inicial Portal Benefícios | CODI_EMP: {codigoEmpresa} | Erro: {ex.Message}", 메.싆);
+                global::꽀.FieldFormatting.LogDetail($"BankingBeneficiosEmpregados - Falha ao marcar carga inicial Portal Benefícios | CODI_EMP: {codigoEmpresa} | Erro: {ex.Message}", 메.싆);
             }
         }
 
@@ -658,7 +659,7 @@ namespace 꽫
                 // nothing to the log.
                 if (dt.Rows.Count > 0)
                 {
-                    global::꽀.꽜.꽀(string.Format("BankingBeneficiosEmpregados - Ciclo OLTP concluído | Registros processados: {0}", dt.Rows.Count), 메.싆);
+                    global::꽀.FieldFormatting.Log(string.Format("BankingBeneficiosEmpregados - Ciclo OLTP concluído | Registros processados: {0}", dt.Rows.Count), 메.싆);
                 }
             }
             catch
@@ -732,7 +733,7 @@ namespace 꽫
                     this.gravador.꼻(codigoAcao);
 
                     string mensagemErro = "Body JSON vazio ou nulo.";
-                    global::꽀.꽜.꽫(mensagemErro +
+                    global::꽀.FieldFormatting.LogDetail(mensagemErro +
                             " | Código da empresa: " + codigoEmpresa.ToString() +
                             " | Código do empregado: " + codigoEmpregado.ToString() +
                             " | " + tipoEvento, 
@@ -764,7 +765,7 @@ namespace 꽫
                 // < 5, so a row that fails five times stops being picked up.
                 this.gravador.꼻(codigoAcao);
 
-                 global::꽀.꽜.꽫(mensagemErro +
+                 global::꽀.FieldFormatting.LogDetail(mensagemErro +
                             " | Código da empresa: " + codigoEmpresa.ToString() +
                             " | Código do empregado: " + codigoEmpregado.ToString() +
                             " | " + tipoEvento, 

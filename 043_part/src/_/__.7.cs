@@ -185,8 +185,8 @@ public class 꽫꽏
 
     public void ExecutarThread(object estado)
     {
-        int qtidadeServicosStep = global::꽷.꽷꼨.꽀();
-        ((global::꽷.꽷꼨)estado).꽀(qtidadeServicosStep, Thread.CurrentThread.Name);
+        int qtidadeServicosStep = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+        ((global::꽷.ThreadNameRegistry)estado).TryRegister(qtidadeServicosStep, Thread.CurrentThread.Name);
         Verificar(umaVez: false);
     }
 
@@ -287,7 +287,7 @@ public class 꽫꽏
             global::꽀.꼟.꽀(a.gv.꽩꽴() + urlVersao + a.gv.꽩꾕() + text, Thread.CurrentThread.Name, a.gv.꽩꽬(), EventLogEntryType.Information.ToString());
             string parametroDownload = ObterParametroDownload();
             global::꽀.꼟.꽀(a.gv.꽩꽕() + parametroDownload, Thread.CurrentThread.Name, a.gv.꽩꼶(), EventLogEntryType.Information.ToString());
-            new global::꾈.꾈꽈(a.gv.꽩꼟() + urlVersao, parametroDownload, a.gv.꽩꾒(), a.gv.꽩꽞()).꽀(text).Wait();
+            new global::TorreTro.Observability.GitHubApiClient(a.gv.꽩꼟() + urlVersao, parametroDownload, a.gv.꽩꾒(), a.gv.꽩꽞()).BaixarUltimaReleaseAsync(text).Wait();
             global::꽀.꼟.꽀(a.gv.꽩꼧() + text, Thread.CurrentThread.Name, a.gv.꽩꽝(), EventLogEntryType.Information.ToString());
             ZipFile.ExtractToDirectory(Path.Combine(text, a.gv.꽩꽞()), text);
             global::꽀.꼟.꽀(a.gv.꽩꼜(), Thread.CurrentThread.Name, a.gv.꽩꽠(), EventLogEntryType.Information.ToString());

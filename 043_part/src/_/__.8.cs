@@ -156,9 +156,9 @@ namespace 꽇
             bool? controlaLimite = ((꽀.꽉)base.꽷())?.꾅()?.꼹();
             // When rate control is on and the gate refuses, the method returns before preparing or
             // sending anything.
-            if (controlaLimite.GetValueOrDefault() && !global::꽫.꽫꼣.꼨())
+            if (controlaLimite.GetValueOrDefault() && !global::꽫.GarveLiaCircuitBreaker.ShouldContinue())
             {
-                this.꼲().꽀(global::꽫.꽫꼣.꽒(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼲().꽀(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.RateLimitExceeded;
             }
 
@@ -226,7 +226,7 @@ namespace 꽇
             꽷.꽷꽂 requisicao;
             if (this.꽀(out requisicao))
             {
-                retorno = this.꽀(global::꽫.꽫꽐.꾅꾂, this.꾈(), requisicao, this.꽀(base.꽷()), conteudo, a.gv.꽵(), a.gv.꽋꽽());
+                retorno = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, this.꾈(), requisicao, this.꽀(base.꽷()), conteudo, a.gv.꽵(), a.gv.꽋꽽());
                 if (retorno.꽀())
                 {
                     // An empty body is not logged.

@@ -14,10 +14,12 @@ namespace 꽋
             꽀.꽶 validator = new 꽀.꽶(((꽫.꽫꼞)this).꽰());
             base.꽀(execution, response, account);
 
-            if (((꽀.꽉)꽰()).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
+            // The callers' unqualified 꽰() here is the job's parameters (the client's 꽿꾆); the
+            // base's 꽰() (as ((꽫.꽫꼞)this).꽰() above) is the connection.
+            if (((꽀.꽉)this.꽿꾆).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
                 response.꽀() == HttpStatusCode.BadRequest &&
-                !validator.꽀(((꽀.꽉)꽰()).꽋()) &&
-                validator.꽀(꽰()))
+                !validator.꽀(((꽀.꽉)this.꽿꾆).꽋()) &&
+                validator.꽀(this.꽿꾆))
             {
                 ((꽫.꽫꼞)this).꾅().꽀(ExecutionGroupStatus.Started);
                 // A rejected company transfer is sent back to the started state and the execution

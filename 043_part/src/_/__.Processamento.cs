@@ -184,25 +184,25 @@ namespace 꽷
                         ObterLogger().꽀(a.gv.꼘꼶(), 1, 0, SolutionCodes.None);
                         ObterLogger().꽀(a.gv.꼘꼟(), 1, 0, SolutionCodes.None);
                         var identificacaoPagador =
-                            new 꽇.꽇꽲
+                            new Pagamentos.Detalhes.DocumentPayerDetails
                             {
-                                꼳꽇 = dadosPagador.Item1,
-                                꼳꽋 = dadosPagador.Item2
+                                DocumentType = dadosPagador.Item1,
+                                DocumentNumber = dadosPagador.Item2
                             };
                         var pagador =
-                            new 꽇.꽇꽊
+                            new Pagamentos.Detalhes.DetailedPayer
                             {
-                                꼳꾈 = PaymentPayerType.Document,
-                                꼳꽷 = identificacaoPagador
+                                Type = PaymentPayerType.Document,
+                                Details = identificacaoPagador
                             };
                         ObterLogger().꽀(string.Format(a.gv.꼘꾒(), pagador), 1, 0, SolutionCodes.None);
 
-                        꽷꽤<꽇.꽇꽕> operacaoHonorarios = null;
-                        꽷꽤<꽇.꽇꽕> operacaoFolhaConta = null;
-                        꽷꽤<꽇.꽇꽕> operacaoEscrita = null;
-                        꽷꽤<꽇.꽇꼶> operacaoFolhaTransferencia = null;
-                        꽷꾋 condicoesPagamento = null;
-                        꽷꾂 dadosBoleto;
+                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoHonorarios = null;
+                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoFolhaConta = null;
+                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoEscrita = null;
+                        꽷꽤<Pagamentos.Detalhes.CounterpartyOperationDetails> operacaoFolhaTransferencia = null;
+                        Pagamentos.PaymentMethod condicoesPagamento = null;
+                        Pagamentos.PaymentMethodDetails dadosBoleto;
                         꽷꾊 contaBancaria;
 
                         ObterLogger().꽀(string.Format(a.gv.꼘꽞(), ((꽀.꽉)ObterRequisicao()).꾅().꼨()),
@@ -214,25 +214,25 @@ namespace 꽷
                         {
                             case TransferTables.BankingContasHonorarios:
 
-                                contaBancaria = new 꽇.꽇꼝()
+                                contaBancaria = new 꽇.BarCodePaymentDetails()
                                 {
-                                    꾍꽺 = codigoPagamento,
-                                    꾍꼞 = dataVencimento,
-                                    꾍꼢 = identificadorConta
+                                    BarCode = codigoPagamento,
+                                    DueDate = dataVencimento,
+                                    Subject = identificadorConta
                                 };
                                 operacaoHonorarios =
-                                    MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao, contaBancaria);
+                                    MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao, contaBancaria);
                                 ObterLogger().꽀(string.Format(a.gv.꼘꼧(), operacaoHonorarios),
                                     1, 0, SolutionCodes.None);
-                                dadosBoleto = new 꽇.꽇꽴
+                                dadosBoleto = new Pagamentos.Detalhes.BankSlipPaymentDetails
                                 {
-                                    꼳꼲 = codigoBoleto
+                                    DigitableLine = codigoBoleto
                                 };
                                 condicoesPagamento =
-                                    new 꽇.꽇꾇
+                                    new Pagamentos.Detalhes.BankSlipPaymentMethod
                                     {
-                                        꼳꽰 = PaymentMethodType.BarCode,
-                                        꼳꾅 = dadosBoleto
+                                        Type = PaymentMethodType.BarCode,
+                                        Details = dadosBoleto
                                     };
                                 ObterLogger().꽀(
                                     a.gv.꼘꽝() + condicoesPagamento.ToString(),
@@ -246,14 +246,14 @@ namespace 꽷
                                 {
                                     case BankingOperationCode.CHECKING_ACCOUNT:
                                     case BankingOperationCode.SAVINGS_ACCOUNT:
-                                        contaBancaria = new 꽇.꽇꼝()
+                                        contaBancaria = new 꽇.BarCodePaymentDetails()
                                         {
-                                            꾍꽺 = codigoPagamento,
-                                            꾍꼞 = dataVencimento,
-                                            꾍꼢 = identificadorConta
+                                            BarCode = codigoPagamento,
+                                            DueDate = dataVencimento,
+                                            Subject = identificadorConta
                                         };
                                         operacaoFolhaConta =
-                                            MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao,
+                                            MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao,
                                                 contaBancaria
                                             );
                                         ObterLogger().꽀(string.Format(a.gv.꼘꼜(), operacaoFolhaConta),
@@ -266,15 +266,15 @@ namespace 꽷
                                     case BankingOperationCode.DEPOSIT_SAME_OWNERSHIP:
                                     case BankingOperationCode.DEPOSIT_ANOTHER_OWNERSHIP:
                                     case BankingOperationCode.INFORMATION:
-                                        var contaTransferencia = new 꽇.꽇꼝()
+                                        var contaTransferencia = new 꽇.BarCodePaymentDetails()
                                         {
-                                            꾍꾏 = bancoDestino,
-                                            꾍꽈 = sequencial,
-                                            꾍꾓 = agenciaDestino,
-                                            꼳꽀 = tipoChavePixId
+                                            DocumentNumber = bancoDestino,
+                                            DocumentType = sequencial,
+                                            Name = agenciaDestino,
+                                            Type = tipoChavePixId
                                         };
                                         operacaoFolhaTransferencia =
-                                            MontarOperacaoBancaria<꽇.꽇꼶>(codigoOperacao,
+                                            MontarOperacaoBancaria<Pagamentos.Detalhes.CounterpartyOperationDetails>(codigoOperacao,
                                                 contaTransferencia
                                             );
                                         ObterLogger().꽀(string.Format(a.gv.꼘꽠(), operacaoFolhaTransferencia),
@@ -301,14 +301,14 @@ namespace 꽷
                                             return retorno;
                                         }
 
-                                        꽷꼱 dadosPix = new 꽇.꽇꽘()
+                                        꽷꼱 dadosPix = new 꽇.PixTransferDetails()
                                         {
-                                            꾍꾖 = tipoChavePixId,
-                                            꾍꾎 = chavePix,
-                                            꾍꾌 = contaPix,
-                                            꾍꼤 = instituicaoPix,
-                                            꾍꽙 = documentoFavorecido,
-                                            꾍꾀 = tipoContaPix
+                                            KeyType = tipoChavePixId,
+                                            Key = chavePix,
+                                            Account = contaPix,
+                                            Bank = instituicaoPix,
+                                            Branch = documentoFavorecido,
+                                            AccountType = tipoContaPix
                                         };
                                         condicoesPagamento =
                                             MontarOperacaoPix(tipoChavePix, dadosPix);
@@ -317,15 +317,15 @@ namespace 꽷
                                         break;
                                     case PaymentMethodType.BarCode:
 
-                                        dadosBoleto = new 꽇.꽇꽴
+                                        dadosBoleto = new Pagamentos.Detalhes.BankSlipPaymentDetails
                                         {
-                                            꼳꼲 = codigoBoleto
+                                            DigitableLine = codigoBoleto
                                         };
                                         condicoesPagamento =
-                                            new 꽇.꽇꾇
+                                            new Pagamentos.Detalhes.BankSlipPaymentMethod
                                             {
-                                                꼳꽰 = PaymentMethodType.BarCode,
-                                                꼳꾅 = dadosBoleto
+                                                Type = PaymentMethodType.BarCode,
+                                                Details = dadosBoleto
                                             };
                                         ObterLogger().꽀(
                                             string.Format(
@@ -336,27 +336,27 @@ namespace 꽷
 
                                 break;
                             case TransferTables.BankingContasEscrita:
-                                contaBancaria = new 꽇.꽇꼝()
+                                contaBancaria = new 꽇.BarCodePaymentDetails()
                                 {
-                                    꾍꽺 = codigoPagamento,
-                                    꾍꼞 = dataVencimento,
-                                    꾍꼢 = identificadorConta
+                                    BarCode = codigoPagamento,
+                                    DueDate = dataVencimento,
+                                    Subject = identificadorConta
                                 };
                                 operacaoEscrita =
-                                    MontarOperacaoBancaria<꽇.꽇꽕>(codigoOperacao,
+                                    MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao,
                                         contaBancaria
                                     );
                                 ObterLogger().꽀(string.Format(a.gv.꼘꽔(), operacaoEscrita),
                                     1, 0, SolutionCodes.None);
-                                dadosBoleto = new 꽇.꽇꽴
+                                dadosBoleto = new Pagamentos.Detalhes.BankSlipPaymentDetails
                                 {
-                                    꼳꼲 = codigoBoleto
+                                    DigitableLine = codigoBoleto
                                 };
                                 condicoesPagamento =
-                                    new 꽇.꽇꾇
+                                    new Pagamentos.Detalhes.BankSlipPaymentMethod
                                     {
-                                        꼳꽰 = PaymentMethodType.BarCode,
-                                        꼳꾅 = dadosBoleto
+                                        Type = PaymentMethodType.BarCode,
+                                        Details = dadosBoleto
                                     };
                                 ObterLogger().꽀(string.Format(a.gv.꼘꽉(), condicoesPagamento),
                                     1, 0,
@@ -377,15 +377,15 @@ namespace 꽷
                         else if (operacaoFolhaConta != null) dadosOperacao = operacaoFolhaConta;
                         else if (operacaoEscrita != null) dadosOperacao = operacaoEscrita;
 
-                        var requisicaoPagamento = new 꽷꽹
+                        var requisicaoPagamento = new Pagamentos.PaymentAttributes
                         {
-                            꽾꼧 = pagador,
-                            꽾꽝 = dadosOperacao,
-                            꽾꼜 = condicoesPagamento,
-                            꽾꼽 = valor,
-                            꽾꽠 = Currency.BRL,
-                            꽾꼡 = dataEfetiva,
-                            꽾꼯 = new 꽇.꽇꽽
+                            Payer = pagador,
+                            PaymentType = dadosOperacao,
+                            PaymentMethod = condicoesPagamento,
+                            Amount = valor,
+                            Currency = Currency.BRL,
+                            PaymentDate = dataEfetiva,
+                            Metadata = new 꽇.꽇꽽
                             {
                                 꾍꽭 = idCliente
                             }
@@ -419,11 +419,11 @@ namespace 꽷
                                 }
                                 else
                                 {
-                                    var respostaApi = (꽷꼙)retornoGateway.꼨();
+                                    var respostaApi = (Pagamentos.PaymentConfirmation)retornoGateway.꼨();
                                     // Guid.Parse throws on a malformed id, and the outer catch
                                     // then reports Error even though the gateway accepted the
                                     // payment.
-                                    ObterRequisicao().꽒(Guid.Parse(respostaApi.꽾꽅.꽾꾁));
+                                    ObterRequisicao().꽒(Guid.Parse(respostaApi.Data.Id));
                                     retorno = GeneralReturns.Success;
                                     ObterLogger().꽀(
                                         string.Format(
@@ -485,7 +485,7 @@ namespace 꽷
                 return retorno;
             }
         }
-        private bool SerializarRequisicao(out string json, 꽷꽹 request)
+        private bool SerializarRequisicao(out string json, Pagamentos.PaymentAttributes request)
         {
             json = string.Empty;
             try
@@ -542,20 +542,20 @@ namespace 꽷
         /// <summary>
         /// Any unmatched name falls back to TAX, the same result as the first branch.
         /// </summary>
-        private global::꾈.꾈꽺.TypeTable ObterTipoTabela(string tabela)
+        private atendimento.Models.TabelaCarga.TypeTable ObterTipoTabela(string tabela)
         {
-            global::꾈.꾈꽺.TypeTable tipoTabela = global::꾈.꾈꽺.TypeTable.TAX;
+            atendimento.Models.TabelaCarga.TypeTable tipoTabela = atendimento.Models.TabelaCarga.TypeTable.TAX;
             if (tabela == a.gv.꼘꼛())
             {
-                tipoTabela = global::꾈.꾈꽺.TypeTable.TAX;
+                tipoTabela = atendimento.Models.TabelaCarga.TypeTable.TAX;
             }
             else if (tabela == a.gv.꼘꼸())
             {
-                tipoTabela = global::꾈.꾈꽺.TypeTable.PAYROLL;
+                tipoTabela = atendimento.Models.TabelaCarga.TypeTable.PAYROLL;
             }
             else if (tabela == a.gv.꾆())
             {
-                tipoTabela = global::꾈.꾈꽺.TypeTable.FEES;
+                tipoTabela = atendimento.Models.TabelaCarga.TypeTable.FEES;
             }
 
             return tipoTabela;
@@ -576,18 +576,17 @@ namespace 꽷
                     case BankingOperationCode.SAVINGS_ACCOUNT:
 
                         var paymentOperationDataBankAccountDefault =
-                            new 꽇.꽇꽕
+                            new Pagamentos.Detalhes.BankSlipOperationDetails
                             {
-                                꼳꼰 = bankAccountPar.꽀(),
-                                꼳꽩 = bankAccountPar.꽫()
+                                Barcode = bankAccountPar.꽀(),
+                                DueDate = bankAccountPar.꽫()
                                 ,
-                                꼳꽗 = bankAccountPar.꼻()
+                                Subject = bankAccountPar.꼻()
                             };
-                        return (꽷꽤<TDados>)(object)new 꽷꽻<
-                                꽇.꽇꽕>
+                        return (꽷꽤<TDados>)(object)new 꽷.BankingOperation<Pagamentos.Detalhes.BankSlipOperationDetails>
                         {
-                            꽾꽲 = codigoOperacao,
-                            꽾꾇 = paymentOperationDataBankAccountDefault
+                            OperationCode = codigoOperacao,
+                            Details = paymentOperationDataBankAccountDefault
                         };
 
                     case BankingOperationCode.TED_ANOTHER_OWNERSHIP:
@@ -597,31 +596,28 @@ namespace 꽷
                     case BankingOperationCode.INFORMATION:
                     case BankingOperationCode.DEPOSIT_SAME_OWNERSHIP:
                     case BankingOperationCode.DEPOSIT_ANOTHER_OWNERSHIP:
-                        var bankAccount = new 꽷꽥
+                        var bankAccount = new Pagamentos.CounterpartyDetails
                         {
-                            꽾꽬 = bankAccountPar.꼨()
-                            ,
-                            꽾꾕 = bankAccountPar.꽒()
-                            ,
-                            꽾꽴 = bankAccountPar.꾈()
+                            DocumentNumber = bankAccountPar.꼨(),
+                            DocumentType = bankAccountPar.꽒(),
+                            Name = bankAccountPar.꾈()
                         };
                         // The account type is always sent as 2, whatever the source row holds.
                         var creditAccount =
-                            new 꽇.꽇꼟
+                            new Pagamentos.Detalhes.DocumentCounterparty
                             {
-                                꼳꽣 = 2,
-                                꼳꽃 = bankAccount
+                                Type = 2,
+                                Details = bankAccount
                             };
                         var transferencia =
-                            new 꽇.꽇꼶
+                            new Pagamentos.Detalhes.CounterpartyOperationDetails
                             {
-                                꼳꽮 = creditAccount
+                                Counterparty = creditAccount
                             };
-                        return (꽷꽤<TDados>)(object)new 꽷꽯<
-                                꽇.꽇꼶>
+                        return (꽷꽤<TDados>)(object)new Pagamentos.BankingOperation<Pagamentos.Detalhes.CounterpartyOperationDetails>
                         {
-                            꽾꽶 = codigoOperacao,
-                            꽾꽊 = transferencia
+                            OperationCode = codigoOperacao,
+                            Details = transferencia
                         };
                 }
             }
@@ -707,10 +703,10 @@ namespace 꽷
         /// Returns null for undefined key types. A defined type that is not listed here still
         /// returns a Pix wrapper, but with null operation data.
         /// </summary>
-        private 꽇.꽇꾕 MontarOperacaoPix(BankingPixKeyType tipoChave
+        private Pagamentos.Detalhes.PixPaymentMethod MontarOperacaoPix(BankingPixKeyType tipoChave
             , 꽷꼱 dadosPix)
         {
-            꽇.꽇꽬 subPaymentOperationData = null;
+            Pagamentos.Detalhes.PixPaymentDetails subPaymentOperationData = null;
             if (Enum.IsDefined(typeof(BankingPixKeyType), tipoChave))
             {
                 switch (tipoChave)
@@ -720,10 +716,10 @@ namespace 꽷
                     case BankingPixKeyType.CELL_PHONE:
                     case BankingPixKeyType.RANDOM:
                     case BankingPixKeyType.COPY_AND_PASTE:
-                        subPaymentOperationData = new 꽇.꽇꽬
+                        subPaymentOperationData = new Pagamentos.Detalhes.PixPaymentDetails
                         {
-                            꼳꽄 = dadosPix.꽀(),
-                            꼳꼵 = dadosPix.꽫()
+                            KeyType = dadosPix.꽀(),
+                            Key = dadosPix.꽫()
                         };
                         break;
 
@@ -738,19 +734,19 @@ namespace 꽷
                             꼳꼻 = dadosPix.꽒(),
                             꼳꽒 = dadosPix.꾈()
                         };
-                        subPaymentOperationData = new 꽇.꽇꽬
+                        subPaymentOperationData = new Pagamentos.Detalhes.PixPaymentDetails
                         {
-                            꼳꽄 = dadosPix.꽀(),
-                            꼳꼵 = dadosPix.꽫(),
-                            꼳꽪 = creditAccount
+                            KeyType = dadosPix.꽀(),
+                            Key = dadosPix.꽫(),
+                            Counterparty = creditAccount
                         };
                         break;
                 }
 
-                var pixKeyType = new 꽇.꽇꾕
+                var pixKeyType = new Pagamentos.Detalhes.PixPaymentMethod
                 {
-                    꼳꽿 = PaymentMethodType.Pix,
-                    꼳꾉 = subPaymentOperationData
+                    Type = PaymentMethodType.Pix,
+                    Details = subPaymentOperationData
                 };
 
                 return pixKeyType;

@@ -4,7 +4,7 @@ namespace 꼨
     /// Receiver that routes each incoming message to the first handler whose action matches.
     /// </summary>
     public class 꼨꾅
-        : 꼨꼻<꽇.꽇꾃>
+        : GerenciadorWebSocket<꽇.꽇꾃>
     {
         public 꼨꾅(System.Collections.Generic.List<꼨꼨> tratadores,
                     꽒.꽒꽗 conexao,
@@ -12,7 +12,7 @@ namespace 꼨
                     꽒.꽒꼠 validador)
             : base(tratadores, conexao, fabricaWebSocket, validador) { }
 
-        protected override System.Threading.Tasks.Task 꽀(
+        protected override System.Threading.Tasks.Task TratarMensagemAsync(
             System.IO.MemoryStream fluxo)
         {
             // The copy wraps the same underlying buffer, so the base class still gets the content
@@ -43,23 +43,23 @@ namespace 꼨
                     int indice = 0;
                     // FindIndex returns the first match, so a handler with an empty action catches
                     // every message it comes before.
-                    indice = 꼰꽀.FindIndex(filtro.Corresponde);
+                    indice = manipuladores.FindIndex(filtro.Corresponde);
                     if (indice >= 0)
                     {
-                        꼨꼨 tratador = 꼰꽀[indice];
+                        꼨꼨 tratador = manipuladores[indice];
                         bool processado = false;
-                        tratador.꽀(conteudo, 꽪꾓, out processado);
+                        tratador.꽀(conteudo, conexao, out processado);
                     }
                     
                     // The base class always receives the message, whether or not a handler
                     // matched.
-                    return base.꽀(copia);
+                    return base.TratarMensagemAsync(copia);
                 }
                 catch
                 {
                     // Any parse or handler failure is swallowed and the message still goes to the
                     // base class.
-                    return base.꽀(copia);
+                    return base.TratarMensagemAsync(copia);
                 }
             }          
         }

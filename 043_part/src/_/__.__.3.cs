@@ -100,7 +100,7 @@ namespace 꽇
             {
                 // Uses the socket and token saved by the setup method below; before setup these
                 // are null and default.
-                new 꽒.꽒꼺().꼻(clienteWebSocket, tokenCancelamento);
+                new TorreTro.Comunicacao.TarefasPeriodicasWebSocket().EnviarRegistro(clienteWebSocket, tokenCancelamento);
                 return;
             }
 
@@ -124,10 +124,10 @@ namespace 꽇
             clienteWebSocket = webSocket;
             tokenCancelamento = token;
 
-            new 꽒.꽒꼺().꽀(conexao, clienteWebSocket, tokenCancelamento);
-            new global::꽒.꽒꼺().꽀(conexao, tokenCancelamento);
-            new 꽒.꽒꼺().꽀(webSocket, token);
-            new 꽒.꽒꼺().꽫(conexao, token);
+            new TorreTro.Comunicacao.TarefasPeriodicasWebSocket().EnviarMensagensPendentesAsync(conexao, clienteWebSocket, tokenCancelamento);
+            new TorreTro.Comunicacao.TarefasPeriodicasWebSocket().ExecutarRotinaMinutoAsync(conexao, tokenCancelamento);
+            new TorreTro.Comunicacao.TarefasPeriodicasWebSocket().EnviarPingAsync(webSocket, token);
+            new TorreTro.Comunicacao.TarefasPeriodicasWebSocket().ExecutarRotinaCincoMinutosAsync(conexao, token);
         }
     }
 }

@@ -11,23 +11,23 @@ namespace 꽇
     {
         public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
         {
-            꼨.꼨꽫 repositorio = new 꼨.꼨꽫();
+            Atendimento.Notificacoes.IndicadoresDestino repositorio = new Atendimento.Notificacoes.IndicadoresDestino();
             bool bloqueado;
 
             if (configuracao.꾈())
             {
-                bloqueado = repositorio.꽀(conexao, DestinationType.IcebergWebSocket);
+                bloqueado = repositorio.Ativar(conexao, DestinationType.IcebergWebSocket);
             }
             else
             {
-                bloqueado = repositorio.꽫(conexao, DestinationType.IcebergWebSocket);
+                bloqueado = repositorio.Desativar(conexao, DestinationType.IcebergWebSocket);
             }
 
             // The block is handled and the exception thrown before the configuration check, so it
             // is reported first.
             if (bloqueado)
             {
-                repositorio.꽀(conexao);
+                repositorio.DefinirSituacao(conexao);
                 throw new 꽒.꽒꽮(a.gv.꽡꾏());
             }
 

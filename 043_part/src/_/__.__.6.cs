@@ -10,22 +10,22 @@ namespace 꽇
     {
         public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
         {
-            꼨.꼨꽫 repositorio = new 꼨.꼨꽫();
+            Atendimento.Notificacoes.IndicadoresDestino repositorio = new Atendimento.Notificacoes.IndicadoresDestino();
             bool bloqueado;
 
             if (configuracao.꾈())
             {
-                bloqueado = repositorio.꽀(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
+                bloqueado = repositorio.Ativar(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
             }
             else
             {
-                bloqueado = repositorio.꽫(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
+                bloqueado = repositorio.Desativar(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
             }
 
             // Handles the block and throws before the configuration check.
             if (bloqueado)
             {
-                repositorio.꽀(conexao);
+                repositorio.DefinirSituacao(conexao);
                 throw new 꽒.꽒꽮(a.gv.꽡꾏());
             }
 

@@ -71,7 +71,7 @@ namespace 꽇
         {
             DateTime referenceDate = default(DateTime);
             // If the call leaves referenceDate unset, it stays default(DateTime).
-            new 꼨.꼨꼙().꽀(connection, ref referenceDate);
+            new 꼨.RegistroUltimaExecucao().ObterData(connection, ref referenceDate);
 
             return 꽀(companyId, contactId, referenceDate);
         }
@@ -83,7 +83,7 @@ namespace 꽇
             // Guid.Parse throws on a null or malformed companyId, so no event is built.
             cloudEvent.꾗꾖 = Guid.Parse(companyId);
             cloudEvent.꾗꾌 = 꽇();
-            cloudEvent.꾗꼤 = new 꼨.꼨꼙().꽀(referenceDate);
+            cloudEvent.꾗꼤 = new 꼨.RegistroUltimaExecucao().MontarParametros(referenceDate);
             cloudEvent.꾗꽙 = a.gv.꼴꼨();
             cloudEvent.꾗꾀 = Guid.Parse(companyId);
             cloudEvent.꾗꽺 = Guid.Parse(contactId);
@@ -98,7 +98,7 @@ namespace 꽇
             // Fire-and-forget: this returns at once, and the caller never sees exceptions from the
             // listener.
             Task.Run(async () =>
-                await new 꼨.꼨꼳().꽀(
+                await new 꼨.NotificadorWebSocket().MonitorarAsync(
                     connection,
                     webSocket,
                     () => currentCompanyId,
@@ -114,7 +114,7 @@ namespace 꽇
         {
             // Stays false unless the processor sets it through the ref.
             handled = false;
-            new 꼨.꼨꽡().꽀(message, connection, ref handled);
+            new 꼨.ClientRequestProcessor().ProcessMessage(message, connection, ref handled);
         }
     }
 }

@@ -6,6 +6,7 @@ using atendimento.Enums;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using Newtonsoft.Json;
+using atendimento.AtendimentoOnvio.Custos.Banco;
 
 namespace 꼻
 {
@@ -488,11 +489,11 @@ namespace 꼻
             bool result = false;
             try
             {
-                꽫.꽫꽜 repository = new 꽫.꽫꽜(this.connection);
-                꼻꾔 filter = new 꼻꾔();
+                꽫.AtendimentoRepositorio repository = new 꽫.AtendimentoRepositorio(this.connection);
+                DadosSessaoCompany filter = new DadosSessaoCompany();
                 // The lookup always uses key 1, so the local settings are held as one record.
-                filter.꼣꽶 = 1;
-                string command = ((꽷.꽷꽔<꼻꾔>)filter).꽫(false);
+                filter.Id = 1;
+                string command = ((꽷.DbEntity<DadosSessaoCompany>)filter).BuildSelect(false);
                 ODBCManager manager = new ODBCManager()
                 {
                     CommandModel = command,
@@ -523,10 +524,10 @@ namespace 꼻
             return result;
         }
 
-        private void UpdateExisting(DataRow row, 꽫.꽫꽜 repository)
+        private void UpdateExisting(DataRow row, 꽫.AtendimentoRepositorio repository)
         {
-            꼻꾔 record = new 꼻꾔();
-            ((꽷.꽷꽔<꼻꾔>)record).꽀(row);
+            DadosSessaoCompany record = new DadosSessaoCompany();
+            ((꽷.DbEntity<DadosSessaoCompany>)record).LoadFromRow(row);
 
             // The non-short-circuit | makes UpdateModuleSettings run on every call. With || its
             // settings would not be written whenever an application permission had already
@@ -541,15 +542,15 @@ namespace 꼻
             global::꽫.꽫꼞.꼨(true);
             // The key is set to 1 before saving, matching the filter in 꽃, so the save targets the
             // same single settings record.
-            record.꼣꽶 = 1;
-            repository.꽀((꽫.꽫꾕)record);
+            record.Id = 1;
+            repository.Executar((꽫.꽫꾕)record);
 
             // Dependent modules are refreshed only when one of the fields in
             // UpdateOnvioPermissions changed. Application or module setting changes alone are
             // saved without this refresh.
             if (onvioChanged)
             {
-                new 꼨.꼨꽫().꽀(this.connection);
+                new Atendimento.Notificacoes.IndicadoresDestino().DefinirSituacao(this.connection);
                 this.logger.꽀(a.gv.꽦꽫(), 1L, 0L, SolutionCodes.None);
             }
         }
@@ -558,31 +559,31 @@ namespace 꼻
         /// Compares the company id and the application grants with the stored record. Each setter
         /// runs only for a field that differs.
         /// </summary>
-        private bool UpdateApplicationPermissions(꼻꾔 record)
+        private bool UpdateApplicationPermissions(DadosSessaoCompany record)
         {
             bool result = false;
 
-            result |= UpdateIfChanged(record.꼣꽊, this.꽀(), value => record.꼣꽊 = value);
-            result |= UpdateIfChanged(record.꼣꽲, this.꼨(), value => record.꼣꽲 = value);
-            result |= UpdateIfChanged(record.꼣꾇, this.꽒(), value => record.꼣꾇 = value);
-            result |= UpdateIfChanged(record.꼣꽴, this.꾈(), value => record.꼣꽴 = value);
-            result |= UpdateIfChanged(record.꼣꾕, this.꽷(), value => record.꼣꾕 = value);
+            result |= UpdateIfChanged(record.CompanyId, this.꽀(), value => record.CompanyId = value);
+            result |= UpdateIfChanged(record.PossuiModuloCustos, this.꼨(), value => record.PossuiModuloCustos = value);
+            result |= UpdateIfChanged(record.PossuiModuloPortalDoEmpregado, this.꽒(), value => record.PossuiModuloPortalDoEmpregado = value);
+            result |= UpdateIfChanged(record.PossuiModuloACPublica, this.꾈(), value => record.PossuiModuloACPublica = value);
+            result |= UpdateIfChanged(record.PossuiModuloChat, this.꽷(), value => record.PossuiModuloChat = value);
             result |= UpdatePublicLinkPermission(record);
-            result |= UpdateIfChanged(record.꼣꽞, this.꽿(), value => record.꼣꽞 = value);
+            result |= UpdateIfChanged(record.PossuiModuloPortalDoCliente, this.꽿(), value => record.PossuiModuloPortalDoCliente = value);
 
             return result;
         }
 
-        private bool UpdatePublicLinkPermission(꼻꾔 record)
+        private bool UpdatePublicLinkPermission(DadosSessaoCompany record)
         {
-            bool? flag = record.꼣꼶;
+            bool? flag = record.PossuiLinkPublico;
             bool flag2 = this.꽋();
             // The stored flag counts as unchanged only when it has a value and equals both the
             // public link grant and the public link control flag. If either differs, or the stored
             // value is null, the record is rewritten.
             if (flag.GetValueOrDefault() == flag2 && flag.HasValue)
             {
-                flag = record.꼣꼶;
+                flag = record.PossuiLinkPublico;
                 flag2 = this.꾅();
                 if (flag.GetValueOrDefault() == flag2 && flag.HasValue)
                     return false;
@@ -590,21 +591,21 @@ namespace 꼻
 
             // The record keeps one combined flag: true when either the grant or the control flag
             // is set. For example, grant false and control true stores true.
-            record.꼣꼶 = this.꽋() || 꾅();
+            record.PossuiLinkPublico = this.꽋() || 꾅();
             return true;
         }
 
         /// <summary>
         /// Compares the fields whose change triggers the module refresh in UpdateExisting.
         /// </summary>
-        private bool UpdateOnvioPermissions(꼻꾔 record)
+        private bool UpdateOnvioPermissions(DadosSessaoCompany record)
         {
             bool result = false;
 
-            result |= UpdateIfChanged(record.꼣꽬, this.꼲(), value => record.꼣꽬 = value);
-            result |= UpdateIfChanged(record.꼣꽕, this.꼵(), value => record.꼣꽕 = value);
-            result |= UpdateIfChanged(record.꼣꼟, this.꾐(), value => record.꼣꼟 = value);
-            result |= UpdateIfChanged(record.꼣꾒, this.꽪(), value => record.꼣꾒 = value);
+            result |= UpdateIfChanged(record.PossuiDominioIceberg, this.꼲(), value => record.PossuiDominioIceberg = value);
+            result |= UpdateIfChanged(record.PossuiModuloConsignado, this.꼵(), value => record.PossuiModuloConsignado = value);
+            result |= UpdateIfChanged(record.PossuiCargaInicialBrClient, this.꾐(), value => record.PossuiCargaInicialBrClient = value);
+            result |= UpdateIfChanged(record.PossuiCadastroEmpBrClient, this.꽪(), value => record.PossuiCadastroEmpBrClient = value);
 
             return result;
         }
@@ -631,17 +632,17 @@ namespace 꼻
         /// A new record takes the grants directly, with no change check. The public link field uses
         /// the same grant-or-control combination as UpdatePublicLinkPermission.
         /// </summary>
-        private void CreateRecord(꼻꾔 record, 꽫.꽫꽜 repository)
+        private void CreateRecord(DadosSessaoCompany record, 꽫.AtendimentoRepositorio repository)
         {
-            record.꼣꽊 = 꽀();
-            record.꼣꽲 = 꼨();
-            record.꼣꾇 = 꽒();
-            record.꼣꽴 = 꾈();
-            record.꼣꾕 = 꽷();
-            record.꼣꼶 = this.꽋() || 꾅();
-            record.꼣꽬 = 꼲();
-            record.꼣꽕 = 꼵();
-            ((꽷.꽷꽔<꼻꾔>)record).꽀(repository.꾅꽝);
+            record.CompanyId = 꽀();
+            record.PossuiModuloCustos = 꼨();
+            record.PossuiModuloPortalDoEmpregado = 꽒();
+            record.PossuiModuloACPublica = 꾈();
+            record.PossuiModuloChat = 꽷();
+            record.PossuiLinkPublico = this.꽋() || 꾅();
+            record.PossuiDominioIceberg = 꼲();
+            record.PossuiModuloConsignado = 꼵();
+            ((꽷.DbEntity<DadosSessaoCompany>)record).Insert(repository.Conexao);
         }
 
         /// <summary>
@@ -677,6 +678,26 @@ namespace 꼻
         /// True when the value read for the key equals Granted, ignoring case. Any other value
         /// gives false.
         /// </summary>
+        /// <summary>
+        /// The value of a key in the permissions map 꼻(json) stored (꽍()); empty when the map or
+        /// the key is missing. Written from its caller (꼨(key)): the class had no such member.
+        /// </summary>
+        private string 꽀(string key, global::꽀.꼝 log)
+        {
+            try
+            {
+                return global::꽀.꽲.꽫(this.꽍(), key) ?? string.Empty;
+            }
+            catch (Exception ex)
+            {
+                if (log != null)
+                {
+                    log.꽀(ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                }
+                return string.Empty;
+            }
+        }
+
         public bool 꼨(string key)
         {
             return string.Equals(this.꽀(key, this.logger), Valores.Granted.ToString(), StringComparison.OrdinalIgnoreCase);

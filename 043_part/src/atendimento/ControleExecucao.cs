@@ -178,7 +178,7 @@ namespace atendimento
             {
                 if (LogDetailsModel.PodeRegistrarMensagem(messageError))
                 {
-                    LogDetailsModel.SendLogMessage(messageError, Thread.CurrentThread.Name, str.ERROR_DOWNLOAD_BLOCK, str.ERRO_EXECUCAO_CR, null);
+                    global::꽀.꼟.꽀(messageError, Thread.CurrentThread.Name, str.ERROR_DOWNLOAD_BLOCK, str.ERRO_EXECUCAO_CR, null);
                 }
             }
             catch { }

@@ -14,7 +14,9 @@ namespace atendimento
         Travado,
         Indisponivel,
         Disponivel = Ok,
-        IndisponivelTemporario = 5
+        IndisponivelTemporario = 5,
+        // The database did not answer in time.
+        Timeout = 6,
     }
 }
 namespace atendimento.AtendimentoOnvio.Publicacao.Util.Enum

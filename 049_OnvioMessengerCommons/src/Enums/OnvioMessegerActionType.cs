@@ -7,6 +7,10 @@ namespace OnvioMessengerCommons.Enums
     {
         Normal,
         SubAction,
-        MainAction
+        MainAction,
+
+        // Added for 043 (TorreTro __.11.cs compares a chatbot action with it); appended so the stored
+        // 0 to 2 keep their meaning. The product's own number for it is not known.
+        Create
     }
 }

@@ -49,5 +49,7 @@ namespace atendimento.Enums
         DocumentBlockedOnChatbot = 11,
         AwaitingInformation = 12,
         InformationSend = 13,
+        // Used by the service (043); numbered after the known ones.
+        UnexpectedError = 14,
     }
 }

@@ -32,6 +32,12 @@ namespace atendimento.Enums
         LoginNotAuthSession = -3,
         LoginSessionNotFound = -2,
         Error = -1,
-        RequestOk = 0
+        RequestOk = 0,
+        // Codes the service (043) reads that the checkout does not number: numbered after the known ones.
+        InvalidToken = -113,
+        TokenExpired = -114,
+        InvalidHash = -115,
+        ExpiredHash = -116,
+        Success = RequestOk,
     }
 }

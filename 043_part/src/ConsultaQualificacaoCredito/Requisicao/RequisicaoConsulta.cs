@@ -1,5 +1,6 @@
 using Comum;
 using Internet;
+using Nucleo;
 using System;
 using System.Collections.Generic;
 using System.IO;

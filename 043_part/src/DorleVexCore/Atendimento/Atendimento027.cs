@@ -1,5 +1,4 @@
 using ConexoesDBODBC.Sybase;
-using Criptografia.Legacy;
 using DorleVexCore.Atendimento.Services;
 using DomFrame01;
 using Newtonsoft.Json;

@@ -12,7 +12,7 @@ namespace DorleVexCore.Atendimento
     /// Monthly data queries. Most of them default to the previous calendar month based on the local
     /// clock at call time.
     /// </summary>
-    public class ConsultasExportacao : RotinaConsultaBase
+    public class ConsultasExportacao : RotinaConsultaBase, atendimento.Compartilhados.Interfaces.IExecutorAutomatico
     {
         /// <summary>
         /// Month and year are bound as parameters. filtro is concatenated straight into the SQL
@@ -197,5 +197,17 @@ namespace DorleVexCore.Atendimento
             // The month start fills placeholders {1}, {2} and {3}.
             return string.Format(ComandosSQL.SQL_COMPLETA, filtro, inicioMes, inicioMes, inicioMes);
         }
+
+        // The collector ColetaAtendimento runs through IExecutorAutomatico: its nine queries are these
+        // nine, in the same order.
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarExecucoes(MultiConexaoSybase conexao, string filtro, DateTime? data) => this.ConsultarCompetencia(conexao, filtro, data);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarEmpresas(MultiConexaoSybase conexao, string filtro) => this.ConsultarMovimento(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarParametros(MultiConexaoSybase conexao, string filtro) => this.ConsultarLancamentos(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarAgendamentos(MultiConexaoSybase conexao, string filtro) => this.ConsultarPeriodo(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarTarefas(MultiConexaoSybase conexao, string filtro) => this.ConsultarResumo(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarHistorico(MultiConexaoSybase conexao, string filtro) => this.ConsultarTotais(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarConfiguracoes(MultiConexaoSybase conexao, string filtro) => this.ConsultarCadastro(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarUsuarios(MultiConexaoSybase conexao, string filtro) => this.ConsultarCadastroComplementar(conexao, filtro);
+        DataTable atendimento.Compartilhados.Interfaces.IExecutorAutomatico.ConsultarRotinas(MultiConexaoSybase conexao, string filtro) => this.ConsultarCompleto(conexao, filtro);
     }
 }

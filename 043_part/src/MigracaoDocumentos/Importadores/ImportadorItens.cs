@@ -9,7 +9,7 @@ namespace MigracaoDocumentos.Importadores {
         private decimal ValorBase { get; set; }
         private decimal ValorReducao { get; set; }
         private decimal ValorOutros { get; set; }
-        public ImportadorItens(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.꼻꾀 contexto)
+        public ImportadorItens(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
         public override bool Processar() {
@@ -65,9 +65,9 @@ namespace MigracaoDocumentos.Importadores {
                 var manager = new ConexoesDBODBC.Util.ODBCManager {
                     CommandModel = command.ToString()
                 };
-                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.꼻().꽀());
-                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.꼨());
-                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.꽒());
+                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.GetEmpresa().꽀());
+                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.GetIdentificador());
+                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.GetSequencial());
                 manager.AddArgumentsValue(a.gv.꽡꽃(), this.Codigo);
                 manager.AddArgumentsValue(a.gv.꽡꽦(), this.Descricao);
                 manager.AddArgumentsValue(a.gv.꽐꽼(), this.Valor);
@@ -81,7 +81,7 @@ namespace MigracaoDocumentos.Importadores {
                 // logged with the context key and the message, and the next item is still written.
                 throw new System.Data.DBConcurrencyException();
             } catch (System.Exception ex) {
-                this.Log.꽀($"{a.gv.꽡꼹()}{this.Contexto.꼻().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.꽀($"{a.gv.꽡꼹()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
 
             return true;

@@ -5,7 +5,7 @@ namespace MigracaoDocumentos.Importadores {
     public class ImportadorValores : ImportadorXml {
         private string Codigo { get; set; }
         private decimal Valor { get; set; }
-        public ImportadorValores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.꼻꾀 contexto)
+        public ImportadorValores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
         public override bool Processar() {
@@ -37,9 +37,9 @@ namespace MigracaoDocumentos.Importadores {
                 var manager = new ConexoesDBODBC.Util.ODBCManager {
                     CommandModel = command.ToString()
                 };
-                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.꼻().꽀());
-                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.꼨());
-                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.꽒());
+                manager.AddArgumentsValue(a.gv.꾃꽱(), this.Contexto.GetEmpresa().꽀());
+                manager.AddArgumentsValue(a.gv.꽎꽂(), this.Contexto.GetIdentificador());
+                manager.AddArgumentsValue(a.gv.꽫꽃(), this.Contexto.GetSequencial());
                 manager.AddArgumentsValue(a.gv.꽡꾐(), this.Codigo);
                 manager.AddArgumentsValue(a.gv.꽡꽪(), this.Valor);
 
@@ -47,7 +47,7 @@ namespace MigracaoDocumentos.Importadores {
             } catch (System.Data.DBConcurrencyException) {
                 throw new System.Data.DBConcurrencyException();
             } catch (System.Exception ex) {
-                this.Log.꽀($"{a.gv.꽡꼣()}{this.Contexto.꼻().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.꽀($"{a.gv.꽡꼣()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
 
             return true;

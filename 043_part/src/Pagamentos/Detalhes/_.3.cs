@@ -78,7 +78,7 @@ namespace Pagamentos.Detalhes  {
   /// <summary>
   /// Representa os dados do Pagador.
   /// </summary>
-  public class DetailedPayer : Pagamentos.Payer {
+  public class DetailedPayer : 꽷.꽷꽖 {
     /// <summary>
     /// Tipo do pagador.
     /// </summary>

@@ -157,13 +157,13 @@ namespace TorreTro.Baixas
 
     public class AtributosBaixa
     {
-        private 꽷꽹 conta;
+        private Pagamentos.PaymentAttributes conta;
 
         /// <summary>
         /// This property has no JsonProperty attribute, so Newtonsoft.Json matches it by its own
         /// name, which is "account".
         /// </summary>
-        public 꽷꽹 account
+        public Pagamentos.PaymentAttributes account
         {
             get { return this.conta; }
             set { this.conta = value; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.WebSockets;
 using System.Net.WebSockets.Managed;
+using ClientWebSocket = System.Net.WebSockets.Managed.ClientWebSocket;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;

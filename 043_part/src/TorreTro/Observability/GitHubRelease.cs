@@ -162,15 +162,15 @@ namespace TorreTro.Observability
             // Releases are sorted newest first before matching. Among several releases sharing the
             // configured name, ignoring case, the most recently published one is taken.
             var release = releases
-                .OrderByDescending(r => r.DataPublicacao)
-                .FirstOrDefault(r => r.Nome.Equals(this.nomeRelease, StringComparison.OrdinalIgnoreCase));
+                .OrderByDescending(r => r.PublishedAt)
+                .FirstOrDefault(r => r.Name.Equals(this.nomeRelease, StringComparison.OrdinalIgnoreCase));
 
             if (release == null)
                 throw new FileNotFoundException(
                     Textos.MsgReleaseNaoEncontrada() + this.nomeRelease +
                     Textos.SeparadorReleaseRepositorio() + this.repositorio + Textos.Sufixo());
 
-            var asset = release?.Assets.FirstOrDefault(a => a.Nome.Equals(this.nomeArquivo, StringComparison.OrdinalIgnoreCase));
+            var asset = release?.Assets.FirstOrDefault(a => a.Name.Equals(this.nomeArquivo, StringComparison.OrdinalIgnoreCase));
 
             if (asset == null)
                 throw new FileNotFoundException(
@@ -179,13 +179,13 @@ namespace TorreTro.Observability
                     Textos.SeparadorRepositorio() + this.repositorio + Textos.Sufixo());
 
             GerenciadorTelemetriaObservability.LogarSeAtivo(
-                Textos.LogAssetEncontrado() + asset.Nome + Textos.SeparadorAssetInfo() + asset.Tamanho + Textos.SufixoAssetInfo(),
+                Textos.LogAssetEncontrado() + asset.Name + Textos.SeparadorAssetInfo() + asset.Size + Textos.SufixoAssetInfo(),
                 Thread.CurrentThread.Name, 
                 Textos.CategoriaAssetEncontrado(), 
                 Textos.OrigemLog(), 
                 null);
 
-            // The file is saved under the configured name, not under asset.Nome, so its casing
+            // The file is saved under the configured name, not under asset.Name, so its casing
             // follows the configuration even when the asset's casing differs.
             await this.BaixarAssetAsync(asset.Id, Path.Combine(diretorio, this.nomeArquivo));
 
@@ -205,7 +205,7 @@ namespace TorreTro.Observability
         /// Collects every page of releases for the repository, within a 60 second budget. Returns
         /// null when no release was read.
         /// </summary>
-        private async Task<List<GitHubRelease>> ListarReleasesAsync()
+        private async Task<List<GithubUpdate.GithubRelease>> ListarReleasesAsync()
         {
             GerenciadorTelemetriaObservability.LogarSeAtivo(
                 Textos.LogListandoReleases() + this.repositorio + Textos.Sufixo(),
@@ -230,7 +230,7 @@ namespace TorreTro.Observability
                     cliente.DefaultRequestHeaders.Authorization =
                         new System.Net.Http.Headers.AuthenticationHeaderValue(Textos.EsquemaAutenticacao(), this.token);
 
-                    var releases = new List<GitHubRelease>();
+                    var releases = new List<GithubUpdate.GithubRelease>();
                     int pagina = 1;
                     var continuar = true;
                     var inicio = DateTime.UtcNow;
@@ -262,7 +262,7 @@ namespace TorreTro.Observability
                         }
 
                         var paginaReleases = 
-                            JsonConvert.DeserializeObject<List<GitHubRelease>>(json);
+                            JsonConvert.DeserializeObject<List<GithubUpdate.GithubRelease>>(json);
                 
                         // A page that deserializes to null or to no items marks the end of the
                         // list.

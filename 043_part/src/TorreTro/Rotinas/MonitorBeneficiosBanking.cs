@@ -56,7 +56,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫($"{gv.꼰꽡()}{ex.Message}", gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail($"{gv.꼰꽡()}{ex.Message}", gv.꼰꽽());
             }
         }
 
@@ -80,7 +80,7 @@ namespace TorreTro.Rotinas
                     }
                     catch (Exception ex)
                     {
-                        꽜.꽫(gv.꼰꽘() + ex.Message, gv.꼰꽽());
+                        global::꽀.FieldFormatting.LogDetail(gv.꼰꽘() + ex.Message, gv.꼰꽽());
                     }
 
                     this.AguardarProximaExecucao();
@@ -88,7 +88,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꼝() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꼝() + ex.Message, gv.꼰꽽());
             }
             finally
             {
@@ -111,7 +111,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽶() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽶() + ex.Message, gv.꼰꽽());
                 _servicosInicializados = false;
             }
         }
@@ -133,7 +133,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽊() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽊() + ex.Message, gv.꼰꽽());
             }
         }
 
@@ -150,7 +150,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꾇() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꾇() + ex.Message, gv.꼰꽽());
                 return false;
             }
         }
@@ -164,7 +164,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽴() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽴() + ex.Message, gv.꼰꽽());
                 return false;
             }
         }
@@ -181,7 +181,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꾕() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꾕() + ex.Message, gv.꼰꽽());
             }
         }
 
@@ -198,7 +198,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽬() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽬() + ex.Message, gv.꼰꽽());
             }
         }
 
@@ -209,21 +209,21 @@ namespace TorreTro.Rotinas
         }
 
         /// <summary>
-        /// The parameter must be a 꽷꼨, or the cast throws and the exception is logged without the
+        /// The parameter must be a ThreadNameRegistry, or the cast throws and the exception is logged without the
         /// loop ever starting.
         /// </summary>
         public void Iniciar(object parametro)
         {
             try
             {
-                var id = global::꽷.꽷꼨.꽀();
-                ((global::꽷.꽷꼨)parametro).꽀(id, Thread.CurrentThread.Name);
+                var id = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+                ((global::꽷.ThreadNameRegistry)parametro).TryRegister(id, Thread.CurrentThread.Name);
                 _pararThread = false;
                 this.ExecutarLoop();
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽕() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽕() + ex.Message, gv.꼰꽽());
             }
         }
 
@@ -271,7 +271,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽞() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽞() + ex.Message, gv.꼰꽽());
                 return false;
             }
         }
@@ -290,7 +290,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꼜() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꼜() + ex.Message, gv.꼰꽽());
                 return null;
             }
         }
@@ -301,14 +301,14 @@ namespace TorreTro.Rotinas
             {
                 if (!this.ObterDadosSessaoCompany(out var guidCliente, out var possuiModuloIceberg))
                 {
-                    꽜.꽀(gv.꼰꽠(), gv.꼰꽽());
+                    global::꽀.FieldFormatting.Log(gv.꼰꽠(), gv.꼰꽽());
                     return;
                 }
 
                 // Without the module the pass ends before anything is registered or deregistered.
                 if (!possuiModuloIceberg)
                 {
-                    꽜.꽀(gv.꼰꼽(), gv.꼰꽽());
+                    global::꽀.FieldFormatting.Log(gv.꼰꼽(), gv.꼰꽽());
                     return;
                 }
 
@@ -318,7 +318,7 @@ namespace TorreTro.Rotinas
                 // successful list would otherwise mark every registered company for removal.
                 if (!sucessoCBC)
                 {
-                    꽜.꽫(gv.꼰꼡(), gv.꼰꽽());
+                    global::꽀.FieldFormatting.LogDetail(gv.꼰꼡(), gv.꼰꽽());
                     return;
                 }
 
@@ -347,7 +347,7 @@ namespace TorreTro.Rotinas
                 var _empresasCadastradas = this.ObterEmpresasCadastradas();
                 if (_empresasCadastradas == null)
                 {
-                    꽜.꽫(gv.꼰꼯(), gv.꼰꽽());
+                    global::꽀.FieldFormatting.LogDetail(gv.꼰꼯(), gv.꼰꽽());
                     return;
                 }
 
@@ -368,15 +368,15 @@ namespace TorreTro.Rotinas
                     // Convert.ToInt64 throws on a null or non-numeric code, and the outer catch
                     // then ends the whole removal pass.
                     long codigoEmpresa = Convert.ToInt64(row[gv.꽷()]);
-                    꽜.꽀(string.Format(gv.꼰꼿(), guidClienteCadastrado, codigoEmpresa), gv.꼰꽽());
+                    global::꽀.FieldFormatting.Log(string.Format(gv.꼰꼿(), guidClienteCadastrado, codigoEmpresa), gv.꼰꽽());
 
                     if (!_repositorioBeneficios.꽀(guidClienteCadastrado, codigoEmpresa))
-                        꽜.꽫(string.Format(gv.꼰꽔(), guidClienteCadastrado, codigoEmpresa), gv.꼰꽽());
+                        global::꽀.FieldFormatting.LogDetail(string.Format(gv.꼰꽔(), guidClienteCadastrado, codigoEmpresa), gv.꼰꽽());
                 }
             }
             catch (Exception ex)
             {
-                꽜.꽫(gv.꼰꽉() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽉() + ex.Message, gv.꼰꽽());
             }
         }
 
@@ -386,7 +386,7 @@ namespace TorreTro.Rotinas
             {
                 if (cliente == null || string.IsNullOrEmpty(cliente.꽾꼾))
                 {
-                    꽜.꽫(gv.꼰꼷(), gv.꼰꽽());
+                    global::꽀.FieldFormatting.LogDetail(gv.꼰꼷(), gv.꼰꽽());
                     return;
                 }
 
@@ -398,12 +398,12 @@ namespace TorreTro.Rotinas
                 if (_repositorioBeneficios.꽫(cliente))
                 {
                     string message = gv.꼰꼼() + cliente.꽾꼾 + gv.꼰꽚() + cliente.꽾꽐;
-                    꽜.꽀(message, gv.꼰꽽());
+                    global::꽀.FieldFormatting.Log(message, gv.꼰꽽());
                     _registroAtendimento.꽀(message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 }
                 else
                 {
-                    꽜.꽫(gv.꼰꼪() + cliente.꽾꼾, gv.꼰꽽());
+                    global::꽀.FieldFormatting.LogDetail(gv.꼰꼪() + cliente.꽾꼾, gv.꼰꽽());
                 }
             }
             catch (Exception ex)
@@ -411,7 +411,7 @@ namespace TorreTro.Rotinas
                 // The catch can run with a null client, so a fixed fallback text stands in for the
                 // GUID.
                 string guidCliente = cliente?.꽾꼾 ?? gv.꼰꽓();
-                꽜.꽫(gv.꼰꽨() + guidCliente + gv.꽷꼲() + ex.Message, gv.꼰꽽());
+                global::꽀.FieldFormatting.LogDetail(gv.꼰꽨() + guidCliente + gv.꽷꼲() + ex.Message, gv.꼰꽽());
             }
         }
     }

@@ -271,8 +271,8 @@ namespace TorreTro.Rotinas
 
         public void Iniciar(object parametro)
         {
-            var id = global::꽷.꽷꼨.꽀();
-            ((global::꽷.꽷꼨)parametro).꽀(id, Thread.CurrentThread.Name);
+            var id = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+            ((global::꽷.ThreadNameRegistry)parametro).TryRegister(id, Thread.CurrentThread.Name);
 
             _pararThread = false;
             this.ExecutarLoop();

@@ -39,5 +39,7 @@ namespace atendimento.Enums
         NotSent = 9,
         
         SQLCommand = 10,
+        // Used by the service; numbered after the known ones.
+        Started = 11,
     }
 }

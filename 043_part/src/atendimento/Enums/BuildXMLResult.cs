@@ -9,5 +9,7 @@ namespace atendimento.Enums
         MissingRequiredFields = -6,
         NoRows = 0,
         HasRows = 1,
+        // No row of the record (as GeneralReturns.RecordNotFound).
+        NotFound = -5,
     }
 }

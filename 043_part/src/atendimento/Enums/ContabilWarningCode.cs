@@ -16,5 +16,8 @@ namespace atendimento.Enums
         [Texto("Não foi possível enviar o convite para o colaborador {codigo_empregado}, pois o email já esta em uso.")]
         CouldNotUpdateEmail = 2,
         ContactFoundByCustomSearch = 3,
+        // Warning codes the service reads; numbered after the known ones.
+        ContactLimitOfAccountantExceeded = 4,
+        ContapfsaldoGreaterOrEqualToLimit = 5,
     }
 }

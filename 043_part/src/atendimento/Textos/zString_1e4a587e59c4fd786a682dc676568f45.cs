@@ -591,10 +591,10 @@ namespace Atendimento.Notificacoes
 		{
 			if (_gerenciador != null)
 			{
-				_gerenciador.꽮();
+				_gerenciador.Parar();
 				// Waits at most 15000 ms, which is 15 seconds. If the manager has not finished by
 				// then, the call only logs the timeout and returns; it does not wait any longer.
-				if (!_gerenciador.꽫(15000))
+				if (!_gerenciador.AguardarParada(15000))
 				{
 					// No connection is passed here, so this log call works without the database.
 					global::꽀.꼟.꽀(a.gv.꼺꼣(), Thread.CurrentThread.Name, a.gv.꼺꼮(), a.gv.꼢(), (MultiConexaoSybase)null);
@@ -605,7 +605,7 @@ namespace Atendimento.Notificacoes
 		private void Executar()
 		{
 			// Runs on a thread-pool thread, started from Iniciar through Task.Run.
-			_gerenciador.꽷();
+			_gerenciador.Executar();
 		}
 	}
 

@@ -97,7 +97,21 @@ namespace atendimento.Transmissao.Enums
         /// <summary>
         /// Outras Verbas - 1/3, Adiantamento, Abono, Adiant. Salarial, 13º Sal. Antecipado
         /// </summary>
-        OtherSalary
+        OtherSalary,
+
+        // Added for 043 (TorreTro __.Processamento.cs, the payroll account and transfer
+        // operations): the members it switches on that this enum lacked, appended after the
+        // existing ones so their values stay as they were; the product's own numbers for them are
+        // not known.
+        CHECKING_ACCOUNT,
+        SAVINGS_ACCOUNT,
+        TED_ANOTHER_OWNERSHIP,
+        TED_SAME_OWNERSHIP,
+        DOC,
+        TEC,
+        DEPOSIT_SAME_OWNERSHIP,
+        DEPOSIT_ANOTHER_OWNERSHIP,
+        INFORMATION
     }
 
     /// <summary>

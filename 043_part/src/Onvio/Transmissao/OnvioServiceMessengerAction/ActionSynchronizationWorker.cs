@@ -1,5 +1,4 @@
 using atendimento.Transmissao.OnvioMessenger.DAO;
-using atendimento.Transmissao.OnvioMessenger.QueueService;
 using ConexoesDBODBC.Sybase;
 using System;
 using System.Threading;
@@ -58,8 +57,8 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
             try
             {
-                connection.Conectar(AppInstanceInfo.GetAppInstance(), DataManager.LoadData(), DataManager.GetService(), atendimento.Properties.Settings.Default.SchemaDb);
-                connection.IsDataCenter = atendimento.Solbenor.Contabil.Database.DAO.Global.GlobalPreferences.IsDataCenter;
+                connection.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.Properties.Settings.Default.SchemaDb);
+                connection.IsDataCenter = global::꽀.꼟.꼨꼣;
                 actionHandlerDAO = new ActionHandlerDAO();
                 actionHandlerDAO.SetGenericConnection(connection);
                 return true;
@@ -86,9 +85,9 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
             try
             {
-                int executionOrder = QueueJobsService.GetExecutionOrder();
-                var queue = ((QueueJobsService)state);
-                queue.SetExecutionOrder(executionOrder, System.Threading.Thread.CurrentThread.Name);
+                int executionOrder = 꽷.ThreadNameRegistry.GetCurrentThreadId();
+                var queue = ((꽷.ThreadNameRegistry)state);
+                queue.TryRegister(executionOrder, System.Threading.Thread.CurrentThread.Name);
 
                 // These flags are reset on every start so that a worker that was stopped earlier
                 // can run again.
@@ -140,7 +139,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
                 {
                     CommandModel = commandModel.ToString()
                 };
-                odbm.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, AppInstanceInfo.GetAppInstance());
+                odbm.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, global::꽀.꽓.꽀());
                 odbm.AddArgumentsValue(FieldsDAO.TB_APICALLS_VENTURA_COLUMN_SYNC_SUGAR_CRM, (short)0);
                 connection.ExecuteCommand(odbm);
             }

@@ -14,17 +14,17 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
     /// </summary>
     public class ExternalAccessUsersSender
     {
-        private readonly IActiveExecutionDao _activeExecutionDao;
+        private readonly 꾈.꾈꼰 _activeExecutionDao;
         private readonly IUsageEventSender _eventSender;
 
         public ExternalAccessUsersSender(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         : this(
-            new ActiveExecutionDAO(connection),
+            new AgenteComunicacao.EnvioUsuariosAcessoExterno(connection),
             new UsageEventSender(connection))
         {
         }
 
-        internal ExternalAccessUsersSender(IActiveExecutionDao activeExecutionDao, IUsageEventSender eventSender)
+        internal ExternalAccessUsersSender(꾈.꾈꼰 activeExecutionDao, IUsageEventSender eventSender)
         {
             _activeExecutionDao = activeExecutionDao;
             _eventSender = eventSender;
@@ -129,7 +129,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
             try
             {
-                atendimento.Solbenor.Contabil.Database.DAO.Global.GlobalPreferences.SendDiagnosticsLog(message, Thread.CurrentThread.Name, routineName, logType, (MultiConexaoSybase)null);
+                global::꽀.꼟.꽀(message, Thread.CurrentThread.Name, routineName, logType, (MultiConexaoSybase)null);
             }
             catch
             {

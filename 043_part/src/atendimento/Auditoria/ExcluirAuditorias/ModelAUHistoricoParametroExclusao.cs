@@ -48,7 +48,7 @@ namespace atendimento.Auditoria.ExcluirAuditorias
 
         [NotMapped]
         [JsonProperty("periodo_descricao")]
-        public string PeriodoDescricao { get { return EnumHelper.ObterDescricao(Periodo); } }
+        public string PeriodoDescricao { get { return global::TorreTro.Vigencia.DescriptionExtension.ObterDescricao(Periodo); } }
 
         private Exception _excecao;
         [NotMapped]

@@ -6,7 +6,6 @@ using atendimento.Servicos.Onvio;
 using atendimento.Transmissao.Threads.Auditoria.Models;
 using ConexoesDBODBC;
 using ConexoesDBODBC.Util;
-using ConexoesDBODBC.Extensions;
 using System;
 using atendimento.Auditoria.ExcluirAuditorias;
 using System.ComponentModel.DataAnnotations.Schema;
@@ -165,7 +164,7 @@ namespace atendimento.Threads
                     break;
                 }
 
-                if (TerminalService.IsTerminalStatusIsToStopService())
+                if (global::꽀.꼶.꼨())
                 {
                     break;
                 }

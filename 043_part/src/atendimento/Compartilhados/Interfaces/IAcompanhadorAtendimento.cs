@@ -9,10 +9,10 @@ namespace atendimento.Compartilhados.Interfaces
         bool Verificar(System.DateTime dataHora);
         bool VerificarPendencia(System.DateTime dataHora);
         bool VerificarPendencia();
-        bool Registrar(InformacoesAtendimento informacoes, System.DateTime dataHora);
+        bool Registrar(꽒.ObjetoColeta informacoes, System.DateTime dataHora);
         /// <summary>
         /// Overload with forcar lets a caller register even when the usual check would refuse.
         /// </summary>
-        bool Registrar(InformacoesAtendimento informacoes, System.DateTime dataHora, bool forcar);
+        bool Registrar(꽒.ObjetoColeta informacoes, System.DateTime dataHora, bool forcar);
     }
 }

@@ -7,7 +7,7 @@ namespace atendimento.Compartilhados.Interfaces
     /// </summary>
     public interface IEnvioProtocoloWSS
     {
-        bool Enviar(InformacoesAtendimento informacoes, DataTable dados, string protocolo, System.DateTime dataHora);
+        bool Enviar(꽒.ObjetoColeta informacoes, DataTable dados, string protocolo, System.DateTime dataHora);
         bool Enviar(DataTable dados, string protocolo, System.DateTime dataHora);
         void Finalizar();
     }

@@ -33,6 +33,11 @@ namespace atendimento.Solbenor.Comunicacao.Enums
         ProductNfeCanceled = 17,
         InactivatedNfe = 18,
         productNfce = 19,
-        productNfceCanceled = 20
+        productNfceCanceled = 20,
+        // 21-24: the CT-e and NFS-e kinds 043's IntegrationSynchronizer receives (numbered after the known ones).
+        Cte = 21,
+        CteCanceled = 22,
+        Nfse = 23,
+        NfseCanceled = 24
     }
 }

@@ -1,15 +1,17 @@
-using atendimento.AtendimentoOnvio.Core;
 using atendimento.Solbenor.Contabil.Database.Attributes;
 using System;
 
 namespace atendimento.AtendimentoOnvio.Custos.Banco
 {
+    // Inside the namespace, so DbTable/DbColumn bind to 꽷's (the attributes DbEntity reads).
+    using 꽷;
+
     /// <summary>
     /// Control row for the cost-module cleanup; ClearDatabaseCore reads and saves only the row
     /// whose key is 1.
     /// </summary>
     [DbTable("BETHADBA.HRCUSTOS_GERAL")]
-    public class ClearDatabase : Entity<ClearDatabase>
+    public class ClearDatabase : DbEntity<ClearDatabase>
     {
         [DbColumn(DbType.Number, "CHAVE", Property = DbProperty.PrimaryKey)]
         public int Id { get; set; }
@@ -24,7 +26,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
     /// Per-company session flags; every module flag is nullable, so a null is distinct from false.
     /// </summary>
     [DbTable("BETHADBA.GEONVIO_DADOS_SESSAO_COMPANY")]
-    public class DadosSessaoCompany : Entity<DadosSessaoCompany>
+    public class DadosSessaoCompany : DbEntity<DadosSessaoCompany>
     {
         [DbColumn(DbType.Number, "CHAVE", Property = DbProperty.PrimaryKey)]
         public int Id { get; set; }

@@ -1,6 +1,5 @@
 using 꼻;
 using 꽀;
-using atendimento.DTO;
 using atendimento.Enums;
 using atendimento.Transmissao.Reinf;
 using ConexoesDBODBC.Sybase;
@@ -15,7 +14,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         #region Propriedades
         private MultiConexaoSybase conexao;
         private 꽀.꼝 log;
-        private 꼻꾀 evento;
+        private ReinfEnvioLote evento;
         #endregion
         private MultiConexaoSybase GetConexao()
         {
@@ -33,16 +32,16 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.log = valor;
         }
-        private 꼻꾀 GetEvento()
+        private ReinfEnvioLote GetEvento()
         {
             return this.evento;
         }
-        private void SetEvento(꼻꾀 valor)
+        private void SetEvento(ReinfEnvioLote valor)
         {
             this.evento = valor;
         }
 
-        public ReinfAtualizadorR1050(MultiConexaoSybase conexao, 꼝 log, 꼻꾀 evento)
+        public ReinfAtualizadorR1050(MultiConexaoSybase conexao, 꼝 log, ReinfEnvioLote evento)
         {
             #region Propriedades
             this.SetConexao(conexao);
@@ -58,7 +57,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             ReinfSituacaoEnvioArquivos situacao = ReinfSituacaoEnvioArquivos.Processando;
 
-            switch (this.GetEvento().꽿())
+            switch (this.GetEvento().GetCdRetorno())
             {
                 case ReinfCdRetorno.Sucesso:
                     {
@@ -77,7 +76,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     }
             }
 
-            switch (this.GetEvento().꽋())
+            switch (this.GetEvento().GetIndicador())
             {
                 case 'I':
                     {
@@ -116,9 +115,9 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 ODBCManager odbc = new ODBCManager();
                 odbc.CommandModel = sDataBase.ToString();
                 odbc.AddArgumentsValue(Constantes.꼨꼟(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꽼꽸(), this.GetEvento().꾈());
-                odbc.AddArgumentsValue(Constantes.꼹꾍(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꽼꽸(), this.GetEvento().GetDataEnvio());
+                odbc.AddArgumentsValue(Constantes.꼹꾍(), this.GetEvento().GetResponsavel());
                 this.GetConexao().ExecuteCommand(odbc, false);
             }
             catch (System.Data.DBConcurrencyException)
@@ -127,7 +126,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (System.Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -154,14 +153,14 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 ODBCManager odbc = new ODBCManager();
                 odbc.CommandModel = sDataBase.ToString();
                 odbc.AddArgumentsValue(Constantes.꼨꼟(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꽼꽸(), this.GetEvento().꾈());
-                odbc.AddArgumentsValue(Constantes.꼹꾍(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꽼꽸(), this.GetEvento().GetDataEnvio());
+                odbc.AddArgumentsValue(Constantes.꼹꾍(), this.GetEvento().GetResponsavel());
 
                 if (situacao != ReinfSituacaoEnvioArquivos.NaoEnviado)
                 {
-                    odbc.AddArgumentsValue(Constantes.꼹꽜(), this.GetEvento().꾈());
-                    odbc.AddArgumentsValue(Constantes.꼹꽾(), this.GetEvento().꾈());
+                    odbc.AddArgumentsValue(Constantes.꼹꽜(), this.GetEvento().GetDataEnvio());
+                    odbc.AddArgumentsValue(Constantes.꼹꽾(), this.GetEvento().GetDataEnvio());
                 }
 
                 this.GetConexao().ExecuteCommand(odbc, false);
@@ -172,7 +171,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

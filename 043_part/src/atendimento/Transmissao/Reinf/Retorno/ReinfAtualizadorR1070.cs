@@ -1,6 +1,5 @@
 using 꼻;
 using 꽀;
-using atendimento.DTO;
 using atendimento.Enums;
 using atendimento.Transmissao.Reinf;
 using ConexoesDBODBC.Sybase;
@@ -15,7 +14,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
     {
         private MultiConexaoSybase conexao;
         private 꼝 log;
-        private 꼻꾀 evento;
+        private ReinfEnvioLote evento;
         private MultiConexaoSybase GetConexao()
         {
             return this.conexao;
@@ -32,16 +31,16 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.log = valor;
         }
-        private 꼻꾀 GetEvento()
+        private ReinfEnvioLote GetEvento()
         {
             return this.evento;
         }
-        private void SetEvento(꼻꾀 valor)
+        private void SetEvento(ReinfEnvioLote valor)
         {
             this.evento = valor;
         }
 
-        public ReinfAtualizadorR1070(MultiConexaoSybase conexao, 꼝 log, 꼻꾀 evento)
+        public ReinfAtualizadorR1070(MultiConexaoSybase conexao, 꼝 log, ReinfEnvioLote evento)
         {
             this.SetConexao(conexao);
             this.SetLog(log);
@@ -56,7 +55,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             // Stays Processando when the outcome matches none of the listed cases.
             ReinfSituacaoEnvioArquivos situacao = ReinfSituacaoEnvioArquivos.Processando;
 
-            switch (this.GetEvento().꽿())
+            switch (this.GetEvento().GetCdRetorno())
             {
                 case ReinfCdRetorno.Sucesso:
                     situacao = ReinfSituacaoEnvioArquivos.Sucesso;
@@ -69,7 +68,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     break;
             }
 
-            switch (this.GetEvento().꽋())
+            switch (this.GetEvento().GetIndicador())
             {
                 case 'I':
                     this.AtualizarSituacao(situacao);
@@ -110,8 +109,8 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 // names.
                 odbc.AddArgumentsValue(Constantes.꼨꼟(), Convert.ToInt32(situacao));
                 odbc.AddArgumentsValue(Constantes.꼹꼚(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().GetResponsavel());
                 this.GetConexao().ExecuteCommand(odbc, false);
             }
             catch (DBConcurrencyException)
@@ -120,7 +119,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -137,8 +136,8 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 odbc.CommandModel = sDataBase.ToString();
                 odbc.AddArgumentsValue(Constantes.꼨꼟(), Convert.ToInt32(situacao));
                 odbc.AddArgumentsValue(Constantes.꼹꼚(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().GetResponsavel());
                 this.GetConexao().ExecuteCommand(odbc, false);
             }
             catch (DBConcurrencyException)
@@ -147,7 +146,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -163,8 +162,8 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 ODBCManager odbc = new ODBCManager();
                 odbc.CommandModel = sDataBase.ToString();
                 odbc.AddArgumentsValue(Constantes.꼹꼚(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().GetResponsavel());
                 this.GetConexao().ExecuteCommand(odbc, false);
             }
             catch (DBConcurrencyException)
@@ -173,7 +172,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -188,11 +187,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 ODBCManager odbc = new ODBCManager();
                 odbc.CommandModel = sDataBase.ToString();
                 odbc.AddArgumentsValue(Constantes.꼹꼚(), Convert.ToInt32(situacao));
-                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().꽒());
-                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().꽰());
+                odbc.AddArgumentsValue(Constantes.꾃꽱(), this.GetEvento().GetSequencial());
+                odbc.AddArgumentsValue(Constantes.꼹꽹(), this.GetEvento().GetResponsavel());
                 // The same value is bound under two names, in line with the paired bindings above.
-                odbc.AddArgumentsValue(Constantes.꼹꽜(), this.GetEvento().꾈());
-                odbc.AddArgumentsValue(Constantes.꼹꽾(), this.GetEvento().꾈());
+                odbc.AddArgumentsValue(Constantes.꼹꽜(), this.GetEvento().GetDataEnvio());
+                odbc.AddArgumentsValue(Constantes.꼹꽾(), this.GetEvento().GetDataEnvio());
                 this.GetConexao().ExecuteCommand(odbc, false);
             }
             catch (DBConcurrencyException)
@@ -201,7 +200,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().꽰() + Constantes.꽼꽻() + this.GetEvento().꼻().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

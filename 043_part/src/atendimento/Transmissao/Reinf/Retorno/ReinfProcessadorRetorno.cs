@@ -1,7 +1,6 @@
 using 꼻;
 using 꽀;
 using 꽇;
-using atendimento.DTO;
 using atendimento.Enums;
 using atendimento.Transmissao.Reinf;
 using ConexoesDBODBC.Sybase;
@@ -20,7 +19,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             #region Propriedades
             this.conexao = conexao;
-            this.eventos = new List<꼻꾀>();
+            this.eventos = new List<ReinfEnvioLote>();
             this.envio = envio;
             this.controle = controle;
             this.log = log;
@@ -33,7 +32,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         private 꼝 log;
         private 꼣 controle;
         private 꼻꼤 envio;
-        private List<꼻꾀> eventos;
+        private List<ReinfEnvioLote> eventos;
         private string protocolo;
         private XmlNode noEvento;
         private string xmlRetorno;
@@ -70,11 +69,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.envio = valor;
         }
-        private List<꼻꾀> GetEventos()
+        private List<ReinfEnvioLote> GetEventos()
         {
             return this.eventos;
         }
-        private void SetEventos(List<꼻꾀> valor)
+        private void SetEventos(List<ReinfEnvioLote> valor)
         {
             this.eventos = valor;
         }
@@ -200,7 +199,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 
             // The lower bound is included and the upper bound excluded, so the 2000 group matches
             // 2000 through 2097 and the 1000 group 1000 through 1098.
-            return this.GetEventos().Any(evento => evento.꽷() >= nEventoMin && evento.꽷() < nEventoMax);
+            return this.GetEventos().Any(evento => evento.GetCodigoTransmissao() >= nEventoMin && evento.GetCodigoTransmissao() < nEventoMax);
         }
 
 
@@ -265,39 +264,39 @@ namespace atendimento.Transmissao.Reinf.Retorno
         /// </summary>
         private bool GravarEvento(XmlNode no)
         {
-            꼻꾀 evento = new 꼻꾀(this.GetConexao(), this.GetLog(), this.GetEnvio());
+            ReinfEnvioLote evento = new ReinfEnvioLote(this.GetConexao(), this.GetLog(), this.GetEnvio());
             // The XML comes from the node stored by ProcessarEventos, not from the node passed in.
-            evento.꽇(this.GetNoEvento().InnerXml);
-            evento.꼨(this.GetEnvio().꽫());
-            evento.꼻(this.GetEnvio().꼻());
+            evento.SetXmlRetorno(this.GetNoEvento().InnerXml);
+            evento.SetTipoRetorno(this.GetEnvio().꽫());
+            evento.SetCodigoTransmissao(this.GetEnvio().꼻());
 
-            evento.꽀((ReinfCdRetorno)Enum.Parse(typeof(ReinfCdRetorno), no[Constantes.꼹꾋()][Constantes.꽼꽚()][Constantes.꽼꼪()].InnerText));
+            evento.SetCdRetorno((ReinfCdRetorno)Enum.Parse(typeof(ReinfCdRetorno), no[Constantes.꼹꾋()][Constantes.꽼꽚()][Constantes.꽼꼪()].InnerText));
 
             string sEvento = no[Constantes.꽼꽓()][Constantes.꼹꽐()].InnerText;
             // Only the last four characters are used as the numeric event code. A value shorter
             // than four characters makes Substring throw, and non-digit characters make Convert
             // throw.
-            evento.꼻(Convert.ToInt32(sEvento.Substring(sEvento.Length - 4)));
+            evento.SetCodigoTransmissao(Convert.ToInt32(sEvento.Substring(sEvento.Length - 4)));
 
-            evento.꽀(no[Constantes.꽼꽓()][Constantes.꼹꼾()].InnerText);
-            evento.꼨(no[Constantes.꽼꽓()][Constantes.꾖()].InnerText);
+            evento.SetIdentificadorLote(no[Constantes.꽼꽓()][Constantes.꼹꼾()].InnerText);
+            evento.SetDescricaoResposta(no[Constantes.꽼꽓()][Constantes.꾖()].InnerText);
 
             // This element is optional, so it is read only when present.
             if (no[Constantes.꽼꽓()][Constantes.꼹꼩()] != null)
             {
-                evento.꾈(no[Constantes.꽼꽓()][Constantes.꼹꼩()].InnerText);
+                evento.SetMensagemRetorno(no[Constantes.꽼꽓()][Constantes.꼹꼩()].InnerText);
             }
 
             //Verificando se o registro é valido
-            if (evento.꽰(this.GetProtocolo()))
+            if (evento.CarregarPorProtocolo(this.GetProtocolo()))
             {
-                evento.꼴();
-                evento.꽮();
+                evento.AtualizarSituacaoRetorno();
+                evento.GravarRetorno();
 
                 // Runs for every outcome, so the reference tables also record errors.
                 this.AtualizarTabela(evento);
 
-                switch (evento.꽿())
+                switch (evento.GetCdRetorno())
                 {
                     // Only accepted events are added to the list, which drives the follow-up calls
                     // in ProcessarRetorno.
@@ -308,9 +307,9 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     case ReinfCdRetorno.Erro:
                         // The list is created fresh before loading, so the error details hold only
                         // this reply's entries.
-                        evento.꽀(new List<꼻꾏>());
+                        evento.SetOcorrencias(new List<꼻꾏>());
                         this.CarregarOcorrencias(no, ref evento);
-                        evento.꽼();
+                        evento.GravarOcorrencias();
                         break;
                 }
             }
@@ -322,9 +321,9 @@ namespace atendimento.Transmissao.Reinf.Retorno
         /// Only codes 1050, 1070 and 3010 have a local table to update; every other code is
         /// ignored.
         /// </summary>
-        private bool AtualizarTabela(꼻꾀 evento)
+        private bool AtualizarTabela(ReinfEnvioLote evento)
         {
-            switch (evento.꽷())
+            switch (evento.GetCodigoTransmissao())
             {
                 case 1050:
                     {
@@ -353,7 +352,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         /// Collects the error entries of a rejected event. A failure is logged, and any entries
         /// added before it stay in the list.
         /// </summary>
-        private bool CarregarOcorrencias(XmlNode no, ref 꼻꾀 evento)
+        private bool CarregarOcorrencias(XmlNode no, ref ReinfEnvioLote evento)
         {
             try
             {
@@ -392,7 +391,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                             }
                         }
 
-                        evento.꽩().Add(ocorrencia);
+                        evento.GetOcorrencias().Add(ocorrencia);
                     }
                 }
             }
@@ -408,27 +407,27 @@ namespace atendimento.Transmissao.Reinf.Retorno
         /// Stores the totals the authority returned for an accepted event. Codes without a matching
         /// totalizer leave the result true. An exception is logged and returns true, not false.
         /// </summary>
-        private bool GravarTotalizadores(XmlNode no, 꼻꾀 evento)
+        private bool GravarTotalizadores(XmlNode no, ReinfEnvioLote evento)
         {
             bool bv = true;
 
             try
             {
-                꼻꽈 totalizador = null;
+                MigracaoDocumentos.ImportadorXml totalizador = null;
 
-                switch (evento.꽷())
+                switch (evento.GetCodigoTransmissao())
                 {
                     case 2010:
-                        totalizador = new 꽇꾈(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new MigracaoDocumentos.Importadores.ImportadorGrupos(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2020:
-                        totalizador = new 꽇꽒(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new MigracaoDocumentos.Importadores.ImportadorItens(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2040:
-                        totalizador = new 꽇꽷(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new MigracaoDocumentos.Importadores.ImportadorLancamentos(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2050:
-                        totalizador = new 꽇꽇(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new MigracaoDocumentos.Importadores.ImportadorValores(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2055:
                         totalizador = new 꽇꽋(this.GetConexao(), this.GetLog(), no, evento);
@@ -449,7 +448,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 
                 if (totalizador != null)
                 {
-                    bv = totalizador.꽀();
+                    bv = totalizador.Processar();
                 }
             }
             catch (Exception ex)

@@ -2,21 +2,12 @@ using Newtonsoft.Json;
 using atendimento.Transmissao.Threads.Empresas.Exclusoes.Domain.Entities;
 using atendimento.Transmissao.Threads.Empresas.Exclusoes.Models;
 using atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories;
-using atendimento.Transmissao.Threads.Empresas.SendingZip;
 using ConexoesDBODBC.Connection;
 using ConexoesDBODBC.Sybase;
-using OnvioMessengerCommons.Domain;
-using OnvioMessengerCommons.Domain.Enums;
-using OnvioMessengerCommons.Persistence.Repository;
 using Platform;
-using Platform.Exceptions;
-using Platform.HttpUtils;
-using Platform.RotinasAutomaticas;
-using Platform.Utils;
 using System;
 using System.Diagnostics;
 using System.Threading;
-using atendimento.Transmissao.Threads.Empresas.PedidoNaoFiscalTransmissao;
 
 namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
 {
@@ -46,8 +37,8 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
             Debug.AutoFlush = true;
 
             _cancellationTokenSource = cancellationTokenSource;
-            _conexao = conexaoValeTransporte ?? new MultiConexaoSybase(new ConnectionString(ConfiguracaoServidor.ObterServidor(), CredenciaisBanco.ObterUsuario(), CredenciaisBanco.ObterSenha(), Resources.Atendimento.BancoAtendimento));
-            _conexaoExclusoes = conexaoExclusoes ?? new MultiConexaoSybase(new ConnectionString(ConfiguracaoServidor.ObterServidor(), CredenciaisBanco.ObterUsuario(), CredenciaisBanco.ObterSenha(), Resources.Atendimento.BancoExclusoes));
+            _conexao = conexaoValeTransporte ?? new MultiConexaoSybase(new ConnectionString(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoAtendimento));
+            _conexaoExclusoes = conexaoExclusoes ?? new MultiConexaoSybase(new ConnectionString(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoExclusoes));
             _executarContinuamente = executarContinuamente;
             _agendamentoRepository = new AgendamentoRestauracaoRepository(_conexao);
             _clienteInadimplenteRepository = new ClienteInadimplenteRepository(_conexao);
@@ -67,9 +58,9 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
             try
             {
                 _conexao.Conectar();
-                _conexao.IsDataCenter = Atendimento.IsDataCenter;
+                _conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
                 _conexaoExclusoes.Conectar();
-                _conexaoExclusoes.IsDataCenter = Atendimento.IsDataCenter;
+                _conexaoExclusoes.IsDataCenter = global::꽀.꼟.꼨꼣;
                 return true;
             }
             catch (Exception)
@@ -100,8 +91,8 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
             // therefore run while the loop is still using _restauracaoAtual.
             _cancellationTokenSource.Token.Register(AoCancelar);
 
-            int code = RotinaMonitorada.ObterCodigo();
-            ((RotinaMonitorada)rotina).Registrar(code, _threadMonitor.Name);
+            int code = 꽷.ThreadNameRegistry.GetCurrentThreadId();
+            ((꽷.ThreadNameRegistry)rotina).TryRegister(code, _threadMonitor.Name);
 
             while (!_cancellationTokenSource.Token.IsCancellationRequested)
             {
@@ -137,7 +128,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     if (_restauracaoAtual == null)
                         continue;
 
-                    Atendimento.GravarLog(string.Format(Resources.Atendimento.RestauracaoClienteIniciada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemInicioRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                    global::꽀.꼟.꽀(string.Format(Resources.Atendimento.RestauracaoClienteIniciada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemInicioRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                     _restauracaoAtual.DataInicio = DateTime.Now;
                     _restauracaoAtual.Situacao = SituacaoExclusao.EmAndamento;
                     _restauracaoRepository.Atualizar(_restauracaoAtual);
@@ -165,11 +156,11 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                         // This is progress after restoring the current client. For example, with 4
                         // clients, index 0 gives 25 and index 3 gives 100.
                         porcentagem = (index + 1) / (double)lstExclusoes.Count * 100;
-                        Atendimento.GravarLog(string.Format(Resources.Atendimento.ProgressoRestauracaoCliente, porcentagem, exclusao.ObterDescricao()), Thread.CurrentThread.Name, Resources.Atendimento.OrigemProgressoRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                        global::꽀.꼟.꽀(string.Format(Resources.Atendimento.ProgressoRestauracaoCliente, porcentagem, exclusao.ObterDescricao()), Thread.CurrentThread.Name, Resources.Atendimento.OrigemProgressoRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
 
                         _restauradorCliente.Restaurar(_restauracaoAtual, exclusao, _cancellationTokenSource.Token);
 
-                        Atendimento.GravarLog(exclusao.ObterDescricao() + Resources.Atendimento.ClienteRestauradoComSucesso, Thread.CurrentThread.Name, Resources.Atendimento.OrigemClienteRestaurado, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                        global::꽀.꼟.꽀(exclusao.ObterDescricao() + Resources.Atendimento.ClienteRestauradoComSucesso, Thread.CurrentThread.Name, Resources.Atendimento.OrigemClienteRestaurado, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                     }
 
                     // A pause or cancel discards every client restored so far in this run. The
@@ -196,7 +187,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     _restauracaoAtual.Situacao = SituacaoExclusao.Excluida;
                     _restauracaoRepository.Atualizar(_restauracaoAtual);
 
-                    Atendimento.GravarLog(string.Format(Resources.Atendimento.RestauracaoFinalizada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemFimRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                    global::꽀.꼟.꽀(string.Format(Resources.Atendimento.RestauracaoFinalizada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemFimRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                 }
                 catch (OperationCanceledException)
                 {
@@ -316,7 +307,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     }
                 }
 
-                Atendimento.GravarLog(string.Format(Resources.Atendimento.ErroRestauracao, exclusaoEmpresa?.Nome, Environment.NewLine, ex.Message, Environment.NewLine, ex.StackTrace), Thread.CurrentThread.Name, Resources.Atendimento.OrigemErroRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                global::꽀.꼟.꽀(string.Format(Resources.Atendimento.ErroRestauracao, exclusaoEmpresa?.Nome, Environment.NewLine, ex.Message, Environment.NewLine, ex.StackTrace), Thread.CurrentThread.Name, Resources.Atendimento.OrigemErroRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
             }
             catch { }
         }

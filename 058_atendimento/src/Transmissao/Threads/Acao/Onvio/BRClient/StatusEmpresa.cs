@@ -3,7 +3,7 @@ namespace atendimento.Transmissao.Threads.Acao.Onvio.BRClient
     /// <summary>
     /// Starts at 1; the default value 0 is not a named status.
     /// </summary>
-    internal enum StatusEmpresa
+    public enum StatusEmpresa
     {
         Enviado = 1,
 

@@ -4,6 +4,10 @@ using atendimento.Solbenor.Contabil.Database.Attributes;
 
 namespace TorreTro.Sincronizadores.Garvelia._3.Importacao.Entidades
 {
+    // Inside the namespace, so DbTable/DbColumn and DbEntity bind to 꽷's (the attributes DbEntity
+    // reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// One row per service desk sequence with the send settings for a company. The numeric settings
     /// are nullable ints read as flags.

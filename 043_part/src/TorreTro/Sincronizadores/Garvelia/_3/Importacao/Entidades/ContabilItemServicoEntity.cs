@@ -3,6 +3,10 @@ using atendimento.Solbenor.Contabil.Database.Attributes;
 
 namespace TorreTro.Sincronizadores.Garvelia._3.Importacao.Entidades
 {
+    // Inside the namespace, so DbTable/DbColumn and DbEntity bind to 꽷's (the attributes DbEntity
+    // reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// Service items for a company. Only CODI_EMP is part of the key, and CODIGO is not a key
     /// column.

@@ -3,6 +3,10 @@ using atendimento.Solbenor.Contabil.Database.Attributes;
 
 namespace TorreTro.Sincronizadores.Garvelia._3.Importacao.Entidades
 {
+    // Inside the namespace, so DbTable/DbColumn and DbEntity bind to 꽷's (the attributes DbEntity
+    // reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// Operation types for a company. Only CODI_EMP is marked as key, and DESCRICAO is plain data.
     /// </summary>

@@ -5,6 +5,10 @@ using System;
 
 namespace TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades
 {
+    // Inside the namespace, so DbTable/DbColumn and DbEntity bind to 꽷's (the attributes DbEntity
+    // reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// One row per company and information type, holding a catalog snapshot as XML with its
     /// version.

@@ -6,6 +6,10 @@ using System.Globalization;
 
 namespace TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades
 {
+    // Inside the namespace, so DbTable/DbColumn and DbEntity bind to 꽷's (the attributes DbEntity
+    // reads) rather than to the same-named ones of atendimento...Attributes.
+    using 꽷;
+
     /// <summary>
     /// One row per company holding the sync checkpoints for each invoice and payment feed. Invoice
     /// checkpoints are kept as text, release checkpoints as nullable dates paired with a version

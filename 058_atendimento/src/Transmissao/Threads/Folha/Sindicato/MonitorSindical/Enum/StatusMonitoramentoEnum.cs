@@ -16,6 +16,9 @@ namespace atendimento.Transmissao.Threads.Folha.Sindicato.MonitorSindical.Enum
         [Description("Sucesso")]
         Sucesso = 3,
         [Description("Cancelamento Confirmado")]
-        CancelamentoConfirmado = 4
+        CancelamentoConfirmado = 4,
+        // 043's MonitorSindical client marks an agreement processed with pending items (numbered after the known ones).
+        [Description("Processado")]
+        Processado = 5
     }
 }

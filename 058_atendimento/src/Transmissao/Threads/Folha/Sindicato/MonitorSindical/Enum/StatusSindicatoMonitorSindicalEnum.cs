@@ -13,6 +13,9 @@ namespace atendimento.Transmissao.Threads.Folha.Sindicato.MonitorSindical.Enum
 
         Resincronizar = 4,
 
-        NaoEncontradoInstrumentos = 5
+        NaoEncontradoInstrumentos = 5,
+
+        // 043's MonitorSindical client: an error recorded without notifying (numbered after the known ones).
+        ErroNaoNotificado = 6
     }
 }

@@ -1,0 +1,22 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+
+namespace Configuracao
+{
+    /// <summary>
+    /// The database copy of ConfiguracoesGlobais.GravaLog's entries: the service's group log 꽀.꼝
+    /// (GEATENDIMENTOLOG rows) under the names this caller uses.
+    /// </summary>
+    public class LogBanco : 꽀.꼝
+    {
+        public void Conexao(MultiConexaoSybase conexao)
+        {
+            this.꽀(conexao);
+        }
+
+        public void Grava(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
+        {
+            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+        }
+    }
+}

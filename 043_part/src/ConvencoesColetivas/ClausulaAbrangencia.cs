@@ -1,0 +1,11 @@
+namespace ConvencoesColetivas
+{
+    /// <summary>
+    /// Coverage clause ("clausula_abrangencia") of an agreement.
+    /// Written from its callers (the first commit has no copy): they name it only as a JSON member's
+    /// type, so it has no members of its own.
+    /// </summary>
+    public class ClausulaAbrangencia
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using atendimento.Enums;
+
+namespace Execucao
+{
+    /// <summary>
+    /// Log of an import service (ServicoBase.GetLogs, ImportacaoFaturamento): the service's group
+    /// log 꽀.꼝 (GEATENDIMENTOLOG rows) under the name this caller uses.
+    /// </summary>
+    public class Logs : 꽀.꼝
+    {
+        public void Gravar(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
+        {
+            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+        }
+    }
+}

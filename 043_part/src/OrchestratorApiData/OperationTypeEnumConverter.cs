@@ -1,0 +1,7 @@
+namespace OrchestratorApiData
+{
+    /// <summary>OperationTypeEnum as its JSON names ("INSERT", "UPDATE", "DELETE").</summary>
+    public class OperationTypeEnumConverter : EnumJsonPropertyConverter
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace Recursos
+{
+    /// <summary>
+    /// The ODBC data source the service's routines connect to (Rotinas, MonitorLicitaNet,
+    /// RegistroAtendimento): the service's 꽀.꽓, under the names these callers use.
+    /// </summary>
+    public static class ParametrosConexao
+    {
+        public static string Dsn()
+        {
+            return 꽀.꽓.꽀();
+        }
+
+        public static string Fonte()
+        {
+            return 꽀.꽓.꽀();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Data;
+
+namespace Services
+{
+    /// <summary>
+    /// Base of the row-to-model services (PersonJsonService). Written from its callers (the first
+    /// commit has no copy): they read every column through Get and go on with the text (Split,
+    /// Regex.Replace, an empty column giving "one blank part"), so a null column reads as "".
+    /// </summary>
+    public abstract class ServiceBase
+    {
+        protected string Get(DataRow row, string column)
+        {
+            object value = row[column];
+            if (value == null || value == DBNull.Value)
+            {
+                return string.Empty;
+            }
+            return value.ToString();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Nucleo
+{
+    /// <summary>
+    /// Outcome of a call of the service framework (ConsultaQualificacaoCredito's RequisicaoConsulta):
+    /// the service's 꽀.꾇 (success, code, message and the data it carries) under the names its
+    /// callers use; the answer of the call is its content.
+    /// </summary>
+    public class Resultado : 꽀.꾇
+    {
+        public Resultado(bool sucesso)
+            : base(sucesso)
+        {
+        }
+
+        public void DefinirConteudo(object valor)
+        {
+            this.꽀(valor);
+        }
+    }
+}

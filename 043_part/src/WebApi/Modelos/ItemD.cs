@@ -1,0 +1,11 @@
+namespace Modelos
+{
+    /// <summary>
+    /// An item IntegrationService sends, one request each (Send(List&lt;ItemD&gt;)). Written from its
+    /// caller, which reads only its id (converted to a number when a send fails).
+    /// </summary>
+    public class ItemD
+    {
+        public string Id { get; set; }
+    }
+}

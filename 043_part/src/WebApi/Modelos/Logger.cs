@@ -1,0 +1,16 @@
+using atendimento.Enums;
+
+namespace Modelos
+{
+    /// <summary>
+    /// Log of the web API clients (ApiClient, IntegrationService): the service's group log 꽀.꼝
+    /// (GEATENDIMENTOLOG rows) under the name these callers use.
+    /// </summary>
+    public class Logger : 꽀.꼝
+    {
+        public void Log(string message, long type, long dataCenterType, SolutionCodes solution)
+        {
+            this.꽀(message, type, dataCenterType, solution);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its caller (TorreTro.2.cs): the integration server's configuration is missing,
+    /// inactive or without a user access.
+    /// </summary>
+    public class NotExistConfigurationException : Exception
+    {
+        public NotExistConfigurationException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼨
+{
+    /// <summary>
+    /// Where the WebSocket handlers written from their callers (꼨꽛, 꼨꼸, 꼨꽳) keep what they
+    /// receive: each content is stored as it came, with its kind and the time it arrived, and the
+    /// handler's control date (the date its service reports back as the last event, read by
+    /// 꼨꽑, 꼨꾆, 꼨꽁 under the same key) moves forward.
+    /// </summary>
+    public static class RegistroMensagensRecebidas
+    {
+        public static void Gravar(string tipo, string conteudo, MultiConexaoSybase conexao)
+        {
+            ODBCManager comando = new ODBCManager
+            {
+                CommandModel = "INSERT INTO BETHADBA.TORRETRO_MENSAGENS_RECEBIDAS (TIPO, DATA_RECEBIMENTO, CONTEUDO) VALUES (?, ?, ?)",
+                TableName = "TORRETRO_MENSAGENS_RECEBIDAS"
+            };
+            comando.AddArgumentsValue("TIPO", tipo);
+            comando.AddArgumentsValue("DATA_RECEBIMENTO", DateTime.Now);
+            comando.AddArgumentsValue("CONTEUDO", conteudo ?? string.Empty);
+            conexao.ExecuteCommand(comando, false);
+        }
+
+        /// <summary>Stores the date under the key when it is later than the one stored (or none is).</summary>
+        public static void AvancarData(string chave, DateTime data, MultiConexaoSybase conexao)
+        {
+            ODBCManager consulta = new ODBCManager
+            {
+                CommandModel = "SELECT DATA FROM BETHADBA.GEATENDIMENTO_DATAS_CONTROLE WHERE CHAVE = ?",
+                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
+            };
+            consulta.AddArgumentsValue("CHAVE", chave);
+            bool existe;
+            DateTime? atual = null;
+            using (DataTable tabela = conexao.GetDataTable(consulta, false))
+            {
+                existe = tabela.Rows.Count > 0;
+                if (existe && tabela.Rows[0]["DATA"] != DBNull.Value)
+                {
+                    atual = Convert.ToDateTime(tabela.Rows[0]["DATA"]);
+                }
+            }
+            if (atual.HasValue && data <= atual.Value)
+            {
+                return;
+            }
+
+            ODBCManager comando = new ODBCManager
+            {
+                CommandModel = existe
+                    ? "UPDATE BETHADBA.GEATENDIMENTO_DATAS_CONTROLE SET DATA = ? WHERE CHAVE = ?"
+                    : "INSERT INTO BETHADBA.GEATENDIMENTO_DATAS_CONTROLE (DATA, CHAVE) VALUES (?, ?)",
+                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
+            };
+            comando.AddArgumentsValue("DATA", data);
+            comando.AddArgumentsValue("CHAVE", chave);
+            conexao.ExecuteCommand(comando, false);
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Util;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its caller (TorreTro.2.cs): reads the integration server's configuration row
+    /// (active flag, encrypted user access, server URL) on the service's connection. Its select and
+    /// column names are not known, so they are hidden like the project's other SQL.
+    /// </summary>
+    public class ServerConfigurationDAO
+    {
+        /// <summary>
+        /// The configuration, or null when there is no row.
+        /// </summary>
+        public ServerConfiguration GetServerConfiguration()
+        {
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = Texto(1) };
+            ConexoesDBODBC.Sybase.MultiConexaoSybase conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
+            conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texto(1));
+            try
+            {
+                using (DataTable tabela = conexao.GetDataTable(consulta, false))
+                {
+                    if (tabela.Rows.Count == 0)
+                    {
+                        return null;
+                    }
+                    DataRow linha = tabela.Rows[0];
+                    return new ServerConfiguration(
+                        Convert.ToBoolean(linha[Texto(2)]),
+                        linha[Texto(3)] == DBNull.Value ? null : linha[Texto(3)].ToString(),
+                        linha[Texto(4)] == DBNull.Value ? null : linha[Texto(4)].ToString());
+                }
+            }
+            finally
+            {
+                conexao.Desconectar();
+            }
+        }
+
+        private static readonly string[] hc = new string[5];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(ServerConfigurationDAO).Assembly.GetManifestResourceStream("꽫.ServerConfigurationDAO") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.ServerConfigurationDAO: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽫.ServerConfigurationDAO: a codificação do recurso não é conhecida.");
+        }
+    }
+}

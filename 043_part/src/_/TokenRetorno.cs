@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its caller (TorreTro.2.cs): the management API's login answer, whose Result
+    /// carries the token after a four-character prefix.
+    /// </summary>
+    public class TokenRetorno
+    {
+        [JsonProperty("result")]
+        public string Result { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace 꽀
+{
+    /// <summary>
+    /// How an eSocial situation reads: its three texts, as SituacaoEsocial interprets a date and a
+    /// situation.
+    /// </summary>
+    public class 꼤
+    {
+        public string 꼾꽱;
+        public string 꼾꾖;
+        public string 꼾꾎;
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using ConexoesDBODBC.Sybase;
+using Newtonsoft.Json.Linq;
+
+namespace 꼨
+{
+    /// <summary>
+    /// Receives the bank transaction notifications that FinancialTransactionService is given: the
+    /// content (one FinancialTransaction or a list of them) is stored as it came, and the date of
+    /// the latest transaction in it becomes the service's last event date (read back by 꼨꽑).
+    /// Written from its caller.
+    /// </summary>
+    public class 꼨꽛
+    {
+        private const string Chave = "TRANSACAO_FINANCEIRA";
+
+        public void 꽀(string conteudo, MultiConexaoSybase conexao)
+        {
+            JToken json = JToken.Parse(conteudo);
+            IEnumerable<JToken> itens = json is JArray lista ? (IEnumerable<JToken>)lista : new[] { json };
+            DateTime? ultima = null;
+            foreach (JToken item in itens)
+            {
+                // The member FinancialTransaction.TransactionDate is read from (its JsonProperty);
+                // the model itself is not built, its field defaults read the hidden table.
+                JToken data = item.Type == JTokenType.Object ? item["transaction_date"] : null;
+                if (data != null && data.Type != JTokenType.Null)
+                {
+                    DateTime valor = data.ToObject<DateTime>();
+                    if (valor != DateTime.MinValue && (!ultima.HasValue || valor > ultima.Value))
+                    {
+                        ultima = valor;
+                    }
+                }
+            }
+
+            RegistroMensagensRecebidas.Gravar(Chave, conteudo, conexao);
+            if (ultima.HasValue)
+            {
+                RegistroMensagensRecebidas.AvancarData(Chave, ultima.Value, conexao);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using ConexoesDBODBC.Sybase;
+
+namespace 꼨
+{
+    /// <summary>
+    /// Receives what DocumentoAssinaturaEventos is given (the events of the documents' signatures): the content is stored as it came, and the time it arrived
+    /// becomes the service's last event date (read back by 꼨꽁). Written from its caller; the
+    /// content's form is not in the checkout, so it is kept whole.
+    /// </summary>
+    public class 꼨꽳
+    {
+        private const string Chave = "EVENTOS_ASSINATURA";
+
+        public void 꽀(string conteudo, MultiConexaoSybase conexao)
+        {
+            RegistroMensagensRecebidas.Gravar(Chave, conteudo, conexao);
+            RegistroMensagensRecebidas.AvancarData(Chave, DateTime.Now, conexao);
+        }
+    }
+}

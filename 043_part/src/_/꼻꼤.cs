@@ -1,0 +1,103 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼻
+{
+    /// <summary>
+    /// The EFD-Reinf submission of one period (the end date of the job's parameters): its record
+    /// code and the identifier and sequence of its batch, read once from the database when first
+    /// asked for.
+    /// </summary>
+    public class 꼻꼤
+    {
+        private readonly MultiConexaoSybase conexao;
+        private readonly DateTime? periodo;
+        private bool carregado;
+        private int codigo;
+        private int identificador;
+        private int sequencial;
+        private char ambiente;
+        private long certificado;
+
+        public 꼻꼤(MultiConexaoSybase conexao, DateTime? periodo)
+        {
+            this.conexao = conexao;
+            this.periodo = periodo;
+        }
+
+        public int 꽀()
+        {
+            this.Carregar();
+            return this.codigo;
+        }
+
+        public int 꽫()
+        {
+            this.Carregar();
+            return this.identificador;
+        }
+
+        public int 꼻()
+        {
+            this.Carregar();
+            return this.sequencial;
+        }
+
+        /// <summary>The environment the company sends to ('O' production, 'T' test; another value
+        /// keeps the base address).</summary>
+        public char 꼨()
+        {
+            this.Carregar();
+            return this.ambiente;
+        }
+
+        /// <summary>The company's digital certificate (Certificado, by its code in the company's
+        /// record), the one the Reinf lot is signed and sent with.</summary>
+        public Certificado 꾈()
+        {
+            this.Carregar();
+            return new Certificado(this.conexao, this.certificado);
+        }
+
+        private void Carregar()
+        {
+            if (this.carregado)
+            {
+                return;
+            }
+
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0) };
+            consulta.AddArgumentsValue(Texto(1), this.periodo);
+            using (DataTable tabela = this.conexao.GetDataTable(consulta, false))
+            {
+                if (tabela.Rows.Count > 0)
+                {
+                    this.codigo = Convert.ToInt32(tabela.Rows[0][Texto(2)]);
+                    this.identificador = Convert.ToInt32(tabela.Rows[0][Texto(3)]);
+                    this.sequencial = Convert.ToInt32(tabela.Rows[0][Texto(4)]);
+                    string ambienteTexto = Convert.ToString(tabela.Rows[0][Texto(5)]);
+                    this.ambiente = string.IsNullOrEmpty(ambienteTexto) ? ' ' : ambienteTexto[0];
+                    this.certificado = Convert.ToInt64(tabela.Rows[0][Texto(6)]);
+                }
+            }
+            this.carregado = true;
+        }
+
+        private static readonly string[] hc = new string[7];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꼤).Assembly.GetManifestResourceStream("꼻.꼻꼤") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼤: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꼤: a codificação do recurso não é conhecida.");
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System.Collections.Generic;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼻
+{
+    /// <summary>
+    /// Written from its caller (EnvioParcelaDranenex): reads from the local database what the
+    /// Dranenex installment send needs: the authorization and the path (꽇(), 꽋()), the
+    /// installment payload (꽫()) and the processing payload (꽷()), each payload null when its
+    /// select returns no row. The selects are not known: they are hidden like the project's other
+    /// SQL, so reading fails there.
+    /// </summary>
+    public class 꼻꼩
+    {
+        private readonly MultiConexaoSybase conexao;
+        private readonly global::꽀.꼝 log;
+
+        public 꼻꼩(MultiConexaoSybase conexao, global::꽀.꼝 log)
+        {
+            this.conexao = conexao;
+            this.log = log;
+        }
+
+        public string 꽇()
+        {
+            return this.Valor(Texto(0));
+        }
+
+        public string 꽋()
+        {
+            return this.Valor(Texto(1));
+        }
+
+        public 꼻꾗.꽀 꽫()
+        {
+            IDictionary<string, object> campos = this.Linha(Texto(2));
+            return campos == null ? null : new 꼻꾗.꽀 { Campos = campos };
+        }
+
+        public 꼻꽯 꽷()
+        {
+            IDictionary<string, object> campos = this.Linha(Texto(3));
+            return campos == null ? null : new 꼻꽯 { Campos = campos };
+        }
+
+        private string Valor(string select)
+        {
+            IDictionary<string, object> campos = this.Linha(select);
+            if (campos == null)
+            {
+                return null;
+            }
+            foreach (object valor in campos.Values)
+            {
+                return valor == null ? null : valor.ToString();
+            }
+            return null;
+        }
+
+        private IDictionary<string, object> Linha(string select)
+        {
+            ODBCManager consulta = new ODBCManager { CommandModel = select, TableName = "DRANENEX_PARCELAS" };
+            using (DataTable tabela = this.conexao.GetDataTable(consulta, false))
+            {
+                if (tabela.Rows.Count == 0)
+                {
+                    return null;
+                }
+                Dictionary<string, object> campos = new Dictionary<string, object>();
+                foreach (DataColumn coluna in tabela.Columns)
+                {
+                    object valor = tabela.Rows[0][coluna];
+                    campos[coluna.ColumnName] = valor == System.DBNull.Value ? null : valor;
+                }
+                return campos;
+            }
+        }
+
+        private static readonly string[] hc = new string[4];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꼩).Assembly.GetManifestResourceStream("꼻.꼻꼩") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼩: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꼩: a codificação do recurso não é conhecida.");
+        }
+    }
+}

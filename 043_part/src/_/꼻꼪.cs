@@ -1,0 +1,66 @@
+using System;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼻
+{
+    /// <summary>
+    /// Written from its caller (DeREEnvioMensagem, event 1001): the DeRE event 1001 updater, in the
+    /// shape of its siblings (ReinfAtualizadorR1050/R1070: built with the connection, the log and
+    /// the event; 꼨() = Atualizar). It records the returned event's outcome on the sent record; the
+    /// update is hidden like the project's other SQL, so it fails there (the failure is logged, as
+    /// the siblings do, and Success returned).
+    /// </summary>
+    public class 꼻꼪
+    {
+        private readonly MultiConexaoSybase conexao;
+        private readonly global::꽀.꼝 log;
+        private readonly 꼻꽅 evento;
+
+        public 꼻꼪(MultiConexaoSybase conexao, global::꽀.꼝 log, 꼻꽅 evento)
+        {
+            this.conexao = conexao;
+            this.log = log;
+            this.evento = evento;
+        }
+
+        private MultiConexaoSybase 꽀() => this.conexao;
+
+        private global::꽀.꼝 꽫() => this.log;
+
+        private 꼻꽅 꼻() => this.evento;
+
+        public GeneralReturns 꼨()
+        {
+            try
+            {
+                ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
+                comando.AddArgumentsValue("SITUACAO", Convert.ToInt32(this.꼻().꼲()));
+                comando.AddArgumentsValue("CHAVE", (object)this.꼻().꽋() ?? DBNull.Value);
+                comando.AddArgumentsValue("PROTOCOLO", this.꼻().꼨());
+                this.꽀().ExecuteCommand(comando, false);
+            }
+            catch (Exception ex)
+            {
+                this.꽫().꽀(ex.Message, 1, 0, SolutionCodes.None);
+            }
+            return GeneralReturns.Success;
+        }
+
+        private static readonly string[] hc = new string[1];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꼪).Assembly.GetManifestResourceStream("꼻.꼻꼪") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼪: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꼪: a codificação do recurso não é conhecida.");
+        }
+    }
+}

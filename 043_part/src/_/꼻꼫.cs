@@ -1,0 +1,25 @@
+namespace 꼻
+{
+    /// <summary>
+    /// Written from its caller (__.11.cs): the answer of a document upload to the platform
+    /// (the object the upload call returns), holding the stored document: its path relative to
+    /// the platform's base address, its content id and its folder id. The JSON names of the
+    /// answer are not known, so the properties keep the callers' names.
+    /// </summary>
+    public class 꼻꼫
+    {
+        public 꼻꼫Documento 꼣꽡 { get; set; }
+    }
+
+    /// <summary>
+    /// The stored document of an upload answer (꼻꼫).
+    /// </summary>
+    public class 꼻꼫Documento
+    {
+        public string 꼣꽯 { get; set; }
+
+        public string 꼣꼫 { get; set; }
+
+        public string 꼣꽖 { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼻
+{
+    /// <summary>
+    /// Written from its caller (ProcessadorApuracaoCbs): the CBS assessment queue. 꽀(conexao) reads
+    /// the pending items, 꽀(conexao, codigo) marks one done and 꽀(conexao, codigo, tentativas)
+    /// records a failed attempt (the attempts become tentativas + 1). Where the queue is is not
+    /// known: its commands and column names are hidden like the project's other SQL, so reading the
+    /// queue fails there.
+    /// </summary>
+    public class 꼻꽁
+    {
+        public List<꼻꾆> 꽀(MultiConexaoSybase conexao)
+        {
+            List<꼻꾆> itens = new List<꼻꾆>();
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = "FILA_APURACAO_CBS" };
+            using (DataTable tabela = conexao.GetDataTable(consulta, false))
+            {
+                foreach (DataRow linha in tabela.Rows)
+                {
+                    itens.Add(new 꼻꾆(
+                        Convert.ToInt64(linha[Texto(3)]),
+                        Convert.ToInt64(linha[Texto(4)]),
+                        linha[Texto(5)] == DBNull.Value ? 0 : Convert.ToInt32(linha[Texto(5)]),
+                        linha[Texto(6)] == DBNull.Value ? null : linha[Texto(6)].ToString()));
+                }
+            }
+            return itens;
+        }
+
+        public void 꽀(MultiConexaoSybase conexao, long codigo)
+        {
+            ODBCManager comando = new ODBCManager { CommandModel = Texto(1) };
+            comando.AddArgumentsValue(Texto(3), codigo);
+            conexao.ExecuteCommand(comando, false);
+        }
+
+        public void 꽀(MultiConexaoSybase conexao, long codigo, int tentativas)
+        {
+            ODBCManager comando = new ODBCManager { CommandModel = Texto(2) };
+            comando.AddArgumentsValue(Texto(5), tentativas + 1);
+            comando.AddArgumentsValue(Texto(3), codigo);
+            conexao.ExecuteCommand(comando, false);
+        }
+
+        private static readonly string[] hc = new string[7];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꽁).Assembly.GetManifestResourceStream("꼻.꼻꽁") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽁: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꽁: a codificação do recurso não é conhecida.");
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꼻
+{
+    /// <summary>
+    /// Written from its caller (ReinfProcessadorRetorno, event code 3010): the R-3010 updater, in
+    /// the shape of its siblings (ReinfAtualizadorR1050/R1070: built with the connection, the log
+    /// and the event; 꼨() = Atualizar). It records the returned event's outcome on the sent record;
+    /// the update is hidden like the project's other SQL, so it fails there (the failure is logged,
+    /// as the siblings do, and Success returned).
+    /// </summary>
+    public class 꼻꽙
+    {
+        private readonly MultiConexaoSybase conexao;
+        private readonly global::꽀.꼝 log;
+        private readonly ReinfEnvioLote evento;
+
+        public 꼻꽙(MultiConexaoSybase conexao, global::꽀.꼝 log, ReinfEnvioLote evento)
+        {
+            this.conexao = conexao;
+            this.log = log;
+            this.evento = evento;
+        }
+
+        private MultiConexaoSybase 꽀() => this.conexao;
+
+        private global::꽀.꼝 꽫() => this.log;
+
+        private ReinfEnvioLote 꼻() => this.evento;
+
+        public GeneralReturns 꼨()
+        {
+            try
+            {
+                ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
+                comando.AddArgumentsValue("SITUACAO", Convert.ToInt32(this.꼻().GetCdRetorno()));
+                comando.AddArgumentsValue("SEQUENCIAL", this.꼻().GetSequencial());
+                comando.AddArgumentsValue("PROTOCOLO", (object)this.꼻().GetProtocolo() ?? DBNull.Value);
+                this.꽀().ExecuteCommand(comando, false);
+            }
+            catch (Exception ex)
+            {
+                this.꽫().꽀(ex.Message, 1, 0, SolutionCodes.None);
+            }
+            return GeneralReturns.Success;
+        }
+
+        private static readonly string[] hc = new string[1];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꽙).Assembly.GetManifestResourceStream("꼻.꼻꽙") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽙: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꽙: a codificação do recurso não é conhecida.");
+        }
+    }
+}

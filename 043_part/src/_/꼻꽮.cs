@@ -1,0 +1,13 @@
+namespace 꼻
+{
+    /// <summary>
+    /// The login state shared by the remote operation workers that share one session (꽇.꽇꼯 with
+    /// its shared flag): whether a login is under way, and when the last one happened (ticks).
+    /// </summary>
+    public static class 꼻꽮
+    {
+        public static bool 꽄꽿;
+
+        public static long 꽄꼲;
+    }
+}

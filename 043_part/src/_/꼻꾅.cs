@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ConexoesDBODBC.Sybase;
+using Newtonsoft.Json;
+
+namespace 꼻
+{
+    /// <summary>
+    /// Sends the SMS campaign data that 꽫꽆 (CampanhaSms) reads, one group at a time, to the
+    /// campaign service: 꼨() authenticates, 꽒() tells whether the office takes part, and each
+    /// 꽀(list) posts one group as JSON and keeps a copy of it in the log folder. The service's
+    /// address and paths are hidden like the project's other strings.
+    /// </summary>
+    public class 꼻꾅
+    {
+        private readonly global::꽀.꼝 log;
+        private readonly MultiConexaoSybase conexao;
+        private readonly string caminhoLog;
+        private 꽫.꽫꼽 token;
+
+        public 꼻꾅(global::꽀.꼝 log, MultiConexaoSybase conexao, string caminhoLog)
+        {
+            this.log = log;
+            this.conexao = conexao;
+            this.caminhoLog = caminhoLog;
+        }
+
+        /// <summary>
+        /// Authenticates with the campaign service; the result succeeds when a token came back.
+        /// </summary>
+        public global::꽀.꾇 꼨()
+        {
+            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(Texto(0), Texto(1), global::꽀.꽲.EMethod.POST);
+            pedido.꽫(a.gv.꽋꽽());
+            pedido.꼻(Texto(2));
+            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            bool autenticado = resposta.꽀() == System.Net.HttpStatusCode.OK;
+            if (autenticado)
+            {
+                this.token = new 꽫.꽫꼽(resposta.꽫());
+            }
+
+            global::꽀.꾇 retorno = new global::꽀.꾇(autenticado);
+            retorno.꽀((long)resposta.꽀());
+            return retorno;
+        }
+
+        /// <summary>
+        /// Whether the office takes part in the campaign (its flag in the database).
+        /// </summary>
+        public bool 꽒()
+        {
+            ConexoesDBODBC.Util.ODBCManager consulta = new ConexoesDBODBC.Util.ODBCManager { CommandModel = Texto(3) };
+            using (System.Data.DataTable tabela = this.conexao.GetDataTable(consulta, false))
+            {
+                return tabela.Rows.Count > 0;
+            }
+        }
+
+        public void 꽀(List<꾈.꾈꼝> controles) => this.Enviar(Texto(4), controles);
+
+        public void 꽀(List<꾈.꾈꽹> usuarios) => this.Enviar(Texto(5), usuarios);
+
+        public void 꽀(List<꾈.꾈꽕> configuracoes) => this.Enviar(Texto(6), configuracoes);
+
+        public void 꽀(List<꾈.꾈꽤> agendamentos) => this.Enviar(Texto(7), agendamentos);
+
+        public void 꽀(List<꾈.꾈꽢> empresas) => this.Enviar(Texto(8), empresas);
+
+        private void Enviar<T>(string caminho, List<T> itens)
+        {
+            string corpo = JsonConvert.SerializeObject(itens);
+            File.WriteAllText(Path.Combine(this.caminhoLog, caminho.Replace('/', '_') + DateTime.Now.ToString("yyyyMMddHHmmss") + ".json"), corpo);
+
+            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(Texto(0), caminho, global::꽀.꽲.EMethod.POST);
+            pedido.꽫(a.gv.꽋꽽());
+            pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.token));
+            pedido.꼻(corpo);
+            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            if (resposta.꽀() != System.Net.HttpStatusCode.OK)
+            {
+                this.log.꽀(Texto(9) + caminho + " - " + resposta.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+            }
+        }
+
+        private static readonly string[] hc = new string[10];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꼻꾅).Assembly.GetManifestResourceStream("꼻.꼻꾅") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꾅: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꼻.꼻꾅: a codificação do recurso não é conhecida.");
+        }
+    }
+}

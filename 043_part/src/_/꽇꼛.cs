@@ -1,0 +1,31 @@
+namespace 꽇
+{
+    /// <summary>
+    /// The base of the DeRE lot query client (꽋.ConsultaLoteDeRE): a REST client of the 꽫.꽫꼞
+    /// family holding the company being sent (꾋꾃) and the message the answer is read into (꾋꽩);
+    /// 꽇() is the job the client works for; 꽀(string) receives the messages the client reports
+    /// (nothing by default). Completed by i21 from its subclass (i20's shell; the lead opened it).
+    /// </summary>
+    public class 꽇꼛 : 꽫.꽫꼞
+    {
+        protected 꼻.꼻꽨 꾋꾃;
+        protected 꼻.DeREEnvioMensagem 꾋꽩;
+
+        public global::꽀.꼣 꽇() => this.꽋();
+
+        /// <summary>
+        /// The token the query is sent with: the account's (꽫(), the client's session; null
+        /// when there is no account or it has no token). The base's 꾅() (the group events) is
+        /// reached as ((꽫.꽫꼞)this).꾅().
+        /// </summary>
+        public new string 꾅()
+        {
+            global::꽷.꽷꽂 conta = this.꽫();
+            return conta == null || conta.꾈() == null ? null : conta.꾈().ToString();
+        }
+
+        protected virtual void 꽀(string mensagem)
+        {
+        }
+    }
+}

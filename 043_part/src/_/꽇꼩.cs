@@ -1,0 +1,12 @@
+// Written from its reader (꽒꾂, the certificate sender): only the members it reads, typed as it
+// reads them; their wire names are not in the checkout.
+namespace 꽇
+{
+    /// <summary>
+    /// A certificate order: the complementary data of its document plus the certificate id.
+    /// </summary>
+    public class 꽇꼩 : 꽒.꽒꾔
+    {
+        public string 꾍꾆 { get; set; }
+    }
+}

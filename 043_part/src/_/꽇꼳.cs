@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using atendimento.Transmissao.Banking.Request;
+
+namespace 꽇
+{
+    /// <summary>
+    /// One of the two banking transmission steps ProcessadorIntegracaoBancaria runs (before 꽇꼙): it sends
+    /// the employees whose CPF the integration log marks as inconsistent (the first of the two counts ProcessadorIntegracaoBancaria checks), sent as new records. Each row after the last id transferred goes to the banking API as JSON (its columns as
+    /// members) with POST, the request is recorded (GravarRequisicao), and a row the API accepted is
+    /// marked transferred (GravarControleTransferencia).
+    /// Written from its caller on the base BankingTransmissaoBase (newStructerFiles.cs). The query
+    /// of the rows, the transfer table and the API address are hidden like the project's other
+    /// strings: the class's own table (Texto) fails at run time.
+    /// </summary>
+    public class 꽇꼳 : 꽷.BankingTransmissaoBase
+    {
+        public 꽇꼳(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.꽋꽫 cliente, 꽇꾍 log)
+            : base(conexao, conexaoTransferencia, cliente, log)
+        {
+        }
+
+        /// <summary>The name ProcessadorIntegracaoBancaria runs the step by.</summary>
+        public void 꽀()
+        {
+            this.Executar();
+        }
+
+        public override void Executar()
+        {
+            atendimento.Enums.TransferTables tabela = (atendimento.Enums.TransferTables)int.Parse(Texto(1));
+            long ultimoId = this.ObterUltimoIdTransferido(tabela);
+            string endereco = Texto(2);
+
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = "TRANSMISSAO_BANKING" };
+            consulta.AddArgumentsValue("ID", ultimoId);
+            using (DataTable linhas = this.GetConexao().GetDataTable(consulta, false))
+            {
+                foreach (DataRow linha in linhas.Rows)
+                {
+                    Dictionary<string, object> conteudo = new Dictionary<string, object>();
+                    foreach (DataColumn coluna in linhas.Columns)
+                    {
+                        conteudo[coluna.ColumnName] = linha[coluna] == DBNull.Value ? null : linha[coluna];
+                    }
+                    long id = Convert.ToInt64(linha[0]);
+
+                    global::꽀.꾇 retorno = this.EnviarRequisicao(conteudo, endereco, Method.POST);
+                    global::꽀.꽊 resposta = retorno.꼨() as global::꽀.꽊;
+                    this.GravarRequisicao(Guid.NewGuid(), endereco, Newtonsoft.Json.JsonConvert.SerializeObject(conteudo),
+                        resposta != null ? resposta.꽫() : retorno.꽫(), Method.POST, retorno.꽀() ? 1L : 2L);
+                    if (retorno.꽀())
+                    {
+                        this.GravarControleTransferencia(tabela, id);
+                    }
+                }
+            }
+        }
+
+        private static readonly string[] hc = new string[3];
+
+        /// <summary>
+        /// This class's SQL, transfer table and address, hidden like the project's other strings:
+        /// the data resource is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽇꼳).Assembly.GetManifestResourceStream("꽇.꽇꼳") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽇.꽇꼳: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new NotSupportedException("Tabela 꽇.꽇꼳: a codificação do recurso não é conhecida.");
+        }
+    }
+}

@@ -1,0 +1,318 @@
+using System;
+using System.Net;
+using System.Threading;
+using atendimento.Enums;
+using Newtonsoft.Json;
+
+namespace 꽇
+{
+    /// <summary>
+    /// API client of the integrations: the service client (꽷.꽷꽞) of the API workers and the base
+    /// of the account-bound clients. It runs the job's request against the integrations API with
+    /// the account's token, sends data objects (POST/PUT, with or without extra headers), uploads
+    /// documents, and turns the answer's HTTP status into the job's result.
+    /// Written from its callers (꽷.꽷꾄, 꽷.꽷꽺, 꽷.꽷꼤, 꽋.꽋꽰, 꽇.꽇꾏) in the form of the readable
+    /// TorreTro.Atendimento.AtendimentoOnvioMethods, whose supporting types the checkout does not
+    /// hold. Where the API is (its address and the job's resource) is hidden like the project's
+    /// other strings: the class's own table (Texto) fails at run time.
+    /// </summary>
+    public class 꽇꼷 : 꽷.꽷꽞
+    {
+        /// <summary>Times a 503 answer is sent again before the job gives up for this cycle.</summary>
+        private const int TentativasIndisponivel = 3;
+
+        private const int EsperaIndisponivelMs = 2000;
+
+        private string ultimoRecurso = string.Empty;
+
+        /// <summary>
+        /// The session of the job: the result carries the account with its token (꽷.꽷꽂), and
+        /// fails when there is none or it gets no token (the base's 꾅() is the group events;
+        /// callers reach it through ((꽫.꽫꼞)this).꾅()).
+        /// </summary>
+        public new global::꽀.꾇 꾅() => base.꽫(this.꽿꾆);
+
+        /// <summary>
+        /// The address of the resource the last successful request created (its Location
+        /// header), empty when it gave none. (_.6.cs reads it as 꽇().꼲(), a name the base's log
+        /// accessor already holds for the other callers.)
+        /// </summary>
+        public string UltimoRecursoCriado() => this.ultimoRecurso;
+
+        /// <summary>
+        /// Uploads a document file: the file goes as the form's file field, with the document id,
+        /// its type suffix, the kind of transfer and the annotation as form fields, to the
+        /// resource named by the last argument. The result carries the HTTP status as its code and,
+        /// when the API answered 2xx, the answer read as 꼻.꼻꼫.
+        /// </summary>
+        public global::꽀.꾇 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
+        {
+            global::꽀.꾇 retorno = new global::꽀.꾇(false);
+            꽷.꽷꽂 conta = this.ContaComToken();
+            if (conta == null)
+            {
+                retorno.꽀((long)GeneralReturns.AbortRequest);
+                return retorno;
+            }
+
+            global::꽀.꽲 pedido = this.NovoPedido(this.Endereco() + recurso, global::꽀.꽲.EMethod.POST, conta, null);
+            string campos = JsonConvert.SerializeObject(new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "id", identificadorDocumento },
+                { "type", tipo },
+                { "transfer", tipoTransferencia.ToString() },
+                { "annotation", anotacao ?? string.Empty },
+            });
+            global::꽀.꽊 resposta = pedido.꽀(arquivo, string.Empty, string.Empty, campos, "POST");
+            retorno.꽀((long)(int)resposta.꽀());
+            if (Sucesso(resposta.꽀()))
+            {
+                retorno.꽀(true);
+                retorno.꽀((long)GeneralReturns.Success);
+                retorno.꽀((object)(string.IsNullOrEmpty(resposta.꽫()) ? new global::꼻.꼻꼫() : JsonConvert.DeserializeObject<global::꼻.꼻꼫>(resposta.꽫())));
+            }
+            else
+            {
+                this.꽀(retorno, resposta, conta);
+            }
+            return retorno;
+        }
+
+        /// <summary>Runs the job's request (its query parameters); the answer's body is discarded.</summary>
+        public GeneralReturns 꽀(string parametros, string tipoConteudo)
+        {
+            string resposta;
+            return this.꽀(out resposta, parametros, tipoConteudo);
+        }
+
+        /// <summary>Runs the job's request with query parameters; the answer's body comes back in resposta.</summary>
+        public GeneralReturns 꽀(out string resposta, string parametros, string tipoConteudo)
+        {
+            ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            return this.Executar(string.Empty, out resposta, parametros, tipoConteudo, 0);
+        }
+
+        /// <summary>Runs the job's request with a JSON body; the answer's body comes back in resposta.</summary>
+        public GeneralReturns 꽫(out string resposta, string corpoJson, string tipoConteudo)
+        {
+            ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            return this.Executar(corpoJson, out resposta, string.Empty, tipoConteudo, 0);
+        }
+
+        /// <summary>Runs the job's request with a JSON body (JSON content type).</summary>
+        public GeneralReturns 꽀(string corpoJson)
+        {
+            string resposta;
+            return this.꽫(out resposta, corpoJson, "application/json");
+        }
+
+        /// <summary>Sends a data object to a resource of the API (JSON).</summary>
+        public global::꽀.꾇 꽀(string recurso, string corpo, global::꽀.꽲.EMethod metodo)
+        {
+            return this.꽀(recurso, corpo, metodo, null);
+        }
+
+        /// <summary>
+        /// Sends a data object to a resource of the API (JSON), with extra headers when given. The
+        /// result succeeds on a 2xx answer and carries the answer (꽀.꽊); a refused token is
+        /// renewed and the object sent again once.
+        /// </summary>
+        public global::꽀.꾇 꽀(string recurso, string corpo, global::꽀.꽲.EMethod metodo, WebHeaderCollection cabecalhos)
+        {
+            return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, 0);
+        }
+
+        /// <summary>
+        /// The token of the account is loaded: the client can call the API.
+        /// </summary>
+        public bool 꽄()
+        {
+            꽷.꽷꽂 conta = base.꽫();
+            return conta != null && conta.꾈() != null;
+        }
+
+        /// <summary>
+        /// Reads an error answer into the result: never successful; its code is the job's result
+        /// for the status (404 RecordNotFound, 409 ConflictedInsertion, 429 RateLimitExceeded, any
+        /// other Error), and the answer's text is kept as the job's error message.
+        /// </summary>
+        protected virtual void 꽀(global::꽀.꾇 execucao, global::꽀.꽊 resposta, 꽷.꽷꽂 conta)
+        {
+            execucao.꽀(false);
+            GeneralReturns codigo;
+            switch (resposta.꽀())
+            {
+                case HttpStatusCode.NotFound:
+                    codigo = GeneralReturns.RecordNotFound;
+                    break;
+                case HttpStatusCode.Conflict:
+                    codigo = GeneralReturns.ConflictedInsertion;
+                    break;
+                case (HttpStatusCode)429:
+                    codigo = GeneralReturns.RateLimitExceeded;
+                    break;
+                default:
+                    codigo = GeneralReturns.Error;
+                    ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.WithError);
+                    break;
+            }
+            execucao.꽀((long)codigo);
+            string mensagem = string.IsNullOrEmpty(resposta.꽫()) ? resposta.꼻() : resposta.꽫();
+            execucao.꽀(mensagem ?? string.Empty);
+            if (this.꽿꾆 != null)
+            {
+                ((global::꽀.꽉)this.꽿꾆).꽫(mensagem);
+            }
+        }
+
+        private GeneralReturns Executar(string corpo, out string resposta, string parametros, string tipoConteudo, int tentativa)
+        {
+            resposta = string.Empty;
+            꽷.꽷꽂 conta = this.ContaComToken();
+            if (conta == null)
+            {
+                return GeneralReturns.InvalidLogin;
+            }
+
+            global::꽀.꽲.EMethod metodo = string.IsNullOrEmpty(corpo) ? global::꽀.꽲.EMethod.GET : global::꽀.꽲.EMethod.POST;
+            global::꽀.꾇 envio = base.꽀(this.Endereco(), metodo, conta, this.Recurso(), corpo, parametros, tipoConteudo);
+            global::꽀.꽊 retorno = (global::꽀.꽊)envio.꼨();
+            resposta = retorno.꽫();
+
+            switch (retorno.꽀())
+            {
+                case HttpStatusCode.OK:
+                case HttpStatusCode.Created:
+                case HttpStatusCode.Accepted:
+                case HttpStatusCode.NoContent:
+                    this.GuardarRecurso(retorno);
+                    return GeneralReturns.Success;
+                case HttpStatusCode.Unauthorized:
+                    if (tentativa == 0 && base.꼻(conta.꼨()))
+                    {
+                        return this.Executar(corpo, out resposta, parametros, tipoConteudo, tentativa + 1);
+                    }
+                    base.꽀(true);
+                    return GeneralReturns.AbortRequest;
+                case HttpStatusCode.ServiceUnavailable:
+                    if (tentativa < TentativasIndisponivel)
+                    {
+                        Thread.Sleep(EsperaIndisponivelMs);
+                        return this.Executar(corpo, out resposta, parametros, tipoConteudo, tentativa + 1);
+                    }
+                    return GeneralReturns.AbortRequestDontVerifyRetry;
+                default:
+                    this.꽀(envio, retorno, conta);
+                    return global::꼻.꼻꾕.꽀(envio.꼻(), GeneralReturns.Error);
+            }
+        }
+
+        private global::꽀.꾇 EnviarObjeto(string recurso, string corpo, global::꽀.꽲.EMethod metodo, WebHeaderCollection cabecalhos, int tentativa)
+        {
+            꽷.꽷꽂 conta = this.ContaComToken();
+            if (conta == null)
+            {
+                global::꽀.꾇 semConta = new global::꽀.꾇(false);
+                semConta.꽀((long)GeneralReturns.AbortRequest);
+                return semConta;
+            }
+
+            global::꽀.꽲 pedido = this.NovoPedido(this.Endereco() + recurso, metodo, conta, cabecalhos);
+            if (!string.IsNullOrEmpty(corpo))
+            {
+                pedido.꼻(corpo);
+            }
+            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            global::꽀.꾇 retorno = new global::꽀.꾇(Sucesso(resposta.꽀()));
+            retorno.꽀((object)resposta);
+            retorno.꽀((long)(int)resposta.꽀());
+
+            if (retorno.꽀())
+            {
+                this.GuardarRecurso(resposta);
+            }
+            else if (resposta.꽀() == HttpStatusCode.Unauthorized)
+            {
+                if (tentativa == 0 && base.꼻(conta.꼨()))
+                {
+                    return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, tentativa + 1);
+                }
+                base.꽀(true);
+                retorno.꽀((long)GeneralReturns.AbortRequest);
+            }
+            else if (resposta.꽀() == HttpStatusCode.ServiceUnavailable && tentativa < TentativasIndisponivel)
+            {
+                Thread.Sleep(EsperaIndisponivelMs);
+                return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, tentativa + 1);
+            }
+            else
+            {
+                this.꽀(retorno, resposta, conta);
+            }
+            return retorno;
+        }
+
+        private global::꽀.꽲 NovoPedido(string endereco, global::꽀.꽲.EMethod metodo, 꽷.꽷꽂 conta, WebHeaderCollection cabecalhos)
+        {
+            global::꽀.꽲 pedido = new global::꽀.꽲(endereco, metodo);
+            pedido.꽫("application/json");
+            pedido.꽒("application/json");
+            pedido.꼨(System.Text.Encoding.UTF8.BodyName);
+            pedido.꾈(global::꽫.꽫꽈.꽀());
+            pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
+            if (cabecalhos != null)
+            {
+                foreach (string nome in cabecalhos.AllKeys)
+                {
+                    if (!string.Equals(nome, a.gv.꽗꽖(), StringComparison.OrdinalIgnoreCase))
+                    {
+                        pedido.꼻(nome, cabecalhos[nome]);
+                    }
+                }
+            }
+            return pedido;
+        }
+
+        /// <summary>The account with its token, or null when there is none or it gets no token.</summary>
+        private 꽷.꽷꽂 ContaComToken()
+        {
+            global::꽀.꾇 sessao = this.꾅();
+            return sessao.꽀() ? (꽷.꽷꽂)sessao.꼨() : null;
+        }
+
+        private void GuardarRecurso(global::꽀.꽊 resposta)
+        {
+            object local;
+            this.ultimoRecurso = resposta.꼨() != null && resposta.꼨().TryGetValue("Location", out local) && local != null
+                ? local.ToString()
+                : string.Empty;
+        }
+
+        private static bool Sucesso(HttpStatusCode status)
+        {
+            int codigo = (int)status;
+            return codigo >= 200 && codigo < 300;
+        }
+
+        /// <summary>The address of the integrations API.</summary>
+        private string Endereco() => Texto(0);
+
+        /// <summary>The resource of the job's table in the API.</summary>
+        private string Recurso() => Texto(1);
+
+        private static readonly string[] hc = new string[2];
+
+        /// <summary>
+        /// This class's addresses, hidden like the project's other strings: the data resource is
+        /// not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽇꼷).Assembly.GetManifestResourceStream("꽇.꽇꼷") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽇.꽇꼷: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new NotSupportedException("Tabela 꽇.꽇꼷: a codificação do recurso não é conhecida.");
+        }
+    }
+}

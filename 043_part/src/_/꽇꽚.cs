@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using atendimento.Enums;
+using ConexoesDBODBC.Util;
+
+namespace 꽇
+{
+    /// <summary>
+    /// Base of the query processes that run in one thread (IntegrationWorkerManager creates it for
+    /// BankingAccountsPayable and the groups it lists nothing for, when single-thread is on), written
+    /// from its subclasses: the integration worker 꽷.꽷꼡 with its registered components and cycle,
+    /// plus the command that selects the group's actions by processing type and status, as the
+    /// window's action thread builds it (058 ThreadAcaoOnvio.getSelectAcoes): type 1 takes the
+    /// delete-load actions, type 2 the others, type 3 every action up to a given code; a subclass
+    /// narrows the statuses (꽋꽵 takes Pending and WaitingPriorities).
+    /// </summary>
+    public class 꽇꽚 : 꽷.꽷꼡
+    {
+        protected virtual ODBCManager 꽫(int parametro, long identificador = 0)
+        {
+            return this.꽫(parametro, new[] { ActionStatus.Pending }, " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO", identificador);
+        }
+
+        protected ODBCManager 꽫(int parametro, ActionStatus[] status, string ordem, long identificador)
+        {
+            var situacoes = new List<string>();
+            foreach (ActionStatus situacao in status)
+            {
+                situacoes.Add(((int)situacao).ToString());
+            }
+
+            string filtroAcao;
+            string ordenacao = ordem;
+            switch (parametro)
+            {
+                case 1:
+                    filtroAcao = " AND ACAO = " + (int)ActionType.DeleteLoadOrQueryKeys;
+                    break;
+                case 2:
+                    filtroAcao = " AND ACAO <> " + (int)ActionType.DeleteLoadOrQueryKeys;
+                    break;
+                case 3:
+                    filtroAcao = " AND CODIGO <= ?";
+                    ordenacao = " ORDER BY CODIGO";
+                    break;
+                default:
+                    filtroAcao = string.Empty;
+                    break;
+            }
+
+            var gerenciador = new ODBCManager
+            {
+                CommandModel = "SELECT TOP 50000 * FROM BETHADBA.GEATENDIMENTOACOES_ONVIO WHERE STATUS IN (" + string.Join(",", situacoes) + ")"
+                    + " AND CODIGO_TABELA IN (SELECT CODIGO FROM BETHADBA.GEATENDIMENTOTABELASTRANSFERIR WHERE GRUPO = ?)"
+                    + filtroAcao + ordenacao,
+                TableName = "GEATENDIMENTOACOES_ONVIO"
+            };
+            gerenciador.AddArgumentsValue("GRUPO", (int)this.꽰꼛.꽀());
+            if (parametro == 3)
+            {
+                gerenciador.AddArgumentsValue("CODIGO", identificador);
+            }
+
+            return gerenciador;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using atendimento.Enums;
+
+namespace 꽇
+{
+    /// <summary>
+    /// The worker IntegrationWorkerManager creates for the ContratacaoDominioIA group: each pass runs
+    /// the group's component, the entitlement action TorreTro.Acoes.DominioVigenciaAcao (it marks the
+    /// ContratacaoDominioIA table, asks the entitlement service and writes the answer to the control
+    /// table), on the worker's connection, with the worker as its log (IHelper) and its interval
+    /// (IConfiguracaoAcao, minutes, stretched by the action after consecutive failures). Between passes
+    /// a multi-user worker sleeps that interval (a stop wakes it); a mono-user one hands its turn back.
+    /// </summary>
+    public class 꽇꾀 : 꽷.꽷꼡, atendimento.Domain.IHelper, TorreTro.Acoes.IConfiguracaoAcao
+    {
+        private readonly TorreTro.Acoes.DominioVigenciaAcao acao = new TorreTro.Acoes.DominioVigenciaAcao();
+        private int intervalo = 60;
+
+        protected override GeneralReturns 꼻()
+        {
+            GeneralReturns resultado = this.꽪() ? this.acao.Executar(this.꽰꼸, this, this) : GeneralReturns.None;
+            if (!this.꽰꼛.꽰())
+            {
+                this.꽰꼛.꽀(this.꽰꼛.꼲().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.intervalo)));
+            }
+            return resultado;
+        }
+
+        public void MarcarTransferencia(TransferTables tabela) { this.꽰꽁.꽀(tabela); }
+
+        public void RegistrarLog(string mensagem, long tipo, long codigo, SolutionCodes solucao) { this.꽰꽁.꽀(mensagem, tipo, codigo, solucao); }
+
+        public int ObterIntervalo() { return this.intervalo; }
+
+        public void DefinirIntervalo(int intervalo) { this.intervalo = intervalo; }
+    }
+}

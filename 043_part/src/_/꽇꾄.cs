@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽇
+{
+    public class 꽇꾄 : 꽇꾂
+    {
+        public PedidoTransporte 꼳꼱 { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽇
+{
+    public class 꽇꾎 : 꽇꾂
+    {
+        public 꼨.꼨꽍 꼳꽤 { get; set; }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Written from its callers (__.28.cs, the Onvio companies worker, which keeps it as its action
+    /// processor's builder (꽀.꼿); TorreTro.Utilidades.MetodosContador, the accountant's JSON, and
+    /// 꽋꾑, the partner's, which derive from it): the general XML/JSON builder of the actions
+    /// (꽷.꽷꼸) with the field helpers the JSON models use: a date text (꾈), a phone (꼨) and a
+    /// list of e-mails (꽫).
+    /// </summary>
+    public class 꽋꽀 : global::꽷.꽷꼸
+    {
+        /// <summary>
+        /// A date column as ISO text (yyyy-MM-dd); empty stays empty and a text that is not a date
+        /// is kept as it is.
+        /// </summary>
+        protected string 꾈(string data)
+        {
+            if (string.IsNullOrWhiteSpace(data))
+            {
+                return string.Empty;
+            }
+            DateTime valor;
+            return DateTime.TryParse(data, CultureInfo.CurrentCulture, DateTimeStyles.None, out valor)
+                ? valor.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)
+                : data.Trim();
+        }
+
+        /// <summary>A phone column with only its digits.</summary>
+        protected string 꼨(string telefone)
+        {
+            return string.IsNullOrEmpty(telefone) ? string.Empty : new string(telefone.Where(char.IsDigit).ToArray());
+        }
+
+        /// <summary>An e-mail column split on ';', ',' and blanks into its addresses.</summary>
+        protected List<string> 꽫(string emails)
+        {
+            if (string.IsNullOrWhiteSpace(emails))
+            {
+                return new List<string>();
+            }
+            return emails.Split(new[] { ';', ',', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(e => e.Trim())
+                .Where(e => e.Length > 0)
+                .ToList();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using atendimento.Transmissao.Banking.Request;
+
+namespace 꽋
+{
+    /// <summary>
+    /// Written from its callers (ServicoIntegracaoBancaria, ProcessadorIntegracaoBancaria,
+    /// newStructerFiles.cs): the banking API client of the banking integration worker, an
+    /// integrations' API client (꽇.꽇꼷) that is given its job (꽀(꼣), from 꽫.꽫꼞) and sends a
+    /// banking request (꽀(꽷꽰)) with the account's token, keeping the result for 꽿().
+    /// </summary>
+    public class 꽋꽫 : 꽇.꽇꼷
+    {
+        private global::꽀.꾇 ultimoRetorno;
+
+        public void 꽀(global::꽷.꽷꽰 requisicao)
+        {
+            global::꽀.꽲.EMethod metodo;
+            switch (requisicao.Metodo)
+            {
+                case Method.GET: metodo = global::꽀.꽲.EMethod.GET; break;
+                case Method.PUT: metodo = global::꽀.꽲.EMethod.PUT; break;
+                case Method.DELETE: metodo = global::꽀.꽲.EMethod.DELETE; break;
+                default: metodo = global::꽀.꽲.EMethod.POST; break;
+            }
+            this.ultimoRetorno = this.꽀(requisicao.Endereco, requisicao.Corpo, metodo, true);
+        }
+
+        /// <summary>The result of the last request sent (null before the first).</summary>
+        public global::꽀.꾇 꽿()
+        {
+            return this.ultimoRetorno;
+        }
+    }
+}

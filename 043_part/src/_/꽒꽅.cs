@@ -1,0 +1,12 @@
+using System;
+
+namespace 꽒
+{
+    /// <summary>
+    /// The collective-agreement monitoring is not enabled for the client (MonitorSindical client); its job stops on it. Written from its callers.
+    /// </summary>
+    public class 꽒꽅 : Exception
+    {
+        public 꽒꽅(string mensagem) : base(mensagem) { }
+    }
+}

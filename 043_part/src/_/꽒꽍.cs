@@ -1,0 +1,11 @@
+namespace 꽒
+{
+    /// <summary>
+    /// Builds the (unconnected) client socket of a channel from its settings; GerenciadorWebSocket
+    /// connects it. Written from its implementers (꽇.꽇꽩, 꽇.꽇꽵, 꽇.꽇꼹) and that caller.
+    /// </summary>
+    public interface 꽒꽍
+    {
+        System.Net.WebSockets.Managed.ClientWebSocket 꽀(꽒꼴 configuracao);
+    }
+}

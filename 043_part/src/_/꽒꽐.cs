@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽒
+{
+    public class 꽒꽐
+    {
+        public string 꽻꼠 { get; set; }
+        public string 꽻꽍 { get; set; }
+    }
+}

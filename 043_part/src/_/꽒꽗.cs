@@ -1,0 +1,16 @@
+using ConexoesDBODBC.Sybase;
+
+namespace 꽒
+{
+    /// <summary>
+    /// Gives GerenciadorWebSocket the name of its channel (꽀(), used in its log texts) and the
+    /// channel's settings read for a connection. Written from its implementer (꽇.꽇꼠) and that
+    /// caller.
+    /// </summary>
+    public interface 꽒꽗
+    {
+        string 꽀();
+
+        꽒꼴 꽀(MultiConexaoSybase conexao);
+    }
+}

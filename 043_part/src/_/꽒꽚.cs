@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽒
+{
+    public class 꽒꽚
+    {
+
+        public IEnumerable<string> 꽻꼬 { get; set; }
+        public string 꽻꽭 { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽒
+{
+    public class 꽒꽩
+    {
+
+    }
+}

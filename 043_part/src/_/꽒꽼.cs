@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽒
+{
+    public class 꽒꽼
+    {
+        public IEnumerable<꽒꼪> 꽯꼷 { get; set; }
+        public bool 꽯꽚 { get; set; }
+        public int 꽯꽧 { get; set; }
+    }
+}

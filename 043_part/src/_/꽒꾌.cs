@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽒
+{
+    public class 꽒꾌
+    {
+        public string 꽥꽂 { get; set; }
+        public string 꽥꾄 { get; set; }
+    }
+}

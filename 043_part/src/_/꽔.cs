@@ -1,0 +1,240 @@
+using System;
+using System.Data;
+using System.Xml;
+using atendimento;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽀
+{
+    /// <summary>
+    /// Runs one action (꼨꽅) of a group against its destination: the service's counterpart of the
+    /// window's ProcessarAcao (058). The worker hands it the action and its helpers; the send and
+    /// receive paths dispatch on the action type and destination, and the concrete processors
+    /// override the paths they serve. A path this base does not serve answers Error (or None for
+    /// a destination without one), as ProcessarAcao's do.
+    /// </summary>
+    public class 꽔
+    {
+        public 꼝 꼨꼛;
+        public 꼣 꼨꼸;
+        public 꽉 꼨꽅;
+        public MultiConexaoSybase 꼨꽧;
+        public 꼡 꼨꼭;
+        public global::꽷.꽷꽞 꼨꾁;
+        public global::꽫.꽫꽢 꼨꾆;
+        public 꼮 꼨꽁;
+        public global::꽷.꽷꼭 꼨꽂;
+        public global::꽷.꽷꾁 꼨꽑;
+        public 꼿 꼨꽛;
+        public global::꽇.꽇꽔 꼨꾄;
+
+        /// <summary>The action as the Onvio processors use it.</summary>
+        protected global::꽷.꽷꽁 꽷()
+        {
+            return this.꼨꽅 as global::꽷.꽷꽁;
+        }
+
+        /// <summary>The action's queue reader (the 꼨꽂 field).</summary>
+        protected global::꽷.꽷꼭 꽋()
+        {
+            return this.꼨꽂;
+        }
+
+        /// <summary>
+        /// The select of the action's record (ProcessarAcao.montarSelect): FIRST when asked, its
+        /// filter built on the given field.
+        /// </summary>
+        protected string 꽀(bool primeiro, string campo)
+        {
+            return new 꽞(this.꼨꽧, this.꼨꽅).꽫(primeiro, campo);
+        }
+
+        /// <summary>
+        /// The action's document from its select (ProcessarAcao.montarXml), by the destination's
+        /// builder, tied to this action's connection, data and log.
+        /// </summary>
+        protected BuildXMLResult 꽀(string select, out string xml)
+        {
+            this.꼨꽛.꽀(this.꼨꽧);
+            this.꼨꽛.꽀(this.꼨꽅);
+            this.꼨꽛.꽀(this.꼨꼛);
+            return this.꼨꽛.꽀(select, out xml);
+        }
+
+        /// <summary>The destination's service client.</summary>
+        protected global::꽷.꽷꽞 꽇()
+        {
+            return this.꼨꾁;
+        }
+
+        /// <summary>
+        /// Sends one action (ProcessarAcao.processarLinhaAcao): inserts and deactivations go through
+        /// the send path, deletions through the delete path; an Error is recorded in the errors
+        /// table, except for Garvelia, whose processors record it themselves.
+        /// </summary>
+        public virtual GeneralReturns 꽀(DestinationType destino)
+        {
+            GeneralReturns retorno = GeneralReturns.Error;
+            this.꾉();
+            switch (this.꼨꽅.꼨())
+            {
+                case ActionType.Insert:
+                    retorno = this.꼻(destino);
+                    break;
+                case ActionType.Delete:
+                    retorno = this.꼨(destino);
+                    break;
+            }
+            if (destino != DestinationType.Garvelia && retorno == GeneralReturns.Error)
+            {
+                this.꽒();
+            }
+            return retorno;
+        }
+
+        /// <summary>Receives for the action's table (ProcessarAcao.processarRecebimento).</summary>
+        public virtual GeneralReturns 꽫(DestinationType destino)
+        {
+            this.꾉();
+            if (destino == DestinationType.AuditorAsis)
+            {
+                return GeneralReturns.Error;
+            }
+            return this.꽀();
+        }
+
+        /// <summary>Receive of the office service's data (processarRecebimentoDA).</summary>
+        protected virtual GeneralReturns 꽀()
+        {
+            return GeneralReturns.Error;
+        }
+
+        /// <summary>Send path by destination (processaEnvio): None for a destination without one.</summary>
+        protected virtual GeneralReturns 꼻(DestinationType destino)
+        {
+            return destino == DestinationType.DorleVex ? this.꽫() : GeneralReturns.None;
+        }
+
+        /// <summary>Delete path by destination (processaExclusao): None for a destination without one.</summary>
+        protected virtual GeneralReturns 꼨(DestinationType destino)
+        {
+            return destino == DestinationType.DorleVex ? this.꼨() : GeneralReturns.None;
+        }
+
+        /// <summary>Send to the office service (processaEnvioDA).</summary>
+        protected virtual GeneralReturns 꽫()
+        {
+            return GeneralReturns.Error;
+        }
+
+        /// <summary>Delete in the office service (processaExclusaoDA).</summary>
+        protected virtual GeneralReturns 꼨()
+        {
+            return GeneralReturns.Error;
+        }
+
+        /// <summary>Whether the group must wait for the priority group (none here).</summary>
+        protected virtual bool 꼻()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Posts an XML to the office service with the session (ControleRequisicao.realizarRequisicao):
+        /// success stores the returned protocol in the action; a warning code writes the warning; any
+        /// other code, or a failed request, is an Error with the returned message in the action.
+        /// </summary>
+        protected virtual GeneralReturns 꽫(string xml)
+        {
+            string resposta;
+            try
+            {
+                꽲 requisicao = new 꽲(꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
+                requisicao.꼻("ps_sessao=" + 꼛.꽒꽢 + "&ps_xml=" + xml);
+                resposta = requisicao.꽋(string.Empty).꽫();
+            }
+            catch (Exception ex)
+            {
+                this.꼨꽅.꽫(ex.Message);
+                return GeneralReturns.Error;
+            }
+
+            XmlReturns codigo = XmlReturns.Error;
+            string mensagem = string.Empty;
+            long protocolo = 0;
+            try
+            {
+                XmlDocument documento = new XmlDocument();
+                documento.LoadXml(resposta);
+                XmlNode retorno = documento.SelectSingleNode("root/retorno");
+                codigo = (XmlReturns)Convert.ToInt64(retorno.SelectSingleNode("numero").InnerText);
+                mensagem = retorno.SelectSingleNode("mensagem")?.InnerText ?? string.Empty;
+                XmlNode noProtocolo = retorno.SelectSingleNode("protocolo");
+                if (noProtocolo != null)
+                {
+                    protocolo = Convert.ToInt64(noProtocolo.InnerText);
+                }
+            }
+            catch (Exception ex)
+            {
+                mensagem = ex.Message;
+            }
+
+            switch (codigo)
+            {
+                case XmlReturns.RequestOk:
+                    this.꼨꽅.꽷(protocolo);
+                    return GeneralReturns.Success;
+                case XmlReturns.WarningOnly:
+                case XmlReturns.WarningResendInformation:
+                    꽶 avisos = new 꽶(this.꼨꽧);
+                    avisos.꼨꽒 = this.꼨꽅;
+                    avisos.꽀(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
+                    return GeneralReturns.Warning;
+                default:
+                    this.꼨꽅.꽫(mensagem);
+                    return GeneralReturns.Error;
+            }
+        }
+
+        /// <summary>
+        /// Records the action's error (ProcessarAcao.inserirErro) in the errors table of the
+        /// office service's destination.
+        /// </summary>
+        public virtual void 꽒()
+        {
+            꼸 tabela = this.꼨꽅.꾅();
+            ODBCManager comando = new ODBCManager
+            {
+                CommandModel = "INSERT INTO BETHADBA." + Selects.getNomeTabelaErros(DestinationType.DorleVex)
+                    + " (CODIGO_TABELA, CODIGO_ACAO, CODIGO_GRUPO, CODI_EMP, MENSAGEM) VALUES (?, ?, ?, ?, ?)"
+            };
+            comando.AddArgumentsValue("CODIGO_TABELA", tabela != null ? (int)tabela.꼨() : 0);
+            comando.AddArgumentsValue("CODIGO_ACAO", this.꼨꽅.꼻());
+            comando.AddArgumentsValue("CODIGO_GRUPO", tabela != null ? (int)tabela.꾈() : 0);
+            comando.AddArgumentsValue("CODI_EMP", this.꼨꽅.꽋());
+            comando.AddArgumentsValue("MENSAGEM", this.꼨꽅.꽫() ?? string.Empty);
+            this.꼨꽧.ExecuteCommand(comando);
+        }
+
+        /// <summary>Starts from an empty action (ProcessarAcao.criarAcaoPadrao).</summary>
+        public virtual void 꾈()
+        {
+            this.꼨꽅 = new 꽉();
+        }
+
+        /// <summary>
+        /// Ties the action's log to the action before each run (ProcessarAcao.inicializa).
+        /// </summary>
+        public void 꾉()
+        {
+            if (this.꼨꽅 != null && this.꼨꼛 != null)
+            {
+                this.꼨꼛.꽀(this.꼨꽅.꼻());
+            }
+        }
+    }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text;
+using atendimento;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Newtonsoft.Json;
+
+namespace 꽀
+{
+    /// <summary>
+    /// Builds the select of an action's record from its table and clause: the service's
+    /// counterpart of the window's ControleMontarSelect (058); the clause is turned into the filter
+    /// by the window's ControleClausulas, over the table's columns.
+    /// </summary>
+    public class 꽞
+    {
+        private MultiConexaoSybase conexao;
+
+        /// <summary>The action whose record is selected.</summary>
+        public 꽉 꼨꽽;
+
+        public 꽞()
+        {
+        }
+
+        public 꽞(MultiConexaoSybase conexao, 꽉 acao)
+        {
+            this.conexao = conexao;
+            this.꼨꽽 = acao;
+        }
+
+        /// <summary>The connection the selects run on.</summary>
+        protected MultiConexaoSybase 꼻()
+        {
+            return this.conexao;
+        }
+
+        /// <summary>
+        /// The filter of the action's record, from its clause (ControleMontarSelect.buscarWhere);
+        /// the field is the one a concrete filter selects the record by.
+        /// </summary>
+        public virtual string 꽀(string campo = "")
+        {
+            string filtro;
+            this.Clausulas().getClausulaWhere(this.꼨꽽.꽄(), out filtro);
+            return filtro;
+        }
+
+        /// <summary>The same filter with its values as parameters (column = ?), in the clause's order.</summary>
+        public virtual string 꽀(out List<PredicateValue> predicados)
+        {
+            predicados = new List<PredicateValue>();
+            StringBuilder filtro = new StringBuilder();
+            ListaClausulas clausulas = JsonConvert.DeserializeObject<ListaClausulas>(this.꼨꽽.꽄());
+            foreach (Clausula clausula in clausulas.clausula)
+            {
+                if (filtro.Length > 0)
+                {
+                    filtro.Append(" AND ");
+                }
+                filtro.Append(clausula.coluna + " = ?");
+                predicados.Add(new PredicateValue(clausula.coluna, clausula.valor is Newtonsoft.Json.Linq.JValue valor ? valor.Value : clausula.valor));
+            }
+            return filtro.ToString();
+        }
+
+        /// <summary>
+        /// Whether actions of the priority table (the accounting file records) are still being
+        /// processed (ControleMontarSelect.possuiDadosPendenteTabelaPrioritaria).
+        /// </summary>
+        public virtual bool 꽀()
+        {
+            ODBCManager comando = new ODBCManager
+            {
+                CommandModel = "SELECT COUNT(1) AS TOTAL FROM BETHADBA.GEATENDIMENTOACOES WHERE CODIGO_TABELA = ? AND STATUS IN (?, ?)",
+                TableName = "COUNT_ACOES"
+            };
+            comando.AddArgumentsValue("CODIGO_TABELA", (int)DefTabela.GeCadastroArquivoContabil);
+            comando.AddArgumentsValue("STATUS", (int)ActionStatus.Validated);
+            comando.AddArgumentsValue("STATUS", (int)ActionStatus.WithError);
+            using (DataTable tabela = this.conexao.GetDataTable(comando, false))
+            {
+                return Convert.ToInt64(tabela.Rows[0][0]) > 0;
+            }
+        }
+
+        /// <summary>The select of the action's record (ControleMontarSelect.montarSelect).</summary>
+        public virtual string 꽫()
+        {
+            return this.꽫(false, string.Empty);
+        }
+
+        /// <summary>
+        /// The same select, with FIRST when asked (montarSelect(abFirst)) and the filter built on the
+        /// given field.
+        /// </summary>
+        public string 꽫(bool primeiro, string campo)
+        {
+            꼸 tabela = this.꼨꽽.꾅();
+            StringBuilder sql = new StringBuilder();
+            sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n");
+            sql.Append(" FROM " + tabela.꽿() + "." + tabela.꾅());
+            sql.Append(" WHERE " + this.꽀(campo).Replace(",", "."));
+            return sql.ToString().ToUpper();
+        }
+
+        /// <summary>The table's columns, a subquery in place of its column (ControleMontarSelect.buscarColunas).</summary>
+        protected string 꼨()
+        {
+            StringBuilder colunas = new StringBuilder();
+            foreach (꽚 coluna in this.꼨꽽.꾅().꽒꽥)
+            {
+                if (colunas.Length > 0)
+                {
+                    colunas.Append(",");
+                }
+                colunas.Append(coluna.ibSubQuery ? coluna.isConteudoSubQuery : coluna.nomeColuna);
+            }
+            return colunas.ToString();
+        }
+
+        private ControleClausulas Clausulas()
+        {
+            DadosTabela dados = new DadosTabela();
+            dados.iListaColunas.AddRange(this.꼨꽽.꾅().꽒꽥);
+            return new ControleClausulas { iDadosTabela = dados, iGravaLog = new GravaLog() };
+        }
+    }
+}

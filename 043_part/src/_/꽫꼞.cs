@@ -1,0 +1,167 @@
+using System;
+using System.Net;
+using System.Text;
+using ConexoesDBODBC.Sybase;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Base of the integrations' REST clients: the job's parameters, the database connection, the
+    /// log and the group events they report to, the account whose token authorizes the requests
+    /// (꼻.꼻꼵's list), and the sending of a request with that token.
+    /// </summary>
+    public abstract class 꽫꼞
+    {
+        private static bool recarregarContas;
+
+        protected 꽷.꽷꽁 꽿꾆;
+        private MultiConexaoSybase conexao;
+        private global::꽀.꼝 log;
+        private global::꽀.꼡 eventos;
+        private bool tokenRecusado;
+        private int espera;
+
+        public MultiConexaoSybase 꽰() => this.conexao;
+
+        public void 꽀(MultiConexaoSybase conexao) => this.conexao = conexao;
+
+        public global::꽀.꼝 꼲() => this.log;
+
+        public void 꽀(global::꽀.꼝 log) => this.log = log;
+
+        public global::꽀.꼡 꾅() => this.eventos;
+
+        public void 꽀(global::꽀.꼡 eventos) => this.eventos = eventos;
+
+        /// <summary>
+        /// Asks that the accounts be read again from the database before the next request (their
+        /// settings changed).
+        /// </summary>
+        private global::꽀.꼣 tarefa;
+
+        /// <summary>The job (꽀.꼣) the client works for: its group, flags and cancellation.</summary>
+        public global::꽀.꼣 꽋() => this.tarefa;
+
+        public void 꽀(global::꽀.꼣 tarefa) => this.tarefa = tarefa;
+
+        public static void 꼨(bool recarregar) => recarregarContas = recarregar;
+
+        /// <summary>
+        /// Marks the token in use as refused by the server.
+        /// </summary>
+        public void 꽀(bool recusado) => this.tokenRecusado = recusado;
+
+        /// <summary>
+        /// The seconds the server asked the client to wait before the next request.
+        /// </summary>
+        public void 꽀(int segundos) => this.espera = segundos;
+
+        public int 꽫(global::꽀.꽊 resposta)
+        {
+            object valor;
+            if (resposta != null && resposta.꼨() != null && resposta.꼨().TryGetValue(Texto(0), out valor))
+            {
+                int segundos;
+                if (int.TryParse(Convert.ToString(valor), out segundos))
+                {
+                    return segundos;
+                }
+            }
+            return this.espera;
+        }
+
+        /// <summary>
+        /// The account the requests go out with: the first active one of the list.
+        /// </summary>
+        public virtual 꽷.꽷꽂 꽫()
+        {
+            if (recarregarContas)
+            {
+                new 꼻.꼻꼵().꽀(this.conexao);
+                recarregarContas = false;
+            }
+            return new 꼻.꼻꼵().꽒();
+        }
+
+        /// <summary>
+        /// The account for the job, with its token: the result carries the account, and fails when
+        /// there is none or it gets no token.
+        /// </summary>
+        public global::꽀.꾇 꽫(꽷.꽷꽁 parametros)
+        {
+            꽷.꽷꽂 conta = this.꽫();
+            if (conta != null && conta.꾈() == null)
+            {
+                conta.꽀((WebHeaderCollection)null, a.gv.꽒꽃());
+            }
+
+            global::꽀.꾇 retorno = new global::꽀.꾇(conta != null && conta.꾈() != null);
+            retorno.꽀((object)conta);
+            return retorno;
+        }
+
+        /// <summary>
+        /// Reads the account with that id again and gets it a new token; false when it gets none.
+        /// </summary>
+        public bool 꼻(int idConta)
+        {
+            new 꼻.꼻꼵().꽀(this.conexao, idConta);
+            꽷.꽷꽂 conta = new 꼻.꼻꼵().꼻(idConta);
+            if (conta == null)
+            {
+                return false;
+            }
+
+            conta.꽿();
+            conta.꽀((WebHeaderCollection)null, a.gv.꽒꽃());
+            this.tokenRecusado = conta.꾈() == null;
+            return !this.tokenRecusado;
+        }
+
+        /// <summary>
+        /// Headers an account adds to its requests besides the authorization (none).
+        /// </summary>
+        public WebHeaderCollection 꽀(꽷.꽷꽂 conta) => new WebHeaderCollection();
+
+        /// <summary>
+        /// Sends a request with the account's token; the result succeeds once a response came back
+        /// and carries it (꽀.꽊) with its status code.
+        /// </summary>
+        public global::꽀.꾇 꽀(string endereco, global::꽀.꽲.EMethod metodo, 꽷.꽷꽂 conta, string caminho, string corpo, string parametros, string tipoConteudo)
+        {
+            global::꽀.꽲 pedido = new global::꽀.꽲(endereco + caminho, metodo);
+            pedido.꽫(tipoConteudo);
+            pedido.꼨(Encoding.UTF8.BodyName);
+            pedido.꾈(꽫꽈.꽀());
+            if (conta != null && conta.꾈() != null)
+            {
+                pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
+            }
+            if (!string.IsNullOrEmpty(corpo))
+            {
+                pedido.꼻(corpo);
+            }
+
+            global::꽀.꽊 resposta = pedido.꽋(parametros);
+            global::꽀.꾇 retorno = new global::꽀.꾇(true);
+            retorno.꽀((object)resposta);
+            retorno.꽀((long)resposta.꽀());
+            return retorno;
+        }
+
+        private static readonly string[] hc = new string[1];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽫꼞).Assembly.GetManifestResourceStream("꽫.꽫꼞") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꼞: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽫.꽫꼞: a codificação do recurso não é conhecida.");
+        }
+    }
+}

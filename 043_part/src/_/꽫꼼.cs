@@ -1,0 +1,12 @@
+namespace 꽫
+{
+    /// <summary>
+    /// One integration parameter GarveLia lists for a company (a financial account): its GarveLia
+    /// identifier and description.
+    /// </summary>
+    public class 꽫꼼
+    {
+        public System.Guid 꼩꾒 { get; set; }
+        public string 꼩꽞 { get; set; }
+    }
+}

@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Text;
+using atendimento;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Base of the workers IntegrationWorkerManager starts, one per execution group: the service's
+    /// counterpart of the window's ThreadAcaoBase (058). The thread starts in 꽀(object) with its
+    /// job (global::꽀.꼣); each worker connects on its own connection, loads its group's transfer tables
+    /// and runs its core (꼻) once per turn in mono-user mode, or until the job is stopped.
+    /// </summary>
+    public abstract class 꽫꽟
+    {
+        /// <summary>The job the manager created for this worker.</summary>
+        protected global::꽀.꼣 꽰꼛;
+
+        /// <summary>The worker's own connection.</summary>
+        protected MultiConexaoSybase 꽰꼸;
+
+        /// <summary>The group's status row.</summary>
+        protected global::꽀.꼡 꽰꽳;
+
+        /// <summary>The group's log.</summary>
+        protected global::꽀.꼝 꽰꽁;
+
+        /// <summary>Warnings and database queries of the group.</summary>
+        protected global::꽀.꽶 꽰꽑;
+
+        /// <summary>The group's transfer tables, in execution order.</summary>
+        protected List<global::꽀.꼸> 꽰꾆;
+
+        /// <summary>
+        /// Cleared when the next sleep must be skipped once (ThreadAcaoBase.ibAguardarSleep).
+        /// </summary>
+        protected bool 꽰꼭;
+
+        protected 꽫꽟()
+        {
+            this.꽰꼭 = true;
+            this.꽰꼸 = new MultiConexaoSybase();
+            this.꽰꽳 = new global::꽀.꼡();
+            this.꽰꽁 = new global::꽀.꼝();
+            this.꽰꽑 = new global::꽀.꽶();
+            this.꽰꾆 = new List<global::꽀.꼸>();
+            this.꽰꽳.꼨꼿 = this.꽰꼸;
+            this.꽰꽁.꽀(this.꽰꼸);
+            this.꽰꽑.꽀(this.꽰꼸);
+        }
+
+        /// <summary>The group's work for one pass.</summary>
+        protected abstract GeneralReturns 꼻();
+
+        /// <summary>Sleep between passes.</summary>
+        protected abstract void 꼨();
+
+        /// <summary>Wait for the next turn in mono-user mode.</summary>
+        protected abstract void 꽒();
+
+        /// <summary>
+        /// Thread entry: in mono-user mode the worker runs one pass whenever it has its turn, until
+        /// it is stopped; otherwise it runs its loop once. The job's started flag is cleared when
+        /// the thread ends.
+        /// </summary>
+        public void 꽀(object argumento)
+        {
+            this.꽰꼛 = (global::꽀.꼣)argumento;
+            if (this.꽰꼛.꽰())
+            {
+                while (true)
+                {
+                    if (!this.꽰꼛.꽋())
+                    {
+                        this.꽀();
+                        // The turn is handed back (ThreadAcaoBase.verificacaoAguardarNucleoProcessoThread):
+                        // the worker waits for the next one unless its sleep was skipped.
+                        this.꽰꼛.꼨(this.꽰꼭);
+                    }
+                    if (this.꽰꼛.꾈())
+                    {
+                        break;
+                    }
+                    this.꽒();
+                }
+            }
+            else
+            {
+                this.꽀();
+            }
+            this.꽰꼛.꽫(false);
+        }
+
+        /// <summary>
+        /// One run: connects, initialises and runs the core once (mono-user) or until stopped. Any
+        /// exception marks the group with error and is logged; the connection is always closed.
+        /// </summary>
+        protected virtual void 꽀()
+        {
+            try
+            {
+                if (this.꾉())
+                {
+                    this.꽫();
+                    if (this.꽰꼛.꽰())
+                    {
+                        this.꼻();
+                    }
+                    else
+                    {
+                        while (!this.꽰꼛.꾈())
+                        {
+                            this.꼻();
+                        }
+                    }
+                    this.꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                }
+            }
+            catch (Exception e)
+            {
+                try
+                {
+                    this.꽰꽳.꽀(ExecutionGroupStatus.WithError);
+                    this.꽀(e.Message + " Principal ST:" + e.StackTrace);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            finally
+            {
+                try
+                {
+                    this.꽰꼸.Desconectar();
+                }
+                catch (Exception)
+                {
+                }
+                this.꽰꼛.꽫(false);
+            }
+        }
+
+        /// <summary>Connects the worker's connection; false when it cannot.</summary>
+        public bool 꾉()
+        {
+            try
+            {
+                this.꽰꼸.IsDataCenter = global::꽀.꼟.꼨꼣;
+                this.꽰꼸.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.꽀()));
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>The name the connection of a group is identified by.</summary>
+        public string 꽀(int grupo)
+        {
+            return "Grupo-" + grupo;
+        }
+
+        /// <summary>
+        /// Ties the status, the log and the queries to the job's group and connection, and loads
+        /// the group's transfer tables.
+        /// </summary>
+        protected virtual void 꽫()
+        {
+            this.꽰꽳.꼨꼿 = this.꽰꼸;
+            this.꽰꽳.꽀(this.꽰꼛.꽀());
+            this.꽰꽳.꽀(this.꽰꼛.꼨());
+            this.꽰꽁.꽀(this.꽰꼸);
+            this.꽰꽁.꽀(this.꽰꼛.꽀());
+            this.꽰꽁.꽀(this.꽰꼛.꽒());
+            this.꽰꽑.꽀(this.꽰꼸);
+            this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.꽀()));
+        }
+
+        /// <summary>Records the result of a pass: an error marks the group with error.</summary>
+        protected virtual void 꽀(GeneralReturns retorno)
+        {
+            if (retorno == GeneralReturns.Error)
+            {
+                this.꽰꽳.꽀(ExecutionGroupStatus.WithError);
+            }
+        }
+
+        /// <summary>Writes a message to the group's log.</summary>
+        public void 꽀(string mensagem)
+        {
+            this.꽰꽁.꽀(this.꽰꼛.꽀());
+            this.꽰꽁.꽀(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+        }
+
+        /// <summary>
+        /// Writes a message to the log under the given group and table
+        /// (ThreadAcaoBase.gravarLog(asInformacao, aiGrupo, aiTabela)).
+        /// </summary>
+        protected void 꽀(string mensagem, ExecutionGroup grupo, TransferTables tabela)
+        {
+            this.꽰꽁.꽀(grupo);
+            this.꽰꽁.꽀(tabela);
+            this.꽰꽁.꽀(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+        }
+
+        /// <summary>Sets the isolation level of the worker's connection (ThreadAcaoBase.alteraIsolationLevel).</summary>
+        protected void 꽀(SybaseIsolationLevel nivel)
+        {
+            ODBCManager comando = new ODBCManager { CommandModel = "set transaction isolation level " + (int)nivel };
+            this.꽰꼸.ExecuteCommand(comando);
+        }
+
+        /// <summary>The loaded transfer table of a code; null when the group has no such table.</summary>
+        protected global::꽀.꼸 꽫(TransferTables tabela)
+        {
+            foreach (global::꽀.꼸 item in this.꽰꾆)
+            {
+                if (item.꼨() == tabela)
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Comma-separated codes of the loaded tables, for an SQL IN list ("1,5,9").</summary>
+        protected string 꼵()
+        {
+            StringBuilder codigos = new StringBuilder();
+            foreach (global::꽀.꼸 item in this.꽰꾆)
+            {
+                if (codigos.Length > 0)
+                {
+                    codigos.Append(",");
+                }
+                codigos.Append((int)item.꼨());
+            }
+            return codigos.ToString();
+        }
+
+        /// <summary>
+        /// Whether the database and the service are in the same version. Once a mismatch is found
+        /// (global::꽀.꼶.꼨) every later call answers false without checking again; only a mismatch where
+        /// the database is older is logged.
+        /// </summary>
+        protected bool 꽪()
+        {
+            if (global::꽀.꼶.꼨())
+            {
+                return false;
+            }
+
+            global::꽀.꼯 verificador = new global::꽀.꼯(this.꽰꼸);
+            string versaoBanco;
+            int resultado = verificador.꽀(this.꽰꼛.꽰(), out versaoBanco);
+            if (resultado == global::꽀.꼯.VERSAO_COMPATIVEL)
+            {
+                return true;
+            }
+
+            if (resultado == global::꽀.꼯.VERSAO_BANCO_INFERIOR)
+            {
+                this.꽀(verificador.꽀(resultado));
+            }
+            global::꽀.꼶.꼨(true);
+            return false;
+        }
+
+        /// <summary>
+        /// When a pass cannot run: a multi-user worker sleeps; a mono-user one gives its turn back
+        /// (it waits for the action only if the sleep flag asks it to).
+        /// </summary>
+        protected void 꼰()
+        {
+            if (!this.꽰꼛.꽰())
+            {
+                this.꼨();
+            }
+            else
+            {
+                this.꽰꼛.꼨(this.꽰꼭);
+            }
+        }
+
+        private void CarregarTabelas(string consulta)
+        {
+            this.꽰꾆.Clear();
+            ODBCManager comando = new ODBCManager { CommandModel = consulta, TableName = "TABELA" };
+            using (DataTable tabela = this.꽰꼸.GetDataTable(comando, false))
+            {
+                foreach (DataRow linha in tabela.Rows)
+                {
+                    this.꽰꾆.Add(this.CriarTabela(linha));
+                }
+            }
+        }
+
+        /// <summary>
+        /// One transfer table from its row (the columns of Selects.getSelectCarregarTabelas), with
+        /// its log tied to the worker's connection, group, table and thread, and its columns.
+        /// </summary>
+        private global::꽀.꼸 CriarTabela(DataRow linha)
+        {
+            global::꽀.꼸 item = new global::꽀.꼸();
+            item.꽀((ExecutionGroup)Convert.ToInt32(linha["GRUPO"]));
+            item.꽀((TransferTables)Convert.ToInt32(linha["CODIGO"]));
+            item.꽀(linha["TABELA"].ToString());
+            item.꽫(linha["CRIADOR"].ToString());
+            item.꼻(linha["NOME_XML"].ToString());
+            item.꼨(linha["TAG_PAI_XML_RECEBIMENTO"].ToString());
+            item.꽀(Convert.ToBoolean(linha["POSSUI_TABELA_AUXILIAR"]));
+            item.꽫(Convert.ToInt32(linha["CODIGO_TABELA_BAIXAR"]));
+            item.꽒(linha["COMANDO_CARGA_INICIAL"].ToString());
+            item.꼻(Convert.ToInt32(linha["ORDEM"]));
+            item.꼨(Convert.ToInt32(linha["TAG_ID_XML"]));
+            item.꽒(Convert.ToInt32(linha["VERSAO_XML"]));
+            item.꾈(linha["ENDPOINT"].ToString());
+            item.꼻(Convert.ToBoolean(linha["LOGIN_POR_USUARIO"]));
+            item.꼨(Convert.ToBoolean(linha["BUSCA_REGISTRO_POR_GUID"]));
+            item.꾈(Convert.ToBoolean(linha["USA_METODO_POST"]));
+            item.꽒(Convert.ToBoolean(linha["EXCLUIR_REGISTROS_NAO_RECEBIDOS"]));
+            item.꽀((ReturnBodyType)Convert.ToInt32(linha["TIPO_RETORNO"]));
+            item.꽷(linha["ENDPOINT"].ToString());
+            item.꽷(Convert.ToInt32(linha["TABELA_BLOCO_INFORMACOES"]));
+            item.꽷(Convert.ToBoolean(linha["SINCRONIA_ONVIO_CONCLUIDA"]));
+            item.꽇(linha["FILTRO_CONSULTA"].ToString());
+            item.꽋(linha["FILTRO_CONSULTA_POS_WHERE"].ToString());
+            item.꽇(Convert.ToBoolean(linha["ENVIO_ASSINCRONO"]));
+            item.꽰(linha["NOME_TABELA_BLOCO_INFORMACOES"].ToString());
+            item.꾈(Convert.ToInt32(linha["UPLOAD_STATIC_FILES"]));
+            item.꽀(this.꽰꼸);
+            item.꽒꾕.꽀(item.꾈());
+            item.꽒꾕.꽀(item.꼨());
+            item.꽒꾕.꽀(this.꽰꼛.꽒());
+            item.꽏();
+            if (item.꼵())
+            {
+                item.꽆();
+            }
+            return item;
+        }
+    }
+}

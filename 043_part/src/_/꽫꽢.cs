@@ -1,0 +1,59 @@
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Microsoft.Win32;
+
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its callers. Static 꽀(): the agent's registry key (HKLM), whose values and
+    /// company subkeys GarveLiaApi, GarveLiaToken and AtendimentoRepositorio read. An instance is
+    /// an integration worker's destination notifier (꽷.꽷꼡 builds it with its connection, group
+    /// status and log, and hands it to its service client): 꽫() tells the GarveLia destination
+    /// that the worker's cycle produced data. The key's path and the notification's command are
+    /// not known: they are hidden like the project's other strings, so both fail when used.
+    /// </summary>
+    public class 꽫꽢
+    {
+        private readonly MultiConexaoSybase conexao;
+        private readonly global::꽀.꼡 status;
+        private readonly global::꽀.꼝 log;
+        private readonly global::꽷.꽷꼡 trabalhador;
+
+        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.꼡 status, global::꽀.꼝 log, global::꽷.꽷꼡 trabalhador)
+        {
+            this.conexao = conexao;
+            this.status = status;
+            this.log = log;
+            this.trabalhador = trabalhador;
+        }
+
+        /// <summary>
+        /// The agent's registry key under HKEY_LOCAL_MACHINE; null when it does not exist.
+        /// </summary>
+        public static RegistryKey 꽀()
+        {
+            return Registry.LocalMachine.OpenSubKey(Texto(0));
+        }
+
+        public void 꽫()
+        {
+            ODBCManager comando = new ODBCManager { CommandModel = Texto(1) };
+            this.conexao.ExecuteCommand(comando, false);
+        }
+
+        private static readonly string[] hc = new string[2];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽫꽢).Assembly.GetManifestResourceStream("꽫.꽫꽢") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꽢: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽫.꽫꽢: a codificação do recurso não é conhecida.");
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Net;
+using Newtonsoft.Json;
+
+namespace 꽫
+{
+    /// <summary>
+    /// The HTTP client the integrations' API clients derive from: it builds a request for a path
+    /// under a base address and sends it, handing back the status with the body (as text, or read
+    /// as JSON when the status is a success).
+    /// </summary>
+    public class 꽫꾂
+    {
+        public global::꽀.꽲 꽀(string endereco, string caminho, global::꽀.꽲.EMethod metodo)
+        {
+            return new global::꽀.꽲(endereco + caminho, metodo);
+        }
+
+        public HttpStatusCode 꽀(global::꽀.꽲 requisicao, out string conteudo)
+        {
+            global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+            conteudo = resposta.꽫();
+            return resposta.꽀();
+        }
+
+        public T 꽀<T>(global::꽀.꽲 requisicao, out HttpStatusCode status)
+        {
+            global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+            status = resposta.꽀();
+            if (status == HttpStatusCode.OK || status == HttpStatusCode.Created || status == HttpStatusCode.Accepted)
+            {
+                return JsonConvert.DeserializeObject<T>(resposta.꽫());
+            }
+            return default(T);
+        }
+    }
+}

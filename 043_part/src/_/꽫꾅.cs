@@ -1,0 +1,33 @@
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its callers (__.2.2.cs): one of an eSocial event's three value options, a
+    /// number (꼻()) and its text (꼨()).
+    /// </summary>
+    public class 꽫꾅
+    {
+        private readonly int valor;
+        private readonly string texto;
+
+        public 꽫꾅()
+            : this(0, string.Empty)
+        {
+        }
+
+        public 꽫꾅(int valor, string texto)
+        {
+            this.valor = valor;
+            this.texto = texto;
+        }
+
+        public int 꼻()
+        {
+            return this.valor;
+        }
+
+        public string 꼨()
+        {
+            return this.texto;
+        }
+    }
+}

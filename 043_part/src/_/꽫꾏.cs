@@ -1,0 +1,21 @@
+namespace 꽫
+{
+    /// <summary>
+    /// Written from its caller (ImportacaoContabil.ImportadorTabelaXml, through 꼻.꼻꽢): one column
+    /// of an ordering, written into the command as its name.
+    /// </summary>
+    public class 꽫꾏
+    {
+        private readonly string coluna;
+
+        public 꽫꾏(string coluna)
+        {
+            this.coluna = coluna;
+        }
+
+        public override string ToString()
+        {
+            return this.coluna;
+        }
+    }
+}

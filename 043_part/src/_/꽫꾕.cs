@@ -1,0 +1,15 @@
+using atendimento.Solbenor.Contabil.Database.Attributes;
+
+namespace 꽫
+{
+    /// <summary>
+    /// A mapped record whose update and delete commands the repositories build and run without
+    /// knowing its type (DbEntity implements it).
+    /// </summary>
+    public interface 꽫꾕
+    {
+        string BuildUpdate(bool includeKeys = false, bool useParameters = false);
+
+        string BuildDelete(DbProperty properties = DbProperty.PrimaryKey, bool useParameters = false);
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Data;
+using System.Text;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Written from its callers (꽷꾄, ServicoIntegracaoBancaria's processors, IntegrationKey,
+    /// IntegrationKeyPI, __.28.cs, _.2.2.cs, _.4.cs): the select builder of the Onvio actions, in
+    /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.꽞 (its ControleMontarSelect):
+    /// the record's select, optionally FIRST and with given columns (꽀(bool, string)), the
+    /// record's two company GUIDs (꽀(out, out)), the greatest value of the table's control
+    /// column (꽒()) and whether Onvio accounting entries are still pending (꽀()), on the
+    /// connection given at construction or later (꽀(conexao)).
+    /// </summary>
+    public class 꽷꼭 : global::꽀.꽞
+    {
+        private MultiConexaoSybase conexao;
+
+        public 꽷꼭()
+        {
+        }
+
+        public 꽷꼭(MultiConexaoSybase conexao, global::꽀.꽉 acao)
+            : base(conexao, acao)
+        {
+            this.conexao = conexao;
+        }
+
+        /// <summary>The connection the Onvio queries run on, for a builder made without one.</summary>
+        public void 꽀(MultiConexaoSybase conexao)
+        {
+            this.conexao = conexao;
+        }
+
+        /// <summary>
+        /// The select of the action's record (ControleMontarSelect.montarSelect): FIRST when
+        /// primeira is set, the given columns when there are any (montarSelectColunasObrigatorias),
+        /// the action's table columns otherwise.
+        /// </summary>
+        public string 꽀(bool primeira, string colunas)
+        {
+            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            StringBuilder sql = new StringBuilder();
+            sql.Append(primeira ? "SELECT FIRST \n" : "SELECT \n");
+            sql.Append((string.IsNullOrEmpty(colunas) ? this.꼨() : colunas) + "\n");
+            sql.Append(" FROM " + tabela.꽿() + "." + tabela.꾅());
+            sql.Append(" WHERE " + this.꽀(string.Empty).Replace(",", "."));
+            return sql.ToString().ToUpper();
+        }
+
+        /// <summary>
+        /// The record's GUID_CONTABIL and GUID_ONVIO
+        /// (ControleMontarSelectOnvio.buscarGuidsCadastro); Guid.Empty for a missing row or a null
+        /// column.
+        /// </summary>
+        public void 꽀(out Guid guidContabil, out Guid guidOnvio)
+        {
+            guidContabil = Guid.Empty;
+            guidOnvio = Guid.Empty;
+            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            ODBCManager consulta = new ODBCManager
+            {
+                CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.꽿() + "." + tabela.꾅()
+                    + " WHERE " + this.꽀(string.Empty).Replace(",", "."),
+                TableName = "BUSCAR_GUID_CONTABIL"
+            };
+            using (DataTable linhas = this.conexao.GetDataTable(consulta, false))
+            {
+                if (linhas.Rows.Count > 0)
+                {
+                    if (!(linhas.Rows[0]["GUID_CONTABIL"] is DBNull))
+                    {
+                        guidContabil = new Guid(linhas.Rows[0]["GUID_CONTABIL"].ToString());
+                    }
+                    if (!(linhas.Rows[0]["GUID_ONVIO"] is DBNull))
+                    {
+                        guidOnvio = new Guid(linhas.Rows[0]["GUID_ONVIO"].ToString());
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether an Onvio accounting entry action is still waiting, processing or in error
+        /// (ControleMontarSelectOnvio.possuiDadosPendenteTabelaPrioritaria).
+        /// </summary>
+        public override bool 꽀()
+        {
+            ODBCManager consulta = new ODBCManager
+            {
+                CommandModel = "SELECT COUNT(1) AS TOTAL FROM BETHADBA.GEATENDIMENTOACOES_ONVIO WHERE CODIGO_TABELA = "
+                    + (int)TabelaLegado.LancamentosContabeisOnvio + " AND STATUS IN ("
+                    + (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoBancoDeDados + ", "
+                    + (int)EventsAssimilationStatusOnvio.Erro + ", "
+                    + (int)EventsAssimilationStatusOnvio.Processando + ", "
+                    + (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoIntegradoraOnvio + ")",
+                TableName = "count_acoes"
+            };
+            using (DataTable linhas = this.conexao.GetDataTable(consulta, false))
+            {
+                return Convert.ToInt64(linhas.Rows[0][0]) > 0;
+            }
+        }
+
+        /// <summary>
+        /// The greatest value of the table's control (Atendimento key) column, as the database
+        /// gives it (DBNull for no rows)
+        /// (ControleMontarSelectOnvio.buscarMaiorValorColunaControle). The control column is the
+        /// table's first column.
+        /// </summary>
+        public object 꽒()
+        {
+            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            string coluna = tabela.꽒꽥.Count > 0 ? tabela.꽒꽥[0].nomeColuna : "CODIGO";
+            ODBCManager consulta = new ODBCManager
+            {
+                CommandModel = "SELECT MAX(" + coluna + ") AS " + coluna + "\n FROM " + tabela.꽿() + "." + tabela.꾅(),
+                TableName = "MaxColunaControle"
+            };
+            using (DataTable linhas = this.conexao.GetDataTable(consulta, false))
+            {
+                return linhas.Rows[0][0];
+            }
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Data;
+using System.Threading;
+using atendimento.Enums;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Written from its callers (꽇.꽇꼽 in _.3.cs, the send-queue worker; IntegrationWorkerManager
+    /// creates that one as a 꽫.꽫꽟 worker): the base of a worker that sends a queue of transfer
+    /// actions. Its pass (꼻()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
+    /// when the core asked for it (꾑꼦, set when a send must wait before its next attempt), else
+    /// for the job's interval. 꾑꼥 is the shared-session flag the core hands to its send helpers.
+    /// The helpers turn a queue row into its transfer model (꽀(DataRow)), write the model's state
+    /// back to the row (꽀(DataRow, model)), handle an action at its tenth attempt (꽫(DataRow,
+    /// model): it is given up with an error, and the queue goes on) and record an action's error
+    /// (꽫(model)). The queue's column names are not known: they are hidden like the project's
+    /// other strings, so reading a row fails there.
+    /// </summary>
+    public abstract class 꽷꼽 : global::꽫.꽫꽟
+    {
+        /// <summary>The core asked for a pause of 꾑꽆 minutes before the next pass.</summary>
+        protected bool 꾑꼦;
+
+        /// <summary>The minutes of that pause.</summary>
+        protected int 꾑꽆;
+
+        /// <summary>The send helpers share one session for the pass.</summary>
+        protected bool 꾑꼥;
+
+        /// <summary>The queue's pass: sends what is pending and returns the last row's result.</summary>
+        protected abstract GeneralReturns 꾈();
+
+        protected override GeneralReturns 꼻()
+        {
+            GeneralReturns retorno = this.꾈();
+            this.꼨();
+            return retorno;
+        }
+
+        protected override void 꼨()
+        {
+            this.꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            if (this.꽰꼛.꾈())
+            {
+                return;
+            }
+            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.꽰꼛.꼻());
+            this.꾑꼦 = false;
+            this.꽰꼛.꽀(this.꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            this.꽰꽳.꽀(ExecutionGroupStatus.Started);
+        }
+
+        protected override void 꽒()
+        {
+            long limite = global::꽀.꼛.꽒꾂;
+            long segundos = 0L;
+            while (segundos < limite && !this.꽰꼛.꾈() && this.꽰꼭)
+            {
+                segundos++;
+                Thread.Sleep(1000);
+            }
+        }
+
+        /// <summary>The transfer model of a queue row: its action code, clause, type and attempts.</summary>
+        protected 꽷꽁 꽀(DataRow linha)
+        {
+            꽷꽁 modelo = new 꽷꽁();
+            global::꽀.꽉 acao = modelo;
+            acao.꽋(Convert.ToInt64(linha[Texto(0)]));
+            acao.꽀(linha[Texto(1)].ToString());
+            acao.꽀((ActionType)Convert.ToInt32(linha[Texto(2)]));
+            acao.꽇(Convert.ToInt64(linha[Texto(3)]));
+            return modelo;
+        }
+
+        /// <summary>Writes the model's attempts and error back to its row.</summary>
+        protected void 꽀(DataRow linha, 꽷꽁 modelo)
+        {
+            linha[Texto(3)] = ((global::꽀.꽉)modelo).꽿();
+            linha[Texto(5)] = ((global::꽀.꽉)modelo).꽫();
+        }
+
+        /// <summary>
+        /// An action at its tenth attempt is given up: the row becomes an error and its error is
+        /// recorded; the queue goes on (Success).
+        /// </summary>
+        protected GeneralReturns 꽫(DataRow linha, 꽷꽁 modelo)
+        {
+            linha[Texto(4)] = ActionStatus.Error;
+            this.꽫(modelo);
+            return GeneralReturns.Success;
+        }
+
+        /// <summary>Records the action's error in the group's log.</summary>
+        protected void 꽫(꽷꽁 modelo)
+        {
+            this.꽰꽁.꽀(((global::꽀.꽉)modelo).꽫(), 1L, 0L, SolutionCodes.None);
+        }
+
+        private static readonly string[] hc = new string[6];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽷꼽).Assembly.GetManifestResourceStream("꽷.꽷꼽") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꼽: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽷.꽷꼽: a codificação do recurso não é conhecida.");
+        }
+    }
+}

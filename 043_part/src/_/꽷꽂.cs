@@ -1,0 +1,95 @@
+using System;
+using System.Net;
+using Newtonsoft.Json.Linq;
+
+namespace 꽷
+{
+    /// <summary>
+    /// One account of the REST integrations as the account lists (꼻.꼻꼵, 꽷꼬) read it from the
+    /// database: its id, name and secret, the active and pending flags, the connection it came
+    /// from, and the token it gets from the integration's token service (kept until 꽿() discards
+    /// it). Where the token service is and the names of its fields are hidden like the project's
+    /// other strings (the table at the end): the data resource is not part of the project.
+    /// </summary>
+    public class 꽷꽂
+    {
+        private readonly string nome;
+        private readonly string segredo;
+        private readonly int id;
+        private readonly bool ativa;
+        private bool pendente;
+        private readonly string conexao;
+        private 꽫.꽫꼽 token;
+        private DateTime? validade;
+
+        public 꽷꽂(string nome, string segredo, int id, bool ativa, bool pendente, string conexao)
+        {
+            this.nome = nome;
+            this.segredo = segredo;
+            this.id = id;
+            this.ativa = ativa;
+            this.pendente = pendente;
+            this.conexao = conexao;
+        }
+
+        public int 꼨() => this.id;
+
+        public string 꽷() => this.nome;
+
+        public string 꽇() => this.segredo;
+
+        public bool 꽋() => this.pendente;
+
+        public void 꽫(bool pendente) => this.pendente = pendente;
+
+        public bool 꽒() => this.ativa;
+
+        public 꽫.꽫꼽 꾈() => this.token;
+
+        public DateTime? 꾅() => this.validade;
+
+        /// <summary>
+        /// Discards the token, so the next request asks for a new one.
+        /// </summary>
+        public void 꽿()
+        {
+            this.token = null;
+            this.validade = null;
+        }
+
+        /// <summary>
+        /// Asks the token service for a token with this account's name and secret. A refusal
+        /// leaves the account without a token.
+        /// </summary>
+        public void 꽀(WebHeaderCollection cabecalhos, string codificacao)
+        {
+            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.꽲.EMethod.POST);
+            pedido.꼻(string.Format(Texto(1), this.nome, this.segredo));
+            pedido.꼨(codificacao);
+            pedido.꽫(a.gv.꽋꽽());
+            if (cabecalhos != null)
+            {
+                pedido.꾈().Add(cabecalhos);
+            }
+
+            global::꽀.꽊 resposta = pedido.꽋(a.gv.꽵());
+            if (resposta.꽀() == HttpStatusCode.OK)
+            {
+                JObject corpo = JObject.Parse(resposta.꽫());
+                this.token = new 꽫.꽫꼽((string)corpo[Texto(2)]);
+                this.validade = DateTime.Now.AddSeconds((double)corpo[Texto(3)]);
+            }
+        }
+
+        private static readonly string[] hc = new string[4];
+
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽷꽂).Assembly.GetManifestResourceStream("꽷.꽷꽂") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽂: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new NotSupportedException("Tabela 꽷.꽷꽂: a codificação do recurso não é conhecida.");
+        }
+    }
+}

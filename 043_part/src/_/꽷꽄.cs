@@ -1,0 +1,71 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Written from its caller (TorreTro.Rotinas.MonitorBeneficiosBanking): the local register of
+    /// the clients with benefits. 꽀(guid) tells whether a client is registered, 꽫(client)
+    /// registers one, 꽀(guid, company) removes a client's company (true when it worked). Where the
+    /// register is kept is hidden like the project's other SQL, so each call fails there.
+    /// </summary>
+    public class 꽷꽄
+    {
+        private readonly MultiConexaoSybase conexao;
+
+        public 꽷꽄(MultiConexaoSybase conexao)
+        {
+            this.conexao = conexao;
+        }
+
+        public bool 꽀(string guidCliente)
+        {
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = "CLIENTES_BENEFICIO" };
+            consulta.AddArgumentsValue("GUID_CLIENTE", guidCliente);
+            using (DataTable tabela = this.conexao.GetDataTable(consulta, false))
+            {
+                return tabela.Rows.Count > 0;
+            }
+        }
+
+        public bool 꽫(꽷꼺 cliente)
+        {
+            ODBCManager comando = new ODBCManager { CommandModel = Texto(1) };
+            comando.AddArgumentsValue("GUID_CLIENTE", cliente.꽾꼾);
+            comando.AddArgumentsValue("NOME", (object)cliente.꽾꽐 ?? DBNull.Value);
+            return this.conexao.ExecuteCommand(comando, false) > 0;
+        }
+
+        public bool 꽀(string guidCliente, long codigoEmpresa)
+        {
+            try
+            {
+                ODBCManager comando = new ODBCManager { CommandModel = Texto(2) };
+                comando.AddArgumentsValue("GUID_CLIENTE", guidCliente);
+                comando.AddArgumentsValue("CODI_EMP", codigoEmpresa);
+                return this.conexao.ExecuteCommand(comando, false) >= 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static readonly string[] hc = new string[3];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽷꽄).Assembly.GetManifestResourceStream("꽷.꽷꽄") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽄: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽷.꽷꽄: a codificação do recurso não é conhecida.");
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System.Net;
+using System.Text;
+using atendimento.Enums;
+
+namespace 꽷
+{
+    /// <summary>
+    /// The service client an integration worker (꽷꼡) talks to its destination with, and the base
+    /// of the API clients: it keeps the session (the account's token, 꽀.꼶 says when it must be
+    /// rebuilt), notifies the destination through the worker's notifier, and sends the worker's
+    /// requests with the session's token.
+    /// </summary>
+    public class 꽷꽞 : 꽫.꽫꼞
+    {
+        private 꽫.꽫꽢 notificador;
+        private string agente;
+        private DestinationType destino;
+
+        public void 꽀(꽫.꽫꽢 notificador) => this.notificador = notificador;
+
+        public void 꽫(string agente) => this.agente = agente;
+
+        /// <summary>
+        /// Prepares the client for a destination; forcing it asks for a new session.
+        /// </summary>
+        public void 꽀(DestinationType destino, bool forcarSessao)
+        {
+            this.destino = destino;
+            if (forcarSessao)
+            {
+                global::꽀.꼶.꽫(true);
+            }
+        }
+
+        /// <summary>
+        /// Discards the session, so the next 꼨() opens a new one.
+        /// </summary>
+        public void 꽇()
+        {
+            꽷꽂 conta = this.꽫();
+            if (conta != null)
+            {
+                conta.꽿();
+            }
+        }
+
+        /// <summary>
+        /// Makes sure there is a session: the account gets a token when it has none, and 꽀.꼶 is
+        /// told whether the session is good.
+        /// </summary>
+        public void 꼨()
+        {
+            global::꽀.꾇 sessao = this.꽫(this.꽿꾆);
+            global::꽀.꼶.꽫(!sessao.꽀());
+        }
+
+        /// <summary>
+        /// Posts the text to the address and returns the answer's body; with autenticado the
+        /// session's token goes along, and a refused token is renewed and the text sent again
+        /// once when repetir is set.
+        /// </summary>
+        public string 꽀(string endereco, string corpo, bool autenticado, bool repetir)
+        {
+            꽷꽂 conta = autenticado ? this.꽫() : null;
+            global::꽀.꾇 retorno = this.꽀(endereco, global::꽀.꽲.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
+            global::꽀.꽊 resposta = (global::꽀.꽊)retorno.꼨();
+            if (resposta.꽀() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
+            {
+                return this.꽀(endereco, corpo, autenticado, false);
+            }
+            return resposta.꽫();
+        }
+
+        /// <summary>
+        /// Sends a request to the address with the account's token when autenticado is set, and
+        /// returns the result: it succeeds for a 2xx answer and carries the answer (꽀.꽊) and its
+        /// status code; a refused token is renewed and the request sent again once.
+        /// </summary>
+        public global::꽀.꾇 꽀(string endereco, string corpo, global::꽀.꽲.EMethod metodo, bool autenticado)
+        {
+            꽷꽂 conta = autenticado ? this.꽫() : null;
+            global::꽀.꾇 retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
+            global::꽀.꽊 resposta = (global::꽀.꽊)retorno.꼨();
+            if (resposta.꽀() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))
+            {
+                retorno = this.꽀(endereco, metodo, this.꽫(), string.Empty, corpo, string.Empty, a.gv.꽋꽽());
+                resposta = (global::꽀.꽊)retorno.꼨();
+            }
+            int codigo = (int)resposta.꽀();
+            retorno.꽀(codigo >= 200 && codigo < 300);
+            return retorno;
+        }
+    }
+}

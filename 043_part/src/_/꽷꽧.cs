@@ -1,0 +1,101 @@
+using System.IO;
+using System.Net;
+
+namespace 꽷
+{
+    /// <summary>
+    /// The client of the local WUS service that ClienteWusLocal (꽋꽋) hands files to: the primary
+    /// or the secondary instance, with the headers given and the account's token; when the
+    /// database says access is not allowed it sends nothing. The instances' addresses are hidden
+    /// like the project's other strings.
+    /// </summary>
+    public class 꽷꽧
+    {
+        private readonly bool permiteAcesso;
+        private readonly global::꽀.꼝 log;
+        private readonly bool secundario;
+        private readonly 꽷꽂 conta;
+
+        public 꽷꽧(bool permiteAcesso, global::꽀.꼝 log, 꽷꽂 conta) : this(permiteAcesso, log, false, conta)
+        {
+        }
+
+        public 꽷꽧(bool permiteAcesso, global::꽀.꼝 log, bool secundario, 꽷꽂 conta)
+        {
+            this.permiteAcesso = permiteAcesso;
+            this.log = log;
+            this.secundario = secundario;
+            this.conta = conta;
+        }
+
+        /// <summary>
+        /// Posts to a service of the instance: the file at caminhoArquivo when enviarArquivo is
+        /// set, with the headers given. (The last flag is false in every call.)
+        /// </summary>
+        public global::꽀.꾇 꽀(string servico, string caminhoArquivo, 꼻.꼻꾈 cabecalhos, bool enviarArquivo, bool compactar)
+        {
+            if (!this.permiteAcesso)
+            {
+                return new global::꽀.꾇(false);
+            }
+
+            global::꽀.꽲 pedido = this.Pedido(servico, global::꽀.꽲.EMethod.POST);
+            foreach (꼻.꼻꽒 cabecalho in cabecalhos.꽀())
+            {
+                pedido.꼻(cabecalho.Key, cabecalho.Value);
+            }
+
+            global::꽀.꽊 resposta = enviarArquivo
+                ? pedido.꽀(caminhoArquivo, Path.GetFileName(caminhoArquivo), string.Empty, string.Empty, "POST")
+                : pedido.꽋(string.Empty);
+            return Retorno(resposta);
+        }
+
+        /// <summary>
+        /// Reads a path of the instance.
+        /// </summary>
+        public global::꽀.꾇 꼻(string caminho)
+        {
+            if (!this.permiteAcesso)
+            {
+                return new global::꽀.꾇(false);
+            }
+
+            return Retorno(this.Pedido(caminho, global::꽀.꽲.EMethod.GET).꽋(string.Empty));
+        }
+
+        private global::꽀.꽲 Pedido(string caminho, global::꽀.꽲.EMethod metodo)
+        {
+            global::꽀.꽲 pedido = new global::꽀.꽲(Texto(this.secundario ? 1 : 0) + caminho, metodo);
+            if (this.conta != null && this.conta.꾈() != null)
+            {
+                pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.conta.꾈()));
+            }
+            return pedido;
+        }
+
+        private static global::꽀.꾇 Retorno(global::꽀.꽊 resposta)
+        {
+            bool sucesso = resposta.꽀() == HttpStatusCode.OK || resposta.꽀() == HttpStatusCode.Created || resposta.꽀() == HttpStatusCode.Accepted;
+            global::꽀.꾇 retorno = new global::꽀.꾇(sucesso);
+            retorno.꽀((long)resposta.꽀());
+            retorno.꽀((object)resposta);
+            return retorno;
+        }
+
+        private static readonly string[] hc = new string[2];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꽷꽧).Assembly.GetManifestResourceStream("꽷.꽷꽧") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽧: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꽷.꽷꽧: a codificação do recurso não é conhecida.");
+        }
+    }
+}

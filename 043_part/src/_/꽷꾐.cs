@@ -1,0 +1,72 @@
+using System.Net;
+using atendimento.Transmissao.Banking.Request;
+
+namespace 꽷
+{
+    /// <summary>
+    /// Builds one REST request of an account piece by piece (address, path, body, method, headers,
+    /// content type, accepted type, encoding, user agent) and sends it with the account's token.
+    /// </summary>
+    public class 꽷꾐
+    {
+        private readonly 꽷꽂 conta;
+        private string caminho;
+        private string corpo;
+        private string endereco;
+        private string aceita;
+        private string codificacao;
+        private string tipoConteudo;
+        private string agente;
+        private Method metodo;
+        private WebHeaderCollection cabecalhos;
+
+        public 꽷꾐(꽷꽂 conta)
+        {
+            this.conta = conta;
+        }
+
+        public void 꽀(string caminho) => this.caminho = caminho;
+
+        public void 꽫(string corpo) => this.corpo = corpo;
+
+        public void 꼻(string endereco) => this.endereco = endereco;
+
+        public void 꼨(string aceita) => this.aceita = aceita;
+
+        public void 꽒(string codificacao) => this.codificacao = codificacao;
+
+        public void 꾈(string tipoConteudo) => this.tipoConteudo = tipoConteudo;
+
+        public void 꽷(string agente) => this.agente = agente;
+
+        public void 꽀(Method metodo) => this.metodo = metodo;
+
+        public void 꽀(WebHeaderCollection cabecalhos) => this.cabecalhos = cabecalhos;
+
+        /// <summary>
+        /// Sends the request; the result succeeds once a response came back and carries it.
+        /// </summary>
+        public global::꽀.꾇 꾐()
+        {
+            global::꽀.꽲 pedido = new global::꽀.꽲(this.endereco + this.caminho, (global::꽀.꽲.EMethod)this.metodo);
+            pedido.꽫(this.tipoConteudo);
+            pedido.꽒(this.aceita);
+            pedido.꼨(this.codificacao);
+            pedido.꾈(this.agente);
+            if (this.cabecalhos != null)
+            {
+                pedido.꾈().Add(this.cabecalhos);
+            }
+            if (!string.IsNullOrEmpty(this.corpo))
+            {
+                pedido.꼻(this.corpo);
+            }
+
+            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            global::꽀.꾇 retorno = new global::꽀.꾇(true);
+            retorno.꽀((object)resposta);
+            retorno.꽀((long)resposta.꽀());
+            return retorno;
+        }
+    }
+}

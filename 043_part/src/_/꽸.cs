@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace 꽀
+{
+    /// <summary>An error the audit service returned for an uploaded file.</summary>
+    public class 꽸
+    {
+        [JsonProperty("message")]
+        public string 꼾꽘;
+    }
+}

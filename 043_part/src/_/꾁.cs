@@ -1,0 +1,41 @@
+using atendimento;
+
+namespace 꽀
+{
+    /// <summary>
+    /// The proxy the requests go through: the window's DadosProxy (058), which the service loads
+    /// from the agent's settings at start (ControleServico.carregarInformacoesProxy).
+    /// </summary>
+    public static class 꾁
+    {
+        public static bool 꽒꼫
+        {
+            get { return DadosProxy.ibUtilizaProxy; }
+            set { DadosProxy.ibUtilizaProxy = value; }
+        }
+
+        public static string 꽒꾊
+        {
+            get { return DadosProxy.isEnderecoProxy; }
+            set { DadosProxy.isEnderecoProxy = value; }
+        }
+
+        public static int 꽒꼱
+        {
+            get { return DadosProxy.iiPorta; }
+            set { DadosProxy.iiPorta = value; }
+        }
+
+        public static string 꽒꽟
+        {
+            get { return DadosProxy.isUsuario; }
+            set { DadosProxy.isUsuario = value; }
+        }
+
+        public static string 꽒꽌
+        {
+            get { return DadosProxy.isSenha; }
+            set { DadosProxy.isSenha = value; }
+        }
+    }
+}

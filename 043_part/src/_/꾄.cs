@@ -1,0 +1,13 @@
+namespace 꽀
+{
+    /// <summary>The processor of the eSocial dismissal decisions, over their repository.</summary>
+    public class 꾄
+    {
+        public 꾄(global::꽷.꽷꼧 repositorio)
+        {
+            this.Repositorio = repositorio;
+        }
+
+        internal global::꽷.꽷꼧 Repositorio { get; private set; }
+    }
+}

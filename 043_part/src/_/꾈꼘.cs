@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼘
+    {
+        public string 꼚꽪 { get; set; }
+        public int 꼚꼰 { get; set; }
+        public int 꼚꾃 { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼙
+    {
+        public int 꼚꽸 { get; set; }
+        public string 꼚꼚 { get; set; }
+        public int 꼚꽹 { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼚
+    {
+        public List<꾈꽥> 꼚꼹 { get; set; }
+        public List<꾈꽸> 꼚꼺 { get; set; }
+    }
+}

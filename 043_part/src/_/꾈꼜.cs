@@ -1,0 +1,14 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼜
+    {
+        public bool 꼚꼞 { get; set; }
+        public bool 꼚꼢 { get; set; }
+        public bool 꼚꾏 { get; set; }
+        public bool 꼚꽈 { get; set; }
+        public bool 꼚꾓 { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼧
+    {
+        public bool 꼚꼤 { get; set; }
+        public bool 꼚꽙 { get; set; }
+    }
+}

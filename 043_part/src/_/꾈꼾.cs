@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꼾
+    {
+        public string 꼚꼲 { get; set; }
+        public int 꼚꽿 { get; set; }
+        public int 꼚꾉 { get; set; }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Data;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Newtonsoft.Json;
+
+namespace 꾈
+{
+    /// <summary>
+    /// Where the sales events synchronizer (SincronizadorEventosVendas) keeps its work: whether the
+    /// office has the integration, the date of the last event stored, and each event received,
+    /// confirmed to the API once it is stored.
+    /// </summary>
+    public class 꾈꽋
+    {
+        private readonly MultiConexaoSybase conexao;
+
+        public 꾈꽋(MultiConexaoSybase conexao)
+        {
+            this.conexao = conexao;
+        }
+
+        public static bool 꽀(MultiConexaoSybase conexao)
+        {
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(0) };
+            using (DataTable tabela = conexao.GetDataTable(consulta, false))
+            {
+                return tabela.Rows.Count > 0;
+            }
+        }
+
+        /// <summary>
+        /// The date of the last event stored; DateTime.MinValue when there is none.
+        /// </summary>
+        public DateTime 꽀()
+        {
+            ODBCManager consulta = new ODBCManager { CommandModel = Texto(1) };
+            using (DataTable tabela = this.conexao.GetDataTable(consulta, false))
+            {
+                if (tabela.Rows.Count > 0 && tabela.Rows[0][0] != DBNull.Value)
+                {
+                    return Convert.ToDateTime(tabela.Rows[0][0]);
+                }
+            }
+            return DateTime.MinValue;
+        }
+
+        /// <summary>
+        /// Stores the event and, when it is stored and confirmar is true, confirms it on the API.
+        /// </summary>
+        public void 꽀(꾈꽷 evento, bool haMaisPaginas, Func<string, bool> confirmarEvento, bool confirmar)
+        {
+            string id = Convert.ToString(evento.Dados[Texto(2)]);
+            ODBCManager comando = new ODBCManager { CommandModel = Texto(3) };
+            comando.AddArgumentsValue(Texto(4), id);
+            comando.AddArgumentsValue(Texto(5), JsonConvert.SerializeObject(evento));
+            comando.AddArgumentsValue(Texto(6), haMaisPaginas ? 1 : 0);
+            if (this.conexao.ExecuteCommand(comando, false) >= 0 && confirmar)
+            {
+                confirmarEvento(id);
+            }
+        }
+
+        private static readonly string[] hc = new string[7];
+
+        /// <summary>
+        /// This class's SQL and texts, hidden like the project's other strings: the data resource
+        /// is not part of the project, so reading an entry fails.
+        /// </summary>
+        private static string Texto(int index)
+        {
+            if (hc[index] != null)
+                return hc[index];
+            if (typeof(꾈꽋).Assembly.GetManifestResourceStream("꾈.꾈꽋") == null)
+                throw new System.Resources.MissingManifestResourceException("Tabela 꾈.꾈꽋: o recurso de dados da entrada " + index + " não faz parte do projeto.");
+            throw new System.NotSupportedException("Tabela 꾈.꾈꽋: a codificação do recurso não é conhecida.");
+        }
+    }
+}

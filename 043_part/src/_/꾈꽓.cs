@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽓
+    {
+        public bool 꽹꽍 { get; set; }
+        public bool 꽹꼴 { get; set; }
+        public bool 꽹꽗 { get; set; }
+    }
+}

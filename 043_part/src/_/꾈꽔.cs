@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽔
+    {
+        public bool 꽹꽰 { get; set; }
+        public bool 꽹꾅 { get; set; }
+        public bool 꽹꼲 { get; set; }
+    }
+}

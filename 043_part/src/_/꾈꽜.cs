@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽜
+    {
+        public string 꼚꽖 { get; set; }
+        public string 꼚꾔 { get; set; }
+        public string 꼚꽢 { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽠
+    {
+        public bool 꽹꽀 { get; set; }
+        public bool 꽹꽫 { get; set; }
+        public bool 꽹꼻 { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽡
+    {
+        public string 꼚꽜 { get; set; }
+    }
+}

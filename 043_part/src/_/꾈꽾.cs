@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꽾
+    {
+        public int 꼚꾋 { get; set; }
+        public int 꼚꽐 { get; set; }
+        public string 꼚꼾 { get; set; }
+    }
+}

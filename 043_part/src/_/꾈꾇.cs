@@ -1,0 +1,11 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꾇
+    {
+        public int 꼚꼟 { get; set; }
+        public string 꼚꾒 { get; set; }
+    }
+}

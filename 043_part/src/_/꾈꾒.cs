@@ -1,0 +1,11 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꾒
+    {
+        public bool 꼚꾖 { get; set; }
+        public bool 꼚꾎 { get; set; }
+    }
+}

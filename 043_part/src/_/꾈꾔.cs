@@ -1,0 +1,12 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꾔
+    {
+        public string 꽸꼞 { get; set; }
+        public int 꽸꼢 { get; set; }
+        public int 꽸꾏 { get; set; }
+    }
+}

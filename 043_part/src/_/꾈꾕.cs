@@ -1,0 +1,11 @@
+namespace 꾈
+{
+    /// <summary>
+    /// A part of the SMS campaign data that 꽫꽆 (CampanhaSms) fills and 꼻.꼻꾅 sends.
+    /// </summary>
+    public class 꾈꾕
+    {
+        public int 꼚꼜 { get; set; }
+        public string 꼚꽝 { get; set; }
+    }
+}

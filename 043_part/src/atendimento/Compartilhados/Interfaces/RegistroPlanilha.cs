@@ -1,0 +1,10 @@
+namespace atendimento.Compartilhados.Interfaces
+{
+    /// <summary>
+    /// One spreadsheet row of an IPlanilhaExcel. The interface that names it has no implementer or caller in the
+    /// project, so nothing reads or sets a member of it and it carries none.
+    /// </summary>
+    public class RegistroPlanilha
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace atendimento.Pagamentos
+{
+    /// <summary>
+    /// The "details" block of a paid-by entry (IPagamentoMediante) in the JSON. Nothing in the project reads or sets its fields, so it carries
+    /// none: the block is accepted and passed over as a whole.
+    /// </summary>
+    public class DetalhesPagamentoMediante
+    {
+    }
+}

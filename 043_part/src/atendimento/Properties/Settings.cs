@@ -1,0 +1,40 @@
+using System.Configuration;
+
+namespace atendimento.Properties
+{
+    /// <summary>
+    /// The service's settings that the Onvio action classes read (application settings of the
+    /// service's config file; empty when the file does not set them): the connection name of the
+    /// action synchronization and the two request messages.
+    /// </summary>
+    internal sealed class Settings : ApplicationSettingsBase
+    {
+        private static readonly Settings defaultInstance = (Settings)Synchronized(new Settings());
+
+        public static Settings Default
+        {
+            get { return defaultInstance; }
+        }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("")]
+        public string SchemaDb
+        {
+            get { return (string)this["SchemaDb"]; }
+        }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("")]
+        public string UnrecognizedServiceMsg
+        {
+            get { return (string)this["UnrecognizedServiceMsg"]; }
+        }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("")]
+        public string RequestPostFail
+        {
+            get { return (string)this["RequestPostFail"]; }
+        }
+    }
+}

@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using atendimento;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+// Issue 19: the rules of the service's controls written from their callers (the status of a group,
+// the warnings and integration keys, the audit statuses, the machine's state, the login, the record
+// select and callback, the eSocial dismissal load), against the database stand-in.
+[Collection("TorreTro")]
+public class ControlesServicoTests : IDisposable
+{
+    readonly MultiConexaoSybase conexao;
+
+    public ControlesServicoTests()
+    {
+        Ambiente.Iniciar();
+        this.conexao = Ambiente.Conectar();
+    }
+
+    public void Dispose()
+    {
+        this.conexao.Desconectar();
+    }
+
+    [Fact]
+    public void GrupoComErroPendenteEAguardandoReenvio()
+    {
+        꽀.꼡 status = new 꽀.꼡 { 꼨꼿 = this.conexao };
+        status.꽀(DestinationType.Garvelia);
+        status.꽀(ExecutionGroup.Garvelia);
+        Assert.True(status.꼻());
+        status.꽀(ExecutionGroup.Processes);
+        Assert.False(status.꼻());
+
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
+        Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, status) VALUES (9002, 'Teste', 0)");
+        try
+        {
+            status.꽀((ExecutionGroup)9002);
+            Assert.False(status.꼨());
+            status.꽀(ExecutionGroupStatus.WaitingResend);
+            Assert.True(status.꼨());
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
+        }
+    }
+
+    [Fact]
+    public void AvisoDaAcaoSegueOTipoDoRetorno()
+    {
+        꽀.꼸 tabela = new 꽀.꼸();
+        tabela.꽀((ExecutionGroup)9003);
+        tabela.꽀((TransferTables)9003);
+        꽀.꽉 acao = new 꽀.꽉();
+        acao.꽀(tabela);
+        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
+        acao.꽋(77L);
+        acao.꽒(1L);
+        꽀.꽶 avisos = new 꽀.꽶(this.conexao) { 꼨꽒 = acao };
+        try
+        {
+            avisos.꽀(DestinationType.DorleVex, WarningType.OnlyWarning, true, "erro", false);
+            avisos.꽀(DestinationType.DorleVex, WarningType.ResendInformation, false, "ignorada", true);
+            avisos.꽀(DestinationType.DorleVex, WarningType.OnlyWarning, false, "mensagem", true);
+            avisos.꽀(DestinationType.DorleVex, WarningType.ProxyError, false, "proxy", false);
+
+            DataTable linhas = Ambiente.Consulta("SELECT tipo_aviso, mensagem_erro, codigo_acao, codi_emp, clausula_aviso FROM bethadba.geatendimentoacoes_avisos WHERE codigo_grupo = 9003 ORDER BY codigo");
+            Assert.Equal(new[] { (int)WarningType.GeneratedFromError, (int)WarningType.AwaitingInformation, (int)WarningType.InformationSend, (int)WarningType.ProxyError },
+                new[] { 0, 1, 2, 3 }.Select(i => Convert.ToInt32(linhas.Rows[i]["tipo_aviso"])).ToArray());
+            Assert.Equal(new[] { "erro", "", "", "proxy" }, new[] { 0, 1, 2, 3 }.Select(i => Convert.ToString(linhas.Rows[i]["mensagem_erro"])).ToArray());
+            Assert.Equal(77L, Convert.ToInt64(linhas.Rows[0]["codigo_acao"]));
+            Assert.Equal(acao.꽄(), Convert.ToString(linhas.Rows[0]["clausula_aviso"]));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimentoacoes_avisos WHERE codigo_grupo = 9003");
+        }
+    }
+
+    [Fact]
+    public void ChaveDeIntegracaoFicaUmaPorEmpresa()
+    {
+        꽀.꽶 chaves = new 꽀.꽶(this.conexao);
+        try
+        {
+            Assert.Equal(string.Empty, chaves.꼻(9004L));
+            Assert.True(chaves.꽀(9004L, "http://a/1", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
+            Assert.True(chaves.꽀(9004L, "http://a/2", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
+            Assert.Equal("http://a/2", chaves.꼻(9004L));
+            Assert.Equal(1L, Convert.ToInt64(Ambiente.Valor("SELECT COUNT(*) FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004")));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004");
+        }
+    }
+
+    [Fact]
+    public void StatusDoArquivoDoAuditorSubstituiOAnterior()
+    {
+        꽀.꾂 repositorio = new 꽀.꾂(this.conexao);
+        try
+        {
+            repositorio.꽀(9005L, "GEANEXO_TESTE", 3L, 1L, null, DateTime.Now);
+            repositorio.꽀(9005L, "GEANEXO_TESTE", 3L, 2L, 8L, DateTime.Now);
+            Assert.Equal("GEANEXO_TESTE", repositorio.꽫(9005L));
+            DataTable linhas = Ambiente.Consulta("SELECT status, pai FROM bethadba.geauditor_status_arquivo WHERE codigo = 9005");
+            Assert.Single(linhas.Rows);
+            Assert.Equal(2L, Convert.ToInt64(linhas.Rows[0]["status"]));
+
+            repositorio.꽀(1L);
+            JObject corpo = JObject.Parse(repositorio.꽀(true));
+            Assert.Equal("EMPRESA MODELO LTDA", (string)corpo["nome"]);
+            Assert.True((bool)corpo["atualizacao"]);
+            Assert.True(repositorio.꽀("[]"));
+            Assert.False(repositorio.꽀("[{\"id\":1}]"));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geauditor_status_arquivo WHERE codigo = 9005");
+        }
+    }
+
+    [Fact]
+    public void EstadoDaMaquinaEmUmaLinha()
+    {
+        꽀.꽕 estado = new 꽀.꽕(this.conexao);
+        try
+        {
+            estado.꽀(new[] { 1 }, new[] { "1" }, "maquina-teste");
+            estado.꽀(new[] { 2, 1 }, new[] { "0", "0" }, "maquina-teste");
+            DataTable linhas = Ambiente.Consulta("SELECT status_conectado, status_internet_atendimento, status_servico FROM bethadba.geatendimento_status_servico WHERE nome_maquina = 'maquina-teste'");
+            Assert.Single(linhas.Rows);
+            Assert.Equal(0, Convert.ToInt32(linhas.Rows[0]["status_conectado"]));
+            Assert.Equal(0, Convert.ToInt32(linhas.Rows[0]["status_internet_atendimento"]));
+            Assert.NotEqual(DBNull.Value, linhas.Rows[0]["status_servico"]);
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimento_status_servico WHERE nome_maquina = 'maquina-teste'");
+        }
+    }
+
+    [Fact]
+    public void LoginCarregaOGerenteEDizQuemPodeLogar()
+    {
+        Assert.Equal(GeneralReturns.Success, 꽀.꾒.꽀(this.conexao));
+        Assert.Equal("gerente", DadosSessao.isUsuario);
+        Assert.False(string.IsNullOrEmpty(DadosSessao.isSenha));
+        Assert.True(꽀.꾒.꽀(DestinationType.DorleVex, this.conexao));
+        Assert.True(꽀.꾒.꽀(DestinationType.Garvelia, this.conexao));
+        Assert.False(꽀.꾒.꽀(DestinationType.OnvioViaOperations, this.conexao));
+        Assert.False(꽀.꾒.꽀(DestinationType.BankingPayroll, this.conexao));
+    }
+
+    [Fact]
+    public void CargaDeDesligamentoAbertaImpedeOutraEFechaNoFim()
+    {
+        Ambiente.Executar("DELETE FROM bethadba.geesocial_desligamento_controle");
+        Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
+        try
+        {
+            Assert.False(꽀.꾏.꽀(this.conexao));
+            꽀.꽈 controle = new 꽀.꽈();
+            꽀.꾓.꽀(this.conexao, controle);
+            Assert.True(꽀.꾏.꽀(this.conexao));
+            controle.꽀(this.conexao);
+            Assert.False(꽀.꾏.꽀(this.conexao));
+
+            Assert.False(꽀.꽺.꽫(this.conexao));
+            Ambiente.Executar("INSERT INTO bethadba.geinicial (chave, secao, valor) VALUES ('LiberarForaDoHorario', 'CargaDesligamentoEsocial', '1')");
+            Assert.True(꽀.꽺.꽫(this.conexao));
+            Assert.Equal("D.MODO_ENVIO = 2", 꽀.꾏.꽀("D", true));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geesocial_desligamento_controle");
+            Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
+        }
+    }
+
+    [Fact]
+    public void SelectDoRegistroSaiDaClausulaDaAcao()
+    {
+        꽀.꼸 tabela = new 꽀.꼸();
+        tabela.꽀("GEEMPRE");
+        tabela.꽫("BETHADBA");
+        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
+        꽀.꽉 acao = new 꽀.꽉();
+        acao.꽀(tabela);
+        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
+        꽀.꽞 select = new 꽀.꽞(this.conexao, acao);
+
+        string sql = select.꽫();
+        Assert.Equal("SELECT \nCODI_EMP,NOME_EMP\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1 AND NOME_EMP = 'EMPRESA MODELO LTDA'", sql);
+        Assert.Equal("EMPRESA MODELO LTDA", Convert.ToString(this.conexao.GetDataTable(new ODBCManager { CommandModel = sql, TableName = "T" }, false).Rows[0]["NOME_EMP"]));
+
+        List<PredicateValue> parametros;
+        Assert.Equal("CODI_EMP = ? AND NOME_EMP = ?", select.꽀(out parametros));
+        Assert.Equal(2, parametros.Count);
+    }
+
+    [Fact]
+    public void SelectDoPrimeiroRegistroEParametroDoFiltro()
+    {
+        꽀.꼸 tabela = new 꽀.꼸();
+        tabela.꽀("GEEMPRE");
+        tabela.꽫("BETHADBA");
+        Assert.Equal(string.Empty, tabela.꽟());
+        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
+        꽀.꽉 acao = new 꽀.꽉();
+        acao.꽀(tabela);
+        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
+
+        Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.꽞(this.conexao, acao).꽫(true, string.Empty));
+        // The API query filters by the first filter column (its XML name, else its column name).
+        Assert.Equal("DATA_ALTERACAO", tabela.꽟());
+        tabela.꽒꽥[1].nomeNodeXml = "dataAlteracao";
+        Assert.Equal("dataAlteracao", tabela.꽟());
+    }
+
+    [Fact]
+    public void EmpresaComErroOnvioIgnoradoFicaUmaPorGuid()
+    {
+        Guid guid = Guid.NewGuid();
+        꽷.꽷꽁 acaoOnvio = new 꽷.꽷꽁();
+        acaoOnvio.꽀(guid);
+        꽀.꽉 acao = acaoOnvio;
+        acao.꽋(81L);
+        acao.꽒(9005L);
+        acao.꽫("cadastro recusado");
+        꽀.꽶 banco = new 꽀.꽶(this.conexao);
+        try
+        {
+            Assert.True(banco.꽀(acaoOnvio));
+            acao.꽋(82L);
+            acao.꽫("recusado de novo");
+            Assert.True(banco.꽀(acaoOnvio));
+            DataTable linhas = Ambiente.Consulta("SELECT codigo_acao, codi_emp, mensagem FROM bethadba.geatendimento_onvio_empresas_ignoradas WHERE guid_contabil = '" + guid + "'");
+            Assert.Equal(1, linhas.Rows.Count);
+            Assert.Equal(82L, Convert.ToInt64(linhas.Rows[0]["codigo_acao"]));
+            Assert.Equal(9005L, Convert.ToInt64(linhas.Rows[0]["codi_emp"]));
+            Assert.Equal("recusado de novo", Convert.ToString(linhas.Rows[0]["mensagem"]));
+
+            // Outside Onvio attendance (the stand-in office) no company counts as using the portal.
+            Ambiente.Executar("INSERT INTO bethadba.geempresas_moduloweb (codi_emp, usa_dominio_web) VALUES (9005, 1)");
+            Assert.False(banco.꽀(9005L));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimento_onvio_empresas_ignoradas WHERE guid_contabil = '" + guid + "'");
+            Ambiente.Executar("DELETE FROM bethadba.geempresas_moduloweb WHERE codi_emp = 9005");
+        }
+    }
+
+    [Fact]
+    public void RetornoDoRegistroConverteDatasENaoLeClausulaVaziaOuInvalida()
+    {
+        string corpo;
+        Assert.Equal(GeneralReturns.Success, new 꽀.꽬().꼻("{\"clausula\":[{\"coluna\":\"DATA\",\"valor\":\"31/12/2024\"},{\"coluna\":\"CODI_EMP\",\"valor\":7}]}", out corpo));
+        JObject json = JObject.Parse(corpo);
+        Assert.Equal("2024-12-31", (string)json["DATA"]);
+        Assert.Equal(7, (int)json["CODI_EMP"]);
+        Assert.Equal(GeneralReturns.RecordNotFound, new 꽀.꽬().꼻("{\"clausula\":[]}", out corpo));
+        Assert.Equal(GeneralReturns.Error, new 꽀.꽬().꼻("{", out corpo));
+    }
+
+    [Fact]
+    public void CaracteresEspeciaisSemAcento()
+    {
+        Dictionary<string, string> especiais = 꽀.꼳.꽀();
+        Assert.Equal("a", especiais["ã"]);
+        Assert.Equal("C", especiais["Ç"]);
+        Assert.Equal("e", new 꽀.DicionarioEspeciais(Language.PT_BR).getEquivalentFrom("é"));
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Net;
+using atendimento.Enums;
+using Xunit;
+
+// Issue 20, namespace 꽇 (API clients, answer readers): how the answer of a send is read (꽇꽔) and
+// how an error answer becomes the job's result (꽇꼷's CheckServerResponse counterpart). Both run
+// without the hidden table and without a server.
+public class EscritoresXmlTests
+{
+    sealed class ClienteTeste : 꽇.꽇꼷
+    {
+        public GeneralReturns Ler(HttpStatusCode status, string corpo)
+        {
+            global::꽀.꾇 execucao = new global::꽀.꾇(true);
+            this.꽀(execucao, new global::꽀.꽊(status, corpo, "mensagem", new Dictionary<string, object>()), null);
+            Assert.False(execucao.꽀());
+            return (GeneralReturns)(int)execucao.꼻();
+        }
+    }
+
+    [Fact]
+    public void RespostaDeErroViraResultadoDoTrabalho()
+    {
+        ClienteTeste cliente = new ClienteTeste();
+        Assert.Equal(GeneralReturns.RecordNotFound, cliente.Ler(HttpStatusCode.NotFound, ""));
+        Assert.Equal(GeneralReturns.ConflictedInsertion, cliente.Ler(HttpStatusCode.Conflict, "{}"));
+        Assert.Equal(GeneralReturns.RateLimitExceeded, cliente.Ler((HttpStatusCode)429, ""));
+        Assert.Equal(GeneralReturns.Error, cliente.Ler(HttpStatusCode.InternalServerError, "falha"));
+    }
+
+    [Fact]
+    public void LeitorDeRespostasGuardaAMensagem()
+    {
+        꽇.꽇꽔 leitor = new 꽇.꽇꽔();
+
+        Assert.True(leitor.꽀("{\"message\":\"processado\",\"id\":3}"));
+        Assert.True(leitor.꽫());
+        Assert.Equal("processado", leitor.꼻());
+
+        Assert.True(leitor.꽀("<retorno><message>ok xml</message></retorno>"));
+        Assert.Equal("ok xml", leitor.꼻());
+
+        // No answer (204) is nothing to read, and counts as read.
+        Assert.True(leitor.꽀(""));
+        Assert.Equal(string.Empty, leitor.꼻());
+    }
+
+    [Fact]
+    public void RespostaIlegivelFalha()
+    {
+        꽇.꽇꽔 leitor = new 꽇.꽇꽔();
+        Assert.False(leitor.꽀("isto não é json {"));
+        Assert.False(leitor.꽫());
+        Assert.Equal(string.Empty, leitor.꼻());
+    }
+}

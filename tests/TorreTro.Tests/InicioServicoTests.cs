@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using atendimento;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using Microsoft.Win32;
+using Xunit;
+
+// Issue 19: the service's start (installation check, its connection) and the worker base the
+// manager starts its threads on, against the database stand-in. A test group and table of their
+// own (codes 9001) keep them apart from the seeds other tests read.
+[Collection("TorreTro")]
+public class InicioServicoTests : IDisposable
+{
+    const int Grupo = 9001;
+
+    public InicioServicoTests()
+    {
+        Ambiente.Iniciar();
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo);
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentotabelastransferir WHERE codigo = " + Grupo);
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentocolunastransferir WHERE codigo_tabela = " + Grupo);
+        Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, tipo, minutos, tipo_destino, ativo, status) VALUES (" + Grupo + ", 'Teste', 1, 1, 1, 1, 0)");
+        Ambiente.Executar("INSERT INTO bethadba.geatendimentotabelastransferir (codigo, grupo, tabela, criador, nome_xml, ordem) VALUES (" + Grupo + ", " + Grupo + ", 'GEEMPRE', 'BETHADBA', '', 1)");
+        Ambiente.Executar("INSERT INTO bethadba.geatendimentocolunastransferir (codigo_tabela, alias, nome_xml, coluna_chave, coluna_filtro, valor_padrao) VALUES (" + Grupo + ", 'CODI_EMP', 'codigo', 1, 1, '1'), (" + Grupo + ", 'NOME_EMP', '', 0, 0, NULL)");
+        Ambiente.Instalar(SybaseStandIn.Dsn);
+    }
+
+    public void Dispose()
+    {
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentolog WHERE codigo_grupo = " + Grupo);
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentocolunastransferir WHERE codigo_tabela = " + Grupo);
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentotabelastransferir WHERE codigo = " + Grupo);
+        Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo);
+        Ambiente.Instalar(SybaseStandIn.Dsn);
+    }
+
+    [Fact]
+    public void VerificacaoDeInstalacaoPedeOAgenteSuaConexaoEAFonteDeDados()
+    {
+        Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex", false);
+        Assert.Contains("não instalado", new 꽀.꼧().꽀());
+
+        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex"))
+            k.SetValue("Outro", "1");
+        Assert.Contains("NomeConexao", new 꽀.꼧().꽀());
+
+        Ambiente.Instalar("SemFonte");
+        Assert.Contains("'SemFonte'", new 꽀.꼧().꽀());
+
+        Ambiente.Instalar(SybaseStandIn.Dsn);
+        Assert.Equal(string.Empty, new 꽀.꼧().꽀());
+        Assert.Equal(SybaseStandIn.Dsn, 꽀.꽓.꽀());
+    }
+
+    [Fact]
+    public void ExecucaoDoServicoSemFonteDeDadosFalhaEFechaTudo()
+    {
+        Ambiente.Instalar("SemFonte");
+        꽀.꽠 servico = new 꽀.꽠();
+        Assert.Equal(InitializationReturn.Error, servico.꼻());
+        Assert.False(servico.꼨꼧.IsConexaoAberta());
+    }
+
+    [Fact]
+    public void TrabalhadorCarregaAsTabelasDoGrupoERodaAteSerParado()
+    {
+        Trabalhador trabalhador = new Trabalhador { PassesAteParar = 3 };
+        꽀.꼣 job = Job(mono: false);
+        Thread thread = new Thread(trabalhador.꽀);
+        thread.Start(job);
+        Assert.True(thread.Join(60000));
+
+        Assert.Equal(3, trabalhador.Passes);
+        Assert.Equal(Grupo.ToString(), trabalhador.Codigos);
+        Assert.Equal("GEEMPRE", trabalhador.Tabela.꾅());
+        Assert.Equal(2, trabalhador.Tabela.꽒꽥.Count);
+        Assert.Equal("CODI_EMP", trabalhador.Tabela.꽤().꼨());
+        Assert.NotNull(trabalhador.Tabela.꽿("nome_emp"));
+        Assert.Equal("codigo", trabalhador.Tabela.꽿("CODI_EMP").꽪());
+        Assert.False(job.꽷());
+        Assert.Equal((int)ExecutionGroupStatus.Stopped, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
+    }
+
+    [Fact]
+    public void FalhaDoTrabalhadorMarcaOGrupoComErroEGravaOLog()
+    {
+        Trabalhador trabalhador = new Trabalhador { Falha = new InvalidOperationException("falha do teste") };
+        꽀.꼣 job = Job(mono: false);
+        Thread thread = new Thread(trabalhador.꽀);
+        thread.Start(job);
+        Assert.True(thread.Join(60000));
+
+        Assert.Equal((int)ExecutionGroupStatus.WithError, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
+        Assert.Contains("falha do teste", Convert.ToString(Ambiente.Valor("SELECT mensagem_log FROM bethadba.geatendimentolog WHERE codigo_grupo = " + Grupo)));
+        Assert.False(job.꽷());
+    }
+
+    [Fact]
+    public void TrabalhadorSemConexaoNaoRoda()
+    {
+        DadosConexao.isSenha = "senha-errada";
+        try
+        {
+            Trabalhador trabalhador = new Trabalhador();
+            꽀.꼣 job = Job(mono: false);
+            trabalhador.꽀(job);
+            Assert.Equal(0, trabalhador.Passes);
+            Assert.False(job.꽷());
+        }
+        finally
+        {
+            DadosConexao.isSenha = SybaseStandIn.Senha;
+        }
+    }
+
+    [Fact]
+    public void NoModoMonousuarioCadaTrabalhadorRodaNaSuaVez()
+    {
+        Trabalhador primeiro = new Trabalhador { PassesAteParar = int.MaxValue };
+        Trabalhador segundo = new Trabalhador { PassesAteParar = int.MaxValue };
+        꽀.꼣 job1 = Job(mono: true);
+        꽀.꼣 job2 = Job(mono: true);
+        primeiro.Outro = job2;
+        segundo.Outro = job1;
+        global::TorreTro.SequentialTaskRunner vez = new global::TorreTro.SequentialTaskRunner { Tasks = new List<꽀.꼣> { job1, job2 } };
+
+        Thread t1 = new Thread(primeiro.꽀);
+        Thread t2 = new Thread(segundo.꽀);
+        Thread rodizio = new Thread(vez.Run);
+        t1.Start(job1);
+        t2.Start(job2);
+        rodizio.Start();
+
+        DateTime limite = DateTime.Now.AddSeconds(60);
+        while ((primeiro.Passes < 2 || segundo.Passes < 2) && DateTime.Now < limite)
+        {
+            Thread.Sleep(100);
+        }
+        // The manager's stop: every job is flagged to stop.
+        job1.꽀(true);
+        job2.꽀(true);
+
+        Assert.True(t1.Join(60000) && t2.Join(60000) && rodizio.Join(60000));
+        Assert.True(primeiro.Passes >= 2 && segundo.Passes >= 2);
+        // While one ran, the other was waiting for its turn.
+        Assert.False(primeiro.RodouJuntoComOutro || segundo.RodouJuntoComOutro);
+    }
+
+    static 꽀.꼣 Job(bool mono)
+    {
+        꽀.꼣 job = new 꽀.꼣();
+        job.꽀((ExecutionGroup)Grupo);
+        job.꽀(ExecutionGroupType.send);
+        job.꽀(1);
+        job.꽀(DestinationType.DorleVex);
+        job.꽀("Teste");
+        job.꽀(false);
+        job.꽫(true);
+        job.꼨(mono);
+        job.꽒(mono);
+        job.꽀(new CancellationTokenSource());
+        return job;
+    }
+
+    /// <summary>A worker of the test group: counts its passes and stops its job after some.</summary>
+    class Trabalhador : 꽫.꽫꽟
+    {
+        public int PassesAteParar = 1;
+        public int Passes;
+        public Exception Falha;
+        public string Codigos;
+        public 꽀.꼸 Tabela;
+        public 꽀.꼣 Outro;
+        public bool RodouJuntoComOutro;
+
+        protected override GeneralReturns 꼻()
+        {
+            if (this.Falha != null)
+            {
+                throw this.Falha;
+            }
+            if (this.Outro != null && !this.Outro.꽋())
+            {
+                this.RodouJuntoComOutro = true;
+            }
+            this.Codigos = this.꼵();
+            this.Tabela = this.꽫((TransferTables)Grupo);
+            this.Passes++;
+            if (this.Passes >= this.PassesAteParar)
+            {
+                this.꽰꼛.꽀(true);
+            }
+            return GeneralReturns.Success;
+        }
+
+        protected override void 꼨()
+        {
+        }
+
+        protected override void 꽒()
+        {
+            Thread.Sleep(100);
+        }
+    }
+}
