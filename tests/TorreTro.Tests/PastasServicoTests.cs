@@ -164,7 +164,7 @@ public class DorleVexCoreTests
     [Fact]
     public void LimpezaApagaSoArquivosDeUmaHoraOuMais()
     {
-        string pasta = Path.Combine(Path.GetTempPath(), "i23-atendimento027-" + Guid.NewGuid().ToString("N"));
+        string pasta = Path.Combine(Path.GetTempPath(), "atendimento027-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(pasta);
         try
         {

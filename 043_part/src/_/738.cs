@@ -7,7 +7,7 @@ using atendimento.Enums;
 using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 
-// using OnvioMessengerCommons.Message; (i20: 049 has no such namespace and nothing here uses it)
+// using OnvioMessengerCommons.Message; (049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
     /// <summary>

@@ -250,7 +250,7 @@ namespace 꽷
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request
-                // created (꽇.꽇꼷.UltimoRecursoCriado, i20); the name 꼲() is the client's log here.
+                // created (꽇.꽇꼷.UltimoRecursoCriado); the name 꼲() is the client's log here.
                 string encontro = ((global::꽇.꽇꼷)this.꽇()).UltimoRecursoCriado();
                 꽀.꾇 payload;
                 if (!string.IsNullOrEmpty(encontro))

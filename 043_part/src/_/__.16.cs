@@ -12,7 +12,7 @@ using Newtonsoft.Json;
 using System.Security.Cryptography;
 using atendimento.Enums;
 using a;
-using gv = a.gv; // i20: atendimento.gv (now written) and a.gv are both imported; this file reads a.gv
+using gv = a.gv; // atendimento.gv (now written) and a.gv are both imported; this file reads a.gv
 
 namespace 꼨
 {

@@ -86,7 +86,7 @@ namespace 꽇
                             // AbortRequestDontVerifyRetry collapses to Error.
                             if (((global::꽀.꼿)this).꽫().꾅().꼥())
                             {
-                                err = this.꽀(jo); // i20: called on this (꼿.꽀(JObject) is protected)
+                                err = this.꽀(jo); // called on this (꼿.꽀(JObject) is protected)
                                 if (err != GeneralReturns.Success && err != GeneralReturns.AbortRequestDontVerifyRetry)
                                 {
                                     err = GeneralReturns.Error;

@@ -4,7 +4,7 @@ namespace 꽇
     /// The base of the DeRE lot query client (꽋.ConsultaLoteDeRE): a REST client of the 꽫.꽫꼞
     /// family holding the company being sent (꾋꾃) and the message the answer is read into (꾋꽩);
     /// 꽇() is the job the client works for; 꽀(string) receives the messages the client reports
-    /// (nothing by default). Completed by i21 from its subclass (i20's shell; the lead opened it).
+    /// (nothing by default).
     /// </summary>
     public class 꽇꼛 : 꽫.꽫꼞
     {

@@ -3,8 +3,7 @@ namespace 꽇
     /// <summary>
     /// The base of the Reinf transmission client (꽋.TransmissaoReinf): a REST client of the
     /// 꽫.꽫꼞 family holding the company being sent (꾋꼴) and the return processor of the sent
-    /// lot (꾋꽗); 꽇() is the job the client works for. Completed by i21 from its subclass (i20's
-    /// shell; the lead opened it).
+    /// lot (꾋꽗); 꽇() is the job the client works for.
     /// </summary>
     public class 꽇꾆 : 꽫.꽫꼞
     {
