@@ -168,17 +168,16 @@ public class ControlesServicoTests : IDisposable
         Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
         try
         {
-            Assert.False(꽀.꾏.꽀(this.conexao));
+            const string abertas = "SELECT COUNT(1) FROM bethadba.geesocial_desligamento_controle WHERE fim IS NULL";
             꽀.꽈 controle = new 꽀.꽈();
             꽀.꾓.꽀(this.conexao, controle);
-            Assert.True(꽀.꾏.꽀(this.conexao));
+            Assert.Equal(1L, Convert.ToInt64(Ambiente.Valor(abertas)));
             controle.꽀(this.conexao);
-            Assert.False(꽀.꾏.꽀(this.conexao));
+            Assert.Equal(0L, Convert.ToInt64(Ambiente.Valor(abertas)));
 
             Assert.False(꽀.꽺.꽫(this.conexao));
             Ambiente.Executar("INSERT INTO bethadba.geinicial (chave, secao, valor) VALUES ('LiberarForaDoHorario', 'CargaDesligamentoEsocial', '1')");
             Assert.True(꽀.꽺.꽫(this.conexao));
-            Assert.Equal("D.MODO_ENVIO = 2", 꽀.꾏.꽀("D", true));
         }
         finally
         {

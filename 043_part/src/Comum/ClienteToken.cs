@@ -8,6 +8,7 @@ namespace Comum
     using Nucleo;
     using Recursos;
     using Serializacao;
+    using ClienteHttp = Nucleo.RequisicaoHttp;
 
     /// <summary>
     /// Requests an access token from the authentication service; every failure is logged and

@@ -15,6 +15,8 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace EnvioAutomatico
 {
+	using LanneVik = System.Security.Cryptography.X509Certificates.X509NameType;
+
 	/// <summary>
 	/// Runs one pass of the automatic send: checks for pending messages, marks the run as started,
 	/// sends each message, then always removes the temporary attachment folder and marks the run as

@@ -7,6 +7,8 @@ using System.Security.Cryptography.X509Certificates;
 
 //Other
 using atendimento.Enums;
+using Comum;
+using ConfiguracaoProxy = TorreTro.ConfiguracaoProxy;
 
 namespace EnvioNotas
 {

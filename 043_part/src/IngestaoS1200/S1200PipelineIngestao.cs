@@ -7,6 +7,7 @@ namespace IngestaoS1200
     using System.Net;
     using System.Text;
     using Atendimento;
+    using ExecutorSql = Dominio.AgenteDorleVex.Domain.ESocial.Api.ComandoBanco;
 
     /// <summary>
     /// Loads up to 50 pending events, sends each to the monitoring API and records the outcome per
@@ -63,7 +64,7 @@ namespace IngestaoS1200
                 // Exceptions mark the event with HTTP code 0 and the exception message, and
                 // processing continues with the next event.
                 AtualizadorSituacao.Atualizar(conexao, evento.NumeroOrdem(), evento.Identificador(), 0, ex.Message, false);
-                RegistroLog.Registrar(Recursos.Textos.ErroProcessarEvento() + evento.NumeroOrdem() + Recursos.Textos.SeparadorMensagem() + ex.Message, Recursos.Textos.OrigemPipeline(), evento.NumeroOrdem(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.꼟.꽀(Recursos.Textos.ErroProcessarEvento() + evento.NumeroOrdem() + Recursos.Textos.SeparadorMensagem() + ex.Message, Recursos.Textos.OrigemPipeline(), evento.NumeroOrdem(), Recursos.Textos.OrigemLog(), null);
             }
         }
 
@@ -119,7 +120,7 @@ namespace IngestaoS1200
         private static List<S1200Evento> CarregarPendentes(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             var eventos = new List<S1200Evento>();
-            bool modeloAlternativo = ParametrosModelo.UsaModeloAlternativo(conexao);
+            bool modeloAlternativo = Dominio.AgenteDorleVex.Domain.ESocial.Api.ConfiguracaoESocial.Verificar(conexao);
             var sql = new System.Text.StringBuilder();
             sql.Append(Recursos.Textos.SqlSelectTop()).Append(LIMITE_PROCESSAMENTO_LOTE).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlColunasEvento()).Append(Recursos.Textos.Espaco());
@@ -131,7 +132,7 @@ namespace IngestaoS1200
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltro(Recursos.Textos.AliasEvento())).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltro(Recursos.Textos.AliasEvento(), modeloAlternativo)).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltroCodigos(Recursos.Textos.AliasEvento())).Append(Recursos.Textos.Espaco());
-            sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosComplementares.MontarFiltro(Recursos.Textos.AliasEvento())).Append(Recursos.Textos.Espaco());
+            sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.FiltroEmpresaEmProcessamento(Recursos.Textos.AliasEvento())).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlOrdenacaoEvento());
 
             var comando = new ConexoesDBODBC.Util.ODBCManager {

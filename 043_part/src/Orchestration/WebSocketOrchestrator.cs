@@ -9,6 +9,8 @@ using Routines;
 
 namespace Orchestration
 {
+    using Messages = Properties.Messages;
+
     /// <summary>
     /// Orquestração das rotinas recebidas por WebSocket.
     /// </summary>

@@ -9,6 +9,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml;
+using EventLogger = 꽀.꼝;
 
 namespace ReinfData
 {
@@ -27,11 +28,11 @@ namespace ReinfData
         private string requestBody;
 
         /// <summary>
-        /// Native signer that takes the certificate as a file path and password and returns the
-        /// signed XML.
+        /// The signer of TalbeRel (007's managed export AssinarXml) that takes the certificate as a
+        /// file path and password and returns the signed XML.
         /// </summary>
-        [DllImport("TalbeRel.dll", EntryPoint = "AssinarXml")]
-        public static extern string SignXml(string certificateFile, string password, string signatureTag, string signatureId, string option1, string option2, string option3);
+        public static string SignXml(string certificateFile, string password, string signatureTag, string signatureId, string option1, string option2, string option3)
+            => TalbeRel.Exports.AssinarXml(certificateFile, password, signatureTag, signatureId, option1, option2, option3);
 
         public MultiConexaoSybase Connection
         {
@@ -136,7 +137,7 @@ namespace ReinfData
             bool signed = true;
             string signatureTag = GetSignatureTag();
             string tempPath = Path.GetTempPath();
-            int storageType = Transmission.GetCertificate().GetStorageType();
+            int storageType = Transmission.GetCertificate().GetTipoArmazenamento();
             switch (storageType)
             {
                 case 1:
@@ -145,9 +146,9 @@ namespace ReinfData
                         // The file name includes the transmission code, so transmissions with
                         // different codes do not overwrite each other's temporary certificate.
                         string certificateFile = tempPath + StringTable.TempFilePrefix() + Transmission.GetCode().ToString() + StringTable.TempFileExtension();
-                        File.WriteAllBytes(certificateFile, Transmission.GetCertificate().GetFileBytes());
+                        File.WriteAllBytes(certificateFile, Transmission.GetCertificate().GetArquivo());
 
-                        SignedXml = SignXml(certificateFile, Transmission.GetCertificate().GetPassword(), signatureTag, Event.GetSignatureId(), StringTable.SignatureOption1(), StringTable.SignatureOption2(), StringTable.SignatureOption3());
+                        SignedXml = SignXml(certificateFile, Transmission.GetCertificate().GetSenhaArquivo(), signatureTag, Event.GetSignatureId(), StringTable.SignatureOption1(), StringTable.SignatureOption2(), StringTable.SignatureOption3());
 
                         // Runs only when signing succeeds; if SignXml throws, the certificate file
                         // stays in the temp folder.
@@ -156,7 +157,7 @@ namespace ReinfData
                     catch (Exception ex)
                     {
                         signed = false;
-                        Logger.Write(StringTable.SignError() + Event.GetEventCode().ToString() + StringTable.SignErrorDetail() + Event.GetTransmission().GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                        Logger.꽀(StringTable.SignError() + Event.GetEventCode().ToString() + StringTable.SignErrorDetail() + Event.GetTransmission().GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                     }
                     break;
             }
@@ -226,7 +227,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                this.Logger.Write(StringTable.ReadResponseError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Logger.꽀(StringTable.ReadResponseError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return responseCode;
         }
@@ -270,7 +271,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                this.Logger.Write(StringTable.ReadOccurrencesError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Logger.꽀(StringTable.ReadOccurrencesError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return true;
         }

@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using EventLogger = 꽀.꼝;
 
 namespace ReinfData
 {
@@ -53,7 +54,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                logger.Write(StringTable.SendLogError() + batch.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                logger.꽀(StringTable.SendLogError() + batch.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -124,7 +125,7 @@ namespace ReinfData
                     }
                     catch (Exception ex)
                     {
-                        logger.Write(StringTable.ReturnLogError() + code.ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                        logger.꽀(StringTable.ReturnLogError() + code.ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
                     }
 
                     ReinfEvent.RegisterReturn(connection, logger, firstCode, secondCode, thirdCode);

@@ -23,7 +23,7 @@ namespace ReinfServices
 
         public GeneralReturns Execute()
         {
-            Transmission = new ReinfTransmission(Connection, CurrentMessage.GetTransfer());
+            Transmission = new ReinfTransmission(Connection, CurrentMessage.꽋());
             if (PrepareBatch() == GeneralReturns.Error)
             {
                 return GeneralReturns.Error;
@@ -77,7 +77,7 @@ namespace ReinfServices
         private atendimento.Enums.GeneralReturns Transmit()
         {
             string url = GetUrl();
-            return Post(Transmission.GetCertificate().GetX509(), url);
+            return Post(Transmission.GetCertificate().GetCertificado(), url);
         }
 
         /// <summary>
@@ -136,11 +136,11 @@ namespace ReinfServices
         /// </summary>
         private GeneralReturns ReadParameters(ref string url, ref int firstCode, ref int secondCode)
         {
-            if (CurrentMessage.GetParameters().Length > 0)
+            if (((global::꽀.꽉)CurrentMessage).꽀().Length > 0)
             {
                 try
                 {
-                    ParameterList parameters = JsonConvert.DeserializeObject<ParameterList>(CurrentMessage.GetParameters());
+                    ParameterList parameters = JsonConvert.DeserializeObject<ParameterList>(((global::꽀.꽉)CurrentMessage).꽀());
                     foreach (Parameter parameter in parameters.Items)
                     {
                         string name = parameter.Name.ToUpper().Replace(StringTable.ParameterPrefix(), StringTable.NoValue());
@@ -163,7 +163,7 @@ namespace ReinfServices
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write(StringTable.ReadParametersError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                    Logger.꽀(StringTable.ReadParametersError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return GeneralReturns.Error;
@@ -191,10 +191,10 @@ namespace ReinfServices
                 request.Method = StringTable.HttpMethod();
                 request.ContentType = StringTable.ContentType();
                 request.Accept = StringTable.AcceptType();
-                if (ProxySettings.Enabled)
+                if (global::꽀.꾁.꽒꼫)
                 {
-                    WebProxy proxy = new WebProxy(ProxySettings.Host, ProxySettings.Port);
-                    proxy.Credentials = new NetworkCredential(ProxySettings.User, ProxySettings.Password);
+                    WebProxy proxy = new WebProxy(global::꽀.꾁.꽒꾊, global::꽀.꾁.꽒꼱);
+                    proxy.Credentials = new NetworkCredential(global::꽀.꾁.꽒꽟, global::꽀.꾁.꽒꽌);
                     request.Proxy = proxy;
                 }
                 Stream requestStream = request.GetRequestStream();
@@ -219,7 +219,7 @@ namespace ReinfServices
             catch (Exception ex)
             {
                 result = GeneralReturns.Error;
-                Logger.Write(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                Logger.꽀(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }

@@ -5,6 +5,7 @@ using ReinfData;
 using ReinfServices;
 using atendimento.Enums;
 using System;
+using TransferControl = 꽀.꼣;
 
 namespace ReinfTransfer
 {
@@ -48,7 +49,7 @@ namespace ReinfTransfer
             }
             catch (Exception ex)
             {
-                this.Logger.Write(StringTable.SendFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.Logger.꽀(StringTable.SendFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }
@@ -71,7 +72,7 @@ namespace ReinfTransfer
             }
             catch (Exception ex)
             {
-                this.Logger.Write(StringTable.QueryFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.Logger.꽀(StringTable.QueryFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }
@@ -105,9 +106,9 @@ namespace ReinfTransfer
             {
                 transmitter.Control = Control;
             }
-            if (!Control.IsBlocked())
+            if (!Control.꾈())
             {
-                switch (Transfer.GetRecord().GetTable())
+                switch (꼨꽅.꾅().꼨())
                 {
                     case TransferTables.EfdReinfEnvioInformativo:
                         result = SendEvents();

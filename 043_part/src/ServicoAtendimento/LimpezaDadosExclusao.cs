@@ -2,18 +2,19 @@ namespace ServicoAtendimento
 {
     using StatusLimpezaDados = atendimento.AtendimentoOnvio.PortalEmpregado.Banco.StatusLimpezaDados;
     using SolutionCodes = atendimento.Enums.SolutionCodes;
+    using ParametrosPortal = atendimento.AtendimentoOnvio.Custos.Banco.DadosSessaoCompany;
 
     public class LimpezaDadosExclusao
     {
         private System.DateTime _dataUltimaVerificacao;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _conexao;
-        private Dados.Repositorio _repositorio;
+        private 꽫.AtendimentoRepositorio _repositorio;
         private Nucleo.RegistroLog _log;
 
         public LimpezaDadosExclusao(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             _conexao = conexao;
-            _repositorio = new Dados.Repositorio(_conexao);
+            _repositorio = new 꽫.AtendimentoRepositorio(_conexao);
             _log = new Nucleo.RegistroLog();
             _log.Inicializar(_conexao);
         }
@@ -36,7 +37,7 @@ namespace ServicoAtendimento
                         Chave = 1
                     };
 
-                    string sql = obj.MontarSelect(false);
+                    string sql = obj.BuildSelect(false);
                     ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                     {
                         CommandModel = sql,
@@ -51,7 +52,7 @@ namespace ServicoAtendimento
                             {
                                 Chave = 1
                             };
-                            obj.Preencher(result.Rows[0]);
+                            obj.LoadFromRow(result.Rows[0]);
 
                             // Purge runs only when a previous check has set the flag; the check
                             // and the purge happen on separate calls.
@@ -64,7 +65,7 @@ namespace ServicoAtendimento
                                 {
                                     obj.StatusLimpeza = StatusLimpezaDados.LimpezaConcluida;
                                     obj.DataUltimaLimpeza = System.DateTime.Now.Date;
-                                    _repositorio.Salvar(obj);
+                                    _repositorio.Executar(obj);
 
                                     _log.Registrar(Constantes.Aviso.LimpezaConcluida, 1, 0, SolutionCodes.None);
                                 }
@@ -133,12 +134,12 @@ namespace ServicoAtendimento
             ParametrosPortal models;
             try
             {
-                Dados.Repositorio sds = new Dados.Repositorio(_conexao);
+                꽫.AtendimentoRepositorio sds = new 꽫.AtendimentoRepositorio(_conexao);
                 models = new ParametrosPortal()
                 {
-                    Codigo = 1
+                    Id = 1
                 };
-                string sql = models.MontarSelect(false);
+                string sql = models.BuildSelect(false);
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
                     CommandModel = sql.ToString(),
@@ -150,14 +151,14 @@ namespace ServicoAtendimento
                     if (result.Rows.Count > 0)
                     {
                         models = new ParametrosPortal();
-                        models.Preencher(result.Rows[0]);
+                        models.LoadFromRow(result.Rows[0]);
 
                         // Ativo is compared with false, so a null value, if the type allows one,
                         // does not trigger the purge.
-                        if (!portal.DataUltimaLimpeza.HasValue && models.Ativo == false)
+                        if (!portal.DataUltimaLimpeza.HasValue && models.PossuiModuloPortalDoEmpregado == false)
                         {
                             portal.StatusLimpeza = StatusLimpezaDados.ExecutarLimpeza;
-                            sds.Salvar(portal);
+                            sds.Executar(portal);
 
                             retorno = true;
                         }

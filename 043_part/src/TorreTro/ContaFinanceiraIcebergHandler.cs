@@ -9,6 +9,7 @@ using Dominio.Observability.ApplicationCore.DomainServices;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using OpenTelemetry.Metrics;
 using Serilog;
 using Serilog.Context;
 using System;

@@ -9,18 +9,19 @@ namespace TorreTro
     using System;
     using ConexoesDBODBC.Util;
     using System.Globalization;
+    using ColunaJson = TransbordoUniversal.ColunaValor;
 
     class FormatadorJson
     {
         /// <summary>
         /// Objeto com informações do processo atual
         /// </summary>
-        public InformacoesProcesso Processo;
+        public 꽀.꼝 Processo;
 
         /// <summary>
         /// Classe prototipação no formulario
         /// </summary>
-        public DefinicaoFormulario Formulario;
+        public 꽀.꼸 Formulario;
 
         /// <summary>
         /// Monta a condição a partir das colunas e valores do json
@@ -62,11 +63,11 @@ namespace TorreTro
                         }
                     }
 
-                    CampoFormulario campo = this.Formulario.ObterCampo(column.Coluna);
+                    꽀.꽚 campo = this.Formulario.꽿(column.Coluna);
                     // Formata campo data se existir
                     if (campo != null)
                     {
-                        if (campo.ObterTipo() == 1)
+                        if (campo.꼲() == 1)
                         {
                             column.Valor = a.gv.꼨꽻() + DateTime.ParseExact(column.Valor.ToString(), a.gv.꾈꽽(), System.Globalization.CultureInfo.InvariantCulture).ToString(a.gv.꼻꽕(), CultureInfo.InvariantCulture) + a.gv.꼨꽻();
                         }
@@ -89,7 +90,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.RegistrarLog(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.꽀(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
                 retorno = GeneralReturns.Error;
             }
 
@@ -156,7 +157,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.RegistrarLog(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.꽀(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
                 retorno = GeneralReturns.Error;
             }
 
@@ -202,9 +203,9 @@ namespace TorreTro
                         column.Valor = (column.Valor as JContainer)[0];
                     }
 
-                    comando = this.Formulario.ObterCampo(column.Coluna).ObterNomeCampo();
+                    comando = this.Formulario.꽿(column.Coluna).꼨();
                     // Formata campo data se existir
-                    if (this.Formulario.ObterCampo(column.Coluna).ObterTipo() == 1)
+                    if (this.Formulario.꽿(column.Coluna).꼲() == 1)
                     {
                         column.Valor = Convert.ToDateTime(column.Valor).ToString(a.gv.꾈꼡(), CultureInfo.InvariantCulture);
                     }
@@ -217,7 +218,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.RegistrarLog(a.gv.꾈꼿() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.꽀(a.gv.꾈꼿() + da.Message, 1L, 0L, SolutionCodes.None);
             }
 
             condicao = lei.ToString();

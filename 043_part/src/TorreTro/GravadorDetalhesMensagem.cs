@@ -15,11 +15,12 @@ namespace TorreTro
     using System.Collections.Generic;
     using System.Linq;
     using ConexoesDBODBC.ConexoesDBBase;
+    using ColunaJson = TransbordoUniversal.ColunaValor;
 
     public class GravadorDetalhesMensagem
     {
         public MultiConexaoSybase Conexao;
-        public InformacoesProcesso Processo { get; set; }
+        public 꽀.꼝 Processo { get; set; }
         /// <summary>
         /// dados para ser atualizados
         /// </summary>
@@ -51,7 +52,7 @@ namespace TorreTro
                 // insere linha no log e adiciona no array de mensagens se tiver
                 string coLei = a.gv.꽵();
                 coLei = a.gv.꾈꽾() + da.Message + a.gv.꾈꾍() + jsonData;
-                this.Processo.RegistrarLog(coLei, 1L, 0L, SolutionCodes.None);
+                this.Processo.꽀(coLei, 1L, 0L, SolutionCodes.None);
 
                 dados.AdicionarMensagem(coLei);
             }

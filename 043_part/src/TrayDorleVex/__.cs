@@ -4,6 +4,8 @@ using System;
 using System.Data.Odbc;
 using System.Threading;
 using System.Threading.Tasks;
+using DatabaseProbe = 꽫.꽫꽣;
+using SybaseDatabaseProbe = BancoDados.MonitorSessaoBanco;
 
 namespace TrayDorleVex
 {
@@ -17,8 +19,8 @@ namespace TrayDorleVex
 
 		private static DatabaseProbe CreateProbe()
 		{
-			ValueTuple<string, int> tuple = ServiceInstanceIdentity.Resolve(InstanceDbUid.Value);
-			return new SybaseDatabaseProbe(InstanceDbUid.Value, () => HostInfo.MachineName(), () => SybaseDatabaseProbe.Normalize(HostInfo.Version()), tuple.Item1, tuple.Item2, () => SybaseDatabaseProbe.Normalize(HostInfo.ServiceName()));
+			ValueTuple<string, int> tuple = ServiceInstanceIdentity.Resolve(global::꽀.꽓.꽀());
+			return new SybaseDatabaseProbe(global::꽀.꽓.꽀(), () => HostInfo.MachineName(), () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.Version()), tuple.Item1, tuple.Item2, () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.ServiceName()));
 		}
 
 		private void RunLoop()
@@ -100,7 +102,7 @@ namespace TrayDorleVex
 				// if AbandonCheck swaps this.probe out.
 				DatabaseProbe currentProbe = this.probe;
 				this.checkStartedUtc = DateTime.UtcNow;
-				this.runningCheck = Task.Factory.StartNew<DatabaseCheckResult>(() => currentProbe.Run(detailed), TaskCreationOptions.LongRunning);
+				this.runningCheck = Task.Factory.StartNew<DatabaseCheckResult>(() => currentProbe.꽀(detailed), TaskCreationOptions.LongRunning);
 				return this.WaitForCheck(this.runningCheck);
 			}
 		}
@@ -165,7 +167,7 @@ namespace TrayDorleVex
 			// the loop must not wait on it.
 			Task.Run(delegate()
 			{
-				abandonedProbe.Abort();
+				abandonedProbe.꽀();
 			});
 			// A new probe is created so the next check does not reuse the state of the probe being
 			// aborted.
@@ -261,7 +263,7 @@ namespace TrayDorleVex
 				Persistente = persistent,
 				DataHora = DateTime.Now,
 				Host = Environment.MachineName,
-				Engine = InstanceDbUid.Value,
+				Engine = global::꽀.꽓.꽀(),
 				CodigoCliente = EnvironmentInfo.ClienteId,
 				ConectividadeOk = connectivityOk,
 				ConexoesAtivas = activeConnections,
@@ -400,7 +402,7 @@ namespace TrayDorleVex
 
 		private static void Log(string message, string source, string level)
 		{
-			Logger.Write(message, Thread.CurrentThread.Name, source, level, null);
+			global::꽀.꼟.꽀(message, Thread.CurrentThread.Name, source, level, (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
 		}
 
 		private void WaitNextCheck()
@@ -425,7 +427,7 @@ namespace TrayDorleVex
 				{
 					// Aborting the current probe lets a check that is blocked in the database
 					// return, so the loop can notice stopRequested.
-					currentProbe?.Abort();
+					currentProbe?.꽀();
 				}
 				catch
 				{
@@ -435,8 +437,8 @@ namespace TrayDorleVex
 
 		public void Start(object threadControl)
 		{
-			int value = ThreadControl.NextId();
-			((ThreadControl)threadControl).Register(value, Thread.CurrentThread.Name);
+			int value = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
+			((global::꽷.ThreadNameRegistry)threadControl).TryRegister(value, Thread.CurrentThread.Name);
 			// Cleared before the loop starts, so a monitor that was stopped earlier can be started
 			// again.
 			this.stopRequested = false;
@@ -479,7 +481,7 @@ namespace TrayDorleVex
 
 		internal bool alertActive;
 
-		internal Func<int> activeCheckCount = () => SybaseDatabaseProbe.RunningCount();
+		internal Func<int> activeCheckCount = () => SybaseDatabaseProbe.FechamentosPendentes;
 
 		internal bool startLogged;
 

@@ -37,7 +37,7 @@ namespace 꽫
         {
             // A null connection, or a positive result from the check on the connection, skips the
             // run before any control record is opened.
-            if (conexao == null || global::꽀.꾏.꽀(conexao) || !PodeExecutar(conexao))
+            if (conexao == null || global::Atendimento.FiltrosSql.DeveIgnorarIngestao(conexao) || !PodeExecutar(conexao))
             {
                 return;
             }
@@ -103,10 +103,10 @@ namespace 꽫
             sql.Append(a.gv.꽋꽱());
             // Four filter fragments are built by external helpers on the same argument; their
             // order must match the surrounding SQL text.
-            sql.Append(a.gv.꽋꽉()).Append(global::꽀.꾏.꽀(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
-            sql.Append(a.gv.꽋꽉()).Append(global::꽀.꾏.꽀(a.gv.꽰꽭(), opcao)).Append(a.gv.꼻꾕());
-            sql.Append(a.gv.꽋꽉()).Append(global::꽀.꾏.꽫(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
-            sql.Append(a.gv.꽋꽉()).Append(global::꽀.꼬.꽀(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltro(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltro(a.gv.꽰꽭(), opcao)).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltroCodigos(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.FiltroEmpresaEmProcessamento(a.gv.꽰꽭())).Append(a.gv.꼻꾕());
             sql.Append(a.gv.꽰꾏());
 
             ConexoesDBODBC.Util.ODBCManager manager = new ODBCManager()

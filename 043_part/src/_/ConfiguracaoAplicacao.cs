@@ -5,7 +5,7 @@ namespace 꾈
 {
     public class ConfiguracaoAplicacao
     {
-        private Configuration configuracao;
+        private System.Configuration.Configuration configuracao;
 
         public ConfiguracaoAplicacao()
         {

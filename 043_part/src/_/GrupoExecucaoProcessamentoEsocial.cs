@@ -50,14 +50,14 @@ namespace 꽷
                 꽰꽳.꽀(ExecutionGroupStatus.Started);
                 // When this check is positive the cycle does no processing and only pauses, still
                 // reporting success.
-                if (global::꽀.꾏.꽀(꽰꼸))
+                if (global::Atendimento.FiltrosSql.DeveIgnorarIngestao(꽰꼸))
                 {
                     this.꼨();
                     return resultado;
                 }
 
                 // Runs the processing only when the check above is negative.
-                global::꽀.꼬.꽀(꽰꼸);
+                global::Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.Processar(꽰꼸);
             }
             catch (Exception ex)
             {

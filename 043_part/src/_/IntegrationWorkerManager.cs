@@ -60,6 +60,10 @@ namespace 꽀
 
         private global::Atendimento.Notificacoes.MonitorNotificacoes licenseControl;
 
+        private global::TorreTro_cSharp.WebSocketOnvio onvioWebSocket;
+
+        private global::TorreTro_cSharp.WebSocketOnvioIceberg icebergWebSocket;
+
         private 꼨.꼨꼠 summary;
 
         private CancellationTokenSource bankingJobsCancellation;
@@ -284,6 +288,12 @@ namespace 꽀
                     {
                         licenseControl = new global::Atendimento.Notificacoes.MonitorNotificacoes();
                         licenseControl.Iniciar(connection);
+                        // The Onvio and Iceberg sockets start beside the notifications one; each
+                        // starts only when its destination has execution groups.
+                        onvioWebSocket = new global::TorreTro_cSharp.WebSocketOnvio();
+                        onvioWebSocket.Iniciar(connection);
+                        icebergWebSocket = new global::TorreTro_cSharp.WebSocketOnvioIceberg();
+                        icebergWebSocket.Iniciar(connection);
                     }
 
                     // Summary and monitoring are started on every successful load, so Stop always
@@ -820,6 +830,16 @@ namespace 꽀
             if (licenseControl != null)
             {
                 licenseControl.Parar();
+            }
+
+            if (onvioWebSocket != null)
+            {
+                onvioWebSocket.FinalizarWebSocket();
+            }
+
+            if (icebergWebSocket != null)
+            {
+                icebergWebSocket.FinalizarWebSocket();
             }
 
             if (summary != null)

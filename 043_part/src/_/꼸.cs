@@ -84,6 +84,7 @@ namespace 꽀
         public void 꾈(bool usaMetodoPost) { this.usaMetodoPost = usaMetodoPost; }
         public void 꽒(bool excluirNaoRecebidos) { this.excluirRegistrosNaoRecebidos = excluirNaoRecebidos; }
         public void 꽀(ReturnBodyType tipoRetorno) { this.tipoRetorno = tipoRetorno; }
+        public ReturnBodyType TipoRetorno() { return this.tipoRetorno; }
         public void 꽷(string endPointGarvelia) { this.endPointGarvelia = endPointGarvelia; }
         public void 꽷(int tabelaBlocoInformacoes) { this.tabelaBlocoInformacoes = tabelaBlocoInformacoes; }
         public void 꽷(bool sincroniaConcluida) { this.sincroniaOnvioConcluida = sincroniaConcluida; }

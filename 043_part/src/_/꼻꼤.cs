@@ -20,6 +20,8 @@ namespace 꼻
         private int sequencial;
         private char ambiente;
         private long certificado;
+        private int tipoInscricao;
+        private string numeroInscricao;
 
         public 꼻꼤(MultiConexaoSybase conexao, DateTime? periodo)
         {
@@ -61,6 +63,19 @@ namespace 꼻
             return new Certificado(this.conexao, this.certificado);
         }
 
+        /// <summary>The company's inscription (its type and number), as the Reinf lot's envelope names it.</summary>
+        public int GetTipoInscricao()
+        {
+            this.Carregar();
+            return this.tipoInscricao;
+        }
+
+        public string GetNumeroInscricao()
+        {
+            this.Carregar();
+            return this.numeroInscricao;
+        }
+
         private void Carregar()
         {
             if (this.carregado)
@@ -80,12 +95,14 @@ namespace 꼻
                     string ambienteTexto = Convert.ToString(tabela.Rows[0][Texto(5)]);
                     this.ambiente = string.IsNullOrEmpty(ambienteTexto) ? ' ' : ambienteTexto[0];
                     this.certificado = Convert.ToInt64(tabela.Rows[0][Texto(6)]);
+                    this.tipoInscricao = Convert.ToInt32(tabela.Rows[0][Texto(7)]);
+                    this.numeroInscricao = Convert.ToString(tabela.Rows[0][Texto(8)]);
                 }
             }
             this.carregado = true;
         }
 
-        private static readonly string[] hc = new string[7];
+        private static readonly string[] hc = new string[9];
 
         /// <summary>
         /// This class's SQL and texts, hidden like the project's other strings: the data resource

@@ -1,17 +1,18 @@
 namespace 꽇
 {
     /// <summary>
-    /// The base of the DeRE lot query client (꽋.ConsultaLoteDeRE): a REST client of the 꽫.꽫꼞
-    /// family holding the company being sent (꾋꾃) and the message the answer is read into (꾋꽩);
-    /// 꽇() is the job the client works for; 꽀(string) receives the messages the client reports
-    /// (nothing by default).
+    /// The base of the DeRE lot query client (꽋.ConsultaLoteDeRE): a DeRE transmitter (the query
+    /// the DeRE transmitter's ConsultarRetorno runs, given its connection, parameters, log and queue
+    /// job) holding the company being sent (꾋꾃) and the message the answer is read into (꾋꽩);
+    /// 꽇() is the job the client works for (the queue job it was handed, else its own);
+    /// 꽀(string) receives the messages the client reports (the transmitter's GravarMensagem).
     /// </summary>
-    public class 꽇꼛 : 꽫.꽫꼞
+    public class 꽇꼛 : global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase
     {
         protected 꼻.꼻꽨 꾋꾃;
         protected 꼻.DeREEnvioMensagem 꾋꽩;
 
-        public global::꽀.꼣 꽇() => this.꽋();
+        public global::꽀.꼣 꽇() => this.FncJobFila() ?? this.꽋();
 
         /// <summary>
         /// The token the query is sent with: the account's (꽫(), the client's session; null
@@ -26,6 +27,11 @@ namespace 꽇
 
         protected virtual void 꽀(string mensagem)
         {
+        }
+
+        protected override void GravarMensagem(string pstrMensagem)
+        {
+            this.꽀(pstrMensagem);
         }
     }
 }

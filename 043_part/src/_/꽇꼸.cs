@@ -1,11 +1,17 @@
 namespace 꽇
 {
     /// <summary>
-    /// The worker IntegrationWorkerManager creates for the DeRE (DE-RE ETL) group, written from that caller:
-    /// an integration worker (꽷.꽷꼡) that runs the group's actions with the default processor and
-    /// service client; the group's own components are not in the checkout.
+    /// The worker IntegrationWorkerManager creates for the DeRE (DE-RE ETL) group: an integration
+    /// worker (꽷.꽷꼡) that runs the group's actions with the DeRE components, the queue processor
+    /// (TransmissorBatchDeRE: the send and the return query by the action's table) and its
+    /// transmitter (TransmissorDeREBase), registered as 꽋.꽋꽵 registers its own.
     /// </summary>
     public class 꽇꼸 : 꽷.꽷꼡
     {
+        public 꽇꼸()
+        {
+            this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE());
+            this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase());
+        }
     }
 }

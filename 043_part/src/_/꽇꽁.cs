@@ -1,11 +1,17 @@
 namespace 꽇
 {
     /// <summary>
-    /// The worker IntegrationWorkerManager creates for the EfdReinf (Reinf ETL) group, written from that caller:
-    /// an integration worker (꽷.꽷꼡) that runs the group's actions with the default processor and
-    /// service client; the group's own components are not in the checkout.
+    /// The worker IntegrationWorkerManager creates for the EfdReinf (Reinf ETL) group: an
+    /// integration worker (꽷.꽷꼡) that runs the group's actions with the Reinf components, the
+    /// transfer handler (ReinfTransferHandler: the send and the return query by the action's table)
+    /// and its transmitter (ReinfTransmitter), registered as 꽋.꽋꽵 registers its own.
     /// </summary>
     public class 꽇꽁 : 꽷.꽷꼡
     {
+        public 꽇꽁()
+        {
+            this.꽀(new global::ReinfTransfer.ReinfTransferHandler());
+            this.꽀(new global::ReinfTransfer.ReinfTransmitter());
+        }
     }
 }

@@ -3,10 +3,15 @@ namespace 꽋
     /// <summary>
     /// Written from its caller (IntegrationWorkerManager, which creates it as the 꽫.꽫꽟 worker
     /// of ReceitaIntegra): an integration worker of the actions of its group, 꽇.꽇꽚 (the
-    /// worker that runs the registered components over the group's pending actions) as it is.
-    /// What the product's worker registered or did besides is not in the checkout.
+    /// worker that runs the registered components over the group's pending actions), whose
+    /// processor is the Receita Integra LGPD message repository: it drains the pending credential
+    /// updates and assisted assessments of the tables the group hands it.
     /// </summary>
     public class 꽋꽎 : 꽇.꽇꽚
     {
+        public 꽋꽎()
+        {
+            this.꽀(new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository());
+        }
     }
 }

@@ -2,12 +2,11 @@ namespace 꽋
 {
     /// <summary>
     /// Written from its caller (IntegrationWorkerManager, which creates it as the 꽫.꽫꽟 worker of
-    /// OnvioPayroll, OnvioPublication and OnvioMessengerPublication): an integration worker of the
-    /// actions of its group, 꽇.꽇꽚 (the worker that runs the registered components over the group's
-    /// pending actions) as it is. What the product's worker registered or did besides is not in the
-    /// checkout.
+    /// OnvioPayroll, OnvioPublication and OnvioMessengerPublication): the publication queue
+    /// processor of those groups (Publication.OnvioPublicationProcessor, whose company check covers
+    /// these same three groups); its single-thread counterpart is 꽋.꽋꾅.
     /// </summary>
-    public class 꽋꽖 : 꽇.꽇꽚
+    public class 꽋꽖 : global::Publication.OnvioPublicationProcessor
     {
     }
 }

@@ -2,12 +2,12 @@ namespace 꽋
 {
     /// <summary>
     /// Written from its caller (IntegrationWorkerManager, which creates it as the 꽫.꽫꽟 worker of
-    /// the WebSocket groups (OnvioBoxe, LancamentosContabeis, ..., single thread)): an integration
-    /// worker of the actions of its group, 꽇.꽇꽚 (the worker that runs the registered components
-    /// over the group's pending actions) as it is. What the product's worker registered or did
-    /// besides is not in the checkout.
+    /// the WebSocket groups (OnvioBoxe, LancamentosContabeis, ..., single thread)): the worker that
+    /// hosts the WebSocket orchestration of its group (Hosting.WebSocketOrchestratorHost, whose
+    /// WebSocketOrchestrator dispatches on these same groups for the OnvioWebSocket and
+    /// IcebergWebSocket destinations).
     /// </summary>
-    public class 꽋꽼 : 꽇.꽇꽚
+    public class 꽋꽼 : global::Hosting.WebSocketOrchestratorHost
     {
     }
 }

@@ -2,11 +2,11 @@ namespace 꽋
 {
     /// <summary>
     /// Written from its caller (IntegrationWorkerManager, which creates it as the 꽫.꽫꽟 worker
-    /// of Costs (single thread)): an integration worker of the actions of its group, 꽇.꽇꽚 (the
-    /// worker that runs the registered components over the group's pending actions) as it is.
-    /// What the product's worker registered or did besides is not in the checkout.
+    /// of Costs (single thread)): the cost module's worker, atendimento.AtendimentoOnvio.TAP.UrlShortControl (a
+    /// 꽇.꽇꽚 worker that registers the cost-item sender CPServicesEventsSend and its URL-short
+    /// client URLShortDatabase_EventsSend, the window's ThreadCustos), as it is.
     /// </summary>
-    public class 꽋꾋 : 꽇.꽇꽚
+    public class 꽋꾋 : global::atendimento.AtendimentoOnvio.TAP.UrlShortControl
     {
     }
 }

@@ -110,8 +110,8 @@ namespace Atendimento {
                     string valor = tabela.Rows[0][Recursos.Textos.ColunaConfiguracao()].ToString();
                     // The key must be set before decoding, because Decodificar reads it from
                     // static state.
-                    Decodificador.Chave = Seguranca.GeradorChave.Gerar();
-                    valor = Decodificador.Decodificar(valor);
+                    global::꽀.CodificadorSenha.ChaveComplemento = Seguranca.ChaveSistema.Obtem();
+                    valor = global::꽀.CodificadorSenha.Decodificar(valor);
                     if (string.IsNullOrEmpty(valor)) {
                         return string.Empty;
                     }
@@ -122,7 +122,7 @@ namespace Atendimento {
                 }
             }
             catch (System.Exception ex) {
-                RegistroLog.Registrar(Recursos.Textos.ErroLeituraConfiguracao() + ex.Message, Recursos.Textos.OrigemFiltrosSql(), System.Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.꼟.꽀(Recursos.Textos.ErroLeituraConfiguracao() + ex.Message, Recursos.Textos.OrigemFiltrosSql(), System.Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
                 return string.Empty;
             }
         }

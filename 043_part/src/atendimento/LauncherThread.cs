@@ -505,11 +505,11 @@ namespace atendimento
                 {
                     string dadosArmazenados = dtDadosAcesso.Rows[0][str.COLUNA_DADOS_ACESSO].ToString();
 
-                    Criptografador.Chave = PersistenceHelper.ChaveLeitura;
-                    string dadosAbertos = Criptografador.Decriptografar(dadosArmazenados);
+                    global::꽀.CodificadorSenha.ChaveComplemento = PersistenceHelper.ChaveLeitura;
+                    string dadosAbertos = global::꽀.CodificadorSenha.Decodificar(dadosArmazenados);
 
-                    Criptografador.Chave = PersistenceHelper.ChaveGravacao;
-                    dadosConvertidos = Criptografador.Criptografar(dadosAbertos);
+                    global::꽀.CodificadorSenha.ChaveComplemento = PersistenceHelper.ChaveGravacao;
+                    dadosConvertidos = global::꽀.CodificadorSenha.Codificar(dadosAbertos);
 
                     ParametrosGerais.DadosAcesso = dadosAbertos;
                     ParametrosGerais.DadosAcessoCriptografados = dadosConvertidos;

@@ -3,6 +3,7 @@ namespace Atendimento
     using System;
     using System.Data;
     using System.Text;
+    using ExecutorSql = Dominio.AgenteDorleVex.Domain.ESocial.Api.ComandoBanco;
 
     /// <summary>
     /// Queues monitor rows for pending alteration events that have a derivable activation, up to
@@ -40,7 +41,7 @@ namespace Atendimento
                         resumo.RegistrarMonitorEnfileirado(1);
                     }
                     catch (Exception ex) {
-                        RegistroLog.Registrar(Recursos.Textos.ErroPublicarPendente() + ex.Message, Recursos.Textos.OrigemPublicadorPendentes(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                        global::꽀.꼟.꽀(Recursos.Textos.ErroPublicarPendente() + ex.Message, Recursos.Textos.OrigemPublicadorPendentes(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
                     }
                 }
             }
@@ -48,7 +49,7 @@ namespace Atendimento
 
         private static DataTable ConsultarPendentes(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
-            bool modeloAlternativo = ParametrosModelo.UsaModeloAlternativo(conexao);
+            bool modeloAlternativo = Dominio.AgenteDorleVex.Domain.ESocial.Api.ConfiguracaoESocial.Verificar(conexao);
             var sql = new System.Text.StringBuilder();
             // The TOP limit caps each pass at 500 rows, and the remainder is picked up on later
             // passes.
@@ -72,7 +73,7 @@ namespace Atendimento
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltro(Recursos.Textos.AliasPendente())).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltro(Recursos.Textos.AliasPendente(), modeloAlternativo)).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosSql.MontarFiltroCodigos(Recursos.Textos.AliasPendente())).Append(Recursos.Textos.Espaco());
-            sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(FiltrosComplementares.MontarFiltro(Recursos.Textos.AliasPendente())).Append(Recursos.Textos.Espaco());
+            sql.Append(Recursos.Textos.SqlFiltroAnd()).Append(Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.FiltroEmpresaEmProcessamento(Recursos.Textos.AliasPendente())).Append(Recursos.Textos.Espaco());
             sql.Append(Recursos.Textos.SqlOrdenacaoPendentes());
 
             var comando = new ConexoesDBODBC.Util.ODBCManager

@@ -2,6 +2,7 @@ namespace Atendimento
 {
     using System;
     using Newtonsoft.Json;
+    using ExecutorSql = Dominio.AgenteDorleVex.Domain.ESocial.Api.ComandoBanco;
 
     /// <summary>
     /// Per-run counters for one pipeline execution, written once as a JSON row at the end. The
@@ -161,7 +162,7 @@ namespace Atendimento
                 ExecutorSql.Executar(conexao, comando);
             }
             catch (Exception ex) {
-                RegistroLog.Registrar(Recursos.Textos.ErroRegistrarResumo() + ex.Message, Recursos.Textos.OrigemResumoIngestao(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.꼟.꽀(Recursos.Textos.ErroRegistrarResumo() + ex.Message, Recursos.Textos.OrigemResumoIngestao(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
             }
         }
     }

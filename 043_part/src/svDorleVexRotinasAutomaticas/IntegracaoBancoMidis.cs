@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Net;
+using PatchOperation = 꽷.PatchOperation;
 
 namespace svDorleVexRotinasAutomaticas
 {
@@ -275,7 +276,7 @@ namespace svDorleVexRotinasAutomaticas
                             // The queue is read under ReadCommitted, and ReadUncommitted is set
                             // back only after processing. If an exception is thrown, the
                             // connection stays at ReadCommitted.
-                            Threads.Infraestrutura.RegistraBanco.CommandObj(SybaseIsolationLevel.ReadCommitted, this.ConexaoLogReduzido);
+                            global::꽷.UtilitariosSybase.SetIsolationLevel(SybaseIsolationLevel.ReadCommitted, this.ConexaoLogReduzido);
                             using (DataTable dt = ConexaoLogReduzido.GetDataTable(oDBCManager, false))
                             {
                                 int item = 0;
@@ -290,7 +291,7 @@ namespace svDorleVexRotinasAutomaticas
                                 }
                             }
                             this.ProcessarRegistros(filas);
-                            Threads.Infraestrutura.RegistraBanco.CommandObj(SybaseIsolationLevel.ReadUncommitted, this.ConexaoLogReduzido);
+                            global::꽷.UtilitariosSybase.SetIsolationLevel(SybaseIsolationLevel.ReadUncommitted, this.ConexaoLogReduzido);
                         }
                     }
                     catch (Exception e)

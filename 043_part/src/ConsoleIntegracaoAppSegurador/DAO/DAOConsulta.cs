@@ -7,6 +7,7 @@ using ConexoesDBODBC;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using ConsoleIntegracaoAppSegurador.Model;
+using MultiConexaoSybase = ConexoesDBODBC.Sybase.MultiConexaoSybase;
 
 namespace ConsoleIntegracaoAppSegurador.DAO
 {

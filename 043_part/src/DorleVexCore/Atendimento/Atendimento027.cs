@@ -359,7 +359,7 @@ namespace DorleVexCore.Atendimento
 
         private static string GetPathUploadBaseUrl()
         {
-            return Configuracoes.DominioURL().Item1.TrimEnd('/') + "/partner-integration-service";
+            return DomFrame01.Configuracoes.DominioURL().Item1.TrimEnd('/') + "/partner-integration-service";
         }
 
         private static string NormalizeForFileName(string value)

@@ -8,6 +8,12 @@ namespace Nucleo
     /// </summary>
     public class RegistroLog : 꽀.꼝
     {
+        /// <summary>The connection the rows are written over (꽀.꼝's).</summary>
+        public void Inicializar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
+        {
+            this.꽀(conexao);
+        }
+
         public void Registrar(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
             this.꽀(mensagem, tipo, tipoDataCenter, solucao);

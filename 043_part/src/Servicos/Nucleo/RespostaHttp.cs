@@ -4,8 +4,9 @@ using System.Net;
 namespace Nucleo
 {
     /// <summary>
-    /// Answer of an HTTP call of the service framework (RequisicaoHttp, RequisicaoConsulta): the
-    /// service's 꽀.꽊 (the window's RequisicaoRESTFulResposta) under the names its callers use.
+    /// Answer of an HTTP call of the service framework (RequisicaoHttp, RequisicaoConsulta,
+    /// ClienteToken): the service's 꽀.꽊 (the window's RequisicaoRESTFulResposta) under the names its
+    /// callers use.
     /// </summary>
     public class RespostaHttp : 꽀.꽊
     {
@@ -22,6 +23,16 @@ namespace Nucleo
         public new HttpStatusCode StatusCode()
         {
             return base.StatusCode;
+        }
+
+        public HttpStatusCode ObterStatus()
+        {
+            return base.StatusCode;
+        }
+
+        public string ObterConteudo()
+        {
+            return this.Conteudo;
         }
     }
 }

@@ -1,9 +1,9 @@
 namespace Nucleo
 {
     /// <summary>
-    /// Outcome of a call of the service framework (ConsultaQualificacaoCredito's RequisicaoConsulta):
-    /// the service's 꽀.꾇 (success, code, message and the data it carries) under the names its
-    /// callers use; the answer of the call is its content.
+    /// Outcome of a call of the service framework (ConsultaQualificacaoCredito's RequisicaoConsulta,
+    /// ClienteToken's ServicoIntegracao): the service's 꽀.꾇 (success, code, message and the data it
+    /// carries) under the names its callers use; the answer of the call is its content.
     /// </summary>
     public class Resultado : 꽀.꾇
     {
@@ -15,6 +15,11 @@ namespace Nucleo
         public void DefinirConteudo(object valor)
         {
             this.꽀(valor);
+        }
+
+        public object ObterResultado()
+        {
+            return this.꼨();
         }
     }
 }

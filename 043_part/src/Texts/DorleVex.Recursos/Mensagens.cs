@@ -110,8 +110,9 @@ internal static partial class Mensagens
     public static string MENSAGEM_268 => hc[99] ?? hd(99, 0, 0);
     public static string MENSAGEM_170 => hc[100] ?? hd(100, 0, 0);
     public static string MENSAGEM_102 => hc[101] ?? hd(101, 0, 0);
+    public static string MENSAGEM_RETORNO_EVENTO => hc[102] ?? hd(102, 0, 0);
 
-    private static readonly string[] hc = new string[102];
+    private static readonly string[] hc = new string[103];
 
     private static string hd(int index, int start, int length)
     {

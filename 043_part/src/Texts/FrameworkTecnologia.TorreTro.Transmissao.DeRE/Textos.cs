@@ -66,8 +66,16 @@ internal static partial class Textos
     public static string strCodigo => hc[55] ?? hd(55, 0, 0);
     public static string strDescricao => hc[56] ?? hd(56, 0, 0);
     public static string strErroEfdReinfProcessarXMLRetornoOcorrencias => hc[57] ?? hd(57, 0, 0);
+    public static string strArquivoNome => hc[58] ?? hd(58, 0, 0);
+    public static string strIdEvento => hc[59] ?? hd(59, 0, 0);
+    public static string strParamCodigoOcorrencia => hc[60] ?? hd(60, 0, 0);
+    public static string strParamDescricaoOcorrencia => hc[61] ?? hd(61, 0, 0);
+    public static string strParamMensagemOcorrencia => hc[62] ?? hd(62, 0, 0);
+    public static string strParamCdResposta => hc[63] ?? hd(63, 0, 0);
+    public static string strParamProtocolo => hc[64] ?? hd(64, 0, 0);
+    public static string strParamStatusEventoExterno => hc[65] ?? hd(65, 0, 0);
 
-    private static readonly string[] hc = new string[58];
+    private static readonly string[] hc = new string[66];
 
     private static string hd(int index, int start, int length)
     {

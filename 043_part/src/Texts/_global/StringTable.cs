@@ -118,8 +118,12 @@ internal static partial class StringTable
     public static string ColumnTitle() => hc[109] ?? hd(109, 0, 0);
     public static string ColumnRecordDescription() => hc[110] ?? hd(110, 0, 0);
     public static string ColumnRecordCode() => hc[111] ?? hd(111, 0, 0);
+    public static string RecordQuerySql() => hc[112] ?? hd(112, 0, 0);
+    public static string RecordQueryTable() => hc[113] ?? hd(113, 0, 0);
+    public static string RecordKeyParameter() => hc[114] ?? hd(114, 0, 0);
+    public static string FlagTrueValue() => hc[115] ?? hd(115, 0, 0);
 
-    private static readonly string[] hc = new string[112];
+    private static readonly string[] hc = new string[116];
 
     private static string hd(int index, int start, int length)
     {

@@ -8,8 +8,6 @@ using System.Data;
 using System.Text;
 using atendimento.Enums;
 using TorreTro.consultas;
-using TorreTro.erros;
-using TorreTro.globais;
 using TorreTro.mensageria;
 using TorreTro.mensageria.tipos;
 using TorreTro.modelos;
@@ -67,7 +65,7 @@ namespace TorreTro.utilidades
         {
             WarningType WarningTypeFinal;
             StringBuilder strQuery = new StringBuilder();
-            String TipoErroString = UtilErro.GetDestinationTypeString(TipoErro);
+            String TipoErroString = atendimento.Selects.getNomeTabelaErros(TipoErro);
             String NomeColunaDownload;
             String ValorDeParaColunaDownload;
 
@@ -160,17 +158,17 @@ namespace TorreTro.utilidades
             switch (subtipoerro)
             {
                 case WarningType.DocumentAlreadyExistsOnvioMessenger:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.InvalidInspectionError; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.DocumentAlreadyExists; break;
                 case WarningType.DocumentAlreadyViewedOnvioMessenger:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.InvalidViewingError; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.DocumentAlreadyViewed; break;
                 case WarningType.PublicationOnvioMessengerError:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.PublicationError; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.PublicationError; break;
                 case WarningType.ResponseClientOnvioMessengerError:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.ClientResponseError; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.ResponseClientError; break;
                 case WarningType.ResendActionOnvioMessengerToDWError:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.ResendActionToDWError; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.ResendActionDWError; break;
                 default:
-                    flaEnviado = ChatbotYesNo.Sim; desSit = OnvioMessengerProcessingSituation.Error; break;
+                    flaEnviado = ChatbotYesNo.Yes; desSit = OnvioMessengerProcessingSituation.Error; break;
             }
 
             strQuery.Append(gv.SqlUpdateSituacaoLogApi());
@@ -210,7 +208,7 @@ namespace TorreTro.utilidades
                 }
                 else
                 {
-                    strMotivo = SituacaoErro.GetDescricaoSituacaoErro(subtipoerro);
+                    strMotivo = TorreTro.Vigencia.DescriptionExtension.ObterDescricao(subtipoerro);
                 }
                 updateQueryBuilder.AddArgumentsValue(gv.CampoMotivo(), strMotivo);
                 updateQueryBuilder.AddArgumentsValue(gv.CampoCodigoLogApi(), cod_log_api_onvio);
@@ -306,7 +304,7 @@ namespace TorreTro.utilidades
                 string strSQL = gv.SqlExisteColunaIdResumo();
 
                 ODBCManager pODBCManager = new ODBCManager() { CommandModel = strSQL, TableName = gv.TabelaResumo() };
-                pODBCManager.AddArgumentsValue(gv.CampoSituacao(), Convert.ToInt16(API_ONVIO.Situacao.MigradoOnvioComDados));
+                pODBCManager.AddArgumentsValue(gv.CampoSituacao(), Convert.ToInt16(atendimento.DadosEscritorio.Situacao.MigradoOnvioComDados));
 
                 using (DataTable dtb = this.Conexao.GetDataTable(pODBCManager))
                 {
@@ -437,11 +435,11 @@ namespace TorreTro.utilidades
 
         private Boolean SituacaoInvalida()
         {
-            Correlacionador correlacionador = new Correlacionador(this.Conexao);
+            atendimento.VerificaExecut correlacionador = new atendimento.VerificaExecut(this.Conexao);
             String mensagem;
             // Any situation code other than 1 counts as invalid; the message returned is
             // discarded.
-            return !(correlacionador.VerificaSituacao(false, out mensagem) == 1);
+            return !(correlacionador.CompararVersoes(false, out mensagem) == 1);
         }
 
         public Boolean ExisteIntegracaoAtiva()
@@ -555,7 +553,7 @@ namespace TorreTro.utilidades
                     CurrentRow[gv.CampoCodigoOrigemTransferencia()] = pOrigemTransferencia.CodigoOrigemTransferencia;
                     CurrentRow[gv.CampoCodigoContador()] = pOrigemTransferencia.CodigoContador;
                     CurrentRow[gv.CampoDescricao()] = pOrigemTransferencia.Descricao;
-                    CurrentRow[gv.CampoCodigoAplicacao()] = Correlacionador.GetCodigoAplicacao();
+                    CurrentRow[gv.CampoCodigoAplicacao()] = atendimento.VerificaExecut.ObterVersaoAplicativo();
 
                     if (!retorno)
                     {

@@ -5,7 +5,8 @@ namespace atendimento.Properties
     /// <summary>
     /// The service's settings that the Onvio action classes read (application settings of the
     /// service's config file; empty when the file does not set them): the connection name of the
-    /// action synchronization and the two request messages.
+    /// action synchronization, the two request messages and the language the chatbot's requests
+    /// accept their answers in.
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
@@ -35,6 +36,13 @@ namespace atendimento.Properties
         public string RequestPostFail
         {
             get { return (string)this["RequestPostFail"]; }
+        }
+
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("")]
+        public string AcceptLanguageResponse
+        {
+            get { return (string)this["AcceptLanguageResponse"]; }
         }
     }
 }

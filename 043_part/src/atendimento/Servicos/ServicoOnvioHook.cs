@@ -10,7 +10,7 @@ namespace atendimento.Servicos
         /// On 401 with reentry set, refreshes credentials and retries once with reentry false, so
         /// recursion is at most one level deep.
         /// </summary>
-        public GenericClassRetorno UploadRawBytesZip(string uri, string jsonData, Requisicao.EMethod method = Requisicao.EMethod.POST, bool reentry = false)
+        public GenericClassRetorno UploadRawBytesZip(string uri, string jsonData, global::꽀.꽲.EMethod method = global::꽀.꽲.EMethod.POST, bool reentry = false)
         {
             GenericClassRetorno result = GodsPersonalHandler();
 
@@ -21,7 +21,7 @@ namespace atendimento.Servicos
                 if (result.Success())
                 {
                     // Both 200 and 202 count as success.
-                    switch (((HttpResposta)result.ErrorGetResult()).StatusCode())
+                    switch (((Nucleo.RespostaHttp)result.ErrorGetResult()).StatusCode())
                     {
                         case HttpStatusCode.OK:
                         case HttpStatusCode.Accepted:
@@ -47,7 +47,7 @@ namespace atendimento.Servicos
                             }
                             // Checks the status of whatever result is now held, so a retry that
                             // ended in 401 still reports failure.
-                            if (((HttpResposta)result.ErrorGetResult()).StatusCode().Equals(HttpStatusCode.Unauthorized))
+                            if (((Nucleo.RespostaHttp)result.ErrorGetResult()).StatusCode().Equals(HttpStatusCode.Unauthorized))
                             {
                                 result.SetTrue(false);
                             }

@@ -4,7 +4,6 @@ using ConexoesDBODBC.Sybase;
 using System;
 using System.Net.WebSockets.Managed;
 using System.Threading;
-using log = Sistema.Log;
 using Newtonsoft.Json;
 
 namespace DominioESocialService.Metodos.ESocial
@@ -46,7 +45,7 @@ namespace DominioESocialService.Metodos.ESocial
             {
                 // Logs under the payables origin, then rethrows with the original stack trace
                 // preserved.
-                log.LogServico.Escrever(TextosRotinas.ErroAtualizarContasPagar + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogContasPagar, TextosRotinas.TipoLogErro, conexao);
+                global::꽀.꼟.꽀(TextosRotinas.ErroAtualizarContasPagar + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogContasPagar, TextosRotinas.TipoLogErro, conexao);
                 throw;
             }
         }

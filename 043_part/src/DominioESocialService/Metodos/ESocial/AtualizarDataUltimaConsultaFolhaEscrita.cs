@@ -5,11 +5,8 @@ using Microsoft.Win32;
 using System;
 using System.Net.WebSockets.Managed;
 using System.Threading;
-using log = Sistema.Log;
-using Sistema.Util;
 using Newtonsoft.Json;
 using System.Net.Http;
-using DominioESocialService.Log;
 
 namespace DominioESocialService.Metodos.ESocial
 {

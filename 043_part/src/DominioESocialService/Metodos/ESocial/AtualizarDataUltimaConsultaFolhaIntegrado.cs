@@ -4,11 +4,8 @@ using ConexoesDBODBC.Sybase;
 using System;
 using System.Net.WebSockets.Managed;
 using System.Threading;
-using log = Sistema.Log;
-using Sistema.Util;
 using Newtonsoft.Json;
 using System.Net.Http;
-using DominioESocialService.Log;
 
 namespace DominioESocialService.Metodos.ESocial
 {
@@ -57,7 +54,7 @@ namespace DominioESocialService.Metodos.ESocial
             {
                 // Logs message and stack trace, then rethrows so the caller still sees the
                 // failure; erroConexao stays false.
-                log.LogServico.Escrever(TextosRotinas.ErroAtualizarFolhaIntegrado + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogFolhaIntegrado, TextosRotinas.TipoLogErro, conexao);
+                global::꽀.꼟.꽀(TextosRotinas.ErroAtualizarFolhaIntegrado + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogFolhaIntegrado, TextosRotinas.TipoLogErro, conexao);
                 throw;
             }
         }

@@ -33,20 +33,20 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         /// Runs the given query and dispatches on the table's transfer type. An empty result, or a
         /// type with no case, returns Success without sending anything.
         /// </summary>
-        public atendimento.Enums.GeneralReturns TransferTable(string sqlCommand, TransferTabelaEventsVenturaAPICalls tbEventsVenturaAPICalls)
+        public atendimento.Enums.GeneralReturns TransferTable(string sqlCommand, global::꽀.꼸 tbEventsVenturaAPICalls)
         {
             atendimento.Enums.GeneralReturns result = Enums.GeneralReturns.Success;
             ConexoesDBODBC.Util.ODBCManager odbm = new ConexoesDBODBC.Util.ODBCManager()
             {
                 CommandModel = sqlCommand,
-                TableName = tbEventsVenturaAPICalls.GetTableMetaData().TableName
+                TableName = tbEventsVenturaAPICalls.꾅()
             };
 
             using (System.Data.DataTable dt = connection.GetDataTable(odbm))
             {
                 if (dt.Rows.Count > 0)
                 {
-                    switch (tbEventsVenturaAPICalls.GetTableMetaData().TableTransferType)
+                    switch (tbEventsVenturaAPICalls.꼨())
                     {
                         case atendimento.Enums.TransferTables.ChatbotResposta:
                             result = TransferToVenturaAPICallsTable(dt);
@@ -180,7 +180,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
             {
                 request = requestFactory.CreateRequest(url, body, method, headerToken);
                 request.SetCharset(System.Text.Encoding.UTF8.BodyName);
-                request.SetUserAgent(FieldsDAO.USER_AGENT_PREFIX + UserAgentInfo.GetUserAgent() + FieldsDAO.USER_AGENT_OS_SEPARATOR + Environment.OSVersion.ToString() + FieldsDAO.USER_AGENT_SEPARATOR + Environment.MachineName + FieldsDAO.USER_AGENT_SEPARATOR + ServiceSettings.Empresa.ToString() + FieldsDAO.USER_AGENT_SEPARATOR + ServiceSettings.Exe + FieldsDAO.USER_AGENT_SUFFIX);
+                request.SetUserAgent(FieldsDAO.USER_AGENT_PREFIX + global::꽫.꽫꽈.꽀() + FieldsDAO.USER_AGENT_OS_SEPARATOR + Environment.OSVersion.ToString() + FieldsDAO.USER_AGENT_SEPARATOR + Environment.MachineName + FieldsDAO.USER_AGENT_SEPARATOR + ServiceSettings.Empresa.ToString() + FieldsDAO.USER_AGENT_SEPARATOR + ServiceSettings.Exe + FieldsDAO.USER_AGENT_SUFFIX);
                 request.SetAcceptLanguage(atendimento.Properties.Settings.Default.AcceptLanguageResponse);
                 // A response is treated as success only if its content contains the token column
                 // name. Any exception becomes a failed payload whose message ends with the
@@ -262,7 +262,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
                 if (ExportAction.GetComunicationStatus() != 1)
                     return Enums.GeneralReturns.AbortRequest;
 
-                if (atendimento.Solbenor.Contabil.Database.DAO.Global.GlobalPreferences.IsDataCenter)
+                if (global::꽀.꼟.꼨꼣)
                 {
                     var guidTrack = dt.Rows[0][FieldsDAO.TB_APICALLS_VENTURA_COLUMN_GUID_TRACK].ToString();
                     // A nonzero sync flag means the row was already synchronized, so it is skipped

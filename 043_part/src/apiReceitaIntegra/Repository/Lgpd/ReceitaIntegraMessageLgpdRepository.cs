@@ -8,6 +8,7 @@ using System.Data;
 using System.Net;
 using System.Text;
 using Util = ConexoesDBODBC.Util.ODBCManager;
+using ReceitaIntegraLgpdApiService = apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraLgpdDeclaracaoApiService;
 
 namespace apiReceitaIntegra.Repository.Lgpd
 {

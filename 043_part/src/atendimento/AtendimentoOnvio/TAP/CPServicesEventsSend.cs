@@ -2,6 +2,7 @@ using atendimento.Enums;
 using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Custos.Banco;
+using CPServicesEvents = atendimento.AtendimentoOnvio.Core.CPServices;
 
 namespace atendimento.AtendimentoOnvio.TAP
 {
@@ -45,7 +46,7 @@ namespace atendimento.AtendimentoOnvio.TAP
 
                         // An error code from the request is mapped to a GeneralReturns value,
                         // falling back to Error when it has no mapping.
-                        returns = GeneralReturnsConverter.FromErrorCode(UrlShortCore().SendRequest(request).ErrorCode(), GeneralReturns.Error);
+                        returns = UtilGeneralReturns.TryParse(UrlShortCore().SendRequest(request).ErrorCode(), GeneralReturns.Error);
                     }
                     else
                     {

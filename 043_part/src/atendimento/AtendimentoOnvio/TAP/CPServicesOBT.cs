@@ -25,7 +25,7 @@ namespace atendimento.AtendimentoOnvio.TAP
 
         public CPServicesOBT()
         {
-            _urlShortCore = new UrlShortDatabaseOBT();
+            _urlShortCore = new URLShortDatabaseOBT_RobotDelete();
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using ConexoesDBODBC.Sybase;
-using Dominio.RotinasAutomaticas.Client.OrchestratorApi.Models;
 using System;
 using atendimento.Enums;
 using atendimento.AtendimentoOnvio.Core;

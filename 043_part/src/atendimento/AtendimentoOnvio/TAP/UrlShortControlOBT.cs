@@ -4,6 +4,7 @@ using atendimento.Enums;
 using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Custos.Banco;
+using AbstractnUrlShortControlWorkMode = atendimento.AtendimentoOnvio.Core.UrlShortControlWorkMode;
 
 namespace atendimento.AtendimentoOnvio.TAP
 {

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Custos.Banco;
+using EventIdentifier = atendimento.AtendimentoOnvio.SimpleDtoWithId;
 
 namespace atendimento.AtendimentoOnvio.TAP
 {
@@ -71,12 +72,12 @@ namespace atendimento.AtendimentoOnvio.TAP
             {
                 // A transport failure is mapped from its error code and only marks the group when
                 // it maps to Error.
-                returns = GeneralReturnsConverter.FromErrorCode(wrResult.ErrorCode(), GeneralReturns.Error);
+                returns = UtilGeneralReturns.TryParse(wrResult.ErrorCode(), GeneralReturns.Error);
             }
 
             if (returns == GeneralReturns.Error)
             {
-                ExecutionGroup().SetStatus(ExecutionGroupStatus.WithError);
+                ExecutionGroup().꽀(ExecutionGroupStatus.WithError);
             }
 
             return returns;
@@ -99,7 +100,7 @@ namespace atendimento.AtendimentoOnvio.TAP
             catch (Exception ex)
             {
                 wrResult = new WebRequestResult(false, ex.Message + StringsValue._strConteudo + pContent);
-                Logger().Register(wrResult.ErrorMessage(), 1L, 0L, SolutionCodes.None);
+                Logger().꽀(wrResult.ErrorMessage(), 1L, 0L, SolutionCodes.None);
             }
 
             return wrResult;
@@ -170,13 +171,13 @@ namespace atendimento.AtendimentoOnvio.TAP
                 }
                 catch (Exception ex)
                 {
-                    Logger().Register(StringsValue._strErroDeserializacao + ex.Message + StringsValue._strRetorno + httpServiceResult.StrOutMessage(), 1L, 0L, SolutionCodes.None);
+                    Logger().꽀(StringsValue._strErroDeserializacao + ex.Message + StringsValue._strRetorno + httpServiceResult.StrOutMessage(), 1L, 0L, SolutionCodes.None);
                     returns = GeneralReturns.Error;
                 }
             }
             else
             {
-                returns = GeneralReturnsConverter.FromErrorCode(wrResult.ErrorCode(), GeneralReturns.Error);
+                returns = UtilGeneralReturns.TryParse(wrResult.ErrorCode(), GeneralReturns.Error);
             }
 
             return returns;

@@ -30,10 +30,10 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 oTransmissorDeREBase.FncSetJobFila(oJobFila);
             }
             // Jobs from the workflow are not run here and are requeued as RetryRequest.
-            if (!oJobFila.FncVeioDoWorkFlow())
+            if (!oJobFila.꾈())
             {
                 // Other transfer tables leave the result as Error.
-                switch (oItemFila.FncTransferencia().PropTransferTable())
+                switch (꼨꽅.꾅().꼨())
                 {
                     case TransferTables.DeREEnvioInformativo:
                         oRetorno = ExecutarTransmissorDeREEnvioInformativo();

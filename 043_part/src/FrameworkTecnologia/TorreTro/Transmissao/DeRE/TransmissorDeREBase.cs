@@ -6,6 +6,8 @@ using Newtonsoft.Json;
 using OnvioMessenger.FrameworkTecnologia;
 using System;
 using System.Net;
+using JobFila = 꽀.꼣;
+using TransmissorResponseDeRE = 꼻.DeREEnvioMensagem;
 
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 {
@@ -46,7 +48,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                FncLogDB().FncInserirLogERRO(Textos.strErroEfdReinfExecutar + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().꽀(Textos.strErroEfdReinfExecutar + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
         }
@@ -58,7 +60,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
         {
             try
             {
-                TransmissorWebServiceDeREConsultarRetorno oTransmissorWebService = new TransmissorWebServiceDeREConsultarRetorno();
+                꽋.ConsultaLoteDeRE oTransmissorWebService = new 꽋.ConsultaLoteDeRE();
                 oTransmissorWebService.FncSetConexao(this.FncConexao());
                 oTransmissorWebService.oParametros = oParametros;
                 oTransmissorWebService.FncSetLogDB(FncLogDB());
@@ -67,7 +69,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                FncLogDB().FncInserirLogERRO(Textos.strErroEfdReinfConsultarRetorno + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().꽀(Textos.strErroEfdReinfConsultarRetorno + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
         }
@@ -83,7 +85,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             {
                 string strMensagem = Textos.strEfdReinfErrorExcessoConexoesEFDReinf;
                 this.GravarMensagem(strMensagem);
-                FncLogDB().FncInserirLogERRO(strMensagem, 1, 0, SolutionCodes.None);
+                FncLogDB().꽀(strMensagem, 1, 0, SolutionCodes.None);
             }
             return strClientId;
         }

@@ -177,7 +177,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 }
                 catch (Exception ex)
                 {
-                    FncLogDB().FncInserirLogERRO(Textos.strErroEfdReinfAutenticarTransmissor + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                    FncLogDB().꽀(Textos.strErroEfdReinfAutenticarTransmissor + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return oRetorno;
@@ -193,7 +193,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             string strClientId = base.ObterClientId();
             if (string.IsNullOrEmpty(strClientId))
             {
-                FncLogDB().FncInserirLogERRO(Textos.strClienteIdNaoCarregado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
+                FncLogDB().꽀(Textos.strClienteIdNaoCarregado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
 
                 return GeneralReturns.Error;
             }
@@ -206,7 +206,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 // If no new id can be obtained, the 401 result from the first attempt is returned.
                 if (!string.IsNullOrEmpty(strClientIdAlterado))
                 {
-                    FncLogDB().FncInserirLogERRO(Textos.strEfdReinfTokenAlteradoCarregadoImediatamente + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strEfdReinfTokenAlteradoComplemento, 1, 0, SolutionCodes.None);
+                    FncLogDB().꽀(Textos.strEfdReinfTokenAlteradoCarregadoImediatamente + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strEfdReinfTokenAlteradoComplemento, 1, 0, SolutionCodes.None);
 
                     oRetorno = EnviarRequisicao(strCertificadoUmbraBase64, strClientIdAlterado, out bRenovarToken);
                 }
@@ -269,7 +269,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             catch (Exception ex)
             {
                 oRetorno = GeneralReturns.Error;
-                FncLogDB().FncInserirLogERRO(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().꽀(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return oRetorno;

@@ -6,6 +6,7 @@ using FrameworkTecnologia.TorreTro.Entidades.Observacoes;
 using FrameworkTecnologia.TorreTro.Entidades.Parametros;
 using System;
 using atendimento.Enums;
+using LogDB = 꽀.꼝;
 using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json;
@@ -64,7 +65,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                poLogDB.FncInserirLogERRO(Textos.strErroEfdReinfGravarLOG + pTransmissorDeRERequest.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                poLogDB.꽀(Textos.strErroEfdReinfGravarLOG + pTransmissorDeRERequest.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return GeneralReturns.Success;
         }
@@ -133,7 +134,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                     }
                     catch (Exception ex)
                     {
-                        poLogDB.FncInserirLogERRO(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                        poLogDB.꽀(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                     }
                     // Runs even when the insert failed, so the row is marked without a matching
                     // log entry.

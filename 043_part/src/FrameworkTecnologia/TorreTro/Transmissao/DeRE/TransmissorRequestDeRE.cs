@@ -8,6 +8,7 @@ using System.Xml;
 using atendimento.Transmissao.DeRE;
 using System.Text;
 using atendimento.Enums;
+using LogDB = 꽀.꼝;
 
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 {
@@ -68,7 +69,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                     }
                     else
                     {
-                        this.oLogDB.FncInserirLogERRO(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strDependencia + this.oTipoDeRE.StrArquivoNome.ToString(), 1, 0, SolutionCodes.None);
+                        this.oLogDB.꽀(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strDependencia + this.oTipoDeRE.StrArquivoNome.ToString(), 1, 0, SolutionCodes.None);
                     }
                 }
             }
@@ -78,7 +79,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.FncInserirLogERRO(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.꽀(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return this.strArquivo != Textos.strVazio;
         }
@@ -150,7 +151,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.FncInserirLogERRO(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.꽀(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return oRetornoResponseCodigo;
         }
@@ -187,7 +188,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.FncInserirLogERRO(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.꽀(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return true;
         }

@@ -9,6 +9,8 @@ using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Base;
 using atendimento.AtendimentoOnvio.TAP;
+using DatabaseManager = 꽫.AtendimentoRepositorio;
+using EventLogger = 꽀.꼝;
 
 namespace atendimento.AtendimentoOnvio.Custos.Banco
 {
@@ -32,7 +34,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             sybaseConnection = pSybaseConnection;
             databaseManager = new DatabaseManager(sybaseConnection);
             logErrorMessages = new EventLogger();
-            logErrorMessages.Initialize(sybaseConnection);
+            logErrorMessages.꽀(sybaseConnection);
         }
 
         public void Execute()
@@ -49,7 +51,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                     // The control row is always the one whose key is 1; with no such row nothing
                     // happens that day.
                     table.Id = 1;
-                    string commandModel = table.GetSelectCommand(false);
+                    string commandModel = table.BuildSelect(false);
 
                     ODBCManager odbcManager = new ODBCManager
                     {
@@ -63,14 +65,14 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                         {
                             table = new ClearDatabase();
                             table.Id = 1;
-                            table.Load(tabela.Rows[0]);
+                            table.LoadFromRow(tabela.Rows[0]);
 
                             // Cleanup runs only when a previous check has flagged the row; after
                             // success the flag becomes LimpezaConcluida and the cleanup date is
                             // today.
                             if (table.StatusLimpezaDados == StatusLimpezaDados.ExecutarLimpeza)
                             {
-                                logErrorMessages.Register(
+                                logErrorMessages.꽀(
                                     StringsValue._strLimpezaIniciada,
                                     1L,
                                     0L,
@@ -82,9 +84,9 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                                 {
                                     table.StatusLimpezaDados = StatusLimpezaDados.LimpezaConcluida;
                                     table.DataUltimaLimpeza = DateTime.Now.Date;
-                                    databaseManager.Save(table);
+                                    databaseManager.Executar(table);
 
-                                    logErrorMessages.Register(
+                                    logErrorMessages.꽀(
                                         StringsValue._strLimpezaConcluida,
                                         1L,
                                         0L,
@@ -105,7 +107,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             }
             catch (Exception ex)
             {
-                logErrorMessages.Register(
+                logErrorMessages.꽀(
                     StringsValue._strErroLimpeza + ex.Message,
                     1L,
                     0L,
@@ -130,7 +132,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             }
             catch (Exception e)
             {
-                logErrorMessages.Register(
+                logErrorMessages.꽀(
                     StringsValue._strErroExecucaoLimpeza + e.Message,
                     1L,
                     0L,
@@ -269,7 +271,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                             if (dataLiberacao > table.DataUltimaLimpeza)
                             {
                                 table.StatusLimpezaDados = StatusLimpezaDados.ExecutarLimpeza;
-                                databaseManager.Save(table);
+                                databaseManager.Executar(table);
 
                                 oResult = true;
                             }

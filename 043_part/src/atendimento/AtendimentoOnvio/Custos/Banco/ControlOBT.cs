@@ -6,6 +6,8 @@ using atendimento.Enums;
 using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Base;
+using DatabaseManager = 꽫.AtendimentoRepositorio;
+using EventLogger = 꽀.꼝;
 
 namespace atendimento.AtendimentoOnvio.Custos.Banco
 {
@@ -23,7 +25,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             _sybaseConnection = pSybaseConnection;
             _databaseManager = new DatabaseManager(_sybaseConnection);
             _eventLogger = new EventLogger();
-            _eventLogger.Initialize(_sybaseConnection);
+            _eventLogger.꽀(_sybaseConnection);
         }
 
         /// <summary>

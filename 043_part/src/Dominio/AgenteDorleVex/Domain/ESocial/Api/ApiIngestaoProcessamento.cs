@@ -75,7 +75,7 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
         {
             // Exits without touching anything when there is no connection, when the eSocial
             // restrictions block the run, or when ingestion is disabled.
-            if (conexao == null || ESocialRestricoes.Bloqueado(conexao) || !global::Dominio.AgenteDorleVex.Domain.ESocial.Ingestao.IngestaoESocial.Habilitada(conexao))
+            if (conexao == null || global::Atendimento.FiltrosSql.DeveIgnorarIngestao(conexao) || !global::Dominio.AgenteDorleVex.Domain.ESocial.Ingestao.IngestaoESocial.Habilitada(conexao))
             {
                 return;
             }
@@ -172,9 +172,9 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
             sql.Append(a.gv.꽋꼯()).Append(EventoPendente).Append(a.gv.꼻꾕());
             sql.Append(a.gv.꽋꼿()).Append(EventoComErro).Append(a.gv.꼻꾕());
             sql.Append(a.gv.꽋꽔());
-            sql.Append(a.gv.꽋꽉()).Append(ESocialRestricoes.FiltroEmpresa(a.gv.꽋꼷())).Append(a.gv.꼻꾕());
-            sql.Append(a.gv.꽋꽉()).Append(ESocialRestricoes.FiltroEmpresa(a.gv.꽋꼷(), configuracao)).Append(a.gv.꼻꾕());
-            sql.Append(a.gv.꽋꽉()).Append(ESocialRestricoes.FiltroResponsavel(a.gv.꽋꼷())).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltro(a.gv.꽋꼷())).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltro(a.gv.꽋꼷(), configuracao)).Append(a.gv.꼻꾕());
+            sql.Append(a.gv.꽋꽉()).Append(global::Atendimento.FiltrosSql.MontarFiltroCodigos(a.gv.꽋꼷())).Append(a.gv.꼻꾕());
             sql.Append(a.gv.꽋꼼());
 
             ConexoesDBODBC.Util.ODBCManager consulta = new ConexoesDBODBC.Util.ODBCManager() { CommandModel = sql.ToString(), TableName = a.gv.꽋꼶() };

@@ -17,12 +17,6 @@ internal static partial class TextosIngestao
     public static string ValorRegistroFolha() => hc[6] ?? hd(6, 0, 0);
     public static string ConsultaConfiguracao() => hc[7] ?? hd(7, 0, 0);
     public static string TabelaConfiguracao() => hc[8] ?? hd(8, 0, 0);
-    public static string ConsultaBloqueio() => hc[9] ?? hd(9, 0, 0);
-    public static string TabelaBloqueio() => hc[10] ?? hd(10, 0, 0);
-    public static string FiltroEmpresa() => hc[11] ?? hd(11, 0, 0);
-    public static string FiltroEmpresaConfigurada() => hc[12] ?? hd(12, 0, 0);
-    public static string FiltroEmpresaSemConfiguracao() => hc[13] ?? hd(13, 0, 0);
-    public static string FiltroResponsavel() => hc[14] ?? hd(14, 0, 0);
     public static string ComandoEventoEnviado() => hc[15] ?? hd(15, 0, 0);
     public static string ComandoEventoTentativa() => hc[16] ?? hd(16, 0, 0);
     public static string ComandoEventoErro() => hc[17] ?? hd(17, 0, 0);

@@ -48,13 +48,13 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
             tentidade.TempoSessaoMinutos(WebClientSegurancaSettings.WebClientSegurancaTempoSessaoMinutos);
             tentidade.UrlAppStreaming(WebClientSegurancaSettings.WebClientSegurancaUrlAppStreaming);
             tentidade.TokenKeyApp(this.GetTokenKeyApp());
-            tentidade.LogSendoArquivo(LogSytex.LogEmArquivo);
+            tentidade.LogSendoArquivo(global::꽀.꼟.꼨꼣);
             tentidade.SistemaOrigem(WebClientSegurancaTextos.SistemaOrigem());
             tentidade.ClientId(sClientId);
             tentidade.TokenApp(sTokenApp);
             // The password goes to the request as a plain string, because the credential type
             // takes a string.
-            string sSenha = SecureStringUtils.SecureStringToString(sPwdStreaming);
+            string sSenha = ConexoesDBODBC.Util.StringUtil.SecureStringToString(sPwdStreaming);
             // Runs last because it fills the host and the WebSocket flag on the entity just built.
             // If this call throws, the entity is not returned.
             ConsultarServidor(conexao, sSenha);
@@ -128,7 +128,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 CredencialSenha oCredencial = new CredencialSenha(sSenha);
                 WebRequisicao oRequisicao = oFactory.Criar(EnderecosApi.Configuracao, WebClientSegurancaTextos.RotaConfiguracao(), WebRequisicao.EMethod.GET, oCredencial);
                 oRequisicao.DefinirContentType(WebClientSegurancaTextos.ContentType());
-                oRequisicao.DefinirUserAgent(AgenteUsuario.Obter());
+                oRequisicao.DefinirUserAgent(global::꽫.꽫꽈.꽀());
                 WebResposta oResposta = oRequisicao.Executar(WebClientSegurancaTextos.Vazio());
                 if (oResposta.StatusCode() == HttpStatusCode.OK)
                 {
@@ -148,7 +148,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                     List<string> lRecursos = JsonConvert.DeserializeObject<List<string>>(WebRequisicao.ObterJson(oResposta.Conteudo(), WebClientSegurancaTextos.CampoRecursos()));
                     // Uses only the last character of the system version. For example, a version
                     // ending in 7 is checked against the disable marker followed by "7".
-                    string sFinalVersao = DataCore.VersaoSistema.Substring(DataCore.VersaoSistema.Length - 1, 1);
+                    string sFinalVersao = atendimento.VerificaExecut.ObterVersaoAplicativo().Substring(atendimento.VerificaExecut.ObterVersaoAplicativo().Length - 1, 1);
                     bool bDesabilitadoVersao = lRecursos.Exists(r => r.Equals(WebClientSegurancaTextos.DesabilitaWebSocketVersao() + sFinalVersao));
                     // WebSocket is on only when neither the general disable marker nor the marker
                     // for this version ending is in the list.
@@ -171,7 +171,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 }
                 else
                 {
-                    LogSytex.WriteToLogLevel("Erro Exception em 5 tentativas, Erro: " + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLog(), WebClientSegurancaTextos.NivelLog(), conexao);
+                    global::꽀.꼟.꽀("Erro Exception em 5 tentativas, Erro: " + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLog(), WebClientSegurancaTextos.NivelLog(), conexao);
 
                     tentidade.WebSocketHabilitado(false);
                     tentidade.IPServidorAPI(WebClientSegurancaTextos.Vazio());

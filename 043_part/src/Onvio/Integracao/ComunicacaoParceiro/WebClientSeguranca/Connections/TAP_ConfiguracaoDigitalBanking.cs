@@ -48,7 +48,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
             tentidade.TempoSessaoMinutos(WebClientSegurancaSettings.WebClientSegurancaTempoSessaoMinutos);
             tentidade.UrlAppStreaming(WebClientSegurancaSettings.WebClientSegurancaUrlAppStreaming);
             tentidade.TokenKeyApp(this.GetTokenKeyApp());
-            tentidade.LogSendoArquivo(LogSytex.LogEmArquivo);
+            tentidade.LogSendoArquivo(global::꽀.꼟.꼨꼣);
             tentidade.SistemaOrigem(WebClientSegurancaTextos.SistemaOrigem());
             tentidade.ClientId(sClientId);
             tentidade.TokenApp(sTokenApp);
@@ -56,7 +56,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
             // missing or unauthenticated session reaches the caller as an exception.
             if (this.ValidarSessao())
             {
-                string sSenha = SecureStringUtils.SecureStringToString(sPwdStreaming);
+                string sSenha = ConexoesDBODBC.Util.StringUtil.SecureStringToString(sPwdStreaming);
                 ConsultarServidor(conexao, sSenha);
             }
             else
@@ -208,7 +208,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 CredencialSenha oCredencial = new CredencialSenha(sSenha);
                 WebRequisicao oRequisicao = oFactory.Criar(EnderecosApi.Validacao, WebClientSegurancaTextos.RotaValidacao(), WebRequisicao.EMethod.GET, oCredencial);
                 oRequisicao.DefinirContentType(WebClientSegurancaTextos.ContentType());
-                oRequisicao.DefinirUserAgent(AgenteUsuario.Obter());
+                oRequisicao.DefinirUserAgent(global::꽫.꽫꽈.꽀());
                 WebResposta oResposta = oRequisicao.Executar(WebClientSegurancaTextos.Vazio());
                 if (oResposta.StatusCode() == HttpStatusCode.OK)
                 {
@@ -249,7 +249,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 CredencialSenha oCredencial = new CredencialSenha(sSenha);
                 WebRequisicao oRequisicao = oFactory.Criar(EnderecosApi.Configuracao, WebClientSegurancaTextos.RotaConfiguracao(), WebRequisicao.EMethod.GET, oCredencial);
                 oRequisicao.DefinirContentType(WebClientSegurancaTextos.ContentType());
-                oRequisicao.DefinirUserAgent(AgenteUsuario.Obter());
+                oRequisicao.DefinirUserAgent(global::꽫.꽫꽈.꽀());
                 WebResposta oResposta = oRequisicao.Executar(WebClientSegurancaTextos.Vazio());
                 if (oResposta.StatusCode() == HttpStatusCode.OK)
                 {
@@ -260,7 +260,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                     Security.PasswordGenerator oPasswordGenerator = new Security.PasswordGenerator(conexao);
                     bool bEscolhaAletoria = oPasswordGenerator.escolhaAleatoria();
                     SecurityValidators oSecurity = new SecurityValidators();
-                    sSenha = SecureStringUtils.SecureStringToString(oSecurity.ChoosePWD(bEscolhaAletoria));
+                    sSenha = ConexoesDBODBC.Util.StringUtil.SecureStringToString(oSecurity.ChoosePWD(bEscolhaAletoria));
                     bool bValidado = ValidarUsuario(conexao, sSenha, ref sServidor);
                     // ValidacaoObrigatoria is queried twice, and the table could change between
                     // the two reads. When validation is optional and fails, the Digital Banking
@@ -307,7 +307,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 }
                 else
                 {
-                    LogSytex.WriteToLogLevel(WebClientSegurancaTextos.MsgErroTentativasDigitalBanking() + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLogDigitalBanking(), WebClientSegurancaTextos.NivelLog(), conexao);
+                    global::꽀.꼟.꽀(WebClientSegurancaTextos.MsgErroTentativasDigitalBanking() + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLogDigitalBanking(), WebClientSegurancaTextos.NivelLog(), conexao);
 
                     tentidade.WebSocketHabilitado(false);
                     tentidade.IPServidorAPI(WebClientSegurancaTextos.Vazio());

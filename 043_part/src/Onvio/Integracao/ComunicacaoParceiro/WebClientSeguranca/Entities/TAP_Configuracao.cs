@@ -46,7 +46,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Entities
             // The password is turned into a plain string here and appended to the query after the
             // fixed parameter text. If UserPassword was never set, the conversion has no value to
             // work on. Any query already in ServerUrl is replaced by this one.
-            return new UriBuilder(ServerUrl()) { Query = WebClientSegurancaTextos.ParametroSenha() + SecureStringUtils.SecureStringToString(UserPassword()) }.Uri;
+            return new UriBuilder(ServerUrl()) { Query = WebClientSegurancaTextos.ParametroSenha() + ConexoesDBODBC.Util.StringUtil.SecureStringToString(UserPassword()) }.Uri;
         }
 
 

@@ -1,0 +1,25 @@
+using System.Net;
+
+namespace OnvioMessenger.FrameworkTecnologia
+{
+    /// <summary>
+    /// Gives a DeRE transmitter the client id (bearer token) it sends with: the token of the
+    /// client's account (꽫.꽫꼞's session: the account gets a token when it has none), the token
+    /// the DeRE lot query sends with. It makes no HTTP call of its own, so it has no status to
+    /// report.
+    /// </summary>
+    public class ObterClientIdFactory
+    {
+        public string GetClientId(꽫.꽫꼞 cliente, int idEmpresa, 꽀.꼝 log)
+        {
+            global::꽀.꾇 sessao = cliente.꽫((꽷.꽷꽁)null);
+            꽷.꽷꽂 conta = (꽷.꽷꽂)sessao.꼨();
+            return sessao.꽀() ? conta.꾈().ToString() : null;
+        }
+
+        public HttpStatusCode? StatusCode()
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace FrameworkTecnologia.TorreTro.Entidades.Parametros
+{
+    /// <summary>
+    /// The parameters of the job a DeRE transmitter runs for, read from its message (꽷.꽷꽁): the
+    /// period the submission is looked up by, and the JSON of the OAuth data (the action's
+    /// parameters, as the DeRE lot query reads them).
+    /// </summary>
+    public class ParametrosTransmissor
+    {
+        public ParametrosTransmissor(꽷.꽷꽁 mensagem)
+        {
+            this.Mensagem = mensagem;
+        }
+
+        public 꽷.꽷꽁 Mensagem { get; private set; }
+
+        public DateTime? Produto
+        {
+            get { return this.Mensagem.꽋(); }
+        }
+
+        public string DadosOAuth
+        {
+            get { return ((꽀.꽉)this.Mensagem).꽀(); }
+        }
+    }
+}

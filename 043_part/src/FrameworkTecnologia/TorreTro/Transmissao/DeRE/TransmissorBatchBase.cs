@@ -1,0 +1,45 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+
+namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
+{
+    /// <summary>
+    /// Base of the DeRE queue processors: the action processor 꽀.꽔 that the integration worker
+    /// hands each action of its group, under the names the DeRE framework uses. The worker calls
+    /// 꽀(destination), which runs Executar; the transmitter is the worker's service client, and the
+    /// queue job is the job (꽀.꼣) the action runs under.
+    /// </summary>
+    public abstract class TransmissorBatchBase : 꽀.꽔
+    {
+        public override GeneralReturns 꽀(DestinationType destino)
+        {
+            return this.Executar(destino);
+        }
+
+        public virtual GeneralReturns Executar(DestinationType pDestinationType)
+        {
+            return base.꽀(pDestinationType);
+        }
+
+        /// <summary>Ties the action's log to the action before the run (꽀.꽔.꾉()).</summary>
+        protected void FncInicializar()
+        {
+            this.꾉();
+        }
+
+        protected TransmissorClienteBase oTransmissor
+        {
+            get { return this.꼨꾁 as TransmissorClienteBase; }
+        }
+
+        protected MultiConexaoSybase oMultiConexaoSybase
+        {
+            get { return this.꼨꽧; }
+        }
+
+        protected 꽀.꼣 oJobFila
+        {
+            get { return this.꼨꼸; }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using ConexoesDBODBC.Sybase;
+
+namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
+{
+    /// <summary>
+    /// The DeRE submission a transmitter sends for: the service's 꼻.꼻꽨 (read once from the
+    /// database for the job's period) under the names the DeRE framework uses: the lot is its
+    /// record code, the company its identifier.
+    /// </summary>
+    public class TransmissorUtilsDeRE : 꼻.꼻꽨
+    {
+        public TransmissorUtilsDeRE(MultiConexaoSybase conexao, DateTime? periodo)
+            : base(conexao, periodo)
+        {
+        }
+
+        public int iCdLote
+        {
+            get { return this.꽀(); }
+        }
+
+        public int iIdEmpresa
+        {
+            get { return this.꽫(); }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+namespace Transport
+{
+    /// <summary>
+    /// The channel's parameters a message handler builds its request from (BuildMessage), written
+    /// from those callers: the company and client ids are the channel context's login and client id,
+    /// as the service's handlers read them (꽇.꽇꽖).
+    /// </summary>
+    public class MessageParameters
+    {
+        private readonly 꽒.꽒꼴 contexto;
+
+        public MessageParameters(꽒.꽒꼴 contexto)
+        {
+            this.contexto = contexto;
+        }
+
+        public string GetCompanyId()
+        {
+            return contexto.꽀();
+        }
+
+        public string GetClientId()
+        {
+            return contexto.꽫();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace Onvio.Transmissao.OnvioServiceMessengerAction
+{
+    /// <summary>
+    /// The chatbot's HTTP request: the service's REST request 꽀.꽲 (the window's
+    /// RequisicaoRESTFul, whose EMethod it carries) under the names ChatbotActionTransfer uses. The
+    /// body is set when it is created (WebRequestFactory); Send appends its parameters to the address.
+    /// </summary>
+    public class HttpRequest : global::꽀.꽲
+    {
+        public HttpRequest(string url, EMethod method)
+            : base(url, method)
+        {
+        }
+
+        public void SetCharset(string charset)
+        {
+            this.꼨(charset);
+        }
+
+        public void SetUserAgent(string userAgent)
+        {
+            this.꾈(userAgent);
+        }
+
+        public void SetAcceptLanguage(string language)
+        {
+            this.꼻("Accept-Language", language);
+        }
+
+        public HttpResponse Send(string parameters)
+        {
+            return new HttpResponse(this.ExecutaRequisicao(parameters));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Onvio.Transmissao.OnvioServiceMessengerAction
+{
+    /// <summary>The answer of an HttpRequest: the service's 꽀.꽊 with its content as GetContent.</summary>
+    public class HttpResponse : global::꽀.꽊
+    {
+        public HttpResponse(atendimento.RequisicaoRESTFulResposta resposta)
+            : base(resposta)
+        {
+        }
+
+        public string GetContent()
+        {
+            return this.꽫();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Threading;
+
+namespace OrchestrationCore
+{
+    /// <summary>
+    /// The control of the job an orchestrator runs for (WebSocketOrchestrator.IsCancelled): the
+    /// service's job 꽀.꼣, stopped when the manager stops it (its stop flag) or through its
+    /// cancellation source.
+    /// </summary>
+    public class ExecutionControl
+    {
+        private readonly 꽀.꼣 job;
+
+        public ExecutionControl(꽀.꼣 job)
+        {
+            this.job = job;
+        }
+
+        public bool IsStopped()
+        {
+            return this.job.꾈();
+        }
+
+        public CancellationTokenSource GetCancellationSource()
+        {
+            return this.job.꼲();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using atendimento.Enums;
+
+namespace OrchestrationCore
+{
+    /// <summary>
+    /// The log an orchestrator writes to (WebSocketOrchestrator: Log.Write(message, type, data-center
+    /// type, solution)): its worker's group log 꽀.꼝.
+    /// </summary>
+    public class Log
+    {
+        private readonly 꽀.꼝 registro;
+
+        public Log(꽀.꼝 registro)
+        {
+            this.registro = registro;
+        }
+
+        public void Write(string message, long type, long dataCenterType, SolutionCodes solution)
+        {
+            this.registro.꽀(message, type, dataCenterType, solution);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using atendimento.Enums;
+using OrchestrationCore;
+
+namespace Orchestration
+{
+    /// <summary>
+    /// Base of the hosts that run orchestrators (Hosting.WebSocketOrchestratorHost), written from
+    /// them and from the workers IntegrationWorkerManager starts for the orchestrated groups
+    /// (꽋.꽋꽼, 꽋.꽋꾔): a host is one of the service's integration workers (꽇.꽇꽚), with its cycle,
+    /// group status and sleep; where the worker would send or receive its group's actions, the host
+    /// sets the execution's settings for its thread (its job's group, destination and control, its
+    /// connection and log) and runs each registered orchestrator for the job's destination. The
+    /// result of the pass is the last orchestrator's that did not succeed, else Success.
+    /// </summary>
+    public class OrchestratorHost : 꽇.꽇꽚
+    {
+        private readonly List<Contracts.IOrchestrator> orchestrators = new List<Contracts.IOrchestrator>();
+
+        protected void Register(Contracts.IOrchestrator orchestrator)
+        {
+            this.orchestrators.Add(orchestrator);
+        }
+
+        protected override GeneralReturns 꽇()
+        {
+            return this.Run();
+        }
+
+        protected override GeneralReturns 꽋()
+        {
+            return this.Run();
+        }
+
+        private GeneralReturns Run()
+        {
+            ExecutionParameters parameters = new ExecutionParameters(this.꽰꼛.꽀(), this.꽰꼛.꼨(), this.꽰꼸);
+            ExecutionSettings.SetCurrent(new ExecutionSettings(parameters, new ExecutionControl(this.꽰꼛), new Log(this.꽰꽁), null));
+            GeneralReturns result = GeneralReturns.Success;
+            foreach (Contracts.IOrchestrator orchestrator in this.orchestrators)
+            {
+                GeneralReturns returned = orchestrator.Execute(this.꽰꼛.꼨());
+                if (returned != GeneralReturns.Success)
+                {
+                    result = returned;
+                }
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using atendimento.Enums;
+
+namespace Processing
+{
+    /// <summary>The status of the processor's execution group: the worker's group status row 꽀.꼡.</summary>
+    public class ExecutionStatus
+    {
+        private readonly global::꽀.꼡 status;
+
+        public ExecutionStatus(global::꽀.꼡 status)
+        {
+            this.status = status;
+        }
+
+        public void Update(ExecutionGroupStatus value)
+        {
+            this.status.꽀(value);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace Processing
+{
+    /// <summary>
+    /// Whether sending is held back, and why (OnvioPublicationProcessor.Prepare): the service's
+    /// process-wide flags 꽀.꼶, which the worker's preparation reads the same way.
+    /// </summary>
+    public static class ServiceControl
+    {
+        public static bool StopRequested()
+        {
+            return global::꽀.꼶.꽫();
+        }
+
+        public static string StopReason()
+        {
+            return global::꽀.꼶.꾈();
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System.Collections.Generic;
+using System.Data;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using Onvio;
+using Transfer;
+
+namespace Processing
+{
+    /// <summary>
+    /// Base of the queue processors of an execution group (OnvioPublicationProcessor), written from
+    /// it: the service's integration worker 꽷.꽷꼡 under the names the processor calls. Its sender is
+    /// the worker's action processor and its client the worker's service client; Prepare is the
+    /// worker's preparation of the client (꽷), and the send pass (꽇) configures the client, runs
+    /// ProcessQueues and finishes with its result. The company check (ShouldSend), the end of the
+    /// retries (RetryOrFail), the reset of a company's remote ids (ResetRemoteIds) and the payroll
+    /// reference (SyncPayrollReference) are the worker's own.
+    /// </summary>
+    public abstract class TransferProcessorBase : 꽷.꽷꼡
+    {
+        protected MultiConexaoSybase Connection
+        {
+            get { return this.꽰꼸; }
+        }
+
+        /// <summary>The group's log, which the client reports with (as the worker prepares it).</summary>
+        protected global::꽀.꼝 ServiceConfig
+        {
+            get { return this.꽰꽁; }
+        }
+
+        /// <summary>Cleared when the next sleep must be skipped once.</summary>
+        protected bool StopProcess
+        {
+            get { return this.꽰꼭; }
+            set { this.꽰꼭 = value; }
+        }
+
+        protected TransferRules CurrentRules
+        {
+            get { return this.Sender().Rules; }
+        }
+
+        protected ExecutionStatus ExecutionStatus
+        {
+            get { return new ExecutionStatus(this.꽰꽳); }
+        }
+
+        protected void SetSender(SenderFactory sender)
+        {
+            this.꽀((global::꽀.꽔)sender);
+        }
+
+        protected SenderFactory Sender()
+        {
+            return (SenderFactory)this.꾉();
+        }
+
+        protected void SetClient(OnvioPublicationClient client)
+        {
+            this.꽀((꽷.꽷꽞)client);
+        }
+
+        protected OnvioPublicationClient Client()
+        {
+            return (OnvioPublicationClient)this.꽄();
+        }
+
+        protected void SetIsolationLevel(SybaseIsolationLevel level)
+        {
+            this.꽀(level);
+        }
+
+        /// <summary>The group's loaded transfer table of a code, with the job's rules; null when the group has none.</summary>
+        protected TransferDefinition GetTransferDefinition(TransferTables table)
+        {
+            global::꽀.꼸 loaded = this.꽫(table);
+            return loaded == null ? null : new TransferDefinition(loaded, this.꽰꼛);
+        }
+
+        /// <summary>Codes of the group's transfer tables.</summary>
+        protected List<int> AllowedTables()
+        {
+            List<int> codes = new List<int>();
+            foreach (global::꽀.꼸 table in this.꽰꾆)
+            {
+                codes.Add((int)table.꼨());
+            }
+            return codes;
+        }
+
+        /// <summary>The same codes, comma-separated for an SQL IN list.</summary>
+        protected string AllowedTablesList()
+        {
+            return this.꼵();
+        }
+
+        protected virtual bool Prepare()
+        {
+            return base.꽷();
+        }
+
+        protected override bool 꽷()
+        {
+            return this.Prepare();
+        }
+
+        protected abstract GeneralReturns ProcessQueues();
+
+        protected override GeneralReturns 꽇()
+        {
+            this.ConfigureClient();
+            GeneralReturns result = this.ProcessQueues();
+            this.Finish(result);
+            return result;
+        }
+
+        protected virtual void ConfigureClient()
+        {
+        }
+
+        protected virtual void Finish(GeneralReturns result)
+        {
+        }
+
+        protected virtual bool ShouldSend(QueueRecord record)
+        {
+            return base.꽀(record);
+        }
+
+        protected bool ShouldSend(QueueRecord record, ExecutionGroup group1, ExecutionGroup group2, ExecutionGroup group3, string settingsValue)
+        {
+            return this.꽀(record, group1, group2, group3, settingsValue);
+        }
+
+        protected virtual GeneralReturns RetryOrFail(DataRow row, QueueRecord record)
+        {
+            return base.꽀(row, record);
+        }
+
+        protected GeneralReturns RetryOrFail(DataRow row, QueueRecord record, ExecutionGroup warningGroup1, ExecutionGroup warningGroup2)
+        {
+            return this.꽀(row, record, warningGroup1, warningGroup2);
+        }
+
+        public virtual bool ResetRemoteIds(QueueRecord record)
+        {
+            return base.꽫(record);
+        }
+
+        protected virtual void SyncPayrollReference(QueueRecord record, TransferDefinition definition)
+        {
+            base.꽀(record, definition.Table());
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace Transfer
+{
+    /// <summary>
+    /// The select of a record's dependency columns (OnvioPublicationProcessor.EnqueueDependencies):
+    /// the service's select builder of the Onvio actions 꽷.꽷꼭, the record's select with the given
+    /// columns, on the connection and record it is given.
+    /// </summary>
+    public class DependencyQueryBuilder : 꽷.꽷꼭
+    {
+        public QueueRecord Record
+        {
+            get { return this.꼨꽽 as QueueRecord; }
+            set { this.꼨꽽 = value; }
+        }
+
+        public void SetConnection(MultiConexaoSybase connection)
+        {
+            this.꽀(connection);
+        }
+
+        public void Build(string columns, out ODBCManager command)
+        {
+            command = new ODBCManager
+            {
+                CommandModel = this.꽀(false, columns),
+                TableName = this.꼨꽽.꾅().꾅()
+            };
+        }
+    }
+}

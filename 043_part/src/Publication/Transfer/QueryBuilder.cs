@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace Transfer
+{
+    /// <summary>
+    /// The select of the sender's current record with its filter values as parameters
+    /// (OnvioPublicationProcessor.SyncPayrollReference): the service's select builder of the Onvio
+    /// actions 꽷.꽷꼭, its record select with the clause's columns bound in order.
+    /// </summary>
+    public class QueryBuilder : 꽷.꽷꼭
+    {
+        public QueryBuilder(MultiConexaoSybase connection, global::꽀.꽉 action)
+            : base(connection, action)
+        {
+        }
+
+        public string BuildSelect(out List<PredicateValue> predicates, bool first)
+        {
+            global::꽀.꼸 table = this.꼨꽽.꾅();
+            string filter = this.꽀(out predicates);
+            return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.꽿() + "." + table.꾅() + " WHERE " + filter).ToUpper();
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using atendimento;
+using atendimento.Enums;
+
+namespace Transfer
+{
+    /// <summary>
+    /// A transfer table as the queue processor reads it (OnvioPublicationProcessor): the worker's
+    /// loaded table 꽀.꼸 (group, code, name, key column, order, return body, log) with the rules its
+    /// records are sent under.
+    /// </summary>
+    public class TransferDefinition
+    {
+        private readonly global::꽀.꼸 table;
+
+        public TransferDefinition(global::꽀.꼸 table, global::꽀.꼣 job)
+        {
+            this.table = table;
+            this.Rules = new TransferRules(table, job);
+        }
+
+        public TransferRules Rules { get; private set; }
+
+        public global::꽀.꼸 Table()
+        {
+            return this.table;
+        }
+
+        public ExecutionGroup Group()
+        {
+            return this.table.꾈();
+        }
+
+        public TransferTables TableId()
+        {
+            return this.table.꼨();
+        }
+
+        public string TableName()
+        {
+            return this.table.꾅();
+        }
+
+        /// <summary>The table's key column; empty when it has none.</summary>
+        public string KeyColumn()
+        {
+            global::꽀.꽚 column = this.table.꽒꽥.Find(x => x.ibColunaChave);
+            return column != null ? column.nomeColuna : string.Empty;
+        }
+
+        /// <summary>The table's order among the group's tables, which a queued row takes as its priority.</summary>
+        public int Priority()
+        {
+            return this.table.꽷();
+        }
+
+        public ReturnBodyType ReturnBody()
+        {
+            return this.table.TipoRetorno();
+        }
+
+        /// <summary>Writes an error of the table's records to its log.</summary>
+        public void AddError(string message)
+        {
+            this.table.꽒꾕.꽀(message, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
+        }
+
+        /// <summary>Writes a message to the table's log.</summary>
+        public void Log(string message)
+        {
+            this.table.꽄(message);
+        }
+    }
+}

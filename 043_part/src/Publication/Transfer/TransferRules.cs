@@ -1,0 +1,49 @@
+using atendimento.Enums;
+
+namespace Transfer
+{
+    /// <summary>
+    /// The rules a record of a transfer table is sent under (OnvioPublicationProcessor), written from
+    /// it in the form of the window's Onvio action thread (058 ThreadAcaoOnvio): the job's
+    /// destination, the job's stop request that ends the pass after the record (ibParar), the pause
+    /// of the socket communication that does too (ibPararComunicacaoOnvio), and the table log's
+    /// action code, cleared after each record.
+    /// </summary>
+    public class TransferRules
+    {
+        private readonly global::꽀.꼸 table;
+        private readonly global::꽀.꼣 job;
+
+        public TransferRules(global::꽀.꼸 table, global::꽀.꼣 job)
+        {
+            this.table = table;
+            this.job = job;
+        }
+
+        public DestinationType Destination()
+        {
+            return this.job.꼨();
+        }
+
+        public bool SingleRecord()
+        {
+            return this.job.꾈();
+        }
+
+        public bool WaitRequested()
+        {
+            return this.job.꽇();
+        }
+
+        public void ResetCounter(long value)
+        {
+            this.table.꽒꾕.꽀(value);
+        }
+
+        /// <summary>The table's log, which the sender writes the record's messages to.</summary>
+        public global::꽀.꼝 Log()
+        {
+            return this.table.꽒꾕;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+
+namespace Messaging
+{
+    /// <summary>
+    /// Base of a transfer handler: the action processor 꽀.꽔 that the integration worker hands each
+    /// action of its group, under the names these handlers use. The worker calls 꽀(destination),
+    /// which runs the handler's Process; its client (the worker's service client) is the Processor,
+    /// and the Control is the job (꽀.꼣) the action runs under.
+    /// </summary>
+    public abstract class TransferHandlerBase : 꽀.꽔
+    {
+        public override GeneralReturns 꽀(DestinationType destino)
+        {
+            return this.Process(destino);
+        }
+
+        public virtual GeneralReturns Process(DestinationType destination)
+        {
+            return base.꽀(destination);
+        }
+
+        /// <summary>Ties the action's log to the action before the run (꽀.꽔.꾉()).</summary>
+        protected void Initialize()
+        {
+            this.꾉();
+        }
+
+        protected MessageProcessor Processor
+        {
+            get { return this.꼨꾁 as MessageProcessor; }
+        }
+
+        protected MultiConexaoSybase Connection
+        {
+            get { return this.꼨꽧; }
+        }
+
+        protected 꽀.꼣 Control
+        {
+            get { return this.꼨꼸; }
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using atendimento.Enums;
+
+namespace TorreTro_cSharp
+{
+    /// <summary>
+    /// The queries of the socket starters (WebSocketOnvio, WebSocketOnvioIceberg), written from them.
+    /// The execution groups of a destination are the service's control queries (꽀.꽴, as the
+    /// notification monitor reads them: any group of the destination says whether the socket is
+    /// configured, its active groups say which services to register); the product queries are in
+    /// the starters' hidden table.
+    /// </summary>
+    public static class CommandModelCreator
+    {
+        public static string GetCommandExistsByDestinationType(DestinationType destino)
+        {
+            return 꽀.꽴.꽫(destino);
+        }
+
+        public static string GetCommandByDestinationType(DestinationType destino)
+        {
+            return 꽀.꽴.꽀(destino);
+        }
+
+        public static string GetCommandIsProductEnabled()
+        {
+            return VariaveisGlobaisConstantes.SQL_PRODUTO_BANKING;
+        }
+
+        public static string GetCommandIsProductSalaryAdvance()
+        {
+            return VariaveisGlobaisConstantes.SQL_PRODUTO_ADIANTAMENTO_SALARIAL;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace TransbordoUniversal
+{
+    /// <summary>
+    /// The control of the package's execution group (ExecutorProtocolo, RemocaoProtocolo): the
+    /// service's job 꽀.꼣, finalized when the manager stops it.
+    /// </summary>
+    public class ControleGrupoExecucao : global::꽀.꼣
+    {
+        public bool hasFinalizeGroup()
+        {
+            return this.꾈();
+        }
+    }
+}

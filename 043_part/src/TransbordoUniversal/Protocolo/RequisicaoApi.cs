@@ -1,0 +1,81 @@
+using System;
+using System.Xml;
+using atendimento;
+using atendimento.Enums;
+
+namespace ApiDominio
+{
+    /// <summary>
+    /// Posts a package's XML to the office service (ExecutorProtocolo), as the service's action
+    /// processor does (꽀.꽔, ControleRequisicao.realizarRequisicao of the window): the session and
+    /// the XML go as a form to the service's address, and the answer's code (root/retorno/numero)
+    /// says how it went, with its protocol. A failed request, or an answer that cannot be read, is
+    /// an Error.
+    /// </summary>
+    public class RequisicaoApi
+    {
+        public TransbordoUniversal.Transbordo objTransbordo;
+
+        private TransbordoUniversal.ServicoLog servicoLog;
+        private TransbordoUniversal.StatusGrupoExecucao statusGrupo;
+
+        public void inicializarObjetos(TransbordoUniversal.ServicoLog servicoLog)
+        {
+            this.servicoLog = servicoLog;
+        }
+
+        public void inicializarObjetos(TransbordoUniversal.StatusGrupoExecucao statusGrupo)
+        {
+            this.statusGrupo = statusGrupo;
+        }
+
+        /// <summary>Sends the XML; the status is the code the service answered.</summary>
+        public GeneralReturns requestOrExportAPIDominio(string xml, out string status)
+        {
+            string protocolo;
+            XmlReturns codigo;
+            GeneralReturns retorno = this.enviarAPIDorleVex(xml, out protocolo, out codigo);
+            status = ((int)codigo).ToString();
+            return retorno;
+        }
+
+        /// <summary>Sends the XML; the token is the protocol the service answered with.</summary>
+        public GeneralReturns enviarAPIDorleVex(string xml, out string token, out XmlReturns codigo)
+        {
+            token = string.Empty;
+            codigo = XmlReturns.Error;
+            string mensagem = string.Empty;
+            try
+            {
+                global::꽀.꽲 requisicao = new global::꽀.꽲(global::꽀.꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
+                requisicao.꼻("ps_sessao=" + global::꽀.꼛.꽒꽢 + "&ps_xml=" + xml);
+                XmlDocument documento = new XmlDocument();
+                documento.LoadXml(requisicao.꽋(string.Empty).꽫());
+                XmlNode retorno = documento.SelectSingleNode("root/retorno");
+                codigo = (XmlReturns)Convert.ToInt64(retorno.SelectSingleNode("numero").InnerText);
+                mensagem = retorno.SelectSingleNode("mensagem")?.InnerText ?? string.Empty;
+                token = retorno.SelectSingleNode("protocolo")?.InnerText ?? string.Empty;
+            }
+            catch (Exception ex)
+            {
+                mensagem = ex.Message;
+            }
+
+            switch (codigo)
+            {
+                case XmlReturns.RequestOk:
+                    return GeneralReturns.Success;
+                case XmlReturns.WarningOnly:
+                case XmlReturns.WarningResendInformation:
+                    return GeneralReturns.Warning;
+                default:
+                    if (this.servicoLog != null)
+                    {
+                        this.servicoLog.saveLog(mensagem, 1, 0, SolutionCodes.None);
+                    }
+                    return GeneralReturns.Error;
+            }
+        }
+    }
+}

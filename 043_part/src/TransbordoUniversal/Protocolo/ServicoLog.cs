@@ -1,0 +1,13 @@
+using atendimento.Enums;
+
+namespace TransbordoUniversal
+{
+    /// <summary>The executor's log (ExecutorProtocolo.saveLog): the service's group log 꽀.꼝.</summary>
+    public class ServicoLog : global::꽀.꼝
+    {
+        public void saveLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
+        {
+            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+        }
+    }
+}

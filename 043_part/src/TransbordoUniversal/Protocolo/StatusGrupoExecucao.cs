@@ -1,0 +1,13 @@
+using atendimento.Enums;
+
+namespace TransbordoUniversal
+{
+    /// <summary>The status row of the package's execution group (ExecutorProtocolo): the service's group status 꽀.꼡.</summary>
+    public class StatusGrupoExecucao : global::꽀.꼡
+    {
+        public void atualizarStatus(ExecutionGroupStatus status)
+        {
+            this.꽀(status);
+        }
+    }
+}

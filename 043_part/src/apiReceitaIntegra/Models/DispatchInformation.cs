@@ -1,0 +1,29 @@
+using atendimento.Enums;
+
+namespace apiReceitaIntegra.Models
+{
+    /// <summary>
+    /// The dispatch information of an action (InfoOrchestration.InformationDispatch): its transfer
+    /// table (꽀.꽉's table) and its lot, the send of the group it went in (꽀.꽉's send sequence),
+    /// which the follow-up requests are queued with as their commit version.
+    /// </summary>
+    public class DispatchInformation
+    {
+        private readonly 꽀.꽉 acao;
+
+        public DispatchInformation(꽀.꽉 acao)
+        {
+            this.acao = acao;
+        }
+
+        public TransferTables TransferFile()
+        {
+            return this.acao.꾅() == null ? TransferTables.Indefinida : this.acao.꾅().꼨();
+        }
+
+        public int LoteId()
+        {
+            return (int)this.acao.꾈();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+using apiReceitaIntegra.Models;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+
+namespace apiReceitaIntegra.Repository
+{
+    /// <summary>
+    /// Base of the Receita Integra message repositories (the LGPD one). Written from its subclass: a
+    /// repository is the event processor (꽀.꽔) the Receita Integra integration worker (꽋.꽋꽎)
+    /// runs for each table of its group, so processing an action, sent or received, is processing
+    /// the messages of the action's table (ProcessMessages). What the worker hands the processor
+    /// becomes the repository's connection, log and orchestration information before each run
+    /// (SetInfoDbMultiConection); the API service shares them.
+    /// </summary>
+    public class ReceitaIntegraMessageRepository : 꽀.꽔
+    {
+        public ReceitaIntegraApiService ReceitaIntegraApiService { get; set; }
+
+        public InfoOrchestration InfoOrchestration { get; private set; }
+
+        public MultiConexaoSybase DbConnection { get; private set; }
+
+        public Loggers Loggers { get; private set; }
+
+        public MultiRepositoryMessage MultiRepositoryMessage { get; set; }
+
+        public ReceitaIntegraMessageRepository()
+        {
+            this.ReceitaIntegraApiService = new ReceitaIntegraApiService();
+        }
+
+        public virtual GeneralReturns ProcessMessages(DestinationType destinationType)
+        {
+            return GeneralReturns.Error;
+        }
+
+        /// <summary>Receive path: the worker hands each table of the group in the action.</summary>
+        public override GeneralReturns 꽫(DestinationType destino)
+        {
+            this.꾉();
+            return this.ProcessMessages(destino);
+        }
+
+        /// <summary>Send path of an inserted action: the action's table is processed.</summary>
+        protected override GeneralReturns 꼻(DestinationType destino)
+        {
+            return this.ProcessMessages(destino);
+        }
+
+        protected void SetInfoDbMultiConection()
+        {
+            this.DbConnection = this.꼨꽧;
+            this.Loggers = new Loggers(this.꼨꼛 ?? new 꽀.꼝());
+            this.InfoOrchestration = this.꼨꽅 == null ? null : new InfoOrchestration(this.꼨꽅);
+            this.ReceitaIntegraApiService.DbConnection = this.DbConnection;
+            this.ReceitaIntegraApiService.Loggers = this.Loggers;
+        }
+
+        /// <summary>
+        /// Whether the group's requests through the proxy reached their limit. Which limit applies
+        /// is not in the checkout; none is counted here, so it is never reached.
+        /// </summary>
+        protected bool ProxyLimitReached(ExecutionGroup grupo)
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.Net;
+
+namespace atendimento.AtendimentoOnvio.Comunicacao
+{
+    /// <summary>
+    /// Answer of a request sent through HttpService: the service's 꽀.꽊 (status, content, message,
+    /// headers) under the names these callers use.
+    /// </summary>
+    public class HTTPServiceResult : 꽀.꽊
+    {
+        public HTTPServiceResult(RequisicaoRESTFulResposta pResposta)
+            : base(pResposta)
+        {
+        }
+
+        public string StrOutMessage()
+        {
+            return this.꽫();
+        }
+
+        public HttpStatusCode HttpStatusCode()
+        {
+            return this.꽀();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace atendimento.AtendimentoOnvio.Comunicacao
+{
+    /// <summary>
+    /// Builds the request of a URL-short service with the robot account's token, as the service's
+    /// REST clients do (꽫.꽫꼞): the authorization header with the account's token, and the body.
+    /// </summary>
+    public class TokenEnvio
+    {
+        public HttpService CreateHttpService(string pUrl, string pBody, HttpService.EMethod pMethod, 꽷.꽷꽂 pConta)
+        {
+            HttpService httpService = new HttpService(pUrl, pMethod);
+            if (pConta != null && pConta.꾈() != null)
+            {
+                httpService.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), pConta.꾈()));
+            }
+            if (!string.IsNullOrEmpty(pBody))
+            {
+                httpService.꼻(pBody);
+            }
+            return httpService;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+namespace atendimento.AtendimentoOnvio.Core
+{
+    /// <summary>
+    /// The definition of a post's event: its transfer table's endpoint (a template where the
+    /// notice, the table's record-layout version, goes in) and that version (the window's
+    /// DadosTabela.isEndPoint and iiVersaoXML).
+    /// </summary>
+    public class EventDefinition
+    {
+        private readonly 꽀.꼸 tabela;
+
+        public EventDefinition(꽀.꼸 pTabela)
+        {
+            this.tabela = pTabela;
+        }
+
+        public string Definition()
+        {
+            return this.tabela.꽪();
+        }
+
+        public int Notice()
+        {
+            return this.tabela.꽇();
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using atendimento.AtendimentoOnvio.Base;
+using atendimento.Enums;
+using ConexoesDBODBC.Sybase;
+using ConexoesDBODBC.Util;
+
+namespace atendimento.AtendimentoOnvio.Core
+{
+    /// <summary>
+    /// Base of the URL-short workers (the window's ThreadAcaoOnvioAssincrono): the integration
+    /// worker 꽇.꽇꽚 that runs its registered processor and client over the group's pending
+    /// actions, under the names these callers use. It runs while IsEnabled says its robot may work
+    /// (꽷.꽷꼡's pre-check); the pending query is the worker's, narrowed by the subclass.
+    /// </summary>
+    public abstract class UrlShortControlWorkMode : 꽇.꽇꽚
+    {
+        protected MultiConexaoSybase _sybaseConnection
+        {
+            get { return this.꽰꼸; }
+        }
+
+        /// <summary>The robot the worker's posts go out with (its account and the office's modules).</summary>
+        protected ParameterWebhookRobot _parameters
+        {
+            get { return ParameterWebhookRobot.Carregar(this.꽰꼸, new 꼻.꼻꼵().꽒()); }
+        }
+
+        protected void SetServices(CPServices pServices)
+        {
+            this.꽀(pServices);
+        }
+
+        protected void SetUrlShort(AbstractURLShort pUrlShort)
+        {
+            this.꽀(pUrlShort);
+        }
+
+        protected override bool 꽰()
+        {
+            return this.IsEnabled();
+        }
+
+        protected abstract bool IsEnabled();
+
+        /// <summary>Whether a post needs no check of pending records before it is sent.</summary>
+        protected abstract bool DontVerifyPending(AbstractPostInClearDatabase pInClearDatabase);
+
+        protected override ODBCManager 꽫(int parametro, long identificador = 0)
+        {
+            return this.GetPendingQuery(parametro, identificador);
+        }
+
+        protected virtual ODBCManager GetPendingQuery(int pKeyCursoParalelo, long pSequenciaAq = 0L)
+        {
+            return base.꽫(pKeyCursoParalelo, pSequenciaAq);
+        }
+
+        protected ODBCManager GetPendingQuery(int pKeyCursoParalelo, ActionStatus[] pStatus, string pFilter, long pSequenciaAq)
+        {
+            return this.꽫(pKeyCursoParalelo, pStatus, pFilter, pSequenciaAq);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using atendimento.Enums;
+
+namespace atendimento.DefesaPrevia.Logs
+{
+    /// <summary>
+    /// The log of the DeRE defence services: the service's group log 꽀.꼝 (GEATENDIMENTOLOG rows)
+    /// under the name these callers use.
+    /// </summary>
+    public class LogServico : 꽀.꼝
+    {
+        public void GravarLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
+        {
+            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace svDorleVexRotinasAutomaticas
+{
+    using atendimento.Enums;
+
+    /// <summary>
+    /// The messages a MIDIS routine leaves for the orchestrator while it runs: the service's group
+    /// log (꽀.꼝, GEATENDIMENTOLOG rows) under the names these routines use. Stopping the count of
+    /// a group or a table tags the rows that follow with it; restarting the count for an execution
+    /// tags them with that execution's sequence; a log line is a row of the given type.
+    /// </summary>
+    public class MensagensOrquestrador : global::꽀.꼝
+    {
+        public void AdicionarMensagemPararContagemTempo(ExecutionGroup grupo)
+        {
+            this.꽀(grupo);
+        }
+
+        public void AdicionarMensagemPararContagemTempo(TransferTables tabela)
+        {
+            this.꽀(tabela);
+        }
+
+        public void AdicionarMensagemReiniciarContagemTempo(long seqExecucao)
+        {
+            this.꽀(seqExecucao);
+        }
+
+        public void AdicionarLog(string mensagem, int tipo)
+        {
+            this.꽀(mensagem, tipo, 0L, SolutionCodes.None);
+        }
+    }
+}
