@@ -1,7 +1,5 @@
 using System;
-using System.Data;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꼨
 {
@@ -16,38 +14,7 @@ namespace 꼨
 
         public void AtualizarDataEvento(DateTime data, MultiConexaoSybase conexao, bool gravarLog)
         {
-            ODBCManager consulta = new ODBCManager
-            {
-                CommandModel = "SELECT DATA FROM BETHADBA.GEATENDIMENTO_DATAS_CONTROLE WHERE CHAVE = ?",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            consulta.AddArgumentsValue("CHAVE", Chave);
-            DateTime? atual = null;
-            bool existe;
-            using (DataTable tabela = conexao.GetDataTable(consulta, true))
-            {
-                existe = tabela.Rows.Count > 0;
-                if (existe && tabela.Rows[0]["DATA"] != DBNull.Value)
-                {
-                    atual = Convert.ToDateTime(tabela.Rows[0]["DATA"]);
-                }
-            }
-            if (atual.HasValue && data <= atual.Value)
-            {
-                return;
-            }
-
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = existe
-                    ? "UPDATE BETHADBA.GEATENDIMENTO_DATAS_CONTROLE SET DATA = ? WHERE CHAVE = ?"
-                    : "INSERT INTO BETHADBA.GEATENDIMENTO_DATAS_CONTROLE (DATA, CHAVE) VALUES (?, ?)",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("DATA", data);
-            comando.AddArgumentsValue("CHAVE", Chave);
-            conexao.ExecuteCommand(comando, true);
-            if (gravarLog)
+            if (RegistroMensagensRecebidas.AvancarData(Chave, data, conexao, true) && gravarLog)
             {
                 global::꽀.꼟.꽀(Chave + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Chave, a.gv.꼢(), conexao);
             }

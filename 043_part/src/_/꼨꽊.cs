@@ -1,7 +1,5 @@
 using System;
-using System.Data;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꼨
 {
@@ -18,22 +16,7 @@ namespace 꼨
         /// </summary>
         public DateTime? 꽀(MultiConexaoSybase conexao, bool usarTransacao)
         {
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = "SELECT DATA FROM BETHADBA.GEATENDIMENTO_DATAS_CONTROLE WHERE CHAVE = ?",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("CHAVE", Chave);
-
-            using (DataTable tabela = conexao.GetDataTable(comando, usarTransacao))
-            {
-                if (tabela.Rows.Count > 0 && tabela.Rows[0]["DATA"] != DBNull.Value)
-                {
-                    return Convert.ToDateTime(tabela.Rows[0]["DATA"]);
-                }
-            }
-
-            return null;
+            return RegistroMensagensRecebidas.LerData(Chave, conexao, usarTransacao);
         }
 
         /// <summary>
@@ -42,22 +25,11 @@ namespace 꼨
         /// </summary>
         public void 꽀(DateTime data, MultiConexaoSybase conexao, bool gravarLog)
         {
-            DateTime? atual = this.꽀(conexao, false);
-            if (atual.HasValue && data <= atual.Value)
+            if (!RegistroMensagensRecebidas.AvancarData(Chave, data, conexao))
             {
                 return;
             }
 
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = atual.HasValue
-                    ? "UPDATE BETHADBA.GEATENDIMENTO_DATAS_CONTROLE SET DATA = ? WHERE CHAVE = ?"
-                    : "INSERT INTO BETHADBA.GEATENDIMENTO_DATAS_CONTROLE (DATA, CHAVE) VALUES (?, ?)",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("DATA", data);
-            comando.AddArgumentsValue("CHAVE", Chave);
-            conexao.ExecuteCommand(comando, false);
             if (gravarLog)
             {
                 global::꽀.꼟.꽀(Chave + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Chave, a.gv.꼢(), conexao);

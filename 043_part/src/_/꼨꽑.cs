@@ -1,7 +1,5 @@
 using System;
-using System.Data;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꼨
 {
@@ -18,22 +16,7 @@ namespace 꼨
         /// </summary>
         public DateTime? 꽀(MultiConexaoSybase conexao, bool usarTransacao)
         {
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = "SELECT DATA FROM BETHADBA.GEATENDIMENTO_DATAS_CONTROLE WHERE CHAVE = ?",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("CHAVE", Chave);
-
-            using (DataTable tabela = conexao.GetDataTable(comando, usarTransacao))
-            {
-                if (tabela.Rows.Count > 0 && tabela.Rows[0]["DATA"] != DBNull.Value)
-                {
-                    return Convert.ToDateTime(tabela.Rows[0]["DATA"]);
-                }
-            }
-
-            return null;
+            return RegistroMensagensRecebidas.LerData(Chave, conexao, usarTransacao);
         }
     }
 }

@@ -1,8 +1,5 @@
 using System;
-using System.Data;
-using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꼨
 {
@@ -20,23 +17,7 @@ namespace 꼨
         /// </summary>
         public void 꽀(DateTime data, MultiConexaoSybase conexao)
         {
-            DateTime atual = DateTime.MinValue;
-            bool existe = this.Ler(conexao, ref atual);
-            if (data <= atual)
-            {
-                return;
-            }
-
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = existe
-                    ? "UPDATE BETHADBA.GEATENDIMENTO_DATAS_CONTROLE SET DATA = ? WHERE CHAVE = ?"
-                    : "INSERT INTO BETHADBA.GEATENDIMENTO_DATAS_CONTROLE (DATA, CHAVE) VALUES (?, ?)",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("DATA", data);
-            comando.AddArgumentsValue("CHAVE", Chave);
-            ((ConexaoDBODBC)conexao).ExecuteCommand(comando, false);
+            RegistroMensagensRecebidas.AvancarData(Chave, data, conexao);
         }
 
         /// <summary>
@@ -44,32 +25,7 @@ namespace 꼨
         /// </summary>
         public void 꽀(MultiConexaoSybase conexao, ref DateTime data)
         {
-            this.Ler(conexao, ref data);
-        }
-
-        private bool Ler(MultiConexaoSybase conexao, ref DateTime data)
-        {
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = "SELECT DATA FROM BETHADBA.GEATENDIMENTO_DATAS_CONTROLE WHERE CHAVE = ?",
-                TableName = "GEATENDIMENTO_DATAS_CONTROLE"
-            };
-            comando.AddArgumentsValue("CHAVE", Chave);
-
-            using (DataTable tabela = conexao.GetDataTable(comando, false))
-            {
-                if (tabela.Rows.Count == 0)
-                {
-                    return false;
-                }
-
-                if (tabela.Rows[0]["DATA"] != DBNull.Value)
-                {
-                    data = Convert.ToDateTime(tabela.Rows[0]["DATA"]);
-                }
-
-                return true;
-            }
+            data = RegistroMensagensRecebidas.LerData(Chave, conexao) ?? data;
         }
     }
 }
