@@ -4,6 +4,7 @@ using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
@@ -16,7 +17,11 @@ public static class CertificadoTeste
     {
         var gerador = new RsaKeyPairGenerator();
         gerador.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-        AsymmetricCipherKeyPair par = gerador.GenerateKeyPair();
+        AsymmetricCipherKeyPair par;
+        // A chave lida do repositório do Mono passa ao BoringSSL com um zero à esquerda quando
+        // D, DP, DQ ou InverseQ é curto, e ele a recusa calado: só chaves de tamanho cheio.
+        do par = gerador.GenerateKeyPair();
+        while (!Cheia((RsaPrivateCrtKeyParameters)par.Private));
 
         var dn = new X509Name("CN=" + nome);
         var cert = new BcX509.X509V3CertificateGenerator();
@@ -35,6 +40,11 @@ public static class CertificadoTeste
             store.Save(ms, senha.ToCharArray(), new SecureRandom());
             return ms.ToArray();
         }
+    }
+
+    static bool Cheia(RsaPrivateCrtKeyParameters k)
+    {
+        return k.Exponent.BitLength > 2040 && k.DP.BitLength > 1016 && k.DQ.BitLength > 1016 && k.QInv.BitLength > 1016;
     }
 
     public static string Arquivo(byte[] pfx)
