@@ -100,7 +100,11 @@ public class AgenteTests
             case "transmitir":
                 var servico = new ControleServico();
                 Console.WriteLine(servico.iniciarProcesso() + " " + servico.ibTransmissaoIniciada);
-                Thread.Sleep(int.Parse(args[1]));
+                // Until every active group's worker has written its status (or the time given ends).
+                var espera = Stopwatch.StartNew();
+                while (espera.ElapsedMilliseconds < int.Parse(args[1])
+                    && Consulta("SELECT 1 FROM bethadba.geatendimentogrupoexecucao WHERE ativo = 1 AND status = " + args[2]).Rows.Count > 0)
+                    Thread.Sleep(500);
                 servico.interromperProcesso();
                 Console.WriteLine(servico.ibTransmissaoIniciada);
                 break;
@@ -133,7 +137,7 @@ public class AgenteTests
     {
         const int intocado = 99;
         Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
-        var linhas = Executar("transmitir", "30000").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        var linhas = Executar("transmitir", "120000", intocado.ToString()).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(InitializationReturn.Success + " True", linhas[0].Trim());
         Assert.Equal("False", linhas[1].Trim());
         // Each active group's worker wrote its group's status; the inactive group has none.
