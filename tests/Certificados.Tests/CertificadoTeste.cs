@@ -44,7 +44,8 @@ public static class CertificadoTeste
 
     static bool Cheia(RsaPrivateCrtKeyParameters k)
     {
-        return k.Exponent.BitLength > 2040 && k.DP.BitLength > 1016 && k.DQ.BitLength > 1016 && k.QInv.BitLength > 1016;
+        int bits = k.Modulus.BitLength;
+        return k.Exponent.BitLength > bits - 8 && k.DP.BitLength > bits / 2 - 8 && k.DQ.BitLength > bits / 2 - 8 && k.QInv.BitLength > bits / 2 - 8;
     }
 
     public static string Arquivo(byte[] pfx)

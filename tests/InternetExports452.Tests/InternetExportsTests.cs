@@ -11,14 +11,6 @@ using System.Threading;
 using Internet;
 using InternetExports;
 using Newtonsoft.Json.Linq;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Crypto;
-using Org.BouncyCastle.Math;
-using Org.BouncyCastle.Pkcs;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using Xunit;
 
 // One class: the proxy setting is static, so the tests run one after another.
@@ -86,8 +78,8 @@ public class InternetExportsTests
     public void EnviarRequisicaoCertificado_ApresentaOCertificadoA1()
     {
         string pfx = Path.Combine(Pasta, "cliente.pfx");
-        File.WriteAllBytes(pfx, CriaPfx("CN=cliente-teste", "senha"));
-        var servidorCert = new X509Certificate2(CriaPfx("CN=127.0.0.1", "s"), "s", X509KeyStorageFlags.Exportable);
+        File.WriteAllBytes(pfx, CertificadoTeste.Pfx("cliente-teste", "senha", DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1)));
+        var servidorCert = new X509Certificate2(CertificadoTeste.Pfx("127.0.0.1", "s", DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1)), "s", X509KeyStorageFlags.Exportable);
         // The test trusts its own server's certificate; the client certificate is what is checked.
         ServicePointManager.ServerCertificateValidationCallback = (a, b, c, d) => true;
         try
@@ -237,28 +229,6 @@ public class InternetExportsTests
             {
                 InterfaceDLL.setDadosProxy(false, "", 0, "", "");
             }
-        }
-    }
-
-    private static byte[] CriaPfx(string nome, string senha)
-    {
-        var gerador = new RsaKeyPairGenerator();
-        gerador.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
-        AsymmetricCipherKeyPair par = gerador.GenerateKeyPair();
-        var certificado = new X509V3CertificateGenerator();
-        certificado.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-        certificado.SetIssuerDN(new X509Name(nome));
-        certificado.SetSubjectDN(new X509Name(nome));
-        certificado.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-        certificado.SetNotAfter(DateTime.UtcNow.AddDays(1));
-        certificado.SetPublicKey(par.Public);
-        var loja = new Pkcs12StoreBuilder().Build();
-        loja.SetKeyEntry("chave", new AsymmetricKeyEntry(par.Private),
-            new[] { new X509CertificateEntry(certificado.Generate(new Asn1SignatureFactory("SHA256WITHRSA", par.Private))) });
-        using (var ms = new MemoryStream())
-        {
-            loja.Save(ms, senha.ToCharArray(), new SecureRandom());
-            return ms.ToArray();
         }
     }
 
