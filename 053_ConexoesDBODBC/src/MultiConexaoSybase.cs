@@ -53,6 +53,19 @@ namespace ConexoesDBODBC
         private String isIdentificadorConexao { get; set; }                                     //Armazena o valor do identificador de conexão passado para conexão
         private OdbcConnection Conexao { get { return _conexao; } set { _conexao = value; } }
 
+        public MultiConexaoSybase() { }
+
+        /// <summary>
+        /// Works on the connection another instance opened (the background service's) as it stands
+        /// now; that instance connects, reconnects and closes it.
+        /// </summary>
+        public MultiConexaoSybase(Sybase.MultiConexaoSybase aConexao)
+        {
+            Conexao = aConexao._conexao;
+            Adapter = new OdbcDataAdapter();
+            carregarNumeroBanco();
+        }
+
         #region Tudo relacionado a conexão
        
         /// <summary>

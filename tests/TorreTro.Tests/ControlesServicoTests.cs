@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 // Issue 19: the rules of the service's controls written from their callers (the status of a group,
-// the warnings and integration keys, the audit statuses, the machine's state, the login, the record
+// the warnings, the audit statuses, the machine's state, the login, the record
 // select and callback, the eSocial dismissal load), against the database stand-in.
 [Collection("TorreTro")]
 public class ControlesServicoTests : IDisposable
@@ -82,24 +82,6 @@ public class ControlesServicoTests : IDisposable
         finally
         {
             Ambiente.Executar("DELETE FROM bethadba.geatendimentoacoes_avisos WHERE codigo_grupo = 9003");
-        }
-    }
-
-    [Fact]
-    public void ChaveDeIntegracaoFicaUmaPorEmpresa()
-    {
-        꽀.꽶 chaves = new 꽀.꽶(this.conexao);
-        try
-        {
-            Assert.Equal(string.Empty, chaves.꼻(9004L));
-            Assert.True(chaves.꽀(9004L, "http://a/1", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
-            Assert.True(chaves.꽀(9004L, "http://a/2", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
-            Assert.Equal("http://a/2", chaves.꼻(9004L));
-            Assert.Equal(1L, Convert.ToInt64(Ambiente.Valor("SELECT COUNT(*) FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004")));
-        }
-        finally
-        {
-            Ambiente.Executar("DELETE FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004");
         }
     }
 

@@ -55,3 +55,46 @@ public class EscritoresXmlTests
         Assert.Equal(string.Empty, leitor.꼻());
     }
 }
+
+/// <summary>
+/// The ApiFolha worker (꽇.꽇꼤): each pass runs the payroll-entry import (PayrollEntryImporter.Import),
+/// which stops at its first hidden-table read (its documents' query) and goes to the group's log.
+/// </summary>
+[Collection("TorreTro")]
+public class ApiFolhaTests
+{
+    sealed class Trabalhador : 꽇.꽇꼤
+    {
+        public void Passar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, ExecutionGroup grupo)
+        {
+            global::꽀.꼣 tarefa = new global::꽀.꼣();
+            // Stop already asked: the interval wait after the pass ends at once.
+            tarefa.꽀(true);
+            this.꽰꼛 = tarefa;
+            this.꽀(conexao);
+            this.꽰꽁.꽀(conexao);
+            this.꽰꽁.꽀(grupo);
+            this.꽰꽳.꼨꼿 = conexao;
+            this.꽰꽳.꽀(grupo);
+            this.꼻();
+        }
+    }
+
+    [Fact]
+    public void PassadaImportaLancamentosAteATabelaOculta()
+    {
+        Ambiente.Iniciar();
+        ConexoesDBODBC.Sybase.MultiConexaoSybase conexao = Ambiente.Conectar();
+        try
+        {
+            new Trabalhador().Passar(conexao, (ExecutionGroup)9031);
+            string esperada = Assert.Throws<System.Resources.MissingManifestResourceException>(() => a.gv.꽘꽠()).Message;
+            Assert.Equal("DAT" + esperada, System.Convert.ToString(Ambiente.Valor("SELECT mensagem_log FROM bethadba.geatendimentolog WHERE codigo_grupo = 9031")));
+        }
+        finally
+        {
+            Ambiente.Executar("DELETE FROM bethadba.geatendimentolog WHERE codigo_grupo = 9031");
+            conexao.Desconectar();
+        }
+    }
+}

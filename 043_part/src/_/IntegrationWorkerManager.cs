@@ -50,7 +50,7 @@ namespace 꽀
 
         private global::TorreTro.Rotinas.MonitorCertificadoDigital clipWorker;
 
-        private global::꽫.꽫꼴 eSocialWorker;
+        private global::TrayDorleVex.DatabaseHealthMonitor eSocialWorker;
 
         private global::꽫.꽫꽦 reinfWorker;
 
@@ -60,11 +60,7 @@ namespace 꽀
 
         private global::Atendimento.Notificacoes.MonitorNotificacoes licenseControl;
 
-        private global::TorreTro_cSharp.WebSocketOnvio onvioWebSocket;
-
-        private global::TorreTro_cSharp.WebSocketOnvioIceberg icebergWebSocket;
-
-        private 꼨.꼨꼠 summary;
+        private global::TorreTro_cSharp.WebSocketOnvio summary;
 
         private CancellationTokenSource bankingJobsCancellation;
 
@@ -76,7 +72,7 @@ namespace 꽀
 
         private CancellationTokenSource jobsCancellation;
 
-        private 꼨.꼨꽀 serviceMonitoring;
+        private global::TorreTro_cSharp.WebSocketOnvioIceberg serviceMonitoring;
 
         private global::꽒.OrquestradorExclusaoHistoricoAuditoria calculationOffloading;
 
@@ -288,21 +284,15 @@ namespace 꽀
                     {
                         licenseControl = new global::Atendimento.Notificacoes.MonitorNotificacoes();
                         licenseControl.Iniciar(connection);
-                        // The Onvio and Iceberg sockets start beside the notifications one; each
-                        // starts only when its destination has execution groups.
-                        onvioWebSocket = new global::TorreTro_cSharp.WebSocketOnvio();
-                        onvioWebSocket.Iniciar(connection);
-                        icebergWebSocket = new global::TorreTro_cSharp.WebSocketOnvioIceberg();
-                        icebergWebSocket.Iniciar(connection);
                     }
 
                     // Summary and monitoring are started on every successful load, so Stop always
                     // finds them set after that.
-                    summary = new 꼨.꼨꼠();
-                    summary.꽀(connection);
+                    summary = new global::TorreTro_cSharp.WebSocketOnvio();
+                    summary.Iniciar(connection);
 
-                    serviceMonitoring = new 꼨.꼨꽀();
-                    serviceMonitoring.꽀(connection);
+                    serviceMonitoring = new global::TorreTro_cSharp.WebSocketOnvioIceberg();
+                    serviceMonitoring.Iniciar(connection);
 
                     // Banking jobs and offloading start last; each helper catches and logs its own
                     // failure, so a failure there still leaves the result as Success.
@@ -706,8 +696,8 @@ namespace 꽀
                 // either fails, eSocialWorker stays null and is skipped during stop and wait.
                 if (꼟.꼨꼣 && IsWebSocketEnabled())
                 {
-                    eSocialWorker = new global::꽫.꽫꼴(integrationCancellation);
-                    Thread eSocialThread = new Thread(new ParameterizedThreadStart(eSocialWorker.꽀));
+                    eSocialWorker = new global::TrayDorleVex.DatabaseHealthMonitor(integrationCancellation);
+                    Thread eSocialThread = new Thread(new ParameterizedThreadStart(eSocialWorker.Start));
                     eSocialThread.Name = a.gv.꽊();
                     eSocialThread.Start(environmentManager);
                 }
@@ -832,24 +822,14 @@ namespace 꽀
                 licenseControl.Parar();
             }
 
-            if (onvioWebSocket != null)
-            {
-                onvioWebSocket.FinalizarWebSocket();
-            }
-
-            if (icebergWebSocket != null)
-            {
-                icebergWebSocket.FinalizarWebSocket();
-            }
-
             if (summary != null)
             {
-                summary.꽀();
+                summary.FinalizarWebSocket();
             }
 
             if (serviceMonitoring != null)
             {
-                serviceMonitoring.꽀();
+                serviceMonitoring.FinalizarWebSocket();
             }
         }
 
@@ -926,7 +906,7 @@ namespace 꽀
 
             if (eSocialWorker != null)
             {
-                eSocialWorker.꽿();
+                eSocialWorker.Stop();
             }
 
             if (reinfWorker != null)
@@ -1054,7 +1034,7 @@ namespace 꽀
 
             if (eSocialWorker != null)
             {
-                while (eSocialWorker.꽀())
+                while (eSocialWorker.IsRunning)
                 {
                     Thread.Sleep(2000);
                 }

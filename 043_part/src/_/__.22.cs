@@ -83,8 +83,8 @@ namespace 꽇
 		{
 			try
 			{
-				꽒꼹 lDeRotina = new 꽒꼹(꾉());
-				lDeRotina.꽀(꽰꼛);
+				PayrollEntryImporter lDeRotina = new PayrollEntryImporter(꾉());
+				lDeRotina.Import(꽰꼛);
 			}
 			catch (Exception e)
 			{

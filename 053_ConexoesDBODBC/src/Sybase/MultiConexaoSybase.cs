@@ -23,7 +23,7 @@ namespace ConexoesDBODBC.Sybase
         /// </summary>
         public bool IsVerificarTipoConexao { get; set; } = true;
 
-        protected OdbcConnection _conexao { get; set; }
+        protected internal OdbcConnection _conexao { get; set; }
 
         private OdbcTransaction _transaction { get; set; }
 

@@ -1,16 +1,9 @@
 -- Tables of the background service TorreTro (043) that its written-from-callers classes (issue 19)
--- read and write, beside the agent's tables of 060-atendimento.sql: the integration key kept per
--- company (꽀.꽶), the audit service's file statuses and company initial load (꽀.꾂), the control
+-- read and write, beside the agent's tables of 060-atendimento.sql:
+-- the audit service's file statuses and company initial load (꽀.꾂), the control
 -- and the queue of the eSocial dismissal load (꽀.꽈, 꽀.꾓, 꽀.꾏, 꽀.꾀, 꽀.꼬), and the columns the
--- warnings of an action are written with (꽀.꽶, as the window's InteracaoBanco.insereAviso writes them),
+-- warnings of an action are written with (꽀.꽶, through the window's InteracaoBanco.insereAviso),
 -- the Domínio Web companies and the ignored Onvio company errors (꽀.꽶).
-CREATE TABLE bethadba.geatendimento_chave_integracao (
-  codi_emp bigint PRIMARY KEY,
-  tipo integer NOT NULL,
-  nome varchar(255),
-  url text
-);
-
 CREATE TABLE bethadba.geauditor_status_arquivo (
   tabela varchar(128) NOT NULL,
   codigo bigint NOT NULL,
@@ -67,7 +60,7 @@ ALTER TABLE bethadba.geatendimentoacoes_avisos
   ADD COLUMN IF NOT EXISTS data_log timestamp, ADD COLUMN IF NOT EXISTS mostrar_aviso integer,
   ADD COLUMN IF NOT EXISTS mensagem_erro text;
 ALTER TABLE bethadba.geatendimentoacoes_onvio_avisos
-  ADD COLUMN IF NOT EXISTS clausula_aviso text, ADD COLUMN IF NOT EXISTS tipo_aviso integer,
+  ADD COLUMN IF NOT EXISTS guid_contabil varchar(64), ADD COLUMN IF NOT EXISTS clausula_aviso text, ADD COLUMN IF NOT EXISTS tipo_aviso integer,
   ADD COLUMN IF NOT EXISTS data_log timestamp, ADD COLUMN IF NOT EXISTS mostrar_aviso integer,
   ADD COLUMN IF NOT EXISTS mensagem_erro text;
 
