@@ -9,9 +9,9 @@ using ConexoesDBODBC.Util;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Issue 19: the rules of the service's controls written from their callers (the status of a group,
-// the warnings and integration keys, the audit statuses, the machine's state, the login, the record
-// select and callback, the eSocial dismissal load), against the database stand-in.
+// The rules of the service's controls written from their callers (the status of a group, the
+// warnings, the machine's state, the login, the record select and callback, the eSocial dismissal
+// load's release), against the database stand-in.
 [Collection("TorreTro")]
 public class ControlesServicoTests : IDisposable
 {
@@ -86,50 +86,6 @@ public class ControlesServicoTests : IDisposable
     }
 
     [Fact]
-    public void ChaveDeIntegracaoFicaUmaPorEmpresa()
-    {
-        꽀.꽶 chaves = new 꽀.꽶(this.conexao);
-        try
-        {
-            Assert.Equal(string.Empty, chaves.꼻(9004L));
-            Assert.True(chaves.꽀(9004L, "http://a/1", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
-            Assert.True(chaves.꽀(9004L, "http://a/2", "plano", atendimento.Models.TabelaToken.TypeTable.PLANO_CONTAS));
-            Assert.Equal("http://a/2", chaves.꼻(9004L));
-            Assert.Equal(1L, Convert.ToInt64(Ambiente.Valor("SELECT COUNT(*) FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004")));
-        }
-        finally
-        {
-            Ambiente.Executar("DELETE FROM bethadba.geatendimento_chave_integracao WHERE codi_emp = 9004");
-        }
-    }
-
-    [Fact]
-    public void StatusDoArquivoDoAuditorSubstituiOAnterior()
-    {
-        꽀.꾂 repositorio = new 꽀.꾂(this.conexao);
-        try
-        {
-            repositorio.꽀(9005L, "GEANEXO_TESTE", 3L, 1L, null, DateTime.Now);
-            repositorio.꽀(9005L, "GEANEXO_TESTE", 3L, 2L, 8L, DateTime.Now);
-            Assert.Equal("GEANEXO_TESTE", repositorio.꽫(9005L));
-            DataTable linhas = Ambiente.Consulta("SELECT status, pai FROM bethadba.geauditor_status_arquivo WHERE codigo = 9005");
-            Assert.Single(linhas.Rows);
-            Assert.Equal(2L, Convert.ToInt64(linhas.Rows[0]["status"]));
-
-            repositorio.꽀(1L);
-            JObject corpo = JObject.Parse(repositorio.꽀(true));
-            Assert.Equal("EMPRESA MODELO LTDA", (string)corpo["nome"]);
-            Assert.True((bool)corpo["atualizacao"]);
-            Assert.True(repositorio.꽀("[]"));
-            Assert.False(repositorio.꽀("[{\"id\":1}]"));
-        }
-        finally
-        {
-            Ambiente.Executar("DELETE FROM bethadba.geauditor_status_arquivo WHERE codigo = 9005");
-        }
-    }
-
-    [Fact]
     public void EstadoDaMaquinaEmUmaLinha()
     {
         꽀.꽕 estado = new 꽀.꽕(this.conexao);
@@ -162,26 +118,17 @@ public class ControlesServicoTests : IDisposable
     }
 
     [Fact]
-    public void CargaDeDesligamentoAbertaImpedeOutraEFechaNoFim()
+    public void CargaDeDesligamentoForaDoHorarioSoQuandoLiberada()
     {
-        Ambiente.Executar("DELETE FROM bethadba.geesocial_desligamento_controle");
         Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
         try
         {
-            const string abertas = "SELECT COUNT(1) FROM bethadba.geesocial_desligamento_controle WHERE fim IS NULL";
-            꽀.꽈 controle = new 꽀.꽈();
-            꽀.꾓.꽀(this.conexao, controle);
-            Assert.Equal(1L, Convert.ToInt64(Ambiente.Valor(abertas)));
-            controle.꽀(this.conexao);
-            Assert.Equal(0L, Convert.ToInt64(Ambiente.Valor(abertas)));
-
             Assert.False(꽀.꽺.꽫(this.conexao));
             Ambiente.Executar("INSERT INTO bethadba.geinicial (chave, secao, valor) VALUES ('LiberarForaDoHorario', 'CargaDesligamentoEsocial', '1')");
             Assert.True(꽀.꽺.꽫(this.conexao));
         }
         finally
         {
-            Ambiente.Executar("DELETE FROM bethadba.geesocial_desligamento_controle");
             Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
         }
     }

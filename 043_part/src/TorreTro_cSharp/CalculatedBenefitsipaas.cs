@@ -4,17 +4,12 @@ namespace TorreTro_cSharp
 {
     /// <summary>
     /// The benefits socket service the Iceberg starter registers for the DominioBeneficios group (its
-    /// event name is in the starters' hidden table): a received benefits payload goes to the
+    /// event name is not in the project): a received benefits payload goes to the
     /// service's 꼨.BenefitManifestProcessor, which stores its benefits for the group's processing
     /// (ProcessPendingBenefits).
     /// </summary>
     public class CalculatedBenefitsipaas : ServicoEventoWebSocket
     {
-        public override string EventoName()
-        {
-            return VariaveisGlobaisConstantes.EVENTO_BENEFICIOS_CALCULADOS;
-        }
-
         public override void CloseReceive(string json, MultiConexaoSybase conexaoadmin, out bool desativarenvia)
         {
             desativarenvia = false;

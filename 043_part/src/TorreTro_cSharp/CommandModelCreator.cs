@@ -6,8 +6,8 @@ namespace TorreTro_cSharp
     /// The queries of the socket starters (WebSocketOnvio, WebSocketOnvioIceberg), written from them.
     /// The execution groups of a destination are the service's control queries (꽀.꽴, as the
     /// notification monitor reads them: any group of the destination says whether the socket is
-    /// configured, its active groups say which services to register); the product queries are in
-    /// the starters' hidden table.
+    /// configured, its active groups say which services to register); the product queries are not
+    /// in the project and fail plainly.
     /// </summary>
     public static class CommandModelCreator
     {
@@ -23,12 +23,12 @@ namespace TorreTro_cSharp
 
         public static string GetCommandIsProductEnabled()
         {
-            return VariaveisGlobaisConstantes.SQL_PRODUTO_BANKING;
+            throw new System.NotSupportedException("O SQL que diz se o produto banking da empresa está ativo não faz parte do projeto.");
         }
 
         public static string GetCommandIsProductSalaryAdvance()
         {
-            return VariaveisGlobaisConstantes.SQL_PRODUTO_ADIANTAMENTO_SALARIAL;
+            throw new System.NotSupportedException("O SQL que diz se o produto de adiantamento salarial está ativo não faz parte do projeto.");
         }
     }
 }

@@ -2,13 +2,13 @@ namespace TorreTro_cSharp
 {
     /// <summary>
     /// The Iceberg socket's channel for the starter (WebSocketOnvioIceberg), as the Onvio one
-    /// (꽇.꽇꼠's settings) under its own name (the starters' hidden table).
+    /// (꽇.꽇꼠's settings) under its own name, which is not in the project.
     /// </summary>
     public class IcebergClientWebSocketConnection : 꽇.꽇꼠, 꽒.꽒꽗
     {
         public new string 꽀()
         {
-            return VariaveisGlobaisConstantes.CANAL_ICEBERG;
+            throw new System.NotSupportedException("O nome do canal WebSocket do Iceberg não faz parte do projeto.");
         }
     }
 }

@@ -1,14 +1,10 @@
 namespace TorreTro_cSharp
 {
     /// <summary>
-    /// The socket service the starters register for the PayrollLoan group (its event name is in the
-    /// starters' hidden table); see ServicoEventoWebSocket.
+    /// The socket service the starters register for the PayrollLoan group (its event name is not
+    /// in the project); see ServicoEventoWebSocket.
     /// </summary>
     public class PayrollLoanService : ServicoEventoWebSocket
     {
-        public override string EventoName()
-        {
-            return VariaveisGlobaisConstantes.EVENTO_EMPRESTIMO_CONSIGNADO;
-        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 using Dominio.RotinasAutomaticas.Client.OrchestratorApi.Common.Models.Requests;
 
 namespace TorreTro_cSharp
@@ -9,13 +8,15 @@ namespace TorreTro_cSharp
     /// The socket services the starters register whose classes the checkout does not hold, written
     /// from the starters and from the two it holds (BoxeManifestServices, ContaAzulAccountPlanService):
     /// topic, transmission and token texts built from the event name, the reply to the channel's
-    /// context, no password. A received event is stored as it came for its group's processor, as the
-    /// services beside them store theirs (the Boxe activations, the chart-of-accounts messages); the
-    /// queue's SQL and names are in the starters' hidden table.
+    /// context, no password. Each service's event name, and the queue a received event would wait in
+    /// for its group's processor, are not in the project: they fail plainly.
     /// </summary>
     public abstract class ServicoEventoWebSocket : AbstractWebSocketService
     {
-        public abstract string EventoName();
+        public virtual string EventoName()
+        {
+            throw new NotSupportedException("O nome do evento WebSocket de " + this.GetType().Name + " não faz parte do projeto.");
+        }
 
         public string GetEventsEventTopic()
         {
@@ -34,15 +35,7 @@ namespace TorreTro_cSharp
 
         public virtual void CloseReceive(string json, MultiConexaoSybase conexaoadmin, out bool desativarenvia)
         {
-            desativarenvia = false;
-            ODBCManager comando = new ODBCManager
-            {
-                CommandModel = VariaveisGlobaisConstantes.SQL_GRAVAR_EVENTO,
-                TableName = VariaveisGlobaisConstantes.TABELA_EVENTOS
-            };
-            comando.AddArgumentsValue(VariaveisGlobaisConstantes.ARGUMENTO_EVENTO, this.EventoName());
-            comando.AddArgumentsValue(VariaveisGlobaisConstantes.ARGUMENTO_JSON, json);
-            conexaoadmin.ExecuteCommand(comando, false);
+            throw new NotSupportedException("A fila dos eventos recebidos pelos serviços WebSocket (tabela e SQL) não faz parte do projeto.");
         }
 
         public string TransmissionFormat()

@@ -22,31 +22,8 @@ namespace TorreTro_cSharp
         public static string EVENTO_PLANO_CONTAS_CONTA_AZUL => hc[11] ?? hd(11, 0, 0);
         public static string SUFIXO_TOKEN_RETORNO => hc[12] ?? hd(12, 0, 0);
         public static string EVENTO_RETORNO_PLANO_CONTAS_CONTA_AZUL => hc[13] ?? hd(13, 0, 0);
-        public static string SQL_GRAVAR_EVENTO => hc[14] ?? hd(14, 0, 0);
-        public static string TABELA_EVENTOS => hc[15] ?? hd(15, 0, 0);
-        public static string ARGUMENTO_EVENTO => hc[16] ?? hd(16, 0, 0);
-        public static string ARGUMENTO_JSON => hc[17] ?? hd(17, 0, 0);
-        public static string SQL_PRODUTO_BANKING => hc[18] ?? hd(18, 0, 0);
-        public static string SQL_PRODUTO_ADIANTAMENTO_SALARIAL => hc[19] ?? hd(19, 0, 0);
-        public static string TABELA_EMPRESA_ICEBERG => hc[20] ?? hd(20, 0, 0);
-        public static string COLUNA_SITUACAO_BANKING => hc[21] ?? hd(21, 0, 0);
-        public static string TABELA_PRODUTO_ADIANTAMENTO_SALARIAL => hc[22] ?? hd(22, 0, 0);
-        public static string NUMERO_CONVENIO_VGT => hc[23] ?? hd(23, 0, 0);
-        public static string CANAL_ONVIO => hc[24] ?? hd(24, 0, 0);
-        public static string CANAL_ICEBERG => hc[25] ?? hd(25, 0, 0);
-        public static string EVENTO_LANCAMENTOS_CONTABEIS => hc[26] ?? hd(26, 0, 0);
-        public static string EVENTO_BOXE_SATISFACAO => hc[27] ?? hd(27, 0, 0);
-        public static string EVENTO_BENEFICIOS_CALCULADOS => hc[28] ?? hd(28, 0, 0);
-        public static string EVENTO_BAIXA_ENCARGOS_CONTA_AZUL => hc[29] ?? hd(29, 0, 0);
-        public static string EVENTO_APURACAO_ASSISTIDA_RECEBIMENTO => hc[30] ?? hd(30, 0, 0);
-        public static string EVENTO_BRCLIENT => hc[31] ?? hd(31, 0, 0);
-        public static string EVENTO_LANCAMENTOS_ICEBERG => hc[32] ?? hd(32, 0, 0);
-        public static string EVENTO_CONTAS_FINANCEIRAS_ICEBERG => hc[33] ?? hd(33, 0, 0);
-        public static string EVENTO_ADIANTAMENTO_SALARIAL => hc[34] ?? hd(34, 0, 0);
-        public static string EVENTO_LOAN_INFORMATION_BANKING => hc[35] ?? hd(35, 0, 0);
-        public static string EVENTO_EMPRESTIMO_CONSIGNADO => hc[36] ?? hd(36, 0, 0);
 
-        private static readonly string[] hc = new string[37];
+        private static readonly string[] hc = new string[14];
 
         private static string hd(int index, int start, int length)
         {

@@ -3,8 +3,8 @@ namespace TorreTro_cSharp
     /// <summary>
     /// Names and values of the company's data that the socket starters and services read, written
     /// from them. The groups' table and group column are the ones the service's notification monitor
-    /// reads with the same queries (a.gv); the rest is in the starters' hidden table
-    /// (VariaveisGlobaisConstantes), which fails plainly: nothing here is made up.
+    /// reads with the same queries (a.gv); the rest is not in the project and fails plainly: nothing
+    /// here is made up.
     /// </summary>
     public static class VariaveisGlobaisDadosEmpresa
     {
@@ -20,22 +20,22 @@ namespace TorreTro_cSharp
 
         public static string TabelaEmpresaIceberg
         {
-            get { return VariaveisGlobaisConstantes.TABELA_EMPRESA_ICEBERG; }
+            get { throw new System.NotSupportedException("A tabela das empresas do Iceberg não faz parte do projeto."); }
         }
 
         public static string BankingStatus
         {
-            get { return VariaveisGlobaisConstantes.COLUNA_SITUACAO_BANKING; }
+            get { throw new System.NotSupportedException("A coluna da situação do banking não faz parte do projeto."); }
         }
 
         public static string VerificarProdutoAdiantamentoSalarial
         {
-            get { return VariaveisGlobaisConstantes.TABELA_PRODUTO_ADIANTAMENTO_SALARIAL; }
+            get { throw new System.NotSupportedException("A tabela do produto de adiantamento salarial não faz parte do projeto."); }
         }
 
         public static string VgtAgreementNumber
         {
-            get { return VariaveisGlobaisConstantes.NUMERO_CONVENIO_VGT; }
+            get { throw new System.NotSupportedException("O número do convênio VGT não faz parte do projeto."); }
         }
     }
 }

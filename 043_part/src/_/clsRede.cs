@@ -6,17 +6,18 @@ namespace 꼨
     /// <summary>
     /// Date of the last controleAPI event received (꼨꼝 moves it forward with each event, inside
     /// the event's transaction). Written from that caller in the form of 꼨꽊: one stored date, kept
-    /// in the control-dates table under its own key; the third argument also logs the change.
+    /// through RegistroMensagensRecebidas (its table is not in the project); the third argument also
+    /// logs the change.
     /// </summary>
     public class clsRede
     {
-        private const string Chave = "CONTROLEAPI_EVENTOS";
+        private const string Descricao = "a data do último evento do controleAPI";
 
         public void AtualizarDataEvento(DateTime data, MultiConexaoSybase conexao, bool gravarLog)
         {
-            if (RegistroMensagensRecebidas.AvancarData(Chave, data, conexao, true) && gravarLog)
+            if (RegistroMensagensRecebidas.AvancarData(Descricao, data, conexao, true) && gravarLog)
             {
-                global::꽀.꼟.꽀(Chave + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Chave, a.gv.꼢(), conexao);
+                global::꽀.꼟.꽀(Descricao + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
             }
         }
     }

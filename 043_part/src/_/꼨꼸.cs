@@ -10,12 +10,12 @@ namespace 꼨
     /// </summary>
     public class 꼨꼸
     {
-        private const string Chave = "TRANSFERENCIA_ASSINATURA";
+        private const string Descricao = "a data da última transferência de documentos assinados";
 
         public void 꽀(string conteudo, MultiConexaoSybase conexao)
         {
-            RegistroMensagensRecebidas.Gravar(Chave, conteudo, conexao);
-            RegistroMensagensRecebidas.AvancarData(Chave, DateTime.Now, conexao);
+            RegistroMensagensRecebidas.Gravar(Descricao, conteudo, conexao);
+            RegistroMensagensRecebidas.AvancarData(Descricao, DateTime.Now, conexao);
         }
     }
 }

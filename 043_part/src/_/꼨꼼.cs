@@ -1,8 +1,5 @@
 using System;
-using System.Data;
-using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꼨
 {
@@ -10,7 +7,8 @@ namespace 꼨
     /// The accounts of the accounting company's chart that the ledger mapping looks up and creates
     /// (STP_DominioPay 꼨꼯, 꼨꽉), written from those callers: whether an account exists, the next free
     /// account number, the account found by a name or by a ledger description, and the creation of an
-    /// account under the configured mask. Its table is in the stand-in schema (091-torretro-banking.sql).
+    /// account under the configured mask. The chart's table and SQL are the product's and not in the
+    /// project: each member fails plainly.
     /// </summary>
     public class 꼨꼼
     {
@@ -26,13 +24,7 @@ namespace 꼨
         /// </summary>
         public bool 꽀(long empresa, long conta, MultiConexaoSybase conexao)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT CONTA FROM BETHADBA.TORRETRO_PLANO_CONTAS WHERE CODI_EMP = ? AND CONTA = ?", TableName = "TORRETRO_PLANO_CONTAS" };
-            comando.AddArgumentsValue(a.gv.꽷(), empresa);
-            comando.AddArgumentsValue("CONTA", conta);
-            using (DataTable tabela = conexao.GetDataTable(comando, true))
-            {
-                return tabela.Rows.Count > 0;
-            }
+            throw Ausente();
         }
 
         /// <summary>
@@ -40,17 +32,7 @@ namespace 꼨
         /// </summary>
         public long 꽀(long empresa, MultiConexaoSybase conexao)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT MAX(CONTA) FROM BETHADBA.TORRETRO_PLANO_CONTAS WHERE CODI_EMP = ?", TableName = "TORRETRO_PLANO_CONTAS" };
-            comando.AddArgumentsValue(a.gv.꽷(), empresa);
-            using (DataTable tabela = conexao.GetDataTable(comando, true))
-            {
-                if (tabela.Rows.Count > 0 && tabela.Rows[0][0] != DBNull.Value)
-                {
-                    return Convert.ToInt64(tabela.Rows[0][0]) + 1;
-                }
-            }
-
-            return 1;
+            throw Ausente();
         }
 
         /// <summary>
@@ -65,13 +47,7 @@ namespace 꼨
                 return 0;
             }
 
-            long codigo = usarCodigo && conta != 0 && !this.꽀(empresa, conta, conexao) ? conta : this.꽀(empresa, conexao);
-            ODBCManager comando = new ODBCManager { CommandModel = "INSERT INTO BETHADBA.TORRETRO_PLANO_CONTAS (CODI_EMP, CONTA, NOME, MASCARA) VALUES (?, ?, ?, ?)", TableName = "TORRETRO_PLANO_CONTAS" };
-            comando.AddArgumentsValue(a.gv.꽷(), empresa);
-            comando.AddArgumentsValue("CONTA", codigo);
-            comando.AddArgumentsValue("NOME", nome);
-            comando.AddArgumentsValue("MASCARA", mascara);
-            return ((ConexaoDBODBC)conexao).ExecuteCommand(comando, true) > 0 ? codigo : 0;
+            throw Ausente();
         }
 
         /// <summary>
@@ -79,21 +55,7 @@ namespace 꼨
         /// </summary>
         public bool 꽀(long ledger, string descricao, out long conta, MultiConexaoSybase conexao)
         {
-            conta = 0;
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT CONTA FROM BETHADBA.TORRETRO_PLANO_CONTAS WHERE LEDGER = ? AND NOME = ? AND GRUPO = ?", TableName = "TORRETRO_PLANO_CONTAS" };
-            comando.AddArgumentsValue("LEDGER", ledger);
-            comando.AddArgumentsValue("NOME", descricao);
-            comando.AddArgumentsValue("GRUPO", this.configuracao?.꼻() ?? 0L);
-            using (DataTable tabela = conexao.GetDataTable(comando, true))
-            {
-                if (tabela.Rows.Count == 0 || tabela.Rows[0]["CONTA"] == DBNull.Value)
-                {
-                    return false;
-                }
-
-                conta = Convert.ToInt64(tabela.Rows[0]["CONTA"]);
-                return conta != 0;
-            }
+            throw Ausente();
         }
 
         /// <summary>
@@ -102,21 +64,12 @@ namespace 꼨
         /// </summary>
         public bool 꽀(long empresa, string nome, ref long conta, ref string descricao, ref string classificacao, MultiConexaoSybase conexao)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT CONTA, NOME, CLASSIFICACAO FROM BETHADBA.TORRETRO_PLANO_CONTAS WHERE CODI_EMP = ? AND NOME = ?", TableName = "TORRETRO_PLANO_CONTAS" };
-            comando.AddArgumentsValue(a.gv.꽷(), empresa);
-            comando.AddArgumentsValue("NOME", nome);
-            using (DataTable tabela = conexao.GetDataTable(comando, true))
-            {
-                if (tabela.Rows.Count == 0)
-                {
-                    return false;
-                }
+            throw Ausente();
+        }
 
-                conta = Convert.ToInt64(tabela.Rows[0]["CONTA"]);
-                descricao = Convert.ToString(tabela.Rows[0]["NOME"]);
-                classificacao = Convert.ToString(tabela.Rows[0]["CLASSIFICACAO"]);
-                return true;
-            }
+        private static NotSupportedException Ausente()
+        {
+            return new NotSupportedException("A tabela e o SQL do plano de contas da empresa, que o mapeamento bancário consulta e grava, não fazem parte do projeto.");
         }
     }
 }

@@ -5,18 +5,18 @@ namespace 꼨
 {
     /// <summary>
     /// Date of the last integrations publication (꽇꽢 and the SMS campaign). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
-    /// kept in the control-dates table under its own key.
+    /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
     public class 꼨꽊
     {
-        private const string Chave = "PUBLICACAO_INTEGRACOES";
+        private const string Descricao = "a data da última publicação das integrações";
 
         /// <summary>
         /// The stored date, or null when there is no row or the value is empty.
         /// </summary>
         public DateTime? 꽀(MultiConexaoSybase conexao, bool usarTransacao)
         {
-            return RegistroMensagensRecebidas.LerData(Chave, conexao, usarTransacao);
+            return RegistroMensagensRecebidas.LerData(Descricao, conexao, usarTransacao);
         }
 
         /// <summary>
@@ -25,14 +25,14 @@ namespace 꼨
         /// </summary>
         public void 꽀(DateTime data, MultiConexaoSybase conexao, bool gravarLog)
         {
-            if (!RegistroMensagensRecebidas.AvancarData(Chave, data, conexao))
+            if (!RegistroMensagensRecebidas.AvancarData(Descricao, data, conexao))
             {
                 return;
             }
 
             if (gravarLog)
             {
-                global::꽀.꼟.꽀(Chave + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Chave, a.gv.꼢(), conexao);
+                global::꽀.꼟.꽀(Descricao + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
             }
         }
     }

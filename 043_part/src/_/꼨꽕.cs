@@ -10,7 +10,8 @@ namespace 꼨
     /// Runs the participant commands that STP_DominioPay (꼨꼯) builds in a 꼨꼣 (the entity table, its
     /// column suffix and its select/update/insert texts) and reads the found participant back,
     /// written from that caller. Column names are the caller's: the service's fragments (a.gv) with
-    /// the table's suffix.
+    /// the table's suffix. The code-in-use check and the municipalities need the product's SQL and
+    /// table, which are not in the project: they fail plainly.
     /// </summary>
     public class 꼨꽕
     {
@@ -90,13 +91,7 @@ namespace 꼨
         /// </summary>
         public bool 꽀(long empresa, long codigo, 꼨꼣 tabela)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT 1 FROM BETHADBA." + tabela.꽀() + " WHERE CODI_EMP = ? AND " + a.gv.꽵꽧() + tabela.꽒() + " = ?", TableName = tabela.꽀() };
-            comando.AddArgumentsValue(a.gv.꽷(), empresa);
-            comando.AddArgumentsValue(a.gv.꽵꽧() + tabela.꽒(), codigo);
-            using (DataTable dados = this.conexao.GetDataTable(comando, true))
-            {
-                return dados.Rows.Count > 0;
-            }
+            throw new NotSupportedException("O SQL que procura o código do participante na tabela da empresa não faz parte do projeto.");
         }
 
         /// <summary>
@@ -104,12 +99,7 @@ namespace 꼨
         /// </summary>
         public string 꽀(string municipio)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "SELECT CODIGO FROM BETHADBA.TORRETRO_MUNICIPIOS WHERE NOME = ?", TableName = "TORRETRO_MUNICIPIOS" };
-            comando.AddArgumentsValue("NOME", municipio);
-            using (DataTable dados = this.conexao.GetDataTable(comando, true))
-            {
-                return dados.Rows.Count > 0 ? Convert.ToString(dados.Rows[0]["CODIGO"]) : string.Empty;
-            }
+            throw new NotSupportedException("A tabela e o SQL dos códigos dos municípios não fazem parte do projeto.");
         }
     }
 }

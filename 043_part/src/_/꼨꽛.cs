@@ -13,7 +13,7 @@ namespace 꼨
     /// </summary>
     public class 꼨꽛
     {
-        private const string Chave = "TRANSACAO_FINANCEIRA";
+        private const string Descricao = "a data da última transação financeira recebida";
 
         public void 꽀(string conteudo, MultiConexaoSybase conexao)
         {
@@ -35,10 +35,10 @@ namespace 꼨
                 }
             }
 
-            RegistroMensagensRecebidas.Gravar(Chave, conteudo, conexao);
+            RegistroMensagensRecebidas.Gravar(Descricao, conteudo, conexao);
             if (ultima.HasValue)
             {
-                RegistroMensagensRecebidas.AvancarData(Chave, ultima.Value, conexao);
+                RegistroMensagensRecebidas.AvancarData(Descricao, ultima.Value, conexao);
             }
         }
     }

@@ -8,12 +8,13 @@ namespace 꼨
     /// <summary>
     /// Date of the last service-desk event recorded (꼨꼟 moves it forward with each event it
     /// receives, inside the event's transaction, even when the event itself is skipped). Written
-    /// from that caller in the form of 꼨꽊: one stored date under its own key in the control-dates
-    /// table; a text that is not a date is only logged; the last argument also logs the change.
+    /// from that caller in the form of 꼨꽊: one stored date, kept through RegistroMensagensRecebidas
+    /// (its table is not in the project); a text that is not a date is only logged; the last
+    /// argument also logs the change.
     /// </summary>
     public class 꼨꽞
     {
-        private const string Chave = "EVENTOS_ATENDIMENTO";
+        private const string Descricao = "a data do último evento do atendimento";
 
         public void 꽀(string data, MultiConexaoSybase conexao, bool gravarLog)
         {
@@ -25,14 +26,14 @@ namespace 꼨
             DateTime valor;
             if (!DateTime.TryParse(data, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out valor))
             {
-                global::꽀.꼟.꽀(Chave + ": " + data, Thread.CurrentThread.Name, Chave, a.gv.꼣(), conexao);
+                global::꽀.꼟.꽀(Descricao + ": " + data, Thread.CurrentThread.Name, Descricao, a.gv.꼣(), conexao);
                 return;
             }
 
-            RegistroMensagensRecebidas.AvancarData(Chave, valor, conexao);
+            RegistroMensagensRecebidas.AvancarData(Descricao, valor, conexao);
             if (gravarLog)
             {
-                global::꽀.꼟.꽀(Chave + ": " + valor.ToString("yyyy-MM-dd HH:mm:ss"), Thread.CurrentThread.Name, Chave, a.gv.꼢(), conexao);
+                global::꽀.꼟.꽀(Descricao + ": " + valor.ToString("yyyy-MM-dd HH:mm:ss"), Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
             }
         }
     }

@@ -10,12 +10,12 @@ namespace 꼨
     /// </summary>
     public class 꼨꽳
     {
-        private const string Chave = "EVENTOS_ASSINATURA";
+        private const string Descricao = "a data do último evento das assinaturas";
 
         public void 꽀(string conteudo, MultiConexaoSybase conexao)
         {
-            RegistroMensagensRecebidas.Gravar(Chave, conteudo, conexao);
-            RegistroMensagensRecebidas.AvancarData(Chave, DateTime.Now, conexao);
+            RegistroMensagensRecebidas.Gravar(Descricao, conteudo, conexao);
+            RegistroMensagensRecebidas.AvancarData(Descricao, DateTime.Now, conexao);
         }
     }
 }

@@ -6,18 +6,18 @@ namespace 꼨
     /// <summary>
     /// Date of the last accounting entry received (LancamentosContabeisDados), written from that
     /// caller in the form of ControleUltimaAtualizacao: a single stored date that only moves forward,
-    /// kept in the control-dates table under its own key.
+    /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
     public class 꼨꽹
     {
-        private const string Chave = "LANCAMENTOS_CONTABEIS";
+        private const string Descricao = "a data do último lançamento contábil recebido";
 
         /// <summary>
         /// Stores the date when it is later than the stored one, inserting the row the first time.
         /// </summary>
         public void 꽀(DateTime data, MultiConexaoSybase conexao)
         {
-            RegistroMensagensRecebidas.AvancarData(Chave, data, conexao);
+            RegistroMensagensRecebidas.AvancarData(Descricao, data, conexao);
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace 꼨
         /// </summary>
         public void 꽀(MultiConexaoSybase conexao, ref DateTime data)
         {
-            data = RegistroMensagensRecebidas.LerData(Chave, conexao) ?? data;
+            data = RegistroMensagensRecebidas.LerData(Descricao, conexao) ?? data;
         }
     }
 }

@@ -1,11 +1,12 @@
+using System;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꽀
 {
     /// <summary>
-    /// The control record of a run of the eSocial dismissal load
-    /// (BETHADBA.GEESOCIAL_DESLIGAMENTO_CONTROLE): 꾓 opens it, and 꽀 closes it when the run ends.
+    /// The control record of a run of the eSocial dismissal load: 꾓 opens it, and 꽀 closes it when
+    /// the run ends. The product's table and SQL for it are not in the project, so closing fails
+    /// plainly.
     /// </summary>
     public class 꽈
     {
@@ -15,9 +16,7 @@ namespace 꽀
         /// <summary>Closes the run: its end time is written.</summary>
         public void 꽀(MultiConexaoSybase conexao)
         {
-            ODBCManager comando = new ODBCManager { CommandModel = "UPDATE BETHADBA.GEESOCIAL_DESLIGAMENTO_CONTROLE SET FIM = CURRENT TIMESTAMP WHERE CODIGO = ?" };
-            comando.AddArgumentsValue("CODIGO", this.Codigo);
-            conexao.ExecuteCommand(comando);
+            throw new NotSupportedException("A tabela e o SQL do controle da carga de desligamento do eSocial não fazem parte do projeto.");
         }
     }
 }
