@@ -7,9 +7,10 @@ namespace ConsoleIntegracaoAppSegurador.DAO
     /// <summary>
     /// Builds the filter a record is looked up by (DAOConsulta.GetFiltro/GetFiltroExpressao): the
     /// model's filter holds the values of the primary key, in the order of its columns, split by
-    /// the filter separator; each key column is compared with its value (or, bound, with a
-    /// parameter of that value; or, for the expression filter, its expression where it has one),
-    /// the comparisons joined by AND. The SQL fragments are hidden in TextosFiltro.
+    /// the filter separator; each key column is compared with a parameter of its value, the
+    /// comparisons joined by AND. The values go only as parameters: the forms that would return the
+    /// SQL without its parameters (the plain and the expression filter) fail plainly. The SQL
+    /// fragments are in TextosFiltro, which the project does not have.
     /// </summary>
     public class DAOFiltroPesq
     {
@@ -19,22 +20,25 @@ namespace ConsoleIntegracaoAppSegurador.DAO
 
         public void MontarFiltro(string filtro, out string sql)
         {
-            List<PredicateValue> parametros;
-            sql = this.Montar(filtro, false, false, out parametros);
+            throw SemParametros();
         }
 
         public void MontarFiltro(string filtro, out string sql, out List<PredicateValue> parametros)
         {
-            sql = this.Montar(filtro, true, false, out parametros);
+            sql = this.Montar(filtro, out parametros);
         }
 
         public void MontarFiltroExpressao(string filtro, out string sql)
         {
-            List<PredicateValue> parametros;
-            sql = this.Montar(filtro, false, true, out parametros);
+            throw SemParametros();
         }
 
-        private string Montar(string filtro, bool parametrizado, bool expressao, out List<PredicateValue> parametros)
+        private static System.NotSupportedException SemParametros()
+        {
+            return new System.NotSupportedException("DAOFiltroPesq: o filtro sem a lista de parâmetros poria os valores no texto do SQL; os valores vão só como parâmetros.");
+        }
+
+        private string Montar(string filtro, out List<PredicateValue> parametros)
         {
             parametros = new List<PredicateValue>();
             List<ModelColumn> chaves = this.Chaves ?? new List<ModelColumn>();
@@ -48,16 +52,8 @@ namespace ConsoleIntegracaoAppSegurador.DAO
                     sql.Append(TextosFiltro.Conjuncao());
                 }
 
-                sql.Append(expressao && chave.IsExpressao() ? chave.GetExpressao() : chave.GetNome());
-                if (parametrizado)
-                {
-                    sql.Append(TextosFiltro.IgualParametro());
-                    parametros.Add(new PredicateValue(chave.GetNome(), valores[indice]));
-                }
-                else
-                {
-                    sql.Append(TextosFiltro.Igual()).Append(valores[indice]);
-                }
+                sql.Append(chave.GetNome()).Append(TextosFiltro.IgualParametro());
+                parametros.Add(new PredicateValue(chave.GetNome(), valores[indice]));
             }
 
             return sql.ToString();
