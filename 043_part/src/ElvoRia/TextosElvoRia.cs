@@ -1,10 +1,9 @@
 namespace ElvoRia
 {
     /// <summary>
-    /// Hidden string table ElvoRia.TextosElvoRia (SQL, names and texts its callers read), in the form of the
-    /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
-    /// The data resource is not part of the project, and where each entry lies in it is not known
-    /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Values (SQL, names and texts) that the classes written for the project read here and that
+    /// the project does not have: this is not one of the product's hidden tables. Each accessor
+    /// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
     /// </summary>
     internal static partial class TextosElvoRia
     {
@@ -14,9 +13,7 @@ namespace ElvoRia
 
         private static string hd(int index, int start, int length)
         {
-            if (typeof(TextosElvoRia).Assembly.GetManifestResourceStream("ElvoRia.TextosElvoRia") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela de textos ElvoRia.TextosElvoRia: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela de textos ElvoRia.TextosElvoRia: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("ElvoRia.TextosElvoRia: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

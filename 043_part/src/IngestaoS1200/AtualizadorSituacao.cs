@@ -9,7 +9,7 @@ namespace IngestaoS1200
     /// (S1200PipelineIngestao): published (situation 1) with the HTTP code; a result with the
     /// identifier the API knows the event by, published or in error (situation 2) with its
     /// message; or, for an error worth retrying, the code and message with the event still waiting
-    /// (situation 0). The commands and their parameter names are hidden in TextosS1200; the values
+    /// (situation 0). The commands and their parameter names are in TextosS1200 (not in the project); the values
     /// are bound as parameters.
     /// </summary>
     internal static class AtualizadorSituacao

@@ -5,7 +5,7 @@ namespace IngestaoS1200
 
     /// <summary>
     /// Maps a row of the pending-events query (S1200PipelineIngestao.CarregarPendentes) to an
-    /// S1200Evento. The column names are the query's, hidden in TextosS1200 like the query itself.
+    /// S1200Evento. The column names are the query's, in TextosS1200 like the query itself (not in the project).
     /// A missing or DBNull cell gives null (or no value); the company code is required.
     /// </summary>
     internal static class S1200EventoMapper

@@ -1,10 +1,9 @@
 namespace IngestaoS1200
 {
     /// <summary>
-    /// Hidden string table IngestaoS1200.TextosS1200 (SQL, names and texts its callers read), in the form of the
-    /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
-    /// The data resource is not part of the project, and where each entry lies in it is not known
-    /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Values (SQL, names and texts) that the classes written for the project read here and that
+    /// the project does not have: this is not one of the product's hidden tables. Each accessor
+    /// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
     /// </summary>
     internal static partial class TextosS1200
     {
@@ -44,9 +43,7 @@ namespace IngestaoS1200
 
         private static string hd(int index, int start, int length)
         {
-            if (typeof(TextosS1200).Assembly.GetManifestResourceStream("IngestaoS1200.TextosS1200") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela de textos IngestaoS1200.TextosS1200: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela de textos IngestaoS1200.TextosS1200: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("IngestaoS1200.TextosS1200: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

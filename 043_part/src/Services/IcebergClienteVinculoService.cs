@@ -6,8 +6,8 @@ using ConexoesDBODBC.Util;
 namespace Services
 {
     /// <summary>
-    /// The client linked to a client (its attached client): 0 when it has none. Its SQL is in the
-    /// hidden table TextosIceberg.
+    /// The client linked to a client (its attached client): 0 when it has none. Its SQL is in
+    /// TextosIceberg, which the project does not have.
     /// </summary>
     public class IcebergClienteVinculoService
     {

@@ -3,7 +3,7 @@ namespace Services
     /// <summary>
     /// The client's financial-account messages: a message that is not a JSON object came encrypted
     /// by the client, and is decrypted with the project's AES (Criptografia, Base64) under the
-    /// client key of the hidden table TextosIceberg.
+    /// client key in TextosIceberg, which the project does not have.
     /// </summary>
     public class IcebergContaFinanceiraClienteService
     {

@@ -7,7 +7,7 @@ namespace Services
     /// <summary>
     /// Tells the financial-account processing that a notification for a reference date was queued:
     /// one notification row, written in the caller's transaction when asked (the handler queues
-    /// the message and notifies in one transaction). Its SQL is in the hidden table TextosIceberg.
+    /// the message and notifies in one transaction). Its SQL is in TextosIceberg (not in the project).
     /// </summary>
     public class IcebergNotificationService
     {

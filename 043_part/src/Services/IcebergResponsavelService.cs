@@ -6,7 +6,7 @@ namespace Services
 {
     /// <summary>
     /// The person responsible for a client's timeline: whether they are attending it now. Its SQL
-    /// is in the hidden table TextosIceberg.
+    /// is in TextosIceberg, which the project does not have.
     /// </summary>
     public class IcebergResponsavelService
     {

@@ -6,7 +6,7 @@ namespace TrayDorleVex
     /// The login the tray's database probe opens its session with (DatabaseHealthMonitor.CreateProbe
     /// hands these to BancoDados.MonitorSessaoBanco as user, password and reserve password): the
     /// service's own database login (꼻.꼻꼟: user and password), and the reserve password tried
-    /// when the server refuses the first, which is not in the checkout (hidden in TextosMonitor).
+    /// when the server refuses the first, which is not in the checkout (TextosMonitor).
     /// </summary>
     internal static class HostInfo
     {

@@ -9,7 +9,7 @@ namespace TrayDorleVex
     /// Sends one system event to the monitoring service (DatabaseHealthMonitor's health events):
     /// the JSON content is posted to the monitoring address for the event's name (and code, when
     /// given). The answer is the HTTP status as its number and the body, or, when no answer came,
-    /// an empty status and the error. The address is hidden in TextosMonitor.
+    /// an empty status and the error. The address is in TextosMonitor (not in the project).
     /// </summary>
     internal static class MonitoramentoDorleVex
     {

@@ -8,7 +8,7 @@ namespace TrayDorleVex
     /// pre-flight (DatabaseHealthMonitor.CreateProbe): the server value of the ODBC data source of
     /// that name, under the current user and then the machine ("host" or "host:port"). None found,
     /// or no access to the registry: empty host and port 0, which turns the pre-flight off. The
-    /// registry path and value name are hidden in TextosMonitor.
+    /// registry path and value name are in TextosMonitor (not in the project).
     /// </summary>
     internal static class ServiceInstanceIdentity
     {

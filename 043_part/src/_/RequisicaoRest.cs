@@ -10,8 +10,8 @@ namespace 꽫
     /// Written from its caller (TorreTro.2.cs): one HTTP request to the management API, with
     /// headers given as "Name: value", the user access it carries and an optional byte body.
     /// Post sends it and returns the status and the answer's text (non-2xx answers come back as a
-    /// result, not as an exception). The header the user access goes in is not known: it is hidden
-    /// like the project's other strings, so a request with a user access fails there.
+    /// result, not as an exception). The header the user access goes in is not known: it is
+    /// not in the project, so a request with a user access fails there.
     /// </summary>
     public class RequisicaoRest
     {
@@ -90,19 +90,13 @@ namespace 꽫
             }
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(RequisicaoRest).Assembly.GetManifestResourceStream("꽫.RequisicaoRest") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.RequisicaoRest: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.RequisicaoRest: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.RequisicaoRest: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

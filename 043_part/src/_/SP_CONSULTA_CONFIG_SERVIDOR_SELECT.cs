@@ -6,7 +6,7 @@ namespace 꽫
     /// <summary>
     /// Written from its callers (TorreTro.2.cs, MultiBasesMaintenance): the server configuration
     /// row (PARAM_COD = 1) with its enabled flag and the company id. Its select and column names
-    /// are not known, so they are hidden like the project's other SQL and reading them fails.
+    /// are not known, so they are not in the project and reading them fails.
     /// </summary>
     public class SP_CONSULTA_CONFIG_SERVIDOR_SELECT
     {
@@ -29,19 +29,13 @@ namespace 꽫
             this._ID = id == DBNull.Value ? (Guid?)null : new Guid(id.ToString());
         }
 
-        private static readonly string[] hc = new string[4];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(SP_CONSULTA_CONFIG_SERVIDOR_SELECT).Assembly.GetManifestResourceStream("꽫.SP_CONSULTA_CONFIG_SERVIDOR_SELECT") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.SP_CONSULTA_CONFIG_SERVIDOR_SELECT: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.SP_CONSULTA_CONFIG_SERVIDOR_SELECT: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.SP_CONSULTA_CONFIG_SERVIDOR_SELECT: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,7 +7,7 @@ namespace 꽫
     /// <summary>
     /// Written from its caller (TorreTro.2.cs): reads the integration server's configuration row
     /// (active flag, encrypted user access, server URL) on the service's connection. Its select and
-    /// column names are not known, so they are hidden like the project's other SQL.
+    /// column names are not known, so they are not in the project.
     /// </summary>
     public class ServerConfigurationDAO
     {
@@ -40,19 +40,13 @@ namespace 꽫
             }
         }
 
-        private static readonly string[] hc = new string[5];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(ServerConfigurationDAO).Assembly.GetManifestResourceStream("꽫.ServerConfigurationDAO") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.ServerConfigurationDAO: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.ServerConfigurationDAO: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.ServerConfigurationDAO: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

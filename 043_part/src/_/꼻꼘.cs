@@ -7,7 +7,7 @@ namespace 꼻
     /// <summary>
     /// Written from its caller (EnvioParcelaDranenex, which names it HELP208): 꽀() tells whether
     /// the Dranenex installment step is due (a select returning a row), 꽫() marks it done (an
-    /// update; true when it changed a row). Both commands are hidden like the project's other SQL.
+    /// update; true when it changed a row). Both commands are not in the project.
     /// </summary>
     public class 꼻꼘
     {
@@ -33,19 +33,13 @@ namespace 꼻
             return this.conexao.ExecuteCommand(comando, false) > 0;
         }
 
-        private static readonly string[] hc = new string[2];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꼘).Assembly.GetManifestResourceStream("꼻.꼻꼘") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼘: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꼘: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꼘: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

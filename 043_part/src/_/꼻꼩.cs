@@ -9,8 +9,8 @@ namespace 꼻
     /// Written from its caller (EnvioParcelaDranenex): reads from the local database what the
     /// Dranenex installment send needs: the authorization and the path (꽇(), 꽋()), the
     /// installment payload (꽫()) and the processing payload (꽷()), each payload null when its
-    /// select returns no row. The selects are not known: they are hidden like the project's other
-    /// SQL, so reading fails there.
+    /// select returns no row. The selects are not known: they are
+    /// not in the project, so reading fails there.
     /// </summary>
     public class 꼻꼩
     {
@@ -78,19 +78,13 @@ namespace 꼻
             }
         }
 
-        private static readonly string[] hc = new string[4];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꼩).Assembly.GetManifestResourceStream("꼻.꼻꼩") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼩: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꼩: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꼩: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

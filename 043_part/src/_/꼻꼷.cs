@@ -25,19 +25,13 @@ namespace 꼻
             }
         }
 
-        private static readonly string[] hc = new string[4];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꼷).Assembly.GetManifestResourceStream("꼻.꼻꼷") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼷: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꼷: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꼷: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

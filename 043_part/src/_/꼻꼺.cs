@@ -13,8 +13,8 @@ namespace 꼻
     /// after), each only when the previous one returned Success.
     /// It also holds the four module settings the UDS permissions refresh compares and writes
     /// (꼻/꼨/꾈/꽒 read the value last written through this object, null before; 꽀/꼻/꽒/꼨 with a
-    /// connection write one). Where they are stored is not known: the commands are hidden like
-    /// the project's other SQL, so writing a setting fails.
+    /// connection write one). Where they are stored is not known: the commands are
+    /// not in the project, so writing a setting fails.
     /// </summary>
     public abstract class 꼻꼺
     {
@@ -106,19 +106,13 @@ namespace 꼻
             this.configuracoes[indice] = valor;
         }
 
-        private static readonly string[] hc = new string[5];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꼺).Assembly.GetManifestResourceStream("꼻.꼻꼺") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼺: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꼺: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꼺: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -6,7 +6,7 @@ namespace 꼻
     /// <summary>
     /// Written from its caller (EnvioParcelaDranenex, which builds it before each send and keeps
     /// only the constructor's effect): records, for the user of the session, that a Dranenex send
-    /// starts. The command is hidden like the project's other SQL, so building it fails.
+    /// starts. The command is not in the project, so building it fails.
     /// </summary>
     public class 꼻꼾
     {
@@ -16,19 +16,13 @@ namespace 꼻
             conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꼾).Assembly.GetManifestResourceStream("꼻.꼻꼾") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꼾: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꼾: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꼾: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -10,7 +10,7 @@ namespace 꼻
     /// Written from its caller (ProcessadorApuracaoCbs): the CBS assessment queue. 꽀(conexao) reads
     /// the pending items, 꽀(conexao, codigo) marks one done and 꽀(conexao, codigo, tentativas)
     /// records a failed attempt (the attempts become tentativas + 1). Where the queue is is not
-    /// known: its commands and column names are hidden like the project's other SQL, so reading the
+    /// known: its commands and column names are not in the project, so reading the
     /// queue fails there.
     /// </summary>
     public class 꼻꽁
@@ -48,19 +48,13 @@ namespace 꼻
             conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[7];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽁).Assembly.GetManifestResourceStream("꼻.꼻꽁") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽁: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽁: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽁: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

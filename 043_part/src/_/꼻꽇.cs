@@ -7,7 +7,7 @@ namespace 꼻
     /// <summary>
     /// Written from its callers (IntegrationKey.cs, IntegrationKeyPI.cs): the integration key the
     /// API answers with, kept whole (every member round-trips when it is serialized again); 꼘꽂 is
-    /// its key. The key's JSON name is not known: it is hidden like the project's other strings,
+    /// its key. The key's JSON name is not known: it is not in the project,
     /// so reading 꼘꽂 fails there.
     /// </summary>
     public class 꼻꽇
@@ -25,19 +25,13 @@ namespace 꼻
             }
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽇).Assembly.GetManifestResourceStream("꼻.꼻꽇") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽇: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽇: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽇: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

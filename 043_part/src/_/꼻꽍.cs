@@ -7,7 +7,7 @@ namespace 꼻
     /// Written from its caller (ProcessadorAtendimento, the second of the three routines it runs
     /// on every two-minute cycle after the daily maintenance): built with the worker's
     /// connection, 꽀() runs the routine's command on it. What the routine does is not known:
-    /// its command is hidden like the project's other SQL, so running it fails (and, as the
+    /// its command is not in the project, so running it fails (and, as the
     /// caller does not catch it, ends the worker's loop).
     /// </summary>
     public class 꼻꽍
@@ -25,19 +25,13 @@ namespace 꼻
             this.conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽍).Assembly.GetManifestResourceStream("꼻.꼻꽍") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽍: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽍: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽍: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

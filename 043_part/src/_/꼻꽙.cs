@@ -9,7 +9,7 @@ namespace 꼻
     /// Written from its caller (ReinfProcessadorRetorno, event code 3010): the R-3010 updater, in
     /// the shape of its siblings (ReinfAtualizadorR1050/R1070: built with the connection, the log
     /// and the event; 꼨() = Atualizar). It records the returned event's outcome on the sent record;
-    /// the update is hidden like the project's other SQL, so it fails there (the failure is logged,
+    /// the update is not in the project, so it fails there (the failure is logged,
     /// as the siblings do, and Success returned).
     /// </summary>
     public class 꼻꽙
@@ -48,19 +48,13 @@ namespace 꼻
             return GeneralReturns.Success;
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽙).Assembly.GetManifestResourceStream("꼻.꼻꽙") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽙: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽙: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽙: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,8 +7,8 @@ namespace 꼻
     /// <summary>
     /// Written from its caller (ReinfProcessadorRetorno, after a successful return): asks for the
     /// follow-up returns of the period of a company's protocol, by kind (2 periodic, 4
-    /// withholding events), by recording the request for the Reinf worker. The insert is hidden
-    /// like the project's other SQL, so it fails there.
+    /// withholding events), by recording the request for the Reinf worker. The insert is
+    /// not in the project, so it fails there.
     /// </summary>
     public static class 꼻꽱
     {
@@ -21,19 +21,13 @@ namespace 꼻
             conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽱).Assembly.GetManifestResourceStream("꼻.꼻꽱") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽱: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽱: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽱: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,8 +7,8 @@ namespace 꼻
     /// <summary>
     /// Written from its caller (ProcessadorApuracaoCbs): writes one debit of a CBS assessment
     /// period (inside the caller's transaction) with the company sequence, the request ticket, the
-    /// period and the debit's origin, document, key, dates and CBS values. The insert is hidden
-    /// like the project's other SQL, so writing fails there.
+    /// period and the debit's origin, document, key, dates and CBS values. The insert is
+    /// not in the project, so writing fails there.
     /// </summary>
     public class 꼻꽳
     {
@@ -28,19 +28,13 @@ namespace 꼻
             conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꽳).Assembly.GetManifestResourceStream("꼻.꼻꽳") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꽳: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꽳: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꽳: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -10,7 +10,7 @@ namespace 꼻
     /// Sends the SMS campaign data that 꽫꽆 (CampanhaSms) reads, one group at a time, to the
     /// campaign service: 꼨() authenticates, 꽒() tells whether the office takes part, and each
     /// 꽀(list) posts one group as JSON and keeps a copy of it in the log folder. The service's
-    /// address and paths are hidden like the project's other strings.
+    /// address and paths are not in the project.
     /// </summary>
     public class 꼻꾅
     {
@@ -84,19 +84,13 @@ namespace 꼻
             }
         }
 
-        private static readonly string[] hc = new string[10];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꼻꾅).Assembly.GetManifestResourceStream("꼻.꼻꾅") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꼻.꼻꾅: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꼻.꼻꾅: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꼻.꼻꾅: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -13,8 +13,8 @@ namespace 꽇
     /// members) with POST, the request is recorded (GravarRequisicao), and a row the API accepted is
     /// marked transferred (GravarControleTransferencia).
     /// Written from its caller on the base BankingTransmissaoBase (newStructerFiles.cs). The query
-    /// of the rows, the transfer table and the API address are hidden like the project's other
-    /// strings: the class's own table (Texto) fails at run time.
+    /// of the rows, the transfer table and the API address are
+    /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
     public class 꽇꼳 : 꽷.BankingTransmissaoBase
     {
@@ -60,19 +60,13 @@ namespace 꽇
             }
         }
 
-        private static readonly string[] hc = new string[3];
-
         /// <summary>
-        /// This class's SQL, transfer table and address, hidden like the project's other strings:
-        /// the data resource is not part of the project, so reading an entry fails.
+        /// This class's SQL, transfer table and address: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽇꼳).Assembly.GetManifestResourceStream("꽇.꽇꼳") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽇.꽇꼳: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new NotSupportedException("Tabela 꽇.꽇꼳: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽇.꽇꼳: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -13,8 +13,8 @@ namespace 꽇
     /// documents, and turns the answer's HTTP status into the job's result.
     /// Written from its callers (꽷.꽷꾄, 꽷.꽷꽺, 꽷.꽷꼤, 꽋.꽋꽰, 꽇.꽇꾏) in the form of the readable
     /// TorreTro.Atendimento.AtendimentoOnvioMethods, whose supporting types the checkout does not
-    /// hold. Where the API is (its address and the job's resource) is hidden like the project's
-    /// other strings: the class's own table (Texto) fails at run time.
+    /// hold. Where the API is (its address and the job's resource) is
+    /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
     public class 꽇꼷 : 꽷.꽷꽞
     {
@@ -300,19 +300,13 @@ namespace 꽇
         /// <summary>The resource of the job's table in the API.</summary>
         private string Recurso() => Texto(1);
 
-        private static readonly string[] hc = new string[2];
-
         /// <summary>
-        /// This class's addresses, hidden like the project's other strings: the data resource is
-        /// not part of the project, so reading an entry fails.
+        /// This class's addresses: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽇꼷).Assembly.GetManifestResourceStream("꽇.꽇꼷") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽇.꽇꼷: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new NotSupportedException("Tabela 꽇.꽇꼷: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽇.꽇꼷: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

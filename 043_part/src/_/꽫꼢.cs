@@ -2,8 +2,8 @@ namespace 꽫
 {
     /// <summary>
     /// Written from its caller (RotinaIntegracaoCte): sends one enriched CTe document (JSON) to the
-    /// integration; true when the answer is 2xx. The address is hidden like the project's other
-    /// URLs, so sending fails there.
+    /// integration; true when the answer is 2xx. The address is
+    /// not in the project, so sending fails there.
     /// </summary>
     public class 꽫꼢
     {
@@ -17,19 +17,13 @@ namespace 꽫
             return codigo >= 200 && codigo < 300;
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽫꼢).Assembly.GetManifestResourceStream("꽫.꽫꼢") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꼢: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.꽫꼢: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.꽫꼢: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

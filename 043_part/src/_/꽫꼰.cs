@@ -7,7 +7,7 @@ namespace 꽫
     /// Written from its caller (꽇.꽇꽝 in __.5.cs, the eSocial worker's pass): the eSocial events
     /// processor of one pass, built with the worker's own connection, the job's connection, the
     /// flavour's settings (꽫꽩) and the worker; 꾈() runs the pass. What it sends and how is not
-    /// in the checkout: its command is hidden like the project's other SQL, so the pass fails
+    /// in the checkout: its command is not in the project, so the pass fails
     /// there.
     /// </summary>
     public class 꽫꼰
@@ -32,19 +32,13 @@ namespace 꽫
             this.conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽫꼰).Assembly.GetManifestResourceStream("꽫.꽫꼰") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꼰: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.꽫꼰: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.꽫꼰: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -8,8 +8,8 @@ namespace 꽫
     /// Written from its caller (꽋꽇 in __.3.3.cs): the handler of a banking operation that
     /// finished (Completed or Failed). 꽀(model, connection) makes one for the transfer model;
     /// 꽀(result) records the operation's final status for the model's action and returns Success
-    /// for a completed operation, Error for a failed one. The update is hidden like the project's
-    /// other SQL, so recording fails there.
+    /// for a completed operation, Error for a failed one. The update is
+    /// not in the project, so recording fails there.
     /// </summary>
     public class 꽫꽌
     {
@@ -36,19 +36,13 @@ namespace 꽫
             return resultado.꼣꽄 == OperationStatus.Completed ? GeneralReturns.Success : GeneralReturns.Error;
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽫꽌).Assembly.GetManifestResourceStream("꽫.꽫꽌") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꽌: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.꽫꽌: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.꽫꽌: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -10,7 +10,7 @@ namespace 꽫
     /// an integration worker's destination notifier (꽷.꽷꼡 builds it with its connection, group
     /// status and log, and hands it to its service client): 꽫() tells the GarveLia destination
     /// that the worker's cycle produced data. The key's path and the notification's command are
-    /// not known: they are hidden like the project's other strings, so both fail when used.
+    /// not known: they are not in the project, so both fail when used.
     /// </summary>
     public class 꽫꽢
     {
@@ -41,19 +41,13 @@ namespace 꽫
             this.conexao.ExecuteCommand(comando, false);
         }
 
-        private static readonly string[] hc = new string[2];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽫꽢).Assembly.GetManifestResourceStream("꽫.꽫꽢") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꽢: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.꽫꽢: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.꽫꽢: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -6,8 +6,8 @@ namespace 꽫
 {
     /// <summary>
     /// Written from its caller (IntegrationXmlLoader): the stored XML of a key, read from the
-    /// database; false when there is none. Where it is stored is hidden like the project's other
-    /// SQL, so reading fails there.
+    /// database; false when there is none. Where it is stored is
+    /// not in the project, so reading fails there.
     /// </summary>
     public static class 꽫꽯
     {
@@ -36,19 +36,13 @@ namespace 꽫
             }
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽫꽯).Assembly.GetManifestResourceStream("꽫.꽫꽯") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽫.꽫꽯: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽫.꽫꽯: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽫.꽫꽯: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

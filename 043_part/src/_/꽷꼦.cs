@@ -12,7 +12,7 @@ namespace 꽷
     /// banking accounts payable): built like the worker's other save helpers (job, connection,
     /// service client, log, session), it runs the action's select and sends each row it returns, as
     /// a JSON object of its columns, to the integrations API through the service client, with
-    /// DELETE. The resource it sends to is not known: it is hidden like the project's other URLs,
+    /// DELETE. The resource it sends to is not known: it is not in the project,
     /// so the first row fails there. No row gives None; a row the API refuses gives Error, and the
     /// rows after it are not sent.
     /// </summary>
@@ -59,19 +59,13 @@ namespace 꽷
             return GeneralReturns.Success;
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꼦).Assembly.GetManifestResourceStream("꽷.꽷꼦") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꼦: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꼦: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꼦: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -21,19 +21,13 @@ namespace 꽷
 
         protected override string 꽫(int id) => Texto(4);
 
-        private static readonly string[] hc = new string[5];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꼬).Assembly.GetManifestResourceStream("꽷.꽷꼬") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꼬: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꼬: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꼬: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

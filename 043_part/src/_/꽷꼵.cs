@@ -8,7 +8,7 @@ namespace 꽷
     /// <summary>
     /// Written from its caller (TorreTro.Rotinas.MonitorBeneficiosBanking): the benefits service:
     /// 꽀(client GUID, out success) lists the office's clients that have benefits. The service's
-    /// address is hidden like the project's other URLs, so the call fails there; a failure is
+    /// address is not in the project, so the call fails there; a failure is
     /// reported as success = false and an empty list, as the caller expects.
     /// </summary>
     public class 꽷꼵
@@ -42,19 +42,13 @@ namespace 꽷
             }
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꼵).Assembly.GetManifestResourceStream("꽷.꽷꼵") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꼵: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꼵: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꼵: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

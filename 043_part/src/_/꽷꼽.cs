@@ -14,8 +14,8 @@ namespace 꽷
     /// The helpers turn a queue row into its transfer model (꽀(DataRow)), write the model's state
     /// back to the row (꽀(DataRow, model)), handle an action at its tenth attempt (꽫(DataRow,
     /// model): it is given up with an error, and the queue goes on) and record an action's error
-    /// (꽫(model)). The queue's column names are not known: they are hidden like the project's
-    /// other strings, so reading a row fails there.
+    /// (꽫(model)). The queue's column names are not known: they are
+    /// not in the project, so reading a row fails there.
     /// </summary>
     public abstract class 꽷꼽 : global::꽫.꽫꽟
     {
@@ -98,19 +98,13 @@ namespace 꽷
             this.꽰꽁.꽀(((global::꽀.꽉)modelo).꽫(), 1L, 0L, SolutionCodes.None);
         }
 
-        private static readonly string[] hc = new string[6];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꼽).Assembly.GetManifestResourceStream("꽷.꽷꼽") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꼽: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꼽: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꼽: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

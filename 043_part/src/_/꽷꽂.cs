@@ -8,8 +8,8 @@ namespace 꽷
     /// One account of the REST integrations as the account lists (꼻.꼻꼵, 꽷꼬) read it from the
     /// database: its id, name and secret, the active and pending flags, the connection it came
     /// from, and the token it gets from the integration's token service (kept until 꽿() discards
-    /// it). Where the token service is and the names of its fields are hidden like the project's
-    /// other strings (the table at the end): the data resource is not part of the project.
+    /// it). Where the token service is and the names of its fields are
+    /// not in the project (the table at the end): the data resource is not part of the project.
     /// </summary>
     public class 꽷꽂
     {
@@ -81,15 +81,13 @@ namespace 꽷
             }
         }
 
-        private static readonly string[] hc = new string[4];
-
+        /// <summary>
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
+        /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꽂).Assembly.GetManifestResourceStream("꽷.꽷꽂") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽂: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new NotSupportedException("Tabela 꽷.꽷꽂: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꽂: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

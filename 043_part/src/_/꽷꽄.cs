@@ -9,7 +9,7 @@ namespace 꽷
     /// Written from its caller (TorreTro.Rotinas.MonitorBeneficiosBanking): the local register of
     /// the clients with benefits. 꽀(guid) tells whether a client is registered, 꽫(client)
     /// registers one, 꽀(guid, company) removes a client's company (true when it worked). Where the
-    /// register is kept is hidden like the project's other SQL, so each call fails there.
+    /// register is kept is not in the project, so each call fails there.
     /// </summary>
     public class 꽷꽄
     {
@@ -53,19 +53,13 @@ namespace 꽷
             }
         }
 
-        private static readonly string[] hc = new string[3];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꽄).Assembly.GetManifestResourceStream("꽷.꽷꽄") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽄: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꽄: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꽄: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

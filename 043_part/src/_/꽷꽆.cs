@@ -5,7 +5,7 @@ namespace 꽷
     /// <summary>
     /// Written from its caller (__.Processamento.cs): sends a payment request (its JSON) to the
     /// payments API through 꽇.PaymentsApiClient and returns the client's result (꽀.꾇). The path of
-    /// the payments resource is hidden like the project's other URLs, so sending fails there.
+    /// the payments resource is not in the project, so sending fails there.
     /// </summary>
     public class 꽷꽆
     {
@@ -23,19 +23,13 @@ namespace 꽷
             return new 꽇.PaymentsApiClient(false, this.registro).Post(Texto(0), json);
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꽆).Assembly.GetManifestResourceStream("꽷.꽷꽆") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽆: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꽆: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꽆: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

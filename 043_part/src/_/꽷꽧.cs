@@ -6,8 +6,8 @@ namespace 꽷
     /// <summary>
     /// The client of the local WUS service that ClienteWusLocal (꽋꽋) hands files to: the primary
     /// or the secondary instance, with the headers given and the account's token; when the
-    /// database says access is not allowed it sends nothing. The instances' addresses are hidden
-    /// like the project's other strings.
+    /// database says access is not allowed it sends nothing. The instances' addresses are
+    /// not in the project.
     /// </summary>
     public class 꽷꽧
     {
@@ -83,19 +83,13 @@ namespace 꽷
             return retorno;
         }
 
-        private static readonly string[] hc = new string[2];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꽧).Assembly.GetManifestResourceStream("꽷.꽷꽧") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽧: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꽧: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꽧: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,7 +7,7 @@ namespace 꽷
     /// <summary>
     /// Written from its caller (RotinaIntegracaoCte): one item of a CTe event, seven texts set from
     /// a row (꽀..꽷, in that order) and sent in the event's JSON. Their JSON names are not known:
-    /// they are hidden like the project's other strings, so setting one fails there.
+    /// they are not in the project, so setting one fails there.
     /// </summary>
     public class 꽷꽷
     {
@@ -28,19 +28,13 @@ namespace 꽷
 
         public void 꽷(string valor) => this.Campos[Texto(6)] = valor;
 
-        private static readonly string[] hc = new string[7];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꽷).Assembly.GetManifestResourceStream("꽷.꽷꽷") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꽷: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꽷: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꽷: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace 꽷
     /// Written from its callers (꽇.꽇꼽 in _.3.cs; 꽀.꽔 keeps one as its 꼨꽑): processes a transfer
     /// action against the local database on the connection 꼨꽃, logging to the group log given by
     /// 꽀(꼝): 꽀(action) runs the action's command with its clause and returns Success when it ran.
-    /// The command is hidden like the project's other SQL, so processing fails there (the failure
+    /// The command is not in the project, so processing fails there (the failure
     /// is logged and Error returned).
     /// </summary>
     public class 꽷꾁
@@ -41,19 +41,13 @@ namespace 꽷
             }
         }
 
-        private static readonly string[] hc = new string[1];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꽷꾁).Assembly.GetManifestResourceStream("꽷.꽷꾁") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꽷.꽷꾁: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꽷.꽷꾁: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꽷.꽷꾁: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -8,7 +8,7 @@ namespace 꾈
     /// Written from its caller (꽷.꽷꾄 SendOnvioMessenger in _.6.cs): hands the action's record (the
     /// select the action processor built for it) on to the Onvio messenger queue with the job's
     /// parameters: the record is queued for sending (Success) or, when the select finds nothing,
-    /// None is returned. The queue's insert is hidden like the project's other SQL, so queuing
+    /// None is returned. The queue's insert is not in the project, so queuing
     /// fails there.
     /// </summary>
     public class 꾈꾅
@@ -35,19 +35,13 @@ namespace 꾈
             return this.conexao.ExecuteCommand(comando, false) >= 0 ? GeneralReturns.Success : GeneralReturns.Error;
         }
 
-        private static readonly string[] hc = new string[2];
-
         /// <summary>
-        /// This class's SQL and texts, hidden like the project's other strings: the data resource
-        /// is not part of the project, so reading an entry fails.
+        /// This class's SQL and texts: values the project does not have (not one of the product's
+        /// hidden tables), so reading an entry fails plainly.
         /// </summary>
         private static string Texto(int index)
         {
-            if (hc[index] != null)
-                return hc[index];
-            if (typeof(꾈꾅).Assembly.GetManifestResourceStream("꾈.꾈꾅") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela 꾈.꾈꾅: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela 꾈.꾈꾅: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("꾈.꾈꾅: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

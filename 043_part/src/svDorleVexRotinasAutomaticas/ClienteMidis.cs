@@ -9,7 +9,7 @@ namespace svDorleVexRotinasAutomaticas
 
     /// <summary>
     /// The HTTP client of the banking partner (MIDIS): the address of production or of homologation
-    /// (chosen when it is created; both hidden in TextosMidis) followed by the request's path; the
+    /// (chosen when it is created; both in TextosMidis, not in the project) followed by the request's path; the
     /// content goes as JSON. An answer of any status comes back as a SalvarRetornoBanking (success
     /// for 2xx) with the ProcessResponseRetorno; no answer at all is a failure with the error text.
     /// </summary>

@@ -15,7 +15,7 @@ namespace svDorleVexRotinasAutomaticas
     /// messages (the group log), the bookkeeping of each record's execution on its transfer table
     /// (opened for the table and request, saved as a row whose sequence the record is logged
     /// under, finished after the send), the request to the partner for a partner id, and the
-    /// stored result of each send. Commands, addresses and paths are hidden in TextosMidis.
+    /// stored result of each send. Commands, addresses and paths are in TextosMidis (not in the project).
     /// </summary>
     public abstract class MidisExecucaoTarefa
     {

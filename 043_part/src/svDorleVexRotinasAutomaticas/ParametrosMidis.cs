@@ -8,7 +8,7 @@ namespace svDorleVexRotinasAutomaticas
     /// <summary>
     /// The banking partner's settings of this installation (ServicoMidis): whether it is set to
     /// the partner's homologation environment (the first value of the settings row is 1). The query
-    /// is hidden in TextosMidis; a failure is left to the caller, which then takes homologation.
+    /// is in TextosMidis (not in the project); a failure is left to the caller, which then takes homologation.
     /// </summary>
     public class ParametrosMidis
     {

@@ -2,7 +2,7 @@ namespace ConsoleIntegracaoAppSegurador.DAO
 {
     /// <summary>
     /// What is done to the value of a limited control column (DAOEspecialista.COLUMN_LIMITE_ACTION):
-    /// it is cut to the column's limit, whose size is hidden in TextosFiltro.
+    /// it is cut to the column's limit, whose size is in TextosFiltro (not in the project).
     /// </summary>
     public class AcaoLimiteColuna
     {

@@ -2,9 +2,8 @@ namespace ConsoleIntegracaoAppSegurador.DAO
 {
     /// <summary>
     /// The other half of DAOConsulta: the SQL fragments, XML names and messages it builds its commands
-    /// and logs from. They are hidden in the form of the project's other string tables: each reads its
-    /// slot of hc, and hd only when the slot is null; the data resource is not part of the project,
-    /// so hd fails: nothing here is decoded or made up.
+    /// and logs from. They are values the project does not have, not one of the product's hidden
+    /// tables: each reads its slot of hc, which stays empty, so hd fails plainly. Nothing here is made up.
     /// </summary>
     public partial class DAOConsulta
     {
@@ -36,9 +35,7 @@ namespace ConsoleIntegracaoAppSegurador.DAO
 
         private static string hd(int index, int start, int length)
         {
-            if (typeof(DAOConsulta).Assembly.GetManifestResourceStream("ConsoleIntegracaoAppSegurador.DAO.DAOConsulta") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela de textos ConsoleIntegracaoAppSegurador.DAO.DAOConsulta: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela de textos ConsoleIntegracaoAppSegurador.DAO.DAOConsulta: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("ConsoleIntegracaoAppSegurador.DAO.DAOConsulta: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

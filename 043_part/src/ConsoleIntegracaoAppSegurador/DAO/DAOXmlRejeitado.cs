@@ -6,7 +6,7 @@ namespace ConsoleIntegracaoAppSegurador.DAO
 
     /// <summary>
     /// Stores an XML the import could not save (DAOEspecialista.GravarXml), with its time, for
-    /// later handling. The command is hidden in TextosFiltro; the values are bound as parameters.
+    /// later handling. The command is in TextosFiltro (not in the project); the values are bound as parameters.
     /// </summary>
     public class DAOXmlRejeitado
     {

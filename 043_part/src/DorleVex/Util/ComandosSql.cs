@@ -1,10 +1,9 @@
 namespace DorleVex.Util
 {
     /// <summary>
-    /// Hidden string table DorleVex.Util.ComandosSql (SQL, names and texts its callers read), in the form of the
-    /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
-    /// The data resource is not part of the project, and where each entry lies in it is not known
-    /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Values (SQL, names and texts) that the classes written for the project read here and that
+    /// the project does not have: this is not one of the product's hidden tables. Each accessor
+    /// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
     /// </summary>
     internal static partial class ComandosSql
     {
@@ -39,9 +38,7 @@ namespace DorleVex.Util
 
         private static string hd(int index, int start, int length)
         {
-            if (typeof(ComandosSql).Assembly.GetManifestResourceStream("DorleVex.Util.ComandosSql") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela de textos DorleVex.Util.ComandosSql: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela de textos DorleVex.Util.ComandosSql: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("DorleVex.Util.ComandosSql: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

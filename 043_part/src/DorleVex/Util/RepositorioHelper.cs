@@ -6,7 +6,7 @@ namespace DorleVex.Util
 {
     /// <summary>
     /// The SQL of the note-batch conversion (ProcessamentoLote, Conexao, UtilConversao). The
-    /// statements are not in the checkout: they are read from the hidden table (ComandosSql), and
+    /// statements are not in the checkout: they are read from ComandosSql (not in the project), and
     /// fail there. The callers bind their values as parameters; the selected notes' ids are put into
     /// their statement as quoted texts, the document's code as a number, and the predicates become
     /// the statement's "column = ?" conditions, in their order.

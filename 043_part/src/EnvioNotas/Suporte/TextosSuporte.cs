@@ -1,10 +1,9 @@
 namespace EnvioNotas.Suporte
 {
     /// <summary>
-    /// Hidden string table EnvioNotas.Suporte.TextosSuporte (SQL, names and texts its callers read), in the form of the
-    /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
-    /// The data resource is not part of the project, and where each entry lies in it is not known
-    /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Values (SQL, names and texts) that the classes written for the project read here and that
+    /// the project does not have: this is not one of the product's hidden tables. Each accessor
+    /// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
     /// </summary>
     internal static partial class TextosSuporte
     {
@@ -14,9 +13,7 @@ namespace EnvioNotas.Suporte
 
         private static string hd(int index, int start, int length)
         {
-            if (typeof(TextosSuporte).Assembly.GetManifestResourceStream("EnvioNotas.Suporte.TextosSuporte") == null)
-                throw new System.Resources.MissingManifestResourceException("Tabela de textos EnvioNotas.Suporte.TextosSuporte: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-            throw new System.NotSupportedException("Tabela de textos EnvioNotas.Suporte.TextosSuporte: a codificação do recurso não é conhecida.");
+            throw new System.NotSupportedException("EnvioNotas.Suporte.TextosSuporte: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

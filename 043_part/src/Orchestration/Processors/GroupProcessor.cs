@@ -16,7 +16,7 @@ namespace Processors
     {
         public virtual GeneralReturns Process(ExecutionParameters parameters)
         {
-            throw new NotSupportedException(Properties.Messages.ProcessorUnavailable() + this.GetType().Name);
+            throw new NotSupportedException("O processador " + this.GetType().Name + " não faz parte do projeto.");
         }
 
         protected static MultiConexaoSybase Connection(ExecutionParameters parameters)

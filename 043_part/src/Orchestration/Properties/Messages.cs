@@ -24,9 +24,8 @@ namespace Properties
         public static string IcebergFinancialAccountsGeneralError() => hc[13] ?? hd(13, 0, 0);
         public static string AccountingEntriesError() => hc[14] ?? hd(14, 0, 0);
         public static string ContaAzulChartOfAccountsError() => hc[15] ?? hd(15, 0, 0);
-        public static string ProcessorUnavailable() => hc[16] ?? hd(16, 0, 0);
 
-        private static readonly string[] hc = new string[17];
+        private static readonly string[] hc = new string[16];
 
         private static string hd(int index, int start, int length)
         {

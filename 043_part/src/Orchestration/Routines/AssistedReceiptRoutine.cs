@@ -12,7 +12,7 @@ namespace Routines
     {
         public GeneralReturns Process(ExecutionParameters parameters, Func<bool> isCancelled)
         {
-            throw new NotSupportedException(Properties.Messages.ProcessorUnavailable() + this.GetType().Name);
+            throw new NotSupportedException("A rotina " + this.GetType().Name + " não faz parte do projeto.");
         }
     }
 }

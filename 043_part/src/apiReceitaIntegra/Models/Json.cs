@@ -8,7 +8,7 @@ namespace apiReceitaIntegra.Models
     /// The JSON bodies of the Receita Integra LGPD API: the credential update and its return to the
     /// accountant, the assisted assessment request and its answer, the session's token and the id
     /// a request returns. Written from the repository's calls; the API's field names are not in the
-    /// checkout, so they are read from the hidden table (TextosReceitaIntegra), and fail there.
+    /// checkout, so they are read from TextosReceitaIntegra (not in the project), and fail there.
     /// </summary>
     public static class Json
     {

@@ -18,7 +18,7 @@ namespace apiReceitaIntegra.Repository
     /// to the user and the log. The login's user and password are read from the database (the
     /// manager user's registration, as the invalid-credentials message tells the user); that query,
     /// the API's addresses and field names are not in the checkout, so they are read from the
-    /// hidden table (TextosReceitaIntegra, Endpoints) and fail there.
+    /// tables TextosReceitaIntegra (not in the project) and Endpoints, and fail there.
     /// </summary>
     public class ReceitaIntegraApiService
     {

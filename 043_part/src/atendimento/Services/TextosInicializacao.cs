@@ -1,10 +1,9 @@
 namespace atendimento.Services
 {
 /// <summary>
-/// Hidden string table that these files read as TextosInicializacao (SQL, table and column names, texts), in the
-/// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
-/// and hd only when the slot is null. The data resource is not part of the project and where each
-/// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Values (SQL, names and texts) that the classes written for the project read here and that
+/// the project does not have: this is not one of the product's hidden tables. Each accessor
+/// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
 /// </summary>
 internal static partial class TextosInicializacao
 {
@@ -32,9 +31,7 @@ internal static partial class TextosInicializacao
 
     private static string hd(int index, int start, int length)
     {
-        if (typeof(TextosInicializacao).Assembly.GetManifestResourceStream("atendimento.Services.TextosInicializacao") == null)
-            throw new System.Resources.MissingManifestResourceException("Tabela de textos atendimento.Services.TextosInicializacao: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-        throw new System.NotSupportedException("Tabela de textos atendimento.Services.TextosInicializacao: a codificação do recurso não é conhecida.");
+        throw new System.NotSupportedException("atendimento.Services.TextosInicializacao: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

@@ -1,10 +1,9 @@
 namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
 {
 /// <summary>
-/// Hidden string table that these files read as TextosIngestao (SQL, table and column names, texts), in the
-/// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
-/// and hd only when the slot is null. The data resource is not part of the project and where each
-/// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Values (SQL, names and texts) that the classes written for the project read here and that
+/// the project does not have: this is not one of the product's hidden tables. Each accessor
+/// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
 /// </summary>
 internal static partial class TextosIngestao
 {
@@ -35,9 +34,7 @@ internal static partial class TextosIngestao
 
     private static string hd(int index, int start, int length)
     {
-        if (typeof(TextosIngestao).Assembly.GetManifestResourceStream("Dominio.AgenteDorleVex.Domain.ESocial.Api.TextosIngestao") == null)
-            throw new System.Resources.MissingManifestResourceException("Tabela de textos Dominio.AgenteDorleVex.Domain.ESocial.Api.TextosIngestao: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-        throw new System.NotSupportedException("Tabela de textos Dominio.AgenteDorleVex.Domain.ESocial.Api.TextosIngestao: a codificação do recurso não é conhecida.");
+        throw new System.NotSupportedException("Dominio.AgenteDorleVex.Domain.ESocial.Api.TextosIngestao: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

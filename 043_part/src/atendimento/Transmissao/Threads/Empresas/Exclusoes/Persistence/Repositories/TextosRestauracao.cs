@@ -1,10 +1,9 @@
 namespace atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories
 {
 /// <summary>
-/// Hidden string table that these files read as TextosRestauracao (SQL, table and column names, texts), in the
-/// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
-/// and hd only when the slot is null. The data resource is not part of the project and where each
-/// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Values (SQL, names and texts) that the classes written for the project read here and that
+/// the project does not have: this is not one of the product's hidden tables. Each accessor
+/// reads its slot of hc, which stays empty, so hd fails plainly: nothing here is made up.
 /// </summary>
 internal static partial class TextosRestauracao
 {
@@ -36,9 +35,7 @@ internal static partial class TextosRestauracao
 
     private static string hd(int index, int start, int length)
     {
-        if (typeof(TextosRestauracao).Assembly.GetManifestResourceStream("atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories.TextosRestauracao") == null)
-            throw new System.Resources.MissingManifestResourceException("Tabela de textos atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories.TextosRestauracao: o recurso de dados da entrada " + index + " não faz parte do projeto.");
-        throw new System.NotSupportedException("Tabela de textos atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories.TextosRestauracao: a codificação do recurso não é conhecida.");
+        throw new System.NotSupportedException("atendimento.Transmissao.Threads.Empresas.Exclusoes.Persistence.Repositories.TextosRestauracao: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }
