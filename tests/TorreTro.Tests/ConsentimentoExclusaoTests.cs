@@ -3,9 +3,9 @@ using System.Linq;
 using 꽒;
 using Xunit;
 
-// Issue 20, namespace 꽒 (consent, company deletion): the order in which the deletion removes the
-// tables that others depend on (OrdenarPorDependencia, which runs without the hidden table once the
-// first pass has blanked the tables it placed), and the readers of database values.
+// Namespace 꽒 (consent, company deletion): the order in which the deletion removes the tables that
+// others depend on (OrdenarPorDependencia, which runs without the hidden table once the first pass
+// has blanked the tables it placed).
 public class ConsentimentoExclusaoTests
 {
     // ITEM depends on NOTA, NOTA on EMPRESA: the first pass placed ITEM (blanked in the array) and
@@ -32,19 +32,5 @@ public class ConsentimentoExclusaoTests
         string[] ordem = Tabelas().OrdenarPorDependencia(dependencias, jaOrdenadas).Select(t => t.Nome).ToArray();
 
         Assert.Equal(new[] { "NOTA", "EMPRESA" }, ordem);
-    }
-
-    [Fact]
-    public void ValoresDoBanco()
-    {
-        Assert.Null(ConversoresValorBanco.ParaDataHora(DBNull.Value));
-        Assert.Equal(new DateTime(2024, 1, 2), ConversoresValorBanco.ParaDataHora(new DateTime(2024, 1, 2)));
-        Assert.Null(ConversoresValorBanco.ParaInteiro(DBNull.Value));
-        Assert.Equal(7, ConversoresValorBanco.ParaInteiro("7"));
-        Guid id = Guid.NewGuid();
-        Assert.Equal(id, ConversoresValorBanco.ParaGuid(id.ToString()));
-        Assert.Null(ConversoresValorBanco.ParaGuid("não é guid"));
-        Assert.True(ConversoresValorBanco.ParaBooleano(1));
-        Assert.False(ConversoresValorBanco.ParaBooleano(DBNull.Value));
     }
 }

@@ -3,7 +3,7 @@ using System.Net;
 using atendimento.Enums;
 using Xunit;
 
-// Issue 20, namespace 꽇 (API clients, answer readers): how the answer of a send is read (꽇꽔) and
+// Namespace 꽇 (API clients, answer readers): how the answer of a send is read (꽇꽔) and
 // how an error answer becomes the job's result (꽇꼷's CheckServerResponse counterpart). Both run
 // without the hidden table and without a server.
 public class EscritoresXmlTests

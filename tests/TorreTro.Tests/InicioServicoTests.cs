@@ -7,7 +7,7 @@ using ConexoesDBODBC.Sybase;
 using Microsoft.Win32;
 using Xunit;
 
-// Issue 19: the service's start (installation check, its connection) and the worker base the
+// The service's start (installation check, its connection) and the worker base the
 // manager starts its threads on, against the database stand-in. A test group and table of their
 // own (codes 9001) keep them apart from the seeds other tests read.
 [Collection("TorreTro")]

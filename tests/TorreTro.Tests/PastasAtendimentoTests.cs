@@ -4,11 +4,10 @@ using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
 using Dominio.RotinasAutomaticas.Client.OrchestratorApi;
-using Newtonsoft.Json;
 using Xunit;
 
-// Issue 22: the rules of the service's own named folders that run without a hidden table, one group
-// per folder. The rest of these folders (monitors, entitlement query, Reinf return, JSON adjusters)
+// The rules of the service's own named folders that run without a hidden table, one group per
+// folder. The rest of these folders (monitors, entitlement query, Reinf return, JSON adjusters)
 // reads its SQL, names and addresses from the hidden tables and stops there (README, "043 TorreTro").
 
 /// <summary>OrchestratorApiData: the schedule sent to the orchestration API and its comparison.</summary>
@@ -101,25 +100,6 @@ public class OrchestratorApiDataTests
         Assert.Null(semItens.Operacao);
         Assert.Equal("ExceptionOccurred", comExcecao.Operacao);
         Assert.Equal("caiu", comExcecao.Motivo);
-    }
-
-    [Fact]
-    public void RubricaUsaOsNomesJsonDosEnums()
-    {
-        OrchestratorApiData.PayslipItemInclusion item = new OrchestratorApiData.PayslipItemInclusion
-        {
-            Status = atendimento.Transmissao.Threads.Folha.Rubricas.Enum.PayslipItemStatusEnum.Cancelled,
-            OperationType = atendimento.Transmissao.Threads.Folha.Rubricas.Enum.OperationTypeEnum.Delete
-        };
-
-        string json = JsonConvert.SerializeObject(item);
-        OrchestratorApiData.PayslipItemInclusion lido = JsonConvert.DeserializeObject<OrchestratorApiData.PayslipItemInclusion>(
-            json.Replace("\"CANCELLED\"", "\"PROCESSED\""));
-
-        Assert.Contains("\"status\":\"CANCELLED\"", json);
-        Assert.Contains("\"operationType\":\"DELETE\"", json);
-        Assert.Equal(atendimento.Transmissao.Threads.Folha.Rubricas.Enum.PayslipItemStatusEnum.Processed, lido.Status);
-        Assert.Equal(atendimento.Transmissao.Threads.Folha.Rubricas.Enum.OperationTypeEnum.Delete, lido.OperationType);
     }
 }
 

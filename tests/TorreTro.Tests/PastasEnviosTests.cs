@@ -4,8 +4,9 @@ using atendimento.Enums;
 using ConexoesDBODBC.Sybase;
 using Xunit;
 
-// Issue 23, second part: the rules of the named folders brought in last (apiReceitaIntegra,
-// EnvioAutomatico, EnvioNotas, DorleVex, paginaWebDranenex) that run here, one class per folder.
+// The rules of the named folders of the automatic send, the note clients, Receita Integra and the
+// DorleVex conversion (apiReceitaIntegra, EnvioAutomatico, EnvioNotas, DorleVex, paginaWebDranenex)
+// that run here, one class per folder.
 // Everything else in them reads its SQL, names and addresses from hidden tables and stops there
 // (README, "043 TorreTro").
 

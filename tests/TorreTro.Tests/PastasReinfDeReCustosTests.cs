@@ -7,7 +7,7 @@ using atendimento.AtendimentoOnvio.TAP;
 using atendimento.Enums;
 using Xunit;
 
-// Issue 22: the rules of the Reinf and DeRE transmitters, the cost module's URL-short services and
+// The rules of the Reinf and DeRE transmitters, the cost module's URL-short services and
 // the Iceberg financial-account handler that run without a hidden table, one group per folder. The
 // rest of these folders (the signing and envelope of a Reinf lot, the DeRE event file, the Reinf
 // operation log, the daily cleanups, the Iceberg timeline rows) reads its SQL, names and addresses

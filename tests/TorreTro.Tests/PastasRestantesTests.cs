@@ -10,8 +10,9 @@ using Newtonsoft.Json.Linq;
 using TorreTro.Commons;
 using Xunit;
 
-// Issue 22, the files the first round left out: the rules of those named folders that run without a
-// hidden table, one group per folder. Their other paths (the login client's settings, the error logs
+// The Onvio integration, the robotics engine, the plain service start, the JSON writers and the
+// database probe: the rules of those named folders that run without a hidden table, one group per
+// folder. Their other paths (the login client's settings, the error logs
 // and flags of AcessoDadosDB, the upload of ServicoOnvioHook, the plain service start) read their SQL,
 // names and addresses from hidden tables and stop there.
 

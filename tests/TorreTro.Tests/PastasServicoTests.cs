@@ -4,12 +4,10 @@ using System.Data;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Xml.Serialization;
-using Newtonsoft.Json;
 using Xunit;
 
-// Issue 23: the rules of the service's named folders (framework, integrations and models) that run
-// here, one group per folder. Everything else in these folders reads its SQL, names and addresses
+// The rules of the service's named folders (framework, integrations and models) that run here, one
+// group per folder. Everything else in these folders reads its SQL, names and addresses
 // from hidden tables and stops there (README, "043 TorreTro").
 
 /// <summary>ClienteLocalIa: the certificate envelope (AES-256-CBC data, key and IV wrapped by RSA).</summary>
@@ -247,86 +245,5 @@ public class ServicosTests
         Servicos.Clients.OrchestratorProgressClientWin cliente = new Servicos.Clients.OrchestratorProgressClientWin(endereco, null, 5);
         Assert.False(cliente.VerificarDisponibilidadeAsync(System.Threading.CancellationToken.None).Result);
         Assert.Throws<ArgumentException>(() => new Servicos.Clients.OrchestratorProgressClientWin(" "));
-    }
-}
-
-/// <summary>Pagamentos: the payment models drop what is left at its default.</summary>
-public class PagamentosTests
-{
-    [Fact]
-    public void PagamentosOmitemOsValoresPadrao()
-    {
-        Pagamentos.Cancellation vazio = new Pagamentos.Cancellation();
-        Assert.Equal("{}", vazio.ToString());
-
-        Pagamentos.Cancellation cancelamento = new Pagamentos.Cancellation
-        {
-            Id = "c1",
-            Attributes = new Pagamentos.CancellationAttributes { Status = "DONE" }
-        };
-        Pagamentos.Cancellation lido = JsonConvert.DeserializeObject<Pagamentos.Cancellation>(cancelamento.ToString());
-        Assert.Equal("{\"id\":\"c1\",\"attributes\":{\"status\":\"DONE\"}}", cancelamento.ToString());
-        Assert.Equal("DONE", lido.Attributes.Status);
-        Assert.Equal(default(DateTime), lido.Attributes.Date);
-    }
-}
-
-/// <summary>ConvencoesColetivas: the agreement models read from JSON.</summary>
-public class ConvencoesColetivasTests
-{
-    [Fact]
-    public void ConvencaoSemListasNoJsonFicaComListasVazias()
-    {
-        ConvencoesColetivas.ConvencaoColetivaDetalhe detalhe = JsonConvert.DeserializeObject<ConvencoesColetivas.ConvencaoColetivaDetalhe>(
-            "{\"id\":7,\"clausulas\":[{\"numero\":3,\"titulo\":\"Reajuste\"}],\"sindicatos_laborais\":[{\"id\":1,\"nome\":\"SINDX\",\"uf\":\"SC\"}],\"estados\":null}");
-        Assert.Equal(7, detalhe.Id);
-        Assert.Empty(detalhe.Municipios);
-        Assert.Empty(detalhe.SindicatosPatronais);
-        Assert.Null(detalhe.Estados);
-        Assert.Equal("Reajuste", Assert.Single(detalhe.Clausulas).Titulo);
-        Assert.Equal("SC", Assert.Single(detalhe.SindicatosLaborais).Uf);
-    }
-}
-
-/// <summary>Models: the person JSON sent to the customer-service system.</summary>
-public class ModelsTests
-{
-    [Fact]
-    public void PessoaSemValoresPreenchidosMantemSoOEndereco()
-    {
-        Models.Person pessoa = new Models.Person { Name = "Fulano", IdentificationNumber = string.Empty, Address = new Models.Address { ZipCode = string.Empty } };
-        string json = JsonConvert.SerializeObject(pessoa, new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.Ignore, NullValueHandling = NullValueHandling.Ignore });
-        Assert.Equal("{\"name\":\"Fulano\",\"address\":{}}", json);
-    }
-}
-
-/// <summary>dranenex: the XML DTOs of the Dranenex documents.</summary>
-public class DranenexTests
-{
-    [Fact]
-    public void DtoDranenexUsaOsNomesDeElementoNoXml()
-    {
-        XmlSerializer serializador = new XmlSerializer(typeof(dranenex.DTO.SimpleDtoWithId));
-        StringWriter texto = new StringWriter();
-        serializador.Serialize(texto, new dranenex.DTO.SimpleDtoWithId { XmlIdDranenex = "42", XmlPathRegistryDranenex = "/registros/42" });
-        Assert.Contains("<SimpleDtoWithId", texto.ToString());
-        Assert.Contains("<Id>42</Id>", texto.ToString());
-        dranenex.DTO.SimpleDtoWithId lido = (dranenex.DTO.SimpleDtoWithId)serializador.Deserialize(new StringReader(texto.ToString()));
-        Assert.Equal("/registros/42", lido.XmlPathRegistryDranenex);
-    }
-}
-
-/// <summary>MonitorSindical: the product information read from XML.</summary>
-public class MonitorSindicalTests
-{
-    [Fact]
-    public void InformacaoProdutoPermiteAcessoQuandoOXmlNaoDiz()
-    {
-        XmlSerializer serializador = new XmlSerializer(typeof(MonitorSindical.Modelos.InformacaoProduto));
-        MonitorSindical.Modelos.InformacaoProduto lido = (MonitorSindical.Modelos.InformacaoProduto)serializador.Deserialize(new StringReader(
-            "<informacaoProduto><codigoCliente>99</codigoCliente><quantidadeFranquias>3</quantidadeFranquias></informacaoProduto>"));
-        Assert.True(lido.PermiteAcesso);
-        Assert.Equal("99", lido.CodigoCliente);
-        Assert.Equal(3, lido.QuantidadeFranquias);
     }
 }

@@ -2,7 +2,7 @@ using System;
 using atendimento.Enums;
 using Xunit;
 
-// Issue 22: the rules of the service's socket orchestration, publication queue, universal transfer
+// The rules of the service's socket orchestration, publication queue, universal transfer
 // executor and message handlers that run here, one group per folder. Everything else in these
 // folders reads its SQL, names and addresses from hidden tables and stops there (README, "043
 // TorreTro").

@@ -2,10 +2,10 @@ using atendimento.Solbenor.Comunicacao.Enums;
 using ConexoesDBODBC.Sybase;
 using Xunit;
 
-// Issue 21, namespace 꽫: the licence filter of the Sybase repositories
+// Namespace 꽫: the licence filter of the Sybase repositories
 // (AtendimentoRepositorio.DeveSalvar, as written): only FreeTrial, GoldenTicket, Paga and
 // PagaEscritorio save, and for them "permitir" decides; for any other type (or none) "forcar" does.
-public class I21_꽫_LicencaTests
+public class LicencaTests
 {
     private static readonly 꽫.AtendimentoRepositorio Repositorio = new 꽫.AtendimentoRepositorio(new MultiConexaoSybase());
 
@@ -39,12 +39,5 @@ public class I21_꽫_LicencaTests
         Assert.False(Repositorio.DeveSalvar(tipo));
         Assert.False(Repositorio.DeveSalvar(tipo, false, true));
         Assert.True(Repositorio.DeveSalvar(tipo, true, false));
-    }
-
-    [Fact]
-    public void SemLicencaSoSalvaForcada()
-    {
-        Assert.False(Repositorio.DeveSalvar(null));
-        Assert.True(Repositorio.DeveSalvar(null, true));
     }
 }

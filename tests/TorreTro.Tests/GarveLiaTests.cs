@@ -2,16 +2,16 @@ using System;
 using System.Reflection;
 using Xunit;
 
-// Issue 21, namespace 꽫: the GarveLia call guards (the back-off with its growing waits and the
+// Namespace 꽫: the GarveLia call guards (the back-off with its growing waits and the
 // fixed five-minute circuit breaker). Both keep process-wide static state, so their tests run one
 // at a time in a collection of their own and each starts from a reset.
-[CollectionDefinition("I21-GarveLia", DisableParallelization = true)]
-public class I21GarveLiaColecao { }
+[CollectionDefinition("GarveLia", DisableParallelization = true)]
+public class GarveLiaColecao { }
 
-[Collection("I21-GarveLia")]
-public class I21_꽫_GarveLiaBackoffTests : IDisposable
+[Collection("GarveLia")]
+public class GarveLiaBackoffTests : IDisposable
 {
-    public I21_꽫_GarveLiaBackoffTests()
+    public GarveLiaBackoffTests()
     {
         꽫.GarveLiaBackoff.ResetTryCount();
     }
@@ -76,10 +76,10 @@ public class I21_꽫_GarveLiaBackoffTests : IDisposable
     }
 }
 
-[Collection("I21-GarveLia")]
-public class I21_꽫_GarveLiaCircuitBreakerTests : IDisposable
+[Collection("GarveLia")]
+public class GarveLiaCircuitBreakerTests : IDisposable
 {
-    public I21_꽫_GarveLiaCircuitBreakerTests()
+    public GarveLiaCircuitBreakerTests()
     {
         꽫.GarveLiaCircuitBreaker.ResetTryCount();
     }

@@ -5,14 +5,14 @@ using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using Xunit;
 
-// Issue 21, namespace 꽫: the chatbot cleanup row of MultiBasesMaintenance against the database
+// Namespace 꽫: the chatbot cleanup row of MultiBasesMaintenance against the database
 // stand-in (BETHADBA.GECHATBOT_LIMPEZA_DADOS, schema 092): the row's select (TB_LIMPEZA_DADOS),
 // its update (LimpezaDados.Update) and the server date the cleanup compares with
 // (AtendimentoServicoRelatorios).
 [Collection("TorreTro")]
-public class I21_꽫_LimpezaBancoTests : IDisposable
+public class LimpezaBancoTests : IDisposable
 {
-    public I21_꽫_LimpezaBancoTests()
+    public LimpezaBancoTests()
     {
         Ambiente.Iniciar();
         Ambiente.Executar("DELETE FROM bethadba.gechatbot_limpeza_dados");

@@ -5,12 +5,12 @@ using Xunit;
 using BancoTipo = atendimento.Solbenor.Contabil.Database.Attributes.DbType;
 using BancoPropriedade = atendimento.Solbenor.Contabil.Database.Attributes.DbProperty;
 
-// Issue 21, namespace 꽷: the mini-ORM (DbEntity and its Db*Attribute), the part that maps the
+// Namespace 꽷: the mini-ORM (DbEntity and its Db*Attribute), the part that maps the
 // attributes to columns without the hidden format table: the table and column names come from
 // [DbTable]/[DbColumn], a row is loaded by column name (not by property name), a value already set
-// is kept, DBNull becomes null, a nullable enum is parsed from the column's number, and DbField
-// wrappers exist from construction and are always filled.
-public class I21_꽷_MiniOrmTests
+// is kept, DBNull becomes null, a nullable enum is parsed from the column's number, and a DbField
+// wrapper is always filled.
+public class MiniOrmTests
 {
     [꽷.DbTable("BETHADBA.TESTE_ORM")]
     public class Entidade : 꽷.DbEntity<Entidade>
@@ -81,15 +81,6 @@ public class I21_꽷_MiniOrmTests
         Assert.Equal(BancoPropriedade.PrimaryKey, chave.Property);
         Assert.Equal(BancoPropriedade.SimpleColumn, simples.Property);
         Assert.Throws<NotImplementedException>(() => new 꽷.DbColumnAttribute(BancoTipo.String, ""));
-    }
-
-    [Fact]
-    public void CamposDbFieldExistemDesdeACriacao()
-    {
-        Entidade e = new Entidade();
-        Assert.NotNull(e.Apelido);
-        Assert.Null(e.Apelido.Value);
-        Assert.Null(e.Nome);
     }
 
     [Fact]

@@ -4,18 +4,18 @@ using System.Data;
 using atendimento.Transmissao.OnvioMessenger.DAO;
 using Xunit;
 
-// Issue 21, namespaces 꼻, 꽫 and 꽋: rules of the queues and helpers written from their callers that
+// Namespaces 꼻, 꽫 and 꽋: rules of the queues and helpers written from their callers that
 // run without a hidden table: the invoice-events service health (꼻.꼻꽉), the CBS queue walk
 // (꼻.ProcessadorApuracaoCbs.Percorrer), the ordering of an imported table (꼻.꼻꽢), the chatbot
 // cleanup row (꽫.TB_LIMPEZA_DADOS, on the columns of BETHADBA.GECHATBOT_LIMPEZA_DADOS) and the JSON
 // field helpers of the Onvio models (꽋.꽋꽀).
-[CollectionDefinition("I21-SaudeEventos", DisableParallelization = true)]
-public class I21SaudeEventosColecao { }
+[CollectionDefinition("SaudeEventos", DisableParallelization = true)]
+public class SaudeEventosColecao { }
 
-[Collection("I21-SaudeEventos")]
-public class I21_꼻_SaudeEventosTests : IDisposable
+[Collection("SaudeEventos")]
+public class SaudeEventosTests : IDisposable
 {
-    public I21_꼻_SaudeEventosTests()
+    public SaudeEventosTests()
     {
         꼻.꼻꽉.꽀(10);
     }
@@ -60,7 +60,7 @@ public class I21_꼻_SaudeEventosTests : IDisposable
     }
 }
 
-public class I21_꼻_FilaApuracaoTests
+public class FilaApuracaoTests
 {
     [Fact]
     public void PercorrerParaAntesDoItemQuandoPedido()
@@ -103,7 +103,7 @@ public class I21_꼻_FilaApuracaoTests
     }
 }
 
-public class I21_꽫_LimpezaDadosTests
+public class LimpezaDadosTests
 {
     [Fact]
     public void SelectDaLinhaDeLimpezaPelaChave()
@@ -131,7 +131,7 @@ public class I21_꽫_LimpezaDadosTests
     }
 }
 
-public class I21_꽋_CamposJsonTests
+public class CamposJsonTests
 {
     private class Modelo : 꽋.꽋꽀
     {

@@ -1,10 +1,10 @@
 using System.Threading;
 using Xunit;
 
-// Issue 21, namespace 꽷: the thread-name registry every worker registers with (the callers' 꽷꼨):
+// Namespace 꽷: the thread-name registry every worker registers with (the callers' 꽷꼨):
 // the current thread's id comes from kernel32's GetCurrentThreadId, which TorreTro.exe.config (the
 // part's App.config) maps to glibc's gettid under Mono; the first name given to an id stays.
-public class I21_꽷_RegistroThreadsTests
+public class RegistroThreadsTests
 {
     [Fact]
     public void IdDaThreadAtualVemDoSistema()
