@@ -234,8 +234,9 @@ namespace atendimento
                     atualizarInformacoesRecolhimentoImpostoRetido();
                     atualizarInformacoesTemPermissaoDominioProcessos();
                 }
+                int liMinutos = getMinutosAguardar();
                 desconectarBanco();
-                aguardar(getMinutosAguardar());
+                aguardar(liMinutos);
             }
             ibThreadIniciada = false;
         }

@@ -57,6 +57,11 @@ if ! as_pg "$pgbin/pg_isready" -q -h "$run" -p "$port"; then
   as_pg "$pgbin/pg_ctl" -D "$run/pgdata" -l "$run/log" -w -t 60 -o "-c listen_addresses=127.0.0.1 -p $port -k $run" start >/dev/null 9>&-
   echo "Sybase stand-in: PostgreSQL on 127.0.0.1:$port, DSN $dsn ($user/$pass)" >&2
 fi
+# 028 and 060 log in as USUARIO_BACKUP_NUVEM, each with its own password, and a role has only one: its logins need none
+if ! grep -q USUARIO_BACKUP_NUVEM "$run/pgdata/pg_hba.conf"; then
+  as_pg sed -i '1i host all "USUARIO_BACKUP_NUVEM" 127.0.0.1/32 trust' "$run/pgdata/pg_hba.conf"
+  as_pg "$pgbin/pg_ctl" -D "$run/pgdata" reload >/dev/null 9>&-
+fi
 
 stamp="$(cat "$here"/schema/*.sql | md5sum)"
 if [ "$(cat "$run/schema.md5" 2>/dev/null)" != "$stamp" ]; then
@@ -72,6 +77,7 @@ DO \$\$ BEGIN IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'USER_DORLEVEX
 ALTER ROLE "USER_DORLEVEX" PASSWORD '<DB_PASSWORD>';
 DO \$\$ BEGIN IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'USUARIO_BACKUP_NUVEM') THEN CREATE ROLE "USUARIO_BACKUP_NUVEM" LOGIN; END IF; END \$\$;
 ALTER ROLE "USUARIO_BACKUP_NUVEM" PASSWORD '<SENHA_BANCO>';
+GRANT pg_read_all_data TO "USUARIO_BACKUP_NUVEM";
 DO \$\$ BEGIN IF NOT EXISTS (SELECT FROM pg_roles WHERE rolname = 'GERENTE') THEN CREATE ROLE "GERENTE" LOGIN; END IF; END \$\$;
 ALTER ROLE "GERENTE" PASSWORD 'ILq9WQ2JCjU3EJR11jCFEw==';
 CREATE DATABASE $db OWNER $user;

@@ -98,6 +98,7 @@ public class AgenteTests
                 Console.WriteLine(string.Join("|", abas.TabPages.Cast<TabPage>().Select(p => p.Text)));
                 break;
             case "transmitir":
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + args[3]);
                 var servico = new ControleServico();
                 Console.WriteLine(servico.iniciarProcesso() + " " + servico.ibTransmissaoIniciada);
                 // Until every active group's worker has written its status (or the time given ends).
@@ -137,12 +138,15 @@ public class AgenteTests
     {
         const int intocado = 99;
         Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
-        var linhas = Executar("transmitir", "120000", intocado.ToString()).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        string eventos = Path.Combine(Path.GetTempPath(), "agente-eventos-" + Guid.NewGuid().ToString("N"));
+        var linhas = Executar("transmitir", "120000", intocado.ToString(), eventos).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(InitializationReturn.Success + " True", linhas[0].Trim());
         Assert.Equal("False", linhas[1].Trim());
         // Each active group's worker wrote its group's status; the inactive group has none.
         foreach (DataRow g in Consulta("SELECT ativo, status FROM bethadba.geatendimentogrupoexecucao").Rows)
             Assert.Equal(Convert.ToInt32(g[0]) == 1, Convert.ToInt32(g[1]) != intocado);
+        // The office-data thread's wait reads the database before it disconnects: no query on a closed connection.
+        Assert.DoesNotContain(Directory.GetFiles(eventos, "*.log", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("ConnectionString property has not been initialized"));
     }
 
     [Fact]

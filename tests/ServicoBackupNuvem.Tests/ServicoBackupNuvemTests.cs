@@ -55,6 +55,26 @@ public class ServicoBackupNuvemTests
     }
 
     [Fact]
+    public void AgendaEnvioEParada_ConectamComOProprioLoginEParamNaTabelaDeTextos()
+    {
+        SybaseStandIn.Start();
+        DadosAplicacao.isConexao = SybaseStandIn.Dsn;
+        // the start of the thread's Run: OnStart, then conectar
+        MethodInfo conectar = typeof(ThreadBaseConexao).GetMethod("conectar", BindingFlags.NonPublic | BindingFlags.Instance);
+        PropertyInfo conexao = typeof(ThreadBaseConexao).GetProperty("iConexao", BindingFlags.NonPublic | BindingFlags.Instance);
+        foreach (ThreadBaseConexao thread in new ThreadBaseConexao[] { new 꺢.껏("agenda"), new 꺢.꺡("envio"), new BackupNuvem.Threads.ThreadParadaProcesso("parada") })
+        {
+            thread.OnStart();
+            // the log line of the thread's connection (a DadosLog row) names its columns from Textos
+            var e = Assert.Throws<TargetInvocationException>(() => conectar.Invoke(thread, null));
+            Assert.Contains("Tabela de textos BackupNuvem.Banco.Textos", e.InnerException.InnerException.Message);
+            var aberta = (ConexoesDBODBC.MultiConexaoSybase)conexao.GetValue(thread);
+            Assert.True(aberta.ibConectada, thread.GetType().Name);
+            aberta.desconectar();
+        }
+    }
+
+    [Fact]
     public void BackupPelaDllNativa_GeraEValidaOsArquivosQueOJobProcura()
     {
         SybaseStandIn.Start();
@@ -67,9 +87,10 @@ public class ServicoBackupNuvemTests
         var mensagens = new List<string>();
         InteracaoUtilSyb16.FuncaoCallback callback = m => mensagens.Add(m);
 
+        // the job's own login (꺢.껮)
         var backup = new InteracaoUtilSyb16.ConfiguracoesBackup
         {
-            isConexao = SybaseStandIn.Dsn, isUsuario = SybaseStandIn.Usuario, isSenha = SybaseStandIn.Senha,
+            isConexao = SybaseStandIn.Dsn, isUsuario = DadosAplicacao.USUARIO_BANCO, isSenha = DadosAplicacao.SENHA_BANCO,
             isDiretorioBackup = pasta, ibArquivoBanco = true, ibArquivoLog = true, ibApagarLog = true
         };
         Assert.True(InteracaoUtilSyb16.executarBackup(backup, callback));
@@ -79,7 +100,7 @@ public class ServicoBackupNuvemTests
 
         var valida = new InteracaoUtilSyb16.ConfiguracoesValida
         {
-            isArquivoBanco = arquivoBanco, isUsuario = SybaseStandIn.Usuario, isSenha = SybaseStandIn.Senha,
+            isArquivoBanco = arquivoBanco, isUsuario = DadosAplicacao.USUARIO_BANCO, isSenha = DadosAplicacao.SENHA_BANCO,
             iiValidateComplete = InteracaoUtilSyb16.ConfiguracoesValida.TIPO_VALIDACAO_COMPLETE
         };
         Assert.True(InteracaoUtilSyb16.executarValida(valida, callback));
@@ -90,6 +111,7 @@ public class ServicoBackupNuvemTests
         valida.isArquivoBanco = danificado;
         Assert.False(InteracaoUtilSyb16.executarValida(valida, callback));
         long tamanho = new FileInfo(arquivoBanco).Length;
+        backup.isUsuario = SybaseStandIn.Usuario;
         backup.isSenha = "outra";
         Assert.False(InteracaoUtilSyb16.executarBackup(backup, callback));
         Assert.Equal(tamanho, new FileInfo(arquivoBanco).Length);

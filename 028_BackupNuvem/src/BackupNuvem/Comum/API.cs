@@ -145,7 +145,7 @@ namespace BackupNuvem.Comum
             w.Ambiente = this.Ambiente;
             w.nomearquivo = this.NomeArquivo;
             w.Produto = Texto.nomeAplicacao();
-            w.codigocliente = DadosAplicacao.iiCodigoCliente.ToString();
+            w.Versao = DadosAplicacao.getVersaoAtualCompleta();
             q.metadata = w;
 
             return JsonConvert.SerializeObject(q);

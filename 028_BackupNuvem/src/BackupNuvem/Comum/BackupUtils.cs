@@ -1,12 +1,13 @@
 using ConexoesDBODBC;
-using ServicoBackupNuvem;
+using System;
 
 namespace BackupNuvem.Comum
 {
     /// <summary>
     /// The client's contract check (written from its callers, the daily helper thread here and the
     /// desktop app): the backend answers, for the client it logged in as, its contract data, which
-    /// the callers read as a DadosCliente in JSON and store.
+    /// the callers read as a DadosCliente in JSON and store. The backend's contract route is not in
+    /// the project, so the check fails plainly and nothing passes it.
     /// </summary>
     public class BackupUtils
     {
@@ -19,7 +20,7 @@ namespace BackupNuvem.Comum
 
         public Retorno verificarLiberacao()
         {
-            return funcoesWeb.ConsultarServidor();
+            throw new NotSupportedException("BackupUtils: a rota do contrato do cliente no servidor não faz parte do projeto.");
         }
     }
 }
