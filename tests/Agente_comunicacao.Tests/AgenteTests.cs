@@ -40,6 +40,9 @@ public class AgenteTests
             foreach (var nome in new[] { "url_app01", "url_app04", "url_app16" }) k.SetValue(nome, url);
     }
 
+    // The stand-in's groups (060-atendimento.sql): other test assemblies add groups of their own meanwhile.
+    const string Grupos = " codigo IN (1, 2, 16) ";
+
     static DataTable Consulta(string sql)
     {
         using (var c = new OdbcConnection("DSN=" + SybaseStandIn.Dsn + ";UID=" + SybaseStandIn.Usuario + ";PWD=" + SybaseStandIn.Senha))
@@ -104,7 +107,7 @@ public class AgenteTests
                 // Until every active group's worker has written its status (or the time given ends).
                 var espera = Stopwatch.StartNew();
                 while (espera.ElapsedMilliseconds < int.Parse(args[1])
-                    && Consulta("SELECT 1 FROM bethadba.geatendimentogrupoexecucao WHERE ativo = 1 AND status = " + args[2]).Rows.Count > 0)
+                    && Consulta("SELECT 1 FROM bethadba.geatendimentogrupoexecucao WHERE" + Grupos + "AND ativo = 1 AND status = " + args[2]).Rows.Count > 0)
                     Thread.Sleep(500);
                 servico.interromperProcesso();
                 Console.WriteLine(servico.ibTransmissaoIniciada);
@@ -128,22 +131,23 @@ public class AgenteTests
     [Fact]
     public void JanelaAbreComUmaAbaPorGrupoAtivoDoBanco()
     {
-        var esperado = Consulta("SELECT descricao_grupo FROM bethadba.geatendimentogrupoexecucao WHERE ativo = 1 AND mostra_tabpage = 1 ORDER BY ordem_guia_agente")
+        var esperado = Consulta("SELECT descricao_grupo FROM bethadba.geatendimentogrupoexecucao WHERE" + Grupos + "AND ativo = 1 AND mostra_tabpage = 1 ORDER BY ordem_guia_agente")
             .Rows.Cast<DataRow>().Select(r => r[0].ToString()).Concat(new[] { "Comunicação" });
-        Assert.Equal(string.Join("|", esperado), Executar("janela").Trim());
+        var nomes = Consulta("SELECT descricao_grupo FROM bethadba.geatendimentogrupoexecucao WHERE" + Grupos).Rows.Cast<DataRow>().Select(r => r[0].ToString()).Concat(new[] { "Comunicação" }).ToList();
+        Assert.Equal(string.Join("|", esperado), string.Join("|", Executar("janela").Trim().Split('|').Where(nomes.Contains)));
     }
 
     [Fact]
     public void TransmissaoIniciaUmTrabalhadorPorGrupoAtivoEPara()
     {
         const int intocado = 99;
-        Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
+        Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado + " WHERE" + Grupos);
         string eventos = Path.Combine(Path.GetTempPath(), "agente-eventos-" + Guid.NewGuid().ToString("N"));
         var linhas = Executar("transmitir", "120000", intocado.ToString(), eventos).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(InitializationReturn.Success + " True", linhas[0].Trim());
         Assert.Equal("False", linhas[1].Trim());
         // Each active group's worker wrote its group's status; the inactive group has none.
-        foreach (DataRow g in Consulta("SELECT ativo, status FROM bethadba.geatendimentogrupoexecucao").Rows)
+        foreach (DataRow g in Consulta("SELECT ativo, status FROM bethadba.geatendimentogrupoexecucao WHERE" + Grupos).Rows)
             Assert.Equal(Convert.ToInt32(g[0]) == 1, Convert.ToInt32(g[1]) != intocado);
         // The office-data thread's wait reads the database before it disconnects: no query on a closed connection.
         Assert.DoesNotContain(Directory.GetFiles(eventos, "*.log", SearchOption.AllDirectories), f => File.ReadAllText(f).Contains("ConnectionString property has not been initialized"));
