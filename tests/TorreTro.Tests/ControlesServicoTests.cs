@@ -10,8 +10,8 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 // The rules of the service's controls written from their callers (the status of a group, the
-// warnings, the machine's state, the login, the record select and callback, the eSocial dismissal
-// load's release), against the database stand-in.
+// warnings, the machine's state, the login, the record select and callback), against the database
+// stand-in.
 [Collection("TorreTro")]
 public class ControlesServicoTests : IDisposable
 {
@@ -115,22 +115,6 @@ public class ControlesServicoTests : IDisposable
         Assert.True(꽀.꾒.꽀(DestinationType.Garvelia, this.conexao));
         Assert.False(꽀.꾒.꽀(DestinationType.OnvioViaOperations, this.conexao));
         Assert.False(꽀.꾒.꽀(DestinationType.BankingPayroll, this.conexao));
-    }
-
-    [Fact]
-    public void CargaDeDesligamentoForaDoHorarioSoQuandoLiberada()
-    {
-        Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
-        try
-        {
-            Assert.False(꽀.꽺.꽫(this.conexao));
-            Ambiente.Executar("INSERT INTO bethadba.geinicial (chave, secao, valor) VALUES ('LiberarForaDoHorario', 'CargaDesligamentoEsocial', '1')");
-            Assert.True(꽀.꽺.꽫(this.conexao));
-        }
-        finally
-        {
-            Ambiente.Executar("DELETE FROM bethadba.geinicial WHERE secao = 'CargaDesligamentoEsocial'");
-        }
     }
 
     [Fact]

@@ -109,7 +109,7 @@ public class LimpezaDadosTests
     public void SelectDaLinhaDeLimpezaPelaChave()
     {
         꽫.TB_LIMPEZA_DADOS linha = new 꽫.TB_LIMPEZA_DADOS { PARAM_COD = 1 };
-        Assert.Equal("SELECT CHAVE, STATUS_LIMPEZA_DADOS, DATA_SOLICITACAO_LIMPEZA, DATA_ULTIMA_LIMPEZA FROM BETHADBA.GECHATBOT_LIMPEZA_DADOS WHERE CHAVE = 1", linha.GenerateSqlQuery(false));
+        Assert.Equal("SELECT CHAVE, STATUS_LIMPEZA_DADOS, DATA_SOLICITACAO_LIMPEZA, DATA_ULTIMA_LIMPEZA FROM BETHADBA.GECHATBOT_LIMPEZA_DADOS WHERE CHAVE = ?", linha.GenerateSqlQuery(false));
     }
 
     [Fact]

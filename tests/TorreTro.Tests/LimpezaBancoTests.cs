@@ -31,7 +31,9 @@ public class LimpezaBancoTests : IDisposable
         try
         {
             꽫.TB_LIMPEZA_DADOS linha = new 꽫.TB_LIMPEZA_DADOS { PARAM_COD = 1 };
-            using (DataTable t = conexao.GetDataTable(new ODBCManager { CommandModel = linha.GenerateSqlQuery(false), TableName = "LIMPEZA" }, false))
+            ODBCManager comando = new ODBCManager { CommandModel = linha.GenerateSqlQuery(false), TableName = "LIMPEZA" };
+            comando.AddArgumentsValue("CHAVE", linha.PARAM_COD);
+            using (DataTable t = conexao.GetDataTable(comando, false))
             {
                 Assert.Equal(1, t.Rows.Count);
                 linha.FillFromDataRow(t.Rows[0]);

@@ -5,14 +5,17 @@ namespace DorleVex
     /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
     /// The data resource is not part of the project, and where each entry lies in it is not known
     /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Entries 0, 2, 3 and 142 to 144 are read only by classes written for the project (DorleVex
+    /// Conexao, XmlRetorno, UtilConversao): they are not the product's hidden values but values the
+    /// project does not have, so hv fails plainly, saying so.
     /// </summary>
     internal static partial class Constantes
     {
         public static class XML
         {
-            public static string XML_CONSULTA_RECIBO => hc[0] ?? hd(0, 0, 0);
-            public static string TAG_EVENTO_RETORNO => hc[2] ?? hd(2, 0, 0);
-            public static string TAG_CHAVE_EVENTO => hc[3] ?? hd(3, 0, 0);
+            public static string XML_CONSULTA_RECIBO => hv(0);
+            public static string TAG_EVENTO_RETORNO => hv(2);
+            public static string TAG_CHAVE_EVENTO => hv(3);
             public static string TAG_CODIGO_RETORNO => hc[4] ?? hd(4, 0, 0);
             public static string TAG_MENSAGEM_RETORNO => hc[5] ?? hd(5, 0, 0);
             public static string TAG_EMPRESA => hc[62] ?? hd(62, 0, 0);
@@ -140,9 +143,9 @@ namespace DorleVex
                 public static string PARAMETRO_TIPO_OPERACAO => hc[139] ?? hd(139, 0, 0);
                 public static string CORRECAO => hc[140] ?? hd(140, 0, 0);
                 public static string PARAMETRO_ID_LOTE_PROCESSADO => hc[141] ?? hd(141, 0, 0);
-                public static string CHAVE_DOCUMENTO => hc[142] ?? hd(142, 0, 0);
-                public static string CODIGO_EMPRESA => hc[143] ?? hd(143, 0, 0);
-                public static string UF => hc[144] ?? hd(144, 0, 0);
+                public static string CHAVE_DOCUMENTO => hv(142);
+                public static string CODIGO_EMPRESA => hv(143);
+                public static string UF => hv(144);
             }
             public static string TABELA_LOTE_CONTINGENCIA => hc[11] ?? hd(11, 0, 0);
             public static string TABELA_LOTE_FORMATACAO => hc[21] ?? hd(21, 0, 0);
@@ -182,6 +185,11 @@ namespace DorleVex
             if (typeof(Constantes).Assembly.GetManifestResourceStream("DorleVex.Constantes") == null)
                 throw new System.Resources.MissingManifestResourceException("Tabela de textos DorleVex.Constantes: o recurso de dados da entrada " + index + " não faz parte do projeto.");
             throw new System.NotSupportedException("Tabela de textos DorleVex.Constantes: a codificação do recurso não é conhecida.");
+        }
+
+        private static string hv(int index)
+        {
+            throw new System.NotSupportedException("DorleVex.Constantes: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,15 +7,15 @@ namespace EnvioAutomatico
 {
     /// <summary>
     /// The SQL of the automatic send (ProcessadorAtendimento, EnvioMensagem). The statements are not
-    /// in the checkout: they are read from the hidden table (Idiomas), and fail there. The numbers
-    /// a statement is for (message, run) are put into it as numbers; a manual run's filters as
-    /// quoted texts; the queries the caller binds parameters to take them as parameters.
+    /// in the checkout: they are values the project does not have, read from Idiomas, and fail
+    /// there. The statements that would hold the numbers they are for (message, run) or a manual
+    /// run's filters fail plainly here; the others take the caller's values as parameters.
     /// </summary>
     public class ConsultasAtendimento
     {
         public string ConsultaCodigos(int idMensagem)
         {
-            return string.Format(Idiomas.SqlCodigos(), idMensagem);
+            throw Ausente("dos códigos da mensagem");
         }
 
         /// <summary>
@@ -27,24 +27,24 @@ namespace EnvioAutomatico
             string sql = contagem ? Idiomas.SqlExistemPendentes() : Idiomas.SqlMensagensPendentes();
             if (configuracao.IdExecucaoManual() > 0 && configuracao.Filtros().Any())
             {
-                sql += string.Format(Idiomas.SqlFiltroPendentes(), string.Join(",", configuracao.Filtros().Select(filtro => "'" + filtro.Replace("'", "''") + "'")));
+                throw Ausente("das mensagens filtradas da execução manual");
             }
             return sql;
         }
 
         public string ConsultaInicioProcessamento(int identificador, int idExecucaoManual)
         {
-            return string.Format(Idiomas.SqlInicioProcessamento(), identificador, idExecucaoManual);
+            throw Ausente("do início do processamento");
         }
 
         public string ConsultaFimProcessamento(int identificador, int idExecucaoManual)
         {
-            return string.Format(Idiomas.SqlFimProcessamento(), identificador, idExecucaoManual);
+            throw Ausente("do fim do processamento");
         }
 
         public string ConsultaProximoId(int identificador)
         {
-            return string.Format(Idiomas.SqlProximoId(), identificador);
+            throw Ausente("do próximo identificador");
         }
 
         public string ConsultaTipoEnvio() => Idiomas.SqlTipoEnvio();
@@ -62,5 +62,10 @@ namespace EnvioAutomatico
         public string ConsultaServidorEmail() => Idiomas.SqlServidorEmail();
 
         public string ConsultaAtualizacaoMensagem() => Idiomas.SqlAtualizacaoMensagem();
+
+        private static System.NotSupportedException Ausente(string consulta)
+        {
+            return new System.NotSupportedException("EnvioAutomatico.ConsultasAtendimento: a consulta " + consulta + " (SQL) não faz parte do projeto.");
+        }
     }
 }

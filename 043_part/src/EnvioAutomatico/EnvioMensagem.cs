@@ -23,7 +23,7 @@ namespace EnvioAutomatico
     /// is logged through the run's log. A stop asked of the service before the send leaves the
     /// message as it is. The manual run's filters already chose the message. The queries, column
     /// names, the template's fields and the gateway's address are not in the checkout: they are read
-    /// from the hidden table (Idiomas), and fail there.
+    /// from Idiomas as values the project does not have, and fail there.
     /// </summary>
     public class EnvioMensagem
     {

@@ -6,7 +6,8 @@ namespace Models
 {
     /// <summary>
     /// The query of a record by its key (RecordQueryService.Load): one row per item, each with the
-    /// header columns. Its SQL, table and parameter names are in the hidden table; the key is
+    /// header columns. Its SQL, table and parameter names are values the project does not have
+    /// (they fail plainly); the key is
     /// bound as a parameter.
     /// </summary>
     public class RecordQuery

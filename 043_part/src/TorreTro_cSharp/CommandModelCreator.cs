@@ -6,8 +6,8 @@ namespace TorreTro_cSharp
     /// The queries of the socket starters (WebSocketOnvio, WebSocketOnvioIceberg), written from them.
     /// The execution groups of a destination are the service's control queries (꽀.꽴, as the
     /// notification monitor reads them: any group of the destination says whether the socket is
-    /// configured, its active groups say which services to register); the product queries are not
-    /// in the project and fail plainly.
+    /// configured, its active groups say which services to register); those queries and the
+    /// product queries are not in the project and fail plainly.
     /// </summary>
     public static class CommandModelCreator
     {

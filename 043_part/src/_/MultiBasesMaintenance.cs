@@ -109,6 +109,7 @@ using ConexoesDBODBC.Util;
                         CommandModel = sqlText,
                         TableName = strings.TABLE_NAME_TB_LIMPEZA_DADOS
                     };
+                    commandObject.AddArgumentsValue("CHAVE", limpezaDados.PARAM_COD);
 
                     using (var dtLimpeza = CONEXAO_DB_ODBC.GetDataTable(commandObject, false)) {
                         if (dtLimpeza.Rows.Count > 0) {

@@ -18,7 +18,7 @@ namespace 꽫
 
         public string GenerateSqlQuery(bool nomesEntreAspas)
         {
-            return Texto(0) + (this.PARAM_COD.HasValue ? Texto(1) + this.PARAM_COD.Value : "");
+            throw new System.NotSupportedException("꽫.SP_CONSULTA_CONFIG_SERVIDOR_SELECT: a consulta (SQL) da configuração do servidor não faz parte do projeto.");
         }
 
         public void FillFromDataRow(DataRow linha)

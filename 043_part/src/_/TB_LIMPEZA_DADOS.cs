@@ -25,7 +25,8 @@ namespace 꽫
         public DateTime? PARAM_DT_LIMPEZA { get; set; }
 
         /// <summary>
-        /// The select of the row; with a key set, only that row. The flag (quoted column names) is
+        /// The select of the row; with a key set, only that row (the key goes as the parameter
+        /// CHAVE, which the caller binds). The flag (quoted column names) is
         /// accepted for the callers' signature; Sybase takes the names as written either way.
         /// </summary>
         public string GenerateSqlQuery(bool nomesEntreAspas)
@@ -35,7 +36,7 @@ namespace 꽫
                 + q + "DATA_ULTIMA_LIMPEZA" + q + " FROM " + TABELA;
             if (this.PARAM_COD.HasValue)
             {
-                sql += " WHERE " + q + "CHAVE" + q + " = " + this.PARAM_COD.Value;
+                sql += " WHERE " + q + "CHAVE" + q + " = ?";
             }
             return sql;
         }

@@ -25,7 +25,7 @@ namespace 꽇
             var situacoes = new List<string>();
             foreach (ActionStatus situacao in status)
             {
-                situacoes.Add(((int)situacao).ToString());
+                situacoes.Add("?");
             }
 
             string filtroAcao;
@@ -33,10 +33,10 @@ namespace 꽇
             switch (parametro)
             {
                 case 1:
-                    filtroAcao = " AND ACAO = " + (int)ActionType.DeleteLoadOrQueryKeys;
+                    filtroAcao = " AND ACAO = ?";
                     break;
                 case 2:
-                    filtroAcao = " AND ACAO <> " + (int)ActionType.DeleteLoadOrQueryKeys;
+                    filtroAcao = " AND ACAO <> ?";
                     break;
                 case 3:
                     filtroAcao = " AND CODIGO <= ?";
@@ -54,8 +54,16 @@ namespace 꽇
                     + filtroAcao + ordenacao,
                 TableName = "GEATENDIMENTOACOES_ONVIO"
             };
+            foreach (ActionStatus situacao in status)
+            {
+                gerenciador.AddArgumentsValue("STATUS", (int)situacao);
+            }
             gerenciador.AddArgumentsValue("GRUPO", (int)this.꽰꼛.꽀());
-            if (parametro == 3)
+            if (parametro == 1 || parametro == 2)
+            {
+                gerenciador.AddArgumentsValue("ACAO", (int)ActionType.DeleteLoadOrQueryKeys);
+            }
+            else if (parametro == 3)
             {
                 gerenciador.AddArgumentsValue("CODIGO", identificador);
             }

@@ -6,7 +6,8 @@ namespace 꽀
     /// <summary>
     /// SQL text of the service's control tables (runs nothing): the counterpart of the window's
     /// Selects (058), to which it hands on where the window has the same query; the rest is written
-    /// over the same tables of the execution groups and actions.
+    /// over the same tables of the execution groups and actions. The queries that would hold a
+    /// destination's or the API group's number are not in the project: they fail plainly.
     /// </summary>
     public static class 꽴
     {
@@ -69,8 +70,7 @@ namespace 꽀
         /// <summary>Every execution group of a destination (its rows are updated through this query).</summary>
         public static string 꽫(DestinationType destino)
         {
-            return " SELECT * FROM BETHADBA.GEATENDIMENTOGRUPOEXECUCAO AS GEATENDIMENTOGRUPOEXECUCAO"
-                 + " WHERE GEATENDIMENTOGRUPOEXECUCAO.TIPO_DESTINO = " + (int)destino;
+            throw Ausente("dos grupos de execução do destino " + (int)destino);
         }
 
         /// <summary>
@@ -110,12 +110,7 @@ namespace 꽀
         /// <summary>The transfer tables of the groups of a destination.</summary>
         public static string 꾈(DestinationType destino)
         {
-            return " SELECT GEATENDIMENTOTABELASTRANSFERIR.*"
-                 + " FROM BETHADBA.GEATENDIMENTOTABELASTRANSFERIR AS GEATENDIMENTOTABELASTRANSFERIR"
-                 + " INNER JOIN BETHADBA.GEATENDIMENTOGRUPOEXECUCAO AS GEATENDIMENTOGRUPOEXECUCAO"
-                 + "         ON (GEATENDIMENTOGRUPOEXECUCAO.CODIGO = GEATENDIMENTOTABELASTRANSFERIR.GRUPO)"
-                 + " WHERE GEATENDIMENTOGRUPOEXECUCAO.TIPO_DESTINO = " + (int)destino
-                 + " ORDER BY GEATENDIMENTOTABELASTRANSFERIR.ORDEM";
+            throw Ausente("das tabelas de transferência do destino " + (int)destino);
         }
 
         /// <summary>How many actions of the office's groups are still pending.</summary>
@@ -133,14 +128,18 @@ namespace 꽀
         /// <summary>The API group (its row says whether it runs online).</summary>
         public static string 꽄()
         {
-            return " SELECT * FROM BETHADBA.GEATENDIMENTOGRUPOEXECUCAO AS GEATENDIMENTOGRUPOEXECUCAO"
-                 + " WHERE GEATENDIMENTOGRUPOEXECUCAO.CODIGO = " + (int)ExecutionGroup.API;
+            throw Ausente("do grupo da API");
         }
 
         /// <summary>The name of the database and the system version.</summary>
         public static string 꽰()
         {
             return "SELECT DSDBA.C_DB_PROPERTY('Name') AS NOME_BANCO, GEPROP.* FROM BETHADBA.GEPROP AS GEPROP";
+        }
+
+        private static System.NotSupportedException Ausente(string consulta)
+        {
+            return new System.NotSupportedException("꽀.꽴: a consulta " + consulta + " (SQL) não faz parte do projeto.");
         }
     }
 }

@@ -92,14 +92,14 @@ namespace 꽷
         {
             ODBCManager consulta = new ODBCManager
             {
-                CommandModel = "SELECT COUNT(1) AS TOTAL FROM BETHADBA.GEATENDIMENTOACOES_ONVIO WHERE CODIGO_TABELA = "
-                    + (int)TabelaLegado.LancamentosContabeisOnvio + " AND STATUS IN ("
-                    + (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoBancoDeDados + ", "
-                    + (int)EventsAssimilationStatusOnvio.Erro + ", "
-                    + (int)EventsAssimilationStatusOnvio.Processando + ", "
-                    + (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoIntegradoraOnvio + ")",
+                CommandModel = "SELECT COUNT(1) AS TOTAL FROM BETHADBA.GEATENDIMENTOACOES_ONVIO WHERE CODIGO_TABELA = ? AND STATUS IN (?, ?, ?, ?)",
                 TableName = "count_acoes"
             };
+            consulta.AddArgumentsValue("CODIGO_TABELA", (int)TabelaLegado.LancamentosContabeisOnvio);
+            consulta.AddArgumentsValue("STATUS", (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoBancoDeDados);
+            consulta.AddArgumentsValue("STATUS", (int)EventsAssimilationStatusOnvio.Erro);
+            consulta.AddArgumentsValue("STATUS", (int)EventsAssimilationStatusOnvio.Processando);
+            consulta.AddArgumentsValue("STATUS", (int)EventsAssimilationStatusOnvio.AguardandoProcessamentoIntegradoraOnvio);
             using (DataTable linhas = this.conexao.GetDataTable(consulta, false))
             {
                 return Convert.ToInt64(linhas.Rows[0][0]) > 0;

@@ -1,6 +1,5 @@
 using atendimento.Enums;
 using ConexoesDBODBC.Sybase;
-using ConexoesDBODBC.Util;
 
 namespace 꽷
 {
@@ -27,9 +26,7 @@ namespace 꽷
         {
             try
             {
-                ODBCManager comando = new ODBCManager { CommandModel = Texto(0) + acao.꽄() };
-                this.꼨꽃.ExecuteCommand(comando, false);
-                return GeneralReturns.Success;
+                throw new System.NotSupportedException("꽷.꽷꾁: o comando (SQL) da ação, com a sua cláusula, não faz parte do projeto.");
             }
             catch (System.Exception ex)
             {
@@ -39,15 +36,6 @@ namespace 꽷
                 }
                 return GeneralReturns.Error;
             }
-        }
-
-        /// <summary>
-        /// This class's SQL and texts: values the project does not have (not one of the product's
-        /// hidden tables), so reading an entry fails plainly.
-        /// </summary>
-        private static string Texto(int index)
-        {
-            throw new System.NotSupportedException("꽷.꽷꾁: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

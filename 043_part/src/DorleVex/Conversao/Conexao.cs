@@ -16,7 +16,8 @@ namespace DorleVex.Conversao
     /// consult's answer (the event element with its key; an answer without one, as the locally
     /// resolved notes have, accepts it with code 201) and gives the note's new action, concluded (4).
     /// The run's interruption stops it between events, leaving the note's action as it was. The
-    /// statements, tags and texts are read from the hidden tables, and fail there.
+    /// statements, tags and texts are read from the hidden tables or are values the project does
+    /// not have, and fail there.
     /// </summary>
     internal class Conexao
     {

@@ -10,8 +10,8 @@ namespace DorleVex.Conversao
     /// type 1 sends the note's envelope, type 2 consults its receipt, wrapped in the consult's
     /// envelope). The request goes with the batch company's certificate and the service's proxy
     /// settings. It returns 0 when the answer came back (2xx), the status of any other answer, and -1
-    /// when the request failed; what was sent is handed back too. The consult's envelope is read from
-    /// the hidden table, and fails there. Written from its caller.
+    /// when the request failed; what was sent is handed back too. The consult's envelope is a value
+    /// the project does not have, and fails plainly. Written from its caller.
     /// </summary>
     public class XmlRetorno
     {

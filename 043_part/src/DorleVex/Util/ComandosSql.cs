@@ -7,7 +7,6 @@ namespace DorleVex.Util
     /// </summary>
     internal static partial class ComandosSql
     {
-        public static string NOTAS_SELECIONADAS => hc[0] ?? hd(0, 0, 0);
         public static string NOTAS_LOTE => hc[1] ?? hd(1, 0, 0);
         public static string NOTAS_LOTE_PAGINADO => hc[2] ?? hd(2, 0, 0);
         public static string DADOS_NOTA => hc[3] ?? hd(3, 0, 0);
@@ -15,7 +14,6 @@ namespace DorleVex.Util
         public static string EVENTOS => hc[5] ?? hd(5, 0, 0);
         public static string ENTREGADORES => hc[6] ?? hd(6, 0, 0);
         public static string ESTABELECIMENTO => hc[7] ?? hd(7, 0, 0);
-        public static string DOCUMENTO => hc[8] ?? hd(8, 0, 0);
         public static string CHAVE => hc[9] ?? hd(9, 0, 0);
         public static string NOTAS_VINCULADAS => hc[10] ?? hd(10, 0, 0);
         public static string EM_PROCESSAMENTO_LOTE => hc[11] ?? hd(11, 0, 0);

@@ -7,15 +7,15 @@ namespace DorleVex.Util
     /// <summary>
     /// The SQL of the note-batch conversion (ProcessamentoLote, Conexao, UtilConversao). The
     /// statements are not in the checkout: they are read from ComandosSql (not in the project), and
-    /// fail there. The callers bind their values as parameters; the selected notes' ids are put into
-    /// their statement as quoted texts, the document's code as a number, and the predicates become
-    /// the statement's "column = ?" conditions, in their order.
+    /// fail there. The callers bind their values as parameters, and the predicates become the
+    /// statement's "column = ?" conditions, in their order. The statements that would hold the
+    /// selected notes' ids or the document's code are not in the project either: they fail plainly.
     /// </summary>
     public class RepositorioHelper
     {
         public string ConsultaNotasSelecionadas(List<string> notas)
         {
-            return string.Format(ComandosSql.NOTAS_SELECIONADAS, string.Join(",", notas.Select(nota => "'" + nota.Replace("'", "''") + "'")));
+            throw new System.NotSupportedException("DorleVex.Util.RepositorioHelper: a consulta das notas selecionadas (SQL) não faz parte do projeto.");
         }
 
         /// <summary>A paged lot's query also filters by execution mode and terminal.</summary>
@@ -38,7 +38,7 @@ namespace DorleVex.Util
 
         public string ConsultaDocumento(int documento, List<PredicateValue> predicados)
         {
-            return string.Format(ComandosSql.DOCUMENTO, documento) + Condicoes(predicados);
+            throw new System.NotSupportedException("DorleVex.Util.RepositorioHelper: a consulta do documento " + documento + " (SQL) não faz parte do projeto.");
         }
 
         public string ConsultaChave(List<PredicateValue> predicados)

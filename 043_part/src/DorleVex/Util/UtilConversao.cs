@@ -14,7 +14,7 @@ namespace DorleVex.Util
     /// a note is the batch's emitter (DadosEnvio), except for the batch's authorized documents,
     /// whose receiver is the establishment of the note's first event, looked up by its CNPJ through
     /// the log's connection (CodigoEmpresa, UfEmpresa). Column names and the lookup's SQL are read
-    /// from the hidden tables, and fail there.
+    /// from the hidden tables or are values the project does not have, and fail there.
     /// </summary>
     public static class UtilConversao
     {

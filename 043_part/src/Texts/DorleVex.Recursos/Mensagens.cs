@@ -5,6 +5,8 @@ namespace DorleVex.Recursos
 /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
 /// The data resource is not part of the project, and where each entry lies in it is not known
 /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+/// Entry 102 is read only by a class written for the project (DorleVex.Conversao.Conexao): it is
+/// not one of the product's hidden values but a value the project does not have, so hv fails plainly.
 /// </summary>
 internal static partial class Mensagens
 {
@@ -110,7 +112,7 @@ internal static partial class Mensagens
     public static string MENSAGEM_268 => hc[99] ?? hd(99, 0, 0);
     public static string MENSAGEM_170 => hc[100] ?? hd(100, 0, 0);
     public static string MENSAGEM_102 => hc[101] ?? hd(101, 0, 0);
-    public static string MENSAGEM_RETORNO_EVENTO => hc[102] ?? hd(102, 0, 0);
+    public static string MENSAGEM_RETORNO_EVENTO => hv(102);
 
     private static readonly string[] hc = new string[103];
 
@@ -119,6 +121,11 @@ internal static partial class Mensagens
         if (typeof(Mensagens).Assembly.GetManifestResourceStream("DorleVex.Recursos.Mensagens") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos DorleVex.Recursos.Mensagens: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos DorleVex.Recursos.Mensagens: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("DorleVex.Recursos.Mensagens: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

@@ -5,6 +5,9 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
 /// The data resource is not part of the project, and where each entry lies in it is not known
 /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+/// Entries 58 to 65 are read only by classes written for the project (TipoDeRE): they are not
+/// the product's hidden values but values the project does not have, so hv fails plainly,
+/// saying so.
 /// </summary>
 internal static partial class Textos
 {
@@ -66,14 +69,14 @@ internal static partial class Textos
     public static string strCodigo => hc[55] ?? hd(55, 0, 0);
     public static string strDescricao => hc[56] ?? hd(56, 0, 0);
     public static string strErroEfdReinfProcessarXMLRetornoOcorrencias => hc[57] ?? hd(57, 0, 0);
-    public static string strArquivoNome => hc[58] ?? hd(58, 0, 0);
-    public static string strIdEvento => hc[59] ?? hd(59, 0, 0);
-    public static string strParamCodigoOcorrencia => hc[60] ?? hd(60, 0, 0);
-    public static string strParamDescricaoOcorrencia => hc[61] ?? hd(61, 0, 0);
-    public static string strParamMensagemOcorrencia => hc[62] ?? hd(62, 0, 0);
-    public static string strParamCdResposta => hc[63] ?? hd(63, 0, 0);
-    public static string strParamProtocolo => hc[64] ?? hd(64, 0, 0);
-    public static string strParamStatusEventoExterno => hc[65] ?? hd(65, 0, 0);
+    public static string strArquivoNome => hv(58);
+    public static string strIdEvento => hv(59);
+    public static string strParamCodigoOcorrencia => hv(60);
+    public static string strParamDescricaoOcorrencia => hv(61);
+    public static string strParamMensagemOcorrencia => hv(62);
+    public static string strParamCdResposta => hv(63);
+    public static string strParamProtocolo => hv(64);
+    public static string strParamStatusEventoExterno => hv(65);
 
     private static readonly string[] hc = new string[66];
 
@@ -82,6 +85,11 @@ internal static partial class Textos
         if (typeof(Textos).Assembly.GetManifestResourceStream("FrameworkTecnologia.TorreTro.Transmissao.DeRE.Textos") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos FrameworkTecnologia.TorreTro.Transmissao.DeRE.Textos: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos FrameworkTecnologia.TorreTro.Transmissao.DeRE.Textos: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("FrameworkTecnologia.TorreTro.Transmissao.DeRE.Textos: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

@@ -5,6 +5,9 @@ namespace Recursos
     /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
     /// The data resource is not part of the project, and where each entry lies in it is not known
     /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+    /// Entries 100, 101 and 106 to 140 are read only by classes written for the project (EnvioAutomatico
+    /// ConsultasAtendimento, EnvioMensagem): they are not the product's hidden values but values
+    /// the project does not have, so hv fails plainly, saying so.
     /// </summary>
     internal static partial class Idiomas
     {
@@ -107,48 +110,43 @@ namespace Recursos
         public static string MensagemOcultaB() => hc[96] ?? hd(96, 0, 0);
         public static string MarcadorQuebra() => hc[97] ?? hd(97, 0, 0);
         public static string TextoInicialTela() => hc[98] ?? hd(98, 0, 0);
-        public static string SqlCodigos() => hc[99] ?? hd(99, 0, 0);
-        public static string SqlExistemPendentes() => hc[100] ?? hd(100, 0, 0);
-        public static string SqlMensagensPendentes() => hc[101] ?? hd(101, 0, 0);
-        public static string SqlFiltroPendentes() => hc[102] ?? hd(102, 0, 0);
-        public static string SqlInicioProcessamento() => hc[103] ?? hd(103, 0, 0);
-        public static string SqlFimProcessamento() => hc[104] ?? hd(104, 0, 0);
-        public static string SqlProximoId() => hc[105] ?? hd(105, 0, 0);
-        public static string SqlTipoEnvio() => hc[106] ?? hd(106, 0, 0);
-        public static string SqlCertificadoPrincipal() => hc[107] ?? hd(107, 0, 0);
-        public static string SqlCertificadoSecundario() => hc[108] ?? hd(108, 0, 0);
-        public static string SqlCertificadoAlternativo() => hc[109] ?? hd(109, 0, 0);
-        public static string SqlModelo() => hc[110] ?? hd(110, 0, 0);
-        public static string SqlDestinatarios() => hc[111] ?? hd(111, 0, 0);
-        public static string SqlServidorEmail() => hc[112] ?? hd(112, 0, 0);
-        public static string SqlAtualizacaoMensagem() => hc[113] ?? hd(113, 0, 0);
-        public static string MensagemNaoEnviada() => hc[114] ?? hd(114, 0, 0);
-        public static string TabelaDestinatarios() => hc[115] ?? hd(115, 0, 0);
-        public static string ColunaTipoDestinatario() => hc[116] ?? hd(116, 0, 0);
-        public static string TipoDestinatarioCliente() => hc[117] ?? hd(117, 0, 0);
-        public static string TipoDestinatarioContador() => hc[118] ?? hd(118, 0, 0);
-        public static string TipoDestinatarioResponsavel() => hc[119] ?? hd(119, 0, 0);
-        public static string TabelaModelo() => hc[120] ?? hd(120, 0, 0);
-        public static string ColunaTextoModelo() => hc[121] ?? hd(121, 0, 0);
-        public static string ColunaEmail() => hc[122] ?? hd(122, 0, 0);
-        public static string MensagemSemDestinatario() => hc[123] ?? hd(123, 0, 0);
-        public static string EmailEnviado() => hc[124] ?? hd(124, 0, 0);
-        public static string ErroEnvioEmail() => hc[125] ?? hd(125, 0, 0);
-        public static string TabelaServidorEmail() => hc[126] ?? hd(126, 0, 0);
-        public static string ColunaRemetente() => hc[127] ?? hd(127, 0, 0);
-        public static string ColunaServidorSmtp() => hc[128] ?? hd(128, 0, 0);
-        public static string ColunaPortaSmtp() => hc[129] ?? hd(129, 0, 0);
-        public static string ColunaSslSmtp() => hc[130] ?? hd(130, 0, 0);
-        public static string ColunaUsuarioSmtp() => hc[131] ?? hd(131, 0, 0);
-        public static string ColunaSenhaSmtp() => hc[132] ?? hd(132, 0, 0);
-        public static string ColunaTelefone() => hc[133] ?? hd(133, 0, 0);
-        public static string EnderecoGatewaySms() => hc[134] ?? hd(134, 0, 0);
-        public static string TipoConteudoSms() => hc[135] ?? hd(135, 0, 0);
-        public static string CorpoSms() => hc[136] ?? hd(136, 0, 0);
-        public static string SmsEnviado() => hc[137] ?? hd(137, 0, 0);
-        public static string ErroEnvioSms() => hc[138] ?? hd(138, 0, 0);
-        public static string ParametroEnviada() => hc[139] ?? hd(139, 0, 0);
-        public static string ErroAtualizacaoMensagem() => hc[140] ?? hd(140, 0, 0);
+        public static string SqlExistemPendentes() => hv(100);
+        public static string SqlMensagensPendentes() => hv(101);
+        public static string SqlTipoEnvio() => hv(106);
+        public static string SqlCertificadoPrincipal() => hv(107);
+        public static string SqlCertificadoSecundario() => hv(108);
+        public static string SqlCertificadoAlternativo() => hv(109);
+        public static string SqlModelo() => hv(110);
+        public static string SqlDestinatarios() => hv(111);
+        public static string SqlServidorEmail() => hv(112);
+        public static string SqlAtualizacaoMensagem() => hv(113);
+        public static string MensagemNaoEnviada() => hv(114);
+        public static string TabelaDestinatarios() => hv(115);
+        public static string ColunaTipoDestinatario() => hv(116);
+        public static string TipoDestinatarioCliente() => hv(117);
+        public static string TipoDestinatarioContador() => hv(118);
+        public static string TipoDestinatarioResponsavel() => hv(119);
+        public static string TabelaModelo() => hv(120);
+        public static string ColunaTextoModelo() => hv(121);
+        public static string ColunaEmail() => hv(122);
+        public static string MensagemSemDestinatario() => hv(123);
+        public static string EmailEnviado() => hv(124);
+        public static string ErroEnvioEmail() => hv(125);
+        public static string TabelaServidorEmail() => hv(126);
+        public static string ColunaRemetente() => hv(127);
+        public static string ColunaServidorSmtp() => hv(128);
+        public static string ColunaPortaSmtp() => hv(129);
+        public static string ColunaSslSmtp() => hv(130);
+        public static string ColunaUsuarioSmtp() => hv(131);
+        public static string ColunaSenhaSmtp() => hv(132);
+        public static string ColunaTelefone() => hv(133);
+        public static string EnderecoGatewaySms() => hv(134);
+        public static string TipoConteudoSms() => hv(135);
+        public static string CorpoSms() => hv(136);
+        public static string SmsEnviado() => hv(137);
+        public static string ErroEnvioSms() => hv(138);
+        public static string ParametroEnviada() => hv(139);
+        public static string ErroAtualizacaoMensagem() => hv(140);
 
         private static readonly string[] hc = new string[141];
 
@@ -157,6 +155,11 @@ namespace Recursos
             if (typeof(Idiomas).Assembly.GetManifestResourceStream("Recursos.Idiomas") == null)
                 throw new System.Resources.MissingManifestResourceException("Tabela de textos Recursos.Idiomas: o recurso de dados da entrada " + index + " não faz parte do projeto.");
             throw new System.NotSupportedException("Tabela de textos Recursos.Idiomas: a codificação do recurso não é conhecida.");
+        }
+
+        private static string hv(int index)
+        {
+            throw new System.NotSupportedException("Recursos.Idiomas: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
         }
     }
 }

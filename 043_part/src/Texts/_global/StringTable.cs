@@ -3,6 +3,9 @@
 /// project's other tables: each accessor reads its slot of hc, and hd only when the slot is null.
 /// The data resource is not part of the project, and where each entry lies in it is not known
 /// (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
+/// Entries 112 to 115 are read only by classes written for the project (RecordQuery,
+/// ServiceBase): they are not the product's hidden values but values the project does not have,
+/// so hv fails plainly, saying so.
 /// </summary>
 internal static partial class StringTable
 {
@@ -118,10 +121,10 @@ internal static partial class StringTable
     public static string ColumnTitle() => hc[109] ?? hd(109, 0, 0);
     public static string ColumnRecordDescription() => hc[110] ?? hd(110, 0, 0);
     public static string ColumnRecordCode() => hc[111] ?? hd(111, 0, 0);
-    public static string RecordQuerySql() => hc[112] ?? hd(112, 0, 0);
-    public static string RecordQueryTable() => hc[113] ?? hd(113, 0, 0);
-    public static string RecordKeyParameter() => hc[114] ?? hd(114, 0, 0);
-    public static string FlagTrueValue() => hc[115] ?? hd(115, 0, 0);
+    public static string RecordQuerySql() => hv(112);
+    public static string RecordQueryTable() => hv(113);
+    public static string RecordKeyParameter() => hv(114);
+    public static string FlagTrueValue() => hv(115);
 
     private static readonly string[] hc = new string[116];
 
@@ -130,5 +133,10 @@ internal static partial class StringTable
         if (typeof(StringTable).Assembly.GetManifestResourceStream("StringTable") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos StringTable: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos StringTable: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("StringTable: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }

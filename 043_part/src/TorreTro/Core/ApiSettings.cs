@@ -1,8 +1,8 @@
 namespace TorreTro.Core
 {
     /// <summary>
-    /// The address of the integration API the company-block check asks, from the service's hidden
-    /// texts (the check fails plainly while they are not available).
+    /// The address of the integration API the company-block check asks: a value the project does
+    /// not have (read from Queries, the check fails plainly).
     /// </summary>
     public static class ApiSettings
     {

@@ -7,7 +7,7 @@ namespace TorreTro.Core
     /// <summary>
     /// What the company-block monitor checks about the installation before asking: whether its
     /// licence is active and whether the integration is enabled, each read from the database
-    /// (queries of the service's hidden texts), and whether the database is in the service's
+    /// (queries the project does not have: they fail plainly), and whether the database is in the service's
     /// version (VerificaExecut).
     /// </summary>
     public class EnvironmentValidator

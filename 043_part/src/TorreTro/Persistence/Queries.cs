@@ -5,15 +5,18 @@ namespace TorreTro.Persistence
 /// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
 /// and hd only when the slot is null. The data resource is not part of the project and where each
 /// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Entries 1 to 5 are read only by classes written for the project (TorreTro.Core ApiSettings,
+/// EnvironmentValidator): they are not the product's hidden values but values the project does
+/// not have, so hv fails plainly, saying so.
 /// </summary>
 internal static partial class Queries
 {
     public static string SelectCompanyBlock() => hc[0] ?? hd(0, 0, 0);
-    public static string IntegrationApiAddress() => hc[1] ?? hd(1, 0, 0);
-    public static string SelectActiveLicense() => hc[2] ?? hd(2, 0, 0);
-    public static string LicenseTable() => hc[3] ?? hd(3, 0, 0);
-    public static string SelectIntegrationEnabled() => hc[4] ?? hd(4, 0, 0);
-    public static string IntegrationTable() => hc[5] ?? hd(5, 0, 0);
+    public static string IntegrationApiAddress() => hv(1);
+    public static string SelectActiveLicense() => hv(2);
+    public static string LicenseTable() => hv(3);
+    public static string SelectIntegrationEnabled() => hv(4);
+    public static string IntegrationTable() => hv(5);
 
     private static readonly string[] hc = new string[6];
 
@@ -22,6 +25,11 @@ internal static partial class Queries
         if (typeof(Queries).Assembly.GetManifestResourceStream("TorreTro.Persistence.Queries") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos TorreTro.Persistence.Queries: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos TorreTro.Persistence.Queries: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("TorreTro.Persistence.Queries: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

@@ -2,12 +2,12 @@ using atendimento.Enums;
 
 namespace TransbordoUniversal
 {
-    /// <summary>The filter of a destination's franchise history (ExecutorProtocolo.lancarCreditoFranquia), from the executor's hidden table.</summary>
+    /// <summary>The filter of a destination's franchise history (ExecutorProtocolo.lancarCreditoFranquia): not in the project, it fails plainly.</summary>
     public static class FiltroFranquia
     {
         public static string obterFiltro(DestinationType destino)
         {
-            return string.Format(TextosTransbordo.FiltroHistoricoFranquia(), (int)destino);
+            throw new System.NotSupportedException("TransbordoUniversal.FiltroFranquia: o filtro (SQL) do histórico da franquia do destino " + (int)destino + " não faz parte do projeto.");
         }
     }
 }

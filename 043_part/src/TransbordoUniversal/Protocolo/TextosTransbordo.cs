@@ -14,7 +14,6 @@ namespace TransbordoUniversal
         public static string CorpoAuditorAsisEmpresa() => hc[4] ?? hd(4, 0, 0);
         public static string EnderecoAuditorAsisEmpresa() => hc[5] ?? hd(5, 0, 0);
         public static string EnderecoAuditorAsisParametros() => hc[6] ?? hd(6, 0, 0);
-        public static string FiltroHistoricoFranquia() => hc[7] ?? hd(7, 0, 0);
         public static string MensagemErroCargaInicial() => hc[8] ?? hd(8, 0, 0);
         public static string ParametrosDesativados() => hc[9] ?? hd(9, 0, 0);
         public static string SqlAutorizacoesPacote() => hc[10] ?? hd(10, 0, 0);

@@ -6,7 +6,7 @@ namespace apiReceitaIntegra.Models
     /// Makes the request to a path of a Receita Integra API (ReceitaIntegraLgpdDeclaracaoApiService,
     /// ReceitaIntegraApiService.SendRequest): the API's address joined to the path, with the access
     /// token as the Bearer authorization when one is given. The APIs' addresses are not in the
-    /// checkout: they are read from the hidden table, and fail there.
+    /// checkout: they are read from TextosReceitaIntegra (values not in the project), and fail there.
     /// </summary>
     public class CallReceitaIntegraApiRequestFactory
     {
@@ -25,7 +25,7 @@ namespace apiReceitaIntegra.Models
             switch (tipo)
             {
                 case ApiServiceType.ReceitaIntegraLgpd:
-                    return Endpoints.BASE_URL_LGPD;
+                    return TextosReceitaIntegra.BASE_URL_LGPD;
                 default:
                     throw new System.ArgumentOutOfRangeException(nameof(tipo));
             }

@@ -8,9 +8,6 @@ namespace apiReceitaIntegra.Models
     /// </summary>
     internal static partial class Endpoints
     {
-        public static string BASE_URL_LGPD => hc[0] ?? hd(0, 0, 0);
-        public static string REFRESH_TOKEN => hc[1] ?? hd(1, 0, 0);
-        public static string TOKEN => hc[2] ?? hd(2, 0, 0);
         public static string UPDATE_CREDENTIAL_LGPD => hc[3] ?? hd(3, 0, 0);
         public static string APURACAO_ASSISTIDA => hc[4] ?? hd(4, 0, 0);
 

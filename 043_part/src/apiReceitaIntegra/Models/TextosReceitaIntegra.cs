@@ -28,8 +28,11 @@ namespace apiReceitaIntegra.Models
         public static string COLUNA_USUARIO => hc[18] ?? hd(18, 0, 0);
         public static string COLUNA_SENHA => hc[19] ?? hd(19, 0, 0);
         public static string ERRO_LOGIN => hc[20] ?? hd(20, 0, 0);
+        public static string BASE_URL_LGPD => hc[21] ?? hd(21, 0, 0);
+        public static string REFRESH_TOKEN => hc[22] ?? hd(22, 0, 0);
+        public static string TOKEN => hc[23] ?? hd(23, 0, 0);
 
-        private static readonly string[] hc = new string[21];
+        private static readonly string[] hc = new string[24];
 
         private static string hd(int index, int start, int length)
         {

@@ -18,7 +18,7 @@ namespace apiReceitaIntegra.Repository
     /// to the user and the log. The login's user and password are read from the database (the
     /// manager user's registration, as the invalid-credentials message tells the user); that query,
     /// the API's addresses and field names are not in the checkout, so they are read from the
-    /// tables TextosReceitaIntegra (not in the project) and Endpoints, and fail there.
+    /// table TextosReceitaIntegra (values not in the project), and fail there.
     /// </summary>
     public class ReceitaIntegraApiService
     {
@@ -87,7 +87,7 @@ namespace apiReceitaIntegra.Repository
             {
                 return false;
             }
-            Token novo = this.PedirToken(Endpoints.REFRESH_TOKEN, Json.RefreshToken(refreshToken));
+            Token novo = this.PedirToken(TextosReceitaIntegra.REFRESH_TOKEN, Json.RefreshToken(refreshToken));
             lock (sessao)
             {
                 if (novo != null)
@@ -141,7 +141,7 @@ namespace apiReceitaIntegra.Repository
                     }
                     string usuario = Convert.ToString(tabela.Rows[0][TextosReceitaIntegra.COLUNA_USUARIO]);
                     string senha = Convert.ToString(tabela.Rows[0][TextosReceitaIntegra.COLUNA_SENHA]);
-                    return this.PedirToken(Endpoints.TOKEN, Json.Login(usuario, senha));
+                    return this.PedirToken(TextosReceitaIntegra.TOKEN, Json.Login(usuario, senha));
                 }
             }
             catch (Exception ex)

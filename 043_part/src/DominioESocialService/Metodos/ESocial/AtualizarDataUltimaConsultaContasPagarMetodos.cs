@@ -7,8 +7,8 @@ namespace DominioESocialService.Metodos.ESocial
 
     /// <summary>
     /// Stores the date of the payables' last query, now, for the content (hash) the orchestrator
-    /// handed the routine (AtualizarDataUltimaConsultaContasPagar.Execute). The command is hidden
-    /// in TextosRotinas; the values are bound as its parameters.
+    /// handed the routine (AtualizarDataUltimaConsultaContasPagar.Execute). The command is a value
+    /// the project does not have (TextosRotinas); the values are bound as its parameters.
     /// </summary>
     public class AtualizarDataUltimaConsultaContasPagarMetodos
     {

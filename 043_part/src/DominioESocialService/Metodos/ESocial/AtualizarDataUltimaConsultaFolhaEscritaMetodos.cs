@@ -9,7 +9,7 @@ namespace DominioESocialService.Metodos.ESocial
     /// Stores the date of the payroll/bookkeeping last query, now, for the content (hash) the
     /// orchestrator handed the routine (AtualizarDataUltimaConsultaFolhaEscrita.Execute). A
     /// connection that is not open is reported through erroConexao and nothing is written. The
-    /// command is hidden in TextosRotinas; the values are bound as its parameters.
+    /// command is a value the project does not have (TextosRotinas); the values are bound as its parameters.
     /// </summary>
     public class AtualizarDataUltimaConsultaFolhaEscritaMetodos
     {

@@ -8,8 +8,8 @@ namespace DominioESocialService.Metodos.ESocial
     /// <summary>
     /// Stores the date of the integrated payroll's last query, now, for the content (hash) the
     /// orchestrator handed the routine (AtualizarDataUltimaConsultaFolhaIntegrado.Execute), on the
-    /// connection it is given (the routine builds it with the same one). The command is hidden in
-    /// TextosRotinas; the values are bound as its parameters.
+    /// connection it is given (the routine builds it with the same one). The command is a value the project
+    /// does not have (TextosRotinas); the values are bound as its parameters.
     /// </summary>
     public class AtualizarDataUltimaConsultaFolhaIntegradoMetodos
     {

@@ -9,8 +9,8 @@ namespace DominioESocialService.Metodos.ESocial
     /// <summary>
     /// Reads the stored date of the payroll/bookkeeping last query into the caller's variable
     /// (left as it is when no row or no date is stored), and formats a date for the request
-    /// (AtualizarDataUltimaConsultaFolhaEscrita.GerarParametros). Query and format are hidden in
-    /// TextosRotinas.
+    /// (AtualizarDataUltimaConsultaFolhaEscrita.GerarParametros). The query is a value the project
+    /// does not have, the format is hidden (TextosRotinas).
     /// </summary>
     public class DataUltimaConsultaFolhaEscritaMetodos
     {

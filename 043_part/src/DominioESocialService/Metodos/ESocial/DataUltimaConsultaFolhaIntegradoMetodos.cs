@@ -8,7 +8,7 @@ namespace DominioESocialService.Metodos.ESocial
 
     /// <summary>
     /// Reads the stored date of the last query of the routine (AtualizarDataUltimaConsultaFolhaIntegrado.GerarParametros):
-    /// none when no row or no date is stored. The query is hidden in TextosRotinas; the callers'
+    /// none when no row or no date is stored. The query is a value the project does not have (TextosRotinas); the callers'
     /// flag is bound as its parameter.
     /// </summary>
     public class DataUltimaConsultaFolhaIntegradoMetodos

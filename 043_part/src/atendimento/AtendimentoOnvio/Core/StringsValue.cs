@@ -5,17 +5,20 @@ namespace atendimento.AtendimentoOnvio.Core
 /// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
 /// and hd only when the slot is null. The data resource is not part of the project and where each
 /// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Entries 0 to 4, 6 and 7 are read only by classes written for the project
+/// (ConfiguracaoRepository, AbstractURLShort, ErrorHistory): they are not the product's hidden
+/// values but values the project does not have, so hv fails plainly, saying so.
 /// </summary>
 internal static partial class StringsValue
 {
-    public static string _strTableGEONVIO_DADOS_SESSAO_COMPANY => hc[0] ?? hd(0, 0, 0);
-    public static string _strSessaoNaoAutenticada => hc[1] ?? hd(1, 0, 0);
-    public static string _strRequisicaoSucesso => hc[2] ?? hd(2, 0, 0);
-    public static string _strRequisicaoErro => hc[3] ?? hd(3, 0, 0);
-    public static string _strSeparadorLog => hc[4] ?? hd(4, 0, 0);
+    public static string _strTableGEONVIO_DADOS_SESSAO_COMPANY => hv(0);
+    public static string _strSessaoNaoAutenticada => hv(1);
+    public static string _strRequisicaoSucesso => hv(2);
+    public static string _strRequisicaoErro => hv(3);
+    public static string _strSeparadorLog => hv(4);
     public static string _strContentType => hc[5] ?? hd(5, 0, 0);
-    public static string _strOrigemErro => hc[6] ?? hd(6, 0, 0);
-    public static string _strTipoLogErro => hc[7] ?? hd(7, 0, 0);
+    public static string _strOrigemErro => hv(6);
+    public static string _strTipoLogErro => hv(7);
     public static string _strTableHRCUSTOS_GERAL => hc[8] ?? hd(8, 0, 0);
     public static string _strLimpezaIniciada => hc[9] ?? hd(9, 0, 0);
     public static string _strLimpezaConcluida => hc[10] ?? hd(10, 0, 0);
@@ -55,6 +58,11 @@ internal static partial class StringsValue
         if (typeof(StringsValue).Assembly.GetManifestResourceStream("atendimento.AtendimentoOnvio.Core.StringsValue") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos atendimento.AtendimentoOnvio.Core.StringsValue: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos atendimento.AtendimentoOnvio.Core.StringsValue: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("atendimento.AtendimentoOnvio.Core.StringsValue: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

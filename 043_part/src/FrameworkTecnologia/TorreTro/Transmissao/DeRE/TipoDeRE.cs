@@ -14,8 +14,9 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
     /// The DeRE event a lot sends (the queue row of the submission's lot), written from its callers
     /// (the DeRE web service transmitter, its request and its logger): AutenticarTransmissor finds
     /// the event to send (its file name and id); after the answer, the occurrences of a rejected
-    /// event and its status (answer code, protocol, external status) are saved. Its SQL and names
-    /// are the queue's hidden tables.
+    /// event and its status (answer code, protocol, external status) are saved. Its SQL and its
+    /// columns' and parameters' names are values the project does not have (they fail plainly);
+    /// its table name and texts are the DeRE hidden texts.
     /// </summary>
     public class TipoDeRE
     {

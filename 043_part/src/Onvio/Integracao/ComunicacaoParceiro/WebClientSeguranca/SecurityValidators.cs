@@ -4,7 +4,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca
 {
     /// <summary>
     /// The platform password of the login client: the alternative one when the random choice says
-    /// so, else the main one; both are hidden in the login client's text table.
+    /// so, else the main one; both are values the project does not have (they fail plainly).
     /// </summary>
     public class SecurityValidators
     {

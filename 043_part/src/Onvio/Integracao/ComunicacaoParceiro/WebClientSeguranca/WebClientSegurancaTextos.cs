@@ -5,13 +5,16 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca
 /// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
 /// and hd only when the slot is null. The data resource is not part of the project and where each
 /// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Entries 0 to 3 are read only by classes written for the project (SecurityValidators,
+/// WebRequisicaoFactory): they are not the product's hidden values but values the project does
+/// not have, so hv fails plainly, saying so.
 /// </summary>
 internal static partial class WebClientSegurancaTextos
 {
-    public static string SenhaPlataformaAlternativa() => hc[0] ?? hd(0, 0, 0);
-    public static string SenhaPlataforma() => hc[1] ?? hd(1, 0, 0);
-    public static string EnderecoValidacao() => hc[2] ?? hd(2, 0, 0);
-    public static string EnderecoConfiguracao() => hc[3] ?? hd(3, 0, 0);
+    public static string SenhaPlataformaAlternativa() => hv(0);
+    public static string SenhaPlataforma() => hv(1);
+    public static string EnderecoValidacao() => hv(2);
+    public static string EnderecoConfiguracao() => hv(3);
     public static string ParametroSenha() => hc[4] ?? hd(4, 0, 0);
     public static string SistemaOrigem() => hc[5] ?? hd(5, 0, 0);
     public static string RotaConfiguracao() => hc[6] ?? hd(6, 0, 0);
@@ -53,6 +56,11 @@ internal static partial class WebClientSegurancaTextos
         if (typeof(WebClientSegurancaTextos).Assembly.GetManifestResourceStream("Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.WebClientSegurancaTextos") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.WebClientSegurancaTextos: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.WebClientSegurancaTextos: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.WebClientSegurancaTextos: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }

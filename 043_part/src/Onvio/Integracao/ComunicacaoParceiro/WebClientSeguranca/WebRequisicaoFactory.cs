@@ -3,7 +3,7 @@ using System;
 namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca
 {
     /// <summary>
-    /// Builds the login client's requests: the API's address (hidden in the text table) and the
+    /// Builds the login client's requests: the API's address (a value the project does not have) and the
     /// route, with the password as the query (the same form as TAP_Configuracao.GetConfigUri).
     /// </summary>
     public class WebRequisicaoFactory

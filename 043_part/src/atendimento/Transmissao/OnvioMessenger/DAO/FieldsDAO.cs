@@ -5,6 +5,9 @@ namespace atendimento.Transmissao.OnvioMessenger.DAO
 /// form of the project's other tables (atendimento/Texts/gv.cs): each accessor reads its slot of hc,
 /// and hd only when the slot is null. The data resource is not part of the project and where each
 /// entry lies in it is not known (every accessor passes 0, 0), so hd fails: nothing is decoded or made up.
+/// Entries 5 and 36 are read only by classes written for the project (ActiveExecutionLock,
+/// ActionDBDAO): they are not the product's hidden values but values the project does not have,
+/// so hv fails plainly, saying so.
 /// </summary>
 internal static partial class FieldsDAO
 {
@@ -13,7 +16,7 @@ internal static partial class FieldsDAO
     public static string TB_APICALLS_VENTURA_COLUMN_SYNC_SUGAR_CRM => hc[2] ?? hd(2, 0, 0);
     public static string LOG_HANDSHAKE_ERROR => hc[3] ?? hd(3, 0, 0);
     public static string TB_ACTION_TABLE_NAME => hc[4] ?? hd(4, 0, 0);
-    public static string TB_ACTIVE_EXECUTION_TABLE_NAME => hc[5] ?? hd(5, 0, 0);
+    public static string TB_ACTIVE_EXECUTION_TABLE_NAME => hv(5);
     public static string TB_APICALLS_VENTURA_COLUMN_ACAO => hc[6] ?? hd(6, 0, 0);
     public static string TB_APICALLS_VENTURA_COLUMN_JSON => hc[7] ?? hd(7, 0, 0);
     public static string TB_APICALLS_VENTURA_COLUMN_ENDPOINT => hc[8] ?? hd(8, 0, 0);
@@ -44,7 +47,7 @@ internal static partial class FieldsDAO
     public static string EVENTS_ORIGIN_VALUE => hc[33] ?? hd(33, 0, 0);
     public static string TB_EVENTS_COLUMN_PAYLOAD => hc[34] ?? hd(34, 0, 0);
     public static string FEATURE_EXTERNAL_ACCESS_USERS => hc[35] ?? hd(35, 0, 0);
-    public static string LOG_ACTION_SERVICE_ORIGIN => hc[36] ?? hd(36, 0, 0);
+    public static string LOG_ACTION_SERVICE_ORIGIN => hv(36);
 
     private static readonly string[] hc = new string[37];
 
@@ -53,6 +56,11 @@ internal static partial class FieldsDAO
         if (typeof(FieldsDAO).Assembly.GetManifestResourceStream("atendimento.Transmissao.OnvioMessenger.DAO.FieldsDAO") == null)
             throw new System.Resources.MissingManifestResourceException("Tabela de textos atendimento.Transmissao.OnvioMessenger.DAO.FieldsDAO: o recurso de dados da entrada " + index + " não faz parte do projeto.");
         throw new System.NotSupportedException("Tabela de textos atendimento.Transmissao.OnvioMessenger.DAO.FieldsDAO: a codificação do recurso não é conhecida.");
+    }
+
+    private static string hv(int index)
+    {
+        throw new System.NotSupportedException("atendimento.Transmissao.OnvioMessenger.DAO.FieldsDAO: o valor " + index + " (SQL, nome ou texto) não faz parte do projeto.");
     }
 }
 }
