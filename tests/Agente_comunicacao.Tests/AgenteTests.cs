@@ -127,6 +127,8 @@ public class AgenteTests
     [Fact]
     public void JanelaAbreComUmaAbaPorGrupoAtivoDoBanco()
     {
+        // The window shows every active group: no other test's group is there while the lock is held.
+        using var grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
         var esperado = Consulta("SELECT descricao_grupo FROM bethadba.geatendimentogrupoexecucao WHERE ativo = 1 AND mostra_tabpage = 1 ORDER BY ordem_guia_agente")
             .Rows.Cast<DataRow>().Select(r => r[0].ToString()).Concat(new[] { "Comunicação" });
         Assert.Equal(string.Join("|", esperado), Executar("janela").Trim());
@@ -136,6 +138,7 @@ public class AgenteTests
     public void TransmissaoIniciaUmTrabalhadorPorGrupoAtivoEPara()
     {
         const int intocado = 99;
+        using var grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
         Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
         var linhas = Executar("transmitir", "120000", intocado.ToString()).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(InitializationReturn.Success + " True", linhas[0].Trim());

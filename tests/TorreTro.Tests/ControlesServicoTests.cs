@@ -38,6 +38,8 @@ public class ControlesServicoTests : IDisposable
         status.꽀(ExecutionGroup.Processes);
         Assert.False(status.꼻());
 
+        // The test group exists only while the stand-in's lock of the groups is held (InicioServicoTests).
+        IDisposable grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
         Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
         Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, status) VALUES (9002, 'Teste', 0)");
         try
@@ -50,6 +52,7 @@ public class ControlesServicoTests : IDisposable
         finally
         {
             Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
+            grupos.Dispose();
         }
     }
 

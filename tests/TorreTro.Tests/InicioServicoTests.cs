@@ -9,15 +9,18 @@ using Xunit;
 
 // Issue 19: the service's start (installation check, its connection) and the worker base the
 // manager starts its threads on, against the database stand-in. A test group and table of their
-// own (codes 9001) keep them apart from the seeds other tests read.
+// own (codes 9001) keep them apart from the seeds other tests read; the group exists only while
+// the test holds the stand-in's lock of the groups, which the tests reading every group take too.
 [Collection("TorreTro")]
 public class InicioServicoTests : IDisposable
 {
     const int Grupo = 9001;
+    readonly IDisposable grupos;
 
     public InicioServicoTests()
     {
         Ambiente.Iniciar();
+        this.grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
         Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo);
         Ambiente.Executar("DELETE FROM bethadba.geatendimentotabelastransferir WHERE codigo = " + Grupo);
         Ambiente.Executar("DELETE FROM bethadba.geatendimentocolunastransferir WHERE codigo_tabela = " + Grupo);
@@ -34,6 +37,7 @@ public class InicioServicoTests : IDisposable
         Ambiente.Executar("DELETE FROM bethadba.geatendimentotabelastransferir WHERE codigo = " + Grupo);
         Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo);
         Ambiente.Instalar(SybaseStandIn.Dsn);
+        this.grupos.Dispose();
     }
 
     [Fact]
