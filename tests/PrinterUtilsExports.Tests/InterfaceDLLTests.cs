@@ -3,10 +3,12 @@ using System.Diagnostics;
 using PrinterUtilsExports;
 using Xunit;
 
-// Mono reads the printers from CUPS: the test adds two printers to the running CUPS server
-// (cups-daemon) with lpadmin, makes one the default, and removes them. Mono keeps the default
-// printer it first read for the life of the AppDomain (and fails on it once it is gone), so each
-// check runs in a new AppDomain, as a new start of the host would.
+// Mono reads the printers from CUPS: the test adds two printers of its own (named after its process)
+// to the running CUPS server (cups-daemon) with lpadmin, makes one the default of its process
+// (LPDEST, which CUPS puts before the server's default), and removes them; the machine's other
+// queues and its default stay as they are. Mono keeps the default printer it first read for the
+// life of the AppDomain (and fails on it once it is gone), so each check runs in a new AppDomain,
+// as a new start of the host would.
 public class InterfaceDLLTests
 {
     private static void Lpadmin(string argumentos)
@@ -36,13 +38,14 @@ public class InterfaceDLLTests
     [Fact]
     public void ImpressoraPadraoEncontradaEAusenteDepoisDeRemovida()
     {
-        Lpadmin("-p PrinterUtilsA -E -v file:///dev/null");
-        Lpadmin("-p PrinterUtilsB -E -v file:///dev/null");
-        Lpadmin("-d PrinterUtilsB");
-        Assert.Equal("True|PrinterUtilsB", ImpressoraPadrao());
+        string a = "PrinterUtilsA" + Process.GetCurrentProcess().Id, b = "PrinterUtilsB" + Process.GetCurrentProcess().Id;
+        Lpadmin("-p " + a + " -E -v file:///dev/null");
+        Lpadmin("-p " + b + " -E -v file:///dev/null");
+        Environment.SetEnvironmentVariable("LPDEST", b);
+        Assert.Equal("True|" + b, ImpressoraPadrao());
 
-        Lpadmin("-x PrinterUtilsA");
-        Lpadmin("-x PrinterUtilsB");
-        Assert.Equal("False|", ImpressoraPadrao());
+        Lpadmin("-x " + a);
+        Lpadmin("-x " + b);
+        Assert.NotEqual(b, ImpressoraPadrao().Split('|')[1]);
     }
 }
