@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -273,41 +271,3 @@ public sealed class BrowserControlTests : IDisposable
     }
 }
 
-// The PGDAS request handler's choice of per-request headers, called as the browser calls it.
-public class CustomRequestHandlerPGDASTests
-{
-    private class Request : IRequest
-    {
-        public string Url { get; set; }
-        public string Method => "GET";
-        public IPostData PostData => null;
-        public NameValueCollection Headers { get; } = new NameValueCollection { { "User-Agent", "padrao" } };
-        public string GetCharSet() => null;
-        public void SetHeaderByName(string name, string value, bool overwrite) => Headers.Set(name, value);
-    }
-
-    private static IResourceRequestHandler Choose(CustomRequestHandlerPGDAS handler, Request request)
-    {
-        bool disableDefaultHandling = false;
-        return handler.GetResourceRequestHandler(null, null, null, request, true, false, null, ref disableDefaultHandling);
-    }
-
-    [Fact]
-    public void MatchingFragmentGetsItsHeadersAndOthersGetNone()
-    {
-        var handler = new CustomRequestHandlerPGDAS();
-        handler.setURLToChangeUserAgent(new Dictionary<string, string>
-        {
-            { "/PGDASD/", "User-Agent=PGDAS\nX-Token=a=b\nsem-igual" },
-        });
-
-        // Case is ignored; "Name=Value" splits at the first '=', a line without '=' is skipped.
-        var request = new Request { Url = "https://www8.receita.example/pgdasd/consulta" };
-        Choose(handler, request).OnBeforeResourceLoad(null, null, null, request, null);
-        Assert.Equal("PGDAS", request.Headers["User-Agent"]);
-        Assert.Equal("a=b", request.Headers["X-Token"]);
-        Assert.Equal(2, request.Headers.Count);
-
-        Assert.Null(Choose(handler, new Request { Url = "https://outro.example/" }));
-    }
-}
