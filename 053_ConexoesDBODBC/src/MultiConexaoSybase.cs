@@ -17,6 +17,7 @@ namespace ConexoesDBODBC
     public class MultiConexaoSybase : Sybase.MultiConexaoSybase
     {
         private OdbcDataAdapter Adapter;                                                        //Adapter de conexão com o Sybase
+        private static readonly Object ioLeituraRegistro = new Object();                        //Uma leitura da chave do DSN por vez (isConexaoRemota)
         public Action<Int32> alterouEstadoConexao;                                              //Evento disparado quando altera o estado da conexão. Utilizado para terceiros saberem caso esteja desconectado
 
         public const Int32 ESTADO_CONEXAO_CONECTADO = 1;                                        //Conectado com sucesso
@@ -356,7 +357,10 @@ namespace ConexoesDBODBC
             ibConexaoRemota = false;
             // Reads HKLM\SOFTWARE\ODBC\ODBC.INI\<DSN>. Every key along the path must exist,
             // because OpenSubKey returns null for a missing key and the chain calls into its
-            // result.
+            // result. One thread at a time: under Mono, closing a key drops the handler of every
+            // open key of the same name, and a worker still reading the DSN's key then fails
+            // ("marked for deletion") and never connects.
+            lock (ioLeituraRegistro)
             using (RegistryKey lRegistro = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(asConexao))
             {
                 foreach (String lsValor in lRegistro.GetValueNames())
