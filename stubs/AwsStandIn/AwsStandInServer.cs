@@ -20,7 +20,7 @@ namespace AwsStandIn;
 public sealed class AwsStandInServer : IDisposable
 {
     private static readonly XNamespace S3 = "http://s3.amazonaws.com/doc/2006-03-01/";
-    private readonly HttpListener _listener = new();
+    private readonly HttpListener _listener;
     private readonly ConcurrentDictionary<string, byte[]> _masterKeys = new();
     private readonly string _root;
 
@@ -29,17 +29,32 @@ public sealed class AwsStandInServer : IDisposable
     public AwsStandInServer(string root, int port = 0)
     {
         _root = Path.GetFullPath(root);
-        if (port == 0)
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-        }
+        _listener = Listen(port, out port);
         BaseUrl = $"http://127.0.0.1:{port}";
-        _listener.Prefixes.Add(BaseUrl + "/");
-        _listener.Start();
         _ = Task.Run(Loop);
+    }
+
+    /// <summary>
+    /// A listener on 127.0.0.1:port, or, for port 0, on a free port: a probed port can be taken by
+    /// another process before it is bound, so then another one is probed.
+    /// </summary>
+    public static HttpListener Listen(int port, out int bound)
+    {
+        for (int attempts = port == 0 ? 5 : 1; ; attempts--)
+        {
+            bound = port;
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                bound = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{bound}/");
+            try { listener.Start(); return listener; }
+            catch (HttpListenerException) when (attempts > 1) { listener.Close(); }
+        }
     }
 
     public static void Main(string[] args)

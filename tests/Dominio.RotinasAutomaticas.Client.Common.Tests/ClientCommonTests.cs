@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -63,14 +62,9 @@ namespace Dominio.RotinasAutomaticas.Client.Common.Tests
         [Fact]
         public async Task InstanceId_vem_do_ambiente_do_metadata_ou_do_nome_da_maquina()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}";
-            probe.Stop();
             // Stand-in for the EC2 metadata service (IMDSv2): a token by PUT, the id only with it.
-            var imds = new HttpListener();
-            imds.Prefixes.Add(url + "/");
-            imds.Start();
+            var imds = AwsStandInServer.Listen(0, out int porta);
+            var url = $"http://127.0.0.1:{porta}";
             _ = Task.Run(async () =>
             {
                 while (imds.IsListening)
