@@ -65,7 +65,8 @@ public sealed class Banco : IDisposable
     public static int Situacao(int emp, int envio, int idEvento) =>
         Convert.ToInt32(Valor("SELECT situacao FROM bethadba.efeventos_envio_arquivos WHERE codi_emp = ? AND i_envio = ? AND id_evento = ?", emp, envio, idEvento));
 
-    /// <summary>A company with its tax number, state, homologation environment, supplier and client.</summary>
+    /// <summary>A company with its tax number, state, homologation environment, supplier and client
+    /// (companies 9300-9499 are these tests': other assemblies own 9100-9299 of GEEMPRE).</summary>
     public static void Empresa(int emp)
     {
         foreach (string tabela in new[] { "efeventos_envio_arquivos", "efeventos_envio_arquivos_detalhamento", "efeventos_envio_arquivos_xml",

@@ -42,7 +42,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [InlineData(112110)]
     public void SendEvent_assina_envia_e_grava_o_retorno(int idEvento)
     {
-        const int emp = 9101;
+        const int emp = 9301;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, idEvento, 100, Banco.Chave(100));
 
@@ -60,7 +60,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void Cancelamento_cancela_o_evento_de_origem()
     {
-        const int emp = 9102;
+        const int emp = 9302;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
         string origem = Enviar(emp, 1, 211124, emp);
@@ -76,7 +76,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void SendEvent_de_evento_rejeitado_grava_a_rejeicao()
     {
-        const int emp = 9103;
+        const int emp = 9303;
         Banco.Empresa(emp);
         string chave = Banco.Chave(emp);
         Banco.Evento(emp, 1, 211124, emp, chave.Substring(0, 43) + (chave[43] == '9' ? '0' : (char)(chave[43] + 1)));
@@ -89,7 +89,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void SendEvent_com_certificado_vencido_devolve_o_evento_para_envio()
     {
-        const int emp = 9104;
+        const int emp = 9304;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
 
@@ -101,7 +101,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void SendEvent_sem_XML_envia_o_XML_gravado_do_evento()
     {
-        const int emp = 9108;
+        const int emp = 9308;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
         Assert.StartsWith("<envEvento", PowerBuilderExports.GetOrAssembleEventXml(emp, 1, 211124, emp));
@@ -113,7 +113,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void SendEvent_que_falha_ao_assinar_devolve_o_evento_para_envio()
     {
-        const int emp = 9109;
+        const int emp = 9309;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
 
@@ -132,7 +132,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void InitDbHandle_usa_a_conexao_ODBC_do_host()
     {
-        const int emp = 9106;
+        const int emp = 9306;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211150, emp, Banco.Chave(emp));
         Assert.Equal(0, Odbc.SQLAllocHandle(1, IntPtr.Zero, out IntPtr ambiente));
@@ -159,7 +159,7 @@ public class PowerBuilderExportsTests : IClassFixture<Banco>
     [Fact]
     public void InitProxy_envia_pelo_proxy()
     {
-        const int emp = 9107;
+        const int emp = 9307;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
         var proxy = new TcpListener(IPAddress.Loopback, 0);

@@ -50,7 +50,7 @@ public class AddInvoiceEventsTests : IClassFixture<Banco>
     [Fact]
     public void Evento_aceito_em_periodo_apurado_ganha_o_aviso()
     {
-        const int emp = 9201;
+        const int emp = 9401;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
         Banco.Executar("INSERT INTO bethadba.efsdoimp (codi_emp, codi_imp, data_sim) VALUES (?, 183, '2025-10-31')", emp);
@@ -65,7 +65,7 @@ public class AddInvoiceEventsTests : IClassFixture<Banco>
     [Fact]
     public void Servico_paralisado_devolve_o_evento_para_envio()
     {
-        const int emp = 9202;
+        const int emp = 9402;
         Banco.Empresa(emp);
         Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
         SendEventResult resultado = Enviar(emp, new Paralisado());
