@@ -39,20 +39,21 @@ public class ControlesServicoTests : IDisposable
         Assert.False(status.꼻());
 
         // The test group exists only while the stand-in's lock of the groups is held (InicioServicoTests).
-        IDisposable grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
-        Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
-        Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, status) VALUES (9002, 'Teste', 0)");
-        try
-        {
-            status.꽀((ExecutionGroup)9002);
-            Assert.False(status.꼨());
-            status.꽀(ExecutionGroupStatus.WaitingResend);
-            Assert.True(status.꼨());
-        }
-        finally
+        using (SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao"))
         {
             Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
-            grupos.Dispose();
+            Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, status) VALUES (9002, 'Teste', 0)");
+            try
+            {
+                status.꽀((ExecutionGroup)9002);
+                Assert.False(status.꼨());
+                status.꽀(ExecutionGroupStatus.WaitingResend);
+                Assert.True(status.꼨());
+            }
+            finally
+            {
+                Ambiente.Executar("DELETE FROM bethadba.geatendimentogrupoexecucao WHERE codigo = 9002");
+            }
         }
     }
 
