@@ -37,10 +37,12 @@ namespace Dominio.Observability.Infrastructure.Repositories
             SpanContext spanContext = default;
             if (!string.IsNullOrEmpty(value.TraceId) || !string.IsNullOrEmpty(value.ParentId))
             {
-                ActivityTraceId traceId = ActivityTraceId.CreateFromString(value.TraceId.AsSpan());
+                ActivityTraceId traceId = !string.IsNullOrEmpty(value.TraceId)
+                    ? ActivityTraceId.CreateFromString(value.TraceId.AsSpan())
+                    : Tracer.CurrentSpan.Context.IsValid ? Tracer.CurrentSpan.Context.TraceId : ActivityTraceId.CreateRandom();
                 ActivitySpanId parentId = !string.IsNullOrEmpty(value.ParentId) 
                     ? ActivitySpanId.CreateFromString(value.ParentId.AsSpan()) 
-                    : Tracer.CurrentSpan.ParentSpanId;
+                    : Tracer.CurrentSpan.Context.SpanId;
                 // The Recorded flag marks the linked parent as sampled.
                 spanContext = new SpanContext(traceId, parentId, ActivityTraceFlags.Recorded);
             }

@@ -82,5 +82,33 @@ namespace Dominio.Observability.ApplicationCore.DomainServices.Tests
                 Assert.NotNull(collector.WaitFor(r => r.Path == "/v1/metrics" && Contains(r.Body, Encoding.UTF8.GetBytes("avisos.recebidos")), TimeSpan.FromSeconds(20)));
             }
         }
+
+        [Fact]
+        public async Task CreateSpanAsync_WithParentIdButNoTraceId_RecordsTheSpanUnderTheGivenParent()
+        {
+            var container = new Container(new RegisterServicesOptions
+            {
+                OtlpExporterOptions = new OtlpExporterOptions
+                {
+                    Endpoint = new Uri($"http://127.0.0.1:{FreePort()}"),
+                    Protocol = OtlpExportProtocol.HttpProtobuf,
+                    ExportProcessorType = OpenTelemetry.ExportProcessorType.Simple
+                },
+                Environment = "test"
+            });
+
+            var response = await container.Kernel.GetService<ITracesService>().CreateSpanAsync(new CreateSpanCommand
+            {
+                Name = SpanNameUtils.FormatSpanName("avisos", "tratar"),
+                ParentId = "b7ad6b7169203331",
+                StartTime = "2024-05-01T10:00:00Z",
+                EndTime = "2024-05-01T10:00:02Z",
+                StatusCode = "Ok"
+            });
+
+            Assert.NotNull(response.Span);
+            Assert.NotEqual(new string('0', 32), response.Span.Context.TraceId.ToHexString());
+            Assert.Equal("b7ad6b7169203331", response.Span.ParentSpanId.ToHexString());
+        }
     }
 }
