@@ -47,7 +47,7 @@ namespace AgenteRegedit
                             loApp.of_criarPastaEventos();
                         }
 
-                        lbResult = loRegexSid.IsMatch(loConfiguracoesAgente.Sid);
+                        lbResult = loConfiguracoesAgente.Sid != null && loRegexSid.IsMatch(loConfiguracoesAgente.Sid);
                         string lsSid = (!string.IsNullOrEmpty(loConfiguracoesAgente.Sid) & lbResult) ? loConfiguracoesAgente.Sid : string.Empty;
 
                         if (loApp.of_registrar(loConfiguracoesAgente.NomeConexao,
@@ -160,13 +160,13 @@ namespace AgenteRegedit
             string lsSenhaProxy = "";
             string lsCaminhoAgente = "";
 
-            lsNome = asNomeConexao;
-            lsAuto = asIniciarAutomatico;
-            lsProxyAtivo = asProxyAtivo;
-            lsEnderecoProxy = asEnderecoProxy;
-            lsPortaProxy = asPortaProxy;
-            lsUserProxy = asUserProxy;
-            lsSenhaProxy = asSenhaProxy;
+            lsNome = asNomeConexao ?? "";
+            lsAuto = asIniciarAutomatico ?? "1";
+            lsProxyAtivo = asProxyAtivo ?? "";
+            lsEnderecoProxy = asEnderecoProxy ?? "";
+            lsPortaProxy = asPortaProxy ?? "";
+            lsUserProxy = asUserProxy ?? "";
+            lsSenhaProxy = asSenhaProxy ?? "";
             lsCaminhoAgente = asCaminhoAgente;
             if (lsNome != "")
             {

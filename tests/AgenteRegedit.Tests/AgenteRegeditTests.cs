@@ -66,4 +66,13 @@ public class AgenteRegeditTests : IDisposable
         Assert.Equal(255, Executar("{\"Sid\":\"S-1-x\"}"));
         Assert.Null(Valor(Agente, "NomeConexao"));
     }
+
+    [Fact]
+    public void ConfiguracaoSemCamposDeProxyGravaAConexao()
+    {
+        Executar("{\"NomeConexao\":\"Conexao2\",\"CaminhoAgente\":\"/opt/agente/Agente_comunicacao.exe\"}");
+        Assert.Equal("Conexao2", Valor(Agente, "NomeConexao"));
+        Assert.Equal("", Valor(Agente, "ProxyPorta"));
+        Assert.Equal("Conexao2", Valor(Path.Combine(Registro, "domínio sistemas ltda.", "dorlevex"), "conexao"));
+    }
 }
