@@ -205,6 +205,23 @@ public class EditorTests
     }
 
     [Fact]
+    public void LocalizarAntesDeEscolherORegistroNaoFazNada()
+    {
+        Func<ControladorProcura> procura = null;
+        int liPosicao = -1;
+        var mensagens = Janela.Rodar(() => JanelaComEditor(Efd, out procura), janela =>
+        {
+            Scintilla editor = Janela.Editor2(janela);
+            frmProcurarRegistradores dialogo = Procura(procura(), Layouts.Separador, null, null);
+            Janela.Controle<Button>(dialogo, "btnProximo").PerformClick();
+            liPosicao = editor.CurrentPosition;
+            dialogo.Close();
+        });
+        Assert.Equal(0, liPosicao);
+        Assert.Empty(mensagens);
+    }
+
+    [Fact]
     public void IrParaLinhaEAlemDaUltima()
     {
         Func<ControladorProcura> procura = null;

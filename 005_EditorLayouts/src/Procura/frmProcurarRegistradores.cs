@@ -192,6 +192,10 @@ namespace EditorLayouts.Procura
         /// </summary>
         private void btnProximo_Click(object sender, EventArgs e)
         {
+            if (iConfigLinhaAtual == null)
+            {
+                return;
+            }
             bool lbNaoSaiuPrimeiroRegistro = true;
             // The search text is the type name itself, so it can also match inside other lines.
             // Each hit is checked against the line's real identifier in irParaPosicao.
