@@ -129,7 +129,7 @@ namespace DatabaseIntegration
 
             var queryString = SelectString();
             queryBuilder.Append(queryString);
-            if (keysBuilder.Length > 1)
+            if (hasKey)
             {
                 queryBuilder.Append(keysBuilder.ToString());
             }
