@@ -76,6 +76,22 @@ namespace DatabaseIntegration
                 case ExpressionType.NotEqual:
                     logicOperation = "<>";
                     break;
+
+                case ExpressionType.GreaterThan:
+                    logicOperation = ">";
+                    break;
+
+                case ExpressionType.GreaterThanOrEqual:
+                    logicOperation = ">=";
+                    break;
+
+                case ExpressionType.LessThan:
+                    logicOperation = "<";
+                    break;
+
+                case ExpressionType.LessThanOrEqual:
+                    logicOperation = "<=";
+                    break;
             }
 
             MemberExpression propertyExpression = exLeft as MemberExpression;
@@ -88,13 +104,13 @@ namespace DatabaseIntegration
 
             ConstantExpression valueExpression = exRight as ConstantExpression;
             if (valueExpression != null)
-                element = string.Format(element, EscapeValue(valueExpression.Value));
+                element = valueExpression.Value == null && element != "" ? element.Replace(logicOperation + "'{0}'", logicOperation == "<>" ? " IS NOT NULL" : " IS NULL") : string.Format(element, EscapeValue(valueExpression.Value));
 
             MemberExpression rightPropertyExpression = exRight as MemberExpression;
             if (rightPropertyExpression != null)
             {
                 ConstantExpression constRight = rightPropertyExpression.Expression as ConstantExpression;
-                var rValue = rightPropertyExpression.Member.DeclaringType.GetField(rightPropertyExpression.Member.Name).GetValue(constRight.Value);
+                var rValue = Expression.Lambda(rightPropertyExpression).Compile().DynamicInvoke();
 
                 element = string.Format(element, EscapeValue(rValue));
             }

@@ -50,6 +50,17 @@ public class DbSetTests : IDisposable
     }
 
     [Fact]
+    public void Get_TraduzMaiorMenorNuloEPropriedadeDeObjeto()
+    {
+        empresas.InsertOrUpdate(new Empresa { Codigo = 9203, Nome = "COM NOME" });
+        empresas.InsertOrUpdate(new Empresa { Codigo = 9204 });
+        var modelo = new Empresa { Codigo = 9203 };
+        Assert.Equal(new[] { 9203, 9204 }, empresas.Get(e => e.Codigo >= 9203 && e.Codigo < 9205).Select(e => e.Codigo).OrderBy(c => c));
+        Assert.Equal(9204, Assert.Single(empresas.Get(e => e.Codigo >= 9203 && e.Codigo <= 9204 && e.Nome == null)).Codigo);
+        Assert.Equal("COM NOME", empresas.GetFirstOrDefault(e => e.Codigo == modelo.Codigo).Nome);
+    }
+
+    [Fact]
     public void Delete_UmaLinhaDaTrue_NenhumaDaFalse()
     {
         empresas.InsertOrUpdate(new Empresa { Codigo = 9202, Nome = "APAGAR" });
