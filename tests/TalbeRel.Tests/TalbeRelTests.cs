@@ -171,6 +171,26 @@ public class TalbeRelTests : IDisposable
     }
 
     [Fact]
+    public void ConsultasRestEDirbiComConteudoUsamGet()
+    {
+        using (var servidor = new Servidor())
+        {
+            Assert.Equal("<ok/>", Exports.ConsultaLoteRest(pfx, "123", servidor.Url + "lotes/1", "<consulta/>"));
+            Assert.Equal("GET /lotes/1", servidor.Metodo + " " + servidor.Caminho);
+            Assert.Equal("<ok/>", Exports.ConsultaDirbi(pfx, "123", servidor.Url, "<consulta/>"));
+            Assert.Equal("GET", servidor.Metodo);
+        }
+    }
+
+    [Fact]
+    public void NfseSemRespostaDoServidorDevolveMenosUm()
+    {
+        string url;
+        using (var servidor = new Servidor()) url = servidor.Url;
+        Assert.StartsWith("-1", Exports.EnviaXMLNFSe(nome, "{}", url, "Bearer t", "application/json", "urn:acao", true, true, true));
+    }
+
+    [Fact]
     public void NfseTokenEApiIntegra()
     {
         using (var servidor = new Servidor())

@@ -243,10 +243,10 @@ namespace BridaVik {
                         try {
                                 byte[] bArrayEntrada = System.Text.Encoding.UTF8.GetBytes(lsMensagemXML);
                                 ServicePointManager.Expect100Continue = false;
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -294,19 +294,19 @@ namespace BridaVik {
                                 else {
                                         ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls11;
                                 }
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
                                 oHttp.ClientCertificates.Add(aCertificado);
-                                oHttp.ContentLength = bArrayEntrada.Length;
                                 if ((aiTipoRequisicao == REQUISICAO_CONSULTA_LOTE)) {
                                         oHttp.Method = "GET";
                                 }
                                 else {
+                                        oHttp.ContentLength = bArrayEntrada.Length;
                                         oHttp.Method = "POST";
                                 }
                                 oHttp.MediaType = "application/xml";
@@ -347,19 +347,19 @@ namespace BridaVik {
                                 // TLS
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 ServicePointManager.Expect100Continue = false;
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
                                 oHttp.ClientCertificates.Add(aCertificado);
-                                oHttp.ContentLength = bArrayEntrada.Length;
                                 if ((aiTipoRequisicao == REQUISICAO_CONSULTA_LOTE)) {
                                         oHttp.Method = "GET";
                                 }
                                 else {
+                                        oHttp.ContentLength = bArrayEntrada.Length;
                                         oHttp.Method = "POST";
                                         oHttp.ContentType = "application/xml";
                                 }
@@ -416,10 +416,10 @@ namespace BridaVik {
                         try {
                                 byte[] bArrayEntrada = System.Text.Encoding.UTF8.GetBytes(lsMensagemXML);
                                 ServicePointManager.Expect100Continue = false;
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 if (abUtilizaTimeout) {
@@ -483,6 +483,9 @@ namespace BridaVik {
                                                 lsRetornoXml = oStreamErroRead.ReadToEnd();
                                         }
                                 }
+                                else {
+                                        lsRetornoXml = "-1" + We.Message;
+                                }
                                 lsRetorno = lsRetornoXml;
                         }
                         catch (Exception E) {
@@ -500,10 +503,10 @@ namespace BridaVik {
                                 // TLS
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 ServicePointManager.Expect100Continue = false;
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -551,11 +554,11 @@ namespace BridaVik {
                         try {
                                 byte[] bArrayEntrada = System.Text.Encoding.UTF8.GetBytes(lsMensagemXML);
                                 ServicePointManager.Expect100Continue = false;
-                                ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return true;
-                                };
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
+                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                                        return sslPolicyErrors == SslPolicyErrors.None;
+                                };
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
