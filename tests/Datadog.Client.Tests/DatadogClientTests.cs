@@ -48,6 +48,22 @@ public class DatadogClientTests : IDisposable
     private static DatadogMetric Metrica(int i) => new DatadogMetric { Metric = "m" + i, Type = MetricType.Count, Points = new List<DatadogMetricPoint>() };
 
     [Fact]
+    public void TimerComCulturaDeVirgulaEnviaPontoDecimal()
+    {
+        var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
+        try
+        {
+            var timer = new DatadogTimerMetric { Metric = "t", CustomPoints = new List<Tuple<long, double>> { Tuple.Create(1700000000L, 1.5) } };
+            Assert.Equal("1.5", (string)JObject.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(timer))["points"][0][1]);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = cultura;
+        }
+    }
+
+    [Fact]
     public void LoteEnviaTudoNoDispose()
     {
         var lote = new DatadogBatchClient(new DatadogClient("chave", "app", "dev", "ativo", false));

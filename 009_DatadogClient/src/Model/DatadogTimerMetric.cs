@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Datadog.Client.Model
@@ -23,9 +24,9 @@ namespace Datadog.Client.Model
         {
             List<string> point = new List<string>();
             point.Add(x.Item1.ToString());
-            // double.ToString uses the current culture, so the decimal separator can differ
-            // between machines.
-            point.Add(x.Item2.ToString());
+            // The invariant culture keeps the decimal separator the same
+            // on every machine.
+            point.Add(x.Item2.ToString(CultureInfo.InvariantCulture));
             return point;
         }).ToList<List<string>>();
         [JsonIgnore]
