@@ -98,7 +98,7 @@ namespace Internet
 
         public Download()
         {
-            System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             metodoRequest = "GET";
 
             reiniciaVariaveis();
@@ -282,6 +282,14 @@ namespace Internet
                     responseStream = response.GetResponseStream();
 
                     countBytesSize = response.ContentLength;
+
+                    if (countBytesSize2 > 0 && response.StatusCode == HttpStatusCode.OK && countBytesSize != countBytesSize2)
+                    {
+                        stream.Close();
+                        countBytesSize2 = 0;
+                        fmode = FileMode.Create;
+                        stream = new FileStream(as_arquivo, fmode, FileAccess.Write, FileShare.ReadWrite);
+                    }
 
                     ilTamanhoTotal = countBytesSize;
                     
