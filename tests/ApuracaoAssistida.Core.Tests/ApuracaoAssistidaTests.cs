@@ -93,6 +93,25 @@ public sealed class ApuracaoAssistidaTests : IClassFixture<Host>
     }
 
     [Fact]
+    public void Debito_sem_valor_extinto_entra_na_pagina()
+    {
+        const string chave = "43251033444555000190550010000009011000009011";
+        Host.Executar("INSERT INTO bethadba.efapuracao_assistida_debitos VALUES (1501, 9001, '2025-10-01', '2025-10-08', '55', ?, 'T9', '2025-10-20 10:00:00', 'N')", chave);
+        Host.Executar("INSERT INTO bethadba.efapuracao_assistida_debitos_cbs VALUES (1501, 9001, 40, NULL, 40)");
+        try
+        {
+            string json = Ok(com.GetDebitosPaginaJson(1501, Competencia, 1, "", "", "", "", "", "", "", ""));
+            Assert.Contains("\"chave\":\"" + chave + "\",", json);
+            Assert.Contains("\"debitoCBS\":40.00,\"cbsExtinto\":0.00,\"saldoPagar\":40.00}", json);
+        }
+        finally
+        {
+            Host.Executar("DELETE FROM bethadba.efapuracao_assistida_debitos_cbs WHERE codi_emp = 1501 AND sequencial = 9001");
+            Host.Executar("DELETE FROM bethadba.efapuracao_assistida_debitos WHERE codi_emp = 1501 AND sequencial = 9001");
+        }
+    }
+
+    [Fact]
     public void Retorno_do_evento()
     {
         Assert.Equal("{\"mensagens\":[{\"codigo\":\"225\",\"mensagem\":\"Rejeicao\",\"descricao\":\"Falha no schema XML do evento\"}]}",

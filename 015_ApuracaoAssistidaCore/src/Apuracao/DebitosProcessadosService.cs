@@ -346,7 +346,7 @@ namespace ApuracaoAssistida.Core.Apuracao
                     string escrituradoFormatado = Convert.ToString(row[6]).Trim() == "S" ? "Sim" : "Não";
                     string situacaoFormatada = Convert.ToString(row[7]).Trim();
                     decimal debito = Convert.ToDecimal(row[8], CultureInfo.InvariantCulture);
-                    decimal extinto = Convert.ToDecimal(row[9], CultureInfo.InvariantCulture);
+                    decimal extinto = row.IsNull(9) ? 0m : Convert.ToDecimal(row[9], CultureInfo.InvariantCulture);
                     decimal saldo = Convert.ToDecimal(row[10], CultureInfo.InvariantCulture);
                     string empresaRazao = row.IsNull(11) ? string.Empty : Convert.ToString(row[11]).Trim();
 
