@@ -95,8 +95,7 @@ namespace ApuracaoAssistida.Core.Shared
             }
 
             short retorno;
-            // SQL_NO_DATA or an error both end the loop; a fetch error is not raised and yields
-            // the rows read so far.
+            // SQL_NO_DATA or an error both end the loop; a fetch error is raised after the loop.
             while ((retorno = Odbc32Interop.SQLFetch(hstmt)) == Odbc32Interop.SQL_SUCCESS || retorno == Odbc32Interop.SQL_SUCCESS_WITH_INFO)
             {
                 DataRow linha = dataTable.NewRow();
@@ -106,6 +105,7 @@ namespace ApuracaoAssistida.Core.Shared
                 }
                 dataTable.Rows.Add(linha);
             }
+            ThrowIfError(retorno, "SQLFetch", Odbc32Interop.SQL_HANDLE_STMT, hstmt);
 
             return dataTable;
         }
@@ -237,7 +237,8 @@ namespace ApuracaoAssistida.Core.Shared
                 short cTipo = binario ? Odbc32Interop.SQL_C_BINARY : Odbc32Interop.SQL_C_CHAR;
                 IntPtr indicador;
                 short ret = Odbc32Interop.SQLGetData(hstmt, numeroColuna, cTipo, buffer, new IntPtr(MaxBufferBytes), out indicador);
-                // A failed read is turned into NULL instead of an error.
+                // A failed read raises an error; any other non-success result becomes NULL.
+                ThrowIfError(ret, "SQLGetData(" + numeroColuna + ")", Odbc32Interop.SQL_HANDLE_STMT, hstmt);
                 if (ret != Odbc32Interop.SQL_SUCCESS && ret != Odbc32Interop.SQL_SUCCESS_WITH_INFO) return DBNull.Value;
 
                 long indicadorVal = indicador.ToInt64();
@@ -264,7 +265,7 @@ namespace ApuracaoAssistida.Core.Shared
                 switch (categoria)
                 {
                     case ColunaCategoria.Numerico:
-                        return decimal.Parse(texto, NumberStyles.Number, CultureInfo.InvariantCulture);
+                        return decimal.Parse(texto, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture);
                     case ColunaCategoria.DataHora:
                         // Date text is parsed with invariant culture, relying on the driver's
                         // fixed character format.
