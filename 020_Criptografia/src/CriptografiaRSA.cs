@@ -299,7 +299,7 @@ namespace Criptografia
 
         private static byte[] DecryptHybridCertificateManagerBouncyCastle(byte[] payload, byte[] privateKeyDer)
         {
-            var privKey = (RsaPrivateCrtKeyParameters)Org.BouncyCastle.Security.PrivateKeyFactory.CreateKey(privateKeyDer);
+            var privKey = CreateRsaPrivateKeyParameters(privateKeyDer);
 
             int off = 0;
             int encLen = ReadInt32BigEndian(payload, ref off);
@@ -343,6 +343,23 @@ namespace Criptografia
                     return dec.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
                 }
             }
+        }
+
+        private static RsaPrivateCrtKeyParameters CreateRsaPrivateKeyParameters(byte[] privateKeyDer)
+        {
+            var seq = (Org.BouncyCastle.Asn1.Asn1Sequence)Org.BouncyCastle.Asn1.Asn1Object.FromByteArray(privateKeyDer);
+
+            // PKCS#1 RSAPrivateKey: segundo elemento é INTEGER (modulus); PKCS#8 tem AlgorithmIdentifier.
+            if (seq.Count > 1 && seq[1] is Org.BouncyCastle.Asn1.DerInteger)
+            {
+                var k = Org.BouncyCastle.Asn1.Pkcs.RsaPrivateKeyStructure.GetInstance(seq);
+
+                return new RsaPrivateCrtKeyParameters(
+                    k.Modulus, k.PublicExponent, k.PrivateExponent,
+                    k.Prime1, k.Prime2, k.Exponent1, k.Exponent2, k.Coefficient);
+            }
+
+            return (RsaPrivateCrtKeyParameters)Org.BouncyCastle.Security.PrivateKeyFactory.CreateKey(privateKeyDer);
         }
 
         private static byte[] DecryptRsaOaepSha256BouncyCastle(RsaPrivateCrtKeyParameters priv, byte[] ciphertext)

@@ -35,6 +35,17 @@ public class CriptografiaTests
     }
 
     [Fact]
+    public void PayloadHibrido_DecifraComChavePrivadaPkcs1()
+    {
+        RsaDesktopKeyPairMaterial par = RsaDesktopKeyPairGenerator.Generate2048();
+        byte[] dados = Encoding.UTF8.GetBytes("certificado");
+        string payload = CriptografiaRSA.EncryptHybridCertificateManagerToBase64(dados, par.PublicKeySpkiBase64);
+        byte[] pkcs1 = Org.BouncyCastle.Asn1.Pkcs.PrivateKeyInfo.GetInstance(par.PrivateKeyPkcs8Der).ParsePrivateKey().GetEncoded();
+        string pem = "-----BEGIN RSA PRIVATE KEY-----\n" + Convert.ToBase64String(pkcs1) + "\n-----END RSA PRIVATE KEY-----";
+        Assert.Equal(dados, CriptografiaRSA.DecryptHybridCertificateManagerFromBase64(payload, pem));
+    }
+
+    [Fact]
     public void AES_VetorFixoRepeteEVetorAleatorioNao()
     {
         string fixo = CriptografiaAES.criptografarAESBase64("senha", "chave", false);
