@@ -647,7 +647,7 @@ namespace OpenArenaControlChat
                 // Empty or whitespace-only input is ignored, as is any send attempt while a
                 // request is in flight. The isProcessing flag is the only guard against a second
                 // concurrent request.
-                if (string.IsNullOrEmpty(message) || isProcessing)
+                if (string.IsNullOrEmpty(message) || isProcessing || message == LanguageManager.GetInstance().InputPlaceholder.Trim())
                 {
                     txtPergunta.Focus();
                     return;
@@ -1044,16 +1044,15 @@ namespace OpenArenaControlChat
 
                 foreach (string line in lines)
                 {
-                    // Any line that starts with a header marker, or that holds both a bold opener
-                    // and a closer, is dropped entirely, including its text and not only its
-                    // markers.
+                    // Any line that starts with a header marker, or that is only a bold marker,
+                    // is dropped entirely, including its text and not only its markers.
                     string trimmedLine = line.Trim();
                     
                     // Skip lines that are just orphaned markdown markers
                     if (trimmedLine.StartsWith(LanguageManager.GetInstance().MarkdownH3) || 
                         trimmedLine.StartsWith(LanguageManager.GetInstance().MarkdownH4) ||
-                        (trimmedLine.Contains(LanguageManager.GetInstance().MarkdownBoldOpen) && trimmedLine.Contains(LanguageManager.GetInstance().MarkdownBoldItalicClose)) ||
-                        (trimmedLine.Contains(LanguageManager.GetInstance().MarkdownBoldOpen) && trimmedLine.Contains(LanguageManager.GetInstance().MarkdownBoldClose)) ||
+                        trimmedLine == LanguageManager.GetInstance().MarkdownBoldOpen || trimmedLine == LanguageManager.GetInstance().MarkdownBoldItalicClose ||
+                        trimmedLine == LanguageManager.GetInstance().MarkdownBoldClose ||
                         trimmedLine == LanguageManager.GetInstance().MarkdownH4 || trimmedLine == LanguageManager.GetInstance().MarkdownH3)
                     {
                         continue; // Skip this orphaned line
@@ -1088,9 +1087,9 @@ namespace OpenArenaControlChat
 
                     // Remove the pattern and keep the rest
                     string beforeHeader = text.Substring(0, startPos);
-                    // This skips three characters past the line-break index to resume after the
+                    // This skips the line break past the line-break index to resume after the
                     // header line.
-                    string afterHeader = text.Substring(endPos + 3); // Skip the line break
+                    string afterHeader = text.Substring(endPos + LanguageManager.GetInstance().LineBreak.Length); // Skip the line break
                     
                     text = (beforeHeader + afterHeader).Trim();
                 }
@@ -1217,8 +1216,8 @@ namespace OpenArenaControlChat
                         return;
                     }
                     
-                    // Splitting on the marker makes the even-indexed pieces after the first hold
-                    // SQL and the text that follows it. Element 0 is always the text before the
+                    // Splitting on the marker makes the odd-indexed pieces hold SQL and the
+                    // even-indexed pieces hold the text around it. Element 0 is always the text before the
                     // first marker. A response that ends with an unclosed marker still yields a
                     // final piece, which is treated as SQL.
                     string[] sqlBlocks = response.Split(new string[] { LanguageManager.GetInstance().SqlBlockMarker }, StringSplitOptions.None);
@@ -1238,6 +1237,14 @@ namespace OpenArenaControlChat
                                 // the system prefix added, so any inline marker pairs that remain
                                 // are still colored.
                                 ProcessMessageWithSql(LanguageManager.GetInstance().SystemsPrefixWithAsterisk + processedText + LanguageManager.GetInstance().LineBreak);
+                            }
+                        }
+                        else if (i % 2 == 0)
+                        {
+                            // Text between SQL blocks is regular text
+                            if (!string.IsNullOrWhiteSpace(sqlBlocks[i]))
+                            {
+                                ProcessMessageWithSql(LanguageManager.GetInstance().SystemsPrefixWithAsterisk + sqlBlocks[i].Trim() + LanguageManager.GetInstance().LineBreak);
                             }
                         }
                         else

@@ -70,4 +70,30 @@ public class ControlChatTests
             Assert.Equal("select codi_emp from bethadba.geempre", transferido);
         });
     }
+
+    [Fact]
+    public void HeaderAndBoldLinesOfAnAnswerKeepTheTextThatFollows()
+    {
+        NaTela(chat =>
+        {
+            Chamar(chat, typeof(ControlChat), "ReplaceLastMessage", "### Resumo\nTotal de **3** empresas");
+            string transcricao = Achar(chat, "txtChat").Text;
+            Assert.Contains("Total de **3** empresas", transcricao);
+            Assert.DoesNotContain("Resumo", transcricao);
+        });
+    }
+
+    [Fact]
+    public void TextBetweenTwoSqlBlocksIsShownAsText()
+    {
+        NaTela(chat =>
+        {
+            Chamar(chat, typeof(ControlChat), "ReplaceLastMessage",
+                "Primeira:\n```\nselect codi_emp from bethadba.geempre\n```\nDepois, os parâmetros:\n```\nselect codi_par from bethadba.geparam\n```");
+            Assert.Equal("select codi_emp from bethadba.geempre", ((SqlRichTextBox)Achar(chat, "sqlRichTextBox1")).Text);
+            Assert.Equal("select codi_par from bethadba.geparam", ((SqlRichTextBox)Achar(chat, "sqlRichTextBox2")).Text);
+            Assert.Empty(chat.Controls.Find("sqlRichTextBox3", true));
+            Assert.Contains("Depois, os parâmetros:", Achar(chat, "txtChat").Text);
+        });
+    }
 }
