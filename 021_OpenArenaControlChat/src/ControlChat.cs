@@ -294,9 +294,10 @@ namespace OpenArenaControlChat
                         try
                         {
                             // The wait is capped at 3 seconds so that disposal cannot hang on a
-                            // stalled socket close. Any exception is swallowed so that the timer
-                            // and components are still disposed.
-                            _agentManager.DisconnectWebSocketAsync().Wait(3000);
+                            // stalled socket close; the disconnect runs on the thread pool, so its
+                            // continuations do not need this blocked thread. Any exception is
+                            // swallowed so that the timer and components are still disposed.
+                            Task.Run(() => _agentManager.DisconnectWebSocketAsync()).Wait(3000);
                             _agentManager.Dispose();
                             _agentManager = null;
                         }

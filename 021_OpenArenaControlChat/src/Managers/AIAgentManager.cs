@@ -256,9 +256,9 @@ namespace OpenArenaControlChat.Managers
                 if (_webSocketAIService != null)
                 {
                     // Blocks for at most five seconds so Dispose cannot hang on a stalled close.
-                    // DisconnectWebSocketAsync catches its own errors, and a timeout only makes
-                    // Wait return false.
-                    DisconnectWebSocketAsync(default).Wait(5000);
+                    // DisconnectWebSocketAsync catches its own errors and runs on the thread pool,
+                    // so its continuations do not need the blocked calling thread.
+                    Task.Run(() => DisconnectWebSocketAsync(default)).Wait(5000);
                     _webSocketAIService = null;
                 }
             }
