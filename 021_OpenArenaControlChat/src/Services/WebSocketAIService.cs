@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Net.WebSockets;
 using System.Text;
 using System.Threading;
@@ -161,14 +162,21 @@ namespace OpenArenaControlChat.Services
                 // earlier frame is appended in arrival order.
                 while (!hasReceivedCostTracker && IsConnected && !cancellationToken.IsCancellationRequested)
                 {
-                    // Each receive reads into a new buffer of 8192 bytes, and result.Count bytes
-                    // of it are decoded as one UTF-8 chunk.
+                    // Fragments are read into a buffer of 8192 bytes and collected until the end
+                    // of the message, then decoded as one UTF-8 chunk.
                     var rcvBuffer = new byte[8192];
                     var result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(rcvBuffer), cancellationToken);
+                    var messageStream = new MemoryStream();
+                    messageStream.Write(rcvBuffer, 0, result.Count);
+                    while (!result.EndOfMessage && result.MessageType != WebSocketMessageType.Close)
+                    {
+                        result = await _webSocket.ReceiveAsync(new ArraySegment<byte>(rcvBuffer), cancellationToken);
+                        messageStream.Write(rcvBuffer, 0, result.Count);
+                    }
                     
                     if (result.MessageType == WebSocketMessageType.Text)
                     {
-                        string content = Encoding.UTF8.GetString(rcvBuffer, 0, result.Count);
+                        string content = Encoding.UTF8.GetString(messageStream.ToArray());
                         
                         if (!string.IsNullOrEmpty(content))
                         {
@@ -359,8 +367,13 @@ namespace OpenArenaControlChat.Services
                 if (checkStr[valueStart] == '\"')
                 {
                     valueStart++;
-                    var closeQuote = checkStr.IndexOf('\"', valueStart);
-                    if (closeQuote == -1) return null;
+                    var closeQuote = valueStart;
+                    while (closeQuote < checkStr.Length && checkStr[closeQuote] != '\"')
+                    {
+                        if (checkStr[closeQuote] == '\\') closeQuote++;
+                        closeQuote++;
+                    }
+                    if (closeQuote >= checkStr.Length) return null;
                     return checkStr.Substring(valueStart, closeQuote - valueStart);
                 }
 
