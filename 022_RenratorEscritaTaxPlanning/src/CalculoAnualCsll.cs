@@ -140,6 +140,8 @@ namespace Renrator.Escrita.Tax.Planning
 
             // Serão R$ 1.250.000,00 para cada trimestre de atividade da empresa
             ValorLimiteFaturamentoAnual = 0;
+            ValorTotalReceitaAnual = 0;
+            ValorExcedenteReceitaTrimestralAnual = 0;
             for(var qtdTrimestre = 1; qtdTrimestre <= QuantidadeTrimestreDaEmpresa; qtdTrimestre ++)
             {
                 // The annual limit is 1,250,000 per active quarter. Example: 3 quarters give
@@ -290,6 +292,7 @@ namespace Renrator.Escrita.Tax.Planning
                 return;
             }
 
+            ValorDevedor[mes] = 0;
             decimal calculoReceita = 0;
             decimal calculoReceitaTrimestreAtividade = 0;
             foreach (PercentualPresuncao presuncao in Presuncao)

@@ -142,6 +142,8 @@ namespace Renrator.Escrita.Tax.Planning
         return;
 
       ValorLimiteFaturamentoAnual = 0;
+      ValorTotalReceitaAnual = 0;
+      ValorExcedenteReceitaTrimestralAnual = 0;
       // The yearly limit is 1,250,000 for each quarter the company operates. For example, 2
       // quarters give 2,500,000, while the quarterly limits below are always set for all four
       // quarters.
@@ -352,7 +354,7 @@ namespace Renrator.Escrita.Tax.Planning
 
       totalImposto = totalR * ( this.Imposto.Aliquota / 100 );
       TotalPresuncao[ mes ] = totalR;
-      ValorDevedorIRPJ[ mes ] += totalImposto;
+      ValorDevedorIRPJ[ mes ] = totalImposto;
 
       //Memória de Cálculo
       this.adicionarMemoriaCalculo(mes

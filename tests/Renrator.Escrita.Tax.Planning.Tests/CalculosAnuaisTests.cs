@@ -182,4 +182,16 @@ public class CalculosAnuaisTests
         Assert.Equal(new[] { 16699.95m, 0m }, ibs.ValorDevedor.Take(2));
         Assert.Equal(1, ibs.PercentuaisReducao.Count());
     }
+
+    [Fact]
+    public void IrpjComMajoracaoCalculadoDuasVezesDaOMesmoValor()
+    {
+        var irpj = new CalculoAnualIRPJ { Ano = 2026, Regime = "P", UtilizaCalculoComMajoracao = true, Imposto = Imposto(15m), Presuncao = Presuncoes((p, v) => p.SetPresuncaoIRPJ(v), 0.08m, 0.32m) };
+        irpj.ReceitaBrutaComercio.AdicionaReceita(1, 3000000m);
+        irpj.Calcula();
+        irpj.Calcula();
+
+        // 3,000,000 stays under the yearly limit of 5,000,000: base 240,000, 15% = 36,000 plus 10% of 180,000.
+        Assert.Equal(54000m, irpj.ValorDevedor[2]);
+    }
 }
