@@ -142,13 +142,13 @@ namespace Renrator.Escrita.Tax.Planning
 
 			decimal debitoEntradasICMS = this.DebitoICMSEntrada.Valores [mes];
 			
-			// Uses the import tax rate, not Imposto. The logged base excludes ICMS, though the
-			// debit was computed on the amount net of ICMS.
+			// Uses the import tax rate, not Imposto. The logged base is the amount net of ICMS,
+			// the same amount the debit was computed on.
 			this.DebitoEntradas [mes] = (debitoEntradas - debitoEntradasICMS) * (this.ImpostoImportacao.Aliquota /100);
 
-            this.adicionarMemoriaCalculo (mes, 0, 0, debitoEntradas, this.DebitoEntradas [mes], 0, this.ImpostoImportacao.Aliquota, 0, "D", "debito_entrada");
+            this.adicionarMemoriaCalculo (mes, 0, 0, debitoEntradas - debitoEntradasICMS, this.DebitoEntradas [mes], 0, this.ImpostoImportacao.Aliquota, 0, "D", "debito_entrada");
             
-			this.TotalBaseCalculoDebito = this.TotalBaseCalculoDebito + debitoEntradas;
+			this.TotalBaseCalculoDebito = this.TotalBaseCalculoDebito + (debitoEntradas - debitoEntradasICMS);
             this.TotalValorDebito = this.TotalValorDebito + this.DebitoEntradas[mes];
         }
 		
