@@ -59,6 +59,7 @@ namespace Renrator.Escrita.Tax.Planning
 		{
             PercentualReducaoAliquota = new decimal(0.0);
             PercentualReceitaBruta = new decimal(1.0);
+            PercentuaisReducao = new PercentualReducaoCollection();
 
             DebitoSaidas = new ReceitasAno();
 			CreditoEntradas = new ReceitasAno();

@@ -44,6 +44,7 @@ namespace Renrator.Escrita.Tax.Planning
         {
             PercentualReducaoAliquota = 0.0m;
             PercentualReceitaBruta = 1.0m;
+            PercentuaisReducao = new PercentualReducaoCollection();
 
             DebitoSaidas = new ReceitasAno();
             CreditoEntradas = new ReceitasAno();

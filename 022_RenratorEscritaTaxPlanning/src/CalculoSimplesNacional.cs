@@ -72,6 +72,7 @@ namespace Renrator.Escrita.Tax.Planning
         public CalculoSimplesNacional()
         {
             CalcularCBSeIBSRegimeRegular = false;
+            PercentuaisReducao = new PercentualReducaoCollection();
             ReceitaBrutaPorAnexoCollection = new ReceitaBrutaPorAnexoCollection();
             ReceitaBrutaTotais = new ReceitasBrutaTotais();
             TabelaSimplesNacional = new TabelaSimplesNacional();

@@ -194,4 +194,14 @@ public class CalculosAnuaisTests
         // 3,000,000 stays under the yearly limit of 5,000,000: base 240,000, 15% = 36,000 plus 10% of 180,000.
         Assert.Equal(54000m, irpj.ValorDevedor[2]);
     }
+
+    [Fact]
+    public void IbsSemListaDeReducaoSupoeAReceitaInteira()
+    {
+        var ibs = new CalculoIBS { Ano = 2033, Imposto = Imposto(17.7m) };
+        ibs.ReceitaBrutaServicos.AdicionaReceita(1, 100000m);
+        ibs.Calcula();
+
+        Assert.Equal(17700m, ibs.ValorDevedor[0]);
+    }
 }
