@@ -235,8 +235,8 @@ namespace Renrator.Escrita.Tax.Planning
                     EstouroLimiteEstadualAnoAnterior = true;
             }
 
-            // The loop does not stop at the first month, so MesEstouroLimiteEstadual ends as the
-            // last month over the 20% margin. When no month goes over, it stays 0.
+            // The loop stops at the first month, so MesEstouroLimiteEstadual is the first month
+            // over the 20% margin. When no month goes over, it stays 0.
             for (var i = 0; i <= 11; i++)
             {
                 var ReceitaBrutaAcumuladaInterno20porc = ReceitaBrutaTotais.ReceitaBrutaAcumuladaInterno[i];
@@ -246,6 +246,7 @@ namespace Renrator.Escrita.Tax.Planning
                 {
                     EstouroLimiteEstadual = true;
                     MesEstouroLimiteEstadual = i;
+                    break;
                 }
             }
             return true;

@@ -90,4 +90,33 @@ public class SimplesNacionalTests
         Assert.Equal(0m, janeiro.ValoresReparticao.ICMS);
         Assert.True(janeiro.ValoresReparticao.IRPJ > 0m);
     }
+
+    [Fact]
+    public void IcmsPorForaComecaNoMesSeguinteAoDoEstouroDoSublimite()
+    {
+        var calc = NovoCalculo();
+        calc.TabelaAliquotasICMS = new TabelaAliquotasIcms();
+        calc.TabelaAliquotasICMS.AdicionarAliquota("SP", "SP", 18m);
+        calc.ReceitaBrutaComercioUF = new ReceitaMesUFCollection();
+        calc.ReceitaBrutaIndustriaUF = new ReceitaMesUFCollection();
+        calc.EntradasCreditoComercioUF = new ReceitaMesUFCollection();
+        calc.EntradasCreditoIndustriaUF = new ReceitaMesUFCollection();
+        calc.DevolucaoComercioUF = new ReceitaMesUFCollection();
+        calc.DevolucaoIndustriaUF = new ReceitaMesUFCollection();
+        var uf = new ReceitaMesUF { UfOrigem = "SP", UfDestino = "SP" };
+        uf.setValor(100000m);
+        uf.setPeriodo(new DateTime(2025, 7, 1));
+        calc.ReceitaBrutaComercioUF.AdicionarReceita(uf);
+        Receita(calc, 6, 4400000m);
+        Receita(calc, 7, 100000m);
+        calc.ReceitaBrutaTotais.ReceitaBrutaComercioAnoAnterior.AdicionaReceita(12, 200000m);
+        calc.ReceitaBrutaTotais.ReceitaBrutaComercioInternoAnoAnterior.AdicionaReceita(12, 200000m);
+        calc.ReceitaBrutaTotais.Calcular();
+
+        calc.Calcula();
+
+        // June takes the accumulated revenue over 4,320,000, so ICMS is charged apart from July on.
+        Assert.True(calc.CalculouICMSDestacado);
+        Assert.Equal(18000m, calc.CalculoAnualICMS.ValorDevedor[6]);
+    }
 }
