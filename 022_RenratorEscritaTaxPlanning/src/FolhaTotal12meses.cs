@@ -184,7 +184,7 @@ namespace Renrator.Escrita.Tax.Planning
 
             // Previous-year months from mesCorrente up to the month before the first enabled one
             // are logged as zero.
-            if (this.PrimeiroMesHabilitado > 0) {
+            if (this.PrimeiroMesHabilitado >= -1) {
                 limite = this.PrimeiroMesHabilitado - 1;
             }
 
