@@ -44,7 +44,7 @@ namespace Renrator.Escrita.Tax.Planning
 
         public string ToJson()
         {
-            return JsonConvert.SerializeObject(this);
+            return JsonConvert.SerializeObject(_receitas);
         }
     }
 
