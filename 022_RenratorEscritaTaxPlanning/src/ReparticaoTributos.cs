@@ -668,9 +668,9 @@ namespace Renrator.Escrita.Tax.Planning
         {
             decimal excesso = Math.Max(0, RBA - limite);
             decimal naoExcedido = Math.Max(0, RPA - excesso);
-            // When the whole RPA is excess (naoExcedido is zero), the taxed revenue itself becomes
-            // the numerator of the excess factor.
-            decimal receitaParaExcesso = naoExcedido <= 0 ? receitaTributada : excesso;
+            // When the whole RPA is excess (naoExcedido is zero), RPA itself becomes the numerator
+            // of the excess factor, so all of the taxed revenue is excess.
+            decimal receitaParaExcesso = naoExcedido <= 0 ? RPA : excesso;
 
             // Returns (0, 0) for an RPA of zero or less, before the divisions below, so no
             // division by zero occurs. Both parts are then zero and every tax on this path is

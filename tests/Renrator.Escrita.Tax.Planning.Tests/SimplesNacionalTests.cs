@@ -119,4 +119,27 @@ public class SimplesNacionalTests
         Assert.True(calc.CalculouICMSDestacado);
         Assert.Equal(18000m, calc.CalculoAnualICMS.ValorDevedor[6]);
     }
+
+    [Fact]
+    public void ReceitaTodaAcimaDoSublimiteEhTributadaInteiraComoExcesso()
+    {
+        decimal DevedorFevereiro(decimal percentual)
+        {
+            var calc = NovoCalculo();
+            calc.ReceitaBrutaPorAnexoCollection.ObterReceitas().Single().setPercentualReceitaBruta(percentual);
+            Receita(calc, 1, 3700000m);
+            Receita(calc, 2, 100000m);
+            calc.ReceitaBrutaTotais.ReceitaBrutaComercioAnoAnterior.AdicionaReceita(12, 200000m);
+            calc.ReceitaBrutaTotais.ReceitaBrutaComercioInternoAnoAnterior.AdicionaReceita(12, 200000m);
+            calc.ReceitaBrutaTotais.Calcular();
+            calc.Calcula();
+            return calc.ValorDevedor[1];
+        }
+
+        // In February the accumulated 3,800,000 is 200,000 over the state sublimit, more than the
+        // month's 100,000: half of the revenue owes half of the whole revenue's amount.
+        decimal inteira = DevedorFevereiro(100);
+        Assert.True(inteira > 0m);
+        Assert.InRange(DevedorFevereiro(50), inteira / 2 - 0.01m, inteira / 2 + 0.01m);
+    }
 }
