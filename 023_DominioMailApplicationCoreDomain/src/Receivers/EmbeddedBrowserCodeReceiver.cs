@@ -72,7 +72,8 @@ namespace Dominio.Mail.ApplicationCore.DomainServices.Receivers
 
                 if (!Cef.IsInitialized)
                 {
-                    throw new Exception("Failed to initialize CefSharp");
+                    assigned.TrySetException(new Exception("Failed to initialize CefSharp"));
+                    return;
                 }
             }
 
@@ -171,7 +172,7 @@ namespace Dominio.Mail.ApplicationCore.DomainServices.Receivers
 
             var code = await assigned.Task;
 
-            return new AuthorizationCodeResponseUrl(code);
+            return new AuthorizationCodeResponseUrl { Code = code };
         }
 
         #endregion
