@@ -53,7 +53,9 @@ namespace Dominio.Mail.ApplicationCore.DomainServices.Receivers
 
                     if (!Cef.IsInitialized)
                     {
-                        throw new Exception("Failed to initialize CefSharp");
+                        tcs.TrySetException(new Exception("Failed to initialize CefSharp"));
+                        form.Dispose();
+                        return;
                     }
                 }
 
