@@ -36,9 +36,12 @@ public static class Telemetry
             links = [new ActivityLink(remoteContext)];
         }
 
-        // The default parent makes this a new root trace; the stored root trace is attached only
-        // as a link, so long-running sagas do not form one huge trace.
+        // The ambient activity is cleared so this starts a new root trace; the stored root trace is
+        // attached only as a link, so long-running sagas do not form one huge trace.
+        var previous = Activity.Current;
+        Activity.Current = null;
         var activity = ActivitySource.StartActivity(name, kind, parentContext: default, links: links);
+        if (activity is null) Activity.Current = previous;
         SetCorrelationId(activity, correlationId);
         return activity;
     }
