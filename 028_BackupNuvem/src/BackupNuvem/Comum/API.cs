@@ -178,8 +178,8 @@ namespace BackupNuvem.Comum
         {
             Retorno retorno = new Retorno();
             RequisicaoResposta resp = null;
-            // The backup id is URL-encoded but the file name is inserted as is.
-            Requisicao r = new Requisicao(this.UrlApi + Texto.rotaBackups() + HttpUtility.UrlEncode(this.IdBackup) + Texto.rotaArquivo() + this.NomeArquivo + Texto.rotaParte() + p.ToString());
+            // The backup id and the file name are both escaped before going into the path.
+            Requisicao r = new Requisicao(this.UrlApi + Texto.rotaBackups() + HttpUtility.UrlEncode(this.IdBackup) + Texto.rotaArquivo() + Uri.EscapeDataString(this.NomeArquivo) + Texto.rotaParte() + p.ToString());
             r.Method = Requisicao.EMethod.GET;
             r.addHeader(Texto.cabecalhoChave(), this.ChaveApi);
 
@@ -290,7 +290,7 @@ namespace BackupNuvem.Comum
 
                 RequisicaoResposta resp = null;
                 sURI = Texto.rotaBackups() + HttpUtility.UrlEncode(this.IdBackup) + Texto.rotaListaArquivo() +
-                        this.NomeArquivo + Texto.parametroQuantidade() + REGISTROS_POR_PAGINA.ToString() + Texto.parametroInicio() + RegAtual.ToString();
+                        Uri.EscapeDataString(this.NomeArquivo) + Texto.parametroQuantidade() + REGISTROS_POR_PAGINA.ToString() + Texto.parametroInicio() + RegAtual.ToString();
 
                 Requisicao r = new Requisicao(this.UrlApi + sURI);
                 r.Method = Requisicao.EMethod.GET;
