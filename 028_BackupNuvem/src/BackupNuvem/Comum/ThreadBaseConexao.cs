@@ -165,12 +165,13 @@ namespace BackupNuvem.Comum
                 /// Não conectar a cada ciclo
                 if (!ibConectaNoCiclo)
                 {
-                    // In per-cycle mode the connection was already closed inside the loop, so here
-                    // only the first-connection flag is reset for the next start.
                     desconectar();
                 }
                 else
                 {
+                    // In per-cycle mode the connection is normally closed inside the loop, so here
+                    // any connection left open is closed and the first-connection flag is reset.
+                    desconectar();
                     ibPrimeiraConexao = false;
                 }
 
