@@ -122,6 +122,7 @@ namespace 꺢
             {
               DadosEnvio dadosEnvio = new DadosEnvio(row);
               this.currentSendSequence = dadosEnvio.sequencial;
+              backup = null;
               DadosRequisicao dadosRequisicao = this.repository.getDadosRequisicaoCorrespondente(dadosEnvio);
               string str;
               if (dadosRequisicao != null)
@@ -262,9 +263,9 @@ namespace 꺢
         }
         finally
         {
-          // Failure handling runs for backups in status 5 or 6, or for codes -1, -2 and -4, even
-          // when an exception ended the pass.
-          if (!result.ibSucesso && (backup != null && (backup.situacao == 5 || backup.situacao == 6) || (result.iiCodigoAdicional == -1 || result.iiCodigoAdicional == -2 || result.iiCodigoAdicional == -4)))
+          // Failure handling runs for the backup of the row being processed, in status 5 or 6 or
+          // with codes -1, -2 and -4, even when an exception ended the pass.
+          if (!result.ibSucesso && backup != null && (backup.situacao == 5 || backup.situacao == 6 || result.iiCodigoAdicional == -1 || result.iiCodigoAdicional == -2 || result.iiCodigoAdicional == -4))
             this.HandleFailure(backup, result.iiCodigoAdicional);
         }
         if (!retry)

@@ -94,6 +94,7 @@ namespace BackupNuvem.Threads
                     {
                         lDadosEnvio = new DadosEnvio(lLinha);
                         sequencialDadoEnvio = lDadosEnvio.sequencial;
+                        lDadosBackup = null;
                         lDadosRequisicao = iControleBanco.getDadosRequisicaoCorrespondente(lDadosEnvio);
                         if (lDadosRequisicao != null)
                         {
@@ -235,8 +236,8 @@ namespace BackupNuvem.Threads
                 if (!lRetorno.ibSucesso)
                 {
                     // Retry accounting runs for backups in upload states or for checksum and
-                    // adaptation codes. lDadosBackup may be from an earlier row.
-                    if ((lDadosBackup != null && (lDadosBackup.situacao == 5 || lDadosBackup.situacao == 6)) || lRetorno.iiCodigoAdicional == -1 || lRetorno.iiCodigoAdicional == -2 || lRetorno.iiCodigoAdicional == -4)
+                    // adaptation codes. lDadosBackup is only set for the row being processed.
+                    if (lDadosBackup != null && (lDadosBackup.situacao == 5 || lDadosBackup.situacao == 6 || lRetorno.iiCodigoAdicional == -1 || lRetorno.iiCodigoAdicional == -2 || lRetorno.iiCodigoAdicional == -4))
                     {
                         atualizarTentativasUpload(lDadosBackup, lRetorno.iiCodigoAdicional);
                     }
@@ -257,8 +258,11 @@ namespace BackupNuvem.Threads
             if (string.IsNullOrEmpty(aDadosBackup.uploadID))
             {
                 lRetorno = lControladorS3.ExecutarRequestInitiateMultipartUpload();
-                aDadosBackup.uploadID = lRetorno.isMensagemRetorno;
-                iControleBanco.salvarDadosBackup(aDadosBackup);
+                if (lRetorno.ibSucesso)
+                {
+                    aDadosBackup.uploadID = lRetorno.isMensagemRetorno;
+                    iControleBanco.salvarDadosBackup(aDadosBackup);
+                }
             }
             else
             {
