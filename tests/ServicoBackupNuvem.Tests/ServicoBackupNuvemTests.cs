@@ -55,6 +55,16 @@ public class ServicoBackupNuvemTests
     }
 
     [Fact]
+    public void ParadaDoProcesso_SemConexaoDeixaOProcessoParado()
+    {
+        // a run started in-process whose database connection is already closed
+        ControleThreads.iConexao = null;
+        ControleThreads.ibProcessoIniciado = true;
+        Assert.True(ControleThreads.interromperProcesso().ibSucesso);
+        Assert.False(ControleThreads.ibProcessoIniciado);
+    }
+
+    [Fact]
     public void AgendaEnvioEParada_ConectamComOProprioLoginEParamNaTabelaDeTextos()
     {
         SybaseStandIn.Start();

@@ -195,6 +195,7 @@ namespace BackupNuvem
                 iThreadAuxiliar = null;
                 iThreadEnvio = null;
                 iListaThreads = null;
+                ibProcessoIniciado = false;
             }
 
             return loRetorno;

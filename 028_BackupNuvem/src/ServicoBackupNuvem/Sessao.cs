@@ -144,6 +144,7 @@ namespace ServicoBackupNuvem
 						UtilityMensagem.Registrar(Conexao, m.껙껝() + UtilityGeral.ObterVersao() + m.껙껙() + Environment.MachineName);
 					}
 				}
+				EmExecucao = false;
 				primeiroProcesso = null;
 				segundoProcesso = null;
 				terceiroProcesso = null;
