@@ -391,8 +391,8 @@ namespace ServicoBackupNuvem {
         }
         /// <summary>
         /// The flag is cleared before the thread starts so a task stopped earlier can be restarted;
-        /// running is set only after Start returns, so a very short Execute can finish and clear it
-        /// before this line sets it back to true.
+        /// running is set before the thread starts, so even a very short Execute clears it only
+        /// after this line has set it to true.
         /// </summary>
         public void Start() {
             this.SetStopRequested(false);
@@ -400,9 +400,9 @@ namespace ServicoBackupNuvem {
             Thread thread = new Thread(new ThreadStart(Run));
             thread.Name = GetThreadName();
 
-            thread.Start();
-
             this.SetRunning(true);
+
+            thread.Start();
         }
         /// <summary>
         /// One loop pass is Execute then WaitInterval; with RunOnce set, Execute runs once and no
@@ -465,11 +465,11 @@ namespace ServicoBackupNuvem {
         }
         /// <summary>
         /// Blocks until the worker enters WaitInterval, but only if it is running when called; if
-        /// it stops while this loops without ever waiting, the loop does not end.
+        /// it stops while this loops without ever waiting, the loop ends as well.
         /// </summary>
         public void WaitUntilWaiting() {
             if (this.GetRunning()) {
-                while (!this.GetWaiting()) {
+                while (!this.GetWaiting() && this.GetRunning()) {
                     Thread.Sleep(500);
                 }
             }
