@@ -156,7 +156,7 @@ namespace ServicoBackupNuvem
 
         public static Retorno RecuperarSenha(string senha)
         {
-            string parametros = a.m.껈() + senha;
+            string parametros = a.m.껈() + Uri.EscapeDataString(senha);
             return Postar(a.m.꺖(), parametros);
         }
 
