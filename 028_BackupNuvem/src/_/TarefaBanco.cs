@@ -99,11 +99,10 @@ namespace 꺢{
 				꺢(e);
 			}
 			finally{
-				// Closes the long-lived connection only; per-cycle connections are already closed
-				// inside the loop.
-				if (!AcessaBd)
-					Disconnect();
-				else
+				// Closes the long-lived connection, or a per-cycle connection left open when a
+				// cycle did not finish.
+				Disconnect();
+				if (AcessaBd)
 					producerCorrupted = false;
 				꺺(false);
 			}
