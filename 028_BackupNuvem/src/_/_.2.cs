@@ -170,6 +170,12 @@ namespace 꺢
 
                     break;
 
+                case (int)SituacaoBackup.ExecutandoBackupValidacao:
+
+                    AlterarSituacao((int)SituacaoBackup.FalhaBackupValidacao);
+
+                    break;
+
                 case (int)SituacaoBackup.ExecutandoBackup:
 
                     AlterarSituacao((int)SituacaoBackup.FalhaBackup);
