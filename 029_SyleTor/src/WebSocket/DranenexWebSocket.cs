@@ -309,6 +309,8 @@ namespace SyleTor.WebSocket
                                                         // the notification callback.
                                                         dynamic responseNot = cmMessage.Data.Metadata;
                                                         NotificationReturn(responseNot);
+
+                                                        await SendReceiptConfirmation(cmMessage.Data.MessageUuid);
                                                     }
                                                     catch (Exception exNot)
                                                     {
@@ -316,9 +318,8 @@ namespace SyleTor.WebSocket
                                                         GeneralReturn("Receive DOMINIO_CONTABIL_MESSENGER_UNREAD_COUNT :" + message);
                                                         ErroReturn("Receive DOMINIO_CONTABIL_MESSENGER_UNREAD_COUNT: " + exNot.Message);
 
-                                                        // Here the acknowledgement is sent only when the
-                                                        // callback fails; when it succeeds, this message is
-                                                        // not acknowledged.
+                                                        // Here the acknowledgement is also sent when the
+                                                        // callback fails.
                                                         await SendReceiptConfirmation(cmMessage.Data.MessageUuid);
                                                     }
 
