@@ -1305,14 +1305,11 @@ namespace BelviLor
             // Inicializar ChatAttachmentHandler quando o chat UI helper estiver pronto
             if (_chatUIHelper != null)
             {
-                if (_autoAttachSender == null)
-                {
-                    _autoAttachSender = new BelviLor.AutoAttach.AutoAttachSender(
-                        _chatProvider,
-                        () => _webSocketProvider,
-                        () => _config,
-                        () => _currentSessionId);
-                }
+                _autoAttachSender = new BelviLor.AutoAttach.AutoAttachSender(
+                    _chatProvider,
+                    () => _webSocketProvider,
+                    () => _config,
+                    () => _currentSessionId);
                 // This replaces the attachment handler with one bound to the new _chatProvider.
                 _attachmentHandler = new ChatAttachmentHandler(this, _chatProvider);
             }
@@ -3111,7 +3108,7 @@ namespace BelviLor
                     _activeRequestIds.Remove(currentReqId!);
                     if (_cancelledRequestIds.Count > 100) { _cancelledRequestIds.Clear(); _cancelledRequestIds.Add(currentReqId!); }
                 }
-                else
+                else if (_webSocketProvider != null && _webSocketProvider.IsConnected)
                 {
                     // requestId ainda não conhecido (primeiro chunk ainda não chegou).
                     // Guardar para cancelar o próximo requestId desconhecido que chegar.
