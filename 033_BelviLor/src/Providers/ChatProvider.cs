@@ -110,9 +110,8 @@ namespace BelviLor.Providers
                     using (var createSessionRequest = new HttpRequestMessage(HttpMethod.Post, _baseUrl + "/session"))
                     {
                         createSessionRequest.Content = createSessionContent;
-                        // The session is created with x-customer-id, but the message and invoke
-                        // steps below send only the bearer token, so the customer id reaches the
-                        // service only when a new session is made here.
+                        // The session is created with x-customer-id; the message and invoke
+                        // steps below send the same header along with the bearer token.
                         createSessionRequest.Headers.TryAddWithoutValidation("x-customer-id", customerId);
                         createSessionRequest.Headers.TryAddWithoutValidation("Content-Type", "application/json");
                         ApplyAuthHeader(createSessionRequest);
@@ -154,6 +153,7 @@ namespace BelviLor.Providers
                 using (var createMessageRequest = new HttpRequestMessage(HttpMethod.Post, _baseUrl + "/message"))
                 {
                     createMessageRequest.Content = createMessageContent;
+                    createMessageRequest.Headers.TryAddWithoutValidation("x-customer-id", customerId);
                     ApplyAuthHeader(createMessageRequest);
 
                     var createMessageResponse = await _httpClient.SendAsync(createMessageRequest);
@@ -194,6 +194,7 @@ namespace BelviLor.Providers
                         // the content it owns, is disposed at the end of the using block and
                         // cannot be sent again.
                         requestAgent.Content = new StringContent(invokeJson, Encoding.UTF8, "application/json");
+                        requestAgent.Headers.TryAddWithoutValidation("x-customer-id", customerId);
                         ApplyAuthHeader(requestAgent);
                         var responseAgent = await _httpClient.SendAsync(requestAgent);
                         var responseAgentText = await responseAgent.Content.ReadAsStringAsync();
