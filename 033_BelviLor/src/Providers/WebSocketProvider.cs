@@ -120,6 +120,7 @@ namespace BelviLor.Providers
         private string _pendingSubscriptionSessionId;
         private TaskCompletionSource<JObject> _listSessionsTcs;
         private bool _disposed;
+        private readonly SemaphoreSlim _sendLock = new SemaphoreSlim(1, 1);
 
         // =====================================================================
         // STATE
@@ -396,11 +397,19 @@ namespace BelviLor.Providers
             var payload = JsonConvert.SerializeObject(envelope, Formatting.None);
             var bytes = Encoding.UTF8.GetBytes(payload);
 
-            await _ws.SendAsync(
-                new ArraySegment<byte>(bytes),
-                WebSocketMessageType.Text,
-                endOfMessage: true,
-                cancellationToken: CancellationToken.None);
+            await _sendLock.WaitAsync();
+            try
+            {
+                await _ws.SendAsync(
+                    new ArraySegment<byte>(bytes),
+                    WebSocketMessageType.Text,
+                    endOfMessage: true,
+                    cancellationToken: CancellationToken.None);
+            }
+            finally
+            {
+                _sendLock.Release();
+            }
         }
 
         // =====================================================================
@@ -489,15 +498,19 @@ namespace BelviLor.Providers
                         // appended until EndOfMessage, and only then is the text handed to
                         // HandleMessage.
                         var sb = new StringBuilder();
-                        // Each fragment is decoded separately. A multi-byte UTF-8 character split
-                        // across two fragments is decoded from incomplete bytes.
-                        sb.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                        // One decoder is used for the whole message, so a multi-byte UTF-8
+                        // character split across two fragments is decoded correctly.
+                        var decoder = Encoding.UTF8.GetDecoder();
+                        var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
+                        var charCount = decoder.GetChars(buffer, 0, result.Count, chars, 0, result.EndOfMessage);
+                        sb.Append(chars, 0, charCount);
                         while (!result.EndOfMessage)
                         {
                             result = await _ws.ReceiveAsync(
                                 new ArraySegment<byte>(buffer),
                                 _receiveCts.Token);
-                            sb.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                            charCount = decoder.GetChars(buffer, 0, result.Count, chars, 0, result.EndOfMessage);
+                            sb.Append(chars, 0, charCount);
                         }
 
                         // The message type is checked after the fragment loop, so a close frame
