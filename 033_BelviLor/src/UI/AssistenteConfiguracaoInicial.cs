@@ -46,7 +46,7 @@ namespace BelviLor.UI
         public bool OnKeyEvent(CefSharp.IWebBrowser chromiumWebBrowser, CefSharp.IBrowser browser, CefSharp.KeyType type, int windowsKeyCode, int nativeKeyCode, CefSharp.CefEventFlags modifiers, bool isSystemKey)
         {
             // Apenas key-down de ESC, sem modificadores: não interfere em Ctrl+Esc (menu Windows) nem em outras teclas de outros controles.
-            if (type == CefSharp.KeyType.RawKeyDown && windowsKeyCode == VK_ESCAPE && modifiers == CefSharp.CefEventFlags.None)
+            if (type == CefSharp.KeyType.RawKeyDown && windowsKeyCode == VK_ESCAPE && (modifiers & (CefSharp.CefEventFlags.ShiftDown | CefSharp.CefEventFlags.ControlDown | CefSharp.CefEventFlags.AltDown)) == CefSharp.CefEventFlags.None)
             {
                 // A null callback is allowed and does nothing; any exception it throws is
                 // swallowed so that it never escapes into CefSharp's keyboard handling.
