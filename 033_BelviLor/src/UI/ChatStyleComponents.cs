@@ -143,7 +143,7 @@ namespace BelviLor.UI
                     if (c == '{') depth++;
                     else if (c == '}') { depth--; if (depth == 0) { objEnd = i; break; } }
                 }
-                if (objEnd < 0) { result.Append(html.Substring(pos, headersKey - pos + 1)); pos = headersKey + 1; continue; }
+                if (objEnd < headersKey) { result.Append(html.Substring(pos, headersKey - pos + 1)); pos = headersKey + 1; continue; }
                 string candidate = html.Substring(objStart, objEnd - objStart + 1);
                 try
                 {
@@ -375,7 +375,7 @@ namespace BelviLor.UI
 
         private static string BuildChartPlaceholder(string titleEscaped, string chartType)
         {
-            string label = string.IsNullOrEmpty(chartType) ? "Gráfico" : chartType.Equals("bar", StringComparison.OrdinalIgnoreCase) ? "Barras" : chartType.Equals("line", StringComparison.OrdinalIgnoreCase) ? "Linhas" : chartType.Equals("pie", StringComparison.OrdinalIgnoreCase) ? "Pizza" : chartType.Equals("donut", StringComparison.OrdinalIgnoreCase) ? "Donut" : chartType;
+            string label = string.IsNullOrEmpty(chartType) ? "Gráfico" : chartType.Equals("bar", StringComparison.OrdinalIgnoreCase) ? "Barras" : chartType.Equals("line", StringComparison.OrdinalIgnoreCase) ? "Linhas" : chartType.Equals("pie", StringComparison.OrdinalIgnoreCase) ? "Pizza" : chartType.Equals("donut", StringComparison.OrdinalIgnoreCase) ? "Donut" : WebUtility.HtmlEncode(chartType);
             return "<div class=\"tria-chart\" style=\"" + ChartContainerStyle + "\"><h4 style=\"font-family: " + FontFamily + "; font-size: 16px; font-weight: 500; line-height: normal; color: #1F1F1F; margin: 0 0 8px 0;\">" + titleEscaped + "</h4><p style=\"margin: 0; color: #666; font-size: 16px; font-weight: 400;\">" + label + " (dados disponíveis no relatório)</p></div>";
         }
 
@@ -532,7 +532,7 @@ namespace BelviLor.UI
                     if (v <= 0) continue;
                     double segPct = (v / stackTotal) * 100.0;
                     string color = string.IsNullOrEmpty(s.Color) ? ChartSegmentColors[series.IndexOf(s) % ChartSegmentColors.Length] : s.Color;
-                    sb.Append("<div style=\"height: 100%; width: ").Append(segPct.ToString(CultureInfo.InvariantCulture)).Append("%; background: ").Append(color).Append("; min-width: 2px;\"></div>");
+                    sb.Append("<div style=\"height: 100%; width: ").Append(segPct.ToString(CultureInfo.InvariantCulture)).Append("%; background: ").Append(WebUtility.HtmlEncode(color)).Append("; min-width: 2px;\"></div>");
                     cumulative += v;
                 }
                 sb.Append("</div>");
@@ -566,7 +566,7 @@ namespace BelviLor.UI
                     if (pct > 100) pct = 100;
                     string color = string.IsNullOrEmpty(s.Color) ? ChartSegmentColors[series.IndexOf(s) % ChartSegmentColors.Length] : s.Color;
                     double barWidth = Math.Max(4, pct);
-                    sb.Append("<div style=\"flex: 0 0 ").Append(barWidth.ToString(CultureInfo.InvariantCulture)).Append("%; min-width: 20px; height: 22px; background: ").Append(color).Append("; border-radius: 4px;\" title=\"").Append(WebUtility.HtmlEncode(s.Name)).Append(": ").Append(v.ToString("N0", CultureInfo.CurrentCulture)).Append("\"></div>");
+                    sb.Append("<div style=\"flex: 0 0 ").Append(barWidth.ToString(CultureInfo.InvariantCulture)).Append("%; min-width: 20px; height: 22px; background: ").Append(WebUtility.HtmlEncode(color)).Append("; border-radius: 4px;\" title=\"").Append(WebUtility.HtmlEncode(s.Name)).Append(": ").Append(v.ToString("N0", CultureInfo.CurrentCulture)).Append("\"></div>");
                 }
                 sb.Append("</div>");
                 sb.Append("</div>");
@@ -701,7 +701,7 @@ namespace BelviLor.UI
                 if (end < 0) { sb.Append(html.Substring(pos)); break; }
                 end += endMarker.Length;
                 sb.Append(html, pos, start - pos);
-                string block = html.Substring(start, end - start).Replace("&quot;", "\"");
+                string block = html.Substring(start, end - start).Replace("\\\"", "&quot;");
                 sb.Append(block);
                 pos = end;
             }

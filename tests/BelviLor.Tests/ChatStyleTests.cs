@@ -1,0 +1,18 @@
+using System.Threading.Tasks;
+using BelviLor.UI;
+using Xunit;
+
+public class ChatStyleTests
+{
+    // An answer with a closed JSON object and, later, a "headers" key outside any object: the
+    // text comes back as it was, and the styling ends.
+    [Fact]
+    public async Task TabelaJsonComChaveForaDoObjeto_TerminaEMantemOTexto()
+    {
+        string texto = "{\"a\":1} texto \"headers\": [\"x\"]";
+        var estilo = Task.Run(() => ChatStyleComponents.ApplyRawJsonTableStyle(texto));
+        Assert.Same(estilo, await Task.WhenAny(estilo, Task.Delay(10000)));
+        Assert.Equal(texto, await estilo);
+    }
+
+}
