@@ -15,4 +15,13 @@ public class ChatStyleTests
         Assert.Equal(texto, await estilo);
     }
 
+    // Two markdown headings on consecutive lines both become headings.
+    [Fact]
+    public void TitulosEmLinhasSeguidas_ViramDoisTitulos()
+    {
+        string html = ChatStyleText.ApplyStyles("### Receita\n### Despesa\nTexto");
+        Assert.Contains(">Receita</h3>", html);
+        Assert.Contains(">Despesa</h3>", html);
+        Assert.DoesNotContain("### ", html);
+    }
 }

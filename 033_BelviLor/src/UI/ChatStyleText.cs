@@ -32,7 +32,7 @@ namespace BelviLor.UI
 
         /// <summary>#, ##, ###, etc. – element based on number of # (h1–h6), style progressive by level.</summary>
         private static readonly Regex MarkdownHeadingRegex = new Regex(
-            @"(^|\r?\n)\s*(#{1,6})\s+([^\r\n]+)\s*(\r?\n|$)",
+            @"(^|\r?\n)\s*(#{1,6})\s+([^\r\n]+)\s*(?=\r?\n|$)",
             RegexOptions.Compiled);
 
         /// <summary>--- on its own line → hr (visual separator) without rendering the characters.</summary>
@@ -548,9 +548,9 @@ namespace BelviLor.UI
             html = UnclosedStrongRegex.Replace(html, "<strong>$1</strong>");
             html = RestoreStrongTags(html);
             html = MetricCardTitleDivRegex.Replace(html, m =>
-                m.Groups[1].Value + StripStrongTags(WebUtility.HtmlDecode(m.Groups[2].Value)) + m.Groups[3].Value);
+                m.Groups[1].Value + StripStrongTags(m.Groups[2].Value) + m.Groups[3].Value);
             html = MetricCardValueDivRegex.Replace(html, m =>
-                m.Groups[1].Value + StripStrongTags(WebUtility.HtmlDecode(m.Groups[2].Value)) + m.Groups[3].Value);
+                m.Groups[1].Value + StripStrongTags(m.Groups[2].Value) + m.Groups[3].Value);
             html = CheckboxMarkedRegex.Replace(html, CheckboxMarkedReplacement);
             return html;
         }
@@ -705,7 +705,7 @@ namespace BelviLor.UI
                 string tag = "h" + level;
                 string sizePx = level == 1 ? "16px" : level == 2 ? "14px" : level == 3 ? "12px" : level == 4 ? "10px" : "10px";
                 string style = "font-size: " + sizePx + "; font-weight: 700; margin: 0.75rem 0 0.35rem 0; line-height: normal; color: " + SubtitleBlockColor + ";";
-                return m.Groups[1].Value + "<" + tag + " class=\"tria-report-subtitle tria-section-header\" style=\"" + style + "\">" + m.Groups[3].Value.Trim() + "</" + tag + ">" + m.Groups[4].Value;
+                return m.Groups[1].Value + "<" + tag + " class=\"tria-report-subtitle tria-section-header\" style=\"" + style + "\">" + m.Groups[3].Value.Trim() + "</" + tag + ">";
             });
             return html;
         }
@@ -787,6 +787,7 @@ namespace BelviLor.UI
                 var typeGroup = m.Groups[1];
                 string alertType = typeGroup.Success && !string.IsNullOrEmpty(typeGroup.Value) ? typeGroup.Value.Trim() : null;
                 string inner = m.Groups[2].Value.Trim();
+                string innerMarkup = StripIconsFromAlertContent(inner);
                 inner = WebUtility.HtmlDecode(inner);
                 inner = StripIconsFromAlertContent(inner);
                 if (alertType == null && (inner.StartsWith("Observacao:", StringComparison.OrdinalIgnoreCase) || inner.StartsWith("Observação:", StringComparison.OrdinalIgnoreCase)))
@@ -798,8 +799,8 @@ namespace BelviLor.UI
                 string styledInner;
                 if (inner.Replace("\r\n", "\n").Replace("\r", "\n").IndexOf('\n') >= 0)
                     styledInner = AlertInnerToHtmlWithListBelow(inner);
-                else if (inner.IndexOf('<') >= 0 || inner.IndexOf('>') >= 0)
-                    styledInner = inner;
+                else if (innerMarkup.IndexOf('<') >= 0 || innerMarkup.IndexOf('>') >= 0)
+                    styledInner = innerMarkup;
                 else
                     styledInner = AlertInnerToHtmlWithListBelow(inner);
                 string shortClass = IsAlertShort(inner) ? " alert-short" : "";
