@@ -317,7 +317,7 @@ namespace BelviLor.UI
             content = content.Replace("&lt;strong&gt;", "<strong>").Replace("&lt;/strong&gt;", "</strong>");
             
             // STEP 1: Reparar tags strong órfãs (strong> sem < do início)
-            content = System.Text.RegularExpressions.Regex.Replace(content, @"(?<!</)strong>", "<strong>");
+            content = System.Text.RegularExpressions.Regex.Replace(content, @"(?<!</?)strong>", "<strong>");
             
             // STEP 2: Normalizar quebras de linha para \n
             content = content.Replace("\r\n", "\n").Replace("\r", "\n");
@@ -516,7 +516,7 @@ namespace BelviLor.UI
                     try {
                         var __p = (function() { var b = atob(""" + safeContent + @"""); try { return decodeURIComponent(escape(b)); } catch(e) { return b || ''; } })();
                         var __dec = function(s) { if (!s) return ''; var p; do { p = s; s = s.replace(/&amp;/g,'&').replace(/&lt;/g,'<').replace(/&gt;/g,'>').replace(/&#(\d+);/g,function(_,n){ return String.fromCharCode(parseInt(n,10)); }).replace(/&#x([0-9a-fA-F]+);/g,function(_,h){ return String.fromCharCode(parseInt(h,16)); }); } while (p !== s); return s; };
-                        __p = __dec(__p);
+                        " + (sender == "user" ? "" : "__p = __dec(__p);") + @"
                         if (typeof window.addMessageToUI === 'function') {
                             window.addMessageToUI('" + sender + @"', __p, { hideFeedback: " + hideFeedbackStr + @" });
                             try { if (typeof window.hideWelcomeMessage === 'function') window.hideWelcomeMessage(); } catch(e2) {}
