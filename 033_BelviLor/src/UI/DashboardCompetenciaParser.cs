@@ -94,6 +94,15 @@ namespace BelviLor.UI
                     return (DashboardCompetenciaResultKind.Range, 0, 0, m1, a1, m2, a2);
             }
 
+            // Mês/ano com ano de quatro dígitos (ex.: 06/2025)
+            var mesAnoMatch = Regex.Match(raw, @"\b(\d{1,2})/(\d{4})\b");
+            if (mesAnoMatch.Success)
+            {
+                var mesAno = int.Parse(mesAnoMatch.Groups[1].Value, CultureInfo.InvariantCulture);
+                if (mesAno >= 1 && mesAno <= 12)
+                    return (DashboardCompetenciaResultKind.SingleMonth, mesAno, ParseYear(mesAnoMatch.Groups[2].Value, currentYear), 0, 0, 0, 0);
+            }
+
             // Barra: dia/mês ou dia/mês/ano (ex.: 5/12, 15/06/2023)
             var slashMatch = Regex.Match(raw, @"\b(\d{1,2})/(\d{1,2})(?:/(\d{2,4}))?\b");
             // On range text with an invalid month the slash pattern can still match its first
