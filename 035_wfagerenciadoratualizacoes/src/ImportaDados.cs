@@ -120,6 +120,12 @@ namespace wfa_gerenciador_atualizacoes
             }
         }
 
+        private int converteInteiro(string as_valor)
+        {
+            int li_valor;
+            return int.TryParse(as_valor, out li_valor) ? li_valor : 0;
+        }
+
         private void carregaDadosRegistroConfiguracao()
         {
             ConfiguracaoVerificaContabil      = leRegistro(CHAVE_CONFIGURACAO, "Contabil",   TIPOCAMPO.STRING);
@@ -291,8 +297,7 @@ namespace wfa_gerenciador_atualizacoes
             insertConexao.Values = valuesConexao;
 
             insertEmail.Table.Add("atualizacoes_email");
-            // The int.Parse calls run while the list is built, outside the try, so a non-numeric
-            // port or auth value throws out of VerificaImportarRegistro.
+            // Port and auth values that are empty or non-numeric are stored as 0.
             List<ColumnValues> valuesEmail = new List<ColumnValues>()
                                                 {
                                                         new ColumnValues() { Column = "para", Value = EmailPara },
@@ -305,11 +310,11 @@ namespace wfa_gerenciador_atualizacoes
                                                         new ColumnValues() { Column = "email", Value = EmailEmail },
                                                         new ColumnValues() { Column = "pasta", Value = EmailPasta },
                                                         new ColumnValues() { Column = "smtp", Value = EmailSrvSmtp },
-                                                        new ColumnValues() { Column = "port_smtp", Value=(EmailPortSmtp.Trim().Length > 0) ? int.Parse( EmailPortSmtp ): 0},
-                                                        new ColumnValues() { Column = "aut_smtp",  Value=(EmailAutSmtp.Trim().Length > 0) ? int.Parse(EmailAutSmtp) : 0},
+                                                        new ColumnValues() { Column = "port_smtp", Value=(EmailPortSmtp.Trim().Length > 0) ? converteInteiro( EmailPortSmtp ): 0},
+                                                        new ColumnValues() { Column = "aut_smtp",  Value=(EmailAutSmtp.Trim().Length > 0) ? converteInteiro(EmailAutSmtp) : 0},
                                                         new ColumnValues() { Column = "imap", Value = EmailSrvImap },
-                                                        new ColumnValues() { Column = "port_imap", Value=(EmailPortImap.Trim().Length > 0) ? int.Parse(EmailPortImap) : 0},
-                                                        new ColumnValues() { Column = "aut_imap", Value=(EmailAutImap.Trim().Length > 0) ? int.Parse(EmailAutImap) : 0}
+                                                        new ColumnValues() { Column = "port_imap", Value=(EmailPortImap.Trim().Length > 0) ? converteInteiro(EmailPortImap) : 0},
+                                                        new ColumnValues() { Column = "aut_imap", Value=(EmailAutImap.Trim().Length > 0) ? converteInteiro(EmailAutImap) : 0}
                                                 };
             insertEmail.Values = valuesEmail;
 
