@@ -176,10 +176,8 @@ namespace wfa_gerenciador_atualizacoes
                 }
                 else
                 {
-                    // When pCampo2 is given, REDE still uses Campo, which this call did not set,
-                    // so the message names whatever field was validated before, or throws if none
-                    // was.
-                    showMessage("Formato incorreto para o " + Campo.ToString() + " no campo " + pCampo2.ToString(),
+                    // REDE never sets Campo, so its text comes from getErroValidacao here as well.
+                    showMessage(pCampo == CAMPOS.REDE ? getErroValidacao(CAMPOS.REDE) : "Formato incorreto para o " + Campo.ToString() + " no campo " + pCampo2.ToString(),
                         TituloAlerta,
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Asterisk);
