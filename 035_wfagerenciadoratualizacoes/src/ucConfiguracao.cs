@@ -36,6 +36,9 @@ namespace wfa_gerenciador_atualizacoes
         private NumericUpDown numericNrDias;
         private Label labelExcluirItens;
         private CheckBox checkBoxLimparPastaDownload;
+        // The path type last loaded or saved, so the service logon is reset to LocalSystem only
+        // when the type changes from network to local.
+        private int tipoCaminhoGravado;
 
         public bool SistemaVerificaContabil
         {
@@ -264,6 +267,7 @@ namespace wfa_gerenciador_atualizacoes
                     numericNrDias.Value = carregaCampoInt(aTabela, "nr_dias_manter_arquivos");
                 }
             }
+            tipoCaminhoGravado = TipoCaminho;
             base.carregaDados();
             // This is set last, so gravaDados does nothing until a load has completed.
             DadosCarregados = true;
@@ -438,6 +442,15 @@ namespace wfa_gerenciador_atualizacoes
                     Usuario = "";
                     Senha = "";
 
+                    if (!Validacao.ErroPreenchimento && tipoCaminhoGravado != 1)
+                    {
+                        if (!gravarDadosAcoesADM())
+                        {
+                            Validacao.ErroPreenchimento = true;
+                            lbErro = false;
+                        }
+                    }
+
                 }
                 else
                 {
@@ -532,6 +545,7 @@ namespace wfa_gerenciador_atualizacoes
             {
                 ErroGravar = false;
                 ConexaoSQLite.ExecuteSQL(Comando);
+                tipoCaminhoGravado = TipoCaminho;
             }
         }
 

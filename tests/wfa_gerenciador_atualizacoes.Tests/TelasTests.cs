@@ -114,6 +114,43 @@ public class TelasTests
     }
 
     [Fact]
+    public void PastaDeRedeTrocadaPorLocalVoltaOServicoParaOSistemaLocal()
+    {
+        string log = Path.GetTempFileName();
+        string pasta = Path.Combine(Path.GetTempPath(), "atualizacoes-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(pasta);
+        Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", log);
+        try
+        {
+            NaJanela(janela =>
+            {
+                // the service was set to save in a network folder, under a network user
+                var rede = new SqliteBuilderCommand(SqliteBuilderCommand.Method.UPDATE);
+                rede.Table.Add("atualizacoes_configuracao");
+                rede.Values = new List<ColumnValues>
+                {
+                    new ColumnValues { Column = "caminho_rede", Value = 0 },
+                    new ColumnValues { Column = "caminho_salvar_em", Value = @"\\servidor\atualizacoes" },
+                    new ColumnValues { Column = "usuario", Value = "rede" }
+                };
+                Assert.Equal(1, ConexaoSQLite.ExecuteSQL(rede));
+                Abre(janela, janela.Configuracao);
+                janela.Configuracao.TipoCaminho = 1;
+                janela.Configuracao.DownloadSalvarEm = pasta;
+                Assert.True(janela.Gravar());
+            });
+            Assert.Contains("@Usuario=LocalSystem", File.ReadAllText(log));
+            Assert.Equal("1", Valor("select caminho_rede from atualizacoes_configuracao"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", null);
+            File.Delete(log);
+            Directory.Delete(pasta, true);
+        }
+    }
+
+    [Fact]
     public void GravaOEmailQueOServicoUsaEEnviaOTeste()
     {
         using (var smtp = new SmtpSink.Server(0, "gerenciador", "senha-smtp"))
