@@ -179,7 +179,10 @@ namespace wfa_gerenciador_atualizacoes
 
                 if (isModoAutomacao)
                 {
-                    MessageBox.Show(this,"Download concluído com sucesso.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        MessageBox.Show(this, "Download concluído com sucesso.", "Aviso", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    });
                 }
             }
             catch (Exception e)
