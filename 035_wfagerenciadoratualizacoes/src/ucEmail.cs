@@ -347,9 +347,9 @@ namespace wfa_gerenciador_atualizacoes
             System.Data.DataTable Tabela = getDadosTabela();
             if (Tabela.Rows.Count == 0)
             {
-                // Builds an UPDATE with Method.UPDATE on a table that is known to have zero rows
+                // Builds an INSERT with Method.INSERT on a table that is known to have zero rows
                 // at this point.
-                SqliteBuilderCommand sb = new SqliteBuilderCommand(SqliteBuilderCommand.Method.UPDATE);
+                SqliteBuilderCommand sb = new SqliteBuilderCommand(SqliteBuilderCommand.Method.INSERT);
                 sb.Table.Add("atualizacoes_email");
 
                 List<ColumnValues> columnValues = new List<ColumnValues>() { new ColumnValues()

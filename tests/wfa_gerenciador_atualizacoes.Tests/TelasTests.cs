@@ -151,6 +151,21 @@ public class TelasTests
     }
 
     [Fact]
+    public void EmailGravaMesmoSemLinhaNaTabela()
+    {
+        NaJanela(janela =>
+        {
+            ConexaoSQLite.ExecutaSQL("delete from atualizacoes_email");
+            Abre(janela, janela.Email);
+            janela.Email.NotificarOcorrerErros = true;
+            janela.Email.EnviarPara = "ti@example.com";
+            Assert.True(janela.Gravar());
+        });
+        Assert.Equal("ti@example.com", Valor("select para from atualizacoes_email"));
+        Assert.Equal("1", Valor("select notificar_erros from atualizacoes_email"));
+    }
+
+    [Fact]
     public void GravaOEmailQueOServicoUsaEEnviaOTeste()
     {
         using (var smtp = new SmtpSink.Server(0, "gerenciador", "senha-smtp"))
