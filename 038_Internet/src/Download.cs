@@ -294,7 +294,19 @@ namespace Internet
 
             lTamanhoArquivoPorcentagem = (double)lTamanhoTotal * 0.01;
 
-            lBytesRecebidos = lResponseStream.Read(lBuffer, 0, lTamanhoBufferDownload);
+            try
+            {
+                lBytesRecebidos = lResponseStream.Read(lBuffer, 0, lTamanhoBufferDownload);
+            }
+            catch (Exception ex)
+            {
+                Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
+                Erro("Falha ao realizar download do arquivo", 2);
+                lHttpWebResponse.Close();
+                lFileStream.Close();
+                Status = ERRO;
+                return;
+            }
             DtInicioDownload = System.DateTime.Now;
             QtBytesLidos = 0;
             if (calculaVelocidade == true)
@@ -340,6 +352,7 @@ namespace Internet
                 }
             }
             lFileStream.Close();
+            lHttpWebResponse.Close();
             Status = BAIXADO;
             AtualizaPercentual(100);
             AtualizaVelocidade(0);
@@ -555,7 +568,19 @@ namespace Internet
 
             lTamanhoArquivoPorcentagem = (double)lTamanhoTotal * 0.01;
 
-            lBytesRecebidos = lResponseStream.Read(lBuffer, 0, lTamanhoBufferDownload);
+            try
+            {
+                lBytesRecebidos = lResponseStream.Read(lBuffer, 0, lTamanhoBufferDownload);
+            }
+            catch (Exception ex)
+            {
+                Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
+                Erro("Falha ao realizar download do arquivo", 2);
+                lHttpWebResponse.Close();
+                lFileStream.Close();
+                Status = ERRO;
+                return;
+            }
             DtInicioDownload = System.DateTime.Now;
             QtBytesLidos = 0;
             if (calculaVelocidade == true)
@@ -601,6 +626,7 @@ namespace Internet
                 }
             }
             lFileStream.Close();
+            lHttpWebResponse.Close();
             Status = BAIXADO;
             AtualizaPercentual(100);
             AtualizaVelocidade(0);

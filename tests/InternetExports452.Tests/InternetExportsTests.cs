@@ -200,6 +200,47 @@ public class InternetExportsTests
     }
 
     [Fact]
+    public void ConexaoQueCaiAposOsCabecalhosTerminaEmErro()
+    {
+        // answers the headers of a 100000-byte file, then drops the connection before the body
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                Socket cliente;
+                try { cliente = listener.AcceptSocket(); } catch { return; }
+                var pedido = new StringBuilder();
+                var b = new byte[1];
+                while (!pedido.ToString().EndsWith("\r\n\r\n") && cliente.Receive(b) > 0) pedido.Append((char)b[0]);
+                cliente.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 100000\r\n\r\n"));
+                Thread.Sleep(500);
+                cliente.LingerState = new LingerOption(true, 0);
+                cliente.Close();
+            }
+        }) { IsBackground = true }.Start();
+        try
+        {
+            string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/arquivo.bin";
+            Directory.CreateDirectory(Path.Combine(Pasta, "caiu"));
+            string erros = "";
+            var download = new Download { Erro = (m, t) => erros += m + "\n", AtualizaPercentual = p => { }, AtualizaVelocidade = v => { } };
+            download.realizaDownload(url, Path.Combine(Pasta, "caiu") + "\\arquivo.bin");
+            Assert.Equal(Download.ERRO, download.Status);
+            Assert.Contains("Falha ao realizar download do arquivo", erros);
+
+            download = new Download { Erro = (m, t) => { }, AtualizaPercentual = p => { }, AtualizaVelocidade = v => { } };
+            download.realizaDownloadComRetentativa(url, Path.Combine(Pasta, "caiu") + "\\outro.bin");
+            Assert.Equal(Download.ERRO, download.Status);
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+
+    [Fact]
     public void LeitoresJsonEXml()
     {
         string json = "{\"nome\":\"Ana\",\"itens\":[{\"id\":1,\"tags\":{\"a\":\"x\"}},{\"id\":2}]}";
