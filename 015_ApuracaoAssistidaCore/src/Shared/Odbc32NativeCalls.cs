@@ -245,8 +245,9 @@ namespace ApuracaoAssistida.Core.Shared
                 if (indicadorVal == Odbc32Interop.SQL_NULL_DATA) return DBNull.Value;
 
                 // The indicator may exceed the buffer when data is truncated, so the copy is
-                // capped; text reserves one byte for the terminator.
-                int tamanho = (int)Math.Min(indicadorVal, MaxBufferBytes - (binario ? 0 : 1));
+                // capped; text reserves one byte for the terminator. An unknown total length
+                // (SQL_NO_TOTAL) reads a full buffer.
+                int tamanho = (int)Math.Min(indicadorVal < 0 ? MaxBufferBytes : indicadorVal, MaxBufferBytes - (binario ? 0 : 1));
                 if (binario)
                 {
                     byte[] bytesBrutos = new byte[tamanho];

@@ -188,8 +188,7 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
             }
 
             short fetchRc;
-            // Any other return code, including no data or an error, ends the loop without
-            // throwing.
+            // Any other return code ends the loop; an error code is thrown after the loop.
             while ((fetchRc = Odbc32Interop.SQLFetch(hstmt)) == Odbc32Interop.SQL_SUCCESS ||
                    fetchRc == Odbc32Interop.SQL_SUCCESS_WITH_INFO)
             {
@@ -202,6 +201,7 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
                 table.Rows.Add(dataRow);
             }
 
+            ThrowIfError(fetchRc, "SQLFetch");
             return table;
         }
 
@@ -274,11 +274,11 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
                 return;
             }
 
-            // Every other parameter is bound as an ASCII string; DateTime
+            // Every other parameter is bound as a string in the default encoding; DateTime
             // values are sent as timestamps.
             string stringValue = ToOdbcString(value);
-            // Characters outside ASCII are replaced with '?' by Encoding.ASCII.
-            byte[] stringBytes = Encoding.ASCII.GetBytes(stringValue);
+            // Text is encoded with Encoding.Default.
+            byte[] stringBytes = Encoding.Default.GetBytes(stringValue);
 
             // One extra byte holds the terminating zero written below, so the buffer length passed
             // to the driver is byte count plus one.
@@ -345,8 +345,8 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
                     new IntPtr(MaxBufferBytes),
                     out IntPtr indicator);
 
-                // A failed read becomes DBNull instead of an exception, so read errors look like
-                // NULL values.
+                // A failed read throws; other non-success codes become DBNull.
+                ThrowIfError(rc, "SQLGetData");
                 if (rc != Odbc32Interop.SQL_SUCCESS &&
                     rc != Odbc32Interop.SQL_SUCCESS_WITH_INFO)
                 {
@@ -360,8 +360,8 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
                 }
 
                 // Values longer than the buffer are truncated: text to 1048575 bytes, keeping room
-                // for the terminator, and binary to 1048576.
-                int byteCount = (int)Math.Min(indicatorValue, MaxBufferBytes - (isBinary ? 0 : 1));
+                // for the terminator, and binary to 1048576. An unknown total length reads a full buffer.
+                int byteCount = (int)Math.Min(indicatorValue < 0 ? MaxBufferBytes : indicatorValue, MaxBufferBytes - (isBinary ? 0 : 1));
 
                 if (isBinary)
                 {
@@ -372,7 +372,7 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
 
                 var raw = new byte[byteCount];
                 Marshal.Copy(buffer, raw, 0, byteCount);
-                return Encoding.ASCII.GetString(raw);
+                return Encoding.Default.GetString(raw);
             }
             finally
             {
