@@ -37,7 +37,8 @@ namespace RENRATOR.InvoiceEvents.Infrastructure.Persistence
        ENV.COMPETENCIA,
        NOTA.CHAVE_NFE_ENT,
        DET.CODI_FOR_CLI,
-       FORN.NOME_FOR
+       FORN.NOME_FOR,
+       EMP.CGCE_EMP
 FROM BETHADBA.EFEVENTOS_ENVIO_ARQUIVOS AS ENV INNER JOIN
      BETHADBA.EFEVENTOS_ENVIO_ARQUIVOS_DETALHAMENTO AS DET
        ON DET.CODI_EMP = ENV.CODI_EMP AND
@@ -47,6 +48,8 @@ FROM BETHADBA.EFEVENTOS_ENVIO_ARQUIVOS AS ENV INNER JOIN
      BETHADBA.EFENTRADAS AS NOTA
        ON NOTA.CODI_EMP = DET.CODI_EMP AND
           NOTA.CODI_ENT = DET.CODI_NOTA LEFT JOIN
+     BETHADBA.GEEMPRE AS EMP
+       ON EMP.CODI_EMP = ENV.CODI_EMP LEFT JOIN
      BETHADBA.EFFORNECE AS FORN
        ON FORN.CODI_EMP = DET.CODI_EMP AND
           FORN.CODI_FOR = DET.CODI_FOR_CLI
@@ -490,7 +493,7 @@ ORDER BY DET.SEQUENCIAL_ITEM";
 
         /// <summary>
         /// Lists all pending 211124 submissions of the company, grouped by submission and note.
-        /// Company tax number and state are not loaded here.
+        /// The company state is not loaded here.
         /// </summary>
         public IReadOnlyList<PendingEnvio> ReadPending(int codiEmp)
         {
@@ -1261,13 +1264,13 @@ ORDER BY DET.SEQUENCIAL_ITEM",
                 // only add items.
                 if (!map.ContainsKey(key))
                 {
-                    // In this path the supplier name fills the tax number slot of PendingEnvio and
+                    // In this path the company tax number is kept to its digits and
                     // the state is empty. The event is fixed at 211124 and the company at 0,
                     // whatever codiEmp was queried.
                     var env = new PendingEnvio(
                         iEnvio,
                         (Convert.ToString(row["CHAVE_NFE_ENT"]) ?? string.Empty).Trim(),
-                        (Convert.ToString(row["NOME_FOR"]) ?? string.Empty).Trim(),
+                        new string((Convert.ToString(row["CGCE_EMP"]) ?? string.Empty).Where(char.IsDigit).ToArray()),
                         string.Empty,
                         Convert.ToInt32(row["TIPO_AMBIENTE"], System.Globalization.CultureInfo.InvariantCulture),
                         new List<PendingEnvioItem>(),
@@ -1288,7 +1291,7 @@ ORDER BY DET.SEQUENCIAL_ITEM",
                 if (row["QTDE"] != DBNull.Value)
                     qtde = Convert.ToDecimal(row["QTDE"], System.Globalization.CultureInfo.InvariantCulture);
 
-                // Each item repeats the supplier name in the tax number position and has no
+                // Each item repeats the company tax number in the tax number position and has no
                 // proportional values. A NULL in IBS, CBS or the document number throws.
                 map[key].AddItem(new PendingEnvioItem(
                     iEnvio,
@@ -1301,7 +1304,7 @@ ORDER BY DET.SEQUENCIAL_ITEM",
                     Convert.ToInt64(row["NUMERO_DOCUMENTO"], System.Globalization.CultureInfo.InvariantCulture),
                     Convert.ToInt32(row["TIPO_AMBIENTE"], System.Globalization.CultureInfo.InvariantCulture),
                     (Convert.ToString(row["CHAVE_NFE_ENT"]) ?? string.Empty).Trim(),
-                    (Convert.ToString(row["NOME_FOR"]) ?? string.Empty).Trim(),
+                    new string((Convert.ToString(row["CGCE_EMP"]) ?? string.Empty).Where(char.IsDigit).ToArray()),
                     string.Empty,
                     null,
                     null));
