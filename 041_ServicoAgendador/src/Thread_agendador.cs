@@ -148,6 +148,7 @@ namespace ServicoAgendador
 								// at its earlier value from this cycle.
 								switch (asDia)
 								{
+									case "Domingo":
 									case "Domindo": { ilDiaAgendado = 1; break; }
 									case "Segunda": { ilDiaAgendado = 2; break; }
 									case "Terça": { ilDiaAgendado = 3; break; }
