@@ -53,7 +53,7 @@ namespace Api {
             sql.Append(a.gv.꽗꽨());
             sql.Append(a.gv.꽗꼿());
             sql.Append(a.gv.꽗꽅());
-            sql.Append(a.gv.꽗꽧() + valor);
+            sql.Append(a.gv.꽗꽧() + valor?.Replace("'", "''"));
             sql.Append(a.gv.꽗꾁());
             sql.Append(a.gv.꽗꼭());
             sql.Append(a.gv.꽗꼛());
@@ -69,7 +69,7 @@ namespace Api {
             sql.Append(a.gv.꽗꽁());
             sql.Append(a.gv.꽗꼿());
             sql.Append(a.gv.꽗꽳());
-            sql.Append(a.gv.꽗꽧() + valor);
+            sql.Append(a.gv.꽗꽧() + valor?.Replace("'", "''"));
             sql.Append(a.gv.꽗꾁());
             sql.Append(a.gv.꽗꽛());
             sql.Append(a.gv.꽗꼛());
