@@ -31,8 +31,8 @@ namespace AtualizaOrigemInformacoes
         }
 
         /// <summary>
-        /// Returns 0 on no row or on any error. Executar cannot tell these apart from a true zero,
-        /// and in all of them it marks the run done without sending anything.
+        /// Returns 0 on no row and rethrows any error. Executar cannot tell no row apart from a true
+        /// zero, and in both it marks the run done without sending anything.
         /// </summary>
         private int ObterQuantidadeExclusoes()
         {
@@ -57,7 +57,7 @@ namespace AtualizaOrigemInformacoes
             }
             catch
             {
-                return 0;
+                throw;
             }
         }
 
