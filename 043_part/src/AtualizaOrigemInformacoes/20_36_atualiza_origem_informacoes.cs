@@ -26,9 +26,8 @@ namespace AtualizaOrigemInformacoes
         }
 
         /// <summary>
-        /// Any failure, including a bad conversion in one row, throws away all rows read so far and
-        /// returns an empty list. Executar then treats that as nothing to send and marks the run
-        /// done.
+        /// Any failure, including a bad conversion in one row, is passed on to the caller, so
+        /// Executar does not mark the run done and it is tried again next time.
         /// </summary>
         private System.Collections.Generic.List<ExclusoesItensObrigatoriosEmpresa> ObterEmpresas()
         {
@@ -59,7 +58,7 @@ namespace AtualizaOrigemInformacoes
             }
             catch
             {
-                return new System.Collections.Generic.List<ExclusoesItensObrigatoriosEmpresa>();
+                throw;
             }
         }
 
@@ -75,8 +74,8 @@ namespace AtualizaOrigemInformacoes
                 if (JaExecutado()) return System.Threading.Tasks.Task.CompletedTask;
 
                 var _empresas = ObterEmpresas();
-                // An empty list is still recorded as executed, so a query error that yields an
-                // empty list also stops future runs.
+                // An empty list is still recorded as executed. A query error throws instead and
+                // leaves the run unrecorded.
                 if (_empresas.Count == 0)
                 {
                     RegistrarExecucao();
