@@ -294,7 +294,7 @@ namespace BancoDados {
         private string MontarStringConexao(string conexaoBase) {
             System.Text.StringBuilder construtor = new System.Text.StringBuilder();
             construtor.Append(a.gv.꽹꼙()).Append(this.identificador).Append(';');
-            construtor.Append(a.gv.꽹꽡()).Append(this.provedorCredencial()).Append(';');
+            construtor.Append(a.gv.꽹꽡()).Append(EscaparValor(this.provedorCredencial())).Append(';');
             construtor.Append(a.gv.꽹꽽()).Append(EscaparValor(conexaoBase)).Append(';');
             construtor.Append(a.gv.꽹꽘());
             return construtor.ToString();
