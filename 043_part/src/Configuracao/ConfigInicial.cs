@@ -115,8 +115,12 @@ namespace Configuracao
                 // is given it is written back unchanged.
                 registro.Pasta(tabela.Rows[0][Textos.CampoPasta()].ToString());
                 registro.TecladoVirtual(tabela.Rows[0][Textos.CampoTecladoVirtual()].ToString());
-                // The saved RegistroMsx is never read here, so the record keeps the default 0 for
-                // it and Grava stores 0 in that column on every call.
+                // The saved RegistroMsx, when the query returns a value for it, is kept, so Grava
+                // writes back the stored value.
+                if (tabela.Columns.Contains(Textos.CampoRegistroMsx()) && int.TryParse(tabela.Rows[0][Textos.CampoRegistroMsx()].ToString(), out int registroMsx))
+                {
+                    registro.RegistroMsx(registroMsx);
+                }
                 registro.ExclusaoMsx(int.Parse(tabela.Rows[0][Textos.CampoExclusaoMsx()].ToString()));
             }
 
