@@ -213,7 +213,7 @@ namespace Configuracao  /* Configuração do sistema */
             {
                 // SourceExists needs administrative rights to search every log and may throw. The
                 // catch then tries to create the source directly, and if that throws too, the
-                // exception reaches the caller.
+                // exception is ignored.
                 if (!EventLog.SourceExists(OrigemLog))
                 {
                     EventLog.CreateEventSource(OrigemLog, NomeLog);
@@ -221,7 +221,11 @@ namespace Configuracao  /* Configuração do sistema */
             }
             catch
             {
-                 EventLog.CreateEventSource(OrigemLog, NomeLog);
+                try
+                {
+                    EventLog.CreateEventSource(OrigemLog, NomeLog);
+                }
+                catch { }
             }
             // The source is assigned on every call, so the shared EventLog instance always writes
             // under OrigemLog.
@@ -471,7 +475,10 @@ namespace Configuracao  /* Configuração do sistema */
                 // Failures inside GravaLog are reported only to the Event Viewer, with just the
                 // exception message, and only when reduced logging is off.
                 if (!ExibeLogsReduzidos) 
-                    cLogSistema.WriteEntry(Textos.PrefixoErroLog() + erro.Message, EventLogEntryType.Error);
+                {
+                    try { cLogSistema.WriteEntry(Textos.PrefixoErroLog() + erro.Message, EventLogEntryType.Error); }
+                    catch { }
+                }
             }
         }
 
@@ -612,9 +619,8 @@ namespace Configuracao  /* Configuração do sistema */
 
             using (DataTable tabela = iConexao.GetDataTable(manager, false))
             {
-                // Only the presence of rows is tested. If the command is a COUNT that always
-                // returns one row, this is true even when the count is 0.
-                existe = tabela.Rows.Count > 0;
+                // The COUNT always returns one row, so the counted value itself is tested.
+                existe = tabela.Rows.Count > 0 && Convert.ToInt64(tabela.Rows[0][0]) > 0;
             }
 
             return existe;
