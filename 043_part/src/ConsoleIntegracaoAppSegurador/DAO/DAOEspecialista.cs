@@ -127,8 +127,8 @@ namespace ConsoleIntegracaoAppSegurador.DAO
                     lc_sBCurrentValue.Append(xmlSelectNode.SelectSingleNode(columns.GetNome()).InnerText);
                     if (columns.IsLimitado())
                     {
-                        string lsClearData = lc_sBCurrentValue.ToString();
-                        lc_sBCurrentValue.Length = 0;
+                        string lsClearData = xmlSelectNode.SelectSingleNode(columns.GetNome()).InnerText;
+                        lc_sBCurrentValue.Length -= lsClearData.Length;
                         lc_sBCurrentValue.Append(COLUMN_LIMITE_ACTION.Aplicar(lsClearData));
                     }
 
