@@ -152,9 +152,9 @@ namespace ConsultaQualificacaoCredito.Requisicao
 					requestStream.Write(bytes, 0, bytes.Length);
 					requestStream.Close();
 				}
-				// GetResponse throws WebException on 4xx and 5xx replies, and nothing in this
-				// method catches it.
-				using (HttpWebResponse httpWebResponse = (HttpWebResponse)this.Requisicao.GetResponse())
+				// GetResponse throws WebException on 4xx and 5xx replies; ObterResposta returns
+				// the response carried by that exception.
+				using (HttpWebResponse httpWebResponse = this.ObterResposta())
 				{
 					string text = string.Empty;
 					string message = string.Empty;
@@ -173,6 +173,23 @@ namespace ConsultaQualificacaoCredito.Requisicao
 				}
 			}
 			return requisicaoResposta;
+		}
+
+		private HttpWebResponse ObterResposta()
+		{
+			try
+			{
+				return (HttpWebResponse)this.Requisicao.GetResponse();
+			}
+			catch (WebException ex)
+			{
+				HttpWebResponse resposta = ex.Response as HttpWebResponse;
+				if (resposta == null)
+				{
+					throw;
+				}
+				return resposta;
+			}
 		}
 	}
 }
