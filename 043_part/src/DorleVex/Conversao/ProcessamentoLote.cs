@@ -135,10 +135,10 @@ namespace DorleVex.Conversao
             comando.AddArgumentsValue(Constantes.Tabelas.Colunas.ID_LOTE, this.Lote.Id);
             using (DataTable tabela = this.Banco.GetDataTable(comando, false))
             {
-                // With no rows this returns null rather than an empty list.
+                // With no rows this returns an empty list.
                 if (tabela.Rows.Count <= 0)
                 {
-                    return null;
+                    return new List<Nota>();
                 }
                 List<Nota> notasLote = new List<Nota>();
                 foreach (DataRow linha in tabela.Rows)
@@ -782,7 +782,7 @@ namespace DorleVex.Conversao
                                                     this.Aguardar(5);
                                                 }
                                             }
-                                            if (!this.ConsultarNota(nota))
+                                            if (nota.Acao == 2 && !this.ConsultarNota(nota))
                                             {
                                                 parar = true;
                                             }
@@ -1181,6 +1181,7 @@ namespace DorleVex.Conversao
                 {
                     this.Log.Registrar(nota, Mensagens.MENSAGEM_203, false);
                     enviada = true;
+                    nota.Acao = 4;
                     this.AtualizarAcao(nota, 4);
                 }
             }
