@@ -259,8 +259,13 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (WebException ex)
             {
-                // With no response (DNS, timeout) ex.Response is null and this line throws out of
-                // the method.
+                // With no response (DNS, timeout) ex.Response is null; the error is logged and
+                // returned.
+                if (ex.Response == null)
+                {
+                    FncLogDB().꽀(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                    return GeneralReturns.Error;
+                }
                 DeREHttpStatusCode oHttpStatusCode = (DeREHttpStatusCode)Enum.Parse(typeof(DeREHttpStatusCode), ((HttpWebResponse)ex.Response).StatusCode.ToString());
                 pbRenovarToken = oHttpStatusCode == DeREHttpStatusCode.Unauthorized;
                 oRetorno = ValidarRetornoEnvioRequisicao(oHttpStatusCode);
