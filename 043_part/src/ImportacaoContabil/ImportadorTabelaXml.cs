@@ -96,7 +96,10 @@ namespace ImportacaoContabil
                             {
                                 if (campo.꽿())
                                 {
-                                    chaveXml.Add(dadosXml.Tables[nomeTabela].Columns[campo.꼨()]);
+                                    if (dadosXml.Tables[nomeTabela].Columns.Contains(campo.꼨()))
+                                    {
+                                        chaveXml.Add(dadosXml.Tables[nomeTabela].Columns[campo.꼨()]);
+                                    }
                                     chaveEsquema.Add(esquema.Tables[nomeTabela].Columns[campo.꼨()]);
                                 }
                             }
