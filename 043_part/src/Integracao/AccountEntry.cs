@@ -36,7 +36,7 @@ namespace Integracao
                 // Null is ignored here, unlike Competence and DueDate, which throw on null.
                 if (value != null)
                 {
-                    emission = DateTime.Parse(value.Replace(Recursos.Textos.Slash(), Recursos.Textos.DefaultValue())).ToUniversalTime().ToString(Recursos.Textos.DateFormatOne());
+                    emission = DateTime.Parse(value).ToUniversalTime().ToString(Recursos.Textos.DateFormatOne());
                 }
             }
         }

@@ -16,9 +16,9 @@ namespace Integracao
             {
                 if (value != null)
                 {
-                    // Removes every slash before parsing, converts to UTC, then formats. A null
-                    // value leaves the previous date in place.
-                    date = DateTime.Parse(value.Replace(Recursos.Textos.Slash(), Recursos.Textos.DefaultValue())).ToUniversalTime().ToString(Recursos.Textos.DateFormatOne());
+                    // Parses the value, converts to UTC, then formats. A null value leaves the
+                    // previous date in place.
+                    date = DateTime.Parse(value).ToUniversalTime().ToString(Recursos.Textos.DateFormatOne());
                 }
             }
         }
