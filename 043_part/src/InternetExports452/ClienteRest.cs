@@ -144,17 +144,16 @@ namespace InternetExports452
 			string respMessage = string.Empty;
 			Dictionary<string, object> respBody = null;
 			lErros = false;
-			// Each call adds these headers again to the same collection, so a second Executar on
-			// one instance appends a second value under the same name. MontarCabecalhos sends only
-			// the first value per name, so later changes to CabecalhoPadrao are not sent.
-			this.Cabecalhos.Add(Textos.NomeCabecalhoPadrao(), this.CabecalhoPadrao);
+			// Each call sets these headers on the same collection, replacing any earlier value
+			// under the same name, so later changes to CabecalhoPadrao are sent on the next call.
+			this.Cabecalhos.Set(Textos.NomeCabecalhoPadrao(), this.CabecalhoPadrao);
 			if (!string.IsNullOrEmpty(this.PrimeiroCabecalhoOpcional))
 			{
-				this.Cabecalhos.Add(Textos.NomePrimeiroCabecalhoOpcional(), this.PrimeiroCabecalhoOpcional);
+				this.Cabecalhos.Set(Textos.NomePrimeiroCabecalhoOpcional(), this.PrimeiroCabecalhoOpcional);
 			}
 			if (!string.IsNullOrEmpty(this.SegundoCabecalhoOpcional))
 			{
-				this.Cabecalhos.Add(Textos.NomeSegundoCabecalhoOpcional(), this.SegundoCabecalhoOpcional);
+				this.Cabecalhos.Set(Textos.NomeSegundoCabecalhoOpcional(), this.SegundoCabecalhoOpcional);
 			}
 			sCabecalhos = this.MontarCabecalhos();
 			if (string.IsNullOrEmpty(sEndpoint))
@@ -217,11 +216,11 @@ namespace InternetExports452
 			// Unlike Executar, uploads do not add the default header.
 			if (!string.IsNullOrEmpty(this.PrimeiroCabecalhoOpcional))
 			{
-				this.Cabecalhos.Add(Textos.NomePrimeiroCabecalhoOpcional(), this.PrimeiroCabecalhoOpcional);
+				this.Cabecalhos.Set(Textos.NomePrimeiroCabecalhoOpcional(), this.PrimeiroCabecalhoOpcional);
 			}
 			if (!string.IsNullOrEmpty(this.SegundoCabecalhoOpcional))
 			{
-				this.Cabecalhos.Add(Textos.NomeSegundoCabecalhoOpcional(), this.SegundoCabecalhoOpcional);
+				this.Cabecalhos.Set(Textos.NomeSegundoCabecalhoOpcional(), this.SegundoCabecalhoOpcional);
 			}
 			sCabecalhos = this.MontarCabecalhos();
 			str = this.Url;
