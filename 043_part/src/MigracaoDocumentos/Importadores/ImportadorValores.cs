@@ -11,9 +11,12 @@ namespace MigracaoDocumentos.Importadores {
         public override bool Processar() {
             foreach (System.Xml.XmlNode item in this.Xml[a.gv.꽡꾃()][a.gv.꾅꽎()].GetElementsByTagName(a.gv.꽡꼾())) {
                 if (item.HasChildNodes) {
-                    // Codigo and Valor are not reset for each entry, so a missing child keeps the
-                    // previous value. Number text that cannot be read throws out of Processar,
-                    // because it is outside Gravar's try.
+                    // Codigo and Valor are reset for each entry, so an entry missing either
+                    // child writes the default rather than the previous entry's value. Number
+                    // text that cannot be read throws out of Processar, because it is outside
+                    // Gravar's try.
+                    this.Codigo = null;
+                    this.Valor = 0m;
                     foreach (System.Xml.XmlNode childNode in item.ChildNodes) {
                         if (childNode.Name == a.gv.꽡꼩()) {
                             this.Codigo = childNode.InnerText;
