@@ -36,10 +36,12 @@ namespace MigracaoDocumentos.Importadores {
             foreach (System.Xml.XmlNode item in this.Xml[a.gv.꽡꽿()].GetElementsByTagName(a.gv.꽡꾉())) {
                 // An entry with no children writes no row and does not use up a sequence number.
                 if (item.HasChildNodes) {
+                    this.Codigo = null;
+                    this.Valor = 0m;
                     foreach (System.Xml.XmlNode childNode in item.ChildNodes) {
                         if (childNode.Name == a.gv.꽡꽄()) {
-                            // Codigo and Valor are not reset between entries, so an entry missing
-                            // one of them reuses the value from the entry before it.
+                            // Codigo and Valor are reset for each entry, so an entry missing
+                            // one of them writes the default rather than the previous entry's value.
                             this.Codigo = childNode.InnerText;
                         }
 
