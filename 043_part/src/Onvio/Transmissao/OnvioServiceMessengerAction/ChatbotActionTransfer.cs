@@ -214,9 +214,9 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
             odbm.TableName = FieldsDAO.TB_APICALLS_VENTURA_TABLE_NAME;
             odbm.AddArgumentsValue(FieldsDAO.TB_APICALLS_VENTURA_COLUMN_ACAO, action);
             DataTable dt = connection.GetDataTable(odbm);
-            // Assumes the lookup returns at least one row. An empty webhook-info column means no
+            // No returned row, or an empty webhook-info column, means no
             // refresh is done.
-            if (string.IsNullOrEmpty(dt.Rows[0][FieldsDAO.TB_APIOV_COLUMNS_WEBHOOK_INFO].ToString()))
+            if (dt.Rows.Count == 0 || string.IsNullOrEmpty(dt.Rows[0][FieldsDAO.TB_APIOV_COLUMNS_WEBHOOK_INFO].ToString()))
             {
                 return result;
             }
