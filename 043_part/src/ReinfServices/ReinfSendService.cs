@@ -201,20 +201,41 @@ namespace ReinfServices
                 requestStream.Write(content, 0, content.Length);
                 requestStream.Close();
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                // Enum.Parse uses the status name, so any HttpStatusCode name not defined in
-                // ReinfHttpStatusCode throws and is logged below as a generic error.
-                ReinfHttpStatusCode status = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), response.StatusCode.ToString());
-                result = ToGeneralReturn(status);
-                StoreResponse(result, response);
-                response.Close();
+                try
+                {
+                    // Enum.Parse uses the status name, so any HttpStatusCode name not defined in
+                    // ReinfHttpStatusCode throws and is logged below as a generic error.
+                    ReinfHttpStatusCode status = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), response.StatusCode.ToString());
+                    result = ToGeneralReturn(status);
+                    StoreResponse(result, response);
+                }
+                finally
+                {
+                    response.Close();
+                }
             }
             catch (WebException webException)
             {
-                // A timeout, DNS or proxy failure gives no Response, so this cast yields null and
-                // the dereference throws from inside the catch, out of this method.
-                ReinfHttpStatusCode errorStatus = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), ((HttpWebResponse)webException.Response).StatusCode.ToString());
-                result = ToGeneralReturn(errorStatus);
-                StoreResponse(result, (HttpWebResponse)webException.Response);
+                // A timeout, DNS or proxy failure gives no Response, so it is logged as an error.
+                HttpWebResponse errorResponse = (HttpWebResponse)webException.Response;
+                if (errorResponse == null)
+                {
+                    result = GeneralReturns.Error;
+                    Logger.꽀(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + webException.Message, 1, 0, SolutionCodes.None);
+                }
+                else
+                {
+                    try
+                    {
+                        ReinfHttpStatusCode errorStatus = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), errorResponse.StatusCode.ToString());
+                        result = ToGeneralReturn(errorStatus);
+                        StoreResponse(result, errorResponse);
+                    }
+                    finally
+                    {
+                        errorResponse.Close();
+                    }
+                }
             }
             catch (Exception ex)
             {
