@@ -459,9 +459,9 @@ namespace TorreTro.Atendimento
 
                 XmlSerializer oXml = new XmlSerializer(typeof(T));
 
-                // Bytes use Encoding.Default, the system ANSI code page on .NET Framework, so the
-                // declared encoding in the header decides how the serializer reads them.
-                result = (T)oXml.Deserialize(new MemoryStream(Encoding.Default.GetBytes(vContent)));
+                // The text is read through a StringReader, so no byte encoding is involved and
+                // the declared encoding in the header does not change how it is read.
+                result = (T)oXml.Deserialize(new StringReader(vContent));
             }
             else if (returnFormat == Variables.AppJson())
             {
@@ -1010,6 +1010,7 @@ namespace TorreTro.Atendimento
                                 }
                                 else
                                 {
+                                    processGested.SetAllOk(false);
                                     processGested.SetCode(-3);
                                     LogRequest(request, vHttpResult, Variables.RequestUnavailable());
                                 }
@@ -1103,11 +1104,11 @@ namespace TorreTro.Atendimento
                     Thread.Sleep(5000);
                 }
 
-                // A stop ends the wait only when ServiceLog is enabled; with logging off the loop
-                // keeps waiting for login.
-                if (ServiceLog.Enabled && StopControl().StopRequested())
+                // A stop ends the wait; it is written to ServiceLog only when logging is enabled.
+                if (StopControl().StopRequested())
                 {
-                    ServiceLog.Write(string.Concat(Variables.StopRequestedPrefix(), StopControl().Description(), Variables.StopRequestedSuffix()), Thread.CurrentThread.Name, Variables.StopRequestedOrigin(), Variables.String_Empty(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+                    if (ServiceLog.Enabled)
+                        ServiceLog.Write(string.Concat(Variables.StopRequestedPrefix(), StopControl().Description(), Variables.StopRequestedSuffix()), Thread.CurrentThread.Name, Variables.StopRequestedOrigin(), Variables.String_Empty(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
                     return;
                 }
             }
