@@ -56,6 +56,23 @@ public class AuthenticationBusinessRuleTests
         Assert.Equal("<POSTENVIO><HASH>H1</HASH></POSTENVIO><REQUISICAO>ROTINA</REQUISICAO><TIPOCLIENTE>2ANA</TIPOCLIENTE><BANCO>CODI_EMP</BANCO>"
             + "<BANCO>NOME</BANCO><SOFTWAREHOUSE>SH<TABELA>T</TABELA>", regra.UrlRequest());
     }
+
+    [Fact]
+    public void SemColunaChaveOuOdbcOTipoClienteEFechadoAntesDaTabela()
+    {
+        RoutineConfig rotina = new RoutineConfig
+        {
+            ApiGetInformation = "<hash>h1</hash>",
+            Routine = "rotina",
+            ExecutionType = "2",
+            Username = "ana",
+            TransferTable = "<tabela>t</tabela>"
+        };
+        rotina.Columns.Add(new DataColumnTable { nomeColuna = "ignorada" });
+        TorreTro.BusinessRules.AuthenticationBusinessRule regra = new TorreTro.BusinessRules.AuthenticationBusinessRule { GeneralConfig = new GeneralConfig(rotina) };
+
+        Assert.Equal("<POSTENVIO><HASH>H1</HASH></POSTENVIO><REQUISICAO>ROTINA</REQUISICAO><TIPOCLIENTE>2ANA</TIPOCLIENTE><TABELA>T</TABELA>", regra.UrlRequest());
+    }
 }
 
 /// <summary>TorreTro/Execution: the robotics API's post (hash in the address, filtered message).</summary>

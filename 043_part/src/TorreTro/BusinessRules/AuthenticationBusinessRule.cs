@@ -31,7 +31,7 @@ namespace TorreTro.BusinessRules
             request.Append("<PostEnvio>");
             request.Append(msgString + "</PostEnvio>");
             // The tipoCliente tag is left open here; the first selected column closes it, and when
-            // no column is primary key or ODBC it is never closed.
+            // no column is primary key or ODBC it is closed after the loop.
             request.Append("<Requisicao>" + GeneralConfig.Instance().Routine + "</Requisicao><tipoCliente>" + GeneralConfig.Instance().ExecutionType);
 
             if (!String.IsNullOrEmpty(GeneralConfig.Instance().Username)) {
@@ -56,6 +56,10 @@ namespace TorreTro.BusinessRules
                         request.Append("<banco>" + msg.Name() + "</banco><softwareHouse>" + msg.DefaultValue());
                     }
                 }
+            }
+
+            if (primary) {
+                request.Append("</tipoCliente>");
             }
 
             //build transfer table message
