@@ -1098,8 +1098,8 @@ namespace TorreTro
         }
 
         /// <summary>
-        /// Reads only the first matching queue row. Both dates go through Convert.ToDateTime, so a
-        /// DB NULL in either column does not produce a null here.
+        /// Reads only the first matching queue row. A DB NULL in either date column yields null
+        /// for that date.
         /// </summary>
         private (DateTime?, DateTime?) SearchNotificationDates(string timeline, MultiConexaoSybase cx)
         {
@@ -1113,8 +1113,8 @@ namespace TorreTro
             {
                 if (dt.Rows.Count > 0)
                 {
-                    DateTime dataInclusao = Convert.ToDateTime(dt.Rows[0][LocalizationStrings.ColDataInclusao]);
-                    DateTime dataEspera = Convert.ToDateTime(dt.Rows[0][LocalizationStrings.ColDataEspera]);
+                    DateTime? dataInclusao = dt.Rows[0][LocalizationStrings.ColDataInclusao] as DateTime?;
+                    DateTime? dataEspera = dt.Rows[0][LocalizationStrings.ColDataEspera] as DateTime?;
                     
                     return (dataInclusao, dataEspera);
                 }
