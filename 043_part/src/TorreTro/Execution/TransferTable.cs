@@ -115,8 +115,7 @@ namespace TorreTro.Execution
 
                             if (_localDataSet.Tables[_nTableName].Rows.Count > 0)
                             {
-                                // With the constant column below this is always 1 for any
-                                // non-empty table, never a real sequence number.
+                                // Takes the highest sequence value found in the returned rows.
                                 xmlReturn.SetSequential(this.GetSequential(_localDataSet.Tables[_nTableName]));
                             }
                         }
@@ -294,9 +293,9 @@ namespace TorreTro.Execution
 
         private long GetSequential(DataTable dt)
         {
-            // Adds a constant column valued 1 so Compute has something to aggregate, then removes
-            // it so the table schema is left unchanged.
-            dt.Columns.Add("SequentialNumber", typeof(Int64), "1");
+            // Adds a numeric copy of the sequence column (1 when the rows have none) so Compute
+            // can aggregate it, then removes it so the table schema is left unchanged.
+            dt.Columns.Add("SequentialNumber", typeof(Int64), dt.Columns.Contains(TagSequencial) ? "Convert(" + TagSequencial + ", 'System.Int64')" : "1");
             long retorno = Convert.ToInt64(dt.Compute("max(SequentialNumber)", String.Empty));
             dt.Columns.Remove("SequentialNumber");
             return retorno;
