@@ -137,7 +137,7 @@ namespace TorreTro
                             column.Coluna = coluna.ToString();
                             column.Valor = linha[column.Coluna].ToString();
                             // Formata campo data se existir
-                            if (coluna.DataType.ToString().ToLower().Contains(a.gv.꾈꽡()))
+                            if (coluna.DataType.ToString().ToLower().Contains(a.gv.꾈꽡()) && !linha.IsNull(coluna))
                             {
                                 ColunaJson colunaData = column;
                                 DateTime data = Convert.ToDateTime(column.Valor);
