@@ -459,13 +459,17 @@ namespace TorreTro
                         case 1:
                             row = table.Rows[0];
                             break;
-                        // With several rows, the first is kept and only rows matching its serial
-                        // are marked deleted, including the first one itself.
+                        // With several rows, the first is kept and only other rows matching its
+                        // serial are marked deleted.
                         default:
                             row = table.Rows[0];
 
                             foreach (DataRow duplicate in table.Select(Texts.SerialFilterPrefix() + row[Texts.SerialColumn()].ToString()))
                             {
+                                if (duplicate == row)
+                                {
+                                    continue;
+                                }
                                 duplicate.Delete();
                             }
 
