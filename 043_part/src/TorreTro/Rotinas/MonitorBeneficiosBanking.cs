@@ -177,7 +177,7 @@ namespace TorreTro.Rotinas
                 // WaitOne returns true as soon as the token is cancelled, so cancelling ends the
                 // wait early and stops the loop. With IntervaloMinutos = 60 it otherwise returns
                 // false after one hour.
-                _pararThread = _cancelaThread.Token.WaitHandle.WaitOne(TimeSleepingThread);
+                _pararThread = _cancelaThread.Token.WaitHandle.WaitOne(TimeSleepingThread) || _pararThread;
             }
             catch (Exception ex)
             {
