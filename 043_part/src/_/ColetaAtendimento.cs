@@ -383,7 +383,8 @@ namespace 꽒
 
         /// <summary>
         /// Parar does not wake this wait; only cancelling the token source ends it early. A
-        /// signalled WaitOne returns true, which ends the loop.
+        /// signalled WaitOne returns true, which ends the loop; a Parar made during the wait is
+        /// kept.
         /// </summary>
         private void Aguardar()
         {
@@ -394,7 +395,7 @@ namespace 꽒
 
             // The agenda works out the actual wait from the 60-minute interval.
             TimeSpan espera = agenda.ObterEspera(DateTime.Now, TimeSpan.FromMinutes(IntervaloMinutos));
-            pararSolicitado = cancelamento.Token.WaitHandle.WaitOne(espera);
+            pararSolicitado = cancelamento.Token.WaitHandle.WaitOne(espera) || pararSolicitado;
         }
 
         private bool Conectar()

@@ -248,7 +248,7 @@ namespace TorreTro.Rotinas
                 return;
 
             TimeSpan TimeSleepingThread = TimeSpan.FromMinutes(2);
-            _pararThread = _cancelaThread.Token.WaitHandle.WaitOne(TimeSleepingThread);
+            _pararThread = _cancelaThread.Token.WaitHandle.WaitOne(TimeSleepingThread) || _pararThread;
         }
 
         public void Parar()
