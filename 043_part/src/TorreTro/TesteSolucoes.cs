@@ -942,9 +942,9 @@ namespace TorreTro
                 CommandModel = myCommandUpdate.ToString(),
                 TableName = Tabela
             };
-            // The ERP parameter carries pStatus here, not pErp, which this method never uses;
+            // The ERP parameter carries pErp here;
             // GravarAgendamentoTeste binds pErp to the same parameter.
-            mt.AddArgumentsValue(gv.ParamErp(), pStatus.ToString());
+            mt.AddArgumentsValue(gv.ParamErp(), pErp.ToString());
             mt.AddArgumentsValue(gv.ParamControle(), pControle.ToString());
             mt.AddArgumentsValue(gv.ParamDocto(), pDocto.ToString());
 
