@@ -176,6 +176,12 @@ public class VigenciaTests
         Assert.False(semCampo.PermiteAcesso);
         Assert.Throws<InvalidOperationException>(() => leitor.Deserialize(new StringReader("<outroProduto/>")));
     }
+
+    [Fact]
+    public void ValorForaDoEnumDaComoDescricaoOProprioValor()
+    {
+        Assert.Equal("42", TorreTro.Vigencia.DescriptionExtension.ObterDescricao((DayOfWeek)42));
+    }
 }
 
 /// <summary>TorreTro: the mono-user turns the service's jobs take (SequentialTaskRunner).</summary>

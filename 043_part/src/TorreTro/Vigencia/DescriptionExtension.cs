@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Reflection;
 
 namespace TorreTro.Vigencia
 {
@@ -7,12 +8,16 @@ namespace TorreTro.Vigencia
     {
         /// <summary>
         /// Returns the Description attribute text, or the enum name if absent. A value that is not
-        /// a defined member has no field, so it is given as a null member to GetCustomAttribute.
+        /// a defined member has no field, so its name is returned.
         /// </summary>
         public static String ObterDescricao(this Enum valor)
         {
+            FieldInfo campo = valor.GetType().GetField(valor.ToString());
+            if (campo == null)
+                return valor.ToString();
+
             DescriptionAttribute atributo = (DescriptionAttribute)Attribute.GetCustomAttribute(
-                valor.GetType().GetField(valor.ToString()),
+                campo,
                 typeof(DescriptionAttribute));
 
             if (atributo != null)
