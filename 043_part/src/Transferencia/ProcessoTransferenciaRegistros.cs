@@ -58,7 +58,8 @@ namespace Transferencia {
                                     꽀.꼼 item = new 꽀.꼼();
                                     item.꼾꾒 = dc.ToString();
                                     item.꼾꽞 = dr[item.꼾꾒].ToString();
-                                    if (dc.DataType.ToString().ToLower().Contains(global::a.gv.꾈꽡())) {
+                                    if (dr[item.꼾꾒] != DBNull.Value &&
+                                        dc.DataType.ToString().ToLower().Contains(global::a.gv.꾈꽡())) {
                                         item.꼾꽞 = Convert.ToDateTime(item.꼾꽞).ToString(
                                             global::a.gv.꾈꽽(),
                                             CultureInfo.InvariantCulture);
