@@ -414,7 +414,10 @@ namespace TrayDorleVex
 			TimeSpan interval = TimeSpan.FromSeconds(60.0);
 			// Waiting on the token's handle lets cancellation end the 60-second pause early, and
 			// also stops the loop.
-			this.stopRequested = this.cancellation.Token.WaitHandle.WaitOne(interval);
+			if (this.cancellation.Token.WaitHandle.WaitOne(interval))
+			{
+				this.stopRequested = true;
+			}
 		}
 
 		public void Stop()
