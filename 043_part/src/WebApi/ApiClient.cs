@@ -14,10 +14,9 @@ namespace WebApi
     public class ApiClient : RestClientBase
     {
         /// <summary>
-        /// Shared by every instance; each constructor overwrites it, so the most recently built
-        /// client decides the base address for all of them.
+        /// Set once per instance by its constructor, so each client keeps its own base address.
         /// </summary>
-        private static string baseUrl;
+        private string baseUrl;
 
         private bool enabled;
 
@@ -226,8 +225,7 @@ namespace WebApi
 
         /// <summary>
         /// Retries exactly once on 401 after clearing the cached token, so the retry fetches a
-        /// fresh one. The retry always uses baseUrl, even when the first attempt went through the
-        /// gateway.
+        /// fresh one. The retry goes to the same address as the first attempt.
         /// </summary>
         private Result Send(RestRequest.EMethod method, string path, string body = "", HeaderCollection headers = null, bool authenticate = true, bool useGateway = false)
         {
@@ -239,7 +237,7 @@ namespace WebApi
             {
                 AccessToken = Recursos.Textos.DefaultValue();
 
-                result = Execute(method, path, body, headers, authenticate, false);
+                result = Execute(method, path, body, headers, authenticate, useGateway);
 
                 // A second 401 is only logged; the failed result is returned to the caller without
                 // further retries.
