@@ -769,7 +769,7 @@ namespace 꼨
                 return false;
             }
             // Rejected when the counterpart document is already registered for the company.
-            if (this.꽀(_empresa.꽀(), 꽿(), _conexao))
+            if (꽿() != null && this.꽀(_empresa.꽀(), 꽿(), _conexao))
             {
                 return false;
             }
@@ -866,7 +866,7 @@ namespace 꼨
                     {
                         System.DateTime dataReferencia = System.Convert.ToDateTime(tabela.Rows[0][a.gv.꼱꼵()]);
                         System.DateTime fimDoMes = new System.DateTime(dataReferencia.Year, dataReferencia.Month, System.DateTime.DaysInMonth(dataReferencia.Year, dataReferencia.Month));
-                        return data > fimDoMes;
+                        return data.Date > fimDoMes;
                     }
                 }
             }
