@@ -451,10 +451,19 @@ namespace 꽇
                     headers.Add(a.gv.꽗꽖(), a.gv.꾂꾈() + credentials.꾈().ToString());
                     // Sent without the client's own authentication and with isExternal set; the
                     // bearer header is added explicitly from the separate credential source.
-                    outcome = this.Post(path, string.Empty, headers, false, true);
-                    // Assumes the result object holds the raw response; any mismatch throws and is
-                    // caught below, returning the partial outcome.
-                    꽀.꽊 response = (꽀.꽊)outcome.꼨();
+                    꽀.꽲 request = this.CreateRequest(path, global::꽀.꽲.EMethod.POST, false, true);
+                    foreach (꽷.RequestHeader header in headers.GetItems())
+                    {
+                        request.꼻(header.Name, header.Value);
+                    }
+
+                    request.꼻(string.Empty);
+                    request.꼨(Encoding.UTF8.BodyName);
+                    request.꽫(a.gv.꽋꽽());
+                    request.꽒(a.gv.꽋꽽());
+                    // The raw response is kept here so its body can be read as the answer below.
+                    꽀.꽊 response = request.꽋(a.gv.꽵());
+                    outcome = this.ParseResponse(response, path.EndsWith(a.gv.꽶꼥()));
                     꽷.꽷꾑 answer = JsonConvert.DeserializeObject<꽷.꽷꾑>(response.꽫());
 
                     // Only a positive flag in the answer replaces the outcome with a fresh
