@@ -339,7 +339,7 @@ namespace 꽷
                 // below.
                 documentBytes = atendimento.AtendimentoOnvio.Publicacao.Util.UtilPublicacao.FromBase64Stream(Encoding.UTF8.GetString(documentBytes));
 
-                string fileName = linha[gv.꾍꽬()]?.ToString() ?? gv.꽵();
+                string fileName = Path.GetFileName(linha[gv.꾍꽬()]?.ToString() ?? gv.꽵());
                 // Any name not ending in gv.꽻꼿() (compared case-insensitively), including an empty
                 // one, is replaced by gv.꼳꽰() plus the first 8 characters of a new GUID, so a name
                 // like "scan" becomes that prefix, eight hex characters and the extension.
