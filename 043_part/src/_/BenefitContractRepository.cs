@@ -124,7 +124,7 @@ namespace 꼨 {
                         if (!(((ConexaoDBODBC)connection).ExecuteCommand(clearCommand, true) >= 0)) continue;
                         foreach (꼨꽃 benefit in contract.꼮꽞.꼮꽝.꼮꽚) {
                             ConexoesDBODBC.Util.ODBCManager benefitCommand = new ODBCManager {
-                                CommandModel = 꼨꽱.꽷(),  TableName = 꼨꽱.꾐()}
+                                CommandModel = 꼨꽱.꽷(),  TableName = 꼨꽱.꾃()}
                             ;
                             benefitCommand.AddArgumentsValue(꼨꽱.꽼(), contract.꼮꼟);
                             benefitCommand.AddArgumentsValue(꼨꽱.꽆(), global::꽫.꽫꽈.꽀<atendimento.Transmissao.Enums.BenefitContract>(benefit.꼮꽳));
