@@ -123,8 +123,7 @@ namespace 꼨 {
         /// throw stay filed.
         /// </summary>
         public bool ImportBenefitXml(string xml, MultiConexaoSybase connection) {
-            // documentNumber is declared outside the loop, so an item without a number node reuses
-            // the previous item's number, or 0 for the first.
+            // documentNumber is reset for each item, so an item without a number node uses 0.
             long documentNumber = 0;
             long documentType;
             try {
@@ -136,6 +135,7 @@ namespace 꼨 {
                 XmlNode list = document.SelectSingleNode(a.gv.꼥꽴());
                 if (list != null) {
                     foreach (XmlNode item in list) {
+                        documentNumber = 0;
                         documentType = Convert.ToInt64(item.SelectNodes(a.gv.꼥꾕())[0].InnerText.ToString());
                         // Portal types 1 to 3 are remapped to local types 7 to 9. Other values
                         // pass through unchanged, and GetEntityCode then finds no table for them.
@@ -172,7 +172,7 @@ namespace 꼨 {
         }
         /// <summary>
         /// Inserts the document header, then looks up its generated id to store the content. Errors
-        /// are logged and not rethrown.
+        /// are logged and rethrown.
         /// </summary>
         public void InsertDocument(long entityCode, string key, long documentType, long documentNumber, DateTime issueDate, string content, MultiConexaoSybase connection) {
             long documentId = 0;
@@ -198,6 +198,7 @@ namespace 꼨 {
                 }
             } catch (Exception exc) {
                 global::꽀.꼟.꽀(a.gv.꼥꼡() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꼯(), a.gv.꼣(), connection);
+                throw;
             }
         }
         /// <summary>
