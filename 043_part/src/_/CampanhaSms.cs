@@ -135,7 +135,7 @@ namespace 꽫
             TimeSpan ts = TimeSpan.FromMinutes(5);
             // Waits up to five minutes; the wait ends early, and the loop ends, when the token is
             // cancelled, so cancellation is seen within one wait rather than after it.
-            this.executando = !this.tokenSource.Token.WaitHandle.WaitOne(ts);
+            this.executando = !this.tokenSource.Token.WaitHandle.WaitOne(ts) && this.executando;
         }
         private void Processar()
         {

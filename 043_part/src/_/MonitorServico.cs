@@ -48,8 +48,9 @@ if (!continuar)
 return;
 TimeSpan timeSpan = TimeSpan.FromMinutes(2.0);
 // WaitOne returns true when the token is cancelled. The loop then stops at once instead of running
-// another pass. A timeout returns false and the loop continues, giving one pass every two minutes.
-continuar = !cancelamento.Token.WaitHandle.WaitOne(timeSpan);
+// another pass. A timeout returns false and the loop continues, giving one pass every two minutes,
+// unless Parar cleared the flag during the wait.
+continuar = !cancelamento.Token.WaitHandle.WaitOne(timeSpan) && continuar;
 }
 
 private bool Conectar()

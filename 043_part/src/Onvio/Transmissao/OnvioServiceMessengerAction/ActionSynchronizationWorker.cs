@@ -49,8 +49,8 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
             }
             TimeSpan maximumTimeout = TimeSpan.FromHours(3);
             // WaitOne returns true when cancellation fires, so keepRunning becomes false. On
-            // timeout, keepRunning stays true for another cycle.
-            keepRunning = !cancellationTokenSource.Token.WaitHandle.WaitOne(maximumTimeout);
+            // timeout, keepRunning is kept for another cycle unless Disconnect cleared it.
+            keepRunning = !cancellationTokenSource.Token.WaitHandle.WaitOne(maximumTimeout) && keepRunning;
         }
 
         private bool SetConnectionAndHandle()
