@@ -152,3 +152,22 @@ public class CamposJsonTests
         Assert.Empty(m.Emails(null));
     }
 }
+
+public class CertificadoEventosTests
+{
+    // The select returns only rows whose exclude flag is not 1, so a row with flag 0 goes on to the
+    // certificate checks (here: no content stored) instead of being skipped as excluded.
+    [Fact]
+    public void LinhaNaoExcluidaSegueParaOCertificado()
+    {
+        DataTable tabela = new DataTable();
+        tabela.Columns.Add("TPCOMPLEMENTOS_CHAVE", typeof(string));
+        tabela.Columns.Add("TPCOMPLEMENTOS_XML", typeof(byte[]));
+        tabela.Columns.Add("TPCOMPLEMENTOS_EXCLUIR", typeof(int));
+        tabela.Rows.Add("chave", DBNull.Value, 0);
+        List<string> mensagens = new List<string>();
+
+        Assert.Null(꼻.CertificadoEventosLoader.Carregar(new ConexoesDBODBC.Sybase.MultiConexaoSybase(), 7, mensagens.Add, () => tabela));
+        Assert.Equal(new[] { "[CERTIFICADO] Certificado não configurado para empresa 7" }, mensagens);
+    }
+}

@@ -96,7 +96,7 @@ namespace 꼻
                     // Only the first row is used when several rows match.
                     DataRow row = buffer.Rows[0];
                     Int32 excluir = Convert.ToInt32(row["TPCOMPLEMENTOS_EXCLUIR"]);
-                    if (excluir != 1)
+                    if (excluir == 1)
                     {
                         print("[CERTIFICADO] Certificado digital de empresa " + empresa.ToString() + " possui EXCLUIR = " + excluir.ToString() + " (nao-registro). Pulando.");
                         return null;
