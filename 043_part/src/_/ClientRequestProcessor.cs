@@ -238,6 +238,7 @@ namespace 꼨
             catch (Exception ex)
             {
                 꼟.꽀(a.gv.꼦꾋() + companyId.ToString() + a.gv.꼦꽐() + key + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼾(), a.gv.꼣(), connection);
+                throw;
             }
         }
         public GeneralReturns ProcessPendingRequests(MultiConexaoSybase connection, 꽫꼞 api, Func<bool> shouldStop = null)
