@@ -455,7 +455,7 @@ namespace 꽋
         {
             StringBuilder sb = new StringBuilder();
             string Parametros = strPath.Substring(strPath.IndexOf(a.gv.꼲꽷()), (strPath.IndexOf(a.gv.꽗꾈()) - 1) - strPath.IndexOf(a.gv.꼲꽷()));
-            string complemento = a.gv.꽗꽷() + strCaracteristica1;
+            string complemento = a.gv.꽗꽷() + strCaracteristica1.Replace("'", "''");
             string JobExceptionDetail = strPath.Substring(strPath.IndexOf(a.gv.꽗꾈())) + complemento;
             sb.Append(a.gv.꽍꽝());
             sb.Append(Parametros);
