@@ -56,8 +56,7 @@ namespace 꽷
         /// <returns>True caso data e horas estejam sincronizados.</returns>
         public bool IsDateTimeSynchronized()
         {
-            // Both start equal, so if either lookup throws the difference is 0 and the check
-            // passes.
+            // Both start equal; if either lookup throws, the check reports not synchronized.
             DateTime oNowNTP = DateTime.Now,
                 oNowWindows = DateTime.Now;
             bool bResult = true;
@@ -69,6 +68,7 @@ namespace 꽷
             catch (Exception ex)
             {
                 this.LogError(gv.꼩꼝() + ex.Message);
+                return false;
             }
 
             // Truncation to whole minutes means a 5 min 59 s gap still passes.
