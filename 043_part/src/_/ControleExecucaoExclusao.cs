@@ -88,11 +88,12 @@ namespace 꽒
         }
 
         /// <summary>
-        /// Any exception ends the loop silently, and the thread then exits without retrying.
+        /// Any exception is traced, and the loop starts again after the next sleep.
         /// </summary>
         public void Executar()
         {
-
+            while (!this.cancelamento.IsCancellationRequested)
+            {
             try
             {
 
@@ -163,9 +164,10 @@ namespace 꽒
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                System.Diagnostics.Trace.TraceError(ex.ToString());
+            }
             }
         }
     }
