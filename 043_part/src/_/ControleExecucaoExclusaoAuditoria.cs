@@ -112,7 +112,10 @@ namespace 꽒
 
                         // Rules that fail while nothing is running mark the next run as cancelled.
                         // Passing rules clear the mark.
-                        if (!_regrasExclusao.VerificarRegras())
+                        bool regrasValidas;
+                        try { regrasValidas = _regrasExclusao.VerificarRegras(); }
+                        catch (Exception) { regrasValidas = false; }
+                        if (!regrasValidas)
                         {
                             RegraTesteFinalizada = true;
                             Cancelado = true;
