@@ -196,13 +196,14 @@ namespace 꽷
             catch (System.Data.DBConcurrencyException)
             {
                 // Concurrency conflicts are rethrown as a new exception without the original
-                // details, while every other failure is only logged.
+                // details, while every other failure is logged and rethrown.
                 throw new System.Data.DBConcurrencyException();
             }
             #region "Try/Catch"
             catch (Exception ex)
             {
                 this.Log.꽀(a.gv.꼙꼦() + this.Evento.꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                throw;
             }
             #endregion "Try/Catch"
 
