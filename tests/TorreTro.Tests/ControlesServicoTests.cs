@@ -217,4 +217,12 @@ public class ControlesServicoTests : IDisposable
         Assert.Equal("C", especiais["Ç"]);
         Assert.Equal("e", new 꽀.DicionarioEspeciais(Language.PT_BR).getEquivalentFrom("é"));
     }
+
+    [Fact]
+    public void OutroIdiomaNaoTemEquivalentes()
+    {
+        꽀.DicionarioEspeciais dicionario = new 꽀.DicionarioEspeciais(Language.EN);
+        Assert.Equal(string.Empty, dicionario.getEquivalentFrom("é"));
+        Assert.Equal(string.Empty, dicionario.getEquivalentTo("e"));
+    }
 }

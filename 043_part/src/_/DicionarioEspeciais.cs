@@ -5,7 +5,7 @@ namespace 꽀
 {
     public class DicionarioEspeciais
     {
-        private System.Collections.Generic.Dictionary<string, string> especiaisValor;
+        private System.Collections.Generic.Dictionary<string, string> especiaisValor = new System.Collections.Generic.Dictionary<string, string>();
         private Language idiomaValor;
         private System.Collections.Generic.Dictionary<string, string> especiais
         {
