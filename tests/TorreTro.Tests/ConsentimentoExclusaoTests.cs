@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using 꽒;
 using Xunit;
 
@@ -32,5 +33,20 @@ public class ConsentimentoExclusaoTests
         string[] ordem = Tabelas().OrdenarPorDependencia(dependencias, jaOrdenadas).Select(t => t.Nome).ToArray();
 
         Assert.Equal(new[] { "NOTA", "EMPRESA" }, ordem);
+    }
+
+    // Two tables that depend on each other: neither can go first, so the walk ends (without them)
+    // instead of looping forever.
+    [Fact]
+    public async Task DependenciaCircularTermina()
+    {
+        DependenciaTabela[] dependencias = { ("A", "B"), ("B", "A") };
+        NomeTabela[] tabelas = { "", "A", "B" };
+        string[] ordem = null;
+
+        Task tarefa = Task.Run(() => ordem = tabelas.OrdenarPorDependencia(dependencias, new NomeTabela[0]).Select(t => t.Nome).ToArray());
+
+        Assert.Same(tarefa, await Task.WhenAny(tarefa, Task.Delay(TimeSpan.FromSeconds(10))));
+        Assert.Empty(ordem);
     }
 }

@@ -52,10 +52,11 @@ namespace 꽒
             // the loop ends once it reaches the length of as. For example, with 2 entries in ci
             // and 6 tables, four tables must be yielded.
             int progressos = ci.Length + 1;
-            // If a full pass over the relations yields nothing, the counter never grows and this
-            // loop never ends; the same happens if as holds fewer tables than the counter needs.
+            // If a full pass over the relations yields nothing, the loop stops, even when fewer
+            // tables were yielded than the counter needs.
             while (progressos < @as.Length)
             {
+                var progressosAntes = progressos;
                 foreach (var temp in by)
                 {
                     var chave = (NomeTabela)temp.TabelaReferenciada;
@@ -72,6 +73,8 @@ namespace 꽒
                     stillpending.Remove(chave);
                     yield return chave;
                 }
+                if (progressos == progressosAntes)
+                    break;
             }
         }
 
