@@ -370,10 +370,10 @@ namespace 꽫
 
             try
             {
-                // A missing value makes GetValue return null, and ToString then throws into the
-                // catch, so both URLs become empty together.
+                // A missing proxy value makes GetValue return null, and ToString then throws into
+                // the catch, so both URLs become empty; a missing data path alone stays null.
                 urlProxy = registryKey.GetValue(a.gv.꽍꽆()).ToString();
-                garveLiaDataPath = registryKey.GetValue(a.gv.꽍꽏()).ToString();
+                garveLiaDataPath = registryKey.GetValue(a.gv.꽍꽏())?.ToString();
             }
             catch (Exception)
             {
