@@ -328,6 +328,7 @@ namespace 꼨
             await cliente.ConnectAsync(wsUri, TokenConexao);
 
             _status = atendimento.Transmissao.WebSocket.WebSocketManagerStatus.Running;
+            _tentativas = 0;
             global::꽀.꼟.꽀(string.Concat(a.gv.꽡꽂(), _fabrica.꽀(), a.gv.꽡꾄()), Thread.CurrentThread.Name, a.gv.꽡꼬(), a.gv.꽆꽊(), conexao);
 
             IniciarManipuladores(cliente);
