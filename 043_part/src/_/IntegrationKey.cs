@@ -53,6 +53,11 @@ namespace 꼻
 
             DataRow dtrConta = this.GetRow(pCodScritorio);
 
+            if (dtrConta == null)
+            {
+                return atendimento.Enums.GeneralReturns.Error;
+            }
+
             string nRecCore = Convert.ToString(dtrConta[gv.꽒꼰()].ToString());
 
             string name = dtrConta[gv.꼨꽘()].ToString();
@@ -72,7 +77,9 @@ namespace 꼻
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
             {
-                ret = this.꽀(pCodScritorio);
+                ret = this.TryBuildIntegrationKey(out UrlIntegrationKey) && new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).꽀()
+                    ? atendimento.Enums.GeneralReturns.Success
+                    : atendimento.Enums.GeneralReturns.Error;
 
                 if (ret.Equals(atendimento.Enums.GeneralReturns.Success))
                 {
