@@ -52,10 +52,10 @@ namespace 꼻
         {
             var retm = this.GetRow(pCodScritorio);
 
-            var nRecCore = Convert.ToString(retm[gv.꽒꼰()].ToString());
+            var nRecCore = retm == null ? string.Empty : Convert.ToString(retm[gv.꽒꼰()].ToString());
 
 
-            if (this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.꽋꽋(_us, _cn).꼨(urlIk, nRecCore).꽀())
+            if (retm != null && this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.꽋꽋(_us, _cn).꼨(urlIk, nRecCore).꽀())
             {
                 return GeneralReturns.Success;
             }
