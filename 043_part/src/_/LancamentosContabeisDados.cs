@@ -55,8 +55,9 @@ namespace 꾈
                 retorno = (aoRegistrar == null) || aoRegistrar(item.ArquivoId);
             }
 
-            // The creation date is recorded for every item, new or not, converted to local time.
-            controleData.꽀(item.DataCriacao.Value.ToLocalTime(), conexao);
+            // The creation date, when present, is recorded for every item, new or not, converted to local time.
+            if (item.DataCriacao.HasValue)
+                controleData.꽀(item.DataCriacao.Value.ToLocalTime(), conexao);
             return retorno;
         }
 
