@@ -30,8 +30,11 @@ namespace 꽇
 				bool hasChildNodes = node.HasChildNodes;
 				if (hasChildNodes)
 				{
-					// No field is reset between nodes, so a node missing a child reuses the
-					// previous node's value for it.
+					// Fields are reset for each node, so a node missing a child saves an
+					// empty or zero value for it.
+					this.Text = string.Empty;
+					this.FirstValue = 0m;
+					this.SecondValue = 0m;
 					foreach (XmlNode item in node.ChildNodes)
 					{
 						bool flag = item.Name == a.gv.꽡꽾();
