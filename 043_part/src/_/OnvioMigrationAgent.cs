@@ -46,6 +46,7 @@ namespace 꼻
         private ODBCManager dbManager;
         private 꽀.IntegrationWorkerManager serviceHelperX;
         private bool isAgentRequestCheckExecuteX;
+        private Estagio lastNeedRunStageX;
         private global::TorreTro.OnvioStatusMonitor _loggerX;
 
         public 꽀.꼝 Context
@@ -100,9 +101,14 @@ namespace 꼻
                     // re-initialization failed and was flagged for another attempt.
                     if (localReturnX.꽀() && localReturnX.꼻() == 1L || isAgentRequestCheckExecuteX)
                     {
-                        // The payload here is the queue.Stage that updateQueue stores together
-                        // with code 1.
-                        localReturnX.꽀(NeedRunX((Estagio)localReturnX.꼨()));
+                        // The payload is the queue.Stage that updateQueue stores together with
+                        // code 1; a retry without a new stage change reuses the last stage.
+                        if (localReturnX.꽀() && localReturnX.꼻() == 1L && localReturnX.꼨() is Estagio)
+                        {
+                            lastNeedRunStageX = (Estagio)localReturnX.꼨();
+                        }
+
+                        localReturnX.꽀(NeedRunX(lastNeedRunStageX));
                         // A failed re-initialization sets the flag, so the next Execute retries
                         // NeedRunX even without a new stage change.
                         isAgentRequestCheckExecuteX = !localReturnX.꽀();
