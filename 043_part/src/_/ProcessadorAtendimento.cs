@@ -120,7 +120,10 @@ namespace 꽫
             var intervalo = TimeSpan.FromMinutes(2);
             // Cancellation of the shared token ends the loop. Parar can also end it by clearing
             // the flag, but that only takes effect after the current wait.
-            this.executando = !this.cancelamento.Token.WaitHandle.WaitOne(intervalo);
+            if (this.cancelamento.Token.WaitHandle.WaitOne(intervalo))
+            {
+                this.executando = false;
+            }
         }
 
         public void ExecutarManutencaoDiaria()
