@@ -170,9 +170,9 @@ namespace 꼨
             string estadoOrigem = a.gv.꽵();
             string docConsulta = a.gv.꽵();
 
-            // dtAdd was stored as local time but is compared with UtcNow, so the 60-minute window
-            // shifts by the server's offset from UTC.
-            if (DateTime.UtcNow.Subtract(dtAdd).TotalMinutes < 60 && gratuidade != 1)
+            // dtAdd was stored as local time, so it is compared with the local clock for the
+            // 60-minute window.
+            if (DateTime.Now.Subtract(dtAdd).TotalMinutes < 60 && gratuidade != 1)
             {
                 docConsulta = docOrigem;
             }
