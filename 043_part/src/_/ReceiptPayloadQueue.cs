@@ -125,12 +125,15 @@ namespace 꼨
 
                 var debitInserted = DML_ReciptDebit.InsertDebitRequest(payloadReceipt.꼳꼫, multiConexaoSybase, true);
 
-                // When the insert reports false no commit happens and the open transaction is left
-                // to a later begin or rollback.
+                // When the insert reports false the transaction is rolled back.
                 if (debitInserted)
                 {
                     isOK = true;
                     multiConexaoSybase.CommitTransaction();
+                }
+                else
+                {
+                    multiConexaoSybase.RollbackTransaction();
                 }
 
                 return isOK;
