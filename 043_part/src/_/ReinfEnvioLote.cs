@@ -450,6 +450,7 @@ namespace 꼻
             catch (Exception ex)
             {
                 this.GetLog().꽀(a.gv.꼹꼺() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                return GeneralReturns.Error;
             }
 
             return GeneralReturns.Success;
@@ -501,8 +502,8 @@ namespace 꼻
                 ExcluirRetorno();
             }
 
-            // InserirRetorno and GravarXmlRetorno swallow non-concurrency errors and return true.
-            // The result is therefore false only when a step throws.
+            // InserirRetorno and GravarXmlRetorno log non-concurrency errors and return false.
+            // The result is therefore false when a step fails.
             var resultado = InserirRetorno();
             if (resultado)
             {
@@ -592,6 +593,7 @@ namespace 꼻
             catch (Exception ex)
             {
                 this.GetLog().꽀(a.gv.꼹꽏() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                return false;
             }
 
             return true;
@@ -623,6 +625,7 @@ namespace 꼻
             catch (Exception ex)
             {
                 this.GetLog().꽀(a.gv.꼹꾑() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                return false;
             }
 
             return true;
