@@ -24,6 +24,10 @@ namespace 꽋
         /// Kept across the recursive Send calls so retries count toward one limit.
         /// </summary>
         private int _retryCount;
+        /// <summary>
+        /// Set while the single unauthorized resend is in progress.
+        /// </summary>
+        private bool _unauthorizedResent;
         private Guid _requestId;
 
         public 꽷.RestRequest Request
@@ -218,11 +222,18 @@ namespace 꽋
                     case HttpStatusCode.Unauthorized:
                         oRestCertification.꽿();
                         ((꽫.꽫꼞)this).꽀(true);
-                        // The resend re-enters HandleResponse, so a second 401 can resend again
-                        // while renewal keeps succeeding.
-                        if (!this.Settings.꾈() && base.꼻(oRestCertification.꼨()))
+                        // The resend re-enters HandleResponse; a second 401 during it gets -2.
+                        if (!this._unauthorizedResent && !this.Settings.꾈() && base.꼻(oRestCertification.꼨()))
                         {
-                            oResult = this.Send(this.Request.Uri, this.Request.Body, this.Request.Method);
+                            this._unauthorizedResent = true;
+                            try
+                            {
+                                oResult = this.Send(this.Request.Uri, this.Request.Body, this.Request.Method);
+                            }
+                            finally
+                            {
+                                this._unauthorizedResent = false;
+                            }
                         }
                         else
                         {
