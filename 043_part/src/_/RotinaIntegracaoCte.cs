@@ -144,8 +144,8 @@ namespace 꽇
 
         }
         /// <summary>
-        /// Returns true only when the detail query yields more than one row; zero or one row leaves
-        /// documento empty and returns false.
+        /// Returns true only when the detail query yields at least one row; zero rows leave
+        /// documento empty and return false.
         /// </summary>
         private Boolean MontarDocumento(String conteudo, out String documento)
         {
@@ -160,9 +160,12 @@ namespace 꽇
 
             꽷.꽷꽇 evento = JsonConvert.DeserializeObject<꽷.꽷꽇>(conteudo, configuracoes);
             documento = a.gv.꽵();
-            // The company lookup reads the first row without checking, so an unknown event company
-            // throws out of the whole batch.
+            // An unknown event company yields a code of 0, and the record is skipped.
             Int64 codigoEmpresa = this.ObterCodigoEmpresa(evento);
+            if (codigoEmpresa == 0)
+            {
+                return false;
+            }
 
             Int64 codigoDocumento = this.ObterCodigoDocumento(evento, codigoEmpresa);
             // A code of 0 means no document was found for the event, and the record is skipped.
@@ -185,7 +188,7 @@ namespace 꽇
 
             using (DataTable tabela = this.Conexao.GetDataTable(consulta, false))
             {
-                if (tabela.Rows.Count > 1)
+                if (tabela.Rows.Count > 0)
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
@@ -250,7 +253,10 @@ namespace 꽇
 
             using (DataTable tabela = this.Conexao.GetDataTable(consulta, false))
             {
-                codigo = Int64.Parse(tabela.Rows[0][a.gv.꽷()].ToString());
+                if (tabela.Rows.Count > 0)
+                {
+                    codigo = Int64.Parse(tabela.Rows[0][a.gv.꽷()].ToString());
+                }
             }
 
             return codigo;
