@@ -224,9 +224,8 @@ namespace 꼨
                 }
                 else
                 {
-                    // This fallback has no null guard, unlike the branch below. It throws if that
-                    // part of the payload is missing.
-                    str1 = transaction.꾗꽮.꾗꽎.꾗꽸.꾗꽲;
+                    // This fallback uses the default key if that part of the payload is missing.
+                    str1 = transaction.꾗꽮.꾗꽎.꾗꽸 == null ? a.gv.꽵() : transaction.꾗꽮.꾗꽎.꾗꽸.꾗꽲;
                 }
 
                 dateTime = transaction.꾗꽮.꾗꽎.꾗꼺;
