@@ -87,7 +87,7 @@ namespace 꽋 {
                     return GeneralReturns.Error;
                 }
             }
-            return GeneralReturns.Success;
+            return errorConfig;
         }
 
         private GeneralReturns getConfigReinf(ref string caminhoCertificado, ref string senhaCertificado) {
@@ -158,6 +158,7 @@ namespace 꽋 {
                 ReinfHttpStatusCode statusCode = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), ((HttpWebResponse)WebExc.Response).StatusCode.ToString());
                 loteReturn = GetReinfReturn(statusCode);
                 updateStatusReinf(loteReturn, (HttpWebResponse)WebExc.Response);
+                WebExc.Response.Close();
             } catch (Exception exc) {
                 loteReturn = GeneralReturns.Error;
                 꼲().꽀(a.gv.꾕꼿() + 꾋꼴.꽀().ToString() + a.gv.꾅꽺() + exc.Message, 1, 0, SolutionCodes.None);
