@@ -39,15 +39,16 @@ namespace 꽷
                 {
                     strDomainMessenger = a.gv.꼨꽶();
                 }
+                string strDomainMessenger2 = strDomainMessenger;
                 if (gIdEmpresaW != System.Guid.Empty)
                 {
                     this.꽷().꽫(gIdEmpresaW);
-                    string.Concat(a.gv.꼨꽻(), this.꽷().꼨().ToString().ToUpper(), a.gv.꼨꽻());
+                    strDomainMessenger2 = string.Concat(a.gv.꼨꽻(), this.꽷().꼨().ToString().ToUpper(), a.gv.꼨꽻());
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
                 strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.꽉)this.꽷()).꾅().꼨()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
-                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
+                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
                     CommandModel = strSbCommand.ToString(),
