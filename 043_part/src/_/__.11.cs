@@ -110,15 +110,18 @@ namespace 꽷
             // default values for partyKey and token.
             if (sTypeAction == @"edit")
             {
-                var needExpireDocument = drRow[@"NU_ID"] != null;
+                var needExpireDocument = drRow[@"NU_ID"] != null && !string.IsNullOrEmpty(drRow[@"NU_ID"].ToString());
                 if (needExpireDocument)
                 {
                     // documentInformation[0] is the client code and [1] is the content id,
                     // matching the order that ObterDadosStorage builds.
                     var documentInformation = ObterDadosStorage(drRow[@"NU_ID"].ToString());
 
-                    token = documentInformation[0];
-                    keyParty = documentInformation[1];
+                    if (documentInformation != null)
+                    {
+                        token = documentInformation[0];
+                        keyParty = documentInformation[1];
+                    }
                 }
             }
 
