@@ -546,9 +546,8 @@ namespace 꼨
                 // date throws, is logged and rethrown, and makes 꽫 stop the batch.
                 DateTime DataEventoUTC = IsNullOrEmpty(data) ? DateTime.Now : DateTime.Parse(data);
 
-                // When no earlier event is stored this is local now. An event dated before the
-                // current time is then skipped, so the first event of a conversation is processed
-                // only when its date is not in the past.
+                // When no earlier event is stored this is DateTime.MinValue, so the first event
+                // of a conversation is always processed.
                 DateTime iUltimaDataEventoReal = this.ConsultarUltimaDataEvento(sIdDaConversa, conn);
 
                 //assegura que esta sendo processado o ultimo evento da conversa
@@ -594,7 +593,7 @@ namespace 꼨
             {
                 if (dt.Rows.Count == 0)
                 {
-                    return DateTime.Now;
+                    return DateTime.MinValue;
                 }
                 // A null cell makes DateTime.Parse(null) throw ArgumentNullException. Parsing uses
                 // the current culture.
