@@ -202,7 +202,7 @@ namespace 꼨
 					// the setting 꼲(). For example, a competence in March with N = 10 gives the
 					// 10th of April. With N = 1 the deadline is the first day of that next month.
 					DateTime limitDate = new DateTime(competence.Year, competence.Month, 1).AddMonths(1).AddDays(this.taskSettings.꼲() - 1);
-					bool withinDeadline = DateTime.Now <= limitDate;
+					bool withinDeadline = DateTime.Now.Date <= limitDate;
 					if (withinDeadline)
 					{
 						// Within the deadline, 4 is stored through 꽫(long), and generation is not
@@ -494,8 +494,8 @@ namespace 꼨
 		 */
 		private void InsertFixedPercentLink()
 		{
-			// The insert runs only when the existence query returns at least one row.
-			if (this.FixedPercentLinkExists())
+			// The insert runs only when the existence query returns no row.
+			if (!this.FixedPercentLinkExists())
 			{
 				StringBuilder sql = new StringBuilder();
 
