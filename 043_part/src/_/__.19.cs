@@ -61,9 +61,9 @@ namespace 꼨 {
             // Uses the ledger's own id when it is found by 꽒, and otherwise uses the group account
             // id.
             var contaLedger = this.꽒(ledgerId) ? ledgerId : ledgerGrupoConta;
-            // ContaSemCadastro returns true when no row exists, so this negation calls
-            // CadastrarConta only when a row is already present.
-            if (!this.ContaSemCadastro(contaLedger)) {
+            // ContaSemCadastro returns true when no row exists, so CadastrarConta is called
+            // only when no row is present yet.
+            if (this.ContaSemCadastro(contaLedger)) {
                 this.CadastrarConta(contaLedger);
             }
 
@@ -195,6 +195,7 @@ namespace 꼨 {
                         // A null transaction text or a null keyword column makes the pattern fail,
                         // and that row is skipped.
                         if (beMonitorPagto.꾗꽮.꾗꽎.꾗꼘?.ToString().ToUpper() is string textoTransacao &&
+                            !(linha[a.gv.꾊꼛()] is DBNull) &&
                             linha[a.gv.꾊꼛()]?.ToString().ToUpper() is string chave &&
                             textoTransacao.Contains(chave)) {
                             this.conta = Convert.ToInt64(linha[a.gv.꾊꼸()]);
@@ -480,8 +481,8 @@ namespace 꼨 {
             comando.AddArgumentsValue(a.gv.꼥꾔(), this.complemento);
             comando.AddArgumentsValue(a.gv.꽷(), contaLedger.ToString());
             comando.AddArgumentsValue(a.gv.꾊꼞(), codigoTransacao.ToString());
-            // This call throws when descricao is null.
-            comando.AddArgumentsValue(a.gv.꼻꽋(), descricao.ToString());
+            // A null descricao is replaced by a.gv.꽵().
+            comando.AddArgumentsValue(a.gv.꼻꽋(), (descricao ?? a.gv.꽵()).ToString());
             ((ConexaoDBODBC)this.conexao).ExecuteCommand(comando, true);
         }
 
@@ -507,9 +508,10 @@ namespace 꼨 {
             comando.AddArgumentsValue(a.gv.꽷(), contaLedger.ToString());
             comando.AddArgumentsValue(a.gv.꾊꼞(), codigoTransacao.ToString());
             comando.AddArgumentsValue(a.gv.꾉꼷(), this.tipoDocumento.ToString());
-            // Both documento and descricao must not be null, or the ToString call throws.
+            // documento must not be null, or the ToString call throws. A null descricao is
+            // replaced by a.gv.꽵().
             comando.AddArgumentsValue(a.gv.꽼꾍(), documento.ToString());
-            comando.AddArgumentsValue(a.gv.꼻꽋(), descricao.ToString());
+            comando.AddArgumentsValue(a.gv.꼻꽋(), (descricao ?? a.gv.꽵()).ToString());
             comando.AddArgumentsValue(a.gv.꽏꾊(), conta.ToString());
             comando.AddArgumentsValue(a.gv.꼥꾔(), this.complemento.ToString());
             ((ConexaoDBODBC)this.conexao).ExecuteCommand(comando, true);
