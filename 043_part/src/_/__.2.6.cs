@@ -118,8 +118,9 @@ namespace 꽋
                 {
                     return GeneralReturns.Error;
                 }
+                return GeneralReturns.Success;
             }
-            return GeneralReturns.Success;
+            return GeneralReturns.Error;
         }
 
         private GeneralReturns LerPropriedades(ref string token, ref string funcionario, ref char modoTransmissao)
@@ -250,6 +251,7 @@ namespace 꽋
                 naoAutorizado = status == DeREHttpStatusCode.Unauthorized;
                 retorno = ConverterStatus(status);
                 RegistrarResposta(retorno, resposta);
+                resposta.Close();
             }
             catch (Exception pError)
             {
