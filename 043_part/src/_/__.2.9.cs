@@ -81,7 +81,10 @@ namespace 꽇
 		{
 			return Task.Factory.StartNew(delegate
 			{
-				Thread.CurrentThread.Name = "CuidarServiço" + nome + "_Thread";
+				if (Thread.CurrentThread.Name == null)
+				{
+					Thread.CurrentThread.Name = "CuidarServiço" + nome + "_Thread";
+				}
 				int num = 0;
 				MultiConexaoSybase multiConexaoSybase = null;
 				do
@@ -154,7 +157,14 @@ namespace 꽇
 				this.DefinirInterrompido(true);
 				tarefas.ForEach(delegate(Task T)
 				{
-					T.Wait();
+					try
+					{
+						T.Wait();
+					}
+					catch (AggregateException e)
+					{
+						꽰꽁.꽀("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+					}
 					T.Dispose();
 				});
 				tarefas.Clear();
