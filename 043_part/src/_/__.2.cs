@@ -159,6 +159,11 @@ namespace 꽷
                                 // The temp file is deleted after every send attempt, whatever the
                                 // result, so failed uploads do not leave files behind.
                                 this.DeleteFile(filePath);
+
+                                if (result == GeneralReturns.AbortRequest)
+                                {
+                                    break;
+                                }
                             }
                         }
 
@@ -656,7 +661,10 @@ namespace 꽷
             {
                 // Only the first row is read, so if several records match, the first one returned
                 // is the one updated.
-                id = Convert.ToInt64(dt.Rows[0][a.gv.꼠()]);
+                if (dt.Rows.Count > 0)
+                {
+                    id = Convert.ToInt64(dt.Rows[0][a.gv.꼠()]);
+                }
             }
 
             recordId = id;
