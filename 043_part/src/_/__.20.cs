@@ -185,7 +185,7 @@ namespace 꼨
                     _possuiPagina = _configuraAssinante.꽫(_codigoLoteImpressao);
                 }
 
-                if (!_possuiPagina && lmi.꼻() > 0)
+                if (_podeSetarQuantidadeFolhas && !_possuiPagina && lmi.꼻() > 0)
                 {
                     _possuiPagina = _configuraAssinante.꽀(_codigoLoteImpressao, lmi.꼻(), lmi.꽫());
                 }
@@ -228,9 +228,9 @@ namespace 꼨
                 AdicionarTabela(_valorMoedaConfigurada, 2);
             }
 
-            // When the short path is on, the movement rows are written before the price rows are
-            // validated and processed.
-            if (_apenasAdicionarMovimentacao) AdicionarMovimentacao();
+            // When the short path is on outside validation mode, the movement rows are written
+            // before the price rows are processed. In validation mode, `ValidarTabelas` writes them.
+            if (_apenasAdicionarMovimentacao && !_lma.꽩()) AdicionarMovimentacao();
 
             // Validation can rewrite the sheet codes on each row and turn the short path off. It
             // runs before `ProcessarTabelas`, which reads that flag.
@@ -378,8 +378,8 @@ namespace 꼨
 
         /// <summary>
         /// Looks up the configured subscriber for this row. On a match, it reloads the subscriber's
-        /// smaller sheet and decides the short path again with that subscriber. With no match, the
-        /// short path is turned off.
+        /// smaller sheet and keeps the short path only if it still holds with that subscriber. With
+        /// no match, the short path is turned off.
         /// </summary>
         private bool ValidarAssinante(꼨꽚 objTabelaPreco)
         {
@@ -434,10 +434,11 @@ namespace 꼨
                         objTabelaPreco.꼨(this.BuscarCodigoMenorFolha(_codigoAssinanteConfigurado));
                     }
 
-                    _apenasAdicionarMovimentacao = this.꽀(_codigoMaiorFolha, _codigoMenorFolha, _codigoMovimentacao, _dataSistema)
+                    bool valido = this.꽀(_codigoMaiorFolha, _codigoMenorFolha, _codigoMovimentacao, _dataSistema)
                         && _lma.꽀(_codigoMovimentacao, _codigoAssinanteConfigurado, _dataSistema)
                         && _lma.꽀(_codigoMovimentacao, _valorLoteArquivoNomeado, _dataSistema);
-                    return _apenasAdicionarMovimentacao;
+                    _apenasAdicionarMovimentacao = _apenasAdicionarMovimentacao && valido;
+                    return valido;
                 }
 
                 _apenasAdicionarMovimentacao = false;
