@@ -104,7 +104,7 @@ namespace 꼨
                     }
                 }
 
-                if (found)
+                if (found && this.IsPostingAllowed())
                 {
                     for (int i = 0; i < entries.Count; i++)
                     {
