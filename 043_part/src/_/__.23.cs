@@ -751,7 +751,7 @@ namespace 꽒
                         int codigo = (int)resposta.StatusCode;
                         string mensagem = string.Format(a.gv.꽖꼮(), codigo, resposta.ReasonPhrase, Truncar(corpo, 2000));
                         RegistrarErro(conexao, url, codigo, MensagemErroHttp(codigo, true, a.gv.꽖꼹()), mensagem, a.gv.꽖꼺(), dados, etapa);
-                        throw new WebException(mensagem);
+                        throw new WebException(mensagem, WebExceptionStatus.ProtocolError);
                     }
                     return corpo;
                 }
