@@ -1403,7 +1403,7 @@ namespace 꽒
 
                 // Both numbers are compared with formatting characters removed, so differently
                 // formatted copies of the same number match.
-                var telefoneSindicato = instrumento.꽥꾆?.FirstOrDefault(e => RemoverFormatacao(e.꽸꽿).Equals(RemoverFormatacao(sindicato.꽀())));
+                var telefoneSindicato = instrumento.꽥꾆?.FirstOrDefault(e => e.꽸꽿 != null && RemoverFormatacao(e.꽸꽿).Equals(RemoverFormatacao(sindicato.꽀())));
                 if (telefoneSindicato != null)
                 {
                     if (!string.IsNullOrWhiteSpace(telefoneSindicato.꽸꾉))
@@ -1935,7 +1935,7 @@ namespace 꽒
 
             // The union phone passed in is compared after removing formatting. When it is null, no
             // entry matches.
-            var telefoneSecundario = convencao.꽥꽝?.FirstOrDefault(e => RemoverFormatacao(e.꽸꽿).Equals(RemoverFormatacao(telefoneSindicato)));
+            var telefoneSecundario = convencao.꽥꽝?.FirstOrDefault(e => e.꽸꽿 != null && telefoneSindicato != null && RemoverFormatacao(e.꽸꽿).Equals(RemoverFormatacao(telefoneSindicato)));
             if (telefoneSecundario != null)
             {
                 if (!string.IsNullOrWhiteSpace(telefoneSecundario.꽸꾉))
