@@ -49,9 +49,8 @@ namespace 꽋
                         꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
                         retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
                         retornoErro.꼘꽺.꾍꾋 = dsMessage.꽫();
+                        ((꽷.꽷꽅)this).꽷().꽀(retornoErro);
                     }
-
-                    ((꽷.꽷꽅)this).꽷().꽀(new 꼻.꼻꾐());
                 }
             }
             catch (Exception ex)
