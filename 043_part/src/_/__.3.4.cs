@@ -167,7 +167,7 @@ namespace 꽷
                                 {
                                     value = 꽀(value, dataColumn.DataType.ToString(), field, normalize, false);
                                     value = 꽒(value);
-                                    document.Add(column, value);
+                                    document[column] = value;
 
                                     if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
