@@ -327,8 +327,9 @@ namespace 꽫
 
             // WaitOne returns true as soon as the external token is cancelled, which makes this
             // the only point where cancellation sets the stop flag. A timeout returns false and
-            // keeps the loop running.
-            this.pararSolicitado = this.cancelamento.Token.WaitHandle.WaitOne(시간초);
+            // leaves the flag as it is.
+            if (this.cancelamento.Token.WaitHandle.WaitOne(시간초))
+                this.pararSolicitado = true;
         }
 
         // ==================== DESLIGAMENTO GRACIOSO ====================
