@@ -204,7 +204,16 @@ public class 꽫꽏
             {
                 if (!((ConexaoDBODBC)conexao).IsConexaoAberta())
                 {
-                    Conectar();
+                    if (!Conectar())
+                    {
+                        if (umaVez)
+                        {
+                            return;
+                        }
+
+                        this.Aguardar(this.ObterMinutosVerificacao());
+                        continue;
+                    }
                 }
 
                 (bool, string, string, bool) tuple = ObterStatusAgenda();
@@ -273,9 +282,16 @@ public class 꽫꽏
 
     private void BaixarArquivos()
     {
+        bool houveFalha = false;
         foreach (global::꽀.꼷 item in Arquivos)
         {
             this.BaixarArquivo(item);
+            houveFalha |= !DownloadConcluido;
+        }
+
+        if (houveFalha)
+        {
+            DownloadConcluido = false;
         }
     }
 
@@ -438,7 +454,12 @@ public class 꽫꽏
         string comando = a.gv.꽵();
         string versao = a.gv.꽵();
         comando = global::꽀.꽴.꽰();
-        this.Conectar();
+        bool conexaoJaAberta = ((ConexaoDBODBC)conexao).IsConexaoAberta();
+        if (!conexaoJaAberta)
+        {
+            this.Conectar();
+        }
+
         ODBCManager oDBCManager = new ODBCManager();
         oDBCManager.CommandModel = comando.ToString();
         oDBCManager.TableName = a.gv.꽩꽛();
@@ -450,7 +471,11 @@ public class 꽫꽏
             }
         }
 
-        this.Desconectar();
+        if (!conexaoJaAberta)
+        {
+            this.Desconectar();
+        }
+
         return versao;
     }
 
