@@ -173,6 +173,7 @@ namespace 꽇
                 {
                     do
                     {
+                        repetir = false;
                         꽀.꾇 resposta = this.꽀(conteudo);
                         if (resposta.꽀())
                         {
