@@ -281,9 +281,9 @@ namespace 꼨
     }
 
     /// <summary>
-    /// Marked as a JSON array while its only member is a private object.
+    /// Marked as a JSON object; its only member is a private object.
     /// </summary>
-    [Newtonsoft.Json.JsonArrayAttribute()]
+    [Newtonsoft.Json.JsonObjectAttribute()]
     public class 꼨꼵
     {
         private 꼨꾐 corpo;
