@@ -17,16 +17,16 @@ namespace 꼨
         {
             // The copy wraps the same underlying buffer, so the base class still gets the content
             // after the reader disposes the original stream.
-            System.IO.MemoryStream copia = new System.IO.MemoryStream(fluxo.GetBuffer());
+            System.IO.MemoryStream copia = new System.IO.MemoryStream(fluxo.GetBuffer(), 0, (int)fluxo.Length);
             using (System.IO.StreamReader leitor =
                 new System.IO.StreamReader(
                     fluxo, System.Text.Encoding.UTF8))
             {
                 FiltroAcao filtro = new FiltroAcao();
                 string conteudo = leitor.ReadToEnd();
-                // Throws on empty content; the catch below still forwards the message to the base
-                // class.
-                if (conteudo.Substring(0, 1) == a.gv.꾈꼧())
+                // Empty content skips this check; the catch below still forwards the message to the
+                // base class.
+                if (conteudo.Length > 0 && conteudo.Substring(0, 1) == a.gv.꾈꼧())
                 {
                     // Wraps content whose first character matches a.gv.꾈꼧() in a fixed prefix and
                     // suffix before deserializing.
