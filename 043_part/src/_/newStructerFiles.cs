@@ -246,9 +246,10 @@ namespace 꽷 {
         /// ran. Any exception is logged and the transaction is rolled back.
         /// </summary>
         protected Boolean GravarControleTransferencia(atendimento.Enums.TransferTables tabela, long id) {
-            Boolean sucesso = true;
+            Boolean sucesso = false;
 
             if (GetConexaoTransferencia().BeginTransaction()) {
+                sucesso = true;
                 try {
                     String comando = 꽷꽋.꽇();
                     ODBCManager manager = new ODBCManager() { CommandModel = comando, TableName = a.gv.꽫꼵() };
@@ -321,9 +322,10 @@ namespace 꽷 {
         /// exception or a failed commit.
         /// </summary>
         protected Boolean AtualizarControleTransferencia(Int64 id) {
-            Boolean sucesso = true;
+            Boolean sucesso = false;
 
             if (GetConexaoTransferencia().BeginTransaction()) {
+                sucesso = true;
                 try {
                     String comando = 꽷꽋.꽋();
                     ODBCManager manager = new ODBCManager() { CommandModel = comando, TableName = a.gv.꽫꼵() };
