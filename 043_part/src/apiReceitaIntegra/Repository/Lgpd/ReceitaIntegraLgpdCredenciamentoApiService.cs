@@ -57,7 +57,7 @@ namespace apiReceitaIntegra.Repository.Lgpd
 
                             // If the response is still 401 after the retry, or no retry was
                             // allowed, the result is forced to false.
-                            if (((CallReceitaIntegraApiResponse)clsHttpResult.Content).StatusCode() == HttpStatusCode.Unauthorized)
+                            if (clsHttpResult.Content is CallReceitaIntegraApiResponse retryResponse && retryResponse.StatusCode() == HttpStatusCode.Unauthorized)
                             {
                                 clsHttpResult.Result = false;
                             }
