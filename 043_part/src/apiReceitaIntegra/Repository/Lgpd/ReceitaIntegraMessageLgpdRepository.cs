@@ -439,9 +439,9 @@ namespace apiReceitaIntegra.Repository.Lgpd
                     InfoOrchestration != null && InfoOrchestration.InformationDispatch() != null
                     ? InfoOrchestration.InformationDispatch().LoteId()
                     : 1;
-                // The follow-up query embeds the update date to the second. Fractions of a second
-                // are dropped, so a stored date with milliseconds would not match this text.
-                string mensagem = "SELECT TOP 1 contb_apur_assist_acao_nmr_seq, contb_apur_assist_acao_parcela, contb_apur_assist_acao_nmr_controle, contb_apur_assist_acao_jsn_resp_censo FROM gec_contab_apur_assist_acao WHERE contb_apur_assist_acao_nmr_seq = " + sequence.ToString() + " AND contb_apur_assist_acao_parcela = " + parcela.ToString() + " AND contb_apur_assist_acao_dat_atu = '" + dateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                // The follow-up query embeds the update date to the millisecond, so a stored date
+                // with milliseconds still matches this text.
+                string mensagem = "SELECT TOP 1 contb_apur_assist_acao_nmr_seq, contb_apur_assist_acao_parcela, contb_apur_assist_acao_nmr_controle, contb_apur_assist_acao_jsn_resp_censo FROM gec_contab_apur_assist_acao WHERE contb_apur_assist_acao_nmr_seq = " + sequence.ToString() + " AND contb_apur_assist_acao_parcela = " + parcela.ToString() + " AND contb_apur_assist_acao_dat_atu = '" + dateTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "'";
 
                 Util odb = new Util
                 {
