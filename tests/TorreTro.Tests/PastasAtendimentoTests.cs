@@ -244,3 +244,25 @@ public class IngestaoESocialTests
         Assert.False(Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiStatus.ErroServidor(System.Net.HttpStatusCode.BadRequest));
     }
 }
+
+/// <summary>atendimento.Auditoria.ExcluirAuditorias: the current deletion parameter read from its row.</summary>
+public class ExcluirAuditoriasTests
+{
+    [Fact]
+    public void PeriodoVemDaColunaDoPeriodoENaoDaMarcaDeAtual()
+    {
+        System.Data.DataTable tabela = new System.Data.DataTable();
+        tabela.Columns.Add("SEQUENCIAL", typeof(int));
+        tabela.Columns.Add("DATA", typeof(DateTime));
+        tabela.Columns.Add("HORA", typeof(string));
+        tabela.Columns.Add("USUARIO", typeof(string));
+        tabela.Columns.Add("PERIODO_ATUAL", typeof(int));
+        tabela.Columns.Add("EXCLUIR_DADOS_ANTERIORES_A", typeof(int));
+        tabela.Rows.Add(5, new DateTime(2024, 5, 31), "14:30:00", "GERENTE", 1, 3);
+
+        atendimento.Auditoria.ExcluirAuditorias.ModelAUHistoricoParametroExclusao parametro =
+            atendimento.Auditoria.ExcluirAuditorias.ModelAUHistoricoParametroExclusao.FromDataRow(tabela.Rows[0]);
+
+        Assert.Equal(atendimento.Transmissao.Threads.Auditoria.Models.ExclusaoAuditoriaPeriodo.CincoAnos, parametro.Periodo);
+    }
+}

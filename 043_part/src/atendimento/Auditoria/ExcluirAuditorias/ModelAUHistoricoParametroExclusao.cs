@@ -56,7 +56,7 @@ namespace atendimento.Auditoria.ExcluirAuditorias
         public Exception Excecao { get { return _excecao; } set { _excecao = value; } }
 
         /// <summary>
-        /// Expects SEQUENCIAL, DATA, HORA, USUARIO and PERIODO_ATUAL columns. HORA must parse as a
+        /// Expects SEQUENCIAL, DATA, HORA, USUARIO and EXCLUIR_DADOS_ANTERIORES_A columns. HORA must parse as a
         /// TimeSpan, such as "14:30:00", or TimeSpan.Parse throws.
         /// </summary>
         public static ModelAUHistoricoParametroExclusao FromDataRow(System.Data.DataRow row)
@@ -67,7 +67,7 @@ namespace atendimento.Auditoria.ExcluirAuditorias
                 Data = Convert.ToDateTime(row["DATA"]),
                 Hora = TimeSpan.Parse(row["HORA"].ToString()),
                 Usuario = Convert.ToString(row["USUARIO"]),
-                Periodo = (ExclusaoAuditoriaPeriodo)Convert.ToInt32(row["PERIODO_ATUAL"])
+                Periodo = (ExclusaoAuditoriaPeriodo)Convert.ToInt32(row["EXCLUIR_DADOS_ANTERIORES_A"])
             };
         }
 

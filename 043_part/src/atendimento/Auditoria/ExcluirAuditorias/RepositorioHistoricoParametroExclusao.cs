@@ -78,8 +78,8 @@ namespace atendimento.Auditoria.ExcluirAuditorias
 
         /// <summary>
         /// Returns the newest current parameter row, or null when none is flagged current. Only
-        /// SEQUENCIAL, DATA, HORA, USUARIO and PERIODO_ATUAL are mapped, so DATA_INTERVALOR is read
-        /// but ignored.
+        /// SEQUENCIAL, DATA, HORA, USUARIO and EXCLUIR_DADOS_ANTERIORES_A are mapped, so
+        /// DATA_INTERVALOR is read but ignored.
         /// </summary>
         public ModelAUHistoricoParametroExclusao ObterParametroAtual()
         {
