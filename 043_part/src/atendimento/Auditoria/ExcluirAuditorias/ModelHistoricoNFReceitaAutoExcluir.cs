@@ -118,12 +118,12 @@ namespace atendimento.Threads
 
         protected override GeneralReturns Executar()
         {
-            // Always reports result 1, whatever the service run returns.
+            // Reports the result returned by the service run.
             var result = 1;
 
             ConexoesService().SetDbMaster(Retorno);
             GetDataCommand().Retorno = Retorno;
-            GetDataCommand().Executar(DestinationType.AtendimentoOnvio);
+            result = (int)GetDataCommand().Executar(DestinationType.AtendimentoOnvio);
 
             return (GeneralReturns)result;
         }
