@@ -555,8 +555,8 @@ namespace atendimento.DefesaPrevia.DeRE.BaixaEfetuada
                 this.ExcluirOcorrencias();
                 this.ExcluirArquivoEnvio();
             }
-            // InserirArquivoEnvio returns true even when its insert failed and was only logged. So
-            // the XML step below is decided by the web service return code alone.
+            // InserirArquivoEnvio returns false when its insert failed and was logged, and the XML
+            // step below is then skipped.
             bool gravado = this.InserirArquivoEnvio();
             // The XML content is stored only when the file return code is Sucesso. For any other
             // code, the file row is recorded without content.
@@ -624,13 +624,14 @@ namespace atendimento.DefesaPrevia.DeRE.BaixaEfetuada
             }
             catch (DBConcurrencyException)
             {
-                // Concurrency conflicts propagate; other errors are logged and true is still
+                // Concurrency conflicts propagate; other errors are logged and false is
                 // returned.
                 throw new DBConcurrencyException();
             }
             catch (Exception ex)
             {
                 this.getLogDRE().GravarLog(TextosBaixaEfetuada.MsgErroGravarArquivo() + this.getAssistenteDRE().getCdEmpresa().ToString() + TextosBaixaEfetuada.MsgDetalheErro() + ex.Message, 1L, 0L, Enums.SolutionCodes.None);
+                return false;
             }
             return true;
         }
