@@ -202,9 +202,9 @@ namespace atendimento
 
                 try
                 {
-                    // Convert.ToInt16 fails above 32767 or on a missing value, and the interval
+                    // Convert.ToInt32 fails on an out-of-range or missing value, and the interval
                     // then falls back to 0.
-                    DadosArquivoVersao.ConfigIntervalExecMs = Convert.ToInt16(controleServico.GetValue(str.INTERVALO_EXECUÇÃO).ToString());
+                    DadosArquivoVersao.ConfigIntervalExecMs = Convert.ToInt32(controleServico.GetValue(str.INTERVALO_EXECUÇÃO).ToString());
                 }
                 catch
                 {
