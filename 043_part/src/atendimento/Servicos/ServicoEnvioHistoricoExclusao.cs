@@ -107,6 +107,7 @@ namespace atendimento.Servicos
             catch (Exception ex)
             {
                 Retorno.AdicionarMensagem(Textos.ErroEnvioHistoricoExclusao() + ex.Message, 1, 0, SolutionCodes.None);
+                result = GeneralReturns.Error;
             }
 
             return result;
