@@ -211,7 +211,9 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                         catch (Exception) { }
                     }
 
-                    EmitirExcecao(_restauracaoAtual, ex);
+                    // A failure caused by shutdown closing the connections leaves the job paused.
+                    if (!_cancellationTokenSource.IsCancellationRequested)
+                        EmitirExcecao(_restauracaoAtual, ex);
                     // This continue skips the single-run break below, so after an error the loop
                     // runs another cycle even when _executarContinuamente is false.
                     continue;
