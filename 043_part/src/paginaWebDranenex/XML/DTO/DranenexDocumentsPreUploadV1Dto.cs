@@ -2,10 +2,10 @@ using System.Xml.Serialization;
 
 namespace paginaWebDranenex.XML.DTO {
   /// <summary>
-  /// The root name keeps its trailing space exactly as written; XmlSerializer matches root names
-  /// literally.
+  /// The root name carries no trailing space; XmlSerializer encodes spaces in root names
+  /// rather than matching them literally.
   /// </summary>
-  [XmlRoot("DranenexDocumentsPreUploadV1Dto ")]
+  [XmlRoot("DranenexDocumentsPreUploadV1Dto")]
   public class DranenexDocumentsPreUploadV1Dto : dranenex.DTO.ContabilArquivosDtoPreUploadV1
   {
 
