@@ -162,11 +162,11 @@ namespace svDorleVexRotinasAutomaticas
                         BankingError motivo;
                         // Phones is checked before email. When a message mentions both, the phone
                         // is cleared first, and the email can be cleared on the next 400.
-                        if (msgErroCorrigir.ToLower().Contains("phones"))
+                        if (msgErroCorrigir.ToLower().Contains("phones") && !String.IsNullOrEmpty(fila.PostPeopleRequest.Phone))
                         {
                             motivo = BankingError.PHONE;
                         }
-                        else if (msgErroCorrigir.ToLower().Contains("email"))
+                        else if (msgErroCorrigir.ToLower().Contains("email") && !String.IsNullOrEmpty(fila.PostPeopleRequest.Email))
                         {
                             motivo = BankingError.EMAIL;
                         }
@@ -176,9 +176,8 @@ namespace svDorleVexRotinasAutomaticas
                         }
                         _mensagensOrquestrador.AdicionarLog(PessoaFisica.LOG_CODIGO_RETORNO + processResponse.CodigoRetorno.ToString(), 1);
                         _mensagensOrquestrador.AdicionarLog(PessoaFisica.LOG_CORRIGINDO_ERRO, 1);
-                        // Recursion is bounded in practice because each retry blanks a field. A
-                        // message that keeps matching after blanking would keep resending, since
-                        // no retry limit is kept.
+                        // Recursion is bounded because each retry blanks a field, and a field
+                        // already blank is not selected again.
                         if (motivo != BankingError.DESCONHECIDO)
                         {
                             retornoBanking = EnviarRegistro(fila, motivo);
@@ -334,6 +333,11 @@ namespace svDorleVexRotinasAutomaticas
                     {
                         _mensagensOrquestrador.AdicionarMensagemReiniciarContagemTempo(fila.SeqExecucao);
                         _mensagensOrquestrador.AdicionarLog(PessoaJuridica.LOG_PREPARAR_TRANSMISSAO + fila.Exercicio.ToString() + PessoaJuridica.Log_REGISTROS_A_SEREM_PROCESSAO + filas.Count.ToString(), 1);
+                        if (fila.PostCompanyRequest == null)
+                        {
+                            this.FinalizarTransferTable(fila.SeqExecucao);
+                            continue;
+                        }
                         SalvarRetornoBanking retornoBanking;
                         // Gerado holds the representative flag and ProcessoEncerrado holds the MEI
                         // flag, both set in SerializarRegistro.
@@ -356,6 +360,7 @@ namespace svDorleVexRotinasAutomaticas
                             if (statusCode == HttpStatusCode.BadRequest || statusCode == HttpStatusCode.Conflict || statusCode == HttpStatusCode.InternalServerError)
                             {
                                 retornoBanking = this.EnviarEmpresa(fila, Method.PUT);
+                                processResponse = (ProcessResponseRetorno)retornoBanking.Retorno ?? processResponse;
                             }
                             _mensagensOrquestrador.AdicionarLog(PessoaJuridica.LOG_REGISTRO + fila.Exercicio.ToString() + (retornoBanking.Sucesso ? PessoaJuridica.LOG_EM_SEU_TERMINO : PessoaJuridica.LOG_COM_ERRO) + (retornoBanking.Sucesso ? PessoaJuridica.LOG_REGISTRO_SINCRONIZADO : retornoBanking.Erro), 1);
                             if (retornoBanking.Sucesso)
@@ -444,7 +449,7 @@ namespace svDorleVexRotinasAutomaticas
                     float faturamento = float.Parse(dr[PessoaJuridica.COLUMNNAME_VLR_FATURAMENTO].ToString());
                     Guid bper;
                     // A row without a valid company BPER yields an empty item with null requests.
-                    // Sending it would fail when the request is used.
+                    // Such an item is not sent; only its transfer entry is finished.
                     if (Guid.TryParse(dr[PessoaJuridica.COLUMNNAME_BPER].ToString(), out bper))
                     {
                         Guid btno;
@@ -495,7 +500,7 @@ namespace svDorleVexRotinasAutomaticas
                     }
                     else
                     {
-                        return new FilaPessoaJuridica();
+                        return new FilaPessoaJuridica { SeqExecucao = seqExecucao, Exercicio = exercicio };
                     }
                 }
 
