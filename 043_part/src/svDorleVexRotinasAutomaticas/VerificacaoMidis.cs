@@ -29,9 +29,13 @@ namespace svDorleVexRotinasAutomaticas
         public GeneralReturns Processar(string command)
         {
             string conteudo = PessoaJuridica.LOG_REGISTRO_SINCRONIZADO;
-            // BuscarRegistro returns null when there are no rows, so an empty result throws here
-            // instead of reporting that nothing was found.
-            string identificador = this.BuscarRegistro(command)[Texts.COLUMNNAME_IDENTIFICADOR].ToString();
+            // BuscarRegistro returns null when there are no rows, which is reported as not found.
+            DataRow registro = this.BuscarRegistro(command);
+            if (registro == null)
+            {
+                return GeneralReturns.RecordNotFound;
+            }
+            string identificador = registro[Texts.COLUMNNAME_IDENTIFICADOR].ToString();
             ServicoMidis servicoMidis = new ServicoMidis(_mensagensOrquestrador, _conexao);
             SalvarRetornoBanking retorno = servicoMidis.Atualizar(conteudo, identificador);
             if (retorno.Sucesso)
