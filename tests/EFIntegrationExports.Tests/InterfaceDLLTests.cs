@@ -50,6 +50,39 @@ public class InterfaceDLLTests
     }
 
     [Fact]
+    public void AcaoConcluidaPorOutroProcessoSaiDasEmProcessamento()
+    {
+        Connect();
+        Guid externo = Guid.NewGuid();
+        var acao = new JObject
+        {
+            ["id"] = Guid.NewGuid(), ["externalId"] = externo, ["companyId"] = Guid.NewGuid(), ["clientId"] = Guid.NewGuid(),
+            ["requestedByClientUserContactId"] = Guid.NewGuid(), ["requestedByClientUserContact"] = new JObject { ["name"] = "Bia" },
+            ["workId"] = Guid.NewGuid(), ["workload"] = new JObject { ["competencia"] = "06/2025" }, ["DependeEscritorio"] = 1,
+            ["externalCreateDate"] = "2025-06-03T10:00:00", ["createDate"] = "2025-06-03T10:00:05"
+        };
+        Assert.True(Exports.InsertAction(acao.ToString()));
+        Func<int, int, int> situacao = (de, para) =>
+        {
+            using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=" + SybasePort + ";Username=dba;Password=sql;Database=chatbotdw"))
+            using (var command = new NpgsqlCommand("UPDATE public.gechatbot_acoes SET situacao = @p WHERE guid_externo = @e AND situacao = @d", connection))
+            {
+                connection.Open();
+                command.Parameters.AddWithValue("p", para);
+                command.Parameters.AddWithValue("e", externo);
+                command.Parameters.AddWithValue("d", de);
+                return command.ExecuteNonQuery();
+            }
+        };
+        // the same context inserts the action and lists it while another process starts and ends it
+        Assert.Equal(1, situacao(0, 1));
+        JObject iniciada = JArray.Parse(Exports.GetStartedActions()).Cast<JObject>().Single(a => (Guid)a["externalId"] == externo);
+        Assert.Equal(1, (int)iniciada["DependeEscritorio"]);
+        Assert.Equal(1, situacao(1, 2));
+        Assert.DoesNotContain(JArray.Parse(Exports.GetStartedActions()).Cast<JObject>(), a => (Guid)a["externalId"] == externo);
+    }
+
+    [Fact]
     public void AcaoInvalidaNaoEntraEDeixaOErro()
     {
         Connect();

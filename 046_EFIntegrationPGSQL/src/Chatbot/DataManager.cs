@@ -44,6 +44,7 @@ namespace EFIntegration.PGSQL.Chatbot
                 novo.GuidRelatorio = Guid.Parse(dto.GuidRelatorio);
                 novo.CodigoRelatorio = dto.CodigoRelatorio;
                 novo.TempoLimiteExecucao = dto.TempoLimiteExecucao;
+                novo.DependeEscritorio = dto.DependeEscritorio;
                 novo.Parametros = dto.Parametros.ToString();
                 novo.DataHoraSolicitacaoExterna = dto.DataHoraSolicitacaoExterna;
                 novo.DataHoraSolicitacaoOnvio = dto.DataHoraSolicitacaoOnvio;
@@ -54,9 +55,17 @@ namespace EFIntegration.PGSQL.Chatbot
                 // Situacao is not set, so it gets the enum default Pendente (0). Codigo stays 0
                 // and is left for the database to assign.
                 PGSQL.GetContextChatBot().Acoes.Add(novo);
-                // If SaveChanges fails, the entity stays Added in the shared context and is sent
-                // again on the next save.
-                result = PGSQL.GetContextChatBot().SaveChanges();
+                // If SaveChanges fails, the entity is detached from the shared context so it is not
+                // sent again on the next save.
+                try
+                {
+                    result = PGSQL.GetContextChatBot().SaveChanges();
+                }
+                catch
+                {
+                    PGSQL.GetContextChatBot().Entry(novo).State = EntityState.Detached;
+                    throw;
+                }
 
             }
             catch (Exception ex)
@@ -79,11 +88,9 @@ namespace EFIntegration.PGSQL.Chatbot
 
             try
             {
-                //recupera do banco de dados apenas as ações que estão sendo processadas
-                PGSQL.GetContextChatBot().Acoes.Where(c => c.Situacao == SituacaoProcessamento.EmProcessamento).Load();
-
-                //Recupera do contexto as ações preenchidas
-                var acoes = PGSQL.GetContextChatBot().Acoes.Local.Where(c => c.Situacao == SituacaoProcessamento.EmProcessamento).ToList();
+                //recupera do banco de dados apenas as ações que estão sendo processadas; AsNoTracking
+                //lê a situação atual, pois as cópias já rastreadas pelo contexto podem estar antigas
+                var acoes = PGSQL.GetContextChatBot().Acoes.AsNoTracking().Where(c => c.Situacao == SituacaoProcessamento.EmProcessamento).ToList();
 
                 //Converter Acao para AcaoDTO
                 List<AcaoDTO> dto = new List<AcaoDTO>();
