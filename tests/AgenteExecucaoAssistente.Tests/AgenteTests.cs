@@ -372,4 +372,43 @@ public class AgenteTests
             Sql("UPDATE bethadba.gechatbot_versao SET versao_desejada = '1.0.0.0', existe_versao_baixada = 0, executando_atualizacao = 0");
         }
     }
+
+    [Fact]
+    public void OneFailedFileOfTheVersionStartsNothingEvenWhenTheLastArrives()
+    {
+        string site = UpdateSite(out UpdateServer.Server server);
+        string folder = Path.Combine(Path.GetTempPath(), "agente-execucao-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        File.Copy(Path.Combine(Bin, "AcoesADM.exe"), Path.Combine(folder, "SuporteAtualiza.exe"));
+        // the first file of the version is missing on the server, the last one is there
+        File.WriteAllText(Path.Combine(site, "agenteexecucao", "versoes", "1051_0"),
+            "9.9.0.0|http://127.0.0.1:" + server.Port + "/agenteexecucao/9.9.0.0/Falta.dll\n9.9.0.0|http://127.0.0.1:" + server.Port + "/agenteexecucao/9.9.0.0/Agente.dll\n");
+        string current = Directory.GetCurrentDirectory();
+        string stubLog = Path.Combine(folder, "atualizador.log");
+        Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", stubLog);
+        var agent = new AgenteAtualizacao("atualizacao");
+        long log = LogLength;
+        try
+        {
+            Directory.SetCurrentDirectory(folder);
+            agent.싲(1L);
+            agent.DefinirLauncher(new Launcher());
+            agent.Start(true);
+            Assert.True(WaitUntil(() => LogSince(log).Contains("DownloadNaoFinalizado: Falha no processo de download")));
+            agent.싲(false);
+            Assert.True(WaitUntil(() => !agent.IsRunning()));
+            Assert.Equal(0, Sql("SELECT executando_atualizacao FROM bethadba.gechatbot_versao"));
+            Assert.False(File.Exists(stubLog));
+        }
+        finally
+        {
+            agent.싲(false);
+            Directory.SetCurrentDirectory(current);
+            Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", null);
+            server.Dispose();
+            Directory.Delete(site, true);
+            Directory.Delete(folder, true);
+            Sql("UPDATE bethadba.gechatbot_versao SET versao_desejada = '1.0.0.0', existe_versao_baixada = 0, executando_atualizacao = 0");
+        }
+    }
 }

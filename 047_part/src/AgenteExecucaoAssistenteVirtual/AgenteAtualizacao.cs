@@ -47,6 +47,7 @@ namespace AgenteExecucaoAssistenteVirtual
                     {
                         ProcessaDownload(item);
                     }
+                    this.sucesso = versoesDownloadadas.Count > 0 && versoesDownloadadas.TrueForAll(v => v.FoiDownload);
 
                     if (this.sucesso)
                     {
@@ -349,6 +350,8 @@ namespace AgenteExecucaoAssistenteVirtual
             catch (Exception ex)
             {
                 _logger.Log(Resources.ErrorProcessaDownload, Resources.FalhaNoProcessoDeDownload, ex);
+                vDLL.FoiDownload = false;
+                this.sucesso = false;
             }
         }
 
@@ -489,13 +492,14 @@ namespace AgenteExecucaoAssistenteVirtual
 
             try
             {
+                Process process = new Process();
+                process.StartInfo = startInfo;
+                process.Start();
+
                 Task.Run(() =>
                 {
-                    using (Process process = new Process())
+                    using (process)
                     {
-                        process.StartInfo = startInfo;
-                        process.Start();
-
                         string saida = process.StandardOutput.ReadToEnd();
                         string erro = process.StandardError.ReadToEnd();
 
@@ -511,6 +515,7 @@ namespace AgenteExecucaoAssistenteVirtual
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
