@@ -280,7 +280,6 @@ namespace 싲
             this.textBoxEmailFieldName.Enabled = false;
             this.textBoxEmailFieldName.Location = new System.Drawing.Point(77, 103);
             this.textBoxEmailFieldName.Name = "textBoxEmailFieldName";
-            this.textBoxEmailFieldName.PasswordChar = '*';
             this.textBoxEmailFieldName.Size = new System.Drawing.Size(184, 20);
             this.textBoxEmailFieldName.TabIndex = 4;
             this.textBoxEmailFieldName.TextChanged += new System.EventHandler(this.textBoxEmailFieldName_TextChanged);
@@ -299,6 +298,7 @@ namespace 싲
             this.textBoxPassword.Enabled = false;
             this.textBoxPassword.Location = new System.Drawing.Point(77, 51);
             this.textBoxPassword.Name = "textBoxPassword";
+            this.textBoxPassword.PasswordChar = '*';
             this.textBoxPassword.Size = new System.Drawing.Size(95, 20);
             this.textBoxPassword.TabIndex = 2;
             this.textBoxPassword.TextChanged += new System.EventHandler(this.textBoxPassword_TextChanged);
