@@ -349,13 +349,13 @@ namespace 싲
         {
             if (this.IsAlreadyRunning())
             {
-                // When 식.싲() is true, a second copy exits without a message and without setting
-                // allowClose.
+                // When 식.싲() is true, a second copy exits without a message.
                 if (!식.싲())
                 {
                     MessageBox.Show(a.i.쌊(), a.i.습(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     this.allowClose = true;
                 }
+                this.allowClose = true;
                 Application.Exit();
             }
             else
@@ -364,6 +364,7 @@ namespace 싲
                 this.LoadSettings();
                 if (!this.PrepareStart())
                 {
+                    this.allowClose = true;
                     Application.Exit();
                 }
                 else
