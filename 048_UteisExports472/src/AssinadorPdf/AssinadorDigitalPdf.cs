@@ -110,6 +110,7 @@ namespace AssinadorPdf
                 // appearance.Close in AssinarPdfSha256Destacada closes the stamper itself. This
                 // flag stops the finally block from closing it a second time.
                 bool stamperClosedViaSign = false;
+                bool falhaAoFechar = false;
 
                 try
                 {
@@ -204,7 +205,7 @@ namespace AssinadorPdf
                     if (stamper != null && !stamperClosedViaSign)
                     {
                         try { stamper.Close(); }
-                        catch (Exception ex) { retorno = "Erro crítico ao fechar stamper: " + ex.Message; }
+                        catch (Exception ex) { retorno = "Erro crítico ao fechar stamper: " + ex.Message; falhaAoFechar = true; }
                     }
                     // Closed in order: stamper, then output stream, then reader. A failure while
                     // closing overwrites the result message but does not stop the remaining
@@ -212,7 +213,7 @@ namespace AssinadorPdf
                     if (outputStream != null)
                     {
                         try { outputStream.Close(); }
-                        catch (Exception ex) { retorno = "Erro crítico ao fechar stream: " + ex.Message; }
+                        catch (Exception ex) { retorno = "Erro crítico ao fechar stream: " + ex.Message; falhaAoFechar = true; }
                     }
                     if (pdfReader != null)
                     {
@@ -222,7 +223,8 @@ namespace AssinadorPdf
                 }
 
                 // Copying over the original with overwrite enabled replaces it in place.
-                File.Copy(tempPath, caminhoArquivoPdf, true);
+                if (!falhaAoFechar)
+                    File.Copy(tempPath, caminhoArquivoPdf, true);
             }
             catch (Exception ex)
             {
