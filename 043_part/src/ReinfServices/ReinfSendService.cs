@@ -200,19 +200,7 @@ namespace ReinfServices
                 Stream requestStream = request.GetRequestStream();
                 requestStream.Write(content, 0, content.Length);
                 requestStream.Close();
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                try
-                {
-                    // Enum.Parse uses the status name, so any HttpStatusCode name not defined in
-                    // ReinfHttpStatusCode throws and is logged below as a generic error.
-                    ReinfHttpStatusCode status = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), response.StatusCode.ToString());
-                    result = ToGeneralReturn(status);
-                    StoreResponse(result, response);
-                }
-                finally
-                {
-                    response.Close();
-                }
+                result = ReadResponse((HttpWebResponse)request.GetResponse());
             }
             catch (WebException webException)
             {
@@ -225,16 +213,7 @@ namespace ReinfServices
                 }
                 else
                 {
-                    try
-                    {
-                        ReinfHttpStatusCode errorStatus = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), errorResponse.StatusCode.ToString());
-                        result = ToGeneralReturn(errorStatus);
-                        StoreResponse(result, errorResponse);
-                    }
-                    finally
-                    {
-                        errorResponse.Close();
-                    }
+                    result = ReadResponse(errorResponse);
                 }
             }
             catch (Exception ex)
@@ -243,6 +222,26 @@ namespace ReinfServices
                 Logger.꽀(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return result;
+        }
+
+        /// <summary>
+        /// Maps the response's status, stores the response and closes it, also when either step throws.
+        /// </summary>
+        private GeneralReturns ReadResponse(HttpWebResponse response)
+        {
+            try
+            {
+                // Enum.Parse uses the status name, so any HttpStatusCode name not defined in
+                // ReinfHttpStatusCode throws; on a success answer Post logs it as a generic error.
+                ReinfHttpStatusCode status = (ReinfHttpStatusCode)Enum.Parse(typeof(ReinfHttpStatusCode), response.StatusCode.ToString());
+                GeneralReturns result = ToGeneralReturn(status);
+                StoreResponse(result, response);
+                return result;
+            }
+            finally
+            {
+                response.Close();
+            }
         }
 
         /// <summary>
