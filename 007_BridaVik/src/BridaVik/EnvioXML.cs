@@ -27,6 +27,11 @@ namespace BridaVik {
                 public EnvioXML() {
                 }
                 
+                // Each request accepts the server's certificate only when the standard validation finds no error.
+                private static bool CertificadoServidorValido(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+                        return sslPolicyErrors == SslPolicyErrors.None;
+                }
+                
                 // Recupera o Cabeçalho do XML, a action de acordo com os tipos de requisições (Envio / Consulta)
                 private string getActionRequisicao(int aiTipoRequisicao) {
                         string lsActionRequisicao = "";
@@ -244,9 +249,7 @@ namespace BridaVik {
                                 byte[] bArrayEntrada = System.Text.Encoding.UTF8.GetBytes(lsMensagemXML);
                                 ServicePointManager.Expect100Continue = false;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -295,9 +298,7 @@ namespace BridaVik {
                                         ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls11;
                                 }
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -348,9 +349,7 @@ namespace BridaVik {
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 ServicePointManager.Expect100Continue = false;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -417,9 +416,7 @@ namespace BridaVik {
                                 byte[] bArrayEntrada = System.Text.Encoding.UTF8.GetBytes(lsMensagemXML);
                                 ServicePointManager.Expect100Continue = false;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 if (abUtilizaTimeout) {
@@ -504,9 +501,7 @@ namespace BridaVik {
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 ServicePointManager.Expect100Continue = false;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
@@ -556,9 +551,7 @@ namespace BridaVik {
                                 ServicePointManager.Expect100Continue = false;
                                 ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                                 System.Net.HttpWebRequest oHttp = ((System.Net.HttpWebRequest)(HttpWebRequest.Create(asURL)));
-                                oHttp.ServerCertificateValidationCallback = delegate(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                                        return sslPolicyErrors == SslPolicyErrors.None;
-                                };
+                                oHttp.ServerCertificateValidationCallback = CertificadoServidorValido;
                                 oHttp.MaximumAutomaticRedirections = 4;
                                 oHttp.MaximumResponseHeadersLength = 4;
                                 oHttp.Timeout = 60000;
