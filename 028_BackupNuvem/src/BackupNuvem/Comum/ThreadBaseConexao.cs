@@ -162,16 +162,11 @@ namespace BackupNuvem.Comum
             }
             finally
             {
-                /// Não conectar a cada ciclo
-                if (!ibConectaNoCiclo)
+                // Closes the long-lived connection, or a per-cycle connection left open when a
+                // cycle did not finish; in per-cycle mode the first-connection flag is reset too.
+                desconectar();
+                if (ibConectaNoCiclo)
                 {
-                    desconectar();
-                }
-                else
-                {
-                    // In per-cycle mode the connection is normally closed inside the loop, so here
-                    // any connection left open is closed and the first-connection flag is reset.
-                    desconectar();
                     ibPrimeiraConexao = false;
                 }
 
