@@ -300,11 +300,7 @@ namespace Internet
             }
             catch (Exception ex)
             {
-                Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
-                Erro("Falha ao realizar download do arquivo", 2);
-                lHttpWebResponse.Close();
-                lFileStream.Close();
-                Status = ERRO;
+                FalhaLeituraArquivo(ex, lHttpWebResponse, lFileStream);
                 return;
             }
             DtInicioDownload = System.DateTime.Now;
@@ -343,11 +339,7 @@ namespace Internet
                 }
                 catch (Exception ex)
                 {
-                    Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
-                    Erro("Falha ao realizar download do arquivo", 2);
-                    lHttpWebResponse.Close();
-                    lFileStream.Close();
-                    Status = ERRO;
+                    FalhaLeituraArquivo(ex, lHttpWebResponse, lFileStream);
                     return;
                 }
             }
@@ -356,6 +348,16 @@ namespace Internet
             Status = BAIXADO;
             AtualizaPercentual(100);
             AtualizaVelocidade(0);
+        }
+
+        // A failed read of the file ends the download with an error, closing the response and the file.
+        private void FalhaLeituraArquivo(Exception ex, HttpWebResponse aHttpWebResponse, FileStream aFileStream)
+        {
+            Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
+            Erro("Falha ao realizar download do arquivo", 2);
+            aHttpWebResponse.Close();
+            aFileStream.Close();
+            Status = ERRO;
         }
 
         private void inicializaThreadVelocidade()
@@ -574,11 +576,7 @@ namespace Internet
             }
             catch (Exception ex)
             {
-                Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
-                Erro("Falha ao realizar download do arquivo", 2);
-                lHttpWebResponse.Close();
-                lFileStream.Close();
-                Status = ERRO;
+                FalhaLeituraArquivo(ex, lHttpWebResponse, lFileStream);
                 return;
             }
             DtInicioDownload = System.DateTime.Now;
@@ -617,11 +615,7 @@ namespace Internet
                 }
                 catch (Exception ex)
                 {
-                    Erro("DLL Internet->Download->Thread->realizaDownload()(Lendo arquivo) :" + ex.Message, 1);
-                    Erro("Falha ao realizar download do arquivo", 2);
-                    lHttpWebResponse.Close();
-                    lFileStream.Close();
-                    Status = ERRO;
+                    FalhaLeituraArquivo(ex, lHttpWebResponse, lFileStream);
                     return;
                 }
             }
