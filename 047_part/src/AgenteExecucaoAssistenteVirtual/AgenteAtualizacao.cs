@@ -336,13 +336,11 @@ namespace AgenteExecucaoAssistenteVirtual
                 {
                     _logger.Log(Resources.DownloadFinish, Resources.DownloadFinalizado);
                     vDLL.FoiDownload = true;
-                    this.sucesso = true;
                 }
                 else
                 {
                     _logger.Log(Resources.DownloadNotFinish, Resources.FalhaNoProcessoDeDownload);
                     vDLL.FoiDownload = false;
-                    this.sucesso = false;
                 }
 
                 d.reiniciaVariaveis();
@@ -351,7 +349,6 @@ namespace AgenteExecucaoAssistenteVirtual
             {
                 _logger.Log(Resources.ErrorProcessaDownload, Resources.FalhaNoProcessoDeDownload, ex);
                 vDLL.FoiDownload = false;
-                this.sucesso = false;
             }
         }
 

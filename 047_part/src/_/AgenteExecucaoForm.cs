@@ -353,7 +353,6 @@ namespace 싲
                 if (!식.싲())
                 {
                     MessageBox.Show(a.i.쌊(), a.i.습(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                    this.allowClose = true;
                 }
                 this.allowClose = true;
                 Application.Exit();
