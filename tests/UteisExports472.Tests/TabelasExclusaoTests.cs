@@ -26,4 +26,30 @@ public class TabelasExclusaoTests
 
         Assert.StartsWith("Error: ", InterfaceDLL.SetTabelasExclusao("DsnInexistente"));
     }
+
+    [Fact]
+    public void IncluiTabelaComCodiEmpECodiEmpDiferenca()
+    {
+        SybaseStandIn.Start();
+        string tabela = "TESTE_" + System.Guid.NewGuid().ToString("N").Substring(0, 12).ToUpperInvariant();
+        using (var conexao = new OdbcConnection("Dsn=" + SybaseStandIn.Dsn + ";UID=" + SybaseStandIn.Usuario + ";PWD=" + SybaseStandIn.Senha))
+        {
+            conexao.Open();
+            new OdbcCommand("CREATE TABLE BETHADBA." + tabela + " (CODI_EMP integer, CODI_EMP_DIFERENCA integer)", conexao).ExecuteNonQuery();
+            try
+            {
+                Assert.Equal("Tabelas incluídas com sucesso", InterfaceDLL.SetTabelasExclusao(SybaseStandIn.Dsn));
+                var comando = new OdbcCommand("SELECT COUNT(*) FROM BETHADBA.GETABELAS_EXCLUSAO_EMPRESA WHERE TABELA = ?", conexao);
+                comando.Parameters.AddWithValue("tabela", tabela);
+                Assert.Equal(1L, System.Convert.ToInt64(comando.ExecuteScalar()));
+            }
+            finally
+            {
+                new OdbcCommand("DROP TABLE BETHADBA." + tabela, conexao).ExecuteNonQuery();
+                var limpeza = new OdbcCommand("DELETE FROM BETHADBA.GETABELAS_EXCLUSAO_EMPRESA WHERE TABELA = ?", conexao);
+                limpeza.Parameters.AddWithValue("tabela", tabela);
+                limpeza.ExecuteNonQuery();
+            }
+        }
+    }
 }

@@ -53,7 +53,7 @@ namespace UteisExports472.Repositories
                                 AND ( LEFT(SYSTABLE.TABLE_NAME, 1) <> 'U' )
                                 AND ( SYSTABLE.TABLE_TYPE = 'BASE' )
                                 AND ( LEFT(SYSTABLE.TABLE_NAME, 3) <> 'PBC' )
-                                AND COALESCE((SELECT 'S' FROM DSDBA.SYSCOLUNAS AS COL 
+                                AND COALESCE((SELECT DISTINCT 'S' FROM DSDBA.SYSCOLUNAS AS COL 
                                 WHERE COL.TNAME = SYSTABLE.TABLE_NAME 
                                 AND (COL.CNAME = 'CODI_EMP' OR COL.CNAME = 'CODI_EMP_DIFERENCA')),'N') = 'S'"
             };
