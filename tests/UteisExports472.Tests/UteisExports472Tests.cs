@@ -45,6 +45,15 @@ public class UteisExports472Tests
     }
 
     [Fact]
+    public void IniciaProcessoQueEscreveMuitoNoErroSemTravar()
+    {
+        var chamada = System.Threading.Tasks.Task.Run(() => InterfaceDLL.IniciarProcess("/bin/sh", Path.GetTempPath(), "-c \"head -c 200000 /dev/zero 1>&2; echo fim\""));
+
+        Assert.True(chamada.Wait(60000));
+        Assert.Equal(200000, chamada.Result.Length);
+    }
+
+    [Fact]
     public void AssinaPdf()
     {
         string pdf = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");

@@ -497,8 +497,9 @@ namespace AgenteExecucaoAssistenteVirtual
                 {
                     using (process)
                     {
+                        var erroTask = process.StandardError.ReadToEndAsync();
                         string saida = process.StandardOutput.ReadToEnd();
-                        string erro = process.StandardError.ReadToEnd();
+                        string erro = erroTask.Result;
 
                         process.WaitForExit();
 

@@ -34,9 +34,10 @@ namespace UteisExports472.StartProcess
                 using (Process p = oProcess)
                 {
                     p.Start();
-                    // Standard output is read to the end before standard error is read.
+                    // Standard error is read in the background while standard output is read to the end.
+                    var erroTask = p.StandardError.ReadToEndAsync();
                     string output = p.StandardOutput.ReadToEnd();
-                    string erro = p.StandardError.ReadToEnd();
+                    string erro = erroTask.Result;
                     p.WaitForExit();
 
                     // Any text on standard error replaces standard output in the result. A program
