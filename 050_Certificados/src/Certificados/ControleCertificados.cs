@@ -41,9 +41,8 @@ namespace Certificados
                 if (retorno.sucesso)
                 {
                     caminhoCertificado = (string)retorno.objetoAdicional;
-                    // Always targets the CurrentUser My store, whatever store arguments were
-                    // passed in.
-                    retorno = adicionarCertificado(caminhoCertificado, senha, StoreName.My, StoreLocation.CurrentUser);
+                    // Targets the store given by the store arguments passed in.
+                    retorno = adicionarCertificado(caminhoCertificado, senha, nomeRepositorio, localRepositorio);
                 }
             }
             catch (CryptographicException ex)
@@ -90,7 +89,7 @@ namespace Certificados
                 }
                 else
                 {
-                    certificado = InstallCertificateColletion(caminhoCertificado, senha, StoreName.My, StoreLocation.CurrentUser);
+                    certificado = InstallCertificateColletion(caminhoCertificado, senha, nomeRepositorio, localRepositorio);
                 }
                 
                 retorno = new Retorno(true);
