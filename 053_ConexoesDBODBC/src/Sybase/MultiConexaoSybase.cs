@@ -705,7 +705,7 @@ namespace ConexoesDBODBC.Sybase
             }
             catch
             {
-                if (VerificaReconexao()) UpdateDataSet(dataset, manager, dataTableName);
+                if (VerificaReconexao()) UpdateDataSet(dataset, manager, dataTableName, withTransaction);
                 else throw;
             }
             finally
