@@ -88,8 +88,14 @@ namespace ConexoesDBODBC
             // A new adapter and connection are created on every call, including each reconnection
             // attempt. The previous instances are replaced, not reused.
             Adapter = new OdbcDataAdapter();
-            // The connection string is built from the stored fields as Dsn, UID, PWD and con.
-            Conexao = new OdbcConnection("Dsn=" + isConexao + ";UID=" + isUsuario + ";PWD=" + isSenha + ";con=" + isIdentificadorConexao);
+            // The connection string is built from the stored fields as Dsn, UID, PWD and con. The
+            // data source name goes in as given (callers may add keys after it); the builder
+            // quotes the other values, so a semicolon in one stays part of that value.
+            OdbcConnectionStringBuilder construtor = new OdbcConnectionStringBuilder();
+            construtor["UID"] = isUsuario;
+            construtor["PWD"] = isSenha;
+            construtor["con"] = isIdentificadorConexao;
+            Conexao = new OdbcConnection("Dsn=" + isConexao + ";" + construtor.ConnectionString);
             Conexao.Open();
 
             // ibConectada is set only after Open succeeds, so the reconnection loop keeps going
@@ -368,14 +374,14 @@ namespace ConexoesDBODBC
         {
             //Procura no registro do windows o tipo da conexão
             ibConexaoRemota = false;
-            // Reads HKLM\SOFTWARE\ODBC\ODBC.INI\<DSN>. Every key along the path must exist,
-            // because OpenSubKey returns null for a missing key and the chain calls into its
-            // result. One thread at a time: under Mono, closing a key drops the handler of every
-            // open key of the same name, and a worker still reading the DSN's key then fails
-            // ("marked for deletion") and never connects.
+            // Reads HKLM\SOFTWARE\ODBC\ODBC.INI\<DSN>, or HKCU's for a user DSN; a DSN in
+            // neither counts as local. One thread at a time: under Mono, closing a key drops the
+            // handler of every open key of the same name, and a worker still reading the DSN's
+            // key then fails ("marked for deletion") and never connects.
             lock (ioLeituraRegistro)
-            using (RegistryKey lRegistro = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(asConexao))
+            using (RegistryKey lRegistro = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao) ?? Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao))
             {
+                if (lRegistro != null)
                 foreach (String lsValor in lRegistro.GetValueNames())
                 {
                     // Remote only when a value named tipoConexao holds exactly "2". Any other

@@ -199,4 +199,21 @@ public class MultiConexaoSybaseTests : IDisposable
         await Assert.ThrowsAnyAsync<Exception>(() => consulta);
         Assert.Equal(new[] { 1, 2, 3, 3 }, estadosAntiga);
     }
+
+    [Fact]
+    public void VerificaTipoConexao_DsnDoUsuario_LeOTipoNaChaveDoUsuario()
+    {
+        string dsn = "TesteUsuario" + Guid.NewGuid().ToString("N");
+        string chave = @"SOFTWARE\ODBC\ODBC.INI\" + dsn;
+        using (var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(chave))
+            k.SetValue("tipoConexao", "2");
+        try
+        {
+            Assert.True(conexao.VerificaTipoConexao(dsn));
+        }
+        finally
+        {
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(chave);
+        }
+    }
 }

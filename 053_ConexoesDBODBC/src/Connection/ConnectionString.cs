@@ -1,5 +1,6 @@
 using ConexoesDBODBC.Util;
 using System;
+using System.Data.Odbc;
 using System.Security;
 namespace ConexoesDBODBC.Connection
 {
@@ -36,11 +37,17 @@ namespace ConexoesDBODBC.Connection
         private string GetConnectionString()
         {
             string result = null;
-            string connectionString = "Dsn={0};UID={1};PWD={2};con={3}";
 
             if(ValidConnectionString()) {
+                // The data source name goes in as given: callers add keys after it (039's
+                // CharSet). The builder quotes the other values, so a semicolon in one stays
+                // part of that value.
                 // The password is converted to plain text here and stays in the returned string.
-                result = String.Format(connectionString, ODBCName, Username, StringUtil.SecureStringToString(Password), ConnectionIdentifier);
+                OdbcConnectionStringBuilder builder = new OdbcConnectionStringBuilder();
+                builder["UID"] = Username;
+                builder["PWD"] = StringUtil.SecureStringToString(Password);
+                builder["con"] = ConnectionIdentifier;
+                result = "Dsn=" + ODBCName + ";" + builder.ConnectionString;
             }
             
             return result;

@@ -60,9 +60,9 @@ namespace ConexoesDBODBC.SQLite {
         }
 
         /// <summary>
-        /// Reads the tipoConexao value under HKLM\SOFTWARE\ODBC\ODBC.INI\&lt;conexao&gt;; only the
-        /// value "2" marks the connection as remote. For eSocial with data center, the registry is
-        /// not read and the result is false.
+        /// Reads the tipoConexao value under HKLM\SOFTWARE\ODBC\ODBC.INI\&lt;conexao&gt;, or under
+        /// HKCU for a user DSN; only the value "2" marks the connection as remote. For eSocial with
+        /// data center, the registry is not read and the result is false.
         /// </summary>
         public override bool VerificaTipoConexao(string conexao) {
             IsConexaoRemota = false;
@@ -80,11 +80,11 @@ namespace ConexoesDBODBC.SQLite {
                 }
 
                 if (loConexaoRemota) {
-                    // Any missing subkey in this chain returns null and the next call throws, so
-                    // an unknown data source name makes this method throw rather than return
-                    // false.
-                    RegistryKey registry = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(conexao);
+                    // A data source missing under the local machine key is looked up as a user
+                    // DSN; one found in neither counts as local.
+                    RegistryKey registry = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao) ?? Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao);
 
+                    if (registry != null)
                     foreach (string key in registry.GetValueNames()) {
                         if (key == "tipoConexao" && registry.GetValue(key).ToString() == "2") {
                             IsConexaoRemota = true;

@@ -293,9 +293,9 @@ namespace ConexoesDBODBC.Sybase
 
         /// <summary>
         /// The link counts as remote only when the DSN's registry entry under
-        /// HKLM\SOFTWARE\ODBC\ODBC.INI has a value tipoConexao equal to "2". The lookup is skipped
-        /// for eSocial in the data center and when IsVerificarTipoConexao is false. In those cases
-        /// the result is false.
+        /// HKLM\SOFTWARE\ODBC\ODBC.INI, or under HKCU for a user DSN, has a value tipoConexao
+        /// equal to "2". The lookup is skipped for eSocial in the data center and when
+        /// IsVerificarTipoConexao is false. In those cases the result is false.
         /// </summary>
         public override bool VerificaTipoConexao(string conexao)
         {
@@ -326,9 +326,12 @@ namespace ConexoesDBODBC.Sybase
 
                 if (lb_ok)
                 {
-                    // Each OpenSubKey returns null for a missing key, so a DSN not registered
-                    // under the local machine key ends in an exception here.
-                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(conexao.Split(';')[0]);
+                    // A DSN missing under the local machine key is looked up as a user DSN; one
+                    // found in neither counts as local.
+                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao.Split(';')[0]);
+                    if (readKey == null)
+                        readKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao.Split(';')[0]);
+                    if (readKey != null)
                     foreach (String keyName in readKey.GetValueNames())
                     {
                         if (keyName == "tipoConexao" && readKey.GetValue(keyName).ToString() == "2")

@@ -72,9 +72,13 @@ namespace ConexoesDBODBC.Sybase
                     isSenha = asSenha;
                     isIdentificadorConexao = asIdentificadorConexao;
 
-                    // The connection string is concatenated from the raw values. A semicolon in
-                    // any of them changes which keys the driver sees.
-                    Conexao = new OdbcConnection("Dsn=" + asConexao + ";UID=" + asUsuario + ";PWD=" + asSenha + ";con=" + asIdentificadorConexao);
+                    // The data source name goes in as given; the builder quotes the user, password
+                    // and identifier, so a semicolon in one of them stays part of that value.
+                    OdbcConnectionStringBuilder construtor = new OdbcConnectionStringBuilder();
+                    construtor["UID"] = asUsuario;
+                    construtor["PWD"] = asSenha;
+                    construtor["con"] = asIdentificadorConexao;
+                    Conexao = new OdbcConnection("Dsn=" + asConexao + ";" + construtor.ConnectionString);
                     Conexao.Open();
                     verificaTipoConexao(asConexao);
                     // Ends the retry loop in reconectar once this connect succeeds.
@@ -265,7 +269,10 @@ namespace ConexoesDBODBC.Sybase
                 }
                 if (lb_ok)
                 {
-                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("ODBC").OpenSubKey("ODBC.INI").OpenSubKey(asConexao);
+                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao);
+                    if (readKey == null)
+                        readKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao);
+                    if (readKey != null)
                     foreach (String keyName in readKey.GetValueNames())
                     {
                         if (keyName == "tipoConexao" && readKey.GetValue(keyName).ToString() == "2")
