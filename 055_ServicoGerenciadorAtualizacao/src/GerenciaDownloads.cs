@@ -61,9 +61,16 @@ namespace ServicoGerenciadorAtualizacao
 
         private void EnviarEmailNotificacaoInicioDoDownload(DadosDownload arquivoFazerDownload)
         {
-            if (EmailUtil.notificaEmail(1))
+            try
             {
-                Email.MailBeeCtrl.Notificacao(Email.MailBeeCtrl.NOTIFICA.INICIAR, arquivoFazerDownload);
+                if (EmailUtil.notificaEmail(1))
+                {
+                    Email.MailBeeCtrl.Notificacao(Email.MailBeeCtrl.NOTIFICA.INICIAR, arquivoFazerDownload);
+                }
+            }
+            catch (Exception e)
+            {
+                Notificacao.Log("Download->EnviarEmailNotificacaoInicioDoDownload() : " + e.Message);
             }
         }
 

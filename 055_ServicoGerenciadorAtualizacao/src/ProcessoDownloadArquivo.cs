@@ -87,7 +87,14 @@ namespace ServicoGerenciadorAtualizacao
                 _arquivoDownload.Status = 1;
                 Notificacao.Informacao(_arquivoDownload.NomeSistema + " versão " + _arquivoDownload.Versao + _arquivoDownload.GetMensagemAtualizacao() + " - Fim do download. Arquivo: " + _arquivoDownload.GetPath());
                 
-                if (EmailUtil.notificaEmail(2)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.CONCLUIDO, _arquivoDownload);
+                try
+                {
+                    if (EmailUtil.notificaEmail(2)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.CONCLUIDO, _arquivoDownload);
+                }
+                catch (System.Exception e)
+                {
+                    Notificacao.Log("ProcessoDownloadArquivo->DisponibilizarArquivoParaUsuario() : " + e.Message);
+                }
 
             }
             catch (System.Exception ex)
@@ -125,7 +132,14 @@ namespace ServicoGerenciadorAtualizacao
         private void NotificarErroAoFazerDownloadDoArquivo()
         {
             _arquivoDownload.Status = 2;
-            if (EmailUtil.notificaEmail(3)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.AVISO, _arquivoDownload);
+            try
+            {
+                if (EmailUtil.notificaEmail(3)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.AVISO, _arquivoDownload);
+            }
+            catch (System.Exception e)
+            {
+                Notificacao.Log("ProcessoDownloadArquivo->NotificarErroAoFazerDownloadDoArquivo() : " + e.Message);
+            }
         }
     }
 }
