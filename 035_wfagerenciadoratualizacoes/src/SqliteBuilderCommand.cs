@@ -17,8 +17,8 @@ namespace wfa_gerenciador_atualizacoes
         public Method MethodCommand { get; set; }
 
         /// <summary>
-        /// A value rejected by Utils.IsSecure becomes empty instead of throwing, which for UPDATE
-        /// means no WHERE and every row changes.
+        /// A value rejected by Utils.IsSecure is refused with an ArgumentException and the previous
+        /// value is kept.
         /// </summary>
         public string ClausulaWhere
         {
@@ -34,7 +34,7 @@ namespace wfa_gerenciador_atualizacoes
                 }
                 else
                 {
-                    clausulaWhere = string.Empty;
+                    throw new ArgumentException("Invalid WHERE clause.", "value");
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
@@ -16,8 +17,8 @@ namespace ServicoGerenciadorAtualizacao
         public Method MethodCommand { get; set; }
 
         /// <summary>
-        /// A WHERE text that contains ';' is silently replaced by an empty string, which leaves an
-        /// UPDATE unfiltered, applying to every row.
+        /// A WHERE text that contains ';' is rejected with an ArgumentException and the previous
+        /// value is kept.
         /// </summary>
         public string ClausulaWhere
         {
@@ -30,7 +31,7 @@ namespace ServicoGerenciadorAtualizacao
                 }
                 else
                 {
-                    clausulaWhere = string.Empty;
+                    throw new ArgumentException("Invalid WHERE clause.", "value");
                 }
             }
         }
