@@ -20,9 +20,9 @@ namespace ConexoesDB
 
             try
             {
-                // New=False asks the provider not to create a new database file, so a missing path
+                // FailIfMissing=True asks the provider not to create a new database file, so a missing path
                 // should fail here and Conecta returns false.
-                SQLiteConexao = new SQLiteConnection("Data Source=" + as_path_banco + ";Version=3;New=False;Compress=True;");
+                SQLiteConexao = new SQLiteConnection("Data Source=" + as_path_banco + ";Version=3;New=False;Compress=True;FailIfMissing=True;");
                 SQLiteConexao.Open();
                 ll_conecta = true;
             }
@@ -46,13 +46,12 @@ namespace ConexoesDB
 
                 //O objeto SQLCommand executa a SQL sql_text
                 SQLCommand.CommandText = sql_text;
-                // Returns the rows changed; any error, including no prior Conecta, leaves qtd at
-                // 0, indistinguishable from a command that changed nothing.
+                // Returns the rows changed; any error, including no prior Conecta, returns -1.
                 qtd = SQLCommand.ExecuteNonQuery();
             }
             catch (Exception)
             {
-
+                qtd = -1;
             }
             return qtd;
         }
