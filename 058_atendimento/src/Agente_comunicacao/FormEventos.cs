@@ -55,6 +55,10 @@ namespace Agente_comunicacao
 					}
 				}
 				listEventos.SmallImageList = imageListEventos;
+				if (entradas.Count > limite)
+				{
+					entradas.RemoveRange(0, entradas.Count - (int)limite);
+				}
 				foreach (EventLogEntry entrada in entradas)
 				{
 					if (quantidade >= limite)
