@@ -65,7 +65,7 @@ namespace atendimento.AtendimentoOnvio
                                     loClausula.coluna = coluna.ToString();
                                     loClausula.valor = linha[loClausula.coluna].ToString();
 
-                                    if (coluna.DataType.ToString().ToLower().Contains("date"))
+                                    if (coluna.DataType.ToString().ToLower().Contains("date") && linha[coluna] != DBNull.Value)
                                     {
                                         loClausula.valor = Convert.ToDateTime(loClausula.valor).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                                     }
