@@ -202,7 +202,7 @@ namespace atendimento.AtendimentoOnvio
                     {
                         if (aDataTableXml.Columns.Contains(dadosColuna.nomeColuna))
                         {
-                            loNovaLinha[dadosColuna.nomeColuna] = linha[dadosColuna.nomeColuna];
+                            loNovaLinha[dadosColuna.nomeColuna] = linha[dadosColuna.nomeColuna] is DBNull ? linha[dadosColuna.nomeColuna] : formatarValor(linha[dadosColuna.nomeColuna], aDataTableBanco.Columns[dadosColuna.nomeColuna].DataType);
                         }
                         else if (string.IsNullOrEmpty(dadosColuna.isValorPadrao) == false)
                         {
