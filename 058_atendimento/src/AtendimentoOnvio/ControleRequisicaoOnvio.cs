@@ -535,12 +535,14 @@ namespace atendimento.AtendimentoOnvio
                             }
                             else
                             {
+                                lRetorno.sucesso = false;
                                 lRetorno.codigoAdicional = -2;
                                 iDadosAcaoOnvio.isErro = "Sessão de login não autenticada";
                                 iDadosAcaoOnvio.isMensagemPersolizadaLimiteRequisicoes = "Erro realizando login: Credenciais do usuário estão inválidas. Solicite ao usuário GERENTE que as informe corretamente em seu cadastro.";
                             }
                             break;
                         case HttpStatusCode.ServiceUnavailable:
+                            lRetorno.sucesso = false;
                             lRetorno.codigoAdicional = -3;
                             iGravaLog.gravarLog("Serviço indisponível ou em manutenção\n Retorno com erro: " + lResposta.Conteudo);
                             break;
@@ -754,6 +756,7 @@ namespace atendimento.AtendimentoOnvio
                             }
                             break;
                         case HttpStatusCode.ServiceUnavailable:
+                            lRetorno.sucesso = false;
                             lRetorno.codigoAdicional = -3;
                             gravarLogRequisicao(aDadosRequisicao, lResposta, "Serviço indisponível ou em manutenção");
                             break;
