@@ -187,9 +187,8 @@ namespace atendimento.AtendimentoOnvio.Custos
                     }
                     if (!string.IsNullOrEmpty(status) && requestDate.HasValue && status.Equals(CostItemBatchResultStatus.SUCCESS.ToString(), StringComparison.InvariantCultureIgnoreCase))
                     {
-                        // With no previous cleanup date the comparison is false, so cleanup is
-                        // never scheduled from here.
-                        if (requestDate > custosGeralDao.dataUltimaLimpeza)
+                        // With no previous cleanup date, any successful cancellation schedules cleanup.
+                        if (custosGeralDao.dataUltimaLimpeza == null || requestDate > custosGeralDao.dataUltimaLimpeza)
                         {
                             custosGeralDao.statusLimpezaDados = StatusLimpezaDados.ExecutarLimpeza;
                             this.onvioDadosContabil.AtualizaDados(custosGeralDao);
