@@ -142,6 +142,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
 		private MultiConexaoSybase iConexao { get; set; }
 		private ControleThread iControleThread { get; set; }
 		private Boolean ibTentarReiniciarNovamente { get; set; }
+		private Estagio ioEstagioReiniciar { get; set; }
 		private ThreadControleDadosEscritorio iThreadPai { get; set; }
 		#endregion
 		#region Meus Métodos Threads
@@ -197,10 +198,12 @@ namespace atendimento.AtendimentoOnvio.Migracao
 						// calls so the restart is retried on the next poll.
 						if((loRetorno.sucesso && loRetorno.codigoAdicional == ESTAGIO_ALTERADO) || ibTentarReiniciarNovamente) {
 							// objetoAdicional holds the new Estagio only when codigoAdicional is
-							// ESTAGIO_ALTERADO; on a retry pass alone it may still hold
-							// DadosEstagiosMigracao and the cast throws, which the catch below
-							// logs.
-							loRetorno.sucesso = verificaReiniciarGrupos((Estagio)loRetorno.objetoAdicional);
+							// ESTAGIO_ALTERADO; on a retry pass alone the stage kept from the
+							// earlier change is used.
+							if(loRetorno.sucesso && loRetorno.codigoAdicional == ESTAGIO_ALTERADO) {
+								ioEstagioReiniciar = (Estagio)loRetorno.objetoAdicional;
+							}
+							loRetorno.sucesso = verificaReiniciarGrupos(ioEstagioReiniciar);
 							ibTentarReiniciarNovamente = !loRetorno.sucesso;
 						}
 
