@@ -109,6 +109,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
             {
                 this.iDadosAcao.isErro = "Erro ao processar o recebimento do grupo de sincronização de chaves: " + lEx.Message;
                 this.iGravaLog.gravarLog(this.iDadosAcao.isErro, (int)WriteLogConstants.ErroLog, (short)TipoLogOperacao.Gravacao);
+                lmRetorno = GeneralReturns.Error;
             }
 
             // Every Error path, including exceptions caught here, records an error action.
