@@ -49,6 +49,7 @@ namespace atendimento.AtendimentoOnvio
             Guid loGuidRetornoCadastro = Guid.Empty;
             Guid loGuidRetornoOnvio = Guid.Empty;
             string lsGuid = "";
+            string lsGuidOnvio = "";
             // The GUID lookup and the status query only happen for actions not yet linked to a
             // record.
             if (iDadosAcaoOnvio.iGuidContabil == Guid.Empty)
@@ -65,18 +66,20 @@ namespace atendimento.AtendimentoOnvio
                     // built for a real GUID.
                     lsGuid = "NULL";
                 }
+                // Without an Onvio GUID the accounting argument is passed again as the second one.
+                lsGuidOnvio = lsGuid;
                 if (loGuidRetornoOnvio != Guid.Empty)
                 {
                     iDadosAcaoOnvio.iGuidOnvio = loGuidRetornoOnvio;
-                    string lsGuidOnvio = "'" + iDadosAcaoOnvio.iGuidOnvio.ToString().ToUpper() + "'";
+                    lsGuidOnvio = "'" + iDadosAcaoOnvio.iGuidOnvio.ToString().ToUpper() + "'";
                 }
                 loStb.Length = 0;
                 loStb.Append("SELECT DSDBA.FG_GET_STATUS_INSERIR_ACAO_ONVIO(");
                 loStb.Append((int)iDadosAcaoOnvio.iDadosTabela.iTransferTables);
-                // The same GUID is passed for both GUID arguments of the function, not the Onvio
-                // one.
+                // The accounting GUID and the Onvio GUID are passed as the two GUID arguments of
+                // the function.
                 loStb.Append(", " + lsGuid);
-                loStb.Append(", " + lsGuid);
+                loStb.Append(", " + lsGuidOnvio);
                 loStb.Append(", " + iDadosAcaoOnvio.ilCodigoEmpresa);
                 loStb.Append(", " + iDadosAcaoOnvio.ilIFilial);
                 loStb.Append(", " + iDadosAcaoOnvio.ilCodigoAcao);
