@@ -391,6 +391,7 @@ namespace atendimento.AtendimentoOnvio
                     {
                         sw.Write(asBase64);
                         sw.Flush();
+                        cs.FlushFinalBlock();
                         retorno = output.ToArray();
                     }
                 }

@@ -27,9 +27,10 @@ namespace atendimento.AtendimentoOnvio.Publicacao.Util
                     {
                         loStreamWriter.Write(asBase64);
                         loStreamWriter.Flush();
+                        loCryptoStream.FlushFinalBlock();
 
-                        // The bytes are read after Flush and before the CryptoStream is disposed,
-                        // so any final block the transform holds back may not be included yet.
+                        // The bytes are read after the final block is flushed,
+                        // so every block the transform produces is included.
                         laRetorno = loMemoryStream.ToArray();
                     }
                 }
