@@ -381,6 +381,7 @@ namespace atendimento.AtendimentoOnvio
             lSelect.Append("   AND STATUS = " + (int)ActionStatus.Success);
             lSelect.Append("   AND ENDPOINT_EXCLUSAO IS NOT NULL");
             lSelect.Append("   AND GUID_ONVIO IS NOT NULL");
+            lSelect.Append(" ORDER BY CODIGO DESC");
 
             using (DataTable lDt = iConexao.getDadosSelect(lSelect.ToString(), "ACOES_INCLUSAO_CORRESPONDENTES"))
             {

@@ -164,8 +164,7 @@ namespace atendimento.Threads.Acao.Onvio.Operation
         }
 
         /// <summary>
-        /// Looks up the finished insert of the same table and accounting GUID; only the first row
-        /// is used if several match.
+        /// Looks up the most recent finished insert of the same table and accounting GUID.
         /// </summary>
         protected bool buscarDadosRetornadosOnvioAcaoInclusao(AtendimentoOnvio.DadosAcaoOnvio aDadosAcaoOnvio)
         {
@@ -182,6 +181,7 @@ namespace atendimento.Threads.Acao.Onvio.Operation
             lSB.Append("   AND STATUS = " + (int)ActionStatus.Finished);
             lSB.Append("   AND ENDPOINT_EXCLUSAO IS NOT NULL");
             lSB.Append("   AND GUID_ONVIO IS NOT NULL");
+            lSB.Append(" ORDER BY CODIGO DESC");
 
             //busca guid e endpoint da ação de inclusão correspondente já processada
             using (DataTable lACOES = iConexao.getDadosSelect(lSB.ToString(), "ACOES_INCLUSAO_CORRESPONDENTES"))
