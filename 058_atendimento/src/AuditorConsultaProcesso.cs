@@ -103,8 +103,9 @@ namespace atendimento
                             llRelatorio = Convert.ToInt64(o["diagnostico"]["relatorio"]);                  // quantidade de relatórios encontrados no processamento
 
                             // The status is saved before branching, so even a status no case below
-                            // handles is recorded.
-                            atualizarStatusProcesso(alCodigoProcesso, llStatus);
+                            // handles is recorded; CONCLUIDO is saved only after its result is stored.
+                            if (llStatus != (long)STATUS_PROCESSO.CONCLUIDO)
+                                atualizarStatusProcesso(alCodigoProcesso, llStatus);
 
                             switch (llStatus)
                             {
@@ -114,19 +115,20 @@ namespace atendimento
                                     result = Enums.GeneralReturns.IgnoreAction;
                                     break;
 
-                                // If the result request fails, the status is already CONCLUIDO in
-                                // the table and the query in consultar excludes it, so the result
-                                // is never fetched again.
+                                // CONCLUIDO is saved only after the result and every audit are
+                                // stored, so a failed request is retried in the next cycle.
                                 case (long)STATUS_PROCESSO.CONCLUIDO:
                                     {
                                         if (processarResultadoProcesso(alCodigoProcesso, ref strResultado) == Enums.GeneralReturns.Success)
                                         {
-                                            // The summary row is written before the audits; if an
-                                            // audit request fails later, the summary remains and
-                                            // the remaining audits are skipped.
-                                            this.incluirProcessoBanco(alCodigoProcesso, strResultado, llErro, llAdvertencia, llBeneficio, llRelatorio);
-                                            this.processarAuditorias(alCodigoProcesso, strResultado);
-                                            result = Enums.GeneralReturns.Success;
+                                            // The summary row is written only after all audits
+                                            // are stored.
+                                            if (this.processarAuditorias(alCodigoProcesso, strResultado) == Enums.GeneralReturns.Success)
+                                            {
+                                                this.incluirProcessoBanco(alCodigoProcesso, strResultado, llErro, llAdvertencia, llBeneficio, llRelatorio);
+                                                atualizarStatusProcesso(alCodigoProcesso, llStatus);
+                                                result = Enums.GeneralReturns.Success;
+                                            }
                                         }
                                         break;
                                     }
@@ -157,12 +159,12 @@ namespace atendimento
         }
         /// <summary>
         /// Downloads each audit listed in the process result and stores it. It stops at the first
-        /// non-OK response, and audits already inserted stay in the table. With no audits listed it
-        /// returns Error.
+        /// non-OK response, and audits already inserted stay in the table and are skipped on the
+        /// next attempt. With no audits listed it returns Success.
         /// </summary>
         private Enums.GeneralReturns processarAuditorias(long alCodigoProcesso, string asConteudoProcesso)
         {
-            Enums.GeneralReturns result = Enums.GeneralReturns.Error;
+            Enums.GeneralReturns result = Enums.GeneralReturns.Success;
             System.Collections.Generic.List<long> lstArquivosId = new System.Collections.Generic.List<long>();
             string strUrlAuditoria = "";
             RequisicaoRESTFul requisicao;
@@ -175,6 +177,9 @@ namespace atendimento
                 foreach (long llArquivo in lstArquivosId)
                 {
                     liLinha++;
+                    // Audits stored by an earlier attempt of this process are not downloaded again.
+                    if (isAuditoriaGravada(alCodigoProcesso, llArquivo))
+                        continue;
                     // Both placeholders are replaced textually, e.g. process 12 and audit 7 give
                     // ".../processo/12/auditoria/7".
                     strUrlAuditoria = "http://resultado.asisprojetos.com.br/api/v1/resultado/processo/:codigoprocesso/auditoria/:codigoauditoria".Replace(":codigoprocesso", alCodigoProcesso.ToString()).Replace(":codigoauditoria", llArquivo.ToString());
@@ -200,6 +205,15 @@ namespace atendimento
                 }
             }
             return result;
+        }
+
+        private bool isAuditoriaGravada(long alProcesso, long alAuditoria)
+        {
+            string strSql = "SELECT CODIGO_AUDITORIA FROM BETHADBA.GERESULTADO_PROCESSO_AUDITOR WHERE CODIGO_PROCESSO = " + alProcesso.ToString() + " AND CODIGO_AUDITORIA = " + alAuditoria.ToString();
+            using (System.Data.DataTable dtb = iConexao.getDadosSelect(strSql, "GERESULTADO_PROCESSO_AUDITOR"))
+            {
+                return dtb.Rows.Count > 0;
+            }
         }
 
         private void inserirAuditoriaBanco(long alProcesso, long alAuditoria, string asConteudo)
