@@ -227,8 +227,8 @@ namespace atendimento
         }
 
         /// <summary>
-        /// Reads the local timestamp, fetches the server version, records it, and downloads
-        /// solutions only when the server is newer. Returns false when the local read fails or the
+        /// Reads the local timestamp, fetches the server version, inserts the version row when the
+        /// table is empty, and downloads solutions only when the server is newer. Returns false when the local read fails or the
         /// download fails. When the server request fails it returns true, because atualizacaoManual
         /// is untouched.
         /// </summary>
@@ -258,7 +258,7 @@ namespace atendimento
                 atualizacaoManual = false;
             }
 
-            if (atualizacaoManual && requisicaoVersoes(out axmlVersaoTabelasRequisicao))
+            if (atualizacaoManual && requisicaoVersoes(out axmlVersaoTabelasRequisicao) && axmlVersaoTabelasRequisicao != null)
             {
                 if (!String.IsNullOrEmpty(dh_solucoes_db))
                 {
@@ -272,9 +272,9 @@ namespace atendimento
                 {
                     haAtualizacao = true;
                 }
-                // Inserts the version row when the table is empty. Otherwise it writes the
-                // server's timestamp here, before the download below has run.
-                atualizaVersaoTabelas(axmlVersaoTabelasRequisicao, qtdDBVersaoTabelas <= 0);
+                // Inserts the version row when the table is empty. The server's timestamp is
+                // written by atualizaDadosBanco only after the download below succeeds.
+                if (qtdDBVersaoTabelas <= 0) atualizaVersaoTabelas(axmlVersaoTabelasRequisicao, true);
                 if (haAtualizacao) iGravaLog.gravarLog("Inicio processo de download de pacotes de central de solucoes.", (long)Globais.TipoLog.InformacaoQuiet);
                 if (atualizacaoManual)
                 {
@@ -399,7 +399,7 @@ namespace atendimento
             retorno = true;
             if (requisicaoSolucoes(as_data_hora_solucoes_db, out listaPerguntaSolucoes))
             {
-                foreach (XMLPerguntaSolucoes xmlPerguntaSolucoes in listaPerguntaSolucoes)
+                foreach (XMLPerguntaSolucoes xmlPerguntaSolucoes in listaPerguntaSolucoes ?? new List<XMLPerguntaSolucoes>())
                 {
                     try
                     {
@@ -431,7 +431,7 @@ namespace atendimento
                         else
                         {
                             sb.Length = 0;
-                            sb.Append("UPDATE BETHADBA.GECSPERGUNTAS_SOLUCOES SET CODIGO = " + formataNumero(xmlPerguntaSolucoes.Codigo));
+                            sb.Append("UPDATE BETHADBA.GECSPERGUNTAS_SOLUCOES SET CODIGO = " + (String.IsNullOrEmpty(xmlPerguntaSolucoes.Codigo) ? "null" : formataNumero(xmlPerguntaSolucoes.Codigo)));
                             sb.Append(", SISTEMA = " + (String.IsNullOrEmpty(xmlPerguntaSolucoes.Sistema) ? "null" : "" + formataNumero(xmlPerguntaSolucoes.Sistema) + ""));
                             sb.Append(", MODULO = " + (String.IsNullOrEmpty(xmlPerguntaSolucoes.Modulo) ? "null" : "" + formataNumero(xmlPerguntaSolucoes.Modulo) + ""));
                             sb.Append(", CLASSIFICACAO = " + (String.IsNullOrEmpty(xmlPerguntaSolucoes.Classificacao) ? "null" : "" + formataNumero(xmlPerguntaSolucoes.Classificacao) + ""));
