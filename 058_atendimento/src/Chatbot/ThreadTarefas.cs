@@ -63,14 +63,14 @@ namespace atendimento.Chatbot
         }
 
         /// <summary>
-        /// Does not null the field, so after the first cycle processoThread sees a non-null
-        /// connection and never calls conectarBanco again.
+        /// Nulls the field, so the next cycle of processoThread calls conectarBanco again.
         /// </summary>
         private void desconectarBanco()
         {            
             if (iConexao != null)
             {
                 iConexao.desconectar();
+                iConexao = null;
             }
         }
 
@@ -288,8 +288,8 @@ namespace atendimento.Chatbot
         }
 
         /// <summary>
-        /// One failing request aborts the rest of the batch, because the catch is outside the loop.
-        /// Those remaining requests are retried on the next poll.
+        /// One failing request is logged and skipped, and the rest of the batch continues.
+        /// The failed request is retried on the next poll.
         /// </summary>
         private void gravarAcoes(List<DadosAcaoChatbot> listaDadosAcaoChatbot){
             try{
@@ -297,6 +297,8 @@ namespace atendimento.Chatbot
                 
                 foreach (DadosAcaoChatbot dacb in listaDadosAcaoChatbot)
                 {                    
+                    try
+                    {
                     // Throws if the parameters lack "version". A null token gives a null string,
                     // and CompareTo(null) is positive, so a missing value passes.
                     bool retornoVersao = verificaVersaoContabil((string)JObject.Parse(dacb.Parametros.ToString()).SelectToken("version"));
@@ -356,8 +358,8 @@ namespace atendimento.Chatbot
                         dr["GUID_ONVIO_ESCRITORIO"] = dacb.GuidOnvioEscritorio;
                         dr["GUID_ONVIO_EMPRESA"] = dacb.GuidOnvioEmpresa;
                         dr["GUID_CONTATO"] = dacb.GuidContato;
-                        // Throws if DadosContato or Parametros is null, which aborts the remaining
-                        // items.
+                        // Throws if DadosContato or Parametros is null, which skips this
+                        // item.
                         dr["DADOS_CONTATO"] = dacb.DadosContato.ToString();
                         dr["GUID_RELATORIO"] = dacb.GuidRelatorio;
                         if (dados.Codigo.HasValue)
@@ -400,6 +402,11 @@ namespace atendimento.Chatbot
                         {
                             inserirErro(erro);
                         }
+                    }
+                    }
+                    catch (Exception e)
+                    {
+                        ControleEventLog.of_incluir_log("Erro.\n\nMensagem: " + e.Message + "\n\nDetalhes:\n\n" + e.StackTrace, "Erro");
                     }
                 }
             }
