@@ -208,7 +208,9 @@ namespace Conexao {
                 return null;
             } catch (Exception ex) {
                 var falha = new Cadastro.ResultadoSondagem();
-                falha.DefinirEstado(atendimento.EstadoBanco.Indisponivel);
+                falha.DefinirEstado(ehTemporaria(ex)
+                    ? atendimento.EstadoBanco.IndisponivelTemporario
+                    : atendimento.EstadoBanco.Indisponivel);
                 falha.DefinirDuracao(sw.ElapsedMilliseconds);
                 falha.DefinirErro(ex);
                 return this.RegistrarFalha(falha);
