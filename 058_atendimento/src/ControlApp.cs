@@ -375,7 +375,7 @@ namespace atendimento
 
         public void of_set_language(string asLanguage)
         {
-            LanguageResource = "Agente_comunicacao." + asLanguage;
+            LanguageResource = "atendimento." + asLanguage;
         }
 
         public ApplicationDataDefault of_get_ApplicationData()
@@ -409,10 +409,10 @@ namespace atendimento
                     }
                     ControleEventLog.NomeConexao = Regedit.isNomeConexao;
                     ControleEventLog.ibDataCenter = true;
-                    // The path gets a trailing backslash, then any doubled backslashes collapse to
-                    // one.
+                    // The path gets a trailing backslash, then doubled backslashes collapse to
+                    // one, except a leading network-share prefix.
                     ControleEventLog.CaminhoLog = Regedit.isCaminhoLog + "\\";
-                    ControleEventLog.CaminhoLog = ControleEventLog.CaminhoLog.Replace(@"\\", @"\");
+                    ControleEventLog.CaminhoLog = (ControleEventLog.CaminhoLog.StartsWith(@"\\") ? @"\" : "") + ControleEventLog.CaminhoLog.Replace(@"\\", @"\");
                 }
             }
             catch (Exception exc)
