@@ -42,9 +42,9 @@ namespace atendimento
                         try
                         {
                             ServiceControl = new ServiceController(SERVICENAME);
-                            serviceIsActive();
+                            ServiceControllerStatus lStatusInicial = ServiceControl.Status;
                         }
-                        catch
+                        catch (InvalidOperationException)
                         {
                             MessageBox.Show("Serviço não instalado, Impossivel executar este aplicativo.");
 
@@ -146,9 +146,9 @@ namespace atendimento
                 {
                     if (ex.InnerException != null)
                     {
-                        Win32Exception IsException = new Win32Exception(ex.InnerException.Message);
+                        Win32Exception IsException = ex.InnerException as Win32Exception;
 
-                        if (ex.InnerException.Message == IsException.Message && IsException.NativeErrorCode == 5 && abForceWithAdmin != false)//---- 5 = Permission Denied
+                        if (IsException != null && ex.InnerException.Message == IsException.Message && IsException.NativeErrorCode == 5 && abForceWithAdmin != false)//---- 5 = Permission Denied
                         {
                             // Sends the current user's SID to AgenteRegedit.exe, then retries once
                             // with abForceWithAdmin false. A second denial is then reported
