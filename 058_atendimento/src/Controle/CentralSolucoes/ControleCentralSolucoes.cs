@@ -126,6 +126,8 @@ namespace atendimento.Controle.CentralSolucoes
             {
                 string lsMensagem = tlse.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro na atualização da Central de Soluções");
                 iGravaLog.gravarLog(lsMensagem, 1, 0);
+                asResultadoRequisicao = "";
+                return false;
             }
             catch (WebException webex)
             {
@@ -178,6 +180,8 @@ namespace atendimento.Controle.CentralSolucoes
                 catch (Exception ex)
                 {
                     iGravaLog.gravarLog("Problema ao parsear XML de versões de tabela : " + ex.Message, 1, 0);
+                    axmlVersaoTabelas = null;
+                    bRet = false;
                 }
             }
             else
@@ -226,7 +230,10 @@ namespace atendimento.Controle.CentralSolucoes
                     {
                         bAtualiza = true;
                     }
-                    atualizaVersaoTabelas(lxmlVersaoTabelas, (iQt <= 0));
+                    if (iQt <= 0)
+                    {
+                        atualizaVersaoTabelas(lxmlVersaoTabelas, true);
+                    }
 
                     if (bAtualiza)
                     {
@@ -378,7 +385,7 @@ namespace atendimento.Controle.CentralSolucoes
                         else
                         {
                             sCampos.Length = 0;
-                            sCampos.Append("UPDATE BETHADBA.GECSPERGUNTAS_SOLUCOES SET CODIGO = " + valorSQLNumerico(pergunta.Codigo));
+                            sCampos.Append("UPDATE BETHADBA.GECSPERGUNTAS_SOLUCOES SET CODIGO = " + (!String.IsNullOrEmpty(pergunta.Codigo) ? valorSQLNumerico(pergunta.Codigo) : "null"));
                             sCampos.Append(", SISTEMA = " + (!String.IsNullOrEmpty(pergunta.Sistema) ? valorSQLNumerico(pergunta.Sistema) : "null"));
                             sCampos.Append(", MODULO = " + (!String.IsNullOrEmpty(pergunta.Modulo) ? valorSQLNumerico(pergunta.Modulo) : "null"));
                             sCampos.Append(", CLASSIFICACAO = " + (!String.IsNullOrEmpty(pergunta.Classificacao) ? valorSQLNumerico(pergunta.Classificacao) : "null"));
