@@ -242,7 +242,7 @@ namespace atendimento.Controle
 
         /// <summary>
         /// Appends to iSqlLogFRP rather than running it, so rows build up until InsertLogFrp; the
-        /// builder is never cleared here, so later inserts resend earlier rows.
+        /// builder is cleared there after each insert attempt.
         /// </summary>
         private void MontarLogFrpSession(SolbenorCredentialsUsuario aOnvioCredentialsUsuario, RequisicaoRESTFulResposta lResposta)
         {
@@ -319,6 +319,10 @@ namespace atendimento.Controle
             catch (System.Exception e)
             {
                 iGravaLog.gravarLog("Erro salvando log FRP: " + e.Message, GravaLog.NORMAL);
+            }
+            finally
+            {
+                iSqlLogFRP.Clear();
             }
         }
 
