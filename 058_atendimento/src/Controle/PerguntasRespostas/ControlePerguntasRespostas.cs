@@ -208,6 +208,7 @@ namespace atendimento.Controle.PerguntasRespostas
             {
                 string sMsgProblemaRequisicao = e.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro na atualização da ferramenta Perguntas e Respostas do módulo Conteúdo");
                 iGravaLog.gravarLog(sMsgProblemaRequisicao);
+                return false;
             }
             catch (WebException e)
             {
@@ -270,6 +271,7 @@ namespace atendimento.Controle.PerguntasRespostas
                 catch (Exception e)
                 {
                     iGravaLog.gravarLog("Problema ao parsear XML de versões de tabela : " + e.Message);
+                    bRetorno = false;
                 }
             }
             else
@@ -521,9 +523,10 @@ namespace atendimento.Controle.PerguntasRespostas
                 catch(Exception e)
                 {
                     iGravaLog.gravarLog("Problema ao parsear XML tabela de areas : " + e.Message);
+                    bRetorno = false;
                 }
 
-                aListaXMLArea = axmlAreas.Area;
+                aListaXMLArea = axmlAreas?.Area;
             }
             else
             {
@@ -641,9 +644,10 @@ namespace atendimento.Controle.PerguntasRespostas
                 catch (Exception e)
                 {
                     iGravaLog.gravarLog("Problema ao parsear XML tabela de assuntos : " + e.Message);
+                    bRetorno = false;
                 }
 
-                aListaAssunto = axmlAssuntos.Assunto;
+                aListaAssunto = axmlAssuntos?.Assunto;
             }
             else
             {
@@ -766,9 +770,10 @@ namespace atendimento.Controle.PerguntasRespostas
                 catch (Exception e)
                 {
                     iGravaLog.gravarLog("Problema ao parsear XML tabela de perguntas e respostas : " + e.Message);
+                    bRetorno = false;
                 }
 
-                aListaPerguntaResposta = axmlPerguntaRespostas.PerguntaResposta;
+                aListaPerguntaResposta = axmlPerguntaRespostas?.PerguntaResposta;
             }
             else
             {
