@@ -122,20 +122,19 @@ namespace atendimento
                         lsColunas.Append(",");
                         lsValores.Append(",");
                     }
-                    lsValores.Append(loXmlNodeGeral.SelectSingleNode(dadosColunaTabelaAuxiliar.getNomeNodeXml()).InnerText);
+                    lsValoresAux = loXmlNodeGeral.SelectSingleNode(dadosColunaTabelaAuxiliar.getNomeNodeXml()).InnerText;
                     if (dadosColunaTabelaAuxiliar.ibColunaBase64)
                     {
-                        lsValoresAux = lsValores.ToString();
-                        lsValores.Length = 0;
-                        lsValores.Append(Criptografia.descriptografarBase64(lsValoresAux));
+                        lsValoresAux = Criptografia.descriptografarBase64(lsValoresAux);
                     }
+                    lsValores.Append("'" + lsValoresAux.Replace("'", "''") + "'");
                     lsColunas.Append(dadosColunaTabelaAuxiliar.nomeColuna);
                     llControle++;
                 }
 
                 lsInsert.Length = 0;
                 lsInsert.Append("INSERT INTO " + iDadosAcao.iDadosTabela.iDadosTabelaAuxiliar.isNomeCriador + "." + iDadosAcao.iDadosTabela.iDadosTabelaAuxiliar.isNomeTabela);
-                lsInsert.Append("(" + lsColunas.ToString() + ", " + coluna + ") values( '" + lsValores.ToString().Replace("'", "''") + "', " + alSequencialTabelaPai + ");");
+                lsInsert.Append("(" + lsColunas.ToString() + ", " + coluna + ") values( " + lsValores.ToString() + ", " + alSequencialTabelaPai + ");");
                 //Atualiza flag que recebeu o xml
                 lsInsert.Append("UPDATE BETHADBA.EFATENDIMENTO_NFE_CATALOGO SET BAIXADO = 1, DATA_BAIXADO = '" + DateTime.Today.ToString("yyyy-MM-dd") + "' WHERE I_CATALOGO = " + alSequencialTabelaPai);
 
