@@ -101,8 +101,8 @@ namespace atendimento
 
                     if (DadosSessao.ibLoginGerenteValido)
                     {
-                        ls_post = "ps_username=" + DadosSessao.isUsuario
-                                    + "&ps_password=" + DadosSessao.isSenha
+                        ls_post = "ps_username=" + codificaValorPost(DadosSessao.isUsuario)
+                                    + "&ps_password=" + codificaValorPost(DadosSessao.isSenha)
                                     + "&ps_serie=" + DadosSessao.isNumeroSerie
                                     + "&ps_versao=" + DadosSessao.isVersaoBanco;
                         ls_xml = getRequisicao(DadosSessao.isUrlAtendimento, ls_post, false, true);
@@ -334,7 +334,7 @@ namespace atendimento
             XmlReturns loXmlRetorno;
             GeneralReturns lbRetornoRequisicao = GeneralReturns.Error;
 
-            ls_retorno = getRequisicao(DadosSessao.isUrlAtendimento, ls_post + asXml);
+            ls_retorno = getRequisicao(DadosSessao.isUrlAtendimento, ls_post + codificaValorPost(asXml));
             asRetorno = ls_retorno;
             // This stays RequestOk unless the default branch overwrites it with the actual code.
             // On a network failure the caller also sees RequestOk, so the GeneralReturns value is
@@ -694,6 +694,13 @@ namespace atendimento
             lsRetorno = lsRetorno.Replace("Ê", "%CA");
 
             return lsRetorno;
+        }
+
+        internal static string codificaValorPost(string asValor)
+        {
+            if (asValor == null)
+                return asValor;
+            return asValor.Replace("%", "%25").Replace("&", "%26").Replace("+", "%2B");
         }
 
         public GeneralReturns trataMensagemErroNaoVerificaTentativas(string as_mensagem)

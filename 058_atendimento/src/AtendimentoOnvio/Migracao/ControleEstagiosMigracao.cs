@@ -335,7 +335,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
 				String lsResponseContent = new ControleRequisicao() { iGravaLog = iGravaLog }.getRequisicao(
 					DadosSessao.isUrlAtendimento,
 					"ps_sessao=" + DadosSessao.isSessionID + "&" +
-					"ps_xml=" + asXML);
+					"ps_xml=" + ControleRequisicao.codificaValorPost(asXML));
 
 				// Assume o retorno como falso caso alguma condição a seguir não seja satisfatória.
 				loRetorno.sucesso = false;

@@ -39,9 +39,9 @@ namespace atendimento.AtendimentoOnvio.Migracao
                 try
                 {
                     this.iControleStatusGrupo.atualizaStatusGrupo(ExecutionGroupStatus.ConnectingDorleVex);
-                    // The form body is built unencoded; getRequisicao strips line breaks and
+                    // The user and password are form-encoded; getRequisicao strips line breaks and
                     // adjusts characters before sending.
-                    lsRequeicao = "ps_username=" + DadosSessao.isUsuario + "&ps_password=" + DadosSessao.isSenha + "&ps_serie=" + DadosSessao.isNumeroSerie + "&ps_versao=" + DadosSessao.isVersaoBanco;
+                    lsRequeicao = "ps_username=" + codificaValorPost(DadosSessao.isUsuario) + "&ps_password=" + codificaValorPost(DadosSessao.isSenha) + "&ps_serie=" + DadosSessao.isNumeroSerie + "&ps_versao=" + DadosSessao.isVersaoBanco;
 
                     lsRetornoLogin = this.getRequisicao(DadosSessao.isUrlMigracaoAtendimento, lsRequeicao, 
                         false, true);
@@ -120,7 +120,7 @@ namespace atendimento.AtendimentoOnvio.Migracao
             XmlReturns lmRetorno = XmlReturns.RequestOk;
             GeneralReturns lgRetorno = GeneralReturns.Error;
 
-            lsRetorno = this.getRequisicao(DadosSessao.isUrlMigracaoAtendimento, lsRequisicao + asXml, true, false);
+            lsRetorno = this.getRequisicao(DadosSessao.isUrlMigracaoAtendimento, lsRequisicao + codificaValorPost(asXml), true, false);
             asRetorno = lsRetorno;
             alCodigoRetorno = XmlReturns.RequestOk;
 

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using atendimento;
+using Microsoft.Win32;
+using Xunit;
+
+// The agent's request and version controllers, run in this process against a local listener and the
+// Sybase stand-in (stubs/Sybase).
+public class ControleTests
+{
+    static ControleTests()
+    {
+        SybaseStandIn.Start();
+        Registry.LocalMachine.CreateSubKey(@"SOFTWARE\ODBC\ODBC.INI\" + SybaseStandIn.Dsn).Close();
+    }
+
+    // Answers one request with HTTP 500 and gives back the body it received.
+    static async Task<string> ReceberUmPost(TcpListener ouvinte)
+    {
+        using (var cliente = await ouvinte.AcceptTcpClientAsync())
+        using (var fluxo = cliente.GetStream())
+        {
+            var recebido = new MemoryStream();
+            var buffer = new byte[8192];
+            int fimCabecalho = -1, tamanho = 0;
+            while (fimCabecalho < 0 || recebido.Length < fimCabecalho + tamanho)
+            {
+                int lidos = await fluxo.ReadAsync(buffer, 0, buffer.Length);
+                if (lidos == 0) break;
+                recebido.Write(buffer, 0, lidos);
+                string texto = Encoding.ASCII.GetString(recebido.ToArray());
+                if (fimCabecalho < 0 && (fimCabecalho = texto.IndexOf("\r\n\r\n")) >= 0)
+                {
+                    fimCabecalho += 4;
+                    var linha = texto.Substring(0, fimCabecalho).Split('\n').First(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase));
+                    tamanho = int.Parse(linha.Substring(linha.IndexOf(':') + 1).Trim());
+                }
+            }
+            var resposta = Encoding.ASCII.GetBytes("HTTP/1.1 500 Erro\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+            await fluxo.WriteAsync(resposta, 0, resposta.Length);
+            return Encoding.ASCII.GetString(recebido.ToArray(), fimCabecalho, tamanho);
+        }
+    }
+
+    [Fact]
+    public void RequisicaoEnviaOXmlInteiroNoFormulario()
+    {
+        const string xml = "<root><EMPRESA nome=\"Silva &amp; Filhos\" capital=\"10+5\"/></root>";
+        var ouvinte = new TcpListener(IPAddress.Loopback, 0);
+        ouvinte.Start();
+        try
+        {
+            var corpo = ReceberUmPost(ouvinte);
+            DadosSessao.isUrlAtendimento = "http://127.0.0.1:" + ((IPEndPoint)ouvinte.LocalEndpoint).Port + "/";
+            DadosSessao.isSessionID = "";
+            var requisicao = new ControleRequisicao { iGravaLog = new GravaLog(), iDadosAcao = new DadosAcao() };
+            var argumentos = new object[] { xml, null, null };
+            typeof(ControleRequisicao).GetMethod("realizarRequisicao", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(requisicao, argumentos);
+            Assert.True(corpo.Wait(10000));
+            // The form decoding the server does: fields split at '&', '+' is a space, %XX a byte.
+            string campo = corpo.Result.Split('&').Single(c => c.StartsWith("ps_xml="));
+            Assert.Equal(xml, Uri.UnescapeDataString(campo.Substring("ps_xml=".Length).Replace('+', ' ')));
+        }
+        finally
+        {
+            ouvinte.Stop();
+        }
+    }
+}
