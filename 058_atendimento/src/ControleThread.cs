@@ -111,6 +111,8 @@ namespace atendimento
 
                             this.iListaArgumentosThreads.Add( lArg );
 
+                            try
+                            {
                             lThreadAcaoBase = null;
                             // A destination with no mapping goes to criaThreadsAcoesDestinoGeral.
                             // For an unknown group that method falls back to ThreadAcao.
@@ -143,6 +145,12 @@ namespace atendimento
                             // the workers apart in logs and the debugger.
                             lThread.Name = ldr.ItemArray[ 4 ].ToString();
                             lThread.Start( lArg );
+                            }
+                            catch
+                            {
+                                lArg.ibThreadIniciada = false;
+                                throw;
+                            }
                         }
                     }
 
