@@ -89,9 +89,17 @@ namespace atendimento
                 lsVersaoDesejada = ldtDados.Rows[ 0 ][ "VERSAO_DESEJADA" ].ToString();
                 asVersaoDesejada = lsVersaoDesejada;
 
-                // This is an ordinal string comparison, not a numeric one. For example, "10.0"
-                // compares below "9.21", so it returns ERRO_VERSAO_BANCO_DESATUALIZADA.
-                HasDiference = lsVersaoDesejada.CompareTo(VERSAO_ATUAL);
+                // Versions are compared numerically by component, so "10.0" compares above "9.21".
+                // If either value cannot be read as a version, an ordinal string comparison is used.
+                Version lvDesejada, lvAtual;
+                if ( Version.TryParse( lsVersaoDesejada, out lvDesejada ) && Version.TryParse( VERSAO_ATUAL, out lvAtual ) )
+                {
+                    HasDiference = lvDesejada.CompareTo( lvAtual );
+                }
+                else
+                {
+                    HasDiference = lsVersaoDesejada.CompareTo(VERSAO_ATUAL);
+                }
 
                 if ( HasDiference == 0 )
                 {

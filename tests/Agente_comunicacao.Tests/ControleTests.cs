@@ -72,4 +72,24 @@ public class ControleTests
             ouvinte.Stop();
         }
     }
+
+    [Fact]
+    public void VersaoDesejadaDezEhMaisNovaQueAAtual()
+    {
+        var conexao = new ConexoesDBODBC.MultiConexaoSybase();
+        conexao.conectar(SybaseStandIn.Dsn, SybaseStandIn.Usuario, SybaseStandIn.Senha, "ControleTests");
+        // The version row is shared: it is changed inside a transaction that is rolled back, so no
+        // other session sees it.
+        conexao.executaSQL("BEGIN");
+        try
+        {
+            conexao.executaSQL("UPDATE bethadba.geversao_agente SET versao_desejada = '10.0' WHERE codigo = 1");
+            Assert.Equal(ControleVersao.ERRO_VERSAO_DESATUALIZADA_AGENTE, new ControleVersao(conexao).realizaVerificacoesVersaoAgente(false, out _));
+        }
+        finally
+        {
+            conexao.executaSQL("ROLLBACK");
+            conexao.desconectar();
+        }
+    }
 }
