@@ -122,10 +122,10 @@ namespace atendimento
         {
             string lsSQL = "";
 
-            foreach (KeyValuePair<string, JToken> loCampo in aJson)
+            foreach (KeyValuePair<string, JToken> loCampo in aJson.OrderByDescending<KeyValuePair<string, JToken>, int>(x => x.Key.Length))
             {
-                // A key that is a prefix of another, such as ":COD" and ":CODIGO", replaces part
-                // of the longer placeholder if it comes first.
+                // Longer keys are replaced first, so a key that is a prefix of another, such as
+                // ":COD" and ":CODIGO", does not replace part of the longer placeholder.
                 asSQL = asSQL.Replace(":" + loCampo.Key.ToString(), loCampo.Value.ToString().Replace("'", "''"));
 
             }
@@ -208,6 +208,10 @@ namespace atendimento
             {
                 lsMontaXML.Append(">");
             }
+            else
+            {
+                lbExistemColunasXmlFormado = true;
+            }
 
             using (DataTable loTabela = executarSelect(asSelect))
             {
@@ -219,7 +223,7 @@ namespace atendimento
                         lsNomeColuna = loCol.ToString();
 
                         // Binary columns are read as ASCII text; bytes above 127 become '?'.
-                        if (loCol.DataType.ToString().Contains("System.Byte[]"))
+                        if (loCol.DataType.ToString().Contains("System.Byte[]") && !loRow.IsNull(lsNomeColuna))
                         {
                             byte[] bArray = (byte[])loRow[lsNomeColuna];
                             lsValorColuna = Encoding.ASCII.GetString(bArray);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Text;
 using atendimento.Enums;
 using ConexoesDBODBC.Util;
@@ -454,12 +455,12 @@ namespace 꽷
 
         /// <summary>
         /// Puts the document's values into the query's ":name" placeholders, single quotes doubled
-        /// (the agent's ControleXml.AjustarJsonBloco, 058). A name that is the prefix of another
-        /// replaces part of the longer placeholder when it comes first.
+        /// (the agent's ControleXml.AjustarJsonBloco, 058). Longer names go first, so a name that
+        /// is the prefix of another does not replace part of the longer placeholder.
         /// </summary>
         protected string 꽀(JObject document, string query)
         {
-            foreach (KeyValuePair<string, JToken> campo in document)
+            foreach (KeyValuePair<string, JToken> campo in document.OrderByDescending<KeyValuePair<string, JToken>, int>(x => x.Key.Length))
             {
                 query = query.Replace(":" + campo.Key, campo.Value.ToString().Replace("'", "''"));
             }

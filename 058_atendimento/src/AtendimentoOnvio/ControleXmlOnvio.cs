@@ -56,7 +56,7 @@ namespace atendimento.AtendimentoOnvio
                         {
                             // Binary columns are read as ASCII text so they can go through the
                             // same formatting and escaping as other values.
-                            if (dc.DataType.ToString().Contains("System.Byte[]"))
+                            if (dc.DataType.ToString().Contains("System.Byte[]") && !dr.IsNull(psNomeColuna))
                             {
                                 var value = (byte[])dr[psNomeColuna];
                                 psValorColuna = System.Text.Encoding.ASCII.GetString(value);
