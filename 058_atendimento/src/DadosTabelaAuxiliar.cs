@@ -58,7 +58,10 @@ namespace atendimento
                     }
                 }
             }
-            catch{}
+            catch
+            {
+                throw;
+            }
         }
     }
 }
