@@ -817,10 +817,18 @@ namespace atendimento
                                 }
                             }
                             else
+                            {
+                                iConexao.BeginTransaction();
+                                lbTransacaoOK = true;
                                 liResultado = -1;
+                            }
                         }
                         else
+                        {
+                            iConexao.BeginTransaction();
+                            lbTransacaoOK = true;
                             liResultado = -1;
+                        }
 
 
                         if (lbTransacaoOK)
