@@ -961,7 +961,7 @@ namespace atendimento
                                 liStatus = 8;
                                 if (!this.processarOcorrenciasLote(xdocRetornoWSDL, aDadosLote, 1))
                                 {
-                                    this.inserirOcorrenciaLote(aDadosLote, liCodigoResposta, "'" + lsDescricaoResposta.ToString() + "'", "''", 1);
+                                    this.inserirOcorrenciaLote(aDadosLote, liCodigoResposta, "'" + lsDescricaoResposta.ToString().Replace("'", "''") + "'", "''", 1);
                                 }
                                 break;
                             }
@@ -1119,7 +1119,7 @@ namespace atendimento
                                 liStatus = 8;
                                 if (!this.processarOcorrenciasLote(xdocRetornoWSDL, aDadosLote, 2))
                                 {
-                                    this.inserirOcorrenciaLote(aDadosLote, liCodigoResposta, "'" + lsDescricaoResposta + "'", "''", 2);
+                                    this.inserirOcorrenciaLote(aDadosLote, liCodigoResposta, "'" + lsDescricaoResposta.Replace("'", "''") + "'", "''", 2);
                                 }
                                 break;
                         }
