@@ -96,6 +96,7 @@ namespace atendimento
             {
 
                 iGravaLogGeral.gravarLog(e.Message + ". ESocial ST: " + e.StackTrace.ToString());
+                try { iControleStatusGrupo.atualizaStatusGrupo(ExecutionGroupStatus.Stopped); } catch (Exception) { }
 
             }
             finally

@@ -110,6 +110,7 @@ namespace atendimento.Threads.Acao.CentralSolucoes
             catch (Exception ex)
             {
                 iGravaLogGeral.gravarLog(ex.Message + " Principal ST:" + ex.StackTrace.ToString(), 1, 0);
+                try { iControleStatusGrupo.atualizaStatusGrupo(ExecutionGroupStatus.Stopped); } catch (Exception) { }
             }
             finally
             {

@@ -142,6 +142,7 @@ namespace atendimento.Threads.Acao.PerguntasRespostas
                 // Any exception ends the thread; the finally block still disconnects and clears
                 // the started flag so the thread can be started again.
                 iGravaLogGeral.gravarLog(ex.Message + " Principal ST:" + ex.StackTrace.ToString(), 1, 0);
+                try { iControleStatusGrupo.atualizaStatusGrupo(ExecutionGroupStatus.Stopped); } catch (Exception) { }
             }
             finally
             {
