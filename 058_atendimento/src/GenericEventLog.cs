@@ -71,7 +71,7 @@ namespace atendimento
             try
             {
                 of_createEventSource();
-                EventLog.WriteEntry(FolderName, asMessage);
+                EventLog.WriteEntry(ServiceName, asMessage);
             }
             catch
             { }

@@ -1,4 +1,7 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using atendimento;
 using Xunit;
 
@@ -10,6 +13,28 @@ public class JanelaColecao { }
 [Collection("Janela")]
 public class JanelaTests
 {
+    [Fact]
+    public void LogDoControleDoServicoUsaAOrigemDoAgente()
+    {
+        string pasta = Path.Combine(Path.GetTempPath(), "agente-eventos-" + Guid.NewGuid().ToString("N"));
+        string mensagem = "teste " + Guid.NewGuid().ToString("N");
+        string log = ControleEventLog.NomePastaLog, origem = ControleEventLog.NomeServico;
+        string tipo = Environment.GetEnvironmentVariable("MONO_EVENTLOG_TYPE");
+        Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + pasta);
+        try
+        {
+            new GenericEventLog().of_write_log(mensagem);
+            var entrada = new EventLog(log).Entries.Cast<EventLogEntry>().Single(e => e.Message == mensagem);
+            Assert.Equal(origem, entrada.Source);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", tipo);
+            if (Directory.Exists(pasta))
+                Directory.Delete(pasta, true);
+        }
+    }
+
     [Fact]
     public void CaminhoDeLogNaRedeMantemAsBarrasIniciais()
     {
