@@ -202,8 +202,7 @@ namespace atendimento.Operations
                     do
                     {
                         var loReturn = PerformRequest(lsJson);
-                        // A failed transport or parse leaves lbRetry at its last value, so the
-                        // loop repeats only if the previous attempt asked for a retry.
+                        // A failed transport or parse ends the loop, keeping the last result.
                         if (loReturn.sucesso)
                         {
                             var laStatusCode = (HttpStatusCode)(int)loReturn.codigoAdicional;
@@ -218,6 +217,10 @@ namespace atendimento.Operations
                                 WaitMinute(1);
                             }
                             aiRetryAfter = iiRetryAfter;
+                        }
+                        else
+                        {
+                            lbRetry = false;
                         }
                     } while (lbRetry);
                 }
