@@ -104,7 +104,8 @@ namespace atendimento.Operations
 
         protected override GeneralReturns HandleRequestResult(HttpStatusCode aRequestResult, int aiAttempts, out bool abRetry)
         {
-            // Starts as Success, so a 401 that does not retry still returns Success.
+            // Starts as Success; a 401 returns InvalidLogin, or None while it is retried after a
+            // new login.
             GeneralReturns loResult = GeneralReturns.Success;
             abRetry = false;
             switch (aRequestResult)
@@ -133,6 +134,7 @@ namespace atendimento.Operations
                     // Unlike sending and deleting, this login passes false for abRefazerLogin and
                     // only happens on the first attempt.
                     abRetry = (aiAttempts == 1) ? PerformLogin(false) : false;
+                    loResult = abRetry ? GeneralReturns.None : GeneralReturns.InvalidLogin;
                     break;
                 case HttpStatusCode.InternalServerError:
                     // A server error on the poll marks the action so it may be sent again.
