@@ -48,8 +48,8 @@ namespace atendimento.Solbenor.Comunicacao.Session
         /// </summary>
         public OnvioLongToken getLongToken(int codigoEmprega = -1)
         {
-            if (codigoEmprega != -1)
-                CreateSession(codigoEmprega);
+            if (codigoEmprega != -1 && !CreateSession(codigoEmprega))
+                throw new InvalidOperationException("Session could not be created for company " + codigoEmprega + ".");
 
             return longToken;
         }
