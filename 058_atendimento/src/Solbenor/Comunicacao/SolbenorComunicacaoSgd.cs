@@ -32,6 +32,8 @@ namespace atendimento.Solbenor.Comunicacao
                     Newtonsoft.Json.Formatting.None, true);
 
                 var response = JsonConvert.DeserializeObject<SgdDadosEmpresaDto>(jsonText);
+                if (response == null)
+                    return new List<SgdEmpresaDto>();
 
                 return response.DadosEmpresa;
             }
