@@ -19,7 +19,7 @@ namespace atendimento.Solbenor.Contabil.Models
         /// <summary>
         /// Propriedade Código.
         /// </summary>
-        [DbColumn(DbType.String, "CODIGO")]
+        [DbColumn(DbType.String, "CODIGO", Property = DbProperty.PrimaryKey)]
         public string Codigo { get; set; }
 
         /// <summary>
@@ -28,8 +28,8 @@ namespace atendimento.Solbenor.Contabil.Models
         [DbColumn(DbType.String, "DESCRICAO")]
         public string Descricao { get; set; }
         /// <summary>
-        /// Insert goes through the stored procedure; only CODI_EMP is a key, so Codigo gives no row
-        /// identity here.
+        /// Insert goes through the stored procedure; CODI_EMP and CODIGO together give the row
+        /// identity.
         /// </summary>
         public override string GetInsertSQL()
         {
