@@ -81,8 +81,8 @@ namespace atendimento.Solbenor
             {
                 dadosContabil.AtendimentoAcoesGarveLia.InsereAtendimentoAcoes();
                 gravaLogGeral.ilCodigoAcao = dadosAcao.ilCodigoAcao = dadosContabil.AtendimentoAcoesGarveLia.GetCodigoAcao();
-                // Any failure leaves resultado at true, so the caller cannot detect an error from
-                // the return value. Errors show up only in dadosAcao.isErro or in the logs.
+                // Any failure sets resultado to false. Error details show up in dadosAcao.isErro
+                // and in the logs.
                 resultado = controleConsultaSolbenor.BuscarDados();
                 dadosContabil.AtendimentoAcoesGarveLia.MarcarAcaoConcluida();
             }
@@ -93,6 +93,7 @@ namespace atendimento.Solbenor
                 dadosAcao.isClausula = string.Empty;
                 dadosAcao.isErro = e.Message;
                 SolbenorLog.GravarLogGeral(e.Message);
+                resultado = false;
             }
             catch (SGDException e)
             {
@@ -100,6 +101,7 @@ namespace atendimento.Solbenor
                 dadosAcao.isClausula = string.Empty;
                 dadosAcao.isErro = e.Message;
                 SolbenorLog.GravarLogGeral(e.Message);
+                resultado = false;
             }
             catch (TLSException e)
             {
@@ -107,10 +109,14 @@ namespace atendimento.Solbenor
                 // text before it is logged.
                 var asErro = e.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro de conexão na comunicação com o GarveLia");
                 SolbenorLog.GravarLogTabela(asErro);
+                dadosAcao.isErro = asErro;
+                resultado = false;
             }
             catch (Exception)
             {
                 SolbenorLog.GravarLogTabela("Erro buscando dados referentes ao GarveLia.");
+                dadosAcao.isErro = "Erro buscando dados referentes ao GarveLia.";
+                resultado = false;
             }
             return resultado;
         }
