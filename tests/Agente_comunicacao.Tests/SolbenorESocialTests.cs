@@ -2,12 +2,14 @@ using System;
 using System.Xml.Linq;
 using atendimento;
 using atendimento.Enums;
+using atendimento.Solbenor;
 using ConexoesDBODBC;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// The XML and JSON building of ControleXml against the Sybase stand-in.
+// The XML and JSON building of ControleXml against the Sybase stand-in, and the GarveLia addresses
+// that SolbenorEnvironment reads from the Solbenor registry key.
 public class SolbenorESocialTests
 {
     class ControleXmlTeste : ControleXml
@@ -57,5 +59,37 @@ public class SolbenorESocialTests
             Assert.Equal("", XDocument.Parse(retorno).Root.Element("tabela").Element("bin").Value);
         }
         finally { xml.iConexao.desconectar(); }
+    }
+
+    [Fact]
+    public void AmbienteSemEnderecoDeSessaoUsaOEnderecoBaseDoRegistro()
+    {
+        // The environment reads the Solbenor key once per process: a base address (a closed port
+        // of this machine), without a session address, is there at that first read and removed
+        // after it.
+        const string chave = @"SOFTWARE\Domínio Sistemas Ltda.\DorleVex\Solbenor", endereco = "http://127.0.0.1:9/";
+        bool existia;
+        using (var k = Registry.LocalMachine.OpenSubKey(chave))
+            existia = k != null;
+        using (var k = Registry.LocalMachine.CreateSubKey(chave))
+            k.SetValue("baseAddress", endereco);
+        try
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(SolbenorEnvironment).TypeHandle);
+        }
+        finally
+        {
+            if (existia)
+            {
+                using (var k = Registry.LocalMachine.OpenSubKey(chave, true))
+                    k.DeleteValue("baseAddress", false);
+            }
+            else
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(chave, false);
+            }
+        }
+        Assert.Equal(endereco, SolbenorEnvironment.baseAddress);
+        Assert.Equal(endereco, SolbenorEnvironment.sessionBaseAddress);
     }
 }

@@ -78,15 +78,15 @@ namespace atendimento.Solbenor
 
         public static bool PostJsonDataString(string endpoint, object data, out RequisicaoRESTFulResposta responseObject, out HttpStatusCode responseStatusCode, OnvioCredentialsEmpresa credentials)
         {
-            // The token is read once before the first call and reused for the retry, so the retry
-            // sends the same token even after the session has been renewed. The token is keyed by
-            // CodigoEmpresaContabil, while the renewal uses CodigoEmpresaAtendimento.
+            // The first call sends the token kept under CodigoEmpresaContabil. The renewal keys the
+            // new session by CodigoEmpresaAtendimento, so the retry sends the token that the
+            // renewal has just set on the credentials.
             var token = credentials.getLongToken(credentials.CodigoEmpresaContabil);
 
             var retorno = httpRequester.PostJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, token);
 
             if (!IsRequisicaoAutorizada(responseStatusCode, credentials))
-                retorno = httpRequester.PostJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, token);
+                retorno = httpRequester.PostJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, credentials.getLongToken());
             
             return retorno;
         }
@@ -98,7 +98,7 @@ namespace atendimento.Solbenor
             var retorno = httpRequester.DeleteJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, token);
 
             if (!IsRequisicaoAutorizada(responseStatusCode, credentials))
-                retorno = httpRequester.DeleteJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, token);
+                retorno = httpRequester.DeleteJsonDataString(baseAddress, endpoint, data, out responseObject, out responseStatusCode, credentials.getLongToken());
 
             return retorno;
         }
@@ -115,10 +115,10 @@ namespace atendimento.Solbenor
 
             try
             {
-                // A missing key, or a missing value (which gives null before ToString), throws and
-                // is treated as empty. Both addresses are then discarded together.
+                // A missing key, or a missing baseAddress value (which gives null before ToString),
+                // throws and is treated as empty. Both addresses are then discarded together.
                 baseAddress = localMachine.GetValue("baseAddress").ToString();
-                sessionBaseAddress = localMachine.GetValue("sessionBaseAddress").ToString();
+                sessionBaseAddress = localMachine.GetValue("sessionBaseAddress")?.ToString();
             }
             catch (Exception)
             {
