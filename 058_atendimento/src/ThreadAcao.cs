@@ -1718,11 +1718,10 @@ namespace atendimento
                     }
                     else
                     {
-                         //Insere informações de sincronia nao sincronizado
+                         //Sem login, a sincronia nao e gravada e fica pendente para o proximo ciclo
                         if (!lbSincronizado)
                         {
                             lsComando.Length = 0;
-                            lsComando.Append(@"INSERT INTO BETHADBA.GEATENDIMENTO_SINCRONIZAR_EMPRESAS_DA VALUES (1, 1);");
                         }
                         else
                         {
@@ -1730,7 +1729,8 @@ namespace atendimento
                             lsComando.Append(@"UPDATE BETHADBA.GEATENDIMENTO_SINCRONIZAR_EMPRESAS_DA SET ATIVACAO_USUARIOS_CONCLUIDA = 1;");
                         }
 
-                        iConexao.executaSQL(lsComando.ToString());
+                        if (lsComando.Length > 0)
+                            iConexao.executaSQL(lsComando.ToString());
                         gravarLog("Não foi possível realizar o login para efetuar o processo de sincronia das empresas e ativação dos usuários...", 0, DadosTabela.TABELA_EMPRESAS);
                     }
                 }

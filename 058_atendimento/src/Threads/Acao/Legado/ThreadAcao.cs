@@ -1041,8 +1041,9 @@ namespace atendimento.Threads.Acao.Legado
                     }
                 }
 
-                // Whether the licence does not allow this or the login fails, the flags are still
-                // marked done. The process is therefore not tried again in later cycles.
+                // When the licence does not allow this, the flags are marked done and the process is
+                // not tried again. When the login fails, a sync not yet done stays pending for a
+                // later cycle.
                 if (isLiberacaoPermiteDA())
                 {
                     if (RealizaLogin())
@@ -1179,16 +1180,13 @@ namespace atendimento.Threads.Acao.Legado
                         }
                     }
                     else {
-                        if (!lbPrimeiroProcesso)
+                        loExec.Length = 0;
+                        if (lbPrimeiroProcesso)
                         {
-                            loExec.Length = 0;
-                            loExec.Append("INSERT INTO BETHADBA.GEATENDIMENTO_SINCRONIZAR_EMPRESAS_DA VALUES (1, 1);");
-                        }
-                        else {
-                            loExec.Length = 0;
                             loExec.Append("UPDATE BETHADBA.GEATENDIMENTO_SINCRONIZAR_EMPRESAS_DA SET ATIVACAO_USUARIOS_CONCLUIDA = 1;");
                         }
-                        iConexao.executaSQL(loExec.ToString());
+                        if (loExec.Length > 0)
+                            iConexao.executaSQL(loExec.ToString());
                         this.gravarLog("Não foi possível realizar o login para efetuar o processo de sincronia das empresas e ativação dos usuários...", ExecutionGroup.None, TransferTables.EmpresaFolha);
                     }
                 }
