@@ -42,6 +42,7 @@ namespace atendimento
             if (iConexao != null)
             {
                 iConexao.desconectar();
+                iConexao = null;
             }
         }
 
@@ -87,7 +88,7 @@ namespace atendimento
                 while (!ibParar)
                 {
                     // The connection is opened again on each cycle because desconectarBanco below
-                    // closes it but leaves the field set.
+                    // closes it and clears the field.
                     if (iConexao == null)
                     {
                         conectarBanco();
