@@ -66,7 +66,7 @@ namespace atendimento
         private string getUrlSgd(int CodigoSubdominio = APP01)
         {
             ibAmbienteOficial = true;
-            string lsUrl = URL_SGD_OFICIAL;
+            string lsUrl = CodigoSubdominio == APP04 ? URL_SGD_OFICIAL_APP04 : (CodigoSubdominio == APP16 ? URL_SGD_OFICIAL_APP16 : URL_SGD_OFICIAL);
             try
             {
                 using (RegistryKey rkHKLM = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Domínio Sistemas Ltda.").OpenSubKey("SGD"))
@@ -231,8 +231,15 @@ namespace atendimento
                     {
                         verificaMigracaoComDadosPendente(loDadosEscritorio);
                     }
-                    atualizarInformacoesRecolhimentoImpostoRetido();
-                    atualizarInformacoesTemPermissaoDominioProcessos();
+                    try
+                    {
+                        atualizarInformacoesRecolhimentoImpostoRetido();
+                        atualizarInformacoesTemPermissaoDominioProcessos();
+                    }
+                    catch (Exception ex)
+                    {
+                        iGravaLog.gravarLog("Erro ao atualizar as informações complementares do escritório recebidas pelo SGD: " + ex.Message);
+                    }
                 }
                 int liMinutos = getMinutosAguardar();
                 desconectarBanco();
