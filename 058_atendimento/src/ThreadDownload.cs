@@ -123,16 +123,21 @@ namespace atendimento
                 if (existeVersaoBaixar())
                 {
                     // Seta que está baixando a nova versão do Agente de Comunicação
+                    conectarBanco();
                     setNovaVersaoBaixada(BAIXANDO_NOVA_VERSAO);
+                    desconectarBanco();
 
                     deletaArquivosDownload();
 
                     preencheListaArquivosDownload();
 
+                    bool lbTodosBaixados = true;
                     foreach (DadosArquivoDownload loDadosArquivo in listaArquivosDownload)
                     {
                         realizaDownloadArquivo(loDadosArquivo);
+                        lbTodosBaixados = lbTodosBaixados && ibBaixadoComSucesso;
                     }
+                    ibBaixadoComSucesso = ibBaixadoComSucesso && lbTodosBaixados;
 
                     if (ibBaixadoComSucesso)
                     {
@@ -150,7 +155,9 @@ namespace atendimento
                         deletaArquivosDownload();
 
                         // Seta que não existe mais uma versão baixada com sucesso ou que nunca baixou uma nova versão ainda
+                        conectarBanco();
                         setNovaVersaoBaixada(NAO_EXISTE_VERSAO_BAIXADA);
+                        desconectarBanco();
                     }
                 }
 
@@ -367,7 +374,7 @@ namespace atendimento
                     string[] arr = larrlinks[0].Split('|');
                     lsversaosistema = arr[0];
 
-                    lbretorno = lsversaosistema.CompareTo("9.21") > 0;
+                    lbretorno = comparaVersao(lsversaosistema, "9.21") > 0;
 
                     if (!lbretorno && ibVerificarVersaoAposAtualizacaoBanco)
                     {
@@ -386,6 +393,21 @@ namespace atendimento
             }
 
             return lbretorno;
+        }
+
+        /// <summary>
+        /// Compara duas versões numericamente por parte ("10.0" é maior que "9.21"); se alguma não
+        /// for uma versão, compara o texto.
+        /// </summary>
+        private static int comparaVersao(string asVersaoA, string asVersaoB)
+        {
+            Version lvVersaoA;
+            Version lvVersaoB;
+            if (Version.TryParse(asVersaoA, out lvVersaoA) && Version.TryParse(asVersaoB, out lvVersaoB))
+            {
+                return lvVersaoA.CompareTo(lvVersaoB);
+            }
+            return asVersaoA.CompareTo(asVersaoB);
         }
 
         /// <summary>
@@ -599,7 +621,7 @@ namespace atendimento
             using (DataTable llsis = iConexao.getDadosSelect(lssql, "VersaoDesejada"))
             {
                 lsVersaoDesejada = llsis.Rows[0]["VERSAO_DESEJADA"].ToString();
-                lbretorno = "9.21".CompareTo(lsVersaoDesejada) == 1;
+                lbretorno = comparaVersao("9.21", lsVersaoDesejada) > 0;
             }
 
             if (lbretorno)
