@@ -83,6 +83,9 @@ namespace atendimento
                                     case PARAR_TOTALMENTE:
                                         {
                                             ControleEventLog.of_incluir_log("Foi solicitada a parada total da aplicação");
+                                            ds.Tables["parar_servico"].Rows[0][0] = 0;
+                                            iConexao.updateDataSet(ds, "parar_servico", sql);
+                                            acaoExecutada = false;
                                             iControleThread.iControleServico.interromperProcesso();
                                             break;
                                         }
