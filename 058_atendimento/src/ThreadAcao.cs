@@ -622,7 +622,8 @@ namespace atendimento
             long llRetorno = 1;
 
             //Executa trava de Emp's
-            if (executarLinhasAcoes("AND ACAO IN (4,5)") == 1)
+            llRetorno = executarLinhasAcoes("AND ACAO IN (4,5)");
+            if (llRetorno == 1)
                 llRetorno = executarLinhasAcoes("AND ACAO NOT IN (4,5)");
 
             return llRetorno;

@@ -272,7 +272,8 @@ namespace atendimento.Threads.Acao.Legado
             // Actions 4 and 5 are sent first. The remaining actions run only when that first pass
             // returns exactly Success. A Warning or an abort from the first pass skips the second
             // pass for this cycle.
-            if(executarLinhasAcoes("AND ACAO IN (4,5)") == GeneralReturns.Success)
+            llRetorno = executarLinhasAcoes("AND ACAO IN (4,5)");
+            if(llRetorno == GeneralReturns.Success)
                 llRetorno = executarLinhasAcoes("AND ACAO NOT IN (4,5)");
 
             return llRetorno;
