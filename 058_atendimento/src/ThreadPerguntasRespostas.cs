@@ -212,8 +212,7 @@ namespace atendimento
 
             if (ldtUltimaVerificacao.Day == ldtAgora.Day && ldtUltimaVerificacao.Month == ldtAgora.Month && ldtUltimaVerificacao.Year == ldtAgora.Year)
             {
-                // Example: last check at 12:10 gives true even if it is still 12:15 now, because
-                // the 12 o'clock branch does not look at the current time.
+                // Example: last check at 12:10 gives false at 12:15 and true from 12:30 on.
                 if (ldtUltimaVerificacao.Hour == 12)
                 {
                     if (ldtUltimaVerificacao.Minute >= 30)
@@ -222,7 +221,7 @@ namespace atendimento
                     }
                     else
                     {
-                        lbRetorno = true;
+                        lbRetorno = ldtAgora.Hour > 12 || (ldtAgora.Hour == 12 && ldtAgora.Minute >= 30);
                     }
 
                 }

@@ -264,7 +264,7 @@ namespace atendimento.Threads.Acao.PerguntasRespostas
 
             ldUltimaVerificacao = DateTime.Parse(resultUltimaVerificacao);
 
-            // When already checked today, it runs again only if the last check was before 12:00
+            // When already checked today, it runs again only if the last check was before 12:30
             // and it is now 12:30 or later. For example, last check 09:00 and now 13:00 gives
             // true; last check 12:40 gives false.
             if (ldUltimaVerificacao.Day == ldDataAtual.Day && ldUltimaVerificacao.Month == ldDataAtual.Month && ldUltimaVerificacao.Year == ldDataAtual.Year)
@@ -277,7 +277,7 @@ namespace atendimento.Threads.Acao.PerguntasRespostas
                     }
                     else
                     {
-                        lbUltimaVerificacaoHora = true;
+                        lbUltimaVerificacaoHora = ldDataAtual.Hour > 12 || (ldDataAtual.Hour == 12 && ldDataAtual.Minute >= 30);
                     }
                 }
                 else if (ldUltimaVerificacao.Hour > 12)
