@@ -103,8 +103,12 @@ namespace atendimento
             {
                 finalizarConexao(iConexao);
                 finalizarConexao(iConexaoESocial);
-                // Cleared even on exceptions so the thread can be started again.
-                iArgumento.ibThreadIniciada = false;
+                // Cleared even on exceptions so the thread can be started again; in single-user
+                // mode executaThread clears it when its loop ends.
+                if (!iArgumento.ibMonoUsuario)
+                {
+                    iArgumento.ibThreadIniciada = false;
+                }
             }
         }
 

@@ -81,8 +81,8 @@ namespace  atendimento.Threads.Acao
             iArgumento.ibThreadIniciada = false;
         }
         /// <summary>
-        /// Any exception marks the group WithError; the finally always disconnects and clears
-        /// ibThreadIniciada.
+        /// Any exception marks the group WithError; the finally always disconnects and, outside
+        /// single-user mode, clears ibThreadIniciada.
         /// </summary>
         protected virtual void processoThread()
         {
@@ -120,7 +120,10 @@ namespace  atendimento.Threads.Acao
             finally
             {
                 iConexao.desconectar();
-                iArgumento.ibThreadIniciada = false;
+                if (!iArgumento.ibMonoUsuario)
+                {
+                    iArgumento.ibThreadIniciada = false;
+                }
             }
         }
         protected bool conectarBanco()

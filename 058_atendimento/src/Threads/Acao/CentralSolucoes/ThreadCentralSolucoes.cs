@@ -116,7 +116,10 @@ namespace atendimento.Threads.Acao.CentralSolucoes
             {
                 // Disconnects again in finally so the exception path also closes the connection.
                 iConexao.desconectar();
-                iArgumento.ibThreadIniciada = false;
+                if (!iArgumento.ibMonoUsuario)
+                {
+                    iArgumento.ibThreadIniciada = false;
+                }
             }
         }
 

@@ -148,7 +148,10 @@ namespace atendimento.Threads.Acao.PerguntasRespostas
             {
                 iConexao.desconectar();
 
-                iArgumento.ibThreadIniciada = false;
+                if (!iArgumento.ibMonoUsuario)
+                {
+                    iArgumento.ibThreadIniciada = false;
+                }
             }
         }
 
