@@ -63,7 +63,7 @@ namespace 굔
             {
                 EnsureSource();
                 // Failures are swallowed, so logging never stops the caller.
-                EventLog.WriteEntry(_logName, message);
+                EventLog.WriteEntry(_sourceName, message);
             }
             catch{ }
             
