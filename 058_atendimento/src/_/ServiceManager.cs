@@ -36,7 +36,7 @@ namespace 굔
                 // An unknown service name throws on the first status read, which shuts the
                 // application down.
                 _serviceController = new ServiceController(hj.궨굶());
-                IsRunning();
+                _serviceController.Status.ToString();
             }
             catch
             {
@@ -129,7 +129,7 @@ namespace 굔
         {
           if (ex.InnerException != null)//Acontece quando dá algum erro nativo
           {
-            Win32Exception nativeException = new Win32Exception(ex.InnerException.Message);
+            Win32Exception nativeException = ex.InnerException as Win32Exception ?? new Win32Exception(ex.InnerException.Message);
             // Native error 5 is access denied; elevation is tried once, and the retry passes false
             // to avoid looping.
             if (ex.InnerException.Message == nativeException.Message && nativeException.NativeErrorCode == 5 && requestElevation)
