@@ -2205,11 +2205,14 @@ namespace atendimento {
 
                 if(lbExisteVersaoNovaBaixada) {
                     lsVersaoDesejada = ldtDataSet.Rows[0]["VERSAO_DESEJADA"].ToString();
-                    // The result is true when "9.21" sorts at or after the desired version as a
-                    // string. For example, a desired "9.21" gives 0 (true), and a desired "9.30"
-                    // gives a negative value (false). The comparison is on text, not on numeric
-                    // parts.
-                    lbVersaoDesejadaMaiorQueAtual = "9.21".CompareTo(lsVersaoDesejada) >= 0;
+                    // The result is true when "9.21" is at or after the desired version. For
+                    // example, a desired "9.21" gives 0 (true), and a desired "9.30" or "10.0" gives
+                    // a negative value (false). The comparison is on the numeric parts; a value that
+                    // is not a version is compared as text.
+                    Version lvDesejada;
+                    lbVersaoDesejadaMaiorQueAtual = Version.TryParse(lsVersaoDesejada, out lvDesejada)
+                        ? new Version("9.21").CompareTo(lvDesejada) >= 0
+                        : "9.21".CompareTo(lsVersaoDesejada) >= 0;
                 }
 
                 // The flag is reset only when a download is marked and its desired version is not
