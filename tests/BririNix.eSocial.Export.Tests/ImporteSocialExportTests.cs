@@ -113,6 +113,28 @@ namespace BririNix.eSocial.Export.Tests
         }
 
         [Fact]
+        public void EstablishmentExclusionIsOrderedFirst()
+        {
+            string S1005(string infoEstab, string recibo) => Xml("evtTabEstab", "v_S_01_01_00",
+                "<ideEmpregador><tpInsc>1</tpInsc><nrInsc>55555555</nrInsc></ideEmpregador><infoEstab>" + infoEstab + "</infoEstab>", recibo);
+            ImporteSocialExport.CreateImportService("55555555");
+            ImporteSocialExport.AddXmlServices(S1005("<inclusao><ideEstab><nrInsc>55555555000190</nrInsc><iniValid>2019-01</iniValid></ideEstab></inclusao>", "1.5.1"));
+            ImporteSocialExport.AddXmlServices(S1005("<exclusao><ideEstab><nrInsc>55555555000190</nrInsc><iniValid>2019-01</iniValid></ideEstab></exclusao>", "1.5.3"));
+            ImporteSocialExport.ProcessServices();
+            ImporteSocialExport.OrderServices("55555555");
+
+            Assert.False(ImporteSocialExport.HasErrorLastOperation());
+            Assert.Equal("1.5.3", ImporteSocialExport.GetFieldServices(1, "RECIBO_NRRECIBO"));
+            Assert.Equal("1", ImporteSocialExport.GetFieldServices(2, "ESTABLECIMENTO_INCLUSAO"));
+
+            // A document that is not XML still fails the processing.
+            ImporteSocialExport.CreateImportService("66666666");
+            ImporteSocialExport.AddXmlServices(Convert.ToBase64String(Encoding.UTF8.GetBytes(new string('x', 120))));
+            ImporteSocialExport.ProcessServices();
+            Assert.True(ImporteSocialExport.HasErrorLastOperation());
+        }
+
+        [Fact]
         public void BadInputIsRefused()
         {
             const string doc = "44444444";

@@ -47,8 +47,8 @@ namespace PeldaTix.Esocial.Services.EstabObra
                     }
                     else
                     {
-                        // Throws if Alteracao is null while Inclusao is also null.
-                        DateTime.TryParse(infoEstab.Alteracao.IdentificacaoEstabelecimento.IniValid, out DateTime resultDate);
+                        // Without an alteration block (e.g. an exclusion) the date is DateTime.MinValue.
+                        DateTime.TryParse(infoEstab.Alteracao?.IdentificacaoEstabelecimento?.IniValid, out DateTime resultDate);
                         return resultDate;
                     }
                 }
@@ -100,6 +100,7 @@ namespace PeldaTix.Esocial.Services.EstabObra
             {
                 LogService.WriteLogWithException(ex, LogType.Alert, "Erro ao carregar o xml");
                 GC.Collect();
+                throw;
             }
 
         }
