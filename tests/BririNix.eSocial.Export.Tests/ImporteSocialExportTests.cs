@@ -135,6 +135,20 @@ namespace BririNix.eSocial.Export.Tests
         }
 
         [Fact]
+        public void OlderContractChangeReadsPayUnitBesideAmount()
+        {
+            const string doc = "77777777";
+            ImporteSocialExport.CreateImport(doc);
+            ImporteSocialExport.AddXml(Xml("evtAltContratual", "v02_04_00",
+                "<altContratual><dtAlteracao>2018-03-01</dtAlteracao><infoContrato><remuneracao><vrSalFx>2500.00</vrSalFx><undSalFixo>5</undSalFixo></remuneracao></infoContrato></altContratual>"), doc);
+            ImporteSocialExport.RunProcessXml(doc);
+
+            Assert.False(ImporteSocialExport.HasErrorLastOperation());
+            Assert.Equal("2500.00", ImporteSocialExport.GetPropertyValueByName(1, "REMUNERACAO_VAL_SALARIO_FIXO", doc));
+            Assert.Equal("5", ImporteSocialExport.GetPropertyValueByName(1, "REMUNERACAO_UN_SALARIO_FIXO", doc));
+        }
+
+        [Fact]
         public void BadInputIsRefused()
         {
             const string doc = "44444444";

@@ -1049,7 +1049,7 @@ namespace BririNix.eSocial.Import.Xml
 	                        // Only two versions are listed here, but the default label covers
 	                        // every other version too. So all layouts read the training code from
 	                        // TreiCap at position indexador[0], which must be in range.
-	                        return admissao?.Vinculo?.InfoContrato?.TreiCap[indexador[0]]?.CodTreiCap ?? result;
+	                        return admissao?.Vinculo?.InfoContrato?.TreiCap?[indexador[0]]?.CodTreiCap ?? result;
 	                }
 	            case FieldsEmployee.CARGO_CBO:
 	                switch (EventoEsocial.Versao)

@@ -347,14 +347,14 @@ namespace BririNix.eSocial.Import.Xml
                         case VersaoEsocial.V02_04_01:
                         case VersaoEsocial.V02_04_02:
                         case VersaoEsocial.V02_05_00:
+                            return esocial?.AltContratual?.InfoContrato?.Remuneracao?.UndSalFixo ?? esocial?.AltContratual?.Vinculo?.InfoContrato?.Remuneracao?.UndSalFixo ?? valueReturn;
                         case VersaoEsocial.V_S_01_01_00:
                         default:
                             break;
                     }
 
-                    // UndSalFixo is read only under Vinculo for every version, while VrSalFx
-                    // changes path by version. For an older document built with the other layout,
-                    // the amount can come back filled while this unit comes back empty.
+                    // For older versions UndSalFixo is read from the same node as VrSalFx first,
+                    // then under Vinculo. Newer and unknown versions read it under Vinculo.
                     return esocial?.AltContratual?.Vinculo?.InfoContrato?.Remuneracao?.UndSalFixo ?? valueReturn;
                 case FieldsEmployee.REMUNERACAO_DESC_SALARIO_VARIAVEL:
                     switch (EventoEsocial.Versao)
@@ -437,9 +437,8 @@ namespace BririNix.eSocial.Import.Xml
                         case VersaoEsocial.V02_05_00:
                             // The older layout keeps the workplace under
                             // AltContratual.InfoContrato, and newer versions read it under
-                            // Vinculo. The inscription type further below always uses the Vinculo
-                            // path, so for older documents the two values may come from different
-                            // nodes.
+                            // Vinculo. The inscription type further below reads this same node
+                            // first for older documents.
                             return esocial?.AltContratual?.InfoContrato?.LocalTrabalho?.LocalTrabGeral?.NrInsc ?? valueReturn;
    
                         case VersaoEsocial.V_S_01_01_00:
@@ -506,7 +505,7 @@ namespace BririNix.eSocial.Import.Xml
                     // be a valid position in TreiCap. The ?. before the indexer guards only a null
                     // TreiCap, not a bad index or a null indexador, so those throw instead of
                     // giving an empty string.
-                    return esocial?.AltContratual?.Vinculo?.InfoContrato?.TreiCap[indexador[0]]?.CodTreiCap ?? valueReturn;
+                    return esocial?.AltContratual?.Vinculo?.InfoContrato?.TreiCap?[indexador[0]]?.CodTreiCap ?? valueReturn;
                 case FieldsEmployee.ALVARA_JUDICIAL_NUMERO_PROCESSO:
                     switch (EventoEsocial.Versao)
                     {
@@ -575,6 +574,7 @@ namespace BririNix.eSocial.Import.Xml
                         case VersaoEsocial.V02_04_01:
                         case VersaoEsocial.V02_04_02:
                         case VersaoEsocial.V02_05_00:
+                            return esocial?.AltContratual?.InfoContrato?.LocalTrabalho?.LocalTrabGeral?.TpInsc ?? esocial?.AltContratual?.Vinculo?.InfoContrato?.LocalTrabalho?.LocalTrabGeral?.TpInsc ?? valueReturn;
                         case VersaoEsocial.V_S_01_01_00:
                         default:
                             break;
