@@ -321,7 +321,7 @@ namespace BackupNuvem.Processo
 	            }
             } catch
 	        {
-		        RegistroLog.Registrar(contexto.Conexao(), Textos.Atual.MensagemErroGeracaoBackup());
+		        resultado = RegistroLog.RegistrarErro(contexto.Conexao(), Textos.Atual.MensagemErroGeracaoBackup());
             }
 
             return resultado;
@@ -836,11 +836,14 @@ namespace BackupNuvem.Processo
                 if ((resultado.Sucesso()))
                 {
                     resultado = ArquivoBackup.Enviar(ArquivoBanco(), backup.sequencial, ErroEnvioAvulso);
-                    // Situation 8 is set whatever the upload returned, and the code is overwritten
-                    // with ErroArquivoAusente.
-                    backup.situacao = 8;
-                    resultado.DefinirCodigo(ErroArquivoAusente);
-                    ServicoNuvem.AtualizarRequisicao(backup, 1);
+                    // Situation 8 is set only when the upload succeeded, and the code is then
+                    // overwritten with ErroArquivoAusente.
+                    if ((resultado.Sucesso()))
+                    {
+                        backup.situacao = 8;
+                        resultado.DefinirCodigo(ErroArquivoAusente);
+                        ServicoNuvem.AtualizarRequisicao(backup, 1);
+                    }
                 }
                 else if ((resultado.Codigo() == ErroArquivoAusente))
                 {
