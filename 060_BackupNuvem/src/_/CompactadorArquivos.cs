@@ -59,10 +59,11 @@ namespace 꺢
 					{
 						throw new InvalidOperationException(a.i.꺥());
 					}
-					// The exit is awaited before stderr is read; a large stderr output can block
-					// the child while it waits to be read.
-					process.WaitForExit();
+					// Standard output is drained asynchronously and standard error is read to the
+					// end before the exit is awaited, so neither pipe can fill and block the child.
+					process.BeginOutputReadLine();
 					string erro = process.StandardError.ReadToEnd();
+					process.WaitForExit();
 					// Only a nonzero exit code counts as failure; stderr text alone does not.
 					if (process.ExitCode != 0)
 					{
