@@ -719,9 +719,7 @@ namespace 꺢
         {
             try
             {
-                listas.EmAndamento.Clear();
-                listas.Historico.Clear();
-                listas.Agendados.Clear();
+                ListasBackup listas = new ListasBackup();
 
                 ConexoesDBODBC.Util.ODBCManager comando = new ConexoesDBODBC.Util.ODBCManager();
                 comando.CommandModel = BackupNuvem.Banco.DadosBackup.isSQL + a.i.꺺껎();
@@ -790,6 +788,7 @@ namespace 꺢
         public void AtualizarGrades(ProgressChangedEventArgs e)
         {
             ListasBackup dados = (ListasBackup)e.UserState;
+            this.listas = dados;
 
             // When that control is disabled, the in-progress and scheduled grids are shown empty.
             // History is always shown.

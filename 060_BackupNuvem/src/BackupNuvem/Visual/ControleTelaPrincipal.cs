@@ -696,9 +696,7 @@ namespace BackupNuvem.Visual
         {
             try
             {
-                iBackupsGrids.backupsAndamento.Clear();
-                iBackupsGrids.backupsHistorico.Clear();
-                iBackupsGrids.backupsProximos.Clear();
+                ListasBackups lBackupsGrids = new ListasBackups();
 
                 string lsSql = DadosBackup.isSQL + " ORDER BY DATA_HORA_AGENDADA";
 
@@ -717,7 +715,7 @@ namespace BackupNuvem.Visual
                         switch (lDadosBackup.situacao)
                         {
                             case 0:
-                                iBackupsGrids.backupsProximos.Add(lDadosBackup);
+                                lBackupsGrids.backupsProximos.Add(lDadosBackup);
                                 break;
                             case 1:
                             case 2:
@@ -726,13 +724,13 @@ namespace BackupNuvem.Visual
                             case 5:
                             case 6:
                             case 7:
-                                iBackupsGrids.backupsAndamento.Add(lDadosBackup);
+                                lBackupsGrids.backupsAndamento.Add(lDadosBackup);
                                 break;
                             case -9:
                             case -8:
                             case -5:
                             case 8:
-                                iBackupsGrids.backupsHistorico.Add(lDadosBackup);
+                                lBackupsGrids.backupsHistorico.Add(lDadosBackup);
                                 break;
                             case -7:
                             case -6:
@@ -741,15 +739,15 @@ namespace BackupNuvem.Visual
                             case -2:
                             case -1:
                                 if (lDadosBackup.tipo == 1)
-                                    iBackupsGrids.backupsHistorico.Add(lDadosBackup);
+                                    lBackupsGrids.backupsHistorico.Add(lDadosBackup);
                                 else
-                                    iBackupsGrids.backupsAndamento.Add(lDadosBackup);
+                                    lBackupsGrids.backupsAndamento.Add(lDadosBackup);
                                 break;
                         }
                     }
 
                     //Ordena a grids
-                    iBackupsGrids.backupsHistorico.Sort(delegate(DadosBackup elemento1, DadosBackup elemento2)
+                    lBackupsGrids.backupsHistorico.Sort(delegate(DadosBackup elemento1, DadosBackup elemento2)
                     {
                         return elemento2.dataHoraAgendada.CompareTo(elemento1.dataHoraAgendada);
                     });
@@ -757,7 +755,7 @@ namespace BackupNuvem.Visual
                     // The lists are handed to the UI thread through ReportProgress because this
                     // method runs on the auxiliary background worker. atualizarGrids receives them
                     // as UserState.
-                    iFormPrincipal.BackgroundWorker2.ReportProgress(1, iBackupsGrids);
+                    iFormPrincipal.BackgroundWorker2.ReportProgress(1, lBackupsGrids);
                 }
             }
             catch (Exception e)
@@ -769,6 +767,7 @@ namespace BackupNuvem.Visual
         public void atualizarGrids(ProgressChangedEventArgs e)
         {
             ListasBackups lupListaBackups = (ListasBackups)e.UserState;
+            iBackupsGrids = lupListaBackups;
 
             // While the Backups tab is disabled, the in-progress and upcoming grids are bound to
             // empty lists so they show nothing. History is always shown.
