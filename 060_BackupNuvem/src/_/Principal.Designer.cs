@@ -244,12 +244,15 @@ namespace 꺢
                 ControleLog.inserirLogBanco(aplicacao.iConexao, a.i.껙껲() + resultado.isMensagemRetorno);
                 aplicacao.ibEncerrarAplicacao = false;
 
-                for (int segundo = 0; segundo < IntervaloLongoSegundos; segundo++)
+                System.Windows.Forms.Timer espera = new System.Windows.Forms.Timer();
+                espera.Interval = IntervaloLongoSegundos * 1000;
+                espera.Tick += (origem, argumentos) =>
                 {
-                    System.Threading.Thread.Sleep(1000);
-                }
-
-                BackgroundWorker2.RunWorkerAsync();
+                    espera.Stop();
+                    espera.Dispose();
+                    BackgroundWorker2.RunWorkerAsync();
+                };
+                espera.Start();
             }
         }
 
