@@ -26,6 +26,21 @@ namespace atendimento
             iConexao = aConexao;
         }
 
+        /// <summary>
+        /// Compara duas versões numericamente por parte ("10.0" é maior que "9.21"); se alguma não
+        /// for uma versão, compara o texto.
+        /// </summary>
+        internal static int comparaVersao( string asVersaoA, string asVersaoB )
+        {
+            Version lvVersaoA;
+            Version lvVersaoB;
+            if ( Version.TryParse( asVersaoA, out lvVersaoA ) && Version.TryParse( asVersaoB, out lvVersaoB ) )
+            {
+                return lvVersaoA.CompareTo( lvVersaoB );
+            }
+            return asVersaoA.CompareTo( asVersaoB );
+        }
+
 
         public void atualizaVersaoAtualAgente()
         {
@@ -90,16 +105,7 @@ namespace atendimento
                 asVersaoDesejada = lsVersaoDesejada;
 
                 // Versions are compared numerically by component, so "10.0" compares above "9.21".
-                // If either value cannot be read as a version, an ordinal string comparison is used.
-                Version lvDesejada, lvAtual;
-                if ( Version.TryParse( lsVersaoDesejada, out lvDesejada ) && Version.TryParse( VERSAO_ATUAL, out lvAtual ) )
-                {
-                    HasDiference = lvDesejada.CompareTo( lvAtual );
-                }
-                else
-                {
-                    HasDiference = lsVersaoDesejada.CompareTo(VERSAO_ATUAL);
-                }
+                HasDiference = comparaVersao( lsVersaoDesejada, VERSAO_ATUAL );
 
                 if ( HasDiference == 0 )
                 {

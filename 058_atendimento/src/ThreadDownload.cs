@@ -374,7 +374,7 @@ namespace atendimento
                     string[] arr = larrlinks[0].Split('|');
                     lsversaosistema = arr[0];
 
-                    lbretorno = comparaVersao(lsversaosistema, "9.21") > 0;
+                    lbretorno = ControleVersao.comparaVersao(lsversaosistema, "9.21") > 0;
 
                     if (!lbretorno && ibVerificarVersaoAposAtualizacaoBanco)
                     {
@@ -393,21 +393,6 @@ namespace atendimento
             }
 
             return lbretorno;
-        }
-
-        /// <summary>
-        /// Compara duas versões numericamente por parte ("10.0" é maior que "9.21"); se alguma não
-        /// for uma versão, compara o texto.
-        /// </summary>
-        private static int comparaVersao(string asVersaoA, string asVersaoB)
-        {
-            Version lvVersaoA;
-            Version lvVersaoB;
-            if (Version.TryParse(asVersaoA, out lvVersaoA) && Version.TryParse(asVersaoB, out lvVersaoB))
-            {
-                return lvVersaoA.CompareTo(lvVersaoB);
-            }
-            return asVersaoA.CompareTo(asVersaoB);
         }
 
         /// <summary>
@@ -621,7 +606,7 @@ namespace atendimento
             using (DataTable llsis = iConexao.getDadosSelect(lssql, "VersaoDesejada"))
             {
                 lsVersaoDesejada = llsis.Rows[0]["VERSAO_DESEJADA"].ToString();
-                lbretorno = comparaVersao("9.21", lsVersaoDesejada) > 0;
+                lbretorno = ControleVersao.comparaVersao("9.21", lsVersaoDesejada) > 0;
             }
 
             if (lbretorno)

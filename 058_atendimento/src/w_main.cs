@@ -2209,10 +2209,7 @@ namespace atendimento {
                     // example, a desired "9.21" gives 0 (true), and a desired "9.30" or "10.0" gives
                     // a negative value (false). The comparison is on the numeric parts; a value that
                     // is not a version is compared as text.
-                    Version lvDesejada;
-                    lbVersaoDesejadaMaiorQueAtual = Version.TryParse(lsVersaoDesejada, out lvDesejada)
-                        ? new Version("9.21").CompareTo(lvDesejada) >= 0
-                        : "9.21".CompareTo(lsVersaoDesejada) >= 0;
+                    lbVersaoDesejadaMaiorQueAtual = ControleVersao.comparaVersao("9.21", lsVersaoDesejada) >= 0;
                 }
 
                 // The flag is reset only when a download is marked and its desired version is not
