@@ -696,7 +696,7 @@ namespace atendimento
             return lsRetorno;
         }
 
-        internal static string codificaValorPost(string asValor)
+        public static string codificaValorPost(string asValor)
         {
             if (asValor == null)
                 return asValor;

@@ -153,7 +153,7 @@ namespace 꽀
             {
                 꽲 requisicao = new 꽲(꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + 꼛.꽒꽢 + "&ps_xml=" + xml.Replace("%", "%25").Replace("&", "%26").Replace("+", "%2B"));
+                requisicao.꼻("ps_sessao=" + 꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 resposta = requisicao.꽋(string.Empty).꽫();
             }
             catch (Exception ex)

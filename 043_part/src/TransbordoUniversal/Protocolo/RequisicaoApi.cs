@@ -49,7 +49,7 @@ namespace ApiDominio
             {
                 global::꽀.꽲 requisicao = new global::꽀.꽲(global::꽀.꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + global::꽀.꼛.꽒꽢 + "&ps_xml=" + xml.Replace("%", "%25").Replace("&", "%26").Replace("+", "%2B"));
+                requisicao.꼻("ps_sessao=" + global::꽀.꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 XmlDocument documento = new XmlDocument();
                 documento.LoadXml(requisicao.꽋(string.Empty).꽫());
                 XmlNode retorno = documento.SelectSingleNode("root/retorno");
