@@ -61,17 +61,7 @@ namespace ServicoGerenciadorAtualizacao
 
         private void EnviarEmailNotificacaoInicioDoDownload(DadosDownload arquivoFazerDownload)
         {
-            try
-            {
-                if (EmailUtil.notificaEmail(1))
-                {
-                    Email.MailBeeCtrl.Notificacao(Email.MailBeeCtrl.NOTIFICA.INICIAR, arquivoFazerDownload);
-                }
-            }
-            catch (Exception e)
-            {
-                Notificacao.Log("Download->EnviarEmailNotificacaoInicioDoDownload() : " + e.Message);
-            }
+            Email.MailBeeCtrl.NotificacaoSeAtiva(1, Email.MailBeeCtrl.NOTIFICA.INICIAR, arquivoFazerDownload);
         }
 
         private SituacaoProcessoDownloadArquivo.Status FazerDownloadDoArquivo(DadosDownload arquivoFazerDownload)

@@ -87,14 +87,7 @@ namespace ServicoGerenciadorAtualizacao
                 _arquivoDownload.Status = 1;
                 Notificacao.Informacao(_arquivoDownload.NomeSistema + " versão " + _arquivoDownload.Versao + _arquivoDownload.GetMensagemAtualizacao() + " - Fim do download. Arquivo: " + _arquivoDownload.GetPath());
                 
-                try
-                {
-                    if (EmailUtil.notificaEmail(2)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.CONCLUIDO, _arquivoDownload);
-                }
-                catch (System.Exception e)
-                {
-                    Notificacao.Log("ProcessoDownloadArquivo->DisponibilizarArquivoParaUsuario() : " + e.Message);
-                }
+                MailBeeCtrl.NotificacaoSeAtiva(2, MailBeeCtrl.NOTIFICA.CONCLUIDO, _arquivoDownload);
 
             }
             catch (System.Exception ex)
@@ -132,14 +125,7 @@ namespace ServicoGerenciadorAtualizacao
         private void NotificarErroAoFazerDownloadDoArquivo()
         {
             _arquivoDownload.Status = 2;
-            try
-            {
-                if (EmailUtil.notificaEmail(3)) MailBeeCtrl.Notificacao(MailBeeCtrl.NOTIFICA.AVISO, _arquivoDownload);
-            }
-            catch (System.Exception e)
-            {
-                Notificacao.Log("ProcessoDownloadArquivo->NotificarErroAoFazerDownloadDoArquivo() : " + e.Message);
-            }
+            MailBeeCtrl.NotificacaoSeAtiva(3, MailBeeCtrl.NOTIFICA.AVISO, _arquivoDownload);
         }
     }
 }

@@ -41,6 +41,23 @@ namespace ServicoGerenciadorAtualizacao.Email
         }
 
         /// <summary>
+        /// Sends the notice when the e-mail setting of the event asks for it
+        /// (EmailUtil.notificaEmail). A failure to read the setting or to send is logged, so the
+        /// download goes on.
+        /// </summary>
+        public static void NotificacaoSeAtiva(int ai_evento, NOTIFICA ae_tipo, DadosDownload ao_download)
+        {
+            try
+            {
+                if (EmailUtil.notificaEmail(ai_evento)) Notificacao(ae_tipo, ao_download);
+            }
+            catch (Exception e)
+            {
+                global::ServicoGerenciadorAtualizacao.Notificacao.Log("MailBeeCtrl->Notificacao(" + ae_tipo + ") : " + e.Message);
+            }
+        }
+
+        /// <summary>
         /// All settings and recipients come from the first row of the EmailUtil.AllEmail query; an
         /// empty result throws an IndexOutOfRange exception.
         /// </summary>
