@@ -379,7 +379,7 @@ namespace ConexoesDBODBC
             // handler of every open key of the same name, and a worker still reading the DSN's
             // key then fails ("marked for deletion") and never connects.
             lock (ioLeituraRegistro)
-            using (RegistryKey lRegistro = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao) ?? Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao))
+            using (RegistryKey lRegistro = AbrirChaveDsn(asConexao))
             {
                 if (lRegistro != null)
                 foreach (String lsValor in lRegistro.GetValueNames())

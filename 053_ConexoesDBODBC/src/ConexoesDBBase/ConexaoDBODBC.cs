@@ -25,6 +25,16 @@ namespace ConexoesDBODBC.ConexoesDBBase {
         public abstract bool VerificaUsuarioConectado(string asUsuario);
         public abstract int QuantidadeConexoesUsuarioConectado(string asUsuario);
         public abstract bool VerificaTipoConexao(string asConexao);
+
+        /// <summary>
+        /// The registry key of a data source name: HKLM\SOFTWARE\ODBC\ODBC.INI\&lt;DSN&gt;, or
+        /// HKCU's for a user DSN; null when it is in neither.
+        /// </summary>
+        protected static Microsoft.Win32.RegistryKey AbrirChaveDsn(string asConexao)
+        {
+            string lsChave = "SOFTWARE\\ODBC\\ODBC.INI\\" + asConexao;
+            return Microsoft.Win32.Registry.LocalMachine.OpenSubKey(lsChave) ?? Microsoft.Win32.Registry.CurrentUser.OpenSubKey(lsChave);
+        }
         public abstract bool BeginTransaction();
         public abstract bool CommitTransaction();
         public abstract bool RollbackTransaction();

@@ -82,7 +82,7 @@ namespace ConexoesDBODBC.SQLite {
                 if (loConexaoRemota) {
                     // A data source missing under the local machine key is looked up as a user
                     // DSN; one found in neither counts as local.
-                    RegistryKey registry = Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao) ?? Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao);
+                    RegistryKey registry = AbrirChaveDsn(conexao);
 
                     if (registry != null)
                     foreach (string key in registry.GetValueNames()) {

@@ -328,9 +328,7 @@ namespace ConexoesDBODBC.Sybase
                 {
                     // A DSN missing under the local machine key is looked up as a user DSN; one
                     // found in neither counts as local.
-                    Microsoft.Win32.RegistryKey readKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao.Split(';')[0]);
-                    if (readKey == null)
-                        readKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("SOFTWARE\\ODBC\\ODBC.INI\\" + conexao.Split(';')[0]);
+                    Microsoft.Win32.RegistryKey readKey = AbrirChaveDsn(conexao.Split(';')[0]);
                     if (readKey != null)
                     foreach (String keyName in readKey.GetValueNames())
                     {
