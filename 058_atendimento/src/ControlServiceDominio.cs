@@ -148,7 +148,7 @@ namespace atendimento
                     {
                         Win32Exception IsException = ex.InnerException as Win32Exception;
 
-                        if (IsException != null && ex.InnerException.Message == IsException.Message && IsException.NativeErrorCode == 5 && abForceWithAdmin != false)//---- 5 = Permission Denied
+                        if (IsException != null && IsException.NativeErrorCode == 5 && abForceWithAdmin != false)//---- 5 = Permission Denied
                         {
                             // Sends the current user's SID to AgenteRegedit.exe, then retries once
                             // with abForceWithAdmin false. A second denial is then reported
