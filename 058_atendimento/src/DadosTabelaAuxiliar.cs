@@ -43,24 +43,17 @@ namespace atendimento
             lsqlColunasTabelaBaixar.Append(" FROM BETHADBA.GEATENDIMENTOCOLUNASBAIXAR AS GEATENDIMENTOCOLUNASBAIXAR ");
             // The code is a long, so concatenating it into the SQL cannot change the query shape.
             lsqlColunasTabelaBaixar.Append("WHERE GEATENDIMENTOCOLUNASBAIXAR.CODIGO_TABELA_BAIXAR = " + this.ilCodigoTabela.ToString());
-            try
+            using (System.Data.DataTable ldtqlFolha = iConexao.getDadosSelect(lsqlColunasTabelaBaixar.ToString(), "GEATENDIMENTOCOLUNASBAIXAR"))
             {
-                using (System.Data.DataTable ldtqlFolha = iConexao.getDadosSelect(lsqlColunasTabelaBaixar.ToString(), "GEATENDIMENTOCOLUNASBAIXAR"))
+                foreach (System.Data.DataRow ldrqlFolha in ldtqlFolha.Rows)
                 {
-                    foreach (System.Data.DataRow ldrqlFolha in ldtqlFolha.Rows)
+                    this.iListaColunas.Add(new DadosColunaTabelaAuxiliar()
                     {
-                        this.iListaColunas.Add(new DadosColunaTabelaAuxiliar()
-                        {
-                            nomeColuna = ldrqlFolha["COLUNA"].ToString(),
-                            nomeNodeXml = ldrqlFolha["NOME_ATRIBUTO_XML"].ToString(),
-                            ibColunaBase64 = Convert.ToBoolean(ldrqlFolha["COLUNA_BASE_64"])
-                        });
-                    }
+                        nomeColuna = ldrqlFolha["COLUNA"].ToString(),
+                        nomeNodeXml = ldrqlFolha["NOME_ATRIBUTO_XML"].ToString(),
+                        ibColunaBase64 = Convert.ToBoolean(ldrqlFolha["COLUNA_BASE_64"])
+                    });
                 }
-            }
-            catch
-            {
-                throw;
             }
         }
     }
