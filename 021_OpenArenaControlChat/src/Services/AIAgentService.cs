@@ -49,7 +49,7 @@ namespace OpenArenaControlChat.Services
             };
 
             // Headers minimalistas e otimizados
-            httpClient.DefaultRequestHeaders.Add(dividido[int.Parse("0")], dividido[int.Parse("1")]);
+            httpClient.DefaultRequestHeaders.Add(dividido[0], dividido[1]);
         }
 
         public async System.Threading.Tasks.Task<AuthToken> GetAuthTokenAsync()
@@ -67,8 +67,8 @@ namespace OpenArenaControlChat.Services
                 {
                     client_id = apiConfiguration.ClientId,
                     client_secret = apiConfiguration.ClientSecret,
-                    audience = dividido[int.Parse("2")],
-                    grant_type = dividido[int.Parse("3")]
+                    audience = dividido[2],
+                    grant_type = dividido[3]
                 };
 
                 var jsonContent = JsonHelper.SerializeObject(authRequest);
@@ -77,18 +77,18 @@ namespace OpenArenaControlChat.Services
                 string responseContent = null;
 
                 // Retry simples para token de autenticação (mais robusto)
-                for (int tentativa = int.Parse("1"); tentativa <= int.Parse("3"); tentativa++)
+                for (int tentativa = 1; tentativa <= 3; tentativa++)
                 {
                     try
                     {
-                        var content = new StringContent(jsonContent, Encoding.UTF8, dividido[int.Parse("4")]);
+                        var content = new StringContent(jsonContent, Encoding.UTF8, dividido[4]);
 
                         // A new message and content are built on every attempt because an
                         // HttpRequestMessage cannot be sent twice.
                         var authRequestMessage = new HttpRequestMessage(HttpMethod.Post, CyvaVioConfig.Auth.TokenUrl);
                         authRequestMessage.Content = content;
-                        authRequestMessage.Headers.Add(dividido[int.Parse("0")], dividido[int.Parse("1")]);
-                        authRequestMessage.Headers.Add(dividido[int.Parse("5")], dividido[int.Parse("4")]);
+                        authRequestMessage.Headers.Add(dividido[0], dividido[1]);
+                        authRequestMessage.Headers.Add(dividido[5], dividido[4]);
 
                         // This token uses the same TimeoutSeconds as HttpClient.Timeout, so
                         // whichever expires first cancels the send, and both surface as
@@ -108,29 +108,29 @@ namespace OpenArenaControlChat.Services
                         }
                         break; // Sucesso
                     }
-                    catch (TaskCanceledException) when (tentativa < int.Parse("3"))
+                    catch (TaskCanceledException) when (tentativa < 3)
                     {
-                        await System.Threading.Tasks.Task.Delay(int.Parse("1000")).ConfigureAwait(false);
+                        await System.Threading.Tasks.Task.Delay(1000).ConfigureAwait(false);
                         continue;
                     }
                 }
 
                 // This guards the case where the loop ends without storing a response.
                 if (response == null)
-                    throw new Exception(dividido[int.Parse("6")]);
+                    throw new Exception(dividido[6]);
 
                 if (response.IsSuccessStatusCode)
                 {
                     // Parse manual do JSON para evitar dependência de bibliotecas
-                    var accessToken = ExtrairValor(responseContent, dividido[int.Parse("7")]);
-                    var tokenType = ExtrairValor(responseContent, dividido[int.Parse("8")]);
+                    var accessToken = ExtrairValor(responseContent, dividido[7]);
+                    var tokenType = ExtrairValor(responseContent, dividido[8]);
                     
                     // When the reply has no token type, a fixed default is used.
                     if (string.IsNullOrEmpty(tokenType))
-                        tokenType = dividido[int.Parse("9")];
+                        tokenType = dividido[9];
                     
-                    var expiresIn = ExtrairValor(responseContent, dividido[int.Parse("10")]);
-                    var scope = ExtrairValor(responseContent, dividido[int.Parse("11")]);
+                    var expiresIn = ExtrairValor(responseContent, dividido[10]);
+                    var scope = ExtrairValor(responseContent, dividido[11]);
 
                     int expiresInSeconds;
                     // A 2xx reply still counts as a failure unless it has both an access token and
@@ -141,38 +141,38 @@ namespace OpenArenaControlChat.Services
                         {
                             Token = accessToken,
                             TokenType = tokenType,
-                            ExpiresAt = DateTime.Now.AddSeconds(expiresInSeconds - int.Parse("300"))
+                            ExpiresAt = DateTime.Now.AddSeconds(expiresInSeconds - 300)
                         };
 
                         return currentToken;
                     }
                     else
                     {
-                        var error = ExtrairValor(responseContent, dividido[int.Parse("12")]);
-                        var errorDescription = ExtrairValor(responseContent, dividido[int.Parse("13")]);
-                        throw new Exception($"{dividido[int.Parse("14")]}{error}{dividido[int.Parse("15")]}{errorDescription}");
+                        var error = ExtrairValor(responseContent, dividido[12]);
+                        var errorDescription = ExtrairValor(responseContent, dividido[13]);
+                        throw new Exception($"{dividido[14]}{error}{dividido[15]}{errorDescription}");
                     }
                 }
                 else
                 {
-                    throw new Exception($"{dividido[int.Parse("16")]}{response.StatusCode}{dividido[int.Parse("15")]}{responseContent}");
+                    throw new Exception($"{dividido[16]}{response.StatusCode}{dividido[15]}{responseContent}");
                 }
             }
             catch (HttpRequestException ex)
             {
-                throw new Exception($"{dividido[int.Parse("17")]}{ex.Message}{dividido[int.Parse("18")]}", ex);
+                throw new Exception($"{dividido[17]}{ex.Message}{dividido[18]}", ex);
             }
             catch (TaskCanceledException ex)
             {
-                throw new Exception($"{dividido[int.Parse("19")]}{ex.Message}{dividido[int.Parse("20")]}", ex);
+                throw new Exception($"{dividido[19]}{ex.Message}{dividido[20]}", ex);
             }
             catch (Exception ex)
             {
                 // Evitar envolver exceções que já são mensagens claras
-                if (ex.Message.StartsWith(dividido[int.Parse("21")]))
+                if (ex.Message.StartsWith(dividido[21]))
                     throw;
                     
-                throw new Exception($"{dividido[int.Parse("22")]}{ex.Message}", ex);
+                throw new Exception($"{dividido[22]}{ex.Message}", ex);
             }
         }
 
@@ -189,15 +189,15 @@ namespace OpenArenaControlChat.Services
                 var pattern = $@"""{chave}""";
                 var index = json.IndexOf(pattern);
                 
-                if (index == int.Parse("-1"))
+                if (index == -1)
                     return null;
 
                 var valueStart = json.IndexOf(':', index);
-                if (valueStart == int.Parse("-1"))
+                if (valueStart == -1)
                     return null;
 
-                var currentPos = valueStart + int.Parse("1");
-                while (currentPos < json.Length && (json[currentPos] == int.Parse("32") || json[currentPos] == int.Parse("9")))
+                var currentPos = valueStart + 1;
+                while (currentPos < json.Length && (json[currentPos] == ' ' || json[currentPos] == '\t'))
                 {
                     currentPos++;
                 }
@@ -206,13 +206,13 @@ namespace OpenArenaControlChat.Services
                     return null;
 
                 string resultado;
-                if (json[currentPos] == int.Parse("34"))
+                if (json[currentPos] == '"')
                 {
                     currentPos++;
                     // A quoted value ends at the next quote character, so an escaped quote inside
                     // the value cuts it short.
                     var valueEnd = json.IndexOf('"', currentPos);
-                    if (valueEnd == int.Parse("-1"))
+                    if (valueEnd == -1)
                         return null;
                     resultado = json.Substring(currentPos, valueEnd - currentPos);
                 }
@@ -221,7 +221,7 @@ namespace OpenArenaControlChat.Services
                     var valueEnd = currentPos;
                     // An unquoted value such as a number runs until one of these delimiters or the
                     // end of the text, and is then trimmed.
-                    while (valueEnd < json.Length && json[valueEnd] != int.Parse("44") && json[valueEnd] != int.Parse("125") && json[valueEnd] != int.Parse("10"))
+                    while (valueEnd < json.Length && json[valueEnd] != ',' && json[valueEnd] != '}' && json[valueEnd] != '\n')
                     {
                         valueEnd++;
                     }
