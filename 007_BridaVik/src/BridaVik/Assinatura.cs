@@ -248,7 +248,7 @@ namespace BridaVik
                 // instead.
                 if (cert.FriendlyName.Length == 0)
                 {
-                    if (cert.GetNameInfo(LanneVik.SimpleName, false) == asNomeAmigavel)
+                    if (cert.GetNameInfo(X509NameType.SimpleName, false) == asNomeAmigavel)
                     {
                         // Each new match frees the one held before, so at most one certificate
                         // remains held.

@@ -15,8 +15,6 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace EnvioAutomatico
 {
-	using LanneVik = System.Security.Cryptography.X509Certificates.X509NameType;
-
 	/// <summary>
 	/// Runs one pass of the automatic send: checks for pending messages, marks the run as started,
 	/// sends each message, then always removes the temporary attachment folder and marks the run as
@@ -304,7 +302,7 @@ namespace EnvioAutomatico
 					bool flag = false;
 					if (item.FriendlyName.Length == 0)
 					{
-						if (item.GetNameInfo(LanneVik.SimpleName, false) == valor)
+						if (item.GetNameInfo(X509NameType.SimpleName, false) == valor)
 						{
 							x509Certificate?.Reset();
 							x509Certificate = item;

@@ -135,7 +135,7 @@ namespace AssinadorPdf
                     try
                     {
                         string contato;
-                        try { contato = certificado.GetNameInfo(LanneVik.EmailName, false); } catch { contato = null; }
+                        try { contato = certificado.GetNameInfo(X509NameType.EmailName, false); } catch { contato = null; }
                         if (!string.IsNullOrWhiteSpace(contato))
                             appearance.Contact = contato;
                     }

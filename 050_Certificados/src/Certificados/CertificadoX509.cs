@@ -30,11 +30,11 @@ namespace Certificados
                 this.versao = this.x509Certificate.Version;
                 // When the second argument is false, the name is taken from the subject. Line 234
                 // passes true, which takes it from the issuer.
-                this.nome = this.x509Certificate.GetNameInfo(LanneVik.SimpleName, false);
+                this.nome = this.x509Certificate.GetNameInfo(X509NameType.SimpleName, false);
                 this.assinatura = this.x509Certificate.Thumbprint;
                 this.numeroSerial = this.x509Certificate.SerialNumber;
                 this.nomeAmigavel = this.x509Certificate.FriendlyName;
-                this.nomeFornecedor = this.x509Certificate.GetNameInfo(LanneVik.SimpleName, true);
+                this.nomeFornecedor = this.x509Certificate.GetNameInfo(X509NameType.SimpleName, true);
                 this.nomeAlgoritmoAssinatura = this.x509Certificate.SignatureAlgorithm.FriendlyName;
                 this.validadeFinal = this.x509Certificate.NotAfter;
                 this.validadeInicial = this.x509Certificate.NotBefore;

@@ -231,7 +231,7 @@ namespace Certificados
                     // name, the last one in store order wins.
                     if (certificado.FriendlyName.Length == 0)
                     {                        
-                        if (certificado.GetNameInfo(LanneVik.SimpleName, false) == nomeCertificado)
+                        if (certificado.GetNameInfo(X509NameType.SimpleName, false) == nomeCertificado)
                         {
                             retorno.objetoAdicional = new CertificadoX509(certificado);
                         }                        
@@ -424,7 +424,7 @@ namespace Certificados
                     X509Certificate2 certificate = enumerator.Current;
                     if (certificate.FriendlyName.Length == 0)
                     {
-                        listaCertificados.Add(certificate.GetNameInfo(LanneVik.SimpleName, false));
+                        listaCertificados.Add(certificate.GetNameInfo(X509NameType.SimpleName, false));
                     }
                     else
                     {
