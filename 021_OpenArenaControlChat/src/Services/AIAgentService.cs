@@ -49,7 +49,7 @@ namespace OpenArenaControlChat.Services
             };
 
             // Headers minimalistas e otimizados
-            httpClient.DefaultRequestHeaders.Add(dividido[0], dividido[1]);
+            httpClient.DefaultRequestHeaders.Add(textosToken[0], textosToken[1]);
         }
 
         public async System.Threading.Tasks.Task<AuthToken> GetAuthTokenAsync()
@@ -67,8 +67,8 @@ namespace OpenArenaControlChat.Services
                 {
                     client_id = apiConfiguration.ClientId,
                     client_secret = apiConfiguration.ClientSecret,
-                    audience = dividido[2],
-                    grant_type = dividido[3]
+                    audience = textosToken[2],
+                    grant_type = textosToken[3]
                 };
 
                 var jsonContent = JsonHelper.SerializeObject(authRequest);
@@ -81,14 +81,14 @@ namespace OpenArenaControlChat.Services
                 {
                     try
                     {
-                        var content = new StringContent(jsonContent, Encoding.UTF8, dividido[4]);
+                        var content = new StringContent(jsonContent, Encoding.UTF8, textosToken[4]);
 
                         // A new message and content are built on every attempt because an
                         // HttpRequestMessage cannot be sent twice.
                         var authRequestMessage = new HttpRequestMessage(HttpMethod.Post, CyvaVioConfig.Auth.TokenUrl);
                         authRequestMessage.Content = content;
-                        authRequestMessage.Headers.Add(dividido[0], dividido[1]);
-                        authRequestMessage.Headers.Add(dividido[5], dividido[4]);
+                        authRequestMessage.Headers.Add(textosToken[0], textosToken[1]);
+                        authRequestMessage.Headers.Add(textosToken[5], textosToken[4]);
 
                         // This token uses the same TimeoutSeconds as HttpClient.Timeout, so
                         // whichever expires first cancels the send, and both surface as
@@ -117,20 +117,20 @@ namespace OpenArenaControlChat.Services
 
                 // This guards the case where the loop ends without storing a response.
                 if (response == null)
-                    throw new Exception(dividido[6]);
+                    throw new Exception(textosToken[6]);
 
                 if (response.IsSuccessStatusCode)
                 {
                     // Parse manual do JSON para evitar dependência de bibliotecas
-                    var accessToken = ExtrairValor(responseContent, dividido[7]);
-                    var tokenType = ExtrairValor(responseContent, dividido[8]);
+                    var accessToken = ExtrairValor(responseContent, textosToken[7]);
+                    var tokenType = ExtrairValor(responseContent, textosToken[8]);
                     
                     // When the reply has no token type, a fixed default is used.
                     if (string.IsNullOrEmpty(tokenType))
-                        tokenType = dividido[9];
+                        tokenType = textosToken[9];
                     
-                    var expiresIn = ExtrairValor(responseContent, dividido[10]);
-                    var scope = ExtrairValor(responseContent, dividido[11]);
+                    var expiresIn = ExtrairValor(responseContent, textosToken[10]);
+                    var scope = ExtrairValor(responseContent, textosToken[11]);
 
                     int expiresInSeconds;
                     // A 2xx reply still counts as a failure unless it has both an access token and
@@ -148,31 +148,31 @@ namespace OpenArenaControlChat.Services
                     }
                     else
                     {
-                        var error = ExtrairValor(responseContent, dividido[12]);
-                        var errorDescription = ExtrairValor(responseContent, dividido[13]);
-                        throw new Exception($"{dividido[14]}{error}{dividido[15]}{errorDescription}");
+                        var error = ExtrairValor(responseContent, textosToken[12]);
+                        var errorDescription = ExtrairValor(responseContent, textosToken[13]);
+                        throw new Exception($"{textosToken[14]}{error}{textosToken[15]}{errorDescription}");
                     }
                 }
                 else
                 {
-                    throw new Exception($"{dividido[16]}{response.StatusCode}{dividido[15]}{responseContent}");
+                    throw new Exception($"{textosToken[16]}{response.StatusCode}{textosToken[15]}{responseContent}");
                 }
             }
             catch (HttpRequestException ex)
             {
-                throw new Exception($"{dividido[17]}{ex.Message}{dividido[18]}", ex);
+                throw new Exception($"{textosToken[17]}{ex.Message}{textosToken[18]}", ex);
             }
             catch (TaskCanceledException ex)
             {
-                throw new Exception($"{dividido[19]}{ex.Message}{dividido[20]}", ex);
+                throw new Exception($"{textosToken[19]}{ex.Message}{textosToken[20]}", ex);
             }
             catch (Exception ex)
             {
                 // Evitar envolver exceções que já são mensagens claras
-                if (ex.Message.StartsWith(dividido[21]))
+                if (ex.Message.StartsWith(textosToken[21]))
                     throw;
                     
-                throw new Exception($"{dividido[22]}{ex.Message}", ex);
+                throw new Exception($"{textosToken[22]}{ex.Message}", ex);
             }
         }
 

@@ -8,7 +8,7 @@ namespace a
 /// form of the project's other tables: each accessor reads its slot of hc, and hd only when the slot
 /// is null. The table's data resource is not part of the project, and where each entry lies in it is
 /// not known (every accessor passes 0, 0), so hd fails: nothing here is decoded or made up.
-/// 쨉 and 쨊 give the AIAgentService array dividido (the text and its separator).
+/// 쨉 and 쨊 give the AIAgentService array textosToken (the text and its separator).
 /// </summary>
 internal partial class p
 {
