@@ -30,7 +30,7 @@ namespace BririNix.eSocial.Import.Xml.Services
             {
                 int i = 0;
 
-                var obs = (from x in Evento.OrderBy(x => x.DataEvento) select x).Select(y => y);
+                var obs = Evento.OrderBy(x => x.DataEvento);
 
                 foreach (var item in obs)
                 {
@@ -56,7 +56,7 @@ namespace BririNix.eSocial.Import.Xml.Services
 
             try
             {
-                Ret = (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.Order == id_order).EsocialService;
+                Ret = Evento.FirstOrDefault(y => y.Order == id_order).EsocialService;
             }
             catch (Exception exp)
             {
@@ -227,7 +227,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         {
             try
             {
-                return (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.IdMovto == id_movto).Order;
+                return Evento.FirstOrDefault(y => y.IdMovto == id_movto).Order;
             }
             catch (Exception exp)
             {
@@ -246,7 +246,7 @@ namespace BririNix.eSocial.Import.Xml.Services
             {
                 Error = false;
 
-                (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.Order == id_order).NumRecibo = numRecibo;
+                Evento.FirstOrDefault(y => y.Order == id_order).NumRecibo = numRecibo;
             }
             catch (Exception exp)
             {
@@ -264,7 +264,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         {
             try
             {
-                (from x in Evento select x).Select(y => y).First(y => y.EsocialService.GetIdEvent() == id_event).NumRecibo = numRecibo;
+                Evento.First(y => y.EsocialService.GetIdEvent() == id_event).NumRecibo = numRecibo;
             }
             catch (Exception exp)
             {
@@ -281,16 +281,14 @@ namespace BririNix.eSocial.Import.Xml.Services
 
             try
             {
-                obj = (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.IdMovto == id_order);
+                obj = Evento.FirstOrDefault(y => y.IdMovto == id_order);
             }
             catch (Exception exp)
             {
                 LogService.WriteLogWithException(exp, LogType.Alert);
             }
 
-            string Ret = obj?.NumRecibo ?? string.Empty;
-
-            return Ret;
+            return obj?.NumRecibo ?? string.Empty;
         }
 
         public string GetIdEvento(long id_movto)
@@ -299,16 +297,14 @@ namespace BririNix.eSocial.Import.Xml.Services
 
             try
             {
-                obj = (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.IdMovto == id_movto);
+                obj = Evento.FirstOrDefault(y => y.IdMovto == id_movto);
             }
             catch (Exception exp)
             {
                 LogService.WriteLogWithException(exp, LogType.Alert);
             }
 
-            string Ret = obj?.EsocialService?.GetIdEvent() ?? string.Empty;
-
-            return Ret;
+            return obj?.EsocialService?.GetIdEvent() ?? string.Empty;
         }
 
         /// <summary>
@@ -371,9 +367,9 @@ namespace BririNix.eSocial.Import.Xml.Services
         /// </summary>
         public bool HasErrorDecode()
         {
-            var value = (from x in Evento where x.EsocialService.ErrorDecode select x).Select(y => y);
+            var value = from x in Evento where x.EsocialService.ErrorDecode select x;
 
-            return (value.Count() == 0) ? false : true;
+            return value.Count() != 0;
         }
 
         public int GetLength()
@@ -569,7 +565,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         {
             try
             {
-                (from x in Evento select x).Select(y => y).FirstOrDefault(y => y.EsocialService.GetIdEvent() == id_event).IdMovto = id_movto;
+                Evento.FirstOrDefault(y => y.EsocialService.GetIdEvent() == id_event).IdMovto = id_movto;
             }
             catch (Exception exp)
             {
@@ -611,7 +607,7 @@ namespace BririNix.eSocial.Import.Xml.Services
 
                 var returnValue = GetField(ev, field, index);
 
-                return (returnValue == null || returnValue == string.Empty) ? true : false;
+                return returnValue == null || returnValue == string.Empty;
             }
             catch (Exception exp)
             {
@@ -654,7 +650,7 @@ namespace BririNix.eSocial.Import.Xml.Services
             try
             {
                 return (from x in Evento where x.EsocialService.GetEvento() == TypeEvent.evtAltContratual
-                        || x.EsocialService.GetEvento() == TypeEvent.evtTSVAltContr select x).Select(x => x).OrderByDescending(x => x.DataEvento)
+                        || x.EsocialService.GetEvento() == TypeEvent.evtTSVAltContr select x).OrderByDescending(x => x.DataEvento)
                         .FirstOrDefault().IdMovto;
             }
             catch (Exception exp)
@@ -669,7 +665,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         {
             try
             {
-                return (from x in Evento where x.EsocialService.GetEvento() == TypeEvent.evtAltCadastral select x).Select(x => x)
+                return (from x in Evento where x.EsocialService.GetEvento() == TypeEvent.evtAltCadastral select x)
                     .OrderByDescending(x => x.DataEvento).FirstOrDefault().IdMovto;
             }
             catch (Exception exp)
