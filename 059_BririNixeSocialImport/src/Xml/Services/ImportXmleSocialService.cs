@@ -70,7 +70,7 @@ namespace BririNix.eSocial.Import.Xml.Services
         /// Accepts only orders from 1 up to the count; 0, negatives (such as the -1 of an unknown
         /// movement) and larger values return null.
         /// </summary>
-        private EventoEsocialService GetObjetById(int id_order)
+        private EventoEsocialService GetEventByOrder(int id_order)
         {
             int leng;
 
@@ -272,16 +272,13 @@ namespace BririNix.eSocial.Import.Xml.Services
             }
         }
 
-        /// <summary>
-        /// Despite the parameter name, the lookup is by movement number.
-        /// </summary>
-        public string GetNumeroRecibo(long id_order)
+        public string GetNumeroRecibo(long id_movto)
         {
             EventoEsocial obj = null;
 
             try
             {
-                obj = Evento.FirstOrDefault(y => y.IdMovto == id_order);
+                obj = Evento.FirstOrDefault(y => y.IdMovto == id_movto);
             }
             catch (Exception exp)
             {
@@ -439,7 +436,7 @@ namespace BririNix.eSocial.Import.Xml.Services
                 // Order 0 means no position was assigned, so nothing is looked up.
                 if (id_order == 0) return string.Empty;
 
-                var ev = GetObjetById(id_order);
+                var ev = GetEventByOrder(id_order);
                 var version = ev.GetVersionEvent();
 
                 return Enum.IsDefined(typeof(VersaoEsocial), version) ? version.ToString() : string.Empty;
@@ -456,13 +453,13 @@ namespace BririNix.eSocial.Import.Xml.Services
         {
             try
             {
-                // An unknown movement gives order -1, GetObjetById returns null, and the null
+                // An unknown movement gives order -1, GetEventByOrder returns null, and the null
                 // access is caught, so the result is empty.
                 if (id_movto == 0) return string.Empty;
 
                 int order = GetOrderByMovto(id_movto);
 
-                var ev = GetObjetById(order);
+                var ev = GetEventByOrder(order);
                 var version = ev.GetVersionEvent();
 
                 return Enum.IsDefined(typeof(VersaoEsocial), version) ? version.ToString() : string.Empty;
@@ -482,7 +479,7 @@ namespace BririNix.eSocial.Import.Xml.Services
                 // A null field throws on Trim and is caught, giving an empty string.
                 if (string.IsNullOrEmpty(field.Trim())) return string.Empty;
 
-                var ev = GetObjetById(id_order);
+                var ev = GetEventByOrder(id_order);
 
                 return GetField(ev, field, index);
             }
@@ -502,7 +499,7 @@ namespace BririNix.eSocial.Import.Xml.Services
 
                 int order = GetOrderByMovto(id_movto);
 
-                var ev = GetObjetById(order);
+                var ev = GetEventByOrder(order);
 
                 return GetField(ev, field, index);
             }
@@ -520,7 +517,7 @@ namespace BririNix.eSocial.Import.Xml.Services
             {
                 if (string.IsNullOrEmpty(field.Trim())) return 0;
 
-                var ev = GetObjetById(id_order);
+                var ev = GetEventByOrder(id_order);
 
                 return GetSize(ev, field);
             }
@@ -545,7 +542,7 @@ namespace BririNix.eSocial.Import.Xml.Services
                 if (order == -1)
                     throw new Exception("Movimento invalido: " + id_movto);
 
-                var ev = GetObjetById(order);
+                var ev = GetEventByOrder(order);
 
                 return GetSize(ev, field);
             }
@@ -603,7 +600,7 @@ namespace BririNix.eSocial.Import.Xml.Services
 
                 order = GetOrderByMovto(id_movto);
 
-                var ev = GetObjetById(order);
+                var ev = GetEventByOrder(order);
 
                 var returnValue = GetField(ev, field, index);
 
