@@ -62,8 +62,7 @@ namespace BririNix.eSocial.Import.Xml
                     // The XML goes through JSON so that ESocialRoot can be filled by Newtonsoft's
                     // XML-to-JSON mapping instead of a hand-written XML reader.
                     string json = JsonConvert.SerializeXmlNode(Document);
-                    ESocialRoot esocial = JsonConvert.DeserializeObject<ESocialRoot>(json);
-                    this.EventoEsocial.EsocialRoot = esocial;
+                    this.EventoEsocial.EsocialRoot = JsonConvert.DeserializeObject<ESocialRoot>(json);
                 }
                 else
                 {
@@ -87,7 +86,7 @@ namespace BririNix.eSocial.Import.Xml
             {
                 // The version is the last path segment of the namespace. For example, a namespace
                 // ending in ".../evtX/vN" gives "vN", which is parsed case-insensitively.
-                string[] data = GetEsocial().Xmlns.Split('/').ToArray();
+                string[] data = GetEsocial().Xmlns.Split('/');
                 string linkEsocial = data.Last();
                 // When TryParse fails, versaoEsocial is default(VersaoEsocial), not UNQUALIFIED.
                 // UNQUALIFIED is set only when an exception is thrown.
@@ -103,13 +102,13 @@ namespace BririNix.eSocial.Import.Xml
 
         private void SetEvt()
         {
-            string[] data = GetEsocial().Xmlns.Split('/').ToArray();
+            string[] data = GetEsocial().Xmlns.Split('/');
             // The match on "evt" ignores case, but the TryParse below is case-sensitive, so the
             // segment text must spell a TypeEvent member exactly. Last() throws when no namespace
             // segment contains "evt". When TryParse fails, Evento gets the default TypeEvent
             // value.
             string link = data.Where(x => x.ToLower().Contains("evt")).Last();
-            Enum.TryParse(link.ToString(), out TypeEvent evento);
+            Enum.TryParse(link, out TypeEvent evento);
             this.EventoEsocial.Evento = evento;
         }
 

@@ -91,8 +91,7 @@ namespace PeldaTix.Esocial.Services.EstabObra
                 // The XML is round-tripped through JSON so Newtonsoft can map it onto
                 // ServicoRootObject.
                 string json = JsonConvert.SerializeXmlNode(xmlDoc);
-                var rootObject = JsonConvert.DeserializeObject<ServicoRootObject>(json);
-                RootObject = rootObject;
+                RootObject = JsonConvert.DeserializeObject<ServicoRootObject>(json);
                 LogService.WriteLineLog("Xml carregado com sucesso", JsonConvert.SerializeObject(RootObject));
 
             }
@@ -110,7 +109,7 @@ namespace PeldaTix.Esocial.Services.EstabObra
             // The version is taken from the last path segment of the eSocial namespace URI.
             var arrayStr = RootObject.RooteSocial.RetornoEventoCompleto.Evento.ESocial._xmlns
                             .Split('/');
-            var strVersion = arrayStr.ToArray().Last();
+            var strVersion = arrayStr.Last();
             // When that segment does not match an enum name, versao is the enum default.
             Enum.TryParse(strVersion, true, out VersaoEsocial versao);
             VersaoESocial = versao;
