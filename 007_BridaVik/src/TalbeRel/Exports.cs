@@ -73,11 +73,11 @@ namespace TalbeRel
             // these.
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionEnvioLote))
             {
-                BridaVik.DadosEFD.ActionEnvioLote = "http://sped.fazenda.gov.br/RecepcaoLoteReinf/ReceberLoteEventos";
+                BridaVik.DadosEFD.ActionEnvioLote = BridaVik.DadosEFD.ACTION_PADRAO_ENVIO_LOTE;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.SchemaEnvioLote))
             {
-                BridaVik.DadosEFD.SchemaEnvioLote = "http://www.reinf.esocial.gov.br/schemas/envioLoteEventos/v1_03_00";
+                BridaVik.DadosEFD.SchemaEnvioLote = BridaVik.DadosEFD.SCHEMA_PADRAO_ENVIO_LOTE;
             }
             // Nothing here resets the shared action or schema, so they stay in effect for every
             // later send or query in the same process.
@@ -98,11 +98,11 @@ namespace TalbeRel
             {
                 // Same defaults as EnviaXMLEFD; the A3 variant takes a certificate friendly name
                 // in place of a file and password.
-                BridaVik.DadosEFD.ActionEnvioLote = "http://sped.fazenda.gov.br/RecepcaoLoteReinf/ReceberLoteEventos";
+                BridaVik.DadosEFD.ActionEnvioLote = BridaVik.DadosEFD.ACTION_PADRAO_ENVIO_LOTE;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.SchemaEnvioLote))
             {
-                BridaVik.DadosEFD.SchemaEnvioLote = "http://www.reinf.esocial.gov.br/schemas/envioLoteEventos/v1_03_00";
+                BridaVik.DadosEFD.SchemaEnvioLote = BridaVik.DadosEFD.SCHEMA_PADRAO_ENVIO_LOTE;
             }
             return envioXML.EnviaXMLA3(as_nome_amigavel_certificado, asConteudo, asURL);
 
@@ -118,11 +118,11 @@ namespace TalbeRel
             // REST variants fill the same shared action and schema defaults before sending.
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionEnvioLote))
             {
-                BridaVik.DadosEFD.ActionEnvioLote = "http://sped.fazenda.gov.br/RecepcaoLoteReinf/ReceberLoteEventos";
+                BridaVik.DadosEFD.ActionEnvioLote = BridaVik.DadosEFD.ACTION_PADRAO_ENVIO_LOTE;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.SchemaEnvioLote))
             {
-                BridaVik.DadosEFD.SchemaEnvioLote = "http://www.reinf.esocial.gov.br/schemas/envioLoteEventos/v1_03_00";
+                BridaVik.DadosEFD.SchemaEnvioLote = BridaVik.DadosEFD.SCHEMA_PADRAO_ENVIO_LOTE;
             }
             return envioXML.EnviaXMLRest(asCertificado, asSenhaCertificado, asConteudo, asURL);
 
@@ -141,11 +141,11 @@ namespace TalbeRel
 
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionEnvioLote))
             {
-                BridaVik.DadosEFD.ActionEnvioLote = "http://sped.fazenda.gov.br/RecepcaoLoteReinf/ReceberLoteEventos";
+                BridaVik.DadosEFD.ActionEnvioLote = BridaVik.DadosEFD.ACTION_PADRAO_ENVIO_LOTE;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.SchemaEnvioLote))
             {
-                BridaVik.DadosEFD.SchemaEnvioLote = "http://www.reinf.esocial.gov.br/schemas/envioLoteEventos/v1_03_00";
+                BridaVik.DadosEFD.SchemaEnvioLote = BridaVik.DadosEFD.SCHEMA_PADRAO_ENVIO_LOTE;
             }
             return envioXML.EnviaXMLA3Rest(as_nome_amigavel_certificado, asConteudo, asURL, alTipoComunicacaoTLS);
 
@@ -244,15 +244,15 @@ namespace TalbeRel
             // persist for the rest of the process unless SetDadosAssinatura is called again.
             if (string.IsNullOrEmpty(BridaVik.DadosAssinatura.Digest))
             {
-                BridaVik.DadosAssinatura.Digest = "http://www.w3.org/2000/09/xmldsig#sha1";
+                BridaVik.DadosAssinatura.Digest = BridaVik.DadosAssinatura.DIGEST_PADRAO;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosAssinatura.Signature))
             {
-                BridaVik.DadosAssinatura.Signature = "http://www.w3.org/2000/09/xmldsig#rsa-sha1";
+                BridaVik.DadosAssinatura.Signature = BridaVik.DadosAssinatura.SIGNATURE_PADRAO;
             }
             if (string.IsNullOrEmpty(BridaVik.DadosAssinatura.Canonicalization))
             {
-                BridaVik.DadosAssinatura.Canonicalization = "http://www.w3.org/TR/2001/REC-xml-c14n-20010315";
+                BridaVik.DadosAssinatura.Canonicalization = BridaVik.DadosAssinatura.CANONICALIZATION_PADRAO;
             }
             BridaVik.AssinaturaLote assinaturaLote = new BridaVik.AssinaturaLote();
             return assinaturaLote.AssinarXMLLote(asArquivoCertificado, asSenha, asTagPrincipal, asTagLote, asTagItems, asTagIDItem, asXml);
@@ -269,7 +269,7 @@ namespace TalbeRel
             BridaVik.EnvioXML envioXML = new BridaVik.EnvioXML();
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionConsultaLote))
             {
-                BridaVik.DadosEFD.ActionConsultaLote = "http://sped.fazenda.gov.br/ConsultasReinf/ConsultaInformacoesConsolidadas";
+                BridaVik.DadosEFD.ActionConsultaLote = BridaVik.DadosEFD.ACTION_PADRAO_CONSULTA_LOTE;
             }
             return envioXML.ConsultarLote(asCertificado, asSenhaCertificado, asURL, asConteudo);
         }
@@ -281,7 +281,7 @@ namespace TalbeRel
             BridaVik.EnvioXML envioXML = new BridaVik.EnvioXML();
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionConsultaLote))
             {
-                BridaVik.DadosEFD.ActionConsultaLote = "http://sped.fazenda.gov.br/ConsultasReinf/ConsultaInformacoesConsolidadas";
+                BridaVik.DadosEFD.ActionConsultaLote = BridaVik.DadosEFD.ACTION_PADRAO_CONSULTA_LOTE;
             }
             return envioXML.ConsultarLoteA3(asNomeAmigavelCertificado, asURL, asConteudo);
         }
@@ -292,7 +292,7 @@ namespace TalbeRel
             BridaVik.EnvioXML envioXML = new BridaVik.EnvioXML();
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionConsultaLote))
             {
-                BridaVik.DadosEFD.ActionConsultaLote = "http://sped.fazenda.gov.br/ConsultasReinf/ConsultaInformacoesConsolidadas";
+                BridaVik.DadosEFD.ActionConsultaLote = BridaVik.DadosEFD.ACTION_PADRAO_CONSULTA_LOTE;
             }
             return envioXML.ConsultarLoteRest(asCertificado, asSenhaCertificado, asURL, asConteudo);
         }
@@ -304,7 +304,7 @@ namespace TalbeRel
             BridaVik.EnvioXML envioXML = new BridaVik.EnvioXML();
             if (string.IsNullOrEmpty(BridaVik.DadosEFD.ActionConsultaLote))
             {
-                BridaVik.DadosEFD.ActionConsultaLote = "http://sped.fazenda.gov.br/ConsultasReinf/ConsultaInformacoesConsolidadas";
+                BridaVik.DadosEFD.ActionConsultaLote = BridaVik.DadosEFD.ACTION_PADRAO_CONSULTA_LOTE;
             }
             return envioXML.ConsultarLoteA3Rest(asNomeAmigavelCertificado, asURL, asConteudo, alTipoComunicacaoTLS);
         }
