@@ -284,7 +284,7 @@ namespace ApuracaoAssistida.Core.Auditoria.DocumentosFiscais
             // "000001" is always part of the classification lookup, in addition to every non-empty
             // cClassTrib found on the items. The list stays duplicate-free through Contains
             // checks.
-            List<string> cclassTribInformados = new List<string>(new string[] { "000001" });
+            List<string> cclassTribInformados = new List<string>(new string[] { MotorConferencias.CClassTribSemVinculo });
             List<int> empresas = new List<int>();
             foreach (ItemLido item in itens)
             {

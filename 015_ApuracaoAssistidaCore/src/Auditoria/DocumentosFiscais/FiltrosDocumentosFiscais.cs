@@ -98,8 +98,8 @@ namespace ApuracaoAssistida.Core.Auditoria.DocumentosFiscais
         private static string NormalizarSituacao(string texto)
         {
             string valor = texto.Trim();
-            if (String.Equals(valor, "Conferido", StringComparison.OrdinalIgnoreCase)) { return "Conferido"; }
-            if (String.Equals(valor, "Divergente", StringComparison.OrdinalIgnoreCase)) { return "Divergente"; }
+            if (String.Equals(valor, MotorConferencias.SituacaoConferido, StringComparison.OrdinalIgnoreCase)) { return MotorConferencias.SituacaoConferido; }
+            if (String.Equals(valor, MotorConferencias.SituacaoDivergente, StringComparison.OrdinalIgnoreCase)) { return MotorConferencias.SituacaoDivergente; }
             return String.Empty;
         }
 
