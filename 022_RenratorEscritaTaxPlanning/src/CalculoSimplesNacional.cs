@@ -161,12 +161,12 @@ namespace Renrator.Escrita.Tax.Planning
             ReceitasAno valorDoAnexo;
             switch (receitaPorAnexo.ConsiderarCFOPsde)
             {
-                case "COMERCIO-INTERNO": valorDoAnexo = ReceitaBrutaComercioInterno; break;
-                case "INDUSTRIA-INTERNO": valorDoAnexo = ReceitaBrutaIndustriaInterno; break;
-                case "SERVICOS-INTERNO": valorDoAnexo = ReceitaBrutaServicosInterno; break;
-                case "COMERCIO-EXTERNO": valorDoAnexo = ReceitaBrutaComercioExterno; break;
-                case "INDUSTRIA-EXTERNO": valorDoAnexo = ReceitaBrutaIndustriaExterno; break;
-                case "SERVICOS-EXTERNO": valorDoAnexo = ReceitaBrutaServicosExterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_COMERCIO_INTERNO: valorDoAnexo = ReceitaBrutaComercioInterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_INDUSTRIA_INTERNO: valorDoAnexo = ReceitaBrutaIndustriaInterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_SERVICOS_INTERNO: valorDoAnexo = ReceitaBrutaServicosInterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_COMERCIO_EXTERNO: valorDoAnexo = ReceitaBrutaComercioExterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_INDUSTRIA_EXTERNO: valorDoAnexo = ReceitaBrutaIndustriaExterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_SERVICOS_EXTERNO: valorDoAnexo = ReceitaBrutaServicosExterno; break;
                 default: throw new ArgumentException("ConsiderarCFOPsde inválido.");
             }
             return valorDoAnexo;
@@ -177,14 +177,14 @@ namespace Renrator.Escrita.Tax.Planning
             ReceitasAno valorDevolvidoDoAnexo;
             switch (receitaPorAnexo.ConsiderarCFOPsde)
             {
-                case "COMERCIO-INTERNO": valorDevolvidoDoAnexo = DevolucoesComercioInterno; break;
-                case "INDUSTRIA-INTERNO": valorDevolvidoDoAnexo = DevolucoesIndustriaInterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_COMERCIO_INTERNO: valorDevolvidoDoAnexo = DevolucoesComercioInterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_INDUSTRIA_INTERNO: valorDevolvidoDoAnexo = DevolucoesIndustriaInterno; break;
                 // Service annexes have no returns, so a new empty year is used, which gives a zero
                 // deduction every month.
-                case "SERVICOS-INTERNO": valorDevolvidoDoAnexo = new ReceitasAno(); break;
-                case "COMERCIO-EXTERNO": valorDevolvidoDoAnexo = DevolucoesComercioExterno; break;
-                case "INDUSTRIA-EXTERNO": valorDevolvidoDoAnexo = DevolucoesIndustriaExterno; break;
-                case "SERVICOS-EXTERNO": valorDevolvidoDoAnexo = new ReceitasAno(); break;
+                case ReceitaBrutaPorAnexo.CFOPS_SERVICOS_INTERNO: valorDevolvidoDoAnexo = new ReceitasAno(); break;
+                case ReceitaBrutaPorAnexo.CFOPS_COMERCIO_EXTERNO: valorDevolvidoDoAnexo = DevolucoesComercioExterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_INDUSTRIA_EXTERNO: valorDevolvidoDoAnexo = DevolucoesIndustriaExterno; break;
+                case ReceitaBrutaPorAnexo.CFOPS_SERVICOS_EXTERNO: valorDevolvidoDoAnexo = new ReceitasAno(); break;
                 default: throw new ArgumentException("ConsiderarCFOPsde inválido.");
             }
             return valorDevolvidoDoAnexo;
