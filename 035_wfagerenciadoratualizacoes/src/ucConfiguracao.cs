@@ -334,10 +334,10 @@ namespace wfa_gerenciador_atualizacoes
             {
             if (TipoCaminho.Equals(1))
 			{
-                AcoesADM.Acao AcaoLogon = new AcoesADM.Acao("DefinirLogonServico");
-                AcaoLogon.adicionarParametro("@Servico", "ServicoGerenciadorAtualizacao");
-                AcaoLogon.adicionarParametro("@Usuario", "LocalSystem");
-                AcaoLogon.adicionarParametro("@Senha", "");
+                AcoesADM.Acao AcaoLogon = new AcoesADM.Acao(AcoesADM.GerenciaExecucaoAcoesADM.DEFINIR_LOGON_SERVICO);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_SERVICO, GerenciaServico.NomeServico);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_USUARIO, AcoesADM.GerenciaExecucaoAcoesADM.USUARIO_CONTA_LOCAL);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_SENHA, "");
                 gerenciaExecucaoAdm.adicionarAcao(AcaoLogon);
 				
 			}
@@ -354,10 +354,10 @@ namespace wfa_gerenciador_atualizacoes
                     lsSenha = "";
                 }
 
-                AcoesADM.Acao AcaoLogon = new AcoesADM.Acao("DefinirLogonServico");
-                AcaoLogon.adicionarParametro("@Usuario", Usuario);
-                AcaoLogon.adicionarParametro("@Senha", lsSenha);
-                AcaoLogon.adicionarParametro("@Servico", "ServicoGerenciadorAtualizacao");
+                AcoesADM.Acao AcaoLogon = new AcoesADM.Acao(AcoesADM.GerenciaExecucaoAcoesADM.DEFINIR_LOGON_SERVICO);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_USUARIO, Usuario);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_SENHA, lsSenha);
+                AcaoLogon.adicionarParametro(AcoesADM.GerenciaExecucaoAcoesADM.PARAMETRO_SERVICO, GerenciaServico.NomeServico);
 
                 gerenciaExecucaoAdm.adicionarAcao(AcaoLogon);
 			}
