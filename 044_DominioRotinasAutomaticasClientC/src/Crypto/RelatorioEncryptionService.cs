@@ -44,7 +44,7 @@ public class RelatorioEncryptionService(
 
             if (!_options.Enabled)
             {
-                var gzPath = Path.Combine(destDir, fileName + ".gz");
+                var gzPath = Path.Combine(destDir, fileName + RelatorioEnvelopeFormat.CompressedExtension);
                 await File.WriteAllBytesAsync(gzPath, compressed, cancellationToken);
                 logger.LogDebug("KMS desabilitado. Arquivo {SourceFile} comprimido (sem encriptação) em {DestFile}", sourceFile, gzPath);
                 return gzPath;
@@ -52,13 +52,13 @@ public class RelatorioEncryptionService(
 
             // Decryption must pass the same escritorio value, since it is bound into the KMS
             // encryption context.
-            var destFile = Path.Combine(destDir, fileName + ".gz.enc");
+            var destFile = Path.Combine(destDir, fileName + RelatorioEnvelopeFormat.EncryptedExtension);
 
             var keyResponse = await kmsClient.GenerateDataKeyAsync(new GenerateDataKeyRequest
             {
                 KeyId = _options.MasterKeyAlias,
                 KeySpec = DataKeySpec.AES_256,
-                EncryptionContext = new Dictionary<string, string> { ["escritorio"] = escritorio }
+                EncryptionContext = new Dictionary<string, string> { [RelatorioEnvelopeFormat.EncryptionContextKey] = escritorio }
             }, cancellationToken);
 
             // Declared outside the try so the finally can zero the plaintext key even if
@@ -71,10 +71,10 @@ public class RelatorioEncryptionService(
 
                 // A fresh random nonce per file; each file also gets its own data key, so a nonce
                 // is never reused under one key.
-                var nonce = RandomNumberGenerator.GetBytes(12);
+                var nonce = RandomNumberGenerator.GetBytes(RelatorioEnvelopeFormat.NonceSizeBytes);
                 // GCM ciphertext has the same length as the plaintext; the tag is kept separately.
                 var ciphertext = new byte[compressed.Length];
-                var tag = new byte[16];
+                var tag = new byte[RelatorioEnvelopeFormat.TagSizeBytes];
 
                 using var aes = new AesGcm(plaintextKey, tagSizeInBytes: tag.Length);
                 aes.Encrypt(nonce, compressed, ciphertext, tag);
@@ -125,7 +125,7 @@ public class RelatorioEncryptionService(
 
         // Minimum is 32 bytes: 4-byte length prefix, 12-byte nonce and 16-byte tag, before any key
         // or ciphertext.
-        if (envelope.Length < 4 + 12 + 16)
+        if (envelope.Length < 4 + RelatorioEnvelopeFormat.NonceSizeBytes + RelatorioEnvelopeFormat.TagSizeBytes)
         {
             throw new InvalidDataException("Envelope inválido: tamanho abaixo do mínimo estrutural.");
         }
@@ -139,7 +139,7 @@ public class RelatorioEncryptionService(
             var keyLen = reader.ReadInt32();
             // Rejects negative or oversized lengths before reading, e.g. a 100-byte envelope
             // allows keyLen up to 68.
-            if (keyLen <= 0 || keyLen > envelope.Length - 4 - 12 - 16)
+            if (keyLen <= 0 || keyLen > envelope.Length - 4 - RelatorioEnvelopeFormat.NonceSizeBytes - RelatorioEnvelopeFormat.TagSizeBytes)
             {
                 throw new InvalidDataException($"Envelope inválido: keyLen {keyLen} fora do intervalo esperado.");
             }
@@ -148,14 +148,14 @@ public class RelatorioEncryptionService(
             var decryptResponse = await kmsClient.DecryptAsync(new DecryptRequest
             {
                 CiphertextBlob = new MemoryStream(encryptedKey),
-                EncryptionContext = new Dictionary<string, string> { ["escritorio"] = escritorio }
+                EncryptionContext = new Dictionary<string, string> { [RelatorioEnvelopeFormat.EncryptionContextKey] = escritorio }
             }, cancellationToken);
             // The key is fetched before the nonce is checked, so a truncated envelope still costs
             // one KMS call.
             plaintextKey = decryptResponse.Plaintext.ToArray();
 
-            var nonce = reader.ReadBytes(12);
-            if (nonce.Length != 12)
+            var nonce = reader.ReadBytes(RelatorioEnvelopeFormat.NonceSizeBytes);
+            if (nonce.Length != RelatorioEnvelopeFormat.NonceSizeBytes)
             {
                 throw new InvalidDataException("Envelope truncado: nonce incompleto.");
             }
@@ -163,14 +163,14 @@ public class RelatorioEncryptionService(
             // Whatever follows the nonce is ciphertext plus tag; 16 remaining bytes means an empty
             // ciphertext.
             var remaining = (int)(input.Length - input.Position);
-            if (remaining < 16)
+            if (remaining < RelatorioEnvelopeFormat.TagSizeBytes)
             {
                 throw new InvalidDataException("Envelope truncado: tag ausente.");
             }
 
-            var ciphertextLen = remaining - 16;
+            var ciphertextLen = remaining - RelatorioEnvelopeFormat.TagSizeBytes;
             var ciphertext = reader.ReadBytes(ciphertextLen);
-            var tag = reader.ReadBytes(16);
+            var tag = reader.ReadBytes(RelatorioEnvelopeFormat.TagSizeBytes);
             var compressed = new byte[ciphertextLen];
 
             using var aes = new AesGcm(plaintextKey, tagSizeInBytes: tag.Length);

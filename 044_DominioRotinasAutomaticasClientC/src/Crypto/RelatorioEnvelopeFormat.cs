@@ -3,8 +3,8 @@ namespace Dominio.RotinasAutomaticas.Client.Common.Crypto;
 public static class RelatorioEnvelopeFormat
 {
     /// <summary>
-    /// These sizes must match the literals used by RelatorioEncryptionService to write and read
-    /// envelopes.
+    /// The sizes, encryption-context key and extensions RelatorioEncryptionService uses to write
+    /// and read envelopes.
     /// </summary>
     public const int NonceSizeBytes = 12;
     public const int TagSizeBytes = 16;
