@@ -9,8 +9,8 @@ namespace OnvioMessengerCommons.Enums
         SubAction,
         MainAction,
 
-        // Added for 043 (TorreTro __.11.cs compares a chatbot action with it); appended so the stored
-        // 0 to 2 keep their meaning. The product's own number for it is not known.
+        // TorreTro (043) compares a chatbot action with it; appended so the stored 0 to 2 keep
+        // their meaning. The product's own number for it is not known.
         Create
     }
 }

@@ -11,8 +11,8 @@ namespace OnvioMessengerCommons.Enums
         ManualResponse = 3,
         Ignore = 4,
 
-        // Added for 043 (TorreTro __.11.cs, the chatbot document answer): the two answer types it
-        // sends that this enum lacked; the product's own numbers for them are not known.
+        // The two answer types that TorreTro's (043) chatbot document answer sends; the product's
+        // own numbers for them are not known.
         Created = 5,
         Updated = 6
     }
