@@ -207,11 +207,8 @@ namespace Renrator.Escrita.Tax.Planning
             // Ultrapassou o limite estadual
             if (rba <= 0m)
                 return false;
-            // Same value as SUB_LIMITE_ESTADUAL; revenue exactly equal to the limit is not an
-            // overrun, only strictly greater is.
-            var LIMITE_ESTADUAL = 3600000.0m;
-
-            return rba > LIMITE_ESTADUAL;
+            // Revenue exactly equal to the limit is not an overrun, only strictly greater is.
+            return rba > SUB_LIMITE_ESTADUAL;
         }
 
 
