@@ -103,8 +103,7 @@ namespace ConexoesDBODBC
             ibConectada = true;
             // The remote flag is taken from the DSN's registry entry after each successful open.
             isConexaoRemota(isConexao);
-            // 0x1 is ESTADO_CONEXAO_CONECTADO.
-            notificaAlteracaoEstadoConexao(0x1);
+            notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_CONECTADO);
 
             // Runs after the connected state is set because it queries through getDadosSelect on
             // the new connection. ilNumeroBanco feeds the connected-user queries.
@@ -147,13 +146,13 @@ namespace ConexoesDBODBC
         /// </summary>
         public void desconectar()
         {
-            // Closes before notifying, so ESTADO_CONEXAO_DESCONECTADO (0x2) reaches listeners only
+            // Closes before notifying, so ESTADO_CONEXAO_DESCONECTADO reaches listeners only
             // after the connection is closed.
             Conexao.Close();
 
             // Listeners see ibConectada already false when the notification arrives.
             ibConectada = false;
-            notificaAlteracaoEstadoConexao(0x2);
+            notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_DESCONECTADO);
 
             if (Adapter != null) Adapter.Dispose();
             if (Conexao != null) Conexao.Dispose();
@@ -220,14 +219,14 @@ namespace ConexoesDBODBC
                 {
                     conectar();
                     lbReconectado = true;
-                    notificaAlteracaoEstadoConexao(0x4);
+                    notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_RECUPERADA);
                 }
                 catch
                 {
                     lbReconectado = false;
-                    // 0x1 is MODO_RECONEXAO_AUTOMATICA_TENTATIVAS_FINITAS. Any other mode value
-                    // skips counting and keeps retrying until it connects or is aborted.
-                    if (iiModoReconexaoAutomatica == 0x1)
+                    // Any other mode value skips counting and keeps retrying until it connects or
+                    // is aborted.
+                    if (iiModoReconexaoAutomatica == MODO_RECONEXAO_AUTOMATICA_TENTATIVAS_FINITAS)
                     {
                         liTentativas++;
                         // Failures are counted before the wait. With a maximum of 3, the third
@@ -273,7 +272,7 @@ namespace ConexoesDBODBC
             if (this.Conexao.State == ConnectionState.Closed)
             {
                 ibConectada = false;
-                notificaAlteracaoEstadoConexao(0x3);
+                notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_PERDIDA);
 
                 // With ibReconexaoAutomatica false, the loss is only reported and the method
                 // returns false.

@@ -126,7 +126,7 @@ namespace ConexoesDBODBC.Sybase
                     // reconectar keeps looping while this flag is false, so a successful connect
                     // has to set it.
                     IsAbortarReconexao = true;
-                    notificaAlteracaoEstadoConexao(1);
+                    notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_CONECTADO);
                     // Runs last, so a failure here surfaces as a connect failure after state 1 has
                     // already been reported.
                     carregarDbNumber(_connectionString.ODBCName);
@@ -152,7 +152,7 @@ namespace ConexoesDBODBC.Sybase
                 _conexao.Close();
             }
 
-            notificaAlteracaoEstadoConexao(2);
+            notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_DESCONECTADO);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace ConexoesDBODBC.Sybase
                     lb_reconectou = true;
                     // Reported after Conectar has already raised state 1, so listeners see 1 and
                     // then 4 on recovery.
-                    notificaAlteracaoEstadoConexao(4);
+                    notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_RECUPERADA);
                 }
                 catch (Exception)
                 {
@@ -209,7 +209,7 @@ namespace ConexoesDBODBC.Sybase
             if (_conexao.State == ConnectionState.Broken || _conexao.State == ConnectionState.Closed)
             {
                 // notifica que perdeu a conexao com a base
-                notificaAlteracaoEstadoConexao(3);
+                notificaAlteracaoEstadoConexao(ESTADO_CONEXAO_PERDIDA);
                 if (reconectar())
                 {
                     lb_reconectou = true;
