@@ -429,8 +429,8 @@ namespace wfa_gerenciador_atualizacoes
              else// Se ele não esta atualizando arruma o status, caso ele não tenha pendenica para entrar em modo parado, ele volta para 0
              {
                  // With no active download, nothing will move the status onward. A pause becomes
-                 // PARADO_SISTEMA, which makes "Continue" visible, and a resume writes 0.
-                 valorStatus = valorStatus == ((int)TIPOS_STATUS_FILA.PARADO_USUARIO) ? ((int)TIPOS_STATUS_FILA.PARADO_SISTEMA) : 0;
+                 // PARADO_SISTEMA, which makes "Continue" visible, and a resume writes EM_ESPERA.
+                 valorStatus = valorStatus == ((int)TIPOS_STATUS_FILA.PARADO_USUARIO) ? ((int)TIPOS_STATUS_FILA.PARADO_SISTEMA) : ((int)TIPOS_STATUS_FILA.EM_ESPERA);
                  comands = new SqliteBuilderCommand(SqliteBuilderCommand.Method.UPDATE);
                  comands.Table.Add("atualizacoes_controle");
                  values = new List<ColumnValues>(){                    
