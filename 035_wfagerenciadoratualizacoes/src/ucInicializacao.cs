@@ -156,7 +156,7 @@ namespace wfa_gerenciador_atualizacoes
             // under its current account.
             if (UsarConfiguracaoAcessoRede.Equals(1))
             {
-                gerenciaServico.AlterarServico(GerenciaServico.NomeServico, Usuario.ToString().Trim(), Senha.ToString().Trim(), UsarConfiguracaoAcessoRede);
+                gerenciaServico.AlterarServico(GerenciaServico.NomeServico, Usuario.Trim(), Senha.Trim(), UsarConfiguracaoAcessoRede);
             }
 
             
