@@ -211,7 +211,7 @@ namespace ServicoGerenciadorAtualizacao
         /// </summary>
         public bool IsValidarHash()
         {
-            return CodigoSistema == 1 || CodigoSistema == 5;
+            return CodigoSistema == Contabil || CodigoSistema == Cliente;
         }
     }
 }

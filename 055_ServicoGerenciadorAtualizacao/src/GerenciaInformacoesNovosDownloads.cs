@@ -32,11 +32,11 @@ namespace ServicoGerenciadorAtualizacao
                         if (!arquivo.Equals(""))
                         {
                             DadosDownload arquivoABaixar = ParseaLinhaArquivo(arquivo);
-                            if (!(GerenciaDownloadsRealizados.ListaArquivosDownloadRealizados.Exists(x => x.CodigoSistema == arquivoABaixar.CodigoSistema && x.Versao.Equals(arquivoABaixar.Versao) && x.Atualizacao == arquivoABaixar.Atualizacao)) && arquivoABaixar.CodigoSistema != 6) 
+                            if (!(GerenciaDownloadsRealizados.ListaArquivosDownloadRealizados.Exists(x => x.CodigoSistema == arquivoABaixar.CodigoSistema && x.Versao.Equals(arquivoABaixar.Versao) && x.Atualizacao == arquivoABaixar.Atualizacao)) && arquivoABaixar.CodigoSistema != DadosDownload.Utilitarios) 
                             { 
-                                if (((arquivoABaixar.CodigoSistema == 1 && DadosAplicacao.DadosConfiguracao.VerificaContabil)
-                                    || (arquivoABaixar.CodigoSistema == 4 && DadosAplicacao.DadosConfiguracao.VerificaPonto)
-                                    || (arquivoABaixar.CodigoSistema == 5 && DadosAplicacao.DadosConfiguracao.VerificaCliente)))
+                                if (((arquivoABaixar.CodigoSistema == DadosDownload.Contabil && DadosAplicacao.DadosConfiguracao.VerificaContabil)
+                                    || (arquivoABaixar.CodigoSistema == DadosDownload.Ponto && DadosAplicacao.DadosConfiguracao.VerificaPonto)
+                                    || (arquivoABaixar.CodigoSistema == DadosDownload.Cliente && DadosAplicacao.DadosConfiguracao.VerificaCliente)))
                                 {                                    
                                     SqliteBuilderCommand sbc = new SqliteBuilderCommand(SqliteBuilderCommand.Method.INSERT);
                                     sbc.Table.Add("atualizacoes_download_prox_downloads");

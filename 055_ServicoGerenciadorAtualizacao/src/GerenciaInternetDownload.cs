@@ -75,24 +75,24 @@ namespace ServicoGerenciadorAtualizacao
                 RealizandoDownload = true; // Indica que o gerenciador esta realizando download 
             }
             else
-                _internetDownload.Status = 1;
+                _internetDownload.Status = Internet.Download.BAIXADO;
         }
 
         private SituacaoProcessoDownloadArquivo.Status AguardarDownloadDoArquivo()
         {
-            while (!_internetDownload.Abortar && !_internetDownload.Aguardar && _internetDownload.Status == 0)
+            while (!_internetDownload.Abortar && !_internetDownload.Aguardar && _internetDownload.Status == Internet.Download.NAO_BAIXADO)
                 Thread.Sleep(1000);
 
             if (_internetDownload.Aguardar)
             {
                 Notificacao.Aviso("Download pausado.");
-                ControleDownloads.StatusDownload = 2;
+                ControleDownloads.StatusDownload = ControleDownloads.StatusDownloadParado;
                 while (_internetDownload.Aguardar && !ControleDownloads.PararServico)
                     Thread.Sleep(1000);
 
-                if (ControleDownloads.StatusDownload == 3) // três significa que usuário despausou o download que esta parado
+                if (ControleDownloads.StatusDownload == ControleDownloads.StatusRetomandoDownload) // usuário despausou o download que esta parado
                 {
-                    ControleDownloads.StatusDownload = 0; // Seta o valor para StatusDownloadEmProgresso que esta pausado
+                    ControleDownloads.StatusDownload = ControleDownloads.StatusDownloadEmProgresso; // Seta o valor para StatusDownloadEmProgresso que esta pausado
                     _internetDownload.reiniciaVariaveis(); // inizializa as variaveis da aplicacao para a o download retomar novamente do ponto onde ele parou
                     return SituacaoProcessoDownloadArquivo.Status.DownloadPausadoERetomado;
                 }

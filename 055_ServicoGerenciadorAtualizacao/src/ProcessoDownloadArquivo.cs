@@ -84,7 +84,7 @@ namespace ServicoGerenciadorAtualizacao
                     if (File.Exists(_arquivoDownload.GetTempPath()))
                         File.Delete(_arquivoDownload.GetTempPath());
                 }
-                _arquivoDownload.Status = 1;
+                _arquivoDownload.Status = DadosDownload.Baixado;
                 Notificacao.Informacao(_arquivoDownload.NomeSistema + " versão " + _arquivoDownload.Versao + _arquivoDownload.GetMensagemAtualizacao() + " - Fim do download. Arquivo: " + _arquivoDownload.GetPath());
                 
                 MailBeeCtrl.NotificacaoSeAtiva(2, MailBeeCtrl.NOTIFICA.CONCLUIDO, _arquivoDownload);
@@ -93,7 +93,7 @@ namespace ServicoGerenciadorAtualizacao
             catch (System.Exception ex)
             {
                 Notificacao.Log(_arquivoDownload.NomeSistema + " versão " + _arquivoDownload.Versao + _arquivoDownload.GetMensagemAtualizacao() + " - Erro ao renomear/remover arquivo TMP. Arquivo: " + _arquivoDownload.GetPath() + " ERRO:" + ex.Message);                
-                _arquivoDownload.Status = 2;
+                _arquivoDownload.Status = DadosDownload.Erro;
             }
 
             return SituacaoProcessoDownloadArquivo.Status.ArquivoDisponivelAoUsuario;
@@ -124,7 +124,7 @@ namespace ServicoGerenciadorAtualizacao
 
         private void NotificarErroAoFazerDownloadDoArquivo()
         {
-            _arquivoDownload.Status = 2;
+            _arquivoDownload.Status = DadosDownload.Erro;
             MailBeeCtrl.NotificacaoSeAtiva(3, MailBeeCtrl.NOTIFICA.AVISO, _arquivoDownload);
         }
     }

@@ -48,7 +48,7 @@ namespace ServicoGerenciadorAtualizacao
 
                 if (!fileInfo.Exists)
                 {
-                    dadosDownload.Status = 3;
+                    dadosDownload.Status = DadosDownload.Excluido;
                     dadosDownload.UpdateDadosDB();
                     return;
                 }
@@ -57,7 +57,7 @@ namespace ServicoGerenciadorAtualizacao
                 {
                     fileInfo.Delete();
                     removerDiretoriosDoArquivoExcluido(dadosDownload);
-                    dadosDownload.Status = 3;
+                    dadosDownload.Status = DadosDownload.Excluido;
                     dadosDownload.UpdateDadosDB();
                 }
             }
