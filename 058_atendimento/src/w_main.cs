@@ -10,7 +10,6 @@ using atendimento;
 using System.Text;
 using atendimento.Enums;
 using Agente_comunicacao;
-using 굔;
 using System.Linq;
 using atendimento.Solbenor;
 using atendimento.Solbenor.Exceptions;

@@ -1,7 +1,6 @@
 namespace Agente_comunicacao
 {
 	using 궊;
-	using 굔;
 	using a;
 	using atendimento.Enums;
 	using ConexoesDBODBC.ConexoesDBBase;

@@ -1,6 +1,6 @@
 namespace Agente_comunicacao
 {
-	using 굔;
+	using atendimento;
 	using a;
 	using ConexoesDBODBC.Sybase;
 	using ConexoesDBODBC.Util;

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace 굔
+namespace atendimento
 {
     /// <summary>
     /// The images of the agent's forms, embedded with the assembly: 궸 is the document shown on

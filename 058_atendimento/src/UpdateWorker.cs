@@ -8,7 +8,7 @@ using System.Threading;
 using a;
 
 
-namespace 굔
+namespace atendimento
 {
   /// <summary>
   /// Background loop that checks the database and, when no user is connected, stages and launches

@@ -3,7 +3,7 @@ using System.Collections;
 using System.IO;
 using a;
 
-namespace 굔
+namespace atendimento
 {
     /// <summary>
     /// INI reader and writer where sections and keys are case-insensitive because everything is

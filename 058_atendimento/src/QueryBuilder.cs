@@ -1,7 +1,7 @@
 using atendimento.Enums;
 using a;
 
-namespace 굔
+namespace atendimento
 {
   /// <summary>
   /// Builds query text by joining fixed fragments with numeric enum values and destination names.

@@ -1,6 +1,4 @@
-using 굔;
-
-namespace 굔
+namespace atendimento
 {
   /// <summary>
   /// Keeps a state reference; all other members do nothing, and both checks return false.
