@@ -102,7 +102,7 @@ namespace Agente_comunicacao
 					gridHistorico[e.ColumnIndex, e.RowIndex].Style = estilo;
 					return;
 				}
-				Image imagem = 굔궟.궸();
+				Image imagem = Imagens.Documento();
 				e.Paint(e.CellBounds, DataGridViewPaintParts.All);
 				int largura = imagem.Width;
 				int altura = imagem.Height;
