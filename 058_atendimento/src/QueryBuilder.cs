@@ -85,7 +85,7 @@ namespace atendimento
       return hj.귅궮() + id.ToString() + hj.귅궙();
     }
 
-    public string GetQuery4()
+    public string GetHistoryQuery()
     {
       return hj.귅귎();
     }

@@ -59,7 +59,7 @@ namespace Agente_comunicacao
 			this.conexao = conexao;
 			try
 			{
-				string comando = consultas.GetQuery4();
+				string comando = consultas.GetHistoryQuery();
 				ODBCManager manager = new ODBCManager()
 				{
 					CommandModel = comando,
