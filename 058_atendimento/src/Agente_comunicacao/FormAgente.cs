@@ -46,7 +46,7 @@ namespace Agente_comunicacao
 
 		public ConexoesDBODBC.MultiConexaoSybase conexaoControle = new ConexoesDBODBC.MultiConexaoSybase();
 
-		private 궚 parametros = new 궚();
+		private ParametrosExecucaoESocial parametros = new ParametrosExecucaoESocial();
 
 		private readonly System.Timers.Timer timerMonitor = new System.Timers.Timer(4000.0);
 
@@ -72,7 +72,7 @@ namespace Agente_comunicacao
 			}
 		}
 
-		public 궚 Parametros
+		public ParametrosExecucaoESocial Parametros
 		{
 			get { return this.parametros; }
 			set { this.parametros = value; }
@@ -152,13 +152,13 @@ namespace Agente_comunicacao
 				{
 					int numero;
 					int.TryParse(valor, out numero);
-					this.Parametros.굡(numero);
+					this.Parametros.setEmpresaA3(numero);
 				}
 				else if (chave == hj.궨궬())
 				{
 					int numero;
 					int.TryParse(valor, out numero);
-					this.Parametros.굙(numero);
+					this.Parametros.setEspacoMinimoDisco(numero);
 				}
 				else if (chave == hj.궨귋())
 				{
@@ -177,7 +177,7 @@ namespace Agente_comunicacao
 			}
 			this.InitializeComponent();
 			// The title is replaced only when no company list was given on the command line.
-			if (!this.Parametros.귇().Any<string>())
+			if (!this.Parametros.getEmpresas().Any<string>())
 			{
 				this.Text = hj.궨굿();
 			}
@@ -236,7 +236,7 @@ namespace Agente_comunicacao
 			// Disabling the button first keeps the monitor timer and FormClosing from starting a
 			// second stop.
 			btnParar.Enabled = false;
-			this.Parametros.굔(true);
+			this.Parametros.setParar(true);
 			this.timerMonitor.Stop();
 			btnParar.Text = hj.궨궕();
 			this.Parando = true;
@@ -253,37 +253,37 @@ namespace Agente_comunicacao
 			this.Desconectar();
 			this.Parando = false;
 			// The message is shown only for runs without a company list.
-			if (this.Processador != null && this.Processador.eSocialLog.ibEmitirMensagemA3 && !this.Parametros.귇().Any<string>())
+			if (this.Processador != null && this.Processador.eSocialLog.ibEmitirMensagemA3 && !this.Parametros.getEmpresas().Any<string>())
 			{
 				MessageBox.Show(this.Processador.eSocialLog.isMensagemA3, hj.궨귃(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
 
-		private void ConfigurarParametros(궚 config, int id)
+		private void ConfigurarParametros(ParametrosExecucaoESocial config, int id)
 		{
 			if (this.ObterTipoAmbiente(id) == 1)
 			{
-				config.궊(1);
-				config.궊(ExecutionGroup.RestrictedESocial);
-				config.궊(TransferTables.ESocialRestrito);
-				config.굔(hj.궨궱());
-				config.궊(hj.궨궐());
+				config.setTipoWebService(1);
+				config.setCodigoGrupo(ExecutionGroup.RestrictedESocial);
+				config.setCodigoTabela(TransferTables.ESocialRestrito);
+				config.setURLConsulta(hj.궨궱());
+				config.setURLEnvio(hj.궨궐());
 			}
 			else
 			{
-				config.궊(2);
-				config.궊(ExecutionGroup.OfficialESocial);
-				config.궊(TransferTables.ESocialOficial);
-				config.굔(hj.궨귄());
-				config.궊(hj.궨궴());
+				config.setTipoWebService(2);
+				config.setCodigoGrupo(ExecutionGroup.OfficialESocial);
+				config.setCodigoTabela(TransferTables.ESocialOficial);
+				config.setURLConsulta(hj.궨귄());
+				config.setURLEnvio(hj.궨궴());
 			}
-			config.귀(Environment.CurrentDirectory + hj.궨굖());
+			config.setDiretorioTemporario(Environment.CurrentDirectory + hj.궨굖());
 			if (atendimento.ControleEventLog.ibDataCenter)
 			{
-				config.귀(Path.GetTempPath() + hj.궨굖() + Guid.NewGuid().ToString() + hj.굶궽());
+				config.setDiretorioTemporario(Path.GetTempPath() + hj.궨굖() + Guid.NewGuid().ToString() + hj.굶궽());
 			}
-			config.귀(id);
-			config.궊(rtbLog);
+			config.setIdConfiguracao(id);
+			config.setLogA3(rtbLog);
 		}
 
 		private int ObterTipoAmbiente(int id)
@@ -432,7 +432,7 @@ namespace Agente_comunicacao
 
 		private void AdicionarEmpresa(string empresa)
 		{
-			this.Parametros.귇().Add(empresa.Trim());
+			this.Parametros.getEmpresas().Add(empresa.Trim());
 		}
 	}
 }

@@ -1,4 +1,4 @@
-namespace 궊
+namespace Agente_comunicacao
 {
     using atendimento;
     using atendimento.Enums;
@@ -9,26 +9,29 @@ namespace 궊
     /// The parameters of one eSocial run as the eSocial window sets them: ESocialParametros with
     /// its setters, the configuration id and the companies named on the command line.
     /// </summary>
-    public class 궚 : ESocialParametros
+    public class ParametrosExecucaoESocial : ESocialParametros
     {
         private readonly List<string> empresas = new List<string>();
 
         public int IdConfiguracao { get; private set; }
 
-        public void 궊(int tipoWebService) { iiTipoWebService = tipoWebService; }
-        public void 궊(ExecutionGroup grupo) { iiCodigoGrupo = grupo; }
-        public void 궊(TransferTables tabela) { iiCodigoTabela = tabela; }
-        public void 굔(string urlConsulta) { isURLConsulta = urlConsulta; }
-        public void 궊(string urlEnvio) { isURLEnvio = urlEnvio; }
-        public void 귀(string diretorioTemporario) { isDiretorioTemporario = diretorioTemporario; }
-        public void 귀(int idConfiguracao) { IdConfiguracao = idConfiguracao; }
-        public void 궊(RichTextBox log) { iRTBLogA3 = log; }
-        public void 굔(bool parar) { ibParar = parar; }
-        public void 굡(int empresaA3) { iiEmpresaA3 = empresaA3; }
-        public void 굙(int espacoMinimoDisco) { iiEspacoMinimoDisco = espacoMinimoDisco; }
-        public List<string> 귇() { return empresas; }
+        public void setTipoWebService(int tipoWebService) { iiTipoWebService = tipoWebService; }
+        public void setCodigoGrupo(ExecutionGroup grupo) { iiCodigoGrupo = grupo; }
+        public void setCodigoTabela(TransferTables tabela) { iiCodigoTabela = tabela; }
+        public void setURLConsulta(string urlConsulta) { isURLConsulta = urlConsulta; }
+        public void setURLEnvio(string urlEnvio) { isURLEnvio = urlEnvio; }
+        public void setDiretorioTemporario(string diretorioTemporario) { isDiretorioTemporario = diretorioTemporario; }
+        public void setIdConfiguracao(int idConfiguracao) { IdConfiguracao = idConfiguracao; }
+        public void setLogA3(RichTextBox log) { iRTBLogA3 = log; }
+        public void setParar(bool parar) { ibParar = parar; }
+        public void setEmpresaA3(int empresaA3) { iiEmpresaA3 = empresaA3; }
+        public void setEspacoMinimoDisco(int espacoMinimoDisco) { iiEspacoMinimoDisco = espacoMinimoDisco; }
+        public List<string> getEmpresas() { return empresas; }
     }
+}
 
+namespace 궊
+{
     /// <summary>
     /// Hidden SQL of the eSocial window (the configuration's environment type, the runs under
     /// way), in the form of the project's string tables: its data resource is not part of the
