@@ -1,4 +1,3 @@
-using ConexoesDBODBC.ConexoesDBBase;
 using ConexoesDBODBC.Sybase;
 using ConexoesDBODBC.Util;
 using System;
@@ -106,7 +105,7 @@ namespace atendimento
     {
       try
       {
-        ((ConexaoDBODBC)_connection).Desconectar();
+        _connection.Desconectar();
         return true;
       }
       catch
@@ -208,7 +207,7 @@ namespace atendimento
 
     private bool IsUserConnected()
     {
-      return ((ConexaoDBODBC)_connection).VerificaUsuarioConectado(hj.굡굔());
+      return _connection.VerificaUsuarioConectado(hj.굡굔());
     }
 
     private bool EnsureStagingDirectory()

@@ -3,7 +3,6 @@ namespace Agente_comunicacao
 	using 궊;
 	using a;
 	using atendimento.Enums;
-	using ConexoesDBODBC.ConexoesDBBase;
 	using ConexoesDBODBC.Sybase;
 	using ConexoesDBODBC.Util;
 	using System;
@@ -326,8 +325,8 @@ namespace Agente_comunicacao
 
 		public void Desconectar()
 		{
-			((ConexaoDBODBC)conexaoControle).Desconectar();
-			((ConexaoDBODBC)conexaoBase).Desconectar();
+			conexaoControle.Desconectar();
+			conexaoBase.Desconectar();
 		}
 
 		public bool PodeExecutar()
