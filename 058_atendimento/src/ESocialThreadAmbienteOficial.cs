@@ -16,7 +16,7 @@ namespace atendimento
             eSocialParametros.iiCodigoTabela = TransferTables.ESocialOficial;
             eSocialParametros.isURLConsulta = "https://webservices.consulta.esocial.gov.br/servicos/empregador/consultarloteeventos/WsConsultarLoteEventos.svc";
             eSocialParametros.isURLEnvio = "https://webservices.envio.esocial.gov.br/servicos/empregador/enviarloteeventos/WsEnviarLoteEventos.svc";
-            eSocialParametros.iiTipoWebService = 2;
+            eSocialParametros.iiTipoWebService = ESocialConstantes.WEB_SERVICE_OFICIAL;
 
             // In the data center each instance gets its own GUID folder under the temp path, so
             // parallel instances do not share certificate files. Elsewhere a fixed folder under

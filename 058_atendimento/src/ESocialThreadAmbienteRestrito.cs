@@ -17,7 +17,7 @@ namespace atendimento
             eSocialParametros.iiCodigoTabela = TransferTables.ESocialRestrito;
             eSocialParametros.isURLConsulta = "https://webservices.producaorestrita.esocial.gov.br/servicos/empregador/consultarloteeventos/WsConsultarLoteEventos.svc";
             eSocialParametros.isURLEnvio = "https://webservices.producaorestrita.esocial.gov.br/servicos/empregador/enviarloteeventos/WsEnviarLoteEventos.svc";
-            eSocialParametros.iiTipoWebService = 1;
+            eSocialParametros.iiTipoWebService = ESocialConstantes.WEB_SERVICE_RESTRITO;
 
             // In the data center each instance gets its own GUID folder under the temp path, so
             // parallel instances do not share certificate files. Elsewhere a fixed folder under

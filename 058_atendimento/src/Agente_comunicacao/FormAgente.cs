@@ -262,7 +262,7 @@ namespace Agente_comunicacao
 		{
 			if (this.ObterTipoAmbiente(id) == 1)
 			{
-				config.setTipoWebService(1);
+				config.setTipoWebService(atendimento.ESocialConstantes.WEB_SERVICE_RESTRITO);
 				config.setCodigoGrupo(ExecutionGroup.RestrictedESocial);
 				config.setCodigoTabela(TransferTables.ESocialRestrito);
 				config.setURLConsulta(hj.궨궱());
@@ -270,7 +270,7 @@ namespace Agente_comunicacao
 			}
 			else
 			{
-				config.setTipoWebService(2);
+				config.setTipoWebService(atendimento.ESocialConstantes.WEB_SERVICE_OFICIAL);
 				config.setCodigoGrupo(ExecutionGroup.OfficialESocial);
 				config.setCodigoTabela(TransferTables.ESocialOficial);
 				config.setURLConsulta(hj.궨귄());
