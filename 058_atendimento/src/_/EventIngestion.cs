@@ -371,7 +371,7 @@ namespace 굔
         {
             StringBuilder sql = new StringBuilder();
             sql.Append(a.hj.국굗());
-            sql.Append(a.hj.국궾()).Append(2).Append(a.hj.굙궟());
+            sql.Append(a.hj.국궾()).Append(StatusFailed).Append(a.hj.굙궟());
             sql.Append(a.hj.국굧());
             sql.Append(a.hj.국굘());
             sql.Append(a.hj.국궯());
