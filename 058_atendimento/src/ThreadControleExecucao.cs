@@ -475,7 +475,7 @@ namespace atendimento
         /// <summary>
         /// Função que chama o controle para verificar a limpeza dos dados do Chatbot
         /// </summary>
-        /// Removido DESENV-17593 - Retirada as funções do Chatbot
+        /// Removido - Retirada as funções do Chatbot
         private void verificaLimpezaDadosChatbot()
         {
         }

@@ -61,8 +61,8 @@ namespace atendimento.Threads.Acao.Onvio.Operation
                     {
                         if (RealizaLogin())
                         {
-                            /* primeiro verifica se grupo aguarda re-envio: TD-52756
-                            ** Caso seja o ultimo ciclo do atendimento (grupo aguarda re-envio) nao processa ação, pois acontecera processamento recursivo entre este e o ultimo cliclo do atendimento. TD-52756
+                            /* primeiro verifica se grupo aguarda re-envio:
+                            ** Caso seja o ultimo ciclo do atendimento (grupo aguarda re-envio) nao processa ação, pois acontecera processamento recursivo entre este e o ultimo cliclo do atendimento.
                             */
                             if (!iControleStatusGrupo.isGrupoAguardoReenvio())
                             {

@@ -135,7 +135,7 @@ namespace atendimento.Threads.Acao.Onvio.Operation.Envio
                                 linha["STATUS"] = ActionStatus.Pending;
                                 break;
                             case GeneralReturns.RecordNotFound:
-                                // TD-72530 REGISTROS NÃO ENCONTRADOS ERÃO DADOS COMO ENVIADOS
+                                // REGISTROS NÃO ENCONTRADOS ERÃO DADOS COMO ENVIADOS
                                 linha["STATUS"] = ActionStatus.Success;
                                 break;
                             case GeneralReturns.Error:
@@ -245,12 +245,10 @@ namespace atendimento.Threads.Acao.Onvio.Operation.Envio
             lsStatus = "";
             lsCodigosEntidades = getListaCodigosTabela();
 
-            //TD-43652 - Início
             if (aActionStatus == null)
             {
                 aActionStatus = new ActionStatus[] { ActionStatus.Pending };
             }
-            //TD-43652 - Fim
 
             switch (aiTipoProcessamento)
             {
