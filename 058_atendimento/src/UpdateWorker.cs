@@ -28,18 +28,18 @@ namespace atendimento
       {
         // The default wait is 10 cycles of one minute each; busy states shorten it to a single
         // minute.
-        int num = DefaultWaitCycles;
+        int waitCycles = DefaultWaitCycles;
         if (Connect())
         {
             if (IsUserConnected())
             {
-              num = 1;
+              waitCycles = 1;
             }
             else
             {
               if (HasPendingExecutions())
               {
-                num = 1;
+                waitCycles = 1;
               }
 
               // The conditions short-circuit in order: the staging folder is created and filled
@@ -54,7 +54,7 @@ namespace atendimento
         }
         // IsBusy is cleared after the first pass and never set again during the loop.
         IsBusy= false;
-        Wait(num);
+        Wait(waitCycles);
       }
     }
 
@@ -118,8 +118,8 @@ namespace atendimento
     {
       // Each cycle is two 30-second sleeps, one minute in total, with the stop flag checked
       // between them.
-      int num = cycles * 2;
-      for (int i = 0; i < num && !StopRequested; i++)
+      int sleeps = cycles * 2;
+      for (int i = 0; i < sleeps && !StopRequested; i++)
       {
         Thread.Sleep(30000);
       }
@@ -169,16 +169,16 @@ namespace atendimento
 
     public bool CopyStagingFiles()
     {
-      string text = GetBaseDirectory() + hj.궄궩();
+      string stagingDirectory = GetBaseDirectory() + hj.궄궩();
       bool result = false;
       try
       {
-        string[] files = Directory.GetFiles(text);
-        foreach (string text2 in files)
+        string[] files = Directory.GetFiles(stagingDirectory);
+        foreach (string file in files)
         {
           // Files overwrite those in the base directory; a copy failure stops partway and returns
           // false.
-          File.Copy(text2, Path.Combine(GetBaseDirectory(), Path.GetFileName(text2)), true);
+          File.Copy(file, Path.Combine(GetBaseDirectory(), Path.GetFileName(file)), true);
         }
         result = true;
       }
