@@ -82,13 +82,12 @@ namespace atendimento
         {
             GeneralReturns retorno = GeneralReturns.Error;
             this.inicializa();
-            DestinationType type1 = ai_tipo_destino;
-            if (type1 == DestinationType.Garvelia)
+            if (ai_tipo_destino == DestinationType.Garvelia)
             {
                 retorno = this.processarRecebimentoGarvelia();
                 return retorno;
             }
-            if (type1 != DestinationType.AuditorAsis)
+            if (ai_tipo_destino != DestinationType.AuditorAsis)
             {
                 retorno = this.processarRecebimentoDA();
                 return retorno;
@@ -261,8 +260,7 @@ namespace atendimento
         protected virtual GeneralReturns processaEnvio(DestinationType ai_tipo_destino)
         {
             GeneralReturns retorno = GeneralReturns.None;
-            DestinationType type1 = ai_tipo_destino;
-            switch (type1)
+            switch (ai_tipo_destino)
             {
                 case DestinationType.DorleVex:
                     retorno = this.processaEnvioDA();
@@ -317,7 +315,7 @@ namespace atendimento
                                 }
                                 finally
                                 {
-                                    if (dtSA_CONN_LIST != null) ((System.IDisposable)dtSA_CONN_LIST).Dispose();
+                                    if (dtSA_CONN_LIST != null) dtSA_CONN_LIST.Dispose();
                                 }
                             }
                         }
@@ -636,8 +634,7 @@ namespace atendimento
         {
             // Destinations without a delete path return None, which finaliza does not record.
             GeneralReturns retorno = GeneralReturns.None;
-            DestinationType type1 = ai_tipo_destino;
-            switch (type1)
+            switch (ai_tipo_destino)
             {
                 case DestinationType.DorleVex:
                     retorno = this.processaExclusaoDA();
