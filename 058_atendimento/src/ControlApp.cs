@@ -94,7 +94,7 @@ namespace atendimento
                 string mensagemLog = "Erro de comunicação com o banco de dados [" + ErrorCode.ToString() + "]:" + error.Message;
                 if (Regedit.ibDataCenter)
                 {
-                    ControleEventLog.of_incluir_logFisicoErro(mensagemLog, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro(mensagemLog, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                     // In the data center no one can see a dialog, so the error is written to the
                     // log and the process exits.
                     System.Environment.Exit(0);
@@ -106,7 +106,7 @@ namespace atendimento
             }
             catch (Exception exc)
             {
-                ControleEventLog.of_incluir_logFisicoErro("of_verify_exception: " + exc.Message, 3, "Agente");
+                ControleEventLog.of_incluir_logFisicoErro("of_verify_exception: " + exc.Message, ControleEventLog.DATACENTERERRO_SISTEMA, "Agente");
             }
         }
 
@@ -218,7 +218,7 @@ namespace atendimento
 
                         if (ControleEventLog.ibDataCenter)
                         {
-                            ControleEventLog.of_incluir_logFisicoErro(mensagem, 3, "");
+                            ControleEventLog.of_incluir_logFisicoErro(mensagem, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                         }
                         else
                         {
@@ -231,7 +231,7 @@ namespace atendimento
                 }
                 catch (Exception ex)
                 {
-                    ControleEventLog.of_incluir_logFisicoErro(ex.Message, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro(ex.Message, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                 }
             }
         }
@@ -328,7 +328,7 @@ namespace atendimento
                     }
                     else
                     {
-                        ControleEventLog.of_incluir_logFisicoErro(nomeMaquinaBanco, 3, "");
+                        ControleEventLog.of_incluir_logFisicoErro(nomeMaquinaBanco, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                         // In the data center, a failed connection ends the process.
                         System.Environment.Exit(0);
                     }
@@ -446,7 +446,7 @@ namespace atendimento
                         mAtualizarAgente = false;
                         String mensagemDesatualizado = "Para poder se comunicar com o Contábil, o Agente de Comunicação deve ser atualizado para a versão " + versaoMaisRecente;
 
-                        ControleEventLog.of_incluir_logFisicoErro(mensagemDesatualizado, 3, "");
+                        ControleEventLog.of_incluir_logFisicoErro(mensagemDesatualizado, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                     }
                     else
                     {
@@ -484,7 +484,7 @@ namespace atendimento
 
                 if (ControleEventLog.ibDataCenter)
                 {
-                    ControleEventLog.of_incluir_logFisicoErro(mAgenteObsoleto, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro(mAgenteObsoleto, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                 }
                 else
                 {

@@ -342,7 +342,7 @@ namespace atendimento
 						ControleErro.ibOcorreuErroLoginIntegra = true;
 						ControleErro.isErroLoginIntegra = this.MensagemRetorno;
 						iGravaLog.gravarLog("Erro realizando login: " + ControleErro.isErroLoginIntegra, 1, 0);
-						ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLoginIntegra, 3);
+						ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLoginIntegra, ControleEventLog.DATACENTERERRO_SISTEMA);
                         // Blocks this thread for a random 600 to 1199 seconds before returning
                         // AbortRequestDontVerifyRetry. The wait ends early on a stop request or
                         // when sleeping is disabled.

@@ -595,7 +595,7 @@ namespace atendimento
         /// type other than DATACENTER_NAOGRAVARLOG; unknown types get no prefix. Default type 2 is
         /// DATACENTERERRO_REGRANEGOCIO.
         /// </summary>
-        public static void of_incluir_logFisicoErro(String asText, Int64 alTipoLog = 2,string asNomeThread="")
+        public static void of_incluir_logFisicoErro(String asText, Int64 alTipoLog = DATACENTERERRO_REGRANEGOCIO,string asNomeThread="")
         {
             string sPrefixoLogs = "";
             String lsMsgThread = "";

@@ -333,7 +333,7 @@ namespace atendimento
                 
                 // Faz o ping no integra
                 llacao2 = of_verificaSiteIntegraOnline();
-                ControleEventLog.of_incluir_logFisicoErro("", 1 ,"");
+                ControleEventLog.of_incluir_logFisicoErro("", ControleEventLog.DATACENTER_KEEPALIVE ,"");
 
                 // Atualiza a Concorrencia com as atualizações de internet(ping)
                 liPosicoes = new Int32[3];

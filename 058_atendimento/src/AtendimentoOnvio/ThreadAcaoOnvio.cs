@@ -33,7 +33,7 @@ namespace atendimento.AtendimentoOnvio
              // again after the wait.
              if (isOcorreuErroLogin())
              {
-                ControleEventLog.of_incluir_logFisicoErro($@"Erro realizando login: {isErroLogin()}", 3L, "");
+                ControleEventLog.of_incluir_logFisicoErro($@"Erro realizando login: {isErroLogin()}", ControleEventLog.DATACENTERERRO_SISTEMA, "");
              }
             ((ControleRequisicaoOnvio)iControleRequisicao).aguardarLogin();
             return !isOcorreuErroLogin();

@@ -34,7 +34,7 @@ namespace atendimento.AtendimentoSolbenor.Migracao
                 {
                     iGravaLogGeral.gravarLog(
                         "Erro realizando login: " + ControleErro.isErroLogin, TypeLog.Informacao, ComplementoLog.Sistema);
-                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLogin, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLogin, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                 }
             }
             else

@@ -126,12 +126,12 @@ namespace atendimento.Threads.Acao.Legado
                 iControleRequisicao.efetuarLogin(iArgumento.ilTipoDestino, false);
                 if (ControleErro.ibOcorreuErroLogin && iArgumento.ilTipoDestino == DestinationType.DorleVex)
                 {
-                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLogin, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLogin, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                 }
                 if (ControleErro.ibOcorreuErroLoginIntegra && iArgumento.ilTipoDestino == DestinationType.Integra)
                 {
                     iGravaLogGeral.gravarLog("Erro realizando login: " + ControleErro.isErroLoginIntegra, 1, 0);
-                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLoginIntegra, 3, "");
+                    ControleEventLog.of_incluir_logFisicoErro("Erro realizando login: " + ControleErro.isErroLoginIntegra, ControleEventLog.DATACENTERERRO_SISTEMA, "");
                 }
                 // Waits for the login request before the error flags are read again to decide the
                 // result.
