@@ -130,9 +130,9 @@ namespace Agente_comunicacao
 				string valor = string.Empty;
 				if (partes.Length > 1)
 				{
-					valor = ((partes[1] != null) ? partes[1].ToString() : string.Empty);
+					valor = ((partes[1] != null) ? partes[1] : string.Empty);
 				}
-				string chave = partes[0].ToString().ToUpper().Trim();
+				string chave = partes[0].ToUpper().Trim();
 				if (chave == hj.궨굟())
 				{
 					// One DSN option feeds both connections, so base and control always point at
