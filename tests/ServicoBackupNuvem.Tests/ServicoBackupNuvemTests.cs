@@ -72,7 +72,7 @@ public class ServicoBackupNuvemTests
         // the start of the thread's Run: OnStart, then conectar
         MethodInfo conectar = typeof(ThreadBaseConexao).GetMethod("conectar", BindingFlags.NonPublic | BindingFlags.Instance);
         PropertyInfo conexao = typeof(ThreadBaseConexao).GetProperty("iConexao", BindingFlags.NonPublic | BindingFlags.Instance);
-        foreach (ThreadBaseConexao thread in new ThreadBaseConexao[] { new 꺢.껏("agenda"), new 꺢.꺡("envio"), new BackupNuvem.Threads.ThreadParadaProcesso("parada") })
+        foreach (ThreadBaseConexao thread in new ThreadBaseConexao[] { new 꺢.ThreadGerenciaBackups("agenda"), new 꺢.ThreadEnvio("envio"), new BackupNuvem.Threads.ThreadParadaProcesso("parada") })
         {
             thread.OnStart();
             // the log line of the thread's connection (a DadosLog row) names its columns from Textos
@@ -97,7 +97,7 @@ public class ServicoBackupNuvemTests
         var mensagens = new List<string>();
         InteracaoUtilSyb16.FuncaoCallback callback = m => mensagens.Add(m);
 
-        // the job's own login (꺢.껮)
+        // the job's own login (꺢.ThreadExecucaoBackup)
         var backup = new InteracaoUtilSyb16.ConfiguracoesBackup
         {
             isConexao = SybaseStandIn.Dsn, isUsuario = DadosAplicacao.USUARIO_BANCO, isSenha = DadosAplicacao.SENHA_BANCO,
@@ -159,11 +159,11 @@ public class ServicoBackupNuvemTests
         }
     }
 
-    static List<꺢.꺧> PartesPendentes(long tamanho, Dictionary<int, long> enviadas, out bool recomecar)
+    static List<꺢.ParteArquivo> PartesPendentes(long tamanho, Dictionary<int, long> enviadas, out bool recomecar)
     {
-        MethodInfo metodo = typeof(꺢.꺡).GetMethod("BuildPendingParts", BindingFlags.NonPublic | BindingFlags.Static);
+        MethodInfo metodo = typeof(꺢.ThreadEnvio).GetMethod("BuildPendingParts", BindingFlags.NonPublic | BindingFlags.Static);
         object[] args = { tamanho, enviadas, false };
-        var partes = (List<꺢.꺧>)metodo.Invoke(null, args);
+        var partes = (List<꺢.ParteArquivo>)metodo.Invoke(null, args);
         recomecar = (bool)args[2];
         return partes;
     }
@@ -180,13 +180,13 @@ public class ServicoBackupNuvemTests
         bool recomecar;
         var partes = PartesPendentes(12L * MB, new Dictionary<int, long>(), out recomecar);
         Assert.False(recomecar);
-        Assert.Equal(new[] { 1, 2, 3 }, partes.Select(p => p.꺢()));
-        Assert.Equal(new[] { 0L, 5L * MB, 10L * MB }, partes.Select(p => p.껙()));
-        Assert.Equal(new[] { 5 * MB, 5 * MB, 2 * MB }, partes.Select(p => p.꺼()));
+        Assert.Equal(new[] { 1, 2, 3 }, partes.Select(p => p.Numero()));
+        Assert.Equal(new[] { 0L, 5L * MB, 10L * MB }, partes.Select(p => p.Inicio()));
+        Assert.Equal(new[] { 5 * MB, 5 * MB, 2 * MB }, partes.Select(p => p.Tamanho()));
 
         // a part already sent with its full length is not sent again; a short one is
         partes = PartesPendentes(12L * MB, new Dictionary<int, long> { { 1, 5 * MB }, { 2, 100 } }, out recomecar);
-        Assert.Equal(new[] { 2, 3 }, partes.Select(p => p.꺢()));
+        Assert.Equal(new[] { 2, 3 }, partes.Select(p => p.Numero()));
 
         // a part beyond the file's count means another file: the upload starts over
         partes = PartesPendentes(12L * MB, new Dictionary<int, long> { { 4, 5 * MB } }, out recomecar);
@@ -197,7 +197,7 @@ public class ServicoBackupNuvemTests
     [Fact]
     public void ReenvioDaParte_SoComErroDoServidorOuDeRede()
     {
-        MethodInfo repete = typeof(꺢.꺡).GetMethod("IsRetryable", BindingFlags.NonPublic | BindingFlags.Static);
+        MethodInfo repete = typeof(꺢.ThreadEnvio).GetMethod("IsRetryable", BindingFlags.NonPublic | BindingFlags.Static);
         Func<int, bool> comCodigo = c => (bool)repete.Invoke(null, new object[] { new Retorno(false) { iiCodigoAdicional = c } });
         Assert.True(comCodigo(500));
         Assert.True(comCodigo(503));

@@ -24,7 +24,7 @@ namespace BackupNuvem
         /// <summary>
         /// Thread responsável por gerenciar os backups.
         /// </summary>
-        private static 꺢.껏 iThreadGerenciaBackups;
+        private static 꺢.ThreadGerenciaBackups iThreadGerenciaBackups;
 
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace BackupNuvem
         /// <summary>
         /// Thread responsável por enviar os dados do backup para a nuvem.
         /// </summary>
-        private static 꺢.꺡 iThreadEnvio;
+        private static 꺢.ThreadEnvio iThreadEnvio;
 
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace BackupNuvem
             iListaThreads = new List<ThreadBaseConexao>();
         
             /// Iniciando thread de gerenciar os backups
-            iThreadGerenciaBackups = new 꺢.껏("Thread de verificação dos backups agendados");
+            iThreadGerenciaBackups = new 꺢.ThreadGerenciaBackups("Thread de verificação dos backups agendados");
             iThreadGerenciaBackups.Start();
             iListaThreads.Add(iThreadGerenciaBackups);
 
@@ -138,7 +138,7 @@ namespace BackupNuvem
 
         
             /// Inicia thread de envio
-            iThreadEnvio = new 꺢.꺡("Thread de envio dos dados para o servidor");
+            iThreadEnvio = new 꺢.ThreadEnvio("Thread de envio dos dados para o servidor");
             iThreadEnvio.Start();
             iListaThreads.Add(iThreadEnvio);
         }

@@ -22,11 +22,11 @@ namespace ServicoBackupNuvem
 	{
 		private static List<껎> processos;
 
-		private static 껏 primeiroProcesso;
+		private static ThreadGerenciaBackups primeiroProcesso;
 
 		private static 꼆 segundoProcesso;
 
-		private static 꺡 terceiroProcesso;
+		private static ThreadEnvio terceiroProcesso;
 
 		private static 꼐 processoControle;
 
@@ -95,13 +95,13 @@ namespace ServicoBackupNuvem
 		public static void IniciarProcessos()
 		{
 			processos = new List<껎>();
-			primeiroProcesso = new 껏(m.껙껠());
+			primeiroProcesso = new ThreadGerenciaBackups(m.껙껠());
 			primeiroProcesso.꺦();
 			processos.Add(primeiroProcesso);
 			segundoProcesso = new 꼆(m.껙껨());
 			segundoProcesso.꺦();
 			processos.Add(segundoProcesso);
-			terceiroProcesso = new 꺡(m.껙꼊());
+			terceiroProcesso = new ThreadEnvio(m.껙꼊());
 			terceiroProcesso.꺦();
 			processos.Add(terceiroProcesso);
 		}

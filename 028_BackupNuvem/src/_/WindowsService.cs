@@ -20,9 +20,9 @@ namespace 꺢
   using ConexoesDBODBC.Connection;
   using ConexoesDBODBC.Util;
 
-  public class 꺡 : ThreadBaseConexao
+  public class ThreadEnvio : ThreadBaseConexao
   {
-    public const int 껓껚 = 0;
+    public const int VELOCIDADE_ILIMITADA_UPLOAD = 0;
     private int executionMode;
     private Guid targetBackup;
     private ControleBanco repository;
@@ -30,37 +30,37 @@ namespace 꺢
     private long currentSendSequence;
     private bool cancelRequested;
 
-    public int 꼊()
+    public int GetExecutionMode()
     {
       return executionMode;
     }
 
-    public void 꺢(int mode)
+    public void SetExecutionMode(int mode)
     {
       executionMode = mode;
     }
 
-    public Guid 꼔()
+    public Guid GetTargetBackup()
     {
       return targetBackup;
     }
 
-    public void 꺢(Guid backupId)
+    public void SetTargetBackup(Guid backupId)
     {
       targetBackup = backupId;
     }
 
-    public bool 꼑()
+    public bool GetCancelRequested()
     {
       return cancelRequested;
     }
 
-    public void 꺢(bool cancel)
+    public void SetCancelRequested(bool cancel)
     {
       cancelRequested = cancel;
     }
 
-    public 꺡(string name)
+    public ThreadEnvio(string name)
       : base(name, 3)
     {
     }
@@ -81,7 +81,7 @@ namespace 꺢
     public override void Execute()
     {
       SetInterval(60);
-      껝();
+      SendQueue();
     }
 
     /// <summary>
@@ -90,14 +90,14 @@ namespace 꺢
     /// </summary>
     public override void Stop()
     {
-      this.꺢(true);
+      this.SetCancelRequested(true);
       S3SubidaClient uploader = activeUploader;
       if (uploader != null)
         uploader.Cancelar();
       base.Stop();
     }
 
-    public void 껝()
+    public void SendQueue()
     {
       Retorno result = new Retorno();
       DadosBackup backup = null;
@@ -132,7 +132,7 @@ namespace 꺢
                   backup = (DadosBackup) dadosRequisicao;
                   // In mode 1 backups in status 5 are skipped; in mode 2 only the target backup is
                   // processed.
-                  if (DadosAplicacao.ibDominioWeb && (this.꼊() == 1 && backup.situacao == 5 || this.꼊() == 2 && backup.sequencial != this.꼔()))
+                  if (DadosAplicacao.ibDominioWeb && (this.GetExecutionMode() == 1 && backup.situacao == 5 || this.GetExecutionMode() == 2 && backup.sequencial != this.GetTargetBackup()))
                     continue;
                   if (backup.situacao != -9)
                   {
@@ -271,7 +271,7 @@ namespace 꺢
         if (!retry)
           break;
         // Waits between retries of the whole pass after a network error.
-        Thread.Sleep(TimeSpan.FromMinutes((double) 껆.꺢(10, a.m.껙껱(), a.m.껓껎(), 2)));
+        Thread.Sleep(TimeSpan.FromMinutes((double) ValorRegistro.LerInteiroPositivo(10, a.m.껙껱(), a.m.껓껎(), 2)));
       }
     }
 
@@ -307,7 +307,7 @@ namespace 꺢
     private Retorno UploadRemainingParts(API upload, DadosBackup backup, Dictionary<int, long> uploadedParts, int maxSpeed)
     {
       bool restart;
-      List<꺧> parts = BuildPendingParts(backup.tamanhoArquivo, uploadedParts, out restart);
+      List<ParteArquivo> parts = BuildPendingParts(backup.tamanhoArquivo, uploadedParts, out restart);
       if (restart)
       {
         this.Log(backup, a.m.껓껏());
@@ -325,7 +325,7 @@ namespace 꺢
       return result;
     }
 
-    private Retorno UploadParts(API upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    private Retorno UploadParts(API upload, DadosBackup backup, List<ParteArquivo> parts, int maxSpeed)
     {
       if (parts.Count == 0)
         return new Retorno()
@@ -349,9 +349,9 @@ namespace 꺢
       return result;
     }
 
-    private static List<꺧> BuildPendingParts(long fileSize, Dictionary<int, long> uploadedParts, out bool restart)
+    private static List<ParteArquivo> BuildPendingParts(long fileSize, Dictionary<int, long> uploadedParts, out bool restart)
     {
-      List<꺧> parts = new List<꺧>();
+      List<ParteArquivo> parts = new List<ParteArquivo>();
       int partSize = Utils.getTamanhoPartes(fileSize);
       int partCount = (int) Math.Ceiling((double) fileSize / (double) partSize);
       restart = false;
@@ -375,20 +375,20 @@ namespace 꺢
         // A part is resent when it was never uploaded or its stored length differs from the
         // expected one.
         if (!uploadedParts.TryGetValue(partNumber, out uploadedLength) || uploadedLength != (long) length)
-          parts.Add(new 꺧(partNumber, offset, length));
+          parts.Add(new ParteArquivo(partNumber, offset, length));
       }
       return parts;
     }
 
-    private Retorno UploadPartsParallel(API upload, DadosBackup backup, List<꺧> parts)
+    private Retorno UploadPartsParallel(API upload, DadosBackup backup, List<ParteArquivo> parts)
     {
       Retorno result = new Retorno();
       PartUploadState state = new PartUploadState();
       // At most six workers, and never more workers than pending parts.
       int threadCount = Math.Min(6, parts.Count);
       int bufferSize = 0;
-      foreach (꺧 part in parts)
-        bufferSize = Math.Max(bufferSize, part.꺼());
+      foreach (ParteArquivo part in parts)
+        bufferSize = Math.Max(bufferSize, part.Tamanho());
       using (S3SubidaClient uploader = upload.CriaConexaoEnvio())
       {
         this.activeUploader = uploader;
@@ -396,7 +396,7 @@ namespace 꺢
         {
           // A cancel that arrived before the uploader was published in activeUploader would
           // otherwise be missed by Stop, so it is applied here.
-          if (this.꼑())
+          if (this.GetCancelRequested())
             uploader.Cancelar();
           Thread[] threadArray = new Thread[threadCount];
           string filePath = backup.caminhoArquivoResultado;
@@ -423,7 +423,7 @@ namespace 꺢
         foreach (string message in uploader.LerLogRetentativas())
           this.Log(backup, message);
       }
-      if (this.꼑())
+      if (this.GetCancelRequested())
       {
         result.ibSucesso = false;
         result.ibOperacaoAbortada = true;
@@ -440,12 +440,12 @@ namespace 꺢
       return result;
     }
 
-    private void UploadPartsWorker(S3SubidaClient uploader, string filePath, List<꺧> parts, int bufferSize, PartUploadState state)
+    private void UploadPartsWorker(S3SubidaClient uploader, string filePath, List<ParteArquivo> parts, int bufferSize, PartUploadState state)
     {
       try
       {
         // One buffer per worker, sized to the largest pending part, so parts can be read without
-        // reallocating; only the first part.꺼() bytes are sent.
+        // reallocating; only the first part.Tamanho() bytes are sent.
         byte[] buffer = new byte[bufferSize];
         using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
         {
@@ -456,9 +456,9 @@ namespace 꺢
             int index = Interlocked.Increment(ref state.nextIndex);
             if (index < parts.Count)
             {
-              꺧 part = parts[index];
+              ParteArquivo part = parts[index];
               ReadPart(stream, part, buffer);
-              Retorno partResult = uploader.enviar_parte_com_retentativa(part.꺢(), buffer, part.꺼());
+              Retorno partResult = uploader.enviar_parte_com_retentativa(part.Numero(), buffer, part.Tamanho());
               if (!partResult.ibSucesso)
               {
                 RegisterFailure(state, partResult);
@@ -476,17 +476,17 @@ namespace 꺢
       }
     }
 
-    private static void ReadPart(FileStream stream, 꺧 part, byte[] buffer)
+    private static void ReadPart(FileStream stream, ParteArquivo part, byte[] buffer)
     {
-      stream.Seek(part.껙(), SeekOrigin.Begin);
+      stream.Seek(part.Inicio(), SeekOrigin.Begin);
       int num;
-      for (int index = 0; index < part.꺼(); index += num)
+      for (int index = 0; index < part.Tamanho(); index += num)
       {
         // Read may return fewer bytes than asked, so it loops until the whole part is filled; a
         // zero read means the file ended early and the part cannot be sent.
-        num = stream.Read(buffer, index, part.꺼() - index);
+        num = stream.Read(buffer, index, part.Tamanho() - index);
         if (num == 0)
-          throw new IOException(a.m.껓껐() + part.꺢().ToString() + a.m.꺜());
+          throw new IOException(a.m.껓껐() + part.Numero().ToString() + a.m.꺜());
       }
     }
 
@@ -504,16 +504,16 @@ namespace 꺢
       state.failed = true;
     }
 
-    private Retorno UploadPartsSequential(API upload, DadosBackup backup, List<꺧> parts, int maxSpeed)
+    private Retorno UploadPartsSequential(API upload, DadosBackup backup, List<ParteArquivo> parts, int maxSpeed)
     {
       Retorno result = new Retorno(true);
       byte[] buffer = null;
       Random random = CreateRandom();
       using (FileStream stream = new FileStream(backup.caminhoArquivoResultado, FileMode.Open, FileAccess.Read, FileShare.Read))
       {
-        foreach (꺧 part in parts)
+        foreach (ParteArquivo part in parts)
         {
-          if (this.꼑())
+          if (this.GetCancelRequested())
           {
             result.ibSucesso = false;
             result.ibOperacaoAbortada = true;
@@ -521,11 +521,11 @@ namespace 꺢
           }
           // Parts normally share one size, so the buffer is reused and only reallocated for a part
           // of a different length, such as the last one.
-          if (buffer == null || buffer.Length != part.꺼())
-            buffer = new byte[part.꺼()];
+          if (buffer == null || buffer.Length != part.Tamanho())
+            buffer = new byte[part.Tamanho()];
           ReadPart(stream, part, buffer);
           result = this.UploadPartWithRetry(upload, backup, part, buffer, maxSpeed, random);
-          if (!result.ibSucesso || this.꼑())
+          if (!result.ibSucesso || this.GetCancelRequested())
           {
             result.ibSucesso = false;
             result.ibOperacaoAbortada = true;
@@ -539,15 +539,15 @@ namespace 꺢
       return result;
     }
 
-    private Retorno UploadPartWithRetry(API upload, DadosBackup backup, 꺧 part, byte[] buffer, int maxSpeed, Random random)
+    private Retorno UploadPartWithRetry(API upload, DadosBackup backup, ParteArquivo part, byte[] buffer, int maxSpeed, Random random)
     {
       Retorno result = new Retorno();
       for (int attempt = 1; attempt <= 3; ++attempt)
       {
-        result = upload.EnviaParte(part.꺢(), buffer, ref this.cancelRequested, maxSpeed);
-        if (!result.ibSucesso && !this.꼑() && IsRetryable(result))
+        result = upload.EnviaParte(part.Numero(), buffer, ref this.cancelRequested, maxSpeed);
+        if (!result.ibSucesso && !this.GetCancelRequested() && IsRetryable(result))
         {
-          this.Log(backup, a.m.꺼껡() + part.꺢().ToString() + a.m.꺼꺶() + attempt.ToString() + a.m.껹() + 3.ToString() + a.m.꺼꼄() + result.isMensagemRetorno);
+          this.Log(backup, a.m.꺼껡() + part.Numero().ToString() + a.m.꺼꺶() + attempt.ToString() + a.m.껹() + 3.ToString() + a.m.꺼꼄() + result.isMensagemRetorno);
           if (attempt < 3)
             this.WaitBeforeRetry(attempt, random);
         }
@@ -577,7 +577,7 @@ namespace 꺢
       // 4 to 5.2 seconds.
       int num2 = (int) ((double) 2 * (double) (1 << attempt - 1) * 1000.0 * (1.0 + num1));
       // Sleeps in 250 ms steps so a cancel request ends the wait within a quarter second.
-      for (int index = 0; index < num2 && !this.꼑(); index += 250)
+      for (int index = 0; index < num2 && !this.GetCancelRequested(); index += 250)
         Thread.Sleep(250);
     }
 
@@ -596,7 +596,7 @@ namespace 꺢
         this.repository.salvarDadosBackup(backup);
         this.Log(backup, a.m.껓꺽());
         // Clears any earlier cancel flag so a previous stop does not abort this upload.
-        this.꺢(false);
+        this.SetCancelRequested(false);
         const int maxAttempts = 3;
         for (int index = 0; index < maxAttempts; ++index)
         {
@@ -658,7 +658,7 @@ namespace 꺢
       return description;
     }
 
-    public Retorno 껙(DadosBackup backup)
+    public Retorno SendSingleBackup(DadosBackup backup)
     {
       if (iConexao == null)
       {
@@ -762,7 +762,7 @@ namespace 꺢
 
     private void HandleFailure(DadosBackup backup, int errorCode)
     {
-      if (this.꼑())
+      if (this.GetCancelRequested())
       {
         backup.situacao = 5;
         this.Log(backup, a.m.껓꺱());

@@ -16,7 +16,7 @@ namespace 꺢
     /// Worker that runs one backup job: optional test backup and restore, final backup, archive,
     /// hash and optional local copy.
     /// </summary>
-    public class 껮 : ThreadBaseConexao {
+    public class ThreadExecucaoBackup : ThreadBaseConexao {
 
         #region ATRIBUTES
 
@@ -63,7 +63,7 @@ namespace 꺢
         /// The job sequence number is appended to the worker name so each job gets its own
         /// identity.
         /// </summary>
-        public 껮(BackupNuvem.Banco.DadosBackup escopo) : base(a.m.껓껖() + escopo.sequencial.ToString(), TIPO_THREAD.ESTAVEL) {
+        public ThreadExecucaoBackup(BackupNuvem.Banco.DadosBackup escopo) : base(a.m.껓껖() + escopo.sequencial.ToString(), TIPO_THREAD.ESTAVEL) {
 
             Backup = escopo;
 

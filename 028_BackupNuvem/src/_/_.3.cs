@@ -16,7 +16,7 @@ namespace 꺢
     /// Continuous scheduler worker: prepares the database, repairs interrupted jobs at startup,
     /// then starts due backups every cycle.
     /// </summary>
-    public class 껏 : ThreadBaseConexao {
+    public class ThreadGerenciaBackups : ThreadBaseConexao {
 
         #region ATRIBUTES
 
@@ -30,7 +30,7 @@ namespace 꺢
 
         #region METHODS
 
-        public 껏(string escopo) : base(escopo, TIPO_THREAD.CONTINUO) {
+        public ThreadGerenciaBackups(string escopo) : base(escopo, TIPO_THREAD.CONTINUO) {
         }
 
         public override void OnStart() {
@@ -257,7 +257,7 @@ namespace 꺢
         /// </summary>
         private void IniciarExecucao(BackupNuvem.Banco.DadosBackup escopo) {
 
-            껮 execucao = new 껮(escopo);
+            ThreadExecucaoBackup execucao = new ThreadExecucaoBackup(escopo);
             execucao.Configuracoes = configuracoes;
             execucao.ConfiguracaoNotificacoes = configuracaoNotificacoes;
 

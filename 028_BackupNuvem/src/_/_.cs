@@ -6,13 +6,13 @@ using System.Windows.Forms;
 
 namespace 꺢
 {
-    class 껆 {
+    class ValorRegistro {
 
         /// <summary>
         /// Reads a configured integer and falls back to the default when it is missing, not
         /// numeric, zero or negative, or when reading throws.
         /// </summary>
-        public static int 꺢(int padrao, string secao, string chave, int indice = 1) {
+        public static int LerInteiroPositivo(int padrao, string secao, string chave, int indice = 1) {
 
             try {
 

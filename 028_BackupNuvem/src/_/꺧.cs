@@ -1,26 +1,26 @@
 namespace 꺢
 {
     /// <summary>
-    /// One part of a file sent in parts (written from its callers in the upload thread 꺡): its
+    /// One part of a file sent in parts (written from its callers in the upload thread ThreadEnvio): its
     /// number (from 1), the offset where it starts and its length in bytes.
     /// </summary>
-    public class 꺧
+    public class ParteArquivo
     {
         private readonly int numero;
         private readonly long inicio;
         private readonly int tamanho;
 
-        public 꺧(int numero, long inicio, int tamanho)
+        public ParteArquivo(int numero, long inicio, int tamanho)
         {
             this.numero = numero;
             this.inicio = inicio;
             this.tamanho = tamanho;
         }
 
-        public int 꺢() { return numero; }
+        public int Numero() { return numero; }
 
-        public long 껙() { return inicio; }
+        public long Inicio() { return inicio; }
 
-        public int 꺼() { return tamanho; }
+        public int Tamanho() { return tamanho; }
     }
 }

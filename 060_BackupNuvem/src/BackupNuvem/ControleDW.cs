@@ -196,7 +196,7 @@ namespace BackupNuvem
 
             try
             {
-                꺡 lThreadEnvio;
+                ThreadEnvio lThreadEnvio;
                 DadosEstacaoVinculada lDadosEstacaoVinculada = iControleAplicacao.iControleBanco.getDadosEstacaoVinculada();
 
                 if (lDadosEstacaoVinculada == null)
@@ -216,10 +216,10 @@ namespace BackupNuvem
 
                 if (lRetorno.ibSucesso)
                 {
-                    lThreadEnvio = new 꺡("Upload DW");
+                    lThreadEnvio = new ThreadEnvio("Upload DW");
                     lThreadEnvio.SetRunOnce(true);
-                    lThreadEnvio.꺢(iiAcao);
-                    lThreadEnvio.꺢(sequencialBackupUpload);
+                    lThreadEnvio.SetExecutionMode(iiAcao);
+                    lThreadEnvio.SetTargetBackup(sequencialBackupUpload);
                     lThreadEnvio.Start();
                     lThreadEnvio.WaitUntilFinished();
                 }

@@ -421,9 +421,9 @@ namespace 꺢
 			{
 				return false;
 			}
-			꺡 gravador = new 꺡(a.i.껏());
+			ThreadEnvio gravador = new ThreadEnvio(a.i.껏());
 			gravador.OnStart();
-			return gravador.껙(dados).ibSucesso;
+			return gravador.SendSingleBackup(dados).ibSucesso;
 		}
 	}
 }
