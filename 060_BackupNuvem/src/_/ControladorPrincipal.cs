@@ -414,7 +414,7 @@ namespace 꺢
                     // When the machine name matches the stored value, the user must confirm.
                     // Answering No cancels the save without an error message, because the flag set
                     // by 껙(true) is raised.
-                    if (꺤.꺢(estacao, estacaoBanco) == 0 && 껾.꺢(a.i.꺺꼁(), a.i.껙껪(), a.i.꺺꼀(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.No)
+                    if (꺤.꺢(estacao, estacaoBanco) == 0 && CaixaMensagem.Exibir(a.i.꺺꼁(), a.i.껙껪(), a.i.꺺꼀(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.No)
                     {
                         resultado.꺢(false);
                         resultado.껙(true);
@@ -677,7 +677,7 @@ namespace 꺢
                         }
                         else
                         {
-                            if (껾.꺢(a.i.꺺껞(), a.i.꺺꺹(), a.i.꺺껣(), IconsMessage.Exclamation, a.i.꺺꺠(), a.i.껓꺨()) == DialogResult.Yes)
+                            if (CaixaMensagem.Exibir(a.i.꺺껞(), a.i.꺺꺹(), a.i.꺺껣(), IconsMessage.Exclamation, a.i.꺺꺠(), a.i.껓꺨()) == DialogResult.Yes)
                             {
                                 Process.Start(껽.꺺());
                             }
@@ -994,7 +994,7 @@ namespace 꺢
             // asks for confirmation. Declining cancels the save.
             if (Agenda.diaCompleto != 0 && Agenda.diaCompleto != 6 && Agenda.horaCompleto >= new TimeSpan(8, 0, 0) && Agenda.horaCompleto <= new TimeSpan(18, 0, 0))
             {
-                if (껾.꺢(a.i.꺺꺬(), a.i.껙껪(), a.i.꺺꼂(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.No)
+                if (CaixaMensagem.Exibir(a.i.꺺꺬(), a.i.껙껪(), a.i.꺺꼂(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.No)
                 {
                     resultado.꺢(false);
                     resultado.껙(true);
@@ -1025,7 +1025,7 @@ namespace 꺢
                         agora = 꺤.껠(DateTime.Now);
                         if (proximoCompleto > agora)
                         {
-                            껾.꺢(a.i.꺺껐(), a.i.껙껪(), a.i.꺺꺽(), IconsMessage.Exclamation);
+                            CaixaMensagem.Exibir(a.i.꺺껐(), a.i.껙껪(), a.i.꺺꺽(), IconsMessage.Exclamation);
                         }
                     }
                 }
@@ -1758,7 +1758,7 @@ namespace 꺢
                 // connection. Otherwise focus moves to the connection tab.
                 if (this.EstacaoAtiva())
                 {
-                    if (껾.꺢(a.i.껠껭(), a.i.껙껪(), a.i.껠꺘(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.Yes)
+                    if (CaixaMensagem.Exibir(a.i.껠껭(), a.i.껙껪(), a.i.껠꺘(), IconsMessage.Question, a.i.껙껿(), a.i.껙껚()) == DialogResult.Yes)
                     {
                         resultado.꺢(true);
                     }

@@ -618,7 +618,7 @@ namespace 꺢
             }
             else if (!resultado.ibOperacaoAbortada)
             {
-                껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
+                CaixaMensagem.Exibir(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
                 if (resultado.iFocoTela != null)
                 {
                     resultado.iFocoTela.Activate();
@@ -704,7 +704,7 @@ namespace 꺢
                 resultado = aplicacao.finalizarAplicacao();
                 if (!resultado.ibSucesso)
                 {
-                    껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
+                    CaixaMensagem.Exibir(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
                 }
             }
         }
@@ -713,7 +713,7 @@ namespace 꺢
         {
             System.Windows.Forms.FolderBrowserDialog dialogo = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (꺿.꺢(TextBox9.Text))
+            if (SeletorPasta.CaminhoExiste(TextBox9.Text))
             {
                 dialogo.SelectedPath = TextBox9.Text;
             }
@@ -733,7 +733,7 @@ namespace 꺢
         {
             System.Windows.Forms.FolderBrowserDialog dialogo = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (꺿.꺢(TextBox1.Text))
+            if (SeletorPasta.CaminhoExiste(TextBox1.Text))
             {
                 dialogo.SelectedPath = TextBox1.Text;
             }
@@ -843,7 +843,7 @@ namespace 꺢
 
             if (!resultado.ibSucesso)
             {
-                껾.꺢(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
+                CaixaMensagem.Exibir(a.i.껙껪(), SolutionCenterComponents.Enums.IconsMessage.Error, resultado);
             }
         }
 
@@ -2149,7 +2149,7 @@ namespace 꺢
             NotifyIcon1.Visible = true;
             NotifyIcon1.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.NotifyIcon1_MouseDoubleClick);
             // Button1
-            Button1.Image = (System.Drawing.Image)BackupNuvem.Properties.Resources.꺼();
+            Button1.Image = (System.Drawing.Image)BackupNuvem.Properties.Resources.Chat();
             Button1.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             Button1.Location = new System.Drawing.Point(704, 63);
             Button1.Name = a.i.껓껈();
@@ -2161,7 +2161,7 @@ namespace 꺢
             Button1.UseVisualStyleBackColor = true;
             Button1.Click += new System.EventHandler(this.Button1_Click);
             // Button15
-            Button15.Image = (System.Drawing.Image)BackupNuvem.Properties.Resources.껓();
+            Button15.Image = (System.Drawing.Image)BackupNuvem.Properties.Resources.CentralSolucoes();
             Button15.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
             Button15.Location = new System.Drawing.Point(704, 150);
             Button15.Name = a.i.껓껗();

@@ -9,12 +9,12 @@ namespace BackupNuvem.Properties
     /// </summary>
     internal static class Resources
     {
-        internal static Image 꺼()
+        internal static Image Chat()
         {
             return Ler("BackupNuvem.Properties.chat.png");
         }
 
-        internal static Image 껓()
+        internal static Image CentralSolucoes()
         {
             return Ler("BackupNuvem.Properties.central_solucoes.png");
         }

@@ -11,9 +11,9 @@ namespace 꺢
     /// result's message under the given title and icon; a result that names an article of the
     /// solution center (isSolucaoOnline) is shown in 032's box, whose help button opens it.
     /// </summary>
-    internal static class 껾
+    internal static class CaixaMensagem
     {
-        public static void 꺢(string titulo, IconsMessage icone, Retorno resultado)
+        public static void Exibir(string titulo, IconsMessage icone, Retorno resultado)
         {
             if (string.IsNullOrEmpty(resultado.isSolucaoOnline))
             {

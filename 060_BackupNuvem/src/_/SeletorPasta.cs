@@ -4,9 +4,9 @@ namespace 꺢
     /// Path check of the main screen's folder pickers (written from its callers in Principal):
     /// whether the folder typed in exists, to start the picker there.
     /// </summary>
-    internal static class 꺿
+    internal static class SeletorPasta
     {
-        public static bool 꺢(string caminho)
+        public static bool CaminhoExiste(string caminho)
         {
             return System.IO.Directory.Exists(caminho);
         }
