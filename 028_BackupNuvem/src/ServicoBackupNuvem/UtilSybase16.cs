@@ -9,60 +9,60 @@ namespace ServicoBackupNuvem {
         public const int Success = 0;
 
         [DllImport("UtilSyb16.dll", EntryPoint = "ExecutarBackup")]
-        private static extern int ExecutarBackup(string connection, string directory, int option1, int option2, int option3, int option4, int option5, Callback callback);
+        private static extern int ExecutarBackup(string connection, string directory, int databaseFile, int logFile, int renameLog, int truncateLog, int renameLocalLog, Callback callback);
         [DllImport("UtilSyb16.dll", EntryPoint = "ExecutarValida")]
         private static extern int ExecutarValida(string connection, string user, Callback callback, int mode);
 
         /// <summary>
-        /// Each true option becomes 1 and false 0; the native argument order is option1 to option5
-        /// in sequence, not the order tested here.
+        /// Each true option becomes 1 and false 0; the native argument order is databaseFile to
+        /// renameLocalLog in sequence, not the order tested here.
         /// </summary>
         public static bool RunBackup(BackupOptions options, UtilSybase16.Callback callback) {
-            int option1 = 0;
-            int option2 = 0;
-            int option3 = 0;
-            int option4 = 0;
-            int option5 = 0;
+            int databaseFile = 0;
+            int logFile = 0;
+            int renameLog = 0;
+            int truncateLog = 0;
+            int renameLocalLog = 0;
 
             string connection = "";
 
             connection = a.m.껙껡() + options.GetUser() + a.m.껙꺶() + options.GetPassword() + a.m.껙꼄() + options.GetServer() + a.m.껙껈();
 
-            if (options.GetOption1())
+            if (options.GetDatabaseFile())
             {
-                option1 = 1;
+                databaseFile = 1;
             }
-            if (options.GetOption2())
+            if (options.GetLogFile())
             {
-                option2 = 1;
+                logFile = 1;
             }
-            if (options.GetOption5())
+            if (options.GetRenameLocalLog())
             {
-                option5 = 1;
+                renameLocalLog = 1;
             }
-            if (options.GetOption4())
+            if (options.GetTruncateLog())
             {
-                option4 = 1;
+                truncateLog = 1;
             }
-            if (options.GetOption3())
+            if (options.GetRenameLog())
             {
-                option3 = 1;
+                renameLog = 1;
             }
 
             // Only a native return of 0 counts as success; other codes are reduced to false.
-            return ExecutarBackup(connection, options.GetDirectory(), option1, option2, option3, option4, option5, callback) == Success;
+            return ExecutarBackup(connection, options.GetDirectory(), databaseFile, logFile, renameLog, truncateLog, renameLocalLog, callback) == Success;
         }
         /// <summary>
-        /// The port fragment is appended only when UsePort is set, after the rest of the connection
-        /// string.
+        /// The memory fragment is appended only when LimitMemory is set, after the rest of the
+        /// connection string.
         /// </summary>
         public static bool RunValidation(ValidationOptions options, UtilSybase16.Callback callback) {
             string connection = "";
 
-            connection = a.m.껙꺖() + options.GetUser() + a.m.껙꺶() + options.GetPassword() + a.m.껙꼄() + options.GetServer() + a.m.껙껰();
+            connection = a.m.껙꺖() + options.GetUser() + a.m.껙꺶() + options.GetPassword() + a.m.껙꼄() + options.GetDatabaseFile() + a.m.껙껰();
 
-            if (options.GetUsePort()) {
-                connection = connection + a.m.껙껥() + options.GetPort().ToString() + a.m.껙껴();
+            if (options.GetLimitMemory()) {
+                connection = connection + a.m.껙껥() + options.GetMemorySize().ToString() + a.m.껙껴();
             }
 
             // The user is passed both inside the connection string and as its own argument.
@@ -71,11 +71,11 @@ namespace ServicoBackupNuvem {
 
         public class BackupOptions {
             private string user, password, server, directory;
-            private bool option1;
-            private bool option2;
-            private bool option5;
-            private bool option4;
-            private bool option3;
+            private bool databaseFile;
+            private bool logFile;
+            private bool renameLocalLog;
+            private bool truncateLog;
+            private bool renameLog;
 
             public string GetUser() { return user; }
             public void SetUser(string value) { user = value; }
@@ -85,16 +85,16 @@ namespace ServicoBackupNuvem {
             public void SetServer(string value) { server = value; }
             public string GetDirectory() { return directory; }
             public void SetDirectory(string value) { directory = value; }
-            public bool GetOption1() { return option1; }
-            public void SetOption1(bool value) { option1 = value; }
-            public bool GetOption2() { return option2; }
-            public void SetOption2(bool value) { option2 = value; }
-            public bool GetOption5() { return option5; }
-            public void SetOption5(bool value) { option5 = value; }
-            public bool GetOption4() { return option4; }
-            public void SetOption4(bool value) { option4 = value; }
-            public bool GetOption3() { return option3; }
-            public void SetOption3(bool value) { option3 = value; }
+            public bool GetDatabaseFile() { return databaseFile; }
+            public void SetDatabaseFile(bool value) { databaseFile = value; }
+            public bool GetLogFile() { return logFile; }
+            public void SetLogFile(bool value) { logFile = value; }
+            public bool GetRenameLocalLog() { return renameLocalLog; }
+            public void SetRenameLocalLog(bool value) { renameLocalLog = value; }
+            public bool GetTruncateLog() { return truncateLog; }
+            public void SetTruncateLog(bool value) { truncateLog = value; }
+            public bool GetRenameLog() { return renameLog; }
+            public void SetRenameLog(bool value) { renameLog = value; }
         }
         /// <summary>
         /// Mode holds ModeEnabled (1) or ModeDisabled (0) and is passed unchanged to the native
@@ -104,21 +104,21 @@ namespace ServicoBackupNuvem {
             public const int ModeEnabled = 1;
             public const int ModeDisabled = 0;
 
-            private string user, password, server;
-            private bool usePort;
-            private int port;
+            private string user, password, databaseFile;
+            private bool limitMemory;
+            private int memorySize;
             private int mode;
 
             public string GetUser() { return user; }
             public void SetUser(string value) { user = value; }
             public string GetPassword() { return password; }
             public void SetPassword(string value) { password = value; }
-            public string GetServer() { return server; }
-            public void SetServer(string value) { server = value; }
-            public bool GetUsePort() { return usePort; }
-            public void SetUsePort(bool value) { usePort = value; }
-            public int GetPort() { return port; }
-            public void SetPort(int value) { port = value; }
+            public string GetDatabaseFile() { return databaseFile; }
+            public void SetDatabaseFile(string value) { databaseFile = value; }
+            public bool GetLimitMemory() { return limitMemory; }
+            public void SetLimitMemory(bool value) { limitMemory = value; }
+            public int GetMemorySize() { return memorySize; }
+            public void SetMemorySize(int value) { memorySize = value; }
             public int GetMode() { return mode; }
             public void SetMode(int value) { mode = value; }
         }

@@ -278,16 +278,16 @@ namespace 꺢
                 parametros.SetServer(DadosAplicacao.isConexao);
                 parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
                 parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
-                parametros.SetOption2(true);
+                parametros.SetLogFile(true);
 
                 if (paraValidacao) {
-                    parametros.SetOption1(true);
-                    parametros.SetOption5(true);
+                    parametros.SetDatabaseFile(true);
+                    parametros.SetRenameLocalLog(true);
                 } else if (Backup.tipo == (int)TipoBackup.ComValidacao) {
-                    parametros.SetOption1(true);
-                    parametros.SetOption4(true);
+                    parametros.SetDatabaseFile(true);
+                    parametros.SetTruncateLog(true);
                 } else {
-                    parametros.SetOption5(true);
+                    parametros.SetRenameLocalLog(true);
                 }
 
                 parametros.SetDirectory(caminhoTemporario);
@@ -339,9 +339,9 @@ namespace 꺢
                 UtilSybase17.ValidationOptions parametros = new UtilSybase17.ValidationOptions();
                 parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
                 parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
-                parametros.SetUsePort(Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA);
-                parametros.SetPort(Configuracoes.memoriaMaximaValidacao);
-                parametros.SetServer(ArquivoValidacao());
+                parametros.SetLimitMemory(Configuracoes.limitarMemoriaValidacao == OPCAO_ATIVA);
+                parametros.SetMemorySize(Configuracoes.memoriaMaximaValidacao);
+                parametros.SetDatabaseFile(ArquivoValidacao());
                 parametros.SetMode(1);
 
                 validado = UtilSybase17.RunValidation(parametros, new UtilSybase17.Callback(RegistrarDepuracao));

@@ -161,13 +161,13 @@ namespace 꺢
 				parametros.SetServer(DadosAplicacao.isConexao);
 				parametros.SetUser(DadosAplicacao.USUARIO_BANCO);
 				parametros.SetPassword(DadosAplicacao.SENHA_BANCO);
-				parametros.SetOption2(true);
+				parametros.SetLogFile(true);
 				this.RegistrarDetalhe(a.i.껽());
 				if (completo)
 				{
 					this.RegistrarDetalhe(a.i.껆());
-					parametros.SetOption1(true);
-					parametros.SetOption4(true);
+					parametros.SetDatabaseFile(true);
+					parametros.SetTruncateLog(true);
 					// tipo is 2 for full and 1 for simple; only this routine sets it.
 					this.backup.tipo = 2;
 					this.RegistrarDetalhe(a.i.꺸());
@@ -175,7 +175,7 @@ namespace 꺢
 				else
 				{
 					this.RegistrarDetalhe(a.i.껹());
-					parametros.SetOption4(true);
+					parametros.SetTruncateLog(true);
 					this.backup.tipo = 1;
 					this.RegistrarDetalhe(a.i.꺾());
 				}
