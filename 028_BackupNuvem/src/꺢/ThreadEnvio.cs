@@ -116,7 +116,7 @@ namespace 꺢
           latestBackup = this.repository.getBackupCompletoErroEnvio();
           ODBCManager odbcManager = new ODBCManager();
           odbcManager.CommandModel = DadosEnvio.isSQL + filter;
-          using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) iConexao).GetDataTable(odbcManager, a.m.껙꺮(), false))
+          using (System.Data.DataTable dataTable = iConexao.GetDataTable(odbcManager, a.m.껙꺮(), false))
           {
             foreach (DataRow row in dataTable.Rows)
             {
@@ -137,7 +137,7 @@ namespace 꺢
                   if (backup.situacao != -9)
                   {
                     this.Log(dadosRequisicao, a.m.껓꺣() + JsonConvert.SerializeObject(dadosRequisicao, Formatting.Indented));
-                    result = funcoesWeb.EnviarDados((DadosRequisicao) backup, dadosEnvio.acao);
+                    result = funcoesWeb.EnviarDados(backup, dadosEnvio.acao);
                     if (result.ibSucesso)
                     {
                       // Only the most recent backup is uploaded; older pending ones are logged and
@@ -178,7 +178,7 @@ namespace 꺢
                           {
                             result = this.VerifyAndFinalize(backup);
                             if (result.ibSucesso)
-                              result = funcoesWeb.EnviarDados((DadosRequisicao) backup, 1);
+                              result = funcoesWeb.EnviarDados(backup, 1);
                           }
                         }
                       }
@@ -271,7 +271,7 @@ namespace 꺢
         if (!retry)
           break;
         // Waits between retries of the whole pass after a network error.
-        Thread.Sleep(TimeSpan.FromMinutes((double) ValorRegistro.LerInteiroPositivo(10, a.m.껙껱(), a.m.껓껎(), 2)));
+        Thread.Sleep(TimeSpan.FromMinutes(ValorRegistro.LerInteiroPositivo(10, a.m.껙껱(), a.m.껓껎(), 2)));
       }
     }
 
@@ -353,7 +353,7 @@ namespace 꺢
     {
       List<ParteArquivo> parts = new List<ParteArquivo>();
       int partSize = Utils.getTamanhoPartes(fileSize);
-      int partCount = (int) Math.Ceiling((double) fileSize / (double) partSize);
+      int partCount = (int) Math.Ceiling((double) fileSize / partSize);
       restart = false;
       foreach (int key in uploadedParts.Keys)
       {
@@ -369,12 +369,12 @@ namespace 꺢
       {
         // Parts are numbered from 1; for example with a 10 MB file and 4 MB parts, part 3 starts
         // at 8 MB and holds the remaining 2 MB.
-        long offset = (long) (partNumber - 1) * (long) partSize;
-        int length = (int) Math.Min((long) partSize, fileSize - offset);
+        long offset = (long) (partNumber - 1) * partSize;
+        int length = (int) Math.Min(partSize, fileSize - offset);
         long uploadedLength;
         // A part is resent when it was never uploaded or its stored length differs from the
         // expected one.
-        if (!uploadedParts.TryGetValue(partNumber, out uploadedLength) || uploadedLength != (long) length)
+        if (!uploadedParts.TryGetValue(partNumber, out uploadedLength) || uploadedLength != length)
           parts.Add(new ParteArquivo(partNumber, offset, length));
       }
       return parts;
@@ -406,9 +406,7 @@ namespace 꺢
             // stream, so seeks by one thread never move another's position.
             threadArray[index] = new Thread(() => this.UploadPartsWorker(uploader, filePath, parts, bufferSize, state));
             threadArray[index].IsBackground = true;
-            Thread thread = threadArray[index];
-            string str = a.m.껓껻() + (index + 1).ToString();
-            thread.Name = str;
+            threadArray[index].Name = a.m.껓껻() + (index + 1).ToString();
             threadArray[index].Start();
           }
           foreach (Thread thread in threadArray)
@@ -639,7 +637,7 @@ namespace 꺢
       odbcManager.CommandModel = DadosBackup.isSQL + filter;
       try
       {
-        using (System.Data.DataTable dataTable = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC) iConexao).GetDataTable(odbcManager, a.m.껅(), false))
+        using (System.Data.DataTable dataTable = iConexao.GetDataTable(odbcManager, a.m.껅(), false))
         {
           foreach (DataRow row in dataTable.Rows)
           {

@@ -82,7 +82,7 @@ namespace 꺢
 
             odbc.CommandModel = BackupNuvem.Banco.DadosBackup.isSQL + consulta;
 
-            using (DataTable tabela = ((ConexaoDBODBC)iConexao).GetDataTable(odbc, a.m.껅(), false)) {
+            using (DataTable tabela = iConexao.GetDataTable(odbc, a.m.껅(), false)) {
 
                 foreach (DataRow linha in tabela.Rows) {
 
@@ -156,7 +156,7 @@ namespace 꺢
 
             odbc.CommandModel = comando;
 
-            using (DataTable resultado = ((ConexaoDBODBC)iConexao).GetDataTable(odbc, a.m.껅(), false)) {
+            using (DataTable resultado = iConexao.GetDataTable(odbc, a.m.껅(), false)) {
 
                 Retorno resposta;
 
@@ -243,7 +243,7 @@ namespace 꺢
                 using (DataTable alteracoes = resultado.GetChanges()) {
 
                     if (alteracoes != null) {
-                        ((ConexaoDBODBC)iConexao).UpdateDataTable(alteracoes.GetChanges(), odbc, false);
+                        iConexao.UpdateDataTable(alteracoes.GetChanges(), odbc, false);
                     }
 
                 }
