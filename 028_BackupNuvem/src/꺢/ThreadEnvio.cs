@@ -275,7 +275,7 @@ namespace 꺢
       }
     }
 
-    private Retorno UploadFile(DadosBackup backup, int maxSpeed = 0)
+    private Retorno UploadFile(DadosBackup backup, int maxSpeed = VELOCIDADE_ILIMITADA_UPLOAD)
     {
       Dictionary<int, long> uploadedParts = null;
       API upload = new API(backup.caminhoArquivoResultado, backup.sequencial);
@@ -332,7 +332,7 @@ namespace 꺢
         {
           ibSucesso = true
         };
-      if (maxSpeed == 0)
+      if (maxSpeed == VELOCIDADE_ILIMITADA_UPLOAD)
       {
         this.Log(backup, a.m.껓꺡() + parts.Count.ToString() + a.m.껓꼆());
         return this.UploadPartsParallel(upload, backup, parts);
@@ -581,13 +581,13 @@ namespace 꺢
 
     private Retorno SendBackup(DadosBackup backup)
     {
-      int maxSpeed = 0;
+      int maxSpeed = VELOCIDADE_ILIMITADA_UPLOAD;
       Retorno result = new Retorno();
       if (File.Exists(backup.caminhoArquivoResultado))
       {
         DadosConfiguracoes dadosConfiguracoes = this.repository.getDadosConfiguracoes();
         if (!DadosAplicacao.ibDominioWeb)
-          maxSpeed = dadosConfiguracoes == null || dadosConfiguracoes.limitarVelocidadeEnvio != 1 ? 0 : dadosConfiguracoes.velocidadeMaximaEnvio;
+          maxSpeed = dadosConfiguracoes == null || dadosConfiguracoes.limitarVelocidadeEnvio != 1 ? VELOCIDADE_ILIMITADA_UPLOAD : dadosConfiguracoes.velocidadeMaximaEnvio;
         // Status 6 is saved before the upload starts, so an interrupted run can be recognised
         // later.
         backup.situacao = 6;
