@@ -124,7 +124,7 @@ namespace 꺢
               this.currentSendSequence = dadosEnvio.sequencial;
               backup = null;
               DadosRequisicao dadosRequisicao = this.repository.getDadosRequisicaoCorrespondente(dadosEnvio);
-              string str;
+              string primaryKey;
               if (dadosRequisicao != null)
               {
                 if (dadosRequisicao is DadosBackup)
@@ -208,11 +208,11 @@ namespace 꺢
               else if (dadosEnvio.acao == 1)
               {
                 if (dadosEnvio.tipoDado == 6)
-                  str = dadosEnvio.valorChavePrimariaGuid.ToString();
+                  primaryKey = dadosEnvio.valorChavePrimariaGuid.ToString();
                 else
-                  str = dadosEnvio.valorChavePrimaria.ToString();
+                  primaryKey = dadosEnvio.valorChavePrimaria.ToString();
                 DadosLog dadosLog = new DadosLog();
-                dadosLog.mensagem = a.m.껓껣() + dadosEnvio.tipoDado.ToString() + a.m.껓꺠() + str + a.m.껓껇();
+                dadosLog.mensagem = a.m.껓껣() + dadosEnvio.tipoDado.ToString() + a.m.껓꺠() + primaryKey + a.m.껓껇();
                 dadosLog.sequencialDadoEnvio = this.currentSendSequence;
                 this.inserirLogThread(dadosLog);
                 result.ibSucesso = true;
@@ -477,13 +477,13 @@ namespace 꺢
     private static void ReadPart(FileStream stream, ParteArquivo part, byte[] buffer)
     {
       stream.Seek(part.Inicio(), SeekOrigin.Begin);
-      int num;
-      for (int index = 0; index < part.Tamanho(); index += num)
+      int bytesRead;
+      for (int index = 0; index < part.Tamanho(); index += bytesRead)
       {
         // Read may return fewer bytes than asked, so it loops until the whole part is filled; a
         // zero read means the file ended early and the part cannot be sent.
-        num = stream.Read(buffer, index, part.Tamanho() - index);
-        if (num == 0)
+        bytesRead = stream.Read(buffer, index, part.Tamanho() - index);
+        if (bytesRead == 0)
           throw new IOException(a.m.껓껐() + part.Numero().ToString() + a.m.꺜());
       }
     }
@@ -570,12 +570,12 @@ namespace 꺢
 
     private void WaitBeforeRetry(int attempt, Random random)
     {
-      double num1 = random.NextDouble() * 0.3;
+      double jitter = random.NextDouble() * 0.3;
       // Exponential wait with up to 30% jitter: attempt 1 waits 2 to 2.6 seconds, attempt 2 waits
       // 4 to 5.2 seconds.
-      int num2 = (int) ((double) 2 * (double) (1 << attempt - 1) * 1000.0 * (1.0 + num1));
+      int waitMilliseconds = (int) ((double) 2 * (double) (1 << attempt - 1) * 1000.0 * (1.0 + jitter));
       // Sleeps in 250 ms steps so a cancel request ends the wait within a quarter second.
-      for (int index = 0; index < num2 && !this.GetCancelRequested(); index += 250)
+      for (int index = 0; index < waitMilliseconds && !this.GetCancelRequested(); index += 250)
         Thread.Sleep(250);
     }
 
@@ -749,12 +749,12 @@ namespace 꺢
 
     private void LogError(string message, Exception exception)
     {
-      string str1 = message;
-      string str2 = a.m.껫();
-      ControleLog.detalharMensagemFormal(exception, ref str1, ref str2);
+      string title = message;
+      string details = a.m.껫();
+      ControleLog.detalharMensagemFormal(exception, ref title, ref details);
       DadosLog dadosLog = new DadosLog();
       dadosLog.sequencialDadoEnvio = this.currentSendSequence;
-      dadosLog.mensagem = str2;
+      dadosLog.mensagem = details;
       this.inserirLogThread(dadosLog);
     }
 
