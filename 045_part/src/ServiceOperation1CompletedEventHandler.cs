@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36415")]
-  public delegate void ServiceOperation1CompletedEventHandler(object sender, 싪 e);
+  public delegate void ServiceOperation1CompletedEventHandler(object sender, ServiceOperation1CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36415")]
-  public delegate void ServiceOperation2CompletedEventHandler(object sender, 쌩 e);
+  public delegate void ServiceOperation2CompletedEventHandler(object sender, ServiceOperation2CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-  public delegate void ServiceOperation3CompletedEventHandler(object sender, 신 e);
+  public delegate void ServiceOperation3CompletedEventHandler(object sender, ServiceOperation3CompletedEventArgs e);
 }

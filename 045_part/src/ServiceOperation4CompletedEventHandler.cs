@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
-  public delegate void ServiceOperation4CompletedEventHandler(object sender, 쌷 e);
+  public delegate void ServiceOperation4CompletedEventHandler(object sender, ServiceOperation4CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.8.4084.0")]
-  public delegate void ServiceOperation5CompletedEventHandler(object sender, 싰 e);
+  public delegate void ServiceOperation5CompletedEventHandler(object sender, ServiceOperation5CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36415")]
-  public delegate void ServiceOperation6CompletedEventHandler(object sender, 쌡 e);
+  public delegate void ServiceOperation6CompletedEventHandler(object sender, ServiceOperation6CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.8.4084.0")]
-  public delegate void ServiceOperation7CompletedEventHandler(object sender, 썇 e);
+  public delegate void ServiceOperation7CompletedEventHandler(object sender, ServiceOperation7CompletedEventArgs e);
 }

@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36373")]
-  public delegate void ServiceOperation8CompletedEventHandler(object sender, 싐 e);
+  public delegate void ServiceOperation8CompletedEventHandler(object sender, ServiceOperation8CompletedEventArgs e);
 }

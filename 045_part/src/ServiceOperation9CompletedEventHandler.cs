@@ -4,5 +4,5 @@ namespace 쌔 {
   
   
   [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.36373")]
-  public delegate void ServiceOperation9CompletedEventHandler(object sender, 싓 e);
+  public delegate void ServiceOperation9CompletedEventHandler(object sender, ServiceOperation9CompletedEventArgs e);
 }

@@ -3,10 +3,10 @@ namespace 쌔 {
   // whose proxy class is not in the checkout: each carries the call's first result.
 
   /// <summary>ServiceOperation1 completed.</summary>
-  public partial class 싪 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation1CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 싪(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation1CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -19,10 +19,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation2 completed.</summary>
-  public partial class 쌩 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation2CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 쌩(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation2CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -35,10 +35,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation3 completed.</summary>
-  public partial class 신 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation3CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 신(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation3CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -51,10 +51,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation4 completed.</summary>
-  public partial class 쌷 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation4CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 쌷(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation4CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -67,10 +67,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation5 completed.</summary>
-  public partial class 싰 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation5CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 싰(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation5CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -83,10 +83,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation6 completed.</summary>
-  public partial class 쌡 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation6CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 쌡(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation6CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -99,10 +99,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation7 completed.</summary>
-  public partial class 썇 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation7CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 썇(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation7CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -115,10 +115,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation8 completed.</summary>
-  public partial class 싐 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation8CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 싐(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation8CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
@@ -131,10 +131,10 @@ namespace 쌔 {
   }
 
   /// <summary>ServiceOperation9 completed.</summary>
-  public partial class 싓 : System.ComponentModel.AsyncCompletedEventArgs {
+  public partial class ServiceOperation9CompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     private object[] results;
 
-    internal 싓(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
+    internal ServiceOperation9CompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) {
       this.results = results;
     }
 
