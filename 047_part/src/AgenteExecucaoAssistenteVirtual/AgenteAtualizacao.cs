@@ -12,6 +12,7 @@ using System.Net;
 using System.Threading.Tasks;
 using DatabaseIntegration;
 using InterfaceAtualizacaoAutomatica;
+using 싲;
 
 namespace AgenteExecucaoAssistenteVirtual
 {
@@ -138,7 +139,7 @@ namespace AgenteExecucaoAssistenteVirtual
         /// <returns></returns>
         private string RetornaURLAcervoAtualizacao()
         {
-            string url = global::싲.싊.싲().싲(Resources.PropVersionUpdateBaseAddress, false, Resources.Empty);
+            string url = GeneralSystemPropertiesManager.Instance.GetFirstOrDefault(Resources.PropVersionUpdateBaseAddress, false, Resources.Empty);
 
             if (string.IsNullOrEmpty(url))
                 url = Resources.ADMVersaoUpdate;

@@ -123,19 +123,19 @@ namespace 싲
                 식.싲(싞.싲(this.startArgs[0], a.i.슮()) == 0);
                 식.슨(싞.싲(this.startArgs[0], a.i.슖()) == 0);
             }
-            var settings = 싊.싲();
-            string ExecutorName = settings.싲(a.i.싚(), false, a.i.싡());
-            bool ExecutorAuthenticationType = settings.싲(a.i.싮(), false, false);
-            string ExecutorLogin = settings.싲(a.i.싨(), false, a.i.싡());
-            int ExecutorPassword = settings.싲(a.i.슽(), false, 0);
-            string ExecutorEmailHost = settings.싲(a.i.싍(), false, a.i.싡());
-            string ExecuterEmailField = settings.싲(a.i.슒(), true, a.i.싡());
-            int RunningType = settings.싲(a.i.슶(), false, 0);
-            int ConnectToProd = settings.싲(a.i.슰(), false, 0);
+            var settings = GeneralSystemPropertiesManager.Instance;
+            string ExecutorName = settings.GetFirstOrDefault(a.i.싚(), false, a.i.싡());
+            bool ExecutorAuthenticationType = settings.GetFirstOrDefault(a.i.싮(), false, false);
+            string ExecutorLogin = settings.GetFirstOrDefault(a.i.싨(), false, a.i.싡());
+            int ExecutorPassword = settings.GetFirstOrDefault(a.i.슽(), false, 0);
+            string ExecutorEmailHost = settings.GetFirstOrDefault(a.i.싍(), false, a.i.싡());
+            string ExecuterEmailField = settings.GetFirstOrDefault(a.i.슒(), true, a.i.싡());
+            int RunningType = settings.GetFirstOrDefault(a.i.슶(), false, 0);
+            int ConnectToProd = settings.GetFirstOrDefault(a.i.슰(), false, 0);
             // Where the stored value is missing, the default here is 1, and the processor count
             // for the next setting.
-            식.슬(settings.싲(a.i.싾(), false, 1));
-            식.싲(settings.싲(a.i.싃(), false, Environment.ProcessorCount));
+            식.슬(settings.GetFirstOrDefault(a.i.싾(), false, 1));
+            식.싲(settings.GetFirstOrDefault(a.i.싃(), false, Environment.ProcessorCount));
             식.슝 = ExecutorAuthenticationType;
             식.싗 = ExecutorLogin;
             식.슣 = ExecutorPassword;
@@ -153,12 +153,12 @@ namespace 싲
             }
             else
             {
-                식.슌 = settings.싲(a.i.싌(), false, a.i.싡());
-                식.싵 = settings.싲(a.i.싔(), false, a.i.싡());
-                식.싧 = settings.싲(a.i.싅(), false, 0);
-                식.스 = settings.싲(a.i.슻(), false, a.i.싡());
-                식.싂 = settings.싲(a.i.싩(), true, a.i.싡());
-                식.슩 = settings.싲(a.i.쌄(), false, a.i.싡());
+                식.슌 = settings.GetFirstOrDefault(a.i.싌(), false, a.i.싡());
+                식.싵 = settings.GetFirstOrDefault(a.i.싔(), false, a.i.싡());
+                식.싧 = settings.GetFirstOrDefault(a.i.싅(), false, 0);
+                식.스 = settings.GetFirstOrDefault(a.i.슻(), false, a.i.싡());
+                식.싂 = settings.GetFirstOrDefault(a.i.싩(), true, a.i.싡());
+                식.슩 = settings.GetFirstOrDefault(a.i.쌄(), false, a.i.싡());
             }
 
             this.comboBoxExecutorName.Text = ExecutorName;
@@ -190,8 +190,8 @@ namespace 싲
             슭.슬(Application.ExecutablePath, RunningType.ToString());
 
             식.슨(RunningType);
-            var settings = 싊.싲();
-            settings.슨(a.i.슶(), RunningType.ToString(), false);
+            var settings = GeneralSystemPropertiesManager.Instance;
+            settings.Save(a.i.슶(), RunningType.ToString(), false);
         }
 
         private void SaveAuthentication()
@@ -220,20 +220,20 @@ namespace 싲
             식.싽 = ExecutorEmailHost;
             식.싓 = ExecuterEmailField;
 
-            var settings = 싊.싲();
-            settings.슨(a.i.싮(), ExecutorAuthenticationType.ToString(), false);
-            settings.슨(a.i.싨(), ExecutorLogin, false);
-            settings.슨(a.i.슽(), ExecutorPassword.ToString(), false);
-            settings.슨(a.i.싍(), ExecutorEmailHost, false);
-            settings.슨(a.i.슒(), ExecuterEmailField, true);
+            var settings = GeneralSystemPropertiesManager.Instance;
+            settings.Save(a.i.싮(), ExecutorAuthenticationType.ToString(), false);
+            settings.Save(a.i.싨(), ExecutorLogin, false);
+            settings.Save(a.i.슽(), ExecutorPassword.ToString(), false);
+            settings.Save(a.i.싍(), ExecutorEmailHost, false);
+            settings.Save(a.i.슒(), ExecuterEmailField, true);
         }
 
         private void SaveExecutorName()
         {
             string ExecutorName = this.comboBoxExecutorName.Text;
             식.싲(ExecutorName);
-            var settings = 싊.싲();
-            settings.슨(a.i.싚(), ExecutorName, false);
+            var settings = GeneralSystemPropertiesManager.Instance;
+            settings.Save(a.i.싚(), ExecutorName, false);
         }
 
         private bool PrepareStart()
@@ -484,7 +484,7 @@ namespace 싲
             {
                 if (식.싲())
                 {
-                    var settings = 싊.싲();
+                    var settings = GeneralSystemPropertiesManager.Instance;
                     var clipboardValue = Clipboard.GetText();
                     Clipboard.SetText(settings.슨(clipboardValue, false));
                 }

@@ -8,24 +8,24 @@ namespace 싲 {
     /// The agent's stored settings, under the machine's key of the server (싣.ServerRegistryKey);
     /// values marked secret are kept encrypted for the user (DPAPI).
     /// </summary>
-    public class 싊 {
-        private static readonly 싊 instance = new 싊();
+    public class GeneralSystemPropertiesManager {
+        private static readonly GeneralSystemPropertiesManager instance = new GeneralSystemPropertiesManager();
 
-        public static 싊 싲() { return instance; }
+        public static GeneralSystemPropertiesManager Instance { get { return instance; } }
 
         /// <summary>The value stored under the name, or the default when there is none.</summary>
-        public T 싲<T>(string o, bool p, T q) {
+        public T GetFirstOrDefault<T>(string name, bool secret, T defaultValue) {
             using (var key = Registry.LocalMachine.OpenSubKey(싣.ServerRegistryKey)) {
-                object value = key?.GetValue(o);
-                if (value == null) { return q; }
-                string text = p ? 슨(value.ToString(), false) : value.ToString();
+                object value = key?.GetValue(name);
+                if (value == null) { return defaultValue; }
+                string text = secret ? 슨(value.ToString(), false) : value.ToString();
                 return (T)Convert.ChangeType(text, typeof(T));
             }
         }
 
-        public void 슨(string o, string p, bool q) {
+        public void Save(string name, string value, bool secret) {
             using (var key = Registry.LocalMachine.CreateSubKey(싣.ServerRegistryKey)) {
-                key.SetValue(o, q ? 슨(p, true) : p ?? string.Empty);
+                key.SetValue(name, secret ? 슨(value, true) : value ?? string.Empty);
             }
         }
 
