@@ -19,7 +19,7 @@ namespace AgenteExecucaoAssistenteVirtual
         }
 
         /// <summary>The accounting database; null when it could not be reached.</summary>
-        protected 쌀 Conexao { get; private set; }
+        protected EmployeeChatbotDb Conexao { get; private set; }
 
         /// <summary>Writes the agent's informative log lines.</summary>
         public bool InfoLog
@@ -56,7 +56,7 @@ namespace AgenteExecucaoAssistenteVirtual
         {
             try
             {
-                Conexao = new 쌀(_id, 식.슥);
+                Conexao = new EmployeeChatbotDb(_id, 식.슥);
                 Conexao.ConnectDatabase();
             }
             catch (Exception ex)

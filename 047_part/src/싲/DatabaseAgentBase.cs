@@ -2,7 +2,7 @@ namespace 싲 {
     public abstract class DatabaseAgentBase : 슫 {
         private bool _reconnectEachCycle;
 
-        private 쌀 _database;
+        private EmployeeChatbotDb _database;
         private EFIntegration.PGSQL.PGSQL _pgsql;
         private bool _firstConnectionDone;
 
@@ -10,9 +10,9 @@ namespace 싲 {
 
         protected void SetReconnectEachCycle(bool o) { _reconnectEachCycle = o; }
 
-        protected 쌀 GetDatabase() { return _database; }
+        protected EmployeeChatbotDb GetDatabase() { return _database; }
 
-        protected void SetDatabase(쌀 o) { _database = o; }
+        protected void SetDatabase(EmployeeChatbotDb o) { _database = o; }
 
         protected EFIntegration.PGSQL.PGSQL GetPgsql() { return _pgsql; }
 
@@ -74,7 +74,7 @@ namespace 싲 {
 
         protected virtual void Connect() {
             try {
-                this.SetDatabase(new 쌀(this.GetType().ToString(), 식.슥));
+                this.SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), 식.슥));
                 this.GetDatabase().ConnectDatabase();
             } catch (System.Exception o) {
                 // Connection failures are logged, not rethrown, so the cycle still runs with

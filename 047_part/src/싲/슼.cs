@@ -34,7 +34,7 @@ namespace 싲 {
                 if (식.싲()) {
                     return new PGSQL().ConnectDatabase(식.슌, 식.싵, 식.싧, 식.스, 식.싂, SystemDbContextEnum.CHATBOT);
                 }
-                var database = new 쌀(GetType().ToString(), 식.슥);
+                var database = new EmployeeChatbotDb(GetType().ToString(), 식.슥);
                 database.ConnectDatabase();
                 database.DisconnectDatabase();
                 return true;
@@ -72,7 +72,7 @@ namespace 싲 {
         /// <summary>Whether an update of the agent is running (it must not start meanwhile).</summary>
         public bool 싰() {
             try {
-                var database = new 쌀(GetType().ToString(), 식.슥);
+                var database = new EmployeeChatbotDb(GetType().ToString(), 식.슥);
                 database.ConnectDatabase();
                 try {
                     ChatbotVersion version = DatabaseIntegration.QueryExtensions.GetFirstOrDefault(database.ChatbotVersions);

@@ -108,7 +108,7 @@ namespace 싲
                 // Only actions owned by this machine's agent row are checked. If the agent row is
                 // missing, agent is null and the exception is caught and logged below.
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
-                var actionsModel = GetDatabase().싲();
+                var actionsModel = GetDatabase().GetChatbotActions();
                 string str = a.i.슬슏();
                 // Filter arguments in format order: three state codes as short, then the agent id.
                 // The order has to match the placeholders in the filter template.
@@ -150,7 +150,7 @@ namespace 싲
                         // Records the timeout as an error entry keyed by the action id.
                         // InsertOrUpdate means a repeated timeout overwrites the entry instead of
                         // adding a duplicate.
-                        GetDatabase().싰().InsertOrUpdate(new ChatbotError()
+                        GetDatabase().GetChatbotErrors().InsertOrUpdate(new ChatbotError()
                         {
                             Id = q.Id,
                             ErrorDateTime = DateTime.Now,
@@ -222,7 +222,7 @@ namespace 싲
                 // rows. It is released only on the normal path: if an exception is thrown, the row
                 // stays until another agent's wait treats it as stale after 3 minutes.
                 this.WaitForRequestControl();
-                var actionsModel = GetDatabase().싲();
+                var actionsModel = GetDatabase().GetChatbotActions();
                 string str = a.i.슬슽();
                 object[] objArray = new object[1]
                 {
@@ -298,7 +298,7 @@ namespace 싲
                 // deleted and built again from directory data, so a DSN that is present but broken
                 // gets repaired.
                 심.싲(a.i.슬싿(), a.i.슬슾() + connection);
-                SetDatabase(new 쌀(this.GetType().ToString(), 식.슥));
+                SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), 식.슥));
                 GetDatabase().ConnectDatabase();
                 GetDatabase().DisconnectDatabase();
                 심.싲(a.i.슬싯(), a.i.슬싪() + connection + a.i.슬싖());
@@ -436,7 +436,7 @@ namespace 싲
                 // returns without holding the lock and the caller dispatches anyway.
                 for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
                 {
-                    var requestModel = GetDatabase().슬();
+                    var requestModel = GetDatabase().GetChatbotRequestControls();
                     ChatbotRequestControl firstOrDefault = DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel);
                     if (firstOrDefault != null)
                     {
@@ -453,7 +453,7 @@ namespace 싲
                     {
                         // The lock is a single row with a fixed id of 1. Whether the row exists is
                         // what decides who holds the lock.
-                        GetDatabase().슬().InsertOrUpdate(new ChatbotRequestControl()
+                        GetDatabase().GetChatbotRequestControls().InsertOrUpdate(new ChatbotRequestControl()
                         {
                             Id = 1,
                             UpdateDateTime = DateTime.Now
@@ -511,10 +511,10 @@ namespace 싲
         {
             try
             {
-                var requestModel = GetDatabase().슬();
+                var requestModel = GetDatabase().GetChatbotRequestControls();
                 if (DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel) == null)
                     return;
-                var odbcModel = GetDatabase().슬();
+                var odbcModel = GetDatabase().GetChatbotRequestControls();
                 DatabaseIntegration.QueryExtensions.Delete<ChatbotRequestControl>(odbcModel);
             }
             catch (Exception ex)
@@ -707,7 +707,7 @@ namespace 싲
             try
             {
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
-                var odbcModel = GetDatabase().싲();
+                var odbcModel = GetDatabase().GetChatbotActions();
                 string filter = string.Format(a.i.싺싕(), (object)(short)1, (object)agent.Id);
                 // Free slots are the configured limit minus the rows in state 1 owned by this
                 // agent.
@@ -755,7 +755,7 @@ namespace 싲
                 ChatbotExecutionAgent entity = new ChatbotExecutionAgent();
                 entity.LastExecution = DateTime.Now;
                 entity.MacAddress = 싞.싲();
-                GetDatabase().쌅().InsertOrUpdate(entity);
+                GetDatabase().GetChatbotExecutionAgents().InsertOrUpdate(entity);
             }
             catch (Exception ex)
             {
@@ -772,7 +772,7 @@ namespace 싲
                 if (식.싲())
                     return;
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
-                var odbcModel1 = GetDatabase().싲();
+                var odbcModel1 = GetDatabase().GetChatbotActions();
                 string filter1 = string.Format(a.i.싺식(), (object)(short)0, (object)(short)1, (object)agent.Id);
                 foreach (ChatbotActions chatbotActions in DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel1, filter1))
                 {
@@ -810,12 +810,12 @@ namespace 싲
             }
         }
 
-        private ChatbotExecutionAgent FindExecutionAgent(쌀 _employeeChatbotDb)
+        private ChatbotExecutionAgent FindExecutionAgent(EmployeeChatbotDb _employeeChatbotDb)
         {
             try
             {
                 string str = 싞.싲();
-                var odbcModel = _employeeChatbotDb.쌅();
+                var odbcModel = _employeeChatbotDb.GetChatbotExecutionAgents();
                 // The agent is identified by the MAC address, which is put straight into the
                 // filter text.
                 string filter = a.i.싺슗() + str + a.i.슨쌈();
@@ -874,10 +874,10 @@ namespace 싲
                 }
                 else
                 {
-                    쌀 employeeChatbotDb;
+                    EmployeeChatbotDb employeeChatbotDb;
                     try
                     {
-                        employeeChatbotDb = new 쌀(this.GetType().ToString(), 식.슥);
+                        employeeChatbotDb = new EmployeeChatbotDb(this.GetType().ToString(), 식.슥);
                         employeeChatbotDb.ConnectDatabase();
                     }
                     catch (Exception ex)
@@ -889,7 +889,7 @@ namespace 싲
                     try
                     {
                         ChatbotExecutionAgent agent = this.FindExecutionAgent(employeeChatbotDb);
-                        var odbcModel = employeeChatbotDb.싲();
+                        var odbcModel = employeeChatbotDb.GetChatbotActions();
                         string str = a.i.싺슫();
                         object[] objArray = new object[2]
                         {
@@ -933,7 +933,7 @@ namespace 싲
             }
         }
 
-        private void CancelRunningQueries(쌀 _employeeChatbotDb)
+        private void CancelRunningQueries(EmployeeChatbotDb _employeeChatbotDb)
         {
             try
             {
@@ -966,7 +966,7 @@ namespace 싲
             }
         }
 
-        private bool HasBlockingSession(쌀 _employeeChatbotDb)
+        private bool HasBlockingSession(EmployeeChatbotDb _employeeChatbotDb)
         {
             try
             {

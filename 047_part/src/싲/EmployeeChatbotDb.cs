@@ -7,13 +7,13 @@ namespace 싲 {
     /// The agent's tables in the accounting (Sybase) database, on the data source of the executor
     /// (식.싰()) with the given login.
     /// </summary>
-    public class 쌀 : DbContext {
+    public class EmployeeChatbotDb : DbContext {
         private readonly DbSet<ChatbotActions> _actions;
         private readonly DbSet<ChatbotRequestControl> _requestControl;
         private readonly DbSet<ChatbotError> _errors;
         private readonly DbSet<ChatbotExecutionAgent> _agents;
 
-        public 쌀(string connectionIdentifier, NetworkCredential login)
+        public EmployeeChatbotDb(string connectionIdentifier, NetworkCredential login)
             : base(식.싰(), login?.UserName, login?.SecurePassword, connectionIdentifier, false) {
             _actions = new DbSet<ChatbotActions>(this);
             _requestControl = new DbSet<ChatbotRequestControl>(this);
@@ -24,13 +24,13 @@ namespace 싲 {
             GeneralSystemProperties = new DbSet<GeneralSystemProperties>(this);
         }
 
-        public DbSet<ChatbotActions> 싲() { return _actions; }
+        public DbSet<ChatbotActions> GetChatbotActions() { return _actions; }
 
-        public DbSet<ChatbotRequestControl> 슬() { return _requestControl; }
+        public DbSet<ChatbotRequestControl> GetChatbotRequestControls() { return _requestControl; }
 
-        public DbSet<ChatbotError> 싰() { return _errors; }
+        public DbSet<ChatbotError> GetChatbotErrors() { return _errors; }
 
-        public DbSet<ChatbotExecutionAgent> 쌅() { return _agents; }
+        public DbSet<ChatbotExecutionAgent> GetChatbotExecutionAgents() { return _agents; }
 
         public DbSet<ChatbotVersion> ChatbotVersions { get; }
 
