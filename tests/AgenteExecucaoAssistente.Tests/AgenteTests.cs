@@ -134,7 +134,7 @@ public class AgenteTests
         public void Connected() { 슨(); Connect(); }
         public void Disconnected() => Disconnect();
         public object Call(string method) => typeof(싣).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, null);
-        public List<슚> Running => (List<슚>)typeof(싣).GetField("_runningProcesses", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+        public List<TrackedProcess> Running => (List<TrackedProcess>)typeof(싣).GetField("_runningProcesses", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
     }
 
     [Fact]
@@ -224,8 +224,8 @@ public class AgenteTests
         {
             foreach (Process process in new[] { ended, running })
             {
-                var tracked = new 슚();
-                tracked.싲(process);
+                var tracked = new TrackedProcess();
+                tracked.SetProcess(process);
                 dispatcher.Running.Add(tracked);
             }
             식.싲(3);

@@ -24,7 +24,7 @@ namespace 싲
     public class 싣 : DatabaseAgentBase
     {
         internal const string ServerRegistryKey = @"Software\Northwind Systems\NorthwindServer";
-        private System.Collections.Generic.List<슚> _runningProcesses;
+        private System.Collections.Generic.List<TrackedProcess> _runningProcesses;
         private System.DateTime _lastDailyCheck;
 
         public 싣(string o)
@@ -73,7 +73,7 @@ namespace 싲
                 // Collects the ids of runs that have passed their timeout, so they can be removed
                 // from _runningProcesses once the loop has finished.
                 List<Guid> expired = new List<Guid>();
-                foreach (슚 q in this._runningProcesses)
+                foreach (TrackedProcess q in this._runningProcesses)
                 {
                     DateTime now1 = DateTime.Now;
                     // Round-trips the current time through its default string form, which drops
@@ -81,19 +81,19 @@ namespace 싲
                     // makes the value depend on the machine's culture settings. The same pattern
                     // appears wherever a timeout or lock age is measured.
                     now1 = DateTime.Parse(now1.ToString());
-                    TimeSpan timeSpan = now1.Subtract(q.싺());
+                    TimeSpan timeSpan = now1.Subtract(q.GetProcessingStartDate());
                     // A run is killed only once it has gone strictly past its timeout in minutes.
                     // With a timeout of 10, a run started 10 minutes and 1 second ago is killed,
                     // and one at exactly 10 minutes is not.
-                    if (timeSpan.TotalMinutes > (double)q.슬())
+                    if (timeSpan.TotalMinutes > (double)q.GetExecutionTimeout())
                     {
-                        this.KillProcessTree(new int?(q.싲().Id));
-                        expired.Add(q.슨());
+                        this.KillProcessTree(new int?(q.GetProcess().Id));
+                        expired.Add(q.GetActionId());
                     }
                 }
                 // Expired entries are removed after the loop, not inside it, because removing
                 // items from a List while a foreach walks it throws an InvalidOperationException.
-                this._runningProcesses.RemoveAll(f => expired.Contains(f.슨()));
+                this._runningProcesses.RemoveAll(f => expired.Contains(f.GetActionId()));
             }
             catch (Exception ex)
             {
@@ -593,11 +593,11 @@ namespace 싲
                     return;
                 // Tracked in memory only, so after a restart these processes are no longer timed
                 // out by KillTimedOutProcesses.
-                슚 trackedProcess = new 슚();
-                trackedProcess.싲(process);
-                trackedProcess.싲(_chatbotActions.Id);
-                trackedProcess.싲(DateTime.Now);
-                trackedProcess.싲(_chatbotActions.ExecutionTimeout);
+                TrackedProcess trackedProcess = new TrackedProcess();
+                trackedProcess.SetProcess(process);
+                trackedProcess.SetActionId(_chatbotActions.Id);
+                trackedProcess.SetProcessingStartDate(DateTime.Now);
+                trackedProcess.SetExecutionTimeout(_chatbotActions.ExecutionTimeout);
                 this._runningProcesses.Add(trackedProcess);
                 // The queue row is logged as JSON and then deleted. Log first: once RemoveAction
                 // runs, Find would return null and the log entry would be lost.
@@ -690,7 +690,7 @@ namespace 싲
         {
             try
             {
-                this._runningProcesses.RemoveAll(p => p.싲().HasExited);
+                this._runningProcesses.RemoveAll(p => p.GetProcess().HasExited);
                 // Exited processes are pruned first, so finished runs free their slots. The result
                 // can go negative if the limit was lowered while processes were running.
                 return 식.싺() - this._runningProcesses.Count;
@@ -736,7 +736,7 @@ namespace 싲
         protected override void 슨()
         {
             ((슫)this).싲(10L);
-            this._runningProcesses = new System.Collections.Generic.List<슚>();
+            this._runningProcesses = new System.Collections.Generic.List<TrackedProcess>();
         }
 
         protected override void OnFirstConnection()
@@ -867,7 +867,7 @@ namespace 싲
                         base.싲(false);
                         while (this._runningProcesses.Count > 0)
                         {
-                            this._runningProcesses.RemoveAll(f => f.싲().HasExited);
+                            this._runningProcesses.RemoveAll(f => f.GetProcess().HasExited);
                             Thread.Sleep(1000);
                         }
                     }
