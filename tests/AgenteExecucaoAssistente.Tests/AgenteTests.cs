@@ -29,9 +29,9 @@ public class AgenteTests
     public AgenteTests()
     {
         // as the form loads them: the executor (data source) and the personal account
-        식.싲(false);
-        식.싲("Contabil");
-        식.슥 = new NetworkCredential("dba", "sql");
+        AgentSettings.SetLocalMode(false);
+        AgentSettings.SetExecutorName("Contabil");
+        AgentSettings.Login = new NetworkCredential("dba", "sql");
     }
 
     private static string FindRoot()
@@ -181,8 +181,8 @@ public class AgenteTests
             start.WaitForExit();
         DwSql("DELETE FROM \"BETHADBA\".\"GECHATBOT_CONTROLE_REQUISICOES\"");
         // local mode: the data warehouse's settings as the form loads them
-        식.싲(true);
-        식.슌 = "chatbotdw"; 식.싵 = "127.0.0.1"; 식.싧 = SybasePort; 식.스 = "dba"; 식.싂 = "sql";
+        AgentSettings.SetLocalMode(true);
+        AgentSettings.ChatbotDatabase = "chatbotdw"; AgentSettings.ChatbotHost = "127.0.0.1"; AgentSettings.ChatbotPort = SybasePort; AgentSettings.ChatbotUser = "dba"; AgentSettings.ChatbotPassword = "sql";
         var dispatcher = new Dispatcher();
         try
         {
@@ -207,7 +207,7 @@ public class AgenteTests
         }
         finally
         {
-            식.싲(false);
+            AgentSettings.SetLocalMode(false);
             DwSql("DELETE FROM \"BETHADBA\".\"GECHATBOT_CONTROLE_REQUISICOES\"");
         }
     }
@@ -228,16 +228,16 @@ public class AgenteTests
                 tracked.SetProcess(process);
                 dispatcher.Running.Add(tracked);
             }
-            식.싲(3);
+            AgentSettings.SetMaxActions(3);
             Assert.Equal(2, dispatcher.Call("GetFreeLocalSlots"));
             Assert.Single(dispatcher.Running);
-            식.싲(0);
+            AgentSettings.SetMaxActions(0);
             Assert.Equal(-1, dispatcher.Call("GetFreeLocalSlots"));
         }
         finally
         {
             running.Kill();
-            식.싲(Environment.ProcessorCount);
+            AgentSettings.SetMaxActions(Environment.ProcessorCount);
         }
     }
 

@@ -56,7 +56,7 @@ namespace AgenteExecucaoAssistenteVirtual
         {
             try
             {
-                Conexao = new EmployeeChatbotDb(_id, 식.슥);
+                Conexao = new EmployeeChatbotDb(_id, AgentSettings.Login);
                 Conexao.ConnectDatabase();
             }
             catch (Exception ex)

@@ -91,7 +91,7 @@ namespace 싲
             }
             else
             {
-                if (!식.싲())
+                if (!AgentSettings.IsLocalMode())
                 {
                     MessageBox.Show(a.i.슟(), a.i.시());
                 }
@@ -120,8 +120,8 @@ namespace 싲
             // compared against two values to set two flags.
             if (this.startArgs.Length > 0)
             {
-                식.싲(싞.싲(this.startArgs[0], a.i.슮()) == 0);
-                식.슨(싞.싲(this.startArgs[0], a.i.슖()) == 0);
+                AgentSettings.SetLocalMode(싞.싲(this.startArgs[0], a.i.슮()) == 0);
+                AgentSettings.슨(싞.싲(this.startArgs[0], a.i.슖()) == 0);
             }
             var settings = GeneralSystemPropertiesManager.Instance;
             string ExecutorName = settings.GetFirstOrDefault(a.i.싚(), false, a.i.싡());
@@ -134,31 +134,31 @@ namespace 싲
             int ConnectToProd = settings.GetFirstOrDefault(a.i.슰(), false, 0);
             // Where the stored value is missing, the default here is 1, and the processor count
             // for the next setting.
-            식.슬(settings.GetFirstOrDefault(a.i.싾(), false, 1));
-            식.싲(settings.GetFirstOrDefault(a.i.싃(), false, Environment.ProcessorCount));
-            식.슝 = ExecutorAuthenticationType;
-            식.싗 = ExecutorLogin;
-            식.슣 = ExecutorPassword;
-            식.싽 = ExecutorEmailHost;
-            식.싓 = ExecuterEmailField;
-            식.슨(RunningType);
-            식.슬(ConnectToProd == 1);
-            식.슥 = 슕.슨();
+            AgentSettings.슬(settings.GetFirstOrDefault(a.i.싾(), false, 1));
+            AgentSettings.SetMaxActions(settings.GetFirstOrDefault(a.i.싃(), false, Environment.ProcessorCount));
+            AgentSettings.ExecutorAuthenticationType = ExecutorAuthenticationType;
+            AgentSettings.ExecutorLogin = ExecutorLogin;
+            AgentSettings.ExecutorPassword = ExecutorPassword;
+            AgentSettings.ExecutorEmailHost = ExecutorEmailHost;
+            AgentSettings.ExecutorEmailField = ExecuterEmailField;
+            AgentSettings.SetRunningType(RunningType);
+            AgentSettings.SetConnectToProd(ConnectToProd == 1);
+            AgentSettings.Login = 슕.슨();
 
-            // The executor name from settings is applied only when 식.싲() is false; otherwise the
+            // The executor name from settings is applied only when AgentSettings.IsLocalMode() is false; otherwise the
             // extra settings below are read instead.
-            if (!식.싲())
+            if (!AgentSettings.IsLocalMode())
             {
-                식.싲(ExecutorName);
+                AgentSettings.SetExecutorName(ExecutorName);
             }
             else
             {
-                식.슌 = settings.GetFirstOrDefault(a.i.싌(), false, a.i.싡());
-                식.싵 = settings.GetFirstOrDefault(a.i.싔(), false, a.i.싡());
-                식.싧 = settings.GetFirstOrDefault(a.i.싅(), false, 0);
-                식.스 = settings.GetFirstOrDefault(a.i.슻(), false, a.i.싡());
-                식.싂 = settings.GetFirstOrDefault(a.i.싩(), true, a.i.싡());
-                식.슩 = settings.GetFirstOrDefault(a.i.쌄(), false, a.i.싡());
+                AgentSettings.ChatbotDatabase = settings.GetFirstOrDefault(a.i.싌(), false, a.i.싡());
+                AgentSettings.ChatbotHost = settings.GetFirstOrDefault(a.i.싔(), false, a.i.싡());
+                AgentSettings.ChatbotPort = settings.GetFirstOrDefault(a.i.싅(), false, 0);
+                AgentSettings.ChatbotUser = settings.GetFirstOrDefault(a.i.슻(), false, a.i.싡());
+                AgentSettings.ChatbotPassword = settings.GetFirstOrDefault(a.i.싩(), true, a.i.싡());
+                AgentSettings.VersionsFolder = settings.GetFirstOrDefault(a.i.쌄(), false, a.i.싡());
             }
 
             this.comboBoxExecutorName.Text = ExecutorName;
@@ -172,13 +172,13 @@ namespace 싲
             this.radioButtonExecInstance.Checked = (RunningType == 1);
             this.radioButtonExecDemon.Checked = (RunningType == 0);
 
-            // When 식.싲() is true the executor name cannot be changed from the form.
-            if (식.싲())
+            // When AgentSettings.IsLocalMode() is true the executor name cannot be changed from the form.
+            if (AgentSettings.IsLocalMode())
             {
                 this.comboBoxExecutorName.Enabled = false;
             }
 
-            슑.싲(식.슬());
+            슑.싲(AgentSettings.슬());
         }
 
         private void SaveRunningType()
@@ -189,7 +189,7 @@ namespace 싲
             // means service, 0 means daemon.
             슭.슬(Application.ExecutablePath, RunningType.ToString());
 
-            식.슨(RunningType);
+            AgentSettings.SetRunningType(RunningType);
             var settings = GeneralSystemPropertiesManager.Instance;
             settings.Save(a.i.슶(), RunningType.ToString(), false);
         }
@@ -214,11 +214,11 @@ namespace 싲
                 Int32.TryParse(this.textBoxPassword.Text, out ExecutorPassword);
             }
 
-            식.슝 = ExecutorAuthenticationType;
-            식.싗 = ExecutorLogin;
-            식.슣 = ExecutorPassword;
-            식.싽 = ExecutorEmailHost;
-            식.싓 = ExecuterEmailField;
+            AgentSettings.ExecutorAuthenticationType = ExecutorAuthenticationType;
+            AgentSettings.ExecutorLogin = ExecutorLogin;
+            AgentSettings.ExecutorPassword = ExecutorPassword;
+            AgentSettings.ExecutorEmailHost = ExecutorEmailHost;
+            AgentSettings.ExecutorEmailField = ExecuterEmailField;
 
             var settings = GeneralSystemPropertiesManager.Instance;
             settings.Save(a.i.싮(), ExecutorAuthenticationType.ToString(), false);
@@ -231,16 +231,16 @@ namespace 싲
         private void SaveExecutorName()
         {
             string ExecutorName = this.comboBoxExecutorName.Text;
-            식.싲(ExecutorName);
+            AgentSettings.SetExecutorName(ExecutorName);
             var settings = GeneralSystemPropertiesManager.Instance;
             settings.Save(a.i.싚(), ExecutorName, false);
         }
 
         private bool PrepareStart()
         {
-            // If 식.슨() is true, 쌅 runs and the agent starts here; AutoStart may then call
+            // If AgentSettings.슨() is true, 쌅 runs and the agent starts here; AutoStart may then call
             // StartAgent a second time.
-            if (식.슨())
+            if (AgentSettings.슨())
             {
                 this.Agente.쌅();
                 this.StartAgent();
@@ -256,8 +256,8 @@ namespace 싲
 
         private void AutoStart()
         {
-            // Starts automatically when the stored running type is 1 or when 식.싲() is true.
-            if (식.슎() == 1 || 식.싲())
+            // Starts automatically when the stored running type is 1 or when AgentSettings.IsLocalMode() is true.
+            if (AgentSettings.GetRunningType() == 1 || AgentSettings.IsLocalMode())
             {
                 this.StartAgent();
             }
@@ -349,8 +349,8 @@ namespace 싲
         {
             if (this.IsAlreadyRunning())
             {
-                // When 식.싲() is true, a second copy exits without a message.
-                if (!식.싲())
+                // When AgentSettings.IsLocalMode() is true, a second copy exits without a message.
+                if (!AgentSettings.IsLocalMode())
                 {
                     MessageBox.Show(a.i.쌊(), a.i.습(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
@@ -478,11 +478,11 @@ namespace 싲
             ref Message msg,
             Keys keyData)
         {
-            // Ctrl+Shift+Alt+D is always consumed here; when 식.싲() is true, the clipboard text is
+            // Ctrl+Shift+Alt+D is always consumed here; when AgentSettings.IsLocalMode() is true, the clipboard text is
             // replaced with the result of 슨 applied to it.
             if (keyData == (Keys.D | Keys.Shift | Keys.Control | Keys.Alt))
             {
-                if (식.싲())
+                if (AgentSettings.IsLocalMode())
                 {
                     var settings = GeneralSystemPropertiesManager.Instance;
                     var clipboardValue = Clipboard.GetText();

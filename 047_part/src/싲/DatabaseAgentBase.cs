@@ -74,12 +74,12 @@ namespace 싲 {
 
         protected virtual void Connect() {
             try {
-                this.SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), 식.슥));
+                this.SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), AgentSettings.Login));
                 this.GetDatabase().ConnectDatabase();
             } catch (System.Exception o) {
                 // Connection failures are logged, not rethrown, so the cycle still runs with
                 // whatever GetDatabase returns.
-                var l = 식.싲() ? a.i.슓() : a.i.싕();
+                var l = AgentSettings.IsLocalMode() ? a.i.슓() : a.i.싕();
                 심.싲(a.i.슨슕(), a.i.슨싘() + l + a.i.슼(), o);
             }
         }

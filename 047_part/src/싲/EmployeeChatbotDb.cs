@@ -5,7 +5,7 @@ using OnvioMessengerCommons.Database.Tables;
 namespace 싲 {
     /// <summary>
     /// The agent's tables in the accounting (Sybase) database, on the data source of the executor
-    /// (식.싰()) with the given login.
+    /// (AgentSettings.GetExecutorName()) with the given login.
     /// </summary>
     public class EmployeeChatbotDb : DbContext {
         private readonly DbSet<ChatbotActions> _actions;
@@ -14,7 +14,7 @@ namespace 싲 {
         private readonly DbSet<ChatbotExecutionAgent> _agents;
 
         public EmployeeChatbotDb(string connectionIdentifier, NetworkCredential login)
-            : base(식.싰(), login?.UserName, login?.SecurePassword, connectionIdentifier, false) {
+            : base(AgentSettings.GetExecutorName(), login?.UserName, login?.SecurePassword, connectionIdentifier, false) {
             _actions = new DbSet<ChatbotActions>(this);
             _requestControl = new DbSet<ChatbotRequestControl>(this);
             _errors = new DbSet<ChatbotError>(this);

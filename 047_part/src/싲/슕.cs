@@ -8,7 +8,7 @@ namespace 싲 {
         /// login: the agent's own login is not part of the checkout.
         /// </summary>
         public static NetworkCredential 슨() {
-            return 식.슝 ? new NetworkCredential(식.싗, 식.슣.ToString()) : null;
+            return AgentSettings.ExecutorAuthenticationType ? new NetworkCredential(AgentSettings.ExecutorLogin, AgentSettings.ExecutorPassword.ToString()) : null;
         }
     }
 }

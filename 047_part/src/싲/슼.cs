@@ -31,10 +31,10 @@ namespace 싲 {
         /// <summary>Whether the agent can start: its database answers.</summary>
         public bool 승() {
             try {
-                if (식.싲()) {
-                    return new PGSQL().ConnectDatabase(식.슌, 식.싵, 식.싧, 식.스, 식.싂, SystemDbContextEnum.CHATBOT);
+                if (AgentSettings.IsLocalMode()) {
+                    return new PGSQL().ConnectDatabase(AgentSettings.ChatbotDatabase, AgentSettings.ChatbotHost, AgentSettings.ChatbotPort, AgentSettings.ChatbotUser, AgentSettings.ChatbotPassword, SystemDbContextEnum.CHATBOT);
                 }
-                var database = new EmployeeChatbotDb(GetType().ToString(), 식.슥);
+                var database = new EmployeeChatbotDb(GetType().ToString(), AgentSettings.Login);
                 database.ConnectDatabase();
                 database.DisconnectDatabase();
                 return true;
@@ -72,7 +72,7 @@ namespace 싲 {
         /// <summary>Whether an update of the agent is running (it must not start meanwhile).</summary>
         public bool 싰() {
             try {
-                var database = new EmployeeChatbotDb(GetType().ToString(), 식.슥);
+                var database = new EmployeeChatbotDb(GetType().ToString(), AgentSettings.Login);
                 database.ConnectDatabase();
                 try {
                     ChatbotVersion version = DatabaseIntegration.QueryExtensions.GetFirstOrDefault(database.ChatbotVersions);

@@ -40,7 +40,7 @@ namespace 싲
             // In the first mode the agent uses the local chatbot context and tracks the processes
             // it started in memory. In the other mode run state is kept on the ODBC action rows,
             // so timeouts are found by querying the database.
-            if (식.싲())
+            if (AgentSettings.IsLocalMode())
             {
                 this.KillTimedOutProcesses();
                 this.DispatchLocalActions();
@@ -58,7 +58,7 @@ namespace 싲
             // runs the check.
             if (!(this._lastDailyCheck < DateTime.Today))
                 return;
-            슑.싲(식.슬());
+            슑.싲(AgentSettings.슬());
             심.싲(a.i.슬쌀(), a.i.슬싊());
             this._lastDailyCheck = DateTime.Today;
         }
@@ -266,7 +266,7 @@ namespace 싲
                     this.WaitForChatBotRequestControl();
                     List<ChatbotActionsDtoDW> list = ((DbContext)contextChatBot).Database.SqlQuery<ChatbotActionsDtoDW>(a.i.슬싅(), new object[2]
                     {
-                        (object) new NpgsqlParameter(a.i.슬슻(), (object) 식.쌅()),
+                        (object) new NpgsqlParameter(a.i.슬슻(), (object) AgentSettings.쌅()),
                         (object) new NpgsqlParameter(a.i.슬싩(), (object) freeSlots)
                     }).ToList<ChatbotActionsDtoDW>();
                     심.슨(a.i.슬쌄(), string.Format(a.i.슬싇(), (object)list.Count));
@@ -298,7 +298,7 @@ namespace 싲
                 // deleted and built again from directory data, so a DSN that is present but broken
                 // gets repaired.
                 심.싲(a.i.슬싿(), a.i.슬슾() + connection);
-                SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), 식.슥));
+                SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), AgentSettings.Login));
                 GetDatabase().ConnectDatabase();
                 GetDatabase().DisconnectDatabase();
                 심.싲(a.i.슬싯(), a.i.슬싪() + connection + a.i.슬싖());
@@ -556,7 +556,7 @@ namespace 싲
                     return;
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
-                process.StartInfo.Arguments = string.Format(a.i.슬슱(), 식.싰(), (object)_chatbotActions.Id);
+                process.StartInfo.Arguments = string.Format(a.i.슬슱(), AgentSettings.GetExecutorName(), (object)_chatbotActions.Id);
                 if (!process.Start())
                     return;
                 this.MarkActionStarted(_chatbotActions, process, _chatbotExecutionAgent);
@@ -572,12 +572,12 @@ namespace 싲
             try
             {
                 string shortPath = 슭.슨(a.i.슨심());
-                if (!string.IsNullOrEmpty(식.슩) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
+                if (!string.IsNullOrEmpty(AgentSettings.VersionsFolder) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
                 {
                     // Builds a version-specific install folder. If that folder holds the program,
                     // it is used in place of the default path.
                     string str = _chatbotActions.VSisContabil.Replace(a.i.슨싉(), a.i.싡()).Replace(a.i.슨싹(), a.i.싡()) + a.i.슨싉() + string.Format(a.i.슨싒(), (object)_chatbotActions.ASisContabil);
-                    string path = Path.Combine(식.슩, str, Path.GetFileName(shortPath));
+                    string path = Path.Combine(AgentSettings.VersionsFolder, str, Path.GetFileName(shortPath));
                     심.싲(a.i.슬싳(), a.i.슬싏() + path);
                     if (File.Exists(path))
                         shortPath = path;
@@ -693,7 +693,7 @@ namespace 싲
                 this._runningProcesses.RemoveAll(p => p.GetProcess().HasExited);
                 // Exited processes are pruned first, so finished runs free their slots. The result
                 // can go negative if the limit was lowered while processes were running.
-                return 식.싺() - this._runningProcesses.Count;
+                return AgentSettings.GetMaxActions() - this._runningProcesses.Count;
             }
             catch (Exception ex)
             {
@@ -711,7 +711,7 @@ namespace 싲
                 string filter = string.Format(a.i.싺싕(), (object)(short)1, (object)agent.Id);
                 // Free slots are the configured limit minus the rows in state 1 owned by this
                 // agent.
-                return 식.싺() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
+                return AgentSettings.GetMaxActions() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
             }
             catch (Exception ex)
             {
@@ -750,7 +750,7 @@ namespace 싲
             try
             {
                 // Agents are registered in the ODBC mode only, and at most once per MAC address.
-                if (식.싲() || this.FindExecutionAgent(GetDatabase()) != null)
+                if (AgentSettings.IsLocalMode() || this.FindExecutionAgent(GetDatabase()) != null)
                     return;
                 ChatbotExecutionAgent entity = new ChatbotExecutionAgent();
                 entity.LastExecution = DateTime.Now;
@@ -769,7 +769,7 @@ namespace 싲
         {
             try
             {
-                if (식.싲())
+                if (AgentSettings.IsLocalMode())
                     return;
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 var odbcModel1 = GetDatabase().GetChatbotActions();
@@ -830,12 +830,12 @@ namespace 싲
 
         protected override void Connect()
         {
-            if (식.싲())
+            if (AgentSettings.IsLocalMode())
             {
                 try
                 {
                     SetPgsql(new PGSQL());
-                    if (!GetPgsql().ConnectDatabase(식.슌, 식.싵, 식.싧, 식.스, 식.싂, SystemDbContextEnum.CHATBOT))
+                    if (!GetPgsql().ConnectDatabase(AgentSettings.ChatbotDatabase, AgentSettings.ChatbotHost, AgentSettings.ChatbotPort, AgentSettings.ChatbotUser, AgentSettings.ChatbotPassword, SystemDbContextEnum.CHATBOT))
                         심.싲(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, (Exception)null);
                 }
                 catch (Exception ex)
@@ -855,7 +855,7 @@ namespace 싲
             }
             else
             {
-                if (식.싲())
+                if (AgentSettings.IsLocalMode())
                 {
                     if (this._runningProcesses.Count > 0)
                     {
@@ -877,7 +877,7 @@ namespace 싲
                     EmployeeChatbotDb employeeChatbotDb;
                     try
                     {
-                        employeeChatbotDb = new EmployeeChatbotDb(this.GetType().ToString(), 식.슥);
+                        employeeChatbotDb = new EmployeeChatbotDb(this.GetType().ToString(), AgentSettings.Login);
                         employeeChatbotDb.ConnectDatabase();
                     }
                     catch (Exception ex)
@@ -937,7 +937,7 @@ namespace 싲
         {
             try
             {
-                if (식.싲())
+                if (AgentSettings.IsLocalMode())
                     return;
                 string commandModel = a.i.싺싒();
                 ODBCManager odbcManager = new ODBCManager();
