@@ -9,7 +9,7 @@ namespace AgenteExecucaoAssistenteVirtual
     /// </summary>
     public abstract class Agente : 슫
     {
-        protected readonly 심 _logger = new 심();
+        protected readonly Logger _logger = new Logger();
         private readonly string _id;
         private bool _statusProcessValid;
 

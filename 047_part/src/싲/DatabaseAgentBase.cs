@@ -80,7 +80,7 @@ namespace 싲 {
                 // Connection failures are logged, not rethrown, so the cycle still runs with
                 // whatever GetDatabase returns.
                 var l = AgentSettings.IsLocalMode() ? a.i.슓() : a.i.싕();
-                심.싲(a.i.슨슕(), a.i.슨싘() + l + a.i.슼(), o);
+                Logger.Write(a.i.슨슕(), a.i.슨싘() + l + a.i.슼(), o);
             }
         }
 

@@ -94,7 +94,7 @@ namespace 싲 {
         }
 
         protected void 싲(Exception o) {
-            심.싲(_name, o.Message, o);
+            Logger.Write(_name, o.Message, o);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace 싲 {
                 database.DisconnectDatabase();
                 return true;
             } catch (Exception ex) {
-                심.싲(GetType().Name, ex.Message, ex);
+                Logger.Write(GetType().Name, ex.Message, ex);
                 return false;
             }
         }
@@ -81,7 +81,7 @@ namespace 싲 {
                     database.DisconnectDatabase();
                 }
             } catch (Exception ex) {
-                심.싲(GetType().Name, ex.Message, ex);
+                Logger.Write(GetType().Name, ex.Message, ex);
                 return false;
             }
         }

@@ -59,7 +59,7 @@ namespace 싲
             if (!(this._lastDailyCheck < DateTime.Today))
                 return;
             슑.싲(AgentSettings.슬());
-            심.싲(a.i.슬쌀(), a.i.슬싊());
+            Logger.Write(a.i.슬쌀(), a.i.슬싊());
             this._lastDailyCheck = DateTime.Today;
         }
 
@@ -97,7 +97,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싁(), a.i.슬슢(), ex);
+                Logger.Write(a.i.슬싁(), a.i.슬슢(), ex);
             }
         }
 
@@ -161,7 +161,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싣(), a.i.슬싋(), ex);
+                Logger.Write(a.i.슬싣(), a.i.슬싋(), ex);
             }
         }
 
@@ -174,7 +174,7 @@ namespace 싲
         {
             try
             {
-                심.슨(a.i.슬쌃(), string.Format(a.i.슬슷(), (object)_pidContabil));
+                Logger.Debug(a.i.슬쌃(), string.Format(a.i.슬슷(), (object)_pidContabil));
                 // Builds the query by appending the PID as text. A null PID gives an empty suffix,
                 // and the ArgumentException handler below logs that case.
                 foreach (ManagementBaseObject result in new ManagementObjectSearcher(a.i.슬쌂() + (object)_pidContabil).Get())
@@ -182,11 +182,11 @@ namespace 싲
             }
             catch (ArgumentException ex)
             {
-                심.싲(a.i.슬시(), string.Format(a.i.슬싴(), (object)_pidContabil), (Exception)ex);
+                Logger.Write(a.i.슬시(), string.Format(a.i.슬싴(), (object)_pidContabil), (Exception)ex);
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬슟(), string.Format(a.i.슬싈(), (object)_pidContabil), ex);
+                Logger.Write(a.i.슬슟(), string.Format(a.i.슬싈(), (object)_pidContabil), ex);
             }
             finally
             {
@@ -201,7 +201,7 @@ namespace 싲
                 }
                 catch (Exception ex)
                 {
-                    심.싲(a.i.슬슖(), string.Format(a.i.슬싚(), (object)_pidContabil), ex);
+                    Logger.Write(a.i.슬슖(), string.Format(a.i.슬싚(), (object)_pidContabil), ex);
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace 싲
                 if (this.HasBlockingSession(GetDatabase()))
                     return;
                 int freeSlots = this.GetFreeSlots();
-                심.슨(a.i.슬싮(), string.Format(a.i.슬싨(), (object)freeSlots));
+                Logger.Debug(a.i.슬싮(), string.Format(a.i.슬싨(), (object)freeSlots));
                 if (freeSlots <= 0)
                     return;
                 // Takes the shared table lock first, so two agents do not claim the same pending
@@ -232,11 +232,11 @@ namespace 싲
                 // Take(freeSlots) caps this batch to the capacity left, so the running count never
                 // goes past the configured limit.
                 List<ChatbotActions> list1 = DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(actionsModel, filter).Take<ChatbotActions>(freeSlots).ToList<ChatbotActions>();
-                심.슨(a.i.슬싍(), string.Format(a.i.슬슒(), (object)list1.Count));
+                Logger.Debug(a.i.슬싍(), string.Format(a.i.슬슒(), (object)list1.Count));
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 foreach (ChatbotActions list2 in list1)
                 {
-                    심.슨(a.i.슬슶(), a.i.슬슰());
+                    Logger.Debug(a.i.슬슶(), a.i.슬슰());
                     this.StartAction(list2, agent);
                     // Stops starting more actions as soon as the base class reports a stop
                     // request. Actions already started keep running.
@@ -247,7 +247,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싾(), a.i.슬싃(), ex);
+                Logger.Write(a.i.슬싾(), a.i.슬싃(), ex);
             }
         }
 
@@ -256,7 +256,7 @@ namespace 싲
             try
             {
                 int freeSlots = this.GetFreeLocalSlots();
-                심.슨(a.i.슬싌(), string.Format(a.i.슬싔(), freeSlots));
+                Logger.Debug(a.i.슬싌(), string.Format(a.i.슬싔(), freeSlots));
                 if (freeSlots <= 0)
                     return;
                 // Only the local path removes each queue row after starting it (see
@@ -269,14 +269,14 @@ namespace 싲
                         (object) new NpgsqlParameter(a.i.슬슻(), (object) AgentSettings.쌅()),
                         (object) new NpgsqlParameter(a.i.슬싩(), (object) freeSlots)
                     }).ToList<ChatbotActionsDtoDW>();
-                    심.슨(a.i.슬쌄(), string.Format(a.i.슬싇(), (object)list.Count));
+                    Logger.Debug(a.i.슬쌄(), string.Format(a.i.슬싇(), (object)list.Count));
                     foreach (ChatbotActionsDtoDW dtoDw in list)
                     {
                         // Makes sure the ODBC data source for this action exists, building it from
                         // the directory if needed, before the program that uses it is started.
                         this.CreateDsnFromDirectory(dtoDw.Connection.ToString());
                         this.CheckConnection(dtoDw.Connection.ToString());
-                        심.슨(a.i.슬습(), a.i.슬십());
+                        Logger.Debug(a.i.슬습(), a.i.슬십());
                         this.StartLocalAction(dtoDw);
                         if (((슫)this).싟())
                             break;
@@ -286,7 +286,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬슍(), a.i.슬쌊(), ex);
+                Logger.Write(a.i.슬슍(), a.i.슬쌊(), ex);
             }
         }
 
@@ -297,16 +297,16 @@ namespace 싲
                 // Tests the DSN by opening and then closing a connection. On failure the DSN is
                 // deleted and built again from directory data, so a DSN that is present but broken
                 // gets repaired.
-                심.싲(a.i.슬싿(), a.i.슬슾() + connection);
+                Logger.Write(a.i.슬싿(), a.i.슬슾() + connection);
                 SetDatabase(new EmployeeChatbotDb(this.GetType().ToString(), AgentSettings.Login));
                 GetDatabase().ConnectDatabase();
                 GetDatabase().DisconnectDatabase();
-                심.싲(a.i.슬싯(), a.i.슬싪() + connection + a.i.슬싖());
+                Logger.Write(a.i.슬싯(), a.i.슬싪() + connection + a.i.슬싖());
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싥(), a.i.슬쌇(), ex);
-                심.싲(a.i.슬싛(), a.i.슬싎() + connection);
+                Logger.Write(a.i.슬싥(), a.i.슬쌇(), ex);
+                Logger.Write(a.i.슬싛(), a.i.슬싎() + connection);
                 DSNHelper.Remove(connection, true);
                 this.CreateDsnFromDirectory(connection);
             }
@@ -340,7 +340,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싄(), a.i.슬싸(), ex);
+                Logger.Write(a.i.슬싄(), a.i.슬싸(), ex);
                 return string.Empty;
             }
         }
@@ -370,7 +370,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬슺(), a.i.슬슦(), ex);
+                Logger.Write(a.i.슬슺(), a.i.슬슦(), ex);
                 return a.i.슬슧();
             }
         }
@@ -386,7 +386,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싱(), a.i.슬실(), ex);
+                Logger.Write(a.i.슬싱(), a.i.슬실(), ex);
                 return string.Empty;
             }
         }
@@ -399,7 +399,7 @@ namespace 싲
                     return;
                 PrincipalContext principalContext = new PrincipalContext(ContextType.Domain);
                 string group = this.FindRelatedGroupName(principalContext, _name);
-                심.싲(a.i.슬쌁(), a.i.슬슠() + group);
+                Logger.Write(a.i.슬쌁(), a.i.슬슠() + group);
                 // FindRelatedGroupName never returns null, so this guard never fires. An empty
                 // group name goes on to the description lookup, which returns empty, and the
                 // method stops at the next check.
@@ -417,13 +417,13 @@ namespace 싲
                 string str3 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split(':')).Last<string>();
                 string str4 = ((IEnumerable<string>)((IEnumerable<string>)str1.Split(';')).First<string>().Split('=')).Last<string>();
                 string str5 = this.GetGroupOption(principalContext, _name);
-                심.싲(a.i.슬슙(), a.i.슬싙() + str1);
-                심.싲(a.i.슬싫(), a.i.슬신() + str2 + a.i.슬슥() + str3 + a.i.슬슌() + str4 + a.i.슬싵() + str5);
+                Logger.Write(a.i.슬슙(), a.i.슬싙() + str1);
+                Logger.Write(a.i.슬싫(), a.i.슬신() + str2 + a.i.슬슥() + str3 + a.i.슬슌() + str4 + a.i.슬싵() + str5);
                 DSNHelper.Create(_name, str2, str4, _name, a.i.싡(), a.i.슬싧() + str5, true, false, true, a.i.싡());
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬스(), a.i.슬싂() + _name, ex);
+                Logger.Write(a.i.슬스(), a.i.슬싂() + _name, ex);
             }
         }
 
@@ -464,7 +464,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬슩(), a.i.슬슝(), ex);
+                Logger.Write(a.i.슬슩(), a.i.슬슝(), ex);
             }
         }
 
@@ -503,7 +503,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싗(), a.i.슬슣(), ex);
+                Logger.Write(a.i.슬싗(), a.i.슬슣(), ex);
             }
         }
 
@@ -519,7 +519,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싽(), a.i.슬싓(), ex);
+                Logger.Write(a.i.슬싽(), a.i.슬싓(), ex);
             }
         }
 
@@ -541,7 +541,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬싻(), a.i.슬슿(), ex);
+                Logger.Write(a.i.슬싻(), a.i.슬슿(), ex);
             }
         }
 
@@ -563,7 +563,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.슬슐(), a.i.슬슜(), ex);
+                Logger.Write(a.i.슬슐(), a.i.슬슜(), ex);
             }
         }
 
@@ -578,14 +578,14 @@ namespace 싲
                     // it is used in place of the default path.
                     string str = _chatbotActions.VSisContabil.Replace(a.i.슨싉(), a.i.싡()).Replace(a.i.슨싹(), a.i.싡()) + a.i.슨싉() + string.Format(a.i.슨싒(), (object)_chatbotActions.ASisContabil);
                     string path = Path.Combine(AgentSettings.VersionsFolder, str, Path.GetFileName(shortPath));
-                    심.싲(a.i.슬싳(), a.i.슬싏() + path);
+                    Logger.Write(a.i.슬싳(), a.i.슬싏() + path);
                     if (File.Exists(path))
                         shortPath = path;
                 }
-                심.싲(a.i.싺싲(), a.i.싺슨() + shortPath);
+                Logger.Write(a.i.싺싲(), a.i.싺슨() + shortPath);
                 if (!싞.싲(shortPath) || !File.Exists(shortPath))
                     return;
-                심.싲(a.i.싺슬(), a.i.싺싺() + shortPath);
+                Logger.Write(a.i.싺슬(), a.i.싺싺() + shortPath);
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
                 process.StartInfo.Arguments = string.Format(a.i.슬슱(), _chatbotActions.Connection, (object)_chatbotActions.Id);
@@ -607,7 +607,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슎(), a.i.싺쌅(), ex);
+                Logger.Write(a.i.싺슎(), a.i.싺쌅(), ex);
             }
         }
 
@@ -633,7 +633,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺승(), a.i.싺슔(), ex);
+                Logger.Write(a.i.싺승(), a.i.싺슔(), ex);
             }
         }
 
@@ -652,7 +652,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슪(), a.i.싺싶(), ex);
+                Logger.Write(a.i.싺슪(), a.i.싺싶(), ex);
             }
         }
 
@@ -665,7 +665,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슞(), a.i.싺슯(), ex);
+                Logger.Write(a.i.싺슞(), a.i.싺슯(), ex);
             }
         }
 
@@ -682,7 +682,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺싦(), a.i.싺슛(), ex);
+                Logger.Write(a.i.싺싦(), a.i.싺슛(), ex);
             }
         }
 
@@ -697,7 +697,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺싼(), a.i.싺싑(), ex);
+                Logger.Write(a.i.싺싼(), a.i.싺싑(), ex);
                 return 0;
             }
         }
@@ -715,7 +715,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슓(), a.i.싺슸(), ex);
+                Logger.Write(a.i.싺슓(), a.i.싺슸(), ex);
                 return 0;
             }
         }
@@ -728,7 +728,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슳(), a.i.싺슼(), ex);
+                Logger.Write(a.i.싺슳(), a.i.싺슼(), ex);
                 return 1;
             }
         }
@@ -759,7 +759,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슭(), a.i.싺쌈(), ex);
+                Logger.Write(a.i.싺슭(), a.i.싺쌈(), ex);
                 // Rethrown so that start-up fails when the agent cannot be registered.
                 throw;
             }
@@ -786,7 +786,7 @@ namespace 싲
                     }
                     catch (Exception)
                     {
-                        심.슨(a.i.싺싉(), string.Format(a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
+                        Logger.Debug(a.i.싺싉(), string.Format(a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
                         chatbotActions.State = OnvioMessengerProcessingSituation.Pending;
                         chatbotActions.ChatbotExecutionAgentId = new int?();
                         chatbotActions.PidContabil = new int?();
@@ -805,7 +805,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슚(), a.i.싺슘(), ex);
+                Logger.Write(a.i.싺슚(), a.i.싺슘(), ex);
                 throw;
             }
         }
@@ -823,7 +823,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슕(), a.i.싺싘(), ex);
+                Logger.Write(a.i.싺슕(), a.i.싺싘(), ex);
                 throw;
             }
         }
@@ -836,11 +836,11 @@ namespace 싲
                 {
                     SetPgsql(new PGSQL());
                     if (!GetPgsql().ConnectDatabase(AgentSettings.ChatbotDatabase, AgentSettings.ChatbotHost, AgentSettings.ChatbotPort, AgentSettings.ChatbotUser, AgentSettings.ChatbotPassword, SystemDbContextEnum.CHATBOT))
-                        심.싲(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, (Exception)null);
+                        Logger.Write(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, (Exception)null);
                 }
                 catch (Exception ex)
                 {
-                    심.싲(a.i.싺싁(), a.i.싺슢(), ex);
+                    Logger.Write(a.i.싺싁(), a.i.싺슢(), ex);
                 }
             }
             else
@@ -882,7 +882,7 @@ namespace 싲
                     }
                     catch (Exception ex)
                     {
-                        심.싲(a.i.싺싐(), a.i.싺싞(), ex);
+                        Logger.Write(a.i.싺싐(), a.i.싺싞(), ex);
                         base.싲(false);
                         return;
                     }
@@ -925,7 +925,7 @@ namespace 싲
                     }
                     catch (Exception ex)
                     {
-                        심.싲(a.i.싺싆(), a.i.싺싹(), ex);
+                        Logger.Write(a.i.싺싆(), a.i.싺싹(), ex);
                         throw;
                     }
                 }
@@ -961,7 +961,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺슷(), a.i.싺쌂(), ex);
+                Logger.Write(a.i.싺슷(), a.i.싺쌂(), ex);
                 throw;
             }
         }
@@ -978,7 +978,7 @@ namespace 싲
             }
             catch (Exception ex)
             {
-                심.싲(a.i.싺싴(), a.i.싺슟(), ex);
+                Logger.Write(a.i.싺싴(), a.i.싺슟(), ex);
                 throw;
             }
         }

@@ -7,28 +7,28 @@ namespace 싲 {
     /// the console. An instance serves an agent, and writes its informative lines only when the
     /// agent asks for them (InfoLog).
     /// </summary>
-    public class 심 {
+    public class Logger {
         private static readonly object sync = new object();
 
-        internal static string Pasta { get { return Path.Combine(Path.GetDirectoryName(typeof(심).Assembly.Location), "Log"); } }
+        internal static string Pasta { get { return Path.Combine(Path.GetDirectoryName(typeof(Logger).Assembly.Location), "Log"); } }
 
         public bool InfoLog { get; set; }
 
-        public static void 싲(string o, string p) { Write("INFO", o, p, null); }
+        public static void Write(string o, string p) { Append("INFO", o, p, null); }
 
-        public static void 싲(string o, string p, Exception q) { Write(q == null ? "INFO" : "ERRO", o, p, q); }
+        public static void Write(string o, string p, Exception q) { Append(q == null ? "INFO" : "ERRO", o, p, q); }
 
-        public static void 슨(string o, string p) { Write("DEBUG", o, p, null); }
+        public static void Debug(string o, string p) { Append("DEBUG", o, p, null); }
 
-        public static void 슨(string o, string p, Exception q) { Write("DEBUG", o, p, q); }
+        public static void Debug(string o, string p, Exception q) { Append("DEBUG", o, p, q); }
 
-        public void Log(string o, string p) { if (InfoLog) { 싲(o, p); } }
+        public void Log(string o, string p) { if (InfoLog) { Write(o, p); } }
 
-        public void Log(string o, string p, Exception q) { 싲(o, p, q); }
+        public void Log(string o, string p, Exception q) { Write(o, p, q); }
 
-        public void ErrorLog(string o, string p, Exception q) { Write("ERRO", o, p, q); }
+        public void ErrorLog(string o, string p, Exception q) { Append("ERRO", o, p, q); }
 
-        private static void Write(string level, string source, string message, Exception error) {
+        private static void Append(string level, string source, string message, Exception error) {
             string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + level + " " + source + ": " + message
                 + (error == null ? string.Empty : " | " + error.GetType().Name + ": " + error.Message);
             lock (sync) {
