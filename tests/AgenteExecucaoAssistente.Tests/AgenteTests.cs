@@ -130,8 +130,8 @@ public class AgenteTests
     private class Dispatcher : 싣
     {
         public Dispatcher() : base("teste") { }
-        public void Initialized() => 슨();
-        public void Connected() { 슨(); Connect(); }
+        public void Initialized() => OnStart();
+        public void Connected() { OnStart(); Connect(); }
         public void Disconnected() => Disconnect();
         public object Call(string method) => typeof(싣).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, null);
         public List<TrackedProcess> Running => (List<TrackedProcess>)typeof(싣).GetField("_runningProcesses", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
@@ -276,7 +276,7 @@ public class AgenteTests
         finally
         {
             AgenteServidor.OnEstadoChanged -= handler;
-            server.싲(false);
+            server.Stop(false);
             Kernel.Stop();
             ProcessManagerAtualiza.Stop();
         }
@@ -312,7 +312,7 @@ public class AgenteTests
         {
             Directory.SetCurrentDirectory(folder);
             var agent = new AgenteAtualizacao("atualizacao");
-            agent.싲(1L);         // its first cycle a second after the start, not a minute
+            agent.SetInterval(1L);         // its first cycle a second after the start, not a minute
             agent.DefinirLauncher(new Launcher());
             agent.Start(false);   // ends itself once the updater is started
 
@@ -350,11 +350,11 @@ public class AgenteTests
         try
         {
             Directory.SetCurrentDirectory(folder);
-            agent.싲(1L);
+            agent.SetInterval(1L);
             agent.DefinirLauncher(new Launcher());
             agent.Start(true);
             Assert.True(WaitUntil(() => LogSince(log).Contains("DownloadNaoFinalizado: Falha no processo de download")));
-            agent.싲(false);   // the cycle ends, and no other begins
+            agent.Stop(false);   // the cycle ends, and no other begins
             Assert.True(WaitUntil(() => !agent.IsRunning()));
             Assert.Equal(0, Sql("SELECT existe_versao_baixada FROM bethadba.gechatbot_versao"));
             Assert.Equal(0, Sql("SELECT executando_atualizacao FROM bethadba.gechatbot_versao"));
@@ -363,7 +363,7 @@ public class AgenteTests
         }
         finally
         {
-            agent.싲(false);
+            agent.Stop(false);
             Directory.SetCurrentDirectory(current);
             Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", null);
             server.Dispose();
@@ -391,18 +391,18 @@ public class AgenteTests
         try
         {
             Directory.SetCurrentDirectory(folder);
-            agent.싲(1L);
+            agent.SetInterval(1L);
             agent.DefinirLauncher(new Launcher());
             agent.Start(true);
             Assert.True(WaitUntil(() => LogSince(log).Contains("DownloadNaoFinalizado: Falha no processo de download")));
-            agent.싲(false);
+            agent.Stop(false);
             Assert.True(WaitUntil(() => !agent.IsRunning()));
             Assert.Equal(0, Sql("SELECT executando_atualizacao FROM bethadba.gechatbot_versao"));
             Assert.False(File.Exists(stubLog));
         }
         finally
         {
-            agent.싲(false);
+            agent.Stop(false);
             Directory.SetCurrentDirectory(current);
             Environment.SetEnvironmentVariable("AGENTE_STUB_LOG", null);
             server.Dispose();

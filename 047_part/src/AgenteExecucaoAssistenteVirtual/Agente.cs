@@ -4,10 +4,10 @@ using 싲;
 namespace AgenteExecucaoAssistenteVirtual
 {
     /// <summary>
-    /// Base of the readable agents (server state, update, execution control): an agent (슫) that
+    /// Base of the readable agents (server state, update, execution control): an agent (AgentBase) that
     /// holds one connection to the accounting database (Conexao) from its start to its end.
     /// </summary>
-    public abstract class Agente : 슫
+    public abstract class Agente : AgentBase
     {
         protected readonly Logger _logger = new Logger();
         private readonly string _id;
@@ -37,12 +37,12 @@ namespace AgenteExecucaoAssistenteVirtual
         protected virtual void Setup() { }
 
         /// <summary>As a timer's, the first cycle comes one interval after the start.</summary>
-        protected override void 슨()
+        protected override void OnStart()
         {
-            슯();
+            WaitInterval();
         }
 
-        protected override void 슬()
+        protected override void RunCycle()
         {
             Comportamento();
         }
@@ -67,11 +67,11 @@ namespace AgenteExecucaoAssistenteVirtual
             base.Start(paralelo);
         }
 
-        protected override void 싺()
+        protected override void Run()
         {
             try
             {
-                base.싺();
+                base.Run();
             }
             finally
             {
@@ -81,19 +81,19 @@ namespace AgenteExecucaoAssistenteVirtual
 
         protected bool Finalizado()
         {
-            return 싟();
+            return IsStopRequested();
         }
 
         /// <summary>The interval between cycles, in seconds.</summary>
         protected void SetTempoMaximo(int segundos)
         {
-            싲((long)segundos);
+            SetInterval((long)segundos);
         }
 
         /// <summary>Stops this agent (the one that calls it).</summary>
         protected void PararAgenteInvocador(bool forcar)
         {
-            싲(forcar);
+            Stop(forcar);
         }
 
         /// <summary>Marks the agent's process status unconfirmed, until SetarStatusProcessValid.</summary>

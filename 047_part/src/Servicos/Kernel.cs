@@ -30,7 +30,7 @@ namespace Servicos
             {
                 if (dispatcher == null)
                     return;
-                dispatcher.싲(forcar);
+                dispatcher.Stop(forcar);
                 dispatcher = null;
             }
         }

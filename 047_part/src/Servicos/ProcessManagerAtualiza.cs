@@ -24,7 +24,7 @@ namespace Servicos
         {
             lock (sync)
             {
-                agente?.싲(false);
+                agente?.Stop(false);
                 agente = null;
             }
         }

@@ -1,5 +1,5 @@
 namespace 싲 {
-    public abstract class DatabaseAgentBase : 슫 {
+    public abstract class DatabaseAgentBase : AgentBase {
         private bool _reconnectEachCycle;
 
         private EmployeeChatbotDb _database;
@@ -31,15 +31,15 @@ namespace 싲 {
 
         protected virtual void OnFirstConnection() { }
 
-        protected override void 싺() {
+        protected override void Run() {
             try {
-                슎(true);
-                this.슨();
+                SetRunning(true);
+                this.OnStart();
                 if (!IsReconnectEachCycle()) {
                     Connect();
                     OnConnected();
                 }
-                while (!base.싟()) {
+                while (!base.IsStopRequested()) {
                     try {
                         if (IsReconnectEachCycle()) {
                             Connect();
@@ -51,24 +51,24 @@ namespace 싲 {
                                 OnFirstConnection();
                             }
                         }
-                        슬();
+                        RunCycle();
                     } finally {
                         // Runs even when the cycle throws, so a per-cycle connection is never
                         // carried into the next cycle.
                         if (IsReconnectEachCycle()) { Disconnect(); }
                     }
                     if (base.승()) { break; }
-                    this.슯();
+                    this.WaitInterval();
                 }
             } catch (System.Exception o) {
-                싲(o);
+                LogError(o);
             } finally {
                 // In per-cycle mode each cycle already disconnected in its own finally, so only
                 // the first-connection flag is reset here, letting the next run fire
                 // OnFirstConnection again.
                 if (!IsReconnectEachCycle()) { Disconnect(); }
                 else { _firstConnectionDone = false; }
-                슎(false);
+                SetRunning(false);
             }
         }
 
@@ -91,7 +91,7 @@ namespace 싲 {
                     this.SetDatabase(null);
                 }
             } catch (System.Exception o) {
-                싲(o);
+                LogError(o);
             } finally {
                 // If DisconnectDatabase threw, the reference is still cleared so a later
                 // Disconnect does not retry a broken connection.
@@ -102,7 +102,7 @@ namespace 싲 {
         }
 
         protected override void 슎() {
-            싲(false);
+            Stop(false);
             if (null != GetDatabase()) {
                 ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)GetDatabase().Connection).IsAbortarReconexao = true;
             }

@@ -60,8 +60,8 @@ namespace 싲 {
         public void 싺() {
             Kernel.Stop(true);
             ProcessManagerAtualiza.Stop();
-            _server.싲(false);
-            _executionControl.싲(false);
+            _server.Stop(false);
+            _executionControl.Stop(false);
         }
 
         /// <summary>Started as a service: the form closes without asking.</summary>
@@ -89,8 +89,8 @@ namespace 싲 {
         /// <summary>Ends the agents and the program, for an update.</summary>
         public override void Encerrar() {
             base.Encerrar();
-            _server.싲(false);
-            _executionControl.싲(false);
+            _server.Stop(false);
+            _executionControl.Stop(false);
             _form.Invoke(new Action(_form.ForceExit));
         }
     }

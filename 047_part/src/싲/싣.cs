@@ -32,7 +32,7 @@ namespace 싲
         {
         }
 
-        protected override void 슬()
+        protected override void RunCycle()
         {
             // Runs before any dispatch on every tick, but the work itself happens at most once per
             // calendar day.
@@ -240,7 +240,7 @@ namespace 싲
                     this.StartAction(list2, agent);
                     // Stops starting more actions as soon as the base class reports a stop
                     // request. Actions already started keep running.
-                    if (((슫)this).싟())
+                    if (((AgentBase)this).IsStopRequested())
                         break;
                 }
                 this.ReleaseRequestControl();
@@ -278,7 +278,7 @@ namespace 싲
                         this.CheckConnection(dtoDw.Connection.ToString());
                         Logger.Debug(a.i.슬습(), a.i.슬십());
                         this.StartLocalAction(dtoDw);
-                        if (((슫)this).싟())
+                        if (((AgentBase)this).IsStopRequested())
                             break;
                     }
                     this.ReleaseChatBotRequestControl();
@@ -434,7 +434,7 @@ namespace 싲
                 // Polls once a second, up to (base interval − 5) times, so the wait finishes
                 // before the next tick. If the lock is still held when the loop ends, the method
                 // returns without holding the lock and the caller dispatches anyway.
-                for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
+                for (int index = 0; (long)index < ((AgentBase)this).GetInterval() - 5L; ++index)
                 {
                     var requestModel = GetDatabase().GetChatbotRequestControls();
                     ChatbotRequestControl firstOrDefault = DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel);
@@ -474,7 +474,7 @@ namespace 싲
             {
                 using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
-                    for (int index = 0; (long)index < ((슫)this).슔() - 5L; ++index)
+                    for (int index = 0; (long)index < ((AgentBase)this).GetInterval() - 5L; ++index)
                     {
                         QueryableExtensions.Load(contextChatBot.ControleRequisicoes);
                         List<ChatbotRequestControl> list = contextChatBot.ControleRequisicoes.Local.ToList<ChatbotRequestControl>();
@@ -733,9 +733,9 @@ namespace 싲
             }
         }
 
-        protected override void 슨()
+        protected override void OnStart()
         {
-            ((슫)this).싲(10L);
+            ((AgentBase)this).SetInterval(10L);
             this._runningProcesses = new System.Collections.Generic.List<TrackedProcess>();
         }
 
@@ -847,11 +847,11 @@ namespace 싲
                 base.Connect();
         }
 
-        public override void 싲(bool _force = false)
+        public override void Stop(bool _force = false)
         {
             if (!_force)
             {
-                base.싲(false);
+                base.Stop(false);
             }
             else
             {
@@ -864,7 +864,7 @@ namespace 싲
                         // exits, without killing any.
                         if (MessageBox.Show(a.i.싺슏(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                             throw new 슏();
-                        base.싲(false);
+                        base.Stop(false);
                         while (this._runningProcesses.Count > 0)
                         {
                             this._runningProcesses.RemoveAll(f => f.GetProcess().HasExited);
@@ -883,7 +883,7 @@ namespace 싲
                     catch (Exception ex)
                     {
                         Logger.Write(a.i.싺싐(), a.i.싺싞(), ex);
-                        base.싲(false);
+                        base.Stop(false);
                         return;
                     }
                     try
@@ -905,7 +905,7 @@ namespace 싲
                             // the others.
                             if (MessageBox.Show(a.i.싺싢(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                                 throw new 슏();
-                            base.싲(false);
+                            base.Stop(false);
                             this.CancelRunningQueries(employeeChatbotDb);
                             foreach (ChatbotActions chatbotActions in list)
                             {
@@ -929,7 +929,7 @@ namespace 싲
                         throw;
                     }
                 }
-                base.싲(false);
+                base.Stop(false);
             }
         }
 

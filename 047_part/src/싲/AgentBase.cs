@@ -3,20 +3,20 @@ using System.Threading;
 
 namespace 싲 {
     /// <summary>
-    /// Base of the agents: a named worker that runs its cycle (슬) once per interval (슔 seconds,
-    /// 5 unless the agent sets it) until a stop is asked (싲(bool)), on its own thread or on the
+    /// Base of the agents: a named worker that runs its cycle (RunCycle) once per interval (in seconds,
+    /// 5 unless the agent sets it) until a stop is asked (Stop), on its own thread or on the
     /// caller's.
     /// </summary>
-    public abstract class 슫 {
+    public abstract class AgentBase {
         private readonly string _name;
         private readonly ManualResetEvent _wake = new ManualResetEvent(false);
         private long _interval = 5;
         private volatile bool _stop;
         private volatile bool _running;
 
-        public 슫() : this(null) { }
+        public AgentBase() : this(null) { }
 
-        public 슫(string o) {
+        public AgentBase(string o) {
             _name = o ?? GetType().Name;
             싲();
         }
@@ -25,10 +25,10 @@ namespace 싲 {
         protected virtual void 싲() { }
 
         /// <summary>Runs before the first cycle of each start.</summary>
-        protected virtual void 슨() { }
+        protected virtual void OnStart() { }
 
         /// <summary>One cycle of the agent's work.</summary>
-        protected abstract void 슬();
+        protected abstract void RunCycle();
 
         /// <summary>
         /// Starts the agent: on a thread of its own when paralelo is set, else on the caller's
@@ -38,62 +38,62 @@ namespace 싲 {
             _stop = false;
             _wake.Reset();
             if (paralelo) {
-                new Thread(싺) { Name = _name, IsBackground = true }.Start();
+                new Thread(Run) { Name = _name, IsBackground = true }.Start();
             } else {
-                싺();
+                Run();
             }
         }
 
         /// <summary>The run: the cycles with the interval between them, until a stop is asked.</summary>
-        protected virtual void 싺() {
+        protected virtual void Run() {
             try {
-                슎(true);
-                this.슨();
-                while (!싟()) {
-                    슬();
+                SetRunning(true);
+                this.OnStart();
+                while (!IsStopRequested()) {
+                    RunCycle();
                     if (승()) { break; }
-                    슯();
+                    WaitInterval();
                 }
             } catch (Exception o) {
-                싲(o);
+                LogError(o);
             } finally {
-                슎(false);
+                SetRunning(false);
             }
         }
 
         public bool IsRunning() { return _running; }
 
-        protected void 슎(bool o) { _running = o; }
+        protected void SetRunning(bool o) { _running = o; }
 
         /// <summary>True once a stop has been asked.</summary>
-        public bool 싟() { return _stop; }
+        public bool IsStopRequested() { return _stop; }
 
         /// <summary>A stop asked during the cycle ends the run without waiting.</summary>
         protected bool 승() { return _stop; }
 
         /// <summary>Sets the interval between cycles, in seconds.</summary>
-        public void 싲(long o) { _interval = o; }
+        public void SetInterval(long o) { _interval = o; }
 
-        public long 슔() { return _interval; }
+        public long GetInterval() { return _interval; }
 
         /// <summary>Waits the interval, or less when a stop wakes it.</summary>
-        protected void 슯() { _wake.WaitOne(TimeSpan.FromSeconds(_interval)); }
+        protected void WaitInterval() { _wake.WaitOne(TimeSpan.FromSeconds(_interval)); }
 
         protected void 슛() { _wake.Set(); }
 
         /// <summary>Asks the agent to stop after the cycle that is running.</summary>
-        public virtual void 싲(bool _force = false) {
+        public virtual void Stop(bool _force = false) {
             _stop = true;
             슛();
         }
 
         /// <summary>Stops at once: the stop is asked and the wait is cut short.</summary>
         protected virtual void 슎() {
-            싲(false);
+            Stop(false);
             슛();
         }
 
-        protected void 싲(Exception o) {
+        protected void LogError(Exception o) {
             Logger.Write(_name, o.Message, o);
         }
     }
