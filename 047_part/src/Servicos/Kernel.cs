@@ -23,7 +23,7 @@ namespace Servicos
             }
         }
 
-        /// <summary>Stops the dispatcher; forced, it asks first while actions run (and may throw 슏).</summary>
+        /// <summary>Stops the dispatcher; forced, it asks first while actions run (and may throw StopCancelledException).</summary>
         public static void Stop(bool forcar = false)
         {
             lock (sync)

@@ -100,14 +100,14 @@ namespace 싲
 
         private void StopAgent()
         {
-            // The UI is switched to stopped before stopping; if the stop throws 슏, it is switched
+            // The UI is switched to stopped before stopping; if the stop throws StopCancelledException, it is switched
             // back to running.
             this.SetRunningState(false);
             try
             {
                 this.Agente.싺();
             }
-            catch (슏)
+            catch (StopCancelledException)
             {
                 this.SetRunningState(true);
             }
@@ -276,12 +276,12 @@ namespace 싲
         {
             if (running)
             {
-                this.notifyIcon.Icon = 슘.싺();
+                this.notifyIcon.Icon = TrayIcons.GetRunning();
                 this.notifyIcon.Text = a.i.십();
             }
             else
             {
-                this.notifyIcon.Icon = 슘.슎();
+                this.notifyIcon.Icon = TrayIcons.GetStopped();
                 this.notifyIcon.Text = a.i.슍();
             }
         }
@@ -461,13 +461,13 @@ namespace 싲
             {
                 try
                 {
-                    // allowClose is reset to false if 슏 is thrown while stopping, so a later close
+                    // allowClose is reset to false if StopCancelledException is thrown while stopping, so a later close
                     // hides to the tray again.
                     this.allowClose = true;
                     this.Shutdown();
                     this.ExitApplication();
                 }
-                catch (슏)
+                catch (StopCancelledException)
                 {
                     this.allowClose = false;
                 }

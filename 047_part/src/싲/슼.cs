@@ -56,7 +56,7 @@ namespace 싲 {
             ProcessManagerAtualiza.Start();
         }
 
-        /// <summary>Stops everything; while actions run it asks first, and a no throws 슏.</summary>
+        /// <summary>Stops everything; while actions run it asks first, and a no throws StopCancelledException.</summary>
         public void 싺() {
             Kernel.Stop(true);
             ProcessManagerAtualiza.Stop();

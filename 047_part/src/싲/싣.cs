@@ -859,11 +859,11 @@ namespace 싲
                 {
                     if (this._runningProcesses.Count > 0)
                     {
-                        // In local mode, a forced stop asks the user first. Declining throws 슏,
+                        // In local mode, a forced stop asks the user first. Declining throws StopCancelledException,
                         // which aborts the stop; accepting waits until every tracked process
                         // exits, without killing any.
                         if (MessageBox.Show(a.i.싺슏(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-                            throw new 슏();
+                            throw new StopCancelledException();
                         base.Stop(false);
                         while (this._runningProcesses.Count > 0)
                         {
@@ -904,7 +904,7 @@ namespace 싲
                             // kills the process trees. A kill failure for one action does not stop
                             // the others.
                             if (MessageBox.Show(a.i.싺싢(), a.i.시(), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
-                                throw new 슏();
+                                throw new StopCancelledException();
                             base.Stop(false);
                             this.CancelRunningQueries(employeeChatbotDb);
                             foreach (ChatbotActions chatbotActions in list)
@@ -919,7 +919,7 @@ namespace 싲
                             }
                         }
                     }
-                    catch (슏)
+                    catch (StopCancelledException)
                     {
                         throw;
                     }
