@@ -69,7 +69,7 @@ namespace 싲
 
         private void LoadExecutorNames()
         {
-            var names = 슭.싲();
+            var names = 슭.GetDataSourceNames();
             if (names.Length > 0)
             {
                 this.comboBoxExecutorName.Items.AddRange(names);
@@ -83,7 +83,7 @@ namespace 싲
                 MessageBox.Show(a.i.싴(), a.i.시(), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if (this.Agente.승())
+            if (this.Agente.CanStart())
             {
                 this.Agente.슎();
                 this.SetRunningState(true);
@@ -105,7 +105,7 @@ namespace 싲
             this.SetRunningState(false);
             try
             {
-                this.Agente.싺();
+                this.Agente.Stop();
             }
             catch (StopCancelledException)
             {
@@ -325,7 +325,7 @@ namespace 싲
         {
             if (this.Agente != null)
             {
-                this.Agente.싺();
+                this.Agente.Stop();
             }
         }
         // Методы

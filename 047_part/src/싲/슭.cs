@@ -11,7 +11,7 @@ namespace 싲 {
         private const string RunKey = @"Software\Microsoft\Windows\CurrentVersion\Run";
 
         /// <summary>The ODBC data sources of the machine and the user: the executors to choose from.</summary>
-        public static string[] 싲() {
+        public static string[] GetDataSourceNames() {
             var names = new List<string>();
             foreach (var hive in new[] { Registry.LocalMachine, Registry.CurrentUser }) {
                 using (var key = hive.OpenSubKey(DataSources)) {
@@ -31,7 +31,7 @@ namespace 싲 {
         }
 
         /// <summary>The short form of a path (8.3 names on Windows); the path itself elsewhere.</summary>
-        public static string 슨(string o) {
+        public static string GetShortPath(string o) {
             try {
                 var shortPath = new StringBuilder(260);
                 return GetShortPathName(o, shortPath, shortPath.Capacity) > 0 ? shortPath.ToString() : o;

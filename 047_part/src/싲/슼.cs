@@ -29,7 +29,7 @@ namespace 싲 {
         }
 
         /// <summary>Whether the agent can start: its database answers.</summary>
-        public bool 승() {
+        public bool CanStart() {
             try {
                 if (AgentSettings.IsLocalMode()) {
                     return new PGSQL().ConnectDatabase(AgentSettings.ChatbotDatabase, AgentSettings.ChatbotHost, AgentSettings.ChatbotPort, AgentSettings.ChatbotUser, AgentSettings.ChatbotPassword, SystemDbContextEnum.CHATBOT);
@@ -57,7 +57,7 @@ namespace 싲 {
         }
 
         /// <summary>Stops everything; while actions run it asks first, and a no throws StopCancelledException.</summary>
-        public void 싺() {
+        public void Stop() {
             Kernel.Stop(true);
             ProcessManagerAtualiza.Stop();
             _server.Stop(false);

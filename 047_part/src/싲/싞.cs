@@ -7,7 +7,7 @@ namespace 싲 {
     /// <summary>Facts about this machine and the program.</summary>
     public static class 싞 {
         /// <summary>The agent can run here: the machine has a network address to be known by.</summary>
-        public static bool 싺() { return !string.IsNullOrEmpty(싲()); }
+        public static bool 싺() { return !string.IsNullOrEmpty(GetMacAddress()); }
 
         /// <summary>The program's version.</summary>
         public static string 슨() { return typeof(싞).Assembly.GetName().Version.ToString(); }
@@ -16,7 +16,7 @@ namespace 싲 {
         public static int 싲(string o, string p) { return string.Compare(o, p, StringComparison.OrdinalIgnoreCase); }
 
         /// <summary>The MAC address of the first working network adapter, which identifies the agent.</summary>
-        public static string 싲() {
+        public static string GetMacAddress() {
             var nic = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
                 .Select(n => n.GetPhysicalAddress().ToString())

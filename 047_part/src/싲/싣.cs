@@ -549,7 +549,7 @@ namespace 싲
         {
             try
             {
-                string shortPath = 슭.슨(a.i.슨심());
+                string shortPath = 슭.GetShortPath(a.i.슨심());
                 // The program is started only if the path passes the check in 싞 and the file
                 // exists. Otherwise the action is silently left pending.
                 if (!싞.싲(shortPath) || !File.Exists(shortPath))
@@ -571,7 +571,7 @@ namespace 싲
         {
             try
             {
-                string shortPath = 슭.슨(a.i.슨심());
+                string shortPath = 슭.GetShortPath(a.i.슨심());
                 if (!string.IsNullOrEmpty(AgentSettings.VersionsFolder) && !string.IsNullOrEmpty(_chatbotActions.VSisContabil))
                 {
                     // Builds a version-specific install folder. If that folder holds the program,
@@ -754,7 +754,7 @@ namespace 싲
                     return;
                 ChatbotExecutionAgent entity = new ChatbotExecutionAgent();
                 entity.LastExecution = DateTime.Now;
-                entity.MacAddress = 싞.싲();
+                entity.MacAddress = 싞.GetMacAddress();
                 GetDatabase().GetChatbotExecutionAgents().InsertOrUpdate(entity);
             }
             catch (Exception ex)
@@ -814,7 +814,7 @@ namespace 싲
         {
             try
             {
-                string str = 싞.싲();
+                string str = 싞.GetMacAddress();
                 var odbcModel = _employeeChatbotDb.GetChatbotExecutionAgents();
                 // The agent is identified by the MAC address, which is put straight into the
                 // filter text.
