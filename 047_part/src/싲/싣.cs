@@ -85,7 +85,7 @@ namespace 싲
                     // A run is killed only once it has gone strictly past its timeout in minutes.
                     // With a timeout of 10, a run started 10 minutes and 1 second ago is killed,
                     // and one at exactly 10 minutes is not.
-                    if (timeSpan.TotalMinutes > (double)q.GetExecutionTimeout())
+                    if (timeSpan.TotalMinutes > q.GetExecutionTimeout())
                     {
                         this.KillProcessTree(new int?(q.GetProcess().Id));
                         expired.Add(q.GetActionId());
@@ -127,7 +127,7 @@ namespace 싲
                     TimeSpan timeSpan = now1.Subtract(q.ProcessingStartDate);
                     // The start date comes from the database row, so this comparison relies on the
                     // database and this machine agreeing on the clock.
-                    if (timeSpan.TotalMinutes > (double)q.ExecutionTimeout)
+                    if (timeSpan.TotalMinutes > q.ExecutionTimeout)
                     {
                         // The process is killed before the row is reset, so a still-running
                         // process can never be left behind by a row that looks free.
@@ -141,11 +141,11 @@ namespace 싲
                         // command is what writes the reset to the row, including the state code -2
                         // and the cleared agent and PID.
                         odbcManager.CommandModel = a.i.슬싐();
-                        odbcManager.AddArgumentsValue(a.i.슬싞(), (object)-2);
-                        odbcManager.AddArgumentsValue(a.i.슬슫(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(a.i.슬싢(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(a.i.슬싆(), (object)1);
-                        odbcManager.AddArgumentsValue(a.i.슬싹(), (object)q.Id);
+                        odbcManager.AddArgumentsValue(a.i.슬싞(), -2);
+                        odbcManager.AddArgumentsValue(a.i.슬슫(), DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싢(), DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싆(), 1);
+                        odbcManager.AddArgumentsValue(a.i.슬싹(), q.Id);
                         ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
                         // Records the timeout as an error entry keyed by the action id.
                         // InsertOrUpdate means a repeated timeout overwrites the entry instead of
@@ -174,7 +174,7 @@ namespace 싲
         {
             try
             {
-                Logger.Debug(a.i.슬쌃(), string.Format(a.i.슬슷(), (object)_pidContabil));
+                Logger.Debug(a.i.슬쌃(), string.Format(a.i.슬슷(), _pidContabil));
                 // Builds the query by appending the PID as text. A null PID gives an empty suffix,
                 // and the ArgumentException handler below logs that case.
                 foreach (ManagementBaseObject result in new ManagementObjectSearcher(a.i.슬쌂() + (object)_pidContabil).Get())
@@ -182,11 +182,11 @@ namespace 싲
             }
             catch (ArgumentException ex)
             {
-                Logger.Write(a.i.슬시(), string.Format(a.i.슬싴(), (object)_pidContabil), (Exception)ex);
+                Logger.Write(a.i.슬시(), string.Format(a.i.슬싴(), _pidContabil), ex);
             }
             catch (Exception ex)
             {
-                Logger.Write(a.i.슬슟(), string.Format(a.i.슬싈(), (object)_pidContabil), ex);
+                Logger.Write(a.i.슬슟(), string.Format(a.i.슬싈(), _pidContabil), ex);
             }
             finally
             {
@@ -201,7 +201,7 @@ namespace 싲
                 }
                 catch (Exception ex)
                 {
-                    Logger.Write(a.i.슬슖(), string.Format(a.i.슬싚(), (object)_pidContabil), ex);
+                    Logger.Write(a.i.슬슖(), string.Format(a.i.슬싚(), _pidContabil), ex);
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace 싲
                 if (this.HasBlockingSession(GetDatabase()))
                     return;
                 int freeSlots = this.GetFreeSlots();
-                Logger.Debug(a.i.슬싮(), string.Format(a.i.슬싨(), (object)freeSlots));
+                Logger.Debug(a.i.슬싮(), string.Format(a.i.슬싨(), freeSlots));
                 if (freeSlots <= 0)
                     return;
                 // Takes the shared table lock first, so two agents do not claim the same pending
@@ -232,7 +232,7 @@ namespace 싲
                 // Take(freeSlots) caps this batch to the capacity left, so the running count never
                 // goes past the configured limit.
                 List<ChatbotActions> list1 = DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(actionsModel, filter).Take<ChatbotActions>(freeSlots).ToList<ChatbotActions>();
-                Logger.Debug(a.i.슬싍(), string.Format(a.i.슬슒(), (object)list1.Count));
+                Logger.Debug(a.i.슬싍(), string.Format(a.i.슬슒(), list1.Count));
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 foreach (ChatbotActions list2 in list1)
                 {
@@ -240,7 +240,7 @@ namespace 싲
                     this.StartAction(list2, agent);
                     // Stops starting more actions as soon as the base class reports a stop
                     // request. Actions already started keep running.
-                    if (((AgentBase)this).IsStopRequested())
+                    if (this.IsStopRequested())
                         break;
                 }
                 this.ReleaseRequestControl();
@@ -264,12 +264,12 @@ namespace 싲
                 using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
                     this.WaitForChatBotRequestControl();
-                    List<ChatbotActionsDtoDW> list = ((DbContext)contextChatBot).Database.SqlQuery<ChatbotActionsDtoDW>(a.i.슬싅(), new object[2]
+                    List<ChatbotActionsDtoDW> list = contextChatBot.Database.SqlQuery<ChatbotActionsDtoDW>(a.i.슬싅(), new object[2]
                     {
                         (object) new NpgsqlParameter(a.i.슬슻(), (object) AgentSettings.쌅()),
                         (object) new NpgsqlParameter(a.i.슬싩(), (object) freeSlots)
                     }).ToList<ChatbotActionsDtoDW>();
-                    Logger.Debug(a.i.슬쌄(), string.Format(a.i.슬싇(), (object)list.Count));
+                    Logger.Debug(a.i.슬쌄(), string.Format(a.i.슬싇(), list.Count));
                     foreach (ChatbotActionsDtoDW dtoDw in list)
                     {
                         // Makes sure the ODBC data source for this action exists, building it from
@@ -278,7 +278,7 @@ namespace 싲
                         this.CheckConnection(dtoDw.Connection.ToString());
                         Logger.Debug(a.i.슬습(), a.i.슬십());
                         this.StartLocalAction(dtoDw);
-                        if (((AgentBase)this).IsStopRequested())
+                        if (this.IsStopRequested())
                             break;
                     }
                     this.ReleaseChatBotRequestControl();
@@ -434,7 +434,7 @@ namespace 싲
                 // Polls once a second, up to (base interval − 5) times, so the wait finishes
                 // before the next tick. If the lock is still held when the loop ends, the method
                 // returns without holding the lock and the caller dispatches anyway.
-                for (int index = 0; (long)index < ((AgentBase)this).GetInterval() - 5L; ++index)
+                for (int index = 0; index < this.GetInterval() - 5L; ++index)
                 {
                     var requestModel = GetDatabase().GetChatbotRequestControls();
                     ChatbotRequestControl firstOrDefault = DatabaseIntegration.QueryExtensions.GetFirstOrDefault<ChatbotRequestControl>(requestModel);
@@ -474,7 +474,7 @@ namespace 싲
             {
                 using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
-                    for (int index = 0; (long)index < ((AgentBase)this).GetInterval() - 5L; ++index)
+                    for (int index = 0; index < this.GetInterval() - 5L; ++index)
                     {
                         QueryableExtensions.Load(contextChatBot.ControleRequisicoes);
                         List<ChatbotRequestControl> list = contextChatBot.ControleRequisicoes.Local.ToList<ChatbotRequestControl>();
@@ -495,7 +495,7 @@ namespace 싲
                             ChatbotRequestControl entity = new ChatbotRequestControl();
                             entity.UpdateDateTime = DateTime.Now;
                             contextChatBot.ControleRequisicoes.Add(entity);
-                            ((DbContext)contextChatBot).SaveChanges();
+                            contextChatBot.SaveChanges();
                             break;
                         }
                     }
@@ -536,7 +536,7 @@ namespace 싲
                     if (list.Count != 1)
                         return;
                     contextChatBot.ControleRequisicoes.RemoveRange((IEnumerable<ChatbotRequestControl>)list);
-                    ((DbContext)contextChatBot).SaveChanges();
+                    contextChatBot.SaveChanges();
                 }
             }
             catch (Exception ex)
@@ -556,7 +556,7 @@ namespace 싲
                     return;
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
-                process.StartInfo.Arguments = string.Format(a.i.슬슱(), AgentSettings.GetExecutorName(), (object)_chatbotActions.Id);
+                process.StartInfo.Arguments = string.Format(a.i.슬슱(), AgentSettings.GetExecutorName(), _chatbotActions.Id);
                 if (!process.Start())
                     return;
                 this.MarkActionStarted(_chatbotActions, process, _chatbotExecutionAgent);
@@ -576,7 +576,7 @@ namespace 싲
                 {
                     // Builds a version-specific install folder. If that folder holds the program,
                     // it is used in place of the default path.
-                    string str = _chatbotActions.VSisContabil.Replace(a.i.슨싉(), a.i.싡()).Replace(a.i.슨싹(), a.i.싡()) + a.i.슨싉() + string.Format(a.i.슨싒(), (object)_chatbotActions.ASisContabil);
+                    string str = _chatbotActions.VSisContabil.Replace(a.i.슨싉(), a.i.싡()).Replace(a.i.슨싹(), a.i.싡()) + a.i.슨싉() + string.Format(a.i.슨싒(), _chatbotActions.ASisContabil);
                     string path = Path.Combine(AgentSettings.VersionsFolder, str, Path.GetFileName(shortPath));
                     Logger.Write(a.i.슬싳(), a.i.슬싏() + path);
                     if (File.Exists(path))
@@ -588,7 +588,7 @@ namespace 싲
                 Logger.Write(a.i.싺슬(), a.i.싺싺() + shortPath);
                 Process process = new Process();
                 process.StartInfo.FileName = shortPath;
-                process.StartInfo.Arguments = string.Format(a.i.슬슱(), _chatbotActions.Connection, (object)_chatbotActions.Id);
+                process.StartInfo.Arguments = string.Format(a.i.슬슱(), _chatbotActions.Connection, _chatbotActions.Id);
                 if (!process.Start())
                     return;
                 // Tracked in memory only, so after a restart these processes are no longer timed
@@ -625,10 +625,10 @@ namespace 싲
                 _chatbotAction.ProcessingStartDate = DateTime.Now;
                 ODBCManager odbcManager = new ODBCManager();
                 odbcManager.CommandModel = a.i.싺싰();
-                odbcManager.AddArgumentsValue(a.i.슬슫(), (object)_chatbotExecutionAgent.Id);
-                odbcManager.AddArgumentsValue(a.i.슬싢(), (object)_process.Id);
-                odbcManager.AddArgumentsValue(a.i.싺싟(), (object)DateTime.Now);
-                odbcManager.AddArgumentsValue(a.i.슬싹(), (object)_chatbotAction.Id);
+                odbcManager.AddArgumentsValue(a.i.슬슫(), _chatbotExecutionAgent.Id);
+                odbcManager.AddArgumentsValue(a.i.슬싢(), _process.Id);
+                odbcManager.AddArgumentsValue(a.i.싺싟(), DateTime.Now);
+                odbcManager.AddArgumentsValue(a.i.슬싹(), _chatbotAction.Id);
                 ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
             }
             catch (Exception ex)
@@ -643,11 +643,11 @@ namespace 싲
             {
                 using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
-                    ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
+                    ChatbotActions entity = contextChatBot.Acoes.Find(_chatbotActions.Id);
                     ChatbotActionLog chatbotActionLog = new ChatbotActionLog();
-                    chatbotActionLog.Action = JsonConvert.SerializeObject((object)entity);
+                    chatbotActionLog.Action = JsonConvert.SerializeObject(entity);
                     contextChatBot.AcoesLog.Add(chatbotActionLog);
-                    ((DbContext)contextChatBot).SaveChanges();
+                    contextChatBot.SaveChanges();
                 }
             }
             catch (Exception ex)
@@ -675,9 +675,9 @@ namespace 싲
             {
                 using (Context contextChatBot = GetPgsql().GetContextChatBot())
                 {
-                    ChatbotActions entity = contextChatBot.Acoes.Find((object)_chatbotActions.Id);
+                    ChatbotActions entity = contextChatBot.Acoes.Find(_chatbotActions.Id);
                     contextChatBot.Acoes.Remove(entity);
-                    ((DbContext)contextChatBot).SaveChanges();
+                    contextChatBot.SaveChanges();
                 }
             }
             catch (Exception ex)
@@ -708,7 +708,7 @@ namespace 싲
             {
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 var odbcModel = GetDatabase().GetChatbotActions();
-                string filter = string.Format(a.i.싺싕(), (object)(short)1, (object)agent.Id);
+                string filter = string.Format(a.i.싺싕(), (short)1, agent.Id);
                 // Free slots are the configured limit minus the rows in state 1 owned by this
                 // agent.
                 return AgentSettings.GetMaxActions() - DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel, filter).Count;
@@ -735,7 +735,7 @@ namespace 싲
 
         protected override void OnStart()
         {
-            ((AgentBase)this).SetInterval(10L);
+            this.SetInterval(10L);
             this._runningProcesses = new System.Collections.Generic.List<TrackedProcess>();
         }
 
@@ -773,7 +773,7 @@ namespace 싲
                     return;
                 ChatbotExecutionAgent agent = this.FindExecutionAgent(GetDatabase());
                 var odbcModel1 = GetDatabase().GetChatbotActions();
-                string filter1 = string.Format(a.i.싺식(), (object)(short)0, (object)(short)1, (object)agent.Id);
+                string filter1 = string.Format(a.i.싺식(), (short)0, (short)1, agent.Id);
                 foreach (ChatbotActions chatbotActions in DatabaseIntegration.QueryExtensions.Get<ChatbotActions>(odbcModel1, filter1))
                 {
                     try
@@ -786,19 +786,19 @@ namespace 싲
                     }
                     catch (Exception)
                     {
-                        Logger.Debug(a.i.싺싉(), string.Format(a.i.싺심(), (object)chatbotActions.Id), (Exception)null);
+                        Logger.Debug(a.i.싺싉(), string.Format(a.i.싺심(), chatbotActions.Id), null);
                         chatbotActions.State = OnvioMessengerProcessingSituation.Pending;
                         chatbotActions.ChatbotExecutionAgentId = new int?();
                         chatbotActions.PidContabil = new int?();
                         chatbotActions.DependsCompany = ChatbotYesNo.No;
                         ODBCManager odbcManager = new ODBCManager();
                         odbcManager.CommandModel = a.i.싺슑();
-                        odbcManager.AddArgumentsValue(a.i.슬슫(), (object)DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬슫(), DBNull.Value);
                         // State is set back to 0 and the agent and PID are cleared, so any agent
                         // can pick the row up again.
-                        odbcManager.AddArgumentsValue(a.i.슬싞(), (object)0);
-                        odbcManager.AddArgumentsValue(a.i.슬싢(), (object)DBNull.Value);
-                        odbcManager.AddArgumentsValue(a.i.슬싹(), (object)chatbotActions.Id);
+                        odbcManager.AddArgumentsValue(a.i.슬싞(), 0);
+                        odbcManager.AddArgumentsValue(a.i.슬싢(), DBNull.Value);
+                        odbcManager.AddArgumentsValue(a.i.슬싹(), chatbotActions.Id);
                         ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
                     }
                 }
@@ -836,7 +836,7 @@ namespace 싲
                 {
                     SetPgsql(new PGSQL());
                     if (!GetPgsql().ConnectDatabase(AgentSettings.ChatbotDatabase, AgentSettings.ChatbotHost, AgentSettings.ChatbotPort, AgentSettings.ChatbotUser, AgentSettings.ChatbotPassword, SystemDbContextEnum.CHATBOT))
-                        Logger.Write(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, (Exception)null);
+                        Logger.Write(a.i.싺쌀(), a.i.싺싊() + GetPgsql().Error, null);
                 }
                 catch (Exception ex)
                 {
@@ -953,7 +953,7 @@ namespace 싲
                         if (a.i.싺싋().Equals(str2.ToUpper()))
                         {
                             ODBCManager odbcModel = new ODBCManager();
-                            odbcModel.CommandModel = string.Format(a.i.싺쌃(), (object)long.Parse(str1));
+                            odbcModel.CommandModel = string.Format(a.i.싺쌃(), long.Parse(str1));
                             ((ConexaoDBODBC)_employeeChatbotDb.Connection).ExecuteCommand(odbcModel, false);
                         }
                     }
