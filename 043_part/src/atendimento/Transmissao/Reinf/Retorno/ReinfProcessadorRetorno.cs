@@ -430,19 +430,19 @@ namespace atendimento.Transmissao.Reinf.Retorno
                         totalizador = new MigracaoDocumentos.Importadores.ImportadorValores(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2055:
-                        totalizador = new 꽇꽋(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new TotalizadorReinf2055(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2060:
-                        totalizador = new 꽇꽰(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new TotalizadorReinf2060(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 2099:
-                        totalizador = new 꽇꾅(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new TotalizadorReinf2099(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 3010:
-                        totalizador = new 꽇꾐(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new TotalizadorReinf3010(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                     case 4099:
-                        totalizador = new 꽇꽪(this.GetConexao(), this.GetLog(), no, evento);
+                        totalizador = new TotalizadorReinf4099(this.GetConexao(), this.GetLog(), no, evento);
                         break;
                 }
 

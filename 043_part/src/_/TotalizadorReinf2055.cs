@@ -10,7 +10,7 @@ using ConexoesDBODBC.Sybase;
 // using OnvioMessengerCommons.Message; (049 has no such namespace and nothing here uses it)
 namespace 꽇
 {
-    public class 꽇꽋 : MigracaoDocumentos.ImportadorXml
+    public class TotalizadorReinf2055 : MigracaoDocumentos.ImportadorXml
     {
         private string identificador;
         private string ObterIdentificador()
@@ -42,7 +42,7 @@ namespace 꽇
             valorAdicional = novoValor;
         }
 
-        public 꽇꽋(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public TotalizadorReinf2055(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

@@ -12,9 +12,9 @@ namespace 꽇
 {
     /// <summary>
     /// Writes one row per matching item with its identifier and value. The reading rules are the
-    /// same as in 꽇꽋, but there is no additional value.
+    /// same as in TotalizadorReinf2055, but there is no additional value.
     /// </summary>
-    public class 꽇꽰 : MigracaoDocumentos.ImportadorXml
+    public class TotalizadorReinf2060 : MigracaoDocumentos.ImportadorXml
     {
         private string identificador;
         private string ObterIdentificador()
@@ -36,7 +36,7 @@ namespace 꽇
             valor = novoValor;
         }
 
-        public 꽇꽰(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto)
+        public TotalizadorReinf2060(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, documento, contexto)
         {
         }

@@ -13,7 +13,7 @@ namespace 꽇
     /// Writes the contract's indicator flag, then runs the detail writers only when the flag is
     /// 'S'.
     /// </summary>
-    public class 꽇꾅 : MigracaoDocumentos.ImportadorXml
+    public class TotalizadorReinf2099 : MigracaoDocumentos.ImportadorXml
     {
         private char indicador;
         private char ObterIndicador()
@@ -25,7 +25,7 @@ namespace 꽇
             indicador = novoValor;
         }
 
-        public 꽇꾅(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public TotalizadorReinf2099(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

@@ -11,7 +11,7 @@ namespace 꽇
 	/// Reads line nodes from a nested element of the document and writes one database row per node,
 	/// without a sequence number.
 	/// </summary>
-	public class 꽇꾐 : MigracaoDocumentos.ImportadorXml
+	public class TotalizadorReinf3010 : MigracaoDocumentos.ImportadorXml
 	{
 		private string Text { get; set; }
 
@@ -19,7 +19,7 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꾐(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
+		public TotalizadorReinf3010(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 

@@ -12,7 +12,7 @@ namespace 꽇
 	/// Clears earlier lines, inserts the lines of five node groups, each tagged with its own kind
 	/// number, then marks the lines as processed.
 	/// </summary>
-	public class 꽇꽪 : MigracaoDocumentos.ImportadorXml
+	public class TotalizadorReinf4099 : MigracaoDocumentos.ImportadorXml
 	{
 		private bool Cleared { get; set; }
 
@@ -26,7 +26,7 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꽪(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
+		public TotalizadorReinf4099(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 
