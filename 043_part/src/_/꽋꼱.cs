@@ -1,7 +1,7 @@
 namespace 꽋
 {
     /// <summary>
-    /// Written from its callers (__.28.cs, the Onvio companies-and-partners worker, which reads
+    /// Written from its callers (꽇꾏.cs, the Onvio companies-and-partners worker, which reads
     /// it as its service client): the integrations' API client (꽇.꽇꼷) with the four-argument
     /// send of 꽷.꽷꽞 (address, body, method, authenticated). No member of its own is called.
     /// </summary>

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace 꽋
 {
     /// <summary>
-    /// Written from its caller (__.28.cs EnviarSocio): the JSON of a company partner, as
+    /// Written from its caller (꽇꾏.cs EnviarSocio): the JSON of a company partner, as
     /// TorreTro.Utilidades.MetodosContador is the accountant's. The partner model is not in the
     /// checkout, so 꽀(row, out json, option) writes the row's non-empty columns under their own
     /// names.

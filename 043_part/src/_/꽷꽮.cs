@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (__.3.cs ProcessarRespostaSucesso, the benefits message send): the
+    /// Written from its caller (꽹.cs ProcessarRespostaSucesso, the benefits message send): the
     /// success answer of the send, {"status", "result": {"messageId"}}, the shape of the other
     /// answers of the same API (newStructerFiles.cs ErrorResponse); the caller reads the message
     /// id (꽾꽆.꽾꽏).
