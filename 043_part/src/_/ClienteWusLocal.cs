@@ -63,7 +63,7 @@ namespace 꽋
 
         public 꾇 꽀(string CelPath, string PathFtp)
         {
-            꼻꾈 parametros = new 꼻꾈();
+            HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
             꾇 retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾐(), CelPath, parametros, true, false);
             this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
@@ -72,7 +72,7 @@ namespace 꽋
 
         public 꾇 꽫(string CelPath, string PathFtp)
         {
-            꼻꾈 parametros = new 꼻꾈();
+            HeaderIntegration parametros = new HeaderIntegration();
 
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             꾇 retorno = this.ObterClienteSecundario().꽀(gv.꾕꽪(), CelPath, parametros, true, false);
@@ -82,7 +82,7 @@ namespace 꽋
 
         public 꾇 꼻(string CelPath, string PathFtp)
         {
-            꼻꾈 parametros = new 꼻꾈();
+            HeaderIntegration parametros = new HeaderIntegration();
 
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             꾇 retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
@@ -92,7 +92,7 @@ namespace 꽋
 
         public 꾇 꼨(string CelPath, string PathFtp)
         {
-            꼻꾈 parametros = new 꼻꾈();
+            HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
             꾇 retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾃(), CelPath, parametros, true, false);
             this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
@@ -101,7 +101,7 @@ namespace 꽋
 
         public 꾇 꽒(string CelPath, string PathFtp)
         {
-            꼻꾈 parametros = new 꼻꾈();
+            HeaderIntegration parametros = new HeaderIntegration();
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             꾇 retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);

@@ -2,32 +2,32 @@ using System.Collections.Generic;
 
 namespace 꼻
 {
-    public class 꼻꾈
+    public class HeaderIntegration
     {
         public const string 꾉꼰 = @"x-integration-key";
         public const string 꾉꾃 = @"Authorization";
 
         #region Propriedades
 
-        private List<꼻꽒> _headers;
+        private List<IntegrationKeyHeader> _headers;
 
         #endregion
 
-        public 꼻꾈()
+        public HeaderIntegration()
         {
-            _headers = new List<꼻꽒>();
+            _headers = new List<IntegrationKeyHeader>();
         }
 
         public void 꽀(string pKey, string pvalue)
         {
-            var lnovo = new 꼻꽒();
+            var lnovo = new IntegrationKeyHeader();
             lnovo.Key = pKey;
             lnovo.Value = pvalue;
 
             _headers.Add(lnovo);
         }
 
-        public List<꼻꽒> 꽀()
+        public List<IntegrationKeyHeader> 꽀()
         {
             return _headers;
         }

@@ -3,7 +3,7 @@ using System.Net.Http.Headers;
 
 namespace 꼻
 {
-    public class 꼻꽒
+    public class IntegrationKeyHeader
     {
         #region Propriedades
 

@@ -32,7 +32,7 @@ namespace 꽷
         /// Posts to a service of the instance: the file at caminhoArquivo when enviarArquivo is
         /// set, with the headers given. (The last flag is false in every call.)
         /// </summary>
-        public global::꽀.꾇 꽀(string servico, string caminhoArquivo, 꼻.꼻꾈 cabecalhos, bool enviarArquivo, bool compactar)
+        public global::꽀.꾇 꽀(string servico, string caminhoArquivo, 꼻.HeaderIntegration cabecalhos, bool enviarArquivo, bool compactar)
         {
             if (!this.permiteAcesso)
             {
@@ -40,7 +40,7 @@ namespace 꽷
             }
 
             global::꽀.꽲 pedido = this.Pedido(servico, global::꽀.꽲.EMethod.POST);
-            foreach (꼻.꼻꽒 cabecalho in cabecalhos.꽀())
+            foreach (꼻.IntegrationKeyHeader cabecalho in cabecalhos.꽀())
             {
                 pedido.꼻(cabecalho.Key, cabecalho.Value);
             }
