@@ -40,7 +40,7 @@ public class ApiReceitaIntegraTests : IDisposable
     private static apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository Repositorio(MultiConexaoSybase conexao, TransferTables tabela)
     {
         var repositorio = new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository();
-        var log = new 꽀.꼝();
+        var log = new 꽀.LogGrupo();
         log.꽀(conexao);
         var dados = new 꽀.꼸();
         dados.꽀(tabela);

@@ -5,7 +5,7 @@ namespace Comum
 {
     /// <summary>
     /// The log of the automatic send (EnvioAutomatico) and of the note client (EnvioNotas): the
-    /// service's group log 꽀.꼝 (GEATENDIMENTOLOG rows, through Nucleo.RegistroLog's Registrar),
+    /// service's group log 꽀.LogGrupo (GEATENDIMENTOLOG rows, through Nucleo.RegistroLog's Registrar),
     /// configured with its connection, the identifier and description of the run and the id of its
     /// process, which the run reads back as its instance id. A message logged for a note's context
     /// with seConcatenaResponse set is also kept as that context's response, as RegistroAtendimento

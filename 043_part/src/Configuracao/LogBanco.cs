@@ -4,10 +4,10 @@ using ConexoesDBODBC.Sybase;
 namespace Configuracao
 {
     /// <summary>
-    /// The database copy of ConfiguracoesGlobais.GravaLog's entries: the service's group log 꽀.꼝
+    /// The database copy of ConfiguracoesGlobais.GravaLog's entries: the service's group log 꽀.LogGrupo
     /// (GEATENDIMENTOLOG rows) under the names this caller uses.
     /// </summary>
-    public class LogBanco : 꽀.꼝
+    public class LogBanco : 꽀.LogGrupo
     {
         public void Conexao(MultiConexaoSybase conexao)
         {

@@ -5,10 +5,10 @@ namespace MigracaoDocumentos {
     /// </summary>
     public class ImportadorXml {
         protected ConexoesDBODBC.Sybase.MultiConexaoSybase Conexao { get; set; }
-        protected 꽀.꼝 Log { get; set; }
+        protected 꽀.LogGrupo Log { get; set; }
         protected 꼻.ReinfEnvioLote Contexto { get; set; }
         protected System.Xml.XmlNode Xml { get; set; }
-        public ImportadorXml(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto) {
+        public ImportadorXml(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto) {
             this.Conexao = conexao;
             this.Log = log;
             this.Xml = xml;

@@ -26,7 +26,7 @@ namespace MigracaoDocumentos.Importadores {
 
         private decimal Valor { get; set; }
 
-        public ImportadorTotalizadores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
+        public ImportadorTotalizadores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
 

@@ -9,7 +9,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml;
-using EventLogger = 꽀.꼝;
+using EventLogger = 꽀.LogGrupo;
 
 namespace ReinfData
 {

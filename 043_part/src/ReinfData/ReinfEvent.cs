@@ -13,7 +13,7 @@ namespace ReinfData
     /// </summary>
     public class ReinfEvent : 꼻.ReinfEnvioLote
     {
-        public ReinfEvent(MultiConexaoSybase connection, 꽀.꼝 logger, ReinfTransmission transmission, int identifier, int sequence)
+        public ReinfEvent(MultiConexaoSybase connection, 꽀.LogGrupo logger, ReinfTransmission transmission, int identifier, int sequence)
             : base(connection, logger, transmission, identifier, sequence)
         {
         }
@@ -80,7 +80,7 @@ namespace ReinfData
         }
 
         /// <summary>Marks a lot whose return came in as processing (ReinfEnvioLote.MarcarComoProcessando).</summary>
-        public static GeneralReturns RegisterReturn(MultiConexaoSybase connection, 꽀.꼝 logger, long code, long identifier, long sequence)
+        public static GeneralReturns RegisterReturn(MultiConexaoSybase connection, 꽀.LogGrupo logger, long code, long identifier, long sequence)
         {
             return MarcarComoProcessando(connection, logger, code, identifier, sequence);
         }

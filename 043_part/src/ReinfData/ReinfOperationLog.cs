@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using EventLogger = 꽀.꼝;
+using EventLogger = 꽀.LogGrupo;
 
 namespace ReinfData
 {

@@ -22,7 +22,7 @@ namespace ReinfServices
             set { this.꽿꾆 = value; }
         }
 
-        public 꽀.꼝 Logger
+        public 꽀.LogGrupo Logger
         {
             get { return this.꼲(); }
             set { this.꽀(value); }

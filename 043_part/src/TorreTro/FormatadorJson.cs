@@ -16,7 +16,7 @@ namespace TorreTro
         /// <summary>
         /// Objeto com informações do processo atual
         /// </summary>
-        public 꽀.꼝 Processo;
+        public 꽀.LogGrupo Processo;
 
         /// <summary>
         /// Classe prototipação no formulario

@@ -20,7 +20,7 @@ namespace TorreTro
     public class GravadorDetalhesMensagem
     {
         public MultiConexaoSybase Conexao;
-        public 꽀.꼝 Processo { get; set; }
+        public 꽀.LogGrupo Processo { get; set; }
         /// <summary>
         /// dados para ser atualizados
         /// </summary>

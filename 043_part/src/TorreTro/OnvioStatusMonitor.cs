@@ -73,7 +73,7 @@ namespace TorreTro
         private global::꽀.IntegrationWorkerManager host;
         private atendimento.DadosEscritorio.Situacao currentSituacao;
         private OnvioIntegration integration;
-        private global::꽀.꼝 logger;
+        private global::꽀.LogGrupo logger;
         private CancellationTokenSource cancellation;
 
         public OnvioStatusMonitor(CancellationTokenSource cancellation)
@@ -83,7 +83,7 @@ namespace TorreTro
             this.IsRunning = false;
             this.WaitEnabled = true;
             
-            logger = new global::꽀.꼝();
+            logger = new global::꽀.LogGrupo();
             this.cancellation = cancellation;
         }
 
@@ -219,7 +219,7 @@ namespace TorreTro
 
                 // Set after Conectar, unlike CompanyBlockMonitor, so the data-center flag is
                 // applied only once the connection is open.
-                this.connection.IsDataCenter = global::꽀.꼟.꼨꼣;
+                this.connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
                 this.logger.꽀(this.connection);
                 this.integration.SetLogger(this.logger);

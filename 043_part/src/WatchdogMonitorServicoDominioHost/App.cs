@@ -3,19 +3,19 @@ using ConexoesDBODBC.Sybase;
 namespace WatchdogMonitorServicoDominioHost
 {
     /// <summary>
-    /// Process-wide mode and log of the monitors (MonitorLicitaNet): the service's log 꽀.꼟 (the
+    /// Process-wide mode and log of the monitors (MonitorLicitaNet): the service's log 꽀.EventLogServico (the
     /// window's ControleEventLog, 058) and its data-center mode, under the names this caller uses.
     /// </summary>
     public static class App
     {
         public static bool DataCenter
         {
-            get { return 꽀.꼟.꼨꼣; }
+            get { return 꽀.EventLogServico.꼨꼣; }
         }
 
         public static void GravaLog(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
-            꽀.꼟.꽀(mensagem, nomeThread, origem, tipo, conexao);
+            꽀.EventLogServico.꽀(mensagem, nomeThread, origem, tipo, conexao);
         }
     }
 }

@@ -182,10 +182,10 @@ namespace 꽇
         /// </summary>
         private static string accessToken;
         private readonly bool useSecondaryCredentials;
-        private 꽀.꼝 logger;
+        private 꽀.LogGrupo logger;
         private 꽀.꾇 result;
 
-        public PaymentsApiClient(bool useSecondaryCredentials, 꽀.꼝 logger)
+        public PaymentsApiClient(bool useSecondaryCredentials, 꽀.LogGrupo logger)
         {
             this.Logger = logger;
             this.Result = new 꽀.꾇(false);
@@ -198,7 +198,7 @@ namespace 꽇
             set { PaymentsApiClient.accessToken = value; }
         }
 
-        private 꽀.꼝 Logger
+        private 꽀.LogGrupo Logger
         {
             get { return this.logger; }
             set { this.logger = value; }

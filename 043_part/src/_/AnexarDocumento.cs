@@ -20,12 +20,12 @@ namespace 꽷
         private const string HeaderAutorizacao = "Authorization";
         private const string ChaveTokenUds = "UDSLongToken";
 
-        private readonly 꽀.꼝 _log;
+        private readonly 꽀.LogGrupo _log;
         private readonly 꽇.꽇꼷 _api;
         private readonly 꽷꽁 _sessao;
         private readonly MultiConexaoSybase _conexao;
 
-        public 꽷꼤(꽀.꼝 log, 꽇.꽇꼷 api, 꽷꽁 sessao, MultiConexaoSybase conexao,
+        public 꽷꼤(꽀.LogGrupo log, 꽇.꽇꼷 api, 꽷꽁 sessao, MultiConexaoSybase conexao,
             int codigo) : base(codigo)
         {
             this._log = log;

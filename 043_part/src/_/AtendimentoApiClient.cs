@@ -51,13 +51,13 @@ namespace 꽷
 			set;
 		}
 
-		private 꽀.꼝 Logger
+		private 꽀.LogGrupo Logger
 		{
 			get;
 			set;
 		}
 
-		public AtendimentoApiClient(꽀.꼝 logger)
+		public AtendimentoApiClient(꽀.LogGrupo logger)
 		{
 			// Each of these reads the registry again, so the environment can differ between calls
 			// if the setting changes meanwhile.

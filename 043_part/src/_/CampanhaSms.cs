@@ -13,7 +13,7 @@ namespace 꽫
     {
         public bool 꽰꼫;
         
-        private 꽀.꼝 log;
+        private 꽀.LogGrupo log;
         private MultiConexaoSybase conexao;
         private 꼻.꼻꾅 envio;
         private DateTime proximaExecucao, dataReferencia;
@@ -26,7 +26,7 @@ namespace 꽫
         {
             this.conexao = new MultiConexaoSybase();
             this.꽰꼫 = false;
-            this.log = new 꽀.꼝();
+            this.log = new 꽀.LogGrupo();
             this.log.꽀(this.conexao);
 
             this.caminhoLog = atendimento.gv.꾃꽛(); //Caminho padrão
@@ -539,7 +539,7 @@ namespace 꽫
         private bool Conectar()
         {
             this.conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.gv.꾃꽡());
-            this.conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
+            this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
             return true;
         }
     }

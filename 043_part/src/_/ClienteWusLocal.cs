@@ -40,7 +40,7 @@ namespace 꽋
             this.clienteSecundario = Value;
         }
 
-        public 꽋꽋(꼝 Configuracao, MultiConexaoSybase MultiConexaoSybase)
+        public 꽋꽋(LogGrupo Configuracao, MultiConexaoSybase MultiConexaoSybase)
         {
             this.꽀(Configuracao);
             this.꽀(MultiConexaoSybase);

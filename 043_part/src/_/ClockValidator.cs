@@ -105,7 +105,7 @@ namespace 꽷
 
         private void LogError(string message)
         {
-            꽀.꼝 oMessage = new 꽀.꼝();
+            꽀.LogGrupo oMessage = new 꽀.LogGrupo();
             oMessage.꽀(this.Connection);
             oMessage.꽀(message, 2L, 0L, atendimento.Enums.SolutionCodes.None);
         }

@@ -20,7 +20,7 @@ namespace 꼻
 
         /// <summary> Conexão para leitura e gravação no banco de dados</summary>
         private MultiConexaoSybase Conexao { get; set; }
-        private 꽀.꼝 Log { get; set; }
+        private 꽀.LogGrupo Log { get; set; }
         private 꽀.꼣 Configuracao { get; set; }
         public 꼻꽨 MensagemTransmitir { get; private set; }
         /// <summary> Lista preenchida com os eventos retornados com sucesso</summary>
@@ -36,7 +36,7 @@ namespace 꼻
 
         #endregion end accessors
 
-        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.꼝 log, 꽀.꼣 configuracao, 꼻꽨 mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
+        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꽀.꼣 configuracao, 꼻꽨 mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
         {
             this.Conexao = conexao;
             this.MensagemTransmitir = mensagemTransmitir;
@@ -421,11 +421,11 @@ namespace 꼻
     public class DeREEventoRetorno
     {
         protected MultiConexaoSybase Conexao { get; set; }
-        protected 꽀.꼝 Log { get; set; }
+        protected 꽀.LogGrupo Log { get; set; }
         protected 꼻꽅 Evento { get; set; }
         protected XmlNode Node { get; set; }
 
-        public DeREEventoRetorno(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode node, 꼻꽅 evento)
+        public DeREEventoRetorno(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻꽅 evento)
         {
             this.Conexao = conexao;
             this.Log = log;

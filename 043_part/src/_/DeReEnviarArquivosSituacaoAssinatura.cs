@@ -17,19 +17,19 @@ namespace 꼻
     class DeReEnviarArquivosSituacaoAssinatura
     {
         private MultiConexaoSybase conexao;
-        private 꽀.꼝 log;
+        private 꽀.LogGrupo log;
         private 꼻꽅 retorno;
 
         MultiConexaoSybase Conexao() { return conexao; }
         void Conexao(MultiConexaoSybase _) { conexao = _; }
 
-        꽀.꼝 Log() { return log; }
-        void Log(꽀.꼝 _) { log = _; }
+        꽀.LogGrupo Log() { return log; }
+        void Log(꽀.LogGrupo _) { log = _; }
 
         꼻꽅 Retorno() { return retorno; }
         void Retorno(꼻꽅 _) { retorno = _; }
 
-        public DeReEnviarArquivosSituacaoAssinatura(MultiConexaoSybase conexaoSybase, 꽀.꼝 logger, 꼻꽅 retornoTransmissao)
+        public DeReEnviarArquivosSituacaoAssinatura(MultiConexaoSybase conexaoSybase, 꽀.LogGrupo logger, 꼻꽅 retornoTransmissao)
         {
             Conexao(conexaoSybase);
             Log(logger);

@@ -11,7 +11,7 @@ namespace 꾈
     /// </summary>
     public class EnvioParcelaDranenex
     {
-        private 꽀.꼝 _status; //STATUS LOG
+        private 꽀.LogGrupo _status; //STATUS LOG
         private 꽷.AtendimentoApiClient _moduloDranenex; //MODULO DRANENEX
         private MultiConexaoSybase _sybase;
         private 꽷.꽷꽁 _nomeUsuario; //NOME USUARIO GESSTA
@@ -19,7 +19,7 @@ namespace 꾈
         private string _authorization;
         private string _path;
 
-        private 꽀.꼝 Status
+        private 꽀.LogGrupo Status
         {
             get { return this._status; }
             set { this._status = value; }
@@ -31,7 +31,7 @@ namespace 꾈
             set { this._moduloDranenex = value; }
         }
 
-        public EnvioParcelaDranenex(꽀.꼝 p_oStatus, 꽷.꽷꽁 p_sNomeUsuario, MultiConexaoSybase p_oSybase)
+        public EnvioParcelaDranenex(꽀.LogGrupo p_oStatus, 꽷.꽷꽁 p_sNomeUsuario, MultiConexaoSybase p_oSybase)
         {
             this.Status = p_oStatus;
             this.ModuloDranenex = new 꽷.AtendimentoApiClient(this.Status);

@@ -52,7 +52,7 @@ namespace 꽫
         /// </summary>
         private static 꽀.꼸 _logHandler;
 
-        private static 꽀.꼝 _garveliaHandler;
+        private static 꽀.LogGrupo _garveliaHandler;
 
         /// <summary>
         /// Local de realizar log de sistema
@@ -64,7 +64,7 @@ namespace 꽫
         /// Local de realizar log de sistema do GarveLia
         /// </summary>
         /// <param name="handler">Manipulador de log.</param>
-        public static void RegisterGarveLiaLogHandler(꽀.꼝 handler) => _garveliaHandler = handler;
+        public static void RegisterGarveLiaLogHandler(꽀.LogGrupo handler) => _garveliaHandler = handler;
 
         /// <summary>
         /// Realiza log de erro da Integração com o GarveLia.

@@ -17,7 +17,7 @@ namespace 꼻
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _cn;
         private 꽇.꽇꼷 _uc;
         private 꽷.꽷꽁 _log;
-        private 꽀.꼝 _us;
+        private 꽀.LogGrupo _us;
         #endregion
 
         #region Construtores
@@ -25,7 +25,7 @@ namespace 꼻
         public 꼻꼻(꽀.꼣 pWs,
                     ConexoesDBODBC.Sybase.MultiConexaoSybase pCn,
                     꽇.꽇꼷 pUC,
-                    꽀.꼝 pUs,
+                    꽀.LogGrupo pUs,
                     꽷.꽷꽁 pLog)
         {
             _ws = pWs; //ws

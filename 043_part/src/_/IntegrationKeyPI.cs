@@ -19,7 +19,7 @@ namespace 꼻
         private MultiConexaoSybase _cn;
         private 꽇.꽇꼷 _uc;
         private 꽷.꽷꽁 _log;
-        private 꽀.꼝 _us;
+        private 꽀.LogGrupo _us;
 
         #endregion
 
@@ -28,7 +28,7 @@ namespace 꼻
         public 꼻꼨(꽀.꼣 pWs,
                      MultiConexaoSybase pCn,
                      꽇.꽇꼷 pUC,
-                     꽀.꼝 pUs,
+                     꽀.LogGrupo pUs,
                      꽷.꽷꽁 pLog)
 
         {

@@ -25,7 +25,7 @@ using ConexoesDBODBC.Util;
 
         private readonly MultiConexaoSybase CONEXAO_DB_ODBC;
 
-        private readonly global::꽀.꼝 CONTROLE_LOG_EVENTOS;
+        private readonly global::꽀.LogGrupo CONTROLE_LOG_EVENTOS;
 
         private LimpezaDados TB_LIMPEZA_BASE;
 
@@ -38,7 +38,7 @@ using ConexoesDBODBC.Util;
         public MultiBasesMaintenance(MultiConexaoSybase conexaoDBODBC) {
             CONEXAO_DB_ODBC = conexaoDBODBC;
 
-            CONTROLE_LOG_EVENTOS = new global::꽀.꼝();
+            CONTROLE_LOG_EVENTOS = new global::꽀.LogGrupo();
             TB_LIMPEZA_BASE = new LimpezaDados(CONEXAO_DB_ODBC);
             ATENDIMENTO_SERVICO_RELATORIOS = new AtendimentoServicoRelatorios(CONEXAO_DB_ODBC);
         }

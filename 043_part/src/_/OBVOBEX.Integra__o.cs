@@ -21,7 +21,7 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public 꽇꼵(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
+		public 꽇꼵(MultiConexaoSybase connection, 꽀.LogGrupo context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 

@@ -41,7 +41,7 @@ namespace 꼻
         private const int ROLLBACK_AGENTE_FINALIZADO = 2;
         private const int CONTROLE_ROLLBACK_ATIVO = 1;
 
-        private 꽀.꼝 contextHelperX;
+        private 꽀.LogGrupo contextHelperX;
         private MultiConexaoSybase dbConnection;
         private ODBCManager dbManager;
         private 꽀.IntegrationWorkerManager serviceHelperX;
@@ -49,7 +49,7 @@ namespace 꼻
         private Estagio lastNeedRunStageX;
         private global::TorreTro.OnvioStatusMonitor _loggerX;
 
-        public 꽀.꼝 Context
+        public 꽀.LogGrupo Context
         {
             get { return contextHelperX; }
             set { contextHelperX = value; }
@@ -1389,7 +1389,7 @@ namespace 꼻
                     꼻꼟.꽀(), 꼻꼟.꽫(),
                     a.gv.꽦꼛());
 
-                dbConnection.IsDataCenter = global::꽀.꼟.꼨꼣;
+                dbConnection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
                 return true;
             }
             catch

@@ -12,9 +12,9 @@ namespace 꽷
     public class ParameterWriter
     {
         private MultiConexaoSybase _connection;
-        private 꽀.꼝 _messageLog;
+        private 꽀.LogGrupo _messageLog;
 
-        private 꽀.꼝 MessageLog
+        private 꽀.LogGrupo MessageLog
         {
             get
             {

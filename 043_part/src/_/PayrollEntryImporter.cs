@@ -33,8 +33,8 @@ namespace 꽒
 
         private readonly 꽷.꽷꼿 _requestFactory;
 
-        private 꽀.꼝 _currentPayload;
-        private 꽀.꼝 _CurrentPayload
+        private 꽀.LogGrupo _currentPayload;
+        private 꽀.LogGrupo _CurrentPayload
         {
             get
             {
@@ -49,7 +49,7 @@ namespace 꽒
         public PayrollEntryImporter(MultiConexaoSybase doDominio)
         {
             _connection = doDominio;
-            _CurrentPayload = new 꽀.꼝();
+            _CurrentPayload = new 꽀.LogGrupo();
             _CurrentPayload.꽀(doDominio);
             _CurrentPayload.꽀(ExecutionGroup.ApiFolha);
             _CurrentPayload.꽀(TransferTables.APIFolhaLancamentoRubricas);

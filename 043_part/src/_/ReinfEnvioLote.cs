@@ -14,7 +14,7 @@ namespace 꼻
     public class ReinfEnvioLote
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase conexao;
-        private 꽀.꼝 log;
+        private 꽀.LogGrupo log;
         private readonly 꼻꼤 empresa;
 
         private int identificador;
@@ -44,12 +44,12 @@ namespace 꼻
             return conexao;
         }
 
-        public 꽀.꼝 GetLog()
+        public 꽀.LogGrupo GetLog()
         {
             return log;
         }
 
-        public void SetLog(꽀.꼝 valor)
+        public void SetLog(꽀.LogGrupo valor)
         {
             log = valor;
         }
@@ -245,7 +245,7 @@ namespace 꼻
         //***************************************
 
 
-        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, 꼻꼤 empresa)
+        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꼤 empresa)
         {
             this.conexao = conexao;
             this.SetLog(log);
@@ -256,7 +256,7 @@ namespace 꼻
         /// Use this constructor before Carregar, GravarRetorno or the status updates. The first
         /// constructor leaves identificador and sequencial at 0.
         /// </summary>
-        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, 꼻꼤 empresa, int identificador, int sequencial)
+        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꼤 empresa, int identificador, int sequencial)
         {
             this.conexao = conexao;
             this.SetLog(log);
@@ -460,7 +460,7 @@ namespace 꼻
         /// Static, so a batch can be marked without loading an instance. The keys are long here,
         /// while instances hold int.
         /// </summary>
-        public static GeneralReturns MarcarComoProcessando(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, long codigoEmpresa, long identificador, long sequencial)
+        public static GeneralReturns MarcarComoProcessando(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, long codigoEmpresa, long identificador, long sequencial)
         {
             try
             {

@@ -13,7 +13,7 @@ namespace 꼻
         /// 
         /// Monitoramento utilizado para o log de erros
         /// 
-        private 꽀.꼝 monitoramento;
+        private 꽀.LogGrupo monitoramento;
 
         /// 
         /// Parametros Eventos R-1000
@@ -41,7 +41,7 @@ namespace 꼻
         /// 
         /// Monitoramento utilizado para o log de erros
         /// 
-        private 꽀.꼝 GetMonitoramento()
+        private 꽀.LogGrupo GetMonitoramento()
         {
             return monitoramento;
         }
@@ -49,7 +49,7 @@ namespace 꼻
         /// 
         /// Monitoramento utilizado para o log de erros
         /// 
-        private void SetMonitoramento(꽀.꼝 valor)
+        private void SetMonitoramento(꽀.LogGrupo valor)
         {
             monitoramento = valor;
         }
@@ -75,7 +75,7 @@ namespace 꼻
         /// 
         /// Processa Retorno Reinf Envio Inicial
         /// 
-        public RetornoEnvioReinf(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 monitoramento, ReinfEnvioLote parametros)
+        public RetornoEnvioReinf(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo monitoramento, ReinfEnvioLote parametros)
         {
             this.SetConexao(conexao);
             this.SetMonitoramento(monitoramento);

@@ -28,7 +28,7 @@ namespace 꽫
         public 꼣 Controle;
         public MultiConexaoSybase Conexao;
         protected List<꼸> Tarefas;
-        protected 꼝 Log;
+        protected LogGrupo Log;
         protected 꼡 StatusGrupo;
         protected 꼯 VerificadorServicos;
         protected 꽶 Auxiliar;
@@ -48,7 +48,7 @@ namespace 꽫
         public RotinaBase()
         {
             Ativo = true;
-            Log = new 꼝();
+            Log = new LogGrupo();
             Conexao = new MultiConexaoSybase();
             VerificadorServicos = new 꼯();
             Auxiliar = new 꽶();
@@ -165,7 +165,7 @@ namespace 꽫
                 // normalized control text, capped at 255 characters by ObterIdentificacao.
                 this.Conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
 
-                this.Conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
+                this.Conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
                 return true;
             }

@@ -142,9 +142,9 @@ namespace 꽀 {
     /// </summary>
     public class ControleProcessos {
         private MultiConexaoSybase conexao;
-        private 꼝 registroAtendimento;
+        private LogGrupo registroAtendimento;
 
-        public ControleProcessos(MultiConexaoSybase conexao, 꼝 registroAtendimento) {
+        public ControleProcessos(MultiConexaoSybase conexao, LogGrupo registroAtendimento) {
             this.conexao = conexao;
             this.registroAtendimento = registroAtendimento;
         }

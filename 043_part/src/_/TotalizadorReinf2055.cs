@@ -42,7 +42,7 @@ namespace 꽇
             valorAdicional = novoValor;
         }
 
-        public TotalizadorReinf2055(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public TotalizadorReinf2055(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

@@ -36,7 +36,7 @@ namespace 꽇
             valor = novoValor;
         }
 
-        public TotalizadorReinf2060(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto)
+        public TotalizadorReinf2060(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode documento, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, documento, contexto)
         {
         }

@@ -25,7 +25,7 @@ namespace 꽇
             indicador = novoValor;
         }
 
-        public TotalizadorReinf2099(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public TotalizadorReinf2099(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

@@ -19,7 +19,7 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public TotalizadorReinf3010(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
+		public TotalizadorReinf3010(MultiConexaoSybase connection, 꽀.LogGrupo context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 

@@ -26,7 +26,7 @@ namespace 꽇
 
 		private decimal SecondValue { get; set; }
 
-		public TotalizadorReinf4099(MultiConexaoSybase connection, 꽀.꼝 context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
+		public TotalizadorReinf4099(MultiConexaoSybase connection, 꽀.LogGrupo context, XmlNode document, 꼻.ReinfEnvioLote log) : base(connection, context, document, log)
 		{
 		}
 

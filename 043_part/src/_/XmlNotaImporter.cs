@@ -20,14 +20,14 @@ namespace 꼻
         private 꽀.꼣 oLogEvents;
         private MultiConexaoSybase mcDB;
         private 꽇.꽇꼷 CallROrchestrator;
-        private 꽀.꼝 oParameters;
+        private 꽀.LogGrupo oParameters;
         private 꽷.꽷꽁 oParCastIDService;
 
         private 꽀.꽶 oImportLog;
         
         private const string Gs_nfeNS = "http://www.portalfiscal.inf.br/nfe";
 
-        public XmlNotaImporter(꽀.꼣 logEvents, MultiConexaoSybase database, 꽇.꽇꼷 orchestrator, 꽀.꼝 parameters, 꽷.꽷꽁 castIdParameters)
+        public XmlNotaImporter(꽀.꼣 logEvents, MultiConexaoSybase database, 꽇.꽇꼷 orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
         {
             oLogEvents = logEvents;
             mcDB = database;
@@ -1023,7 +1023,7 @@ namespace 꼻
 
                 // The extra clause applies only to the second document and only when the global
                 // setting is on.
-                if (global::꽀.꼟.꼨꾗 && isHint)
+                if (global::꽀.EventLogServico.꼨꾗 && isHint)
                 {                                    
                     sbQuery.Append(a.gv.꽃꼷());
                 }

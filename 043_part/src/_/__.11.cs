@@ -24,7 +24,7 @@ namespace 꽷
     public class 꽷꽺 : 꼻.꼻꼺
     {
         private readonly 꽇.꽇꼷 dranenexApi;
-        private readonly 꽀.꼝 logger;
+        private readonly 꽀.LogGrupo logger;
         private readonly 꽷꽁 document;
         private readonly MultiConexaoSybase connectionLayer;
 
@@ -47,7 +47,7 @@ namespace 꽷
         /// </summary>
         private 꼻.꼻꼫 uploadedDocument;
 
-        public 꽷꽺(꽇.꽇꼷 apiDranenexOperations, 꽀.꼝 logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
+        public 꽷꽺(꽇.꽇꼷 apiDranenexOperations, 꽀.LogGrupo logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
             , int iDestination) : base(iDestination)
         {
             this.dranenexApi = apiDranenexOperations;

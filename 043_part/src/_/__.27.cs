@@ -31,12 +31,12 @@ namespace 꽒
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽷.꽷꼿 clienteHttp;
 
-        private global::꽀.꼝 Log { get; set; }
+        private global::꽀.LogGrupo Log { get; set; }
 
         public 꽒꽨(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
-            Log = new global::꽀.꼝();
+            Log = new global::꽀.LogGrupo();
             Log.꽀(conexao);
             Log.꽀(ExecutionGroup.MonitorSindical);
             Log.꽀(TransferTables.MonitorSindical);

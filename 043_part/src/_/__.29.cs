@@ -437,7 +437,7 @@ namespace 꾈
 
         private void Registrar(string mensagem)
         {
-            꼟.꽀(mensagem, Thread.CurrentThread.Name, gv.꼩꽮(), gv.꼢(), this.conexao);
+            EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, gv.꼩꽮(), gv.꼢(), this.conexao);
         }
 
         #endregion

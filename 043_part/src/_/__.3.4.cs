@@ -13,13 +13,13 @@ namespace 꽷
 {
     public class 꽷꼸 : 꽀.꼿
     {
-        private 꽀.꼝 logger;
+        private 꽀.LogGrupo logger;
 
-        public 꽀.꼝 꽀()
+        public 꽀.LogGrupo 꽀()
         {
             return logger;
         }
-        public void 꽀(꽀.꼝 value)
+        public void 꽀(꽀.LogGrupo value)
         {
             logger = value;
         }

@@ -192,7 +192,7 @@ namespace 꽫
 
         private System.Threading.CancellationTokenSource cancelamento = null;
 
-        private 꽀.꼝 contexto;
+        private 꽀.LogGrupo contexto;
         private MultiConexaoSybase conexao = new MultiConexaoSybase();
 
         private System.DateTime ultimoKeepalive = System.DateTime.MinValue;
@@ -201,7 +201,7 @@ namespace 꽫
         {
             this.cancelamento = cancelamentoExterno;
 
-            this.contexto = new 꽀.꼝();
+            this.contexto = new 꽀.LogGrupo();
             this.contexto.꽀(ExecutionGroup.BankingBeneficiosEmpregados);
             this.contexto.꽀(TransferTables.BankingBeneficiosEmpregados);
             this.contexto.꽀(this.conexao);
@@ -294,7 +294,7 @@ namespace 꽫
             try
             {
                 this.conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), 메.싁);
-                this.conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
+                this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
                 return true;
             }
             catch (Exception)

@@ -18,7 +18,7 @@ namespace 꽷
         private MultiConexaoSybase multiConexao;
         private 꽇.꽇꼷 orientacoesProcessamento;
         private 꽷꽁 requisicao;
-        private 꽀.꼝 logger;
+        private 꽀.LogGrupo logger;
         private 꽀.꼣 ObterVariaveisGlobais()
         {
             return variaveisGlobais;
@@ -59,17 +59,17 @@ namespace 꽷
             requisicao = valor;
         }
 
-        private 꽀.꼝 ObterLogger()
+        private 꽀.LogGrupo ObterLogger()
         {
             return logger;
         }
 
-        private void DefinirLogger(꽀.꼝 valor)
+        private void DefinirLogger(꽀.LogGrupo valor)
         {
             logger = valor;
         }
 
-        public 꽷꽏(꽀.꼣 oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.꼝 oLoggerPar,
+        public 꽷꽏(꽀.꼣 oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
             꽷꽁 requestPar)
         {
             DefinirVariaveisGlobais(oVariaveisGlobaisPar);

@@ -387,7 +387,7 @@ namespace 꼻
             Propriedades.UberAdmin
         };
 
-        public 꼻꽪(MultiConexaoSybase connection, 꽀.꼝 logger)
+        public 꼻꽪(MultiConexaoSybase connection, 꽀.LogGrupo logger)
         {
             this.connection = connection;
             this.logger = logger;
@@ -395,7 +395,7 @@ namespace 꼻
 
         private MultiConexaoSybase connection;
 
-        private 꽀.꼝 logger;
+        private 꽀.LogGrupo logger;
 
         /// <summary>
         /// Reads the session JSON into this object's fields. Returns true only when every read
@@ -682,7 +682,7 @@ namespace 꼻
         /// The value of a key in the permissions map 꼻(json) stored (꽍()); empty when the map or
         /// the key is missing. Written from its caller (꼨(key)): the class had no such member.
         /// </summary>
-        private string 꽀(string key, global::꽀.꼝 log)
+        private string 꽀(string key, global::꽀.LogGrupo log)
         {
             try
             {

@@ -14,9 +14,9 @@ namespace 꽀
     public class 꼚
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly 꼝 log;
+        private readonly LogGrupo log;
 
-        public 꼚(MultiConexaoSybase conexao, 꼝 log)
+        public 꼚(MultiConexaoSybase conexao, LogGrupo log)
         {
             this.conexao = conexao;
             this.log = log;

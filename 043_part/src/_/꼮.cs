@@ -14,7 +14,7 @@ namespace 꽀
     public class 꼮
     {
         protected MultiConexaoSybase fnBaseConexões;
-        protected 꼝 fnAmbiente;
+        protected LogGrupo fnAmbiente;
         protected 꼣 fnControleDestino;
         protected string sqnTokenPipefy;
         protected string sqnPipeId;
@@ -22,7 +22,7 @@ namespace 꽀
         private 꽷.꽷꾒 fnDB2;
         private 꽷.AuditorEnvioCargaInicial fnEVENTBOOK;
 
-        public 꼮(MultiConexaoSybase conexão, 꼝 conexaoAmbiente, 꼣 destinoControle)
+        public 꼮(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, 꼣 destinoControle)
         {
             fnBaseConexões = conexão;
             fnAmbiente = conexaoAmbiente;

@@ -17,7 +17,7 @@ namespace 꽀
     public class 꼸
     {
         /// <summary>The table's log (group, table and thread are set by its loader).</summary>
-        public 꼝 꽒꾕 = new 꼝();
+        public LogGrupo 꽒꾕 = new LogGrupo();
 
         /// <summary>The table's columns, attribute columns first.</summary>
         public List<꽚> 꽒꽥 = new List<꽚>();

@@ -15,9 +15,9 @@ namespace 꼻
     public class 꼻꼩
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
 
-        public 꼻꼩(MultiConexaoSybase conexao, global::꽀.꼝 log)
+        public 꼻꼩(MultiConexaoSybase conexao, global::꽀.LogGrupo log)
         {
             this.conexao = conexao;
             this.log = log;

@@ -10,7 +10,7 @@ namespace 꼻
     /// </summary>
     public static class 꼻꼷
     {
-        public static void 꽀(MultiConexaoSybase conexao, 꽀.꼝 log, int codigo, string ambiente)
+        public static void 꽀(MultiConexaoSybase conexao, 꽀.LogGrupo log, int codigo, string ambiente)
         {
             try
             {

@@ -15,7 +15,7 @@ namespace 꼻
     public class 꼻꽅
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly 꽀.꼝 log;
+        private readonly 꽀.LogGrupo log;
         private readonly 꼻꽨 mensagem;
         private string xmlResposta;
         private int identificador;
@@ -27,7 +27,7 @@ namespace 꼻
         private DateTime dataAssinatura;
         private List<DeREOcorrencia> ocorrencias = new List<DeREOcorrencia>();
 
-        public 꼻꽅(MultiConexaoSybase conexao, 꽀.꼝 log, 꼻꽨 mensagem)
+        public 꼻꽅(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꽨 mensagem)
         {
             this.conexao = conexao;
             this.log = log;

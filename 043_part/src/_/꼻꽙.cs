@@ -15,10 +15,10 @@ namespace 꼻
     public class 꼻꽙
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
         private readonly ReinfEnvioLote evento;
 
-        public 꼻꽙(MultiConexaoSybase conexao, global::꽀.꼝 log, ReinfEnvioLote evento)
+        public 꼻꽙(MultiConexaoSybase conexao, global::꽀.LogGrupo log, ReinfEnvioLote evento)
         {
             this.conexao = conexao;
             this.log = log;
@@ -27,7 +27,7 @@ namespace 꼻
 
         private MultiConexaoSybase 꽀() => this.conexao;
 
-        private global::꽀.꼝 꽫() => this.log;
+        private global::꽀.LogGrupo 꽫() => this.log;
 
         private ReinfEnvioLote 꼻() => this.evento;
 

@@ -15,10 +15,10 @@ namespace 꼻
     public class 꼻꽚
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
         private readonly 꼻꽅 evento;
 
-        public 꼻꽚(MultiConexaoSybase conexao, global::꽀.꼝 log, 꼻꽅 evento)
+        public 꼻꽚(MultiConexaoSybase conexao, global::꽀.LogGrupo log, 꼻꽅 evento)
         {
             this.conexao = conexao;
             this.log = log;
@@ -27,7 +27,7 @@ namespace 꼻
 
         private MultiConexaoSybase 꽀() => this.conexao;
 
-        private global::꽀.꼝 꽫() => this.log;
+        private global::꽀.LogGrupo 꽫() => this.log;
 
         private 꼻꽅 꼻() => this.evento;
 

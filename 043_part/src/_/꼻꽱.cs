@@ -12,7 +12,7 @@ namespace 꼻
     /// </summary>
     public static class 꼻꽱
     {
-        public static void 꽀(MultiConexaoSybase conexao, global::꽀.꼝 log, int empresa, string protocolo, int tipo)
+        public static void 꽀(MultiConexaoSybase conexao, global::꽀.LogGrupo log, int empresa, string protocolo, int tipo)
         {
             ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
             comando.AddArgumentsValue("EMPRESA", empresa);

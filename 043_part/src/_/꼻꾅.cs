@@ -14,12 +14,12 @@ namespace 꼻
     /// </summary>
     public class 꼻꾅
     {
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
         private readonly MultiConexaoSybase conexao;
         private readonly string caminhoLog;
         private 꽫.꽫꼽 token;
 
-        public 꼻꾅(global::꽀.꼝 log, MultiConexaoSybase conexao, string caminhoLog)
+        public 꼻꾅(global::꽀.LogGrupo log, MultiConexaoSybase conexao, string caminhoLog)
         {
             this.log = log;
             this.conexao = conexao;

@@ -13,7 +13,7 @@ namespace 꽀
     {
         private MultiConexaoSybase conexao;
         private 꽉 acao;
-        private 꼝 log;
+        private LogGrupo log;
 
         public void 꽀(MultiConexaoSybase conexao)
         {
@@ -25,7 +25,7 @@ namespace 꽀
             this.acao = acao;
         }
 
-        public void 꽀(꼝 log)
+        public void 꽀(LogGrupo log)
         {
             this.log = log;
         }
@@ -40,7 +40,7 @@ namespace 꽀
             return this.acao;
         }
 
-        public 꼝 꼻()
+        public LogGrupo 꼻()
         {
             return this.log;
         }

@@ -128,7 +128,7 @@ namespace 꽇
             return base.꼻();
         }
 
-        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.꼝 objetoRequisicao, 꽀.꼣 objetoConversao)
+        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.꼣 objetoConversao)
         {
             this.usarSessaoCompartilhada = usarSessaoCompartilhada;
             this.꽿꾆 = objetoParametros;

@@ -86,7 +86,7 @@ namespace 꽇
             valorAdicional = novoValor;
         }
 
-        public 꽇꼲(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public 꽇꼲(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

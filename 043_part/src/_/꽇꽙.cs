@@ -217,7 +217,7 @@ namespace 꽇
 			try
 			{
 				this.꾉().Conectar(꽓.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
-				this.꾉().IsDataCenter = 꼟.꼨꼣;
+				this.꾉().IsDataCenter = EventLogServico.꼨꼣;
 				return true;
 			}
 			catch (Exception)
@@ -230,7 +230,7 @@ namespace 꽇
 		{
 			MultiConexaoSybase multiConexaoSybase = new MultiConexaoSybase();
 			multiConexaoSybase.Conectar(꽓.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
-			multiConexaoSybase.IsDataCenter = 꼟.꼨꼣;
+			multiConexaoSybase.IsDataCenter = EventLogServico.꼨꼣;
 			return multiConexaoSybase;
 		}
 

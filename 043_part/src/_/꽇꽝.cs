@@ -19,7 +19,7 @@ namespace 꽇
         /// Hook for subclasses to set up the execution group before anything runs. The base does
         /// nothing, so a direct instance runs with 꽢꽖 left at its defaults.
         /// </summary>
-        protected virtual void 꽀(꽀.꼝 parametro)
+        protected virtual void 꽀(꽀.LogGrupo parametro)
         {
         }
 
@@ -33,7 +33,7 @@ namespace 꽇
             try
             {
                 꽢꾔.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.꽫꽟)this).꽀((Int32)꽢꽖.꽀()));
-                꽢꾔.IsDataCenter = global::꽀.꼟.꼨꼣;
+                꽢꾔.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
                 return true;
             }

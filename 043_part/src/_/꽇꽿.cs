@@ -86,7 +86,7 @@ namespace 꽇
             valorComplementar = novoValor;
         }
 
-        public 꽇꽿(MultiConexaoSybase conexao, 꽀.꼝 log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
+        public 꽇꽿(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode documento, 꼻.ReinfEnvioLote contexto) : base(conexao, log, documento, contexto)
         {
         }
 

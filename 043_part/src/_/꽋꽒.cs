@@ -6,7 +6,7 @@ namespace 꽋
     {
         #region Métodos (methods)
 
-        protected override void 꽀(꽀.꼝 parametro)
+        protected override void 꽀(꽀.LogGrupo parametro)
         {
             base.꽢꽖.꽀(ExecutionGroup.RestrictedESocial);
             base.꽢꽖.꽀(TransferTables.ESocialRestrito);
@@ -19,7 +19,7 @@ namespace 꽋
 
             // In a data center each run gets its own temp path with a fresh Guid, so concurrent
             // runs do not share it. Otherwise the path is under the working directory.
-            if (global::꽀.꼟.꼨꼣)
+            if (global::꽀.EventLogServico.꼨꼣)
                 base.꽢꽖.꼻(System.IO.Path.GetTempPath() + a.gv.꾕꽋() + System.Guid.NewGuid().ToString() + a.gv.꽷꾅());
             else
                 base.꽢꽖.꼻(System.Environment.CurrentDirectory + a.gv.꾕꽋());

@@ -13,7 +13,7 @@ namespace 꽀
     {
         public static string 꽀()
         {
-            if (꼟.꼨꼣)
+            if (EventLogServico.꼨꼣)
             {
                 return ControleEventLog.NomeConexao;
             }

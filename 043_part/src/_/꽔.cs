@@ -17,7 +17,7 @@ namespace 꽀
     /// </summary>
     public class 꽔
     {
-        public 꼝 꼨꼛;
+        public LogGrupo 꼨꼛;
         public 꼣 꼨꼸;
         public 꽉 꼨꽅;
         public MultiConexaoSybase 꼨꽧;

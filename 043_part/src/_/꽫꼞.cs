@@ -16,7 +16,7 @@ namespace 꽫
 
         protected 꽷.꽷꽁 꽿꾆;
         private MultiConexaoSybase conexao;
-        private global::꽀.꼝 log;
+        private global::꽀.LogGrupo log;
         private global::꽀.꼡 eventos;
         private bool tokenRecusado;
         private int espera;
@@ -25,9 +25,9 @@ namespace 꽫
 
         public void 꽀(MultiConexaoSybase conexao) => this.conexao = conexao;
 
-        public global::꽀.꼝 꼲() => this.log;
+        public global::꽀.LogGrupo 꼲() => this.log;
 
-        public void 꽀(global::꽀.꼝 log) => this.log = log;
+        public void 꽀(global::꽀.LogGrupo log) => this.log = log;
 
         public global::꽀.꼡 꾅() => this.eventos;
 

@@ -5,13 +5,13 @@ namespace 꽫
 {
     /// <summary>
     /// Written from its caller (IntegrationXmlLoader): writes an XML document to the service's
-    /// log under the given source (꽀.꼟, the service's event log).
+    /// log under the given source (꽀.EventLogServico, the service's event log).
     /// </summary>
     public static class 꽫꽖
     {
         public static void 꽀(string origem, XmlDocument documento)
         {
-            global::꽀.꼟.꽀(documento.OuterXml, Thread.CurrentThread.Name, origem, a.gv.꼣(), null);
+            global::꽀.EventLogServico.꽀(documento.OuterXml, Thread.CurrentThread.Name, origem, a.gv.꼣(), null);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace 꽫
         protected global::꽀.꼡 꽰꽳;
 
         /// <summary>The group's log.</summary>
-        protected global::꽀.꼝 꽰꽁;
+        protected global::꽀.LogGrupo 꽰꽁;
 
         /// <summary>Warnings and database queries of the group.</summary>
         protected global::꽀.꽶 꽰꽑;
@@ -45,7 +45,7 @@ namespace 꽫
             this.꽰꼭 = true;
             this.꽰꼸 = new MultiConexaoSybase();
             this.꽰꽳 = new global::꽀.꼡();
-            this.꽰꽁 = new global::꽀.꼝();
+            this.꽰꽁 = new global::꽀.LogGrupo();
             this.꽰꽑 = new global::꽀.꽶();
             this.꽰꾆 = new List<global::꽀.꼸>();
             this.꽰꽳.꼨꼿 = this.꽰꼸;
@@ -149,7 +149,7 @@ namespace 꽫
         {
             try
             {
-                this.꽰꼸.IsDataCenter = global::꽀.꼟.꼨꼣;
+                this.꽰꼸.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
                 this.꽰꼸.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.꽀()));
                 return true;
             }

@@ -16,10 +16,10 @@ namespace 꽫
     {
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽀.꼡 status;
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
         private readonly global::꽷.꽷꼡 trabalhador;
 
-        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.꼡 status, global::꽀.꼝 log, global::꽷.꽷꼡 trabalhador)
+        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.꼡 status, global::꽀.LogGrupo log, global::꽷.꽷꼡 trabalhador)
         {
             this.conexao = conexao;
             this.status = status;

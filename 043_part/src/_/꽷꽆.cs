@@ -9,10 +9,10 @@ namespace 꽷
     /// </summary>
     public class 꽷꽆
     {
-        private readonly global::꽀.꼝 registro;
+        private readonly global::꽀.LogGrupo registro;
         private readonly MultiConexaoSybase conexao;
 
-        public 꽷꽆(global::꽀.꼝 registro, MultiConexaoSybase conexao)
+        public 꽷꽆(global::꽀.LogGrupo registro, MultiConexaoSybase conexao)
         {
             this.registro = registro;
             this.conexao = conexao;

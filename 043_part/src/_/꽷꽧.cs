@@ -12,15 +12,15 @@ namespace 꽷
     public class 꽷꽧
     {
         private readonly bool permiteAcesso;
-        private readonly global::꽀.꼝 log;
+        private readonly global::꽀.LogGrupo log;
         private readonly bool secundario;
         private readonly 꽷꽂 conta;
 
-        public 꽷꽧(bool permiteAcesso, global::꽀.꼝 log, 꽷꽂 conta) : this(permiteAcesso, log, false, conta)
+        public 꽷꽧(bool permiteAcesso, global::꽀.LogGrupo log, 꽷꽂 conta) : this(permiteAcesso, log, false, conta)
         {
         }
 
-        public 꽷꽧(bool permiteAcesso, global::꽀.꼝 log, bool secundario, 꽷꽂 conta)
+        public 꽷꽧(bool permiteAcesso, global::꽀.LogGrupo log, bool secundario, 꽷꽂 conta)
         {
             this.permiteAcesso = permiteAcesso;
             this.log = log;

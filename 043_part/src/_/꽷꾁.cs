@@ -6,7 +6,7 @@ namespace 꽷
     /// <summary>
     /// Written from its callers (꽇.꽇꼽 in 꽇꼽.cs; 꽀.꽔 keeps one as its 꼨꽑): processes a transfer
     /// action against the local database on the connection 꼨꽃, logging to the group log given by
-    /// 꽀(꼝): 꽀(action) runs the action's command with its clause and returns Success when it ran.
+    /// 꽀(LogGrupo): 꽀(action) runs the action's command with its clause and returns Success when it ran.
     /// The command is not in the project, so processing fails there (the failure
     /// is logged and Error returned).
     /// </summary>
@@ -15,9 +15,9 @@ namespace 꽷
         /// <summary>The connection the action is processed on.</summary>
         public MultiConexaoSybase 꼨꽃;
 
-        private global::꽀.꼝 log;
+        private global::꽀.LogGrupo log;
 
-        public void 꽀(global::꽀.꼝 log)
+        public void 꽀(global::꽀.LogGrupo log)
         {
             this.log = log;
         }

@@ -4,9 +4,9 @@ namespace Execucao
 {
     /// <summary>
     /// Log of an import service (ServicoBase.GetLogs, ImportacaoFaturamento): the service's group
-    /// log 꽀.꼝 (GEATENDIMENTOLOG rows) under the name this caller uses.
+    /// log 꽀.LogGrupo (GEATENDIMENTOLOG rows) under the name this caller uses.
     /// </summary>
-    public class Logs : 꽀.꼝
+    public class Logs : 꽀.LogGrupo
     {
         public void Gravar(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {

@@ -10,7 +10,7 @@ namespace OnvioMessenger.FrameworkTecnologia
     /// </summary>
     public class ObterClientIdFactory
     {
-        public string GetClientId(꽫.꽫꼞 cliente, int idEmpresa, 꽀.꼝 log)
+        public string GetClientId(꽫.꽫꼞 cliente, int idEmpresa, 꽀.LogGrupo log)
         {
             global::꽀.꾇 sessao = cliente.꽫((꽷.꽷꽁)null);
             꽷.꽷꽂 conta = (꽷.꽷꽂)sessao.꼨();

@@ -10,7 +10,7 @@ namespace MigracaoDocumentos.Importadores {
         private decimal ValorGrupo { get; set; }
         private decimal ValorDetalhe { get; set; }
         private decimal ValorComplementar { get; set; }
-        public ImportadorGrupos(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
+        public ImportadorGrupos(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
         public override bool Processar() {

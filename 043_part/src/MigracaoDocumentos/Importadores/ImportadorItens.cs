@@ -9,7 +9,7 @@ namespace MigracaoDocumentos.Importadores {
         private decimal ValorBase { get; set; }
         private decimal ValorReducao { get; set; }
         private decimal ValorOutros { get; set; }
-        public ImportadorItens(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
+        public ImportadorItens(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
         public override bool Processar() {

@@ -5,7 +5,7 @@ namespace MigracaoDocumentos.Importadores {
     public class ImportadorValores : ImportadorXml {
         private string Codigo { get; set; }
         private decimal Valor { get; set; }
-        public ImportadorValores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.꼝 log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
+        public ImportadorValores(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, System.Xml.XmlNode xml, 꼻.ReinfEnvioLote contexto)
             : base(conexao, log, xml, contexto) {
         }
         public override bool Processar() {

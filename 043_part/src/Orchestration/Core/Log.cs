@@ -4,13 +4,13 @@ namespace OrchestrationCore
 {
     /// <summary>
     /// The log an orchestrator writes to (WebSocketOrchestrator: Log.Write(message, type, data-center
-    /// type, solution)): its worker's group log 꽀.꼝.
+    /// type, solution)): its worker's group log 꽀.LogGrupo.
     /// </summary>
     public class Log
     {
-        private readonly 꽀.꼝 registro;
+        private readonly 꽀.LogGrupo registro;
 
-        public Log(꽀.꼝 registro)
+        public Log(꽀.LogGrupo registro)
         {
             this.registro = registro;
         }

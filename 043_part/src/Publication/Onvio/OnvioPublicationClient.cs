@@ -13,7 +13,7 @@ namespace Onvio
     /// </summary>
     public class OnvioPublicationClient : 꽋.꽋꽰
     {
-        public void SetServiceConfig(global::꽀.꼝 log)
+        public void SetServiceConfig(global::꽀.LogGrupo log)
         {
             this.꽀(log);
         }

@@ -24,7 +24,7 @@ namespace Processing
         }
 
         /// <summary>The group's log, which the client reports with (as the worker prepares it).</summary>
-        protected global::꽀.꼝 ServiceConfig
+        protected global::꽀.LogGrupo ServiceConfig
         {
             get { return this.꽰꽁; }
         }

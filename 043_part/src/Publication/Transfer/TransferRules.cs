@@ -41,7 +41,7 @@ namespace Transfer
         }
 
         /// <summary>The table's log, which the sender writes the record's messages to.</summary>
-        public global::꽀.꼝 Log()
+        public global::꽀.LogGrupo Log()
         {
             return this.table.꽒꾕;
         }

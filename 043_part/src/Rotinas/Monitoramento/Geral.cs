@@ -3,19 +3,19 @@ using ConexoesDBODBC.Sybase;
 namespace Monitoramento
 {
     /// <summary>
-    /// Process-wide mode and log of the routines (Rotinas): the service's log 꽀.꼟 (the window's
+    /// Process-wide mode and log of the routines (Rotinas): the service's log 꽀.EventLogServico (the window's
     /// ControleEventLog, 058) and its data-center mode.
     /// </summary>
     public static class Geral
     {
         public static bool IsDataCenter
         {
-            get { return 꽀.꼟.꼨꼣; }
+            get { return 꽀.EventLogServico.꼨꼣; }
         }
 
         public static void GravarLog(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
-            꽀.꼟.꽀(mensagem, nomeThread, origem, tipo, conexao);
+            꽀.EventLogServico.꽀(mensagem, nomeThread, origem, tipo, conexao);
         }
     }
 }

@@ -4,11 +4,11 @@ namespace Nucleo
 {
     /// <summary>
     /// Log of a routine of the service framework (RotinaBase's log, RotinaGravacaoItens): the
-    /// service's group log 꽀.꼝 (GEATENDIMENTOLOG rows) under the name these callers use.
+    /// service's group log 꽀.LogGrupo (GEATENDIMENTOLOG rows) under the name these callers use.
     /// </summary>
-    public class RegistroLog : 꽀.꼝
+    public class RegistroLog : 꽀.LogGrupo
     {
-        /// <summary>The connection the rows are written over (꽀.꼝's).</summary>
+        /// <summary>The connection the rows are written over (꽀.LogGrupo's).</summary>
         public void Inicializar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             this.꽀(conexao);

@@ -16,7 +16,7 @@ namespace TorreTro.Core
     {
         private readonly global::꽀.IntegrationWorkerManager host;
         private readonly OnvioStatusMonitor monitor;
-        private global::꽀.꼝 logger;
+        private global::꽀.LogGrupo logger;
 
         public OnvioIntegration(global::꽀.IntegrationWorkerManager host, OnvioStatusMonitor monitor)
         {
@@ -24,7 +24,7 @@ namespace TorreTro.Core
             this.monitor = monitor;
         }
 
-        public void SetLogger(global::꽀.꼝 logger)
+        public void SetLogger(global::꽀.LogGrupo logger)
         {
             this.logger = logger;
         }

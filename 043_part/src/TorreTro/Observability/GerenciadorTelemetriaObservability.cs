@@ -4,7 +4,7 @@ namespace TorreTro.Observability
 {
     /// <summary>
     /// The observability log of the service's update tasks (GitHubApiClient): while it is active
-    /// (the default), each entry goes to the service's log (꽀.꼟) with its category as the entry's
+    /// (the default), each entry goes to the service's log (꽀.EventLogServico) with its category as the entry's
     /// origin; switched off, entries are dropped.
     /// </summary>
     public static class GerenciadorTelemetriaObservability
@@ -17,7 +17,7 @@ namespace TorreTro.Observability
             {
                 return;
             }
-            global::꽀.꼟.꽀(mensagem, nomeThread, origem + ":" + categoria, string.Empty, conexao);
+            global::꽀.EventLogServico.꽀(mensagem, nomeThread, origem + ":" + categoria, string.Empty, conexao);
         }
     }
 }

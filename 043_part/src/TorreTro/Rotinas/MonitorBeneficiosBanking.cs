@@ -23,7 +23,7 @@ namespace TorreTro.Rotinas
         private 꽷꼵 _servicoBeneficios;
         private 꽷꽄 _repositorioBeneficios;
         private CancellationTokenSource _cancelaThread;
-        private 꼝 _registroAtendimento;
+        private LogGrupo _registroAtendimento;
         private MultiConexaoSybase _conexao = new MultiConexaoSybase();
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace TorreTro.Rotinas
             try
             {
                 _cancelaThread = cancelaThread;
-                _registroAtendimento = new 꼝();
+                _registroAtendimento = new LogGrupo();
                 _registroAtendimento.꽀(_conexao);
                 _registroAtendimento.꽀(Thread.CurrentThread.ManagedThreadId);
             }
@@ -144,7 +144,7 @@ namespace TorreTro.Rotinas
                 // The return value is ignored by the loop, so a failed connect still lets the
                 // later steps run and fail on their own.
                 _conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꼰꽲());
-                _conexao.IsDataCenter = global::꽀.꼟.꼨꼣;
+                _conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
                 return true;
             }

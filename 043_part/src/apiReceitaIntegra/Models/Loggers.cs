@@ -4,13 +4,13 @@ namespace apiReceitaIntegra.Models
 {
     /// <summary>
     /// The log the Receita Integra services and repositories write to: the service's group log
-    /// 꽀.꼝 (GEATENDIMENTOLOG rows) they are given, under the name these callers use.
+    /// 꽀.LogGrupo (GEATENDIMENTOLOG rows) they are given, under the name these callers use.
     /// </summary>
     public class Loggers
     {
-        private readonly 꽀.꼝 log;
+        private readonly 꽀.LogGrupo log;
 
-        public Loggers(꽀.꼝 log)
+        public Loggers(꽀.LogGrupo log)
         {
             this.log = log;
         }

@@ -30,7 +30,7 @@ namespace apiReceitaIntegra.Repository
         public ReceitaIntegraApiService()
         {
             this.ProcessStatus = new ProcessStatus();
-            this.Loggers = new Loggers(new 꽀.꼝());
+            this.Loggers = new Loggers(new 꽀.LogGrupo());
         }
 
         public ProcessStatus ProcessStatus { get; set; }

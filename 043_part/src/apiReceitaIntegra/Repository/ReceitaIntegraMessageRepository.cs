@@ -50,7 +50,7 @@ namespace apiReceitaIntegra.Repository
         protected void SetInfoDbMultiConection()
         {
             this.DbConnection = this.꼨꽧;
-            this.Loggers = new Loggers(this.꼨꼛 ?? new 꽀.꼝());
+            this.Loggers = new Loggers(this.꼨꼛 ?? new 꽀.LogGrupo());
             this.InfoOrchestration = this.꼨꽅 == null ? null : new InfoOrchestration(this.꼨꽅);
             this.ReceitaIntegraApiService.DbConnection = this.DbConnection;
             this.ReceitaIntegraApiService.Loggers = this.Loggers;

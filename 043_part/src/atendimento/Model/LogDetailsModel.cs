@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace atendimento.Model
 {
     /// <summary>
-    /// The two log settings of the service that its log (꽀.꼟, to which the callers' other
+    /// The two log settings of the service that its log (꽀.EventLogServico, to which the callers' other
     /// LogDetailsModel calls are pointed) does not hold: the product's base path in data-center
     /// mode, where there is no registry entry to read it from, and the throttle that keeps a
     /// recurring error from being written more than once an hour.

@@ -24,7 +24,7 @@ namespace atendimento.Services
         {
             global::꽀.꽠 controlador = new global::꽀.꽠();
             controlador.꼨꼧 = this.conexao;
-            controlador.꼨꽕 = global::꽀.꼟.꼨꼣;
+            controlador.꼨꽕 = global::꽀.EventLogServico.꼨꼣;
             this.gerenciador = new global::꽀.IntegrationWorkerManager(controlador);
             this.gerenciador.Initialize(this.conexao);
         }

@@ -9,7 +9,7 @@ namespace atendimento.Servicos
     /// </summary>
     public class RetornoServico
     {
-        public RetornoServico(MultiConexaoSybase conexao, global::꽀.꼝 log)
+        public RetornoServico(MultiConexaoSybase conexao, global::꽀.LogGrupo log)
         {
             this.Conexao = conexao;
             this.Log = log;
@@ -17,7 +17,7 @@ namespace atendimento.Servicos
 
         public MultiConexaoSybase Conexao { get; private set; }
 
-        public global::꽀.꼝 Log { get; private set; }
+        public global::꽀.LogGrupo Log { get; private set; }
 
         public void AdicionarMensagem(string mensagem, long tipo, long codigo, SolutionCodes solucao)
         {

@@ -64,7 +64,7 @@ namespace atendimento.Threads
 
         protected abstract GeneralReturns Executar();
 
-        public GeneralReturns Iniciar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, global::꽀.꼝 log)
+        public GeneralReturns Iniciar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, global::꽀.LogGrupo log)
         {
             this.Retorno = new RetornoServico(conexao, log);
             return this.Executar();

@@ -83,7 +83,7 @@ namespace atendimento.AtendimentoOnvio.Core
             return this.꽰();
         }
 
-        public 꽀.꼝 Logger()
+        public 꽀.LogGrupo Logger()
         {
             return this.꼲();
         }

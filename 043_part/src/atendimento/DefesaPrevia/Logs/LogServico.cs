@@ -3,10 +3,10 @@ using atendimento.Enums;
 namespace atendimento.DefesaPrevia.Logs
 {
     /// <summary>
-    /// The log of the DeRE defence services: the service's group log 꽀.꼝 (GEATENDIMENTOLOG rows)
+    /// The log of the DeRE defence services: the service's group log 꽀.LogGrupo (GEATENDIMENTOLOG rows)
     /// under the name these callers use.
     /// </summary>
-    public class LogServico : 꽀.꼝
+    public class LogServico : 꽀.LogGrupo
     {
         public void GravarLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {

@@ -21,12 +21,12 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
     public class TipoDeRE
     {
         private readonly MultiConexaoSybase oMultiConexaoSybase;
-        private readonly 꽀.꼝 oLogDB;
+        private readonly 꽀.LogGrupo oLogDB;
         private readonly TransmissorUtilsDeRE oTransmissorUtilsDeRE;
         private readonly int iIdEmpresa;
         private long lLinha;
 
-        public TipoDeRE(MultiConexaoSybase pMultiConexaoSybase, 꽀.꼝 pLogDB, TransmissorUtilsDeRE pTransmissorUtilsDeRE, int pIdEmpresa, char pTipoAmbiente)
+        public TipoDeRE(MultiConexaoSybase pMultiConexaoSybase, 꽀.LogGrupo pLogDB, TransmissorUtilsDeRE pTransmissorUtilsDeRE, int pIdEmpresa, char pTipoAmbiente)
         {
             this.oMultiConexaoSybase = pMultiConexaoSybase;
             this.oLogDB = pLogDB;
@@ -152,7 +152,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
         /// <summary>
         /// Marks a queue row of the lot as logged (after its log entry was written).
         /// </summary>
-        public static GeneralReturns LogEvtJobFilaDeRE(MultiConexaoSybase pMultiConexaoSybase, 꽀.꼝 poLogDB, long pCdLote, long pLinha)
+        public static GeneralReturns LogEvtJobFilaDeRE(MultiConexaoSybase pMultiConexaoSybase, 꽀.LogGrupo poLogDB, long pCdLote, long pLinha)
         {
             try
             {

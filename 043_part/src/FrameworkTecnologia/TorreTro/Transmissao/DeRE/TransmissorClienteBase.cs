@@ -26,12 +26,12 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             this.꽀(value);
         }
 
-        public 꽀.꼝 FncLogDB()
+        public 꽀.LogGrupo FncLogDB()
         {
             return this.꼲();
         }
 
-        public void FncSetLogDB(꽀.꼝 value)
+        public void FncSetLogDB(꽀.LogGrupo value)
         {
             this.꽀(value);
         }

@@ -6,7 +6,7 @@ using FrameworkTecnologia.TorreTro.Entidades.Observacoes;
 using FrameworkTecnologia.TorreTro.Entidades.Parametros;
 using System;
 using atendimento.Enums;
-using LogDB = 꽀.꼝;
+using LogDB = 꽀.LogGrupo;
 using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json;

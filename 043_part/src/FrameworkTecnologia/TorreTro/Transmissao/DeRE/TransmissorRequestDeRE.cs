@@ -8,7 +8,7 @@ using System.Xml;
 using atendimento.Transmissao.DeRE;
 using System.Text;
 using atendimento.Enums;
-using LogDB = 꽀.꼝;
+using LogDB = 꽀.LogGrupo;
 
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 {

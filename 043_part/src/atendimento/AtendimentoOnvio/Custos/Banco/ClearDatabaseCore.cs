@@ -10,7 +10,7 @@ using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Base;
 using atendimento.AtendimentoOnvio.TAP;
 using DatabaseManager = 꽫.AtendimentoRepositorio;
-using EventLogger = 꽀.꼝;
+using EventLogger = 꽀.LogGrupo;
 
 namespace atendimento.AtendimentoOnvio.Custos.Banco
 {

@@ -7,7 +7,7 @@ using atendimento.AtendimentoOnvio.Core;
 using atendimento.AtendimentoOnvio.Comunicacao;
 using atendimento.AtendimentoOnvio.Base;
 using DatabaseManager = 꽫.AtendimentoRepositorio;
-using EventLogger = 꽀.꼝;
+using EventLogger = 꽀.LogGrupo;
 
 namespace atendimento.AtendimentoOnvio.Custos.Banco
 {

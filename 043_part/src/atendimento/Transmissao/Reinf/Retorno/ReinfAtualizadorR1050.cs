@@ -13,7 +13,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
     {
         #region Propriedades
         private MultiConexaoSybase conexao;
-        private 꽀.꼝 log;
+        private 꽀.LogGrupo log;
         private ReinfEnvioLote evento;
         #endregion
         private MultiConexaoSybase GetConexao()
@@ -24,11 +24,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.conexao = valor;
         }
-        private 꼝 GetLog()
+        private LogGrupo GetLog()
         {
             return this.log;
         }
-        private void SetLog(꼝 valor)
+        private void SetLog(LogGrupo valor)
         {
             this.log = valor;
         }
@@ -41,7 +41,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             this.evento = valor;
         }
 
-        public ReinfAtualizadorR1050(MultiConexaoSybase conexao, 꼝 log, ReinfEnvioLote evento)
+        public ReinfAtualizadorR1050(MultiConexaoSybase conexao, LogGrupo log, ReinfEnvioLote evento)
         {
             #region Propriedades
             this.SetConexao(conexao);

@@ -13,7 +13,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
     internal class ReinfAtualizadorR1070
     {
         private MultiConexaoSybase conexao;
-        private 꼝 log;
+        private LogGrupo log;
         private ReinfEnvioLote evento;
         private MultiConexaoSybase GetConexao()
         {
@@ -23,11 +23,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.conexao = valor;
         }
-        private 꼝 GetLog()
+        private LogGrupo GetLog()
         {
             return this.log;
         }
-        private void SetLog(꼝 valor)
+        private void SetLog(LogGrupo valor)
         {
             this.log = valor;
         }
@@ -40,7 +40,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             this.evento = valor;
         }
 
-        public ReinfAtualizadorR1070(MultiConexaoSybase conexao, 꼝 log, ReinfEnvioLote evento)
+        public ReinfAtualizadorR1070(MultiConexaoSybase conexao, LogGrupo log, ReinfEnvioLote evento)
         {
             this.SetConexao(conexao);
             this.SetLog(log);

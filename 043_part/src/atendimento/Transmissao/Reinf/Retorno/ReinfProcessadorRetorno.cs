@@ -15,7 +15,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 {
     public class ReinfProcessadorRetorno
     {
-        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, 꼝 log, 꼣 controle, 꼻꼤 envio, string protocolo)
+        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, LogGrupo log, 꼣 controle, 꼻꼤 envio, string protocolo)
         {
             #region Propriedades
             this.conexao = conexao;
@@ -29,7 +29,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 
         #region Propriedades
         private MultiConexaoSybase conexao;
-        private 꼝 log;
+        private LogGrupo log;
         private 꼣 controle;
         private 꼻꼤 envio;
         private List<ReinfEnvioLote> eventos;
@@ -45,11 +45,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.conexao = valor;
         }
-        private 꼝 GetLog()
+        private LogGrupo GetLog()
         {
             return this.log;
         }
-        private void SetLog(꼝 valor)
+        private void SetLog(LogGrupo valor)
         {
             this.log = valor;
         }

@@ -9,7 +9,7 @@ namespace 꽀
     /// the window and the service write to the same log. The message is prefixed with the thread
     /// and the origin that each caller passes; the type is one of ControleEventLog's entry types.
     /// </summary>
-    public static class 꼟
+    public static class EventLogServico
     {
         /// <summary>
         /// Data-center mode of the process (ControleEventLog.ibDataCenter): connections are marked

@@ -13,7 +13,7 @@ namespace 꽀
     /// rows, over the service's connection. Rows without a table also go to the event log, and a
     /// data-center type also to the data-center file (ControleEventLog).
     /// </summary>
-    public class 꼝
+    public class LogGrupo
     {
         private MultiConexaoSybase conexao;
         private ExecutionGroup grupo = ExecutionGroup.None;
@@ -22,7 +22,7 @@ namespace 꽀
         private int idThread;
         private readonly int pid;
 
-        public 꼝()
+        public LogGrupo()
         {
             try
             {
