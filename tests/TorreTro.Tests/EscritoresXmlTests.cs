@@ -67,7 +67,7 @@ public class ApiFolhaTests
     {
         public void Passar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, ExecutionGroup grupo)
         {
-            global::꽀.꼣 tarefa = new global::꽀.꼣();
+            global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
             // Stop already asked: the interval wait after the pass ends at once.
             tarefa.꽀(true);
             this.꽰꼛 = tarefa;

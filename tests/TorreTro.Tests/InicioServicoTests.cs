@@ -71,7 +71,7 @@ public class InicioServicoTests : IDisposable
     public void TrabalhadorCarregaAsTabelasDoGrupoERodaAteSerParado()
     {
         Trabalhador trabalhador = new Trabalhador { PassesAteParar = 3 };
-        꽀.꼣 job = Job(mono: false);
+        꽀.ControleDestino job = Job(mono: false);
         Thread thread = new Thread(trabalhador.꽀);
         thread.Start(job);
         Assert.True(thread.Join(60000));
@@ -91,7 +91,7 @@ public class InicioServicoTests : IDisposable
     public void FalhaDoTrabalhadorMarcaOGrupoComErroEGravaOLog()
     {
         Trabalhador trabalhador = new Trabalhador { Falha = new InvalidOperationException("falha do teste") };
-        꽀.꼣 job = Job(mono: false);
+        꽀.ControleDestino job = Job(mono: false);
         Thread thread = new Thread(trabalhador.꽀);
         thread.Start(job);
         Assert.True(thread.Join(60000));
@@ -108,7 +108,7 @@ public class InicioServicoTests : IDisposable
         try
         {
             Trabalhador trabalhador = new Trabalhador();
-            꽀.꼣 job = Job(mono: false);
+            꽀.ControleDestino job = Job(mono: false);
             trabalhador.꽀(job);
             Assert.Equal(0, trabalhador.Passes);
             Assert.False(job.꽷());
@@ -124,11 +124,11 @@ public class InicioServicoTests : IDisposable
     {
         Trabalhador primeiro = new Trabalhador { PassesAteParar = int.MaxValue };
         Trabalhador segundo = new Trabalhador { PassesAteParar = int.MaxValue };
-        꽀.꼣 job1 = Job(mono: true);
-        꽀.꼣 job2 = Job(mono: true);
+        꽀.ControleDestino job1 = Job(mono: true);
+        꽀.ControleDestino job2 = Job(mono: true);
         primeiro.Outro = job2;
         segundo.Outro = job1;
-        global::TorreTro.SequentialTaskRunner vez = new global::TorreTro.SequentialTaskRunner { Tasks = new List<꽀.꼣> { job1, job2 } };
+        global::TorreTro.SequentialTaskRunner vez = new global::TorreTro.SequentialTaskRunner { Tasks = new List<꽀.ControleDestino> { job1, job2 } };
 
         Thread t1 = new Thread(primeiro.꽀);
         Thread t2 = new Thread(segundo.꽀);
@@ -152,9 +152,9 @@ public class InicioServicoTests : IDisposable
         Assert.False(primeiro.RodouJuntoComOutro || segundo.RodouJuntoComOutro);
     }
 
-    static 꽀.꼣 Job(bool mono)
+    static 꽀.ControleDestino Job(bool mono)
     {
-        꽀.꼣 job = new 꽀.꼣();
+        꽀.ControleDestino job = new 꽀.ControleDestino();
         job.꽀((ExecutionGroup)Grupo);
         job.꽀(ExecutionGroupType.send);
         job.꽀(1);
@@ -176,7 +176,7 @@ public class InicioServicoTests : IDisposable
         public Exception Falha;
         public string Codigos;
         public 꽀.꼸 Tabela;
-        public 꽀.꼣 Outro;
+        public 꽀.ControleDestino Outro;
         public bool RodouJuntoComOutro;
 
         protected override GeneralReturns 꼻()

@@ -190,15 +190,15 @@ public class TurnosTests
     [Fact]
     public void UmTrabalhoPorVezNaOrdemDaListaAteUmPedirParada()
     {
-        꽀.꼣 a = new 꽀.꼣();
-        꽀.꼣 b = new 꽀.꼣();
+        꽀.ControleDestino a = new 꽀.ControleDestino();
+        꽀.ControleDestino b = new 꽀.ControleDestino();
         a.꼨(true);
         b.꼨(true);
         List<string> ordem = new List<string>();
         int simultaneos = 0, maximo = 0;
         bool fim = false;
 
-        ThreadStart trabalhador(꽀.꼣 job, string nome) => () =>
+        ThreadStart trabalhador(꽀.ControleDestino job, string nome) => () =>
         {
             while (!Volatile.Read(ref fim))
             {
@@ -218,7 +218,7 @@ public class TurnosTests
         ta.Start();
         tb.Start();
 
-        Thread runner = new Thread(new TorreTro.SequentialTaskRunner { Tasks = new List<꽀.꼣> { a, b } }.Run);
+        Thread runner = new Thread(new TorreTro.SequentialTaskRunner { Tasks = new List<꽀.ControleDestino> { a, b } }.Run);
         runner.Start();
         bool terminou = runner.Join(TimeSpan.FromSeconds(20));
         Volatile.Write(ref fim, true);

@@ -22,7 +22,7 @@ public class ReinfTransferTests
         definicao.꽀(tabela);
         꽀.꽉 acao = new 꽀.꽉();
         acao.꽀(definicao);
-        꽀.꼣 tarefa = new 꽀.꼣();
+        꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.꽀(parado);
         return new ReinfTransfer.ReinfTransferHandler { 꼨꽅 = acao, 꼨꼸 = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
     }
@@ -52,7 +52,7 @@ public class TransmissaoDeReTests
         definicao.꽀(tabela);
         꽀.꽉 acao = new 꽀.꽉();
         acao.꽀(definicao);
-        꽀.꼣 tarefa = new 꽀.꼣();
+        꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.꽀(doWorkflow);
         return new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE
         {

@@ -14,7 +14,7 @@ public class WebSocketOrchestratorTests
     {
         public GeneralReturns Passar(ExecutionGroup grupo, DestinationType destino)
         {
-            global::꽀.꼣 tarefa = new global::꽀.꼣();
+            global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
             tarefa.꽀(grupo);
             tarefa.꽀(destino);
             this.꽰꼛 = tarefa;
@@ -49,7 +49,7 @@ public class OnvioPublicationProcessorTests
         global::꽀.꼸 tabela = new global::꽀.꼸();
         tabela.꽀(grupo);
         Transfer.PublicationRecord registro = new Transfer.PublicationRecord();
-        registro.SetTable(new Transfer.TransferDefinition(tabela, new global::꽀.꼣()));
+        registro.SetTable(new Transfer.TransferDefinition(tabela, new global::꽀.ControleDestino()));
         return registro;
     }
 

@@ -29,7 +29,7 @@ namespace ReinfServices
         }
 
         /// <summary>The job the query runs under (what the return processor checks for a stop).</summary>
-        public 꽀.꼣 Control
+        public 꽀.ControleDestino Control
         {
             get { return this.꽋(); }
             set { this.꽀(value); }

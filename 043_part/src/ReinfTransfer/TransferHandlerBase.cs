@@ -7,7 +7,7 @@ namespace Messaging
     /// Base of a transfer handler: the action processor 꽀.꽔 that the integration worker hands each
     /// action of its group, under the names these handlers use. The worker calls 꽀(destination),
     /// which runs the handler's Process; its client (the worker's service client) is the Processor,
-    /// and the Control is the job (꽀.꼣) the action runs under.
+    /// and the Control is the job (꽀.ControleDestino) the action runs under.
     /// </summary>
     public abstract class TransferHandlerBase : 꽀.꽔
     {
@@ -37,7 +37,7 @@ namespace Messaging
             get { return this.꼨꽧; }
         }
 
-        protected 꽀.꼣 Control
+        protected 꽀.ControleDestino Control
         {
             get { return this.꼨꼸; }
         }

@@ -5,7 +5,7 @@ using ReinfData;
 using ReinfServices;
 using atendimento.Enums;
 using System;
-using TransferControl = 꽀.꼣;
+using TransferControl = 꽀.ControleDestino;
 
 namespace ReinfTransfer
 {

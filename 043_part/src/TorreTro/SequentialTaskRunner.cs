@@ -10,8 +10,8 @@ namespace TorreTro
     /// </summary>
     class SequentialTaskRunner
     {
-        private List<global::꽀.꼣> tasks;
-        public List<global::꽀.꼣> Tasks
+        private List<global::꽀.ControleDestino> tasks;
+        public List<global::꽀.ControleDestino> Tasks
         {
             get { return tasks; }
             set { tasks = value; }
@@ -22,7 +22,7 @@ namespace TorreTro
             bool stop = false;
             do
             {
-                foreach (global::꽀.꼣 task in this.Tasks)
+                foreach (global::꽀.ControleDestino task in this.Tasks)
                 {
                     // Only the task about to start is asked about stopping, and the break leaves
                     // the remaining tasks of that pass unrun.

@@ -49,7 +49,7 @@ namespace 꽷
 
         private readonly 꽀.꾂 cargaInicial;
 
-        public AuditorEnvioCargaInicial(MultiConexaoSybase conexao, 꽀.LogGrupo dependencia, 꽀.꼣 configuracao)
+        public AuditorEnvioCargaInicial(MultiConexaoSybase conexao, 꽀.LogGrupo dependencia, 꽀.ControleDestino configuracao)
             : base(conexao, dependencia, configuracao)
         {
             cargaInicial = new 꽀.꾂(conexao);

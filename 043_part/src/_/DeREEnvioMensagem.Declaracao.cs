@@ -21,7 +21,7 @@ namespace 꼻
         /// <summary> Conexão para leitura e gravação no banco de dados</summary>
         private MultiConexaoSybase Conexao { get; set; }
         private 꽀.LogGrupo Log { get; set; }
-        private 꽀.꼣 Configuracao { get; set; }
+        private 꽀.ControleDestino Configuracao { get; set; }
         public 꼻꽨 MensagemTransmitir { get; private set; }
         /// <summary> Lista preenchida com os eventos retornados com sucesso</summary>
         private List<꼻꽅> EventosSucesso { get; set; }
@@ -36,7 +36,7 @@ namespace 꼻
 
         #endregion end accessors
 
-        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꽀.꼣 configuracao, 꼻꽨 mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
+        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꽀.ControleDestino configuracao, 꼻꽨 mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
         {
             this.Conexao = conexao;
             this.MensagemTransmitir = mensagemTransmitir;

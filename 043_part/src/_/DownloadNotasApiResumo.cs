@@ -36,10 +36,10 @@ namespace 꼻
         private const string ColunaValor = "VALOR";
 
         private readonly MultiConexaoSybase conexaoSybase;
-        private readonly 꼣 controleThreads;
+        private readonly ControleDestino controleThreads;
         private readonly 꽷꽁 infoAgente;
 
-        public DownloadNotasApiResumo(MultiConexaoSybase sybase, 꼣 multithread, 꽷꽁 infoAgente)
+        public DownloadNotasApiResumo(MultiConexaoSybase sybase, ControleDestino multithread, 꽷꽁 infoAgente)
         {
             conexaoSybase = sybase;
             controleThreads = multithread;

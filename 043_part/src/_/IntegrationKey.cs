@@ -13,7 +13,7 @@ namespace 꼻
     {
         #region Atributos 
         
-        private 꽀.꼣 _ws;
+        private 꽀.ControleDestino _ws;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _cn;
         private 꽇.꽇꼷 _uc;
         private 꽷.꽷꽁 _log;
@@ -22,7 +22,7 @@ namespace 꼻
 
         #region Construtores
 
-        public 꼻꼻(꽀.꼣 pWs,
+        public 꼻꼻(꽀.ControleDestino pWs,
                     ConexoesDBODBC.Sybase.MultiConexaoSybase pCn,
                     꽇.꽇꼷 pUC,
                     꽀.LogGrupo pUs,

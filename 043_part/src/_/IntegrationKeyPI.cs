@@ -15,7 +15,7 @@ namespace 꼻
     {
         #region Atributos
 
-        private 꽀.꼣 _ws;
+        private 꽀.ControleDestino _ws;
         private MultiConexaoSybase _cn;
         private 꽇.꽇꼷 _uc;
         private 꽷.꽷꽁 _log;
@@ -25,7 +25,7 @@ namespace 꼻
 
         #region Construtores
 
-        public 꼻꼨(꽀.꼣 pWs,
+        public 꼻꼨(꽀.ControleDestino pWs,
                      MultiConexaoSybase pCn,
                      꽇.꽇꼷 pUC,
                      꽀.LogGrupo pUs,

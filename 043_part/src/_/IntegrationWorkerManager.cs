@@ -90,7 +90,7 @@ namespace 꽀
         /// <summary>
         /// Contains a list with the execution jobs.
         /// </summary>
-        private List<꼣> executionJobs = new List<꼣>();
+        private List<ControleDestino> executionJobs = new List<ControleDestino>();
 
         /// <summary>
         /// Class constructor.
@@ -182,7 +182,7 @@ namespace 꽀
                     {
                         foreach (DataRow dr in dataTable.Rows)
                         {
-                            꼣 item = new 꼣();
+                            ControleDestino item = new ControleDestino();
 
                             // Columns are read by position, 0 to 4, so the select list order in
                             // the query above must not change; a null or non-numeric value in the
@@ -810,7 +810,7 @@ namespace 꽀
 
             // This runs over the list filled by the last Initialize; jobs from earlier calls are
             // not in it.
-            foreach (꼣 job in executionJobs)
+            foreach (ControleDestino job in executionJobs)
             {
                 job.꽀(true);
             }
@@ -840,7 +840,7 @@ namespace 꽀
         {
             // Only a flag on each job is changed; no thread is stopped or started here, and each
             // job decides what to do with the flag.
-            foreach (꼣 job in executionJobs)
+            foreach (ControleDestino job in executionJobs)
             {
                 job.꼻(true);
             }
@@ -851,7 +851,7 @@ namespace 꽀
         /// </summary>
         public void RestartWebSockets()
         {
-            foreach (꼣 job in executionJobs)
+            foreach (ControleDestino job in executionJobs)
             {
                 job.꼻(false);
             }

@@ -68,7 +68,7 @@ namespace 꽒
             }
         }
 
-        public void Import(꽀.꼣 payload)
+        public void Import(꽀.ControleDestino payload)
         {
             IEnumerable<string> documents = GetDocuments();
 
@@ -137,7 +137,7 @@ namespace 꽒
             entries.Select(e => e.꽻꾎).Distinct().ToList().ForEach(document => ProcessDocument(payload, entries, document));
         }
 
-        private void ProcessDocument(꽀.꼣 payload, List<꽒꼪> entries, string document)
+        private void ProcessDocument(꽀.ControleDestino payload, List<꽒꼪> entries, string document)
         {
             if (payload.꾈())
                 return;

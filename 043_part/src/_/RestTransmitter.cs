@@ -19,7 +19,7 @@ namespace 꽋
         /// </summary>
         private const int MaxRetries = 3;
         private 꽷.RestRequest _request;
-        private 꽀.꼣 _settings;
+        private 꽀.ControleDestino _settings;
         /// <summary>
         /// Kept across the recursive Send calls so retries count toward one limit.
         /// </summary>
@@ -42,7 +42,7 @@ namespace 꽋
             }
         }
 
-        public 꽀.꼣 Settings
+        public 꽀.ControleDestino Settings
         {
             get
             {

@@ -25,7 +25,7 @@ namespace 꽫
 
         #region Propriedades
         public bool Ativo;
-        public 꼣 Controle;
+        public ControleDestino Controle;
         public MultiConexaoSybase Conexao;
         protected List<꼸> Tarefas;
         protected LogGrupo Log;
@@ -62,11 +62,11 @@ namespace 꽫
 
         #region Métodos públicos
         /// <summary>
-        /// parametros must be a 꼣; any other type throws InvalidCastException before anything runs.
+        /// parametros must be a ControleDestino; any other type throws InvalidCastException before anything runs.
         /// </summary>
         public void Iniciar(Object parametros)
         {
-            this.Controle = (꼣)parametros;
+            this.Controle = (ControleDestino)parametros;
             Int32 identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
             this.Controle.꼰().TryRegister(identificador, this.Controle.꾅());
 

@@ -17,7 +17,7 @@ namespace 꼻
 {
     public class XmlNotaImporter
     {
-        private 꽀.꼣 oLogEvents;
+        private 꽀.ControleDestino oLogEvents;
         private MultiConexaoSybase mcDB;
         private 꽇.꽇꼷 CallROrchestrator;
         private 꽀.LogGrupo oParameters;
@@ -27,7 +27,7 @@ namespace 꼻
         
         private const string Gs_nfeNS = "http://www.portalfiscal.inf.br/nfe";
 
-        public XmlNotaImporter(꽀.꼣 logEvents, MultiConexaoSybase database, 꽇.꽇꼷 orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
+        public XmlNotaImporter(꽀.ControleDestino logEvents, MultiConexaoSybase database, 꽇.꽇꼷 orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
         {
             oLogEvents = logEvents;
             mcDB = database;

@@ -36,7 +36,7 @@ namespace 꽷
         private long attemptCount;
         private readonly 꽀.꾂 statusRepository;
 
-        public 꽷꾒(MultiConexaoSybase connection, 꽀.LogGrupo settings, 꽀.꼣 context) : base(connection, settings, context)
+        public 꽷꾒(MultiConexaoSybase connection, 꽀.LogGrupo settings, 꽀.ControleDestino context) : base(connection, settings, context)
         {
             // The temp folder is built once per instance, before any transfer. Every file this
             // instance writes goes below it, in one subfolder per owner.

@@ -14,17 +14,17 @@ namespace 꽷
         private const int AtrasoSegundaTentativa = 300;
         private const int AtrasoTerceiraTentativa = 900;
         private const int AtrasoQuartaTentativa = 3600;
-        private 꽀.꼣 variaveisGlobais;
+        private 꽀.ControleDestino variaveisGlobais;
         private MultiConexaoSybase multiConexao;
         private 꽇.꽇꼷 orientacoesProcessamento;
         private 꽷꽁 requisicao;
         private 꽀.LogGrupo logger;
-        private 꽀.꼣 ObterVariaveisGlobais()
+        private 꽀.ControleDestino ObterVariaveisGlobais()
         {
             return variaveisGlobais;
         }
 
-        private void DefinirVariaveisGlobais(꽀.꼣 valor)
+        private void DefinirVariaveisGlobais(꽀.ControleDestino valor)
         {
             variaveisGlobais = valor;
         }
@@ -69,7 +69,7 @@ namespace 꽷
             logger = valor;
         }
 
-        public 꽷꽏(꽀.꼣 oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
+        public 꽷꽏(꽀.ControleDestino oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
             꽷꽁 requestPar)
         {
             DefinirVariaveisGlobais(oVariaveisGlobaisPar);

@@ -17,7 +17,7 @@ namespace 꽷
     /// </summary>
     public class 꽷꼟 : 꽀.꼮
     {
-        public 꽷꼟(MultiConexaoSybase conexão, 꽀.LogGrupo conexaoAmbiente, 꽀.꼣 destinoControle) : base(conexão, conexaoAmbiente, destinoControle)
+        public 꽷꼟(MultiConexaoSybase conexão, 꽀.LogGrupo conexaoAmbiente, 꽀.ControleDestino destinoControle) : base(conexão, conexaoAmbiente, destinoControle)
         {
         }
         public GeneralReturns 꽀()

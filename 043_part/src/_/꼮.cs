@@ -15,14 +15,14 @@ namespace 꽀
     {
         protected MultiConexaoSybase fnBaseConexões;
         protected LogGrupo fnAmbiente;
-        protected 꼣 fnControleDestino;
+        protected ControleDestino fnControleDestino;
         protected string sqnTokenPipefy;
         protected string sqnPipeId;
         protected long sqnIDSolicitacao;//ID da solicitação que está sendo processada - Tarefa
         private 꽷.꽷꾒 fnDB2;
         private 꽷.AuditorEnvioCargaInicial fnEVENTBOOK;
 
-        public 꼮(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, 꼣 destinoControle)
+        public 꼮(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, ControleDestino destinoControle)
         {
             fnBaseConexões = conexão;
             fnAmbiente = conexaoAmbiente;

@@ -17,13 +17,13 @@ namespace 꼻
     /// </summary>
     public class 꼻꽵
     {
-        private readonly global::꽀.꼣 tarefa;
+        private readonly global::꽀.ControleDestino tarefa;
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽷.꽷꽞 cliente;
         private readonly global::꽀.LogGrupo log;
         private readonly global::꽷.꽷꽁 sessao;
 
-        public 꼻꽵(global::꽀.꼣 tarefa, MultiConexaoSybase conexao, global::꽷.꽷꽞 cliente, global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao)
+        public 꼻꽵(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.꽷꽞 cliente, global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao)
         {
             this.tarefa = tarefa;
             this.conexao = conexao;

@@ -12,7 +12,7 @@ namespace 꽇
         protected 꼻.꼻꽨 꾋꾃;
         protected 꼻.DeREEnvioMensagem 꾋꽩;
 
-        public global::꽀.꼣 꽇() => this.FncJobFila() ?? this.꽋();
+        public global::꽀.ControleDestino 꽇() => this.FncJobFila() ?? this.꽋();
 
         /// <summary>
         /// The token the query is sent with: the account's (꽫(), the client's session; null

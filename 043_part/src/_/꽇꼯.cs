@@ -20,7 +20,7 @@ namespace 꽇
         /// </summary>
         protected const int 꽢꽐 = 3;
         private int tempoEspera;
-        private 꽀.꼣 objetoConversao;
+        private 꽀.ControleDestino objetoConversao;
         private bool usarSessaoCompartilhada;
 
         protected abstract atendimento.Enums.GeneralReturns 꽀(out string conteudo);
@@ -128,7 +128,7 @@ namespace 꽇
             return base.꼻();
         }
 
-        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.꼣 objetoConversao)
+        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
         {
             this.usarSessaoCompartilhada = usarSessaoCompartilhada;
             this.꽿꾆 = objetoParametros;

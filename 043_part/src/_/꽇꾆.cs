@@ -10,6 +10,6 @@ namespace 꽇
         protected 꼻.꼻꼤 꾋꼴;
         protected atendimento.Transmissao.Reinf.Retorno.ReinfProcessadorRetorno 꾋꽗;
 
-        public global::꽀.꼣 꽇() => this.꽋();
+        public global::꽀.ControleDestino 꽇() => this.꽋();
     }
 }

@@ -15,7 +15,7 @@ namespace 꽋
 
         protected void 꽀(꼻.꼻꽎 value) { this.resultadoOperacao = value; }
 
-        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.꼣 objextoConversao)
+        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }

@@ -15,7 +15,7 @@ namespace 꽋
         protected string 꽇() { return this.identificador; }
         protected void 꽫(string value) { this.identificador = value; }
 
-        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.꼣 objextoConversao)
+        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }

@@ -18,7 +18,7 @@ namespace 꽀
     public class 꽔
     {
         public LogGrupo 꼨꼛;
-        public 꼣 꼨꼸;
+        public ControleDestino 꼨꼸;
         public 꽉 꼨꽅;
         public MultiConexaoSybase 꼨꽧;
         public 꼡 꼨꼭;

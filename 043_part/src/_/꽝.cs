@@ -10,7 +10,7 @@ namespace 꽀
     /// counterpart of the window's ControleRecebimentoInformacoes, 058). It holds the action (꼨꼝),
     /// the select builder of its record (꼨꽊), the connection (꼨꽶) and the job the import runs
     /// under (꼨꽲: an importer of dated rows keeps each row's date in it, which the job's next
-    /// query reads back as its start, 꼣.꽿()); each importer reads the XML into a data set and
+    /// query reads back as its start, ControleDestino.꽿()); each importer reads the XML into a data set and
     /// merges it into the table.
     /// </summary>
     public abstract class 꽝
@@ -18,7 +18,7 @@ namespace 꽀
         public 꽉 꼨꼝;
         public 꽞 꼨꽊;
         public MultiConexaoSybase 꼨꽶;
-        public 꼣 꼨꽲;
+        public ControleDestino 꼨꽲;
 
         protected 꽝()
         {

@@ -37,12 +37,12 @@ namespace 꽫
         /// Asks that the accounts be read again from the database before the next request (their
         /// settings changed).
         /// </summary>
-        private global::꽀.꼣 tarefa;
+        private global::꽀.ControleDestino tarefa;
 
-        /// <summary>The job (꽀.꼣) the client works for: its group, flags and cancellation.</summary>
-        public global::꽀.꼣 꽋() => this.tarefa;
+        /// <summary>The job (꽀.ControleDestino) the client works for: its group, flags and cancellation.</summary>
+        public global::꽀.ControleDestino 꽋() => this.tarefa;
 
-        public void 꽀(global::꽀.꼣 tarefa) => this.tarefa = tarefa;
+        public void 꽀(global::꽀.ControleDestino tarefa) => this.tarefa = tarefa;
 
         public static void 꼨(bool recarregar) => recarregarContas = recarregar;
 

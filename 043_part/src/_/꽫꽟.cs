@@ -12,13 +12,13 @@ namespace 꽫
     /// <summary>
     /// Base of the workers IntegrationWorkerManager starts, one per execution group: the service's
     /// counterpart of the window's ThreadAcaoBase (058). The thread starts in 꽀(object) with its
-    /// job (global::꽀.꼣); each worker connects on its own connection, loads its group's transfer tables
+    /// job (global::꽀.ControleDestino); each worker connects on its own connection, loads its group's transfer tables
     /// and runs its core (꼻) once per turn in mono-user mode, or until the job is stopped.
     /// </summary>
     public abstract class 꽫꽟
     {
         /// <summary>The job the manager created for this worker.</summary>
-        protected global::꽀.꼣 꽰꼛;
+        protected global::꽀.ControleDestino 꽰꼛;
 
         /// <summary>The worker's own connection.</summary>
         protected MultiConexaoSybase 꽰꼸;
@@ -69,7 +69,7 @@ namespace 꽫
         /// </summary>
         public void 꽀(object argumento)
         {
-            this.꽰꼛 = (global::꽀.꼣)argumento;
+            this.꽰꼛 = (global::꽀.ControleDestino)argumento;
             if (this.꽰꼛.꽰())
             {
                 while (true)

@@ -18,13 +18,13 @@ namespace 꽷
     /// </summary>
     public class 꽷꼦
     {
-        private readonly global::꽀.꼣 tarefa;
+        private readonly global::꽀.ControleDestino tarefa;
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽷.꽷꽞 cliente;
         private readonly global::꽀.LogGrupo log;
         private readonly global::꽷.꽷꽁 sessao;
 
-        public 꽷꼦(global::꽀.꼣 tarefa, MultiConexaoSybase conexao, global::꽷.꽷꽞 cliente, global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao)
+        public 꽷꼦(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.꽷꽞 cliente, global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao)
         {
             this.tarefa = tarefa;
             this.conexao = conexao;

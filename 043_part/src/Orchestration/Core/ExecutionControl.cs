@@ -4,14 +4,14 @@ namespace OrchestrationCore
 {
     /// <summary>
     /// The control of the job an orchestrator runs for (WebSocketOrchestrator.IsCancelled): the
-    /// service's job 꽀.꼣, stopped when the manager stops it (its stop flag) or through its
+    /// service's job 꽀.ControleDestino, stopped when the manager stops it (its stop flag) or through its
     /// cancellation source.
     /// </summary>
     public class ExecutionControl
     {
-        private readonly 꽀.꼣 job;
+        private readonly 꽀.ControleDestino job;
 
-        public ExecutionControl(꽀.꼣 job)
+        public ExecutionControl(꽀.ControleDestino job)
         {
             this.job = job;
         }

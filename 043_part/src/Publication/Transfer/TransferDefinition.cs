@@ -12,7 +12,7 @@ namespace Transfer
     {
         private readonly global::꽀.꼸 table;
 
-        public TransferDefinition(global::꽀.꼸 table, global::꽀.꼣 job)
+        public TransferDefinition(global::꽀.꼸 table, global::꽀.ControleDestino job)
         {
             this.table = table;
             this.Rules = new TransferRules(table, job);

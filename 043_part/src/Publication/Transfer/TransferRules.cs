@@ -12,9 +12,9 @@ namespace Transfer
     public class TransferRules
     {
         private readonly global::꽀.꼸 table;
-        private readonly global::꽀.꼣 job;
+        private readonly global::꽀.ControleDestino job;
 
-        public TransferRules(global::꽀.꼸 table, global::꽀.꼣 job)
+        public TransferRules(global::꽀.꼸 table, global::꽀.ControleDestino job)
         {
             this.table = table;
             this.job = job;

@@ -7,7 +7,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
     /// Base of the DeRE queue processors: the action processor 꽀.꽔 that the integration worker
     /// hands each action of its group, under the names the DeRE framework uses. The worker calls
     /// 꽀(destination), which runs Executar; the transmitter is the worker's service client, and the
-    /// queue job is the job (꽀.꼣) the action runs under.
+    /// queue job is the job (꽀.ControleDestino) the action runs under.
     /// </summary>
     public abstract class TransmissorBatchBase : 꽀.꽔
     {
@@ -37,7 +37,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             get { return this.꼨꽧; }
         }
 
-        protected 꽀.꼣 oJobFila
+        protected 꽀.ControleDestino oJobFila
         {
             get { return this.꼨꼸; }
         }

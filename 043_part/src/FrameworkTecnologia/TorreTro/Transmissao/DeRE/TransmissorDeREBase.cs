@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using OnvioMessenger.FrameworkTecnologia;
 using System;
 using System.Net;
-using JobFila = 꽀.꼣;
+using JobFila = 꽀.ControleDestino;
 using TransmissorResponseDeRE = 꼻.DeREEnvioMensagem;
 
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE

@@ -15,7 +15,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 {
     public class ReinfProcessadorRetorno
     {
-        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, LogGrupo log, 꼣 controle, 꼻꼤 envio, string protocolo)
+        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, LogGrupo log, ControleDestino controle, 꼻꼤 envio, string protocolo)
         {
             #region Propriedades
             this.conexao = conexao;
@@ -30,7 +30,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         #region Propriedades
         private MultiConexaoSybase conexao;
         private LogGrupo log;
-        private 꼣 controle;
+        private ControleDestino controle;
         private 꼻꼤 envio;
         private List<ReinfEnvioLote> eventos;
         private string protocolo;
@@ -53,11 +53,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.log = valor;
         }
-        private 꼣 GetControle()
+        private ControleDestino GetControle()
         {
             return this.controle;
         }
-        private void SetControle(꼣 valor)
+        private void SetControle(ControleDestino valor)
         {
             this.controle = valor;
         }

@@ -9,7 +9,7 @@ namespace 꽀
     /// Per-destination execution state, exposed through paired getter and setter methods rather
     /// than properties.
     /// </summary>
-    public class 꼣
+    public class ControleDestino
     {
         //Criado para controle dos destinos - 
 
