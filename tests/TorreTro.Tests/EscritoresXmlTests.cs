@@ -12,8 +12,8 @@ public class EscritoresXmlTests
     {
         public GeneralReturns Ler(HttpStatusCode status, string corpo)
         {
-            global::꽀.꾇 execucao = new global::꽀.꾇(true);
-            this.꽀(execucao, new global::꽀.꽊(status, corpo, "mensagem", new Dictionary<string, object>()), null);
+            global::꽀.ResultadoOperacao execucao = new global::꽀.ResultadoOperacao(true);
+            this.꽀(execucao, new global::꽀.RespostaRestServico(status, corpo, "mensagem", new Dictionary<string, object>()), null);
             Assert.False(execucao.꽀());
             return (GeneralReturns)(int)execucao.꼻();
         }

@@ -185,7 +185,7 @@ namespace EnvioAutomatico
                 }
                 try
                 {
-                    꽀.꽲 requisicao = new 꽀.꽲(Idiomas.EnderecoGatewaySms(), 꽀.꽲.EMethod.POST);
+                    꽀.RequisicaoRestServico requisicao = new 꽀.RequisicaoRestServico(Idiomas.EnderecoGatewaySms(), 꽀.RequisicaoRestServico.EMethod.POST);
                     requisicao.꽫(Idiomas.TipoConteudoSms());
                     requisicao.꼻(string.Format(Idiomas.CorpoSms(), telefone.Trim(), texto));
                     HttpStatusCode status = requisicao.꽋(string.Empty).꽀();

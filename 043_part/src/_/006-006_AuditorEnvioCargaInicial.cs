@@ -116,7 +116,7 @@ namespace 꽷
         public GeneralReturns EnviarCargaInicial(long codigoRegistro, long codigoEmpresa, bool jaEnviado)
         {
             GeneralReturns retorno;
-            꽊 resposta;
+            RespostaRestServico resposta;
             StringBuilder stringBuilder = new StringBuilder();
 
             try
@@ -127,7 +127,7 @@ namespace 꽷
                 }
                 else
                 {
-                    resposta = EnviarRequisicao(꽲.EMethod.POST, gv.꼣꾂(), false);
+                    resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.POST, gv.꼣꾂(), false);
                 }
 
                 retorno = TratarResposta(resposta, codigoRegistro, codigoEmpresa);
@@ -150,12 +150,12 @@ namespace 꽷
         /// a full POST. Otherwise each returned id gets a PUT, and the first non-OK reply is
         /// returned at once.
         /// </summary>
-        private 꽊 AtualizarCadastros()
+        private RespostaRestServico AtualizarCadastros()
         {
             int num;
             string url;
             string urlConsulta = gv.꼣꽖().Replace(gv.꼣꾔(), cargaInicial.꽀());
-            꽊 resposta = EnviarRequisicao(꽲.EMethod.GET, urlConsulta, false);
+            RespostaRestServico resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.GET, urlConsulta, false);
             if (resposta.꽀() != HttpStatusCode.OK)
             {
                 return resposta;
@@ -163,7 +163,7 @@ namespace 꽷
 
             if (string.IsNullOrEmpty(resposta.꽫()) || cargaInicial.꽀(resposta.꽫()))
             {
-                return EnviarRequisicao(꽲.EMethod.POST, gv.꼣꾂(), false);
+                return EnviarRequisicao(RequisicaoRestServico.EMethod.POST, gv.꼣꾂(), false);
             }
 
             // A reply of "null" deserializes to null and the foreach would throw. That exception
@@ -173,7 +173,7 @@ namespace 꽷
             {
                 num = item.Id;
                 url = gv.꼣꽢().Replace(gv.꼣꾋(), num.ToString());
-                resposta = EnviarRequisicao(꽲.EMethod.PUT, url, true);
+                resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.PUT, url, true);
                 if (resposta.꽀() != HttpStatusCode.OK)
                 {
                     return resposta;
@@ -190,18 +190,18 @@ namespace 꽷
             return resposta;
         }
 
-        public 꽊 EnviarRequisicao(꽲.EMethod metodo, string url, bool atualizacao)
+        public RespostaRestServico EnviarRequisicao(RequisicaoRestServico.EMethod metodo, string url, bool atualizacao)
         {
-            꽲 requisicaoEnviada;
+            RequisicaoRestServico requisicaoEnviada;
             string text = string.Empty;
             // GET requests carry no body. For POST and PUT the flag selects the update or create
             // form of the payload.
-            if (metodo != 꽲.EMethod.GET)
+            if (metodo != RequisicaoRestServico.EMethod.GET)
             {
                 text = cargaInicial.꽀(atualizacao);
             }
 
-            꽲 requisicao = new 꽲(url);
+            RequisicaoRestServico requisicao = new RequisicaoRestServico(url);
             requisicao.꽀(metodo);
             requisicao.꼻(text);
             requisicao.꼨(Encoding.UTF8.BodyName);
@@ -211,7 +211,7 @@ namespace 꽷
             return requisicaoEnviada.꽋(gv.꽵());
         }
 
-        private GeneralReturns TratarResposta(꽊 resposta, long codigoRegistro, long codigoEmpresa)
+        private GeneralReturns TratarResposta(RespostaRestServico resposta, long codigoRegistro, long codigoEmpresa)
         {
             StringBuilder stringBuilder = new StringBuilder();
             // The numeric code is needed because 509 has no HttpStatusCode member, so it can only

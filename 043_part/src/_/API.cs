@@ -183,12 +183,12 @@ namespace 꽇
         private static string accessToken;
         private readonly bool useSecondaryCredentials;
         private 꽀.LogGrupo logger;
-        private 꽀.꾇 result;
+        private 꽀.ResultadoOperacao result;
 
         public PaymentsApiClient(bool useSecondaryCredentials, 꽀.LogGrupo logger)
         {
             this.Logger = logger;
-            this.Result = new 꽀.꾇(false);
+            this.Result = new 꽀.ResultadoOperacao(false);
             this.useSecondaryCredentials = useSecondaryCredentials;
         }
 
@@ -204,38 +204,38 @@ namespace 꽇
             set { this.logger = value; }
         }
 
-        private 꽀.꾇 Result
+        private 꽀.ResultadoOperacao Result
         {
             get { return this.result; }
             set { this.result = value; }
         }
 
-        public 꽀.꾇 Delete(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
+        public 꽀.ResultadoOperacao Delete(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
         {
-            return this.SendWithRetry(global::꽀.꽲.EMethod.DELETE, path, body, headers, authenticate, false);
+            return this.SendWithRetry(global::꽀.RequisicaoRestServico.EMethod.DELETE, path, body, headers, authenticate, false);
         }
 
-        public 꽀.꾇 Get(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
+        public 꽀.ResultadoOperacao Get(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
         {
-            return this.SendWithRetry(global::꽀.꽲.EMethod.GET, path, body, headers, authenticate, false);
+            return this.SendWithRetry(global::꽀.RequisicaoRestServico.EMethod.GET, path, body, headers, authenticate, false);
         }
 
-        public 꽀.꾇 Post(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
+        public 꽀.ResultadoOperacao Post(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
         {
-            return this.SendWithRetry(global::꽀.꽲.EMethod.POST, path, body, headers, authenticate, isExternal);
+            return this.SendWithRetry(global::꽀.RequisicaoRestServico.EMethod.POST, path, body, headers, authenticate, isExternal);
         }
 
-        public 꽀.꾇 Put(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
+        public 꽀.ResultadoOperacao Put(string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true)
         {
-            return this.SendWithRetry(global::꽀.꽲.EMethod.PUT, path, body, headers, authenticate, false);
+            return this.SendWithRetry(global::꽀.RequisicaoRestServico.EMethod.PUT, path, body, headers, authenticate, false);
         }
 
-        private 꽀.꾇 Send(꽀.꽲.EMethod method, string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
+        private 꽀.ResultadoOperacao Send(꽀.RequisicaoRestServico.EMethod method, string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
         {
             try
             {
                 this.Logger.꽀(a.gv.꽾꾉() + path, 1L, 0L, SolutionCodes.None);
-                꽀.꽲 request = this.CreateRequest(path, method, authenticate, isExternal);
+                꽀.RequisicaoRestServico request = this.CreateRequest(path, method, authenticate, isExternal);
 
                 // A null request means authentication was refused; nothing is sent and the
                 // previous Result is returned unchanged.
@@ -253,7 +253,7 @@ namespace 꽇
                     request.꼨(Encoding.UTF8.BodyName);
                     request.꽫(a.gv.꽋꽽());
                     request.꽒(a.gv.꽋꽽());
-                    꽀.꽊 response = request.꽋(a.gv.꽵());
+                    꽀.RespostaRestServico response = request.꽋(a.gv.꽵());
                     // Paths with the checked suffix skip body deserialization on success, so their
                     // 2xx answers carry no parsed object.
                     this.Result = this.ParseResponse(response, path.EndsWith(a.gv.꽶꼥()));
@@ -272,9 +272,9 @@ namespace 꽇
             return this.Result;
         }
 
-        private 꽀.꾇 SendWithRetry(꽀.꽲.EMethod method, string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
+        private 꽀.ResultadoOperacao SendWithRetry(꽀.RequisicaoRestServico.EMethod method, string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
         {
-            꽀.꾇 response = this.Send(method, path, body, headers, authenticate, isExternal);
+            꽀.ResultadoOperacao response = this.Send(method, path, body, headers, authenticate, isExternal);
             long statusCode = response.꼻();
 
             // A 401 clears the shared token and retries exactly once; a second 401 is only logged
@@ -302,15 +302,15 @@ namespace 꽇
             return response;
         }
 
-        private 꽀.꽲 CreateRequest(string path, 꽀.꽲.EMethod method, bool authenticate = true, bool isExternal = false)
+        private 꽀.RequisicaoRestServico CreateRequest(string path, 꽀.RequisicaoRestServico.EMethod method, bool authenticate = true, bool isExternal = false)
         {
             // The base address is fixed here; isExternal is accepted but not passed on.
             return this.CreateRequest(global::꽫.GarveLiaApi.UrlGarveLia, path, method, authenticate);
         }
 
-        private 꽀.꽲 CreateRequest(string baseAddress, string path, 꽀.꽲.EMethod method, bool authenticate = true)
+        private 꽀.RequisicaoRestServico CreateRequest(string baseAddress, string path, 꽀.RequisicaoRestServico.EMethod method, bool authenticate = true)
         {
-            꽀.꽲 request = base.꽀(baseAddress, path, method);
+            꽀.RequisicaoRestServico request = base.꽀(baseAddress, path, method);
 
             if (authenticate)
             {
@@ -354,9 +354,9 @@ namespace 꽇
             return true;
         }
 
-        private 꽀.꾇 ParseResponse(꽀.꽊 response, bool skipBody = false)
+        private 꽀.ResultadoOperacao ParseResponse(꽀.RespostaRestServico response, bool skipBody = false)
         {
-            꽀.꾇 parsed = new 꽀.꾇(false);
+            꽀.ResultadoOperacao parsed = new 꽀.ResultadoOperacao(false);
             string message = a.gv.꽵();
             parsed.꽀(false);
             // The status code is recorded before the switch so every branch, including failures,
@@ -435,14 +435,14 @@ namespace 꽇
             return parsed;
         }
 
-        public 꽀.꾇 PostAuthenticated(string path)
+        public 꽀.ResultadoOperacao PostAuthenticated(string path)
         {
-            꽀.꾇 outcome = new 꽀.꾇(false);
+            꽀.ResultadoOperacao outcome = new 꽀.ResultadoOperacao(false);
 
             try
             {
                 꽇꼷 credentialSource = new 꽇꼷();
-                꽀.꾇 credentialResult = credentialSource.꾅();
+                꽀.ResultadoOperacao credentialResult = credentialSource.꾅();
 
                 if (credentialResult.꽀())
                 {
@@ -451,7 +451,7 @@ namespace 꽇
                     headers.Add(a.gv.꽗꽖(), a.gv.꾂꾈() + credentials.꾈().ToString());
                     // Sent without the client's own authentication and with isExternal set; the
                     // bearer header is added explicitly from the separate credential source.
-                    꽀.꽲 request = this.CreateRequest(path, global::꽀.꽲.EMethod.POST, false, true);
+                    꽀.RequisicaoRestServico request = this.CreateRequest(path, global::꽀.RequisicaoRestServico.EMethod.POST, false, true);
                     foreach (꽷.RequestHeader header in headers.GetItems())
                     {
                         request.꼻(header.Name, header.Value);
@@ -462,7 +462,7 @@ namespace 꽇
                     request.꽫(a.gv.꽋꽽());
                     request.꽒(a.gv.꽋꽽());
                     // The raw response is kept here so its body can be read as the answer below.
-                    꽀.꽊 response = request.꽋(a.gv.꽵());
+                    꽀.RespostaRestServico response = request.꽋(a.gv.꽵());
                     outcome = this.ParseResponse(response, path.EndsWith(a.gv.꽶꼥()));
                     꽷.꽷꾑 answer = JsonConvert.DeserializeObject<꽷.꽷꾑>(response.꽫());
 
@@ -471,7 +471,7 @@ namespace 꽇
                     // logged.
                     if (answer.꽾꽸)
                     {
-                        꽀.꾇 success = new 꽀.꾇();
+                        꽀.ResultadoOperacao success = new 꽀.ResultadoOperacao();
                         success.꽀(answer.꽾꽹);
                         success.꽀(true);
                         outcome = success;

@@ -129,7 +129,7 @@ namespace 꽷
                 headers.Add(gv.꽒꽦(), gv.꽋꽽());
 
                 // Solicita a URL de anexação pré-assinada
-                var resposta = this._api.꽀(gv.꾍꽑(), json, global::꽀.꽲.EMethod.POST, headers);
+                var resposta = this._api.꽀(gv.꾍꽑(), json, global::꽀.RequisicaoRestServico.EMethod.POST, headers);
                 if (!resposta.꽀())
                 {
                     long codigo = resposta.꼻();
@@ -287,16 +287,16 @@ namespace 꽷
         /// Returns null when the body is empty or cannot be deserialized, so the caller has one
         /// check for both cases.
         /// </summary>
-        private cv LerDadosUpload(꽀.꾇 resposta)
+        private cv LerDadosUpload(꽀.ResultadoOperacao resposta)
         {
             try
             {
                 string json = gv.꽵();
                 if (resposta.꼨() != null)
                 {
-                    // The body may arrive as a 꽊 wrapper, a plain string or some other object;
+                    // The body may arrive as a RespostaRestServico wrapper, a plain string or some other object;
                     // each form is turned into JSON text before deserializing.
-                    if (resposta.꼨() is global::꽀.꽊 conteudo)
+                    if (resposta.꼨() is global::꽀.RespostaRestServico conteudo)
                     {
                         json = conteudo.꽫();
                     }
@@ -403,7 +403,7 @@ namespace 꽷
         /// <param name="url">URL completa com token</param>
         /// <param name="caminhoArquivo">Caminho do arquivo PDF a ser enviado</param>
         /// <returns>Resposta indicando sucesso, código e mensagem</returns>
-        private 꽀.꾇 EnviarArquivoPost(string url, string caminhoArquivo)
+        private 꽀.ResultadoOperacao EnviarArquivoPost(string url, string caminhoArquivo)
         {
             try
             {
@@ -430,13 +430,13 @@ namespace 꽷
                         response.StatusCode == HttpStatusCode.Created ||
                         response.StatusCode == HttpStatusCode.NoContent)
                     {
-                        var sucesso = new 꽀.꾇(true, gv.꼳꽪());
+                        var sucesso = new 꽀.ResultadoOperacao(true, gv.꼳꽪());
                         sucesso.꽀(1L);
                         return sucesso;
                     }
                     else
                     {
-                        var falha = new 꽀.꾇(false, string.Format(gv.꼳꼰(), response.StatusCode));
+                        var falha = new 꽀.ResultadoOperacao(false, string.Format(gv.꼳꼰(), response.StatusCode));
                         falha.꽀(-1L);
                         return falha;
                     }
@@ -456,13 +456,13 @@ namespace 꽷
                     }
                 }
 
-                var falhaWeb = new 꽀.꾇(false, gv.꼳꾃() + webEx.Message + gv.꼳꽩() + errorDetail);
+                var falhaWeb = new 꽀.ResultadoOperacao(false, gv.꼳꾃() + webEx.Message + gv.꼳꽩() + errorDetail);
                 falhaWeb.꽀(-1L);
                 return falhaWeb;
             }
             catch (Exception ex)
             {
-                var falhaGeral = new 꽀.꾇(false, gv.꾉꼱() + ex.Message);
+                var falhaGeral = new 꽀.ResultadoOperacao(false, gv.꾉꼱() + ex.Message);
                 falhaGeral.꽀(-1L);
                 return falhaGeral;
             }

@@ -188,7 +188,7 @@ namespace 꽷
 				credentials.isClientSecret = ClientSecret;
 				// Sent without authentication, which keeps CreateRequest from calling back into
 				// this method.
-				꽀.꾇 response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꾌(), (object)credentials, null, false);
+				꽀.ResultadoOperacao response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꾌(), (object)credentials, null, false);
 				if (response.꼨() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
 				{
 					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.꼨()).isToken;
@@ -199,9 +199,9 @@ namespace 꽷
 			return true;
 		}
 
-		private 꽀.꾇 AuthenticateAlternate()
+		private 꽀.ResultadoOperacao AuthenticateAlternate()
 		{
-			꽀.꾇 response = new 꽀.꾇();
+			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao();
 			// Shares the one cached token with the main credentials, so a token from either flow
 			// is reused by the other.
 			if (string.IsNullOrEmpty(AccessToken))
@@ -228,16 +228,16 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꽲 CreateRequest(string path, 꽀.꽲.EMethod method, bool authenticate = true)
+		private 꽀.RequisicaoRestServico CreateRequest(string path, 꽀.RequisicaoRestServico.EMethod method, bool authenticate = true)
 		{
 			return CreateRequest(baseUrl, path, method, authenticate);
 		}
 
-		private 꽀.꽲 CreateRequest(string url, string path, 꽀.꽲.EMethod method, bool authenticate = true)
+		private 꽀.RequisicaoRestServico CreateRequest(string url, string path, 꽀.RequisicaoRestServico.EMethod method, bool authenticate = true)
 		{
 			// Returns null when authentication fails; callers treat null as "send nothing" and
 			// keep their default failed response.
-			꽀.꽲 request = base.꽀(url, path, method);
+			꽀.RequisicaoRestServico request = base.꽀(url, path, method);
 			if (authenticate)
 			{
 				if (!UseAlternateAuthentication)
@@ -263,46 +263,46 @@ namespace 꽷
 			return request;
 		}
 
-		public 꽀.꾇 Post<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Post<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			return PostRawWithRetry<T>(url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Post<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Post<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			return SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
+			return SendWithRetry<T>(global::꽀.RequisicaoRestServico.EMethod.POST, url, body, headers, authenticate);
 		}
 
 		/// <summary>
 		/// The flag is static, so concurrent calls can see each other's setting; it is reset after
 		/// the call but not if the call throws.
 		/// </summary>
-		public 꽀.꾇 Post<T>(string url, object body, bool useAlternateAuthentication, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Post<T>(string url, object body, bool useAlternateAuthentication, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			UseAlternateAuthentication = useAlternateAuthentication;
-			꽀.꾇 result = SendWithRetry<T>(global::꽀.꽲.EMethod.POST, url, body, headers, authenticate);
+			꽀.ResultadoOperacao result = SendWithRetry<T>(global::꽀.RequisicaoRestServico.EMethod.POST, url, body, headers, authenticate);
 			UseAlternateAuthentication = false;
 			return result;
 		}
 
-		public 꽀.꾇 Get<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Get<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			return SendWithRetry<T>(global::꽀.꽲.EMethod.GET, url, body, headers, authenticate);
+			return SendWithRetry<T>(global::꽀.RequisicaoRestServico.EMethod.GET, url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Put<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Put<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			return SendWithRetry<T>(global::꽀.꽲.EMethod.PUT, url, body, headers, authenticate);
+			return SendWithRetry<T>(global::꽀.RequisicaoRestServico.EMethod.PUT, url, body, headers, authenticate);
 		}
 
-		public 꽀.꾇 Delete<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		public 꽀.ResultadoOperacao Delete<T>(string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			return SendWithRetry<T>(global::꽀.꽲.EMethod.DELETE, url, body, headers, authenticate);
+			return SendWithRetry<T>(global::꽀.RequisicaoRestServico.EMethod.DELETE, url, body, headers, authenticate);
 		}
 
-		private 꽀.꾇 PostRawWithRetry<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		private 꽀.ResultadoOperacao PostRawWithRetry<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			꽀.꾇 response = new 꽀.꾇(false);
+			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
 			response = SendRawPost<T>(url, body, headers, authenticate);
 			// Clears the token and retries once, so a 401 from an expired token gets one fresh
 			// authentication.
@@ -321,13 +321,13 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 SendRawPost<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		private 꽀.ResultadoOperacao SendRawPost<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			꽀.꾇 response = new 꽀.꾇(false);
+			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
 			Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
 			try
 			{
-				꽀.꽲 request = CreateRequest(url, global::꽀.꽲.EMethod.POST, authenticate);
+				꽀.RequisicaoRestServico request = CreateRequest(url, global::꽀.RequisicaoRestServico.EMethod.POST, authenticate);
 				if (request != null)
 				{
 					request.꼨(Encoding.UTF8.BodyName);
@@ -340,7 +340,7 @@ namespace 꽷
 						}
 					}
 					// Posts the body as given, without JSON serialization, unlike Send.
-					꽀.꽊 httpResponse = request.꽀(body, a.gv.꽵(), a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
+					꽀.RespostaRestServico httpResponse = request.꽀(body, a.gv.꽵(), a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
 					response = HandleResponse<T>(httpResponse, url);
 				}
 			}
@@ -353,9 +353,9 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 SendWithRetry<T>(꽀.꽲.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		private 꽀.ResultadoOperacao SendWithRetry<T>(꽀.RequisicaoRestServico.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			꽀.꾇 response = Send<T>(method, url, body, headers, authenticate);
+			꽀.ResultadoOperacao response = Send<T>(method, url, body, headers, authenticate);
 			// Same single retry as the raw path, but the message set by HandleResponse is kept
 			// instead of being replaced.
 			if (response.꼻() == 401)
@@ -370,16 +370,16 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 Send<T>(꽀.꽲.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
+		private 꽀.ResultadoOperacao Send<T>(꽀.RequisicaoRestServico.EMethod method, string url, object body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
-			꽀.꾇 response = new 꽀.꾇(false);
+			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
 			try
 			{
 				Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
 				// Serialized before the request is built, so a body that cannot be serialized
 				// fails without requesting a token.
 				string json = JsonConvert.SerializeObject(body);
-				꽀.꽲 request = CreateRequest(url, method, authenticate);
+				꽀.RequisicaoRestServico request = CreateRequest(url, method, authenticate);
 				if (request != null)
 				{
 					if (headers != null)
@@ -393,7 +393,7 @@ namespace 꽷
 					request.꼨(Encoding.UTF8.BodyName);
 					request.꽫(a.gv.꽋꽽());
 					request.꽒(a.gv.꽋꽽());
-					꽀.꽊 httpResponse = request.꽋(a.gv.꽵());
+					꽀.RespostaRestServico httpResponse = request.꽋(a.gv.꽵());
 					response = HandleResponse<T>(httpResponse, url);
 				}
 			}
@@ -406,9 +406,9 @@ namespace 꽷
 			return response;
 		}
 
-		private 꽀.꾇 HandleResponse<T>(꽀.꽊 httpResponse, string url) where T : class
+		private 꽀.ResultadoOperacao HandleResponse<T>(꽀.RespostaRestServico httpResponse, string url) where T : class
 		{
-			꽀.꾇 response = new 꽀.꾇(false);
+			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
 			bool failed = false;
 			bool rejected = false;
 			string message = a.gv.꽵();

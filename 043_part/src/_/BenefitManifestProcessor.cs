@@ -109,7 +109,7 @@ namespace 꼨 {
                 token = this.GetToken();
                 url = secondaryUrl;
             }
-            var response = (꽀.꽊)this.SendRequest(url, token).꼨();
+            var response = (꽀.RespostaRestServico)this.SendRequest(url, token).꼨();
             if (response.꽀() == HttpStatusCode.OK) {
                 if (this.ImportBenefitXml(response.꽫(), connection)) {
                     return true;
@@ -228,16 +228,16 @@ namespace 꼨 {
             manager.AddArgumentsValue(a.gv.꼠(), documentId.ToString());
             ((ConexaoDBODBC)connection).ExecuteCommand(manager, false);
         }
-        public 꽀.꾇 SendRequest(string url, string token) {
-            꽀.꾇 result = new 꽀.꾇();
+        public 꽀.ResultadoOperacao SendRequest(string url, string token) {
+            꽀.ResultadoOperacao result = new 꽀.ResultadoOperacao();
             var client = new 꽷.꽷꼿();
-            꽀.꽊 response;
+            꽀.RespostaRestServico response;
             var authorization = new global::꽫.꽫꼽(token);
             // The empty-value token means the request is sent without any authorization header.
             if (token == a.gv.꽵()) {
                 authorization = null;
             }
-            var request = client.꽀(url, a.gv.꽵(), global::꽀.꽲.EMethod.GET, authorization);
+            var request = client.꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, authorization);
     
             request.꽫(a.gv.꼴꼾());
             request.꾈(global::꽫.꽫꽈.꽀());

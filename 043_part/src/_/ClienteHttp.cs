@@ -1,7 +1,7 @@
 using a;
 using System.Net;
 using System.Text;
-using EMethod = 꽀.꽲.EMethod;
+using EMethod = 꽀.RequisicaoRestServico.EMethod;
 
 namespace 꽇
 {
@@ -17,7 +17,7 @@ namespace 꽇
             this._urlBase = p_sUrlBase;
         }
 
-        public 꽀.꾇 Get(string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null)
+        public 꽀.ResultadoOperacao Get(string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null)
         {
             return this.Executa(EMethod.GET, p_sCaminho, p_sCorpo, p_oCabecalho);
         }
@@ -25,14 +25,14 @@ namespace 꽇
         /// <summary>
         /// p_bOpcao is accepted but never passed on, so it has no effect on the request.
         /// </summary>
-        public 꽀.꾇 Post(string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null, bool p_bOpcao = true)
+        public 꽀.ResultadoOperacao Post(string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null, bool p_bOpcao = true)
         {
             return this.Executa(EMethod.POST, p_sCaminho, p_sCorpo, p_oCabecalho);
         }
 
-        private 꽀.꾇 Executa(EMethod p_eMetodo, string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null)
+        private 꽀.ResultadoOperacao Executa(EMethod p_eMetodo, string p_sCaminho, string p_sCorpo = "", 꾈.Cabecalho p_oCabecalho = null)
         {
-            꽀.꽲 q_requisicao = this.꽀(this._urlBase, p_sCaminho, p_eMetodo);
+            꽀.RequisicaoRestServico q_requisicao = this.꽀(this._urlBase, p_sCaminho, p_eMetodo);
             if (p_oCabecalho != null)
             {
                 // Header fields are added in insertion order; a duplicate name is added again, not
@@ -47,15 +47,15 @@ namespace 꽇
             q_requisicao.꼨(Encoding.UTF8.BodyName);
             q_requisicao.꽫(gv.꽋꽽());
             q_requisicao.꽒(gv.꽋꽽());
-            꽀.꽊 q_resposta = q_requisicao.꽋(gv.꽵());
+            꽀.RespostaRestServico q_resposta = q_requisicao.꽋(gv.꽵());
             return this.MontaRetorno(q_resposta);
         }
 
-        private 꽀.꾇 MontaRetorno(꽀.꽊 p_oResposta)
+        private 꽀.ResultadoOperacao MontaRetorno(꽀.RespostaRestServico p_oResposta)
         {
             // The result starts as unsuccessful and is marked successful only for 200, 201 or 202;
             // the numeric status and the response content are copied in either case.
-            꽀.꾇 q_retorno = new 꽀.꾇(false);
+            꽀.ResultadoOperacao q_retorno = new 꽀.ResultadoOperacao(false);
             q_retorno.꽀((long)p_oResposta.꽀());
             HttpStatusCode q_status = p_oResposta.꽀();
             if (q_status == HttpStatusCode.OK || q_status == HttpStatusCode.Created || q_status == HttpStatusCode.Accepted)

@@ -61,49 +61,49 @@ namespace 꽋
             }
         }
 
-        public 꾇 꽀(string CelPath, string PathFtp)
+        public ResultadoOperacao 꽀(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
-            꾇 retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾐(), CelPath, parametros, true, false);
+            ResultadoOperacao retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾐(), CelPath, parametros, true, false);
             this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
-        public 꾇 꽫(string CelPath, string PathFtp)
+        public ResultadoOperacao 꽫(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
 
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
-            꾇 retorno = this.ObterClienteSecundario().꽀(gv.꾕꽪(), CelPath, parametros, true, false);
+            ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
-        public 꾇 꼻(string CelPath, string PathFtp)
+        public ResultadoOperacao 꼻(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
 
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
-            꾇 retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
+            ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
-        public 꾇 꼨(string CelPath, string PathFtp)
+        public ResultadoOperacao 꼨(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
-            꾇 retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾃(), CelPath, parametros, true, false);
+            ResultadoOperacao retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾃(), CelPath, parametros, true, false);
             this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
-        public 꾇 꽒(string CelPath, string PathFtp)
+        public ResultadoOperacao 꽒(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
             this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
-            꾇 retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
+            ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
@@ -435,9 +435,9 @@ namespace 꽋
             }
         }
 
-        public 꾇 꼨(string PathXML)
+        public ResultadoOperacao 꼨(string PathXML)
         {
-            꾇 resultado = new 꾇(false);
+            ResultadoOperacao resultado = new ResultadoOperacao(false);
             try
             {
                 string CelPath = a.gv.꾕꼚() + PathXML;

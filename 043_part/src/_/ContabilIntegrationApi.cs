@@ -177,7 +177,7 @@ namespace 꽫
         {
             Guid d = Guid.Empty;
             bool success = false;
-            꽀.꽊 bodyResult = null;
+            꽀.RespostaRestServico bodyResult = null;
 
             // Continue is only a placeholder for when the request throws before it assigns a
             // status. Callers should read it as "no response received".
@@ -244,7 +244,7 @@ namespace 꽫
             Guid d = Guid.Empty;
             bool success = false;
             System.Net.HttpStatusCode statusCode;
-            꽀.꽊 bodyResult = null;
+            꽀.RespostaRestServico bodyResult = null;
 
             try
             {
@@ -296,7 +296,7 @@ namespace 꽫
             Guid d = Guid.Empty;
             bool success = false;
             System.Net.HttpStatusCode statusCode;
-            꽀.꽊 bodyResult = null;
+            꽀.RespostaRestServico bodyResult = null;
 
             try
             {
@@ -344,7 +344,7 @@ namespace 꽫
         /// If the header is missing or not a valid Guid, the result is Guid.Empty. A null response
         /// also falls into the catch.
         /// </summary>
-        private static Guid GetCallId(꽀.꽊 response)
+        private static Guid GetCallId(꽀.RespostaRestServico response)
         {
             Guid r = Guid.Empty;
 

@@ -48,14 +48,14 @@ namespace 꾈
         /// Overload for the installment payload; the payload type alone picks this overload over
         /// the processing one.
         /// </summary>
-        private 꽀.꾇 EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꾗.꽀 data)
+        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꾗.꽀 data)
         { // parcela
             this.Status.꽀(gv.꼩꽼(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
             // The path argument is not used here; the route comes from the first argument of this
             // call.
-            꽀.꾇 r = this.ModuloDranenex.Post<꼻.꼻꾗.꽀>(gv.꼩꽵(), data, true, q_Header, true);
+            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.꼻꾗.꽀>(gv.꼩꽵(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
@@ -63,12 +63,12 @@ namespace 꾈
         /// Overload for the processing payload, with its own route, built the same way as the
         /// installment request.
         /// </summary>
-        private 꽀.꾇 EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꽯 data)
+        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꽯 data)
         { // processamento
             this.Status.꽀(gv.꽎꽒(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
-            꽀.꾇 r = this.ModuloDranenex.Post<꼻.꼻꽯>(gv.꼩꼹(), data, true, q_Header, true);
+            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.꼻꽯>(gv.꼩꼹(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
@@ -103,7 +103,7 @@ namespace 꾈
                 {
                     // The instance is discarded; only its constructor's effects are wanted.
                     _ = new 꼻.꼻꼾(this.Status, this._nomeUsuario, this._sybase);
-                    꽀.꾇 r = this.EnviaRequisicao(this._authorization, this._path, data);
+                    꽀.ResultadoOperacao r = this.EnviaRequisicao(this._authorization, this._path, data);
                     switch (r.꼻())
                     {
                         // A conflict is logged and counted as success, so processing still runs.
@@ -167,7 +167,7 @@ namespace 꾈
                 if (data != null)
                 {
                     _ = new 꼻.꼻꼾(this.Status, this._nomeUsuario, this._sybase);
-                    꽀.꾇 r = this.EnviaRequisicao(this._authorization, this._path, data);
+                    꽀.ResultadoOperacao r = this.EnviaRequisicao(this._authorization, this._path, data);
                     switch (r.꼻())
                     {
                         case 409:

@@ -256,7 +256,7 @@ namespace 꽫
         public static bool Post(
             string dataPath,
             object body,
-            out global::꽀.꽊 responseData,
+            out global::꽀.RespostaRestServico responseData,
             out HttpStatusCode responseStatusCode,
             꽷꽚 token,
             WebHeaderCollection headers = null)
@@ -310,7 +310,7 @@ namespace 꽫
         public static bool Delete(
             string dataPath,
             object enterprise,
-            out global::꽀.꽊 responseData,
+            out global::꽀.RespostaRestServico responseData,
             out HttpStatusCode responseStatusCode,
             꽷꽚 token,
             WebHeaderCollection headers = null)

@@ -9,9 +9,9 @@ namespace 꽷
     /// </summary>
     public class GarveLiaHttp : 꽫꾂
     {
-        public 꽀.꽲 CreateRequest(string endpoint, string token, 꽀.꽲.EMethod method, 꽫.꽫꼽 idAgencyKeys = null)
+        public 꽀.RequisicaoRestServico CreateRequest(string endpoint, string token, 꽀.RequisicaoRestServico.EMethod method, 꽫.꽫꼽 idAgencyKeys = null)
         {
-            꽀.꽲 webRequestModel = base.꽀(endpoint, token, method);
+            꽀.RequisicaoRestServico webRequestModel = base.꽀(endpoint, token, method);
 
             // Without keys, the request is sent with no key header.
             if (idAgencyKeys != null)
@@ -32,7 +32,7 @@ namespace 꽷
         /// <param name="idAgencyKeys">Dados da chave de integração com o Garvelia.</param>
         /// <returns>Caso seja true esta em funcionamento, caso false está indisponível</returns>
         public bool IsOnline(string url, string token, 꽫.꽫꼽 idAgencyKeys) =>
-            this.CreateRequest(url, token, global::꽀.꽲.EMethod.GET, idAgencyKeys).꽋(string.Empty).꽀() == HttpStatusCode.OK;
+            this.CreateRequest(url, token, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys).꽋(string.Empty).꽀() == HttpStatusCode.OK;
 
         /// <summary>
         /// Faz um GET positivo para o endpoint desejado configurado no sistema GarveLia.
@@ -47,7 +47,7 @@ namespace 꽷
         public T Get<T>(string url, string dataPath, 꽫.꽫꼽 idAgencyKeys, out HttpStatusCode responseStatusCode, WebHeaderCollection headers = null)
         {
             // Monta a requisição
-            var request = this.CreateRequest(url, dataPath, global::꽀.꽲.EMethod.GET, idAgencyKeys);
+            var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys);
             // Headers are set before the extra headers are added, so the caller's headers go onto
             // the same collection.
             request.꾈(꽫꽈.꽀());
@@ -88,7 +88,7 @@ namespace 꽷
             WebHeaderCollection headers = null,
             string encoding = "iso-8859-1") where T : new()
         {
-            var request = this.CreateRequest(url, dataPath, global::꽀.꽲.EMethod.POST, idAgencyKeys);
+            var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.POST, idAgencyKeys);
             request.꽫(a.gv.꽋꽽());
 
             // The body is serialized with default Json.NET settings.
@@ -146,14 +146,14 @@ namespace 꽷
             string url,
             string dataPath,
             object body,
-            out 꽀.꽊 data,
+            out 꽀.RespostaRestServico data,
             out HttpStatusCode responseStatusCode,
             꽫.꽫꼽 idAgencyKeys = null,
             WebHeaderCollection headers = null)
         {
             data = null;
 
-            var request = this.CreateRequest(url, dataPath, global::꽀.꽲.EMethod.POST, idAgencyKeys);
+            var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.POST, idAgencyKeys);
             request.꽫(a.gv.꽋꽽());
             request.꼨(a.gv.꼴꾕());
             request.꾈(꽫꽈.꽀());
@@ -212,7 +212,7 @@ namespace 꽷
             string url,
             string dataPath,
             object body,
-            out 꽀.꽊 data,
+            out 꽀.RespostaRestServico data,
             out HttpStatusCode responseStatusCode,
             꽫.꽫꼽 idAgencyKeys = null,
             WebHeaderCollection headers = null)
@@ -222,7 +222,7 @@ namespace 꽷
             // O Garvelia requisita que o body seja enviado como url. ex www.test.com/path/564asdqwe
             var endpoint = dataPath + a.gv.꼻꽲() + body.ToString();
 
-            var request = this.CreateRequest(url, endpoint, global::꽀.꽲.EMethod.DELETE, idAgencyKeys);
+            var request = this.CreateRequest(url, endpoint, global::꽀.RequisicaoRestServico.EMethod.DELETE, idAgencyKeys);
             request.꽫(a.gv.꽋꽽());
 
             request.꾈(꽫꽈.꽀());

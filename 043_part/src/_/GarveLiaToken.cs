@@ -25,7 +25,7 @@ namespace 꽫
         public static bool TryGetAccessCode(string dataPath, out string tokenGarveLia)
         {
             // Sent without an agency key header.
-            var request = _http.꽀(_urlToken, dataPath, global::꽀.꽲.EMethod.GET);
+            var request = _http.꽀(_urlToken, dataPath, global::꽀.RequisicaoRestServico.EMethod.GET);
             request.꾈(꽫꽈.꽀());
 
             // Only exactly OK counts as success; tokenGarveLia is filled by the call no matter

@@ -119,7 +119,7 @@ namespace 꼻
             var lSearch = pCodScritorio + xmlHonorarioSpIk + gv.꼠꼝();
             var lComparacao = pCodScritorio + xmlComparacaoHonorarioSp;
 
-            꽀.꾇 objRetorno = new 꽀.꾇(false);
+            꽀.ResultadoOperacao objRetorno = new 꽀.ResultadoOperacao(false);
 
             string integrationKey = gv.꽵();
 

@@ -88,7 +88,7 @@ namespace 꼻
             var lSearch = pCodScritorio + tabela0;
             var lComparacao = pCodScritorio + tabela1;
 
-            var objRetorno = new 꽀.꾇(false);
+            var objRetorno = new 꽀.ResultadoOperacao(false);
 
             var objUD = new 꽋.꽋꽋(_us, _cn);
             objUD.꼻(lComparacao);

@@ -317,7 +317,7 @@ return verificadorBase.꽒();
 
 private void SincronizarConfiguracao()
 {
-꽀.꽊 response;
+꽀.RespostaRestServico response;
 꽷.꽷꼿 salvadorRotina = new 꽷.꽷꼿();
 AtendimentoRepositorio persistencia = new AtendimentoRepositorio(this.conexao);
 if (this.ultimaSincronizacao.HasValue)
@@ -336,7 +336,7 @@ else
 configuracao = new 꽷.꽷꼬().꽒();
 if (configuracao != null && configuracao.꾈() != null && configuracao.꾅() != null)
 {
-꽀.꽲 HttpService1 = salvadorRotina.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, Valor.꾃꽁(), 꽀.꽲.EMethod.GET, configuracao.꾈());
+꽀.RequisicaoRestServico HttpService1 = salvadorRotina.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, Valor.꾃꽁(), 꽀.RequisicaoRestServico.EMethod.GET, configuracao.꾈());
 HttpService1.꽫(Valor.꽋꽽());
 HttpService1.꾈(꽫꽈.꽀());
 response = HttpService1.꽋(Valor.꽵());

@@ -64,7 +64,7 @@ namespace 꼻
 
         public void Execute()
         {
-            꽀.꾇 localReturnX = new 꽀.꾇();
+            꽀.ResultadoOperacao localReturnX = new 꽀.ResultadoOperacao();
             try
             {
                 if (dbConnect() &&
@@ -240,12 +240,12 @@ namespace 꼻
         /// any other return code the result is false and carries the code and the server message as
         /// text.
         /// </summary>
-        private 꽀.꾇 createTableXml(string xmlModel)
+        private 꽀.ResultadoOperacao createTableXml(string xmlModel)
         {
             XmlReturns returnCode;
             string msgReturned;
             string returned;
-            꽀.꾇 localReturn = new 꽀.꾇();
+            꽀.ResultadoOperacao localReturn = new 꽀.ResultadoOperacao();
             // The sync session must be valid before the call; if it cannot be made valid the
             // request is not sent.
             localReturn.꽀(syncRun());
@@ -328,9 +328,9 @@ namespace 꼻
         /// Reads the migration stage the server holds. The server stage is copied into both Stage
         /// and AgentStage, so updateQueue compares it against both local columns.
         /// </summary>
-        private 꽀.꾇 runGetGorXml()
+        private 꽀.ResultadoOperacao runGetGorXml()
         {
-            꽀.꾇 returnedDX = createTableXml(a.gv.꽦꾃());
+            꽀.ResultadoOperacao returnedDX = createTableXml(a.gv.꽦꾃());
             if (returnedDX.꽀())
             {
                 XmlNode xmlNode = (XmlNode)returnedDX.꼨();
@@ -366,13 +366,13 @@ namespace 꼻
         /// sent as its own message, and the loop stops at the first failed send. The result is that
         /// of the last request made.
         /// </summary>
-        private 꽀.꾇 touchQueueLogXml(Estagio stage, List<꼻꽃> errors = null)
+        private 꽀.ResultadoOperacao touchQueueLogXml(Estagio stage, List<꼻꽃> errors = null)
         {
             // The stage is sent as its numeric value, e.g. SincronizacaoDAErro becomes "5".
             string xmlModel = a.gv.꽦꽗().Replace(a.gv.꽦꽮(),
                 Convert.ToInt32(stage).ToString());
 
-            꽀.꾇 returnedDX = createTableXml(xmlModel);
+            꽀.ResultadoOperacao returnedDX = createTableXml(xmlModel);
             if (returnedDX.꽀())
             {
                 switch (stage)
@@ -406,9 +406,9 @@ namespace 꼻
         /// Asks the server for the last catalog sequence and replaces the payload with it as a
         /// long; a body node without that child throws.
         /// </summary>
-        private 꽀.꾇 getLastCatalogSequence()
+        private 꽀.ResultadoOperacao getLastCatalogSequence()
         {
-            꽀.꾇 returnedDX = createTableXml(a.gv.꽦꽦());
+            꽀.ResultadoOperacao returnedDX = createTableXml(a.gv.꽦꽦());
             if (returnedDX.꽀())
             {
                 long idReturned =
@@ -427,12 +427,12 @@ namespace 꼻
         /// run inside Execute's transaction, since every write is committed or rolled back
         /// together.
         /// </summary>
-        private 꽀.꾇 updateQueue(MigrationQueue queue)
+        private 꽀.ResultadoOperacao updateQueue(MigrationQueue queue)
         {
             bool isToUpdateDatabase;
             long rollbackControlId;
-            꽀.꾇 localReturnX = new 꽀.꾇();
-            꽀.꾇 stepReturnX;
+            꽀.ResultadoOperacao localReturnX = new 꽀.ResultadoOperacao();
+            꽀.ResultadoOperacao stepReturnX;
             MigrationQueue dbQueueDX;
 
             List<꼻꽃> errorReturned = null;
@@ -604,12 +604,12 @@ namespace 꼻
         /// and only when it changed. A server failure is logged and returned, so Execute rolls the
         /// local write back.
         /// </summary>
-        private 꽀.꾇 touchQueueRevert(MigrationQueue newQueue, MigrationQueue actualQueue,
+        private 꽀.ResultadoOperacao touchQueueRevert(MigrationQueue newQueue, MigrationQueue actualQueue,
             bool isToUpdateDatabase, List<꼻꽃> errorReturned)
         {
             touchDb(a.gv.꽦꾑() + getStageDesc(newQueue.AgentStage) +
                     a.gv.꽦꼱() + getStageDesc(newQueue.Stage), Estagio.SemMigracaoCadastrada);
-            꽀.꾇 localReturnX = new 꽀.꾇();
+            꽀.ResultadoOperacao localReturnX = new 꽀.ResultadoOperacao();
             localReturnX.꽀(touchQueue(newQueue));
             if (localReturnX.꽀())
             {
@@ -681,7 +681,7 @@ namespace 꼻
         /// code 2 after the AgenteRollbackIniciado command runs, and -1 with the error when that
         /// command fails. Stages not listed return success without running anything.
         /// </summary>
-        private 꽀.꾇 touchQueueLog(Estagio stage, Estagio lastStage)
+        private 꽀.ResultadoOperacao touchQueueLog(Estagio stage, Estagio lastStage)
         {
             bool logIt;
             int useDestinationLog;
@@ -703,7 +703,7 @@ namespace 꼻
 
             logIt = true;
 
-            꽀.꾇 localReturnX = new 꽀.꾇();
+            꽀.ResultadoOperacao localReturnX = new 꽀.ResultadoOperacao();
 
             // Each flag selects a part of the command: table logging, destination, stage logging,
             // stage destination and sequence logging. They are written into the command as 0 or 1.
@@ -1158,9 +1158,9 @@ namespace 꼻
         /// Checks local data, runs the first sync, then reads the last catalog sequence. Each
         /// failure replaces the payload with a one-entry error list so updateQueue can report it.
         /// </summary>
-        private 꽀.꾇 syncDataCheck()
+        private 꽀.ResultadoOperacao syncDataCheck()
         {
-            꽀.꾇 returnX = new 꽀.꾇();
+            꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao();
             returnX.꽀(checkLocalData());
             if (returnX.꽀())
             {
@@ -1208,9 +1208,9 @@ namespace 꼻
         /// entry, and any row makes the result false. Reuses dbManager as left by the previous
         /// query and only swaps its command, so the earlier TableName is kept.
         /// </summary>
-        private 꽀.꾇 RunDaSync(DestinationType destiny = DestinationType.DorleVex)
+        private 꽀.ResultadoOperacao RunDaSync(DestinationType destiny = DestinationType.DorleVex)
         {
-            꽀.꾇 returnX = new 꽀.꾇(true);
+            꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao(true);
             List<꼻꽃> queueCreateTable = new List<꼻꽃>();
             string commandText =
                 global::꽀.꽴.꾈(destiny);

@@ -83,7 +83,7 @@ namespace 꽒
 
             var signature = 꼨.꼨꼰.꽀(key);
             
-            var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.꽲.EMethod.POST, new 꽫.꽫꼽(signature));
+            var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.RequisicaoRestServico.EMethod.POST, new 꽫.꽫꼽(signature));
             
             request.꼨(Encoding.UTF8.BodyName);
             request.꾈(꽫.꽫꽈.꽀());
@@ -101,7 +101,7 @@ namespace 꽒
             do
             {
 
-                꽀.꽊 response = request.꽋(string.Format(a.gv.꽤꽈(), page));
+                꽀.RespostaRestServico response = request.꽋(string.Format(a.gv.꽤꽈(), page));
 
                 // A missing response or any status other than 200 aborts the whole import with the
                 // response text or a fallback message.

@@ -182,7 +182,7 @@ namespace 꼨
                 docConsulta = docDestino;
             }
 
-            global::꽀.꽊 consultaCPF = (global::꽀.꽊)ObtemRespostaAutorizacao(docConsulta, estadoOrigem).꼨();
+            global::꽀.RespostaRestServico consultaCPF = (global::꽀.RespostaRestServico)ObtemRespostaAutorizacao(docConsulta, estadoOrigem).꼨();
 
             // Order recording is attempted only on HTTP 200; short-circuit evaluation keeps it
             // from running otherwise.
@@ -194,9 +194,9 @@ namespace 꼨
             return false;
         }
 
-        public global::꽀.꾇 ObtemRespostaAutorizacao(string documento, string conteudo)
+        public global::꽀.ResultadoOperacao ObtemRespostaAutorizacao(string documento, string conteudo)
         {
-            global::꽀.꾇 _response = new global::꽀.꾇();
+            global::꽀.ResultadoOperacao _response = new global::꽀.ResultadoOperacao();
             global::꽷.꽷꼿 cliente = new global::꽷.꽷꼿();
 
             global::꽫.꽫꼽 corpo = new global::꽫.꽫꼽(conteudo);
@@ -207,15 +207,15 @@ namespace 꼨
                 corpo = null;
             }
 
-            global::꽀.꽲 responseApi = cliente.꽀(documento,
+            global::꽀.RequisicaoRestServico responseApi = cliente.꽀(documento,
                                    a.gv.꽵(),
-                                   global::꽀.꽲.EMethod.GET,
+                                   global::꽀.RequisicaoRestServico.EMethod.GET,
                                    corpo);
 
             responseApi.꽫(a.gv.꼴꼾());
             responseApi.꾈(global::꽫.꽫꽈.꽀());
 
-            global::꽀.꽊 respostaApi = responseApi.꽋(a.gv.꽵());
+            global::꽀.RespostaRestServico respostaApi = responseApi.꽋(a.gv.꽵());
             _response.꽀(respostaApi);
             return _response;
         }

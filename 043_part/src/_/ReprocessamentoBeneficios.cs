@@ -135,10 +135,10 @@ namespace 꼨
                 .Replace(a.gv.꼫꽺(), valor.ToString().Replace(a.gv.꽎(), a.gv.꼻꽊()))
                 .Replace(a.gv.꼫꼞(), codigo.ToString());
 
-            꽲 requisicao = cliente.꽀(
+            RequisicaoRestServico requisicao = cliente.꽀(
             global::꽫.GarveLiaApi.UrlBlueMoonApp,
             corpo,
-            꽲.EMethod.PUT,
+            RequisicaoRestServico.EMethod.PUT,
             configuracao
             );
 

@@ -90,11 +90,11 @@ namespace 꽋
         /// Executa a transmissão da requisição 
         /// </summary>
         /// <returns>Se a transmissão ocorreu com sucesso</returns>
-        public 꽀.꾇 Transmit()
+        public 꽀.ResultadoOperacao Transmit()
         {
             try
             {
-                꽀.꾇 oResult = new 꽀.꾇(false);
+                꽀.ResultadoOperacao oResult = new 꽀.ResultadoOperacao(false);
                 // POST and PUT share one path; GET falls through and returns the initial
                 // unsuccessful result.
                 switch (this.Request.Method)
@@ -115,16 +115,16 @@ namespace 꽋
             {
                 // Any exception becomes an unsuccessful result carrying the message, so callers
                 // never see a throw.
-                꽀.꾇 oResult = new 꽀.꾇();
+                꽀.ResultadoOperacao oResult = new 꽀.ResultadoOperacao();
                 oResult.꽀(false);
                 oResult.꽀(ex.Message);
                 return oResult;
             }
         }
 
-        private 꽀.꾇 SendPatch()
+        private 꽀.ResultadoOperacao SendPatch()
         {
-            꽀.꾇 oResult;
+            꽀.ResultadoOperacao oResult;
 
             WebHeaderCollection oWebHeaderCollection = new WebHeaderCollection();
 
@@ -154,10 +154,10 @@ namespace 꽋
             }
 
             // Token failure returns a plain unsuccessful result with no message.
-            return new 꽀.꾇(false);
+            return new 꽀.ResultadoOperacao(false);
         }
 
-        private 꽀.꾇 SendPost()
+        private 꽀.ResultadoOperacao SendPost()
         {
             return this.Send(this.Request.Uri, this.Request.Body, this.Request.Method);
         }
@@ -165,21 +165,21 @@ namespace 꽋
         /// <summary>
         /// Method defaults to POST; PUT arrives through SendPost with its own method passed along.
         /// </summary>
-        private 꽀.꾇 Send(string uri, string body, Method method = Method.POST)
+        private 꽀.ResultadoOperacao Send(string uri, string body, Method method = Method.POST)
         {
-            꽀.꾇 oTokenReturnBase = this.GetToken();
+            꽀.ResultadoOperacao oTokenReturnBase = this.GetToken();
 
             if (oTokenReturnBase.꽀())
             {
                 꽷.꽷꽂 oRestCertification = (꽷.꽷꽂)oTokenReturnBase.꼨();
 
-                oTokenReturnBase = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, (꽀.꽲.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
+                oTokenReturnBase = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, (꽀.RequisicaoRestServico.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
                 oTokenReturnBase = this.HandleResponse(oTokenReturnBase, oRestCertification);
             }
             return oTokenReturnBase;
         }
 
-        private 꽀.꾇 GetToken()
+        private 꽀.ResultadoOperacao GetToken()
         {
             return this.꽫(this.Certification);
         }
@@ -202,11 +202,11 @@ namespace 꽋
             return oResult;
         }
 
-        private 꽀.꾇 HandleResponse(꽀.꾇 oResult, 꽷.꽷꽂 oRestCertification)
+        private 꽀.ResultadoOperacao HandleResponse(꽀.ResultadoOperacao oResult, 꽷.꽷꽂 oRestCertification)
         {
             if (oResult.꽀())
             {
-                꽀.꽊 oResponseResult = (꽀.꽊)oResult.꼨();
+                꽀.RespostaRestServico oResponseResult = (꽀.RespostaRestServico)oResult.꼨();
                 this.꽀(this.꽫(oResponseResult));
                 switch (oResponseResult.꽀())
                 {

@@ -85,12 +85,12 @@ namespace 꽇
                     {
                         return GeneralReturns.Error;
                     }
-                    global::꽀.꾇 retorno = this.ClienteOnvio().꽀(
+                    global::꽀.ResultadoOperacao retorno = this.ClienteOnvio().꽀(
                         MontarUrl(cursor),
                         string.Empty,
-                        global::꽀.꽲.EMethod.GET,
+                        global::꽀.RequisicaoRestServico.EMethod.GET,
                         true);
-                    global::꽀.꽊 resposta = retorno.꼨() as global::꽀.꽊;
+                    global::꽀.RespostaRestServico resposta = retorno.꼨() as global::꽀.RespostaRestServico;
                     if (!retorno.꽀())
                     {
                         return this.TratarFalha(
@@ -164,8 +164,8 @@ namespace 꽇
         }
 
         private GeneralReturns TratarFalha(
-            global::꽀.꾇 retorno,
-            global::꽀.꽊 resposta)
+            global::꽀.ResultadoOperacao retorno,
+            global::꽀.RespostaRestServico resposta)
         {
             // Signals the failure to the component before the status is classified.
             if (base.꽷() != null)

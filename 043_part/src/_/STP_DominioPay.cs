@@ -318,14 +318,14 @@ namespace 꼨
     {
         private readonly global::꽷.꽷꼿 requestFactory = new global::꽷.꽷꼿();
 
-        public global::꽀.꾇 꽀(string url)
+        public global::꽀.ResultadoOperacao 꽀(string url)
         {
             var callbackAuthorization = new 꽫.꽫꼽(this.꽀());
-            var request = requestFactory.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, url, global::꽀.꽲.EMethod.GET, callbackAuthorization);
+            var request = requestFactory.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, url, global::꽀.RequisicaoRestServico.EMethod.GET, callbackAuthorization);
             request.꽫(a.gv.꽋꽽());
             request.꾈(꽫.꽫꽈.꽀());
             var executeAsync = request.꽋(a.gv.꽵());
-            var response = new global::꽀.꾇();
+            var response = new global::꽀.ResultadoOperacao();
             response.꽀(executeAsync);
             return response;
         }
@@ -629,7 +629,7 @@ namespace 꼨
             var client = new 꼨꼡();
             // The call is synchronous. Any status other than OK, or a result that does not match
             // the expected value, ends with false.
-            var response = (global::꽀.꽊)client.꽀(url).꼨();
+            var response = (global::꽀.RespostaRestServico)client.꽀(url).꼨();
             if (response.꽀() == HttpStatusCode.OK)
             {
                 var company = JsonConvert.DeserializeObject<꼨꼮>(response.꽫());

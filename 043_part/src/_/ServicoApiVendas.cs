@@ -13,18 +13,18 @@ namespace 꽋
         /// Nested result objects: the outer one carries the token, and the inner one carries the
         /// HTTP response.
         /// </summary>
-        public 꾇 Requisitar(string url, string corpo, 꽲.EMethod metodo, bool renovarToken = true)
+        public ResultadoOperacao Requisitar(string url, string corpo, RequisicaoRestServico.EMethod metodo, bool renovarToken = true)
         {
-            꾇 jo = 꾅();
+            ResultadoOperacao jo = 꾅();
             if (jo.꽀())
             {
-                꽊 retorno;
+                RespostaRestServico retorno;
                 꽷꽂 token = (꽷꽂)jo.꼨();
 
                 jo = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
                 if (jo.꽀())
                 {
-                    retorno = (꽊)jo.꼨();
+                    retorno = (RespostaRestServico)jo.꼨();
 
                     switch (retorno.꽀())
                     {

@@ -57,7 +57,7 @@ namespace 꼻
             
             Int64 iTotalCommits = 0;
 
-            꽀.꾇 oCastIDResult;
+            꽀.ResultadoOperacao oCastIDResult;
             꽷.꽷꽂 oCastIDService;
 
             IResult = GeneralReturns.Success;
@@ -223,7 +223,7 @@ namespace 꼻
             
             Int64 iTotalCommits = 0;
             
-            꽀.꾇 oCastIDResult;
+            꽀.ResultadoOperacao oCastIDResult;
             꽷.꽷꽂 oCastIDService;
 
             string sDownloadPath;
@@ -355,7 +355,7 @@ namespace 꼻
                                             // This result is local to the row, so a failed request
                                             // here does not affect the orchestrator result used
                                             // elsewhere.
-                                            꽀.꾇 iOnvio_POST_response = new 꽀.꾇();
+                                            꽀.ResultadoOperacao iOnvio_POST_response = new 꽀.ResultadoOperacao();
                                             if (vbACBr == false)
                                             {
                                                 bIsSuccess = RequestXml(consultaBancoBuscaArquivoNFe, viCodigoNota, false, oCastIDService,
@@ -818,13 +818,13 @@ namespace 꼻
         /// save failures return true and mark the outcome only through result.
         /// </summary>
         private Boolean RequestXml(string xmlContent, Int32 notaCodigo, Boolean isHint, 꽷.꽷꽂 castIDService, ref Int64 totalCommits, 
-            ref GeneralReturns result, ref 꽀.꾇 requestResult)
+            ref GeneralReturns result, ref 꽀.ResultadoOperacao requestResult)
         {
             // The same GET is sent through the orchestrator. The content string is passed as the
             // request argument, and the other arguments are left empty.
             requestResult = CallROrchestrator.꽀(
                 xmlContent,
-                global::꽀.꽲.EMethod.GET, 
+                global::꽀.RequisicaoRestServico.EMethod.GET, 
                 castIDService, 
                 a.gv.꽵(), 
                 a.gv.꽵(),
@@ -833,7 +833,7 @@ namespace 꼻
 
             if (requestResult.꽀())
             {
-                꽀.꽊 response = (꽀.꽊)requestResult.꼨();
+                꽀.RespostaRestServico response = (꽀.RespostaRestServico)requestResult.꼨();
 
                 if (oLogEvents.꽀() == ExecutionGroup.API)
                 {
@@ -844,7 +844,7 @@ namespace 꼻
                     {
                         requestResult = CallROrchestrator.꽀(
                     xmlContent,
-                    global::꽀.꽲.EMethod.GET, 
+                    global::꽀.RequisicaoRestServico.EMethod.GET, 
                     castIDService, 
                     a.gv.꽵(), 
                     a.gv.꽵(),
@@ -853,7 +853,7 @@ namespace 꼻
 
                         // The retried response replaces the first one, so the checks below see
                         // only the result of the retry.
-                        response = (꽀.꽊)requestResult.꼨();
+                        response = (꽀.RespostaRestServico)requestResult.꼨();
                     }
                 }
 
@@ -1254,7 +1254,7 @@ namespace 꼻
             
             Int64 iTotalCommits = 0;
 
-            꽀.꾇 oCastIDResult;
+            꽀.ResultadoOperacao oCastIDResult;
             꽷.꽷꽂 oCastIDService;
 
             IResult = GeneralReturns.Success;

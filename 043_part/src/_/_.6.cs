@@ -253,14 +253,14 @@ namespace 꽷
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request
                 // created (꽇.꽇꼷.UltimoRecursoCriado); the name 꼲() is the client's log here.
                 string encontro = ((global::꽇.꽇꼷)this.꽇()).UltimoRecursoCriado();
-                꽀.꾇 payload;
+                꽀.ResultadoOperacao payload;
                 if (!string.IsNullOrEmpty(encontro))
                 {
-                    payload = this.꽇().꽀(encontro, strCallBack, global::꽀.꽲.EMethod.PUT);
+                    payload = this.꽇().꽀(encontro, strCallBack, global::꽀.RequisicaoRestServico.EMethod.PUT);
                 }
                 else
                 {
-                    payload = new 꽀.꾇(true);
+                    payload = new 꽀.ResultadoOperacao(true);
                     this.꼨꼛.꽀(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (payload.꽀())

@@ -404,9 +404,9 @@ namespace 꽷
         /// value is already present or when the base flag tested below is false, and POST
         /// otherwise. Delete always becomes DELETE.
         /// </summary>
-        public global::꽀.꽲.EMethod 꼴()
+        public global::꽀.RequisicaoRestServico.EMethod 꼴()
         {
-            global::꽀.꽲.EMethod res;
+            global::꽀.RequisicaoRestServico.EMethod res;
             switch(base.꼨())
             {
                 case ActionType.Insert:
@@ -415,15 +415,15 @@ namespace 꽷
                     // record.
                     if (this.꽀() || !base.꾅().꼠())
                     {
-                        res = global::꽀.꽲.EMethod.PUT;
+                        res = global::꽀.RequisicaoRestServico.EMethod.PUT;
                     }
                     else
                     {
-                        res = global::꽀.꽲.EMethod.POST;
+                        res = global::꽀.RequisicaoRestServico.EMethod.POST;
                     }
                     break;
                 case ActionType.Delete:
-                    res = global::꽀.꽲.EMethod.DELETE;
+                    res = global::꽀.RequisicaoRestServico.EMethod.DELETE;
                     break;
                 // Any other action, including updates and queries, falls here.
                 default:
@@ -432,11 +432,11 @@ namespace 꽷
                     // the request stays a plain GET.
                     if (global::꽀.EventLogServico.꼨꾗 && base.꾅().꾈() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().꽵()))
                     {
-                        res = global::꽀.꽲.EMethod.POST;
+                        res = global::꽀.RequisicaoRestServico.EMethod.POST;
                     }
                     else
                     {
-                        res = global::꽀.꽲.EMethod.GET;
+                        res = global::꽀.RequisicaoRestServico.EMethod.GET;
                     }
                     break;
             }

@@ -100,7 +100,7 @@ namespace 꽷
             var keyParty = gv.꽵();
             var token = gv.꽵();
 
-            꽀.꾇 oParser;
+            꽀.ResultadoOperacao oParser;
             // The relative path is resolved against the configured base. Under standard Uri rules,
             // a base without a trailing slash has its last segment replaced.
             var uri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
@@ -148,7 +148,7 @@ namespace 꽷
 
             data = json.ToString();
 
-            oParser = dranenexApi.꽀(@"post/document", data, global::꽀.꽲.EMethod.POST);
+            oParser = dranenexApi.꽀(@"post/document", data, global::꽀.RequisicaoRestServico.EMethod.POST);
             if (oParser.꽀())
             {
                 generalReturn = GeneralReturns.Success;
@@ -245,7 +245,7 @@ namespace 꽷
             GeneralReturns generalReturn;
             var json = new JObject { { gv.꾅꼴(), document.꽿().XmlFileIdDranenex }, { @"folderId", document.꽿().XmlFolderIdDranenex }, { @"name", gv.꼳꽤() } };
             var data = json.ToString();
-            var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.꽲.EMethod.POST);
+            var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.RequisicaoRestServico.EMethod.POST);
 
             if (oParser.꽀())
             {
@@ -289,7 +289,7 @@ namespace 꽷
 
                     var j = new JObject { { @"annotations", jArray } };
                     var dataUp = j.ToString();
-                    var oParser = dranenexApi.꽀(gv.꼳꼘(), dataUp, global::꽀.꽲.EMethod.POST);
+                    var oParser = dranenexApi.꽀(gv.꼳꼘(), dataUp, global::꽀.RequisicaoRestServico.EMethod.POST);
                     if (oParser.꽀())
                     {
                         generalReturn = GeneralReturns.Success;

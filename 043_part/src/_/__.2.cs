@@ -332,8 +332,8 @@ namespace 꽷
         private GeneralReturns SendFile(string filePath, string description, DataRow row)
         {
             GeneralReturns result = GeneralReturns.None;
-            꽀.꽲 credentials;
-            꽀.꽊 response;
+            꽀.RequisicaoRestServico credentials;
+            꽀.RespostaRestServico response;
             int statusCode;
             꽀.꽻 messages = new 꽀.꽻();
 
@@ -346,7 +346,7 @@ namespace 꽷
 
             try
             {
-                credentials = new 꽀.꽲(a.gv.꼣꾖());
+                credentials = new 꽀.RequisicaoRestServico(a.gv.꼣꾖());
                 // Credentials must be filled by the base class before they are logged or used. The
                 // upload call on 305 relies on this.
                 this.SetGlobalConfigs(ref credentials);

@@ -73,7 +73,7 @@ namespace 꽒
                 {
                     // A successful DELETE and the local confirmation are separate steps. If the
                     // update fails after the call, the API has already been notified.
-                    Requisitar<string, object>(a.gv.꾋꼦() + item.꽀(), global::꽀.꽲.EMethod.DELETE, null);
+                    Requisitar<string, object>(a.gv.꾋꼦() + item.꽀(), global::꽀.RequisicaoRestServico.EMethod.DELETE, null);
                     AtualizarMonitoramento(item.꽫(), item.꽀(), StatusMonitoramentoEnum.CancelamentoConfirmado, StatusChaveMonitoramentoEnum.Cancelado);
                     Log.꽀(a.gv.꾋꽆() + item.꽀() + a.gv.꾋꽏(), 1L, 0L, SolutionCodes.None);
                 }
@@ -189,7 +189,7 @@ namespace 꽒
                     // ObterConvencoesMonitoradas, which asks the API for everything.
                     convencoesProcessar = Requisitar<object, List<꽒꽱>>(
                         a.gv.꾋꽐() + convencaoMonitorada.꽥꽹,
-                        global::꽀.꽲.EMethod.GET,
+                        global::꽀.RequisicaoRestServico.EMethod.GET,
                         null,
                         a.gv.꾋꼾() + convencaoMonitorada.꽥꽜.ToString(a.gv.꼻꽕()));
 
@@ -557,7 +557,7 @@ namespace 꽒
             {
                 try
                 {
-                    var convencaoESocial = Requisitar<꽒꾏, 꽒꽳>(a.gv.꾋꽧(), global::꽀.꽲.EMethod.POST, convencaoPendente);
+                    var convencaoESocial = Requisitar<꽒꾏, 꽒꽳>(a.gv.꾋꽧(), global::꽀.RequisicaoRestServico.EMethod.POST, convencaoPendente);
                     // The id from the API response is the one stored, not the local one. The
                     // status set here is the one 꽀 picks up at the end of this method.
                     AtualizarMonitoramento(convencaoPendente.꽸꽪, convencaoESocial.꽥꽟, StatusMonitoramentoEnum.PendentePrimeiroSincronismo, StatusChaveMonitoramentoEnum.Processado);
@@ -1481,7 +1481,7 @@ namespace 꽒
         /// <summary>
         /// Executa uma requisição autenticada na API e retorna o conteúdo da resposta.
         /// </summary>
-        private TRetorno Requisitar<TEnvio, TRetorno>(string url, global::꽀.꽲.EMethod metodo, TEnvio corpo, params string[] parametros)
+        private TRetorno Requisitar<TEnvio, TRetorno>(string url, global::꽀.RequisicaoRestServico.EMethod metodo, TEnvio corpo, params string[] parametros)
         {
             // The token is requested again only when none is cached. Every call then uses whatever
             // token is present.
@@ -1572,7 +1572,7 @@ namespace 꽒
                         throw new Exception(a.gv.꽐꽑());
                     }
 
-                    var instrumentos = Requisitar<object, List<꽒꾎>>(a.gv.꽐꽂(), global::꽀.꽲.EMethod.GET, null, a.gv.꽐꾄() + sindicato.꽀(), a.gv.꽐꼬() + codigoCliente);
+                    var instrumentos = Requisitar<object, List<꽒꾎>>(a.gv.꽐꽂(), global::꽀.RequisicaoRestServico.EMethod.GET, null, a.gv.꽐꾄() + sindicato.꽀(), a.gv.꽐꼬() + codigoCliente);
                     Log.꽀(string.Format(a.gv.꽐꽭(), sindicato.꽀(), instrumentos.Count), 1L, 0L, SolutionCodes.None);
 
                     InserirInstrumentos(sindicato, instrumentos);
@@ -1774,11 +1774,11 @@ namespace 꽒
         {
             var (urlServidor, usandoPadrao) = ObterUrlServidor(ServidorApp01);
             var url = urlServidor + endpoint + a.gv.꽇꽴() + string.Join(a.gv.꽇꾾(), parametros);
-            global::꽀.꽊 resposta = null;
+            global::꽀.RespostaRestServico resposta = null;
 
             try
             {
-                var requisicao = new global::꽀.꽲(url, global::꽀.꽲.EMethod.GET);
+                var requisicao = new global::꽀.RequisicaoRestServico(url, global::꽀.RequisicaoRestServico.EMethod.GET);
                 requisicao.꼻(a.gv.꾃꽦(), GerarChaveAcesso(usandoPadrao));
                 requisicao.꾈(global::꽫.꽫꽈.꽀());
                 // A non-OK status raises an exception, but `resposta` is already set by then, so

@@ -84,7 +84,7 @@ namespace 꾈
         /// Traduz status HTTP em resultado de API (pagina consumida) ou falha transitoria.
         /// 200 OK, 201 Created, 202 Accepted e 204 No Content confirmam que a pagina foi atendida.
         /// </summary>
-        public static bool RespostaSucesso(꽊 resposta)
+        public static bool RespostaSucesso(RespostaRestServico resposta)
         {
             // A null response means the request never produced a reply and counts as failure.
             if (resposta == null) return false;
@@ -207,7 +207,7 @@ namespace 꾈
         {
             // The previous cursor is kept to detect an API that keeps returning the same cursor.
             string cursorAnterior = cursor;
-            꽊 resposta = this.Enviar(MontarUriEventos(sessao.RehydrationId, cursorAnterior), 꽲.EMethod.GET, token, gv.꽵());
+            RespostaRestServico resposta = this.Enviar(MontarUriEventos(sessao.RehydrationId, cursorAnterior), RequisicaoRestServico.EMethod.GET, token, gv.꽵());
 
             if (!RespostaSucesso(resposta))
             {
@@ -271,7 +271,7 @@ namespace 꾈
             string corpo = JsonConvert.SerializeObject(new AtualizaOrigemInformacoes.CursorOffset() { Offset = ultimaData.ToString(gv.꾔꼜()) });
             this.Registrar(gv.꼩꽋() + corpo.Length.ToString() + gv.꼩꽰() + corpo);
 
-            꽊 resposta = this.Enviar(gv.꼩꾅(), 꽲.EMethod.POST, token, corpo);
+            RespostaRestServico resposta = this.Enviar(gv.꼩꾅(), RequisicaoRestServico.EMethod.POST, token, corpo);
             if (!RespostaSucesso(resposta))
             {
                 this.Registrar(gv.꼩꼲() + DescreverStatus(resposta) + gv.꼩꽿() + DescreverCorpo(resposta));
@@ -289,7 +289,7 @@ namespace 꾈
         {
             try
             {
-                this.Enviar(gv.꼩꾉() + idSincronizacao, 꽲.EMethod.DELETE, token, gv.꽵());
+                this.Enviar(gv.꼩꾉() + idSincronizacao, RequisicaoRestServico.EMethod.DELETE, token, gv.꽵());
             }
             catch (Exception ex)
             {
@@ -305,7 +305,7 @@ namespace 꾈
         {
             try
             {
-                꽊 resposta = this.Enviar(gv.꼩꼵().Replace(gv.꼩꾐(), idEvento), 꽲.EMethod.PUT, token, gv.꽵());
+                RespostaRestServico resposta = this.Enviar(gv.꼩꼵().Replace(gv.꼩꾐(), idEvento), RequisicaoRestServico.EMethod.PUT, token, gv.꽵());
                 if (RespostaSucesso(resposta))
                 {
                     return true;
@@ -321,9 +321,9 @@ namespace 꾈
             }
         }
 
-        private 꽊 Enviar(string url, 꽲.EMethod metodo, 꽫꼽 token, string corpo = "")
+        private RespostaRestServico Enviar(string url, RequisicaoRestServico.EMethod metodo, 꽫꼽 token, string corpo = "")
         {
-            꽲 requisicao = this.clienteHttp.꽀(global::꽫.GarveLiaApi.UrlGarveLia, url, metodo, token);
+            RequisicaoRestServico requisicao = this.clienteHttp.꽀(global::꽫.GarveLiaApi.UrlGarveLia, url, metodo, token);
             requisicao.꽒(gv.꽋꽽());
             requisicao.꽫(gv.꽋꽽());
             requisicao.꾈(global::꽫.꽫꽈.꽀());
@@ -393,7 +393,7 @@ namespace 꾈
             return token != null && token.꽋() && token.꾈() != null && token.꾅() != null;
         }
 
-        private static string DescreverStatus(꽊 response)
+        private static string DescreverStatus(RespostaRestServico response)
         {
             if (response == null)
             {
@@ -413,7 +413,7 @@ namespace 꾈
             return gv.꼩꽍();
         }
 
-        private static string DescreverCorpo(꽊 response)
+        private static string DescreverCorpo(RespostaRestServico response)
         {
             if (response == null)
             {

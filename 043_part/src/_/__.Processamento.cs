@@ -401,7 +401,7 @@ namespace 꽷
                                 SolutionCodes.None);
                             var gateway = new 꽷꽆(ObterLogger(), ObterMultiConexao());
 
-                            꽀.꾇 retornoGateway = gateway.꽀(json);
+                            꽀.ResultadoOperacao retornoGateway = gateway.꽀(json);
                             if (retornoGateway.꽀())
                             {
                                 // Status 400 is treated as a business rejection: it produces a

@@ -89,10 +89,10 @@ namespace 꽷
             string fnSolicitationXML = a.gv.꽵();
             string statusMonitoramento = (a.gv.꼣꽽() + idOportunidade);
 
-            꽀.꽲 APIConfigs = new 꽀.꽲(a.gv.꼣꽘());
+            꽀.RequisicaoRestServico APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽘());
             SetGlobalConfigs(ref APIConfigs);
 
-            꽀.꽊 ResultRequest = APIConfigs.꽋(idOportunidade.ToString());
+            꽀.RespostaRestServico ResultRequest = APIConfigs.꽋(idOportunidade.ToString());
 
             if (ResultRequest.꽀() == HttpStatusCode.OK)
             {
@@ -163,13 +163,13 @@ namespace 꽷
             // With no card references the result is Error, even though nothing was attempted.
             if (CardsIDs.Count > 0)
             {
-                꽀.꽲 APIConfigs;
-                꽀.꽊 ResultRequest;
+                꽀.RequisicaoRestServico APIConfigs;
+                꽀.RespostaRestServico ResultRequest;
                 foreach (long IdIssue in CardsIDs)
                 {
                     // Placeholders in the URL template are replaced with the request id and the
                     // card id.
-                    APIConfigs = new 꽀.꽲(a.gv.꼣꽴().Replace(a.gv.꼣꾕(), oportunidade.ToString()).Replace(a.gv.꼣꽬(), IdIssue.ToString()));
+                    APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽴().Replace(a.gv.꼣꾕(), oportunidade.ToString()).Replace(a.gv.꼣꽬(), IdIssue.ToString()));
                     SetGlobalConfigs(ref APIConfigs);
                     ResultRequest = APIConfigs.꽋(a.gv.꽵());
 
@@ -228,9 +228,9 @@ namespace 꽷
         {
             GeneralReturns comando = GeneralReturns.Error;
 
-            꽀.꽲 APIConfigs = new 꽀.꽲(a.gv.꼣꽝());
+            꽀.RequisicaoRestServico APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽝());
             SetGlobalConfigs(ref APIConfigs);
-            꽀.꽊 ResultRequest = APIConfigs.꽋(oportunidade.ToString());
+            꽀.RespostaRestServico ResultRequest = APIConfigs.꽋(oportunidade.ToString());
 
             if (ResultRequest.꽀() == HttpStatusCode.OK)
             {

@@ -347,7 +347,7 @@ namespace 꽷 {
         /// With no settings, the default Newtonsoft serializer is used, so null members are written
         /// as JSON null. Pass settings to change that, for example to drop nulls from a patch.
         /// </summary>
-        protected 꽀.꾇 EnviarRequisicao(object conteudo, String endereco, Method metodo, JsonSerializerSettings configuracoes = null) {
+        protected 꽀.ResultadoOperacao EnviarRequisicao(object conteudo, String endereco, Method metodo, JsonSerializerSettings configuracoes = null) {
             String json = configuracoes == null ? JsonConvert.SerializeObject(conteudo) : JsonConvert.SerializeObject(conteudo, configuracoes);
             꽋.꽋꽫 cliente = GetCliente();
             꽷꽰 requisicao = new 꽷꽰();

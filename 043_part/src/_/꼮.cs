@@ -56,7 +56,7 @@ namespace 꽀
         /// Passed by ref, so the caller keeps the same configuration object with the token and pipe
         /// id applied.
         /// </summary>
-        protected void SetGlobalConfigs(ref 꽲 oConfigurations)
+        protected void SetGlobalConfigs(ref RequisicaoRestServico oConfigurations)
         {
             //TOKEN
             oConfigurations.꼻(a.gv.꽫꽋(), this.sqnTokenPipefy);

@@ -29,19 +29,19 @@ namespace 꼻
         /// <summary>
         /// Authenticates with the campaign service; the result succeeds when a token came back.
         /// </summary>
-        public global::꽀.꾇 꼨()
+        public global::꽀.ResultadoOperacao 꼨()
         {
-            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(Texto(0), Texto(1), global::꽀.꽲.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(Texto(0), Texto(1), global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꽫(a.gv.꽋꽽());
             pedido.꼻(Texto(2));
-            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
             bool autenticado = resposta.꽀() == System.Net.HttpStatusCode.OK;
             if (autenticado)
             {
                 this.token = new 꽫.꽫꼽(resposta.꽫());
             }
 
-            global::꽀.꾇 retorno = new global::꽀.꾇(autenticado);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(autenticado);
             retorno.꽀((long)resposta.꽀());
             return retorno;
         }
@@ -73,11 +73,11 @@ namespace 꼻
             string corpo = JsonConvert.SerializeObject(itens);
             File.WriteAllText(Path.Combine(this.caminhoLog, caminho.Replace('/', '_') + DateTime.Now.ToString("yyyyMMddHHmmss") + ".json"), corpo);
 
-            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(Texto(0), caminho, global::꽀.꽲.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(Texto(0), caminho, global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꽫(a.gv.꽋꽽());
             pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.token));
             pedido.꼻(corpo);
-            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
             if (resposta.꽀() != System.Net.HttpStatusCode.OK)
             {
                 this.log.꽀(Texto(9) + caminho + " - " + resposta.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);

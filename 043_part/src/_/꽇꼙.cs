@@ -48,8 +48,8 @@ namespace 꽇
                     }
                     long id = Convert.ToInt64(linha[0]);
 
-                    global::꽀.꾇 retorno = this.EnviarRequisicao(conteudo, endereco, Method.PATCH);
-                    global::꽀.꽊 resposta = retorno.꼨() as global::꽀.꽊;
+                    global::꽀.ResultadoOperacao retorno = this.EnviarRequisicao(conteudo, endereco, Method.PATCH);
+                    global::꽀.RespostaRestServico resposta = retorno.꼨() as global::꽀.RespostaRestServico;
                     this.GravarRequisicao(Guid.NewGuid(), endereco, Newtonsoft.Json.JsonConvert.SerializeObject(conteudo),
                         resposta != null ? resposta.꽫() : retorno.꽫(), Method.PATCH, retorno.꽀() ? 1L : 2L);
                     if (retorno.꽀())

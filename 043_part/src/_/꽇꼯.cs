@@ -24,9 +24,9 @@ namespace 꽇
         private bool usarSessaoCompartilhada;
 
         protected abstract atendimento.Enums.GeneralReturns 꽀(out string conteudo);
-        protected abstract bool 꽀(꽀.꽊 dsMessage);
+        protected abstract bool 꽀(꽀.RespostaRestServico dsMessage);
         protected abstract atendimento.Enums.GeneralReturns 꽀(System.Net.HttpStatusCode httpStatusCode, int serviceUnavailableRetryCount, out bool repeatRequest);
-        protected abstract 꽀.꽲.EMethod 꾈();
+        protected abstract 꽀.RequisicaoRestServico.EMethod 꾈();
 
         protected int 꽷() { return this.tempoEspera; }
 
@@ -174,7 +174,7 @@ namespace 꽇
                     do
                     {
                         repetir = false;
-                        꽀.꾇 resposta = this.꽀(conteudo);
+                        꽀.ResultadoOperacao resposta = this.꽀(conteudo);
                         if (resposta.꽀())
                         {
                             System.Net.HttpStatusCode httpStatusCode = (System.Net.HttpStatusCode)(int)resposta.꼻();
@@ -209,7 +209,7 @@ namespace 꽇
         protected bool 꽀(out 꽷.꽷꽂 requisicao)
         {
             requisicao = null;
-            꽀.꾇 retorno = this.꽫(base.꽷());
+            꽀.ResultadoOperacao retorno = this.꽫(base.꽷());
             if (retorno.꽀())
             {
                 requisicao = (꽷.꽷꽂)retorno.꼨();
@@ -217,11 +217,11 @@ namespace 꽇
             return retorno.꽀();
         }
 
-        protected 꽀.꾇 꽀(string conteudo)
+        protected 꽀.ResultadoOperacao 꽀(string conteudo)
         {
             // Starts as a failed result with code -1, so the caller skips status handling when no
             // request could be loaded.
-            꽀.꾇 retorno = new 꽀.꾇(false);
+            꽀.ResultadoOperacao retorno = new 꽀.ResultadoOperacao(false);
             retorno.꽀(-1L);
             retorno.꽀((object)null);
             꽷.꽷꽂 requisicao;
@@ -235,7 +235,7 @@ namespace 꽇
                     {
                         this.꼲().꽀(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.꽉)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
-                    꽀.꽊 mensagem = (꽀.꽊)retorno.꼨();
+                    꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.꼨();
                     if (this.꽀(mensagem))
                     {
                         if (mensagem.꽫() != string.Empty)

@@ -30,7 +30,7 @@ namespace 꽇
         /// fails when there is none or it gets no token (the base's 꾅() is the group events;
         /// callers reach it through ((꽫.꽫꼞)this).꾅()).
         /// </summary>
-        public new global::꽀.꾇 꾅() => base.꽫(this.꽿꾆);
+        public new global::꽀.ResultadoOperacao 꾅() => base.꽫(this.꽿꾆);
 
         /// <summary>
         /// The address of the resource the last successful request created (its Location
@@ -45,9 +45,9 @@ namespace 꽇
         /// resource named by the last argument. The result carries the HTTP status as its code and,
         /// when the API answered 2xx, the answer read as 꼻.꼻꼫.
         /// </summary>
-        public global::꽀.꾇 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
+        public global::꽀.ResultadoOperacao 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
         {
-            global::꽀.꾇 retorno = new global::꽀.꾇(false);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(false);
             꽷.꽷꽂 conta = this.ContaComToken();
             if (conta == null)
             {
@@ -55,7 +55,7 @@ namespace 꽇
                 return retorno;
             }
 
-            global::꽀.꽲 pedido = this.NovoPedido(this.Endereco() + recurso, global::꽀.꽲.EMethod.POST, conta, null);
+            global::꽀.RequisicaoRestServico pedido = this.NovoPedido(this.Endereco() + recurso, global::꽀.RequisicaoRestServico.EMethod.POST, conta, null);
             string campos = JsonConvert.SerializeObject(new System.Collections.Generic.Dictionary<string, string>
             {
                 { "id", identificadorDocumento },
@@ -63,7 +63,7 @@ namespace 꽇
                 { "transfer", tipoTransferencia.ToString() },
                 { "annotation", anotacao ?? string.Empty },
             });
-            global::꽀.꽊 resposta = pedido.꽀(arquivo, string.Empty, string.Empty, campos, "POST");
+            global::꽀.RespostaRestServico resposta = pedido.꽀(arquivo, string.Empty, string.Empty, campos, "POST");
             retorno.꽀((long)(int)resposta.꽀());
             if (Sucesso(resposta.꽀()))
             {
@@ -107,17 +107,17 @@ namespace 꽇
         }
 
         /// <summary>Sends a data object to a resource of the API (JSON).</summary>
-        public global::꽀.꾇 꽀(string recurso, string corpo, global::꽀.꽲.EMethod metodo)
+        public global::꽀.ResultadoOperacao 꽀(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo)
         {
             return this.꽀(recurso, corpo, metodo, null);
         }
 
         /// <summary>
         /// Sends a data object to a resource of the API (JSON), with extra headers when given. The
-        /// result succeeds on a 2xx answer and carries the answer (꽀.꽊); a refused token is
+        /// result succeeds on a 2xx answer and carries the answer (꽀.RespostaRestServico); a refused token is
         /// renewed and the object sent again once.
         /// </summary>
-        public global::꽀.꾇 꽀(string recurso, string corpo, global::꽀.꽲.EMethod metodo, WebHeaderCollection cabecalhos)
+        public global::꽀.ResultadoOperacao 꽀(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, WebHeaderCollection cabecalhos)
         {
             return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, 0);
         }
@@ -136,7 +136,7 @@ namespace 꽇
         /// for the status (404 RecordNotFound, 409 ConflictedInsertion, 429 RateLimitExceeded, any
         /// other Error), and the answer's text is kept as the job's error message.
         /// </summary>
-        protected virtual void 꽀(global::꽀.꾇 execucao, global::꽀.꽊 resposta, 꽷.꽷꽂 conta)
+        protected virtual void 꽀(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.꽷꽂 conta)
         {
             execucao.꽀(false);
             GeneralReturns codigo;
@@ -174,9 +174,9 @@ namespace 꽇
                 return GeneralReturns.InvalidLogin;
             }
 
-            global::꽀.꽲.EMethod metodo = string.IsNullOrEmpty(corpo) ? global::꽀.꽲.EMethod.GET : global::꽀.꽲.EMethod.POST;
-            global::꽀.꾇 envio = base.꽀(this.Endereco(), metodo, conta, this.Recurso(), corpo, parametros, tipoConteudo);
-            global::꽀.꽊 retorno = (global::꽀.꽊)envio.꼨();
+            global::꽀.RequisicaoRestServico.EMethod metodo = string.IsNullOrEmpty(corpo) ? global::꽀.RequisicaoRestServico.EMethod.GET : global::꽀.RequisicaoRestServico.EMethod.POST;
+            global::꽀.ResultadoOperacao envio = base.꽀(this.Endereco(), metodo, conta, this.Recurso(), corpo, parametros, tipoConteudo);
+            global::꽀.RespostaRestServico retorno = (global::꽀.RespostaRestServico)envio.꼨();
             resposta = retorno.꽫();
 
             switch (retorno.꽀())
@@ -207,23 +207,23 @@ namespace 꽇
             }
         }
 
-        private global::꽀.꾇 EnviarObjeto(string recurso, string corpo, global::꽀.꽲.EMethod metodo, WebHeaderCollection cabecalhos, int tentativa)
+        private global::꽀.ResultadoOperacao EnviarObjeto(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, WebHeaderCollection cabecalhos, int tentativa)
         {
             꽷.꽷꽂 conta = this.ContaComToken();
             if (conta == null)
             {
-                global::꽀.꾇 semConta = new global::꽀.꾇(false);
+                global::꽀.ResultadoOperacao semConta = new global::꽀.ResultadoOperacao(false);
                 semConta.꽀((long)GeneralReturns.AbortRequest);
                 return semConta;
             }
 
-            global::꽀.꽲 pedido = this.NovoPedido(this.Endereco() + recurso, metodo, conta, cabecalhos);
+            global::꽀.RequisicaoRestServico pedido = this.NovoPedido(this.Endereco() + recurso, metodo, conta, cabecalhos);
             if (!string.IsNullOrEmpty(corpo))
             {
                 pedido.꼻(corpo);
             }
-            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
-            global::꽀.꾇 retorno = new global::꽀.꾇(Sucesso(resposta.꽀()));
+            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(Sucesso(resposta.꽀()));
             retorno.꽀((object)resposta);
             retorno.꽀((long)(int)resposta.꽀());
 
@@ -252,9 +252,9 @@ namespace 꽇
             return retorno;
         }
 
-        private global::꽀.꽲 NovoPedido(string endereco, global::꽀.꽲.EMethod metodo, 꽷.꽷꽂 conta, WebHeaderCollection cabecalhos)
+        private global::꽀.RequisicaoRestServico NovoPedido(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.꽷꽂 conta, WebHeaderCollection cabecalhos)
         {
-            global::꽀.꽲 pedido = new global::꽀.꽲(endereco, metodo);
+            global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco, metodo);
             pedido.꽫("application/json");
             pedido.꽒("application/json");
             pedido.꼨(System.Text.Encoding.UTF8.BodyName);
@@ -276,11 +276,11 @@ namespace 꽇
         /// <summary>The account with its token, or null when there is none or it gets no token.</summary>
         private 꽷.꽷꽂 ContaComToken()
         {
-            global::꽀.꾇 sessao = this.꾅();
+            global::꽀.ResultadoOperacao sessao = this.꾅();
             return sessao.꽀() ? (꽷.꽷꽂)sessao.꼨() : null;
         }
 
-        private void GuardarRecurso(global::꽀.꽊 resposta)
+        private void GuardarRecurso(global::꽀.RespostaRestServico resposta)
         {
             object local;
             this.ultimoRecurso = resposta.꼨() != null && resposta.꼨().TryGetValue("Location", out local) && local != null

@@ -117,14 +117,14 @@ namespace 꽇
         {
             var retorno = GeneralReturns.Error;
             var modelo = new 꽋.꽋꾑();
-            꽀.꽊 resposta;
+            꽀.RespostaRestServico resposta;
             string json;
             // The row is serialized to JSON and sent with PUT. On success, the id returned by the
             // platform is written back to the partner control row.
             modelo.꽀(linha, out json, false);
 
-            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.꽲.EMethod.PUT, true);
-            resposta = (꽀.꽊)requisicao.꼨();
+            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
+            resposta = (꽀.RespostaRestServico)requisicao.꼨();
 
             if (requisicao.꽀())
             {
@@ -324,11 +324,11 @@ namespace 꽇
         {
             var retorno = GeneralReturns.Error;
             var modelo = new global::TorreTro.Utilidades.MetodosContador();
-            꽀.꽊 resposta;
+            꽀.RespostaRestServico resposta;
             string json;
             modelo.GerarJson(linha, out json, false);
-            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.꽲.EMethod.PUT, true);
-            resposta = (꽀.꽊)requisicao.꼨();
+            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
+            resposta = (꽀.RespostaRestServico)requisicao.꼨();
             if (requisicao.꽀())
             {
                 var conteudo = JsonConvert.DeserializeObject<꾈.꾈꽙>(resposta.꽫());
@@ -439,8 +439,8 @@ namespace 꽇
                                 // The query URL takes the stored platform id and the company
                                 // identifier from the row.
                                 string url = this.MontarUrlConsulta(linha[a.gv.꾇꾗()].ToString(), linha[a.gv.꾇꽯()].ToString());
-                                var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.꽲.EMethod.GET, false);
-                                var resposta = (꽀.꽊)requisicao.꼨();
+                                var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, false);
+                                var resposta = (꽀.RespostaRestServico)requisicao.꼨();
                                 var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.꽫());
                                 // The returned code and message are written to the row before
                                 // success is decided, so failures are persisted too.
@@ -543,8 +543,8 @@ namespace 꽇
 
                 string json;
                 this.꼨꽛.꽀(comando, out json, false);
-                var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.꽲.EMethod.POST, true);
-                var resposta = (꽀.꽊)requisicao.꼨();
+                var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
+                var resposta = (꽀.RespostaRestServico)requisicao.꼨();
 
                 if (requisicao.꽀())
                 {
@@ -607,7 +607,7 @@ namespace 꽇
         /// </summary>
         /// <param name="resposta"></param>
         /// <param name="mensagemRetornoErro"></param>
-        private void LogarRetorno(꽀.꽊 resposta, string mensagemRetornoErro = "Falha ao enviar a Empresa para o Onvio")
+        private void LogarRetorno(꽀.RespostaRestServico resposta, string mensagemRetornoErro = "Falha ao enviar a Empresa para o Onvio")
         {
             var erro = JsonConvert.DeserializeObject<꾈.꾈꼤>(resposta.꽫());
             // When the error list is not empty, only its first entry is used. Its code text adds a
@@ -762,7 +762,7 @@ namespace 꽇
         {
             return this.꽷().꽀(a.gv.꾇꽕()
                 , a.gv.꽵()
-                , global::꽀.꽲.EMethod.PUT, false).꽀();
+                , global::꽀.RequisicaoRestServico.EMethod.PUT, false).꽀();
         }
 
         #endregion

@@ -26,7 +26,7 @@ namespace 꽋
             return atendimento.Enums.GeneralReturns.Success;
         }
 
-        protected override bool 꽀(꽀.꽊 dsMessage)
+        protected override bool 꽀(꽀.RespostaRestServico dsMessage)
         {
             try
             {
@@ -69,9 +69,9 @@ namespace 꽋
             return approvingObject.꽰();
         }
 
-        protected override 꽀.꽲.EMethod 꾈()
+        protected override 꽀.RequisicaoRestServico.EMethod 꾈()
         {
-            return global::꽀.꽲.EMethod.GET;
+            return global::꽀.RequisicaoRestServico.EMethod.GET;
         }
 
         protected override atendimento.Enums.GeneralReturns 꽀(System.Net.HttpStatusCode httpStatusCode, int serviceUnavailableRetryCount, out bool repeatRequest)

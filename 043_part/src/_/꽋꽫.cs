@@ -10,23 +10,23 @@ namespace 꽋
     /// </summary>
     public class 꽋꽫 : 꽇.꽇꼷
     {
-        private global::꽀.꾇 ultimoRetorno;
+        private global::꽀.ResultadoOperacao ultimoRetorno;
 
         public void 꽀(global::꽷.꽷꽰 requisicao)
         {
-            global::꽀.꽲.EMethod metodo;
+            global::꽀.RequisicaoRestServico.EMethod metodo;
             switch (requisicao.Metodo)
             {
-                case Method.GET: metodo = global::꽀.꽲.EMethod.GET; break;
-                case Method.PUT: metodo = global::꽀.꽲.EMethod.PUT; break;
-                case Method.DELETE: metodo = global::꽀.꽲.EMethod.DELETE; break;
-                default: metodo = global::꽀.꽲.EMethod.POST; break;
+                case Method.GET: metodo = global::꽀.RequisicaoRestServico.EMethod.GET; break;
+                case Method.PUT: metodo = global::꽀.RequisicaoRestServico.EMethod.PUT; break;
+                case Method.DELETE: metodo = global::꽀.RequisicaoRestServico.EMethod.DELETE; break;
+                default: metodo = global::꽀.RequisicaoRestServico.EMethod.POST; break;
             }
             this.ultimoRetorno = this.꽀(requisicao.Endereco, requisicao.Corpo, metodo, true);
         }
 
         /// <summary>The result of the last request sent (null before the first).</summary>
-        public global::꽀.꾇 꽿()
+        public global::꽀.ResultadoOperacao 꽿()
         {
             return this.ultimoRetorno;
         }

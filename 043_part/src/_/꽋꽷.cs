@@ -27,7 +27,7 @@ namespace 꽋
         /// <summary>
         /// Always true, so response bodies are never read.
         /// </summary>
-        protected override bool 꽀(꽀.꽊 dsMessage)
+        protected override bool 꽀(꽀.RespostaRestServico dsMessage)
         {
             return true;
         }
@@ -96,7 +96,7 @@ namespace 꽋
             return generalReturns;
         }
 
-        protected override 꽀.꽲.EMethod 꾈()
+        protected override 꽀.RequisicaoRestServico.EMethod 꾈()
         {
             return ((꽷.꽷꽅)this).꽷().꼴();
         }

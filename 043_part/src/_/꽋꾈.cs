@@ -33,7 +33,7 @@ namespace 꽋
             return objetoRequisicaoProcessarAguardandoResposta.꽀(jsonPostAguardandoResposta, out dsMensagemErro, true);
         }
 
-        protected override bool 꽀(꽀.꽊 dsMessage)
+        protected override bool 꽀(꽀.RespostaRestServico dsMessage)
         {
             try
             {
@@ -130,7 +130,7 @@ namespace 꽋
             return result;
         }
 
-        protected override 꽀.꽲.EMethod 꾈()
+        protected override 꽀.RequisicaoRestServico.EMethod 꾈()
         {
             return ((꽷.꽷꽅)this).꽷().꼴();
         }

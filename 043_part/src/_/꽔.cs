@@ -151,7 +151,7 @@ namespace 꽀
             string resposta;
             try
             {
-                꽲 requisicao = new 꽲(꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                RequisicaoRestServico requisicao = new RequisicaoRestServico(꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
                 requisicao.꼻("ps_sessao=" + 꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 resposta = requisicao.꽋(string.Empty).꽫();

@@ -56,7 +56,7 @@ namespace 꽫
         /// </summary>
         public void 꽀(int segundos) => this.espera = segundos;
 
-        public int 꽫(global::꽀.꽊 resposta)
+        public int 꽫(global::꽀.RespostaRestServico resposta)
         {
             object valor;
             if (resposta != null && resposta.꼨() != null && resposta.꼨().TryGetValue(Texto(0), out valor))
@@ -87,7 +87,7 @@ namespace 꽫
         /// The account for the job, with its token: the result carries the account, and fails when
         /// there is none or it gets no token.
         /// </summary>
-        public global::꽀.꾇 꽫(꽷.꽷꽁 parametros)
+        public global::꽀.ResultadoOperacao 꽫(꽷.꽷꽁 parametros)
         {
             꽷.꽷꽂 conta = this.꽫();
             if (conta != null && conta.꾈() == null)
@@ -95,7 +95,7 @@ namespace 꽫
                 conta.꽀((WebHeaderCollection)null, a.gv.꽒꽃());
             }
 
-            global::꽀.꾇 retorno = new global::꽀.꾇(conta != null && conta.꾈() != null);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(conta != null && conta.꾈() != null);
             retorno.꽀((object)conta);
             return retorno;
         }
@@ -125,11 +125,11 @@ namespace 꽫
 
         /// <summary>
         /// Sends a request with the account's token; the result succeeds once a response came back
-        /// and carries it (꽀.꽊) with its status code.
+        /// and carries it (꽀.RespostaRestServico) with its status code.
         /// </summary>
-        public global::꽀.꾇 꽀(string endereco, global::꽀.꽲.EMethod metodo, 꽷.꽷꽂 conta, string caminho, string corpo, string parametros, string tipoConteudo)
+        public global::꽀.ResultadoOperacao 꽀(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.꽷꽂 conta, string caminho, string corpo, string parametros, string tipoConteudo)
         {
-            global::꽀.꽲 pedido = new global::꽀.꽲(endereco + caminho, metodo);
+            global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco + caminho, metodo);
             pedido.꽫(tipoConteudo);
             pedido.꼨(Encoding.UTF8.BodyName);
             pedido.꾈(꽫꽈.꽀());
@@ -142,8 +142,8 @@ namespace 꽫
                 pedido.꼻(corpo);
             }
 
-            global::꽀.꽊 resposta = pedido.꽋(parametros);
-            global::꽀.꾇 retorno = new global::꽀.꾇(true);
+            global::꽀.RespostaRestServico resposta = pedido.꽋(parametros);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
             retorno.꽀((object)resposta);
             retorno.꽀((long)resposta.꽀());
             return retorno;

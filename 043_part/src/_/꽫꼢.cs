@@ -9,10 +9,10 @@ namespace 꽫
     {
         public bool 꽀(string documento)
         {
-            global::꽀.꽲 requisicao = new global::꽀.꽲(Texto(0), global::꽀.꽲.EMethod.POST);
+            global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
             requisicao.꽫("application/json");
             requisicao.꼻(documento);
-            global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
             int codigo = (int)resposta.꽀();
             return codigo >= 200 && codigo < 300;
         }

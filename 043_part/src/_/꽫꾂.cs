@@ -10,21 +10,21 @@ namespace 꽫
     /// </summary>
     public class 꽫꾂
     {
-        public global::꽀.꽲 꽀(string endereco, string caminho, global::꽀.꽲.EMethod metodo)
+        public global::꽀.RequisicaoRestServico 꽀(string endereco, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo)
         {
-            return new global::꽀.꽲(endereco + caminho, metodo);
+            return new global::꽀.RequisicaoRestServico(endereco + caminho, metodo);
         }
 
-        public HttpStatusCode 꽀(global::꽀.꽲 requisicao, out string conteudo)
+        public HttpStatusCode 꽀(global::꽀.RequisicaoRestServico requisicao, out string conteudo)
         {
-            global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
             conteudo = resposta.꽫();
             return resposta.꽀();
         }
 
-        public T 꽀<T>(global::꽀.꽲 requisicao, out HttpStatusCode status)
+        public T 꽀<T>(global::꽀.RequisicaoRestServico requisicao, out HttpStatusCode status)
         {
-            global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
             status = resposta.꽀();
             if (status == HttpStatusCode.OK || status == HttpStatusCode.Created || status == HttpStatusCode.Accepted)
             {

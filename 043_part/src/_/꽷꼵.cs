@@ -25,8 +25,8 @@ namespace 꽷
             sucesso = false;
             try
             {
-                global::꽀.꽲 requisicao = new global::꽀.꽲(Texto(0) + guidCliente.ToString(), global::꽀.꽲.EMethod.GET);
-                global::꽀.꽊 resposta = requisicao.꽋(string.Empty);
+                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(Texto(0) + guidCliente.ToString(), global::꽀.RequisicaoRestServico.EMethod.GET);
+                global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
                 if (resposta.꽀() != System.Net.HttpStatusCode.OK)
                 {
                     return new List<꽷꼺>();

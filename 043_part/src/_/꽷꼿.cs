@@ -4,15 +4,15 @@ namespace 꽷
     /// Written from its callers (MonitorServico, __.27.cs, __.29.cs, BenefitManifestProcessor,
     /// PayrollEntryImporter, ProcessadorPedidoTransporte, ReprocessamentoBeneficios,
     /// STP_DominioPay): the factory of the GarveLia/BlueMoon requests. 꽀(base, path, method,
-    /// authorization) gives the request (꽀.꽲) for base + path with the authorization header when
+    /// authorization) gives the request (꽀.RequisicaoRestServico) for base + path with the authorization header when
     /// a token is given (as the REST clients send it, 꽫.꽫꼞); 꽀(base, path, method, body) gives
     /// it with the body. The callers then set the content type, body and parameters.
     /// </summary>
     public class 꽷꼿
     {
-        public global::꽀.꽲 꽀(string enderecoBase, string caminho, global::꽀.꽲.EMethod metodo, global::꽫.꽫꼽 autorizacao)
+        public global::꽀.RequisicaoRestServico 꽀(string enderecoBase, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo, global::꽫.꽫꼽 autorizacao)
         {
-            global::꽀.꽲 requisicao = new global::꽀.꽲(enderecoBase + caminho, metodo);
+            global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(enderecoBase + caminho, metodo);
             if (autorizacao != null)
             {
                 requisicao.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), autorizacao));
@@ -20,9 +20,9 @@ namespace 꽷
             return requisicao;
         }
 
-        public global::꽀.꽲 꽀(string enderecoBase, string caminho, global::꽀.꽲.EMethod metodo, string corpo)
+        public global::꽀.RequisicaoRestServico 꽀(string enderecoBase, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo, string corpo)
         {
-            global::꽀.꽲 requisicao = new global::꽀.꽲(enderecoBase + caminho, metodo);
+            global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(enderecoBase + caminho, metodo);
             if (!string.IsNullOrEmpty(corpo))
             {
                 requisicao.꼻(corpo);

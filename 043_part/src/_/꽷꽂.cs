@@ -63,7 +63,7 @@ namespace 꽷
         /// </summary>
         public void 꽀(WebHeaderCollection cabecalhos, string codificacao)
         {
-            global::꽀.꽲 pedido = new 꽫.꽫꾂().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.꽲.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꼻(string.Format(Texto(1), this.nome, this.segredo));
             pedido.꼨(codificacao);
             pedido.꽫(a.gv.꽋꽽());
@@ -72,7 +72,7 @@ namespace 꽷
                 pedido.꾈().Add(cabecalhos);
             }
 
-            global::꽀.꽊 resposta = pedido.꽋(a.gv.꽵());
+            global::꽀.RespostaRestServico resposta = pedido.꽋(a.gv.꽵());
             if (resposta.꽀() == HttpStatusCode.OK)
             {
                 JObject corpo = JObject.Parse(resposta.꽫());

@@ -4,7 +4,7 @@ namespace 꽷
 {
     /// <summary>
     /// Written from its caller (__.Processamento.cs): sends a payment request (its JSON) to the
-    /// payments API through 꽇.PaymentsApiClient and returns the client's result (꽀.꾇). The path of
+    /// payments API through 꽇.PaymentsApiClient and returns the client's result (꽀.ResultadoOperacao). The path of
     /// the payments resource is not in the project, so sending fails there.
     /// </summary>
     public class 꽷꽆
@@ -18,7 +18,7 @@ namespace 꽷
             this.conexao = conexao;
         }
 
-        public global::꽀.꾇 꽀(string json)
+        public global::꽀.ResultadoOperacao 꽀(string json)
         {
             return new 꽇.PaymentsApiClient(false, this.registro).Post(Texto(0), json);
         }

@@ -50,7 +50,7 @@ namespace 꽷
         /// </summary>
         public void 꼨()
         {
-            global::꽀.꾇 sessao = this.꽫(this.꽿꾆);
+            global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
             global::꽀.꼶.꽫(!sessao.꽀());
         }
 
@@ -62,8 +62,8 @@ namespace 꽷
         public string 꽀(string endereco, string corpo, bool autenticado, bool repetir)
         {
             꽷꽂 conta = autenticado ? this.꽫() : null;
-            global::꽀.꾇 retorno = this.꽀(endereco, global::꽀.꽲.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-            global::꽀.꽊 resposta = (global::꽀.꽊)retorno.꼨();
+            global::꽀.ResultadoOperacao retorno = this.꽀(endereco, global::꽀.RequisicaoRestServico.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
+            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             if (resposta.꽀() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
             {
                 return this.꽀(endereco, corpo, autenticado, false);
@@ -73,18 +73,18 @@ namespace 꽷
 
         /// <summary>
         /// Sends a request to the address with the account's token when autenticado is set, and
-        /// returns the result: it succeeds for a 2xx answer and carries the answer (꽀.꽊) and its
+        /// returns the result: it succeeds for a 2xx answer and carries the answer (꽀.RespostaRestServico) and its
         /// status code; a refused token is renewed and the request sent again once.
         /// </summary>
-        public global::꽀.꾇 꽀(string endereco, string corpo, global::꽀.꽲.EMethod metodo, bool autenticado)
+        public global::꽀.ResultadoOperacao 꽀(string endereco, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, bool autenticado)
         {
             꽷꽂 conta = autenticado ? this.꽫() : null;
-            global::꽀.꾇 retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-            global::꽀.꽊 resposta = (global::꽀.꽊)retorno.꼨();
+            global::꽀.ResultadoOperacao retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
+            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             if (resposta.꽀() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))
             {
                 retorno = this.꽀(endereco, metodo, this.꽫(), string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-                resposta = (global::꽀.꽊)retorno.꼨();
+                resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             }
             int codigo = (int)resposta.꽀();
             retorno.꽀(codigo >= 200 && codigo < 300);

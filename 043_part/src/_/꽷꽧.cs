@@ -32,20 +32,20 @@ namespace 꽷
         /// Posts to a service of the instance: the file at caminhoArquivo when enviarArquivo is
         /// set, with the headers given. (The last flag is false in every call.)
         /// </summary>
-        public global::꽀.꾇 꽀(string servico, string caminhoArquivo, 꼻.HeaderIntegration cabecalhos, bool enviarArquivo, bool compactar)
+        public global::꽀.ResultadoOperacao 꽀(string servico, string caminhoArquivo, 꼻.HeaderIntegration cabecalhos, bool enviarArquivo, bool compactar)
         {
             if (!this.permiteAcesso)
             {
-                return new global::꽀.꾇(false);
+                return new global::꽀.ResultadoOperacao(false);
             }
 
-            global::꽀.꽲 pedido = this.Pedido(servico, global::꽀.꽲.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = this.Pedido(servico, global::꽀.RequisicaoRestServico.EMethod.POST);
             foreach (꼻.IntegrationKeyHeader cabecalho in cabecalhos.꽀())
             {
                 pedido.꼻(cabecalho.Key, cabecalho.Value);
             }
 
-            global::꽀.꽊 resposta = enviarArquivo
+            global::꽀.RespostaRestServico resposta = enviarArquivo
                 ? pedido.꽀(caminhoArquivo, Path.GetFileName(caminhoArquivo), string.Empty, string.Empty, "POST")
                 : pedido.꽋(string.Empty);
             return Retorno(resposta);
@@ -54,19 +54,19 @@ namespace 꽷
         /// <summary>
         /// Reads a path of the instance.
         /// </summary>
-        public global::꽀.꾇 꼻(string caminho)
+        public global::꽀.ResultadoOperacao 꼻(string caminho)
         {
             if (!this.permiteAcesso)
             {
-                return new global::꽀.꾇(false);
+                return new global::꽀.ResultadoOperacao(false);
             }
 
-            return Retorno(this.Pedido(caminho, global::꽀.꽲.EMethod.GET).꽋(string.Empty));
+            return Retorno(this.Pedido(caminho, global::꽀.RequisicaoRestServico.EMethod.GET).꽋(string.Empty));
         }
 
-        private global::꽀.꽲 Pedido(string caminho, global::꽀.꽲.EMethod metodo)
+        private global::꽀.RequisicaoRestServico Pedido(string caminho, global::꽀.RequisicaoRestServico.EMethod metodo)
         {
-            global::꽀.꽲 pedido = new global::꽀.꽲(Texto(this.secundario ? 1 : 0) + caminho, metodo);
+            global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(Texto(this.secundario ? 1 : 0) + caminho, metodo);
             if (this.conta != null && this.conta.꾈() != null)
             {
                 pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.conta.꾈()));
@@ -74,10 +74,10 @@ namespace 꽷
             return pedido;
         }
 
-        private static global::꽀.꾇 Retorno(global::꽀.꽊 resposta)
+        private static global::꽀.ResultadoOperacao Retorno(global::꽀.RespostaRestServico resposta)
         {
             bool sucesso = resposta.꽀() == HttpStatusCode.OK || resposta.꽀() == HttpStatusCode.Created || resposta.꽀() == HttpStatusCode.Accepted;
-            global::꽀.꾇 retorno = new global::꽀.꾇(sucesso);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(sucesso);
             retorno.꽀((long)resposta.꽀());
             retorno.꽀((object)resposta);
             return retorno;

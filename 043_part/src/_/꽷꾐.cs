@@ -46,9 +46,9 @@ namespace 꽷
         /// <summary>
         /// Sends the request; the result succeeds once a response came back and carries it.
         /// </summary>
-        public global::꽀.꾇 꾐()
+        public global::꽀.ResultadoOperacao 꾐()
         {
-            global::꽀.꽲 pedido = new global::꽀.꽲(this.endereco + this.caminho, (global::꽀.꽲.EMethod)this.metodo);
+            global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(this.endereco + this.caminho, (global::꽀.RequisicaoRestServico.EMethod)this.metodo);
             pedido.꽫(this.tipoConteudo);
             pedido.꽒(this.aceita);
             pedido.꼨(this.codificacao);
@@ -62,8 +62,8 @@ namespace 꽷
                 pedido.꼻(this.corpo);
             }
 
-            global::꽀.꽊 resposta = pedido.꽋(string.Empty);
-            global::꽀.꾇 retorno = new global::꽀.꾇(true);
+            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
             retorno.꽀((object)resposta);
             retorno.꽀((long)resposta.꽀());
             return retorno;

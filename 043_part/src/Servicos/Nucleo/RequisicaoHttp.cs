@@ -1,11 +1,11 @@
 namespace Nucleo
 {
     /// <summary>
-    /// HTTP request of the service framework (ClienteEnvioXml): the service's 꽀.꽲 (the window's
+    /// HTTP request of the service framework (ClienteEnvioXml): the service's 꽀.RequisicaoRestServico (the window's
     /// RequisicaoRESTFul, whose EMethod it carries) under the names its callers use. The answer comes
     /// back as a RespostaHttp.
     /// </summary>
-    public class RequisicaoHttp : 꽀.꽲
+    public class RequisicaoHttp : 꽀.RequisicaoRestServico
     {
         public RequisicaoHttp(string url)
             : base(url)

@@ -5,10 +5,10 @@ namespace Nucleo
 {
     /// <summary>
     /// Answer of an HTTP call of the service framework (RequisicaoHttp, RequisicaoConsulta,
-    /// ClienteToken): the service's 꽀.꽊 (the window's RequisicaoRESTFulResposta) under the names its
+    /// ClienteToken): the service's 꽀.RespostaRestServico (the window's RequisicaoRESTFulResposta) under the names its
     /// callers use.
     /// </summary>
-    public class RespostaHttp : 꽀.꽊
+    public class RespostaHttp : 꽀.RespostaRestServico
     {
         public RespostaHttp(HttpStatusCode status, string conteudo, string mensagem, Dictionary<string, object> cabecalhos)
             : base(status, conteudo, mensagem, cabecalhos)

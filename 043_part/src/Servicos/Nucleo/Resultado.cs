@@ -2,10 +2,10 @@ namespace Nucleo
 {
     /// <summary>
     /// Outcome of a call of the service framework (ConsultaQualificacaoCredito's RequisicaoConsulta,
-    /// ClienteToken's ServicoIntegracao): the service's 꽀.꾇 (success, code, message and the data it
+    /// ClienteToken's ServicoIntegracao): the service's 꽀.ResultadoOperacao (success, code, message and the data it
     /// carries) under the names its callers use; the answer of the call is its content.
     /// </summary>
-    public class Resultado : 꽀.꾇
+    public class Resultado : 꽀.ResultadoOperacao
     {
         public Resultado(bool sucesso)
             : base(sucesso)

@@ -25,7 +25,7 @@ namespace TransbordoUniversal
 
         private GeneralReturns enviar(string endereco, string corpo)
         {
-            global::꽀.꽲 requisicao = new global::꽀.꽲(endereco, RequisicaoRESTFul.EMethod.POST);
+            global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(endereco, RequisicaoRESTFul.EMethod.POST);
             requisicao.꼻(corpo);
             int status = (int)requisicao.꽋(string.Empty).꽀();
             return status >= 200 && status < 300 ? GeneralReturns.Success : GeneralReturns.Error;

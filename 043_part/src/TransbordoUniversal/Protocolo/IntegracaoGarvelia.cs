@@ -27,7 +27,7 @@ namespace Garvelia
 
         private bool enviar(string caminho, string corpo, out HttpStatusCode status)
         {
-            global::꽀.꽊 resposta;
+            global::꽀.RespostaRestServico resposta;
             return this.Post(TextosGarvelia.Endereco(), caminho, corpo, out resposta, out status);
         }
     }

@@ -47,7 +47,7 @@ namespace ApiDominio
             string mensagem = string.Empty;
             try
             {
-                global::꽀.꽲 requisicao = new global::꽀.꽲(global::꽀.꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
                 requisicao.꼻("ps_sessao=" + global::꽀.꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 XmlDocument documento = new XmlDocument();

@@ -1,10 +1,10 @@
 namespace Modelos
 {
     /// <summary>
-    /// Outcome of a web API call: the service's 꽀.꾇 (success, code, message, data) under the
+    /// Outcome of a web API call: the service's 꽀.ResultadoOperacao (success, code, message, data) under the
     /// names the web API clients use; the code is the HTTP status.
     /// </summary>
-    public class Result : 꽀.꾇
+    public class Result : 꽀.ResultadoOperacao
     {
         public Result(bool success)
             : base(success)

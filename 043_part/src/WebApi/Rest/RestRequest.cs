@@ -1,11 +1,11 @@
 namespace Rest
 {
     /// <summary>
-    /// REST request of the web API clients (ApiClient, WebServiceClient): the service's 꽀.꽲 (the
+    /// REST request of the web API clients (ApiClient, WebServiceClient): the service's 꽀.RequisicaoRestServico (the
     /// window's RequisicaoRESTFul, whose EMethod it carries) under the names these callers use. The
     /// answer comes back as a RestResponse.
     /// </summary>
-    public class RestRequest : 꽀.꽲
+    public class RestRequest : 꽀.RequisicaoRestServico
     {
         public RestRequest(string url, EMethod metodo)
             : base(url, metodo)

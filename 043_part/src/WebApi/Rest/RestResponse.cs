@@ -3,10 +3,10 @@ using System.Net;
 namespace Rest
 {
     /// <summary>
-    /// Answer of a RestRequest: the service's 꽀.꽊 (the window's RequisicaoRESTFulResposta) under
+    /// Answer of a RestRequest: the service's 꽀.RespostaRestServico (the window's RequisicaoRESTFulResposta) under
     /// the names the web API clients use.
     /// </summary>
-    public class RestResponse : 꽀.꽊
+    public class RestResponse : 꽀.RespostaRestServico
     {
         public RestResponse(atendimento.RequisicaoRESTFulResposta resposta)
             : base(resposta)

@@ -4,11 +4,11 @@ namespace apiReceitaIntegra.Models
 {
     /// <summary>
     /// A request to a Receita Integra API (made by CallReceitaIntegraApiRequestFactory): the
-    /// service's 꽀.꽲 (the window's RequisicaoRESTFul, whose EMethod it carries) under the names
+    /// service's 꽀.RequisicaoRestServico (the window's RequisicaoRESTFul, whose EMethod it carries) under the names
     /// these callers use. Execute sends it with the body's encoding and gives the answer as a
     /// CallReceitaIntegraApiResponse.
     /// </summary>
-    public class CallReceitaIntegraApiRequest : 꽀.꽲
+    public class CallReceitaIntegraApiRequest : 꽀.RequisicaoRestServico
     {
         public CallReceitaIntegraApiRequest(string url, EMethod metodo)
             : base(url, metodo)

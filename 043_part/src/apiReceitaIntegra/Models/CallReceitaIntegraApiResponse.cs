@@ -3,10 +3,10 @@ using System.Net;
 namespace apiReceitaIntegra.Models
 {
     /// <summary>
-    /// Answer of a CallReceitaIntegraApiRequest: the service's 꽀.꽊 (the window's
+    /// Answer of a CallReceitaIntegraApiRequest: the service's 꽀.RespostaRestServico (the window's
     /// RequisicaoRESTFulResposta) under the names the LGPD services use.
     /// </summary>
-    public class CallReceitaIntegraApiResponse : 꽀.꽊
+    public class CallReceitaIntegraApiResponse : 꽀.RespostaRestServico
     {
         public CallReceitaIntegraApiResponse(atendimento.RequisicaoRESTFulResposta resposta)
             : base(resposta)

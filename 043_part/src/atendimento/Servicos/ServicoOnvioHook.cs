@@ -10,7 +10,7 @@ namespace atendimento.Servicos
         /// On 401 with reentry set, refreshes credentials and retries once with reentry false, so
         /// recursion is at most one level deep.
         /// </summary>
-        public GenericClassRetorno UploadRawBytesZip(string uri, string jsonData, global::꽀.꽲.EMethod method = global::꽀.꽲.EMethod.POST, bool reentry = false)
+        public GenericClassRetorno UploadRawBytesZip(string uri, string jsonData, global::꽀.RequisicaoRestServico.EMethod method = global::꽀.RequisicaoRestServico.EMethod.POST, bool reentry = false)
         {
             GenericClassRetorno result = GodsPersonalHandler();
 

@@ -89,7 +89,7 @@ namespace atendimento.Solbenor
         /// session's token, the parameters appended to the resource; the result is the answer
         /// (a Nucleo.RespostaHttp), whatever its status. Only a call that gets no answer fails.
         /// </summary>
-        protected GenericClassRetorno ServicesUploadZipRawBytes(Api.ApiOnvio api, global::꽀.꽲.EMethod metodo, GodsPersonal personal, string recurso, string json, string parametros, string tipoConteudo)
+        protected GenericClassRetorno ServicesUploadZipRawBytes(Api.ApiOnvio api, global::꽀.RequisicaoRestServico.EMethod metodo, GodsPersonal personal, string recurso, string json, string parametros, string tipoConteudo)
         {
             try
             {

@@ -1,11 +1,11 @@
 namespace Onvio.Transmissao.OnvioServiceMessengerAction
 {
     /// <summary>
-    /// The chatbot's HTTP request: the service's REST request 꽀.꽲 (the window's
+    /// The chatbot's HTTP request: the service's REST request 꽀.RequisicaoRestServico (the window's
     /// RequisicaoRESTFul, whose EMethod it carries) under the names ChatbotActionTransfer uses. The
     /// body is set when it is created (WebRequestFactory); Send appends its parameters to the address.
     /// </summary>
-    public class HttpRequest : global::꽀.꽲
+    public class HttpRequest : global::꽀.RequisicaoRestServico
     {
         public HttpRequest(string url, EMethod method)
             : base(url, method)

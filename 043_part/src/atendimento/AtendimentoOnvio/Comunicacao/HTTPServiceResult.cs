@@ -3,10 +3,10 @@ using System.Net;
 namespace atendimento.AtendimentoOnvio.Comunicacao
 {
     /// <summary>
-    /// Answer of a request sent through HttpService: the service's 꽀.꽊 (status, content, message,
+    /// Answer of a request sent through HttpService: the service's 꽀.RespostaRestServico (status, content, message,
     /// headers) under the names these callers use.
     /// </summary>
-    public class HTTPServiceResult : 꽀.꽊
+    public class HTTPServiceResult : 꽀.RespostaRestServico
     {
         public HTTPServiceResult(RequisicaoRESTFulResposta pResposta)
             : base(pResposta)

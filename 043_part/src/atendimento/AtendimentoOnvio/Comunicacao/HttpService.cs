@@ -1,10 +1,10 @@
 namespace atendimento.AtendimentoOnvio.Comunicacao
 {
     /// <summary>
-    /// A request of the URL-short services: the service's REST request 꽀.꽲 (the window's
+    /// A request of the URL-short services: the service's REST request 꽀.RequisicaoRestServico (the window's
     /// RequisicaoRESTFul, whose EMethod it carries) under the names these callers use.
     /// </summary>
-    public class HttpService : 꽀.꽲
+    public class HttpService : 꽀.RequisicaoRestServico
     {
         private HttpServiceTypes serviceType = HttpServiceTypes.Default();
         private int timeout;

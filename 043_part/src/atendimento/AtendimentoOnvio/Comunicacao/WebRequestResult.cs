@@ -1,10 +1,10 @@
 namespace atendimento.AtendimentoOnvio.Comunicacao
 {
     /// <summary>
-    /// Outcome of a request of the URL-short services: the service's 꽀.꾇 (success, code, message,
+    /// Outcome of a request of the URL-short services: the service's 꽀.ResultadoOperacao (success, code, message,
     /// data) under the names these callers use; the code is a GeneralReturns value.
     /// </summary>
-    public class WebRequestResult : 꽀.꾇
+    public class WebRequestResult : 꽀.ResultadoOperacao
     {
         public WebRequestResult()
         {

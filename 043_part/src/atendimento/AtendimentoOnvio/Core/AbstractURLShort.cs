@@ -127,7 +127,7 @@ namespace atendimento.AtendimentoOnvio.Core
         /// </summary>
         public WebRequestResult GetRequestData()
         {
-            global::꽀.꾇 sessao = this.꽫(this.꽿꾆);
+            global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
             if (!sessao.꽀())
             {
                 WebRequestResult semSessao = new WebRequestResult(false, StringsValue._strSessaoNaoAutenticada);
@@ -166,8 +166,8 @@ namespace atendimento.AtendimentoOnvio.Core
             }
 
             ParameterWebhookRobot env = (ParameterWebhookRobot)wrResult.Value();
-            global::꽀.꾇 execucao = this.꽀(pRequest.Url(), pRequest.Method(), env.Webservice(), string.Empty, pRequest.Body(), pRequest.Parameters() ?? string.Empty, pRequest.ContentType());
-            HTTPServiceResult httpServiceResult = new HTTPServiceResult((global::꽀.꽊)execucao.꼨());
+            global::꽀.ResultadoOperacao execucao = this.꽀(pRequest.Url(), pRequest.Method(), env.Webservice(), string.Empty, pRequest.Body(), pRequest.Parameters() ?? string.Empty, pRequest.ContentType());
+            HTTPServiceResult httpServiceResult = new HTTPServiceResult((global::꽀.RespostaRestServico)execucao.꼨());
             int codigo = (int)httpServiceResult.HttpStatusCode();
             if (codigo >= 200 && codigo < 300)
             {

@@ -4,11 +4,11 @@ using Newtonsoft.Json.Linq;
 namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca
 {
     /// <summary>
-    /// A request of the login client: the service's REST request 꽀.꽲 (the window's
+    /// A request of the login client: the service's REST request 꽀.RequisicaoRestServico (the window's
     /// RequisicaoRESTFul, whose EMethod it carries) under the names the connection classes use,
     /// and the reading of a field of a JSON answer.
     /// </summary>
-    public class WebRequisicao : global::꽀.꽲
+    public class WebRequisicao : global::꽀.RequisicaoRestServico
     {
         public WebRequisicao(string endereco, EMethod metodo)
             : base(endereco, metodo)

@@ -8,14 +8,14 @@ namespace 꽀
     /// and the file uploads, with the service's accessors. The method type EMethod is the one
     /// RequisicaoRESTFul declares.
     /// </summary>
-    public class 꽲 : RequisicaoRESTFul
+    public class RequisicaoRestServico : RequisicaoRESTFul
     {
-        public 꽲(string endereco)
+        public RequisicaoRestServico(string endereco)
             : base(endereco)
         {
         }
 
-        public 꽲(string endereco, EMethod metodo)
+        public RequisicaoRestServico(string endereco, EMethod metodo)
             : base(endereco, metodo)
         {
         }
@@ -81,15 +81,15 @@ namespace 꽀
         }
 
         /// <summary>Sends the request, with the parameters appended to the address.</summary>
-        public 꽊 꽋(string parametros)
+        public RespostaRestServico 꽋(string parametros)
         {
-            return new 꽊(this.ExecutaRequisicao(parametros));
+            return new RespostaRestServico(this.ExecutaRequisicao(parametros));
         }
 
         /// <summary>Uploads a file, with its content header, parameters, field headers and method.</summary>
-        public 꽊 꽀(string arquivo, string cabecalhoConteudo, string parametros, string cabecalhosCampos, string metodo)
+        public RespostaRestServico 꽀(string arquivo, string cabecalhoConteudo, string parametros, string cabecalhosCampos, string metodo)
         {
-            return new 꽊(this.uploadArquivoHeaderConteudo(arquivo, cabecalhoConteudo, parametros, cabecalhosCampos, metodo));
+            return new RespostaRestServico(this.uploadArquivoHeaderConteudo(arquivo, cabecalhoConteudo, parametros, cabecalhosCampos, metodo));
         }
 
         /// <summary>The value of a property of a JSON text.</summary>

@@ -4,23 +4,23 @@ namespace 꽀
     /// Outcome of an operation (a request, a queue step): whether it succeeded, a numeric code
     /// (an HTTP status or a return code), a message and the data it produced.
     /// </summary>
-    public class 꾇
+    public class ResultadoOperacao
     {
         private bool sucesso;
         private long codigo;
         private string mensagem = string.Empty;
         private object dados;
 
-        public 꾇()
+        public ResultadoOperacao()
         {
         }
 
-        public 꾇(bool sucesso)
+        public ResultadoOperacao(bool sucesso)
         {
             this.sucesso = sucesso;
         }
 
-        public 꾇(bool sucesso, string mensagem)
+        public ResultadoOperacao(bool sucesso, string mensagem)
         {
             this.sucesso = sucesso;
             this.mensagem = mensagem;

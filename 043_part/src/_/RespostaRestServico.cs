@@ -5,17 +5,17 @@ using atendimento;
 namespace 꽀
 {
     /// <summary>
-    /// Answer of a request made through 꽲: the window's RequisicaoRESTFulResposta (058) with the
+    /// Answer of a request made through RequisicaoRestServico: the window's RequisicaoRESTFulResposta (058) with the
     /// service's accessors (status, content, message, headers).
     /// </summary>
-    public class 꽊 : RequisicaoRESTFulResposta
+    public class RespostaRestServico : RequisicaoRESTFulResposta
     {
-        public 꽊(HttpStatusCode status, string conteudo, string mensagem, Dictionary<string, object> cabecalhos)
+        public RespostaRestServico(HttpStatusCode status, string conteudo, string mensagem, Dictionary<string, object> cabecalhos)
             : base(status, conteudo, mensagem, cabecalhos ?? new Dictionary<string, object>())
         {
         }
 
-        public 꽊(RequisicaoRESTFulResposta resposta)
+        public RespostaRestServico(RequisicaoRESTFulResposta resposta)
             : this(resposta.StatusCode, resposta.Conteudo, resposta.Mensagem, resposta.Headers)
         {
         }
