@@ -31,7 +31,7 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void GrupoComErroPendenteEAguardandoReenvio()
     {
-        꽀.꼡 status = new 꽀.꼡 { 꼨꼿 = this.conexao };
+        꽀.StatusGruposServico status = new 꽀.StatusGruposServico { 꼨꼿 = this.conexao };
         status.꽀(DestinationType.Garvelia);
         status.꽀(ExecutionGroup.Garvelia);
         Assert.True(status.꼻());
@@ -60,15 +60,15 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void AvisoDaAcaoSegueOTipoDoRetorno()
     {
-        꽀.꼸 tabela = new 꽀.꼸();
+        꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
         tabela.꽀((ExecutionGroup)9003);
         tabela.꽀((TransferTables)9003);
-        꽀.꽉 acao = new 꽀.꽉();
+        꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
         acao.꽋(77L);
         acao.꽒(1L);
-        꽀.꽶 avisos = new 꽀.꽶(this.conexao) { 꼨꽒 = acao };
+        꽀.InteracaoBancoServico avisos = new 꽀.InteracaoBancoServico(this.conexao) { 꼨꽒 = acao };
         try
         {
             avisos.꽀(DestinationType.DorleVex, WarningType.OnlyWarning, true, "erro", false);
@@ -112,27 +112,27 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void LoginCarregaOGerenteEDizQuemPodeLogar()
     {
-        Assert.Equal(GeneralReturns.Success, 꽀.꾒.꽀(this.conexao));
+        Assert.Equal(GeneralReturns.Success, 꽀.LoginServico.꽀(this.conexao));
         Assert.Equal("gerente", DadosSessao.isUsuario);
         Assert.False(string.IsNullOrEmpty(DadosSessao.isSenha));
-        Assert.True(꽀.꾒.꽀(DestinationType.DorleVex, this.conexao));
-        Assert.True(꽀.꾒.꽀(DestinationType.Garvelia, this.conexao));
-        Assert.False(꽀.꾒.꽀(DestinationType.OnvioViaOperations, this.conexao));
-        Assert.False(꽀.꾒.꽀(DestinationType.BankingPayroll, this.conexao));
+        Assert.True(꽀.LoginServico.꽀(DestinationType.DorleVex, this.conexao));
+        Assert.True(꽀.LoginServico.꽀(DestinationType.Garvelia, this.conexao));
+        Assert.False(꽀.LoginServico.꽀(DestinationType.OnvioViaOperations, this.conexao));
+        Assert.False(꽀.LoginServico.꽀(DestinationType.BankingPayroll, this.conexao));
     }
 
     [Fact]
     public void SelectDoRegistroSaiDaClausulaDaAcao()
     {
-        꽀.꼸 tabela = new 꽀.꼸();
+        꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
         tabela.꽀("GEEMPRE");
         tabela.꽫("BETHADBA");
-        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
-        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
-        꽀.꽉 acao = new 꽀.꽉();
+        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
+        꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
-        꽀.꽞 select = new 꽀.꽞(this.conexao, acao);
+        꽀.MontarSelectServico select = new 꽀.MontarSelectServico(this.conexao, acao);
 
         string sql = select.꽫();
         Assert.Equal("SELECT \nCODI_EMP,NOME_EMP\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1 AND NOME_EMP = 'EMPRESA MODELO LTDA'", sql);
@@ -146,17 +146,17 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void SelectDoPrimeiroRegistroEParametroDoFiltro()
     {
-        꽀.꼸 tabela = new 꽀.꼸();
+        꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
         tabela.꽀("GEEMPRE");
         tabela.꽫("BETHADBA");
         Assert.Equal(string.Empty, tabela.꽟());
-        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
-        tabela.꽒꽥.Add(new 꽀.꽚 { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
-        꽀.꽉 acao = new 꽀.꽉();
+        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
+        꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
 
-        Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.꽞(this.conexao, acao).꽫(true, string.Empty));
+        Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.MontarSelectServico(this.conexao, acao).꽫(true, string.Empty));
         // The API query filters by the first filter column (its XML name, else its column name).
         Assert.Equal("DATA_ALTERACAO", tabela.꽟());
         tabela.꽒꽥[1].nomeNodeXml = "dataAlteracao";
@@ -169,11 +169,11 @@ public class ControlesServicoTests : IDisposable
         Guid guid = Guid.NewGuid();
         꽷.꽷꽁 acaoOnvio = new 꽷.꽷꽁();
         acaoOnvio.꽀(guid);
-        꽀.꽉 acao = acaoOnvio;
+        꽀.DadosAcaoServico acao = acaoOnvio;
         acao.꽋(81L);
         acao.꽒(9005L);
         acao.꽫("cadastro recusado");
-        꽀.꽶 banco = new 꽀.꽶(this.conexao);
+        꽀.InteracaoBancoServico banco = new 꽀.InteracaoBancoServico(this.conexao);
         try
         {
             Assert.True(banco.꽀(acaoOnvio));

@@ -175,7 +175,7 @@ public class InicioServicoTests : IDisposable
         public int Passes;
         public Exception Falha;
         public string Codigos;
-        public 꽀.꼸 Tabela;
+        public 꽀.DadosTabelaServico Tabela;
         public 꽀.ControleDestino Outro;
         public bool RodouJuntoComOutro;
 

@@ -42,7 +42,7 @@ public class ApiReceitaIntegraTests : IDisposable
         var repositorio = new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository();
         var log = new 꽀.LogGrupo();
         log.꽀(conexao);
-        var dados = new 꽀.꼸();
+        var dados = new 꽀.DadosTabelaServico();
         dados.꽀(tabela);
         repositorio.꾈();
         repositorio.꼨꽅.꽀(dados);

@@ -18,9 +18,9 @@ public class ReinfTransferTests
 {
     private static ReinfTransfer.ReinfTransferHandler Manipulador(TransferTables tabela, bool parado)
     {
-        꽀.꼸 definicao = new 꽀.꼸();
+        꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
         definicao.꽀(tabela);
-        꽀.꽉 acao = new 꽀.꽉();
+        꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.꽀(parado);
@@ -48,9 +48,9 @@ public class TransmissaoDeReTests
 {
     private static FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE Processador(TransferTables tabela, bool doWorkflow)
     {
-        꽀.꼸 definicao = new 꽀.꼸();
+        꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
         definicao.꽀(tabela);
-        꽀.꽉 acao = new 꽀.꽉();
+        꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.꽀(doWorkflow);
@@ -124,7 +124,7 @@ public class CustosUrlShortTests
     public void ExclusaoSemEnderecoDoRegistroNaoVaiAPlataforma()
     {
         AbstractPostInClearDatabase postagem = Postagem(false);
-        ((꽀.꽉)postagem).꽀(ActionType.Delete);
+        ((꽀.DadosAcaoServico)postagem).꽀(ActionType.Delete);
         CPServicesEventsSend envio = new CPServicesEventsSend { 꼨꽅 = postagem };
 
         Assert.Equal(GeneralReturns.RecordNotFound, envio.꽀(DestinationType.AtendimentoOnvio));

@@ -149,9 +149,9 @@ public class ChatbotActionTransferTests
         Ambiente.Iniciar();
     }
 
-    private static global::꽀.꼸 Tabela(TransferTables tipo)
+    private static global::꽀.DadosTabelaServico Tabela(TransferTables tipo)
     {
-        global::꽀.꼸 tabela = new global::꽀.꼸();
+        global::꽀.DadosTabelaServico tabela = new global::꽀.DadosTabelaServico();
         tabela.꽀(tipo);
         tabela.꽀("APICALLS");
         return tabela;

@@ -12,7 +12,7 @@ namespace ImportacaoContabil
     /// Builds filters on a client's accounting identifier and reads the stored current and previous
     /// identifiers for that client.
     /// </summary>
-    public class FiltroGuidContabil : 꽀.꽞
+    public class FiltroGuidContabil : 꽀.MontarSelectServico
     {
         public const string GUID_CONTABIL = "GUID_CONTABIL",
                             GUID_ONVIO = "GUID_ONVIO";
@@ -24,7 +24,7 @@ namespace ImportacaoContabil
 
         public FiltroGuidContabil() { }
 
-        public FiltroGuidContabil(MultiConexaoSybase conexao, 꽀.꽉 tabela) : base(conexao, tabela) { }
+        public FiltroGuidContabil(MultiConexaoSybase conexao, 꽀.DadosAcaoServico tabela) : base(conexao, tabela) { }
 
         /// <summary>
         /// When the table's flag is not set, the identifier is first loaded from the database using
@@ -34,7 +34,7 @@ namespace ImportacaoContabil
         {
             string retorno = a.gv.꽵();
             bool encontrado = true;
-            if (!((꽀.꽉)Tabela()).꾅().꾃())
+            if (!((꽀.DadosAcaoServico)Tabela()).꾅().꾃())
             {
                 retorno = base.꽀(a.gv.꼨꽘());
                 encontrado = CarregarGuidOnvio(retorno);
@@ -66,7 +66,7 @@ namespace ImportacaoContabil
 
             retorno = a.gv.꽵();
             encontrado = true;
-            if (!((꽀.꽉)Tabela()).꾅().꾃())
+            if (!((꽀.DadosAcaoServico)Tabela()).꾅().꾃())
             {
                 retorno = base.꽀(out valores);
                 encontrado = CarregarGuidOnvio(retorno);
@@ -230,7 +230,7 @@ namespace ImportacaoContabil
             sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().꽿() +
                               a.gv.꼻꽊() + 꼨꽽.꾅().꾅());
 
-            꽀.꽚 campoFiltro = 꼨꽽.꾅().꽤();
+            꽀.DadosColunaServico campoFiltro = 꼨꽽.꾅().꽤();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +
@@ -265,7 +265,7 @@ namespace ImportacaoContabil
             sql.Append(campos + a.gv.꽷꽦());
             sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().꽿() +
                               a.gv.꼻꽊() + 꼨꽽.꾅().꾅());
-            꽀.꽚 campoFiltro = 꼨꽽.꾅().꽤();
+            꽀.DadosColunaServico campoFiltro = 꼨꽽.꾅().꽤();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +

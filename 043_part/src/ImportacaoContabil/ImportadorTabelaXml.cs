@@ -60,17 +60,17 @@ namespace ImportacaoContabil
                 xml = this.NormalizarXml(xml);
                 documento.LoadXml(xml);
 
-                nomeTabela = ((꽀.꽉)this.Tabela()).꾅().꽌();
+                nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).꾅().꽌();
 
                 if (꼨꼝.꾅().꼦())
                 {
-                    if (((꽀.꽉)this.Tabela()).꾅().꼫().StartsWith(a.gv.꽾꼫()))
+                    if (((꽀.DadosAcaoServico)this.Tabela()).꾅().꼫().StartsWith(a.gv.꽾꼫()))
                     {
-                        no = documento.SelectSingleNode(((꽀.꽉)this.Tabela()).꾅().꼫()).SelectSingleNode(a.gv.꽾꽤());
+                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).꾅().꼫()).SelectSingleNode(a.gv.꽾꽤());
                     }
                     else
                     {
-                        no = documento.SelectSingleNode(((꽀.꽉)this.Tabela()).꾅().꼫());
+                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).꾅().꼫());
                     }
                 }
                 else
@@ -92,7 +92,7 @@ namespace ImportacaoContabil
                     {
                         using (DataSet dadosXml = this.꽀(no))
                         {
-                            foreach (꽀.꽚 campo in 꼨꼝.꾅().꽒꽥)
+                            foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().꽒꽥)
                             {
                                 if (campo.꽿())
                                 {
@@ -129,7 +129,7 @@ namespace ImportacaoContabil
 
                             using (DataSet dadosBanco = this.꽀(comandoOrdenado, out gerenciador))
                             {
-                                foreach (꽀.꽚 campo in 꼨꼝.꾅().꽒꽥)
+                                foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().꽒꽥)
                                 {
                                     if (campo.꽿())
                                     {
@@ -187,14 +187,14 @@ namespace ImportacaoContabil
             string nomeTabela;
             DataSet dados = new DataSet();
 
-            nomeTabela = ((꽀.꽉)this.Tabela()).꾅().꽌();
+            nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).꾅().꽌();
             // Reading from OuterXml keeps the node's own element, so the table name in the DataSet
             // matches the node name.
             XmlTextReader leitor = new XmlTextReader(no.OuterXml, XmlNodeType.Element, null);
 
             dados.ReadXml(leitor);
 
-            foreach (꽀.꽚 campo in 꼨꼝.꾅().꽒꽥)
+            foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().꽒꽥)
             {
                 if (dados.Tables[nomeTabela].Columns.Contains(campo.꽪()))
                 {
@@ -212,7 +212,7 @@ namespace ImportacaoContabil
             gerenciador = new ODBCManager()
             {
                 CommandModel = comando,
-                TableName = ((꽀.꽉)this.Tabela()).꾅().꽌()
+                TableName = ((꽀.DadosAcaoServico)this.Tabela()).꾅().꽌()
             };
             return 꼨꽶.GetDataSet(gerenciador);
         }
@@ -228,7 +228,7 @@ namespace ImportacaoContabil
             DataRow linha;
             DataColumn coluna;
             List<object> chave;
-            List<꽀.꽚> camposChave;
+            List<꽀.DadosColunaServico> camposChave;
 
             ExecutionGroup[] gruposCenario = new ExecutionGroup[]
             {
@@ -277,7 +277,7 @@ namespace ImportacaoContabil
                             registro[a.gv.꽾꼩()] = null;
                         }
 
-                        foreach (꽀.꽚 campo in camposChave)
+                        foreach (꽀.DadosColunaServico campo in camposChave)
                         {
                             coluna = destino.Columns[campo.꼨()];
                             // Key values are converted to the destination column types; otherwise
@@ -301,7 +301,7 @@ namespace ImportacaoContabil
 
                         // Fields missing from the XML take their default value, converted to the
                         // column type; fields with no default are left as they are.
-                        foreach (꽀.꽚 campo in 꼨꼝.꾅().꽒꽥)
+                        foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().꽒꽥)
                         {
                             if (origem.Columns.Contains(campo.꼨()))
                             {
@@ -345,7 +345,7 @@ namespace ImportacaoContabil
         /// </summary>
         protected void CopiarChavePrimaria(DataTable origem, DataTable destino)
         {
-            꽀.꽚 campo;
+            꽀.DadosColunaServico campo;
             List<DataColumn> chave = new List<DataColumn>();
 
             foreach (DataColumn coluna in origem.PrimaryKey)
@@ -495,7 +495,7 @@ namespace ImportacaoContabil
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = comando,
-                TableName = ((꽀.꽉)this.Tabela()).꾅().꽌()
+                TableName = ((꽀.DadosAcaoServico)this.Tabela()).꾅().꽌()
             };
             return 꼨꽶.GetSchema(gerenciador);
         }

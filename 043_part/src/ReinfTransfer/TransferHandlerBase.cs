@@ -4,12 +4,12 @@ using ConexoesDBODBC.Sybase;
 namespace Messaging
 {
     /// <summary>
-    /// Base of a transfer handler: the action processor 꽀.꽔 that the integration worker hands each
+    /// Base of a transfer handler: the action processor 꽀.ProcessarAcaoServico that the integration worker hands each
     /// action of its group, under the names these handlers use. The worker calls 꽀(destination),
     /// which runs the handler's Process; its client (the worker's service client) is the Processor,
     /// and the Control is the job (꽀.ControleDestino) the action runs under.
     /// </summary>
-    public abstract class TransferHandlerBase : 꽀.꽔
+    public abstract class TransferHandlerBase : 꽀.ProcessarAcaoServico
     {
         public override GeneralReturns 꽀(DestinationType destino)
         {
@@ -21,7 +21,7 @@ namespace Messaging
             return base.꽀(destination);
         }
 
-        /// <summary>Ties the action's log to the action before the run (꽀.꽔.꾉()).</summary>
+        /// <summary>Ties the action's log to the action before the run (꽀.ProcessarAcaoServico.꾉()).</summary>
         protected void Initialize()
         {
             this.꾉();

@@ -21,7 +21,7 @@ namespace TorreTro
         /// <summary>
         /// Classe prototipação no formulario
         /// </summary>
-        public 꽀.꼸 Formulario;
+        public 꽀.DadosTabelaServico Formulario;
 
         /// <summary>
         /// Monta a condição a partir das colunas e valores do json
@@ -63,7 +63,7 @@ namespace TorreTro
                         }
                     }
 
-                    꽀.꽚 campo = this.Formulario.꽿(column.Coluna);
+                    꽀.DadosColunaServico campo = this.Formulario.꽿(column.Coluna);
                     // Formata campo data se existir
                     if (campo != null)
                     {

@@ -12,7 +12,7 @@ using TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades;
 namespace 꽫
 {
     /// <summary>
-    /// Repository over the office database, the Windows registry and the 꽀.꽶 service. Read methods
+    /// Repository over the office database, the Windows registry and the 꽀.InteracaoBancoServico service. Read methods
     /// swallow failures and return an empty list, a default value or a partly filled object, so
     /// callers cannot tell "not found" from "query failed".
     /// </summary>
@@ -20,14 +20,14 @@ namespace 꽫
     {
         public readonly MultiConexaoSybase Conexao;
 
-        private readonly 꽀.꽶 servico;
+        private readonly 꽀.InteracaoBancoServico servico;
 
         public 꽫꽹 Complemento { get; private set; }
 
         public AtendimentoRepositorio(MultiConexaoSybase multiConexao)
         {
             this.Conexao = multiConexao;
-            this.servico = new 꽀.꽶(multiConexao);
+            this.servico = new 꽀.InteracaoBancoServico(multiConexao);
             this.Complemento = new 꽫꽹(multiConexao);
         }
 

@@ -11,7 +11,7 @@ namespace 꽋
         /// </summary>
         public Bootstraper()
         {
-            this.꽀((꽔)new 꽇.BaseConfigurations());
+            this.꽀((ProcessarAcaoServico)new 꽇.BaseConfigurations());
             this.꽀((꽷꽞)new 꽋꽰());
         }
     }

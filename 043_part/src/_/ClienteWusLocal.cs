@@ -51,7 +51,7 @@ namespace 꽋
         {
             try
             {
-                꽶 verificador = new 꽶(base.꽰());
+                InteracaoBancoServico verificador = new InteracaoBancoServico(base.꽰());
 
                 return !verificador.꽒();
             }

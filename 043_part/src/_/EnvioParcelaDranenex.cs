@@ -75,7 +75,7 @@ namespace 꾈
         private void EnviaWarning(string p_sDetaile)
         {
             // Envia Warning para o atendimento Onvio
-            꽀.꽶 q_warning = new 꽀.꽶();
+            꽀.InteracaoBancoServico q_warning = new 꽀.InteracaoBancoServico();
             q_warning.꽀(this._sybase);
             q_warning.꼨꽒 = this._nomeUsuario;
             q_warning.꽀(DestinationType.AtendimentoOnvio, WarningType.DranenexProcess, false, p_sDetaile, false);

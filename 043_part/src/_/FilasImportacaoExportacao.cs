@@ -23,7 +23,7 @@ namespace 꽷
 
         private bool VerificarModoAlternativo()
         {
-            꽀.꽶 verificador = new 꽀.꽶(꽰꼸);
+            꽀.InteracaoBancoServico verificador = new 꽀.InteracaoBancoServico(꽰꼸);
             return !verificador.꽒();
         }
 
@@ -94,28 +94,28 @@ namespace 꽷
         protected 꽷꽁 CriarAcao(System.Data.DataRow linha)
         {
             var acao = new 꽷꽁();
-            ((꽀.꽉)acao).꽀(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
+            ((꽀.DadosAcaoServico)acao).꽀(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
             if (!(linha[a.gv.꼨꽘()] is System.DBNull))
             {
                 (acao).꽀((System.Guid)linha[a.gv.꼨꽘()]);
             }
-            ((꽀.꽉)acao).꽀(linha[a.gv.꽫꾃()].ToString());
-            ((꽀.꽉)acao).꽀(System.Convert.ToInt64(linha[a.gv.꾔()]));
-            ((꽀.꽉)acao).꽀((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
+            ((꽀.DadosAcaoServico)acao).꽀(linha[a.gv.꽫꾃()].ToString());
+            ((꽀.DadosAcaoServico)acao).꽀(System.Convert.ToInt64(linha[a.gv.꾔()]));
+            ((꽀.DadosAcaoServico)acao).꽀((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
             acao.꽀(linha[a.gv.꽹꽞()].ToString());
-            ((꽀.꽉)acao).꽒(System.Convert.ToInt64(linha[a.gv.꽷()]));
+            ((꽀.DadosAcaoServico)acao).꽒(System.Convert.ToInt64(linha[a.gv.꽷()]));
             acao.꾈(System.Convert.ToInt64(linha[a.gv.꽫꽃()]));
             // The stored attempt count is raised by one here, so an action read with 3 prior
             // attempts is handled as attempt 4.
             acao.꽇(System.Convert.ToInt64(linha[a.gv.꽫꽦()]) + 1);
             acao.꽀(System.Convert.ToInt32(linha[a.gv.꽃꾀()]));
-            ((꽀.꽉)acao).꽀((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
+            ((꽀.DadosAcaoServico)acao).꽀((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
             acao.꽫(System.Convert.ToBoolean(linha[a.gv.꽹꼧()]));
             acao.꽫(linha[a.gv.꽹꽝()].ToString());
             acao.꽀(System.Convert.ToBoolean(linha[a.gv.꼣꼫()]));
             // A Delete with an empty value here is filled from a matching Started row, and that
             // row's values are copied back into the queue row.
-            if (((꽀.꽉)acao).꼨() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
+            if (((꽀.DadosAcaoServico)acao).꼨() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
                 if (LocalizarAcaoIniciada(acao))
                 {
                     linha[a.gv.꼨꽣()] = acao.꼨();
@@ -151,7 +151,7 @@ namespace 꽷
                 CommandModel = sql.ToString(),
                 TableName = a.gv.꾈꾐()
             };
-            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.꽉)acao).꾅().꼨());
+            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).꾅().꼨());
             odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
             odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
             using (var tabela = 꽰꼸.GetDataTable(odbc, false))
@@ -271,10 +271,10 @@ namespace 꽷
             using (var dados = 꽰꼸.GetDataSet(odbc))
             {
                 var novaLinha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                novaLinha[a.gv.꽫꼣()] = ((꽀.꽉)acao).꾅().꾈();
-                novaLinha[a.gv.꽫꽩()] = ((꽀.꽉)acao).꾅().꼨();
-                novaLinha[a.gv.꽫꽥()] = ((꽀.꽉)acao).꼻();
-                novaLinha[a.gv.꽷()] = ((꽀.꽉)acao).꽋();
+                novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).꾅().꾈();
+                novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).꾅().꼨();
+                novaLinha[a.gv.꽫꽥()] = ((꽀.DadosAcaoServico)acao).꼻();
+                novaLinha[a.gv.꽷()] = ((꽀.DadosAcaoServico)acao).꽋();
                 novaLinha[a.gv.꼨꽘()] = acao.꼻();
                 var tenantId = ObterTenantId(acao);
                 novaLinha[a.gv.꽫꽸()] = tenantId;
@@ -292,16 +292,16 @@ namespace 꽷
         protected atendimento.Enums.GeneralReturns RegistrarErroAcao(System.Data.DataRow linha, 꽷꽁 acao)
         {
             var mensagem = new System.Text.StringBuilder();
-            if (string.IsNullOrEmpty(((꽀.꽉)acao).꽄()))
+            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽄()))
             {
                 mensagem.Append(a.gv.꽹꽓());
                 mensagem.Append(a.gv.꽹꽨() + ObterTenantId(acao));
             }
             else
             {
-                mensagem.Append(((꽀.꽉)acao).꽄());
+                mensagem.Append(((꽀.DadosAcaoServico)acao).꽄());
             }
-            ((꽀.꽉)acao).꽫(mensagem.ToString());
+            ((꽀.DadosAcaoServico)acao).꽫(mensagem.ToString());
             linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.Error;
             // The -1 is cast to the enum as is, so the caller gets whatever member, if any, has
             // that value.
@@ -319,7 +319,7 @@ namespace 꽷
         private string ObterTenantId(꽷꽁 acao)
         {
             string tenantId = a.gv.꽵();
-            if (string.IsNullOrEmpty(((꽀.꽉)acao).꽫()))
+            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽫()))
             {
                 try
                 {
@@ -343,12 +343,12 @@ namespace 꽷
                 catch (Exception)
                 {
                     // Monta um tenant default para exibição
-                    tenantId = a.gv.꽹꽅() + ((꽀.꽉)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.꽉)acao).꾅().꼨().ToString();
+                    tenantId = a.gv.꽹꽅() + ((꽀.DadosAcaoServico)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.DadosAcaoServico)acao).꾅().꼨().ToString();
                 }
             }
             else
             {
-                tenantId = ((꽀.꽉)acao).꽫();
+                tenantId = ((꽀.DadosAcaoServico)acao).꽫();
             }
 
             return tenantId;

@@ -50,7 +50,7 @@ namespace 꽫
         /// <summary>
         /// Not synchronized; register handlers before any thread starts logging.
         /// </summary>
-        private static 꽀.꼸 _logHandler;
+        private static 꽀.DadosTabelaServico _logHandler;
 
         private static 꽀.LogGrupo _garveliaHandler;
 
@@ -58,7 +58,7 @@ namespace 꽫
         /// Local de realizar log de sistema
         /// </summary>
         /// <param name="handler">Manipulador de log.</param>
-        public static void RegisterLogHandler(꽀.꼸 handler) => _logHandler = handler;
+        public static void RegisterLogHandler(꽀.DadosTabelaServico handler) => _logHandler = handler;
 
         /// <summary>
         /// Local de realizar log de sistema do GarveLia

@@ -61,7 +61,7 @@ namespace 꼻
             }
 
             int retFinal = -1;
-            ((꽀.꽉)_log).꽫(gv.꽗꼦());
+            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꼦());
             _log.꼻(true);
 
             return (GeneralReturns) retFinal;
@@ -136,7 +136,7 @@ namespace 꼻
             }
 
             ret = GeneralReturns.Error;
-            ((꽀.꽉)_log).꽫(gv.꽗꾑());
+            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꾑());
             _log.꼻(true);
 
             return ret;
@@ -183,10 +183,10 @@ namespace 꼻
         private bool TryBuildIntegrationKey(DataRow row, out string pkey)
         {
             var lExecOrq = new 꽷.꽷꼸();
-            var IKPI = new 꽷.꽷꼭(_cn, (꽀.꽉)_log).꽀(false, gv.꼨꽘());
+            var IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             lExecOrq.꽀(_cn);
-            lExecOrq.꽀((꽀.꽉)_log);
+            lExecOrq.꽀((꽀.DadosAcaoServico)_log);
             lExecOrq.꽀(_us);
 
             var retOrc = lExecOrq.꽀(IKPI, out pkey, true);
@@ -215,10 +215,10 @@ namespace 꼻
         private bool TryBuildIntegrationKeyHsp(DataRow row, out string pJson, DataRow r)
         {
             var objGc = new 꽷.꽷꾆();
-            var IKPI = new 꽷.꽷꼭(_cn, (꽀.꽉)_log).꽀(false, gv.꼨꽘());
+            var IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             objGc.꽀(_cn);
-            objGc.꽀((꽀.꽉)_log);
+            objGc.꽀((꽀.DadosAcaoServico)_log);
             objGc.꽀(_us);
 
             return objGc.꽀(IKPI, out pJson, r, true) == GeneralReturns.Success;

@@ -175,7 +175,7 @@ namespace 꽀
                     // This settings read decides whether a job of the OnvioWebSocket destination
                     // is kept at all; GetIntegrationThread reads the same setting again for each
                     // job.
-                    꽶 settings = new 꽶(connection);
+                    InteracaoBancoServico settings = new InteracaoBancoServico(connection);
                     OneWorkerEnabled = settings.꽒();
 
                     using (var dataTable = connection.GetDataTable(obj, false))
@@ -1168,7 +1168,7 @@ namespace 꽀
         /// <returns>returns true if the single thread is enabled, and false if the multithread is enabled</returns>
         protected bool IsSingleThreadEnabled(MultiConexaoSybase connection)
         {
-            꽶 settings = new 꽶(connection);
+            InteracaoBancoServico settings = new InteracaoBancoServico(connection);
             return settings.꽒();
         }
 

@@ -19,7 +19,7 @@ private bool emExecucao;
 private DateTime? ultimaSincronizacao;
 private DateTime? ultimaVerificacao;
 private 꽀.IntegrationWorkerManager opcoes;
-private 꽀.꽶 verificador;
+private 꽀.InteracaoBancoServico verificador;
 private HttpWebRequest requisicao;
 private CancellationTokenSource cancelamento;
 private bool continuar = true;
@@ -59,7 +59,7 @@ try
 {
 conexao.Conectar(꽀.꽓.꽀(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
 conexao.IsDataCenter = 꽀.EventLogServico.꼨꼣;
-verificador = new 꽀.꽶();
+verificador = new 꽀.InteracaoBancoServico();
 verificador.꽀(conexao);
 return true;
 }
@@ -311,7 +311,7 @@ return flag;
 
 private bool VerificarBase(MultiConexaoSybase con)
 {
-꽀.꽶 verificadorBase = new 꽀.꽶(con);
+꽀.InteracaoBancoServico verificadorBase = new 꽀.InteracaoBancoServico(con);
 return verificadorBase.꽒();
 }
 

@@ -68,7 +68,7 @@ namespace 꼻
             try
             {
                 if (dbConnect() &&
-                    global::꽀.꾒.꽀(DestinationType.DorleVex, dbConnection))
+                    global::꽀.LoginServico.꽀(DestinationType.DorleVex, dbConnection))
                 {
                     localReturnX = runGetGorXml();
                     if (localReturnX.꽀())
@@ -958,7 +958,7 @@ namespace 꼻
             xmlBuilder.Length = 0;
             // The constructor's effect on dbConnection is not used through a stored reference
             // here.
-            new 꽀.꽶(dbConnection);
+            new 꽀.InteracaoBancoServico(dbConnection);
 
             string tableName;
             string commandText;
@@ -1234,8 +1234,8 @@ namespace 꼻
 
         private bool hasNeedRunChecked()
         {
-            꽀.꽶 swiftEnabled =
-                new 꽀.꽶(dbConnection);
+            꽀.InteracaoBancoServico swiftEnabled =
+                new 꽀.InteracaoBancoServico(dbConnection);
             return swiftEnabled.꾅();
         }
 

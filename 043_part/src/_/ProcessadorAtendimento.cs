@@ -23,7 +23,7 @@ namespace 꽫
 
         private DateTime dataUltimaManutencao;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
-        private 꽀.꽶 auxiliarConexao;
+        private 꽀.InteracaoBancoServico auxiliarConexao;
         private 꼻.꼻꾂 primeiraRotina;
         private 꼻.꼻꽍 segundaRotina;
 
@@ -99,7 +99,7 @@ namespace 꽫
                 this.conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾃꽡());
                 this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
-                this.auxiliarConexao = new global::꽀.꽶();
+                this.auxiliarConexao = new global::꽀.InteracaoBancoServico();
                 this.auxiliarConexao.꽀(this.conexao);
 
                 return true;

@@ -36,7 +36,7 @@ namespace 꽇
         /// </summary>
         public override GeneralReturns 꽀(DestinationType destino)
         {
-            ((global::꽀.꽔)this).꾉();
+            ((global::꽀.ProcessarAcaoServico)this).꾉();
             dados = new LancamentosContabeisDados(this.꼨꽧);
             return this.ProcessarPaginas();
         }

@@ -27,11 +27,11 @@ namespace 꽫
         public bool Ativo;
         public ControleDestino Controle;
         public MultiConexaoSybase Conexao;
-        protected List<꼸> Tarefas;
+        protected List<DadosTabelaServico> Tarefas;
         protected LogGrupo Log;
-        protected 꼡 StatusGrupo;
+        protected StatusGruposServico StatusGrupo;
         protected 꼯 VerificadorServicos;
-        protected 꽶 Auxiliar;
+        protected InteracaoBancoServico Auxiliar;
         #endregion
 
         #region Métodos abstratos
@@ -51,9 +51,9 @@ namespace 꽫
             Log = new LogGrupo();
             Conexao = new MultiConexaoSybase();
             VerificadorServicos = new 꼯();
-            Auxiliar = new 꽶();
-            Tarefas = new List<꼸>();
-            StatusGrupo = new 꼡();
+            Auxiliar = new InteracaoBancoServico();
+            Tarefas = new List<DadosTabelaServico>();
+            StatusGrupo = new StatusGruposServico();
             StatusGrupo.꼨꼿 = Conexao;
             Log.꽀(Conexao);
             Auxiliar.꽀(Conexao);
@@ -245,7 +245,7 @@ namespace 꽫
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
-                        꼸 tarefa = this.CriarTarefa(linha);
+                        DadosTabelaServico tarefa = this.CriarTarefa(linha);
 
                         this.Tarefas.Add(tarefa);
                     }
@@ -261,9 +261,9 @@ namespace 꽫
         /// Columns.Contains below; a missing column or a DBNull in a Convert call throws, and
         /// PreencherTarefas logs the error.
         /// </summary>
-        protected 꼸 CriarTarefa(DataRow linha)
+        protected DadosTabelaServico CriarTarefa(DataRow linha)
         {
-            꼸 tarefa = new 꼸();
+            DadosTabelaServico tarefa = new DadosTabelaServico();
 
             tarefa.꽀((ExecutionGroup)Convert.ToInt32(linha[a.gv.꽷꽹()]));
             tarefa.꽀((TransferTables)Convert.ToInt32(linha[a.gv.꾔()]));
@@ -337,7 +337,7 @@ namespace 꽫
         {
             StringBuilder texto = new StringBuilder();
             Int64 contador = 0;
-            foreach (꼸 tarefa in this.Tarefas)
+            foreach (DadosTabelaServico tarefa in this.Tarefas)
             {
                 if (contador > 0)
                 {
@@ -355,7 +355,7 @@ namespace 꽫
             List<Int32> tabelas = new List<Int32>();
 
             this.Tarefas.ForEach(
-                delegate (꼸 tarefa)
+                delegate (DadosTabelaServico tarefa)
                 {
                     tabelas.Add((int)tarefa.꼨());
                 });
@@ -366,10 +366,10 @@ namespace 꽫
         /// Returns the first task for the table, or null when none matches; duplicates after the
         /// first are ignored.
         /// </summary>
-        protected 꼸 ObterTarefa(TransferTables tabela)
+        protected DadosTabelaServico ObterTarefa(TransferTables tabela)
         {
-            꼸 encontrada = null;
-            foreach (꼸 tarefa in this.Tarefas)
+            DadosTabelaServico encontrada = null;
+            foreach (DadosTabelaServico tarefa in this.Tarefas)
             {
                 if (tarefa.꼨() == tabela)
                 {

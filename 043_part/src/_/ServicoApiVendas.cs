@@ -62,7 +62,7 @@ namespace 꽋
 
                             // -2 marks a failed token renewal, as opposed to an HTTP status code.
                             jo.꽀(-2L);
-                            ((꽉)this.꽿꾆).꽫(gv.꼚꾖());
+                            ((DadosAcaoServico)this.꽿꾆).꽫(gv.꼚꾖());
                             jo.꽀(false);
                             break;
 

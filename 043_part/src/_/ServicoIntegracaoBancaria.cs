@@ -168,7 +168,7 @@ namespace 꽋
             // Only a connection that reports a data center can run; a failed check yields false.
             if (UtilitariosSybase.IsDataCenter(ConexaoIntegracao))
             {
-                ret = global::꽀.꾒.꽀(꽰꼛.꼨(), ConexaoIntegracao);
+                ret = global::꽀.LoginServico.꽀(꽰꼛.꼨(), ConexaoIntegracao);
             }
             return ret;
         }

@@ -26,7 +26,7 @@ namespace 꽋
 
         public TarefaLancamentosContabeis()
         {
-            this.꽀((global::꽀.꽔)new RotaLancamentosContabeis());
+            this.꽀((global::꽀.ProcessarAcaoServico)new RotaLancamentosContabeis());
             this.꽀((global::꽷.꽷꽞)new 꽋꼦());
         }
 

@@ -1,11 +1,11 @@
 namespace 꽀 {
     public class TransactionReturn {
         private ConexoesDBODBC.Sybase.MultiConexaoSybase connection;
-        private 꽉 context;
+        private DadosAcaoServico context;
         public ConexoesDBODBC.Sybase.MultiConexaoSybase GetConnection() => connection;
         public void SetConnection(ConexoesDBODBC.Sybase.MultiConexaoSybase value) => connection = value;
-        public 꽉 GetContext() => context;
-        public void SetContext(꽉 value) => context = value;
+        public DadosAcaoServico GetContext() => context;
+        public void SetContext(DadosAcaoServico value) => context = value;
         public System.Data.DataTable GetDataTable(string query)
         {
             ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
@@ -41,7 +41,7 @@ namespace 꽀 {
                         {
                             columnName = column.ToString();
                             value = row[columnName].ToString();
-                            꽚 field = this.GetContext().꾅().꽿(columnName);
+                            DadosColunaServico field = this.GetContext().꾅().꽿(columnName);
                             columnName = field.꽪();
                             values.Add(columnName, (Newtonsoft.Json.Linq.JToken)value);
                         }
@@ -53,7 +53,7 @@ namespace 꽀 {
                         foreach (System.Data.DataColumn column in table.Columns)
                         {
                             columnName = column.ToString();
-                            꽚 field = this.GetContext().꾅().꽿(columnName);
+                            DadosColunaServico field = this.GetContext().꾅().꽿(columnName);
                             if (!field.꾉())
                             {
                                 columnName = field.꽪();
@@ -159,7 +159,7 @@ namespace 꽀 {
                         else
                             value = row[columnName].ToString();
                         value = this.FormatValue(value, column.DataType.ToString().ToLower());
-                        꽚 field = this.GetContext().꾅().꽿(columnName);
+                        DadosColunaServico field = this.GetContext().꾅().꽿(columnName);
                         columnName = field.꽪();
                         if (field.꾅())
                             value = CodificadorSenha.EncodeBase64(value);

@@ -16,13 +16,13 @@ namespace 				꽷
 	{
 		private 				꽫.꽫꽢						destinationNotifier									;
 		private 				꽀.꼮					companyHelper							;
-		private 				꽀.꽔							eventProcessor							;
+		private 				꽀.ProcessarAcaoServico							eventProcessor							;
 		private 				꽷꽞 					serviceClient								;
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				꽀.꽔 				꾉()							{ return eventProcessor;  }
+		protected 				꽀.ProcessarAcaoServico 				꾉()							{ return eventProcessor;  }
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				void 				꽀(꽀.꽔 		 	 			value)	{ eventProcessor= value; }
+		protected 				void 				꽀(꽀.ProcessarAcaoServico 		 	 			value)	{ eventProcessor= value; }
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected 				꽷꽞   		 	 	꽄()							{ return serviceClient;  }
@@ -33,7 +33,7 @@ namespace 				꽷
 
 		public 					꽷꼡 				(								)
 		{
-			this.꽀( new 꽀.꽔() 					);
+			this.꽀( new 꽀.ProcessarAcaoServico() 					);
 			this.꽀( new 꽷꽞(	) 		);
 		}
 
@@ -239,8 +239,8 @@ namespace 				꽷
 					
 					foreach (DataRow								EachRow								in ctbQueue.Rows							)
 					{
-						꽀.꽉							rInvoiceEventsData						= new 꽀.꽉	()					;	
-						꽀.꼸							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
+						꽀.DadosAcaoServico							rInvoiceEventsData						= new 꽀.DadosAcaoServico	()					;	
+						꽀.DadosTabelaServico							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
 
 						rInvoiceEventsData.꽀(					rBasicData												);
 						rInvoiceEventsData.꽀(					EachRow[a.gv.꽫꾃()].ToString()								);
@@ -409,8 +409,8 @@ namespace 				꽷
 					
 					foreach (DataRow								EachRow								in ctbQueue.Rows							)
 					{
-						꽀.꽉							rInvoiceEventsData						= new 꽀.꽉	()					;	
-						꽀.꼸							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
+						꽀.DadosAcaoServico							rInvoiceEventsData						= new 꽀.DadosAcaoServico	()					;	
+						꽀.DadosTabelaServico							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
 						
 						// Once the first row that fails the availability check is reached, the
 						// batch stops and later rows wait for the next cycle.
@@ -713,7 +713,7 @@ namespace 				꽷
 			꾉().꾈();
 			꾉().꼨꼸			= 꽰꼛				;
 
-			foreach(꽀.꼸 eachBasicData in 꽰꾆)
+			foreach(꽀.DadosTabelaServico eachBasicData in 꽰꾆)
 			{
 				꾉().꼨꽅.꽀			(eachBasicData		);
 				꾉().꼨꼛	= eachBasicData.꽒꾕	;
@@ -760,7 +760,7 @@ namespace 				꽷
 		/// When the group flag is set, every table except EmpresaFolha needs the processor's check
 		/// to pass, which reads through the current connection.
 		/// </summary>
-		private bool CanProcessBasicData(꽀.꼸 basicData)
+		private bool CanProcessBasicData(꽀.DadosTabelaServico basicData)
 		{
 			bool									result						= true				;
 
@@ -777,7 +777,7 @@ namespace 				꽷
 		/// for it. When the inbound code is missing, the outbound code is used; each failure is
 		/// only logged.
 		/// </summary>
-		protected virtual void 꽀(꽀.꽉			invoiceEvent, 꽀.꼸 basicData)
+		protected virtual void 꽀(꽀.DadosAcaoServico			invoiceEvent, 꽀.DadosTabelaServico basicData)
 		{
 			if (basicData.꾈() == atendimento.Enums.ExecutionGroup.Payroll)
 			{				
@@ -854,7 +854,7 @@ namespace 				꽷
 			}
 
 		}
-		protected virtual atendimento.Enums.GeneralReturns 꽀(DataRow 	row,							꽀.꽉 				invoiceEvent)
+		protected virtual atendimento.Enums.GeneralReturns 꽀(DataRow 	row,							꽀.DadosAcaoServico 				invoiceEvent)
 		{
 			
 			return 
@@ -869,7 +869,7 @@ namespace 				꽷
 		/// Warning and are reported through the warning handler; all others become an Error with
 		/// the retry count reset to 0.
 		/// </summary>
-		protected		atendimento.Enums.GeneralReturns 꽀(DataRow 			row, 					꽀.꽉 				invoiceEvent, atendimento.Enums.ExecutionGroup warningGroup1, atendimento.Enums.ExecutionGroup warningGroup2)
+		protected		atendimento.Enums.GeneralReturns 꽀(DataRow 			row, 					꽀.DadosAcaoServico 				invoiceEvent, atendimento.Enums.ExecutionGroup warningGroup1, atendimento.Enums.ExecutionGroup warningGroup2)
 		{
 			System.Text.StringBuilder				friendlyMsg						= new System.Text.StringBuilder()	;
 			atendimento.Enums.GeneralReturns			result							= atendimento.Enums.GeneralReturns.Success		;
@@ -924,8 +924,8 @@ namespace 				꽷
 		/// the continue flag so the next cycle starts without sleeping. The last parameter only
 		/// selects which error message is logged.
 		/// </summary>
-		protected	virtual		void 				  꽀(	atendimento.Enums.GeneralReturns angInvoiceEventResult	,   	  					DataRow 			BasicRowDataBase		,  꽀.꽉	 	rInvoiceEventsData	
-																										        , 꽀.꼸 rBasicData															, 		bool 				WarnErrorOrAbortRequst)
+		protected	virtual		void 				  꽀(	atendimento.Enums.GeneralReturns angInvoiceEventResult	,   	  					DataRow 			BasicRowDataBase		,  꽀.DadosAcaoServico	 	rInvoiceEventsData	
+																										        , 꽀.DadosTabelaServico rBasicData															, 		bool 				WarnErrorOrAbortRequst)
 		{				
 						
 			switch(angInvoiceEventResult)															 {
@@ -1061,14 +1061,14 @@ namespace 				꽷
 		}
 
 
-		protected	virtual		bool 				  꽀(					꽀.꽉		angInvoiceEvent																			)									
+		protected	virtual		bool 				  꽀(					꽀.DadosAcaoServico		angInvoiceEvent																			)									
 		{
 			return this.꽀(angInvoiceEvent, atendimento.Enums.ExecutionGroup.Payroll
 				,atendimento.Enums.ExecutionGroup.Publications,atendimento.Enums.ExecutionGroup.OnvioMessengerPublication, a.gv.꼨꼢());
 		}
 		protected		bool			  꼰()
 		{
-			꽀.꽶 oGseData = new 꽀.꽶(꽰꼸);
+			꽀.InteracaoBancoServico oGseData = new 꽀.InteracaoBancoServico(꽰꼸);
 			return oGseData.꽒();
 		}
 		/// <summary>
@@ -1077,7 +1077,7 @@ namespace 				꽷
 		/// and Dranenex publications through their own flag. A nonzero install value adds a final
 		/// installation check.
 		/// </summary>
-		protected		bool				  꽀(					꽀.꽉		angInvoiceEvent
+		protected		bool				  꽀(					꽀.DadosAcaoServico		angInvoiceEvent
 				, atendimento.Enums.ExecutionGroup group1
 							, atendimento.Enums.ExecutionGroup group2
 							, atendimento.Enums.ExecutionGroup group3
@@ -1221,7 +1221,7 @@ namespace 				꽷
 		/// For payroll events, queues a type 37 transfer row for the view record. The return value
 		/// is always true because the assignment after the catch overrides its false.
 		/// </summary>
-		public		virtual		bool				 꽫						(		꽀.꽉				angInvoiceEvent									)
+		public		virtual		bool				 꽫						(		꽀.DadosAcaoServico				angInvoiceEvent									)
 		{
 			long		 	ViewRecordHandle													;
 			bool		 	igestta																= false							;
@@ -1675,7 +1675,7 @@ namespace 				꽷
 		
 		protected virtual bool 꽰()
 		{
-			return global::꽀.꾒.꽀(꽰꼛.꼨(), 꽰꼸);
+			return global::꽀.LoginServico.꽀(꽰꼛.꼨(), 꽰꼸);
 		}
 	}
 }

@@ -1,6 +1,6 @@
 namespace 꽷
 {
-    public class 꽷꾄 : 꽀.꽔
+    public class 꽷꾄 : 꽀.ProcessarAcaoServico
     {
         protected 꽷꽁 꽷() => (꽷꽁)this.꼨꽅;
         protected 꽇.꽇꼷 꽇() => (꽇.꽇꼷)this.꼨꾁;
@@ -25,7 +25,7 @@ namespace 꽷
             string strDomainMessenger = a.gv.꽵();
             // && binds tighter than ||. The block runs when the first identifier is unset, or when
             // the group is the additional-company-data group and the second identifier is unset.
-            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.꽉)this.꽷()).꾅().꾈() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
+            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).꾅().꾈() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
             {
                 // Both identifiers are filled in from the database only when they are found. An
                 // empty Guid leaves the current value untouched.
@@ -47,8 +47,8 @@ namespace 꽷
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
-                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.꽉)this.꽷()).꾅().꼨()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
-                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.꽉)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
+                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).꾅().꼨()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
+                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
                     CommandModel = strSbCommand.ToString(),
@@ -144,7 +144,7 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strMensagem);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
         }
@@ -230,7 +230,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
@@ -247,7 +247,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             꽀.꽬 oDateDomFhWS = new 꽀.꽬();
-            eGeneralReturn = oDateDomFhWS.꼻(((꽀.꽉)this.꽷()).꽀(), out string strCallBack);
+            eGeneralReturn = oDateDomFhWS.꼻(((꽀.DadosAcaoServico)this.꽷()).꽀(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request
@@ -391,7 +391,7 @@ namespace 꽷
             {
                 string strMensagem2 = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strMensagem2);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem2);
             }
             return eGeneralReturn;
         }
@@ -437,7 +437,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
@@ -465,7 +465,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
@@ -474,7 +474,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             // The specific Conta Azul path saves without writing a local status code. The standard
             // path marks the rows itself.
-            if (((꽀.꽉)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.SendContaAzulSpecific();
             }
@@ -527,7 +527,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
@@ -556,14 +556,14 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzul()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            if (((꽀.꽉)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.RemoveContaAzulSpecific();
             }
@@ -612,7 +612,7 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.꽉)this.꽷()).꽫(strMensagem);
+                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
         }
@@ -911,7 +911,7 @@ namespace 꽷
         }
         private bool CarrousselExists()
         {
-            var carrousselChecker = new 꽀.꽶(this.꼨꽧);
+            var carrousselChecker = new 꽀.InteracaoBancoServico(this.꼨꽧);
             return carrousselChecker.꽇();
         }
         private object GetNextCarrousselValue()

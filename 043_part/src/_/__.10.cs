@@ -11,7 +11,7 @@ namespace 꽷
     /// Per-request state for an absence record sent to the HR platform; each pair of methods below
     /// is a getter and setter over one private field, overloaded by parameter type.
     /// </summary>
-    public class 꽷꽁 : 꽀.꽉
+    public class 꽷꽁 : 꽀.DadosAcaoServico
     {
         /// <summary>
         /// Set by the row-to-JSON conversion: true when the key column carried a non-empty value in
@@ -32,7 +32,7 @@ namespace 꽷
         /// Stays null until the conversion finds at least one empty required column; only then is
         /// the list assigned.
         /// </summary>
-        private List<꽀.꽚> missingProperties;
+        private List<꽀.DadosColunaServico> missingProperties;
         private dranenex.DTO.ContabilArquivosDtoPreUploadV1 authentication;
         private 꼻.꼻꾐 createRequest;
         private 꼻.꼻꽩 deleteRequest;
@@ -208,7 +208,7 @@ namespace 꽷
         /// <summary>
         /// Lista de JsonProperties que não foram preenchidos (Utilizado para o TextJson)
         /// </summary>
-        public List<꽀.꽚> 꼲()
+        public List<꽀.DadosColunaServico> 꼲()
         {
             return this.missingProperties;
         }
@@ -216,7 +216,7 @@ namespace 꽷
         /// <summary>
         /// Lista de JsonProperties que não foram preenchidos (Utilizado para o TextJson)
         /// </summary>
-        public void 꽀(List<꽀.꽚> @as)
+        public void 꽀(List<꽀.DadosColunaServico> @as)
         {
             this.missingProperties = @as;
         }

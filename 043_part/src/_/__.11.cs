@@ -217,13 +217,13 @@ namespace 꽷
             // the outer else branch.
             if (forceContinue)
             {
-                var gVersioning = new 꽀.꽶();
+                var gVersioning = new 꽀.InteracaoBancoServico();
                 gVersioning.꽀(connectionLayer);
                 gVersioning.꼨꽒 = document;
 
                 if (forceGoNext)
                 {
-                    gVersioning.꽀(((꽀.꽉)document).꼻(), oRow[@"NU_ID"].ToString(), warningType, null);
+                    gVersioning.꽀(((꽀.DadosAcaoServico)document).꼻(), oRow[@"NU_ID"].ToString(), warningType, null);
                 }
                 else
                 {
@@ -526,8 +526,8 @@ namespace 꽷
 
                 // Publication tables append the destination-specific suffix and annotation type.
                 // Other tables get one of two suffixes, chosen by the unique-documents parameter.
-                if (((꽀.꽉)document).꾅().꼨() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
-                    ((꽀.꽉)document).꾅().꼨() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
+                if (((꽀.DadosAcaoServico)document).꾅().꼨() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
+                    ((꽀.DadosAcaoServico)document).꾅().꼨() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
                 {
                     sType = sType + gv.꼳꾒() + document.꽿().XmlNotifyDranenex.ToString().ToLower();
                     gestaAnnotation = gv.꼳꽞();
@@ -656,7 +656,7 @@ namespace 꽷
         {
             logger.꽀(gv.꾍꼼() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
 
-            ((꽀.꽉)document).꽫(ex.Message);
+            ((꽀.DadosAcaoServico)document).꽫(ex.Message);
             document.꼻(true);
 
             return GeneralReturns.Error;

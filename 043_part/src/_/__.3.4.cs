@@ -44,18 +44,18 @@ namespace 꽷
             string value = a.gv.꽵();
             string rootName;
             BuildXMLResult result = BuildXMLResult.NoRows;
-            꽀.꽚 field;
+            꽀.DadosColunaServico field;
 
-            List<꽀.꽚> missingFields = new List<꽀.꽚>();
+            List<꽀.DadosColunaServico> missingFields = new List<꽀.DadosColunaServico>();
 
-            rootName = ((꽀.꽉)꽫()).꾅().꽌();
+            rootName = ((꽀.DadosAcaoServico)꽫()).꾅().꽌();
 
             builder.Append(a.gv.꽾꽸());
             builder.Append(a.gv.꽛() + rootName + a.gv.꽇꽼());
             ODBCManager manager = new ODBCManager
             {
                 CommandModel = command,
-                TableName = ((꽀.꽉)꽫()).꾅().꾅(),
+                TableName = ((꽀.DadosAcaoServico)꽫()).꾅().꾅(),
             };
             using (DataTable table = base.꽀().GetDataTable(manager, false))
             {
@@ -64,7 +64,7 @@ namespace 꽷
                     foreach (System.Data.DataColumn dataColumn in table.Columns)
                     {
                         column = dataColumn.ToString();
-                        field = ((꽀.꽉)꽫()).꾅().꽿(column);
+                        field = ((꽀.DadosAcaoServico)꽫()).꾅().꽿(column);
                         if (field.꾉())
                         {
                             // For binary columns the bytes are read as ASCII text; a null value
@@ -137,9 +137,9 @@ namespace 꽷
             string value = a.gv.꽵();
             GeneralReturns result = GeneralReturns.Success;
 
-            꽀.꽚 field;
+            꽀.DadosColunaServico field;
 
-            List<꽀.꽚> missingFields = new List<꽀.꽚>();
+            List<꽀.DadosColunaServico> missingFields = new List<꽀.DadosColunaServico>();
 
             json = a.gv.꽵();
             JObject document = new JObject();
@@ -148,7 +148,7 @@ namespace 꽷
                 ODBCManager manager = new ODBCManager
                 {
                     CommandModel = command,
-                    TableName = ((꽀.꽉)꽫()).꾅().꾅(),
+                    TableName = ((꽀.DadosAcaoServico)꽫()).꾅().꾅(),
                 };
                 using (DataTable table = base.꽀().GetDataTable(manager, false))
                 {
@@ -398,7 +398,7 @@ namespace 꽷
         /// Formats one value by lowercased column type. Null or empty input is returned unchanged,
         /// and escape also applies the XML character replacements.
         /// </summary>
-        public string 꽀(string value, string typeName, 꽀.꽚 field, bool normalize = false, bool escape = false)
+        public string 꽀(string value, string typeName, 꽀.DadosColunaServico field, bool normalize = false, bool escape = false)
         {
             string result = a.gv.꽵();
             result = value;

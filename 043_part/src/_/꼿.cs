@@ -12,7 +12,7 @@ namespace 꽀
     public abstract class 꼿
     {
         private MultiConexaoSybase conexao;
-        private 꽉 acao;
+        private DadosAcaoServico acao;
         private LogGrupo log;
 
         public void 꽀(MultiConexaoSybase conexao)
@@ -20,7 +20,7 @@ namespace 꽀
             this.conexao = conexao;
         }
 
-        public void 꽀(꽉 acao)
+        public void 꽀(DadosAcaoServico acao)
         {
             this.acao = acao;
         }
@@ -35,7 +35,7 @@ namespace 꽀
             return this.conexao;
         }
 
-        public 꽉 꽫()
+        public DadosAcaoServico 꽫()
         {
             return this.acao;
         }

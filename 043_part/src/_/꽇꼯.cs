@@ -128,7 +128,7 @@ namespace 꽇
             return base.꼻();
         }
 
-        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
+        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
         {
             this.usarSessaoCompartilhada = usarSessaoCompartilhada;
             this.꽿꾆 = objetoParametros;
@@ -153,7 +153,7 @@ namespace 꽇
             tempoAguardar = 꽢꾋;
             string conteudo;
             atendimento.Enums.GeneralReturns generalReturns;
-            bool? controlaLimite = ((꽀.꽉)base.꽷())?.꾅()?.꼹();
+            bool? controlaLimite = ((꽀.DadosAcaoServico)base.꽷())?.꾅()?.꼹();
             // When rate control is on and the gate refuses, the method returns before preparing or
             // sending anything.
             if (controlaLimite.GetValueOrDefault() && !global::꽫.GarveLiaCircuitBreaker.ShouldContinue())
@@ -233,14 +233,14 @@ namespace 꽇
                     // An empty body is not logged.
                     if (conteudo != string.Empty)
                     {
-                        this.꼲().꽀(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.꽉)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼲().꽀(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                     꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.꼨();
                     if (this.꽀(mensagem))
                     {
                         if (mensagem.꽫() != string.Empty)
                         {
-                            this.꼲().꽀(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.꽉)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼲().꽀(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         // The HTTP status goes into the result so the caller can map it.
                         retorno.꽀((long)(int)mensagem.꽀());
@@ -261,7 +261,7 @@ namespace 꽇
         /// </summary>
         protected bool 꼻(bool forcarLogin = false)
         {
-            if (global::꽀.꾒.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, this.꽰()))
+            if (global::꽀.LoginServico.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, this.꽰()))
             {
                 this.AguardarLiberacaoLogin();
                 return this.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, forcarLogin);
@@ -300,7 +300,7 @@ namespace 꽇
 
         protected DateTime 꼨(int valor = 0)
         {
-            꽀.꽶 calculadora = new 꽀.꽶(this.꽰());
+            꽀.InteracaoBancoServico calculadora = new 꽀.InteracaoBancoServico(this.꽰());
             return calculadora.꽀(valor);
         }
     }

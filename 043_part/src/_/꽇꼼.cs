@@ -23,9 +23,9 @@ namespace 꽇
         {
             string col = a.gv.꽵(), line;
             DataTable tb;
-            꽀.꽚 sp;
+            꽀.DadosColunaServico sp;
             GeneralReturns err = GeneralReturns.Success;
-            List<꽀.꽚> errs = new List<꽀.꽚>();
+            List<꽀.DadosColunaServico> errs = new List<꽀.DadosColunaServico>();
             by = a.gv.꽵();
             try
             {
@@ -33,7 +33,7 @@ namespace 꽇
                 ODBCManager odbc = new ODBCManager
                 {
                     CommandModel = @as,
-                    TableName = ((global::꽀.꽉)this.꽫()).꾅().꾅()
+                    TableName = ((global::꽀.DadosAcaoServico)this.꽫()).꾅().꾅()
                 };
                 tb = ((global::꽀.꼿)this).꽀().GetDataTable(odbc, false);
                 try

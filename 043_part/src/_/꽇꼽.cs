@@ -50,7 +50,7 @@ namespace 꽇 {
 			꽰꼭 = true;
 			by = GeneralReturns.Success;
 			
-			꽀.꼸 TransferTable;
+			꽀.DadosTabelaServico TransferTable;
 			꽷.꽷꽁 DataTransferModel;
 			// The 300-minute wait applies until an Insert row sets it through its out value. That
 			// value then carries over to later rows in the same pass.
@@ -73,13 +73,13 @@ namespace 꽇 {
 					foreach (DataRow DataRow in QueueTable.Rows) {
 						DataTransferModel = this.꽀(DataRow);
 						DataTransferModel.꼻(false);
-						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꼻());
-						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꾅().꾈());
-						꽰꽁.꽀(((꽀.꽉)DataTransferModel).꾅().꼨());
-						DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.꽉)DataTransferModel).꼻());
+						꽰꽁.꽀(((꽀.DadosAcaoServico)DataTransferModel).꼻());
+						꽰꽁.꽀(((꽀.DadosAcaoServico)DataTransferModel).꾅().꾈());
+						꽰꽁.꽀(((꽀.DadosAcaoServico)DataTransferModel).꾅().꼨());
+						DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.DadosAcaoServico)DataTransferModel).꼻());
 						TransferTable = base.꽫((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
 
-						switch (((꽀.꽉)DataTransferModel).꼨()) {
+						switch (((꽀.DadosAcaoServico)DataTransferModel).꼨()) {
 							case ActionType.InitialLoad:
 							case ActionType.DeleteLoadOrQueryKeys:
 								by = this.꽀(DataTransferModel);
@@ -106,12 +106,12 @@ namespace 꽇 {
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
 								꾑꼦 = true;
 								꾑꽆 = MinMinutesBetweeAttempts;
-								DataRow[a.gv.꽫꽦()] = ((꽀.꽉)DataTransferModel).꽿();
+								DataRow[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)DataTransferModel).꽿();
 
 								// From the tenth attempt on, the result of this call replaces the
 								// cancel result, so the loop can go on to the next row instead of
 								// stopping.
-								if (((꽀.꽉)DataTransferModel).꽿() >= 10L) {
+								if (((꽀.DadosAcaoServico)DataTransferModel).꽿() >= 10L) {
 									by = this.꽫(DataRow, DataTransferModel);
 								}
 
@@ -129,7 +129,7 @@ namespace 꽇 {
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Success;
 								break;
 							case GeneralReturns.Success:
-								DataRow[a.gv.꽫꽍()] = (((꽀.꽉)DataTransferModel).꼨() == ActionType.Insert) ? ActionStatus.PendingQuery : ActionStatus.Success;
+								DataRow[a.gv.꽫꽍()] = (((꽀.DadosAcaoServico)DataTransferModel).꼨() == ActionType.Insert) ? ActionStatus.PendingQuery : ActionStatus.Success;
 
 								ActionStatus DataStatus;
 
@@ -146,7 +146,7 @@ namespace 꽇 {
 								break;
 							default:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
-								((꽀.꽉)DataTransferModel).꽫(a.gv.꽶꽯());
+								((꽀.DadosAcaoServico)DataTransferModel).꽫(a.gv.꽶꽯());
 								base.꽫(DataTransferModel);
 								break;
 						}
@@ -184,7 +184,7 @@ namespace 꽇 {
 			꽷.꽷꾁 frDataBase = new 꽷.꽷꾁() { 꼨꽃 = 꽰꼸 };
 			
 			frDataBase.꽀(꽰꽁);
-			return frDataBase.꽀((꽀.꽉)Data2Process);
+			return frDataBase.꽀((꽀.DadosAcaoServico)Data2Process);
 		}
 		
 		protected virtual GeneralReturns 꽀(꽷.꽷꽁 Data2Process, out int MinMinutes2NextAttempt) {

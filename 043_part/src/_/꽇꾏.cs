@@ -25,7 +25,7 @@ namespace 꽇
         public override GeneralReturns 꽀(DestinationType destino)
         {
             var retorno = GeneralReturns.Error;
-            ((꽀.꽔)this).꾉();
+            ((꽀.ProcessarAcaoServico)this).꾉();
             // The transfer table of the current action chooses the routine. A table not listed
             // here returns Error without sending anything.
             switch (this.꼨꽅.꾅().꼨()) 
@@ -97,7 +97,7 @@ namespace 꽇
                 // The failure flag is raised before the pending entry is written, so the error
                 // state is recorded even if GravarPendencia throws.
                 base.꽷().꼻(true);
-                ((꽀.꽉)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 // The id is the last row reached. If the query failed before any row was read, the
                 // initial value of id is stored instead.
                 this.GravarPendencia(id);
@@ -230,7 +230,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.꽉)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.꼨꼛.꽀(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -306,7 +306,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.꽉)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.꼨꼛.꽀(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
@@ -513,7 +513,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.꽉)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.꼨꼛.꽀(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -730,12 +730,12 @@ namespace 꽇
         {
             // The base URL placeholder is filled from the handler setting first, then the company
             // id and identifier.
-            return ((꽀.꽉)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.꽉)base.꽷()).꾅().꽋().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
+            return ((꽀.DadosAcaoServico)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().꽋().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
         }
 
         private string MontarUrl()
         {
-            return ((꽀.꽉)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.꽉)base.꽷()).꾅().꽋().ToString());
+            return ((꽀.DadosAcaoServico)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().꽋().ToString());
         }
 
         private bool NaoExistemEmpresasAConsultar()

@@ -15,7 +15,7 @@ namespace 꽋
 
         protected void 꽀(꼻.꼻꽎 value) { this.resultadoOperacao = value; }
 
-        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
@@ -78,7 +78,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.Success;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.꽉)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {

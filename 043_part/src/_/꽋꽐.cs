@@ -26,7 +26,7 @@ namespace 꽋
         /// Decides whether a publication action may run. Actions outside the three Onvio groups,
         /// and actions with no company (id 0), are always allowed.
         /// </summary>
-        protected override bool 꽀(꽀.꽉 acao)
+        protected override bool 꽀(꽀.DadosAcaoServico acao)
         {
             var comando = new System.Text.StringBuilder();
             bool permitido = true;

@@ -11,14 +11,14 @@ namespace 꽋
         {
             // The validator is built before the base call runs, so it works from the state as it
             // stood before the base handling.
-            꽀.꽶 validator = new 꽀.꽶(((꽫.꽫꼞)this).꽰());
+            꽀.InteracaoBancoServico validator = new 꽀.InteracaoBancoServico(((꽫.꽫꼞)this).꽰());
             base.꽀(execution, response, account);
 
             // The callers' unqualified 꽰() here is the job's parameters (the client's 꽿꾆); the
             // base's 꽰() (as ((꽫.꽫꼞)this).꽰() above) is the connection.
-            if (((꽀.꽉)this.꽿꾆).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
+            if (((꽀.DadosAcaoServico)this.꽿꾆).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
                 response.꽀() == HttpStatusCode.BadRequest &&
-                !validator.꽀(((꽀.꽉)this.꽿꾆).꽋()) &&
+                !validator.꽀(((꽀.DadosAcaoServico)this.꽿꾆).꽋()) &&
                 validator.꽀(this.꽿꾆))
             {
                 ((꽫.꽫꼞)this).꾅().꽀(ExecutionGroupStatus.Started);

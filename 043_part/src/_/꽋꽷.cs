@@ -9,7 +9,7 @@ namespace 꽋
     /// </summary>
     public class 꽋꽷 : 꽇.꽇꼯
     {
-        public 꽋꽷(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public 꽋꽷(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
@@ -36,7 +36,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.꽉)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {
@@ -55,7 +55,7 @@ namespace 꽋
                     break;
 
                 case System.Net.HttpStatusCode.BadRequest:
-                    ((꽀.꽉)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
+                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
                     generalReturns = atendimento.Enums.GeneralReturns.Error;
                     break;
 

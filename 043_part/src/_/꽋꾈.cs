@@ -15,7 +15,7 @@ namespace 꽋
         protected string 꽇() { return this.identificador; }
         protected void 꽫(string value) { this.identificador = value; }
 
-        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.꼡 objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
@@ -27,7 +27,7 @@ namespace 꽋
             string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
 
             ((꽀.꼿)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());
-            objetoRequisicaoProcessarAguardandoResposta.꽀((꽀.꽉)((꽷.꽷꽅)this).꽷());
+            objetoRequisicaoProcessarAguardandoResposta.꽀((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷());
             objetoRequisicaoProcessarAguardandoResposta.꽀(this.꼲());
 
             return objetoRequisicaoProcessarAguardandoResposta.꽀(jsonPostAguardandoResposta, out dsMensagemErro, true);
@@ -70,7 +70,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.꽉)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
 
             // A 429 counts as a rate limit only when rate control is on; otherwise it falls to the
             // default, AbortRequest.
@@ -93,7 +93,7 @@ namespace 꽋
                     break;
 
                 case System.Net.HttpStatusCode.BadRequest:
-                    ((꽀.꽉)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
+                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
                     result = atendimento.Enums.GeneralReturns.Error;
                     break;
 

@@ -15,14 +15,14 @@ namespace 꽀
     /// </summary>
     public abstract class 꽝
     {
-        public 꽉 꼨꼝;
-        public 꽞 꼨꽊;
+        public DadosAcaoServico 꼨꼝;
+        public MontarSelectServico 꼨꽊;
         public MultiConexaoSybase 꼨꽶;
         public ControleDestino 꼨꽲;
 
         protected 꽝()
         {
-            this.꼨꽊 = new 꽞();
+            this.꼨꽊 = new MontarSelectServico();
         }
 
         /// <summary>Takes the XML into the table; false when it could not.</summary>

@@ -17,7 +17,7 @@ namespace 꽫
         protected 꽷.꽷꽁 꽿꾆;
         private MultiConexaoSybase conexao;
         private global::꽀.LogGrupo log;
-        private global::꽀.꼡 eventos;
+        private global::꽀.StatusGruposServico eventos;
         private bool tokenRecusado;
         private int espera;
 
@@ -29,9 +29,9 @@ namespace 꽫
 
         public void 꽀(global::꽀.LogGrupo log) => this.log = log;
 
-        public global::꽀.꼡 꾅() => this.eventos;
+        public global::꽀.StatusGruposServico 꾅() => this.eventos;
 
-        public void 꽀(global::꽀.꼡 eventos) => this.eventos = eventos;
+        public void 꽀(global::꽀.StatusGruposServico eventos) => this.eventos = eventos;
 
         /// <summary>
         /// Asks that the accounts be read again from the database before the next request (their

@@ -24,16 +24,16 @@ namespace 꽫
         protected MultiConexaoSybase 꽰꼸;
 
         /// <summary>The group's status row.</summary>
-        protected global::꽀.꼡 꽰꽳;
+        protected global::꽀.StatusGruposServico 꽰꽳;
 
         /// <summary>The group's log.</summary>
         protected global::꽀.LogGrupo 꽰꽁;
 
         /// <summary>Warnings and database queries of the group.</summary>
-        protected global::꽀.꽶 꽰꽑;
+        protected global::꽀.InteracaoBancoServico 꽰꽑;
 
         /// <summary>The group's transfer tables, in execution order.</summary>
-        protected List<global::꽀.꼸> 꽰꾆;
+        protected List<global::꽀.DadosTabelaServico> 꽰꾆;
 
         /// <summary>
         /// Cleared when the next sleep must be skipped once (ThreadAcaoBase.ibAguardarSleep).
@@ -44,10 +44,10 @@ namespace 꽫
         {
             this.꽰꼭 = true;
             this.꽰꼸 = new MultiConexaoSybase();
-            this.꽰꽳 = new global::꽀.꼡();
+            this.꽰꽳 = new global::꽀.StatusGruposServico();
             this.꽰꽁 = new global::꽀.LogGrupo();
-            this.꽰꽑 = new global::꽀.꽶();
-            this.꽰꾆 = new List<global::꽀.꼸>();
+            this.꽰꽑 = new global::꽀.InteracaoBancoServico();
+            this.꽰꾆 = new List<global::꽀.DadosTabelaServico>();
             this.꽰꽳.꼨꼿 = this.꽰꼸;
             this.꽰꽁.꽀(this.꽰꼸);
             this.꽰꽑.꽀(this.꽰꼸);
@@ -216,9 +216,9 @@ namespace 꽫
         }
 
         /// <summary>The loaded transfer table of a code; null when the group has no such table.</summary>
-        protected global::꽀.꼸 꽫(TransferTables tabela)
+        protected global::꽀.DadosTabelaServico 꽫(TransferTables tabela)
         {
-            foreach (global::꽀.꼸 item in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico item in this.꽰꾆)
             {
                 if (item.꼨() == tabela)
                 {
@@ -232,7 +232,7 @@ namespace 꽫
         protected string 꼵()
         {
             StringBuilder codigos = new StringBuilder();
-            foreach (global::꽀.꼸 item in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico item in this.꽰꾆)
             {
                 if (codigos.Length > 0)
                 {
@@ -304,9 +304,9 @@ namespace 꽫
         /// One transfer table from its row (the columns of Selects.getSelectCarregarTabelas), with
         /// its log tied to the worker's connection, group, table and thread, and its columns.
         /// </summary>
-        private global::꽀.꼸 CriarTabela(DataRow linha)
+        private global::꽀.DadosTabelaServico CriarTabela(DataRow linha)
         {
-            global::꽀.꼸 item = new global::꽀.꼸();
+            global::꽀.DadosTabelaServico item = new global::꽀.DadosTabelaServico();
             item.꽀((ExecutionGroup)Convert.ToInt32(linha["GRUPO"]));
             item.꽀((TransferTables)Convert.ToInt32(linha["CODIGO"]));
             item.꽀(linha["TABELA"].ToString());

@@ -15,11 +15,11 @@ namespace 꽫
     public class 꽫꽢
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽀.꼡 status;
+        private readonly global::꽀.StatusGruposServico status;
         private readonly global::꽀.LogGrupo log;
         private readonly global::꽷.꽷꼡 trabalhador;
 
-        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.꼡 status, global::꽀.LogGrupo log, global::꽷.꽷꼡 trabalhador)
+        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.StatusGruposServico status, global::꽀.LogGrupo log, global::꽷.꽷꼡 trabalhador)
         {
             this.conexao = conexao;
             this.status = status;

@@ -7,7 +7,7 @@ namespace 꽫
     /// </summary>
     public class 꽫꾔
     {
-        private readonly global::꽀.꽉 acao;
+        private readonly global::꽀.DadosAcaoServico acao;
         private readonly int tipo;
         private readonly string caminho;
         private readonly string corpo;
@@ -15,7 +15,7 @@ namespace 꽫
         private readonly bool atualizacao;
         private string id;
 
-        public 꽫꾔(global::꽀.꽉 acao, int tipo, string caminho, string corpo, string comando, bool atualizacao, string id)
+        public 꽫꾔(global::꽀.DadosAcaoServico acao, int tipo, string caminho, string corpo, string comando, bool atualizacao, string id)
         {
             this.acao = acao;
             this.tipo = tipo;
@@ -28,7 +28,7 @@ namespace 꽫
 
         public int 꽀() => this.tipo;
 
-        public global::꽀.꽉 꽫() => this.acao;
+        public global::꽀.DadosAcaoServico 꽫() => this.acao;
 
         public string 꼨() => this.caminho;
 

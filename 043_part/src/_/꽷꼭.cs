@@ -10,13 +10,13 @@ namespace 꽷
     /// <summary>
     /// Written from its callers (꽷꾄, ServicoIntegracaoBancaria's processors, IntegrationKey,
     /// IntegrationKeyPI, 꽇꾏.cs, 꽋꾈.cs, _.4.cs): the select builder of the Onvio actions, in
-    /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.꽞 (its ControleMontarSelect):
+    /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.MontarSelectServico (its ControleMontarSelect):
     /// the record's select, optionally FIRST and with given columns (꽀(bool, string)), the
     /// record's two company GUIDs (꽀(out, out)), the greatest value of the table's control
     /// column (꽒()) and whether Onvio accounting entries are still pending (꽀()), on the
     /// connection given at construction or later (꽀(conexao)).
     /// </summary>
-    public class 꽷꼭 : global::꽀.꽞
+    public class 꽷꼭 : global::꽀.MontarSelectServico
     {
         private MultiConexaoSybase conexao;
 
@@ -24,7 +24,7 @@ namespace 꽷
         {
         }
 
-        public 꽷꼭(MultiConexaoSybase conexao, global::꽀.꽉 acao)
+        public 꽷꼭(MultiConexaoSybase conexao, global::꽀.DadosAcaoServico acao)
             : base(conexao, acao)
         {
             this.conexao = conexao;
@@ -43,7 +43,7 @@ namespace 꽷
         /// </summary>
         public string 꽀(bool primeira, string colunas)
         {
-            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
             StringBuilder sql = new StringBuilder();
             sql.Append(primeira ? "SELECT FIRST \n" : "SELECT \n");
             sql.Append((string.IsNullOrEmpty(colunas) ? this.꼨() : colunas) + "\n");
@@ -61,7 +61,7 @@ namespace 꽷
         {
             guidContabil = Guid.Empty;
             guidOnvio = Guid.Empty;
-            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
             ODBCManager consulta = new ODBCManager
             {
                 CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.꽿() + "." + tabela.꾅()
@@ -114,7 +114,7 @@ namespace 꽷
         /// </summary>
         public object 꽒()
         {
-            global::꽀.꼸 tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
             string coluna = tabela.꽒꽥.Count > 0 ? tabela.꽒꽥[0].nomeColuna : "CODIGO";
             ODBCManager consulta = new ODBCManager
             {

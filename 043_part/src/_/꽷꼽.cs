@@ -66,7 +66,7 @@ namespace 꽷
         protected 꽷꽁 꽀(DataRow linha)
         {
             꽷꽁 modelo = new 꽷꽁();
-            global::꽀.꽉 acao = modelo;
+            global::꽀.DadosAcaoServico acao = modelo;
             acao.꽋(Convert.ToInt64(linha[Texto(0)]));
             acao.꽀(linha[Texto(1)].ToString());
             acao.꽀((ActionType)Convert.ToInt32(linha[Texto(2)]));
@@ -77,8 +77,8 @@ namespace 꽷
         /// <summary>Writes the model's attempts and error back to its row.</summary>
         protected void 꽀(DataRow linha, 꽷꽁 modelo)
         {
-            linha[Texto(3)] = ((global::꽀.꽉)modelo).꽿();
-            linha[Texto(5)] = ((global::꽀.꽉)modelo).꽫();
+            linha[Texto(3)] = ((global::꽀.DadosAcaoServico)modelo).꽿();
+            linha[Texto(5)] = ((global::꽀.DadosAcaoServico)modelo).꽫();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace 꽷
         /// <summary>Records the action's error in the group's log.</summary>
         protected void 꽫(꽷꽁 modelo)
         {
-            this.꽰꽁.꽀(((global::꽀.꽉)modelo).꽫(), 1L, 0L, SolutionCodes.None);
+            this.꽰꽁.꽀(((global::꽀.DadosAcaoServico)modelo).꽫(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace 꽀
     /// </summary>
     public abstract class 꾕
     {
-        public 꽉 꼨꽎;
+        public DadosAcaoServico 꼨꽎;
         public MultiConexaoSybase 꼨꽃;
 
         /// <summary>Transfers the records the command selects.</summary>

@@ -6,10 +6,10 @@ namespace Core
 {
     /// <summary>
     /// Writes a warning for a record of the publication queue (OnvioPublicationProcessor): the
-    /// service's warnings 꽀.꽶, which write one for a record (its identifier) of an action (its
+    /// service's warnings 꽀.InteracaoBancoServico, which write one for a record (its identifier) of an action (its
     /// code), with the action's table.
     /// </summary>
-    public class WarningRecorder : global::꽀.꽶
+    public class WarningRecorder : global::꽀.InteracaoBancoServico
     {
         public QueueRecord Record
         {

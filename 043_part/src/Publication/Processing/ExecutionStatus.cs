@@ -2,12 +2,12 @@ using atendimento.Enums;
 
 namespace Processing
 {
-    /// <summary>The status of the processor's execution group: the worker's group status row 꽀.꼡.</summary>
+    /// <summary>The status of the processor's execution group: the worker's group status row 꽀.StatusGruposServico.</summary>
     public class ExecutionStatus
     {
-        private readonly global::꽀.꼡 status;
+        private readonly global::꽀.StatusGruposServico status;
 
-        public ExecutionStatus(global::꽀.꼡 status)
+        public ExecutionStatus(global::꽀.StatusGruposServico status)
         {
             this.status = status;
         }

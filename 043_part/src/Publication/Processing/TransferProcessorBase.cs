@@ -48,7 +48,7 @@ namespace Processing
 
         protected void SetSender(SenderFactory sender)
         {
-            this.꽀((global::꽀.꽔)sender);
+            this.꽀((global::꽀.ProcessarAcaoServico)sender);
         }
 
         protected SenderFactory Sender()
@@ -74,7 +74,7 @@ namespace Processing
         /// <summary>The group's loaded transfer table of a code, with the job's rules; null when the group has none.</summary>
         protected TransferDefinition GetTransferDefinition(TransferTables table)
         {
-            global::꽀.꼸 loaded = this.꽫(table);
+            global::꽀.DadosTabelaServico loaded = this.꽫(table);
             return loaded == null ? null : new TransferDefinition(loaded, this.꽰꼛);
         }
 
@@ -82,7 +82,7 @@ namespace Processing
         protected List<int> AllowedTables()
         {
             List<int> codes = new List<int>();
-            foreach (global::꽀.꼸 table in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico table in this.꽰꾆)
             {
                 codes.Add((int)table.꼨());
             }

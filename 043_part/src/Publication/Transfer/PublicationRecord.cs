@@ -62,7 +62,7 @@ namespace Transfer
         public void SetNextAttempt(DateTime value) { this.nextAttempt = value; }
 
         /// <summary>The state text written back with the action.</summary>
-        public void SetStatusMessage(string value) { ((global::꽀.꽉)this).꼻(value); }
+        public void SetStatusMessage(string value) { ((global::꽀.DadosAcaoServico)this).꼻(value); }
 
         public bool RetryLater() { return this.retryLater; }
         public void SetRetryLater(bool value) { this.retryLater = value; }
@@ -78,10 +78,10 @@ namespace Transfer
         public IEnumerable<Dependency> Dependencies()
         {
             List<Dependency> dependencies = new List<Dependency>();
-            List<global::꽀.꽚> missing = ((꽷.꽷꽁)this).꼲();
+            List<global::꽀.DadosColunaServico> missing = ((꽷.꽷꽁)this).꼲();
             if (missing != null)
             {
-                foreach (global::꽀.꽚 column in missing)
+                foreach (global::꽀.DadosColunaServico column in missing)
                 {
                     dependencies.Add(new Dependency(column));
                 }

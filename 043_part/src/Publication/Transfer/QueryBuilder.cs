@@ -11,14 +11,14 @@ namespace Transfer
     /// </summary>
     public class QueryBuilder : 꽷.꽷꼭
     {
-        public QueryBuilder(MultiConexaoSybase connection, global::꽀.꽉 action)
+        public QueryBuilder(MultiConexaoSybase connection, global::꽀.DadosAcaoServico action)
             : base(connection, action)
         {
         }
 
         public string BuildSelect(out List<PredicateValue> predicates, bool first)
         {
-            global::꽀.꼸 table = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico table = this.꼨꽽.꾅();
             string filter = this.꽀(out predicates);
             return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.꽿() + "." + table.꾅() + " WHERE " + filter).ToUpper();
         }

@@ -108,7 +108,7 @@ namespace Transfer
         }
 
         /// <summary>The record as the service's action (its members, not those its Onvio form hides).</summary>
-        private global::꽀.꽉 AsAction()
+        private global::꽀.DadosAcaoServico AsAction()
         {
             return this;
         }

@@ -5,14 +5,14 @@ namespace Transfer
 {
     /// <summary>
     /// A transfer table as the queue processor reads it (OnvioPublicationProcessor): the worker's
-    /// loaded table 꽀.꼸 (group, code, name, key column, order, return body, log) with the rules its
+    /// loaded table 꽀.DadosTabelaServico (group, code, name, key column, order, return body, log) with the rules its
     /// records are sent under.
     /// </summary>
     public class TransferDefinition
     {
-        private readonly global::꽀.꼸 table;
+        private readonly global::꽀.DadosTabelaServico table;
 
-        public TransferDefinition(global::꽀.꼸 table, global::꽀.ControleDestino job)
+        public TransferDefinition(global::꽀.DadosTabelaServico table, global::꽀.ControleDestino job)
         {
             this.table = table;
             this.Rules = new TransferRules(table, job);
@@ -20,7 +20,7 @@ namespace Transfer
 
         public TransferRules Rules { get; private set; }
 
-        public global::꽀.꼸 Table()
+        public global::꽀.DadosTabelaServico Table()
         {
             return this.table;
         }
@@ -43,7 +43,7 @@ namespace Transfer
         /// <summary>The table's key column; empty when it has none.</summary>
         public string KeyColumn()
         {
-            global::꽀.꽚 column = this.table.꽒꽥.Find(x => x.ibColunaChave);
+            global::꽀.DadosColunaServico column = this.table.꽒꽥.Find(x => x.ibColunaChave);
             return column != null ? column.nomeColuna : string.Empty;
         }
 

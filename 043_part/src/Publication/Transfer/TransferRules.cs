@@ -11,10 +11,10 @@ namespace Transfer
     /// </summary>
     public class TransferRules
     {
-        private readonly global::꽀.꼸 table;
+        private readonly global::꽀.DadosTabelaServico table;
         private readonly global::꽀.ControleDestino job;
 
-        public TransferRules(global::꽀.꼸 table, global::꽀.ControleDestino job)
+        public TransferRules(global::꽀.DadosTabelaServico table, global::꽀.ControleDestino job)
         {
             this.table = table;
             this.job = job;

@@ -7,7 +7,7 @@ namespace ApiDominio
 {
     /// <summary>
     /// Posts a package's XML to the office service (ExecutorProtocolo), as the service's action
-    /// processor does (꽀.꽔, ControleRequisicao.realizarRequisicao of the window): the session and
+    /// processor does (꽀.ProcessarAcaoServico, ControleRequisicao.realizarRequisicao of the window): the session and
     /// the XML go as a form to the service's address, and the answer's code (root/retorno/numero)
     /// says how it went, with its protocol. A failed request, or an answer that cannot be read, is
     /// an Error.

@@ -4,14 +4,14 @@ namespace apiReceitaIntegra.Models
 {
     /// <summary>
     /// The dispatch information of an action (InfoOrchestration.InformationDispatch): its transfer
-    /// table (꽀.꽉's table) and its lot, the send of the group it went in (꽀.꽉's send sequence),
+    /// table (꽀.DadosAcaoServico's table) and its lot, the send of the group it went in (꽀.DadosAcaoServico's send sequence),
     /// which the follow-up requests are queued with as their commit version.
     /// </summary>
     public class DispatchInformation
     {
-        private readonly 꽀.꽉 acao;
+        private readonly 꽀.DadosAcaoServico acao;
 
-        public DispatchInformation(꽀.꽉 acao)
+        public DispatchInformation(꽀.DadosAcaoServico acao)
         {
             this.acao = acao;
         }

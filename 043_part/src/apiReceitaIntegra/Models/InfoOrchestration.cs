@@ -2,14 +2,14 @@ namespace apiReceitaIntegra.Models
 {
     /// <summary>
     /// What the orchestration handed the repository to process (ReceitaIntegraMessageRepository's
-    /// InfoOrchestration): the action the integration worker runs it for (꽀.꽉), whose dispatch
+    /// InfoOrchestration): the action the integration worker runs it for (꽀.DadosAcaoServico), whose dispatch
     /// information is its transfer table and the send it went in.
     /// </summary>
     public class InfoOrchestration
     {
         private readonly DispatchInformation dispatch;
 
-        public InfoOrchestration(꽀.꽉 acao)
+        public InfoOrchestration(꽀.DadosAcaoServico acao)
         {
             this.dispatch = acao == null ? null : new DispatchInformation(acao);
         }

@@ -6,13 +6,13 @@ namespace apiReceitaIntegra.Repository
 {
     /// <summary>
     /// Base of the Receita Integra message repositories (the LGPD one). Written from its subclass: a
-    /// repository is the event processor (꽀.꽔) the Receita Integra integration worker (꽋.꽋꽎)
+    /// repository is the event processor (꽀.ProcessarAcaoServico) the Receita Integra integration worker (꽋.꽋꽎)
     /// runs for each table of its group, so processing an action, sent or received, is processing
     /// the messages of the action's table (ProcessMessages). What the worker hands the processor
     /// becomes the repository's connection, log and orchestration information before each run
     /// (SetInfoDbMultiConection); the API service shares them.
     /// </summary>
-    public class ReceitaIntegraMessageRepository : 꽀.꽔
+    public class ReceitaIntegraMessageRepository : 꽀.ProcessarAcaoServico
     {
         public ReceitaIntegraApiService ReceitaIntegraApiService { get; set; }
 

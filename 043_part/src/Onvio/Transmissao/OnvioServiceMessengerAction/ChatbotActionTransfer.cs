@@ -33,7 +33,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         /// Runs the given query and dispatches on the table's transfer type. An empty result, or a
         /// type with no case, returns Success without sending anything.
         /// </summary>
-        public atendimento.Enums.GeneralReturns TransferTable(string sqlCommand, global::꽀.꼸 tbEventsVenturaAPICalls)
+        public atendimento.Enums.GeneralReturns TransferTable(string sqlCommand, global::꽀.DadosTabelaServico tbEventsVenturaAPICalls)
         {
             atendimento.Enums.GeneralReturns result = Enums.GeneralReturns.Success;
             ConexoesDBODBC.Util.ODBCManager odbm = new ConexoesDBODBC.Util.ODBCManager()

@@ -89,7 +89,7 @@ namespace atendimento.AtendimentoOnvio.Core
         }
 
         /// <summary>The state of the worker's execution group (꽫.꽫꼞's group events).</summary>
-        public 꽀.꼡 ExecutionGroup()
+        public 꽀.StatusGruposServico ExecutionGroup()
         {
             return this.꾅();
         }
@@ -198,7 +198,7 @@ namespace atendimento.AtendimentoOnvio.Core
             AbstractPost post = this.PostInClearDatabase();
             if (post != null)
             {
-                ((global::꽀.꽉)post).꽫(pHttpServiceResult.StrOutMessage());
+                ((global::꽀.DadosAcaoServico)post).꽫(pHttpServiceResult.StrOutMessage());
             }
 
             switch (pHttpServiceResult.HttpStatusCode())

@@ -5,11 +5,11 @@ namespace atendimento.AtendimentoOnvio.Core
 {
     /// <summary>
     /// Base of the URL-short processors (the window's ProcessarAcaoOnvioAssincrono): the action
-    /// processor 꽀.꽔 an integration worker hands each action of its group, under the names these
+    /// processor 꽀.ProcessarAcaoServico an integration worker hands each action of its group, under the names these
     /// callers use. Its send and delete paths by destination are _Post and _Delete; the post is the
     /// worker's action, and the URL-short core is its own one or the worker's service client.
     /// </summary>
-    public abstract class CPServices : 꽀.꽔
+    public abstract class CPServices : 꽀.ProcessarAcaoServico
     {
         protected AbstractURLShort _urlShortCore;
 

@@ -7,9 +7,9 @@ namespace atendimento.AtendimentoOnvio.Core
     /// </summary>
     public class EventDefinition
     {
-        private readonly 꽀.꼸 tabela;
+        private readonly 꽀.DadosTabelaServico tabela;
 
-        public EventDefinition(꽀.꼸 pTabela)
+        public EventDefinition(꽀.DadosTabelaServico pTabela)
         {
             this.tabela = pTabela;
         }

@@ -4,12 +4,12 @@ using ConexoesDBODBC.Sybase;
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 {
     /// <summary>
-    /// Base of the DeRE queue processors: the action processor 꽀.꽔 that the integration worker
+    /// Base of the DeRE queue processors: the action processor 꽀.ProcessarAcaoServico that the integration worker
     /// hands each action of its group, under the names the DeRE framework uses. The worker calls
     /// 꽀(destination), which runs Executar; the transmitter is the worker's service client, and the
     /// queue job is the job (꽀.ControleDestino) the action runs under.
     /// </summary>
-    public abstract class TransmissorBatchBase : 꽀.꽔
+    public abstract class TransmissorBatchBase : 꽀.ProcessarAcaoServico
     {
         public override GeneralReturns 꽀(DestinationType destino)
         {
@@ -21,7 +21,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             return base.꽀(pDestinationType);
         }
 
-        /// <summary>Ties the action's log to the action before the run (꽀.꽔.꾉()).</summary>
+        /// <summary>Ties the action's log to the action before the run (꽀.ProcessarAcaoServico.꾉()).</summary>
         protected void FncInicializar()
         {
             this.꾉();

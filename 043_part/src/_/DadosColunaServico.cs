@@ -6,7 +6,7 @@ namespace 꽀
     /// One column of a transfer table (GEATENDIMENTOCOLUNASTRANSFERIR): the window's DadosColuna
     /// (058) with the service's accessors.
     /// </summary>
-    public class 꽚 : DadosColuna
+    public class DadosColunaServico : DadosColuna
     {
         /// <summary>Name of the column in the table.</summary>
         public string 꼨()

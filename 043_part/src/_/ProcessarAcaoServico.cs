@@ -15,13 +15,13 @@ namespace 꽀
     /// override the paths they serve. A path this base does not serve answers Error (or None for
     /// a destination without one), as ProcessarAcao's do.
     /// </summary>
-    public class 꽔
+    public class ProcessarAcaoServico
     {
         public LogGrupo 꼨꼛;
         public ControleDestino 꼨꼸;
-        public 꽉 꼨꽅;
+        public DadosAcaoServico 꼨꽅;
         public MultiConexaoSybase 꼨꽧;
-        public 꼡 꼨꼭;
+        public StatusGruposServico 꼨꼭;
         public global::꽷.꽷꽞 꼨꾁;
         public global::꽫.꽫꽢 꼨꾆;
         public 꼮 꼨꽁;
@@ -48,7 +48,7 @@ namespace 꽀
         /// </summary>
         protected string 꽀(bool primeiro, string campo)
         {
-            return new 꽞(this.꼨꽧, this.꼨꽅).꽫(primeiro, campo);
+            return new MontarSelectServico(this.꼨꽧, this.꼨꽅).꽫(primeiro, campo);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace 꽀
                     return GeneralReturns.Success;
                 case XmlReturns.WarningOnly:
                 case XmlReturns.WarningResendInformation:
-                    꽶 avisos = new 꽶(this.꼨꽧);
+                    InteracaoBancoServico avisos = new InteracaoBancoServico(this.꼨꽧);
                     avisos.꼨꽒 = this.꼨꽅;
                     avisos.꽀(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
                     return GeneralReturns.Warning;
@@ -206,7 +206,7 @@ namespace 꽀
         /// </summary>
         public virtual void 꽒()
         {
-            꼸 tabela = this.꼨꽅.꾅();
+            DadosTabelaServico tabela = this.꼨꽅.꾅();
             ODBCManager comando = new ODBCManager
             {
                 CommandModel = "INSERT INTO BETHADBA." + Selects.getNomeTabelaErros(DestinationType.DorleVex)
@@ -223,7 +223,7 @@ namespace 꽀
         /// <summary>Starts from an empty action (ProcessarAcao.criarAcaoPadrao).</summary>
         public virtual void 꾈()
         {
-            this.꼨꽅 = new 꽉();
+            this.꼨꽅 = new DadosAcaoServico();
         }
 
         /// <summary>

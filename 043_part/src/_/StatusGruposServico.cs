@@ -12,7 +12,7 @@ namespace 꽀
     /// the service's counterpart of the window's ControleStatusGrupos (058), with the same SQL over
     /// the service's connection (꼨꼿).
     /// </summary>
-    public class 꼡
+    public class StatusGruposServico
     {
         public MultiConexaoSybase 꼨꼿;
 

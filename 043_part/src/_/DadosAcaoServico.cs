@@ -8,9 +8,9 @@ namespace 꽀
     /// status, codes, retry count and the error it ended with. Getters and setters are separate
     /// members; each setter is named after the column its loaders read it from.
     /// </summary>
-    public class 꽉
+    public class DadosAcaoServico
     {
-        private 꼸 tabela;
+        private DadosTabelaServico tabela;
         private string clausula = string.Empty;
         private string filtro = string.Empty;
         private string erro = string.Empty;
@@ -26,8 +26,8 @@ namespace 꽀
         private long codigoFilial;
 
         /// <summary>The action's transfer table.</summary>
-        public 꼸 꾅() { return this.tabela; }
-        public void 꽀(꼸 tabela) { this.tabela = tabela; }
+        public DadosTabelaServico 꾅() { return this.tabela; }
+        public void 꽀(DadosTabelaServico tabela) { this.tabela = tabela; }
 
         /// <summary>The clause that identifies the record the action is about.</summary>
         public string 꽄() { return this.clausula; }

@@ -11,7 +11,7 @@ namespace 꽀
     /// The login of the workers to their destinations: the service's counterpart of the window's
     /// ControleLogin (058), with the same queries over the service's connection.
     /// </summary>
-    public static class 꾒
+    public static class LoginServico
     {
         /// <summary>
         /// Loads the web user and password of the manager (GERENTE) into the session (DadosSessao);

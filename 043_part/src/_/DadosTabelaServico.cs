@@ -14,13 +14,13 @@ namespace 꽀
     /// log: the service's counterpart of the window's DadosTabela (058), over the service's
     /// connection. The setters follow the columns in the order the loaders read them.
     /// </summary>
-    public class 꼸
+    public class DadosTabelaServico
     {
         /// <summary>The table's log (group, table and thread are set by its loader).</summary>
         public LogGrupo 꽒꾕 = new LogGrupo();
 
         /// <summary>The table's columns, attribute columns first.</summary>
-        public List<꽚> 꽒꽥 = new List<꽚>();
+        public List<DadosColunaServico> 꽒꽥 = new List<DadosColunaServico>();
 
         private MultiConexaoSybase conexao;
         private ExecutionGroup grupo;
@@ -139,7 +139,7 @@ namespace 꽀
         /// <summary>The table's control column (the first column marked as such); empty when none.</summary>
         public string 꾊()
         {
-            꽚 coluna = this.꽒꽥.Find(x => x.ibColunaControleAtendimento);
+            DadosColunaServico coluna = this.꽒꽥.Find(x => x.ibColunaControleAtendimento);
             return coluna != null ? coluna.nomeColuna : string.Empty;
         }
 
@@ -150,13 +150,13 @@ namespace 꽀
         }
 
         /// <summary>The column of that name (case ignored); null when the table has none.</summary>
-        public 꽚 꽿(string coluna)
+        public DadosColunaServico 꽿(string coluna)
         {
             return this.꽒꽥.Find(x => string.Equals(x.nomeColuna, coluna, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>The first filter column; null when the table has none.</summary>
-        public 꽚 꽤()
+        public DadosColunaServico 꽤()
         {
             return this.꽒꽥.Find(x => x.ibColunaFiltro);
         }
@@ -194,7 +194,7 @@ namespace 꽀
         /// </summary>
         public string 꽟()
         {
-            꽚 coluna = this.꽤();
+            DadosColunaServico coluna = this.꽤();
             if (coluna == null)
             {
                 return string.Empty;
@@ -228,7 +228,7 @@ namespace 꽀
                 {
                     foreach (DataRow linha in colunas.Rows)
                     {
-                        this.꽒꽥.Add(new 꽚
+                        this.꽒꽥.Add(new DadosColunaServico
                         {
                             nomeColuna = linha["ALIAS"].ToString(),
                             nomeNodeXml = linha["NOME_XML"].ToString(),

@@ -15,18 +15,18 @@ namespace 꽀
     /// counterpart of the window's ControleMontarSelect (058); the clause is turned into the filter
     /// by the window's ControleClausulas, over the table's columns.
     /// </summary>
-    public class 꽞
+    public class MontarSelectServico
     {
         private MultiConexaoSybase conexao;
 
         /// <summary>The action whose record is selected.</summary>
-        public 꽉 꼨꽽;
+        public DadosAcaoServico 꼨꽽;
 
-        public 꽞()
+        public MontarSelectServico()
         {
         }
 
-        public 꽞(MultiConexaoSybase conexao, 꽉 acao)
+        public MontarSelectServico(MultiConexaoSybase conexao, DadosAcaoServico acao)
         {
             this.conexao = conexao;
             this.꼨꽽 = acao;
@@ -99,7 +99,7 @@ namespace 꽀
         /// </summary>
         public string 꽫(bool primeiro, string campo)
         {
-            꼸 tabela = this.꼨꽽.꾅();
+            DadosTabelaServico tabela = this.꼨꽽.꾅();
             StringBuilder sql = new StringBuilder();
             sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n");
             sql.Append(" FROM " + tabela.꽿() + "." + tabela.꾅());
@@ -111,7 +111,7 @@ namespace 꽀
         protected string 꼨()
         {
             StringBuilder colunas = new StringBuilder();
-            foreach (꽚 coluna in this.꼨꽽.꾅().꽒꽥)
+            foreach (DadosColunaServico coluna in this.꼨꽽.꾅().꽒꽥)
             {
                 if (colunas.Length > 0)
                 {

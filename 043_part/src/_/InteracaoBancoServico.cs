@@ -14,18 +14,18 @@ namespace 꽀
     /// (the connection number, the integration key kept per company, a warning per record) needs
     /// the product's SQL, which is not in the project: those members fail plainly.
     /// </summary>
-    public class 꽶
+    public class InteracaoBancoServico
     {
         private MultiConexaoSybase conexao;
 
         /// <summary>The action a warning is written for.</summary>
-        public 꽉 꼨꽒;
+        public DadosAcaoServico 꼨꽒;
 
-        public 꽶()
+        public InteracaoBancoServico()
         {
         }
 
-        public 꽶(MultiConexaoSybase conexao)
+        public InteracaoBancoServico(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -144,7 +144,7 @@ namespace 꽀
         /// a new one), with the action, when one is given, as the window's DadosAcao (an Onvio
         /// action with its accounting GUID), its table and the group log of that table.
         /// </summary>
-        private InteracaoBanco Banco(꽉 acao)
+        private InteracaoBanco Banco(DadosAcaoServico acao)
         {
             global::ConexoesDBODBC.MultiConexaoSybase conexaoJanela = new global::ConexoesDBODBC.MultiConexaoSybase(this.conexao);
             InteracaoBanco banco = new InteracaoBanco(conexaoJanela);
@@ -167,7 +167,7 @@ namespace 꽀
 
         private static NotSupportedException NaoNoProjeto(string valor)
         {
-            return new NotSupportedException("꽀.꽶: " + valor + " não faz parte do projeto.");
+            return new NotSupportedException("꽀.InteracaoBancoServico: " + valor + " não faz parte do projeto.");
         }
     }
 }
