@@ -44,25 +44,25 @@ public class InicioServicoTests : IDisposable
     public void VerificacaoDeInstalacaoPedeOAgenteSuaConexaoEAFonteDeDados()
     {
         Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex", false);
-        Assert.Contains("não instalado", new 꽀.꼧().꽀());
+        Assert.Contains("não instalado", new 꽀.VerificacaoInstalacao().꽀());
 
         using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex"))
             k.SetValue("Outro", "1");
-        Assert.Contains("NomeConexao", new 꽀.꼧().꽀());
+        Assert.Contains("NomeConexao", new 꽀.VerificacaoInstalacao().꽀());
 
         Ambiente.Instalar("SemFonte");
-        Assert.Contains("'SemFonte'", new 꽀.꼧().꽀());
+        Assert.Contains("'SemFonte'", new 꽀.VerificacaoInstalacao().꽀());
 
         Ambiente.Instalar(SybaseStandIn.Dsn);
-        Assert.Equal(string.Empty, new 꽀.꼧().꽀());
-        Assert.Equal(SybaseStandIn.Dsn, 꽀.꽓.꽀());
+        Assert.Equal(string.Empty, new 꽀.VerificacaoInstalacao().꽀());
+        Assert.Equal(SybaseStandIn.Dsn, 꽀.FonteDadosServico.꽀());
     }
 
     [Fact]
     public void ExecucaoDoServicoSemFonteDeDadosFalhaEFechaTudo()
     {
         Ambiente.Instalar("SemFonte");
-        꽀.꽠 servico = new 꽀.꽠();
+        꽀.ExecucaoServico servico = new 꽀.ExecucaoServico();
         Assert.Equal(InitializationReturn.Error, servico.꼻());
         Assert.False(servico.꼨꼧.IsConexaoAberta());
     }

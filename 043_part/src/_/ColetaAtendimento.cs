@@ -402,7 +402,7 @@ namespace 꽒
         {
             try
             {
-                conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꾒());
+                conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꾒());
                 conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
                 return true;
             }

@@ -38,7 +38,7 @@ namespace 꽀
 
         private global::TorreTro.OnvioStatusMonitor bankingQueuedQueries;
 
-        public 꽠 ServiceEnvironment;
+        public ExecucaoServico ServiceEnvironment;
 
         private global::꽫.ProcessadorAtendimento onvioApiImport;
 
@@ -96,7 +96,7 @@ namespace 꽀
         /// Class constructor.
         /// </summary>
         /// <param name="environment"> Environment of the service. </param>
-        public IntegrationWorkerManager(꽠 environment)
+        public IntegrationWorkerManager(ExecucaoServico environment)
         {
             ServiceEnvironment = environment;
             EnvironmentManager = new global::꽷.ThreadNameRegistry();

@@ -57,7 +57,7 @@ private bool Conectar()
 {
 try
 {
-conexao.Conectar(꽀.꽓.꽀(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
+conexao.Conectar(꽀.FonteDadosServico.꽀(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
 conexao.IsDataCenter = 꽀.EventLogServico.꼨꼣;
 verificador = new 꽀.InteracaoBancoServico();
 verificador.꽀(conexao);
@@ -143,11 +143,11 @@ Str = registryKey1.GetValue(Valor.꾃꽽()).ToString();
 // A missing key, a missing value or an empty value disables the task.
 if (string.IsNullOrEmpty(Str))
   return false;
-// The registry value is compared upper-cased and trimmed. Otherwise the current value of 꽀.꽓.꽀()
+// The registry value is compared upper-cased and trimmed. Otherwise the current value of 꽀.FonteDadosServico.꽀()
 // must appear inside it, ignoring case.
 if (Str.ToUpper().Trim().Equals(Valor.꾃꽘()))
   return true;
-return !string.IsNullOrEmpty(꽀.꽓.꽀()) && Str.IndexOf(꽀.꽓.꽀(), StringComparison.OrdinalIgnoreCase) >= 0;
+return !string.IsNullOrEmpty(꽀.FonteDadosServico.꽀()) && Str.IndexOf(꽀.FonteDadosServico.꽀(), StringComparison.OrdinalIgnoreCase) >= 0;
 }
 
 private string ObterIdentificadorProcesso()

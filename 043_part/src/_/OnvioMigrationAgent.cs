@@ -1385,7 +1385,7 @@ namespace 꼻
         {
             try
             {
-                dbConnection.Conectar(global::꽀.꽓.꽀(),
+                dbConnection.Conectar(global::꽀.FonteDadosServico.꽀(),
                     꼻꼟.꽀(), 꼻꼟.꽫(),
                     a.gv.꽦꼛());
 

@@ -342,7 +342,7 @@ namespace 꽫
         private bool SituacaoPermiteExecucao()
         {
             // The query result 1 is the only value that blocks execution.
-            return new 꽀.꼯(this.conexao).꽀(false, out string mensagem) != 1;
+            return new 꽀.VerificacaoVersao(this.conexao).꽀(false, out string mensagem) != 1;
         }
 
         private void Conectar()
@@ -351,7 +351,7 @@ namespace 꽫
             // half-open one.
             this.conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
             this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
-            this.conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꼩());
+            this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꼩());
         }
 
         private void Desconectar()

@@ -30,7 +30,7 @@ namespace 꽫
         protected List<DadosTabelaServico> Tarefas;
         protected LogGrupo Log;
         protected StatusGruposServico StatusGrupo;
-        protected 꼯 VerificadorServicos;
+        protected VerificacaoVersao VerificadorServicos;
         protected InteracaoBancoServico Auxiliar;
         #endregion
 
@@ -50,7 +50,7 @@ namespace 꽫
             Ativo = true;
             Log = new LogGrupo();
             Conexao = new MultiConexaoSybase();
-            VerificadorServicos = new 꼯();
+            VerificadorServicos = new VerificacaoVersao();
             Auxiliar = new InteracaoBancoServico();
             Tarefas = new List<DadosTabelaServico>();
             StatusGrupo = new StatusGruposServico();
@@ -163,7 +163,7 @@ namespace 꽫
             {
                 // The session identification passed last is built from the group code and the
                 // normalized control text, capped at 255 characters by ObterIdentificacao.
-                this.Conexao.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
+                this.Conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
 
                 this.Conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 

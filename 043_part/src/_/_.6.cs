@@ -309,7 +309,7 @@ namespace 꽷
                     drwRow[a.gv.꼨꽘()] = ((꽷꽁)this.꼨꽅).꼻();
                 }
                 drwRow[a.gv.꽫꽸()] = this.꼨꽅.꽫();
-                drwRow[a.gv.꽫꼚()] = global::꽀.꼯.꽀();
+                drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
                 drwRow[a.gv.꼦꼶()] = ((꽷꽁)this.꼨꽅).꾅() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
                 this.꼨꽧.UpdateDataSet(datDSInclusaoCabeca, manager3, false);

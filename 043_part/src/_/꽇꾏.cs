@@ -803,7 +803,7 @@ namespace 꽇
                     linha[a.gv.꼨꽘()] = ((꽷.꽷꽁)this.꼨꽅).꼻();
                 }
                 linha[a.gv.꽫꽸()] = this.꼨꽅.꽫();
-                linha[a.gv.꽫꼚()] = global::꽀.꼯.꽀();
+                linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
                 linha[a.gv.꼦꼶()] = ((꽷.꽷꽁)this.꼨꽅).꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
 

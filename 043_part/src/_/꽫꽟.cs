@@ -150,7 +150,7 @@ namespace 꽫
             try
             {
                 this.꽰꼸.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
-                this.꽰꼸.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.꽀()));
+                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.꽀()));
                 return true;
             }
             catch (Exception)
@@ -255,15 +255,15 @@ namespace 꽫
                 return false;
             }
 
-            global::꽀.꼯 verificador = new global::꽀.꼯(this.꽰꼸);
+            global::꽀.VerificacaoVersao verificador = new global::꽀.VerificacaoVersao(this.꽰꼸);
             string versaoBanco;
             int resultado = verificador.꽀(this.꽰꼛.꽰(), out versaoBanco);
-            if (resultado == global::꽀.꼯.VERSAO_COMPATIVEL)
+            if (resultado == global::꽀.VerificacaoVersao.VERSAO_COMPATIVEL)
             {
                 return true;
             }
 
-            if (resultado == global::꽀.꼯.VERSAO_BANCO_INFERIOR)
+            if (resultado == global::꽀.VerificacaoVersao.VERSAO_BANCO_INFERIOR)
             {
                 this.꽀(verificador.꽀(resultado));
             }

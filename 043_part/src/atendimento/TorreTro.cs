@@ -14,14 +14,14 @@ namespace atendimento
     public class TorreTro : ServiceBase
     {
         #region variaveis
-        private 꽀.꽠 FnExecucao = new 꽀.꽠();
+        private 꽀.ExecucaoServico FnExecucao = new 꽀.ExecucaoServico();
         private IContainer components;
         #endregion
 
         #region construtor      
         public TorreTro()
         {
-            꽀.꼧 oSistema = new 꽀.꼧();
+            꽀.VerificacaoInstalacao oSistema = new 꽀.VerificacaoInstalacao();
             string mensagem = oSistema.꽀();
             // Only a result equal to the expected marker lets the service initialise; any other
             // text is treated as a failure message.

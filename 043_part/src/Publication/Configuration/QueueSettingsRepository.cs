@@ -10,7 +10,7 @@ namespace Configuration
     /// Reads and releases the settings of the publication queues (OnvioPublicationProcessor): those
     /// of a queue by its key (none when it has none) and those of the queue being processed. It is
     /// built without a connection, so it opens its own for each read, as the service's components
-    /// that own theirs do (꽀.꽓's DSN with the service's user); the SQL and names are in the
+    /// that own theirs do (꽀.FonteDadosServico's DSN with the service's user); the SQL and names are in the
     /// processors' hidden table, which fails plainly.
     /// </summary>
     public class QueueSettingsRepository
@@ -65,7 +65,7 @@ namespace Configuration
         {
             MultiConexaoSybase connection = new MultiConexaoSybase();
             connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
-            connection.Conectar(global::꽀.꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), TextosProcessamento.NomeConexaoFila());
+            connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), TextosProcessamento.NomeConexaoFila());
             return connection;
         }
     }

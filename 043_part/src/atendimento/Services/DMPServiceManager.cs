@@ -4,7 +4,7 @@ namespace atendimento.Services
 {
     /// <summary>
     /// The manager the plain service start (LauncherThread) runs the service's work through: the
-    /// service's IntegrationWorkerManager, under a controller (꽀.꽠) on the start's control
+    /// service's IntegrationWorkerManager, under a controller (꽀.ExecucaoServico) on the start's control
     /// database, so it starts the workers of the active execution groups. The authenticator gives
     /// the access key the start loads its access data with.
     /// </summary>
@@ -22,7 +22,7 @@ namespace atendimento.Services
 
         public void Execute()
         {
-            global::꽀.꽠 controlador = new global::꽀.꽠();
+            global::꽀.ExecucaoServico controlador = new global::꽀.ExecucaoServico();
             controlador.꼨꼧 = this.conexao;
             controlador.꼨꽕 = global::꽀.EventLogServico.꼨꼣;
             this.gerenciador = new global::꽀.IntegrationWorkerManager(controlador);

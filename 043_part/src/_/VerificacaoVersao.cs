@@ -7,13 +7,13 @@ namespace 꽀
     /// Version check of the database against the service: the service's VerificaExecut, under the
     /// names its workers call it by (the comparison, its message, and the version helpers).
     /// </summary>
-    public class 꼯 : atendimento.VerificaExecut
+    public class VerificacaoVersao : atendimento.VerificaExecut
     {
-        public 꼯()
+        public VerificacaoVersao()
         {
         }
 
-        public 꼯(MultiConexaoSybase conexao)
+        public VerificacaoVersao(MultiConexaoSybase conexao)
             : base(conexao)
         {
         }

@@ -9,7 +9,7 @@ namespace 꽀
     /// NomeConexao), and that connection must be an ODBC data source of this machine. Outside
     /// data-center mode only; there the connection is named on the command line.
     /// </summary>
-    public class 꼧
+    public class VerificacaoInstalacao
     {
         public const string ChaveAgente = @"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex";
         public const string ChaveFontesOdbc = @"SOFTWARE\ODBC\ODBC.INI\ODBC Data Sources";

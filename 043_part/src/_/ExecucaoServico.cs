@@ -11,7 +11,7 @@ namespace 꽀
     /// through IntegrationWorkerManager and, a while later, the banking integration workers; stops
     /// them all again. The connection and the mono-user flag are what the manager reads from it.
     /// </summary>
-    public class 꽠
+    public class ExecucaoServico
     {
         /// <summary>
         /// How long the banking integration waits after the groups' workers start (the manager asks
@@ -43,7 +43,7 @@ namespace 꽀
             {
                 this.꼨꽕 = EventLogServico.꼨꼣;
                 this.꼨꼧.IsDataCenter = EventLogServico.꼨꼣;
-                this.꼨꼧.Conectar(꽓.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
+                this.꼨꼧.Conectar(FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
 
                 this.gerenciador = new IntegrationWorkerManager(this);
                 retorno = this.gerenciador.Initialize();

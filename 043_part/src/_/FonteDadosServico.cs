@@ -9,7 +9,7 @@ namespace 꽀
     /// (058, ControleServico) takes it: in data-center mode the connection named on the command
     /// line (ControleEventLog.NomeConexao), otherwise the agent's registry value NomeConexao.
     /// </summary>
-    public static class 꽓
+    public static class FonteDadosServico
     {
         public static string 꽀()
         {
@@ -17,7 +17,7 @@ namespace 꽀
             {
                 return ControleEventLog.NomeConexao;
             }
-            using (RegistryKey agente = Registry.LocalMachine.OpenSubKey(꼧.ChaveAgente))
+            using (RegistryKey agente = Registry.LocalMachine.OpenSubKey(VerificacaoInstalacao.ChaveAgente))
             {
                 return agente == null ? string.Empty : Convert.ToString(agente.GetValue("NomeConexao"));
             }
