@@ -92,7 +92,7 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void EstadoDaMaquinaEmUmaLinha()
     {
-        꽀.꽕 estado = new 꽀.꽕(this.conexao);
+        꽀.StatusServicoMaquina estado = new 꽀.StatusServicoMaquina(this.conexao);
         try
         {
             estado.꽀(new[] { 1 }, new[] { "1" }, "maquina-teste");
@@ -212,7 +212,7 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void CaracteresEspeciaisSemAcento()
     {
-        Dictionary<string, string> especiais = 꽀.꼳.꽀();
+        Dictionary<string, string> especiais = 꽀.CaracteresEspeciais.꽀();
         Assert.Equal("a", especiais["ã"]);
         Assert.Equal("C", especiais["Ç"]);
         Assert.Equal("e", new 꽀.DicionarioEspeciais(Language.PT_BR).getEquivalentFrom("é"));

@@ -13,7 +13,7 @@ namespace ImportacaoContabil
     /// Imports an XML node into its table: rows are matched by key fields, updated or added, then
     /// saved through one batch update.
     /// </summary>
-    public class ImportadorTabelaXml : 꽀.꽝
+    public class ImportadorTabelaXml : 꽀.RecebimentoInformacoesServico
     {
         protected const string QtdExecucoes = "PagedItems";
 

@@ -9,7 +9,7 @@ namespace Services
     /// Base of the socket notification handlers: the service's telemetry base 꼨.꼨꾁 (the shared
     /// observability container, its logger and its traces service, over the handler's connection)
     /// under the names these handlers use. The customer's registration number is the office's
-    /// serial (꽀.꼛, the session with the office service).
+    /// serial (꽀.DadosSessaoServico, the session with the office service).
     /// </summary>
     public abstract class Handler : 꼨.꼨꾁
     {
@@ -35,7 +35,7 @@ namespace Services
 
         protected string _customerRegistrationNumber
         {
-            get { return global::꽀.꼛.꽒꼩; }
+            get { return global::꽀.DadosSessaoServico.꽒꼩; }
         }
     }
 }

@@ -4,7 +4,7 @@ namespace TorreTro_cSharp
 {
     /// <summary>
     /// The queries of the socket starters (WebSocketOnvio, WebSocketOnvioIceberg), written from them.
-    /// The execution groups of a destination are the service's control queries (꽀.꽴, as the
+    /// The execution groups of a destination are the service's control queries (꽀.SelectsServico, as the
     /// notification monitor reads them: any group of the destination says whether the socket is
     /// configured, its active groups say which services to register); those queries and the
     /// product queries are not in the project and fail plainly.
@@ -13,12 +13,12 @@ namespace TorreTro_cSharp
     {
         public static string GetCommandExistsByDestinationType(DestinationType destino)
         {
-            return 꽀.꽴.꽫(destino);
+            return 꽀.SelectsServico.꽫(destino);
         }
 
         public static string GetCommandByDestinationType(DestinationType destino)
         {
-            return 꽀.꽴.꽀(destino);
+            return 꽀.SelectsServico.꽀(destino);
         }
 
         public static string GetCommandIsProductEnabled()

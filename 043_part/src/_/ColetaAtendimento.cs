@@ -296,7 +296,7 @@ namespace 꽒
             // A forced run also skips this second schedule check.
             if (!forcar)
             {
-                if (!agendaBackup.PodeExecutar(data, global::꽀.꼛.꽒꼩))
+                if (!agendaBackup.PodeExecutar(data, global::꽀.DadosSessaoServico.꽒꼩))
                 {
                     return;
                 }
@@ -436,7 +436,7 @@ namespace 꽒
 
         private static bool ExecucaoIgnorada()
         {
-            return string.Equals(global::꽀.꼛.꽒꼩, a.gv.꽰꾑(), StringComparison.Ordinal);
+            return string.Equals(global::꽀.DadosSessaoServico.꽒꼩, a.gv.꽰꾑(), StringComparison.Ordinal);
         }
 
         protected virtual bool ForcarColetaMensal()

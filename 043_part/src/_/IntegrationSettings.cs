@@ -37,11 +37,11 @@ namespace 꽫
 				LoadFromDatabase(connection, context);
 				return;
 			}
-			Token = global::꽀.꾁.꽒꾊;
-			Code = global::꽀.꾁.꽒꼱;
-			Secret = global::꽀.꾁.꽒꽌;
-			Enabled = global::꽀.꾁.꽒꼫;
-			Key = global::꽀.꾁.꽒꽟;
+			Token = global::꽀.DadosProxyServico.꽒꾊;
+			Code = global::꽀.DadosProxyServico.꽒꼱;
+			Secret = global::꽀.DadosProxyServico.꽒꽌;
+			Enabled = global::꽀.DadosProxyServico.꽒꼫;
+			Key = global::꽀.DadosProxyServico.꽒꽟;
 		}
 
 		private static void LoadFromDatabase(MultiConexaoSybase connection, 꽫꾃 context)

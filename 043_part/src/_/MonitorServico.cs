@@ -35,8 +35,8 @@ set => emExecucao = value;
 public MonitorServico(CancellationTokenSource ct, 꽀.IntegrationWorkerManager options)
 {
 // The address is replaced by the configured one unless that equals Valor.꽵().
-if (꽀.꼛.꽒꼣 != Valor.꽵())
-url = 꽀.꼛.꽒꼣;
+if (꽀.DadosSessaoServico.꽒꼣 != Valor.꽵())
+url = 꽀.DadosSessaoServico.꽒꼣;
 cancelamento = ct;
 opcoes = options;
 }
@@ -203,15 +203,15 @@ if (!verificador.꽒())
 {
 try
 {
-this.url = 꽀.꼛.꽒꼣;
+this.url = 꽀.DadosSessaoServico.꽒꼣;
 this.requisicao = (HttpWebRequest) WebRequest.Create(this.url);
 // Redirects are not followed. Only status 200 counts as up, so a 3xx response is stored as 0.
 this.requisicao.AllowAutoRedirect = false;
 this.requisicao.Method = Valor.꾃꼷();
-if (꽀.꾁.꽒꼫)
+if (꽀.DadosProxyServico.꽒꼫)
 {
-WebProxy webProxy = new WebProxy(꽀.꾁.꽒꾊, 꽀.꾁.꽒꼱);
-webProxy.Credentials = new NetworkCredential(꽀.꾁.꽒꽟, 꽀.꾁.꽒꽌);
+WebProxy webProxy = new WebProxy(꽀.DadosProxyServico.꽒꾊, 꽀.DadosProxyServico.꽒꼱);
+webProxy.Credentials = new NetworkCredential(꽀.DadosProxyServico.꽒꽟, 꽀.DadosProxyServico.꽒꽌);
 this.requisicao.Proxy = webProxy;
 }
 }
@@ -288,7 +288,7 @@ bool flag = true;
 try
 {
 result = 꽀.EventLogServico.꽀();
-꽀.꽕 status = new 꽀.꽕(this.conexao);
+꽀.StatusServicoMaquina status = new 꽀.StatusServicoMaquina(this.conexao);
 int[] iTypeValue = new int[] { 7 };
 string[] strValue = new string[] { Valor.꾃꼸() };
 status.꽀(iTypeValue, strValue, result);

@@ -186,9 +186,9 @@ namespace 꽫
         {
             String comando = a.gv.꽵();
 
-            // This assignment overwrites the initial value, so only the result of 꽴.꽀 is used as
+            // This assignment overwrites the initial value, so only the result of SelectsServico.꽀 is used as
             // the command.
-            comando = 꽴.꽀();
+            comando = SelectsServico.꽀();
 
             this.CarregarTarefas(comando, (Object)grupo);
         }
@@ -196,7 +196,7 @@ namespace 꽫
         {
             String comando = a.gv.꽵();
 
-            comando = 꽴.꽀(tabela);
+            comando = SelectsServico.꽀(tabela);
 
             this.CarregarTarefas(comando, (Object)tabela);
         }

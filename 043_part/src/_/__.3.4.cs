@@ -11,7 +11,7 @@ using 꽀;
 
 namespace 꽷
 {
-    public class 꽷꼸 : 꽀.꼿
+    public class 꽷꼸 : 꽀.ControleXmlServico
     {
         private 꽀.LogGrupo logger;
 

@@ -365,10 +365,10 @@ public class 꽫꽏
             }
         }
 
-        if (global::꽀.꾁.꽒꼫)
+        if (global::꽀.DadosProxyServico.꽒꼫)
         {
-            WebProxy webProxy = new WebProxy(global::꽀.꾁.꽒꾊, global::꽀.꾁.꽒꼱);
-            webProxy.Credentials = new NetworkCredential(global::꽀.꾁.꽒꽟, global::꽀.꾁.꽒꽌);
+            WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
+            webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
             Downloader.Proxy = webProxy;
         }
 
@@ -453,7 +453,7 @@ public class 꽫꽏
     {
         string comando = a.gv.꽵();
         string versao = a.gv.꽵();
-        comando = global::꽀.꽴.꽰();
+        comando = global::꽀.SelectsServico.꽰();
         bool conexaoJaAberta = ((ConexaoDBODBC)conexao).IsConexaoAberta();
         if (!conexaoJaAberta)
         {
@@ -487,10 +487,10 @@ public class 꽫꽏
             string requestUriString = this.ObterUrlAtualizacao() + this.ObterVersaoSistema();
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(requestUriString);
             httpWebRequest.Timeout = 32000;
-            if (global::꽀.꾁.꽒꼫)
+            if (global::꽀.DadosProxyServico.꽒꼫)
             {
-                WebProxy webProxy = new WebProxy(global::꽀.꾁.꽒꾊, global::꽀.꾁.꽒꼱);
-                webProxy.Credentials = new NetworkCredential(global::꽀.꾁.꽒꽟, global::꽀.꾁.꽒꽌);
+                WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
+                webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
                 httpWebRequest.Proxy = webProxy;
             }
 

@@ -256,8 +256,8 @@ namespace 꼻
                 localContext.꽫(global::꽫.꽫꽈.꽀());
 
                 returned = localContext.꽀(
-                    global::꽀.꼛.꽒꼣,
-                    a.gv.꽦꽿() + global::꽀.꼛.꽒꽢 + a.gv.꽦꾉() + xmlModel,
+                    global::꽀.DadosSessaoServico.꽒꼣,
+                    a.gv.꽦꽿() + global::꽀.DadosSessaoServico.꽒꽢 + a.gv.꽦꾉() + xmlModel,
                     true, false);
 
                 // Starts as failure, so an empty response, a missing body node or an unknown code
@@ -967,7 +967,7 @@ namespace 꼻
                 isParserCompany();
 
             commandText =
-                global::꽀.꽴.꽀(ExecutionGroup.OnvioMigrationSync);
+                global::꽀.SelectsServico.꽀(ExecutionGroup.OnvioMigrationSync);
 
             dbManager =
                 new ODBCManager
@@ -1049,7 +1049,7 @@ namespace 꼻
             try
             {
                 queueSyncByCommand =
-                    global::꽀.꽴.꽿();
+                    global::꽀.SelectsServico.꽿();
 
                 dbManager = new ODBCManager
                 {
@@ -1117,7 +1117,7 @@ namespace 꼻
             try
             {
                 string queueSyncByCommand =
-                    global::꽀.꽴.꽿();
+                    global::꽀.SelectsServico.꽿();
 
                 dbManager = new ODBCManager
                 {
@@ -1213,7 +1213,7 @@ namespace 꼻
             꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao(true);
             List<꼻꽃> queueCreateTable = new List<꼻꽃>();
             string commandText =
-                global::꽀.꽴.꾈(destiny);
+                global::꽀.SelectsServico.꾈(destiny);
             dbManager.CommandModel = commandText;
             using (DataTable tables =
                 dbConnection.GetDataTable(dbManager, true))
@@ -1248,7 +1248,7 @@ namespace 꼻
             string commandText;
             bool isHavingPending = false;
             commandText =
-                global::꽀.꽴.꾅();
+                global::꽀.SelectsServico.꾅();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,
@@ -1278,7 +1278,7 @@ namespace 꼻
             string commandText;
             bool isHavingPending = false;
             commandText =
-                global::꽀.꽴.꼲();
+                global::꽀.SelectsServico.꼲();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,
@@ -1303,7 +1303,7 @@ namespace 꼻
         {
             bool resultX;
             string commandText =
-                global::꽀.꽴.꽿();
+                global::꽀.SelectsServico.꽿();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,

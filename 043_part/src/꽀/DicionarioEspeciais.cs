@@ -41,7 +41,7 @@ namespace 꽀
             {
                 return;
             }
-            this.especiais = 꼳.꽀();
+            this.especiais = CaracteresEspeciais.꽀();
         }
         public string getEquivalentFrom(string key)
         {

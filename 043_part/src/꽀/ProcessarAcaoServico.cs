@@ -27,7 +27,7 @@ namespace 꽀
         public 꼮 꼨꽁;
         public global::꽷.꽷꼭 꼨꽂;
         public global::꽷.꽷꾁 꼨꽑;
-        public 꼿 꼨꽛;
+        public ControleXmlServico 꼨꽛;
         public global::꽇.꽇꽔 꼨꾄;
 
         /// <summary>The action as the Onvio processors use it.</summary>
@@ -151,9 +151,9 @@ namespace 꽀
             string resposta;
             try
             {
-                RequisicaoRestServico requisicao = new RequisicaoRestServico(꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                RequisicaoRestServico requisicao = new RequisicaoRestServico(DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + 꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                requisicao.꼻("ps_sessao=" + DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 resposta = requisicao.꽋(string.Empty).꽫();
             }
             catch (Exception ex)

@@ -145,16 +145,16 @@ namespace 꽇
         private const string DemoUrl = "https://notificacontabil-demo.example/";
         private const string ClientName = "SGD";
         /// <summary>
-        /// Builds a fresh settings object per call from the static values in 꽀.꾁 and a.gv; nothing
+        /// Builds a fresh settings object per call from the static values in 꽀.DadosProxyServico and a.gv; nothing
         /// is cached.
         /// </summary>
         public 꽒.꽒꼴 꽀(MultiConexaoSybase connection)
         {
             꽇꽍 settings = new 꽇꽍();
-            settings.꼻(global::꽀.꾁.꽒꼫);
-            settings.꼻(global::꽀.꾁.꽒꾊);
-            settings.꽀(global::꽀.꾁.꽒꼱);
-            settings.꾈(global::꽀.꾁.꽒꽟);
+            settings.꼻(global::꽀.DadosProxyServico.꽒꼫);
+            settings.꼻(global::꽀.DadosProxyServico.꽒꾊);
+            settings.꽀(global::꽀.DadosProxyServico.꽒꼱);
+            settings.꾈(global::꽀.DadosProxyServico.꽒꽟);
             settings.꽀(this.GetProxyPassword());
             settings.꽀(global::꽀.EventLogServico.꼨꼣);
             settings.꽒(a.gv.꽽꽀());
@@ -176,9 +176,9 @@ namespace 꽇
         private SecureString GetProxyPassword()
         {
             SecureString password = new SecureString();
-            if (!string.IsNullOrEmpty(global::꽀.꾁.꽒꽌))
+            if (!string.IsNullOrEmpty(global::꽀.DadosProxyServico.꽒꽌))
             {
-                char[] characters = global::꽀.꾁.꽒꽌.ToCharArray();
+                char[] characters = global::꽀.DadosProxyServico.꽒꽌.ToCharArray();
                 for (int i = 0; (i < characters.Length); i = (i + 1))
                 {
                     char @char = characters[i];
@@ -410,7 +410,7 @@ namespace 꽇
         {
             get
             {
-                return 꽀.꼛.꽒꽻;
+                return 꽀.DadosSessaoServico.꽒꽻;
             }
             set
             {

@@ -9,7 +9,7 @@ namespace 꽇
 {
     /// <summary>
     /// The sender of ColetaAtendimento, written from that caller: it posts what was collected, as
-    /// JSON, to the office service address of the session (꽀.꼛): a monthly object as its
+    /// JSON, to the office service address of the session (꽀.DadosSessaoServico): a monthly object as its
     /// rows with the client code, object and moment, and the backup check as an InformacaoBackup
     /// with the date of the last complete backup. A failed post gives false.
     /// </summary>
@@ -62,7 +62,7 @@ namespace 꽇
                 }
 
                 this.cliente.Headers[HttpRequestHeader.ContentType] = "application/json";
-                this.cliente.UploadString(global::꽀.꼛.꽒꼣, corpo);
+                this.cliente.UploadString(global::꽀.DadosSessaoServico.꽒꼣, corpo);
                 return true;
             }
             catch (WebException ex)

@@ -35,7 +35,7 @@ namespace 꽇
                     CommandModel = @as,
                     TableName = ((global::꽀.DadosAcaoServico)this.꽫()).꾅().꾅()
                 };
-                tb = ((global::꽀.꼿)this).꽀().GetDataTable(odbc, false);
+                tb = ((global::꽀.ControleXmlServico)this).꽀().GetDataTable(odbc, false);
                 try
                 {
                     // With zero rows, the code returns early and the out text is reset, so no
@@ -52,7 +52,7 @@ namespace 꽇
                                 // A DBNull column yields an empty string here and is handled
                                 // exactly like an empty value.
                                 line = dr[col].ToString();
-                                sp = ((global::꽀.꼿)this).꽫().꾅().꽿(col);
+                                sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().꽿(col);
                                 col = sp.꽪();
                                 if (!string.IsNullOrEmpty(line))
                                 {
@@ -84,9 +84,9 @@ namespace 꽇
                             // The validation hook runs on the complete object before the non-sent
                             // columns are removed. Any result other than Success or
                             // AbortRequestDontVerifyRetry collapses to Error.
-                            if (((global::꽀.꼿)this).꽫().꾅().꼥())
+                            if (((global::꽀.ControleXmlServico)this).꽫().꾅().꼥())
                             {
-                                err = this.꽀(jo); // called on this (꼿.꽀(JObject) is protected)
+                                err = this.꽀(jo); // called on this (ControleXmlServico.꽀(JObject) is protected)
                                 if (err != GeneralReturns.Success && err != GeneralReturns.AbortRequestDontVerifyRetry)
                                 {
                                     err = GeneralReturns.Error;
@@ -97,7 +97,7 @@ namespace 꽇
                             foreach (DataColumn dc in tb.Columns)
                             {
                                 col = dc.ToString();
-                                sp = ((global::꽀.꼿)this).꽫().꾅().꽿(col);
+                                sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().꽿(col);
                                 if (!sp.꾉())
                                 {
                                     col = sp.꽪();

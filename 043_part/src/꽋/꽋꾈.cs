@@ -26,7 +26,7 @@ namespace 꽋
             var _construtorReqT_Processar = new 꽷.꽷꼭(this.꽰(), this.꽿꾆);
             string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
 
-            ((꽀.꼿)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());
+            ((꽀.ControleXmlServico)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());
             objetoRequisicaoProcessarAguardandoResposta.꽀((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷());
             objetoRequisicaoProcessarAguardandoResposta.꽀(this.꼲());
 

@@ -47,9 +47,9 @@ namespace ApiDominio
             string mensagem = string.Empty;
             try
             {
-                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.꼛.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
                 requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + global::꽀.꼛.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                requisicao.꼻("ps_sessao=" + global::꽀.DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 XmlDocument documento = new XmlDocument();
                 documento.LoadXml(requisicao.꽋(string.Empty).꽫());
                 XmlNode retorno = documento.SelectSingleNode("root/retorno");

@@ -6,7 +6,7 @@ namespace 꽀
     /// The proxy the requests go through: the window's DadosProxy (058), which the service loads
     /// from the agent's settings at start (ControleServico.carregarInformacoesProxy).
     /// </summary>
-    public static class 꾁
+    public static class DadosProxyServico
     {
         public static bool 꽒꼫
         {

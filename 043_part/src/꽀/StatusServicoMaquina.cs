@@ -12,7 +12,7 @@ namespace 꽀
     /// internet of Integra, 4 login of the office service, 5 login of Integra, 6 pending, 7 login of
     /// the legacy service), with the time of the write.
     /// </summary>
-    public class 꽕
+    public class StatusServicoMaquina
     {
         private static readonly string[] Colunas =
         {
@@ -22,7 +22,7 @@ namespace 꽀
 
         private readonly MultiConexaoSybase conexao;
 
-        public 꽕(MultiConexaoSybase conexao)
+        public StatusServicoMaquina(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }

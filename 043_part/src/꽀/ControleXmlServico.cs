@@ -9,7 +9,7 @@ namespace 꽀
     /// counterpart of the window's ControleXml (058). It works on the action (꽫) over the connection
     /// (꽀); the builders are the concrete ones' (each record kind builds its own document).
     /// </summary>
-    public abstract class 꼿
+    public abstract class ControleXmlServico
     {
         private MultiConexaoSybase conexao;
         private DadosAcaoServico acao;

@@ -6,7 +6,7 @@ namespace 꽀
     /// The session with the office service, shared by the whole process: the window's DadosSessao
     /// (058), which the login fills, under the service's names.
     /// </summary>
-    public static class 꼛
+    public static class DadosSessaoServico
     {
         /// <summary>The office's serial number.</summary>
         public static string 꽒꼩

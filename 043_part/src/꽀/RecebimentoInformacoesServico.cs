@@ -13,14 +13,14 @@ namespace 꽀
     /// query reads back as its start, ControleDestino.꽿()); each importer reads the XML into a data set and
     /// merges it into the table.
     /// </summary>
-    public abstract class 꽝
+    public abstract class RecebimentoInformacoesServico
     {
         public DadosAcaoServico 꼨꼝;
         public MontarSelectServico 꼨꽊;
         public MultiConexaoSybase 꼨꽶;
         public ControleDestino 꼨꽲;
 
-        protected 꽝()
+        protected RecebimentoInformacoesServico()
         {
             this.꼨꽊 = new MontarSelectServico();
         }

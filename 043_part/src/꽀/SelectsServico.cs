@@ -9,7 +9,7 @@ namespace 꽀
     /// over the same tables of the execution groups and actions. The queries that would hold a
     /// destination's or the API group's number are not in the project: they fail plainly.
     /// </summary>
-    public static class 꽴
+    public static class SelectsServico
     {
         /// <summary>Actions table of a destination (the Onvio destinations have their own).</summary>
         public static string 꼻(DestinationType destino)
@@ -139,7 +139,7 @@ namespace 꽀
 
         private static System.NotSupportedException Ausente(string consulta)
         {
-            return new System.NotSupportedException("꽀.꽴: a consulta " + consulta + " (SQL) não faz parte do projeto.");
+            return new System.NotSupportedException("꽀.SelectsServico: a consulta " + consulta + " (SQL) não faz parte do projeto.");
         }
     }
 }

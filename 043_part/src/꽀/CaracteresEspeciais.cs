@@ -8,7 +8,7 @@ namespace 꽀
     /// The special characters of Portuguese (its accented letters and the cedilla) with their plain
     /// equivalents, for DicionarioEspeciais; the equivalent is the letter without its marks.
     /// </summary>
-    public static class 꼳
+    public static class CaracteresEspeciais
     {
         private const string LetrasEspeciais = "áàâãäéèêëíìîïóòôõöúùûüçÁÀÂÃÄÉÈÊËÍÌÎÏÓÒÔÕÖÚÙÛÜÇ";
 
