@@ -2,7 +2,7 @@ namespace 꽫
 {
     /// <summary>
     /// Written from its callers: SQL texts, the static 꼦() (IntegrationSettings' select of the
-    /// integration settings) and 꼺(), 꼥() (__.2.2.cs: the selects of an eSocial event's value and
+    /// integration settings) and 꼺(), 꼥() (꽫꽍.cs: the selects of an eSocial event's value and
     /// description). Not in the project: reading one fails.
     /// </summary>
     public class 꽫꼠

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its callers (__.2.2.cs, 꽫꽍's static helpers): an eSocial event to send, with
+    /// Written from its callers (꽫꽍.cs, 꽫꽍's static helpers): an eSocial event to send, with
     /// its code (꼨(): 2210, 2220, 2221, 2240, ...) and the settings it is sent under (꼲()).
     /// </summary>
     public class 꽫꼵

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its callers (__.2.2.cs): one of an eSocial event's three value options, a
+    /// Written from its callers (꽫꽍.cs): one of an eSocial event's three value options, a
     /// number (꼻()) and its text (꼨()).
     /// </summary>
     public class 꽫꾅

@@ -1,7 +1,7 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (__.Processamento.cs ObterDadosCliente): the select of a client's
+    /// Written from its caller (꽷꽏.cs ObterDadosCliente): the select of a client's
     /// payer data by its key. Not in the project: reading it fails.
     /// </summary>
     public static class 꽷꼘

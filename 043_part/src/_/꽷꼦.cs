@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꾄 in _.6.cs, SaveBankingAccountsPayableRemoval: the removal of
+    /// Written from its caller (꽷.꽷꾄 in 꽷꾄.cs, SaveBankingAccountsPayableRemoval: the removal of
     /// banking accounts payable): built like the worker's other save helpers (job, connection,
     /// service client, log, session), it runs the action's select and sends each row it returns, as
     /// a JSON object of its columns, to the integrations API through the service client, with

@@ -3,7 +3,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (__.Processamento.cs): sends a payment request (its JSON) to the
+    /// Written from its caller (꽷꽏.cs): sends a payment request (its JSON) to the
     /// payments API through 꽇.PaymentsApiClient and returns the client's result (꽀.ResultadoOperacao). The path of
     /// the payments resource is not in the project, so sending fails there.
     /// </summary>

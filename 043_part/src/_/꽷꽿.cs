@@ -4,7 +4,7 @@ using System.Data;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (__.Processamento.cs): one column of a row, or the given default
+    /// Written from its callers (꽷꽏.cs): one column of a row, or the given default
     /// when the table has no such column or the value is null.
     /// </summary>
     public static class 꽷꽿

@@ -3,7 +3,7 @@ using OnvioMessengerCommons.Enums;
 namespace 꾈
 {
     /// <summary>
-    /// Written from its caller (__.11.cs): the chatbot data of a publication envelope (꽷꾎): the
+    /// Written from its caller (꽷꽺.cs): the chatbot data of a publication envelope (꽷꾎): the
     /// storage row's id, the content key the answer is written under and the chatbot action's
     /// type. The JSON names are not known, so the properties keep the callers' names.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (__.6.cs, the benefits worker 꽫꽦): the two texts it names 메.싆 (the
+    /// Written from its caller (꽫꽦.cs, the benefits worker 꽫꽦): the two texts it names 메.싆 (the
     /// source its log lines are written under) and 메.싁 (the name of its database connection).
     /// Hidden like the project's other strings: reading one fails.
     /// </summary>

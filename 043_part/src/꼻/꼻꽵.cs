@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 namespace 꼻
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꾄 in _.6.cs, SavePublication: the publication rows): built like
+    /// Written from its caller (꽷.꽷꾄 in 꽷꾄.cs, SavePublication: the publication rows): built like
     /// the worker's other save helpers (job, connection, service client, log, session), it runs the
     /// action's select and sends each row it returns, as a JSON object of its columns, to the
     /// integrations API through the service client, with POST. The resource it sends to is not

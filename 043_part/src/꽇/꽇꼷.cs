@@ -34,7 +34,7 @@ namespace 꽇
 
         /// <summary>
         /// The address of the resource the last successful request created (its Location
-        /// header), empty when it gave none. (_.6.cs reads it as 꽇().꼲(), a name the base's log
+        /// header), empty when it gave none. (꽷꾄.cs reads it as 꽇().꼲(), a name the base's log
         /// accessor already holds for the other callers.)
         /// </summary>
         public string UltimoRecursoCriado() => this.ultimoRecurso;
