@@ -1,32 +1,53 @@
 using Newtonsoft.Json;
-using System.Collections.Generic;
+using System;
 
 namespace DominioESocialService.DTO
 {
     /// <summary>
-    /// Envelope for a page of invoice events; the single "Data" property wraps the page contents.
+    /// Event received over the socket; it uses eventId where the queued message uses messageId.
     /// </summary>
-    public class InvoiceEvents
+    public class InvoiceEvent
     {
-        [JsonProperty("Data")]
-        public Data Data { get; set; }
+        [JsonProperty("companyId")]
+        public Guid CompanyId { get; set; }
+
+        [JsonProperty("clientId")]
+        public Guid ClientId { get; set; }
+
+        [JsonProperty("eventId")]
+        public string EventId { get; set; }
+
+        [JsonProperty("messageOrigin")]
+        public string MessageOrigin { get; set; }
+
+        [JsonProperty("requestDate")]
+        public DateTime RequestDate { get; set; }
+
+        /// <summary>
+        /// Capitalised "Payload" key, unlike the lowercase key in the queued message contract.
+        /// </summary>
+        [JsonProperty("Payload")]
+        public InvoiceEventPayload Payload { get; set; }
     }
-    public class Data
+
+    public class InvoiceEventPayload
     {
-        /// <summary>
-        /// True when the source has more items beyond this page, so the caller should request
-        /// another page.
-        /// </summary>
-        [JsonProperty("hasMore")]
-        public bool HasMore { get; set; }
+        [JsonProperty("origin")]
+        public string Origin { get; set; }
 
-        [JsonProperty("package")]
-        public bool Package { get; set; }
+        [JsonProperty("institution")]
+        public string Institution { get; set; }
+
+        [JsonProperty("partner")]
+        public string Partner { get; set; }
 
         /// <summary>
-        /// Items are deserialized as payable settlements, not as invoice event objects.
+        /// The nested "Payload" key deserializes into Origem, not into another payload class.
         /// </summary>
-        [JsonProperty("items")]
-        public List<ContasPagarBaixa> Items { get; set; }
+        [JsonProperty("Payload")]
+        public Origem Payload { get; set; }
+
+        [JsonProperty("type")]
+        public string Type { get; set; }
     }
 }
