@@ -169,7 +169,7 @@ public class InicioServicoTests : IDisposable
     }
 
     /// <summary>A worker of the test group: counts its passes and stops its job after some.</summary>
-    class Trabalhador : 꽫.꽫꽟
+    class Trabalhador : 꽫.ThreadAcaoBase
     {
         public int PassesAteParar = 1;
         public int Passes;

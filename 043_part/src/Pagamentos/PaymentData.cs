@@ -11,7 +11,7 @@ public class PaymentAttributes {
   /// Pagador.
   /// </summary>
   [Newtonsoft.Json.JsonProperty("payer")]
-  public 꽷.꽷꽖 Payer {
+  public 꽷.PaymentPayerBase Payer {
     get {
       return payer;
     }
@@ -20,7 +20,7 @@ public class PaymentAttributes {
     }
   }
 
-  private 꽷.꽷꽖 payer;
+  private 꽷.PaymentPayerBase payer;
 
   /// <summary>
   /// Tipo de pagamento.

@@ -6,12 +6,12 @@ using Serilog;
 namespace Services
 {
     /// <summary>
-    /// Base of the socket notification handlers: the service's telemetry base 꼨.꼨꾁 (the shared
+    /// Base of the socket notification handlers: the service's telemetry base 꼨.TelemetryBase (the shared
     /// observability container, its logger and its traces service, over the handler's connection)
     /// under the names these handlers use. The customer's registration number is the office's
     /// serial (꽀.DadosSessaoServico, the session with the office service).
     /// </summary>
-    public abstract class Handler : 꼨.꼨꾁
+    public abstract class Handler : 꼨.TelemetryBase
     {
         protected Handler(MultiConexaoSybase cx = null)
             : base(cx)

@@ -520,7 +520,7 @@ namespace 꽇
 
 namespace 꽷
 {
-    public class BankingOperation<TDetails> : 꽷꽤<TDetails> where TDetails : 꽷꽢
+    public class BankingOperation<TDetails> : BankingOperationBase<TDetails> where TDetails : BankingOperationDetails
     {
         private BankingOperationCode operationCode;
         private TDetails details;
@@ -750,7 +750,7 @@ namespace 꽇
         }
     }
 
-    public class PaymentPayer : 꽷.꽷꽖
+    public class PaymentPayer : 꽷.PaymentPayerBase
     {
         private PaymentPayerType type;
         private 꽷.꽷꾔 details;

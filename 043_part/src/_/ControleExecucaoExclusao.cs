@@ -26,7 +26,7 @@ namespace 꽒
         readonly CancellationTokenSource cancelamento;
         readonly MultiConexaoSybase conexao;
         readonly 꽒꽲 agenda;
-        readonly 꽒꾕 repositorio;
+        readonly RepositorioExclusaoEmpresa repositorio;
 
         const string NomeThread = "Thread Controle de Execução da Exclusão de Empresas";
         private HistoricoExclusaoEmpresa exclusao;
@@ -46,7 +46,7 @@ namespace 꽒
             CancellationTokenSource ct,
             MultiConexaoSybase mc,
             꽒꽲 ag,
-            꽒꾕 rp)
+            RepositorioExclusaoEmpresa rp)
         {
             this.cancelamento = ct;
             this.conexao = mc;

@@ -6,7 +6,7 @@ namespace 꽷
     /// Base for queue workers that read pending actions, hand each to a handler and write the
     /// outcome back to the queue row; subclasses supply the per-queue work in ProcessarFila.
     /// </summary>
-    public abstract class FilasImportacaoExportacao : 꽫.꽫꽟
+    public abstract class FilasImportacaoExportacao : 꽫.ThreadAcaoBase
     {
         protected abstract atendimento.Enums.GeneralReturns ProcessarFila();
         protected bool modoAlternativo;

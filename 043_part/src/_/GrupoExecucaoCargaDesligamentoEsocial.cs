@@ -7,7 +7,7 @@ namespace 꽷
     /// <summary>
     /// Grupo de execução que roda periodicamente a carga de desligamento do eSocial.
     /// </summary>
-    public class GrupoExecucaoCargaDesligamentoEsocial : global::꽫.꽫꽟
+    public class GrupoExecucaoCargaDesligamentoEsocial : global::꽫.ThreadAcaoBase
     {
         /// <summary>
         /// Single-shot mode runs one cycle; otherwise cycles repeat until the stop check reports

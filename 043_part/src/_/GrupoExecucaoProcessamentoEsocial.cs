@@ -7,7 +7,7 @@ namespace 꽷
     /// <summary>
     /// Grupo de execução que roda periodicamente o processamento do eSocial quando não houver impedimento.
     /// </summary>
-    public class GrupoExecucaoProcessamentoEsocial : global::꽫.꽫꽟
+    public class GrupoExecucaoProcessamentoEsocial : global::꽫.ThreadAcaoBase
     {
         protected override void 꽀()
         {

@@ -32,7 +32,7 @@ namespace 꼨
         }
         public static string MontarMensagem(string conteudo, string origem, string destino, string host)
         {
-            var mensagem = new 꼨꽯 { 꾗꼢 = a.gv.꼴꼨(), 꾗꾏 = Guid.NewGuid().ToString(),꾗꽈 = host, 꾗꾓 = a.gv.꼦꼻(), 꽯꽀 = origem, 꽯꽫 = destino, 꽯꼻 = new 꼨꽻 { 꽯꼨 = conteudo } };
+            var mensagem = new MessageCloudEvent { 꾗꼢 = a.gv.꼴꼨(), 꾗꾏 = Guid.NewGuid().ToString(),꾗꽈 = host, 꾗꾓 = a.gv.꼦꼻(), 꽯꽀 = origem, 꽯꽫 = destino, 꽯꼻 = new MessageIdData { 꽯꼨 = conteudo } };
             // The serialized JSON is prefixed with a fixed value. Each call builds a new Guid, so
             // every message gets its own identifier.
             return a.gv.꼦꼨() + JsonConvert.SerializeObject(mensagem);

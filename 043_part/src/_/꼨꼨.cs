@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// A handler of the WebSocket messages that GerenciadorWebSocket and the router 꼨꾅 hand on,
+    /// A handler of the WebSocket messages that GerenciadorWebSocket and the router RoteadorMensagensWebSocket hand on,
     /// written from its implementers (FinancialTransactionService, DocumentoSincronizador, ...) and
     /// callers: the queue names it answers for, the handling of a received content, the status it
     /// answers with, whether it runs over the socket itself, and that run.

@@ -29,10 +29,10 @@ namespace 꼨
     /// <summary>
     /// Erro na API do Portal.
     /// </summary>
-    public class 꼨꾃
+    public class ExcecaoApiPortal
          : System.Exception
     {
-        public 꼨꾃(string mensagem) 
+        public ExcecaoApiPortal(string mensagem) 
             : base(mensagem) { }
     }
 }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Date of the last service-desk event recorded (꼨꼟 moves it forward with each event it
+    /// Date of the last service-desk event recorded (GerenciadorAtendimentos moves it forward with each event it
     /// receives, inside the event's transaction, even when the event itself is skipped). Written
     /// from that caller in the form of 꼨꽊: one stored date, kept through RegistroMensagensRecebidas
     /// (its table is not in the project); a text that is not a date is only logged; the last

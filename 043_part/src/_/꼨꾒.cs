@@ -6,7 +6,7 @@ using System.Text;
 namespace 꼨
 {
     /// <summary>
-    /// Unpacks the compressed payloads of the service-desk and transport messages (꼨꼟, 꼨꽆): 꽀
+    /// Unpacks the compressed payloads of the service-desk and transport messages (GerenciadorAtendimentos, 꼨꽆): 꽀
     /// tells whether a text is packed (Base64 of GZip data: it decodes and starts with the GZip
     /// signature 1F 8B), 꽫 gives the UTF-8 text it holds. Written from those callers, which expand
     /// the payload only when 꽀 accepts it and parse any other text as it is.

@@ -15,9 +15,9 @@ namespace 꽫
         private readonly MultiConexaoSybase conexao;
         private readonly MultiConexaoSybase conexaoTarefa;
         private readonly 꽫꽩 configuracao;
-        private readonly 꽫꽟 trabalhador;
+        private readonly ThreadAcaoBase trabalhador;
 
-        public 꽫꼰(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTarefa, 꽫꽩 configuracao, 꽫꽟 trabalhador)
+        public 꽫꼰(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTarefa, 꽫꽩 configuracao, ThreadAcaoBase trabalhador)
         {
             this.conexao = conexao;
             this.conexaoTarefa = conexaoTarefa;

@@ -7,7 +7,7 @@ namespace 꽫
     /// <summary>
     /// Written from its callers. Static 꽀(): the agent's registry key (HKLM), whose values and
     /// company subkeys GarveLiaApi, GarveLiaToken and AtendimentoRepositorio read. An instance is
-    /// an integration worker's destination notifier (꽷.꽷꼡 builds it with its connection, group
+    /// an integration worker's destination notifier (꽷.IntegrationWorker builds it with its connection, group
     /// status and log, and hands it to its service client): 꽫() tells the GarveLia destination
     /// that the worker's cycle produced data. The key's path and the notification's command are
     /// not known: they are not in the project, so both fail when used.
@@ -17,9 +17,9 @@ namespace 꽫
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽀.StatusGruposServico status;
         private readonly global::꽀.LogGrupo log;
-        private readonly global::꽷.꽷꼡 trabalhador;
+        private readonly global::꽷.IntegrationWorker trabalhador;
 
-        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.StatusGruposServico status, global::꽀.LogGrupo log, global::꽷.꽷꼡 trabalhador)
+        public 꽫꽢(MultiConexaoSybase conexao, global::꽀.StatusGruposServico status, global::꽀.LogGrupo log, global::꽷.IntegrationWorker trabalhador)
         {
             this.conexao = conexao;
             this.status = status;

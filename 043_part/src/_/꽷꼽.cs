@@ -7,7 +7,7 @@ namespace 꽷
 {
     /// <summary>
     /// Written from its callers (꽇.꽇꼽 in 꽇꼽.cs, the send-queue worker; IntegrationWorkerManager
-    /// creates that one as a 꽫.꽫꽟 worker): the base of a worker that sends a queue of transfer
+    /// creates that one as a 꽫.ThreadAcaoBase worker): the base of a worker that sends a queue of transfer
     /// actions. Its pass (꼻()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
     /// when the core asked for it (꾑꼦, set when a send must wait before its next attempt), else
     /// for the job's interval. 꾑꼥 is the shared-session flag the core hands to its send helpers.
@@ -17,7 +17,7 @@ namespace 꽷
     /// (꽫(model)). The queue's column names are not known: they are
     /// not in the project, so reading a row fails there.
     /// </summary>
-    public abstract class 꽷꼽 : global::꽫.꽫꽟
+    public abstract class 꽷꼽 : global::꽫.ThreadAcaoBase
     {
         /// <summary>The core asked for a pause of 꾑꽆 minutes before the next pass.</summary>
         protected bool 꾑꼦;

@@ -197,10 +197,10 @@ namespace 꽷
                             };
                         ObterLogger().꽀(string.Format(a.gv.꼘꾒(), pagador), 1, 0, SolutionCodes.None);
 
-                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoHonorarios = null;
-                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoFolhaConta = null;
-                        꽷꽤<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoEscrita = null;
-                        꽷꽤<Pagamentos.Detalhes.CounterpartyOperationDetails> operacaoFolhaTransferencia = null;
+                        BankingOperationBase<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoHonorarios = null;
+                        BankingOperationBase<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoFolhaConta = null;
+                        BankingOperationBase<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoEscrita = null;
+                        BankingOperationBase<Pagamentos.Detalhes.CounterpartyOperationDetails> operacaoFolhaTransferencia = null;
                         Pagamentos.PaymentMethod condicoesPagamento = null;
                         Pagamentos.PaymentMethodDetails dadosBoleto;
                         꽷꾊 contaBancaria;
@@ -565,7 +565,7 @@ namespace 꽷
         /// Returns null for codes outside the enum or not handled here. TDados must match the shape
         /// that the code produces, or the cast throws InvalidCastException.
         /// </summary>
-        private 꽷꽤<TDados> MontarOperacaoBancaria<TDados>(BankingOperationCode codigoOperacao
+        private BankingOperationBase<TDados> MontarOperacaoBancaria<TDados>(BankingOperationCode codigoOperacao
             , 꽷꾊 bankAccountPar)
         {
             if (Enum.IsDefined(typeof(BankingOperationCode), codigoOperacao))
@@ -583,7 +583,7 @@ namespace 꽷
                                 ,
                                 Subject = bankAccountPar.꼻()
                             };
-                        return (꽷꽤<TDados>)(object)new 꽷.BankingOperation<Pagamentos.Detalhes.BankSlipOperationDetails>
+                        return (BankingOperationBase<TDados>)(object)new 꽷.BankingOperation<Pagamentos.Detalhes.BankSlipOperationDetails>
                         {
                             OperationCode = codigoOperacao,
                             Details = paymentOperationDataBankAccountDefault
@@ -614,7 +614,7 @@ namespace 꽷
                             {
                                 Counterparty = creditAccount
                             };
-                        return (꽷꽤<TDados>)(object)new Pagamentos.BankingOperation<Pagamentos.Detalhes.CounterpartyOperationDetails>
+                        return (BankingOperationBase<TDados>)(object)new Pagamentos.BankingOperation<Pagamentos.Detalhes.CounterpartyOperationDetails>
                         {
                             OperationCode = codigoOperacao,
                             Details = transferencia

@@ -5,7 +5,7 @@ using atendimento.Enums;
 namespace 꽷
 {
     /// <summary>
-    /// The service client an integration worker (꽷꼡) talks to its destination with, and the base
+    /// The service client an integration worker (IntegrationWorker) talks to its destination with, and the base
     /// of the API clients: it keeps the session (the account's token, 꽀.꼶 says when it must be
     /// rebuilt), notifies the destination through the worker's notifier, and sends the worker's
     /// requests with the session's token.

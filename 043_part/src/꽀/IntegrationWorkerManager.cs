@@ -208,7 +208,7 @@ namespace 꽀
                                 web_socket_enabled = true;
                                 executionJobs.Add(item);
 
-                                global::꽫.꽫꽟 thread = null;
+                                global::꽫.ThreadAcaoBase thread = null;
 
                                 // The mapping from destination and group to a worker class lives
                                 // here and in the helpers below; a new destination that has no
@@ -325,9 +325,9 @@ namespace 꽀
         /// </summary>
         /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
         /// <returns> Returns an instance of the thread, or null for other groups. </returns>
-        private global::꽫.꽫꽟 GetReceitaIntegraThread(ExecutionGroup executionGroup)
+        private global::꽫.ThreadAcaoBase GetReceitaIntegraThread(ExecutionGroup executionGroup)
         {
-            global::꽫.꽫꽟 thread = null;
+            global::꽫.ThreadAcaoBase thread = null;
 
             if (executionGroup == ExecutionGroup.CredenciaisReceitaIntegra)
             {
@@ -385,9 +385,9 @@ namespace 꽀
         /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
         /// <param name="connection"> Connection with database. </param>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetIntegrationThread(ExecutionGroup executionGroup, MultiConexaoSybase connection)
+        private global::꽫.ThreadAcaoBase GetIntegrationThread(ExecutionGroup executionGroup, MultiConexaoSybase connection)
         {
-            global::꽫.꽫꽟 thread = null;
+            global::꽫.ThreadAcaoBase thread = null;
             switch (executionGroup)
             {
                 case ExecutionGroup.IntegrationBanking:
@@ -515,9 +515,9 @@ namespace 꽀
         /// Gets an instance of a thread to execute Auditor Asis ETL.
         /// </summary>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetAuditorAsisThread()
+        private global::꽫.ThreadAcaoBase GetAuditorAsisThread()
         {
-            return new 꽷.꽷꼡();
+            return new 꽷.IntegrationWorker();
         }
 
         /// <summary>
@@ -525,9 +525,9 @@ namespace 꽀
         /// </summary>
         /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetOperationsThread(ExecutionGroup executionGroup)
+        private global::꽫.ThreadAcaoBase GetOperationsThread(ExecutionGroup executionGroup)
         {
-            global::꽫.꽫꽟 thread = null;
+            global::꽫.ThreadAcaoBase thread = null;
             if (executionGroup == ExecutionGroup.Operations)
             {
                 thread = new 꽇.꽇꽠();
@@ -543,7 +543,7 @@ namespace 꽀
         /// Gets an instance of a thread to execute Reinf ETL.
         /// </summary>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetReinfThread()
+        private global::꽫.ThreadAcaoBase GetReinfThread()
         {
             return new 꽇.꽇꽁();
         }
@@ -552,7 +552,7 @@ namespace 꽀
         /// Gets an instance of a thread to execute DE-RE ETL.
         /// </summary>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetDeReThread()
+        private global::꽫.ThreadAcaoBase GetDeReThread()
         {
             return new 꽇.꽇꼸();
         }
@@ -562,9 +562,9 @@ namespace 꽀
         /// </summary>
         /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetESocialIngestionThread(ExecutionGroup executionGroup)
+        private global::꽫.ThreadAcaoBase GetESocialIngestionThread(ExecutionGroup executionGroup)
         {
-            global::꽫.꽫꽟 thread = null;
+            global::꽫.ThreadAcaoBase thread = null;
 
             if (executionGroup == ExecutionGroup.IngestaoESocialCargaInicial)
             {
@@ -581,7 +581,7 @@ namespace 꽀
         /// Gets an instance of a thread to execute the NFEventos ETL.
         /// </summary>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetNFEventosThread()
+        private global::꽫.ThreadAcaoBase GetNFEventosThread()
         {
             return new global::꽇.ConsumoNFEventos();
         }
@@ -591,9 +591,9 @@ namespace 꽀
         /// </summary>
         /// <param name="executionGroup"> A <see cref="ExecutionGroup"/> representing a group of jobs. </param>
         /// <returns> Returns an instance of the thread. </returns>
-        private global::꽫.꽫꽟 GetDefaultThread(ExecutionGroup executionGroup)
+        private global::꽫.ThreadAcaoBase GetDefaultThread(ExecutionGroup executionGroup)
         {
-            global::꽫.꽫꽟 thread = null;
+            global::꽫.ThreadAcaoBase thread = null;
 
             switch (executionGroup)
             {
@@ -620,7 +620,7 @@ namespace 꽀
                     break;
                 // Any group not listed falls back to the same worker class used for AuditorAsis.
                 default:
-                    thread = new 꽷.꽷꼡();
+                    thread = new 꽷.IntegrationWorker();
                     break;
             }
 

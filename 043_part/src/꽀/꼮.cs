@@ -19,7 +19,7 @@ namespace 꽀
         protected string sqnTokenPipefy;
         protected string sqnPipeId;
         protected long sqnIDSolicitacao;//ID da solicitação que está sendo processada - Tarefa
-        private 꽷.꽷꾒 fnDB2;
+        private 꽷.TransferenciaAnexos fnDB2;
         private 꽷.AuditorEnvioCargaInicial fnEVENTBOOK;
 
         public 꼮(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, ControleDestino destinoControle)
@@ -76,7 +76,7 @@ namespace 꽀
                 // Handlers are created lazily and reused for later calls on this instance.
                 if (fnDB2 == null)
                 {
-                    fnDB2 = new 꽷.꽷꾒(fnBaseConexões, fnAmbiente, fnControleDestino);
+                    fnDB2 = new 꽷.TransferenciaAnexos(fnBaseConexões, fnAmbiente, fnControleDestino);
                 }
                 retorno = fnDB2.꽀(requesterID, destinationID, solicitationID);
             }

@@ -6,7 +6,7 @@ namespace 꽇
     /// Job entry that drains the invoice-event queues once per run and reports Success or Error to
     /// the base class.
     /// </summary>
-    public class ConsumoNFEventos : 꽷.꽷꼡
+    public class ConsumoNFEventos : 꽷.IntegrationWorker
     {
         protected override atendimento.Enums.GeneralReturns 꼻()
         {
@@ -42,7 +42,7 @@ namespace 꽇
         }
         private void RegistrarLog(string message)
         {
-            ((꽫.꽫꽟)this).꽀(message);
+            ((꽫.ThreadAcaoBase)this).꽀(message);
         }
     }
 }

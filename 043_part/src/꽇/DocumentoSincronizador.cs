@@ -51,7 +51,7 @@ namespace 꽇
             // The parameters carry the fixed limit of 1000, the page counter for the current mask
             // and the last execution. Guid.Parse throws FormatException if documento.꽀() or 꽫() is
             // not a GUID.
-            string corpo = JsonConvert.SerializeObject(new 꼨꾗
+            string corpo = JsonConvert.SerializeObject(new CloudEvent
             {
                 꾗꾖 = Guid.Parse(documento.꽀()),
                 꾗꾎 = a.gv.꽽꼰(),

@@ -16,7 +16,7 @@ namespace 꽇
     /// unpacked if needed, parsed and saved inside a transaction. One failing row is logged and
     /// does not stop the rest.
     /// </summary>
-    public class 꽇꼡 : 꽷.꽷꼡
+    public class 꽇꼡 : 꽷.IntegrationWorker
     {
         protected override bool 꽷()
         {
@@ -35,9 +35,9 @@ namespace 꽇
             this.꽫();
             if (this.ExistemRegistrosPendentes())
             {
-                ((꽫.꽫꽟)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽅() + 꽰꼛.꾈());
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽅() + 꽰꼛.꾈());
                 generalReturns = this.꼲();
-                ((꽫.꽫꽟)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽧() + 꽰꼛.꾈());
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽧() + 꽰꼛.꾈());
             }
             return generalReturns;
         }
@@ -85,7 +85,7 @@ namespace 꽇
                 };
                 using (DataTable dataTable = 꽰꼸.GetDataTable(oDBCManager, false))
                 {
-                    ((꽫.꽫꽟)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꼛() + 꽰꼛.꾈() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
+                    ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꼛() + 꽰꼛.꾈() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
                     foreach (DataRow dataRow in dataTable.Rows)
                     {
                         // The loop checks this flag before each row, so a stop request takes
@@ -109,7 +109,7 @@ namespace 꽇
                             }
                             else
                             {
-                                꼨꼟 processadorPedido = new 꼨꼟();
+                                GerenciadorAtendimentos processadorPedido = new GerenciadorAtendimentos();
                                 꼨꾕 dadosPedido = new 꼨꾕();
                                 꼨꼧 gravadorItens = new 꼨꼧();
                                 꼨꽔 auxiliarItens = new 꼨꽔();
@@ -202,7 +202,7 @@ namespace 꽇
             }
             catch (Exception ex2)
             {
-                ((꽫.꽫꽟)this).꽀(a.gv.꽶꼬() + ex2.Message);
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽶꼬() + ex2.Message);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }
@@ -338,7 +338,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                ((꽫.꽫꽟)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꾓() + ex.Message);
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꾓() + ex.Message);
             }
         }
     }

@@ -13,7 +13,7 @@ using 꽷;
 
 namespace 꽇
 {
-	public class 꽇꼤 : 꽷꼡
+	public class 꽇꼤 : IntegrationWorker
 	{
 		private MultiConexaoSybase conexao;
 
@@ -38,7 +38,7 @@ namespace 꽇
 		{
 			try
 			{
-				if (((꽫꽟)this).꾉())
+				if (((ThreadAcaoBase)this).꾉())
 				{
 					꽫();
 					if (ConectarBanco())

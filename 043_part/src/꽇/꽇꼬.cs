@@ -8,6 +8,6 @@ namespace 꽇
         /// Capitalized "Data" key, unlike the lowercase "data" used by the other event types.
         /// </summary>
         [Newtonsoft.Json.JsonProperty("Data")]
-        public 꼨꽥 꼳꾊 { get; set; }
+        public AssessmentPayload 꼳꾊 { get; set; }
     }
 }

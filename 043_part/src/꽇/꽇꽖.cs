@@ -79,7 +79,7 @@ namespace 꽇
         public String 꽀(String companyId, String contactId, DateTime referenceDate)
         {
 
-            var cloudEvent = new 꼨.꼨꾗();
+            var cloudEvent = new 꼨.CloudEvent();
             // Guid.Parse throws on a null or malformed companyId, so no event is built.
             cloudEvent.꾗꾖 = Guid.Parse(companyId);
             cloudEvent.꾗꾌 = 꽇();

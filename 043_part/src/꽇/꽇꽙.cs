@@ -17,7 +17,7 @@ using 꽷;
 
 namespace 꽇
 {
-	public class 꽇꽙 : 꽷꼡
+	public class 꽇꽙 : IntegrationWorker
 	{
 		private MultiConexaoSybase conexao;
 

@@ -7,13 +7,13 @@ namespace 꽇
     /// <summary>
     /// Base of the query processes that run in one thread (IntegrationWorkerManager creates it for
     /// BankingAccountsPayable and the groups it lists nothing for, when single-thread is on), written
-    /// from its subclasses: the integration worker 꽷.꽷꼡 with its registered components and cycle,
+    /// from its subclasses: the integration worker 꽷.IntegrationWorker with its registered components and cycle,
     /// plus the command that selects the group's actions by processing type and status, as the
     /// window's action thread builds it (058 ThreadAcaoOnvio.getSelectAcoes): type 1 takes the
     /// delete-load actions, type 2 the others, type 3 every action up to a given code; a subclass
     /// narrows the statuses (꽋꽵 takes Pending and WaitingPriorities).
     /// </summary>
-    public class 꽇꽚 : 꽷.꽷꼡
+    public class 꽇꽚 : 꽷.IntegrationWorker
     {
         protected virtual ODBCManager 꽫(int parametro, long identificador = 0)
         {

@@ -4,7 +4,7 @@ using System;
 
 namespace 꽇
 {
-    public class 꽇꽝 : 꽷.꽷꼡
+    public class 꽇꽝 : 꽷.IntegrationWorker
     {
         #region Campos (fields) e Propriedades (properties)
 
@@ -32,7 +32,7 @@ namespace 꽇
             꽢꾔 = new MultiConexaoSybase();
             try
             {
-                꽢꾔.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.꽫꽟)this).꽀((Int32)꽢꽖.꽀()));
+                꽢꾔.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).꽀((Int32)꽢꽖.꽀()));
                 꽢꾔.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
                 return true;
@@ -58,7 +58,7 @@ namespace 꽇
                 // the connection arguments are read from 꽢꽖.
                 꽀(꽰꽁);
 
-                if (((꽫.꽫꽟)this).꾉())
+                if (((꽫.ThreadAcaoBase)this).꾉())
                 {
                     꽫();
 

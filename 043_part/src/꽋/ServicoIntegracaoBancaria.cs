@@ -11,7 +11,7 @@ namespace 꽋
     /// Background service that opens its own Sybase connection for the integration database and
     /// runs the banking payroll transfer when the logs show inconsistencies.
     /// </summary>
-    public class ServicoIntegracaoBancaria : 꽷꼡
+    public class ServicoIntegracaoBancaria : IntegrationWorker
     {
         #region Propriedades
 
@@ -64,7 +64,7 @@ namespace 꽋
             {
                 // Nothing else happens, not even the finally cleanup beyond disconnects, unless
                 // this check passes.
-                if (((global::꽫.꽫꽟)this).꾉())
+                if (((global::꽫.ThreadAcaoBase)this).꾉())
                 {
                     // 꽫 must run before Conectar so the manager is bound to the current group
                     // before any cycle executes.

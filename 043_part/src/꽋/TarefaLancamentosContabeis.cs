@@ -84,11 +84,11 @@ namespace 꽋
             {
                 if (nivelBackoff == 0)
                 {
-                    ((global::꽫.꽫꽟)this).꽀(a.gv.꽬꽣() + intervalo + a.gv.꽬꽃());
+                    ((global::꽫.ThreadAcaoBase)this).꽀(a.gv.꽬꽣() + intervalo + a.gv.꽬꽃());
                 }
                 else
                 {
-                    ((global::꽫.꽫꽟)this).꽀(a.gv.꽬꽦() + nivelBackoff + a.gv.꽬꽎() + intervalo + a.gv.꽬꽼() + intervaloBase.Value + a.gv.꽬꽵() + INTERVALO_MAXIMO + a.gv.꽰꼤());
+                    ((global::꽫.ThreadAcaoBase)this).꽀(a.gv.꽬꽦() + nivelBackoff + a.gv.꽬꽎() + intervalo + a.gv.꽬꽼() + intervaloBase.Value + a.gv.꽬꽵() + INTERVALO_MAXIMO + a.gv.꽰꼤());
                 }
             }
 

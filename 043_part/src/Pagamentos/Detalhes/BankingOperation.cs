@@ -5,7 +5,7 @@ namespace Pagamentos.Detalhes {
 /// <summary>
 /// Representa os detalhes de uma operacao de boleto.
 /// </summary>
-public class BankSlipOperationDetails : 꽷.꽷꽢 {
+public class BankSlipOperationDetails : 꽷.BankingOperationDetails {
   /// <summary>
   /// Codigo de barras do titulo do débito.
   /// </summary>
@@ -131,7 +131,7 @@ public class BankSlipOperationDetails : 꽷.꽷꽢 {
 /// <summary>
 /// Representa os dados do destinatário.
 /// </summary>
-public class CounterpartyOperationDetails : 꽷.꽷꽢 {
+public class CounterpartyOperationDetails : 꽷.BankingOperationDetails {
   /// <summary>
   /// Contraparte da operacao.
   /// </summary>
@@ -208,7 +208,7 @@ namespace Pagamentos {
 /// Representa as operacoes que poderao ser sinalizadas na aprovacao do pagamento.
 /// </summary>
 /// <typeparam name="TDetails">Detalhes da operacao na aprovacao do pagamento.</typeparam>
-public class BankingOperation<TDetails> : 꽷.꽷꽤<TDetails> where TDetails : 꽷.꽷꽢 {
+public class BankingOperation<TDetails> : 꽷.BankingOperationBase<TDetails> where TDetails : 꽷.BankingOperationDetails {
   /// <summary>
   /// Operacao do boleto.
   /// </summary>

@@ -78,7 +78,7 @@ namespace Pagamentos.Detalhes  {
   /// <summary>
   /// Representa os dados do Pagador.
   /// </summary>
-  public class DetailedPayer : 꽷.꽷꽖 {
+  public class DetailedPayer : 꽷.PaymentPayerBase {
     /// <summary>
     /// Tipo do pagador.
     /// </summary>

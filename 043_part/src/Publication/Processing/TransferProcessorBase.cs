@@ -9,14 +9,14 @@ namespace Processing
 {
     /// <summary>
     /// Base of the queue processors of an execution group (OnvioPublicationProcessor), written from
-    /// it: the service's integration worker 꽷.꽷꼡 under the names the processor calls. Its sender is
+    /// it: the service's integration worker 꽷.IntegrationWorker under the names the processor calls. Its sender is
     /// the worker's action processor and its client the worker's service client; Prepare is the
     /// worker's preparation of the client (꽷), and the send pass (꽇) configures the client, runs
     /// ProcessQueues and finishes with its result. The company check (ShouldSend), the end of the
     /// retries (RetryOrFail), the reset of a company's remote ids (ResetRemoteIds) and the payroll
     /// reference (SyncPayrollReference) are the worker's own.
     /// </summary>
-    public abstract class TransferProcessorBase : 꽷.꽷꼡
+    public abstract class TransferProcessorBase : 꽷.IntegrationWorker
     {
         protected MultiConexaoSybase Connection
         {

@@ -489,7 +489,7 @@ namespace Atendimento.Mensagens
 	/// Both registrations happen in the constructor, so every instance starts with the same two
 	/// objects, added in this order.
 	/// </summary>
-	public class ClienteProcessos : global::꽷.꽷꼡
+	public class ClienteProcessos : global::꽷.IntegrationWorker
 	{
         public ClienteProcessos()
         {
@@ -517,7 +517,7 @@ namespace Atendimento.Notificacoes
 {
 	public class MonitorNotificacoes
 	{
-		private global::꼨.꼨꾅 _gerenciador;
+		private global::꼨.RoteadorMensagensWebSocket _gerenciador;
 		/// <summary>
 		/// A const is copied into calling assemblies when they compile, so a new value reaches them
 		/// only after they are rebuilt.
@@ -535,7 +535,7 @@ namespace Atendimento.Notificacoes
 				// The listener list is loaded before the manager is built, so the manager gets the
 				// full list when it is created.
 				List<global::꼨.꼨꼨> ouvintes = CarregarOuvintes(conexao);
-				_gerenciador = new global::꼨.꼨꾅(ouvintes, new global::꽇.꽇꼠(), new global::꽇.꽇꽩(), new global::꽇.꽇꼰());
+				_gerenciador = new global::꼨.RoteadorMensagensWebSocket(ouvintes, new global::꽇.꽇꼠(), new global::꽇.꽇꽩(), new global::꽇.꽇꼰());
 				// The returned Task is not kept, so stopping goes only through _gerenciador in
 				// Parar.
 				Task.Run(new Action(Executar));

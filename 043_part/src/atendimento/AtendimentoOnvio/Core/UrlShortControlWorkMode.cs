@@ -9,7 +9,7 @@ namespace atendimento.AtendimentoOnvio.Core
     /// Base of the URL-short workers (the window's ThreadAcaoOnvioAssincrono): the integration
     /// worker 꽇.꽇꽚 that runs its registered processor and client over the group's pending
     /// actions, under the names these callers use. It runs while IsEnabled says its robot may work
-    /// (꽷.꽷꼡's pre-check); the pending query is the worker's, narrowed by the subclass.
+    /// (꽷.IntegrationWorker's pre-check); the pending query is the worker's, narrowed by the subclass.
     /// </summary>
     public abstract class UrlShortControlWorkMode : 꽇.꽇꽚
     {

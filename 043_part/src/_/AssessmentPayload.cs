@@ -7,7 +7,7 @@ namespace 꼨
     /// Assessment payload. Every field, including referenceDate, stays a raw string, so no format
     /// is checked while deserializing.
     /// </summary>
-    public class 꼨꽥
+    public class AssessmentPayload
     {
         [JsonProperty("companyId")]
         public String 꽯꽒 { get; set; }

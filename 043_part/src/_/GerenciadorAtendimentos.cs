@@ -14,7 +14,7 @@ namespace 꼨
     /// <summary>
     /// Classe para gerenciar atendimentos
     /// </summary>
-    public class 꼨꼟
+    public class GerenciadorAtendimentos
     {
         /// <summary>
         /// Metodo de inserir atendimentos
@@ -76,7 +76,7 @@ namespace 꼨
                     comando.AddArgumentsValue(a.gv.꼦꽚(), !string.IsNullOrEmpty(documento) ? (object)documento : (object)DBNull.Value);
                     // A dependent is stored as -2 and anyone else as 0.
                     comando.AddArgumentsValue(a.gv.꽏꽔(), dependente ? -2 : 0);
-                    comando.AddArgumentsValue(a.gv.꽏꽉(), 꼨꼟.꽀(dados.꼳꽏?.꾗꽮?.꾗꽃));
+                    comando.AddArgumentsValue(a.gv.꽏꽉(), GerenciadorAtendimentos.꽀(dados.꼳꽏?.꾗꽮?.꾗꽃));
 
                     conexao.ExecuteCommand(comando, true);
                 }

@@ -6,7 +6,7 @@ namespace 꽷
     /// models (꽷.BankingOperation and Pagamentos.BankingOperation) that the payment builder
     /// returns as one type.
     /// </summary>
-    public abstract class 꽷꽤<TDetails>
+    public abstract class BankingOperationBase<TDetails>
     {
     }
 }

@@ -8,7 +8,7 @@ namespace 꼨
     /// Outgoing cloud event. Guid members serialize as hyphenated strings, and the three
     /// comtrbluemoon keys are extension attributes sent beside the standard ones.
     /// </summary>
-    public class 꼨꾗
+    public class CloudEvent
     {
 
         [JsonProperty("id")]

@@ -16,7 +16,7 @@ namespace 꼨
     /// Base class that selects the telemetry environment from the registry and builds one
     /// process-wide observability container shared by all instances.
     /// </summary>
-    public abstract class 꼨꾁
+    public abstract class TelemetryBase
     {
         private static readonly object syncRoot = new object();
         private static Container sharedContainer;
@@ -31,7 +31,7 @@ namespace 꼨
         protected ILogger 꽫() => sharedLogger;
         protected ITracesService 꼻() => sharedTracesService;
 
-        public 꼨꾁(MultiConexaoSybase connection = null)
+        public TelemetryBase(MultiConexaoSybase connection = null)
         {
             this.꼴꼥 = connection;
 

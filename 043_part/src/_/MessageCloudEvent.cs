@@ -5,7 +5,7 @@ namespace 꼨 {
     /// <summary>
     /// Incoming event. Ids stay strings here and are never parsed as Guids.
     /// </summary>
-    public class 꼨꽯 {
+    public class MessageCloudEvent {
 
         [JsonProperty("specversion")]
         public String 꾗꼢 { get; set; }
@@ -29,6 +29,6 @@ namespace 꼨 {
         /// Only messageId is read from the payload; any other keys are dropped.
         /// </summary>
         [JsonProperty("data")]
-        public 꼨꽻 꽯꼻 { get; set; }
+        public MessageIdData 꽯꼻 { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace 꽷
     /// Written from its callers: the base of a payment's payer (PaymentPayer, DetailedPayer), the
     /// type of Pagamentos.PaymentAttributes.Payer.
     /// </summary>
-    public abstract class 꽷꽖
+    public abstract class PaymentPayerBase
     {
     }
 }

@@ -12,7 +12,7 @@ namespace 				꽷
 	/// Worker for one execution group: reads pending event rows, sends or receives them through the
 	/// service client, writes back each row's status and retry count, then sleeps between cycles.
 	/// </summary>
-	public class 			꽷꼡 : 꽫.꽫꽟
+	public class 			IntegrationWorker : 꽫.ThreadAcaoBase
 	{
 		private 				꽫.꽫꽢						destinationNotifier									;
 		private 				꽀.꼮					companyHelper							;
@@ -31,7 +31,7 @@ namespace 				꽷
 		
 		protected 			꽀.꼜 꾑꽏 						= 		new 꽀.꼜 (); 
 
-		public 					꽷꼡 				(								)
+		public 					IntegrationWorker 				(								)
 		{
 			this.꽀( new 꽀.ProcessarAcaoServico() 					);
 			this.꽀( new 꽷꽞(	) 		);

@@ -3,10 +3,10 @@ namespace 꼨
     /// <summary>
     /// Receiver that routes each incoming message to the first handler whose action matches.
     /// </summary>
-    public class 꼨꾅
+    public class RoteadorMensagensWebSocket
         : GerenciadorWebSocket<꽇.꽇꾃>
     {
-        public 꼨꾅(System.Collections.Generic.List<꼨꼨> tratadores,
+        public RoteadorMensagensWebSocket(System.Collections.Generic.List<꼨꼨> tratadores,
                     꽒.꽒꽗 conexao,
                     꽒.꽒꽍 fabricaWebSocket,
                     꽒.꽒꼠 validador)

@@ -5,7 +5,7 @@ namespace 꽷
     /// BankingOperation; Pagamentos.Detalhes' BankSlip/CounterpartyOperationDetails derive from
     /// it).
     /// </summary>
-    public abstract class 꽷꽢
+    public abstract class BankingOperationDetails
     {
     }
 }

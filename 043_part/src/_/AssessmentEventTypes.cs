@@ -3,7 +3,7 @@ using System;
 
 namespace 꼨
 {
-    public class 꼨꽸
+    public class AssessmentEventTypes
     {
         /// <summary>
         /// Event type names for an available assessment and an acknowledged one.

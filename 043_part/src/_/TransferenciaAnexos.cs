@@ -16,7 +16,7 @@ namespace 꽷
     /// file is deleted. The HTTP status then decides whether to retry, skip or abort, and which
     /// processing status to record.
     /// </summary>
-    public class 꽷꾒 : 꽀.꼮
+    public class TransferenciaAnexos : 꽀.꼮
     {
         private 꽀.꽯 currentFile;
         private string tempDirectory;
@@ -36,7 +36,7 @@ namespace 꽷
         private long attemptCount;
         private readonly 꽀.꾂 statusRepository;
 
-        public 꽷꾒(MultiConexaoSybase connection, 꽀.LogGrupo settings, 꽀.ControleDestino context) : base(connection, settings, context)
+        public TransferenciaAnexos(MultiConexaoSybase connection, 꽀.LogGrupo settings, 꽀.ControleDestino context) : base(connection, settings, context)
         {
             // The temp folder is built once per instance, before any transfer. Every file this
             // instance writes goes below it, in one subfolder per owner.

@@ -7,11 +7,11 @@ namespace 꽒
     /// Reads and writes company-deletion requests and records each finished deletion as an indented
     /// JSON report.
     /// </summary>
-    public class 꽒꾕
+    public class RepositorioExclusaoEmpresa
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase _connection;
 
-        public 꽒꾕(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
+        public RepositorioExclusaoEmpresa(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             _connection = connection;
         }

@@ -15,7 +15,7 @@ namespace 꽫
     /// job (global::꽀.ControleDestino); each worker connects on its own connection, loads its group's transfer tables
     /// and runs its core (꼻) once per turn in mono-user mode, or until the job is stopped.
     /// </summary>
-    public abstract class 꽫꽟
+    public abstract class ThreadAcaoBase
     {
         /// <summary>The job the manager created for this worker.</summary>
         protected global::꽀.ControleDestino 꽰꼛;
@@ -40,7 +40,7 @@ namespace 꽫
         /// </summary>
         protected bool 꽰꼭;
 
-        protected 꽫꽟()
+        protected ThreadAcaoBase()
         {
             this.꽰꼭 = true;
             this.꽰꼸 = new MultiConexaoSybase();

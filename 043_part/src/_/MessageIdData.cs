@@ -4,7 +4,7 @@ namespace 꼨 {
     /// <summary>
     /// Payload carrying just the messageId of an event.
     /// </summary>
-    public class 꼨꽻 {
+    public class MessageIdData {
         [JsonProperty("messageId")]
         public string 꽯꼨 { get; set; }
     }

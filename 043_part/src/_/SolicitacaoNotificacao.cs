@@ -3,23 +3,23 @@ namespace 꼨
     /// <summary>
     /// Objeto JSON de envio de solicitação de Notificação.
     /// </summary>
-    public class 꼨꼲
+    public class SolicitacaoNotificacao
     {
         #region Atributos
 
         /// <summary>
         /// Notification request payload; null members are left out of the JSON.
         /// </summary>
-        private 꼨꾉 cliente;
+        private ClienteNotificacao cliente;
 
-        private System.Collections.Generic.List<꼨꽄> usuarios;
+        private System.Collections.Generic.List<UsuarioNotificacao> usuarios;
         private System.Nullable<bool> solicitarSenhaLiberacao;
         #endregion // Atributos
 
         #region "Parâmetros"
 
         [Newtonsoft.Json.JsonPropertyAttribute("notificacao", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public 꼨꽿 꼮꼾
+        public DadosNotificacao 꼮꼾
         {
             get { return notificacao; }
             set { notificacao = value; }
@@ -29,14 +29,14 @@ namespace 꼨
         /// Order = 11 puts cliente after the members that have no explicit order.
         /// </summary>
         [Newtonsoft.Json.JsonPropertyAttribute("cliente", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore, Order = 11)]
-        public 꼨꾉 꼮꼩
+        public ClienteNotificacao 꼮꼩
         {
             get { return cliente; }
             set { cliente = value; }
         }
 
         [Newtonsoft.Json.JsonPropertyAttribute("usuarios", NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
-        public System.Collections.Generic.List<꼨꽄> 꼮꼘
+        public System.Collections.Generic.List<UsuarioNotificacao> 꼮꼘
         {
             get { return usuarios; }
             set { usuarios = value; }
@@ -56,14 +56,14 @@ namespace 꼨
         /// <summary>
         /// Never null by default, so notificacao is sent unless it is cleared.
         /// </summary>
-        private 꼨꽿 notificacao = new 꼨꽿();
+        private DadosNotificacao notificacao = new DadosNotificacao();
     }
 
     /// <summary>
     /// Notification details. Int, bool and DateTime members are never null, so Ignore only drops
     /// the string members when they are null.
     /// </summary>
-    public class 꼨꽿
+    public class DadosNotificacao
     {
         #region Atributos
 
@@ -197,7 +197,7 @@ namespace 꼨
     /// <summary>
     /// Customer data.
     /// </summary>
-    public class 꼨꾉
+    public class ClienteNotificacao
     {
         private string noSerie;
         private bool onvio;
@@ -236,7 +236,7 @@ namespace 꼨
     /// <summary>
     /// User attached to a notification.
     /// </summary>
-    public class 꼨꽄
+    public class UsuarioNotificacao
     {
         private int id;
         private string nomeUsuario;
@@ -298,19 +298,19 @@ namespace 꼨
 
     public class 꼨꾐
     {
-        private System.Collections.Generic.List<꼨꼲> notificacoes;
+        private System.Collections.Generic.List<SolicitacaoNotificacao> notificacoes;
 
         /// <summary>
         /// Get and set pair for the notification list.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        public System.Collections.Generic.List<꼨꼲> 꽀()
+        public System.Collections.Generic.List<SolicitacaoNotificacao> 꽀()
         {
             return notificacoes;
         }
 
         [System.Runtime.CompilerServices.SpecialName]
-        public void 꽀(System.Collections.Generic.List<꼨꼲> lista)
+        public void 꽀(System.Collections.Generic.List<SolicitacaoNotificacao> lista)
         {
             notificacoes = lista;
         }
