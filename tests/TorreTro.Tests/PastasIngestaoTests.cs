@@ -89,13 +89,13 @@ public class ConsoleIntegracaoAppSeguradorTests
 /// <summary>TrayDorleVex: the database health monitor's check cadence, probe failure and alert counting.</summary>
 public class TrayDorleVexTests
 {
-    private sealed class SondaFalsa : 꽫.꽫꽣
+    private sealed class SondaFalsa : 꽫.DatabaseProbe
     {
         public readonly List<bool> Detalhadas = new List<bool>();
 
         public Exception Falha;
 
-        public 꽫.꽫꽮 꽀(bool comDiagnostico)
+        public 꽫.DatabaseProbeResult 꽀(bool comDiagnostico)
         {
             this.Detalhadas.Add(comDiagnostico);
             if (this.Falha != null)
@@ -103,7 +103,7 @@ public class TrayDorleVexTests
                 throw this.Falha;
             }
 
-            꽫.꽫꽮 resultado = new 꽫.꽫꽮();
+            꽫.DatabaseProbeResult resultado = new 꽫.DatabaseProbeResult();
             resultado.꽀(atendimento.EstadoBanco.Ok);
             return resultado;
         }

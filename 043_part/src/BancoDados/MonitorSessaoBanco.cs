@@ -2,7 +2,7 @@ namespace BancoDados {
     using System.Linq;
     using 꽫;
 
-    internal class MonitorSessaoBanco : 꽫꽣 {
+    internal class MonitorSessaoBanco : DatabaseProbe {
         private readonly object sincronizacao = new object();
 
         internal static readonly System.TimeSpan TimeoutComando = System.TimeSpan.FromSeconds(10);
@@ -37,7 +37,7 @@ namespace BancoDados {
 
         private int falhasConsecutivas; // Falhas consecutivas (gera a janela de backoff)
 
-        private 꽫꽮 ultimoDiagnostico; // Último diagnóstico (não conecta novamente dentro da janela de backoff)
+        private DatabaseProbeResult ultimoDiagnostico; // Último diagnóstico (não conecta novamente dentro da janela de backoff)
 
         private System.DateTime backoffAte = System.DateTime.MinValue; // Falhar rápido dentro da janela evita um novo ciclo de timeout por chamada
 
@@ -63,13 +63,13 @@ namespace BancoDados {
             this.portaServidor = portaServidor;
         }
 
-        public 꽫꽮 꽀(bool comDiagnostico) {
+        public DatabaseProbeResult 꽀(bool comDiagnostico) {
             System.Diagnostics.Stopwatch cronometro = System.Diagnostics.Stopwatch.StartNew();
-            꽫꽮 resultado = new 꽫꽮();
+            DatabaseProbeResult resultado = new DatabaseProbeResult();
             try {
                 // Reabertura automática da sessão. Durante a janela de backoff o wrapper responde na hora com a última falha sem conectar de novo
                 if (this.sessao == null || this.sessao.State != System.Data.ConnectionState.Open) {
-                    꽫꽮 falha = this.ReabrirSessao();
+                    DatabaseProbeResult falha = this.ReabrirSessao();
                     if (falha != null) {
                         return falha;
                     }
@@ -115,7 +115,7 @@ namespace BancoDados {
             FecharConexao(anterior, false);
         }
 
-        private 꽫꽮 ReabrirSessao() {
+        private DatabaseProbeResult ReabrirSessao() {
             // Dentro da janela de backoff, devolve a última falha em vez de bloquear o consumidor com um novo timeout de conexão
             if (System.DateTime.UtcNow < this.backoffAte && this.ultimoDiagnostico != null) {
                 return this.ultimoDiagnostico;
@@ -125,7 +125,7 @@ namespace BancoDados {
 
             // Pre-flight: sem o servidor respondendo na porta, não há o que esperar do driver ODBC
             if (!string.IsNullOrEmpty(this.hostServidor) && this.portaServidor > 0 && !PortaAcessivel(this.hostServidor, this.portaServidor, TimeoutPreFlight)) {
-                꽫꽮 falha = new 꽫꽮();
+                DatabaseProbeResult falha = new DatabaseProbeResult();
                 falha.꽀(atendimento.EstadoBanco.Indisponivel);
                 falha.꽀(cronometro.ElapsedMilliseconds);
                 falha.꽀(new System.Net.Sockets.SocketException(10060));
@@ -147,7 +147,7 @@ namespace BancoDados {
                         // assigned, so no session outlives the shutdown. This path skips
                         // RegistrarFalha, so it does not extend the backoff.
                         FecharEmBackground(nova);
-                        꽫꽮 falha = new 꽫꽮();
+                        DatabaseProbeResult falha = new DatabaseProbeResult();
                         falha.꽀(atendimento.EstadoBanco.Indisponivel);
                         falha.꽀(cronometro.ElapsedMilliseconds);
                         falha.꽀(new System.ObjectDisposedException(a.gv.꽹꼚()));
@@ -164,7 +164,7 @@ namespace BancoDados {
                 this.backoffAte = System.DateTime.MinValue;
                 return null; // Abertura OK — o health check e o diagnóstico rodam no caller
             } catch (System.Exception ex) {
-                꽫꽮 falha = new 꽫꽮();
+                DatabaseProbeResult falha = new DatabaseProbeResult();
                 falha.꽀(atendimento.EstadoBanco.Indisponivel);
                 falha.꽀(cronometro.ElapsedMilliseconds);
                 falha.꽀(ex);
@@ -196,7 +196,7 @@ namespace BancoDados {
             return ex is System.Data.Odbc.OdbcException odbc && odbc.Errors.Cast<System.Data.Odbc.OdbcError>().Any(erro => erro.SQLState == a.gv.꽹꽹());
         }
 
-        private 꽫꽮 RegistrarFalha(꽫꽮 falha) {
+        private DatabaseProbeResult RegistrarFalha(DatabaseProbeResult falha) {
             this.IncrementarFalhas();
             this.ultimoDiagnostico = falha;
             return falha;
@@ -277,7 +277,7 @@ namespace BancoDados {
             }
         }
 
-        private void PreencherDiagnostico(꽫꽮 diagnostico) {
+        private void PreencherDiagnostico(DatabaseProbeResult diagnostico) {
             try {
                 using (System.Data.Odbc.OdbcCommand comando = new System.Data.Odbc.OdbcCommand(a.gv.꽹꼳(), this.sessao) { CommandTimeout = (int)TimeoutComando.TotalSeconds })
                 using (System.Data.Odbc.OdbcDataReader leitor = comando.ExecuteReader()) {

@@ -4,7 +4,7 @@ using System;
 using System.Data.Odbc;
 using System.Threading;
 using System.Threading.Tasks;
-using DatabaseProbe = 꽫.꽫꽣;
+using 꽫;
 using SybaseDatabaseProbe = BancoDados.MonitorSessaoBanco;
 
 namespace TrayDorleVex

@@ -5,9 +5,9 @@ namespace 꽫
     /// without the diagnostic of its sessions and locks (꽀(bool)), and the shutdown that closes
     /// its session (꽀()). BancoDados.MonitorSessaoBanco is the Sybase one.
     /// </summary>
-    internal interface 꽫꽣
+    internal interface DatabaseProbe
     {
-        꽫꽮 꽀(bool comDiagnostico);
+        DatabaseProbeResult 꽀(bool comDiagnostico);
 
         void 꽀();
     }

@@ -4,7 +4,7 @@ namespace 꽫
     /// The result of a probe's check: the tray program's DatabaseCheckResult (state, duration,
     /// error, active connections, blocking locks), with the setters the probe fills it through.
     /// </summary>
-    internal class 꽫꽮 : TrayDorleVex.DatabaseCheckResult
+    internal class DatabaseProbeResult : TrayDorleVex.DatabaseCheckResult
     {
         public void 꽀(atendimento.EstadoBanco estado)
         {
