@@ -25,7 +25,7 @@ namespace 꽒
 
         readonly CancellationTokenSource cancelamento;
         readonly MultiConexaoSybase conexao;
-        readonly 꽒꽲 agenda;
+        readonly AgendaExecucao agenda;
         readonly RepositorioExclusaoEmpresa repositorio;
 
         const string NomeThread = "Thread Controle de Execução da Exclusão de Empresas";
@@ -45,7 +45,7 @@ namespace 꽒
         public ControleExecucaoExclusao(
             CancellationTokenSource ct,
             MultiConexaoSybase mc,
-            꽒꽲 ag,
+            AgendaExecucao ag,
             RepositorioExclusaoEmpresa rp)
         {
             this.cancelamento = ct;

@@ -3,7 +3,7 @@ using System.Threading;
 namespace 꽒
 {
     /// <summary>
-    /// A processor of one table of a company deletion, as 꽒꾇 picks it by the table's key
+    /// A processor of one table of a company deletion, as RoteadorExclusaoTabelas picks it by the table's key
     /// (꽇.꽇꽻 and its implementations).
     /// </summary>
     public interface 꽒꽊

@@ -4,7 +4,7 @@ namespace 꽒
     /// Routes each queued task to the processor registered for its type key; all processors share
     /// this connection and are built once here.
     /// </summary>
-    public class 꽒꾇
+    public class RoteadorExclusaoTabelas
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase _connection;
         private readonly 꽇.ExclusaoTabelaRelacionada _defaultProcessor;
@@ -15,7 +15,7 @@ namespace 꽒
         private readonly 꽋.ExclusaoNotasComunsWS _fifthProcessor;
         private readonly 꽋.꽋꽣 _sixthProcessor;
 
-        public 꽒꾇(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
+        public RoteadorExclusaoTabelas(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             _connection = connection;
             _defaultProcessor = new 꽇.ExclusaoTabelaRelacionada(_connection);

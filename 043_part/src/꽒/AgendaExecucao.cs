@@ -4,11 +4,11 @@ namespace 꽒
     /// Stores time windows and checks whether a given moment falls inside one; every query goes
     /// through the shared ODBC connection passed in.
     /// </summary>
-    public class 꽒꽲
+    public class AgendaExecucao
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase _connection;
 
-        public 꽒꽲(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
+        public AgendaExecucao(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             _connection = connection;
         }
