@@ -3,7 +3,8 @@ using Newtonsoft.Json;
 
 namespace 꼨 {
     /// <summary>
-    /// Incoming event. Ids stay strings here and are never parsed as Guids.
+    /// Cloud event that NotificadorWebSocket sends, its data only a messageId. Ids stay strings
+    /// here and are never parsed as Guids.
     /// </summary>
     public class MessageCloudEvent {
 
