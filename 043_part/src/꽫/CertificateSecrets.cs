@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): the secret bytes sent with the management API
+    /// Written from its caller (꼻/TorreTro.cs): the secret bytes sent with the management API
     /// login. A secret of the project, hidden like its other strings: reading it fails.
     /// </summary>
     public static class CertificateSecrets

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// The base address of the management API TorreTro.2.cs logs in to. Hidden like the project's
+    /// The base address of the management API 꼻/TorreTro.cs logs in to. Hidden like the project's
     /// other URLs.
     /// </summary>
     public static class ConexaoGestao

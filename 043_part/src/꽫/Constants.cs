@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// The parameter and DataTable names TorreTro.2.cs and MultiBasesMaintenance.cs read by name.
+    /// The parameter and DataTable names 꼻/TorreTro.cs and MultiBasesMaintenance.cs read by name.
     /// Hidden like the project's other strings.
     /// </summary>
     public static class Constants

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): builds the management API request for a base
+    /// Written from its caller (꼻/TorreTro.cs): builds the management API request for a base
     /// address and a path, with the user access the request sends.
     /// </summary>
     public class ExecucaoRotinaAutomatica

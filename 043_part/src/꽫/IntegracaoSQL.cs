@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// The SQL of the monitored-operations check (TorreTro.2.cs VerificaOperacoesMonitoradas):
+    /// The SQL of the monitored-operations check (꼻/TorreTro.cs VerificaOperacoesMonitoradas):
     /// select the monitored operations, mark one stopped, find its service, insert its restart.
     /// Hidden like the project's other SQL.
     /// </summary>

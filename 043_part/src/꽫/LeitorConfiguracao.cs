@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): reads one value of the service's configuration file
+    /// Written from its caller (꼻/TorreTro.cs): reads one value of the service's configuration file
     /// (the data-warehouse host, name, port, user and password), decrypting it when asked. The
     /// file's default place, its layout and the decryption are not known: they are
     /// not in the project, and reading a value fails.
@@ -9,7 +9,7 @@ namespace 꽫
     public class LeitorConfiguracao
     {
         /// <summary>
-        /// The configuration path TorreTro.2.cs asks for first (its
+        /// The configuration path 꼻/TorreTro.cs asks for first (its
         /// Configuracao.CAMINHO_CONFIGURACAO); null (unset) makes it use the default file.
         /// </summary>
         public static string CAMINHO_CONFIGURACAO;

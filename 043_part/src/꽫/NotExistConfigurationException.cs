@@ -3,7 +3,7 @@ using System;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): the integration server's configuration is missing,
+    /// Written from its caller (꼻/TorreTro.cs): the integration server's configuration is missing,
     /// inactive or without a user access.
     /// </summary>
     public class NotExistConfigurationException : Exception

@@ -7,7 +7,7 @@ using System.Text;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): one HTTP request to the management API, with
+    /// Written from its caller (꼻/TorreTro.cs): one HTTP request to the management API, with
     /// headers given as "Name: value", the user access it carries and an optional byte body.
     /// Post sends it and returns the status and the answer's text (non-2xx answers come back as a
     /// result, not as an exception). The header the user access goes in is not known: it is

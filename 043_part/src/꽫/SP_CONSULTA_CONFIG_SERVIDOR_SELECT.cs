@@ -4,7 +4,7 @@ using System.Data;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its callers (TorreTro.2.cs, MultiBasesMaintenance): the server configuration
+    /// Written from its callers (꼻/TorreTro.cs, MultiBasesMaintenance): the server configuration
     /// row (PARAM_COD = 1) with its enabled flag and the company id. Its select and column names
     /// are not known, so they are not in the project and reading them fails.
     /// </summary>

@@ -5,7 +5,7 @@ using ConexoesDBODBC.Util;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): reads the integration server's configuration row
+    /// Written from its caller (꼻/TorreTro.cs): reads the integration server's configuration row
     /// (active flag, encrypted user access, server URL) on the service's connection. Its select and
     /// column names are not known, so they are not in the project.
     /// </summary>

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (TorreTro.2.cs): the management API's login answer, whose Result
+    /// Written from its caller (꼻/TorreTro.cs): the management API's login answer, whose Result
     /// carries the token after a four-character prefix.
     /// </summary>
     public class TokenRetorno

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// The messages, trace ids and the login URI TorreTro.2.cs and MultiBasesMaintenance.cs read by
+    /// The messages, trace ids and the login URI 꼻/TorreTro.cs and MultiBasesMaintenance.cs read by
     /// name. Hidden like the project's other strings.
     /// </summary>
     public static class message

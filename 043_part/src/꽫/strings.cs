@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// The texts TorreTro.2.cs and MultiBasesMaintenance.cs read by name (an older naming of the
+    /// The texts 꼻/TorreTro.cs and MultiBasesMaintenance.cs read by name (an older naming of the
     /// service's tables). CARACTERE_VAZIO is the empty text its name says; every other entry is
     /// hidden like the project's other strings and fails when read.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace atendimento.constants
 {
     /// <summary>
-    /// The registry path parts, application name and log texts TorreTro.2.cs reads as cnt.Strings.X
+    /// The registry path parts, application name and log texts 꼻/TorreTro.cs reads as cnt.Strings.X
     /// (its `using cnt = atendimento.constants;`). Hidden like the project's other strings.
     /// </summary>
     public static class Strings
