@@ -5,7 +5,7 @@ using atendimento.Transmissao.OnvioMessenger.DAO;
 using Xunit;
 
 // Namespaces 꼻, 꽫 and 꽋: rules of the queues and helpers written from their callers that
-// run without a hidden table: the invoice-events service health (꼻.꼻꽉), the CBS queue walk
+// run without a hidden table: the invoice-events service health (꼻.SaudeServicoEventos), the CBS queue walk
 // (꼻.ProcessadorApuracaoCbs.Percorrer), the ordering of an imported table (꼻.꼻꽢), the chatbot
 // cleanup row (꽫.TB_LIMPEZA_DADOS, on the columns of BETHADBA.GECHATBOT_LIMPEZA_DADOS) and the JSON
 // field helpers of the Onvio models (꽋.꽋꽀).
@@ -17,46 +17,46 @@ public class SaudeEventosTests : IDisposable
 {
     public SaudeEventosTests()
     {
-        꼻.꼻꽉.꽀(10);
+        꼻.SaudeServicoEventos.꽀(10);
     }
 
     public void Dispose()
     {
-        꼻.꼻꽉.꽀(10);
+        꼻.SaudeServicoEventos.꽀(10);
     }
 
     [Fact]
     public void TresFalhasSeguidasPausamOsEnvios()
     {
-        Assert.True(꼻.꼻꽉.꽫());
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀();
-        Assert.True(꼻.꼻꽉.꽫());
-        꼻.꼻꽉.꽀();
-        Assert.False(꼻.꼻꽉.꽫());
+        Assert.True(꼻.SaudeServicoEventos.꽫());
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀();
+        Assert.True(꼻.SaudeServicoEventos.꽫());
+        꼻.SaudeServicoEventos.꽀();
+        Assert.False(꼻.SaudeServicoEventos.꽫());
     }
 
     [Fact]
     public void UmEnvioRespondidoLiberaDeNovo()
     {
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀();
-        Assert.False(꼻.꼻꽉.꽫());
-        꼻.꼻꽉.꽀(5);
-        Assert.True(꼻.꼻꽉.꽫());
-        Assert.Equal(5, 꼻.꼻꽉.UltimoPeso);
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀();
+        Assert.False(꼻.SaudeServicoEventos.꽫());
+        꼻.SaudeServicoEventos.꽀(5);
+        Assert.True(꼻.SaudeServicoEventos.꽫());
+        Assert.Equal(5, 꼻.SaudeServicoEventos.UltimoPeso);
     }
 
     [Fact]
     public void UmaRespostaEntreFalhasRecomecaAContagem()
     {
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀(10);
-        꼻.꼻꽉.꽀();
-        꼻.꼻꽉.꽀();
-        Assert.True(꼻.꼻꽉.꽫());
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀(10);
+        꼻.SaudeServicoEventos.꽀();
+        꼻.SaudeServicoEventos.꽀();
+        Assert.True(꼻.SaudeServicoEventos.꽫());
     }
 }
 

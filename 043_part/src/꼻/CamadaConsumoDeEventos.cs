@@ -21,7 +21,7 @@ namespace 꼻
     public class ProcessadorFilaEventos
     {
         private readonly MultiConexaoSybase conexaoBanco;
-        private readonly 꼻꼯 repositorio;
+        private readonly IEventosPipelineFactory repositorio;
         private readonly Action<string> log;
         private readonly Func<string> geradorXml;
 
@@ -39,7 +39,7 @@ namespace 꼻
 
         public ProcessadorFilaEventos(
             MultiConexaoSybase conexao,
-            꼻꼯 repositorioFila,
+            IEventosPipelineFactory repositorioFila,
             Action<string> logLinha,
             Func<string> gerarXmlEvento = null)
         {
@@ -68,7 +68,7 @@ namespace 꼻
         {
             // Service-health check is done before any database read, so an unhealthy service
             // leaves the registry untouched.
-            if (!꼻꽉.꽫())
+            if (!SaudeServicoEventos.꽫())
             {
                 log(a.gv.꽎꼟() + registro + a.gv.꽎꾒());
                 return;
@@ -94,7 +94,7 @@ namespace 꼻
 
                 log(a.gv.꽎꼜() + itens.Count + a.gv.꽎꽠() + registro);
 
-                using (꼻꼿 eventoScope = repositorio.꽀(estado))
+                using (IEventosPipeline eventoScope = repositorio.꽀(estado))
                 {
                     for (int i = 0; i < itens.Count; i++)
                     {
@@ -108,7 +108,7 @@ namespace 꼻
 
                         // Health is checked again for each item because a failure earlier in this
                         // run can change it.
-                        if (!꼻꽉.꽫())
+                        if (!SaudeServicoEventos.꽫())
                         {
                             log(a.gv.꽎꼯() + registro + a.gv.꽎꼡());
                             return;
@@ -145,14 +145,14 @@ namespace 꼻
                                     log(a.gv.꽎꽉() + item.Codigo + a.gv.꽎꼷() + result.StatusDescription + a.gv.꽎꼼() + 10 + a.gv.꽎꽚());
                                     // Acceptance and duplicate report different values (10 and 5)
                                     // to the health tracker.
-                                    꼻꽉.꽀(10);
+                                    SaudeServicoEventos.꽀(10);
                                     concluido = true;
                                     break;
                                 }
                                 case EventOutcome.Duplicated:
                                 {
                                     log(a.gv.꽎꽉() + item.Codigo + a.gv.꽎꼪() + result.StatusCode + a.gv.꽎꽓() + result.StatusDescription + a.gv.꽎꼼() + 5 + a.gv.꽎꽚());
-                                    꼻꽉.꽀(5);
+                                    SaudeServicoEventos.꽀(5);
                                     concluido = true;
                                     break;
                                 }
@@ -162,19 +162,19 @@ namespace 꼻
                                 case EventOutcome.TransientError:
                                 case EventOutcome.UnexpectedResponse:
                                 {
-                                    꼻꽉.꽀();
+                                    SaudeServicoEventos.꽀();
                                     log(a.gv.꽎꽉() + item.Codigo + a.gv.꽎꽨() + result.StatusCode + a.gv.꽫꼶() + result.StatusDescription);
                                     break;
                                 }
                                 case EventOutcome.TimedOut:
                                 {
-                                    꼻꽉.꽀();
+                                    SaudeServicoEventos.꽀();
                                     log(a.gv.꽎꽉() + item.Codigo + a.gv.꽎꽨() + result.StatusCode + a.gv.꽫꼶() + result.StatusDescription);
                                     break;
                                 }
                                 case EventOutcome.ServiceUnavailable:
                                 {
-                                    꼻꽉.꽀();
+                                    SaudeServicoEventos.꽀();
                                     log(a.gv.꽎꽉() + item.Codigo + a.gv.꽎꽅());
                                     break;
                                 }

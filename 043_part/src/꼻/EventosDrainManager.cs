@@ -14,7 +14,7 @@ namespace 꼻
     {
         private readonly MultiConexaoSybase conexaoBanco;
 
-        private readonly 꼻꼯 repositorio;
+        private readonly IEventosPipelineFactory repositorio;
 
         private readonly Action<string> log;
 
@@ -27,7 +27,7 @@ namespace 꼻
 
         public EventosDrainManager(
             MultiConexaoSybase conexao,
-            꼻꼯 processadorFila,
+            IEventosPipelineFactory processadorFila,
             Action<string> logLinha)
         {
             conexaoBanco = conexao ?? throw new ArgumentNullException(a.gv.꽷꽶());

@@ -22,7 +22,7 @@ namespace 꽷
     ///   SvrsSoapClient        -> SoapClientHandlerFactory (cert + proxy)
     /// </code>
     /// </summary>
-    public sealed class EventosPipelineFactory : 꼻꼯
+    public sealed class EventosPipelineFactory : IEventosPipelineFactory
     {
         private readonly IServiceProvider _serviceProvider;
         private readonly MultiConexaoSybase _database;
@@ -37,7 +37,7 @@ namespace 꽷
         /// Builds a new pipeline for each certificate context. The caller owns the returned
         /// pipeline and must dispose it to release the SOAP client and its handler.
         /// </summary>
-        public 꼻꼿 꽀(CertificadoEventosContexto context)
+        public IEventosPipeline 꽀(CertificadoEventosContexto context)
         {
             if (context == null)
                 throw new ArgumentNullException(nameof(context));
@@ -94,11 +94,11 @@ namespace 꽷
     }
 
     /// <summary>
-    /// Thin concrete <see cref="꼻꼿"/>: pure forwarding to the
+    /// Thin concrete <see cref="IEventosPipeline"/>: pure forwarding to the
     /// use case. Owns the SOAP client and its <see cref="System.Net.Http.HttpClientHandler"/>
     /// and disposes both on Dispose.
     /// </summary>
-    public sealed class EventosPipeline : 꼻꼿, IDisposable
+    public sealed class EventosPipeline : IEventosPipeline, IDisposable
     {
         private readonly SendEventUseCase _useCase;
         private readonly SvrsSoapClient _soapClient;

@@ -4,8 +4,8 @@ namespace 꼻
     /// Builds the invoice events pipeline for one certificate; the queue processor and the drain
     /// manager receive it, EventosPipelineFactory is the one the service builds.
     /// </summary>
-    public interface 꼻꼯
+    public interface IEventosPipelineFactory
     {
-        꼻꼿 꽀(CertificadoEventosContexto context);
+        IEventosPipeline 꽀(CertificadoEventosContexto context);
     }
 }

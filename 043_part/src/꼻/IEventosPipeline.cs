@@ -6,7 +6,7 @@ namespace 꼻
     /// <summary>
     /// One pipeline built for one certificate: sends event commands until the caller disposes it.
     /// </summary>
-    public interface 꼻꼿 : IDisposable
+    public interface IEventosPipeline : IDisposable
     {
         SendEventResult 꽀(SendEventCommand command);
     }

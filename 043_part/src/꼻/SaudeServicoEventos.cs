@@ -11,7 +11,7 @@ namespace 꼻
     /// three failures in a row the service counts as unhealthy for five minutes, and any answered
     /// send makes it healthy again.
     /// </summary>
-    public static class 꼻꽉
+    public static class SaudeServicoEventos
     {
         public const int FalhasParaPausa = 3;
 
