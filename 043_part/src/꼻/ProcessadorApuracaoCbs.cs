@@ -27,12 +27,12 @@ namespace 꼻 {
             return executados;
         }
 
-        readonly 꼻꽁 repositorioFila = new 꼻꽁();
-        readonly 꼻꽳 gravadorDebitos = new 꼻꽳();
+        readonly FilaApuracaoCbs repositorioFila = new FilaApuracaoCbs();
+        readonly GravadorDebitosApuracaoCbs gravadorDebitos = new GravadorDebitosApuracaoCbs();
 
 
         public void Processar(MultiConexaoSybase conexao, Func<bool> parar = null) {
-            Percorrer<꼻꾆>(repositorioFila.꽀(conexao), parar, item => {
+            Percorrer<ItemFilaApuracaoCbs>(repositorioFila.꽀(conexao), parar, item => {
                 try {
                     ProcessarItem(conexao, item);
                     // The item is marked done only after its transaction has committed.
@@ -46,7 +46,7 @@ namespace 꼻 {
             });
         }
 
-        private void ProcessarItem(MultiConexaoSybase conexao, 꼻꾆 item) {
+        private void ProcessarItem(MultiConexaoSybase conexao, ItemFilaApuracaoCbs item) {
             // Empty text or the literal "null" deserializes to null. That case is rejected before
             // any transaction is opened.
             ApuracaoCbs conteudo = JsonConvert.DeserializeObject<ApuracaoCbs>(item.꼻());

@@ -5,14 +5,14 @@ namespace 꼻
     /// queue: its code (꽀()), the company sequence its debits are written under (꽫()), the
     /// attempts made so far (꼨()) and its JSON content (꼻(), an ApuracaoCbs).
     /// </summary>
-    public class 꼻꾆
+    public class ItemFilaApuracaoCbs
     {
         private readonly long codigo;
         private readonly long sequencia;
         private readonly int tentativas;
         private readonly string conteudo;
 
-        public 꼻꾆(long codigo, long sequencia, int tentativas, string conteudo)
+        public ItemFilaApuracaoCbs(long codigo, long sequencia, int tentativas, string conteudo)
         {
             this.codigo = codigo;
             this.sequencia = sequencia;

@@ -10,7 +10,7 @@ namespace 꼻
     /// period and the debit's origin, document, key, dates and CBS values. The insert is
     /// not in the project, so writing fails there.
     /// </summary>
-    public class 꼻꽳
+    public class GravadorDebitosApuracaoCbs
     {
         public void 꽀(MultiConexaoSybase conexao, long sequencia, ApuracaoCbs apuracao, string periodo, DebitoApuracao debito)
         {
@@ -34,7 +34,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꽳: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.GravadorDebitosApuracaoCbs: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

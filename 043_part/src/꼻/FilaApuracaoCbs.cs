@@ -13,17 +13,17 @@ namespace 꼻
     /// known: its commands and column names are not in the project, so reading the
     /// queue fails there.
     /// </summary>
-    public class 꼻꽁
+    public class FilaApuracaoCbs
     {
-        public List<꼻꾆> 꽀(MultiConexaoSybase conexao)
+        public List<ItemFilaApuracaoCbs> 꽀(MultiConexaoSybase conexao)
         {
-            List<꼻꾆> itens = new List<꼻꾆>();
+            List<ItemFilaApuracaoCbs> itens = new List<ItemFilaApuracaoCbs>();
             ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = "FILA_APURACAO_CBS" };
             using (DataTable tabela = conexao.GetDataTable(consulta, false))
             {
                 foreach (DataRow linha in tabela.Rows)
                 {
-                    itens.Add(new 꼻꾆(
+                    itens.Add(new ItemFilaApuracaoCbs(
                         Convert.ToInt64(linha[Texto(3)]),
                         Convert.ToInt64(linha[Texto(4)]),
                         linha[Texto(5)] == DBNull.Value ? 0 : Convert.ToInt32(linha[Texto(5)]),
@@ -54,7 +54,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꽁: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.FilaApuracaoCbs: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
