@@ -59,14 +59,14 @@ namespace ReinfData
             this.SetProtocolo(protocol);
         }
 
-        public List<꼻.꼻꾏> GetOccurrences()
+        public List<꼻.ReinfOcorrencia> GetOccurrences()
         {
             return this.GetOcorrencias();
         }
 
         public void SetOccurrences(List<ReinfOccurrence> occurrences)
         {
-            this.SetOcorrencias(new List<꼻.꼻꾏>(occurrences));
+            this.SetOcorrencias(new List<꼻.ReinfOcorrencia>(occurrences));
         }
 
         public bool SaveOccurrences()

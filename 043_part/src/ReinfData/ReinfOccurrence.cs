@@ -1,10 +1,10 @@
 namespace ReinfData
 {
     /// <summary>
-    /// One occurrence of a rejected Reinf lot: the service's 꼻.꼻꾏 (what ReinfEnvioLote records)
+    /// One occurrence of a rejected Reinf lot: the service's 꼻.ReinfOcorrencia (what ReinfEnvioLote records)
     /// under the names the send service uses; its number is the event number of the location.
     /// </summary>
-    public class ReinfOccurrence : 꼻.꼻꾏
+    public class ReinfOccurrence : 꼻.ReinfOcorrencia
     {
         public void SetType(string type)
         {

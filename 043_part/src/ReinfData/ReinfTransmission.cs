@@ -4,11 +4,11 @@ using ConexoesDBODBC.Sybase;
 namespace ReinfData
 {
     /// <summary>
-    /// The Reinf submission a lot is sent for: the service's 꼻.꼻꼤 (read once from the database for
+    /// The Reinf submission a lot is sent for: the service's 꼻.EnvioReinf (read once from the database for
     /// the job's period) under the names the send service uses; the certificate is the company's
     /// 꼻.Certificado.
     /// </summary>
-    public class ReinfTransmission : 꼻.꼻꼤
+    public class ReinfTransmission : 꼻.EnvioReinf
     {
         public ReinfTransmission(MultiConexaoSybase connection, DateTime? period)
             : base(connection, period)

@@ -22,9 +22,9 @@ namespace 꼻
         private MultiConexaoSybase Conexao { get; set; }
         private 꽀.LogGrupo Log { get; set; }
         private 꽀.ControleDestino Configuracao { get; set; }
-        public 꼻꽨 MensagemTransmitir { get; private set; }
+        public EnvioDeRE MensagemTransmitir { get; private set; }
         /// <summary> Lista preenchida com os eventos retornados com sucesso</summary>
-        private List<꼻꽅> EventosSucesso { get; set; }
+        private List<DeREEvento> EventosSucesso { get; set; }
         /// <summary> Representação do Ambiente de envio</summary>
         public string Ambiente { get; private set; }
         /// <summary> Formato de arquivo de Envio</summary>
@@ -36,7 +36,7 @@ namespace 꼻
 
         #endregion end accessors
 
-        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꽀.ControleDestino configuracao, 꼻꽨 mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
+        public DeREEnvioMensagem(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꽀.ControleDestino configuracao, EnvioDeRE mensagemTransmitir, string ambiente, char formatoArquivoEnvio)
         {
             this.Conexao = conexao;
             this.MensagemTransmitir = mensagemTransmitir;
@@ -44,7 +44,7 @@ namespace 꼻
             this.Log = log;
             this.Ambiente = ambiente;
             this.FormatoArquivoEnvio = formatoArquivoEnvio;
-            this.EventosSucesso = new List<꼻꽅>();
+            this.EventosSucesso = new List<DeREEvento>();
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace 꼻
 
         private bool TratarEvento(XmlNode node)
         {
-            꼻꽅 evento = new 꼻꽅(this.Conexao, this.Log, this.MensagemTransmitir);
+            DeREEvento evento = new DeREEvento(this.Conexao, this.Log, this.MensagemTransmitir);
             evento.꽇(this.NodeResposta.InnerXml);
             evento.꼻(this.MensagemTransmitir.꽫());
             evento.꼻(this.MensagemTransmitir.꼻());
@@ -240,7 +240,7 @@ namespace 꼻
             return true;
         }
 
-        private bool ProcessarEventoSucesso(XmlNode node, 꼻꽅 evento)
+        private bool ProcessarEventoSucesso(XmlNode node, DeREEvento evento)
         {
             bool retorno = true;
             try
@@ -269,16 +269,16 @@ namespace 꼻
             return retorno;
         }
 
-        private bool ProcessarTipoEvento(꼻꽅 evento)
+        private bool ProcessarTipoEvento(DeREEvento evento)
         {
             switch (evento.꾈())
             {
                 case 1001:
-                    꼻꼪 de001 = new 꼻꼪(this.Conexao, this.Log, evento);
+                    DeREAtualizador1001 de001 = new DeREAtualizador1001(this.Conexao, this.Log, evento);
                     de001.꼨();
                     break;
                 case 1121:
-                    꼻꽚 de121 = new 꼻꽚(this.Conexao, this.Log, evento);
+                    DeREAtualizador1121 de121 = new DeREAtualizador1121(this.Conexao, this.Log, evento);
                     de121.꼨();
                     break;
             }
@@ -290,7 +290,7 @@ namespace 꼻
         /// Logs and still returns true on failure; occurrences read before the failure stay on the
         /// event.
         /// </summary>
-        private bool CarregarOcorrencias(XmlNode node, ref 꼻꽅 evento)
+        private bool CarregarOcorrencias(XmlNode node, ref DeREEvento evento)
         {
             try
             {
@@ -379,8 +379,8 @@ namespace 꼻
         public bool AtualizarEventos(string valor)
         {
             bool retorno = true;
-            꼻꽅 de = new 꼻꽅(this.Conexao, this.Log, this.MensagemTransmitir);
-            List<꼻꽅> listaEventos = de.꼲(this.Ambiente);
+            DeREEvento de = new DeREEvento(this.Conexao, this.Log, this.MensagemTransmitir);
+            List<DeREEvento> listaEventos = de.꼲(this.Ambiente);
 
             if (listaEventos.Count == 0)
             {
@@ -390,7 +390,7 @@ namespace 꼻
             }
 
             // Every event is updated even after one fails; the result is false if any failed.
-            foreach (꼻꽅 item in listaEventos)
+            foreach (DeREEvento item in listaEventos)
             {
                 if (!item.꾅(valor))
                 {
@@ -422,10 +422,10 @@ namespace 꼻
     {
         protected MultiConexaoSybase Conexao { get; set; }
         protected 꽀.LogGrupo Log { get; set; }
-        protected 꼻꽅 Evento { get; set; }
+        protected DeREEvento Evento { get; set; }
         protected XmlNode Node { get; set; }
 
-        public DeREEventoRetorno(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻꽅 evento)
+        public DeREEventoRetorno(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, DeREEvento evento)
         {
             this.Conexao = conexao;
             this.Log = log;

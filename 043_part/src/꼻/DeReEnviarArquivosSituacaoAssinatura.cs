@@ -18,7 +18,7 @@ namespace 꼻
     {
         private MultiConexaoSybase conexao;
         private 꽀.LogGrupo log;
-        private 꼻꽅 retorno;
+        private DeREEvento retorno;
 
         MultiConexaoSybase Conexao() { return conexao; }
         void Conexao(MultiConexaoSybase _) { conexao = _; }
@@ -26,10 +26,10 @@ namespace 꼻
         꽀.LogGrupo Log() { return log; }
         void Log(꽀.LogGrupo _) { log = _; }
 
-        꼻꽅 Retorno() { return retorno; }
-        void Retorno(꼻꽅 _) { retorno = _; }
+        DeREEvento Retorno() { return retorno; }
+        void Retorno(DeREEvento _) { retorno = _; }
 
-        public DeReEnviarArquivosSituacaoAssinatura(MultiConexaoSybase conexaoSybase, 꽀.LogGrupo logger, 꼻꽅 retornoTransmissao)
+        public DeReEnviarArquivosSituacaoAssinatura(MultiConexaoSybase conexaoSybase, 꽀.LogGrupo logger, DeREEvento retornoTransmissao)
         {
             Conexao(conexaoSybase);
             Log(logger);

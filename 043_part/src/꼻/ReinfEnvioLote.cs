@@ -15,7 +15,7 @@ namespace 꼻
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase conexao;
         private 꽀.LogGrupo log;
-        private readonly 꼻꼤 empresa;
+        private readonly EnvioReinf empresa;
 
         private int identificador;
         private int sequencial;
@@ -37,7 +37,7 @@ namespace 꼻
         private string xmlRetorno;
         private string xmlConsulta;
 
-        private List<꼻꾏> ocorrencias;
+        private List<ReinfOcorrencia> ocorrencias;
 
         public ConexoesDBODBC.Sybase.MultiConexaoSybase GetConexao()
         {
@@ -54,7 +54,7 @@ namespace 꼻
             log = valor;
         }
 
-        public 꼻꼤 GetEmpresa()
+        public EnvioReinf GetEmpresa()
         {
             return empresa;
         }
@@ -229,12 +229,12 @@ namespace 꼻
             xmlConsulta = valor;
         }
 
-        public List<꼻꾏> GetOcorrencias()
+        public List<ReinfOcorrencia> GetOcorrencias()
         {
             return ocorrencias;
         }
 
-        public void SetOcorrencias(List<꼻꾏> valor)
+        public void SetOcorrencias(List<ReinfOcorrencia> valor)
         {
             ocorrencias = valor;
         }
@@ -245,7 +245,7 @@ namespace 꼻
         //***************************************
 
 
-        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꼤 empresa)
+        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, EnvioReinf empresa)
         {
             this.conexao = conexao;
             this.SetLog(log);
@@ -256,7 +256,7 @@ namespace 꼻
         /// Use this constructor before Carregar, GravarRetorno or the status updates. The first
         /// constructor leaves identificador and sequencial at 0.
         /// </summary>
-        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꼤 empresa, int identificador, int sequencial)
+        public ReinfEnvioLote(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, 꽀.LogGrupo log, EnvioReinf empresa, int identificador, int sequencial)
         {
             this.conexao = conexao;
             this.SetLog(log);

@@ -9,7 +9,7 @@ namespace 꽇
     /// </summary>
     public class 꽇꼛 : global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase
     {
-        protected 꼻.꼻꽨 꾋꾃;
+        protected 꼻.EnvioDeRE 꾋꾃;
         protected 꼻.DeREEnvioMensagem 꾋꽩;
 
         public global::꽀.ControleDestino 꽇() => this.FncJobFila() ?? this.꽋();

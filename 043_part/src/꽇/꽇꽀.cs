@@ -11,7 +11,7 @@ namespace 꽇
     /// </summary>
     public class 꽇꽀 : 꼻.DeREEventoRetorno
     {
-        public 꽇꽀(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻.꼻꽅 evento) : base(conexao, log, node, evento)
+        public 꽇꽀(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻.DeREEvento evento) : base(conexao, log, node, evento)
         {
         }
     }

@@ -7,7 +7,7 @@ namespace 꽇
     /// </summary>
     public class 꽇꾆 : 꽫.꽫꼞
     {
-        protected 꼻.꼻꼤 꾋꼴;
+        protected 꼻.EnvioReinf 꾋꼴;
         protected atendimento.Transmissao.Reinf.Retorno.ReinfProcessadorRetorno 꾋꽗;
 
         public global::꽀.ControleDestino 꽇() => this.꽋();

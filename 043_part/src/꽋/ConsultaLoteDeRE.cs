@@ -16,7 +16,7 @@ namespace 꽋
         {
             // Must be set before CarregarCliente, because the error log in LerPropriedades reads
             // it.
-            꾋꾃 = new 꼻꽨(((꽫.꽫꼞)this).꽰(), 꽿꾆.꽋());
+            꾋꾃 = new EnvioDeRE(((꽫.꽫꼞)this).꽰(), 꽿꾆.꽋());
             if (CarregarCliente() == GeneralReturns.Error)
             {
                 return GeneralReturns.Error;

@@ -48,7 +48,7 @@ namespace 꽷
 
         #region Construtor
 
-        public DeREEvento1199(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻.꼻꽅 evento) : base(conexao, log, node, evento)
+        public DeREEvento1199(MultiConexaoSybase conexao, 꽀.LogGrupo log, XmlNode node, 꼻.DeREEvento evento) : base(conexao, log, node, evento)
         {
         }
 

@@ -15,7 +15,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
 {
     public class ReinfProcessadorRetorno
     {
-        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, LogGrupo log, ControleDestino controle, 꼻꼤 envio, string protocolo)
+        public ReinfProcessadorRetorno(MultiConexaoSybase conexao, LogGrupo log, ControleDestino controle, EnvioReinf envio, string protocolo)
         {
             #region Propriedades
             this.conexao = conexao;
@@ -31,7 +31,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
         private MultiConexaoSybase conexao;
         private LogGrupo log;
         private ControleDestino controle;
-        private 꼻꼤 envio;
+        private EnvioReinf envio;
         private List<ReinfEnvioLote> eventos;
         private string protocolo;
         private XmlNode noEvento;
@@ -61,11 +61,11 @@ namespace atendimento.Transmissao.Reinf.Retorno
         {
             this.controle = valor;
         }
-        public 꼻꼤 GetEnvio()
+        public EnvioReinf GetEnvio()
         {
             return this.envio;
         }
-        private void SetEnvio(꼻꼤 valor)
+        private void SetEnvio(EnvioReinf valor)
         {
             this.envio = valor;
         }
@@ -307,7 +307,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     case ReinfCdRetorno.Erro:
                         // The list is created fresh before loading, so the error details hold only
                         // this reply's entries.
-                        evento.SetOcorrencias(new List<꼻꾏>());
+                        evento.SetOcorrencias(new List<ReinfOcorrencia>());
                         this.CarregarOcorrencias(no, ref evento);
                         evento.GravarOcorrencias();
                         break;
@@ -339,7 +339,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     break;
                 case 3010:
                     {
-                        꼻꽙 atualizadorR3010 = new 꼻꽙(this.GetConexao(), this.GetLog(), evento);
+                        ReinfAtualizadorR3010 atualizadorR3010 = new ReinfAtualizadorR3010(this.GetConexao(), this.GetLog(), evento);
                         atualizadorR3010.꼨();
                     }
                     break;
@@ -366,7 +366,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                     // Empty entries are skipped, so no blank error records are stored.
                     if (noOcorrencia.HasChildNodes)
                     {
-                        꼻꾏 ocorrencia = new 꼻꾏();
+                        ReinfOcorrencia ocorrencia = new ReinfOcorrencia();
 
                         ocorrencia.꼻(sId);
                         ocorrencia.꼨(Constantes.꽼꼮());

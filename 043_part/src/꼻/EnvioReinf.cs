@@ -10,7 +10,7 @@ namespace 꼻
     /// code and the identifier and sequence of its batch, read once from the database when first
     /// asked for.
     /// </summary>
-    public class 꼻꼤
+    public class EnvioReinf
     {
         private readonly MultiConexaoSybase conexao;
         private readonly DateTime? periodo;
@@ -23,7 +23,7 @@ namespace 꼻
         private int tipoInscricao;
         private string numeroInscricao;
 
-        public 꼻꼤(MultiConexaoSybase conexao, DateTime? periodo)
+        public EnvioReinf(MultiConexaoSybase conexao, DateTime? periodo)
         {
             this.conexao = conexao;
             this.periodo = periodo;
@@ -108,7 +108,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꼤: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.EnvioReinf: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

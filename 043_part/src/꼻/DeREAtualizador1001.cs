@@ -12,13 +12,13 @@ namespace 꼻
     /// update is not in the project, so it fails there (the failure is logged, as
     /// the siblings do, and Success returned).
     /// </summary>
-    public class 꼻꼪
+    public class DeREAtualizador1001
     {
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽀.LogGrupo log;
-        private readonly 꼻꽅 evento;
+        private readonly DeREEvento evento;
 
-        public 꼻꼪(MultiConexaoSybase conexao, global::꽀.LogGrupo log, 꼻꽅 evento)
+        public DeREAtualizador1001(MultiConexaoSybase conexao, global::꽀.LogGrupo log, DeREEvento evento)
         {
             this.conexao = conexao;
             this.log = log;
@@ -29,7 +29,7 @@ namespace 꼻
 
         private global::꽀.LogGrupo 꽫() => this.log;
 
-        private 꼻꽅 꼻() => this.evento;
+        private DeREEvento 꼻() => this.evento;
 
         public GeneralReturns 꼨()
         {
@@ -54,7 +54,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꼪: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.DeREAtualizador1001: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

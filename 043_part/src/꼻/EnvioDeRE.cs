@@ -9,7 +9,7 @@ namespace 꼻
     /// The DeRE submission of one period (the end date of the job's parameters): its record code,
     /// identifier and origin, read once from the database when first asked for.
     /// </summary>
-    public class 꼻꽨
+    public class EnvioDeRE
     {
         private readonly MultiConexaoSybase conexao;
         private readonly DateTime? periodo;
@@ -18,7 +18,7 @@ namespace 꼻
         private int identificador;
         private char origem;
 
-        public 꼻꽨(MultiConexaoSybase conexao, DateTime? periodo)
+        public EnvioDeRE(MultiConexaoSybase conexao, DateTime? periodo)
         {
             this.conexao = conexao;
             this.periodo = periodo;
@@ -69,7 +69,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꽨: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.EnvioDeRE: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

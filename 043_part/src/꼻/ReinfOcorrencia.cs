@@ -5,7 +5,7 @@ namespace 꼻
     /// sequence, the event code it refers to, its message, its code, the key of the event and its
     /// kind. ReinfEnvioLote records it.
     /// </summary>
-    public class 꼻꾏
+    public class ReinfOcorrencia
     {
         private int sequencia;
         private int codigoEvento;

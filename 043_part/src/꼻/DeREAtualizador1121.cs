@@ -6,19 +6,19 @@ using ConexoesDBODBC.Util;
 namespace 꼻
 {
     /// <summary>
-    /// Written from its caller (ReinfProcessadorRetorno, event code 3010): the R-3010 updater, in
-    /// the shape of its siblings (ReinfAtualizadorR1050/R1070: built with the connection, the log
-    /// and the event; 꼨() = Atualizar). It records the returned event's outcome on the sent record;
-    /// the update is not in the project, so it fails there (the failure is logged,
-    /// as the siblings do, and Success returned).
+    /// Written from its caller (DeREEnvioMensagem, event 1121): the DeRE event 1121 updater, in the
+    /// shape of its siblings (ReinfAtualizadorR1050/R1070: built with the connection, the log and
+    /// the event; 꼨() = Atualizar). It records the returned event's outcome on the sent record; the
+    /// update is not in the project, so it fails there (the failure is logged, as
+    /// the siblings do, and Success returned).
     /// </summary>
-    public class 꼻꽙
+    public class DeREAtualizador1121
     {
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽀.LogGrupo log;
-        private readonly ReinfEnvioLote evento;
+        private readonly DeREEvento evento;
 
-        public 꼻꽙(MultiConexaoSybase conexao, global::꽀.LogGrupo log, ReinfEnvioLote evento)
+        public DeREAtualizador1121(MultiConexaoSybase conexao, global::꽀.LogGrupo log, DeREEvento evento)
         {
             this.conexao = conexao;
             this.log = log;
@@ -29,16 +29,16 @@ namespace 꼻
 
         private global::꽀.LogGrupo 꽫() => this.log;
 
-        private ReinfEnvioLote 꼻() => this.evento;
+        private DeREEvento 꼻() => this.evento;
 
         public GeneralReturns 꼨()
         {
             try
             {
                 ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
-                comando.AddArgumentsValue("SITUACAO", Convert.ToInt32(this.꼻().GetCdRetorno()));
-                comando.AddArgumentsValue("SEQUENCIAL", this.꼻().GetSequencial());
-                comando.AddArgumentsValue("PROTOCOLO", (object)this.꼻().GetProtocolo() ?? DBNull.Value);
+                comando.AddArgumentsValue("SITUACAO", Convert.ToInt32(this.꼻().꼲()));
+                comando.AddArgumentsValue("CHAVE", (object)this.꼻().꽋() ?? DBNull.Value);
+                comando.AddArgumentsValue("PROTOCOLO", this.꼻().꼨());
                 this.꽀().ExecuteCommand(comando, false);
             }
             catch (Exception ex)
@@ -54,7 +54,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꽙: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.DeREAtualizador1121: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

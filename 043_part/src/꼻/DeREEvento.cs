@@ -12,11 +12,11 @@ namespace 꼻
     /// occurrences and the reply it came in; it records itself in the database (status, reply,
     /// occurrences) and lists the events already recorded for a submission.
     /// </summary>
-    public class 꼻꽅
+    public class DeREEvento
     {
         private readonly MultiConexaoSybase conexao;
         private readonly 꽀.LogGrupo log;
-        private readonly 꼻꽨 mensagem;
+        private readonly EnvioDeRE mensagem;
         private string xmlResposta;
         private int identificador;
         private char origem;
@@ -27,14 +27,14 @@ namespace 꼻
         private DateTime dataAssinatura;
         private List<DeREOcorrencia> ocorrencias = new List<DeREOcorrencia>();
 
-        public 꼻꽅(MultiConexaoSybase conexao, 꽀.LogGrupo log, 꼻꽨 mensagem)
+        public DeREEvento(MultiConexaoSybase conexao, 꽀.LogGrupo log, EnvioDeRE mensagem)
         {
             this.conexao = conexao;
             this.log = log;
             this.mensagem = mensagem;
         }
 
-        public 꼻꽨 꼻() => this.mensagem;
+        public EnvioDeRE 꼻() => this.mensagem;
 
         public void 꽇(string xmlResposta) => this.xmlResposta = xmlResposta;
 
@@ -126,9 +126,9 @@ namespace 꼻
         /// <summary>
         /// The events recorded for this submission in the given environment.
         /// </summary>
-        public List<꼻꽅> 꼲(string ambiente)
+        public List<DeREEvento> 꼲(string ambiente)
         {
-            List<꼻꽅> eventos = new List<꼻꽅>();
+            List<DeREEvento> eventos = new List<DeREEvento>();
             ODBCManager consulta = new ODBCManager { CommandModel = Texto(11) };
             consulta.AddArgumentsValue(Texto(12), this.mensagem.꽀());
             consulta.AddArgumentsValue(Texto(1), ambiente);
@@ -136,7 +136,7 @@ namespace 꼻
             {
                 foreach (DataRow linha in tabela.Rows)
                 {
-                    꼻꽅 evento = new 꼻꽅(this.conexao, this.log, this.mensagem);
+                    DeREEvento evento = new DeREEvento(this.conexao, this.log, this.mensagem);
                     evento.꽀(Convert.ToString(linha[Texto(13)]));
                     evento.꾈(Convert.ToString(linha[Texto(14)]));
                     evento.꼨(Convert.ToString(linha[Texto(15)]));
@@ -174,7 +174,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꽅: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.DeREEvento: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
