@@ -277,7 +277,7 @@ namespace 꼻
                             Convert.ToInt64(nodeBody.Attributes[a.gv.꽦꽄()].Value.ToString());
                         msgReturned = nodeBody.SelectSingleNode(a.gv.꽷꽢()).InnerText;
                         // Codes the enum does not define still report their raw numeric value.
-                        if (꼻꽕.꽀(executeReturned, out returnCode))
+                        if (ConversorXmlReturns.꽀(executeReturned, out returnCode))
                         {
                             switch (returnCode)
                             {

@@ -102,7 +102,7 @@ namespace 꼻
 
                 if (!oCastIDResult.꽀())
                 {
-                    IResult = 꼻꾕.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
                     return IResult;
                 }
 
@@ -269,7 +269,7 @@ namespace 꼻
 
                 if (!oCastIDResult.꽀())
                 {
-                    IResult = 꼻꾕.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
                     return IResult;
                 }
 
@@ -1300,7 +1300,7 @@ namespace 꼻
 
                 if (!oCastIDResult.꽀())
                 {
-                    IResult = 꼻꾕.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
                     return IResult;
                 }
 

@@ -203,7 +203,7 @@ namespace 꽇
                     return GeneralReturns.AbortRequestDontVerifyRetry;
                 default:
                     this.꽀(envio, retorno, conta);
-                    return global::꼻.꼻꾕.꽀(envio.꼻(), GeneralReturns.Error);
+                    return global::꼻.ConversorGeneralReturns.꽀(envio.꼻(), GeneralReturns.Error);
             }
         }
 

@@ -139,13 +139,13 @@ namespace 꽷
 
                     this._log.꽀(string.Format(gv.꾍꾄(), codigo, mensagem), 1L, 0L, SolutionCodes.None);
                     // A response code of -2 aborts the whole request rather than reporting an
-                    // error; any other code is mapped by 꼻꾕.꽀, with Error as its fallback.
+                    // error; any other code is mapped by ConversorGeneralReturns.꽀, with Error as its fallback.
                     if (codigo == -2L)
                     {
                         return GeneralReturns.AbortRequest;
                     }
 
-                    return global::꼻.꼻꾕.꽀(codigo, GeneralReturns.Error);
+                    return global::꼻.ConversorGeneralReturns.꽀(codigo, GeneralReturns.Error);
                 }
 
                 // Processa resposta de anexação na UDS
@@ -360,8 +360,8 @@ namespace 꽷
                 // Envia o arquivo por POST binário.
                 var resposta = this.EnviarArquivoPost(url, tempFilePath);
                 // The codes set in EnviarArquivoPost are 1 for success and -1 for every failure,
-                // and 꼻꾕.꽀 turns them into a GeneralReturns, with Error as its fallback.
-                var resultado = global::꼻.꼻꾕.꽀(resposta.꼻(), GeneralReturns.Error);
+                // and ConversorGeneralReturns.꽀 turns them into a GeneralReturns, with Error as its fallback.
+                var resultado = global::꼻.ConversorGeneralReturns.꽀(resposta.꼻(), GeneralReturns.Error);
 
                 if (resultado == GeneralReturns.Success)
                 {

@@ -1363,7 +1363,7 @@ namespace 				꽷
 								XmlNode Identificacao = Documentxml.SelectSingleNode(a.gv.꽷꽖()).SelectSingleNode(a.gv.꽷꾔());
 								if (Identificacao != null && Identificacao.HasChildNodes)
 								{
-									xmlResult = global::꼻.꼻꽕.꽀(Convert.ToInt64(Identificacao.Attributes[a.gv.꽦꽄()].Value.ToString()), atendimento.Enums.XmlReturns.Error);
+									xmlResult = global::꼻.ConversorXmlReturns.꽀(Convert.ToInt64(Identificacao.Attributes[a.gv.꽦꽄()].Value.ToString()), atendimento.Enums.XmlReturns.Error);
 									if (xmlResult == atendimento.Enums.XmlReturns.RegistryNotFound)
 									{
 

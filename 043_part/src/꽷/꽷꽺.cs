@@ -157,7 +157,7 @@ namespace 꽷
             {
                 // A zero code always maps to Error. Any other code is translated, with Error as
                 // the fallback.
-                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.꼻꾕.꽀(oParser.꼻(), GeneralReturns.Error);
+                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
             }
 
             return generalReturn;
@@ -253,7 +253,7 @@ namespace 꽷
             }
             else
             {
-                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.꼻꾕.꽀(oParser.꼻(), GeneralReturns.Error);
+                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
             }
 
             return generalReturn;
@@ -296,7 +296,7 @@ namespace 꽷
                     }
                     else
                     {
-                        generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.꼻꾕.꽀(oParser.꼻(), GeneralReturns.Error);
+                        generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
                     }
 
                 }
@@ -604,7 +604,7 @@ namespace 꽷
 
                 // The upload code is translated with Error as the fallback. Only Success stores
                 // the uploaded document and runs the reference update.
-                returns = global::꼻.꼻꾕.꽀(oReturn.꼻(), GeneralReturns.Error);
+                returns = global::꼻.ConversorGeneralReturns.꽀(oReturn.꼻(), GeneralReturns.Error);
 
                 if (returns == GeneralReturns.Success)
                 {

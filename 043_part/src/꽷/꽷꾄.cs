@@ -271,7 +271,7 @@ namespace 꽷
                 {
                     // An unsuccessful payload is mapped to a return code, with Error as the
                     // fallback.
-                    eGeneralReturn = global::꼻.꼻꾕.꽀(payload.꼻(), atendimento.Enums.GeneralReturns.Error);
+                    eGeneralReturn = global::꼻.ConversorGeneralReturns.꽀(payload.꼻(), atendimento.Enums.GeneralReturns.Error);
                 }
             }
             return eGeneralReturn;

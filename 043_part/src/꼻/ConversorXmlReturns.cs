@@ -6,7 +6,7 @@ namespace 꼻
     /// <summary>
     /// Reads the numeric result of an XML service answer as an XmlReturns value.
     /// </summary>
-    public static class 꼻꽕
+    public static class ConversorXmlReturns
     {
         /// <summary>
         /// Any number that fits is taken, defined in the enum or not (the callers report an

@@ -7,7 +7,7 @@ namespace 꼻
     /// Reads a numeric return code of the services as a GeneralReturns value; a code the enum does
     /// not define gives the default passed in.
     /// </summary>
-    public static class 꼻꾕
+    public static class ConversorGeneralReturns
     {
         public static GeneralReturns 꽀(long codigo, GeneralReturns padrao)
         {
