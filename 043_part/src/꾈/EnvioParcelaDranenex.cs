@@ -39,8 +39,8 @@ namespace 꾈
             this._nomeUsuario = p_sNomeUsuario;
             // Authorization and path are read once here and reused for both requests, so a value
             // changed in the database afterwards is not seen by this instance.
-            this._authorization = new 꼻.꼻꼩(p_oSybase, p_oStatus).꽇();
-            this._path = new 꼻.꼻꼩(p_oSybase, p_oStatus).꽋();
+            this._authorization = new 꼻.LeitorEnvioDranenex(p_oSybase, p_oStatus).꽇();
+            this._path = new 꼻.LeitorEnvioDranenex(p_oSybase, p_oStatus).꽋();
         }
 
 
@@ -48,14 +48,14 @@ namespace 꾈
         /// Overload for the installment payload; the payload type alone picks this overload over
         /// the processing one.
         /// </summary>
-        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꾗.꽀 data)
+        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.ParcelaDranenex.꽀 data)
         { // parcela
             this.Status.꽀(gv.꼩꽼(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
             // The path argument is not used here; the route comes from the first argument of this
             // call.
-            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.꼻꾗.꽀>(gv.꼩꽵(), data, true, q_Header, true);
+            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.ParcelaDranenex.꽀>(gv.꼩꽵(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
@@ -63,12 +63,12 @@ namespace 꾈
         /// Overload for the processing payload, with its own route, built the same way as the
         /// installment request.
         /// </summary>
-        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.꼻꽯 data)
+        private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.ProcessamentoDranenex data)
         { // processamento
             this.Status.꽀(gv.꽎꽒(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
-            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.꼻꽯>(gv.꼩꼹(), data, true, q_Header, true);
+            꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.ProcessamentoDranenex>(gv.꼩꼹(), data, true, q_Header, true);
             this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
@@ -95,8 +95,8 @@ namespace 꾈
                     return GeneralReturns.Success;
                 }
 
-                꼻.꼻꼩 q_leitor = new 꼻.꼻꼩(this._sybase, this.Status);
-                꼻.꼻꾗.꽀 data = q_leitor.꽫();
+                꼻.LeitorEnvioDranenex q_leitor = new 꼻.LeitorEnvioDranenex(this._sybase, this.Status);
+                꼻.ParcelaDranenex.꽀 data = q_leitor.꽫();
                 // A null read means there is nothing to send; this is logged and returned as
                 // Error, which stops Executa before processing.
                 if (data != null)
@@ -162,8 +162,8 @@ namespace 꾈
                     return GeneralReturns.Success;
                 }
 
-                꼻.꼻꼩 q_leitor = new 꼻.꼻꼩(this._sybase, this.Status);
-                꼻.꼻꽯 data = q_leitor.꽷();
+                꼻.LeitorEnvioDranenex q_leitor = new 꼻.LeitorEnvioDranenex(this._sybase, this.Status);
+                꼻.ProcessamentoDranenex data = q_leitor.꽷();
                 if (data != null)
                 {
                     _ = new 꼻.꼻꼾(this.Status, this._nomeUsuario, this._sybase);

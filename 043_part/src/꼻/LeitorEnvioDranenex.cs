@@ -12,12 +12,12 @@ namespace 꼻
     /// select returns no row. The selects are not known: they are
     /// not in the project, so reading fails there.
     /// </summary>
-    public class 꼻꼩
+    public class LeitorEnvioDranenex
     {
         private readonly MultiConexaoSybase conexao;
         private readonly global::꽀.LogGrupo log;
 
-        public 꼻꼩(MultiConexaoSybase conexao, global::꽀.LogGrupo log)
+        public LeitorEnvioDranenex(MultiConexaoSybase conexao, global::꽀.LogGrupo log)
         {
             this.conexao = conexao;
             this.log = log;
@@ -33,16 +33,16 @@ namespace 꼻
             return this.Valor(Texto(1));
         }
 
-        public 꼻꾗.꽀 꽫()
+        public ParcelaDranenex.꽀 꽫()
         {
             IDictionary<string, object> campos = this.Linha(Texto(2));
-            return campos == null ? null : new 꼻꾗.꽀 { Campos = campos };
+            return campos == null ? null : new ParcelaDranenex.꽀 { Campos = campos };
         }
 
-        public 꼻꽯 꽷()
+        public ProcessamentoDranenex 꽷()
         {
             IDictionary<string, object> campos = this.Linha(Texto(3));
-            return campos == null ? null : new 꼻꽯 { Campos = campos };
+            return campos == null ? null : new ProcessamentoDranenex { Campos = campos };
         }
 
         private string Valor(string select)
@@ -84,7 +84,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꼩: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.LeitorEnvioDranenex: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

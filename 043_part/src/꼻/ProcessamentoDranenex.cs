@@ -6,9 +6,9 @@ namespace 꼻
     /// <summary>
     /// Written from its caller (EnvioParcelaDranenex): the processing request sent to Dranenex
     /// after the installments. Its fields are not known by name: it carries the columns of the row
-    /// 꼻꼩.꽷() reads, each as a JSON member of the same name.
+    /// LeitorEnvioDranenex.꽷() reads, each as a JSON member of the same name.
     /// </summary>
-    public class 꼻꽯
+    public class ProcessamentoDranenex
     {
         [JsonExtensionData]
         public IDictionary<string, object> Campos { get; set; } = new Dictionary<string, object>();
