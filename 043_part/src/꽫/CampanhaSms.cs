@@ -15,7 +15,7 @@ namespace 꽫
         
         private 꽀.LogGrupo log;
         private MultiConexaoSybase conexao;
-        private 꼻.꼻꾅 envio;
+        private 꼻.ClienteCampanhaSms envio;
         private DateTime proximaExecucao, dataReferencia;
         private string caminhoLog;
         private CancellationTokenSource tokenSource;
@@ -148,7 +148,7 @@ namespace 꽫
                 // does not move it back.
                 this.dataReferencia = this.dataReferencia.AddDays(1);
                 this.proximaExecucao = global::꽀.꼙.꽀(this.dataReferencia);
-                this.envio = new 꼻.꼻꾅(this.log, this.conexao, this.caminhoLog);
+                this.envio = new 꼻.ClienteCampanhaSms(this.log, this.conexao, this.caminhoLog);
 
                 // Nothing is read or sent unless both checks on the new sending component pass;
                 // the reference date has already moved, so a day whose checks fail is not retried.
@@ -200,7 +200,7 @@ namespace 꽫
 
             // One query lists the items, then two more queries run per item, so the number of
             // database round trips grows with the row count.
-            DataTable tabela = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽀());
+            DataTable tabela = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽀());
             Int32 codigo;
             DataTable detalhes;
 
@@ -238,10 +238,10 @@ namespace 꽫
                 item.꼚꽲.꼚꽞 = Convert.ToInt32(DataRow[atendimento.gv.꾃꼞()]);
                 item.꼚꽲.꼚꼧 = ((DateTime)DataRow[atendimento.gv.꾃꼢()]).ToString(atendimento.gv.꾃꽙());
 
-                detalhes = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽫(codigo.ToString()));
+                detalhes = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽫(codigo.ToString()));
                 item.꼚꾇 = detalhes.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꾕 { 꼚꼜 = Convert.ToInt32(x[atendimento.gv.꽹꽲()]), 꼚꽝 = ((DateTime)x[atendimento.gv.꽼꽸()]).ToString(atendimento.gv.꾃꽙()) }).ToList();
 
-                detalhes = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽀(codigo.ToString()));
+                detalhes = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽀(codigo.ToString()));
                 item.꼚꽴 = detalhes.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽬 { 꼚꼽 = Convert.ToInt32(x[atendimento.gv.꽹꾇()]), 꼚꽠 = ((DateTime)x[atendimento.gv.꽹꽴()]).ToString(atendimento.gv.꾃꽙()) }).ToList();
 
                 lista.Add(item);
@@ -254,7 +254,7 @@ namespace 꽫
             List<꾈.꾈꽹> lista = new List<꾈.꾈꽹>();
 
             // Up to seven extra queries run for every row here.
-            DataTable tabela = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽫());
+            DataTable tabela = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽫());
             DataTable tabelaItens, tabelaTotais, tabelaResumo, tabelaHistorico, tabelaTextoA, tabelaTextoB, tabelaTextoC;
             Int32 codigo;
 
@@ -276,10 +276,10 @@ namespace 꽫
                 item.꼚꾑.꼚꾔 = DataRow[atendimento.gv.꾃꾓()].ToString();
                 item.꼚꾑.꼚꽢 = DataRow[atendimento.gv.꾉꼧()].ToString();
 
-                tabelaItens = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽋(codigo.ToString()));
+                tabelaItens = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽋(codigo.ToString()));
                 item.꼚꼱 = tabelaItens.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽾 { 꼚꾋 = Convert.ToInt32(x[atendimento.gv.꽹꾕()]), 꼚꽐 = Convert.ToInt32(x[atendimento.gv.꽹꽬()]), 꼚꼾 = x[atendimento.gv.꾉꼧()].ToString() }).ToList();
 
-                tabelaTotais = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽇(codigo.ToString()));
+                tabelaTotais = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽇(codigo.ToString()));
                 // The nested object is created only when a row exists, so it stays null when the
                 // query returns nothing; only the first row is read.
                 if (tabelaTotais.Rows.Count > 0)
@@ -293,7 +293,7 @@ namespace 꽫
                     item.꼚꾊.꼚꽯 = Convert.ToInt32(tabelaTotais.Rows[0][atendimento.gv.꽩꾈()]);
                 }
 
-                tabelaResumo = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽷(codigo.ToString()));
+                tabelaResumo = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽷(codigo.ToString()));
                 if (tabelaResumo.Rows.Count > 0)
                 {
                     item.꼚꽟 = new 꾈.꾈꼳();
@@ -301,26 +301,26 @@ namespace 꽫
                     item.꼚꽟.꼚꽥 = tabelaResumo.Rows[0][atendimento.gv.꽩꽇()].ToString();
                 }
 
-                tabelaHistorico = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꾈(codigo.ToString()));
+                tabelaHistorico = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꾈(codigo.ToString()));
                 // The date column is kept as the provider's default string form here, not the
                 // fixed format used in the other lists.
                 item.꼚꽌 = tabelaHistorico.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꼙 { 꼚꽸 = Convert.ToInt32(x[atendimento.gv.꽹꽕()]), 꼚꼚 = x[atendimento.gv.꽼꽸()].ToString(), 꼚꽹 = Convert.ToInt32(x[atendimento.gv.꽹꼶()])}).ToList();
 
-                tabelaTextoA = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽒(codigo.ToString()));
+                tabelaTextoA = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽒(codigo.ToString()));
                 if (tabelaTextoA.Rows.Count > 0)
                 {
                     item.꼚꼫 = new 꾈.꾈꽡();
                     item.꼚꼫.꼚꽜 = tabelaTextoA.Rows[0][atendimento.gv.꽩꽋()].ToString();
                 }
 
-                tabelaTextoB = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼨(codigo.ToString()));
+                tabelaTextoB = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼨(codigo.ToString()));
                 if (tabelaTextoB.Rows.Count > 0)
                 {
                     item.꼚꽤 = new 꾈.꾈꽽();
                     item.꼚꽤.꼚꽾 = tabelaTextoB.Rows[0][atendimento.gv.꽩꽰()].ToString();
                 }
 
-                tabelaTextoC = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼻(codigo.ToString()));
+                tabelaTextoC = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼻(codigo.ToString()));
                 if (tabelaTextoC.Rows.Count > 0)
                 {
                     item.꼚꾂 = new 꾈.꾈꽘();
@@ -336,7 +336,7 @@ namespace 꽫
         {
             List<꾈.꾈꽤> lista = new List<꾈.꾈꽤>();
 
-            foreach (DataRow DataRow in global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽒()).Rows)
+            foreach (DataRow DataRow in global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽒()).Rows)
             {
                 꾈.꾈꽤 item = new 꾈.꾈꽤();
 
@@ -352,7 +352,7 @@ namespace 꽫
 
                 // The detail query is keyed by the code's string form, read again from the row
                 // rather than from the converted integer.
-                DataTable detalhes = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼰(DataRow[atendimento.gv.꾃꽱()].ToString()));
+                DataTable detalhes = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼰(DataRow[atendimento.gv.꾃꽱()].ToString()));
                 item.꽸꾎 = detalhes.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽖 { 꽸꽙 = ((DateTime)x[atendimento.gv.꽼꽸()]).ToString(atendimento.gv.꾃꽙()), 꽸꾀 = Convert.ToInt32(x[atendimento.gv.꼲꾇()]), 꽸꽺 = Convert.ToInt32(x[atendimento.gv.꾉꼧()])}).ToList();
 
                 // Only the first detail row feeds this summary; DBNull columns become an empty
@@ -372,7 +372,7 @@ namespace 꽫
         }
         private List<꾈.꾈꽢> ObterEmpresas()
         {
-            DataTable tabela = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼨());
+            DataTable tabela = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼨());
             List<꾈.꾈꽢> lista = new List<꾈.꾈꽢>();
             DataTable tabelaListaA, tabelaListaB, tabelaListaC, tabelaResumo, tabelaDados, tabelaCodigos, tabelaListaD, tabelaListaE;
             String codigo;
@@ -396,7 +396,7 @@ namespace 꽫
 
                 // This table variable is reused below for a different query, so its first result
                 // is read before it is overwritten.
-                tabelaDados = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽰(codigo));
+                tabelaDados = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽰(codigo));
                 if (tabelaDados.Rows.Count > 0)
                 {
                     item.꼚꼨 = new 꾈.꾈꽐();
@@ -405,16 +405,16 @@ namespace 꽫
 
                 item.꼚꽒 = new 꾈.꾈꼮();
 
-                tabelaListaA = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꾅(codigo));
+                tabelaListaA = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꾅(codigo));
                 item.꼚꽒.꼚꽍 = tabelaListaA.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꼾 { 꼚꼲 = x[atendimento.gv.꽼꽸()].ToString(), 꼚꽿 = Convert.ToInt32(x[atendimento.gv.꼲꾇()]), 꼚꾉 = Convert.ToInt32(x[atendimento.gv.꾉꼧()])}).ToList();
 
-                tabelaListaB = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼲(codigo));
+                tabelaListaB = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼲(codigo));
                 item.꼚꽒.꼚꼴 = tabelaListaB.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꼩 { 꼚꽄 = x[atendimento.gv.꽼꽸()].ToString(), 꼚꼵 = Convert.ToInt32(x[atendimento.gv.꼲꾇()]), 꼚꾐 = Convert.ToInt32(x[atendimento.gv.꾉꼧()])}).ToList();
 
-                tabelaListaC = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽿(codigo));
+                tabelaListaC = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽿(codigo));
                 item.꼚꽒.꼚꽗 = tabelaListaC.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꼘 { 꼚꽪 = x[atendimento.gv.꽼꽸()].ToString(), 꼚꼰 = Convert.ToInt32(x[atendimento.gv.꼲꾇()]), 꼚꾃 = Convert.ToInt32(x[atendimento.gv.꾉꼧()])}).ToList();
 
-                tabelaResumo = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꾉(codigo));
+                tabelaResumo = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꾉(codigo));
                 if (tabelaResumo.Rows.Count > 0)
                 {
                     item.꼚꾈 = new 꾈.꾈꼣();
@@ -424,18 +424,18 @@ namespace 꽫
 
                 item.꼚꽷 = new 꾈.꾈꽻();
 
-                tabelaDados = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽄(codigo));
+                tabelaDados = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽄(codigo));
                 item.꼚꽷.꼚꽦 = tabelaDados.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꾗 { 꼚꽮 = x[atendimento.gv.꽼꽸()].ToString() }).ToList();
 
-                tabelaCodigos = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼵(codigo));
+                tabelaCodigos = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼵(codigo));
                 item.꼚꽷.꼚꽎 = tabelaCodigos.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽯 { 꼚꽃 = Convert.ToInt32(x[atendimento.gv.꽹꼟()]), 꼚꽣 = x[atendimento.gv.꽼꽸()].ToString()}).ToList();
 
                 item.꼚꽇 = new 꾈.꾈꼚();
 
-                tabelaListaD = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꾐(codigo));
+                tabelaListaD = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꾐(codigo));
                 item.꼚꽇.꼚꼹 = tabelaListaD.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽥 { 꼚꽼 = x[atendimento.gv.꽼꽸()].ToString() }).ToList();
 
-                tabelaListaE = global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꽪(codigo));
+                tabelaListaE = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽪(codigo));
                 item.꼚꽇.꼚꼺 = tabelaListaE.Rows.Cast<DataRow>().Select(x => new 꾈.꾈꽸 { 꼚꽵 = x[atendimento.gv.꽼꽸()].ToString()}).ToList();
 
                 lista.Add(item);
@@ -449,7 +449,7 @@ namespace 꽫
 
             // Every nested object is created before the flags are read, so none of them is null
             // even when parsing fails partway.
-            foreach (DataRow DataRow in global::꼻.꼻꼲.꽀(this.conexao, global::꼻.꼻꽿.꼻()).Rows)
+            foreach (DataRow DataRow in global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼻()).Rows)
             {
                 꾈.꾈꽕 item = new 꾈.꾈꽕();
 

@@ -8,7 +8,7 @@ namespace 꼻
     /// Runs one query of the SMS campaign (its text from 꼻꽿) on the connection given and hands
     /// back the rows.
     /// </summary>
-    public static class 꼻꼲
+    public static class ConsultaCampanhaSms
     {
         public static DataTable 꽀(MultiConexaoSybase conexao, string comando)
         {

@@ -12,14 +12,14 @@ namespace 꼻
     /// 꽀(list) posts one group as JSON and keeps a copy of it in the log folder. The service's
     /// address and paths are not in the project.
     /// </summary>
-    public class 꼻꾅
+    public class ClienteCampanhaSms
     {
         private readonly global::꽀.LogGrupo log;
         private readonly MultiConexaoSybase conexao;
         private readonly string caminhoLog;
         private 꽫.꽫꼽 token;
 
-        public 꼻꾅(global::꽀.LogGrupo log, MultiConexaoSybase conexao, string caminhoLog)
+        public ClienteCampanhaSms(global::꽀.LogGrupo log, MultiConexaoSybase conexao, string caminhoLog)
         {
             this.log = log;
             this.conexao = conexao;
@@ -90,7 +90,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꾅: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.ClienteCampanhaSms: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
