@@ -125,7 +125,7 @@ namespace 꽀
             var sql = new StringBuilder();
             꼶.꽫(true);
             꼶.꽒(true);
-            global::꼻.꼻꽗.꽫(true);
+            global::꼻.FormatacaoSessaoCompartilhada.꽫(true);
             InitializationReturn result;
             bool OneWorkerEnabled = false;
             bool web_socket_enabled = false;

@@ -6,7 +6,7 @@ namespace 꽇
     /// <summary>
     /// Base for the remote operation requests. It handles the rate-limit gate, login, retries on
     /// 503 and the wait time before the next request. When usarSessaoCompartilhada is true, session
-    /// and login state go through 꽷꼬 and the static fields of 꼻꽮 instead of the base class.
+    /// and login state go through 꽷꼬 and the static fields of LoginSessaoCompartilhada instead of the base class.
     /// </summary>
     public abstract class 꽇꼯 : 꽷.꽷꽅
     {
@@ -74,7 +74,7 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                global::꼻.꼻꽗.꽫(modificouFormatacao);
+                global::꼻.FormatacaoSessaoCompartilhada.꽫(modificouFormatacao);
                 return;
             }
             base.꽀(modificouFormatacao);
@@ -84,7 +84,7 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                return global::꼻.꼻꽮.꽄꽿;
+                return global::꼻.LoginSessaoCompartilhada.꽄꽿;
             }
             return base.꽀();
         }
@@ -93,7 +93,7 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                global::꼻.꼻꽮.꽄꽿 = value;
+                global::꼻.LoginSessaoCompartilhada.꽄꽿 = value;
                 return;
             }
             base.꽫(value);
@@ -103,7 +103,7 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                global::꼻.꼻꽮.꽄꼲 = value;
+                global::꼻.LoginSessaoCompartilhada.꽄꼲 = value;
                 return;
             }
             base.꽀(value);

@@ -8,7 +8,7 @@ namespace 꽷
     /// <summary>
     /// Base of the remote operation requests (꽇.꽇꼯 and its subclasses): the job they run
     /// (꽷꽁), the account list they log in with (꼻.꼻꼵) and the login state they keep. 꽇꼯 routes
-    /// each of these virtual members to the shared session (꽷꼬, 꼻.꼻꽮, 꼻.꼻꽗) when its workers
+    /// each of these virtual members to the shared session (꽷꼬, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
     /// share one; these are the members for a session of its own.
     /// </summary>
     public abstract class 꽷꽅 : 꽫.꽫꼞
@@ -67,7 +67,7 @@ namespace 꽷
         /// <summary>
         /// Whether a shared login is under way (another worker logging in for everyone).
         /// </summary>
-        protected bool 꾉() => global::꼻.꼻꽮.꽄꽿;
+        protected bool 꾉() => global::꼻.LoginSessaoCompartilhada.꽄꽿;
 
         /// <summary>
         /// The path of the job's request.

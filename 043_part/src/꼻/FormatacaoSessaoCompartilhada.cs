@@ -4,7 +4,7 @@ namespace 꼻
     /// Whether the format of the shared session's requests changed (the service sets it when it
     /// starts, 꽇.꽇꼯 when a shared operation reports it).
     /// </summary>
-    public static class 꼻꽗
+    public static class FormatacaoSessaoCompartilhada
     {
         private static bool formatacaoModificada;
 

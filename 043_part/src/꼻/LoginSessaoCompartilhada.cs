@@ -4,7 +4,7 @@ namespace 꼻
     /// The login state shared by the remote operation workers that share one session (꽇.꽇꼯 with
     /// its shared flag): whether a login is under way, and when the last one happened (ticks).
     /// </summary>
-    public static class 꼻꽮
+    public static class LoginSessaoCompartilhada
     {
         public static bool 꽄꽿;
 
