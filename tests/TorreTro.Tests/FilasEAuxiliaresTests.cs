@@ -6,7 +6,7 @@ using Xunit;
 
 // Namespaces 꼻, 꽫 and 꽋: rules of the queues and helpers written from their callers that
 // run without a hidden table: the invoice-events service health (꼻.SaudeServicoEventos), the CBS queue walk
-// (꼻.ProcessadorApuracaoCbs.Percorrer), the ordering of an imported table (꼻.꼻꽢), the chatbot
+// (꼻.ProcessadorApuracaoCbs.Percorrer), the ordering of an imported table (꼻.OrdenacaoTabelaImportada), the chatbot
 // cleanup row (꽫.TB_LIMPEZA_DADOS, on the columns of BETHADBA.GECHATBOT_LIMPEZA_DADOS) and the JSON
 // field helpers of the Onvio models (꽋.꽋꽀).
 [CollectionDefinition("SaudeEventos", DisableParallelization = true)]
@@ -89,7 +89,7 @@ public class FilaApuracaoTests
         t.Columns.Add("NOME");
         t.PrimaryKey = new[] { a, b };
 
-        꼻.꼻꽢 ordem = new 꼻.꼻꽢(ds, "ITENS");
+        꼻.OrdenacaoTabelaImportada ordem = new 꼻.OrdenacaoTabelaImportada(ds, "ITENS");
         Assert.False(ordem.꽫());
         List<string> colunas = new List<string>();
         foreach (꽫.꽫꾏 item in ordem.꽀())
@@ -99,7 +99,7 @@ public class FilaApuracaoTests
         Assert.Equal(new[] { "CODI_EMP", "CODIGO" }, colunas);
 
         ds.Tables.Add("SEM_CHAVE");
-        Assert.True(new 꼻.꼻꽢(ds, "SEM_CHAVE").꽫());
+        Assert.True(new 꼻.OrdenacaoTabelaImportada(ds, "SEM_CHAVE").꽫());
     }
 }
 

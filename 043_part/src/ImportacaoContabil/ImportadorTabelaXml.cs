@@ -78,7 +78,7 @@ namespace ImportacaoContabil
                     no = documento.SelectSingleNode(nomeTabela);
                 }
 
-                꼻.꼻꽢 ordenacao;
+                꼻.OrdenacaoTabelaImportada ordenacao;
                 ODBCManager gerenciador;
 
                 // An empty node writes nothing unless removal is enabled; in that case every
@@ -114,7 +114,7 @@ namespace ImportacaoContabil
                                 this.CopiarChavePrimaria(esquema.Tables[nomeTabela], dadosXml.Tables[nomeTabela]);
                             }
 
-                            ordenacao = new 꼻.꼻꽢(dadosXml, nomeTabela);
+                            ordenacao = new 꼻.OrdenacaoTabelaImportada(dadosXml, nomeTabela);
                             string comandoOrdenado = comando;
 
                             // The ordering clause is appended only when the command has the

@@ -366,7 +366,7 @@ namespace 꼻
         /// sent as its own message, and the loop stops at the first failed send. The result is that
         /// of the last request made.
         /// </summary>
-        private 꽀.ResultadoOperacao touchQueueLogXml(Estagio stage, List<꼻꽃> errors = null)
+        private 꽀.ResultadoOperacao touchQueueLogXml(Estagio stage, List<ErroMigracao> errors = null)
         {
             // The stage is sent as its numeric value, e.g. SincronizacaoDAErro becomes "5".
             string xmlModel = a.gv.꽦꽗().Replace(a.gv.꽦꽮(),
@@ -380,7 +380,7 @@ namespace 꼻
                     case Estagio.SincronizacaoDAErro:
                     case Estagio.SincronizacaoCodigosSwiftErro:
                     case Estagio.AgenteRollbackErro:
-                        foreach (꼻꽃 errorModel in errors)
+                        foreach (ErroMigracao errorModel in errors)
                         {
                             string xmlError = errorModel.꽀();
                             if (!string.IsNullOrEmpty(errorModel.꽫()))
@@ -435,7 +435,7 @@ namespace 꼻
             꽀.ResultadoOperacao stepReturnX;
             MigrationQueue dbQueueDX;
 
-            List<꼻꽃> errorReturned = null;
+            List<ErroMigracao> errorReturned = null;
 
             isToUpdateDatabase = false;
 
@@ -483,7 +483,7 @@ namespace 꼻
                         else
                         {
                             queue.AgentStage = Estagio.SincronizacaoDAErro;
-                            errorReturned = (List<꼻꽃>)stepReturnX.꼨();
+                            errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
                         }
 
                         break;
@@ -506,7 +506,7 @@ namespace 꼻
                                 touchDb(a.gv.꽦꽆(), queue.Stage);
                                 queue.AgentStage = Estagio.SincronizacaoDAErro;
                                 isToUpdateDatabase = true;
-                                errorReturned = (List<꼻꽃>)stepReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
                             }
                         }
 
@@ -535,7 +535,7 @@ namespace 꼻
                             {
                                 queue.AgentStage = Estagio.SincronizacaoCodigosSwiftErro;
                                 isToUpdateDatabase = true;
-                                errorReturned = (List<꼻꽃>)stepReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
                             }
                         }
 
@@ -581,7 +581,7 @@ namespace 꼻
                             else if (localReturnX.꼻() == -1L)
                             {
                                 queue.AgentStage = Estagio.AgenteRollbackErro;
-                                errorReturned = (List<꼻꽃>)localReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)localReturnX.꼨();
                                 localReturnX = touchQueueRevert(queue, dbQueueDX,
                                     true, errorReturned);
                             }
@@ -605,7 +605,7 @@ namespace 꼻
         /// local write back.
         /// </summary>
         private 꽀.ResultadoOperacao touchQueueRevert(MigrationQueue newQueue, MigrationQueue actualQueue,
-            bool isToUpdateDatabase, List<꼻꽃> errorReturned)
+            bool isToUpdateDatabase, List<ErroMigracao> errorReturned)
         {
             touchDb(a.gv.꽦꾑() + getStageDesc(newQueue.AgentStage) +
                     a.gv.꽦꼱() + getStageDesc(newQueue.Stage), Estagio.SemMigracaoCadastrada);
@@ -932,7 +932,7 @@ namespace 꼻
                     if (stage == Estagio.AgenteRollbackIniciado)
                     {
                         localReturnX.꽀(-1L);
-                        localReturnX.꽀(new List<꼻꽃>() { new 꼻꽃(a.gv.꽦꾕() + e.Message) });
+                        localReturnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꾕() + e.Message) });
                     }
                 }
             }
@@ -1170,13 +1170,13 @@ namespace 꼻
                     returnX = getLastCatalogSequence();
                     if (!returnX.꽀())
                     {
-                        returnX.꽀(new List<꼻꽃>() { new 꼻꽃(a.gv.꽦꽔()) });
+                        returnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽔()) });
                     }
                 }
             }
             else
             {
-                returnX.꽀(new List<꼻꽃>() { new 꼻꽃(a.gv.꽦꽉()) });
+                returnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽉()) });
             }
 
             return returnX;
@@ -1211,7 +1211,7 @@ namespace 꼻
         private 꽀.ResultadoOperacao RunDaSync(DestinationType destiny = DestinationType.DorleVex)
         {
             꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao(true);
-            List<꼻꽃> queueCreateTable = new List<꼻꽃>();
+            List<ErroMigracao> queueCreateTable = new List<ErroMigracao>();
             string commandText =
                 global::꽀.SelectsServico.꾈(destiny);
             dbManager.CommandModel = commandText;
@@ -1222,7 +1222,7 @@ namespace 꼻
                 {
                     returnX.꽀(false);
                     queueCreateTable.Add(
-                        new 꼻꽃(table[a.gv.꼨꽕()].ToString(),
+                        new ErroMigracao(table[a.gv.꼨꽕()].ToString(),
                             table[a.gv.꽦꼼()].ToString()));
                 }
 

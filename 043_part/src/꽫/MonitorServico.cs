@@ -342,11 +342,11 @@ HttpService1.꾈(꽫꽈.꽀());
 response = HttpService1.꽋(Valor.꽵());
 if (response.꽀() == HttpStatusCode.OK)
 {
-  꼻.꼻꾋 remoto = JsonConvert.DeserializeObject<꼻.꼻꾋>(response.꽫());
-  꼻.꼻꾋 atual = new 꼻.꼻꾋();
+  꼻.DadosSessaoSieg remoto = JsonConvert.DeserializeObject<꼻.DadosSessaoSieg>(response.꽫());
+  꼻.DadosSessaoSieg atual = new 꼻.DadosSessaoSieg();
   atual.꼣꼧 = 1;
-  string comando = ((꽷.DbEntity<꼻.꼻꾋>) atual).BuildSelect(true);
-  List<PredicateValue> parametros = ((꽷.DbEntity<꼻.꼻꾋>) atual).Parameters;
+  string comando = ((꽷.DbEntity<꼻.DadosSessaoSieg>) atual).BuildSelect(true);
+  List<PredicateValue> parametros = ((꽷.DbEntity<꼻.DadosSessaoSieg>) atual).Parameters;
   ODBCManager odbcManager = new ODBCManager()
   {
    CommandModel = comando.ToString(),
@@ -357,7 +357,7 @@ if (response.꽀() == HttpStatusCode.OK)
   {
    if (dataTable.Rows.Count > 0)
    {
-    ((꽷.DbEntity<꼻.꼻꾋>) atual).LoadFromRow(dataTable.Rows[0]);
+    ((꽷.DbEntity<꼻.DadosSessaoSieg>) atual).LoadFromRow(dataTable.Rows[0]);
     bool alterado = false;
     if (atual.꼣꽝 != remoto.꼣꽝)
     {
@@ -382,7 +382,7 @@ if (response.꽀() == HttpStatusCode.OK)
     // When no row exists, the remote values are inserted as they are, nulls included.
     atual.꼣꽝 = remoto.꼣꽝;
     atual.꼣꼜 = remoto.꼣꼜;
-    ((꽷.DbEntity<꼻.꼻꾋>) atual).Insert(this.conexao);
+    ((꽷.DbEntity<꼻.DadosSessaoSieg>) atual).Insert(this.conexao);
    }
   }
 }

@@ -1,7 +1,7 @@
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (ImportacaoContabil.ImportadorTabelaXml, through 꼻.꼻꽢): one column
+    /// Written from its caller (ImportacaoContabil.ImportadorTabelaXml, through 꼻.OrdenacaoTabelaImportada): one column
     /// of an ordering, written into the command as its name.
     /// </summary>
     public class 꽫꾏

@@ -13,7 +13,7 @@ namespace 꼻
     /// on DbEntity.
     /// </summary>
     [DbTable("BETHADBA.GESIEG_DADOS_SESSAO_COMPANY")]
-    public class 꼻꾋 : DbEntity<꼻꾋>
+    public class DadosSessaoSieg : DbEntity<DadosSessaoSieg>
     {
         [DbColumn(DbType.Number, "CHAVE", Property = DbProperty.PrimaryKey)]
         [JsonProperty("chave")]

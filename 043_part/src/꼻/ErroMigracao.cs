@@ -5,17 +5,17 @@ namespace 꼻
     /// (꽀()) and, optionally, the table it concerns (꽫(); empty when the error is not about a
     /// table). The queue log writes them as "table + separator + message".
     /// </summary>
-    public class 꼻꽃
+    public class ErroMigracao
     {
         private readonly string mensagem;
         private readonly string tabela;
 
-        public 꼻꽃(string mensagem)
+        public ErroMigracao(string mensagem)
             : this(string.Empty, mensagem)
         {
         }
 
-        public 꼻꽃(string tabela, string mensagem)
+        public ErroMigracao(string tabela, string mensagem)
         {
             this.tabela = tabela;
             this.mensagem = mensagem;

@@ -8,11 +8,11 @@ namespace 꼻
     /// imported table, from the table's primary key (which the caller has just set on the data
     /// set): one item per key column, in key order (꽀()); 꽫() tells whether there is none.
     /// </summary>
-    public class 꼻꽢
+    public class OrdenacaoTabelaImportada
     {
         private readonly List<global::꽫.꽫꾏> itens = new List<global::꽫.꽫꾏>();
 
-        public 꼻꽢(DataSet dados, string nomeTabela)
+        public OrdenacaoTabelaImportada(DataSet dados, string nomeTabela)
         {
             DataTable tabela = dados.Tables[nomeTabela];
             if (tabela != null)
