@@ -25,9 +25,9 @@ namespace 꽇
         internal int totalItens;
         internal bool haPendentes;
 
-        protected 꽋꼦 ClienteOnvio()
+        protected ClienteOnvioLancamentosContabeis ClienteOnvio()
         {
-            return (꽋꼦)꼨꾁;
+            return (ClienteOnvioLancamentosContabeis)꼨꾁;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace 꽇
     /// </summary>
     public class 꽇꼳 : 꽷.BankingTransmissaoBase
     {
-        public 꽇꼳(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.꽋꽫 cliente, 꽇꾍 log)
+        public 꽇꼳(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇꾍 log)
             : base(conexao, conexaoTransferencia, cliente, log)
         {
         }

@@ -116,7 +116,7 @@ namespace 꽇
         private GeneralReturns EnviarSocio(DataRow linha, string id)
         {
             var retorno = GeneralReturns.Error;
-            var modelo = new 꽋.꽋꾑();
+            var modelo = new 꽋.MetodosSocio();
             꽀.RespostaRestServico resposta;
             string json;
             // The row is serialized to JSON and sent with PUT. On success, the id returned by the

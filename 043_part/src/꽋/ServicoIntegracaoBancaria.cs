@@ -23,7 +23,7 @@ namespace 꽋
 
         public ServicoIntegracaoBancaria() : base()
         {
-            base.꽀(new 꽋꽫());
+            base.꽀(new ClienteIntegracaoBancaria());
             base.꽄().꽀(new global::꽀.LogGrupo());
         }
 
@@ -34,7 +34,7 @@ namespace 꽋
         protected override void 꽫()
         {
             base.꽫();
-            ((꽋꽫)base.꽄()).꽀(꽰꼛);
+            ((ClienteIntegracaoBancaria)base.꽄()).꽀(꽰꼛);
         }
 
         protected override GeneralReturns 꼻()
@@ -46,7 +46,7 @@ namespace 꽋
             {
                 // A new processor is built on every cycle, so no processor state carries over
                 // between runs.
-                ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((꽋꽫)base.꽄(), this);
+                ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((ClienteIntegracaoBancaria)base.꽄(), this);
                 servico.ConexaoIntegracao = this.ConexaoIntegracao;
                 servico.ConexaoServico = 꽰꼸;
                 // Each run is pinned to the banking people transfer table; the execution group

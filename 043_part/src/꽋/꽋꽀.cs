@@ -8,7 +8,7 @@ namespace 꽋
     /// <summary>
     /// Written from its callers (꽇꾏.cs, the Onvio companies worker, which keeps it as its action
     /// processor's builder (꽀.ControleXmlServico); TorreTro.Utilidades.MetodosContador, the accountant's JSON, and
-    /// 꽋꾑, the partner's, which derive from it): the general XML/JSON builder of the actions
+    /// MetodosSocio, the partner's, which derive from it): the general XML/JSON builder of the actions
     /// (꽷.꽷꼸) with the field helpers the JSON models use: a date text (꾈), a phone (꼨) and a
     /// list of e-mails (꽫).
     /// </summary>

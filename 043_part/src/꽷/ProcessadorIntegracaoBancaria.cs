@@ -18,7 +18,7 @@ namespace 꽷
 
         public MultiConexaoSybase ConexaoServico { get; set; }
         public MultiConexaoSybase ConexaoIntegracao { get; set; }
-        public 꽋꽫 Gerenciador { get; set; }
+        public ClienteIntegracaoBancaria Gerenciador { get; set; }
         public 꽇.꽇꾍 Registro { get; set; }
         public ParametrosIntegracao Parametros { get; set; }
         public ServicoIntegracaoBancaria Servico { get; set; }
@@ -26,7 +26,7 @@ namespace 꽷
 
         #region Construtor e Destrutor
 
-        public ProcessadorIntegracaoBancaria(꽋꽫 gerenciador, ServicoIntegracaoBancaria servico)
+        public ProcessadorIntegracaoBancaria(ClienteIntegracaoBancaria gerenciador, ServicoIntegracaoBancaria servico)
         {
             this.Registro = new 꽇.꽇꾍();
             this.Gerenciador = gerenciador;

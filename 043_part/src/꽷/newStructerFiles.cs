@@ -219,7 +219,7 @@ namespace 꽷 {
     /// </summary>
     public abstract class BankingTransmissaoBase {
         private MultiConexaoSybase conexao;
-        private 꽋.꽋꽫 cliente;
+        private 꽋.ClienteIntegracaoBancaria cliente;
         private 꽇.꽇꾍 log;
         private MultiConexaoSybase conexaoTransferencia;
 
@@ -227,14 +227,14 @@ namespace 꽷 {
 
         protected MultiConexaoSybase GetConexao() { return conexao; }
         protected void SetConexao(MultiConexaoSybase valor) { conexao = valor; }
-        protected 꽋.꽋꽫 GetCliente() { return cliente; }
-        protected void SetCliente(꽋.꽋꽫 valor) { cliente = valor; }
+        protected 꽋.ClienteIntegracaoBancaria GetCliente() { return cliente; }
+        protected void SetCliente(꽋.ClienteIntegracaoBancaria valor) { cliente = valor; }
         protected 꽇.꽇꾍 GetLog() { return log; }
         protected void SetLog(꽇.꽇꾍 valor) { log = valor; }
         protected MultiConexaoSybase GetConexaoTransferencia() { return conexaoTransferencia; }
         protected void SetConexaoTransferencia(MultiConexaoSybase valor) { conexaoTransferencia = valor; }
 
-        public BankingTransmissaoBase(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.꽋꽫 cliente, 꽇.꽇꾍 log) {
+        public BankingTransmissaoBase(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇.꽇꾍 log) {
             SetConexao(conexao);
             SetConexaoTransferencia(conexaoTransferencia);
             SetCliente(cliente);
@@ -349,7 +349,7 @@ namespace 꽷 {
         /// </summary>
         protected 꽀.ResultadoOperacao EnviarRequisicao(object conteudo, String endereco, Method metodo, JsonSerializerSettings configuracoes = null) {
             String json = configuracoes == null ? JsonConvert.SerializeObject(conteudo) : JsonConvert.SerializeObject(conteudo, configuracoes);
-            꽋.꽋꽫 cliente = GetCliente();
+            꽋.ClienteIntegracaoBancaria cliente = GetCliente();
             꽷꽰 requisicao = new 꽷꽰();
             requisicao.꽀(endereco);
             requisicao.꽫(json);

@@ -8,7 +8,7 @@ namespace 꽋
     /// integrations' API client (꽇.꽇꼷) that is given its job (꽀(ControleDestino), from 꽫.꽫꼞) and sends a
     /// banking request (꽀(꽷꽰)) with the account's token, keeping the result for 꽿().
     /// </summary>
-    public class 꽋꽫 : 꽇.꽇꼷
+    public class ClienteIntegracaoBancaria : 꽇.꽇꼷
     {
         private global::꽀.ResultadoOperacao ultimoRetorno;
 

@@ -7,7 +7,7 @@ namespace 꽋
     /// one file by its id when it is registered (꽫(id), true when the fetch succeeded). The file
     /// resource is not known: it is not in the project, so fetching fails there.
     /// </summary>
-    public class 꽋꼦 : 꽇.꽇꼷
+    public class ClienteOnvioLancamentosContabeis : 꽇.꽇꼷
     {
         public bool 꽫(string arquivoId)
         {
@@ -20,7 +20,7 @@ namespace 꽋
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽋.꽋꼦: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽋.ClienteOnvioLancamentosContabeis: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
