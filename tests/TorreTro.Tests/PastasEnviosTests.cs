@@ -11,7 +11,7 @@ using Xunit;
 // (README, "043 TorreTro").
 
 /// <summary>
-/// apiReceitaIntegra: the LGPD message repository as the Receita Integra worker (꽋.꽋꽎) runs it,
+/// apiReceitaIntegra: the LGPD message repository as the Receita Integra worker (꽋.ServicoCredenciaisReceitaIntegra) runs it,
 /// against the database stand-in (dbserviconline tables, schema 094): the credential rows it closes
 /// without calling the API, and the assessment without a CNPJ it closes with status 2.
 /// </summary>

@@ -331,7 +331,7 @@ namespace 꽀
 
             if (executionGroup == ExecutionGroup.CredenciaisReceitaIntegra)
             {
-                thread = new 꽋.꽋꽎();
+                thread = new 꽋.ServicoCredenciaisReceitaIntegra();
             }
             return thread;
         }
@@ -476,7 +476,7 @@ namespace 꽀
 
                     break;
                 case ExecutionGroup.CargaInicialBRClient:
-                    thread = new 꽋.꽋꽵();
+                    thread = new 꽋.ServicoCargaInicialBRClient();
                     break;
                 case ExecutionGroup.BankingAccountsPayable:
                     if (IsSingleThreadEnabled(connection))
@@ -490,7 +490,7 @@ namespace 꽀
 
                     break;
                 case ExecutionGroup.Monitoring:
-                    thread = new 꽋.꽋꽦();
+                    thread = new 꽋.ServicoMonitoramento();
                     break;
                 case ExecutionGroup.LancamentosContabeisContaAzul:
                     thread = new 꽋.TarefaLancamentosContabeis();
@@ -598,10 +598,10 @@ namespace 꽀
             switch (executionGroup)
             {
                 case ExecutionGroup.RestrictedESocial:
-                    thread = new 꽋.꽋꽒();
+                    thread = new 꽋.ServicoESocialRestrito();
                     break;
                 case ExecutionGroup.OfficialESocial:
-                    thread = new 꽋.꽋꼨();
+                    thread = new 꽋.ServicoESocialOficial();
                     break;
                 case ExecutionGroup.Quantum:
                     thread = new 꽇.꽇꼜();

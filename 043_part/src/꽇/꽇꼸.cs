@@ -4,7 +4,7 @@ namespace 꽇
     /// The worker IntegrationWorkerManager creates for the DeRE (DE-RE ETL) group: an integration
     /// worker (꽷.IntegrationWorker) that runs the group's actions with the DeRE components, the queue processor
     /// (TransmissorBatchDeRE: the send and the return query by the action's table) and its
-    /// transmitter (TransmissorDeREBase), registered as 꽋.꽋꽵 registers its own.
+    /// transmitter (TransmissorDeREBase), registered as 꽋.ServicoCargaInicialBRClient registers its own.
     /// </summary>
     public class 꽇꼸 : 꽷.IntegrationWorker
     {

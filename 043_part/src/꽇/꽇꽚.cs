@@ -11,7 +11,7 @@ namespace 꽇
     /// plus the command that selects the group's actions by processing type and status, as the
     /// window's action thread builds it (058 ThreadAcaoOnvio.getSelectAcoes): type 1 takes the
     /// delete-load actions, type 2 the others, type 3 every action up to a given code; a subclass
-    /// narrows the statuses (꽋꽵 takes Pending and WaitingPriorities).
+    /// narrows the statuses (ServicoCargaInicialBRClient takes Pending and WaitingPriorities).
     /// </summary>
     public class 꽇꽚 : 꽷.IntegrationWorker
     {

@@ -6,7 +6,7 @@ namespace apiReceitaIntegra.Repository
 {
     /// <summary>
     /// Base of the Receita Integra message repositories (the LGPD one). Written from its subclass: a
-    /// repository is the event processor (꽀.ProcessarAcaoServico) the Receita Integra integration worker (꽋.꽋꽎)
+    /// repository is the event processor (꽀.ProcessarAcaoServico) the Receita Integra integration worker (꽋.ServicoCredenciaisReceitaIntegra)
     /// runs for each table of its group, so processing an action, sent or received, is processing
     /// the messages of the action's table (ProcessMessages). What the worker hands the processor
     /// becomes the repository's connection, log and orchestration information before each run

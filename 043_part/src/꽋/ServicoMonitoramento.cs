@@ -6,7 +6,7 @@ namespace 꽋
     /// worker that runs the registered components over the group's pending actions) as it is.
     /// What the product's worker registered or did besides is not in the checkout.
     /// </summary>
-    public class 꽋꽦 : 꽇.꽇꽚
+    public class ServicoMonitoramento : 꽇.꽇꽚
     {
     }
 }

@@ -7,9 +7,9 @@ namespace 꽋
     /// processor is the Receita Integra LGPD message repository: it drains the pending credential
     /// updates and assisted assessments of the tables the group hands it.
     /// </summary>
-    public class 꽋꽎 : 꽇.꽇꽚
+    public class ServicoCredenciaisReceitaIntegra : 꽇.꽇꽚
     {
-        public 꽋꽎()
+        public ServicoCredenciaisReceitaIntegra()
         {
             this.꽀(new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository());
         }

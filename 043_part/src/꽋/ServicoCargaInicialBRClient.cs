@@ -7,9 +7,9 @@ namespace 꽋
     /// <summary>
     /// Classe Base dos processos de Consulta
     /// </summary>
-    public class 꽋꽵 : 꽇.꽇꽚
+    public class ServicoCargaInicialBRClient : 꽇.꽇꽚
     {
-        public 꽋꽵()
+        public ServicoCargaInicialBRClient()
         {
             // Registers this destination handler together with its source model.
             this.꽀(new 꽇꾏());

@@ -2,7 +2,7 @@ using atendimento.Enums;
 
 namespace 꽋
 {
-    internal class 꽋꽒 : 꽇.꽇꽝
+    internal class ServicoESocialRestrito : 꽇.꽇꽝
     {
         #region Métodos (methods)
 
