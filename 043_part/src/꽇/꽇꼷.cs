@@ -43,7 +43,7 @@ namespace 꽇
         /// Uploads a document file: the file goes as the form's file field, with the document id,
         /// its type suffix, the kind of transfer and the annotation as form fields, to the
         /// resource named by the last argument. The result carries the HTTP status as its code and,
-        /// when the API answered 2xx, the answer read as 꼻.꼻꼫.
+        /// when the API answered 2xx, the answer read as 꼻.RespostaUploadDocumento.
         /// </summary>
         public global::꽀.ResultadoOperacao 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
         {
@@ -69,7 +69,7 @@ namespace 꽇
             {
                 retorno.꽀(true);
                 retorno.꽀((long)GeneralReturns.Success);
-                retorno.꽀((object)(string.IsNullOrEmpty(resposta.꽫()) ? new global::꼻.꼻꼫() : JsonConvert.DeserializeObject<global::꼻.꼻꼫>(resposta.꽫())));
+                retorno.꽀((object)(string.IsNullOrEmpty(resposta.꽫()) ? new global::꼻.RespostaUploadDocumento() : JsonConvert.DeserializeObject<global::꼻.RespostaUploadDocumento>(resposta.꽫())));
             }
             else
             {

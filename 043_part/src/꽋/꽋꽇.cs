@@ -9,11 +9,11 @@ namespace 꽋
     /// </summary>
     public class 꽋꽇 : 꽇.꽇꼯
     {
-        private 꼻.꼻꽎 resultadoOperacao;
+        private 꼻.ResultadoOperacaoBancaria resultadoOperacao;
 
-        protected 꼻.꼻꽎 꽇() { return this.resultadoOperacao; }
+        protected 꼻.ResultadoOperacaoBancaria 꽇() { return this.resultadoOperacao; }
 
-        protected void 꽀(꼻.꼻꽎 value) { this.resultadoOperacao = value; }
+        protected void 꽀(꼻.ResultadoOperacaoBancaria value) { this.resultadoOperacao = value; }
 
         public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
@@ -36,7 +36,7 @@ namespace 꽋
                 // an error payload.
                 if (dsMessage.꽀() == System.Net.HttpStatusCode.OK)
                 {
-                    this.꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꽎>(dsMessage.꽫()));
+                    this.꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.ResultadoOperacaoBancaria>(dsMessage.꽫()));
                 }
                 else
                 {

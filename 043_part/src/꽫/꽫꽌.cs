@@ -27,7 +27,7 @@ namespace 꽫
             return new 꽫꽌(modelo, conexao);
         }
 
-        public GeneralReturns 꽀(global::꼻.꼻꽎 resultado)
+        public GeneralReturns 꽀(global::꼻.ResultadoOperacaoBancaria resultado)
         {
             ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
             comando.AddArgumentsValue("STATUS", (int)resultado.꼣꽄);

@@ -45,7 +45,7 @@ namespace 꽷
         /// RegistrarTransferencia and gv_AtualizarReferenciaPastaDranenex build their URIs from it,
         /// so before any upload has succeeded they have no document to work with.
         /// </summary>
-        private 꼻.꼻꼫 uploadedDocument;
+        private 꼻.RespostaUploadDocumento uploadedDocument;
 
         public 꽷꽺(꽇.꽇꼷 apiDranenexOperations, 꽀.LogGrupo logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
             , int iDestination) : base(iDestination)
@@ -610,9 +610,9 @@ namespace 꽷
                 {
                     try
                     {
-                        if (oReturn.꼨() is 꼻.꼻꼫 variable)
+                        if (oReturn.꼨() is 꼻.RespostaUploadDocumento variable)
                         {
-                            variable = (꼻.꼻꼫)oReturn.꼨();
+                            variable = (꼻.RespostaUploadDocumento)oReturn.꼨();
                             uploadedDocument = variable;
                         }
 

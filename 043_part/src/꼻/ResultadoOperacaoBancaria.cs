@@ -5,7 +5,7 @@ namespace 꼻
     /// result an OK answer carries; the caller reads its status (꼣꽄). The JSON name is not known,
     /// so the property keeps the caller's name.
     /// </summary>
-    public class 꼻꽎
+    public class ResultadoOperacaoBancaria
     {
         public atendimento.Enums.OperationStatus 꼣꽄 { get; set; }
     }

@@ -6,15 +6,15 @@ namespace 꼻
     /// the platform's base address, its content id and its folder id. The JSON names of the
     /// answer are not known, so the properties keep the callers' names.
     /// </summary>
-    public class 꼻꼫
+    public class RespostaUploadDocumento
     {
-        public 꼻꼫Documento 꼣꽡 { get; set; }
+        public DocumentoUpload 꼣꽡 { get; set; }
     }
 
     /// <summary>
-    /// The stored document of an upload answer (꼻꼫).
+    /// The stored document of an upload answer (RespostaUploadDocumento).
     /// </summary>
-    public class 꼻꼫Documento
+    public class DocumentoUpload
     {
         public string 꼣꽯 { get; set; }
 
