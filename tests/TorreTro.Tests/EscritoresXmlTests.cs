@@ -57,13 +57,13 @@ public class EscritoresXmlTests
 }
 
 /// <summary>
-/// The ApiFolha worker (꽇.꽇꼤): each pass runs the payroll-entry import (PayrollEntryImporter.Import),
+/// The ApiFolha worker (꽇.GrupoExecucaoApiFolha): each pass runs the payroll-entry import (PayrollEntryImporter.Import),
 /// which stops at its first hidden-table read (its documents' query) and goes to the group's log.
 /// </summary>
 [Collection("TorreTro")]
 public class ApiFolhaTests
 {
-    sealed class Trabalhador : 꽇.꽇꼤
+    sealed class Trabalhador : 꽇.GrupoExecucaoApiFolha
     {
         public void Passar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao, ExecutionGroup grupo)
         {

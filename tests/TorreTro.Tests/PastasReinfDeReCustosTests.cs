@@ -13,7 +13,7 @@ using Xunit;
 // operation log, the daily cleanups, the Iceberg timeline rows) reads its SQL, names and addresses
 // from the hidden tables and stops there (README, "043 TorreTro").
 
-/// <summary>ReinfTransfer: the transfer handler the EfdReinf group's worker (꽇.꽇꽁) runs each action through.</summary>
+/// <summary>ReinfTransfer: the transfer handler the EfdReinf group's worker (꽇.GrupoExecucaoReinf) runs each action through.</summary>
 public class ReinfTransferTests
 {
     private static ReinfTransfer.ReinfTransferHandler Manipulador(TransferTables tabela, bool parado)
@@ -43,7 +43,7 @@ public class ReinfTransferTests
     }
 }
 
-/// <summary>FrameworkTecnologia: the DeRE queue processor the DeRE group's worker (꽇.꽇꼸) runs each action through.</summary>
+/// <summary>FrameworkTecnologia: the DeRE queue processor the DeRE group's worker (꽇.GrupoExecucaoDeRE) runs each action through.</summary>
 public class TransmissaoDeReTests
 {
     private static FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE Processador(TransferTables tabela, bool doWorkflow)

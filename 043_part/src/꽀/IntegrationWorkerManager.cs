@@ -394,7 +394,7 @@ namespace 꽀
                     thread = new 꽋.ServicoIntegracaoBancaria();
                     break;
                 case ExecutionGroup.OnvioMigrationSync:
-                    thread = new 꽇.꽇꽓();
+                    thread = new 꽇.GrupoExecucaoOnvioMigrationSync();
                     break;
                 case ExecutionGroup.Costs:
                     // Cases that read the setting pick the first class when it is true and the
@@ -530,11 +530,11 @@ namespace 꽀
             global::꽫.ThreadAcaoBase thread = null;
             if (executionGroup == ExecutionGroup.Operations)
             {
-                thread = new 꽇.꽇꽠();
+                thread = new 꽇.GrupoExecucaoOperations();
             }
             else
             {
-                thread = new 꽇.꽇꼽();
+                thread = new 꽇.GrupoExecucaoFilaEnvio();
             }
             return thread;
         }
@@ -545,7 +545,7 @@ namespace 꽀
         /// <returns> Returns an instance of the thread. </returns>
         private global::꽫.ThreadAcaoBase GetReinfThread()
         {
-            return new 꽇.꽇꽁();
+            return new 꽇.GrupoExecucaoReinf();
         }
 
         /// <summary>
@@ -554,7 +554,7 @@ namespace 꽀
         /// <returns> Returns an instance of the thread. </returns>
         private global::꽫.ThreadAcaoBase GetDeReThread()
         {
-            return new 꽇.꽇꼸();
+            return new 꽇.GrupoExecucaoDeRE();
         }
 
         /// <summary>
@@ -604,19 +604,19 @@ namespace 꽀
                     thread = new 꽋.ServicoESocialOficial();
                     break;
                 case ExecutionGroup.Quantum:
-                    thread = new 꽇.꽇꼜();
+                    thread = new 꽇.GrupoExecucaoQuantum();
                     break;
                 case ExecutionGroup.BankingBaixaParcelaNF:
-                    thread = new 꽇.꽇꼡();
+                    thread = new 꽇.GrupoExecucaoBankingBaixaParcelaNF();
                     break;
                 case ExecutionGroup.ApiFolha:
-                    thread = new 꽇.꽇꼤();
+                    thread = new 꽇.GrupoExecucaoApiFolha();
                     break;
                 case ExecutionGroup.MonitorSindical:
-                    thread = new 꽇.꽇꽙();
+                    thread = new 꽇.GrupoExecucaoMonitorSindical();
                     break;
                 case ExecutionGroup.ContratacaoDominioIA:
-                    thread = new 꽇.꽇꾀();
+                    thread = new 꽇.GrupoExecucaoContratacaoDominioIA();
                     break;
                 // Any group not listed falls back to the same worker class used for AuditorAsis.
                 default:

@@ -6,7 +6,7 @@ using atendimento.Enums;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽇.꽇꼽 in 꽇꼽.cs, the send-queue worker; IntegrationWorkerManager
+    /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs, the send-queue worker; IntegrationWorkerManager
     /// creates that one as a 꽫.ThreadAcaoBase worker): the base of a worker that sends a queue of transfer
     /// actions. Its pass (꼻()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
     /// when the core asked for it (꾑꼦, set when a send must wait before its next attempt), else

@@ -17,7 +17,7 @@ using 꽷;
 
 namespace 꽇
 {
-	public class 꽇꽙 : IntegrationWorker
+	public class GrupoExecucaoMonitorSindical : IntegrationWorker
 	{
 		private MultiConexaoSybase conexao;
 
@@ -47,7 +47,7 @@ namespace 꽇
 			interrompido = valor;
 		}
 
-		public 꽇꽙()
+		public GrupoExecucaoMonitorSindical()
 		{
 			verificador = new 꼻꼵();
 			tarefas = new List<Task>();

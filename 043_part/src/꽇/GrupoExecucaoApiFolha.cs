@@ -13,7 +13,7 @@ using 꽷;
 
 namespace 꽇
 {
-	public class 꽇꼤 : IntegrationWorker
+	public class GrupoExecucaoApiFolha : IntegrationWorker
 	{
 		private MultiConexaoSybase conexao;
 
@@ -29,7 +29,7 @@ namespace 꽇
 			conexao = valor;
 		}
 
-		public 꽇꼤()
+		public GrupoExecucaoApiFolha()
 		{
 			verificador = new 꼻꼵();
 		}

@@ -16,7 +16,7 @@ namespace 꽇
     /// unpacked if needed, parsed and saved inside a transaction. One failing row is logged and
     /// does not stop the rest.
     /// </summary>
-    public class 꽇꼡 : 꽷.IntegrationWorker
+    public class GrupoExecucaoBankingBaixaParcelaNF : 꽷.IntegrationWorker
     {
         protected override bool 꽷()
         {

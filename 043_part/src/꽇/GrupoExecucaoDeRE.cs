@@ -6,9 +6,9 @@ namespace 꽇
     /// (TransmissorBatchDeRE: the send and the return query by the action's table) and its
     /// transmitter (TransmissorDeREBase), registered as 꽋.ServicoCargaInicialBRClient registers its own.
     /// </summary>
-    public class 꽇꼸 : 꽷.IntegrationWorker
+    public class GrupoExecucaoDeRE : 꽷.IntegrationWorker
     {
-        public 꽇꼸()
+        public GrupoExecucaoDeRE()
         {
             this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE());
             this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase());

@@ -1,11 +1,11 @@
 namespace 꽇
 {
     /// <summary>
-    /// The worker IntegrationWorkerManager creates for the OnvioMigrationSync group, written from that caller:
+    /// The worker IntegrationWorkerManager creates for the Operations group, written from that caller:
     /// an integration worker (꽷.IntegrationWorker) that runs the group's actions with the default processor and
     /// service client; the group's own components are not in the checkout.
     /// </summary>
-    public class 꽇꽓 : 꽷.IntegrationWorker
+    public class GrupoExecucaoOperations : 꽷.IntegrationWorker
     {
     }
 }

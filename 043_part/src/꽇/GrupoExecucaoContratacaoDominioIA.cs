@@ -11,7 +11,7 @@ namespace 꽇
     /// (IConfiguracaoAcao, minutes, stretched by the action after consecutive failures). Between passes
     /// a multi-user worker sleeps that interval (a stop wakes it); a mono-user one hands its turn back.
     /// </summary>
-    public class 꽇꾀 : 꽷.IntegrationWorker, atendimento.Domain.IHelper, TorreTro.Acoes.IConfiguracaoAcao
+    public class GrupoExecucaoContratacaoDominioIA : 꽷.IntegrationWorker, atendimento.Domain.IHelper, TorreTro.Acoes.IConfiguracaoAcao
     {
         private readonly TorreTro.Acoes.DominioVigenciaAcao acao = new TorreTro.Acoes.DominioVigenciaAcao();
         private int intervalo = 60;

@@ -6,9 +6,9 @@ namespace 꽇
     /// transfer handler (ReinfTransferHandler: the send and the return query by the action's table)
     /// and its transmitter (ReinfTransmitter), registered as 꽋.ServicoCargaInicialBRClient registers its own.
     /// </summary>
-    public class 꽇꽁 : 꽷.IntegrationWorker
+    public class GrupoExecucaoReinf : 꽷.IntegrationWorker
     {
-        public 꽇꽁()
+        public GrupoExecucaoReinf()
         {
             this.꽀(new global::ReinfTransfer.ReinfTransferHandler());
             this.꽀(new global::ReinfTransfer.ReinfTransmitter());
