@@ -481,7 +481,7 @@ namespace 꽀
                 case ExecutionGroup.BankingAccountsPayable:
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽇.꽇꽚();
+                        thread = new 꽇.ThreadAcaoOnvioServico();
                     }
                     else
                     {
@@ -499,7 +499,7 @@ namespace 꽀
                 default:
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽇.꽇꽚();
+                        thread = new 꽇.ThreadAcaoOnvioServico();
                     }
                     else
                     {

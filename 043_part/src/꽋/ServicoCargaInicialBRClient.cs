@@ -7,7 +7,7 @@ namespace 꽋
     /// <summary>
     /// Classe Base dos processos de Consulta
     /// </summary>
-    public class ServicoCargaInicialBRClient : 꽇.꽇꽚
+    public class ServicoCargaInicialBRClient : 꽇.ThreadAcaoOnvioServico
     {
         public ServicoCargaInicialBRClient()
         {

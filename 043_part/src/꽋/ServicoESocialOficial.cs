@@ -2,7 +2,7 @@ using atendimento.Enums;
 
 namespace 꽋
 {
-    internal class ServicoESocialOficial : 꽇.꽇꽝
+    internal class ServicoESocialOficial : 꽇.ESocialThreadServico
     {
         #region Métodos (methods)
 

@@ -9,7 +9,7 @@ namespace 꽋
     /// Aumenta o intervalo entre ciclos (backoff) quando o remoto não tem novos documentos,
     /// limitado ao intervalo máximo.
     /// </summary>
-    public class TarefaLancamentosContabeis : global::꽇.꽇꽚
+    public class TarefaLancamentosContabeis : global::꽇.ThreadAcaoOnvioServico
     {
         /// <summary>
         /// Each backoff level adds 10 to the base interval, capped at 60.

@@ -1,6 +1,6 @@
 namespace 꽋
 {
-    public class 꽋꾅 : 꽇.꽇꽚
+    public class 꽋꾅 : 꽇.ThreadAcaoOnvioServico
     {
       
         public 꽋꾅()

@@ -4,7 +4,7 @@ using ConexoesDBODBC.Util;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (꽇.꽇꽝 in 꽇꽝.cs, the eSocial worker's pass): the eSocial events
+    /// Written from its caller (꽇.ESocialThreadServico in ESocialThreadServico.cs, the eSocial worker's pass): the eSocial events
     /// processor of one pass, built with the worker's own connection, the job's connection, the
     /// flavour's settings (꽫꽩) and the worker; 꾈() runs the pass. What it sends and how is not
     /// in the checkout: its command is not in the project, so the pass fails

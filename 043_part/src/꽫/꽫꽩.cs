@@ -3,7 +3,7 @@ using atendimento.Enums;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its callers (ServicoESocialOficial in ServicoESocialOficial.cs, ServicoESocialRestrito in ServicoESocialRestrito.cs, 꽇.꽇꽝 in 꽇꽝.cs): the settings
+    /// Written from its callers (ServicoESocialOficial in ServicoESocialOficial.cs, ServicoESocialRestrito in ServicoESocialRestrito.cs, 꽇.ESocialThreadServico in ESocialThreadServico.cs): the settings
     /// of an eSocial worker (official or restricted): its group (read back by 꽀(), whose number
     /// names the worker's connection), its transfer table, two texts the flavour sets (꽫(string),
     /// 꽀(string)), the flavour's environment (꽀(int): 2 official, 1 restricted) and the working

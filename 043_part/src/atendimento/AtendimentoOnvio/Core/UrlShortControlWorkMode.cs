@@ -7,11 +7,11 @@ namespace atendimento.AtendimentoOnvio.Core
 {
     /// <summary>
     /// Base of the URL-short workers (the window's ThreadAcaoOnvioAssincrono): the integration
-    /// worker 꽇.꽇꽚 that runs its registered processor and client over the group's pending
+    /// worker 꽇.ThreadAcaoOnvioServico that runs its registered processor and client over the group's pending
     /// actions, under the names these callers use. It runs while IsEnabled says its robot may work
     /// (꽷.IntegrationWorker's pre-check); the pending query is the worker's, narrowed by the subclass.
     /// </summary>
-    public abstract class UrlShortControlWorkMode : 꽇.꽇꽚
+    public abstract class UrlShortControlWorkMode : 꽇.ThreadAcaoOnvioServico
     {
         protected MultiConexaoSybase _sybaseConnection
         {

@@ -13,7 +13,7 @@ namespace 꽇
     /// delete-load actions, type 2 the others, type 3 every action up to a given code; a subclass
     /// narrows the statuses (ServicoCargaInicialBRClient takes Pending and WaitingPriorities).
     /// </summary>
-    public class 꽇꽚 : 꽷.IntegrationWorker
+    public class ThreadAcaoOnvioServico : 꽷.IntegrationWorker
     {
         protected virtual ODBCManager 꽫(int parametro, long identificador = 0)
         {

@@ -4,7 +4,7 @@ using System;
 
 namespace 꽇
 {
-    public class 꽇꽝 : 꽷.IntegrationWorker
+    public class ESocialThreadServico : 꽷.IntegrationWorker
     {
         #region Campos (fields) e Propriedades (properties)
 
