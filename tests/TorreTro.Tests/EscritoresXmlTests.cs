@@ -3,12 +3,12 @@ using System.Net;
 using atendimento.Enums;
 using Xunit;
 
-// Namespace 꽇 (API clients, answer readers): how the answer of a send is read (꽇꽔) and
-// how an error answer becomes the job's result (꽇꼷's CheckServerResponse counterpart). Both run
+// Namespace 꽇 (API clients, answer readers): how the answer of a send is read (LeitorRespostaApi) and
+// how an error answer becomes the job's result (AtendimentoOnvioMethods's CheckServerResponse counterpart). Both run
 // without the hidden table and without a server.
 public class EscritoresXmlTests
 {
-    sealed class ClienteTeste : 꽇.꽇꼷
+    sealed class ClienteTeste : 꽇.AtendimentoOnvioMethods
     {
         public GeneralReturns Ler(HttpStatusCode status, string corpo)
         {
@@ -32,7 +32,7 @@ public class EscritoresXmlTests
     [Fact]
     public void LeitorDeRespostasGuardaAMensagem()
     {
-        꽇.꽇꽔 leitor = new 꽇.꽇꽔();
+        꽇.LeitorRespostaApi leitor = new 꽇.LeitorRespostaApi();
 
         Assert.True(leitor.꽀("{\"message\":\"processado\",\"id\":3}"));
         Assert.True(leitor.꽫());
@@ -49,7 +49,7 @@ public class EscritoresXmlTests
     [Fact]
     public void RespostaIlegivelFalha()
     {
-        꽇.꽇꽔 leitor = new 꽇.꽇꽔();
+        꽇.LeitorRespostaApi leitor = new 꽇.LeitorRespostaApi();
         Assert.False(leitor.꽀("isto não é json {"));
         Assert.False(leitor.꽫());
         Assert.Equal(string.Empty, leitor.꼻());

@@ -15,7 +15,7 @@ namespace 꼻
         
         private 꽀.ControleDestino _ws;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _cn;
-        private 꽇.꽇꼷 _uc;
+        private 꽇.AtendimentoOnvioMethods _uc;
         private 꽷.꽷꽁 _log;
         private 꽀.LogGrupo _us;
         #endregion
@@ -24,7 +24,7 @@ namespace 꼻
 
         public 꼻꼻(꽀.ControleDestino pWs,
                     ConexoesDBODBC.Sybase.MultiConexaoSybase pCn,
-                    꽇.꽇꼷 pUC,
+                    꽇.AtendimentoOnvioMethods pUC,
                     꽀.LogGrupo pUs,
                     꽷.꽷꽁 pLog)
         {

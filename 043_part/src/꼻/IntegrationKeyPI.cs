@@ -17,7 +17,7 @@ namespace 꼻
 
         private 꽀.ControleDestino _ws;
         private MultiConexaoSybase _cn;
-        private 꽇.꽇꼷 _uc;
+        private 꽇.AtendimentoOnvioMethods _uc;
         private 꽷.꽷꽁 _log;
         private 꽀.LogGrupo _us;
 
@@ -27,7 +27,7 @@ namespace 꼻
 
         public 꼻꼨(꽀.ControleDestino pWs,
                      MultiConexaoSybase pCn,
-                     꽇.꽇꼷 pUC,
+                     꽇.AtendimentoOnvioMethods pUC,
                      꽀.LogGrupo pUs,
                      꽷.꽷꽁 pLog)
 

@@ -19,7 +19,7 @@ namespace 꼻
     {
         private 꽀.ControleDestino oLogEvents;
         private MultiConexaoSybase mcDB;
-        private 꽇.꽇꼷 CallROrchestrator;
+        private 꽇.AtendimentoOnvioMethods CallROrchestrator;
         private 꽀.LogGrupo oParameters;
         private 꽷.꽷꽁 oParCastIDService;
 
@@ -27,7 +27,7 @@ namespace 꼻
         
         private const string Gs_nfeNS = "http://www.portalfiscal.inf.br/nfe";
 
-        public XmlNotaImporter(꽀.ControleDestino logEvents, MultiConexaoSybase database, 꽇.꽇꼷 orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
+        public XmlNotaImporter(꽀.ControleDestino logEvents, MultiConexaoSybase database, 꽇.AtendimentoOnvioMethods orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
         {
             oLogEvents = logEvents;
             mcDB = database;

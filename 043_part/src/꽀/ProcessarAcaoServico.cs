@@ -28,7 +28,7 @@ namespace 꽀
         public global::꽷.꽷꼭 꼨꽂;
         public global::꽷.꽷꾁 꼨꽑;
         public ControleXmlServico 꼨꽛;
-        public global::꽇.꽇꽔 꼨꾄;
+        public global::꽇.LeitorRespostaApi 꼨꾄;
 
         /// <summary>The action as the Onvio processors use it.</summary>
         protected global::꽷.꽷꽁 꽷()

@@ -441,7 +441,7 @@ namespace 꽇
 
             try
             {
-                꽇꼷 credentialSource = new 꽇꼷();
+                AtendimentoOnvioMethods credentialSource = new AtendimentoOnvioMethods();
                 꽀.ResultadoOperacao credentialResult = credentialSource.꾅();
 
                 if (credentialResult.꽀())

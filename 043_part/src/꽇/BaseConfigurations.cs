@@ -13,7 +13,7 @@ namespace 꽇
             this.꼨꽑 = new 꽷꾁();
             this.꼨꽂 = new 꽷꼭();
             this.꼨꽛 = new 꽷꼸();
-            this.꼨꾄 = new 꽇꽔();
+            this.꼨꾄 = new LeitorRespostaApi();
         }
     }
 }

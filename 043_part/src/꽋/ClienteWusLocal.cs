@@ -15,7 +15,7 @@ using atendimento.Enums;
 
 namespace 꽋
 {
-    public class 꽋꽋 : 꽇.꽇꼷
+    public class 꽋꽋 : 꽇.AtendimentoOnvioMethods
     {
         private 꽷꽧 clientePrincipal;
         private 꽷꽧 clienteSecundario;

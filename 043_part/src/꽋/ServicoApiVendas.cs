@@ -7,7 +7,7 @@ using 꽷;
 namespace 꽋
 {
     /// <summary>Chamadas autenticadas a API de vendas, com renovacao do token em 401.</summary>
-    public class ServicoApiVendas : 꽇.꽇꼷
+    public class ServicoApiVendas : 꽇.AtendimentoOnvioMethods
     {
         /// <summary>
         /// Nested result objects: the outer one carries the token, and the inner one carries the

@@ -5,7 +5,7 @@ using 꽫;
 
 namespace 꽋
 {
-    public class 꽋꽰 : 꽇.꽇꼷
+    public class 꽋꽰 : 꽇.AtendimentoOnvioMethods
     {
         protected override void 꽀(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.꽷꽂 account)
         {

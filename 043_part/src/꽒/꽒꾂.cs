@@ -695,7 +695,7 @@ namespace 꽒
             // Callers must dispose the returned client.
             HttpClient cliente = new HttpClient(manipulador);
             cliente.Timeout = TempoLimiteHttp;
-            global::꽇.꽇꼷 resolvedor = new global::꽇.꽇꼷();
+            global::꽇.AtendimentoOnvioMethods resolvedor = new global::꽇.AtendimentoOnvioMethods();
             ((global::꽫.꽫꼞)resolvedor).꽀(꽫());
             // Passes true once any earlier configuration attempt failed. This lets the resolver
             // take a different path on retries.

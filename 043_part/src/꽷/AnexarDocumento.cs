@@ -21,11 +21,11 @@ namespace 꽷
         private const string ChaveTokenUds = "UDSLongToken";
 
         private readonly 꽀.LogGrupo _log;
-        private readonly 꽇.꽇꼷 _api;
+        private readonly 꽇.AtendimentoOnvioMethods _api;
         private readonly 꽷꽁 _sessao;
         private readonly MultiConexaoSybase _conexao;
 
-        public 꽷꼤(꽀.LogGrupo log, 꽇.꽇꼷 api, 꽷꽁 sessao, MultiConexaoSybase conexao,
+        public 꽷꼤(꽀.LogGrupo log, 꽇.AtendimentoOnvioMethods api, 꽷꽁 sessao, MultiConexaoSybase conexao,
             int codigo) : base(codigo)
         {
             this._log = log;

@@ -16,7 +16,7 @@ namespace 꽷
         private const int AtrasoQuartaTentativa = 3600;
         private 꽀.ControleDestino variaveisGlobais;
         private MultiConexaoSybase multiConexao;
-        private 꽇.꽇꼷 orientacoesProcessamento;
+        private 꽇.AtendimentoOnvioMethods orientacoesProcessamento;
         private 꽷꽁 requisicao;
         private 꽀.LogGrupo logger;
         private 꽀.ControleDestino ObterVariaveisGlobais()
@@ -39,12 +39,12 @@ namespace 꽷
             multiConexao = valor;
         }
 
-        private 꽇.꽇꼷 ObterOrientacoesProcessamento()
+        private 꽇.AtendimentoOnvioMethods ObterOrientacoesProcessamento()
         {
             return orientacoesProcessamento;
         }
 
-        private void DefinirOrientacoesProcessamento(꽇.꽇꼷 valor)
+        private void DefinirOrientacoesProcessamento(꽇.AtendimentoOnvioMethods valor)
         {
             orientacoesProcessamento = valor;
         }
@@ -69,7 +69,7 @@ namespace 꽷
             logger = valor;
         }
 
-        public 꽷꽏(꽀.ControleDestino oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.꽇꼷 oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
+        public 꽷꽏(꽀.ControleDestino oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.AtendimentoOnvioMethods oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
             꽷꽁 requestPar)
         {
             DefinirVariaveisGlobais(oVariaveisGlobaisPar);

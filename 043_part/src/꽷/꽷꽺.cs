@@ -23,7 +23,7 @@ namespace 꽷
     /// </summary>
     public class 꽷꽺 : 꼻.꼻꼺
     {
-        private readonly 꽇.꽇꼷 dranenexApi;
+        private readonly 꽇.AtendimentoOnvioMethods dranenexApi;
         private readonly 꽀.LogGrupo logger;
         private readonly 꽷꽁 document;
         private readonly MultiConexaoSybase connectionLayer;
@@ -47,7 +47,7 @@ namespace 꽷
         /// </summary>
         private 꼻.RespostaUploadDocumento uploadedDocument;
 
-        public 꽷꽺(꽇.꽇꼷 apiDranenexOperations, 꽀.LogGrupo logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
+        public 꽷꽺(꽇.AtendimentoOnvioMethods apiDranenexOperations, 꽀.LogGrupo logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
             , int iDestination) : base(iDestination)
         {
             this.dranenexApi = apiDranenexOperations;

@@ -3,7 +3,7 @@ namespace 꽷
     public class 꽷꾄 : 꽀.ProcessarAcaoServico
     {
         protected 꽷꽁 꽷() => (꽷꽁)this.꼨꽅;
-        protected 꽇.꽇꼷 꽇() => (꽇.꽇꼷)this.꼨꾁;
+        protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.꼨꾁;
         protected 꽷꼭 꽋() => (꽷꼭)this.꼨꽂;
         public 꽷꾄()
         {
@@ -251,8 +251,8 @@ namespace 꽷
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request
-                // created (꽇.꽇꼷.UltimoRecursoCriado); the name 꼲() is the client's log here.
-                string encontro = ((global::꽇.꽇꼷)this.꽇()).UltimoRecursoCriado();
+                // created (꽇.AtendimentoOnvioMethods.UltimoRecursoCriado); the name 꼲() is the client's log here.
+                string encontro = ((global::꽇.AtendimentoOnvioMethods)this.꽇()).UltimoRecursoCriado();
                 꽀.ResultadoOperacao payload;
                 if (!string.IsNullOrEmpty(encontro))
                 {
@@ -714,7 +714,7 @@ namespace 꽷
                     if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                     {
                         this.꼨꼛.꽀(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                        var objWSGlobal = this.꼨꾄 as 꽇.꽇꽔;
+                        var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
                             objWSGlobal.꽀(this.꽇());
@@ -769,7 +769,7 @@ namespace 꽷
                 eGeneralReturn = this.꽇().꽀(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    var objWSGlobal2 = this.꼨꾄 as 꽇.꽇꽔;
+                    var objWSGlobal2 = this.꼨꾄 as 꽇.LeitorRespostaApi;
                     if (objWSGlobal2 != null)
                     {
                         objWSGlobal2.꽀(this.꽇());
@@ -841,7 +841,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.EventLogServico.꼨꼮;
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.꽇꼷)this.꽇(), this.꼨꼛, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
             if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.EventLogServico.꼨꾗)
@@ -864,7 +864,7 @@ namespace 꽷
                     eGeneralReturn = nextCarrousselProcessor.ExportXmlFile();
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
-                        var objWSGlobal = this.꼨꾄 as 꽇.꽇꽔;
+                        var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
                             this.꼨꼛.꽀(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
@@ -916,7 +916,7 @@ namespace 꽷
         }
         private object GetNextCarrousselValue()
         {
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.꽇꼷)this.꽇(), this.꼨꼛, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
             return nextCarrousselProcessor.LoadMulticastParameters();
         }
         private atendimento.Enums.GeneralReturns SendOnvioMessenger()
@@ -1127,7 +1127,7 @@ namespace 꽷
         {
             try
             {
-                var xmlExtractor = this.꼨꾄 as 꽇.꽇꽔;
+                var xmlExtractor = this.꼨꾄 as 꽇.LeitorRespostaApi;
                 if (xmlExtractor != null)
                 {
                     xmlExtractor.꽀(this.꽇());

@@ -6,15 +6,15 @@ namespace 꽇
 {
     /// <summary>
     /// The reader of the API's answers that an action processor (꽀.ProcessarAcaoServico's 꼨꾄) keeps: it is given the
-    /// API client of the job (꽀(꽇꼷)), reads the answer of each send (꽀(string): false when the
+    /// API client of the job (꽀(AtendimentoOnvioMethods)), reads the answer of each send (꽀(string): false when the
     /// answer cannot be read, which turns a successful send into an error), tells whether the last
     /// answer was read (꽫()), and gives the message the last answer carried (꼻(), empty when
     /// none: the normal request then goes ahead).
     /// Written from its callers (꽷.꽷꾄, BaseConfigurations); 꽷.꽷꼛 derives from it.
     /// </summary>
-    public class 꽇꽔
+    public class LeitorRespostaApi
     {
-        private 꽇꼷 api;
+        private AtendimentoOnvioMethods api;
         private bool lida;
         private string mensagem = string.Empty;
 
@@ -22,7 +22,7 @@ namespace 꽇
         public string 꼻() { return this.mensagem; }
 
         /// <summary>The API client of the job the answers come from.</summary>
-        public void 꽀(꽇꼷 api) { this.api = api; }
+        public void 꽀(AtendimentoOnvioMethods api) { this.api = api; }
 
         /// <summary>The last answer was read.</summary>
         public bool 꽫() { return this.lida; }

@@ -16,7 +16,7 @@ namespace 꽇
     /// hold. Where the API is (its address and the job's resource) is
     /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
-    public class 꽇꼷 : 꽷.꽷꽞
+    public class AtendimentoOnvioMethods : 꽷.꽷꽞
     {
         /// <summary>Times a 503 answer is sent again before the job gives up for this cycle.</summary>
         private const int TentativasIndisponivel = 3;
@@ -306,7 +306,7 @@ namespace 꽇
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽇.꽇꼷: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽇.AtendimentoOnvioMethods: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
