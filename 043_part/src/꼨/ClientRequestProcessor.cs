@@ -48,7 +48,7 @@ namespace 꼨
             processed = false;
             try
             {
-                꽇.꽇꼬 message = JsonConvert.DeserializeObject<꽇.꽇꼬>(json);
+                꽇.DocumentoAvaliacao message = JsonConvert.DeserializeObject<꽇.DocumentoAvaliacao>(json);
                 if (!this.RequestExists(message.꼳꾊.꽯꼲, connection))
                 {
                     string clientCode = this.FindClientCode(message.꼳꾊.꽯꽷, connection);

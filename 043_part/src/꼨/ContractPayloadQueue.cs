@@ -18,7 +18,7 @@ namespace 꼨
             {
                 // The existence check and insert share one transaction so a duplicate GUID is not
                 // inserted twice by this path.
-                꽇.꽇꾎 payload = Newtonsoft.Json.JsonConvert.DeserializeObject<꽇.꽇꾎>(result);
+                꽇.DocumentoContrato payload = Newtonsoft.Json.JsonConvert.DeserializeObject<꽇.DocumentoContrato>(result);
 
                 multiConexaoSybase.BeginTransaction();
 
@@ -87,7 +87,7 @@ namespace 꼨
                 // The last-date update and the contract work commit or roll back together.
                 multiConexaoSybase.BeginTransaction();
 
-                꽇.꽇꾎 payload = Newtonsoft.Json.JsonConvert.DeserializeObject<꽇.꽇꾎>(result);
+                꽇.DocumentoContrato payload = Newtonsoft.Json.JsonConvert.DeserializeObject<꽇.DocumentoContrato>(result);
                 BenefitContractRepository payloadConfirmacaoBD = new BenefitContractRepository(payload.꼳꽤.꼮꼟, multiConexaoSybase);
                 ContractLastDateRepository.GetInstance().UpdateLastDate(payload.꼳꽤.꼮꾒, multiConexaoSybase, true);
 

@@ -50,7 +50,7 @@ namespace 꼨 {
         public bool ImportEvents(string json, MultiConexaoSybase connection) {
             try {
                 DateTime lastSyncDate = GetLastSyncDate(connection);
-                var payload = JsonConvert.DeserializeObject<꽇.꽇꾌>(json);
+                var payload = JsonConvert.DeserializeObject<꽇.DocumentoEventosImportacao>(json);
                 // An event is new only if it is strictly later than the stored date minus 30
                 // minutes.
                 var newEvents = payload.꼳꾂.꽯꼽.Where(e => e.꽯꽝 > lastSyncDate);

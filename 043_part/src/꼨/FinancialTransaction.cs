@@ -893,7 +893,7 @@ namespace 꽇 {
     /// <summary>
     /// Message wrapper whose payload is serialized under the JSON key "content".
     /// </summary>
-    public class TransactionContentMessage : 꽇꾂 {
+    public class TransactionContentMessage : DocumentoBase {
 
         private 꼨.꼨꾊 content;
 

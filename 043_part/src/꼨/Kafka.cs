@@ -241,7 +241,7 @@ namespace 꽇
     /// <summary>
     /// Wraps a consent event under a "content" field.
     /// </summary>
-    public class 꽇꽭 : 꽇꾂
+    public class DocumentoConsentimento : DocumentoBase
     {
         private 꼨.꼨꼤 content;
 

@@ -54,7 +54,7 @@ namespace 꼨 {
         /// Upserts one row per step: the row is created when the lookup finds none.
         /// </summary>
         private void UpdateSteps(string json, MultiConexaoSybase connection, string targetColumn, string otherColumn) {
-            꽇.꽇꽳 steps = JsonConvert.DeserializeObject<꽇.꽇꽳>(json);
+            꽇.DocumentoPassosManifesto steps = JsonConvert.DeserializeObject<꽇.DocumentoPassosManifesto>(json);
 
             string tableName = a.gv.꼥꼢();
 

@@ -30,7 +30,7 @@ namespace 꼨
 
             try
             {
-                global::꽇.꽇꾄 dados = JsonConvert.DeserializeObject<global::꽇.꽇꾄>(json);
+                global::꽇.DocumentoPedidoTransporte dados = JsonConvert.DeserializeObject<global::꽇.DocumentoPedidoTransporte>(json);
 
                 // The two flags are read once for the whole batch and stored on every request row
                 // as 1 or 0.

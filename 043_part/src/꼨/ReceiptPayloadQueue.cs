@@ -22,7 +22,7 @@ namespace 꼨
 
             try
             {
-                string? guid = JsonConvert.DeserializeObject<꽇.꽇꾖>(result).꾍꽅;
+                string? guid = JsonConvert.DeserializeObject<꽇.DocumentoRecibo>(result).꾍꽅;
 
                 if (!PayloadExists(guid, multiConexaoSybase))
                 {
@@ -114,7 +114,7 @@ namespace 꼨
             bool isOK = false;
             // Deserialization is outside the try, so a bad payload throws to the loop's catch and
             // stops the remaining rows.
-            꽇.꽇꾖 payloadReceipt = JsonConvert.DeserializeObject<꽇.꽇꾖>(result);
+            꽇.DocumentoRecibo payloadReceipt = JsonConvert.DeserializeObject<꽇.DocumentoRecibo>(result);
             DebitRequestRepository DML_ReciptDebit = new DebitRequestRepository();
             try
             {

@@ -19,7 +19,7 @@ namespace 꼨
             StringBuilder query = new StringBuilder();
             try
             {
-                string? guid = JsonConvert.DeserializeObject<꽇.꽇꽂>(result).꾍꽅;
+                string? guid = JsonConvert.DeserializeObject<꽇.DocumentoEstorno>(result).꾍꽅;
                 // No transaction spans the check and insert here.
                 if (!PayloadExists(guid, multiConexaoSybase))
                 {
@@ -77,7 +77,7 @@ namespace 꼨
         {
             bool isOk = false;
             // A deserialization failure escapes the try and ends the whole batch.
-            꽇.꽇꽂 payloadReversal = JsonConvert.DeserializeObject<꽇.꽇꽂>(result);
+            꽇.DocumentoEstorno payloadReversal = JsonConvert.DeserializeObject<꽇.DocumentoEstorno>(result);
             꼨꼬 DML_ReciptDebit = new 꼨꼬();
             try
             {

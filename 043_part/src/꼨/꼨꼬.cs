@@ -10,7 +10,7 @@ namespace 꼨
     /// </summary>
     public class 꼨꼬
     {
-        public bool 꽀(꽇.꽇꽂.ConteudoEstorno estorno, MultiConexaoSybase conexao)
+        public bool 꽀(꽇.DocumentoEstorno.ConteudoEstorno estorno, MultiConexaoSybase conexao)
         {
             throw new NotSupportedException("A tabela e o SQL dos estornos de débito não fazem parte do projeto.");
         }

@@ -105,7 +105,7 @@ namespace 꼨
                     // Null values and unknown JSON members are ignored. A missing nested object
                     // still makes the date access on the next lines throw, which rolls back the
                     // transaction.
-                    global::꽇.꽇꽭 Documento = JsonConvert.DeserializeObject<global::꽇.꽇꽭>(json, settings);
+                    global::꽇.DocumentoConsentimento Documento = JsonConvert.DeserializeObject<global::꽇.DocumentoConsentimento>(json, settings);
                     codi_emp = Documento.꾍꽅.ToString();
                     DataEventoUTC = Documento.꼳꽟.꽯꾐.ToString(gv.꼺꼟());
                     // codi_emp comes from calling ToString on a deserialized value, so it is empty
@@ -127,7 +127,7 @@ namespace 꼨
                 }
                 else
                 {
-                    global::꽇.꽇꽱 Documento = JsonConvert.DeserializeObject<global::꽇.꽇꽱>(json, settings);
+                    global::꽇.DocumentoEventoConversa Documento = JsonConvert.DeserializeObject<global::꽇.DocumentoEventoConversa>(json, settings);
                     codi_emp = Documento.꾍꽅.ToString();
                     DataEventoUTC = Documento.꼳꽌.꽯꾊.ToString(gv.꼺꼟());
                     if (!IsNullOrEmpty(codi_emp))
@@ -167,7 +167,7 @@ namespace 꼨
         /// <param name="json"></param>
         /// <param name="conn"></param>
         /// <exception cref="Exception"></exception>
-        private void GravarEvento(global::꽇.꽇꽭 Documento, string json, MultiConexaoSybase conn)
+        private void GravarEvento(global::꽇.DocumentoConsentimento Documento, string json, MultiConexaoSybase conn)
         {
 
             try
@@ -251,7 +251,7 @@ namespace 꼨
         /// <param name="json"></param>
         /// <param name="conn"></param>
         /// <exception cref="Exception"></exception>
-        private void GravarEventoStatus(global::꽇.꽇꽱 Documento, string json, MultiConexaoSybase conn)
+        private void GravarEventoStatus(global::꽇.DocumentoEventoConversa Documento, string json, MultiConexaoSybase conn)
         {
 
             try
@@ -385,14 +385,14 @@ namespace 꼨
             return GeneralReturns.Success;
         }
 
-        private (bool, global::꽇.꽇꽭) ProcessarEventoPendente(string sJson, MultiConexaoSybase conn)
+        private (bool, global::꽇.DocumentoConsentimento) ProcessarEventoPendente(string sJson, MultiConexaoSybase conn)
         {
             long iCodiEmp = 0;
             string plataforma;
 
             // Deserialized without the ignore-settings used in 꽀(json, …), so nulls and unknown
             // members follow Newtonsoft defaults here.
-            global::꽇.꽇꽭 Documento = JsonConvert.DeserializeObject<global::꽇.꽇꽭>(sJson);
+            global::꽇.DocumentoConsentimento Documento = JsonConvert.DeserializeObject<global::꽇.DocumentoConsentimento>(sJson);
             // Returns 0 when no matching row exists, and processing continues with company 0.
             iCodiEmp = this.꽀(Documento.꼳꽟, conn); //Consultar o codigo da empresa pelo codigo WhatsApp
             plataforma = Documento.꼳꽟.꽯꼰.꽯꼴.꽯꽗.꽯꽣.ToString();
@@ -531,7 +531,7 @@ namespace 꼨
         /// <param name="conversa"></param>
         /// <param name="iCodiEmp"></param>
         /// <param name="conn"></param>
-        private void ProcessarNovaConversa(global::꽇.꽇꽭 conversa, long iCodiEmp, MultiConexaoSybase conn)
+        private void ProcessarNovaConversa(global::꽇.DocumentoConsentimento conversa, long iCodiEmp, MultiConexaoSybase conn)
         {
             try
             {
@@ -686,7 +686,7 @@ namespace 꼨
         /// <param name="conversa"></param>
         /// <param name="iCodiEmp"></param>
         /// <param name="conn"></param>
-        private bool VerificarStatusConversa(global::꽇.꽇꽭 conversa, long iCodiEmp, MultiConexaoSybase conn)
+        private bool VerificarStatusConversa(global::꽇.DocumentoConsentimento conversa, long iCodiEmp, MultiConexaoSybase conn)
         {
             try
             {
@@ -856,7 +856,7 @@ namespace 꼨
         /// <param name="iCodiEmp"></param>
         /// <param name="conn"></param>
         /// <returns></returns>
-        private bool RepetirDisparo(global::꽇.꽇꽭 conversa, long iCodiEmp, MultiConexaoSybase conn)
+        private bool RepetirDisparo(global::꽇.DocumentoConsentimento conversa, long iCodiEmp, MultiConexaoSybase conn)
         {
             try
             {

@@ -6,7 +6,7 @@ namespace 꽇
     /// <summary>
     /// Envelope whose "content" JSON property carries a 꼨꽍 resource.
     /// </summary>
-    public class DocumentoConteudoRecurso : 꽇꾂
+    public class DocumentoConteudoRecurso : DocumentoBase
     {
         [JsonProperty("content")]
         public Recurso Conteudo { get => conteudo; set => conteudo = value; }

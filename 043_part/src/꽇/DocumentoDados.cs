@@ -8,7 +8,7 @@ namespace 꽇
     /// <summary>
     /// Envelope whose "content" JSON property carries a 꼨꼢 payload.
     /// </summary>
-    public class DocumentoDados : 꽇꾂
+    public class DocumentoDados : DocumentoBase
     {
         [JsonProperty("content")]
         public Data Conteudo { get => conteudo; set => conteudo = value; }

@@ -3,7 +3,7 @@ using Resposta = 꽒.RespostaConsulta;
 
 namespace 꽇
 {
-    public class DocumentoRespostaConsulta : 꽇꾂
+    public class DocumentoRespostaConsulta : DocumentoBase
     {
         /// <summary>
         /// Uses a capital "Data", unlike the lowercase "content" in the other envelopes.

@@ -8,7 +8,7 @@ namespace 꽇
     /// <summary>
     /// Envelope whose "content" JSON property carries the company request body.
     /// </summary>
-    public class DocumentoSolicitacaoEmpresa : 꽇꾂
+    public class DocumentoSolicitacaoEmpresa : DocumentoBase
     {
         [JsonProperty("content")]
         public Account Conteudo { get => conteudo; set => conteudo = value; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace 꽇
 {
     /// <summary>
-    /// The events of an import message (꽇꾌.꼳꾂): the events, whether more remain (꽯꼜) and the full-sync flag (꽯꽠, read as a number).
+    /// The events of an import message (DocumentoEventosImportacao.꼳꾂): the events, whether more remain (꽯꼜) and the full-sync flag (꽯꽠, read as a number).
     /// Written from its readers; the callers never name the type, so the name is this file's. The wire names are not in the checkout.
     /// </summary>
     public class EventosImportacao

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace 꽇
 {
     /// <summary>
-    /// One step of a manifest steps message (꽇꽳.꼳꼦): its key, active flag and date.
+    /// One step of a manifest steps message (DocumentoPassosManifesto.꼳꼦): its key, active flag and date.
     /// Written from its readers; the callers never name the type, so the name is this file's. The wire names are not in the checkout.
     /// </summary>
     public class PassoManifesto

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꽑 : 꽇꾂
+    public class 꽇꽑 : DocumentoBase
     {
         public 꼨.꼨꾊 꼳꽏 { get; set; }
     }

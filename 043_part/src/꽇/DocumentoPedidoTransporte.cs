@@ -6,8 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꾖 : 꽇꾂
+    public class DocumentoPedidoTransporte : DocumentoBase
     {
-        public 꽒.꽒꾉 꼳꼫 { get; set; }
+        public PedidoTransporte 꼳꼱 { get; set; }
     }
 }

@@ -6,8 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꾄 : 꽇꾂
+    public class DocumentoRecibo : DocumentoBase
     {
-        public PedidoTransporte 꼳꼱 { get; set; }
+        public 꽒.꽒꾉 꼳꼫 { get; set; }
     }
 }

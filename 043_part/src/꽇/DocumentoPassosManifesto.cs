@@ -6,8 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꾎 : 꽇꾂
+    public class DocumentoPassosManifesto : DocumentoBase
     {
-        public 꼨.꼨꽍 꼳꽤 { get; set; }
+        public List<PassoManifesto> 꼳꼦 { get; set; }
     }
 }

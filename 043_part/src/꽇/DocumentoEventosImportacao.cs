@@ -6,9 +6,9 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public abstract class 꽇꾂
+    public class DocumentoEventosImportacao : DocumentoBase
     {
-        public string 꾍꽅 { get; set; }
-
+        public EventosImportacao 꼳꾂 { get; set; }
+        public DateTime 꾍꼸 { get; set; }
     }
 }

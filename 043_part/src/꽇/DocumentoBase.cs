@@ -6,8 +6,9 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꽱 : 꽇꾂
+    public abstract class DocumentoBase
     {
-        public EventoConversa 꼳꽌 { get; set; }
+        public string 꾍꽅 { get; set; }
+
     }
 }

@@ -6,9 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꾌 : 꽇꾂
+    public class DocumentoContrato : DocumentoBase
     {
-        public EventosImportacao 꼳꾂 { get; set; }
-        public DateTime 꾍꼸 { get; set; }
+        public 꼨.꼨꽍 꼳꽤 { get; set; }
     }
 }

@@ -6,8 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꽳 : 꽇꾂
+    public class DocumentoEventoConversa : DocumentoBase
     {
-        public List<PassoManifesto> 꼳꼦 { get; set; }
+        public EventoConversa 꼳꽌 { get; set; }
     }
 }

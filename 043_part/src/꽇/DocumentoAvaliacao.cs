@@ -2,7 +2,7 @@ using 꼨;
 
 namespace 꽇
 {
-    public class 꽇꼬 : 꽇꾂
+    public class DocumentoAvaliacao : DocumentoBase
     {
         /// <summary>
         /// Capitalized "Data" key, unlike the lowercase "data" used by the other event types.

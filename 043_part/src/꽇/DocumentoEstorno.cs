@@ -4,7 +4,7 @@ namespace 꽇
     /// Envelope of a reversal-debit notice (ReversalPayloadQueue), written from that caller: its id
     /// (the base's 꾍꽅) and its content, of which the queue reads the reversal date.
     /// </summary>
-    public class 꽇꽂 : 꽇꾂
+    public class DocumentoEstorno : DocumentoBase
     {
         public ConteudoEstorno 꼳꾑 { get; set; }
 
