@@ -19,7 +19,7 @@ namespace 꽷
         public MultiConexaoSybase ConexaoServico { get; set; }
         public MultiConexaoSybase ConexaoIntegracao { get; set; }
         public ClienteIntegracaoBancaria Gerenciador { get; set; }
-        public 꽇.꽇꾍 Registro { get; set; }
+        public 꽇.LogIntegracaoBancaria Registro { get; set; }
         public ParametrosIntegracao Parametros { get; set; }
         public ServicoIntegracaoBancaria Servico { get; set; }
         #endregion
@@ -28,7 +28,7 @@ namespace 꽷
 
         public ProcessadorIntegracaoBancaria(ClienteIntegracaoBancaria gerenciador, ServicoIntegracaoBancaria servico)
         {
-            this.Registro = new 꽇.꽇꾍();
+            this.Registro = new 꽇.LogIntegracaoBancaria();
             this.Gerenciador = gerenciador;
             this.Servico = servico;
         }
@@ -50,11 +50,11 @@ namespace 꽷
                 // failed check counts as none.
                 if (PossuiRegistrosIntegracao())
                 {
-                    // 꽇꼳 runs before 꽇꼙; an exception in the first stops the second and skips the
+                    // BankingTransmissaoInclusao runs before BankingTransmissaoAlteracao; an exception in the first stops the second and skips the
                     // conclusion record.
-                    new 꽇.꽇꼳(this.ConexaoIntegracao, this.ConexaoServico, this.Gerenciador, this.Registro).꽀();
+                    new 꽇.BankingTransmissaoInclusao(this.ConexaoIntegracao, this.ConexaoServico, this.Gerenciador, this.Registro).꽀();
 
-                    new 꽇.꽇꼙(this.ConexaoIntegracao, this.ConexaoServico, this.Gerenciador, this.Registro).꽀();
+                    new 꽇.BankingTransmissaoAlteracao(this.ConexaoIntegracao, this.ConexaoServico, this.Gerenciador, this.Registro).꽀();
 
                     RegistrarConclusao();
                 }

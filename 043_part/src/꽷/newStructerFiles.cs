@@ -220,7 +220,7 @@ namespace 꽷 {
     public abstract class BankingTransmissaoBase {
         private MultiConexaoSybase conexao;
         private 꽋.ClienteIntegracaoBancaria cliente;
-        private 꽇.꽇꾍 log;
+        private 꽇.LogIntegracaoBancaria log;
         private MultiConexaoSybase conexaoTransferencia;
 
         public abstract void Executar();
@@ -229,12 +229,12 @@ namespace 꽷 {
         protected void SetConexao(MultiConexaoSybase valor) { conexao = valor; }
         protected 꽋.ClienteIntegracaoBancaria GetCliente() { return cliente; }
         protected void SetCliente(꽋.ClienteIntegracaoBancaria valor) { cliente = valor; }
-        protected 꽇.꽇꾍 GetLog() { return log; }
-        protected void SetLog(꽇.꽇꾍 valor) { log = valor; }
+        protected 꽇.LogIntegracaoBancaria GetLog() { return log; }
+        protected void SetLog(꽇.LogIntegracaoBancaria valor) { log = valor; }
         protected MultiConexaoSybase GetConexaoTransferencia() { return conexaoTransferencia; }
         protected void SetConexaoTransferencia(MultiConexaoSybase valor) { conexaoTransferencia = valor; }
 
-        public BankingTransmissaoBase(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇.꽇꾍 log) {
+        public BankingTransmissaoBase(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇.LogIntegracaoBancaria log) {
             SetConexao(conexao);
             SetConexaoTransferencia(conexaoTransferencia);
             SetCliente(cliente);

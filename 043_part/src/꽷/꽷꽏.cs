@@ -385,7 +385,7 @@ namespace 꽷
                             Amount = valor,
                             Currency = Currency.BRL,
                             PaymentDate = dataEfetiva,
-                            Metadata = new 꽇.꽇꽽
+                            Metadata = new 꽇.ClientPaymentMetadata
                             {
                                 꾍꽭 = idCliente
                             }
@@ -726,7 +726,7 @@ namespace 꽷
                     // Only CREDIT_ACCOUNT sends the destination account details together with the
                     // key.
                     case BankingPixKeyType.CREDIT_ACCOUNT:
-                        var creditAccount = new 꽇.꽇꽶
+                        var creditAccount = new 꽇.PixCreditAccountCounterparty
                         {
                             꼳꼨 = dadosPix.꼻(),
                             꼳꽫 = dadosPix.꼨()

@@ -7,7 +7,7 @@ using atendimento.Transmissao.Enums;
 
 namespace 꽇
 {
-    public class 꽇꽶 : Pagamentos.PixCounterparty
+    public class PixCreditAccountCounterparty : Pagamentos.PixCounterparty
     {
 
         public string 꼳꼨 { get; set; }

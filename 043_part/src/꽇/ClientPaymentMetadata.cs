@@ -7,7 +7,7 @@ using atendimento.Transmissao.Enums;
 
 namespace 꽇
 {
-    public class 꽇꽽 : Pagamentos.PaymentMetadata
+    public class ClientPaymentMetadata : Pagamentos.PaymentMetadata
     {
 
         public string 꾍꽭 { get; set; }

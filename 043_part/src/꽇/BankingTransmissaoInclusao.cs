@@ -8,7 +8,7 @@ using atendimento.Transmissao.Banking.Request;
 namespace 꽇
 {
     /// <summary>
-    /// One of the two banking transmission steps ProcessadorIntegracaoBancaria runs (before 꽇꼙): it sends
+    /// One of the two banking transmission steps ProcessadorIntegracaoBancaria runs (before BankingTransmissaoAlteracao): it sends
     /// the employees whose CPF the integration log marks as inconsistent (the first of the two counts ProcessadorIntegracaoBancaria checks), sent as new records. Each row after the last id transferred goes to the banking API as JSON (its columns as
     /// members) with POST, the request is recorded (GravarRequisicao), and a row the API accepted is
     /// marked transferred (GravarControleTransferencia).
@@ -16,9 +16,9 @@ namespace 꽇
     /// of the rows, the transfer table and the API address are
     /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
-    public class 꽇꼳 : 꽷.BankingTransmissaoBase
+    public class BankingTransmissaoInclusao : 꽷.BankingTransmissaoBase
     {
-        public 꽇꼳(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇꾍 log)
+        public BankingTransmissaoInclusao(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, LogIntegracaoBancaria log)
             : base(conexao, conexaoTransferencia, cliente, log)
         {
         }
@@ -66,7 +66,7 @@ namespace 꽇
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽇.꽇꼳: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽇.BankingTransmissaoInclusao: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,7 +7,7 @@ namespace 꽇
     /// code), so it is that log under the banking integration's name.
     /// Written from its callers.
     /// </summary>
-    public class 꽇꾍 : global::꽀.LogGrupo
+    public class LogIntegracaoBancaria : global::꽀.LogGrupo
     {
     }
 }

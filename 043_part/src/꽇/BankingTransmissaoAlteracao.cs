@@ -8,7 +8,7 @@ using atendimento.Transmissao.Banking.Request;
 namespace 꽇
 {
     /// <summary>
-    /// One of the two banking transmission steps ProcessadorIntegracaoBancaria runs (after 꽇꼳): it sends
+    /// One of the two banking transmission steps ProcessadorIntegracaoBancaria runs (after BankingTransmissaoInclusao): it sends
     /// the other records the integration log marks as inconsistent (the second count), sent as changes to the records already there. Each row after the last id transferred goes to the banking API as JSON (its columns as
     /// members) with PATCH, the request is recorded (GravarRequisicao), and a row the API accepted is
     /// marked transferred (GravarControleTransferencia).
@@ -16,9 +16,9 @@ namespace 꽇
     /// of the rows, the transfer table and the API address are
     /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
-    public class 꽇꼙 : 꽷.BankingTransmissaoBase
+    public class BankingTransmissaoAlteracao : 꽷.BankingTransmissaoBase
     {
-        public 꽇꼙(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, 꽇꾍 log)
+        public BankingTransmissaoAlteracao(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTransferencia, 꽋.ClienteIntegracaoBancaria cliente, LogIntegracaoBancaria log)
             : base(conexao, conexaoTransferencia, cliente, log)
         {
         }
@@ -66,7 +66,7 @@ namespace 꽇
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽇.꽇꼙: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽇.BankingTransmissaoAlteracao: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
