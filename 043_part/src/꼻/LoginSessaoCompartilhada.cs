@@ -1,7 +1,7 @@
 namespace 꼻
 {
     /// <summary>
-    /// The login state shared by the remote operation workers that share one session (꽇.꽇꼯 with
+    /// The login state shared by the remote operation workers that share one session (꽇.RequisicaoOperacaoRemota with
     /// its shared flag): whether a login is under way, and when the last one happened (ticks).
     /// </summary>
     public static class LoginSessaoCompartilhada

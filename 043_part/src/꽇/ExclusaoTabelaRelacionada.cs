@@ -7,7 +7,7 @@ namespace 꽇
     /// <summary>
     /// Exclusão genérica de uma tabela relacionada, repetindo o comando enquanto houver linhas afetadas.
     /// </summary>
-    public class ExclusaoTabelaRelacionada : 꽇꽻
+    public class ExclusaoTabelaRelacionada : ExclusaoTabelaBase
     {
         /// <summary>Inicializa a instância com a conexão ODBC fornecida.</summary>
         public ExclusaoTabelaRelacionada(MultiConexaoSybase @as)

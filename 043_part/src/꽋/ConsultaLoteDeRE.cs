@@ -10,7 +10,7 @@ namespace 꽋
     /// Polls the status of a submitted batch over HTTP and maps the outcome to a GeneralReturns
     /// value for the scheduler.
     /// </summary>
-    public class ConsultaLoteDeRE : 꽇.꽇꼛
+    public class ConsultaLoteDeRE : 꽇.ConsultaLoteDeREBase
     {
         public GeneralReturns Executar()
         {

@@ -6,7 +6,7 @@ using atendimento.Enums;
 using atendimento.Transmissao.Reinf;
 
 namespace 꽋 {
-    public class TransmissaoReinf : 꽇.꽇꾆 {
+    public class TransmissaoReinf : 꽇.ClienteTransmissaoReinf {
 
         public GeneralReturns TransmitirReinf() {
 

@@ -7,7 +7,7 @@ namespace 꽋
     /// Polls an operation's status with GET; on 200 it passes the parsed result on according to its
     /// status.
     /// </summary>
-    public class 꽋꽇 : 꽇.꽇꼯
+    public class 꽋꽇 : 꽇.RequisicaoOperacaoRemota
     {
         private 꼻.ResultadoOperacaoBancaria resultadoOperacao;
 

@@ -8,7 +8,7 @@ namespace 꽋
     /// Sends a processing request and expects 202 Accepted. It keeps the returned identifier and
     /// wait value for the follow-up query.
     /// </summary>
-    public class 꽋꾈 : 꽇.꽇꼯
+    public class 꽋꾈 : 꽇.RequisicaoOperacaoRemota
     {
         private string identificador;
 

@@ -4,7 +4,7 @@ namespace 꽒
 {
     /// <summary>
     /// A processor of one table of a company deletion, as RoteadorExclusaoTabelas picks it by the table's key
-    /// (꽇.꽇꽻 and its implementations).
+    /// (꽇.ExclusaoTabelaBase and its implementations).
     /// </summary>
     public interface 꽒꽊
     {

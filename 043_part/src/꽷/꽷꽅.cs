@@ -6,8 +6,8 @@ using atendimento.Enums;
 namespace 꽷
 {
     /// <summary>
-    /// Base of the remote operation requests (꽇.꽇꼯 and its subclasses): the job they run
-    /// (꽷꽁), the account list they log in with (꼻.꼻꼵) and the login state they keep. 꽇꼯 routes
+    /// Base of the remote operation requests (꽇.RequisicaoOperacaoRemota and its subclasses): the job they run
+    /// (꽷꽁), the account list they log in with (꼻.꼻꼵) and the login state they keep. RequisicaoOperacaoRemota routes
     /// each of these virtual members to the shared session (꽷꼬, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
     /// share one; these are the members for a session of its own.
     /// </summary>

@@ -494,7 +494,7 @@ namespace Atendimento.Mensagens
         public ClienteProcessos()
         {
             base.꽀(new global::꽇.꽇꼻());
-            base.꽀(new global::꽇.꽇꾆());
+            base.꽀(new global::꽇.ClienteTransmissaoReinf());
         }
         /// <summary>
         /// Returns true every time, whatever the state of the instance.

@@ -8,12 +8,12 @@ namespace 꽇
     /// Holds the MultiConexaoSybase given at construction. Derived handlers decide what runs per
     /// table.
     /// </summary>
-    public abstract class 꽇꽻 : 꽒꽊
+    public abstract class ExclusaoTabelaBase : 꽒꽊
     {
         protected const int 꾂꼴 = 1000;
         protected readonly ConexoesDBODBC.Sybase.MultiConexaoSybase 꾂꽗;
 
-        public 꽇꽻(ConexoesDBODBC.Sybase.MultiConexaoSybase conexaoSybase) => 꾂꽗 = conexaoSybase;
+        public ExclusaoTabelaBase(ConexoesDBODBC.Sybase.MultiConexaoSybase conexaoSybase) => 꾂꽗 = conexaoSybase;
 
         public abstract void 꽀(
             HistoricoExclusaoEmpresa Object,

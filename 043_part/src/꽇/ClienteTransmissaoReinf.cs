@@ -5,7 +5,7 @@ namespace 꽇
     /// 꽫.꽫꼞 family holding the company being sent (꾋꼴) and the return processor of the sent
     /// lot (꾋꽗); 꽇() is the job the client works for.
     /// </summary>
-    public class 꽇꾆 : 꽫.꽫꼞
+    public class ClienteTransmissaoReinf : 꽫.꽫꼞
     {
         protected 꼻.EnvioReinf 꾋꼴;
         protected atendimento.Transmissao.Reinf.Retorno.ReinfProcessadorRetorno 꾋꽗;

@@ -7,7 +7,7 @@ namespace 꽇
     /// 꽇() is the job the client works for (the queue job it was handed, else its own);
     /// 꽀(string) receives the messages the client reports (the transmitter's GravarMensagem).
     /// </summary>
-    public class 꽇꼛 : global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase
+    public class ConsultaLoteDeREBase : global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase
     {
         protected 꼻.EnvioDeRE 꾋꾃;
         protected 꼻.DeREEnvioMensagem 꾋꽩;

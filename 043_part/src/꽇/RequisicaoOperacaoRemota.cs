@@ -8,7 +8,7 @@ namespace 꽇
     /// 503 and the wait time before the next request. When usarSessaoCompartilhada is true, session
     /// and login state go through 꽷꼬 and the static fields of LoginSessaoCompartilhada instead of the base class.
     /// </summary>
-    public abstract class 꽇꼯 : 꽷.꽷꽅
+    public abstract class RequisicaoOperacaoRemota : 꽷.꽷꽅
     {
         /// <summary>
         /// Default wait returned to the caller, used when no response sets one.
@@ -128,7 +128,7 @@ namespace 꽇
             return base.꼻();
         }
 
-        public 꽇꼯(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
+        public RequisicaoOperacaoRemota(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
         {
             this.usarSessaoCompartilhada = usarSessaoCompartilhada;
             this.꽿꾆 = objetoParametros;
