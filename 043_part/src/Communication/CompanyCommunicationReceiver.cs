@@ -4,7 +4,7 @@ namespace Communication
 {
     /// <summary>
     /// Receives a company-communication request (Messages.CompanyCommunicationHandler): the service's
-    /// 꼨.ClientRequestProcessor, to which its own handler of the same request (꽇.꽇꽖) hands it.
+    /// 꼨.ClientRequestProcessor, to which its own handler of the same request (꽇.ManipuladorComunicacaoEmpresa) hands it.
     /// </summary>
     public class CompanyCommunicationReceiver : 꼨.ClientRequestProcessor
     {

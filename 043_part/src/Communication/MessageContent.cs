@@ -6,7 +6,7 @@ namespace Communication
     /// <summary>
     /// The request the message handlers send (Messages.CompanyCommunicationHandler, ManifestHandler),
     /// written from them. It is the service's outgoing cloud event (꼨.CloudEvent), which its own handler of
-    /// the same request (꽇.꽇꽖) fills in the same order: the company as id and as owner, the event
+    /// the same request (꽇.ManipuladorComunicacaoEmpresa) fills in the same order: the company as id and as owner, the event
     /// type, the origin as the spec version and the client as the contact. The version and request
     /// date these handlers add have no name on the wire in the checkout and go under their own.
     /// </summary>

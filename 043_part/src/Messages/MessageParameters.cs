@@ -3,7 +3,7 @@ namespace Transport
     /// <summary>
     /// The channel's parameters a message handler builds its request from (BuildMessage), written
     /// from those callers: the company and client ids are the channel context's login and client id,
-    /// as the service's handlers read them (꽇.꽇꽖).
+    /// as the service's handlers read them (꽇.ManipuladorComunicacaoEmpresa).
     /// </summary>
     public class MessageParameters
     {

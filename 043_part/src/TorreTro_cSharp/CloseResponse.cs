@@ -3,7 +3,7 @@ namespace Dominio.RotinasAutomaticas.Client.OrchestratorApi.Common.Models.Reques
     /// <summary>
     /// The channel's context a socket service answers (TransmissionFormat(response, ...)), written
     /// from those callers: the ids it reads are the context's login (the event) and client id, as
-    /// the service's own handlers read them (꽇.꽇꽖: company = 꽀(), contact = 꽫()).
+    /// the service's own handlers read them (꽇.ManipuladorComunicacaoEmpresa: company = 꽀(), contact = 꽫()).
     /// </summary>
     public class CloseResponse
     {

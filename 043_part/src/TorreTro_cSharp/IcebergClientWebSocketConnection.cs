@@ -2,9 +2,9 @@ namespace TorreTro_cSharp
 {
     /// <summary>
     /// The Iceberg socket's channel for the starter (WebSocketOnvioIceberg), as the Onvio one
-    /// (꽇.꽇꼠's settings) under its own name, which is not in the project.
+    /// (꽇.FabricaContextoNotificaContabil's settings) under its own name, which is not in the project.
     /// </summary>
-    public class IcebergClientWebSocketConnection : 꽇.꽇꼠, 꽒.꽒꽗
+    public class IcebergClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.꽒꽗
     {
         public new string 꽀()
         {

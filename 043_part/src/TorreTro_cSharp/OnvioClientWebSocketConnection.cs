@@ -2,11 +2,11 @@ namespace TorreTro_cSharp
 {
     /// <summary>
     /// The Onvio socket's channel for the starter (WebSocketOnvio): its settings are the channel
-    /// settings the service builds for its sockets (꽇.꽇꼠: the agent's proxy, the data-center flag,
+    /// settings the service builds for its sockets (꽇.FabricaContextoNotificaContabil: the agent's proxy, the data-center flag,
     /// the token and the address of the cloud channel, auto-register on); only its name, used in the
     /// manager's log texts, is its own, and it is not in the project.
     /// </summary>
-    public class OnvioClientWebSocketConnection : 꽇.꽇꼠, 꽒.꽒꽗
+    public class OnvioClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.꽒꽗
     {
         public new string 꽀()
         {

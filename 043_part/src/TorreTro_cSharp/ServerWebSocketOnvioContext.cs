@@ -1,10 +1,10 @@
 namespace atendimento.Transmissao.WebSocket.Onvio.FrameWork.Models
 {
     /// <summary>
-    /// The notice read from the Onvio and Iceberg sockets: the service's notice 꽇.꽇꾃 (type, message
+    /// The notice read from the Onvio and Iceberg sockets: the service's notice 꽇.MensagemNotificaContabil (type, message
     /// type and id, content and root), under the name the starters give it.
     /// </summary>
-    public class ServerWebSocketOnvioContext : 꽇.꽇꾃
+    public class ServerWebSocketOnvioContext : 꽇.MensagemNotificaContabil
     {
     }
 }

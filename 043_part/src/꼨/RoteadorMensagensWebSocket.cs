@@ -4,7 +4,7 @@ namespace 꼨
     /// Receiver that routes each incoming message to the first handler whose action matches.
     /// </summary>
     public class RoteadorMensagensWebSocket
-        : GerenciadorWebSocket<꽇.꽇꾃>
+        : GerenciadorWebSocket<꽇.MensagemNotificaContabil>
     {
         public RoteadorMensagensWebSocket(System.Collections.Generic.List<꼨꼨> tratadores,
                     꽒.꽒꽗 conexao,
@@ -38,7 +38,7 @@ namespace 꼨
                 try
                 {
                     filtro.mensagem = Newtonsoft.Json.JsonConvert
-                        .DeserializeObject<꽇.꽇꾃>(conteudo);
+                        .DeserializeObject<꽇.MensagemNotificaContabil>(conteudo);
                     
                     int indice = 0;
                     // FindIndex returns the first match, so a handler with an empty action catches
@@ -66,7 +66,7 @@ namespace 꼨
 
         private sealed class FiltroAcao
         {
-            public 꽇.꽇꾃 mensagem;
+            public 꽇.MensagemNotificaContabil mensagem;
 
             public FiltroAcao() { }
 

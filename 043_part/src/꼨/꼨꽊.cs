@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Date of the last integrations publication (꽇꽢 and the SMS campaign). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
+    /// Date of the last integrations publication (PublicadorIntegracoesStore and the SMS campaign). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
     /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
     public class 꼨꽊

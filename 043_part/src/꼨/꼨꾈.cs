@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 namespace 꼨
 {
     /// <summary>
-    /// The notifications of the accounting-notifications channel, written from its callers (꽇.꽇꽦
+    /// The notifications of the accounting-notifications channel, written from its callers (꽇.ManipuladorNotificaContabil
     /// and TorreTro.Comunicacao.TarefasPeriodicasWebSocket): it stores each notification or message
     /// received (꽀), gives the id of the last one stored (꽷, the channel's "since" id), the read
     /// states still to be sent back (꼨), marks them sent after the send routine (꾈) and drops

@@ -8,7 +8,7 @@ using System.Security;
 
 namespace 꽇
 {
-    public class 꽇꼰 : 꽒.꽒꼠
+    public class VerificacaoConexaoNotificaContabil : 꽒.꽒꼠
     {
         /// <summary>
         /// Registers the notification destination for this connection. Registration runs via 꽀 when
@@ -41,7 +41,7 @@ namespace 꽇
             }
         }
     }
-    public class 꽇꾃 : 꽒.꽒꾃
+    public class MensagemNotificaContabil : 꽒.꽒꾃
     {
         private 꽒.꽒꽩 content = new 꽒.꽒꽩();
         private List<꼨.꼨꽇> root = new List<꼨.꼨꽇>();
@@ -113,7 +113,7 @@ namespace 꽇
             }
         }
     }
-    internal class 꽇꽩 : 꽒.꽒꽍
+    internal class FabricaClienteNotificaContabil : 꽒.꽒꽍
     {
         /// <summary>
         /// Builds an unconnected socket; the caller connects it.
@@ -140,7 +140,7 @@ namespace 꽇
             return webSocket;
         }
     }
-    public class 꽇꼠 : 꽒.꽒꽗
+    public class FabricaContextoNotificaContabil : 꽒.꽒꽗
     {
         private const string DemoUrl = "https://notificacontabil-demo.example/";
         private const string ClientName = "SGD";
@@ -150,7 +150,7 @@ namespace 꽇
         /// </summary>
         public 꽒.꽒꼴 꽀(MultiConexaoSybase connection)
         {
-            꽇꽍 settings = new 꽇꽍();
+            ContextoNotificaContabil settings = new ContextoNotificaContabil();
             settings.꼻(global::꽀.DadosProxyServico.꽒꼫);
             settings.꼻(global::꽀.DadosProxyServico.꽒꾊);
             settings.꽀(global::꽀.DadosProxyServico.꽒꼱);
@@ -160,7 +160,7 @@ namespace 꽇
             settings.꽒(a.gv.꽽꽀());
             settings.꽀(a.gv.꽵());
             settings.꽫(a.gv.꽵());
-            // Sets the autoRegister flag that 꽇꼰.꽀 reads through 꾈().
+            // Sets the autoRegister flag that VerificacaoConexaoNotificaContabil.꽀 reads through 꾈().
             settings.꽫(true);
             return settings;
         }
@@ -188,7 +188,7 @@ namespace 꽇
             return password;
         }
     }
-    public class 꽇꽍 : 꽒.꽒꼴
+    public class ContextoNotificaContabil : 꽒.꽒꼴
     {
         private string login;
         private string clientId;
@@ -372,7 +372,7 @@ namespace 꽇
     /// Serialized request body. action, chave and user/password always come from fixed sources;
     /// setters of action and chave ignore the value, so deserialized input cannot change them.
     /// </summary>
-    public class 꽇꼴 : 꼨.꼨꽒
+    public class RequisicaoRegistro : 꼨.꼨꽒
     {
         private int sinceId;
         [JsonProperty("action")]

@@ -97,7 +97,7 @@ namespace 꽇
     /// <summary>
     /// Message that holds only a fixed action.
     /// </summary>
-    public class 꽇꽃 : 꼨.꼨꽒
+    public class MensagemPing : 꼨.꼨꽒
     {
         #region Parâmetros
 

@@ -4,7 +4,7 @@ using System.Security;
 namespace 꽒
 {
     /// <summary>
-    /// The connection settings of a WebSocket channel (꽇.꽇꽍 for the accounting notifications),
+    /// The connection settings of a WebSocket channel (꽇.ContextoNotificaContabil for the accounting notifications),
     /// written from the code that reads them: the login (꽀) and client id (꽫) sent on connect, the
     /// proxy switch (꼲), host (꼨), port (꽋), user (꽿) and password (꽇), the channel password (꽰),
     /// the authorization header value (꽷), the auto-register switch (꾈) and the socket address (꼵).

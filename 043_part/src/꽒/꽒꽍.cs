@@ -2,7 +2,7 @@ namespace 꽒
 {
     /// <summary>
     /// Builds the (unconnected) client socket of a channel from its settings; GerenciadorWebSocket
-    /// connects it. Written from its implementers (꽇.꽇꽩, 꽇.꽇꽵, 꽇.꽇꼹) and that caller.
+    /// connects it. Written from its implementers (꽇.FabricaClienteNotificaContabil, 꽇.FabricaClienteOnvio, 꽇.FabricaClienteIceberg) and that caller.
     /// </summary>
     public interface 꽒꽍
     {

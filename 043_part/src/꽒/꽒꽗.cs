@@ -4,7 +4,7 @@ namespace 꽒
 {
     /// <summary>
     /// Gives GerenciadorWebSocket the name of its channel (꽀(), used in its log texts) and the
-    /// channel's settings read for a connection. Written from its implementer (꽇.꽇꼠) and that
+    /// channel's settings read for a connection. Written from its implementer (꽇.FabricaContextoNotificaContabil) and that
     /// caller.
     /// </summary>
     public interface 꽒꽗

@@ -1,7 +1,7 @@
 namespace 꽒
 {
     /// <summary>
-    /// Base of the notices GerenciadorWebSocket reads from its socket (꽇.꽇꾃): the notice type, the
+    /// Base of the notices GerenciadorWebSocket reads from its socket (꽇.MensagemNotificaContabil): the notice type, the
     /// key that picks the handler for the two notice types routed by key, and the id acknowledged
     /// back for those. Written from GerenciadorWebSocket.TratarMensagemAsync, its only reader; the
     /// wire names of these three fields are not in the checkout.

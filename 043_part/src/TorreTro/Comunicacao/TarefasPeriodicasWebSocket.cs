@@ -26,7 +26,7 @@ namespace TorreTro.Comunicacao
 					List<global::꼨.꼨꽰> mensagens = new global::꼨.꼨꾈(conexao).꼨();
 					foreach (global::꼨.꼨꽰 mensagem in mensagens)
 					{
-						string json = JsonConvert.SerializeObject(new global::꽇.꽇꽗(mensagem));
+						string json = JsonConvert.SerializeObject(new global::꽇.RequisicaoStatusNotificacao(mensagem));
 						await webSocket.SendAsync(ParaSegmento(json), WebSocketMessageType.Text, true, cancelamento);
 					}
 				}, cancelamento);
@@ -65,7 +65,7 @@ namespace TorreTro.Comunicacao
 			{
 				await Task.Delay(TimeSpan.FromMinutes(5.0), cancelamento).ContinueWith(async (Task _) =>
 				{
-					string json = JsonConvert.SerializeObject(new global::꽇.꽇꽃());
+					string json = JsonConvert.SerializeObject(new global::꽇.MensagemPing());
 					await webSocket.SendAsync(ParaSegmento(json), WebSocketMessageType.Text, true, cancelamento);
 				}, cancelamento);
 			}
@@ -99,7 +99,7 @@ namespace TorreTro.Comunicacao
 		public void EnviarRegistro(ClientWebSocket webSocket, CancellationToken cancelamento)
 		{
 			new global::꽷.꽷꽞();
-			string value = JsonConvert.SerializeObject(new global::꽇.꽇꼴());
+			string value = JsonConvert.SerializeObject(new global::꽇.RequisicaoRegistro());
 			// The send is not awaited, so this method returns before the registration notice has
 			// gone out.
 			webSocket.SendAsync(ParaSegmento(value), WebSocketMessageType.Text, true, cancelamento);

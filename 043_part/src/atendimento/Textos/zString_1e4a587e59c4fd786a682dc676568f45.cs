@@ -535,7 +535,7 @@ namespace Atendimento.Notificacoes
 				// The listener list is loaded before the manager is built, so the manager gets the
 				// full list when it is created.
 				List<global::꼨.꼨꼨> ouvintes = CarregarOuvintes(conexao);
-				_gerenciador = new global::꼨.RoteadorMensagensWebSocket(ouvintes, new global::꽇.꽇꼠(), new global::꽇.꽇꽩(), new global::꽇.꽇꼰());
+				_gerenciador = new global::꼨.RoteadorMensagensWebSocket(ouvintes, new global::꽇.FabricaContextoNotificaContabil(), new global::꽇.FabricaClienteNotificaContabil(), new global::꽇.VerificacaoConexaoNotificaContabil());
 				// The returned Task is not kept, so stopping goes only through _gerenciador in
 				// Parar.
 				Task.Run(new Action(Executar));
@@ -576,7 +576,7 @@ namespace Atendimento.Notificacoes
 					// Convert.ToInt32 throw, which stops the load.
 					if (Convert.ToInt32(linha[a.gv.꽫꼣()]) == 48)
 					{
-						ouvintes.Add(new global::꽇.꽇꽦());
+						ouvintes.Add(new global::꽇.ManipuladorNotificaContabil());
 					}
 				}
 			}

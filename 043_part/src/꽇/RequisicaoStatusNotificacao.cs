@@ -4,7 +4,7 @@ namespace 꽇
     /// Outgoing WebSocket request that carries a notification status update; the body is built
     /// once, in the constructor.
     /// </summary>
-    public class 꽇꽗 : 꼨.꼨꽒
+    public class RequisicaoStatusNotificacao : 꼨.꼨꽒
     {
         #region Atributos
 
@@ -62,7 +62,7 @@ namespace 꽇
 
         #endregion // Parâmetros 
 
-        public 꽇꽗(꼨.꼨꽰 statusNotificacao)
+        public RequisicaoStatusNotificacao(꼨.꼨꽰 statusNotificacao)
         {
             꽌꽗 = statusNotificacao;
             // Must run after the status is assigned, or the body would hold the default object's

@@ -7,7 +7,7 @@ namespace 꽇
     /// <summary>
     /// Builds a client with an optional proxy and one header.
     /// </summary>
-    public class 꽇꽵 : 꽒.꽒꽍
+    public class FabricaClienteOnvio : 꽒.꽒꽍
     {
         public ClientWebSocket 꽀(꽒.꽒꼴 configuracao)
         {

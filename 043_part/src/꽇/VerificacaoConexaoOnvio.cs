@@ -1,13 +1,12 @@
-using atendimento.Enums;
 using ConexoesDBODBC.Sybase;
+using System.Net.WebSockets.Managed;
 
 namespace 꽇
 {
     /// <summary>
-    /// Gate that runs before connecting to the Iceberg socket; it throws when the destination is
-    /// blocked or when the configuration check fails.
+    /// Same gate as the Iceberg one, applied to the Onvio destination.
     /// </summary>
-    public class 꽇꽎 : 꽒.꽒꼠
+    public class VerificacaoConexaoOnvio : 꽒.꽒꼠
     {
         public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
         {
@@ -16,22 +15,20 @@ namespace 꽇
 
             if (configuracao.꾈())
             {
-                bloqueado = repositorio.Ativar(conexao, DestinationType.IcebergWebSocket);
+                bloqueado = repositorio.Ativar(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
             }
             else
             {
-                bloqueado = repositorio.Desativar(conexao, DestinationType.IcebergWebSocket);
+                bloqueado = repositorio.Desativar(conexao, atendimento.Enums.DestinationType.OnvioWebSocket);
             }
 
-            // The block is handled and the exception thrown before the configuration check, so it
-            // is reported first.
+            // Handles the block and throws before the configuration check.
             if (bloqueado)
             {
                 repositorio.DefinirSituacao(conexao);
                 throw new 꽒.꽒꽮(a.gv.꽡꾏());
             }
 
-            // Reached when nothing is blocked; this still stops the connection.
             if (configuracao.꾈() == false)
             { 
                 throw new 꽒.꽒꽮(a.gv.꽡꽈());

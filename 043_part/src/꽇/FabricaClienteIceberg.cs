@@ -6,7 +6,7 @@ namespace 꽇
     /// <summary>
     /// Same as the first factory, plus a second header built from a fixed prefix and the secret.
     /// </summary>
-    public class 꽇꼹 : 꽒.꽒꽍
+    public class FabricaClienteIceberg : 꽒.꽒꽍
     {
         public ClientWebSocket 꽀(꽒.꽒꼴 configuracao)
         {

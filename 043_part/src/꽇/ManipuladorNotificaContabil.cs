@@ -10,7 +10,7 @@ namespace 꽇
     /// Handler whose action method returns empty, so the filter selects it for any message it comes
     /// before.
     /// </summary>
-    public class 꽇꽦 : 꼨.꼨꼨
+    public class ManipuladorNotificaContabil : 꼨.꼨꼨
     {
         private ClientWebSocket clienteWebSocket;
         private CancellationToken tokenCancelamento;
@@ -19,7 +19,7 @@ namespace 꽇
 
         public string 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
         {
-            꽇꼴 resposta = new 꽇꼴();
+            RequisicaoRegistro resposta = new RequisicaoRegistro();
             꼨.꼨꾈 repositorio = new 꼨.꼨꾈(conexao);
 
             resposta.꾍꽝 = repositorio.꽷();
