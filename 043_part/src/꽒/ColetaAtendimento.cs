@@ -20,8 +20,8 @@ namespace 꽒
             conexao = new MultiConexaoSybase();
             coletor = new DorleVexCore.Atendimento.ConsultasExportacao();
             agenda = new TorreTro.Acoes.JanelaManutencaoMensal();
-            envio = new 꽇.꽇꼘(conexao);
-            controle = new 꽇.꽇꼮(conexao);
+            envio = new 꽇.EnvioColetaAtendimento(conexao);
+            controle = new 꽇.ControleColetaAtendimento(conexao);
             agendaBackup = CriarAgendaBackup();
         }
 
@@ -42,7 +42,7 @@ namespace 꽒
             this.coletor = coletor;
             this.agenda = agenda;
             this.envio = envio;
-            this.controle = controle ?? new 꽇.꽇꼮(conexao);
+            this.controle = controle ?? new 꽇.ControleColetaAtendimento(conexao);
             this.agendaBackup = agendaBackup ?? CriarAgendaBackup();
         }
         

@@ -6,7 +6,7 @@ namespace 꽒
     /// The backup step of ColetaAtendimento, written from that caller: whether the stored status
     /// says the last backup was recorded and must be reset (꽫), whether it lets a backup run (꽀),
     /// the date of the backup being sent (꽀(), kept in 꽣꼰 for the record that concludes it). The
-    /// status values are the ones 꽇꼮 stores.
+    /// status values are the ones ControleColetaAtendimento stores.
     /// </summary>
     public static class 꽒꽹
     {

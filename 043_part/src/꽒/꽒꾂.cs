@@ -258,7 +258,7 @@ namespace 꽒
                                         // Copies each field one by one into the request. 꽻꾅 comes
                                         // from MontarDadosComplementares, where it is always an
                                         // empty string.
-                                        global::꽇.꽇꼩 pedido = new global::꽇.꽇꼩 { 꾍꾆 = idCertificado.Trim() };
+                                        global::꽇.PedidoCertificado pedido = new global::꽇.PedidoCertificado { 꾍꾆 = idCertificado.Trim() };
                                         ((꽒꾔)pedido).꽻꽷 = dadosDocumento.꽻꽷;
                                         pedido.꽻꽇 = dadosDocumento.꽻꽇;
                                         pedido.꽻꽋 = dadosDocumento.꽻꽋;

@@ -13,12 +13,12 @@ namespace 꽇
     /// rows with the client code, object and moment, and the backup check as an InformacaoBackup
     /// with the date of the last complete backup. A failed post gives false.
     /// </summary>
-    public class 꽇꼘 : atendimento.Compartilhados.Interfaces.IEnvioProtocoloWSS
+    public class EnvioColetaAtendimento : atendimento.Compartilhados.Interfaces.IEnvioProtocoloWSS
     {
         private readonly MultiConexaoSybase conexao;
         private WebClient cliente;
 
-        public 꽇꼘(MultiConexaoSybase conexao)
+        public EnvioColetaAtendimento(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }

@@ -11,11 +11,11 @@ namespace 꽇
     /// (VerificarPendencia()). The product's control table and SQL are not in the project: each
     /// member fails plainly.
     /// </summary>
-    public class 꽇꼮 : atendimento.Compartilhados.Interfaces.IAcompanhadorAtendimento
+    public class ControleColetaAtendimento : atendimento.Compartilhados.Interfaces.IAcompanhadorAtendimento
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꽇꼮(MultiConexaoSybase conexao)
+        public ControleColetaAtendimento(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }

@@ -5,7 +5,7 @@ namespace 꽇
     /// <summary>
     /// A certificate order: the complementary data of its document plus the certificate id.
     /// </summary>
-    public class 꽇꼩 : 꽒.꽒꾔
+    public class PedidoCertificado : 꽒.꽒꾔
     {
         public string 꾍꾆 { get; set; }
     }
