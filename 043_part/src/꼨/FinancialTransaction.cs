@@ -808,7 +808,7 @@ namespace 꼨 {
 namespace 꽇 {
     /// <summary>
     /// Adapts the transaction models to the 꼨.꼨꼨 contract. Incoming content goes to 꼨.꼨꽛, and
-    /// status requests are answered from the last date returned by 꼨.꼨꽑.
+    /// status requests are answered from the last date returned by 꼨.FinancialTransactionLastDateRepository.
     /// </summary>
     public class FinancialTransactionService : 꼨.꼨꼨 {
 
@@ -852,7 +852,7 @@ namespace 꽇 {
         public string 꽀(꽒.꽒꼴 request, MultiConexaoSybase connection) {
             // A fresh reader is created for each status request; the false argument passed to it
             // below is fixed for every call.
-            꼨.꼨꽑 reader = new 꼨.꼨꽑();
+            꼨.FinancialTransactionLastDateRepository reader = new 꼨.FinancialTransactionLastDateRepository();
             꽒.MensagemAssinatura status = new 꽒.MensagemAssinatura();
             // This is filled before the reader runs, so the serialized status carries the value
             // from this.꽀() even when no last date is found.

@@ -83,7 +83,7 @@ namespace 꼨
 
                 // This runs even when deveProcessar is false, inside the same transaction, so a
                 // failure here also rolls back the insert above.
-                new 꼨꽞().꽀(dados.꼳꽏.꾗꽗, conexao, true);
+                new ServiceDeskEventLastDateRepository().꽀(dados.꼳꽏.꾗꽗, conexao, true);
 
                 conexao.CommitTransaction();
                 // The success log is written only after the commit.

@@ -5,7 +5,7 @@ namespace 꼨
 {
     /// <summary>
     /// Receives what DocumentoAssinaturaTransferencia is given (the signed documents transferred): the content is stored as it came, and the time it arrived
-    /// becomes the service's last event date (read back by 꼨꾆). Written from its caller; the
+    /// becomes the service's last event date (read back by SignatureTransferLastDateRepository). Written from its caller; the
     /// content's form is not in the checkout, so it is kept whole.
     /// </summary>
     public class 꼨꼸

@@ -8,7 +8,7 @@ namespace 꼨
     /// <summary>
     /// Receives the bank transaction notifications that FinancialTransactionService is given: the
     /// content (one FinancialTransaction or a list of them) is stored as it came, and the date of
-    /// the latest transaction in it becomes the service's last event date (read back by 꼨꽑).
+    /// the latest transaction in it becomes the service's last event date (read back by FinancialTransactionLastDateRepository).
     /// Written from its caller.
     /// </summary>
     public class 꼨꽛

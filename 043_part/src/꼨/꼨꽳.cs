@@ -5,7 +5,7 @@ namespace 꼨
 {
     /// <summary>
     /// Receives what DocumentoAssinaturaEventos is given (the events of the documents' signatures): the content is stored as it came, and the time it arrived
-    /// becomes the service's last event date (read back by 꼨꽁). Written from its caller; the
+    /// becomes the service's last event date (read back by SignatureEventLastDateRepository). Written from its caller; the
     /// content's form is not in the checkout, so it is kept whole.
     /// </summary>
     public class 꼨꽳

@@ -347,7 +347,7 @@ namespace 꼨
             {
                 if (DateTime.TryParse(sData, out DateTime dData))
                 {
-                    new 꼨꽊().꽀(dData, conn, gravarLog);
+                    new IntegrationPublicationLastDateRepository().꽀(dData, conn, gravarLog);
                 }
                 else
                 {

@@ -10,7 +10,7 @@ namespace 꽇
     {
         public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
         {
-            꼨꽁 consultaUltimaRequisicao = new 꼨꽁();
+            SignatureEventLastDateRepository consultaUltimaRequisicao = new SignatureEventLastDateRepository();
 
             MultipleSubscribers multipleSubscribers = new MultipleSubscribers();
             multipleSubscribers.Conteudo.TipoMensagem = this.꽀();

@@ -10,7 +10,7 @@ namespace 꽇
     {
         public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
         {
-            꼨꾆 consultaUltimaAtualizacao = new 꼨꾆();
+            SignatureTransferLastDateRepository consultaUltimaAtualizacao = new SignatureTransferLastDateRepository();
 
             MultipleSubscribers multipleSubscribers = new MultipleSubscribers();
             multipleSubscribers.Conteudo.TipoMensagem = this.꽀();

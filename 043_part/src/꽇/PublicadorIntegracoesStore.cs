@@ -102,7 +102,7 @@ namespace 꽇
         /// </summary>
         public string 꽀(꽒.꽒꼴 parametros, MultiConexaoSybase conexao)
         {
-            꼨.꼨꽊 consulta = new 꼨.꼨꽊();
+            꼨.IntegrationPublicationLastDateRepository consulta = new 꼨.IntegrationPublicationLastDateRepository();
             꽒.MensagemAssinatura retorno = new 꽒.MensagemAssinatura();
             retorno.Conteudo.TipoMensagem = 꽀();
             DateTime? data = consulta.꽀(conexao, false);

@@ -22,7 +22,7 @@ namespace 꾈
         private const string SQL_EXISTE_ARQUIVO = "SELECT FILE_GUID FROM BETHADBA.GEATENDIMENTOWEBSOCKET_ONVIO_ROTA_LANCAMENTOS_CONTABEIS WHERE FILE_GUID = ?";
         private const string SQL_GRUPO_ATIVO = "SELECT ATIVO FROM BETHADBA.GEATENDIMENTOGRUPOEXECUCAO WHERE CODIGO = ?";
         private readonly MultiConexaoSybase conexao;
-        private readonly 꼨꽹 controleData = new 꼨꽹();
+        private readonly AccountingEntryLastDateRepository controleData = new AccountingEntryLastDateRepository();
 
         public LancamentosContabeisDados(MultiConexaoSybase conexao)
         {

@@ -4,12 +4,12 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Date of the last financial transaction received (FinancialTransactionService). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
+    /// Date of the last signature-transfer update (DocumentoAssinaturaTransferencia). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
     /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
-    public class 꼨꽑
+    public class SignatureTransferLastDateRepository
     {
-        private const string Descricao = "a data da última transação financeira recebida";
+        private const string Descricao = "a data da última transferência de documentos assinados";
 
         /// <summary>
         /// The stored date, or null when there is no row or the value is empty.

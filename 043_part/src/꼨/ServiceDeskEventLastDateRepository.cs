@@ -8,11 +8,11 @@ namespace 꼨
     /// <summary>
     /// Date of the last service-desk event recorded (GerenciadorAtendimentos moves it forward with each event it
     /// receives, inside the event's transaction, even when the event itself is skipped). Written
-    /// from that caller in the form of 꼨꽊: one stored date, kept through RegistroMensagensRecebidas
+    /// from that caller in the form of IntegrationPublicationLastDateRepository: one stored date, kept through RegistroMensagensRecebidas
     /// (its table is not in the project); a text that is not a date is only logged; the last
     /// argument also logs the change.
     /// </summary>
-    public class 꼨꽞
+    public class ServiceDeskEventLastDateRepository
     {
         private const string Descricao = "a data do último evento do atendimento";
 

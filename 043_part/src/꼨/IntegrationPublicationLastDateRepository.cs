@@ -7,7 +7,7 @@ namespace 꼨
     /// Date of the last integrations publication (PublicadorIntegracoesStore and the SMS campaign). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
     /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
-    public class 꼨꽊
+    public class IntegrationPublicationLastDateRepository
     {
         private const string Descricao = "a data da última publicação das integrações";
 

@@ -8,7 +8,7 @@ namespace 꼨
     /// caller in the form of ControleUltimaAtualizacao: a single stored date that only moves forward,
     /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
-    public class 꼨꽹
+    public class AccountingEntryLastDateRepository
     {
         private const string Descricao = "a data do último lançamento contábil recebido";
 

@@ -7,7 +7,7 @@ namespace 꼨
     /// Date of the last signature-events request (DocumentoAssinaturaEventos). Written from its callers in the form of ReceiptLastDateRepository: one stored date,
     /// kept through RegistroMensagensRecebidas, whose table is not in the project.
     /// </summary>
-    public class 꼨꽁
+    public class SignatureEventLastDateRepository
     {
         private const string Descricao = "a data do último evento das assinaturas";
 
