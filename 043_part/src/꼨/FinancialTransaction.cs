@@ -807,7 +807,7 @@ namespace 꼨 {
 
 namespace 꽇 {
     /// <summary>
-    /// Adapts the transaction models to the 꼨.꼨꼨 contract. Incoming content goes to 꼨.꼨꽛, and
+    /// Adapts the transaction models to the 꼨.꼨꼨 contract. Incoming content goes to 꼨.FinancialTransactionRecorder, and
     /// status requests are answered from the last date returned by 꼨.FinancialTransactionLastDateRepository.
     /// </summary>
     public class FinancialTransactionService : 꼨.꼨꼨 {
@@ -839,7 +839,7 @@ namespace 꽇 {
             skip = false;
             // A new handler is created for every call, so no state carries over between calls
             // through this service.
-            꼨.꼨꽛 handler = new 꼨.꼨꽛();
+            꼨.FinancialTransactionRecorder handler = new 꼨.FinancialTransactionRecorder();
             // The content and connection are passed through unchanged; any parsing or validation
             // of the content happens inside the handler, not here.
             handler.꽀(content, connection);

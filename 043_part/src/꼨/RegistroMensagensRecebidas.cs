@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Where the WebSocket handlers written from their callers (꼨꽛, 꼨꼸, 꼨꽳) would keep what they
+    /// Where the WebSocket handlers written from their callers (FinancialTransactionRecorder, SignatureTransferRecorder, SignatureEventRecorder) would keep what they
     /// receive, and the control dates of the handlers and services (the date each service reports
     /// back as the last event, read by FinancialTransactionLastDateRepository, SignatureTransferLastDateRepository, SignatureEventLastDateRepository and moved forward by IntegrationPublicationLastDateRepository, AccountingEntryLastDateRepository, ServiceDeskEventLastDateRepository, clsRede).
     /// The product's table, SQL and keys for them are not in the project: each member fails

@@ -78,7 +78,7 @@ namespace 꼨
             bool isOk = false;
             // A deserialization failure escapes the try and ends the whole batch.
             꽇.DocumentoEstorno payloadReversal = JsonConvert.DeserializeObject<꽇.DocumentoEstorno>(result);
-            꼨꼬 DML_ReciptDebit = new 꼨꼬();
+            ReversalDebitRepository DML_ReciptDebit = new ReversalDebitRepository();
             try
             {
                 multiConexaoSybase.BeginTransaction();

@@ -69,7 +69,7 @@ namespace 꽇
         {
             // Always stops after one send, because this document never pages.
             continuar = false;
-            꼨꽳 envio = new 꼨꽳();
+            SignatureEventRecorder envio = new SignatureEventRecorder();
 
 
             envio.꽀(conteudo, conexao);

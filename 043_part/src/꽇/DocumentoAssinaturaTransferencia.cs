@@ -68,7 +68,7 @@ namespace 꽇
         {
             // Always stops after one send, because this document never pages.
             continuar = false;
-            꼨꼸 envio = new 꼨꼸();
+            SignatureTransferRecorder envio = new SignatureTransferRecorder();
 
 
             envio.꽀(conteudo, conexao);

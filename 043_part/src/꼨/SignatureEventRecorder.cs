@@ -8,7 +8,7 @@ namespace 꼨
     /// becomes the service's last event date (read back by SignatureEventLastDateRepository). Written from its caller; the
     /// content's form is not in the checkout, so it is kept whole.
     /// </summary>
-    public class 꼨꽳
+    public class SignatureEventRecorder
     {
         private const string Descricao = "a data do último evento das assinaturas";
 

@@ -11,7 +11,7 @@ namespace 꼨
     /// the latest transaction in it becomes the service's last event date (read back by FinancialTransactionLastDateRepository).
     /// Written from its caller.
     /// </summary>
-    public class 꼨꽛
+    public class FinancialTransactionRecorder
     {
         private const string Descricao = "a data da última transação financeira recebida";
 

@@ -8,7 +8,7 @@ namespace 꼨
     /// of DebitRequestRepository: one insert with the reversal date, inside the caller's transaction.
     /// The product's table and SQL for it are not in the project, so it fails plainly.
     /// </summary>
-    public class 꼨꼬
+    public class ReversalDebitRepository
     {
         public bool 꽀(꽇.DocumentoEstorno.ConteudoEstorno estorno, MultiConexaoSybase conexao)
         {

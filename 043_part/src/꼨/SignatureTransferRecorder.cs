@@ -8,7 +8,7 @@ namespace 꼨
     /// becomes the service's last event date (read back by SignatureTransferLastDateRepository). Written from its caller; the
     /// content's form is not in the checkout, so it is kept whole.
     /// </summary>
-    public class 꼨꼸
+    public class SignatureTransferRecorder
     {
         private const string Descricao = "a data da última transferência de documentos assinados";
 
