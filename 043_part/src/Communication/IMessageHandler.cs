@@ -7,7 +7,7 @@ namespace Communication
     /// Messages.ManifestHandler): the application it answers for and the channel, header, message
     /// type and route texts built from it, the handling of a received message, the request built
     /// for the channel's parameters, and whether it asks for an acknowledgement. It is the readable
-    /// form of the service's handler 꼨.꼨꼨, without the socket run.
+    /// form of the service's handler 꼨.IManipuladorMensagensWebSocket, without the socket run.
     /// </summary>
     public interface IMessageHandler
     {

@@ -11,12 +11,12 @@ namespace atendimento.Transmissao.WebSocket.Onvio.FrameWork.Models
     /// service's socket manager 꼨.GerenciadorWebSocket under the names its starters call. Start runs
     /// its cycle (Executar), Finalize asks it to stop (Parar) and IsWaitingTasksFinishedWithTimeoutCheck
     /// waits for the stop (AguardarParada). The socket services the starters register are handed to
-    /// the manager as its handlers (꼨.꼨꼨) through Servico below.
+    /// the manager as its handlers (꼨.IManipuladorMensagensWebSocket) through Servico below.
     /// </summary>
     public class WebSocketServiceStarter<T> : 꼨.GerenciadorWebSocket<T> where T : 꽒.꽒꾃
     {
         public WebSocketServiceStarter(List<AbstractWebSocketService> servicos, 꽒.꽒꽗 conexao, 꽒.꽒꽍 estrategia, 꽒.꽒꼠 manipulador)
-            : base(servicos.ConvertAll<꼨.꼨꼨>(servico => new Servico(servico)), conexao, estrategia, manipulador)
+            : base(servicos.ConvertAll<꼨.IManipuladorMensagensWebSocket>(servico => new Servico(servico)), conexao, estrategia, manipulador)
         {
         }
 
@@ -43,7 +43,7 @@ namespace atendimento.Transmissao.WebSocket.Onvio.FrameWork.Models
         /// CloseReceive and the reply to the channel's context is TransmissionFormat(response). These
         /// services do not run over the socket themselves (PossuiSenhaRetorno is their answer to 꾈).
         /// </summary>
-        private sealed class Servico : 꼨.꼨꼨
+        private sealed class Servico : 꼨.IManipuladorMensagensWebSocket
         {
             private readonly AbstractWebSocketService servico;
 

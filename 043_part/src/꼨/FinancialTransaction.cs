@@ -807,10 +807,10 @@ namespace 꼨 {
 
 namespace 꽇 {
     /// <summary>
-    /// Adapts the transaction models to the 꼨.꼨꼨 contract. Incoming content goes to 꼨.FinancialTransactionRecorder, and
+    /// Adapts the transaction models to the 꼨.IManipuladorMensagensWebSocket contract. Incoming content goes to 꼨.FinancialTransactionRecorder, and
     /// status requests are answered from the last date returned by 꼨.FinancialTransactionLastDateRepository.
     /// </summary>
-    public class FinancialTransactionService : 꼨.꼨꼨 {
+    public class FinancialTransactionService : 꼨.IManipuladorMensagensWebSocket {
 
         public string 꽀() {
             // The value comes from a.gv.꽽꽸() on every call rather than being cached, so it is read

@@ -34,7 +34,7 @@ namespace 꼨
 
         protected ConexoesDBODBC.Sybase.MultiConexaoSybase conexao;
 
-        protected System.Collections.Generic.List<꼨꼨> manipuladores;
+        protected System.Collections.Generic.List<IManipuladorMensagensWebSocket> manipuladores;
 
         // Status do gerenciador
         private atendimento.Transmissao.WebSocket.WebSocketManagerStatus _status;
@@ -71,7 +71,7 @@ namespace 꼨
         private System.Net.WebSockets.Managed.ClientWebSocket Cliente { get { return _cliente; } set { _cliente = value; } }
 
         // Construtor
-        public GerenciadorWebSocket(System.Collections.Generic.List<꼨꼨> manipuladores, 꽒.꽒꽗 fabrica, 꽒.꽒꽍 fabricaCliente, 꽒.꽒꼠 servico)
+        public GerenciadorWebSocket(System.Collections.Generic.List<IManipuladorMensagensWebSocket> manipuladores, 꽒.꽒꽗 fabrica, 꽒.꽒꽍 fabricaCliente, 꽒.꽒꼠 servico)
         {
             this.manipuladores = manipuladores;
             _fabrica = fabrica;
@@ -396,7 +396,7 @@ namespace 꼨
             }
         }
 
-        private async Task EnviarRespostaManipuladorAsync(꼨꼨 manipulador)
+        private async Task EnviarRespostaManipuladorAsync(IManipuladorMensagensWebSocket manipulador)
         {
             var resposta = manipulador.꽀(Contexto, conexao);
             if (string.IsNullOrEmpty(resposta))

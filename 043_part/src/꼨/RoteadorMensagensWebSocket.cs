@@ -6,7 +6,7 @@ namespace 꼨
     public class RoteadorMensagensWebSocket
         : GerenciadorWebSocket<꽇.MensagemNotificaContabil>
     {
-        public RoteadorMensagensWebSocket(System.Collections.Generic.List<꼨꼨> tratadores,
+        public RoteadorMensagensWebSocket(System.Collections.Generic.List<IManipuladorMensagensWebSocket> tratadores,
                     꽒.꽒꽗 conexao,
                     꽒.꽒꽍 fabricaWebSocket,
                     꽒.꽒꼠 validador)
@@ -46,7 +46,7 @@ namespace 꼨
                     indice = manipuladores.FindIndex(filtro.Corresponde);
                     if (indice >= 0)
                     {
-                        꼨꼨 tratador = manipuladores[indice];
+                        IManipuladorMensagensWebSocket tratador = manipuladores[indice];
                         bool processado = false;
                         tratador.꽀(conteudo, conexao, out processado);
                     }
@@ -74,7 +74,7 @@ namespace 꼨
             /// Matches when the handler's action equals the message action, or when the handler's
             /// action is empty.
             /// </summary>
-            internal bool Corresponde(꼨꼨 tratador)
+            internal bool Corresponde(IManipuladorMensagensWebSocket tratador)
             {
                 return tratador.꽀()
                       .Equals(mensagem.꾍꽴)

@@ -6,7 +6,7 @@ using MultipleSubscribers = 꽒.MensagemAssinatura;
 
 namespace 꽇
 {
-    public class DocumentoAssinaturaEventos : 꼨꼨
+    public class DocumentoAssinaturaEventos : IManipuladorMensagensWebSocket
     {
         public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
         {

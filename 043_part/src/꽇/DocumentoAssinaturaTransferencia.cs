@@ -6,7 +6,7 @@ using MultipleSubscribers = 꽒.MensagemAssinatura;
 
 namespace 꽇
 {
-    internal class DocumentoAssinaturaTransferencia : 꼨꼨
+    internal class DocumentoAssinaturaTransferencia : IManipuladorMensagensWebSocket
     {
         public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
         {

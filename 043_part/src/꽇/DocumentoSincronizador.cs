@@ -10,7 +10,7 @@ namespace 꽇
     /// <summary>
     /// Representa um documento de sincronizador
     /// </summary>
-    public class DocumentoSincronizador : 꼨꼨
+    public class DocumentoSincronizador : IManipuladorMensagensWebSocket
     {
         /// <summary>
         /// Mascara da página de transmissão.

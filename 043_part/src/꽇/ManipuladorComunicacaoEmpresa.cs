@@ -11,7 +11,7 @@ using ConexoesDBODBC.Sybase;
 
 namespace 꽇
 {
-    public class ManipuladorComunicacaoEmpresa : 꼨.꼨꼨
+    public class ManipuladorComunicacaoEmpresa : 꼨.IManipuladorMensagensWebSocket
     {
 
         /// <summary>

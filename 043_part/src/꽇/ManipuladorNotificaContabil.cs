@@ -10,7 +10,7 @@ namespace 꽇
     /// Handler whose action method returns empty, so the filter selects it for any message it comes
     /// before.
     /// </summary>
-    public class ManipuladorNotificaContabil : 꼨.꼨꼨
+    public class ManipuladorNotificaContabil : 꼨.IManipuladorMensagensWebSocket
     {
         private ClientWebSocket clienteWebSocket;
         private CancellationToken tokenCancelamento;

@@ -7,7 +7,7 @@ using System.Threading;
 
 namespace 꽇
 {
-    public class PublicadorIntegracoesStore : 꼨.꼨꼨
+    public class PublicadorIntegracoesStore : 꼨.IManipuladorMensagensWebSocket
     {
         public string 꽀()
         {

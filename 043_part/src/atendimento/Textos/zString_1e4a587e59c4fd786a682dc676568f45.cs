@@ -534,7 +534,7 @@ namespace Atendimento.Notificacoes
 			{
 				// The listener list is loaded before the manager is built, so the manager gets the
 				// full list when it is created.
-				List<global::꼨.꼨꼨> ouvintes = CarregarOuvintes(conexao);
+				List<global::꼨.IManipuladorMensagensWebSocket> ouvintes = CarregarOuvintes(conexao);
 				_gerenciador = new global::꼨.RoteadorMensagensWebSocket(ouvintes, new global::꽇.FabricaContextoNotificaContabil(), new global::꽇.FabricaClienteNotificaContabil(), new global::꽇.VerificacaoConexaoNotificaContabil());
 				// The returned Task is not kept, so stopping goes only through _gerenciador in
 				// Parar.
@@ -558,9 +558,9 @@ namespace Atendimento.Notificacoes
 			return existe;
 		}
 
-		private List<global::꼨.꼨꼨> CarregarOuvintes(MultiConexaoSybase conexao)
+		private List<global::꼨.IManipuladorMensagensWebSocket> CarregarOuvintes(MultiConexaoSybase conexao)
 		{
-			List<global::꼨.꼨꼨> ouvintes = new List<global::꼨.꼨꼨>();
+			List<global::꼨.IManipuladorMensagensWebSocket> ouvintes = new List<global::꼨.IManipuladorMensagensWebSocket>();
 			ODBCManager comando = new ODBCManager
 			{
 				CommandModel = global::꽀.SelectsServico.꽀(DestinationType.SGDNotificacoes),

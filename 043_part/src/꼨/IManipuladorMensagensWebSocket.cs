@@ -9,7 +9,7 @@ namespace 꼨
     /// callers: the queue names it answers for, the handling of a received content, the status it
     /// answers with, whether it runs over the socket itself, and that run.
     /// </summary>
-    public interface 꼨꼨
+    public interface IManipuladorMensagensWebSocket
     {
         string 꽀();
 
