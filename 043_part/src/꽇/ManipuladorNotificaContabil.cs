@@ -20,7 +20,7 @@ namespace 꽇
         public string 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
         {
             RequisicaoRegistro resposta = new RequisicaoRegistro();
-            꼨.꼨꾈 repositorio = new 꼨.꼨꾈(conexao);
+            꼨.RepositorioNotificacoesContabeis repositorio = new 꼨.RepositorioNotificacoesContabeis(conexao);
 
             resposta.꾍꽝 = repositorio.꽷();
             return JsonConvert.SerializeObject(resposta);
@@ -59,10 +59,10 @@ namespace 꽇
         {
             // Never set to true, so callers always get false.
             processado = false;
-            꼨.꼨꽷 retorno;
+            꼨.MensagemNotificacoesContabeis retorno;
             try
             {
-                retorno = JsonConvert.DeserializeObject<꼨.꼨꽷>(mensagem);
+                retorno = JsonConvert.DeserializeObject<꼨.MensagemNotificacoesContabeis>(mensagem);
             }
             catch (Exception)
             {
@@ -74,14 +74,14 @@ namespace 꽇
             // field.
             if(retorno.꼮꽃 != null)
             {
-                꼨.꼨꾈 repositorioNotificacao = new 꼨.꼨꾈(conexao);
+                꼨.RepositorioNotificacoesContabeis repositorioNotificacao = new 꼨.RepositorioNotificacoesContabeis(conexao);
                 repositorioNotificacao.꽀(mensagem);
                 return;
             }
 
             if (retorno.꼮꽎 == true)
             {
-                꼨.꼨꾈 repositorioLiberacao = new 꼨.꼨꾈(conexao);
+                꼨.RepositorioNotificacoesContabeis repositorioLiberacao = new 꼨.RepositorioNotificacoesContabeis(conexao);
                 repositorioLiberacao.꽀(mensagem);
                 return;
             }
@@ -107,7 +107,7 @@ namespace 꽇
             // Stored only when no earlier branch matched.
             if (retorno.꼮꽼 != null)
             {
-                꼨.꼨꾈 repositorioMensagem = new 꼨.꼨꾈(conexao);
+                꼨.RepositorioNotificacoesContabeis repositorioMensagem = new 꼨.RepositorioNotificacoesContabeis(conexao);
                 repositorioMensagem.꽀(retorno.꼮꽼);
             }
 

@@ -58,11 +58,11 @@ namespace 꽇
         /// Kept out of the JSON because the same data already travels serialized inside the body.
         /// </summary>
         [Newtonsoft.Json.JsonIgnoreAttribute]
-        public 꼨.꼨꽰 꽌꽗 = new 꼨.꼨꽰();
+        public 꼨.StatusLeituraNotificacao 꽌꽗 = new 꼨.StatusLeituraNotificacao();
 
         #endregion // Parâmetros 
 
-        public RequisicaoStatusNotificacao(꼨.꼨꽰 statusNotificacao)
+        public RequisicaoStatusNotificacao(꼨.StatusLeituraNotificacao statusNotificacao)
         {
             꽌꽗 = statusNotificacao;
             // Must run after the status is assigned, or the body would hold the default object's

@@ -23,8 +23,8 @@ namespace TorreTro.Comunicacao
 				{
 					// Each pending message goes out as its own complete text frame, in the order
 					// the list returns them.
-					List<global::꼨.꼨꽰> mensagens = new global::꼨.꼨꾈(conexao).꼨();
-					foreach (global::꼨.꼨꽰 mensagem in mensagens)
+					List<global::꼨.StatusLeituraNotificacao> mensagens = new global::꼨.RepositorioNotificacoesContabeis(conexao).꼨();
+					foreach (global::꼨.StatusLeituraNotificacao mensagem in mensagens)
 					{
 						string json = JsonConvert.SerializeObject(new global::꽇.RequisicaoStatusNotificacao(mensagem));
 						await webSocket.SendAsync(ParaSegmento(json), WebSocketMessageType.Text, true, cancelamento);
@@ -41,7 +41,7 @@ namespace TorreTro.Comunicacao
 				// and that exception is the only way out of the loop.
 				await Task.Delay(TimeSpan.FromMinutes(1.0), cancelamento).ContinueWith((Task _) =>
 				{
-					new global::꼨.꼨꾈(conexao).꽫();
+					new global::꼨.RepositorioNotificacoesContabeis(conexao).꽫();
 					return Task.CompletedTask;
 				}, cancelamento);
 			}
@@ -78,7 +78,7 @@ namespace TorreTro.Comunicacao
 			{
 				await Task.Delay(TimeSpan.FromMinutes(5.0), cancelamento).ContinueWith((Task _) =>
 				{
-					new global::꼨.꼨꾈(conexao).꾈();
+					new global::꼨.RepositorioNotificacoesContabeis(conexao).꾈();
 					return Task.CompletedTask;
 				}, cancelamento);
 			}

@@ -4,7 +4,7 @@ namespace 꼨
     /// Status update payload; all three fields are ints, so an unset one serializes as 0 rather
     /// than being omitted.
     /// </summary>
-    public class 꼨꽰
+    public class StatusLeituraNotificacao
     {
         #region Atributos
 
@@ -40,7 +40,7 @@ namespace 꼨
 
         #endregion // Parâmetros 
 
-        public 꼨꽰(int idNotificacao, int idUsuario, int idStatus)
+        public StatusLeituraNotificacao(int idNotificacao, int idUsuario, int idStatus)
         {
             꼮꽢 = idNotificacao;
             꼮꾋 = idUsuario;
@@ -50,6 +50,6 @@ namespace 꼨
         /// <summary>
         /// Parameterless constructor so the type can be created with default values.
         /// </summary>
-        public 꼨꽰() { }
+        public StatusLeituraNotificacao() { }
     }
 }

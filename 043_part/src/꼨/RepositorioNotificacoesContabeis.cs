@@ -13,11 +13,11 @@ namespace 꼨
     /// notifications past their keeping time (꽫). The product's tables and SQL for them are not in
     /// the project: each member fails plainly.
     /// </summary>
-    public class 꼨꾈
+    public class RepositorioNotificacoesContabeis
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꼨꾈(MultiConexaoSybase conexao)
+        public RepositorioNotificacoesContabeis(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -37,7 +37,7 @@ namespace 꼨
             throw Ausente();
         }
 
-        public List<꼨꽰> 꼨()
+        public List<StatusLeituraNotificacao> 꼨()
         {
             throw Ausente();
         }

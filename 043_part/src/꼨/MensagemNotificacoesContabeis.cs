@@ -5,7 +5,7 @@ namespace 꼨
     /// a notification (꼮꽃), a release flag (꼮꽎), a type (꼮꽦) with its text (꼮꽣), and a message
     /// to store (꼮꽼). The wire names of these fields are not in the checkout.
     /// </summary>
-    public class 꼨꽷
+    public class MensagemNotificacoesContabeis
     {
         public object 꼮꽃 { get; set; }
 
