@@ -25,7 +25,7 @@ public class BancarioTests
     [Fact]
     public void PayloadCompactadoEhReconhecidoEExpandido()
     {
-        꼨.꼨꾒 descompactador = new 꼨.꼨꾒();
+        꼨.DescompactadorConteudo descompactador = new 꼨.DescompactadorConteudo();
         string json = "{\"pedido\":42,\"texto\":\"ação\"}";
         string compactado = Compactar(json);
 
@@ -36,7 +36,7 @@ public class BancarioTests
     [Fact]
     public void TextoComumNaoEhTratadoComoCompactado()
     {
-        꼨.꼨꾒 descompactador = new 꼨.꼨꾒();
+        꼨.DescompactadorConteudo descompactador = new 꼨.DescompactadorConteudo();
         Assert.False(descompactador.꽀("{\"pedido\":42}"));
         Assert.False(descompactador.꽀(Convert.ToBase64String(Encoding.UTF8.GetBytes("sem gzip"))));
         Assert.False(descompactador.꽀(string.Empty));
@@ -46,7 +46,7 @@ public class BancarioTests
     [Fact]
     public void StatusDoProtocoloDaConversa()
     {
-        꼨.꼨꽲 leitor = new 꼨.꼨꽲();
+        꼨.LeitorStatusProtocolo leitor = new 꼨.LeitorStatusProtocolo();
         Assert.Equal(1, leitor.꽫("1"));
         Assert.Equal(3, leitor.꽫(" 3 "));
         Assert.Equal(4, leitor.꽫("4"));

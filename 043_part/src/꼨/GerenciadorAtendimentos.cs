@@ -205,7 +205,7 @@ namespace 꼨
             var parametros = new 꼨꽔();
             try
             {
-                var decodificador = new 꼨꾒();
+                var decodificador = new DescompactadorConteudo();
                 // Decoding happens before the transaction begins. A decode failure is logged here
                 // and then also handled by the general catch, which returns 0.
                 if (decodificador.꽀(texto))

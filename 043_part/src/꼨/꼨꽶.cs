@@ -39,7 +39,7 @@ namespace 꼨
         /// The 꽫 method of this instance maps a protocol string to an integer status. Every status
         /// decision below (1, 2, 3, 4) comes from that value.
         /// </summary>
-        private 꼨꽲 ValidaAnexos = new 꼨꽲();
+        private LeitorStatusProtocolo ValidaAnexos = new LeitorStatusProtocolo();
         #endregion
 
         /// <summary>

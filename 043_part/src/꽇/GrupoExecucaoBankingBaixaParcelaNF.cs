@@ -117,7 +117,7 @@ namespace 꽇
                                 꼨꼿 finalizador = new 꼨꼿();
                                 // These helpers are created fresh for each row, so no state
                                 // carries over from one order to the next.
-                                꼨꾒 descompactador = new 꼨꾒();
+                                DescompactadorConteudo descompactador = new DescompactadorConteudo();
 
                                 // The payload is expanded only when the test accepts it; content
                                 // that is not packed is parsed as it is.

@@ -6,7 +6,7 @@ namespace 꼨
     /// from that caller: the protocol's own form is not in the checkout, so a protocol that carries
     /// one of the four numbers gives it, and any other text (or none) is a plain event (2).
     /// </summary>
-    public class 꼨꽲
+    public class LeitorStatusProtocolo
     {
         public int 꽫(string protocolo)
         {

@@ -11,7 +11,7 @@ namespace 꼨
     /// signature 1F 8B), 꽫 gives the UTF-8 text it holds. Written from those callers, which expand
     /// the payload only when 꽀 accepts it and parse any other text as it is.
     /// </summary>
-    public class 꼨꾒
+    public class DescompactadorConteudo
     {
         public bool 꽀(string texto)
         {
