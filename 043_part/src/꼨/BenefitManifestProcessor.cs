@@ -246,8 +246,8 @@ namespace 꼨 {
             return result;
         }
         public string GetToken() {
-            var tokenProvider = new 꼨꽪();
-            return 꼨꼰.꽀(tokenProvider.꽀(true));
+            var tokenProvider = new ChaveApiOnvioMessenger();
+            return ConversorSecureString.꽀(tokenProvider.꽀(true));
         }
         /// <summary>
         /// Only types 7, 8 and 9 select a table and command; for any other type the query runs with

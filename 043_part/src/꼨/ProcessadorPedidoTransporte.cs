@@ -222,8 +222,8 @@ namespace 꼨
 
         public string ObtemDadosOrigem()
         {
-            꼨꽪 origem = new 꼨꽪();
-            string request = 꼨꼰.꽀(origem.꽀(true));
+            ChaveApiOnvioMessenger origem = new ChaveApiOnvioMessenger();
+            string request = ConversorSecureString.꽀(origem.꽀(true));
             return request;
         }
 

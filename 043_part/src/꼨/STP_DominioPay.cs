@@ -331,13 +331,13 @@ namespace 꼨
         }
 
         /// <summary>
-        /// Builds the authorization value for each request from a fresh 꼨꽪 instance. Nothing is
+        /// Builds the authorization value for each request from a fresh ChaveApiOnvioMessenger instance. Nothing is
         /// cached between calls.
         /// </summary>
         public string 꽀()
         {
-            var clearingManager = new 꼨꽪();
-            return 꼨꼰.꽀(clearingManager.꽀(true));
+            var clearingManager = new ChaveApiOnvioMessenger();
+            return ConversorSecureString.꽀(clearingManager.꽀(true));
         }
     }
 

@@ -29,7 +29,7 @@ namespace 꽇
             // The secret is held as plain text while the header value is being built.
             cliente.Options.SetRequestHeader(
                 a.gv.꽗꽖(),
-                a.gv.꾂꾈() + 꼨.꼨꼰.꽀(configuracao.꽰()));
+                a.gv.꾂꾈() + 꼨.ConversorSecureString.꽀(configuracao.꽰()));
 
             return cliente;
         }

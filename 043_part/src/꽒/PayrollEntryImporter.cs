@@ -75,13 +75,13 @@ namespace 꽒
             if (documents == null || !documents.Any())
                 return;
 
-            꼨.꼨꽪 keyProvider = new 꼨.꼨꽪();
+            꼨.ChaveApiOnvioMessenger keyProvider = new 꼨.ChaveApiOnvioMessenger();
             SecureString key = keyProvider.꽀(true);
 
             var baseUrl = global::꽫.GarveLiaApi.UrlGarveLia;
             var endpoint = a.gv.꽤꾏();
 
-            var signature = 꼨.꼨꼰.꽀(key);
+            var signature = 꼨.ConversorSecureString.꽀(key);
             
             var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.RequisicaoRestServico.EMethod.POST, new 꽫.꽫꼽(signature));
             
@@ -177,13 +177,13 @@ namespace 꽒
             {
                 if (!entryIds.Any())
                     return;
-                꼨.꼨꽪 keyProvider = new 꼨.꼨꽪();
+                꼨.ChaveApiOnvioMessenger keyProvider = new 꼨.ChaveApiOnvioMessenger();
                 SecureString key = keyProvider.꽀(true);
 
                 var baseUrl = global::꽫.GarveLiaApi.UrlGarveLia;
                 var endpoint = a.gv.꾂꼻();
 
-                var signature = 꼨.꼨꼰.꽀(key);
+                var signature = 꼨.ConversorSecureString.꽀(key);
 
                 var confirmation = new 꽒꽵
                 {

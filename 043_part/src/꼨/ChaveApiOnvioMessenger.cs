@@ -6,7 +6,7 @@ namespace 꼨
     /// <summary>
     /// Classe com métodos e códigos de erros gerais da API Interna do Portal.
     /// </summary>
-    public class 꼨꽪
+    public class ChaveApiOnvioMessenger
     {
         /// <summary>
         /// Retorna a chave API do Onvio Messenger.

@@ -4,7 +4,7 @@ namespace 꼨
     /// <summary>
     /// Classe de métodos privados do Portal.
     /// </summary>
-    public static class 꼨꼰
+    public static class ConversorSecureString
     {
         /// <summary>
         /// Copies a SecureString to a managed string, which stays in memory until the garbage
