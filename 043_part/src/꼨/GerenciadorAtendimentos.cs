@@ -315,7 +315,7 @@ namespace 꼨
                         {
                             // Send failures are rewrapped so the catch below returns 0 with its
                             // own prefix, and the row is then stored with status 3.
-                            throw new 꼨꽧(ex.Message);
+                            throw new ErroEnvioException(ex.Message);
                         }
 
                         try
@@ -362,7 +362,7 @@ namespace 꼨
                         {
                             // Failures in this second stage are rewrapped so they are logged under
                             // a different prefix from send failures. Both stages return 0.
-                            throw new 꼨꽅(ex.Message);
+                            throw new ErroPosEnvioException(ex.Message);
                         }
                     }
                 }
@@ -372,14 +372,14 @@ namespace 꼨
                 return 1;
 
             }
-            catch (꼨꽅 ex)
+            catch (ErroPosEnvioException ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꽏꽈() + ex.Message;
                 global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꽏꾓(), a.gv.꼣(), conexao);
                 return 0;
             }
-            catch (꼨꽧 ex)
+            catch (ErroEnvioException ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꾑꽀() + ex.Message;

@@ -5,9 +5,9 @@ namespace 꼨
     /// <summary>
     /// Exception that carries only a message.
     /// </summary>
-    public class 꼨꽧 : Exception
+    public class ErroPosEnvioException : Exception
     {
-        public 꼨꽧(string message) : base(message)
+        public ErroPosEnvioException(string message) : base(message)
         {
         }
     }

@@ -5,9 +5,9 @@ namespace 꼨
     /// <summary>
     /// Exception that carries only a message.
     /// </summary>
-    public class 꼨꽅 : Exception
+    public class ErroEnvioException : Exception
     {
-        public 꼨꽅(string message) : base(message)
+        public ErroEnvioException(string message) : base(message)
         {
         }
     }
