@@ -37,7 +37,7 @@ namespace 꼨 {
             // A date is cleared to null for the last record of a completed, non-full load, or for
             // a completed record newer than the earliest start date seen. The null goes under a
             // fixed column name rather than the chosen one.
-            if ((lastOfCompleted && !isFullLoad) || (isCompleted && 꼨꼹.꾃꽫.HasValue && date > 꼨꼹.꾃꽫)) {
+            if ((lastOfCompleted && !isFullLoad) || (isCompleted && BenefitControlEarliestDate.꾃꽫.HasValue && date > BenefitControlEarliestDate.꾃꽫)) {
                 manager.AddArgumentsValue(a.gv.꼥꽂(), DBNull.Value);
             } else {
                 manager.AddArgumentsValue(column, date);
@@ -46,8 +46,8 @@ namespace 꼨 {
             // Only non-completed records lower the process-wide earliest date, and it keeps the
             // minimum. For example, records dated 10:00 then 09:30 leave 09:30.
             if (!isCompleted) {
-                if (!꼨꼹.꾃꽫.HasValue || date < 꼨꼹.꾃꽫) {
-                    꼨꼹.꾃꽫 = date;
+                if (!BenefitControlEarliestDate.꾃꽫.HasValue || date < BenefitControlEarliestDate.꾃꽫) {
+                    BenefitControlEarliestDate.꾃꽫 = date;
                 }
             }
         }

@@ -31,7 +31,7 @@ namespace 꼨
                 CommandModel = sql.ToString(),
                 TableName = a.gv.꼦꽾()
             };
-            if ((clearDate && !keep) || (finish && date > 꼨꽦.꼰꾆))
+            if ((clearDate && !keep) || (finish && date > ProcessingEarliestDate.꼰꾆))
             {
                 command.AddArgumentsValue(parameterName, DBNull.Value);
             }
@@ -40,9 +40,9 @@ namespace 꼨
                 command.AddArgumentsValue(parameterName, date);
             }
             connection.ExecuteCommand(command, false);
-            if (!finish && (!꼨꽦.꼰꾆.HasValue || date < 꼨꽦.꼰꾆.Value))
+            if (!finish && (!ProcessingEarliestDate.꼰꾆.HasValue || date < ProcessingEarliestDate.꼰꾆.Value))
             {
-                꼨꽦.꼰꾆 = date;
+                ProcessingEarliestDate.꼰꾆 = date;
             }
         }
         public void LoadLastDate(MultiConexaoSybase connection, ref DateTime date)
