@@ -895,10 +895,10 @@ namespace 꽇 {
     /// </summary>
     public class TransactionContentMessage : DocumentoBase {
 
-        private 꼨.꼨꾊 content;
+        private 꼨.ConteudoTransacao content;
 
         [JsonProperty("content")]
-        public 꼨.꼨꾊 Content
+        public 꼨.ConteudoTransacao Content
         {
             get { return this.content; }
             set { this.content = value; }

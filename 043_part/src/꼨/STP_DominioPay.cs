@@ -32,12 +32,12 @@ namespace 꼨
 
     public class 꼨꼜
     {
-        public void 꽀(string description, 꼨꾕 account, 꼨꾊 transaction, 꼨꼧 helper, MultiConexaoSybase connection, bool statusFlag)
+        public void 꽀(string description, 꼨꾕 account, ConteudoTransacao transaction, 꼨꼧 helper, MultiConexaoSybase connection, bool statusFlag)
         {
             this.Insert(description, account, transaction, helper, connection, statusFlag);
         }
 
-        private void Insert(string description, 꼨꾕 account, 꼨꾊 transaction, 꼨꼧 helper, MultiConexaoSybase connection, bool statusFlag)
+        private void Insert(string description, 꼨꾕 account, ConteudoTransacao transaction, 꼨꼧 helper, MultiConexaoSybase connection, bool statusFlag)
         {
             long num;
             bool flag1;
@@ -125,7 +125,7 @@ namespace 꼨
         /// Returns true when at least one row matches the company and both transaction identifiers.
         /// A null identifier is compared as the shared default value, not as SQL NULL.
         /// </summary>
-        public bool 꽀(long companyId, 꼨꾊 transaction, MultiConexaoSybase connection)
+        public bool 꽀(long companyId, ConteudoTransacao transaction, MultiConexaoSybase connection)
         {
             var odbcManager1 = new ODBCManager
             {
@@ -143,7 +143,7 @@ namespace 꼨
             }
         }
 
-        public bool 꽫(long companyId, 꼨꾊 transaction, MultiConexaoSybase connection)
+        public bool 꽫(long companyId, ConteudoTransacao transaction, MultiConexaoSybase connection)
         {
             // If the company check finds no rows, the method returns false before any query is
             // built. The transaction is then never reported as a duplicate.

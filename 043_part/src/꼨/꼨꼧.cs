@@ -3,13 +3,13 @@ namespace 꼨
     public class 꼨꼧
     {
         private 꼨꾕 _empresa;
-        private 꼨꾊 _transacao;
+        private ConteudoTransacao _transacao;
         private 꼨꽨 _configuracao;
         private 꼨꼶 _parametros;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _conexao;
         private bool _sinalizado;
 
-        public void 꽀(꼨꾕 empresa, 꼨꾊 transacao, 꼨꽨 configuracao, 꼨꼶 parametros, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
+        public void 꽀(꼨꾕 empresa, ConteudoTransacao transacao, 꼨꽨 configuracao, 꼨꼶 parametros, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             _empresa = empresa;
             _transacao = transacao;
@@ -36,7 +36,7 @@ namespace 꼨
         public double 꽫()
         {
             double valor = 0.0;
-            꼨꽟 dados = _transacao.꾗꽮;
+            EventoTransacao dados = _transacao.꾗꽮;
             bool possuiValor;
             if (dados == null)
             {
@@ -44,14 +44,14 @@ namespace 꼨
             }
             else
             {
-                꼨꽌 detalhe = dados.꾗꽎;
+                DadosEventoTransacao detalhe = dados.꾗꽎;
                 if (detalhe == null)
                 {
                     possuiValor = false;
                 }
                 else
                 {
-                    꼨꽖 valores = detalhe.꾗꽹;
+                    ValoresTransacao valores = detalhe.꾗꽹;
                     if (valores == null)
                     {
                         possuiValor = false;
@@ -70,7 +70,7 @@ namespace 꼨
             // to the gross-minus-fees calculation below.
             if (valor == 0.0)
             {
-                꼨꽟 dadosTotal = _transacao.꾗꽮;
+                EventoTransacao dadosTotal = _transacao.꾗꽮;
                 int possuiTotal;
                 if (dadosTotal == null)
                 {
@@ -78,7 +78,7 @@ namespace 꼨
                 }
                 else
                 {
-                    꼨꽌 detalheTotal = dadosTotal.꾗꽎;
+                    DadosEventoTransacao detalheTotal = dadosTotal.꾗꽎;
                     if (detalheTotal == null)
                     {
                         possuiTotal = 0;
@@ -168,7 +168,7 @@ namespace 꼨
         public double 꽇()
         {
             double valor = 0.0;
-            꼨꽟 dados = _transacao.꾗꽮;
+            EventoTransacao dados = _transacao.꾗꽮;
             bool possuiTarifa;
             if (dados == null)
             {
@@ -176,21 +176,21 @@ namespace 꼨
             }
             else
             {
-                꼨꽌 detalhe = dados.꾗꽎;
+                DadosEventoTransacao detalhe = dados.꾗꽎;
                 if (detalhe == null)
                 {
                     possuiTarifa = false;
                 }
                 else
                 {
-                    꼨꽖 valores = detalhe.꾗꽹;
+                    ValoresTransacao valores = detalhe.꾗꽹;
                     if (valores == null)
                     {
                         possuiTarifa = false;
                     }
                     else
                     {
-                        꼨꾔 tarifas = valores.꾗꽔;
+                        TarifasTransacao tarifas = valores.꾗꽔;
                         if (tarifas == null)
                         {
                             possuiTarifa = false;
@@ -208,7 +208,7 @@ namespace 꼨
             }
             if (valor == 0.0)
             {
-                꼨꽟 dadosAlternativos = _transacao.꾗꽮;
+                EventoTransacao dadosAlternativos = _transacao.꾗꽮;
                 int possuiAlternativo;
                 if (dadosAlternativos == null)
                 {
@@ -216,7 +216,7 @@ namespace 꼨
                 }
                 else
                 {
-                    꼨꽌 detalheAlternativo = dadosAlternativos.꾗꽎;
+                    DadosEventoTransacao detalheAlternativo = dadosAlternativos.꾗꽎;
                     if (detalheAlternativo == null)
                     {
                         possuiAlternativo = 0;
@@ -247,7 +247,7 @@ namespace 꼨
         public double 꽋()
         {
             double valor = 0.0;
-            꼨꽟 dados = _transacao.꾗꽮;
+            EventoTransacao dados = _transacao.꾗꽮;
             bool possuiTarifa;
             if (dados == null)
             {
@@ -255,21 +255,21 @@ namespace 꼨
             }
             else
             {
-                꼨꽌 detalhe = dados.꾗꽎;
+                DadosEventoTransacao detalhe = dados.꾗꽎;
                 if (detalhe == null)
                 {
                     possuiTarifa = false;
                 }
                 else
                 {
-                    꼨꽖 valores = detalhe.꾗꽹;
+                    ValoresTransacao valores = detalhe.꾗꽹;
                     if (valores == null)
                     {
                         possuiTarifa = false;
                     }
                     else
                     {
-                        꼨꾔 tarifas = valores.꾗꽔;
+                        TarifasTransacao tarifas = valores.꾗꽔;
                         if (tarifas == null)
                         {
                             possuiTarifa = false;
@@ -287,7 +287,7 @@ namespace 꼨
             }
             if (valor == 0.0)
             {
-                꼨꽟 dadosAlternativos = _transacao.꾗꽮;
+                EventoTransacao dadosAlternativos = _transacao.꾗꽮;
                 int possuiAlternativo;
                 if (dadosAlternativos == null)
                 {
@@ -295,7 +295,7 @@ namespace 꼨
                 }
                 else
                 {
-                    꼨꽌 detalheAlternativo = dadosAlternativos.꾗꽎;
+                    DadosEventoTransacao detalheAlternativo = dadosAlternativos.꾗꽎;
                     if (detalheAlternativo == null)
                     {
                         possuiAlternativo = 0;
@@ -327,7 +327,7 @@ namespace 꼨
         public double 꽰()
         {
             double valor = 0.0;
-            꼨꽟 dados = _transacao.꾗꽮;
+            EventoTransacao dados = _transacao.꾗꽮;
             bool possuiTarifa;
             if (dados == null)
             {
@@ -335,21 +335,21 @@ namespace 꼨
             }
             else
             {
-                꼨꽌 detalhe = dados.꾗꽎;
+                DadosEventoTransacao detalhe = dados.꾗꽎;
                 if (detalhe == null)
                 {
                     possuiTarifa = false;
                 }
                 else
                 {
-                    꼨꽖 valores = detalhe.꾗꽹;
+                    ValoresTransacao valores = detalhe.꾗꽹;
                     if (valores == null)
                     {
                         possuiTarifa = false;
                     }
                     else
                     {
-                        꼨꾔 tarifas = valores.꾗꽔;
+                        TarifasTransacao tarifas = valores.꾗꽔;
                         if (tarifas == null)
                         {
                             possuiTarifa = false;
@@ -367,7 +367,7 @@ namespace 꼨
             }
             if (valor == 0.0)
             {
-                꼨꽟 dadosAlternativos = _transacao.꾗꽮;
+                EventoTransacao dadosAlternativos = _transacao.꾗꽮;
                 bool possuiAlternativo;
                 if (dadosAlternativos == null)
                 {
@@ -375,7 +375,7 @@ namespace 꼨
                 }
                 else
                 {
-                    꼨꽌 detalheAlternativo = dadosAlternativos.꾗꽎;
+                    DadosEventoTransacao detalheAlternativo = dadosAlternativos.꾗꽎;
                     if (detalheAlternativo == null)
                     {
                         possuiAlternativo = false;
@@ -410,7 +410,7 @@ namespace 꼨
                 {
                     // Assumes the nested fee block exists whenever the value block does; a null
                     // here throws.
-                    꼨꾔 tarifas = _transacao.꾗꽮.꾗꽎.꾗꽹.꾗꽔;
+                    TarifasTransacao tarifas = _transacao.꾗꽮.꾗꽎.꾗꽹.꾗꽔;
                     return tarifas.꾗꼷 > 0.0 || tarifas.꾗꼼 > 0.0 || tarifas.꾗꽚 > 0.0;
                 }
                 return false;
@@ -619,7 +619,7 @@ namespace 꼨
         /// transaction passed in. The two must be the same object, or a null check can pass for one
         /// and the read can fail for the other.
         /// </summary>
-        public string 꽀(꼨꾊 transacao)
+        public string 꽀(ConteudoTransacao transacao)
         {
             string documento = string.Empty;
             string tipo = transacao.꾗꽮.꾗꽣;
@@ -671,7 +671,7 @@ namespace 꼨
         /// Only the two listed types consult the registry; every other type returns false without
         /// touching the database.
         /// </summary>
-        public bool 꽀(long codigoEmpresa, 꼨꾊 transacao, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
+        public bool 꽀(long codigoEmpresa, ConteudoTransacao transacao, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             꼨꽠 validador = new 꼨꽠();
             if (_transacao.꾗꽮.꾗꽣 == a.gv.꾑꾆() || _transacao.꾗꽮.꾗꽣 == a.gv.꾑꾎())

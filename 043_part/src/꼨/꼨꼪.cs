@@ -49,7 +49,7 @@ namespace 꼨
         
 
         private 꼨꾕 _loteArquivo;
-        private 꼨꾊 _servicoOrigem;
+        private ConteudoTransacao _servicoOrigem;
         private MultiConexaoSybase _multiConexao;
         private 꼨꽉 _configuraAssinante;
 
@@ -69,7 +69,7 @@ namespace 꼨
         /// <summary>
         /// Faz as configurações pertinentes para o processamento de um movimentação, preenche a lista de tabelas que serão processadas pelo método ProcessarTabelas
         /// </summary>
-        public void 꽀(꼨꾕 loteArquivo, 꼨꾊 javaEnviaLoteArquivo, 꼨꼧 lma, 꼨꽔 lmi, MultiConexaoSybase multiConexao, bool desconsiderarImpressao, bool forcarConfiguracaoJavaProcess, int volumeAConfigurar)
+        public void 꽀(꼨꾕 loteArquivo, ConteudoTransacao javaEnviaLoteArquivo, 꼨꼧 lma, 꼨꽔 lmi, MultiConexaoSybase multiConexao, bool desconsiderarImpressao, bool forcarConfiguracaoJavaProcess, int volumeAConfigurar)
         {
             // When printing is disregarded, rows from an earlier call on this instance are
             // dropped. Otherwise new rows are appended to the existing list.

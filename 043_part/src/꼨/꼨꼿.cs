@@ -61,7 +61,7 @@ namespace 꼨
 		/**
 		 * @brief Método responsável por gerar o registro na TPR03040
 		 */
-		public void 꽀(꼨꾕 company, 꼨꼪 task, 꼨꾊 taskEvent, 꼨꼧 routine, 꼨꽔 taskData, MultiConexaoSybase connection, bool hasTask, bool forceGeneration, int option)
+		public void 꽀(꼨꾕 company, 꼨꼪 task, ConteudoTransacao taskEvent, 꼨꼧 routine, 꼨꽔 taskData, MultiConexaoSybase connection, bool hasTask, bool forceGeneration, int option)
 		{
 			this.connection = connection;
 			this.taskData = taskData;

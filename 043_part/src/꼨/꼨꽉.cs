@@ -57,7 +57,7 @@ namespace 꼨 {
         /// result through the getters. The order of the checks matters, because the lookup at line
         /// 52 fills documento, descricao and situacao, and the later branches rely on them.
         /// </summary>
-        public bool 꽀(long codigoEmpresa, long ledgerGrupoConta, long ledgerId, 꼨꾊 beMonitorPagto, long codigoExtrato, 꼨꼧 prazoNoticiaFatoRelevante) {
+        public bool 꽀(long codigoEmpresa, long ledgerGrupoConta, long ledgerId, ConteudoTransacao beMonitorPagto, long codigoExtrato, 꼨꼧 prazoNoticiaFatoRelevante) {
             // Uses the ledger's own id when it is found by 꽒, and otherwise uses the group account
             // id.
             var contaLedger = this.꽒(ledgerId) ? ledgerId : ledgerGrupoConta;
@@ -172,7 +172,7 @@ namespace 꼨 {
         /// upper-cased, and the first row whose keyword is contained in the text wins. For example,
         /// the text "PIX ENVIADO LOJA" matches the keyword "pix".
         /// </summary>
-        public bool 꽀(꼨꾊 beMonitorPagto, long contaLedger, long codigoExtrato) {
+        public bool 꽀(ConteudoTransacao beMonitorPagto, long contaLedger, long codigoExtrato) {
             var sql = new StringBuilder();
             sql.Append(a.gv.꾊꼼());
             sql.Append(a.gv.꾊꽚());

@@ -23,10 +23,10 @@ namespace 꼨
         private string hostTable;
         private string postingTable;
         private string linkTable;
-        private 꼨꾊 context;
+        private ConteudoTransacao context;
         private MultiConexaoSybase connection;
 
-        public 꼨꽓(꼨꾊 context, long integrationCode, long hostCompanyCode, MultiConexaoSybase connection)
+        public 꼨꽓(ConteudoTransacao context, long integrationCode, long hostCompanyCode, MultiConexaoSybase connection)
         {
             this.context = context;
             this.connection = connection;

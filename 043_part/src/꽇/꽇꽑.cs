@@ -8,6 +8,6 @@ namespace 꽇
 {
     public class 꽇꽑 : DocumentoBase
     {
-        public 꼨.꼨꾊 꼳꽏 { get; set; }
+        public 꼨.ConteudoTransacao 꼳꽏 { get; set; }
     }
 }

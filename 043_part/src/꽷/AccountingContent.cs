@@ -8,14 +8,14 @@ namespace 꽷
     /// </summary>
     public class AccountingContent
     {
-        private 꼨.꼨꾊 _content;
+        private 꼨.ConteudoTransacao _content;
         private List<AccountingEntry> _accountingEntries;
 
         /// <summary>
         /// Content
         /// </summary>
         [JsonProperty(PropertyName = "content")]
-        public 꼨.꼨꾊 Content
+        public 꼨.ConteudoTransacao Content
         {
             get
             {

@@ -7,7 +7,7 @@ namespace 꼨
     /// Content of a transaction or order notice: its id, the event it carries and the identifiers
     /// read alongside it.
     /// </summary>
-    public class 꼨꾊
+    public class ConteudoTransacao
     {
         public string 꾗꽍 { get; set; }
 
@@ -17,6 +17,6 @@ namespace 꼨
 
         public string 꾗꽗 { get; set; }
 
-        public 꼨꽟 꾗꽮 { get; set; }
+        public EventoTransacao 꾗꽮 { get; set; }
     }
 }

@@ -6,10 +6,10 @@ namespace 꼨
     /// <summary>
     /// Amounts of a transaction: the original value and the charges on it.
     /// </summary>
-    public class 꼨꽖
+    public class ValoresTransacao
     {
         public double? 꾗꼿 { get; set; }
 
-        public 꼨꾔 꾗꽔 { get; set; }
+        public TarifasTransacao 꾗꽔 { get; set; }
     }
 }

@@ -4,14 +4,16 @@
 namespace 꼨
 {
     /// <summary>
-    /// The three charges of a transaction (each absent or a value).
+    /// The event of a notice: its type, its origin and its data.
     /// </summary>
-    public class 꼨꾔
+    public class EventoTransacao
     {
-        public double? 꾗꼷 { get; set; }
+        public string 꾗꽣 { get; set; }
 
-        public double? 꾗꼼 { get; set; }
+        public string 꾗꽦 { get; set; }
 
-        public double? 꾗꽚 { get; set; }
+        public string 꾗꽃 { get; set; }
+
+        public DadosEventoTransacao 꾗꽎 { get; set; }
     }
 }

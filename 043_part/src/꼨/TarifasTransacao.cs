@@ -4,16 +4,14 @@
 namespace 꼨
 {
     /// <summary>
-    /// The event of a notice: its type, its origin and its data.
+    /// The three charges of a transaction (each absent or a value).
     /// </summary>
-    public class 꼨꽟
+    public class TarifasTransacao
     {
-        public string 꾗꽣 { get; set; }
+        public double? 꾗꼷 { get; set; }
 
-        public string 꾗꽦 { get; set; }
+        public double? 꾗꼼 { get; set; }
 
-        public string 꾗꽃 { get; set; }
-
-        public 꼨꽌 꾗꽎 { get; set; }
+        public double? 꾗꽚 { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace 꼨
     /// Data of a transaction or order event: dates, values, parties and the texts the mappings
     /// compare.
     /// </summary>
-    public class 꼨꽌
+    public class DadosEventoTransacao
     {
         public DateTime 꾗꼺 { get; set; }
 
@@ -27,7 +27,7 @@ namespace 꼨
 
         public double? 꾗꽾 { get; set; }
 
-        public 꼨꽖 꾗꽹 { get; set; }
+        public ValoresTransacao 꾗꽹 { get; set; }
 
         public string 꾗꼘 { get; set; }
 
