@@ -286,7 +286,7 @@ namespace 꼨
                 if (!atendimentoExistente && !jaRegistrado)
                 {
                     var regraEnvio = new 꼨꽨(envio.꽀(empresa, conexao), empresa.꽀(), conexao, empresa.꽫());
-                    var regraContato = new 꼨꼶(empresa.꽀(), conexao);
+                    var regraContato = new ValidadorEmpresa(empresa.꽀(), conexao);
                     configuracao.꽀(empresa, dados.꼳꽏, regraEnvio, regraContato, conexao);
                     if (!configuracao.꼲())
                     {

@@ -341,7 +341,7 @@ namespace 꼨
         }
     }
 
-    public class 꼨꼯
+    public class ResolvedorContaParticipante
     {
         private long companyId;
         private long accountingCompanyId;
@@ -352,12 +352,12 @@ namespace 꼨
         private string document;
         private string accountMask;
         private bool participantFound;
-        private 꼨꼩 participant;
-        private 꼨꼘 parameters;
-        private 꼨꽕 repository;
-        private 꼨꼶 companyValidator;
+        private ParticipanteContabil participant;
+        private ParametrosContaParticipante parameters;
+        private RepositorioParticipante repository;
+        private ValidadorEmpresa companyValidator;
         private MultiConexaoSybase connection;
-        private 꼨꼼 accountManager;
+        private GerenciadorPlanoContas accountManager;
         private 꼨꼧 helper;
 
         /// <summary>
@@ -373,11 +373,11 @@ namespace 꼨
             this.accountingCompanyId = accountingCompanyId;
             this.entityType = entityType;
             this.document = document;
-            participant = new 꼨꼩();
-            parameters = new 꼨꼘();
-            accountManager = new 꼨꼼(settings);
-            repository = new 꼨꽕(connection);
-            companyValidator = new 꼨꼶(this.companyId, connection);
+            participant = new ParticipanteContabil();
+            parameters = new ParametrosContaParticipante();
+            accountManager = new GerenciadorPlanoContas(settings);
+            repository = new RepositorioParticipante(connection);
+            companyValidator = new ValidadorEmpresa(this.companyId, connection);
             this.helper = helper;
             // Both company checks must pass before any lookup. The second one fills parameters,
             // and later steps read their switches from it.
@@ -420,7 +420,7 @@ namespace 꼨
 
         private bool FindParticipant()
         {
-            var table = new 꼨꼣();
+            var table = new TabelaEntidadeParticipante();
             var odbcManager = new ODBCManager();
             this.ConfigureTable(entityType, table);
             // The participant lookup is filtered by company and document. The column names carry
@@ -470,7 +470,7 @@ namespace 꼨
 
         private void UpdateParticipantAccount(long type, long account, long code)
         {
-            var table = new 꼨꼣();
+            var table = new TabelaEntidadeParticipante();
             var odbcManager = new ODBCManager();
             this.ConfigureTable(type, table);
             table.꽫(a.gv.꼱꾁());
@@ -488,7 +488,7 @@ namespace 꼨
         /// </summary>
         private bool FindInEntityTable(long type, bool lookupOnly)
         {
-            var table = new 꼨꼣();
+            var table = new TabelaEntidadeParticipante();
             var odbcManager = new ODBCManager();
             this.ConfigureTable(type, table);
             var num = type == 1L ? 2 : 1;
@@ -544,7 +544,7 @@ namespace 꼨
         /// </summary>
         private bool InsertParticipant()
         {
-            var table = new 꼨꼣();
+            var table = new TabelaEntidadeParticipante();
             var odbcManager = new ODBCManager();
             // The new code must be taken before ConfigureTable runs, because NextParticipantCode
             // may also set accountCode as a side effect.
@@ -578,7 +578,7 @@ namespace 꼨
         /// </summary>
         private long NextParticipantCode()
         {
-            var table = new 꼨꼣();
+            var table = new TabelaEntidadeParticipante();
             var odbcManager = new ODBCManager();
             long num = 0x0L;
             this.ConfigureTable(entityType, table);
@@ -667,7 +667,7 @@ namespace 꼨
         /// Only types 1 and 2 set a table and a column suffix. Any other type leaves the table
         /// unconfigured.
         /// </summary>
-        private void ConfigureTable(long type, 꼨꼣 table)
+        private void ConfigureTable(long type, TabelaEntidadeParticipante table)
         {
             if (type == 0x1L)
             {

@@ -5,11 +5,11 @@ namespace 꼨
         private 꼨꾕 _empresa;
         private ConteudoTransacao _transacao;
         private 꼨꽨 _configuracao;
-        private 꼨꼶 _parametros;
+        private ValidadorEmpresa _parametros;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _conexao;
         private bool _sinalizado;
 
-        public void 꽀(꼨꾕 empresa, ConteudoTransacao transacao, 꼨꽨 configuracao, 꼨꼶 parametros, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
+        public void 꽀(꼨꾕 empresa, ConteudoTransacao transacao, 꼨꽨 configuracao, ValidadorEmpresa parametros, ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
             _empresa = empresa;
             _transacao = transacao;

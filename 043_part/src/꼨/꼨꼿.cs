@@ -50,8 +50,8 @@ namespace 꼨
 
 		private MultiConexaoSybase connection;
 		private 꼨꽨 taskSettings;
-		private 꼨꼶 moduleChecker;
-		private 꼨꼣 tableNames;
+		private ValidadorEmpresa moduleChecker;
+		private TabelaEntidadeParticipante tableNames;
 		private 꼨꽔 taskData;
 
 		#endregion Atributos
@@ -66,8 +66,8 @@ namespace 꼨
 			this.connection = connection;
 			this.taskData = taskData;
 			long companyKey = company.꽫();
-			this.tableNames = new 꼨꼣();
-			this.moduleChecker = new 꼨꼶(company.꽀(), this.connection);
+			this.tableNames = new TabelaEntidadeParticipante();
+			this.moduleChecker = new ValidadorEmpresa(company.꽀(), this.connection);
 			this.taskCompanyCode = task.꽀(company, this.connection);
 			this.taskSettings = new 꼨꽨(this.taskCompanyCode, company.꽀(), this.connection, companyKey);
 

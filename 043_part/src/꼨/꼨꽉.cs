@@ -76,7 +76,7 @@ namespace 꼨 {
                 return this.꽀(beMonitorPagto, contaLedger, codigoExtrato);
             }
             // A configured link normally ends the lookup, unless the transaction takes the branch
-            // at line 102. That branch can still resolve an account through 꼨꼯.
+            // at line 102. That branch can still resolve an account through ResolvedorContaParticipante.
             if (this.꽀(contaLedger) && !this.transacao.꼠()) {
                 return true;
             }
@@ -88,9 +88,9 @@ namespace 꼨 {
                 if (this.transacao.꽃() && situacao == a.gv.꼻꽽()) {
                     return true;
                 }
-                // When 꼨꼼 resolves an account it fills this.conta through the out parameter, and
+                // When GerenciadorPlanoContas resolves an account it fills this.conta through the out parameter, and
                 // the link is recorded with the transaction's own document.
-                if (new 꼨꼼(this.parametros).꽀(ledgerId, this.descricao, out this.conta, this.conexao)) {
+                if (new GerenciadorPlanoContas(this.parametros).꽀(ledgerId, this.descricao, out this.conta, this.conexao)) {
                     this.RegistrarVinculo(contaLedger, this.codigoTransacao, this.documento, this.conta, this.descricao);
                     return true;
                 }
@@ -108,7 +108,7 @@ namespace 꼨 {
             }
             if (this.situacao == a.gv.꽓() || this.transacao.꼠()) {
                 if (this.codigoTransacao == (long)꼨꼷.CodigoTransacao.Outros) {
-                    if (this.transacao.꼠() && new 꼨꼯().꽀(codigoEmpresa, ledgerId, this.codigoOrigem, this.documento, ref this.conta, ref this.descricao, this.parametros, prazoNoticiaFatoRelevante, this.conexao)) {
+                    if (this.transacao.꼠() && new ResolvedorContaParticipante().꽀(codigoEmpresa, ledgerId, this.codigoOrigem, this.documento, ref this.conta, ref this.descricao, this.parametros, prazoNoticiaFatoRelevante, this.conexao)) {
                         return true;
                     }
                     if (this.꽀(beMonitorPagto, contaLedger, codigoExtrato)) {
@@ -141,11 +141,11 @@ namespace 꼨 {
                 if (this.transacao.꽮()) {
                     // The return value is ignored, so this branch reports success even when no
                     // account is found.
-                    new 꼨꼼(this.parametros).꽀(ledgerId, this.descricao, out this.conta, this.conexao);
+                    new GerenciadorPlanoContas(this.parametros).꽀(ledgerId, this.descricao, out this.conta, this.conexao);
                     return true;
                 }
                 if (this.transacao.꼠()) {
-                    if (new 꼨꼯().꽀(codigoEmpresa, ledgerId, this.codigoOrigem, this.documento, ref this.conta, ref this.descricao, this.parametros, prazoNoticiaFatoRelevante, this.conexao)) {
+                    if (new ResolvedorContaParticipante().꽀(codigoEmpresa, ledgerId, this.codigoOrigem, this.documento, ref this.conta, ref this.descricao, this.parametros, prazoNoticiaFatoRelevante, this.conexao)) {
                         if (!this.꽀(contaLedger)) {
                             this.RegistrarVinculo(contaLedger, this.codigoTransacao, this.documento, this.conta, this.descricao);
                         }

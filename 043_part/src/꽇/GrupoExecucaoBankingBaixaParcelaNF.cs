@@ -152,7 +152,7 @@ namespace 꽇
                                     // The order of these calls matters: dadosPedido is filled by
                                     // the call above, and the objects built here read from it.
                                     꼨꽨 solicitantePedidoID = new 꼨꽨(servicoAtendimento.꽀(dadosPedido, this.꽰꼸), dadosPedido.꽀(), this.꽰꼸, dadosPedido.꽫());
-                                    꼨꼶 identificadorPedido = new 꼨꼶(dadosPedido.꽀(), this.꽰꼸);
+                                    ValidadorEmpresa identificadorPedido = new ValidadorEmpresa(dadosPedido.꽀(), this.꽰꼸);
                                     gravadorItens.꽀(dadosPedido, requisicao.꼳꽏, solicitantePedidoID, identificadorPedido, this.꽰꼸);
                                     servicoAtendimento.꽫(idReferencia);
                                     int situacaoProdutor = Convert.ToInt32(dataRow[a.gv.꽶꽛()].ToString());

@@ -7,17 +7,17 @@ using ConexoesDBODBC.Util;
 namespace 꼨
 {
     /// <summary>
-    /// Runs the participant commands that STP_DominioPay (꼨꼯) builds in a 꼨꼣 (the entity table, its
+    /// Runs the participant commands that STP_DominioPay (ResolvedorContaParticipante) builds in a TabelaEntidadeParticipante (the entity table, its
     /// column suffix and its select/update/insert texts) and reads the found participant back,
     /// written from that caller. Column names are the caller's: the service's fragments (a.gv) with
     /// the table's suffix. The code-in-use check and the municipalities need the product's SQL and
     /// table, which are not in the project: they fail plainly.
     /// </summary>
-    public class 꼨꽕
+    public class RepositorioParticipante
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꼨꽕(MultiConexaoSybase conexao)
+        public RepositorioParticipante(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -26,7 +26,7 @@ namespace 꼨
         /// Runs the table's select; when a row comes back the participant's code, account and name
         /// are read from it.
         /// </summary>
-        public bool 꽀(ODBCManager comando, 꼨꼣 tabela, ref 꼨꼩 participante)
+        public bool 꽀(ODBCManager comando, TabelaEntidadeParticipante tabela, ref ParticipanteContabil participante)
         {
             comando.CommandModel = tabela.Consulta();
             comando.TableName = tabela.꽀();
@@ -50,7 +50,7 @@ namespace 꼨
         /// Runs the table's select of the highest participant code; when a row comes back the code is
         /// read from it.
         /// </summary>
-        public bool 꽫(ODBCManager comando, 꼨꼣 tabela, ref 꼨꼩 participante)
+        public bool 꽫(ODBCManager comando, TabelaEntidadeParticipante tabela, ref ParticipanteContabil participante)
         {
             comando.CommandModel = tabela.Consulta();
             comando.TableName = tabela.꽀();
@@ -69,7 +69,7 @@ namespace 꼨
         /// <summary>
         /// Runs the table's update command.
         /// </summary>
-        public void 꽀(ODBCManager comando, 꼨꼣 tabela)
+        public void 꽀(ODBCManager comando, TabelaEntidadeParticipante tabela)
         {
             comando.CommandModel = tabela.Atualizacao();
             comando.TableName = tabela.꽀();
@@ -79,7 +79,7 @@ namespace 꼨
         /// <summary>
         /// Runs the table's insert command.
         /// </summary>
-        public void 꽫(ODBCManager comando, 꼨꼣 tabela)
+        public void 꽫(ODBCManager comando, TabelaEntidadeParticipante tabela)
         {
             comando.CommandModel = tabela.Inclusao();
             comando.TableName = tabela.꽀();
@@ -89,7 +89,7 @@ namespace 꼨
         /// <summary>
         /// True when a participant of the company already uses the code.
         /// </summary>
-        public bool 꽀(long empresa, long codigo, 꼨꼣 tabela)
+        public bool 꽀(long empresa, long codigo, TabelaEntidadeParticipante tabela)
         {
             throw new NotSupportedException("O SQL que procura o código do participante na tabela da empresa não faz parte do projeto.");
         }

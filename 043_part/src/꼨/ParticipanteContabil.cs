@@ -7,12 +7,12 @@ using ConexoesDBODBC.Util;
 namespace 꼨
 {
     /// <summary>
-    /// A participant (customer or supplier) of the accounting company as STP_DominioPay (꼨꼯) finds,
+    /// A participant (customer or supplier) of the accounting company as STP_DominioPay (ResolvedorContaParticipante) finds,
     /// imports and inserts it, written from that caller: its code (꽀), account (꼨) and name (꽇) as
     /// found, its document (set with 꼨(string), read with 꽋), and the registry fields set before an
     /// insert and read back as its arguments.
     /// </summary>
-    public class 꼨꼩
+    public class ParticipanteContabil
     {
         internal void Carregar(long codigo, long conta, string nome)
         {

@@ -6,16 +6,16 @@ namespace 꼨
     /// <summary>
     /// The company checks of the banking flows, written from their callers (STP_DominioPay, the
     /// webhook mapping, the order processors): whether the company has the banking module (꽫), its
-    /// participant-account parameters (꽀(꼨꼘)), and whether an account classification belongs to the
+    /// participant-account parameters (꽀(ParametrosContaParticipante)), and whether an account classification belongs to the
     /// group configured for an entity type (1 customer, otherwise supplier). The product's tables
     /// and SQL for them are not in the project: each check that needs them fails plainly.
     /// </summary>
-    public class 꼨꼶
+    public class ValidadorEmpresa
     {
         private readonly long empresa;
         private readonly MultiConexaoSybase conexao;
 
-        public 꼨꼶(long empresa, MultiConexaoSybase conexao)
+        public ValidadorEmpresa(long empresa, MultiConexaoSybase conexao)
         {
             this.empresa = empresa;
             this.conexao = conexao;
@@ -32,7 +32,7 @@ namespace 꼨
         /// <summary>
         /// Fills the parameters from the company's row; false when the company has none.
         /// </summary>
-        public bool 꽀(꼨꼘 destino)
+        public bool 꽀(ParametrosContaParticipante destino)
         {
             throw Ausente();
         }

@@ -1,12 +1,12 @@
 namespace 꼨
 {
     /// <summary>
-    /// The participant entity table one STP_DominioPay (꼨꼯) command runs on, written from that
+    /// The participant entity table one STP_DominioPay (ResolvedorContaParticipante) command runs on, written from that
     /// caller: the table name (꽀), the column suffix of that table (꽒), and the command pieces it
     /// sets: a select is 꼻 followed by its key part 꼨; an update is 꽫 followed by its condition 꼻;
     /// an insert is 꽫 (the columns) followed by 꾈 (the values).
     /// </summary>
-    public class 꼨꼣
+    public class TabelaEntidadeParticipante
     {
         private string nome;
         private string sufixo;

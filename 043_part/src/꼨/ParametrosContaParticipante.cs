@@ -1,13 +1,13 @@
 namespace 꼨
 {
     /// <summary>
-    /// The company's switches for creating participant accounts, as STP_DominioPay (꼨꼯) reads them,
+    /// The company's switches for creating participant accounts, as STP_DominioPay (ResolvedorContaParticipante) reads them,
     /// written from that caller; for customers (entity 1): accounts enabled (꼨), account mask (꼻),
     /// code equal to the account (꽇), account number from the code (꾈); for suppliers: 꽒, 꽫, 꽋,
-    /// 꽷. Each switch is compared with the service's "yes" value (a.gv.꽓). 꼨꼶 would fill it from
+    /// 꽷. Each switch is compared with the service's "yes" value (a.gv.꽓). ValidadorEmpresa would fill it from
     /// the company's parameters, whose table is not in the project.
     /// </summary>
-    public class 꼨꼘
+    public class ParametrosContaParticipante
     {
         private string contaCliente;
         private string mascaraCliente;

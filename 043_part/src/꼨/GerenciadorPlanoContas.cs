@@ -5,16 +5,16 @@ namespace 꼨
 {
     /// <summary>
     /// The accounts of the accounting company's chart that the ledger mapping looks up and creates
-    /// (STP_DominioPay 꼨꼯, 꼨꽉), written from those callers: whether an account exists, the next free
+    /// (STP_DominioPay ResolvedorContaParticipante, 꼨꽉), written from those callers: whether an account exists, the next free
     /// account number, the account found by a name or by a ledger description, and the creation of an
     /// account under the configured mask. The chart's table and SQL are the product's and not in the
     /// project: each member fails plainly.
     /// </summary>
-    public class 꼨꼼
+    public class GerenciadorPlanoContas
     {
         private readonly 꼨꽨 configuracao;
 
-        public 꼨꼼(꼨꽨 configuracao)
+        public GerenciadorPlanoContas(꼨꽨 configuracao)
         {
             this.configuracao = configuracao;
         }
