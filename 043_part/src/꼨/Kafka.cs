@@ -7,7 +7,7 @@ namespace 꼨
     /// The envelope for bank-account events. It repeats the shape of the consent envelope field for
     /// field and differs only in its payload type.
     /// </summary>
-    public class 꼨꼢
+    public class AccountEventEnvelope
     {
         private Guid eventId;
         private Guid clientId;
@@ -19,7 +19,7 @@ namespace 꼨
         /// </summary>
         private DateTime requestDate;
         private DateTime createDate;
-        private 꼨꾏 payload;
+        private AccountEventPayload payload;
 
         [JsonProperty("eventId")]
         public Guid 꽯꽆
@@ -64,20 +64,20 @@ namespace 꼨
         }
 
         [JsonProperty("payload")]
-        public 꼨꾏 꽯꽌
+        public AccountEventPayload 꽯꽌
         {
             get { return payload; }
             set { payload = value; }
         }
     }
 
-    public class 꼨꾏
+    public class AccountEventPayload
     {
         private string institution;
         private string partner;
         private string origin;
         private string schema;
-        private 꼨꽈 payload;
+        private AccountEventData payload;
 
         [JsonProperty("institution")]
         public string 꽯꼫
@@ -112,20 +112,20 @@ namespace 꼨
         /// namespace, so it is not the consent metadata class.
         /// </summary>
         [JsonProperty("payload")]
-        public 꼨꽈 꽯꾔
+        public AccountEventData 꽯꾔
         {
             get { return payload; }
             set { payload = value; }
         }
     }
 
-    public class 꼨꽈
+    public class AccountEventData
     {
-        private 꼨꾓 account;
+        private BankAccountData account;
         private 꽒.CorpoEventoConsentimento metadata;
 
         [JsonProperty("account")]
-        public 꼨꾓 꽯꽢
+        public BankAccountData 꽯꽢
         {
             get { return account; }
             set { account = value; }
@@ -143,7 +143,7 @@ namespace 꼨
     /// Account data uses snake_case wire names such as tax_number and currency_code. These strings
     /// must not be renamed along with the properties.
     /// </summary>
-    public class 꼨꾓
+    public class BankAccountData
     {
         private Guid id;
         private string type;
@@ -243,10 +243,10 @@ namespace 꽇
     /// </summary>
     public class DocumentoConsentimento : DocumentoBase
     {
-        private 꼨.꼨꼤 content;
+        private 꼨.ConsentEventEnvelope content;
 
         [JsonProperty("content")]
-        public 꼨.꼨꼤 꼳꽟
+        public 꼨.ConsentEventEnvelope 꼳꽟
         {
             get { return content; }
             set { content = value; }

@@ -7,7 +7,7 @@ namespace 꼨
     /// The outer envelope of a consent event. The JsonProperty names fix the wire field names, so
     /// renaming a property does not change the JSON.
     /// </summary>
-    public class 꼨꼤
+    public class ConsentEventEnvelope
     {
         private Guid eventId;
         private Guid clientId;
@@ -18,7 +18,7 @@ namespace 꼨
         /// </summary>
         private DateTime requestDate;
         private DateTime createDate;
-        private 꼨꽙 payload;
+        private ConsentEventPayload payload;
 
         /// <summary>
         /// A missing or null eventId stays Guid.Empty rather than failing to deserialize.
@@ -66,7 +66,7 @@ namespace 꼨
         }
 
         [JsonProperty("payload")]
-        public 꼨꽙 꽯꼰
+        public ConsentEventPayload 꽯꼰
         {
             get { return payload; }
             set { payload = value; }
@@ -76,13 +76,13 @@ namespace 꼨
     /// <summary>
     /// The second level of the envelope. Its own payload holds the consent and metadata.
     /// </summary>
-    public class 꼨꽙
+    public class ConsentEventPayload
     {
         private string institution;
         private string partner;
         private string origin;
         private string schema;
-        private 꼨꾀 payload;
+        private ConsentEventData payload;
 
         [JsonProperty("institution")]
         public string 꽯꾃
@@ -117,34 +117,34 @@ namespace 꼨
         /// its own level of nesting.
         /// </summary>
         [JsonProperty("payload")]
-        public 꼨꾀 꽯꼴
+        public ConsentEventData 꽯꼴
         {
             get { return payload; }
             set { payload = value; }
         }
     }
 
-    public class 꼨꾀
+    public class ConsentEventData
     {
-        private 꼨꽺 consent;
-        private 꼨꼞 metadata;
+        private ConsentData consent;
+        private ConsentEventMetadata metadata;
 
         [JsonProperty("consent")]
-        public 꼨꽺 꽯꽗
+        public ConsentData 꽯꽗
         {
             get { return consent; }
             set { consent = value; }
         }
 
         [JsonProperty("metadata")]
-        public 꼨꼞 꽯꽮
+        public ConsentEventMetadata 꽯꽮
         {
             get { return metadata; }
             set { metadata = value; }
         }
     }
 
-    public class 꼨꽺
+    public class ConsentData
     {
         private Guid id;
         private string status;
@@ -168,7 +168,7 @@ namespace 꼨
     /// Metadata uses snake_case field names, unlike the camelCase envelope, so each name here must
     /// match the wire text exactly.
     /// </summary>
-    public class 꼨꼞
+    public class ConsentEventMetadata
     {
         private string domain;
         private string eventType;

@@ -418,7 +418,7 @@ namespace 꼨
         /// <param name="contato"></param>
         /// <param name="conn"></param>
         /// <returns></returns>
-        public long 꽀(global::꼨.꼨꼤 contato, MultiConexaoSybase conn)
+        public long 꽀(global::꼨.ConsentEventEnvelope contato, MultiConexaoSybase conn)
         {
             string sTabela = gv.꾈();
             long idContato = 0;

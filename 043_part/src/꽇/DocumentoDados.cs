@@ -1,12 +1,12 @@
 using 꼨;
 using ConexoesDBODBC.Sybase;
 using Newtonsoft.Json;
-using Data = 꼨.꼨꼢;
+using Data = 꼨.AccountEventEnvelope;
 
 namespace 꽇
 {
     /// <summary>
-    /// Envelope whose "content" JSON property carries a 꼨꼢 payload.
+    /// Envelope whose "content" JSON property carries an AccountEventEnvelope payload.
     /// </summary>
     public class DocumentoDados : DocumentoBase
     {

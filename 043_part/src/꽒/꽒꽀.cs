@@ -1,7 +1,7 @@
 namespace 꽒
 {
     /// <summary>
-    /// The bank data of an account event (꼨꾓); nothing reads its fields. Written from its declaration there.
+    /// The bank data of an account event (BankAccountData); nothing reads its fields. Written from its declaration there.
     /// </summary>
     public class 꽒꽀
     {
