@@ -1177,72 +1177,72 @@ namespace 꼨
             return resultado;
         }
 
-        public 꼨꼷.CodigoTransacao 꼥()
+        public ConstantesTransacaoBancaria.CodigoTransacao 꼥()
         {
             string tipo = _transacao.꾗꽮.꾗꽣.ToUpper();
             if (tipo == a.gv.꾑꽂())
             {
-                return 꼨꼷.CodigoTransacao.CompraRealizadaCartao;
+                return ConstantesTransacaoBancaria.CodigoTransacao.CompraRealizadaCartao;
             }
             if (tipo == a.gv.꾑꾖())
             {
-                return 꼨꼷.CodigoTransacao.TransferenciaBancariaRecebida;
+                return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaBancariaRecebida;
             }
             if (tipo == a.gv.꾑꽳())
             {
-                return 꼨꼷.CodigoTransacao.TransferenciaBancariaRealizada;
+                return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaBancariaRealizada;
             }
             if (tipo == a.gv.꾑꽁())
             {
-                return 꼨꼷.CodigoTransacao.PagamentoContas;
+                return ConstantesTransacaoBancaria.CodigoTransacao.PagamentoContas;
             }
             if (tipo == a.gv.꾑꾆())
             {
-                return 꼨꼷.CodigoTransacao.DepositoBoleto;
+                return ConstantesTransacaoBancaria.CodigoTransacao.DepositoBoleto;
             }
             if (tipo == a.gv.꾑꾌())
             {
-                return 꼨꼷.CodigoTransacao.PixEnviado;
+                return ConstantesTransacaoBancaria.CodigoTransacao.PixEnviado;
             }
             if (tipo == a.gv.꾑꾎())
             {
-                return 꼨꼷.CodigoTransacao.PixRecebido;
+                return ConstantesTransacaoBancaria.CodigoTransacao.PixRecebido;
             }
             if (tipo == a.gv.꾑꼤())
             {
-                return 꼨꼷.CodigoTransacao.ReversaoPixEnviado;
+                return ConstantesTransacaoBancaria.CodigoTransacao.ReversaoPixEnviado;
             }
             if (tipo == a.gv.꾑꽙())
             {
-                return 꼨꼷.CodigoTransacao.ReversaoPixRecebido;
+                return ConstantesTransacaoBancaria.CodigoTransacao.ReversaoPixRecebido;
             }
             if (tipo == a.gv.꾑꽑())
             {
-                return 꼨꼷.CodigoTransacao.Saque;
+                return ConstantesTransacaoBancaria.CodigoTransacao.Saque;
             }
             if (tipo == a.gv.꾑꾄())
             {
-                return 꼨꼷.CodigoTransacao.CobrancaTarifa;
+                return ConstantesTransacaoBancaria.CodigoTransacao.CobrancaTarifa;
             }
             if (tipo == a.gv.꾑꼢())
             {
                 if (_transacao.꾗꽮.꾗꽎.꾗꼩 == a.gv.꼱꽀())
                 {
-                    return 꼨꼷.CodigoTransacao.ResgateAplicacaoFinanceira;
+                    return ConstantesTransacaoBancaria.CodigoTransacao.ResgateAplicacaoFinanceira;
                 }
-                return 꼨꼷.CodigoTransacao.AplicacaoFinanceira;
+                return ConstantesTransacaoBancaria.CodigoTransacao.AplicacaoFinanceira;
             }
             if (tipo == a.gv.꼱꼩())
             {
-                return 꼨꼷.CodigoTransacao.JurosChequeEspecial;
+                return ConstantesTransacaoBancaria.CodigoTransacao.JurosChequeEspecial;
             }
             if (tipo == a.gv.꾑꼬())
             {
                 if (_transacao.꾗꽮.꾗꽎.꾗꼣 == a.gv.꼱꾋())
                 {
-                    return 꼨꼷.CodigoTransacao.AssinaturaPacoteServico;
+                    return ConstantesTransacaoBancaria.CodigoTransacao.AssinaturaPacoteServico;
                 }
-                return 꼨꼷.CodigoTransacao.RenovacaoPacoteServico;
+                return ConstantesTransacaoBancaria.CodigoTransacao.RenovacaoPacoteServico;
             }
             if (tipo == a.gv.꾑꾀())
             {
@@ -1250,45 +1250,45 @@ namespace 꼨
                 {
                     if (_empresa.꼻() == _transacao.꾗꽮.꾗꽎.꾗꼚.꾗꾒)
                     {
-                        return 꼨꼷.CodigoTransacao.TransferenciaEntreContasRecebida;
+                        return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaEntreContasRecebida;
                     }
-                    return 꼨꼷.CodigoTransacao.TransferenciaEntreContasRealizada;
+                    return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaEntreContasRealizada;
                 }
-                return 꼨꼷.CodigoTransacao.TransferenciaEntreContasRecebida;
+                return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaEntreContasRecebida;
             }
             if (tipo == a.gv.꾑꽺())
             {
-                return 꼨꼷.CodigoTransacao.TransferenciaEntreContasRecebida;
+                return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaEntreContasRecebida;
             }
             if (tipo == a.gv.꾑꽱())
             {
-                return 꼨꼷.CodigoTransacao.TransferenciaEntreContasRealizada;
+                return ConstantesTransacaoBancaria.CodigoTransacao.TransferenciaEntreContasRealizada;
             }
             if (tipo == a.gv.꼱꼘())
             {
                 if (_transacao.꾗꽮.꾗꽎.꾗꼩 == a.gv.꼱꽀())
                 {
-                    return 꼨꼷.CodigoTransacao.RendimentoAplicacaoFinanceiraRecebida;
+                    return ConstantesTransacaoBancaria.CodigoTransacao.RendimentoAplicacaoFinanceiraRecebida;
                 }
-                return 꼨꼷.CodigoTransacao.RendimentoAplicacaoFinanceiraEnviada;
+                return ConstantesTransacaoBancaria.CodigoTransacao.RendimentoAplicacaoFinanceiraEnviada;
             }
             if (tipo == a.gv.꾑꼞())
             {
                 if (꾐())
                 {
-                    return 꼨꼷.CodigoTransacao.PagamentosAgrupados;
+                    return ConstantesTransacaoBancaria.CodigoTransacao.PagamentosAgrupados;
                 }
-                return 꼨꼷.CodigoTransacao.Outros;
+                return ConstantesTransacaoBancaria.CodigoTransacao.Outros;
             }
             if (tipo == a.gv.꼱꽷())
             {
-                return 꼨꼷.CodigoTransacao.ParteDoHistorico;
+                return ConstantesTransacaoBancaria.CodigoTransacao.ParteDoHistorico;
             }
             if (꾐())
             {
-                return 꼨꼷.CodigoTransacao.PagamentosAgrupados;
+                return ConstantesTransacaoBancaria.CodigoTransacao.PagamentosAgrupados;
             }
-            return 꼨꼷.CodigoTransacao.ParteDoHistorico;
+            return ConstantesTransacaoBancaria.CodigoTransacao.ParteDoHistorico;
         }
 
         public string 꼦()
@@ -1413,7 +1413,7 @@ namespace 꼨
         /// </summary>
         public string 꽏()
         {
-            if (꼥() == 꼨꼷.CodigoTransacao.PagamentoContas)
+            if (꼥() == ConstantesTransacaoBancaria.CodigoTransacao.PagamentoContas)
             {
                 if (_transacao.꾗꽮.꾗꽎.꾗꽜.꾗꼯 == null)
                 {

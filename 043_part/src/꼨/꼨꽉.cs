@@ -72,7 +72,7 @@ namespace 꼨 {
             this.codigoTransacao = (int)this.transacao.꼥();
             // Transactions coded as part of the history are matched only by keyword against the
             // history-link table, and all other rules are skipped.
-            if (this.codigoTransacao == (long)꼨꼷.CodigoTransacao.ParteDoHistorico) {
+            if (this.codigoTransacao == (long)ConstantesTransacaoBancaria.CodigoTransacao.ParteDoHistorico) {
                 return this.꽀(beMonitorPagto, contaLedger, codigoExtrato);
             }
             // A configured link normally ends the lookup, unless the transaction takes the branch
@@ -107,7 +107,7 @@ namespace 꼨 {
                 return false;
             }
             if (this.situacao == a.gv.꽓() || this.transacao.꼠()) {
-                if (this.codigoTransacao == (long)꼨꼷.CodigoTransacao.Outros) {
+                if (this.codigoTransacao == (long)ConstantesTransacaoBancaria.CodigoTransacao.Outros) {
                     if (this.transacao.꼠() && new ResolvedorContaParticipante().꽀(codigoEmpresa, ledgerId, this.codigoOrigem, this.documento, ref this.conta, ref this.descricao, this.parametros, prazoNoticiaFatoRelevante, this.conexao)) {
                         return true;
                     }
@@ -117,9 +117,9 @@ namespace 꼨 {
                     // Adds an "Outros" history link only when no transaction link exists and no
                     // history link exists for the same description. This keeps repeated imports
                     // from inserting duplicates.
-                    if (!this.꽀(contaLedger) && !this.ExisteVinculoHistorico(contaLedger, (long)꼨꼷.CodigoTransacao.Outros, this.descricao)) {
+                    if (!this.꽀(contaLedger) && !this.ExisteVinculoHistorico(contaLedger, (long)ConstantesTransacaoBancaria.CodigoTransacao.Outros, this.descricao)) {
                         this.tipoDocumento = 01;
-                        this.RegistrarVinculo(contaLedger, (long)꼨꼷.CodigoTransacao.Outros, a.gv.꽵(), this.conta, this.descricao);
+                        this.RegistrarVinculo(contaLedger, (long)ConstantesTransacaoBancaria.CodigoTransacao.Outros, a.gv.꽵(), this.conta, this.descricao);
                     }
                     // Returns true even when nothing was recorded here, because an "Outros"
                     // transaction counts as handled.
@@ -152,7 +152,7 @@ namespace 꼨 {
                         return true;
                     }
                 }
-                else if (this.transacao.꼥() == 꼨꼷.CodigoTransacao.PagamentoContas
+                else if (this.transacao.꼥() == ConstantesTransacaoBancaria.CodigoTransacao.PagamentoContas
                     && this.transacao.꽗()
                     && this.documento == a.gv.꽵()) {
                     this.RegistrarVinculo(contaLedger, this.codigoTransacao, this.documento, this.conta, this.descricao);
@@ -504,7 +504,7 @@ namespace 꼨 {
             };
             // Fee-charge transactions get the value a.gv.꽵() as their complement instead of the
             // transaction's complement.
-            this.complemento = codigoTransacao == (long)꼨꼷.CodigoTransacao.CobrancaTarifa ? a.gv.꽵() : this.transacao.꼦();
+            this.complemento = codigoTransacao == (long)ConstantesTransacaoBancaria.CodigoTransacao.CobrancaTarifa ? a.gv.꽵() : this.transacao.꼦();
             comando.AddArgumentsValue(a.gv.꽷(), contaLedger.ToString());
             comando.AddArgumentsValue(a.gv.꾊꼞(), codigoTransacao.ToString());
             comando.AddArgumentsValue(a.gv.꾉꼷(), this.tipoDocumento.ToString());

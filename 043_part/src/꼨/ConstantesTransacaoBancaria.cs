@@ -3,7 +3,7 @@ namespace 꼨 {
     /// Shared constants for mapping bank-statement transactions. They include category codes and
     /// labels, the fine, interest and discount names, and the transaction-code enum.
     /// </summary>
-    public class 꼨꼷 {
+    public class ConstantesTransacaoBancaria {
         public const int 꼠꽞 = 1;
         public const int 꼠꼧 = 4;
         public const long 꼠꽝 = 1;
@@ -151,7 +151,7 @@ namespace 꼨 {
         public const string 꽍꽶 = "00394460005887";
         public const string 꽍꽊 = "Transação entre contas da própria empresa.";
 
-        public 꼨꼷() {
+        public ConstantesTransacaoBancaria() {
         }
 
         /// <summary>
