@@ -77,7 +77,7 @@ namespace 꽇
 			}
 		}
 
-		private Task IniciarTarefa(Action<꽒꽨> acao, int intervaloPadrao, string nome)
+		private Task IniciarTarefa(Action<ProcessadorMonitorSindical> acao, int intervaloPadrao, string nome)
 		{
 			return Task.Factory.StartNew(delegate
 			{
@@ -94,7 +94,7 @@ namespace 꽇
 						// Each pass opens its own connection, so jobs never share one across
 						// threads.
 						multiConexaoSybase = this.CriarConexao();
-						꽒꽨 Handle = new 꽒꽨(multiConexaoSybase);
+						ProcessadorMonitorSindical Handle = new ProcessadorMonitorSindical(multiConexaoSybase);
 						acao(Handle);
 						// A success resets the failure count; only three consecutive failures end
 						// this job.
@@ -102,7 +102,7 @@ namespace 꽇
 						this.FecharConexao(multiConexaoSybase);
 						continue;
 					}
-					catch (꽒꽅 e1)
+					catch (ExcecaoMonitorSindicalDesabilitado e1)
 					{
 						꽰꽁.꽀(Thread.CurrentThread.Name + ":\t" + e1.Message, 1L, 0L, SolutionCodes.None);
 						// This exception type stops all six jobs through the shared flag, not only
@@ -171,34 +171,34 @@ namespace 꽇
 				// The flag must be lowered before new jobs start, or they would stop after their
 				// first pass.
 				this.DefinirInterrompido(false);
-				꽒꽨 Parametros = new 꽒꽨(this.꾉());
+				ProcessadorMonitorSindical Parametros = new ProcessadorMonitorSindical(this.꾉());
 				// If this check fails no job is started; the next call finds zero running and
 				// tries again.
 				if (!Parametros.꽷())
 				{
 					return GeneralReturns.Success;
 				}
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꼲();
 				}, 1440, ""));
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꾅();
 				}, 1, "ENVIO"));
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꽇();
 				}, 1, "CONFIRMAR_ENVIO"));
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꼨();
 				}, 1, "MONITOR_RETORNO"));
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꽀(StatusMonitoramentoEnum.PendenteSegundoSincronismo);
 				}, 10, "MONITOR_SINDICAL_PENDENTE_SEGUNDO_SINCRONISMO"));
-				tarefas.Add(this.IniciarTarefa(delegate(꽒꽨 S)
+				tarefas.Add(this.IniciarTarefa(delegate(ProcessadorMonitorSindical S)
 				{
 					S.꽀(StatusMonitoramentoEnum.Sucesso);
 				}, 1440, "MONITOR_SINDICAL_SUCESSO"));

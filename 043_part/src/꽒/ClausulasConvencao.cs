@@ -79,11 +79,11 @@ namespace 꽒
     {
         private List<PisoSalarial> _pisosSalariais;
         private List<ReajusteSalarial> _reajustesSalariais;
-        private List<꽒꾁> _auxilioAlimentacao;
-        private List<꽒꼭> _auxilioCreche;
-        private List<꽒꼸> _quebraCaixa;
-        private List<꽒꾆> _seguroVida;
-        private List<꽒꼛> _horaExtra;
+        private List<ClausulaAuxilioAlimentacao> _auxilioAlimentacao;
+        private List<ClausulaAuxilioCreche> _auxilioCreche;
+        private List<ClausulaQuebraCaixa> _quebraCaixa;
+        private List<ClausulaSeguroVida> _seguroVida;
+        private List<ClausulaHoraExtra> _horaExtra;
 
         [JsonProperty("pisos_salariais")]
         public List<PisoSalarial> PisosSalariais
@@ -100,35 +100,35 @@ namespace 꽒
         }
 
         [JsonProperty("auxilio_alimentacao")]
-        public List<꽒꾁> AuxilioAlimentacao
+        public List<ClausulaAuxilioAlimentacao> AuxilioAlimentacao
         {
             get => _auxilioAlimentacao;
             set => _auxilioAlimentacao = value;
         }
 
         [JsonProperty("auxilio_creche")]
-        public List<꽒꼭> AuxilioCreche
+        public List<ClausulaAuxilioCreche> AuxilioCreche
         {
             get => _auxilioCreche;
             set => _auxilioCreche = value;
         }
 
         [JsonProperty("quebra_caixa")]
-        public List<꽒꼸> QuebraCaixa
+        public List<ClausulaQuebraCaixa> QuebraCaixa
         {
             get => _quebraCaixa;
             set => _quebraCaixa = value;
         }
 
         [JsonProperty("seguro_vida")]
-        public List<꽒꾆> SeguroVida
+        public List<ClausulaSeguroVida> SeguroVida
         {
             get => _seguroVida;
             set => _seguroVida = value;
         }
 
         [JsonProperty("hora_extra")]
-        public List<꽒꼛> HoraExtra
+        public List<ClausulaHoraExtra> HoraExtra
         {
             get => _horaExtra;
             set => _horaExtra = value;
@@ -142,11 +142,11 @@ namespace 꽒
         {
             PisosSalariais = new List<PisoSalarial> { };
             ReajustesSalariais = new List<ReajusteSalarial> { };
-            AuxilioAlimentacao = new List<꽒꾁> { };
-            AuxilioCreche = new List<꽒꼭> { };
-            QuebraCaixa = new List<꽒꼸> { };
-            SeguroVida = new List<꽒꾆> { };
-            HoraExtra = new List<꽒꼛> { };
+            AuxilioAlimentacao = new List<ClausulaAuxilioAlimentacao> { };
+            AuxilioCreche = new List<ClausulaAuxilioCreche> { };
+            QuebraCaixa = new List<ClausulaQuebraCaixa> { };
+            SeguroVida = new List<ClausulaSeguroVida> { };
+            HoraExtra = new List<ClausulaHoraExtra> { };
         }
     }
 

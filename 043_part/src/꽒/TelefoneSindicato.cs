@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace 꽒
 {
     /// <summary>
-    /// A phone of a union (꽒꾎.꽥꾆, 꽒꽱.꽥꽝): its two numbers.
+    /// A phone of a union (InstrumentoColetivo.꽥꾆, ConvencaoColetiva.꽥꽝): its two numbers.
     /// Written from its readers; the callers never name the type, so the name is this file's. The wire names are not in the checkout.
     /// </summary>
     public class TelefoneSindicato

@@ -1,7 +1,7 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (MonitorServico, 꽒꽨.cs, SincronizadorEventosVendas.cs, BenefitManifestProcessor,
+    /// Written from its callers (MonitorServico, ProcessadorMonitorSindical.cs, SincronizadorEventosVendas.cs, BenefitManifestProcessor,
     /// PayrollEntryImporter, ProcessadorPedidoTransporte, ReprocessamentoBeneficios,
     /// STP_DominioPay): the factory of the GarveLia/BlueMoon requests. 꽀(base, path, method,
     /// authorization) gives the request (꽀.RequisicaoRestServico) for base + path with the authorization header when

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꼭
+    public class ClausulaAuxilioCreche
     {
         public DateTime? 꽥꼰 { get; set; }
         public string 꽥꼵 { get; set; }

@@ -6,8 +6,9 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꼬
+    public class EmailComplementarSindicato
     {
-        public string 꽥꾍 { get; set; }
+        public string 꽥꽂 { get; set; }
+        public string 꽥꾄 { get; set; }
     }
 }

@@ -5,8 +5,8 @@ namespace 꽒
     /// <summary>
     /// The collective-agreement monitoring is not enabled for the client (MonitorSindical client); its job stops on it. Written from its callers.
     /// </summary>
-    public class 꽒꽅 : Exception
+    public class ExcecaoMonitorSindicalDesabilitado : Exception
     {
-        public 꽒꽅(string mensagem) : base(mensagem) { }
+        public ExcecaoMonitorSindicalDesabilitado(string mensagem) : base(mensagem) { }
     }
 }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꼸
+    public class ClausulaQuebraCaixa
     {
         public int 꽥꼹 { get; set; }
         public string 꽥꽃 { get; set; }

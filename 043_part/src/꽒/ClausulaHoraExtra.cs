@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꼛
+    public class ClausulaHoraExtra
     {
         public string 꽥꼠 { get; set; }
         public string 꽥꼴 { get; set; }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾆
+    public class ClausulaSeguroVida
     {
         public string 꽥꼥 { get; set; }
         public DateTime? 꽥꼦 { get; set; }

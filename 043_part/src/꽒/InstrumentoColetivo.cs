@@ -6,11 +6,11 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾎
+    public class InstrumentoColetivo
     {
-        public List<꽒꾌> 꽥꼛 { get; set; }
+        public List<EmailComplementarSindicato> 꽥꼛 { get; set; }
         public string 꽥꼪 { get; set; }
-        public List<꽒꽭> 꽥꼭 { get; set; }
+        public List<EmailSindicato> 꽥꼭 { get; set; }
         public int 꽥꼷 { get; set; }
         public string 꽥꼸 { get; set; }
         public int 꽥꼼 { get; set; }

@@ -6,10 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽂
+    public class ConvencaoESocial
     {
-        public string 꽥꼣 { get; set; }
-        public bool 꽥꼮 { get; set; }
-        public string 꽥꾗 { get; set; }
+        public string 꽥꽟 { get; set; }
     }
 }

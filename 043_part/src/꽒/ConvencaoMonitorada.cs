@@ -7,7 +7,7 @@ using atendimento.Transmissao.Threads.Folha.Sindicato.MonitorSindical.Enum;
 
 namespace 꽒
 {
-    public class 꽒꾄
+    public class ConvencaoMonitorada
     {
         private int _꽇;
         private StatusMonitoramentoEnum _꽀_StatusMonitoramentoEnum;

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽭
+    public class EmailSindicato
     {
         public string 꽥꼳 { get; set; }
         public string 꽥꽡 { get; set; }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾏
+    public class ConvencaoPendente
     {
         public string 꽸꼰 { get; set; }
         public string 꽸꼵 { get; set; }

@@ -18,7 +18,7 @@ using Newtonsoft.Json;
 
 namespace 꽒
 {
-    public class 꽒꽨
+    public class ProcessadorMonitorSindical
     {
         /// <summary>
         /// The server numbers select the fallback address in ObterUrlServidor. Any other value gets
@@ -33,7 +33,7 @@ namespace 꽒
 
         private global::꽀.LogGrupo Log { get; set; }
 
-        public 꽒꽨(MultiConexaoSybase conexao)
+        public ProcessadorMonitorSindical(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
             Log = new global::꽀.LogGrupo();
@@ -96,7 +96,7 @@ namespace 꽒
         /// <summary>
         /// Obtém o ID e o IDF das Convenções canceladas que não foram processadas na API
         /// </summary>
-        private IEnumerable<꽒꽁> ObterConvencoesCanceladas()
+        private IEnumerable<ConvencaoCancelada> ObterConvencoesCanceladas()
         {
             var modeloComando = string.Empty;
             var odbcManager = new ODBCManager();
@@ -108,7 +108,7 @@ namespace 꽒
 
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                var convencao = new 꽒꽁();
+                var convencao = new ConvencaoCancelada();
                 convencao.꽀(dataRow[a.gv.꼝꼘()].ToString());
                 // int.Parse throws on a null or non-numeric column, which ends the enumeration in
                 // the caller.
@@ -182,12 +182,12 @@ namespace 꽒
 
                 try
                 {
-                    List<꽒꽱> convencoesProcessar = new List<꽒꽱>();
+                    List<ConvencaoColetiva> convencoesProcessar = new List<ConvencaoColetiva>();
 
                     // The extra parameter passes the last sync date in the format from the string
                     // table. A row with no date uses the fixed fallback date set in
                     // ObterConvencoesMonitoradas, which asks the API for everything.
-                    convencoesProcessar = Requisitar<object, List<꽒꽱>>(
+                    convencoesProcessar = Requisitar<object, List<ConvencaoColetiva>>(
                         a.gv.꾋꽐() + convencaoMonitorada.꽥꽹,
                         global::꽀.RequisicaoRestServico.EMethod.GET,
                         null,
@@ -316,7 +316,7 @@ namespace 꽒
         /// <summary>
         /// Obtém as convenções do monitoramento com o status informado.
         /// </summary>
-        private IEnumerable<꽒꾄> ObterConvencoesMonitoradas(StatusMonitoramentoEnum status = StatusMonitoramentoEnum.Sucesso)
+        private IEnumerable<ConvencaoMonitorada> ObterConvencoesMonitoradas(StatusMonitoramentoEnum status = StatusMonitoramentoEnum.Sucesso)
         {
             // This runs when enumeration starts, not when the method is called. A missing client
             // code throws on the first iteration.
@@ -329,7 +329,7 @@ namespace 꽒
 
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                var convencao = new 꽒꾄
+                var convencao = new ConvencaoMonitorada
                 {
                     꽥꽸 = dataRow[a.gv.꾋꽸()].ToString(),
                     꽥꽻 = dataRow[a.gv.꽗꽼()].ToString(),
@@ -352,7 +352,7 @@ namespace 꽒
         /// </summary>
         /// <param name="idConvencao">ID da convenção cujos os sindicatos serão inseridos</param>
         /// <param name="sindicatos">Sindicatos da convenção a serem inseridos</param>
-        private void InserirSindicatos(string idConvencao, IEnumerable<꽒꽑> sindicatos)
+        private void InserirSindicatos(string idConvencao, IEnumerable<SindicatoConvencao> sindicatos)
         {
             if (sindicatos == null || !sindicatos.Any())
             {
@@ -439,7 +439,7 @@ namespace 꽒
         /// <param name="idConvencao">ID da convenção cujos os sindicatos serão inseridos</param>
         /// <param name="sindicatos">Sindicatos laborais da convenção a serem inseridos</param>
         /// <param name="convencao">Convenção à qual os sindicatos pertencem</param>
-        private void InserirSindicatosLaborais(string idConvencao, IEnumerable<PisoSalarial> sindicatos, 꽒꽱 convencao)
+        private void InserirSindicatosLaborais(string idConvencao, IEnumerable<PisoSalarial> sindicatos, ConvencaoColetiva convencao)
         {
             if (sindicatos == null || !sindicatos.Any())
             {
@@ -557,7 +557,7 @@ namespace 꽒
             {
                 try
                 {
-                    var convencaoESocial = Requisitar<꽒꾏, 꽒꽳>(a.gv.꾋꽧(), global::꽀.RequisicaoRestServico.EMethod.POST, convencaoPendente);
+                    var convencaoESocial = Requisitar<ConvencaoPendente, ConvencaoESocial>(a.gv.꾋꽧(), global::꽀.RequisicaoRestServico.EMethod.POST, convencaoPendente);
                     // The id from the API response is the one stored, not the local one. The
                     // status set here is the one 꽀 picks up at the end of this method.
                     AtualizarMonitoramento(convencaoPendente.꽸꽪, convencaoESocial.꽥꽟, StatusMonitoramentoEnum.PendentePrimeiroSincronismo, StatusChaveMonitoramentoEnum.Processado);
@@ -727,7 +727,7 @@ namespace 꽒
         /// <summary>
         /// Obtém as convenções pendentes de envio.
         /// </summary>
-        private IEnumerable<꽒꾏> ObterConvencoesPendentes()
+        private IEnumerable<ConvencaoPendente> ObterConvencoesPendentes()
         {
             var codigoCliente = ObterCodigoCliente();
 
@@ -738,7 +738,7 @@ namespace 꽒
             foreach (DataRow dataRow in dataTable.Rows)
             {
                 // int.Parse throws on a non-numeric id column, which ends the enumeration.
-                yield return new 꽒꾏
+                yield return new ConvencaoPendente
                 {
                     꽸꼰 = dataRow[a.gv.꾋꽸()].ToString(),
                     꽸꾐 = dataRow[a.gv.꽗꽼()].ToString(),
@@ -753,7 +753,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção que dependem da data base.
         /// </summary>
-        private void InserirClausulasComDataBase(string idConvencao, 꽒꽱 convencao)
+        private void InserirClausulasComDataBase(string idConvencao, ConvencaoColetiva convencao)
         {
             var clausulas = convencao?.꽥꼯?.ReajustesSalariais;
             if (clausulas == null || !clausulas.Any())
@@ -874,7 +874,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção.
         /// </summary>
-        private void InserirClausulas(string idConvencao, IEnumerable<꽒꾁> clausulas)
+        private void InserirClausulas(string idConvencao, IEnumerable<ClausulaAuxilioAlimentacao> clausulas)
         {
             if (clausulas == null || !clausulas.Any())
             {
@@ -970,7 +970,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção.
         /// </summary>
-        private void InserirClausulas(string idConvencao, IEnumerable<꽒꼭> clausulas)
+        private void InserirClausulas(string idConvencao, IEnumerable<ClausulaAuxilioCreche> clausulas)
         {
             if (clausulas == null || !clausulas.Any())
             {
@@ -1050,7 +1050,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção.
         /// </summary>
-        private void InserirClausulas(string idConvencao, IEnumerable<꽒꼸> clausulas)
+        private void InserirClausulas(string idConvencao, IEnumerable<ClausulaQuebraCaixa> clausulas)
         {
             if (clausulas == null || !clausulas.Any())
             {
@@ -1130,7 +1130,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção.
         /// </summary>
-        private void InserirClausulas(string idConvencao, IEnumerable<꽒꾆> clausulas)
+        private void InserirClausulas(string idConvencao, IEnumerable<ClausulaSeguroVida> clausulas)
         {
             if (clausulas == null || !clausulas.Any())
             {
@@ -1210,7 +1210,7 @@ namespace 꽒
         /// <summary>
         /// Insere as cláusulas da convenção.
         /// </summary>
-        private void InserirClausulas(string idConvencao, IEnumerable<꽒꼛> clausulas)
+        private void InserirClausulas(string idConvencao, IEnumerable<ClausulaHoraExtra> clausulas)
         {
             if (clausulas == null || !clausulas.Any())
             {
@@ -1313,7 +1313,7 @@ namespace 꽒
         /// <summary>
         /// Insere ou atualiza os instrumentos coletivos de um sindicato.
         /// </summary>
-        private void InserirInstrumentos(꽒꼢 sindicato, IEnumerable<꽒꾎> instrumentos)
+        private void InserirInstrumentos(SindicatoCadastrado sindicato, IEnumerable<InstrumentoColetivo> instrumentos)
         {
             // Instruments may not be null here, because Count() runs before any check.
             Log.꽀(string.Format(a.gv.꽐꽬(), instrumentos.Count()), 1L, 0L, SolutionCodes.None);
@@ -1507,7 +1507,7 @@ namespace 꽒
             // complete prefix-plus-value pair.
             var resposta = requisicao.꽋(string.Join(a.gv.꽇꾾(), parametros));
 
-            // A non-OK answer never returns. A readable API error message becomes a 꽒꽧 so that
+            // A non-OK answer never returns. A readable API error message becomes a ExcecaoApiMonitorSindical so that
             // callers can match its exact text. An unparsable body falls back to the status
             // description, and a missing body to the default message.
             if (resposta == null || resposta?.꽀() != HttpStatusCode.OK)
@@ -1516,13 +1516,13 @@ namespace 꽒
                 {
                     try
                     {
-                        var retornoErro = JsonConvert.DeserializeObject<꽒꼬>(resposta.꽫());
+                        var retornoErro = JsonConvert.DeserializeObject<RetornoErroMonitorSindical>(resposta.꽫());
                         if (!string.IsNullOrEmpty(retornoErro?.꽥꾍))
                         {
-                            throw new 꽒꽧(retornoErro?.꽥꾍);
+                            throw new ExcecaoApiMonitorSindical(retornoErro?.꽥꾍);
                         }
                     }
-                    catch (꽒꽧 erroApi)
+                    catch (ExcecaoApiMonitorSindical erroApi)
                     {
                         // The API error is rethrown unchanged, so it isn't caught by the general
                         // handler below and replaced by the status text.
@@ -1572,7 +1572,7 @@ namespace 꽒
                         throw new Exception(a.gv.꽐꽑());
                     }
 
-                    var instrumentos = Requisitar<object, List<꽒꾎>>(a.gv.꽐꽂(), global::꽀.RequisicaoRestServico.EMethod.GET, null, a.gv.꽐꾄() + sindicato.꽀(), a.gv.꽐꼬() + codigoCliente);
+                    var instrumentos = Requisitar<object, List<InstrumentoColetivo>>(a.gv.꽐꽂(), global::꽀.RequisicaoRestServico.EMethod.GET, null, a.gv.꽐꾄() + sindicato.꽀(), a.gv.꽐꼬() + codigoCliente);
                     Log.꽀(string.Format(a.gv.꽐꽭(), sindicato.꽀(), instrumentos.Count), 1L, 0L, SolutionCodes.None);
 
                     InserirInstrumentos(sindicato, instrumentos);
@@ -1658,7 +1658,7 @@ namespace 꽒
         /// <summary>
         /// Obtém os sindicatos cadastrados.
         /// </summary>
-        private IEnumerable<꽒꼢> ObterSindicatos(string codigoCliente)
+        private IEnumerable<SindicatoCadastrado> ObterSindicatos(string codigoCliente)
         {
             var modeloComando = a.gv.꼝꾋();
             var odbcManager = new ODBCManager { CommandModel = modeloComando, TableName = a.gv.꼝꽐() };
@@ -1666,7 +1666,7 @@ namespace 꽒
 
             foreach (DataRow dataRow in dataTable.Rows)
             {
-                var sindicato = new 꽒꼢();
+                var sindicato = new SindicatoCadastrado();
                 sindicato.꽀(dataRow[a.gv.꽗꽼()].ToString() ?? a.gv.꽵());
                 sindicato.꽀(int.Parse(dataRow[a.gv.꽐꽕()].ToString()));
                 sindicato.꽫(codigoCliente);
@@ -1678,7 +1678,7 @@ namespace 꽒
         /// <summary>
         /// Insere ou atualiza o monitoramento de um sindicato e retorna o seu ID.
         /// </summary>
-        private Guid RegistrarMonitoramentoSindicato(꽒꼢 sindicato, StatusSindicatoMonitorSindicalEnum status)
+        private Guid RegistrarMonitoramentoSindicato(SindicatoCadastrado sindicato, StatusSindicatoMonitorSindicalEnum status)
         {
             var modeloComando = string.Empty;
             var id = Guid.NewGuid();
@@ -1841,7 +1841,7 @@ namespace 꽒
             // The client identifier comes from a static member and is appended as a single query
             // parameter.
             var endpoint = a.gv.꼾꼻();
-            var cliente = ConsultarServico<꽒꽂>(endpoint, a.gv.꼾꼨() + global::꽀.DadosSessaoServico.꽒꼩);
+            var cliente = ConsultarServico<SituacaoClienteMonitorSindical>(endpoint, a.gv.꼾꼨() + global::꽀.DadosSessaoServico.꽒꼩);
             var modeloComando = string.Empty;
             var odbcManager = new ODBCManager();
 
@@ -1857,7 +1857,7 @@ namespace 꽒
             if (!cliente.꽥꼮)
             {
                 EncerrarMonitoramento();
-                throw new 꽒꽅(a.gv.꼾꾈());
+                throw new ExcecaoMonitorSindicalDesabilitado(a.gv.꼾꾈());
             }
 
             // The client status is saved only when the client is active, because the inactive path
@@ -1874,7 +1874,7 @@ namespace 꽒
         /// <summary>
         /// Insere ou atualiza uma convenção e retorna o seu ID.
         /// </summary>
-        private string InserirConvencao(꽒꽱 convencao, int idSindicato, string idTransferTables = null, string telefoneSindicato = null)
+        private string InserirConvencao(ConvencaoColetiva convencao, int idSindicato, string idTransferTables = null, string telefoneSindicato = null)
         {
             if (convencao == null)
             {
@@ -2061,7 +2061,7 @@ namespace 꽒
         /// <param name="outrosEmails">Lista de outros e-mails</param>
         /// <param name="emails">E-mails principais</param>
         /// <returns>Unificação dos e-mails</returns>
-        private string UnificarEmails(List<꽒꾌> outrosEmails, List<꽒꽭> emails)
+        private string UnificarEmails(List<EmailComplementarSindicato> outrosEmails, List<EmailSindicato> emails)
         {
             if (outrosEmails == null || !outrosEmails.Any() || emails == null || !emails.Any())
             {

@@ -6,9 +6,8 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾌
+    public class RetornoErroMonitorSindical
     {
-        public string 꽥꽂 { get; set; }
-        public string 꽥꾄 { get; set; }
+        public string 꽥꾍 { get; set; }
     }
 }

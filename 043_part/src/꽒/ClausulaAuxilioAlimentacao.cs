@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾁
+    public class ClausulaAuxilioAlimentacao
     {
         public string 꽥꼲 { get; set; }
         public int 꽥꽄 { get; set; }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽑
+    public class SindicatoConvencao
     {
         public string 꽥꼘 { get; set; }
         public string 꽥꼩 { get; set; }
