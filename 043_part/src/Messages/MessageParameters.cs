@@ -7,9 +7,9 @@ namespace Transport
     /// </summary>
     public class MessageParameters
     {
-        private readonly 꽒.꽒꼴 contexto;
+        private readonly 꽒.IConfiguracaoWebSocket contexto;
 
-        public MessageParameters(꽒.꽒꼴 contexto)
+        public MessageParameters(꽒.IConfiguracaoWebSocket contexto)
         {
             this.contexto = contexto;
         }

@@ -7,9 +7,9 @@ namespace Dominio.RotinasAutomaticas.Client.OrchestratorApi.Common.Models.Reques
     /// </summary>
     public class CloseResponse
     {
-        private readonly 꽒.꽒꼴 contexto;
+        private readonly 꽒.IConfiguracaoWebSocket contexto;
 
-        public CloseResponse(꽒.꽒꼴 contexto)
+        public CloseResponse(꽒.IConfiguracaoWebSocket contexto)
         {
             this.contexto = contexto;
         }

@@ -4,7 +4,7 @@ namespace TorreTro_cSharp
     /// The Iceberg socket's channel for the starter (WebSocketOnvioIceberg), as the Onvio one
     /// (꽇.FabricaContextoNotificaContabil's settings) under its own name, which is not in the project.
     /// </summary>
-    public class IcebergClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.꽒꽗
+    public class IcebergClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.IFabricaConfiguracaoWebSocket
     {
         public new string 꽀()
         {

@@ -6,7 +6,7 @@ namespace TorreTro_cSharp
     /// the token and the address of the cloud channel, auto-register on); only its name, used in the
     /// manager's log texts, is its own, and it is not in the project.
     /// </summary>
-    public class OnvioClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.꽒꽗
+    public class OnvioClientWebSocketConnection : 꽇.FabricaContextoNotificaContabil, 꽒.IFabricaConfiguracaoWebSocket
     {
         public new string 꽀()
         {

@@ -13,9 +13,9 @@ namespace atendimento.Transmissao.WebSocket.Onvio.FrameWork.Models
     /// waits for the stop (AguardarParada). The socket services the starters register are handed to
     /// the manager as its handlers (꼨.IManipuladorMensagensWebSocket) through Servico below.
     /// </summary>
-    public class WebSocketServiceStarter<T> : 꼨.GerenciadorWebSocket<T> where T : 꽒.꽒꾃
+    public class WebSocketServiceStarter<T> : 꼨.GerenciadorWebSocket<T> where T : 꽒.MensagemWebSocketBase
     {
-        public WebSocketServiceStarter(List<AbstractWebSocketService> servicos, 꽒.꽒꽗 conexao, 꽒.꽒꽍 estrategia, 꽒.꽒꼠 manipulador)
+        public WebSocketServiceStarter(List<AbstractWebSocketService> servicos, 꽒.IFabricaConfiguracaoWebSocket conexao, 꽒.IFabricaClienteWebSocket estrategia, 꽒.IValidadorConexaoWebSocket manipulador)
             : base(servicos.ConvertAll<꼨.IManipuladorMensagensWebSocket>(servico => new Servico(servico)), conexao, estrategia, manipulador)
         {
         }
@@ -82,7 +82,7 @@ namespace atendimento.Transmissao.WebSocket.Onvio.FrameWork.Models
                 servico.CloseReceive(conteudo, conexao, out processado);
             }
 
-            public string 꽀(꽒.꽒꼴 contexto, MultiConexaoSybase conexao)
+            public string 꽀(꽒.IConfiguracaoWebSocket contexto, MultiConexaoSybase conexao)
             {
                 return servico.TransmissionFormat(new Dominio.RotinasAutomaticas.Client.OrchestratorApi.Common.Models.Requests.CloseResponse(contexto), conexao);
             }

@@ -849,7 +849,7 @@ namespace 꽇 {
             return string.Empty;
         }
 
-        public string 꽀(꽒.꽒꼴 request, MultiConexaoSybase connection) {
+        public string 꽀(꽒.IConfiguracaoWebSocket request, MultiConexaoSybase connection) {
             // A fresh reader is created for each status request; the false argument passed to it
             // below is fixed for every call.
             꼨.FinancialTransactionLastDateRepository reader = new 꼨.FinancialTransactionLastDateRepository();

@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 namespace 꼨
 {
     // Gerencia a conexão WebSocket: conecta, despacha mensagens aos manipuladores e reconecta automaticamente.
-    public class GerenciadorWebSocket<T> where T : 꽒.꽒꾃
+    public class GerenciadorWebSocket<T> where T : 꽒.MensagemWebSocketBase
     {
         /// <summary>
         /// 60000 ms is 1 minute, the wait between the first attempts.
@@ -22,10 +22,10 @@ namespace 꼨
         public const int TempoRecepcaoMs = 15000;
 
         // ---------- Config ----------
-        private 꽒.꽒꽗 _fabrica;
-        private 꽒.꽒꼴 _contexto;
-        private 꽒.꽒꽍 _fabricaCliente;
-        private 꽒.꽒꼠 _servico;
+        private 꽒.IFabricaConfiguracaoWebSocket _fabrica;
+        private 꽒.IConfiguracaoWebSocket _contexto;
+        private 꽒.IFabricaClienteWebSocket _fabricaCliente;
+        private 꽒.IValidadorConexaoWebSocket _servico;
 
         private CancellationTokenSource _ctsConexao;
         private CancellationToken _tokenConexao;
@@ -58,11 +58,11 @@ namespace 꼨
         private readonly TaskCompletionSource<bool> _tcsParado = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly object _trava = new object();
 
-        private 꽒.꽒꼴 Contexto { get { return _contexto; } set { _contexto = value; } }
+        private 꽒.IConfiguracaoWebSocket Contexto { get { return _contexto; } set { _contexto = value; } }
 
-        private 꽒.꽒꽍 FabricaCliente { get { return _fabricaCliente; } set { _fabricaCliente = value; } }
+        private 꽒.IFabricaClienteWebSocket FabricaCliente { get { return _fabricaCliente; } set { _fabricaCliente = value; } }
 
-        private 꽒.꽒꼠 Servico { get { return _servico; } set { _servico = value; } }
+        private 꽒.IValidadorConexaoWebSocket Servico { get { return _servico; } set { _servico = value; } }
 
         private CancellationTokenSource CtsConexao { get { return _ctsConexao; } set { _ctsConexao = value; } }
 
@@ -71,7 +71,7 @@ namespace 꼨
         private System.Net.WebSockets.Managed.ClientWebSocket Cliente { get { return _cliente; } set { _cliente = value; } }
 
         // Construtor
-        public GerenciadorWebSocket(System.Collections.Generic.List<IManipuladorMensagensWebSocket> manipuladores, 꽒.꽒꽗 fabrica, 꽒.꽒꽍 fabricaCliente, 꽒.꽒꼠 servico)
+        public GerenciadorWebSocket(System.Collections.Generic.List<IManipuladorMensagensWebSocket> manipuladores, 꽒.IFabricaConfiguracaoWebSocket fabrica, 꽒.IFabricaClienteWebSocket fabricaCliente, 꽒.IValidadorConexaoWebSocket servico)
         {
             this.manipuladores = manipuladores;
             _fabrica = fabrica;
@@ -116,12 +116,12 @@ namespace 꼨
                 // the two typed ones.
                 await ConectarAsync();
             }
-            catch (꽒.꽒꽮 ex)
+            catch (꽒.ExcecaoConexaoRecusada ex)
             {
                 global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꼻꾕(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꽉(), a.gv.꼣(), conexao);
                 await PararAsync();
             }
-            catch (꽒.꽒꽪 ex)
+            catch (꽒.ExcecaoFalhaWebSocket ex)
             {
                 global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꼷(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼼(), a.gv.꼣(), conexao);
                 // Fixed 300000 ms, which is 5 minutes. This wait does not depend on the attempt

@@ -23,7 +23,7 @@ namespace 꼨
 
         void 꽀(string conteudo, MultiConexaoSybase conexao, out bool processado);
 
-        string 꽀(꽒.꽒꼴 contexto, MultiConexaoSybase conexao);
+        string 꽀(꽒.IConfiguracaoWebSocket contexto, MultiConexaoSybase conexao);
 
         bool 꾈();
 

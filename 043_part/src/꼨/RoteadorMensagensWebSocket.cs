@@ -7,9 +7,9 @@ namespace 꼨
         : GerenciadorWebSocket<꽇.MensagemNotificaContabil>
     {
         public RoteadorMensagensWebSocket(System.Collections.Generic.List<IManipuladorMensagensWebSocket> tratadores,
-                    꽒.꽒꽗 conexao,
-                    꽒.꽒꽍 fabricaWebSocket,
-                    꽒.꽒꼠 validador)
+                    꽒.IFabricaConfiguracaoWebSocket conexao,
+                    꽒.IFabricaClienteWebSocket fabricaWebSocket,
+                    꽒.IValidadorConexaoWebSocket validador)
             : base(tratadores, conexao, fabricaWebSocket, validador) { }
 
         protected override System.Threading.Tasks.Task TratarMensagemAsync(

@@ -8,13 +8,13 @@ using System.Security;
 
 namespace 꽇
 {
-    public class VerificacaoConexaoNotificaContabil : 꽒.꽒꼠
+    public class VerificacaoConexaoNotificaContabil : 꽒.IValidadorConexaoWebSocket
     {
         /// <summary>
         /// Registers the notification destination for this connection. Registration runs via 꽀 when
         /// 꾈() is set, otherwise via 꽫.
         /// </summary>
-        public void 꽀(꽒.꽒꼴 configuration, ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
+        public void 꽀(꽒.IConfiguracaoWebSocket configuration, ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             Atendimento.Notificacoes.IndicadoresDestino destinationRegistry = new Atendimento.Notificacoes.IndicadoresDestino();
             bool registered;
@@ -26,24 +26,24 @@ namespace 꽇
             {
                 registered = destinationRegistry.Desativar(connection, atendimento.Enums.DestinationType.SGDNotificacoes);
             }
-            // A true result ends in 꽒.꽒꽮 after calling DefinirSituacao(connection) on the registry, so this
+            // A true result ends in 꽒.ExcecaoConexaoRecusada after calling DefinirSituacao(connection) on the registry, so this
             // method throws whenever registration reports true.
             if (registered)
             {
                 destinationRegistry.DefinirSituacao(connection);
-                throw new 꽒.꽒꽮(a.gv.꽡꾏());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꾏());
             }
             // When 꾈() is false and registration returned false, it also throws; only the 꾈()
             // true, registered false path returns normally.
             if (!configuration.꾈())
             {
-                throw new 꽒.꽒꽮(a.gv.꽡꽈());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꽈());
             }
         }
     }
-    public class MensagemNotificaContabil : 꽒.꽒꾃
+    public class MensagemNotificaContabil : 꽒.MensagemWebSocketBase
     {
-        private 꽒.꽒꽩 content = new 꽒.꽒꽩();
+        private 꽒.ConteudoMensagemWebSocket content = new 꽒.ConteudoMensagemWebSocket();
         private List<꼨.꼨꽇> root = new List<꼨.꼨꽇>();
         private string type;
         private string messageType;
@@ -89,7 +89,7 @@ namespace 꽇
             }
         }
         [JsonProperty("content", NullValueHandling = NullValueHandling.Ignore)]
-        public 꽒.꽒꽩 꾍꽕
+        public 꽒.ConteudoMensagemWebSocket 꾍꽕
         {
             get
             {
@@ -113,12 +113,12 @@ namespace 꽇
             }
         }
     }
-    internal class FabricaClienteNotificaContabil : 꽒.꽒꽍
+    internal class FabricaClienteNotificaContabil : 꽒.IFabricaClienteWebSocket
     {
         /// <summary>
         /// Builds an unconnected socket; the caller connects it.
         /// </summary>
-        public ClientWebSocket 꽀(꽒.꽒꼴 configuration)
+        public ClientWebSocket 꽀(꽒.IConfiguracaoWebSocket configuration)
         {
             ClientWebSocket webSocket = new ClientWebSocket();
             if (configuration.꼲())
@@ -140,7 +140,7 @@ namespace 꽇
             return webSocket;
         }
     }
-    public class FabricaContextoNotificaContabil : 꽒.꽒꽗
+    public class FabricaContextoNotificaContabil : 꽒.IFabricaConfiguracaoWebSocket
     {
         private const string DemoUrl = "https://notificacontabil-demo.example/";
         private const string ClientName = "SGD";
@@ -148,7 +148,7 @@ namespace 꽇
         /// Builds a fresh settings object per call from the static values in 꽀.DadosProxyServico and a.gv; nothing
         /// is cached.
         /// </summary>
-        public 꽒.꽒꼴 꽀(MultiConexaoSybase connection)
+        public 꽒.IConfiguracaoWebSocket 꽀(MultiConexaoSybase connection)
         {
             ContextoNotificaContabil settings = new ContextoNotificaContabil();
             settings.꼻(global::꽀.DadosProxyServico.꽒꼫);
@@ -188,7 +188,7 @@ namespace 꽇
             return password;
         }
     }
-    public class ContextoNotificaContabil : 꽒.꽒꼴
+    public class ContextoNotificaContabil : 꽒.IConfiguracaoWebSocket
     {
         private string login;
         private string clientId;

@@ -8,7 +8,7 @@ namespace 꽇
 {
     public class DocumentoAssinaturaEventos : IManipuladorMensagensWebSocket
     {
-        public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
+        public string 꽀(꽒.IConfiguracaoWebSocket documento, MultiConexaoSybase conexao)
         {
             SignatureEventLastDateRepository consultaUltimaRequisicao = new SignatureEventLastDateRepository();
 

@@ -8,7 +8,7 @@ namespace 꽇
 {
     internal class DocumentoAssinaturaTransferencia : IManipuladorMensagensWebSocket
     {
-        public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
+        public string 꽀(꽒.IConfiguracaoWebSocket documento, MultiConexaoSybase conexao)
         {
             SignatureTransferLastDateRepository consultaUltimaAtualizacao = new SignatureTransferLastDateRepository();
 

@@ -43,7 +43,7 @@ namespace 꽇
         /// <param name="documento">Objeto de mensagem base</param>
         /// <param name="conexao">Conexão com o banco de dados</param>
         /// <returns>Conteúdo em Json.</returns>
-        public string 꽀(꽒.꽒꼴 documento, MultiConexaoSybase conexao)
+        public string 꽀(꽒.IConfiguracaoWebSocket documento, MultiConexaoSybase conexao)
         {
             // Read before building the body so that the same last-execution value goes into the
             // parameters.

@@ -6,9 +6,9 @@ namespace 꽇
     /// <summary>
     /// Same as the first factory, plus a second header built from a fixed prefix and the secret.
     /// </summary>
-    public class FabricaClienteIceberg : 꽒.꽒꽍
+    public class FabricaClienteIceberg : 꽒.IFabricaClienteWebSocket
     {
-        public ClientWebSocket 꽀(꽒.꽒꼴 configuracao)
+        public ClientWebSocket 꽀(꽒.IConfiguracaoWebSocket configuracao)
         {
             ClientWebSocket cliente = new ClientWebSocket();
             if (configuracao.꼲())

@@ -7,9 +7,9 @@ namespace 꽇
     /// <summary>
     /// Builds a client with an optional proxy and one header.
     /// </summary>
-    public class FabricaClienteOnvio : 꽒.꽒꽍
+    public class FabricaClienteOnvio : 꽒.IFabricaClienteWebSocket
     {
-        public ClientWebSocket 꽀(꽒.꽒꼴 configuracao)
+        public ClientWebSocket 꽀(꽒.IConfiguracaoWebSocket configuracao)
         {
             ClientWebSocket cliente = new ClientWebSocket();
             if (configuracao.꼲())

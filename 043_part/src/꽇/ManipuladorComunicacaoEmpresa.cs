@@ -59,7 +59,7 @@ namespace 꽇
         /// <summary>
         /// Stores the ids first so later rebuilds in the listener reuse this company and contact.
         /// </summary>
-        public String 꽀(꽒.꽒꼴 context, MultiConexaoSybase connection)
+        public String 꽀(꽒.IConfiguracaoWebSocket context, MultiConexaoSybase connection)
         {
             currentCompanyId = context.꽀();
             currentContactId = context.꽫();

@@ -17,7 +17,7 @@ namespace 꽇
         private MultiConexaoSybase conexaoSybase;
 
 
-        public string 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        public string 꽀(꽒.IConfiguracaoWebSocket configuracao, MultiConexaoSybase conexao)
         {
             RequisicaoRegistro resposta = new RequisicaoRegistro();
             꼨.RepositorioNotificacoesContabeis repositorio = new 꼨.RepositorioNotificacoesContabeis(conexao);

@@ -100,7 +100,7 @@ namespace 꽇
         /// Builds the status report as JSON. The date field is set only when the query returns a
         /// date, so with no date the serialized report carries whatever that field defaults to.
         /// </summary>
-        public string 꽀(꽒.꽒꼴 parametros, MultiConexaoSybase conexao)
+        public string 꽀(꽒.IConfiguracaoWebSocket parametros, MultiConexaoSybase conexao)
         {
             꼨.IntegrationPublicationLastDateRepository consulta = new 꼨.IntegrationPublicationLastDateRepository();
             꽒.MensagemAssinatura retorno = new 꽒.MensagemAssinatura();

@@ -7,9 +7,9 @@ namespace 꽇
     /// Gate that runs before connecting to the Iceberg socket; it throws when the destination is
     /// blocked or when the configuration check fails.
     /// </summary>
-    public class VerificacaoConexaoIceberg : 꽒.꽒꼠
+    public class VerificacaoConexaoIceberg : 꽒.IValidadorConexaoWebSocket
     {
-        public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        public void 꽀(꽒.IConfiguracaoWebSocket configuracao, MultiConexaoSybase conexao)
         {
             Atendimento.Notificacoes.IndicadoresDestino repositorio = new Atendimento.Notificacoes.IndicadoresDestino();
             bool bloqueado;
@@ -28,13 +28,13 @@ namespace 꽇
             if (bloqueado)
             {
                 repositorio.DefinirSituacao(conexao);
-                throw new 꽒.꽒꽮(a.gv.꽡꾏());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꾏());
             }
 
             // Reached when nothing is blocked; this still stops the connection.
             if (configuracao.꾈() == false)
             { 
-                throw new 꽒.꽒꽮(a.gv.꽡꽈());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꽈());
             }
         }
     }

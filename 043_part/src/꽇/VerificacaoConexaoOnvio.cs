@@ -6,9 +6,9 @@ namespace 꽇
     /// <summary>
     /// Same gate as the Iceberg one, applied to the Onvio destination.
     /// </summary>
-    public class VerificacaoConexaoOnvio : 꽒.꽒꼠
+    public class VerificacaoConexaoOnvio : 꽒.IValidadorConexaoWebSocket
     {
-        public void 꽀(꽒.꽒꼴 configuracao, MultiConexaoSybase conexao)
+        public void 꽀(꽒.IConfiguracaoWebSocket configuracao, MultiConexaoSybase conexao)
         {
             Atendimento.Notificacoes.IndicadoresDestino repositorio = new Atendimento.Notificacoes.IndicadoresDestino();
             bool bloqueado;
@@ -26,12 +26,12 @@ namespace 꽇
             if (bloqueado)
             {
                 repositorio.DefinirSituacao(conexao);
-                throw new 꽒.꽒꽮(a.gv.꽡꾏());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꾏());
             }
 
             if (configuracao.꾈() == false)
             { 
-                throw new 꽒.꽒꽮(a.gv.꽡꽈());
+                throw new 꽒.ExcecaoConexaoRecusada(a.gv.꽡꽈());
             }
         }
     }

@@ -6,7 +6,7 @@ namespace 꽒
     /// back for those. Written from GerenciadorWebSocket.TratarMensagemAsync, its only reader; the
     /// wire names of these three fields are not in the checkout.
     /// </summary>
-    public abstract class 꽒꾃
+    public abstract class MensagemWebSocketBase
     {
         public string 꽯꼡 { get; set; }
 

@@ -5,7 +5,7 @@ namespace 꽒
     /// <summary>
     /// Failure of a WebSocket channel that GerenciadorWebSocket answers by waiting and reconnecting. Written from its callers.
     /// </summary>
-    public class 꽒꽪 : Exception
+    public class ExcecaoFalhaWebSocket : Exception
     {
     }
 }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽩
+    public class ConteudoMensagemWebSocket
     {
 
     }

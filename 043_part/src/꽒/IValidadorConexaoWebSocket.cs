@@ -4,11 +4,11 @@ namespace 꽒
 {
     /// <summary>
     /// The check GerenciadorWebSocket runs with a channel's settings before it connects (register
-    /// the destination, refuse a blocked one by throwing 꽒꽮). Written from its implementers
+    /// the destination, refuse a blocked one by throwing ExcecaoConexaoRecusada). Written from its implementers
     /// (꽇.VerificacaoConexaoNotificaContabil, 꽇.VerificacaoConexaoIceberg, 꽇.VerificacaoConexaoOnvio) and that caller.
     /// </summary>
-    public interface 꽒꼠
+    public interface IValidadorConexaoWebSocket
     {
-        void 꽀(꽒꼴 configuracao, MultiConexaoSybase conexao);
+        void 꽀(IConfiguracaoWebSocket configuracao, MultiConexaoSybase conexao);
     }
 }

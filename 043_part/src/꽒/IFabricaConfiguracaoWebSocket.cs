@@ -7,10 +7,10 @@ namespace 꽒
     /// channel's settings read for a connection. Written from its implementer (꽇.FabricaContextoNotificaContabil) and that
     /// caller.
     /// </summary>
-    public interface 꽒꽗
+    public interface IFabricaConfiguracaoWebSocket
     {
         string 꽀();
 
-        꽒꼴 꽀(MultiConexaoSybase conexao);
+        IConfiguracaoWebSocket 꽀(MultiConexaoSybase conexao);
     }
 }

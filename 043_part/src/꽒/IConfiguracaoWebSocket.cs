@@ -9,7 +9,7 @@ namespace 꽒
     /// proxy switch (꼲), host (꼨), port (꽋), user (꽿) and password (꽇), the channel password (꽰),
     /// the authorization header value (꽷), the auto-register switch (꾈) and the socket address (꼵).
     /// </summary>
-    public interface 꽒꼴
+    public interface IConfiguracaoWebSocket
     {
         string 꽀();
 
