@@ -19,7 +19,7 @@ using System.Threading.Tasks;
 
 namespace 꽒
 {
-    public class 꽒꾂
+    public class EnvioCertificadoDigital
     {
         public const string 꽮꾊 = "GEATENDIMENTO_CERTIFICADO_DIGITAL_ENVIO_ERRO";
         /// <summary>
@@ -93,7 +93,7 @@ namespace 꽒
             _conexao = conexao;
         }
 
-        public 꽒꾂(MultiConexaoSybase conexao)
+        public EnvioCertificadoDigital(MultiConexaoSybase conexao)
         {
             꽀(conexao);
         }
@@ -237,7 +237,7 @@ namespace 꽒
                             if (!string.IsNullOrWhiteSpace(idCertificado))
                             {
                                 int tipo = (linha.IsNull(a.gv.꾉꼧()) ? 1 : Convert.ToInt32(linha[a.gv.꾉꼧()], CultureInfo.InvariantCulture));
-                                꽒꾔 dadosDocumento = MontarDadosComplementares(linha, tipo == 1 ? a.gv.꽖꾃() : a.gv.꽖꼰());
+                                DadosComplementaresCertificado dadosDocumento = MontarDadosComplementares(linha, tipo == 1 ? a.gv.꽖꾃() : a.gv.꽖꼰());
                                 if (dadosDocumento == null)
                                 {
                                     // A row with no complementary data at all is marked completed
@@ -259,7 +259,7 @@ namespace 꽒
                                         // from MontarDadosComplementares, where it is always an
                                         // empty string.
                                         global::꽇.PedidoCertificado pedido = new global::꽇.PedidoCertificado { 꾍꾆 = idCertificado.Trim() };
-                                        ((꽒꾔)pedido).꽻꽷 = dadosDocumento.꽻꽷;
+                                        ((DadosComplementaresCertificado)pedido).꽻꽷 = dadosDocumento.꽻꽷;
                                         pedido.꽻꽇 = dadosDocumento.꽻꽇;
                                         pedido.꽻꽋 = dadosDocumento.꽻꽋;
                                         pedido.꽻꽰 = dadosDocumento.꽻꽰;
@@ -492,7 +492,7 @@ namespace 꽒
                     }
                     // Comparison is upper-case and trimmed. An unparseable or empty body gives an
                     // empty status, which counts as not completed.
-                    string situacao = (꽒꼾.꽀(corpo)?.꽻꽗?.Trim().ToUpperInvariant() ?? string.Empty);
+                    string situacao = (RespostaSituacaoCertificado.꽀(corpo)?.꽻꽗?.Trim().ToUpperInvariant() ?? string.Empty);
                     return situacao == a.gv.꽖꼥() || situacao == a.gv.꽖꼦();
                 }
             }
@@ -582,7 +582,7 @@ namespace 꽒
                             continue;
                         }
 
-                        string json = JsonConvert.SerializeObject(new 꽒꽖()
+                        string json = JsonConvert.SerializeObject(new RequisicaoCadastroCertificado()
                         {
                             꽯꼞 = a.gv.꽖꾂(),
                             꽯꼢 = null,
@@ -597,7 +597,7 @@ namespace 꽒
                             꽻꾈 = item.DadosComplementares
                         }, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Include });
 
-                        꽒꽢 certificado = JsonConvert.DeserializeObject<꽒꽢>(EnviarJson(cliente, urlEnvio, json, 꽫(), item, true, 1));
+                        CertificadoCadastrado certificado = JsonConvert.DeserializeObject<CertificadoCadastrado>(EnviarJson(cliente, urlEnvio, json, 꽫(), item, true, 1));
                         // Throttle slot for the registration POST. It is taken after the request
                         // has already gone out, so the first POST of each cycle is not counted
                         // before sending.
@@ -808,7 +808,7 @@ namespace 꽒
 
                         RegistrarErro(conexao, url, codigo, MensagemErroHttp(codigo, false, a.gv.꽖꼹()), mensagem, a.gv.꽖꼺(), dados, 1);
                     }
-                    꽒꾋 retorno = 꽒꾋.꽀(corpo);
+                    RespostaCertificado retorno = RespostaCertificado.꽀(corpo);
                     string situacao = (retorno?.꽻꾐?.Trim().ToUpperInvariant() ?? string.Empty);
                     // This first final status returns empty, which tells the caller to skip
                     // polling. Any other status is returned in upper case.
@@ -984,7 +984,7 @@ namespace 꽒
                             // and WebException is rethrown unchanged by the catch below.
                             throw new WebException(mensagem);
                         }
-                        꽒꾋 retorno = 꽒꾋.꽀(corpo);
+                        RespostaCertificado retorno = RespostaCertificado.꽀(corpo);
                         string situacao = (retorno?.꽻꾐?.Trim().ToUpperInvariant() ?? string.Empty);
                         // Every status received is written to the row, including unknown or empty
                         // ones. AtualizarSituacao maps anything it does not recognise to the
@@ -1149,7 +1149,7 @@ namespace 꽒
         /// Builds a readable error from the parsed response. When parsing fails, it falls back to
         /// the first 2000 characters of the body.
         /// </summary>
-        private static string MontarMensagemErro(꽒꾋 retorno, string corpo)
+        private static string MontarMensagemErro(RespostaCertificado retorno, string corpo)
         {
             if (retorno == null)
             {
@@ -1181,7 +1181,7 @@ namespace 꽒
             if (retorno.꽻꽩 != null && retorno.꽻꽩.Count > 0)
             {
                 mensagem.Append(a.gv.꽖꽝());
-                foreach (꽒꽐 erro in retorno.꽻꽩)
+                foreach (ErroRespostaCertificado erro in retorno.꽻꽩)
                 {
                     if (erro != null)
                     {
@@ -1286,7 +1286,7 @@ namespace 꽒
         /// Reads six columns whose names are a prefix plus sufixo. Missing columns count as empty.
         /// It returns null when all six are empty, and 꽻꾅 is always sent empty.
         /// </summary>
-        private static 꽒꾔 MontarDadosComplementares(DataRow linha, string sufixo)
+        private static DadosComplementaresCertificado MontarDadosComplementares(DataRow linha, string sufixo)
         {
             string primeiro = LerTexto(linha, a.gv.꽖꽨() + sufixo);
             string segundo = LerTexto(linha, a.gv.꽖꽅() + sufixo);
@@ -1306,7 +1306,7 @@ namespace 꽒
                 return null;
             }
 
-            return new 꽒꾔() { 꽻꽷 = primeiro, 꽻꽇 = segundo, 꽻꽋 = terceiro, 꽻꽰 = quarto, 꽻꾅 = a.gv.꽵(), 꽻꼲 = quinto, 꽻꽿 = sexto };
+            return new DadosComplementaresCertificado() { 꽻꽷 = primeiro, 꽻꽇 = segundo, 꽻꽋 = terceiro, 꽻꽰 = quarto, 꽻꾅 = a.gv.꽵(), 꽻꼲 = quinto, 꽻꽿 = sexto };
         }
 
         private static string LerTexto(DataRow linha, string coluna)
@@ -1474,7 +1474,7 @@ namespace 꽒
                 return valorRegistro.Trim();
             }
 
-            string valorConfiguracao = 꽒꼫.꽀(chave);
+            string valorConfiguracao = LeitorAppSettings.꽀(chave);
             if (!string.IsNullOrWhiteSpace(valorConfiguracao))
             {
                 return valorConfiguracao.Trim();
@@ -1618,7 +1618,7 @@ namespace 꽒
 
             public string Codigo { get; set; }
 
-            public 꽒꾔 DadosComplementares { get; set; }
+            public DadosComplementaresCertificado DadosComplementares { get; set; }
 
             public int? TipoInscricao { get; set; }
 

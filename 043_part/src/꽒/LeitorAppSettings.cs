@@ -4,7 +4,7 @@ namespace 꽒
     /// The application configuration value of a key (appSettings), which the certificate sender reads
     /// after the registry; written from that caller.
     /// </summary>
-    public static class 꽒꼫
+    public static class LeitorAppSettings
     {
         public static string 꽀(string chave)
         {

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾔
+    public class DadosComplementaresCertificado
     {
         public string 꽻꼲 { get; set; }
         public string 꽻꽇 { get; set; }

@@ -6,9 +6,9 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽐
+    public class CertificadoCadastrado
     {
-        public string 꽻꼠 { get; set; }
-        public string 꽻꽍 { get; set; }
+        public string 꽻꽄 { get; set; }
+        public string 꽻꾉 { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽖
+    public class RequisicaoCadastroCertificado
     {
 
         public string 꽯꼞 { get; set; }
@@ -19,6 +19,6 @@ namespace 꽒
         public string 꽻꽀 { get; set; }
         public string 꽻꽒 { get; set; }
         public string 꽻꽫 { get; set; }
-        public 꽒꾔 꽻꾈 { get; set; }
+        public DadosComplementaresCertificado 꽻꾈 { get; set; }
     }
 }
