@@ -118,7 +118,7 @@ namespace 꽒
     /// </summary>
     public class PayslipItemPage
     {
-        private List<꽒꼪> items;
+        private List<PayrollEntry> items;
         private bool first;
         private bool last;
         private int totalPages;
@@ -126,10 +126,10 @@ namespace 꽒
         private int currentItemCount;
         private int itemsPerPage;
         private int pageIndex;
-        private List<꽒꽓> sort;
+        private List<SortOrder> sort;
 
         [JsonProperty("items")]
-        public List<꽒꼪> Items { get => items; set => items = value; }
+        public List<PayrollEntry> Items { get => items; set => items = value; }
 
         [JsonProperty("first")]
         public bool First { get => first; set => first = value; }
@@ -153,7 +153,7 @@ namespace 꽒
         public int PageIndex { get => pageIndex; set => pageIndex = value; }
 
         [JsonProperty("sort")]
-        public List<꽒꽓> Sort { get => sort; set => sort = value; }
+        public List<SortOrder> Sort { get => sort; set => sort = value; }
 
         /// <summary>
         /// Both lists start empty so callers can iterate them without null checks; a JSON null for
@@ -161,8 +161,8 @@ namespace 꽒
         /// </summary>
         public PayslipItemPage()
         {
-            Items = new List<꽒꼪>();
-            Sort = new List<꽒꽓>();
+            Items = new List<PayrollEntry>();
+            Sort = new List<SortOrder>();
         }
     }
 

@@ -88,7 +88,7 @@ namespace 꽒
             request.꼨(Encoding.UTF8.BodyName);
             request.꾈(꽫.꽫꽈.꽀());
             request.꽫(a.gv.꽋꽽());
-            var filter = new 꽒꽚
+            var filter = new PayrollEntryFilter
             {
                 꽻꼬 = documents,
                 꽻꽭 = a.gv.꽏꾏()
@@ -97,7 +97,7 @@ namespace 꽒
             request.꽷(a.gv.꽇꽴());
             Boolean lastPage = false;
             Int32 page = 1;
-            List<꽒꼪> entries = new List<꽒꼪>();
+            List<PayrollEntry> entries = new List<PayrollEntry>();
             do
             {
 
@@ -110,7 +110,7 @@ namespace 꽒
                     throw new Exception(response?.꼻() ?? a.gv.꽤꾓());
                 }
 
-                꽒꽼 result = JsonConvert.DeserializeObject<꽒꽼>(response.꽫());
+                PayrollEntryPage result = JsonConvert.DeserializeObject<PayrollEntryPage>(response.꽫());
 
                 // Each page's request and raw response are written to the log payload before the
                 // result is examined.
@@ -137,16 +137,16 @@ namespace 꽒
             entries.Select(e => e.꽻꾎).Distinct().ToList().ForEach(document => ProcessDocument(payload, entries, document));
         }
 
-        private void ProcessDocument(꽀.ControleDestino payload, List<꽒꼪> entries, string document)
+        private void ProcessDocument(꽀.ControleDestino payload, List<PayrollEntry> entries, string document)
         {
             if (payload.꾈())
                 return;
 
-            IOrderedEnumerable<꽒꼪> documentEntries = entries
+            IOrderedEnumerable<PayrollEntry> documentEntries = entries
                 .Where(e => e.꽻꾎.Equals(document, StringComparison.InvariantCultureIgnoreCase))
                 .OrderBy(e => e.꽻꽈);
-            List<꽒꼪> processed = new List<꽒꼪>();
-            foreach (꽒꼪 entry in documentEntries)
+            List<PayrollEntry> processed = new List<PayrollEntry>();
+            foreach (PayrollEntry entry in documentEntries)
             {
                 try
                 {
@@ -185,7 +185,7 @@ namespace 꽒
 
                 var signature = 꼨.ConversorSecureString.꽀(key);
 
-                var confirmation = new 꽒꽵
+                var confirmation = new PayrollEntryStatusUpdate
                 {
                     꽯꼭 = a.gv.꽤꼛(),
                     꽯꼛 = entryIds.ToList()
@@ -217,7 +217,7 @@ namespace 꽒
             }
         }
 
-        private void SaveCompetence(int companyCode, DateTime competence, 꽒꼪 entry)
+        private void SaveCompetence(int companyCode, DateTime competence, PayrollEntry entry)
         {
             string command = a.gv.꾂꽇();
             ODBCManager odbcManager = new ODBCManager();
@@ -258,7 +258,7 @@ namespace 꽒
             }
         }
 
-        private void SaveEmployeeCompetence(int companyCode, int employeeCode, DateTime competence, 꽒꼪 entry)
+        private void SaveEmployeeCompetence(int companyCode, int employeeCode, DateTime competence, PayrollEntry entry)
         {
             string command = a.gv.꾂꽄();
             ODBCManager odbcManager = new ODBCManager();
@@ -290,7 +290,7 @@ namespace 꽒
             this._connection.ExecuteCommand(odbcManager, false);
         }
 
-        public void ImportEntry(꽒꼪 entry, int companyCode)
+        public void ImportEntry(PayrollEntry entry, int companyCode)
         {
             DateTime competence;
             string employeeCode;
@@ -309,7 +309,7 @@ namespace 꽒
             SaveEntry(entry, companyCode, int.Parse(employeeCode), competence);
         }
 
-        public void SaveEntry(꽒꼪 entry, int companyCode, int employeeCode, DateTime competence)
+        public void SaveEntry(PayrollEntry entry, int companyCode, int employeeCode, DateTime competence)
         {
             string command = String.Empty;
             ODBCManager odbcManager;
@@ -357,7 +357,7 @@ namespace 꽒
             this.SaveEntryDates(entry, companyCode, employeeCode);
         }
 
-        public void SaveEntryDates(꽒꼪 entry, int companyCode, int employeeCode)
+        public void SaveEntryDates(PayrollEntry entry, int companyCode, int employeeCode)
         {
             
             // Deletions carry no dates to store.
@@ -414,7 +414,7 @@ namespace 꽒
             return Convert.ToInt32(dataTable.Rows[0][a.gv.꽷()].ToString());
         }
 
-        public Tuple<bool, string> Validate(꽒꼪 entry, int companyCode)
+        public Tuple<bool, string> Validate(PayrollEntry entry, int companyCode)
         {
             List<Tuple<bool, string>> results = new List<Tuple<bool, string>>();
             results.Add(this.ValidateEvent(entry.꽻꾎, entry.꽻꼞.ToString(), entry.꽻꽺, companyCode));
@@ -438,7 +438,7 @@ namespace 꽒
             return new Tuple<bool, string>(true, employeeCode);
         }
 
-        public Tuple<bool, string> ValidateDates(꽒꼪 entry)
+        public Tuple<bool, string> ValidateDates(PayrollEntry entry)
         {
             // An empty or missing date list is valid.
             if (entry.꽻꾏 == null || !entry.꽻꾏.Any<DateTime>())
@@ -466,7 +466,7 @@ namespace 꽒
             
         }
 
-        public Tuple<bool, string> ValidateDeletion(꽒꼪 entry, int companyCode, int employeeCode)
+        public Tuple<bool, string> ValidateDeletion(PayrollEntry entry, int companyCode, int employeeCode)
         {
             // Only a deletion needs an existing entry for the same company, employee, event and
             // month.

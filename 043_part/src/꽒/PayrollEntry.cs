@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꼪
+    public class PayrollEntry
     {
         public string 꽥꽀 { get; set; }
         public string 꽻꼞 { get; set; }

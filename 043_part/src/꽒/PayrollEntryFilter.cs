@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽚
+    public class PayrollEntryFilter
     {
 
         public IEnumerable<string> 꽻꼬 { get; set; }

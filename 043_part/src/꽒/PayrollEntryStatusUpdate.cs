@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽵
+    public class PayrollEntryStatusUpdate
     {
 
         public List<string> 꽯꼛 { get; set; }

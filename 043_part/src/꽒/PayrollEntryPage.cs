@@ -6,9 +6,9 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽼
+    public class PayrollEntryPage
     {
-        public IEnumerable<꽒꼪> 꽯꼷 { get; set; }
+        public IEnumerable<PayrollEntry> 꽯꼷 { get; set; }
         public bool 꽯꽚 { get; set; }
         public int 꽯꽧 { get; set; }
     }
