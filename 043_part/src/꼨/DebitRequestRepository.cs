@@ -10,7 +10,7 @@ namespace 꼨
     /// </summary>
     public class DebitRequestRepository
     {
-        public bool InsertDebitRequest(꽒.꽒꾉 debitRequest, MultiConexaoSybase multiConexaoSy, bool useUow = false)
+        public bool InsertDebitRequest(꽒.DebitRequest debitRequest, MultiConexaoSybase multiConexaoSy, bool useUow = false)
         {
             int retorno = 0;
             try

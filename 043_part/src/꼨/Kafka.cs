@@ -154,7 +154,7 @@ namespace 꼨
         private string taxNumber;
         private string owner;
         private string currencyCode;
-        private 꽒.꽒꽀 bankData;
+        private 꽒.BankData bankData;
 
         /// <summary>
         /// A missing account id becomes Guid.Empty. All other fields are strings and simply stay
@@ -228,7 +228,7 @@ namespace 꼨
         /// property null.
         /// </summary>
         [JsonProperty("bank_data")]
-        public 꽒.꽒꽀 꽯꽥
+        public 꽒.BankData 꽯꽥
         {
             get { return bankData; }
             set { bankData = value; }

@@ -8,6 +8,6 @@ namespace 꽇
 {
     public class DocumentoRecibo : DocumentoBase
     {
-        public 꽒.꽒꾉 꼳꼫 { get; set; }
+        public 꽒.DebitRequest 꼳꼫 { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꾉
+    public class DebitRequest
     {
         public string 꽯꽴 { get; set; }
         public DateTime 꽯꾕 { get; set; }
