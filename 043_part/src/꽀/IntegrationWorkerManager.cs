@@ -28,7 +28,7 @@ namespace 꽀
 
         private global::WatchdogMonitorServicoDominioHost.MonitorLicitaNet implantationOrchestration;
 
-        private 꽒.꽒꼜 implantationIntegration;
+        private 꽒.ImplantationIntegration implantationIntegration;
 
         private Thread bankingJobsThread;
 
@@ -707,7 +707,7 @@ namespace 꽀
                 implantationOrchestrationThread.Start(environmentManager);
                 if (EventLogServico.꼨꼣)
                 {
-                    implantationIntegration = new 꽒.꽒꼜(integrationCancellation, null, true, null, null, null, null);
+                    implantationIntegration = new 꽒.ImplantationIntegration(integrationCancellation, null, true, null, null, null, null);
                     Thread implantationIntegrationThread = new Thread(new ParameterizedThreadStart(implantationIntegration.꽀));
                     implantationIntegrationThread.Name = a.gv.꾇();
                     implantationIntegrationThread.Start(environmentManager);

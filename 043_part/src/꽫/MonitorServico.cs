@@ -123,7 +123,7 @@ return;
 try
 {
 if (this.ExecucaoHabilitada())
-new 꽒.꽒꾑(this.opcoes.EnvironmentManager).꽫();
+new 꽒.VerificacaoDataCenter(this.opcoes.EnvironmentManager).꽫();
 }
 catch
 {

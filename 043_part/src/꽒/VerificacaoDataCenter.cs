@@ -6,11 +6,11 @@ namespace 꽒
     /// that caller: what it checks is not in the checkout (no twin was found), so it does nothing;
     /// the caller swallows its errors anyway and records the connection afterwards.
     /// </summary>
-    public class 꽒꾑
+    public class VerificacaoDataCenter
     {
         private readonly object gerenciador;
 
-        public 꽒꾑(object gerenciador)
+        public VerificacaoDataCenter(object gerenciador)
         {
             this.gerenciador = gerenciador;
         }

@@ -9,13 +9,13 @@ namespace 꽒
     /// form of the other orchestrators (cancellation, optional connection, loop switch). Its work
     /// and the four further collaborators it takes are not in the checkout: 꽀 ends at once.
     /// </summary>
-    public class 꽒꼜
+    public class ImplantationIntegration
     {
         private readonly CancellationTokenSource cancelamento;
         private readonly MultiConexaoSybase conexao;
         private readonly bool loopInfinito;
 
-        public 꽒꼜(CancellationTokenSource cancelamento, MultiConexaoSybase conexao, bool loopInfinito, object a1, object a2, object a3, object a4)
+        public ImplantationIntegration(CancellationTokenSource cancelamento, MultiConexaoSybase conexao, bool loopInfinito, object a1, object a2, object a3, object a4)
         {
             this.cancelamento = cancelamento;
             this.conexao = conexao;
