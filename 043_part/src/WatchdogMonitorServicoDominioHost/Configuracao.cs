@@ -5,7 +5,7 @@ namespace WatchdogMonitorServicoDominioHost
     /// <summary>
     /// A whole-number setting of the monitors, kept in the registry (MonitorLicitaNet's cycle
     /// interval). Written from its caller, with the rules the service's other registry settings
-    /// follow (src/꽒/꽒꼯.cs): the value under HKLM\section; absent, blank or not a number gives the
+    /// follow (src/꽒/ConfiguracaoCargaInicialRotinas.cs): the value under HKLM\section; absent, blank or not a number gives the
     /// default, and a number below the minimum is raised to it.
     /// </summary>
     public static class Configuracao

@@ -3,7 +3,7 @@ using Microsoft.Win32;
 
 
 namespace 꽒 {
-    public class 꽒꼯 {
+    public class ConfiguracaoCargaInicialRotinas {
         private const string CaminhoRegistro = "SOFTWARE\\Domínio Sistemas Ltda.\\DorleVex";
         public const string 꽣꼤 = "environment";
         public const string 꽣꽙 = "CargaInicialRotinas.LoteTamanho";
@@ -176,10 +176,10 @@ namespace 꽒 {
 
         // ---- Leitura da configuracao ----
 
-        public static 꽒꼯 꽄() {
+        public static ConfiguracaoCargaInicialRotinas 꽄() {
             try {
                 using (RegistryKey k = Registry.LocalMachine.OpenSubKey(a.gv.꽰꼲())) {
-                    꽒꼯 c = new 꽒꼯();
+                    ConfiguracaoCargaInicialRotinas c = new ConfiguracaoCargaInicialRotinas();
                     c.꽀(LerAmbiente(k));
                     c.꽀(LerInteiro(k, a.gv.꽢꽑(), 꽃꽋, 1));
                     c.꽫(LerInteiro(k, a.gv.꽢꽂(), 꽃꽰, 0));
@@ -199,7 +199,7 @@ namespace 꽒 {
                     return c;
                 }
             } catch (Exception) {                             // fallback ao default so se o registro falhar inteiro
-                꽒꼯 s = new 꽒꼯();
+                ConfiguracaoCargaInicialRotinas s = new ConfiguracaoCargaInicialRotinas();
                 s.꽀(MontarHost(a.gv.꼨꾋()));
                 return s;
             }
