@@ -267,9 +267,9 @@ namespace 꽒
 
             string situacao = controle.ObterNome();
 
-            // When 꽒꽹.꽫 accepts the status, controle.VerificarPendencia() must succeed, or the cycle stops. On
+            // When SituacaoBackup.꽫 accepts the status, controle.VerificarPendencia() must succeed, or the cycle stops. On
             // success the status is reset before the next check.
-            if (꽒꽹.꽫(situacao))
+            if (SituacaoBackup.꽫(situacao))
             {
                 if (!controle.VerificarPendencia())
                 {
@@ -281,7 +281,7 @@ namespace 꽒
                 situacao = string.Empty;
             }
 
-            if (!꽒꽹.꽀(situacao))
+            if (!SituacaoBackup.꽀(situacao))
             {
                 return;
             }
@@ -302,7 +302,7 @@ namespace 꽒
                 }
             }
 
-            DateTime dataBackup = 꽒꽹.꽀();
+            DateTime dataBackup = SituacaoBackup.꽀();
             string codigoCliente = ObterCodigoCliente();
             this.RegistrarLog(
                 string.Format(a.gv.꾔꽘(), dataBackup) + string.Format(a.gv.꾔꼝(), agendaBackup.ObterFase(data)),
@@ -332,7 +332,7 @@ namespace 꽒
 
         private void ConcluirBackup()
         {
-            if (controle.VerificarPendencia(꽒꽹.꽣꼰))
+            if (controle.VerificarPendencia(SituacaoBackup.꽣꼰))
             {
                 this.RegistrarLog(a.gv.꾔꾇(), a.gv.꼨꽪());
                 return;

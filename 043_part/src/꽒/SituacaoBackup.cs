@@ -8,7 +8,7 @@ namespace 꽒
     /// the date of the backup being sent (꽀(), kept in 꽣꼰 for the record that concludes it). The
     /// status values are the ones ControleColetaAtendimento stores.
     /// </summary>
-    public static class 꽒꽹
+    public static class SituacaoBackup
     {
         public static DateTime 꽣꼰;
 
