@@ -8,7 +8,7 @@ namespace 꽇
     /// Holds the MultiConexaoSybase given at construction. Derived handlers decide what runs per
     /// table.
     /// </summary>
-    public abstract class ExclusaoTabelaBase : 꽒꽊
+    public abstract class ExclusaoTabelaBase : IProcessadorTabelaExclusao
     {
         protected const int 꾂꼴 = 1000;
         protected readonly ConexoesDBODBC.Sybase.MultiConexaoSybase 꾂꽗;

@@ -41,7 +41,7 @@ namespace 꽒
         /// Keys are compared by exact string equality, in case order; the first matching case wins,
         /// so a key listed twice goes to the earlier processor.
         /// </summary>
-        private 꽒꽊 SelectProcessor(NomeTabela task)
+        private IProcessadorTabelaExclusao SelectProcessor(NomeTabela task)
         {
             string key = task.Nome;
             // Cases use guards because the keys come from method calls rather than constants,
