@@ -13,7 +13,7 @@ namespace 꽒
             _connection = connection;
         }
 
-        public bool 꽀(꽒꽕 schedule)
+        public bool 꽀(JanelaExecucao schedule)
         {
             var manager = new ConexoesDBODBC.Util.ODBCManager { TableName = a.gv.꾂꽾() , CommandModel = a.gv.꾔꾆() };
             manager.AddArgumentsValue(a.gv.꾔꽁() , schedule.꽻꼱);

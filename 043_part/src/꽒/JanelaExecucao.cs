@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽒
 {
-    public class 꽒꽕
+    public class JanelaExecucao
     {
         public string 꽻꼱 { get; set; }
         public string 꽻꽟 { get; set; }
