@@ -5,11 +5,11 @@ namespace 꽒
     /// Saves a per-user text setting as one row keyed by a fixed section and an entry built from
     /// the user code.
     /// </summary>
-    public class 꽒꽴
+    public class GravadorConfiguracaoUsuario
     {
         private readonly ConexoesDBODBC.Sybase.MultiConexaoSybase _connection;
 
-        public 꽒꽴(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
+        public GravadorConfiguracaoUsuario(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
         {
             _connection = connection;
         }
