@@ -93,81 +93,81 @@ namespace 꽫
         /// Takes a different company type than the other getters and casts it before the request.
         /// The headers are built from the same company code.
         /// </summary>
-        public static List<꽫꽅> GetModelIntegrationInformation(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager)
+        public static List<ModelIntegrationInformation> GetModelIntegrationInformation(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꾆();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<List<꽫꽅>>((꽫꽠)company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<ModelIntegrationInformation>>((꽫꽠)company, qry, headers);
         }
 
-        public static List<꽫꼷> GetIntegrationInformation(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
+        public static List<IntegrationInformation> GetIntegrationInformation(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽁();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<List<꽫꼷>>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<IntegrationInformation>>(company, qry, headers);
         }
 
-        public static List<꽫꼼> GetIntegrationParameters(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
+        public static List<IntegrationParameter> GetIntegrationParameters(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽳();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<List<꽫꼼>>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<IntegrationParameter>>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetSelfDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetSelfDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildSelfDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetEdocDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetEdocDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildEdocDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetCteDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetCteDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildCteDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static 꽫꽓 GetNfseDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetNfseDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildNfseDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꽓>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetInvoiceChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime date)
+        public static IntegrationChanges GetInvoiceChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime date)
         {
             string qry = BuildInvoiceChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetCteChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetCteChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildCteChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetInactivatedChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetInactivatedChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildInactivatedChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static 꽫꼪 GetNfseChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetNfseChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildNfseChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<꽫꼪>(company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
         // ************* Nota fiscal

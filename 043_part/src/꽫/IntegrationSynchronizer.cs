@@ -46,7 +46,7 @@ namespace 꽫
         /// first matching row or adds a new one. A missing source defaults to 1, while the paged
         /// syncs pass 2.
         /// </summary>
-        private void SaveDocument(int organization, 꽫꽚 p, int source = 1)
+        private void SaveDocument(int organization, IntegrationDocument p, int source = 1)
         {
             System.Xml.XmlDocument xdoc = p.꼩꼽;
 
@@ -97,53 +97,53 @@ namespace 꽫
         /// Saves one page of documents and returns the service's two paging values, the next date
         /// and position, so the caller can save them as the new sync state.
         /// </summary>
-        private 꽫꼙 SyncSelfDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncSelfDocuments(꽷꽚 company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetSelfDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
             {
                 this.SaveDocument(company.꽒(), persona, 2);
             }
-            var result = new 꽫꼙();
+            var result = new DocumentSyncPosition();
             result.꽀(personeity.꼩꼿);
             result.꽀(personeity.꼩꽉);
             return result;
         }
 
-        private 꽫꼙 SyncEdocDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncEdocDocuments(꽷꽚 company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetEdocDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
             {
                 this.SaveDocument(company.꽒(), persona, 2);
             }
-            var result = new 꽫꼙();
+            var result = new DocumentSyncPosition();
             result.꽀(personeity.꼩꼿);
             result.꽀(personeity.꼩꽉);
             return result;
         }
 
-        private 꽫꼙 SyncCteDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncCteDocuments(꽷꽚 company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetCteDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
             {
                 this.SaveDocument(company.꽒(), persona, 2);
             }
-            var result = new 꽫꼙();
+            var result = new DocumentSyncPosition();
             result.꽀(personeity.꼩꼿);
             result.꽀(personeity.꼩꽉);
             return result;
         }
 
-        private 꽫꼙 SyncNfseDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncNfseDocuments(꽷꽚 company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetNfseDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
             {
                 this.SaveDocument(company.꽒(), persona, 2);
             }
-            var result = new 꽫꼙();
+            var result = new DocumentSyncPosition();
             result.꽀(personeity.꼩꼿);
             result.꽀(personeity.꼩꽉);
             return result;
@@ -210,7 +210,7 @@ namespace 꽫
         private void SaveOperationNature(int organization, System.Xml.XmlDocument p)
         {
             var json = Newtonsoft.Json.JsonConvert.SerializeXmlNode(p.FirstChild, Newtonsoft.Json.Formatting.None, true);
-            var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<꽫꽧>(json);
+            var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<OperationNature>(json);
             ((DbEntity<ContabilNaturezaOperacaoEntity>)new ContabilNaturezaOperacaoEntity()
             {
                 CodigoEmpresa = organization,
@@ -221,7 +221,7 @@ namespace 꽫
         private void SaveServiceItem(int organization, System.Xml.XmlDocument p)
         {
             var json = Newtonsoft.Json.JsonConvert.SerializeXmlNode(p.FirstChild, Newtonsoft.Json.Formatting.None, true);
-            var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<꽫꽨>(json);
+            var pdaraConf = Newtonsoft.Json.JsonConvert.DeserializeObject<ServiceItem>(json);
             ((DbEntity<ContabilItemServicoEntity>)new ContabilItemServicoEntity()
             {
                 CodigoEmpresa = organization,

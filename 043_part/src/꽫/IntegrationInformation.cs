@@ -5,7 +5,7 @@ namespace 꽫
     /// (ContabilIntegrationApi.GetIntegrationInformation): its type, its GarveLia identifier and
     /// parent, and its date.
     /// </summary>
-    public class 꽫꼷
+    public class IntegrationInformation
     {
         public atendimento.Solbenor.Comunicacao.Enums.ContabilIntegrationInformationType 꼩꼶 { get; set; }
         public System.Guid? 꼩꽬 { get; set; }

@@ -5,7 +5,7 @@ namespace 꽫
     /// (ContabilIntegrationApi.GetModelIntegrationInformation): the model it belongs to, its type,
     /// identifier, content and version.
     /// </summary>
-    public class 꽫꽅
+    public class ModelIntegrationInformation
     {
         public int? 꼩꼭 { get; set; }
         public atendimento.Solbenor.Comunicacao.Enums.ContabilIntegrationInformationType 꼩꽅 { get; set; }

@@ -6,7 +6,7 @@ namespace 꽫
     /// Where a paged document feed of GarveLia stopped: the date and position to ask the next page
     /// from, kept by IntegrationSynchronizer as the feed's new state.
     /// </summary>
-    public class 꽫꼙
+    public class DocumentSyncPosition
     {
         private DateTime? data;
         private int? posicao;

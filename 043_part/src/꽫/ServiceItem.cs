@@ -4,7 +4,7 @@ namespace 꽫
     /// A service item GarveLia hands over (read from its XML through JSON): its code and
     /// description.
     /// </summary>
-    public class 꽫꽨
+    public class ServiceItem
     {
         public string 꼩꼼 { get; set; }
         public string 꼩꽚 { get; set; }

@@ -3,7 +3,7 @@ namespace 꽫
     /// <summary>
     /// One document GarveLia hands over (its XML, type, key and the two values stored with it).
     /// </summary>
-    public class 꽫꽚
+    public class IntegrationDocument
     {
         public System.Xml.XmlDocument 꼩꼽 { get; set; }
         public atendimento.Solbenor.Comunicacao.Enums.ContabilIntegrationInformationType 꼩꼜 { get; set; }
