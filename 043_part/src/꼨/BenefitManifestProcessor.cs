@@ -232,7 +232,7 @@ namespace 꼨 {
             꽀.ResultadoOperacao result = new 꽀.ResultadoOperacao();
             var client = new 꽷.꽷꼿();
             꽀.RespostaRestServico response;
-            var authorization = new global::꽫.꽫꼽(token);
+            var authorization = new global::꽫.ChaveAutorizacao(token);
             // The empty-value token means the request is sent without any authorization header.
             if (token == a.gv.꽵()) {
                 authorization = null;

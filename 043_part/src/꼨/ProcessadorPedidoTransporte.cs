@@ -199,7 +199,7 @@ namespace 꼨
             global::꽀.ResultadoOperacao _response = new global::꽀.ResultadoOperacao();
             global::꽷.꽷꼿 cliente = new global::꽷.꽷꼿();
 
-            global::꽫.꽫꼽 corpo = new global::꽫.꽫꼽(conteudo);
+            global::꽫.ChaveAutorizacao corpo = new global::꽫.ChaveAutorizacao(conteudo);
 
             // When conteudo matches the a.gv.꽵() value, the call is sent with no body.
             if (conteudo == a.gv.꽵())

@@ -124,7 +124,7 @@ namespace 꼨
             꽷꼿 cliente = new 꽷꼿();
             bool resultado;
 
-            꽫꼽 configuracao = new 꽫꼽(ConversorSecureString.꽀(new ChaveApiOnvioMessenger().꽀(true)));
+            ChaveAutorizacao configuracao = new ChaveAutorizacao(ConversorSecureString.꽀(new ChaveApiOnvioMessenger().꽀(true)));
             string corpo = null;
 
             // Fills the body template by plain text replacement: Guid, then amount, then code. The

@@ -320,7 +320,7 @@ namespace 꼨
 
         public global::꽀.ResultadoOperacao 꽀(string url)
         {
-            var callbackAuthorization = new 꽫.꽫꼽(this.꽀());
+            var callbackAuthorization = new 꽫.ChaveAutorizacao(this.꽀());
             var request = requestFactory.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, url, global::꽀.RequisicaoRestServico.EMethod.GET, callbackAuthorization);
             request.꽫(a.gv.꽋꽽());
             request.꾈(꽫.꽫꽈.꽀());

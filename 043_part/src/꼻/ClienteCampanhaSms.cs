@@ -17,7 +17,7 @@ namespace 꼻
         private readonly global::꽀.LogGrupo log;
         private readonly MultiConexaoSybase conexao;
         private readonly string caminhoLog;
-        private 꽫.꽫꼽 token;
+        private 꽫.ChaveAutorizacao token;
 
         public ClienteCampanhaSms(global::꽀.LogGrupo log, MultiConexaoSybase conexao, string caminhoLog)
         {
@@ -38,7 +38,7 @@ namespace 꼻
             bool autenticado = resposta.꽀() == System.Net.HttpStatusCode.OK;
             if (autenticado)
             {
-                this.token = new 꽫.꽫꼽(resposta.꽫());
+                this.token = new 꽫.ChaveAutorizacao(resposta.꽫());
             }
 
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(autenticado);

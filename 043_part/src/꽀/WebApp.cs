@@ -388,7 +388,7 @@ namespace 꽀
     public class ConexaoBanco
     {
         private int _codigo;
-        private global::꽫.꽫꼽 _dadosBanco;
+        private global::꽫.ChaveAutorizacao _dadosBanco;
 
         public int GetCodigo()
         {
@@ -400,12 +400,12 @@ namespace 꽀
             _codigo = valor;
         }
 
-        public global::꽫.꽫꼽 GetDadosBanco()
+        public global::꽫.ChaveAutorizacao GetDadosBanco()
         {
             return _dadosBanco;
         }
 
-        public void SetDadosBanco(global::꽫.꽫꼽 valor)
+        public void SetDadosBanco(global::꽫.ChaveAutorizacao valor)
         {
             _dadosBanco = valor;
         }

@@ -83,7 +83,7 @@ namespace 꽒
 
             var signature = 꼨.ConversorSecureString.꽀(key);
             
-            var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.RequisicaoRestServico.EMethod.POST, new 꽫.꽫꼽(signature));
+            var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.RequisicaoRestServico.EMethod.POST, new 꽫.ChaveAutorizacao(signature));
             
             request.꼨(Encoding.UTF8.BodyName);
             request.꾈(꽫.꽫꽈.꽀());

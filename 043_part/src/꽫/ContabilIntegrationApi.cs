@@ -97,7 +97,7 @@ namespace 꽫
         {
             string qry = gv.꽍꾆();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
-            return global::꽫.GarveLiaApi.Get<List<ModelIntegrationInformation>>((꽫꽠)company, qry, headers);
+            return global::꽫.GarveLiaApi.Get<List<ModelIntegrationInformation>>((GarveLiaCredential)company, qry, headers);
         }
 
         public static List<IntegrationInformation> GetIntegrationInformation(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)

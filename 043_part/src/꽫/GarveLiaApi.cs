@@ -49,7 +49,7 @@ namespace 꽫
         /// <param name="headers">Headers adicionais para a requisição.</param>
         /// <returns>Objeto com o retorno do GET realizado no sistema GarveLia.</returns>
         public static T Get<T>(
-            꽫꽠 token,
+            GarveLiaCredential token,
             string dataPath,
             WebHeaderCollection headers = null)
         {
@@ -93,7 +93,7 @@ namespace 꽫
             {
                 // The first attempt and its 503 retries run before the consent check, so a 401 is
                 // only acted on once retries are over.
-                data = _http.Get<T>(UrlGarveLia, dataPath, ((꽫꽠)token).꾈(), out responseStatusCode, headers);
+                data = _http.Get<T>(UrlGarveLia, dataPath, ((GarveLiaCredential)token).꾈(), out responseStatusCode, headers);
                 returnMethod = Post(responseStatusCode, ref numTry);
             }
 
@@ -112,7 +112,7 @@ namespace 꽫
                 while (returnMethod)
                 {
                     // Reads the key from the token again, so this request uses the renewed key.
-                    data = _http.Get<T>(UrlGarveLia, dataPath, ((꽫꽠)token).꾈(), out responseStatusCode, headers);
+                    data = _http.Get<T>(UrlGarveLia, dataPath, ((GarveLiaCredential)token).꾈(), out responseStatusCode, headers);
                     returnMethod = Post(responseStatusCode, ref numTry);
                 }
             }
@@ -147,7 +147,7 @@ namespace 꽫
         /// </summary>
         /// <param name="idAgencyKeys">Dados da chave de integração com o GarveLia.</param>
         /// <returns>Caso seja true esta em funcionamento, caso false está indisponível</returns>
-        public static bool IsOnline(꽫꼽 idAgencyKeys) =>
+        public static bool IsOnline(ChaveAutorizacao idAgencyKeys) =>
             _http.IsOnline(DataPathOnline, a.gv.꽍꼺(), idAgencyKeys);
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace 꽫
             object body,
             out T responseData,
             out HttpStatusCode responseStatusCode,
-            꽫꼽 idAgencyKeys = null,
+            ChaveAutorizacao idAgencyKeys = null,
             WebHeaderCollection headers = null) where T : new()
         {
             // Stays default if the service keeps returning 503.
@@ -266,7 +266,7 @@ namespace 꽫
 
             // The key is read before the first attempt; after a renewal it must be read again, or
             // the retry would send the old key.
-            꽫꼽 idAgencyKeys = ((꽫꽠)token).꾈();
+            ChaveAutorizacao idAgencyKeys = ((GarveLiaCredential)token).꾈();
 
             bool returnData = false;
             bool returnMethod = true;
@@ -283,7 +283,7 @@ namespace 꽫
             if (!PostTokenConsent(responseStatusCode, token))
             {
                 // Re-reads the key that PostTokenConsent has just renewed.
-                idAgencyKeys = ((꽫꽠)token).꾈();
+                idAgencyKeys = ((GarveLiaCredential)token).꾈();
                 returnMethod = true;
                 numTry = 0;
 
@@ -320,7 +320,7 @@ namespace 꽫
 
             // Same two-round pattern as Post: 503 retries, then one renewal and a second round
             // after a 401.
-            꽫꼽 idAgencyKeys = ((꽫꽠)token).꾈();
+            ChaveAutorizacao idAgencyKeys = ((GarveLiaCredential)token).꾈();
 
             bool returnData = false;
             bool returnMethod = true;
@@ -335,7 +335,7 @@ namespace 꽫
 
             if (!PostTokenConsent(responseStatusCode, token))
             {
-                idAgencyKeys = ((꽫꽠)token).꾈();
+                idAgencyKeys = ((GarveLiaCredential)token).꾈();
                 returnMethod = true;
                 numTry = 0;
 

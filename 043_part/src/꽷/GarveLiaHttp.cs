@@ -9,7 +9,7 @@ namespace 꽷
     /// </summary>
     public class GarveLiaHttp : 꽫꾂
     {
-        public 꽀.RequisicaoRestServico CreateRequest(string endpoint, string token, 꽀.RequisicaoRestServico.EMethod method, 꽫.꽫꼽 idAgencyKeys = null)
+        public 꽀.RequisicaoRestServico CreateRequest(string endpoint, string token, 꽀.RequisicaoRestServico.EMethod method, 꽫.ChaveAutorizacao idAgencyKeys = null)
         {
             꽀.RequisicaoRestServico webRequestModel = base.꽀(endpoint, token, method);
 
@@ -31,7 +31,7 @@ namespace 꽷
         /// <param name="token">Caminho da chamada de status.</param>
         /// <param name="idAgencyKeys">Dados da chave de integração com o Garvelia.</param>
         /// <returns>Caso seja true esta em funcionamento, caso false está indisponível</returns>
-        public bool IsOnline(string url, string token, 꽫.꽫꼽 idAgencyKeys) =>
+        public bool IsOnline(string url, string token, 꽫.ChaveAutorizacao idAgencyKeys) =>
             this.CreateRequest(url, token, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys).꽋(string.Empty).꽀() == HttpStatusCode.OK;
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace 꽷
         /// <param name="responseStatusCode">HttpStatusCode da chamada do GarveLia.</param>
         /// <param name="headers">Headers adicionais para a requisição.</param>
         /// <returns>Objeto com o reorno do GET realizado no sistema GarveLia.</returns>
-        public T Get<T>(string url, string dataPath, 꽫.꽫꼽 idAgencyKeys, out HttpStatusCode responseStatusCode, WebHeaderCollection headers = null)
+        public T Get<T>(string url, string dataPath, 꽫.ChaveAutorizacao idAgencyKeys, out HttpStatusCode responseStatusCode, WebHeaderCollection headers = null)
         {
             // Monta a requisição
             var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys);
@@ -84,7 +84,7 @@ namespace 꽷
             object body,
             out T data,
             out HttpStatusCode responseStatusCode,
-            꽫.꽫꼽 idAgencyKeys = null,
+            꽫.ChaveAutorizacao idAgencyKeys = null,
             WebHeaderCollection headers = null,
             string encoding = "iso-8859-1") where T : new()
         {
@@ -148,7 +148,7 @@ namespace 꽷
             object body,
             out 꽀.RespostaRestServico data,
             out HttpStatusCode responseStatusCode,
-            꽫.꽫꼽 idAgencyKeys = null,
+            꽫.ChaveAutorizacao idAgencyKeys = null,
             WebHeaderCollection headers = null)
         {
             data = null;
@@ -214,7 +214,7 @@ namespace 꽷
             object body,
             out 꽀.RespostaRestServico data,
             out HttpStatusCode responseStatusCode,
-            꽫.꽫꼽 idAgencyKeys = null,
+            꽫.ChaveAutorizacao idAgencyKeys = null,
             WebHeaderCollection headers = null)
         {
             data = null;

@@ -10,7 +10,7 @@ namespace 꽷
     /// </summary>
     public class 꽷꼿
     {
-        public global::꽀.RequisicaoRestServico 꽀(string enderecoBase, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo, global::꽫.꽫꼽 autorizacao)
+        public global::꽀.RequisicaoRestServico 꽀(string enderecoBase, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo, global::꽫.ChaveAutorizacao autorizacao)
         {
             global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(enderecoBase + caminho, metodo);
             if (autorizacao != null)

@@ -19,7 +19,7 @@ namespace 꽷
         private readonly bool ativa;
         private bool pendente;
         private readonly string conexao;
-        private 꽫.꽫꼽 token;
+        private 꽫.ChaveAutorizacao token;
         private DateTime? validade;
 
         public 꽷꽂(string nome, string segredo, int id, bool ativa, bool pendente, string conexao)
@@ -44,7 +44,7 @@ namespace 꽷
 
         public bool 꽒() => this.ativa;
 
-        public 꽫.꽫꼽 꾈() => this.token;
+        public 꽫.ChaveAutorizacao 꾈() => this.token;
 
         public DateTime? 꾅() => this.validade;
 
@@ -76,7 +76,7 @@ namespace 꽷
             if (resposta.꽀() == HttpStatusCode.OK)
             {
                 JObject corpo = JObject.Parse(resposta.꽫());
-                this.token = new 꽫.꽫꼽((string)corpo[Texto(2)]);
+                this.token = new 꽫.ChaveAutorizacao((string)corpo[Texto(2)]);
                 this.validade = DateTime.Now.AddSeconds((double)corpo[Texto(3)]);
             }
         }

@@ -4,13 +4,13 @@ namespace 꽷
     /// A company integrated with GarveLia: its code, its agency key and the token path the key is
     /// renewed from (GarveLiaToken) when GarveLia refuses it.
     /// </summary>
-    public class 꽷꽚 : 꽫.꽫꽠
+    public class 꽷꽚 : 꽫.GarveLiaCredential
     {
         private readonly int codigo;
         private readonly string caminhoToken;
-        private 꽫.꽫꼽 chaveAnterior;
+        private 꽫.ChaveAutorizacao chaveAnterior;
 
-        public 꽷꽚(int codigo, string caminhoToken, 꽫.꽫꼽 chave) : base(chave)
+        public 꽷꽚(int codigo, string caminhoToken, 꽫.ChaveAutorizacao chave) : base(chave)
         {
             this.codigo = codigo;
             this.caminhoToken = caminhoToken;
@@ -20,7 +20,7 @@ namespace 꽷
 
         public long 꼨() => this.codigo;
 
-        public void 꼨(꽫.꽫꼽 chaveAnterior) => this.chaveAnterior = chaveAnterior;
+        public void 꼨(꽫.ChaveAutorizacao chaveAnterior) => this.chaveAnterior = chaveAnterior;
 
         /// <summary>
         /// Asks GarveLia for a new key; false (the old key kept) when it gives none.
@@ -30,7 +30,7 @@ namespace 꽷
             string token;
             if (global::꽫.GarveLiaToken.TryGetAccessCode(this.caminhoToken, out token))
             {
-                this.chave = new 꽫.꽫꼽(token);
+                this.chave = new 꽫.ChaveAutorizacao(token);
                 return true;
             }
             return false;

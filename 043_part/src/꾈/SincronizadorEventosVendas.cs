@@ -117,7 +117,7 @@ namespace 꾈
                     return;
                 }
 
-                꽫꼽 token = this.ObterToken();
+                ChaveAutorizacao token = this.ObterToken();
                 if (token == null)
                 {
                     this.Registrar(gv.꼾꼤());
@@ -150,7 +150,7 @@ namespace 꾈
         /// exception, cancels it on the API. A failed page is cancelled inside ProcessarPagina
         /// itself.
         /// </summary>
-        private void BuscarPaginas(AtualizaOrigemInformacoes.SessaoReidratacao sessao, 꽫꼽 token)
+        private void BuscarPaginas(AtualizaOrigemInformacoes.SessaoReidratacao sessao, ChaveAutorizacao token)
         {
             int maximoChamadas = CalcularMaximoChamadas(sessao.TotalEntries, sessao.BatchSize);
 
@@ -203,7 +203,7 @@ namespace 꾈
 
         #region URL call
 
-        private bool ProcessarPagina(AtualizaOrigemInformacoes.SessaoReidratacao sessao, 꽫꼽 token, ref bool ultimaPagina, ref string cursor)
+        private bool ProcessarPagina(AtualizaOrigemInformacoes.SessaoReidratacao sessao, ChaveAutorizacao token, ref bool ultimaPagina, ref string cursor)
         {
             // The previous cursor is kept to detect an API that keeps returning the same cursor.
             string cursorAnterior = cursor;
@@ -265,7 +265,7 @@ namespace 꾈
 
         #region API calls
 
-        private AtualizaOrigemInformacoes.SessaoReidratacao IniciarSincronizacao(DateTime ultimaData, 꽫꼽 token)
+        private AtualizaOrigemInformacoes.SessaoReidratacao IniciarSincronizacao(DateTime ultimaData, ChaveAutorizacao token)
         {
             // The start date is serialized with a fixed format string, not the thread culture.
             string corpo = JsonConvert.SerializeObject(new AtualizaOrigemInformacoes.CursorOffset() { Offset = ultimaData.ToString(gv.꾔꼜()) });
@@ -285,7 +285,7 @@ namespace 꾈
         /// Cancellation errors are only logged. It runs on failure paths, and throwing here would
         /// hide the original failure.
         /// </summary>
-        private void CancelarSincronizacao(string idSincronizacao, 꽫꼽 token)
+        private void CancelarSincronizacao(string idSincronizacao, ChaveAutorizacao token)
         {
             try
             {
@@ -301,7 +301,7 @@ namespace 꾈
         /// Returns false on a non-success status or an exception, and never throws into the
         /// repository's save loop.
         /// </summary>
-        private bool ConfirmarEvento(string idEvento, 꽫꼽 token)
+        private bool ConfirmarEvento(string idEvento, ChaveAutorizacao token)
         {
             try
             {
@@ -321,7 +321,7 @@ namespace 꾈
             }
         }
 
-        private RespostaRestServico Enviar(string url, RequisicaoRestServico.EMethod metodo, 꽫꼽 token, string corpo = "")
+        private RespostaRestServico Enviar(string url, RequisicaoRestServico.EMethod metodo, ChaveAutorizacao token, string corpo = "")
         {
             RequisicaoRestServico requisicao = this.clienteHttp.꽀(global::꽫.GarveLiaApi.UrlGarveLia, url, metodo, token);
             requisicao.꽒(gv.꽋꽽());
@@ -343,7 +343,7 @@ namespace 꾈
 
         #region Auxiliares
 
-        private 꽫꼽 ObterToken()
+        private ChaveAutorizacao ObterToken()
         {
             // Varias tentativas, com espera entre elas, ate obter um token valido.
             for (int i = 1; i <= MaximoTentativasToken; i++)

@@ -4,11 +4,11 @@ namespace 꽫
     /// An authorization value the integrations carry around (an account's token, a signature, a
     /// callback key): the text it was made from is what goes into the request headers.
     /// </summary>
-    public class 꽫꼽
+    public class ChaveAutorizacao
     {
         private readonly string valor;
 
-        public 꽫꼽(string valor)
+        public ChaveAutorizacao(string valor)
         {
             this.valor = valor;
         }

@@ -3,15 +3,15 @@ namespace 꽫
     /// <summary>
     /// What a GarveLia call is authorized with: the agency key sent in its header.
     /// </summary>
-    public class 꽫꽠
+    public class GarveLiaCredential
     {
-        protected 꽫꼽 chave;
+        protected ChaveAutorizacao chave;
 
-        public 꽫꽠(꽫꼽 chave)
+        public GarveLiaCredential(ChaveAutorizacao chave)
         {
             this.chave = chave;
         }
 
-        public 꽫꼽 꾈() => this.chave;
+        public ChaveAutorizacao 꾈() => this.chave;
     }
 }
