@@ -544,7 +544,7 @@ namespace 꽫
             return this.Conexao.ExecuteCommand(parameters, false) >= 0;
         }
 
-        public bool Registrar(꽫꾔 registro)
+        public bool Registrar(FormularioIntegracao registro)
         {
             var log_command = a.gv.꽵();
             var command = a.gv.꽵();

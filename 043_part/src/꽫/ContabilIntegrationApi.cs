@@ -172,7 +172,7 @@ namespace 꽫
 
         // ************* Nota fiscal
 
-        public static bool SendDocument(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId,
+        public static bool SendDocument(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId,
             out System.Net.HttpStatusCode statusCode)
         {
             Guid d = Guid.Empty;
@@ -239,7 +239,7 @@ namespace 꽫
         /// Unlike SendDocument, the call id is read inside the try, so a null response on failure
         /// ends up in the outer catch.
         /// </summary>
-        public static bool SendDocumentContent(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId)
+        public static bool SendDocumentContent(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -291,7 +291,7 @@ namespace 꽫
         /// Sends the update through a different transport method than SendDocument, using another
         /// document value as the body. Logging follows the same pattern.
         /// </summary>
-        public static bool UpdateDocument(꽷.꽷꽚 company, 꽫꾔 document, AtendimentoRepositorio sessionManager, out Guid callId)
+        public static bool UpdateDocument(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -367,12 +367,12 @@ namespace 꽫
             return r;
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }
@@ -382,7 +382,7 @@ namespace 꽫
         /// document with related data is passed; then it is two numeric values and the call id
         /// joined by a separator.
         /// </summary>
-        private static System.Net.WebHeaderCollection CreateHeaders(long companyCode, AtendimentoRepositorio sessionManager, 꽫꾔 document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(long companyCode, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
         {
             string callId = Guid.NewGuid().ToString();
 

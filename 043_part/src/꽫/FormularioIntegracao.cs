@@ -5,7 +5,7 @@ namespace 꽫
     /// request, the identifier GarveLia gave it, the command it answers and the action it came
     /// from; whether it is an update of one already sent.
     /// </summary>
-    public class 꽫꾔
+    public class FormularioIntegracao
     {
         private readonly global::꽀.DadosAcaoServico acao;
         private readonly int tipo;
@@ -15,7 +15,7 @@ namespace 꽫
         private readonly bool atualizacao;
         private string id;
 
-        public 꽫꾔(global::꽀.DadosAcaoServico acao, int tipo, string caminho, string corpo, string comando, bool atualizacao, string id)
+        public FormularioIntegracao(global::꽀.DadosAcaoServico acao, int tipo, string caminho, string corpo, string comando, bool atualizacao, string id)
         {
             this.acao = acao;
             this.tipo = tipo;
