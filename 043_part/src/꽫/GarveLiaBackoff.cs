@@ -55,7 +55,7 @@ namespace 꽫
             if (!ShouldContinue())
             {
                 ShouldIdle = true;
-                throw new 꽫꼫(GarveLiaApiIdleErrorMessage());
+                throw new GarveLiaBackoffException(GarveLiaApiIdleErrorMessage());
             }
         }
 

@@ -30,7 +30,7 @@ namespace 꽫
             if (!ShouldContinue())
             {
                 ShouldIdle = true;
-                throw new 꽫꽤(ApiIdleErrorMessage());
+                throw new GarveLiaIdleException(ApiIdleErrorMessage());
             }
         }
 

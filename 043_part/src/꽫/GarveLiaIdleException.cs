@@ -6,9 +6,9 @@ namespace 꽫
     /// Thrown when a GarveLia call is refused because the idle wait GarveLiaIdleControl imposes is
     /// still running; the message tells until when.
     /// </summary>
-    public class 꽫꽤 : Exception
+    public class GarveLiaIdleException : Exception
     {
-        public 꽫꽤(string message) : base(message)
+        public GarveLiaIdleException(string message) : base(message)
         {
         }
     }

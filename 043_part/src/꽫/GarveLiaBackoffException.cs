@@ -6,9 +6,9 @@ namespace 꽫
     /// Thrown when a GarveLia call is refused because the idle wait GarveLiaBackoff imposes is
     /// still running; the message tells until when.
     /// </summary>
-    public class 꽫꼫 : Exception
+    public class GarveLiaBackoffException : Exception
     {
-        public 꽫꼫(string message) : base(message)
+        public GarveLiaBackoffException(string message) : base(message)
         {
         }
     }
