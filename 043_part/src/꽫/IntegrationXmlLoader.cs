@@ -11,16 +11,16 @@ namespace 꽫
         /// Returns null when no stored XML exists for the code. The XML is logged, turned into JSON
         /// with the root element omitted, and then deserialized.
         /// </summary>
-        public static IList<꽫꽉> Load(int code)
+        public static IList<IntegrationXmlItem> Load(int code)
         {
             string xml;
-            if (꽫꽯.꽀(gv.꼴꽫() + code.ToString(), out xml))
+            if (IntegrationXmlStore.꽀(gv.꼴꽫() + code.ToString(), out xml))
             {
                 var xDoc = new System.Xml.XmlDocument();
                 xDoc.LoadXml(xml);
-                꽫꽖.꽀(gv.꼴꼻(), xDoc);
+                XmlEventLog.꽀(gv.꼴꼻(), xDoc);
                 string json = JsonConvert.SerializeXmlNode(xDoc.DocumentElement, Formatting.None, true);
-                var retorno = Newtonsoft.Json.JsonConvert.DeserializeObject<꽫꽔>(json);
+                var retorno = Newtonsoft.Json.JsonConvert.DeserializeObject<IntegrationXmlContent>(json);
                 return retorno.꼩꼳;
             }
 

@@ -8,7 +8,7 @@ namespace 꽫
     /// Written from its caller (IntegrationXmlLoader): one item of the stored integration XML. No
     /// caller reads its members, so it keeps whatever the JSON holds.
     /// </summary>
-    public class 꽫꽉
+    public class IntegrationXmlItem
     {
         [JsonExtensionData]
         public IDictionary<string, JToken> Campos { get; set; } = new Dictionary<string, JToken>();

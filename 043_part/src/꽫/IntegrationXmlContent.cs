@@ -7,8 +7,8 @@ namespace 꽫
     /// its list of items. The element's name is not known, so the property keeps the caller's name
     /// (a document whose element has another name gives a null list).
     /// </summary>
-    public class 꽫꽔
+    public class IntegrationXmlContent
     {
-        public IList<꽫꽉> 꼩꼳 { get; set; }
+        public IList<IntegrationXmlItem> 꼩꼳 { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace 꽫
     /// Written from its caller (IntegrationXmlLoader): writes an XML document to the service's
     /// log under the given source (꽀.EventLogServico, the service's event log).
     /// </summary>
-    public static class 꽫꽖
+    public static class XmlEventLog
     {
         public static void 꽀(string origem, XmlDocument documento)
         {

@@ -9,7 +9,7 @@ namespace 꽫
     /// database; false when there is none. Where it is stored is
     /// not in the project, so reading fails there.
     /// </summary>
-    public static class 꽫꽯
+    public static class IntegrationXmlStore
     {
         public static bool 꽀(string chave, out string xml)
         {
@@ -42,7 +42,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꽯: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.IntegrationXmlStore: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
