@@ -28,11 +28,11 @@ namespace 꽫
 
 		private RequestDetails details = default(RequestDetails);
 
-		private List<꽫꽿> messages = default(List<꽫꽿>);
+		private List<ServiceRequestMessage> messages = default(List<ServiceRequestMessage>);
 
 		private List<int> attachmentIds = default(List<int>);
 
-		private 꽫꼲 rating = default(꽫꼲);
+		private ServiceRequestRating rating = default(ServiceRequestRating);
 
 		private int priority = default(int);
 
@@ -128,12 +128,12 @@ namespace 꽫
 			details = value;
 		}
 
-		public List<꽫꽿> GetMessages()
+		public List<ServiceRequestMessage> GetMessages()
 		{
 			return messages;
 		}
 
-		public void SetMessages(List<꽫꽿> value)
+		public void SetMessages(List<ServiceRequestMessage> value)
 		{
 			messages = value;
 		}
@@ -148,12 +148,12 @@ namespace 꽫
 			attachmentIds = value;
 		}
 
-		public 꽫꼲 GetRating()
+		public ServiceRequestRating GetRating()
 		{
 			return rating;
 		}
 
-		public void SetRating(꽫꼲 value)
+		public void SetRating(ServiceRequestRating value)
 		{
 			rating = value;
 		}
@@ -186,7 +186,7 @@ namespace 꽫
 		public bool HasFlaggedMessage()
 		{
 			bool flag = default(bool);
-			foreach (꽫꽿 item in GetMessages())
+			foreach (ServiceRequestMessage item in GetMessages())
 			{
 				if (flag == default(bool))
 				{

@@ -8,7 +8,7 @@ namespace 꽫
     /// Written from its caller (ServiceRequest, its Rating): the rating of a service request. No
     /// caller reads a member of it, so it keeps whatever the JSON holds.
     /// </summary>
-    public class 꽫꼲
+    public class ServiceRequestRating
     {
         [JsonExtensionData]
         public IDictionary<string, JToken> Campos { get; set; } = new Dictionary<string, JToken>();

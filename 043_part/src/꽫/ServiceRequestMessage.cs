@@ -7,12 +7,12 @@ namespace 꽫
     /// caller reads the flag (꽍(), 1 = flagged) and the date (꾐()). The message's other fields are
     /// not in the checkout.
     /// </summary>
-    public class 꽫꽿
+    public class ServiceRequestMessage
     {
         private readonly int marcador;
         private readonly DateTime data;
 
-        public 꽫꽿(int marcador, DateTime data)
+        public ServiceRequestMessage(int marcador, DateTime data)
         {
             this.marcador = marcador;
             this.data = data;
