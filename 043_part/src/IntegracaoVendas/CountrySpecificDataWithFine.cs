@@ -18,11 +18,11 @@ namespace IntegracaoVendas
     private PaymentFieldsWithFine paymentFields;
 
     [JsonProperty("BRSambaPaymentExportFields")]
-    public 꽫꽭 PaymentExportFields
+    public PaymentExportData PaymentExportFields
     {
       get { return paymentExportFields; }
       set { paymentExportFields = value; }
     }
-    private 꽫꽭 paymentExportFields;
+    private PaymentExportData paymentExportFields;
   }
 }

@@ -9,7 +9,7 @@ namespace 꽫
     /// "BRSambaPaymentExportFields" member of a sale's payment): the payment's export fields. No
     /// caller reads a member of it, so it keeps whatever the JSON holds.
     /// </summary>
-    public class 꽫꽭
+    public class PaymentExportData
     {
         [JsonExtensionData]
         public IDictionary<string, JToken> Campos { get; set; } = new Dictionary<string, JToken>();
