@@ -31,7 +31,7 @@ namespace 꼻
         /// </summary>
         public global::꽀.ResultadoOperacao 꼨()
         {
-            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(Texto(0), Texto(1), global::꽀.RequisicaoRestServico.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(Texto(0), Texto(1), global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꽫(a.gv.꽋꽽());
             pedido.꼻(Texto(2));
             global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
@@ -73,7 +73,7 @@ namespace 꼻
             string corpo = JsonConvert.SerializeObject(itens);
             File.WriteAllText(Path.Combine(this.caminhoLog, caminho.Replace('/', '_') + DateTime.Now.ToString("yyyyMMddHHmmss") + ".json"), corpo);
 
-            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(Texto(0), caminho, global::꽀.RequisicaoRestServico.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(Texto(0), caminho, global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꽫(a.gv.꽋꽽());
             pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.token));
             pedido.꼻(corpo);

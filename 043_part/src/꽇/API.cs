@@ -174,7 +174,7 @@ namespace 꽇
     /// Wraps each verb with a single token-refresh retry; errors are logged and reported through
     /// the returned result rather than thrown.
     /// </summary>
-    public class PaymentsApiClient : 꽫.꽫꾂
+    public class PaymentsApiClient : 꽫.ClienteHttpBase
     {
         /// <summary>
         /// Static, so all clients share one bearer token whatever credential set they use; clearing

@@ -8,7 +8,7 @@ namespace 꽇
     /// <summary>
     /// Thin HTTP client; every path given is joined to the base URL set once in the constructor.
     /// </summary>
-    public class ClienteHttp : 꽫.꽫꾂
+    public class ClienteHttp : 꽫.ClienteHttpBase
     {
         private string _urlBase;
 

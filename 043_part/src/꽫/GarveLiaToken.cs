@@ -14,7 +14,7 @@ namespace 꽫
         /// <summary>
         /// Plain base HTTP client, so token requests carry no agency key.
         /// </summary>
-        private static readonly 꽫꾂 _http;
+        private static readonly ClienteHttpBase _http;
 
         /// <summary>
         /// Consulta o sistema garvelia para valor do token atual.
@@ -60,7 +60,7 @@ namespace 꽫
         {
             ObterUrlToken(out _urlToken);
 
-            _http = new 꽫꾂();
+            _http = new ClienteHttpBase();
         }
     }
 }           

@@ -11,7 +11,7 @@ namespace 꽷
 	/// The token, credentials and base URL are static, so every instance shares them and the last
 	/// constructor call wins.
 	/// </summary>
-	public class AtendimentoApiClient : 꽫.꽫꾂
+	public class AtendimentoApiClient : 꽫.ClienteHttpBase
 	{
 		private static string baseUrl;
 

@@ -7,7 +7,7 @@ namespace 꽷
     /// Builds and sends keyed requests; a 500 in the generic Post throws, while other failures come
     /// back as false with the status code.
     /// </summary>
-    public class GarveLiaHttp : 꽫꾂
+    public class GarveLiaHttp : ClienteHttpBase
     {
         public 꽀.RequisicaoRestServico CreateRequest(string endpoint, string token, 꽀.RequisicaoRestServico.EMethod method, 꽫.ChaveAutorizacao idAgencyKeys = null)
         {

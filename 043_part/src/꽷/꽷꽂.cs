@@ -63,7 +63,7 @@ namespace 꽷
         /// </summary>
         public void 꽀(WebHeaderCollection cabecalhos, string codificacao)
         {
-            global::꽀.RequisicaoRestServico pedido = new 꽫.꽫꾂().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
+            global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
             pedido.꼻(string.Format(Texto(1), this.nome, this.segredo));
             pedido.꼨(codificacao);
             pedido.꽫(a.gv.꽋꽽());

@@ -8,7 +8,7 @@ namespace 꽫
     /// under a base address and sends it, handing back the status with the body (as text, or read
     /// as JSON when the status is a success).
     /// </summary>
-    public class 꽫꾂
+    public class ClienteHttpBase
     {
         public global::꽀.RequisicaoRestServico 꽀(string endereco, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo)
         {
