@@ -543,7 +543,7 @@ namespace 꼻
             // The key is set to 1 before saving, matching the filter in 꽃, so the save targets the
             // same single settings record.
             record.Id = 1;
-            repository.Executar((꽫.꽫꾕)record);
+            repository.Executar((꽫.IDbEntity)record);
 
             // Dependent modules are refreshed only when one of the fields in
             // UpdateOnvioPermissions changed. Application or module setting changes alone are

@@ -521,7 +521,7 @@ namespace 꽫
             }
         }
 
-        public bool Executar(꽫꾕 registro)
+        public bool Executar(IDbEntity registro)
         {
             var command = registro.BuildUpdate(false, false);
             var parameters = new ODBCManager
@@ -533,7 +533,7 @@ namespace 꽫
             return this.Conexao.ExecuteCommand(parameters, false) >= 0;
         }
 
-        public bool Executar(꽫꾕 registro, DbProperty propriedade)
+        public bool Executar(IDbEntity registro, DbProperty propriedade)
         {
             var command = registro.BuildDelete(propriedade, false);
             var parameters = new ODBCManager

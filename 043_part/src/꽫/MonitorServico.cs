@@ -375,7 +375,7 @@ if (response.꽀() == HttpStatusCode.OK)
      atual.꼣꼜 = remoto.꼣꼜;
     }
     if (alterado)
-     persistencia.Executar((꽫꾕) atual);
+     persistencia.Executar((IDbEntity) atual);
    }
    else
    {

@@ -14,7 +14,7 @@ namespace 꽷
     /// Base for attribute-mapped records. Each builder walks the public properties of T0 in
     /// reflection order, and every parameter list it stores follows that same order.
     /// </summary>
-    public abstract class DbEntity<T0>: 꽫꾕
+    public abstract class DbEntity<T0>: IDbEntity
     {
         public const int DefaultValue = 1;
         private string _condition = null;
@@ -130,7 +130,7 @@ namespace 꽷
                     // no filter.
                     if (value == null || isField)
                     {
-                        string format = isField ? (value as 꽫꽬).꽀() : a.gv.꽜꼞();
+                        string format = isField ? (value as IDbField).꽀() : a.gv.꽜꼞();
                         AppendClause(ref columns, Separator.Comma, string.Format(format, GetColumnName(column, property)));
                     }
                     else
@@ -338,7 +338,7 @@ namespace 꽷
                             }
                             if (isField)
                             {
-                                (current as 꽫꽬).꽀(value);
+                                (current as IDbField).꽀(value);
                             }
                             else
                             {

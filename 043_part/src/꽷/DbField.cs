@@ -5,7 +5,7 @@ namespace 꽷
     /// <summary>
     /// Wraps a column value together with the format the select uses for its column expression.
     /// </summary>
-    public class DbField<T0> : 꽫꽬
+    public class DbField<T0> : IDbField
     {
         private T0 _value;
         private string _format;
@@ -30,12 +30,12 @@ namespace 꽷
             Value = (T0)value;
         }
 
-        string 꽫꽬.꽀()
+        string IDbField.꽀()
         {
             return Format;
         }
 
-        void 꽫꽬.꽀(object value)
+        void IDbField.꽀(object value)
         {
             SetValue(value);
         }

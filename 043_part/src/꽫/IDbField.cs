@@ -4,7 +4,7 @@ namespace 꽫
     /// A column wrapper the record builders reach without knowing its value type: the format its
     /// select expression uses, and the value a row puts into it.
     /// </summary>
-    public interface 꽫꽬
+    public interface IDbField
     {
         string 꽀();
 

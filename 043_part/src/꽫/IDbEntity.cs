@@ -6,7 +6,7 @@ namespace 꽫
     /// A mapped record whose update and delete commands the repositories build and run without
     /// knowing its type (DbEntity implements it).
     /// </summary>
-    public interface 꽫꾕
+    public interface IDbEntity
     {
         string BuildUpdate(bool includeKeys = false, bool useParameters = false);
 
