@@ -92,7 +92,7 @@ public class FilaApuracaoTests
         꼻.OrdenacaoTabelaImportada ordem = new 꼻.OrdenacaoTabelaImportada(ds, "ITENS");
         Assert.False(ordem.꽫());
         List<string> colunas = new List<string>();
-        foreach (꽫.꽫꾏 item in ordem.꽀())
+        foreach (꽫.ColunaOrdenacao item in ordem.꽀())
         {
             colunas.Add(item.ToString());
         }

@@ -121,7 +121,7 @@ namespace ImportacaoContabil
                             // searched keyword after position 0 and the ordering is not empty.
                             if (!ordenacao.꽫() && comando.ToUpper().IndexOf(a.gv.꽷꽼()) > 0)
                             {
-                                foreach (꽫.꽫꾏 item in ordenacao.꽀())
+                                foreach (꽫.ColunaOrdenacao item in ordenacao.꽀())
                                 {
                                     comandoOrdenado += a.gv.꽪꼬() + item.ToString();
                                 }

@@ -10,7 +10,7 @@ namespace 꼻
     /// </summary>
     public class OrdenacaoTabelaImportada
     {
-        private readonly List<global::꽫.꽫꾏> itens = new List<global::꽫.꽫꾏>();
+        private readonly List<global::꽫.ColunaOrdenacao> itens = new List<global::꽫.ColunaOrdenacao>();
 
         public OrdenacaoTabelaImportada(DataSet dados, string nomeTabela)
         {
@@ -19,12 +19,12 @@ namespace 꼻
             {
                 foreach (DataColumn coluna in tabela.PrimaryKey)
                 {
-                    this.itens.Add(new global::꽫.꽫꾏(coluna.ColumnName));
+                    this.itens.Add(new global::꽫.ColunaOrdenacao(coluna.ColumnName));
                 }
             }
         }
 
-        public IEnumerable<global::꽫.꽫꾏> 꽀()
+        public IEnumerable<global::꽫.ColunaOrdenacao> 꽀()
         {
             return this.itens;
         }

@@ -4,11 +4,11 @@ namespace 꽫
     /// Written from its caller (ImportacaoContabil.ImportadorTabelaXml, through 꼻.OrdenacaoTabelaImportada): one column
     /// of an ordering, written into the command as its name.
     /// </summary>
-    public class 꽫꾏
+    public class ColunaOrdenacao
     {
         private readonly string coluna;
 
-        public 꽫꾏(string coluna)
+        public ColunaOrdenacao(string coluna)
         {
             this.coluna = coluna;
         }
