@@ -230,12 +230,12 @@ namespace 꽫
             }
         }
 
-        public static 꽫꾅 꽀(꽫꼵 evento)
+        public static OpcaoValorEvento 꽀(EventoEsocialEnvio evento)
         {
             // Defaults to 2, which selects 꾈(). Only an enabled event with config value 1 or 2
             // switches to 꽇() (1) or 꽷() (3).
             Int64 tipo = 2;
-            꽫꾅 retorno = new 꽫꾅();
+            OpcaoValorEvento retorno = new OpcaoValorEvento();
 
             if (꽀(evento.꼲().꽋()).Contains(evento.꼨()) && 꽀(evento, evento.꼲().꽋()) && (evento.꼲().꽋() != null) && evento.꼲().꽋().꾈())
             {
@@ -269,7 +269,7 @@ namespace 꽫
         /// <summary>
         /// Only these four event codes can be enabled. Every other code gives false.
         /// </summary>
-        public static Boolean 꽀(꽫꼵 evento, 꽀.꽽 configuracao)
+        public static Boolean 꽀(EventoEsocialEnvio evento, 꽀.꽽 configuracao)
         {
             Boolean habilitado = false;
 
@@ -297,9 +297,9 @@ namespace 꽫
         /// valued. In that case the value is read from the query. With several rows the last one
         /// wins, and with no rows the default stays.
         /// </summary>
-        public static Int32 꽀(꽫꼵 evento, MultiConexaoSybase conexao)
+        public static Int32 꽀(EventoEsocialEnvio evento, MultiConexaoSybase conexao)
         {
-            꽫꾅 dados = 꽀(evento);
+            OpcaoValorEvento dados = 꽀(evento);
             Boolean eventoHabilitado = 꽀(evento.꼲().꽋()).Contains(evento.꼨());
             Boolean possuiValor = evento.꼲().꽋().꽒() > 0;
             Int32 resultado = dados.꼻();
@@ -326,7 +326,7 @@ namespace 꽫
             return resultado;
         }
 
-        public static String 꽫(꽫꼵 evento, MultiConexaoSybase conexao)
+        public static String 꽫(EventoEsocialEnvio evento, MultiConexaoSybase conexao)
         {
             String resultado = 꽀(evento).꼨();
             Boolean diferente = evento.꼲().꽀() != evento.꼲().꼨();

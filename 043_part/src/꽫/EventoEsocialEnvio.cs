@@ -4,12 +4,12 @@ namespace 꽫
     /// Written from its callers (꽫꽍.cs, 꽫꽍's static helpers): an eSocial event to send, with
     /// its code (꼨(): 2210, 2220, 2221, 2240, ...) and the settings it is sent under (꼲()).
     /// </summary>
-    public class 꽫꼵
+    public class EventoEsocialEnvio
     {
         private readonly int codigo;
-        private readonly 꽫꼵.Parametros parametros;
+        private readonly EventoEsocialEnvio.Parametros parametros;
 
-        public 꽫꼵(int codigo, 꽫꼵.Parametros parametros)
+        public EventoEsocialEnvio(int codigo, EventoEsocialEnvio.Parametros parametros)
         {
             this.codigo = codigo;
             this.parametros = parametros;
@@ -20,7 +20,7 @@ namespace 꽫
             return this.codigo;
         }
 
-        public 꽫꼵.Parametros 꼲()
+        public EventoEsocialEnvio.Parametros 꼲()
         {
             return this.parametros;
         }
@@ -35,11 +35,11 @@ namespace 꽫
             private readonly int id;
             private readonly int idReferencia;
             private readonly global::꽀.꽽 configuracao;
-            private readonly 꽫꾅 opcao1;
-            private readonly 꽫꾅 opcaoPadrao;
-            private readonly 꽫꾅 opcao2;
+            private readonly OpcaoValorEvento opcao1;
+            private readonly OpcaoValorEvento opcaoPadrao;
+            private readonly OpcaoValorEvento opcao2;
 
-            public Parametros(int id, int idReferencia, global::꽀.꽽 configuracao, 꽫꾅 opcao1, 꽫꾅 opcaoPadrao, 꽫꾅 opcao2)
+            public Parametros(int id, int idReferencia, global::꽀.꽽 configuracao, OpcaoValorEvento opcao1, OpcaoValorEvento opcaoPadrao, OpcaoValorEvento opcao2)
             {
                 this.id = id;
                 this.idReferencia = idReferencia;
@@ -64,17 +64,17 @@ namespace 꽫
                 return this.configuracao;
             }
 
-            public 꽫꾅 꽇()
+            public OpcaoValorEvento 꽇()
             {
                 return this.opcao1;
             }
 
-            public 꽫꾅 꾈()
+            public OpcaoValorEvento 꾈()
             {
                 return this.opcaoPadrao;
             }
 
-            public 꽫꾅 꽷()
+            public OpcaoValorEvento 꽷()
             {
                 return this.opcao2;
             }

@@ -4,17 +4,17 @@ namespace 꽫
     /// Written from its callers (꽫꽍.cs): one of an eSocial event's three value options, a
     /// number (꼻()) and its text (꼨()).
     /// </summary>
-    public class 꽫꾅
+    public class OpcaoValorEvento
     {
         private readonly int valor;
         private readonly string texto;
 
-        public 꽫꾅()
+        public OpcaoValorEvento()
             : this(0, string.Empty)
         {
         }
 
-        public 꽫꾅(int valor, string texto)
+        public OpcaoValorEvento(int valor, string texto)
         {
             this.valor = valor;
             this.texto = texto;
