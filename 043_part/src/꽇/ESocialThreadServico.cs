@@ -9,7 +9,7 @@ namespace 꽇
         #region Campos (fields) e Propriedades (properties)
 
         public MultiConexaoSybase 꽢꾔;
-        protected 꽫.꽫꽩 꽢꽖 = new 꽫.꽫꽩();
+        protected 꽫.ConfiguracaoTrabalhadorEsocial 꽢꽖 = new 꽫.ConfiguracaoTrabalhadorEsocial();
 
         #endregion Campos (fields) e Propriedades (properties)
 
@@ -156,7 +156,7 @@ namespace 꽇
 
         protected override GeneralReturns 꼻()
         {
-            꽫.꽫꼰 processador = new 꽫.꽫꼰(꽢꾔, 꽰꼸, 꽢꽖, this);
+            꽫.ProcessadorEventosEsocial processador = new 꽫.ProcessadorEventosEsocial(꽢꾔, 꽰꼸, 꽢꽖, this);
             processador.꾈();
 
             꼨();

@@ -6,18 +6,18 @@ namespace 꽫
     /// <summary>
     /// Written from its caller (꽇.ESocialThreadServico in ESocialThreadServico.cs, the eSocial worker's pass): the eSocial events
     /// processor of one pass, built with the worker's own connection, the job's connection, the
-    /// flavour's settings (꽫꽩) and the worker; 꾈() runs the pass. What it sends and how is not
+    /// flavour's settings (ConfiguracaoTrabalhadorEsocial) and the worker; 꾈() runs the pass. What it sends and how is not
     /// in the checkout: its command is not in the project, so the pass fails
     /// there.
     /// </summary>
-    public class 꽫꼰
+    public class ProcessadorEventosEsocial
     {
         private readonly MultiConexaoSybase conexao;
         private readonly MultiConexaoSybase conexaoTarefa;
-        private readonly 꽫꽩 configuracao;
+        private readonly ConfiguracaoTrabalhadorEsocial configuracao;
         private readonly ThreadAcaoBase trabalhador;
 
-        public 꽫꼰(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTarefa, 꽫꽩 configuracao, ThreadAcaoBase trabalhador)
+        public ProcessadorEventosEsocial(MultiConexaoSybase conexao, MultiConexaoSybase conexaoTarefa, ConfiguracaoTrabalhadorEsocial configuracao, ThreadAcaoBase trabalhador)
         {
             this.conexao = conexao;
             this.conexaoTarefa = conexaoTarefa;
@@ -38,7 +38,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꼰: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.ProcessadorEventosEsocial: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

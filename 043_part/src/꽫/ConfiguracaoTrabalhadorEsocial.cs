@@ -9,7 +9,7 @@ namespace 꽫
     /// 꽀(string)), the flavour's environment (꽀(int): 2 official, 1 restricted) and the working
     /// folder of its files (꼻(string)).
     /// </summary>
-    public class 꽫꽩
+    public class ConfiguracaoTrabalhadorEsocial
     {
         private ExecutionGroup grupo;
         private TransferTables tabela;
