@@ -57,7 +57,7 @@ namespace 꽷
             {
                 꽰꽳.꽀(ExecutionGroupStatus.Started);
                 // This call runs before the load on each cycle, on the same connection.
-                global::꽫.꽫꽫.꽀(꽰꼸);
+                global::꽫.PreparacaoCargaDesligamentoEsocial.꽀(꽰꼸);
                 global::꽫.CargaDesligamentoEsocial.Executar(꽰꼸);
             }
             catch (Exception ex)

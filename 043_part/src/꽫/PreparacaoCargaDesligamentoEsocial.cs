@@ -9,7 +9,7 @@ namespace 꽫
     /// checkout: its command is not in the project, so it fails there (the
     /// worker logs the cycle as an error and goes on at the next one).
     /// </summary>
-    public static class 꽫꽫
+    public static class PreparacaoCargaDesligamentoEsocial
     {
         public static void 꽀(MultiConexaoSybase conexao)
         {
@@ -23,7 +23,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꽫: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.PreparacaoCargaDesligamentoEsocial: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
