@@ -111,7 +111,7 @@ namespace 꽋
                             case atendimento.Enums.OperationStatus.Completed:
                             case atendimento.Enums.OperationStatus.Failed:
                                 {
-                                    generalReturns = global::꽫.꽫꽌.꽀(((꽷.꽷꽅)this).꽷(), this.꽰()).꽀(this.꽇());
+                                    generalReturns = global::꽫.TratadorResultadoOperacaoBancaria.꽀(((꽷.꽷꽅)this).꽷(), this.꽰()).꽀(this.꽇());
                                     break;
                                 }
                         }

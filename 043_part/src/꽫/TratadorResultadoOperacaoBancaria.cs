@@ -11,20 +11,20 @@ namespace 꽫
     /// for a completed operation, Error for a failed one. The update is
     /// not in the project, so recording fails there.
     /// </summary>
-    public class 꽫꽌
+    public class TratadorResultadoOperacaoBancaria
     {
         private readonly global::꽷.꽷꽁 modelo;
         private readonly MultiConexaoSybase conexao;
 
-        private 꽫꽌(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
+        private TratadorResultadoOperacaoBancaria(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
         {
             this.modelo = modelo;
             this.conexao = conexao;
         }
 
-        public static 꽫꽌 꽀(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
+        public static TratadorResultadoOperacaoBancaria 꽀(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
         {
-            return new 꽫꽌(modelo, conexao);
+            return new TratadorResultadoOperacaoBancaria(modelo, conexao);
         }
 
         public GeneralReturns 꽀(global::꼻.ResultadoOperacaoBancaria resultado)
@@ -42,7 +42,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꽌: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.TratadorResultadoOperacaoBancaria: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
