@@ -101,7 +101,7 @@ namespace 꽇
         private void ProcessarDocumentos()
         {
             StringBuilder comando = new StringBuilder();
-            꽫.꽫꼢 envio = new 꽫.꽫꼢();
+            꽫.EnvioDocumentoCte envio = new 꽫.EnvioDocumentoCte();
 
             comando.Append(a.gv.꽶꾔());
             comando.Append(a.gv.꽶꽢());

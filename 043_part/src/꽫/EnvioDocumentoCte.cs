@@ -5,7 +5,7 @@ namespace 꽫
     /// integration; true when the answer is 2xx. The address is
     /// not in the project, so sending fails there.
     /// </summary>
-    public class 꽫꼢
+    public class EnvioDocumentoCte
     {
         public bool 꽀(string documento)
         {
@@ -23,7 +23,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꼢: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.EnvioDocumentoCte: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
