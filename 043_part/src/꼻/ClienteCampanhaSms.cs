@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace 꼻
 {
     /// <summary>
-    /// Sends the SMS campaign data that 꽫꽆 (CampanhaSms) reads, one group at a time, to the
+    /// Sends the SMS campaign data that CampanhaSms reads, one group at a time, to the
     /// campaign service: 꼨() authenticates, 꽒() tells whether the office takes part, and each
     /// 꽀(list) posts one group as JSON and keeps a copy of it in the log folder. The service's
     /// address and paths are not in the project.

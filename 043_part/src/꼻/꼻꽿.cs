@@ -1,7 +1,7 @@
 namespace 꼻
 {
     /// <summary>
-    /// The SQL of the SMS campaign (꽫꽆 reads its lists with these through ConsultaCampanhaSms), hidden the way
+    /// The SQL of the SMS campaign (CampanhaSms reads its lists with these through ConsultaCampanhaSms), hidden the way
     /// the project hides its strings, in the form of a.gv; the detail queries take the code of the
     /// record they belong to. The data resource is not part of the project, so every entry fails
     /// (hd), and how a code enters its text is part of that resource.

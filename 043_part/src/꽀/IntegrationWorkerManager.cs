@@ -46,7 +46,7 @@ namespace 꽀
 
         private global::Onvio.Transmissao.OnvioServiceMessengerAction.ActionSynchronizationWorker secondLimitWorker;
 
-        private global::꽫.꽫꽆 thirdLimitWorker;
+        private global::꽫.CampanhaSms thirdLimitWorker;
 
         private global::TorreTro.Rotinas.MonitorCertificadoDigital clipWorker;
 
@@ -684,7 +684,7 @@ namespace 꽀
                 Thread limitThread = new Thread(new ParameterizedThreadStart(limitWorker.IniciarServico));
                 limitThread.Name = a.gv.꽘();
                 limitThread.Start(this);
-                thirdLimitWorker = new global::꽫.꽫꽆(integrationCancellation);
+                thirdLimitWorker = new global::꽫.CampanhaSms(integrationCancellation);
                 Thread thirdLimitThread = new Thread(new ParameterizedThreadStart(thirdLimitWorker.꽀));
                 thirdLimitThread.Name = a.gv.꼝();
                 thirdLimitThread.Start(environmentManager);

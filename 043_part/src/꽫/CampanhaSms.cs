@@ -9,7 +9,7 @@ using atendimento.Enums;
 
 namespace 꽫
 {
-    public class 꽫꽆
+    public class CampanhaSms
     {
         public bool 꽰꼫;
         
@@ -22,7 +22,7 @@ namespace 꽫
         private bool executando = true;
         
 
-        public 꽫꽆(CancellationTokenSource toke)
+        public CampanhaSms(CancellationTokenSource toke)
         {
             this.conexao = new MultiConexaoSybase();
             this.꽰꼫 = false;
