@@ -32,7 +32,7 @@ namespace 꽀
 
         private Thread bankingJobsThread;
 
-        public global::꽫.꽫꽏 OnvioMessenger;
+        public global::꽫.AtualizadorAgente OnvioMessenger;
 
         private global::꽫.ReprocessadorTabelas bankingPeriodicQueries;
 
@@ -666,7 +666,7 @@ namespace 꽀
                 // the two sets never run together.
                 if (!EventLogServico.꼨꼣)
                 {
-                    OnvioMessenger = new global::꽫.꽫꽏(integrationCancellation);
+                    OnvioMessenger = new global::꽫.AtualizadorAgente(integrationCancellation);
                     OnvioMessenger.Configuracao = GetDatabaseName();
                     Thread messengerThread = new Thread(new ParameterizedThreadStart(OnvioMessenger.ExecutarThread));
                     messengerThread.Name = a.gv.꼙();

@@ -15,7 +15,7 @@ using Microsoft.Win32;
 
 namespace 꽫;
 
-public class 꽫꽏
+public class AtualizadorAgente
 {
     private const string UrlLinkAtualizacao = "https://app01.updates.example/linkAtualizacao.jsp?tipo=2&sistemaVersao=1&versao=";
 
@@ -79,14 +79,14 @@ public class 꽫꽏
         }
     }
 
-    public 꽫꽏(MultiConexaoSybase surrogate, CancellationTokenSource cts)
+    public AtualizadorAgente(MultiConexaoSybase surrogate, CancellationTokenSource cts)
     {
         conexao = surrogate;
         cancellationTokenSource = cts;
         usaPacoteRelease = UsaPacoteRelease();
     }
 
-    public 꽫꽏(CancellationTokenSource cts)
+    public AtualizadorAgente(CancellationTokenSource cts)
     {
         cancellationTokenSource = cts;
         usaPacoteRelease = UsaPacoteRelease();
