@@ -5,7 +5,7 @@ namespace Messaging
     /// <summary>
     /// The service client a transfer handler works through (the Reinf transmitter and its send and
     /// query services): the integration workers' service client 꽷.꽷꽞 under the names these callers
-    /// use. The worker hands it the connection and the log (꽫.꽫꼞's); the message is the job's
+    /// use. The worker hands it the connection and the log (꽫.ClienteRestIntegracaoBase's); the message is the job's
     /// parameters (꽷.꽷꽁, the REST clients' 꽿꾆).
     /// </summary>
     public class MessageProcessor : 꽷.꽷꽞

@@ -106,7 +106,7 @@ namespace 꼨
                 return dataTable.Rows.Count > 0;
             }
         }
-        private string FetchRemoteData(string key, 꽫꼞 api, MultiConexaoSybase connection)
+        private string FetchRemoteData(string key, ClienteRestIntegracaoBase api, MultiConexaoSybase connection)
         {
             try
             {
@@ -241,7 +241,7 @@ namespace 꼨
                 throw;
             }
         }
-        public GeneralReturns ProcessPendingRequests(MultiConexaoSybase connection, 꽫꼞 api, Func<bool> shouldStop = null)
+        public GeneralReturns ProcessPendingRequests(MultiConexaoSybase connection, ClienteRestIntegracaoBase api, Func<bool> shouldStop = null)
         {
             try
             {
@@ -278,7 +278,7 @@ namespace 꼨
             }
             return GeneralReturns.Success;
         }
-        private bool ProcessRequest(long requestId, string clientCode, string key, string name, string value, 꽫꼞 api, MultiConexaoSybase connection)
+        private bool ProcessRequest(long requestId, string clientCode, string key, string name, string value, ClienteRestIntegracaoBase api, MultiConexaoSybase connection)
         {
             try
             {

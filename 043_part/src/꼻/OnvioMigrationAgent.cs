@@ -1369,7 +1369,7 @@ namespace 꼻
         private bool syncRun()
         {
             꽷.꽷꽞 syncRun = new 꽷.꽷꽞();
-            ((꽫.꽫꼞)syncRun).꽀(dbConnection);
+            ((꽫.ClienteRestIntegracaoBase)syncRun).꽀(dbConnection);
             syncRun.꽀(Context);
             if (global::꽀.꼶.꽫())
                 syncRun.꽇();

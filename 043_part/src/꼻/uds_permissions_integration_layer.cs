@@ -539,7 +539,7 @@ namespace 꼻
             if (!(applicationsChanged || onvioChanged))
                 return;
 
-            global::꽫.꽫꼞.꼨(true);
+            global::꽫.ClienteRestIntegracaoBase.꼨(true);
             // The key is set to 1 before saving, matching the filter in 꽃, so the save targets the
             // same single settings record.
             record.Id = 1;

@@ -28,7 +28,7 @@ namespace 꽇
         /// <summary>
         /// The session of the job: the result carries the account with its token (꽷.꽷꽂), and
         /// fails when there is none or it gets no token (the base's 꾅() is the group events;
-        /// callers reach it through ((꽫.꽫꼞)this).꾅()).
+        /// callers reach it through ((꽫.ClienteRestIntegracaoBase)this).꾅()).
         /// </summary>
         public new global::꽀.ResultadoOperacao 꾅() => base.꽫(this.꽿꾆);
 
@@ -88,14 +88,14 @@ namespace 꽇
         /// <summary>Runs the job's request with query parameters; the answer's body comes back in resposta.</summary>
         public GeneralReturns 꽀(out string resposta, string parametros, string tipoConteudo)
         {
-            ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.Started);
             return this.Executar(string.Empty, out resposta, parametros, tipoConteudo, 0);
         }
 
         /// <summary>Runs the job's request with a JSON body; the answer's body comes back in resposta.</summary>
         public GeneralReturns 꽫(out string resposta, string corpoJson, string tipoConteudo)
         {
-            ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.Started);
             return this.Executar(corpoJson, out resposta, string.Empty, tipoConteudo, 0);
         }
 
@@ -153,7 +153,7 @@ namespace 꽇
                     break;
                 default:
                     codigo = GeneralReturns.Error;
-                    ((꽫.꽫꼞)this).꾅()?.꽀(ExecutionGroupStatus.WithError);
+                    ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.WithError);
                     break;
             }
             execucao.꽀((long)codigo);

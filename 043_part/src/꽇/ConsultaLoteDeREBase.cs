@@ -17,7 +17,7 @@ namespace 꽇
         /// <summary>
         /// The token the query is sent with: the account's (꽫(), the client's session; null
         /// when there is no account or it has no token). The base's 꾅() (the group events) is
-        /// reached as ((꽫.꽫꼞)this).꾅().
+        /// reached as ((꽫.ClienteRestIntegracaoBase)this).꾅().
         /// </summary>
         public new string 꾅()
         {

@@ -5,7 +5,7 @@ namespace 꽋
     /// <summary>
     /// Written from its callers (ServicoIntegracaoBancaria, ProcessadorIntegracaoBancaria,
     /// newStructerFiles.cs): the banking API client of the banking integration worker, an
-    /// integrations' API client (꽇.AtendimentoOnvioMethods) that is given its job (꽀(ControleDestino), from 꽫.꽫꼞) and sends a
+    /// integrations' API client (꽇.AtendimentoOnvioMethods) that is given its job (꽀(ControleDestino), from 꽫.ClienteRestIntegracaoBase) and sends a
     /// banking request (꽀(꽷꽰)) with the account's token, keeping the result for 꽿().
     /// </summary>
     public class ClienteIntegracaoBancaria : 꽇.AtendimentoOnvioMethods

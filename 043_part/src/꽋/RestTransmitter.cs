@@ -221,7 +221,7 @@ namespace 꽋
                     // is -2.
                     case HttpStatusCode.Unauthorized:
                         oRestCertification.꽿();
-                        ((꽫.꽫꼞)this).꽀(true);
+                        ((꽫.ClienteRestIntegracaoBase)this).꽀(true);
                         // The resend re-enters HandleResponse; a second 401 during it gets -2.
                         if (!this._unauthorizedResent && !this.Settings.꾈() && base.꼻(oRestCertification.꼨()))
                         {

@@ -52,9 +52,9 @@ namespace 꽋
                             // On 401 the token is invalidated and renewal is attempted. The
                             // request is repeated only when renewal succeeds.
                             token.꽿();
-                            ((꽫꼞)this).꽀(true);
+                            ((ClienteRestIntegracaoBase)this).꽀(true);
 
-                            if (!this.꽋().꾈() && ((꽫꼞)this).꼻(token.꼨()))
+                            if (!this.꽋().꾈() && ((ClienteRestIntegracaoBase)this).꼻(token.꼨()))
                             {
                                 jo = this.Requisitar(url, corpo, metodo, false);
                                 break;

@@ -114,7 +114,7 @@ namespace 꽋
 
         protected override Boolean 꽷()
         {
-            ((global::꽫.꽫꼞)base.꽄()).꽀(ConexaoIntegracao);
+            ((global::꽫.ClienteRestIntegracaoBase)base.꽄()).꽀(ConexaoIntegracao);
             // The destination is set before the block check so any block message is logged against
             // banking payroll.
             base.꽄().꽀(DestinationType.BankingPayroll, false);

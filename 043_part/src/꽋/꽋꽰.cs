@@ -11,17 +11,17 @@ namespace 꽋
         {
             // The validator is built before the base call runs, so it works from the state as it
             // stood before the base handling.
-            꽀.InteracaoBancoServico validator = new 꽀.InteracaoBancoServico(((꽫.꽫꼞)this).꽰());
+            꽀.InteracaoBancoServico validator = new 꽀.InteracaoBancoServico(((꽫.ClienteRestIntegracaoBase)this).꽰());
             base.꽀(execution, response, account);
 
             // The callers' unqualified 꽰() here is the job's parameters (the client's 꽿꾆); the
-            // base's 꽰() (as ((꽫.꽫꼞)this).꽰() above) is the connection.
+            // base's 꽰() (as ((꽫.ClienteRestIntegracaoBase)this).꽰() above) is the connection.
             if (((꽀.DadosAcaoServico)this.꽿꾆).꾅().꼨() == atendimento.Enums.TransferTables.EmpresaOnvio &&
                 response.꽀() == HttpStatusCode.BadRequest &&
                 !validator.꽀(((꽀.DadosAcaoServico)this.꽿꾆).꽋()) &&
                 validator.꽀(this.꽿꾆))
             {
-                ((꽫.꽫꼞)this).꾅().꽀(ExecutionGroupStatus.Started);
+                ((꽫.ClienteRestIntegracaoBase)this).꾅().꽀(ExecutionGroupStatus.Started);
                 // A rejected company transfer is sent back to the started state and the execution
                 // is given a retry flag and a code of -5.
                 execution.꽀(true);

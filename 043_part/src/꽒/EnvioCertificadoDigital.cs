@@ -696,7 +696,7 @@ namespace 꽒
             HttpClient cliente = new HttpClient(manipulador);
             cliente.Timeout = TempoLimiteHttp;
             global::꽇.AtendimentoOnvioMethods resolvedor = new global::꽇.AtendimentoOnvioMethods();
-            ((global::꽫.꽫꼞)resolvedor).꽀(꽫());
+            ((global::꽫.ClienteRestIntegracaoBase)resolvedor).꽀(꽫());
             // Passes true once any earlier configuration attempt failed. This lets the resolver
             // take a different path on retries.
             resolvedor.꽀(atendimento.Enums.DestinationType.DorleVex, _tentativasConfiguracao > 0);

@@ -157,7 +157,7 @@ namespace 				꽷
 			bool 						ok					= false						;
 
 			꽄().꽀(꽰꽁)						;
-			((꽫.꽫꼞)꽄()).꽀(꽰꼸);
+			((꽫.ClienteRestIntegracaoBase)꽄()).꽀(꽰꼸);
 			꽄().꽀(destinationNotifier)						;
 
 			if (꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)

@@ -5,7 +5,7 @@ namespace 꽷
     /// PayrollEntryImporter, ProcessadorPedidoTransporte, ReprocessamentoBeneficios,
     /// STP_DominioPay): the factory of the GarveLia/BlueMoon requests. 꽀(base, path, method,
     /// authorization) gives the request (꽀.RequisicaoRestServico) for base + path with the authorization header when
-    /// a token is given (as the REST clients send it, 꽫.꽫꼞); 꽀(base, path, method, body) gives
+    /// a token is given (as the REST clients send it, 꽫.ClienteRestIntegracaoBase); 꽀(base, path, method, body) gives
     /// it with the body. The callers then set the content type, body and parameters.
     /// </summary>
     public class 꽷꼿

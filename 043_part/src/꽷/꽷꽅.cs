@@ -11,7 +11,7 @@ namespace 꽷
     /// each of these virtual members to the shared session (꽷꼬, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
     /// share one; these are the members for a session of its own.
     /// </summary>
-    public abstract class 꽷꽅 : 꽫.꽫꼞
+    public abstract class 꽷꽅 : 꽫.ClienteRestIntegracaoBase
     {
         private bool formatacaoModificada;
         private bool loginEmAndamento;

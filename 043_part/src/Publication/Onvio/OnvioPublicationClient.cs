@@ -20,7 +20,7 @@ namespace Onvio
 
         public void SetConnection(MultiConexaoSybase connection)
         {
-            ((꽫.꽫꼞)this).꽀(connection);
+            ((꽫.ClienteRestIntegracaoBase)this).꽀(connection);
         }
 
         public void SetDestination(DestinationType destination, bool forceSession)

@@ -2,7 +2,7 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
 {
     /// <summary>
     /// Builds the request of a URL-short service with the robot account's token, as the service's
-    /// REST clients do (꽫.꽫꼞): the authorization header with the account's token, and the body.
+    /// REST clients do (꽫.ClienteRestIntegracaoBase): the authorization header with the account's token, and the body.
     /// </summary>
     public class TokenEnvio
     {

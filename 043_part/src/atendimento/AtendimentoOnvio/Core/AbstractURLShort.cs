@@ -13,7 +13,7 @@ namespace atendimento.AtendimentoOnvio.Core
     /// <summary>
     /// Base of the URL-short services (the window's ControleRequisicaoOnvio): the service client
     /// 꽷.꽷꽞 an integration worker sends its actions through, under the names these callers use.
-    /// It sends a request with the robot's token (꽫.꽫꼞's request), logs it, and turns a refused
+    /// It sends a request with the robot's token (꽫.ClienteRestIntegracaoBase's request), logs it, and turns a refused
     /// answer into a GeneralReturns code (Treatment); the post is the client's message (꽷.꽷꽁).
     /// </summary>
     public abstract class AbstractURLShort : 꽷.꽷꽞
@@ -88,7 +88,7 @@ namespace atendimento.AtendimentoOnvio.Core
             return this.꼲();
         }
 
-        /// <summary>The state of the worker's execution group (꽫.꽫꼞's group events).</summary>
+        /// <summary>The state of the worker's execution group (꽫.ClienteRestIntegracaoBase's group events).</summary>
         public 꽀.StatusGruposServico ExecutionGroup()
         {
             return this.꾅();
@@ -122,7 +122,7 @@ namespace atendimento.AtendimentoOnvio.Core
         }
 
         /// <summary>
-        /// The robot the requests go out with: the account of the session (꽫.꽫꼞's, which gets a
+        /// The robot the requests go out with: the account of the session (꽫.ClienteRestIntegracaoBase's, which gets a
         /// token when it has none) and the office's session settings; unsuccessful without one.
         /// </summary>
         public WebRequestResult GetRequestData()
@@ -142,7 +142,7 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>The robot read again (the accounts too); its account is null when there is none.</summary>
         public ParameterWebhookRobot RefreshParameter()
         {
-            global::꽫.꽫꼞.꼨(true);
+            global::꽫.ClienteRestIntegracaoBase.꼨(true);
             WebRequestResult wrResult = this.GetRequestData();
             return wrResult.Success() ? (ParameterWebhookRobot)wrResult.Value() : ParameterWebhookRobot.Carregar(this.꽰(), null);
         }

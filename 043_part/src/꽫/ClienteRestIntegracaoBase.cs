@@ -10,7 +10,7 @@ namespace 꽫
     /// log and the group events they report to, the account whose token authorizes the requests
     /// (꼻.꼻꼵's list), and the sending of a request with that token.
     /// </summary>
-    public abstract class 꽫꼞
+    public abstract class ClienteRestIntegracaoBase
     {
         private static bool recarregarContas;
 
@@ -155,7 +155,7 @@ namespace 꽫
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽫.꽫꼞: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽫.ClienteRestIntegracaoBase: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
