@@ -167,7 +167,7 @@ public class ControlesServicoTests : IDisposable
     public void EmpresaComErroOnvioIgnoradoFicaUmaPorGuid()
     {
         Guid guid = Guid.NewGuid();
-        꽷.꽷꽁 acaoOnvio = new 꽷.꽷꽁();
+        꽷.DadosAcaoOnvioServico acaoOnvio = new 꽷.DadosAcaoOnvioServico();
         acaoOnvio.꽀(guid);
         꽀.DadosAcaoServico acao = acaoOnvio;
         acao.꽋(81L);

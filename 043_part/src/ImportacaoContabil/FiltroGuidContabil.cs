@@ -17,9 +17,9 @@ namespace ImportacaoContabil
         public const string GUID_CONTABIL = "GUID_CONTABIL",
                             GUID_ONVIO = "GUID_ONVIO";
 
-        private 꽷꽁 Tabela()
+        private DadosAcaoOnvioServico Tabela()
         {
-            return (꽷꽁)(object)꼨꽽;
+            return (DadosAcaoOnvioServico)(object)꼨꽽;
         }
 
         public FiltroGuidContabil() { }

@@ -27,9 +27,9 @@ namespace ImportacaoContabil
 
         private HashSet<string> _API_CenarioValores;
 
-        private 꽷꽁 Tabela()
+        private DadosAcaoOnvioServico Tabela()
         {
-            return (꽷꽁)(object)꼨꼝;
+            return (DadosAcaoOnvioServico)(object)꼨꼝;
         }
 
         /// <summary>

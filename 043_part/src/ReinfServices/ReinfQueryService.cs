@@ -16,7 +16,7 @@ namespace ReinfServices
             set { this.꽀(value); }
         }
 
-        public 꽷.꽷꽁 CurrentMessage
+        public 꽷.DadosAcaoOnvioServico CurrentMessage
         {
             get { return this.꽿꾆; }
             set { this.꽿꾆 = value; }

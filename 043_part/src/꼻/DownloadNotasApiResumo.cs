@@ -37,9 +37,9 @@ namespace 꼻
 
         private readonly MultiConexaoSybase conexaoSybase;
         private readonly ControleDestino controleThreads;
-        private readonly 꽷꽁 infoAgente;
+        private readonly DadosAcaoOnvioServico infoAgente;
 
-        public DownloadNotasApiResumo(MultiConexaoSybase sybase, ControleDestino multithread, 꽷꽁 infoAgente)
+        public DownloadNotasApiResumo(MultiConexaoSybase sybase, ControleDestino multithread, DadosAcaoOnvioServico infoAgente)
         {
             conexaoSybase = sybase;
             controleThreads = multithread;

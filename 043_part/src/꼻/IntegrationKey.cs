@@ -16,7 +16,7 @@ namespace 꼻
         private 꽀.ControleDestino _ws;
         private ConexoesDBODBC.Sybase.MultiConexaoSybase _cn;
         private 꽇.AtendimentoOnvioMethods _uc;
-        private 꽷.꽷꽁 _log;
+        private 꽷.DadosAcaoOnvioServico _log;
         private 꽀.LogGrupo _us;
         #endregion
 
@@ -26,7 +26,7 @@ namespace 꼻
                     ConexoesDBODBC.Sybase.MultiConexaoSybase pCn,
                     꽇.AtendimentoOnvioMethods pUC,
                     꽀.LogGrupo pUs,
-                    꽷.꽷꽁 pLog)
+                    꽷.DadosAcaoOnvioServico pLog)
         {
             _ws = pWs; //ws
             _cn = pCn; //cn
@@ -281,8 +281,8 @@ namespace 꼻
         /// <returns>Boleano para sucesso(true) ou não(false)</returns>
         private bool TryBuildIntegrationKey(out string pUrlIk)
         {
-            var objGc = new 꽷.꽷꼸();
-            string IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var objGc = new 꽷.ControleXmlOnvioServico();
+            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             objGc.꽀(_cn);
             objGc.꽀((꽀.DadosAcaoServico)_log);
@@ -322,8 +322,8 @@ namespace 꼻
         /// <returns>Boleano para sucesso(true) ou não(false)</returns>
         private bool TryBuildIntegrationKeyHsp(out string pUrlIk, string pRecPai, System.Data.DataRow r)
         {
-            var objGc = new 꽷.꽷꾆();
-            string IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var objGc = new 꽷.MontadorJsonChaveIntegracao();
+            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             objGc.꽀(_cn);
             objGc.꽀((꽀.DadosAcaoServico)_log);

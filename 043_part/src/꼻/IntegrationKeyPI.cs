@@ -18,7 +18,7 @@ namespace 꼻
         private 꽀.ControleDestino _ws;
         private MultiConexaoSybase _cn;
         private 꽇.AtendimentoOnvioMethods _uc;
-        private 꽷.꽷꽁 _log;
+        private 꽷.DadosAcaoOnvioServico _log;
         private 꽀.LogGrupo _us;
 
         #endregion
@@ -29,7 +29,7 @@ namespace 꼻
                      MultiConexaoSybase pCn,
                      꽇.AtendimentoOnvioMethods pUC,
                      꽀.LogGrupo pUs,
-                     꽷.꽷꽁 pLog)
+                     꽷.DadosAcaoOnvioServico pLog)
 
         {
             _ws = pWs; //ws
@@ -182,8 +182,8 @@ namespace 꼻
         /// <returns>Boleano para sucesso(true) ou não(false)</returns>
         private bool TryBuildIntegrationKey(DataRow row, out string pkey)
         {
-            var lExecOrq = new 꽷.꽷꼸();
-            var IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var lExecOrq = new 꽷.ControleXmlOnvioServico();
+            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             lExecOrq.꽀(_cn);
             lExecOrq.꽀((꽀.DadosAcaoServico)_log);
@@ -214,8 +214,8 @@ namespace 꼻
         /// <returns>Boleano para sucesso(true) ou não(false)</returns>
         private bool TryBuildIntegrationKeyHsp(DataRow row, out string pJson, DataRow r)
         {
-            var objGc = new 꽷.꽷꾆();
-            var IKPI = new 꽷.꽷꼭(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var objGc = new 꽷.MontadorJsonChaveIntegracao();
+            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
             objGc.꽀(_cn);
             objGc.꽀((꽀.DadosAcaoServico)_log);

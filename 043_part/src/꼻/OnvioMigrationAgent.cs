@@ -251,7 +251,7 @@ namespace 꼻
             localReturn.꽀(syncRun());
             if (localReturn.꽀())
             {
-                꽷.꽷꽞 localContext = new 꽷.꽷꽞();
+                꽷.RequisicaoOnvioServico localContext = new 꽷.RequisicaoOnvioServico();
                 localContext.꽀(Context);
                 localContext.꽫(global::꽫.꽫꽈.꽀());
 
@@ -1368,7 +1368,7 @@ namespace 꼻
         /// </summary>
         private bool syncRun()
         {
-            꽷.꽷꽞 syncRun = new 꽷.꽷꽞();
+            꽷.RequisicaoOnvioServico syncRun = new 꽷.RequisicaoOnvioServico();
             ((꽫.ClienteRestIntegracaoBase)syncRun).꽀(dbConnection);
             syncRun.꽀(Context);
             if (global::꽀.꼶.꽫())

@@ -21,13 +21,13 @@ namespace 꼻
         private MultiConexaoSybase mcDB;
         private 꽇.AtendimentoOnvioMethods CallROrchestrator;
         private 꽀.LogGrupo oParameters;
-        private 꽷.꽷꽁 oParCastIDService;
+        private 꽷.DadosAcaoOnvioServico oParCastIDService;
 
         private 꽀.InteracaoBancoServico oImportLog;
         
         private const string Gs_nfeNS = "http://www.portalfiscal.inf.br/nfe";
 
-        public XmlNotaImporter(꽀.ControleDestino logEvents, MultiConexaoSybase database, 꽇.AtendimentoOnvioMethods orchestrator, 꽀.LogGrupo parameters, 꽷.꽷꽁 castIdParameters)
+        public XmlNotaImporter(꽀.ControleDestino logEvents, MultiConexaoSybase database, 꽇.AtendimentoOnvioMethods orchestrator, 꽀.LogGrupo parameters, 꽷.DadosAcaoOnvioServico castIdParameters)
         {
             oLogEvents = logEvents;
             mcDB = database;

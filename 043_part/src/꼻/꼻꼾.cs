@@ -10,7 +10,7 @@ namespace 꼻
     /// </summary>
     public class 꼻꼾
     {
-        public 꼻꼾(global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao, MultiConexaoSybase conexao)
+        public 꼻꼾(global::꽀.LogGrupo log, global::꽷.DadosAcaoOnvioServico sessao, MultiConexaoSybase conexao)
         {
             ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
             conexao.ExecuteCommand(comando, false);

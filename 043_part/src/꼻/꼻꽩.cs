@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 namespace 꼻
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꽁 in 꽷꽁.cs, its deletion request 꽄()/꽀(꼻꽩)): the deletion
+    /// Written from its caller (꽷.DadosAcaoOnvioServico in DadosAcaoOnvioServico.cs, its deletion request 꽄()/꽀(꼻꽩)): the deletion
     /// request a transfer carries. No caller reads a member of it, so it keeps whatever the JSON
     /// holds.
     /// </summary>

@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 namespace 꼻
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꾄 in 꽷꾄.cs, SavePublication: the publication rows): built like
+    /// Written from its caller (꽷.ProcessarAcaoOnvioServico in ProcessarAcaoOnvioServico.cs, SavePublication: the publication rows): built like
     /// the worker's other save helpers (job, connection, service client, log, session), it runs the
     /// action's select and sends each row it returns, as a JSON object of its columns, to the
     /// integrations API through the service client, with POST. The resource it sends to is not
@@ -19,11 +19,11 @@ namespace 꼻
     {
         private readonly global::꽀.ControleDestino tarefa;
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽷.꽷꽞 cliente;
+        private readonly global::꽷.RequisicaoOnvioServico cliente;
         private readonly global::꽀.LogGrupo log;
-        private readonly global::꽷.꽷꽁 sessao;
+        private readonly global::꽷.DadosAcaoOnvioServico sessao;
 
-        public 꼻꽵(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.꽷꽞 cliente, global::꽀.LogGrupo log, global::꽷.꽷꽁 sessao)
+        public 꼻꽵(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.RequisicaoOnvioServico cliente, global::꽀.LogGrupo log, global::꽷.DadosAcaoOnvioServico sessao)
         {
             this.tarefa = tarefa;
             this.conexao = conexao;

@@ -133,7 +133,7 @@ namespace 꽀
         /// row per accounting GUID (InteracaoBanco.registraEmpresaOnvioErroIgnorado). False, with
         /// the error in the log of the action's group, when it cannot be written.
         /// </summary>
-        public bool 꽀(global::꽷.꽷꽁 acaoOnvio)
+        public bool 꽀(global::꽷.DadosAcaoOnvioServico acaoOnvio)
         {
             InteracaoBanco banco = this.Banco(acaoOnvio);
             return banco.registraEmpresaOnvioErroIgnorado((DadosAcaoOnvio)banco.iDadosAcao);
@@ -150,7 +150,7 @@ namespace 꽀
             InteracaoBanco banco = new InteracaoBanco(conexaoJanela);
             if (acao != null)
             {
-                global::꽷.꽷꽁 acaoOnvio = acao as global::꽷.꽷꽁;
+                global::꽷.DadosAcaoOnvioServico acaoOnvio = acao as global::꽷.DadosAcaoOnvioServico;
                 DadosAcao dados = acaoOnvio != null ? new DadosAcaoOnvio { iGuidContabil = acaoOnvio.꼻() } : new DadosAcao();
                 dados.ilCodigoAcao = acao.꼻();
                 dados.isClausula = acao.꽄();

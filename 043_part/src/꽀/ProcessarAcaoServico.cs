@@ -22,22 +22,22 @@ namespace 꽀
         public DadosAcaoServico 꼨꽅;
         public MultiConexaoSybase 꼨꽧;
         public StatusGruposServico 꼨꼭;
-        public global::꽷.꽷꽞 꼨꾁;
+        public global::꽷.RequisicaoOnvioServico 꼨꾁;
         public global::꽫.꽫꽢 꼨꾆;
         public 꼮 꼨꽁;
-        public global::꽷.꽷꼭 꼨꽂;
-        public global::꽷.꽷꾁 꼨꽑;
+        public global::꽷.MontarSelectOnvioServico 꼨꽂;
+        public global::꽷.AcaoCargaInicialOnvioServico 꼨꽑;
         public ControleXmlServico 꼨꽛;
         public global::꽇.LeitorRespostaApi 꼨꾄;
 
         /// <summary>The action as the Onvio processors use it.</summary>
-        protected global::꽷.꽷꽁 꽷()
+        protected global::꽷.DadosAcaoOnvioServico 꽷()
         {
-            return this.꼨꽅 as global::꽷.꽷꽁;
+            return this.꼨꽅 as global::꽷.DadosAcaoOnvioServico;
         }
 
         /// <summary>The action's queue reader (the 꼨꽂 field).</summary>
-        protected global::꽷.꽷꼭 꽋()
+        protected global::꽷.MontarSelectOnvioServico 꽋()
         {
             return this.꼨꽂;
         }
@@ -64,7 +64,7 @@ namespace 꽀
         }
 
         /// <summary>The destination's service client.</summary>
-        protected global::꽷.꽷꽞 꽇()
+        protected global::꽷.RequisicaoOnvioServico 꽇()
         {
             return this.꼨꾁;
         }

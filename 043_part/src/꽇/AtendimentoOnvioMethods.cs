@@ -7,16 +7,16 @@ using Newtonsoft.Json;
 namespace 꽇
 {
     /// <summary>
-    /// API client of the integrations: the service client (꽷.꽷꽞) of the API workers and the base
+    /// API client of the integrations: the service client (꽷.RequisicaoOnvioServico) of the API workers and the base
     /// of the account-bound clients. It runs the job's request against the integrations API with
     /// the account's token, sends data objects (POST/PUT, with or without extra headers), uploads
     /// documents, and turns the answer's HTTP status into the job's result.
-    /// Written from its callers (꽷.꽷꾄, 꽷.꽷꽺, 꽷.꽷꼤, 꽋.꽋꽰, 꽇.꽇꾏) in the form of the readable
+    /// Written from its callers (꽷.ProcessarAcaoOnvioServico, 꽷.꽷꽺, 꽷.꽷꼤, 꽋.꽋꽰, 꽇.꽇꾏) in the form of the readable
     /// TorreTro.Atendimento.AtendimentoOnvioMethods, whose supporting types the checkout does not
     /// hold. Where the API is (its address and the job's resource) is
     /// not in the project: the class's own table (Texto) fails at run time.
     /// </summary>
-    public class AtendimentoOnvioMethods : 꽷.꽷꽞
+    public class AtendimentoOnvioMethods : 꽷.RequisicaoOnvioServico
     {
         /// <summary>Times a 503 answer is sent again before the job gives up for this cycle.</summary>
         private const int TentativasIndisponivel = 3;
@@ -34,7 +34,7 @@ namespace 꽇
 
         /// <summary>
         /// The address of the resource the last successful request created (its Location
-        /// header), empty when it gave none. (꽷꾄.cs reads it as 꽇().꼲(), a name the base's log
+        /// header), empty when it gave none. (ProcessarAcaoOnvioServico.cs reads it as 꽇().꼲(), a name the base's log
         /// accessor already holds for the other callers.)
         /// </summary>
         public string UltimoRecursoCriado() => this.ultimoRecurso;

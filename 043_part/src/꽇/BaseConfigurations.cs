@@ -3,16 +3,16 @@ using 꽷;
 
 namespace 꽇
 {
-    public class BaseConfigurations : 꽷꾄
+    public class BaseConfigurations : ProcessarAcaoOnvioServico
     {
         /// <summary>
         /// Fills the four configuration slots of the base type when it is created.
         /// </summary>
         public BaseConfigurations()
         {
-            this.꼨꽑 = new 꽷꾁();
-            this.꼨꽂 = new 꽷꼭();
-            this.꼨꽛 = new 꽷꼸();
+            this.꼨꽑 = new AcaoCargaInicialOnvioServico();
+            this.꼨꽂 = new MontarSelectOnvioServico();
+            this.꼨꽛 = new ControleXmlOnvioServico();
             this.꼨꾄 = new LeitorRespostaApi();
         }
     }

@@ -51,7 +51,7 @@ namespace 꽇 {
 			by = GeneralReturns.Success;
 			
 			꽀.DadosTabelaServico TransferTable;
-			꽷.꽷꽁 DataTransferModel;
+			꽷.DadosAcaoOnvioServico DataTransferModel;
 			// The 300-minute wait applies until an Insert row sets it through its out value. That
 			// value then carries over to later rows in the same pass.
 			int MinMinutesBetweeAttempts = 300;
@@ -179,15 +179,15 @@ namespace 꽇 {
 			return by;
 		}
 		
-		protected virtual GeneralReturns 꽀(꽷.꽷꽁 Data2Process) {
+		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process) {
 			
-			꽷.꽷꾁 frDataBase = new 꽷.꽷꾁() { 꼨꽃 = 꽰꼸 };
+			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { 꼨꽃 = 꽰꼸 };
 			
 			frDataBase.꽀(꽰꽁);
 			return frDataBase.꽀((꽀.DadosAcaoServico)Data2Process);
 		}
 		
-		protected virtual GeneralReturns 꽀(꽷.꽷꽁 Data2Process, out int MinMinutes2NextAttempt) {
+		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
 			
 			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(꾑꼥, Data2Process, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛) {
 			};
@@ -195,7 +195,7 @@ namespace 꽇 {
 			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
 		}
 
-		protected virtual GeneralReturns 꽫(꽷.꽷꽁 Data2Process) {
+		protected virtual GeneralReturns 꽫(꽷.DadosAcaoOnvioServico Data2Process) {
 			
 			GeneralReturns by = GeneralReturns.Error;
 

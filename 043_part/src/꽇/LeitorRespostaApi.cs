@@ -10,7 +10,7 @@ namespace 꽇
     /// answer cannot be read, which turns a successful send into an error), tells whether the last
     /// answer was read (꽫()), and gives the message the last answer carried (꼻(), empty when
     /// none: the normal request then goes ahead).
-    /// Written from its callers (꽷.꽷꾄, BaseConfigurations); 꽷.꽷꼛 derives from it.
+    /// Written from its callers (꽷.ProcessarAcaoOnvioServico, BaseConfigurations); 꽷.RecebimentoInformacoesOnvioServico derives from it.
     /// </summary>
     public class LeitorRespostaApi
     {

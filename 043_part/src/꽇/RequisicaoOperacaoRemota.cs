@@ -128,7 +128,7 @@ namespace 꽇
             return base.꼻();
         }
 
-        public RequisicaoOperacaoRemota(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
+        public RequisicaoOperacaoRemota(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objetoConversao)
         {
             this.usarSessaoCompartilhada = usarSessaoCompartilhada;
             this.꽿꾆 = objetoParametros;

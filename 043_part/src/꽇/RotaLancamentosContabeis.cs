@@ -11,7 +11,7 @@ using System.Text;
 namespace 꽇
 {
   
-    public class RotaLancamentosContabeis : 꽷꾄
+    public class RotaLancamentosContabeis : ProcessarAcaoOnvioServico
     {
         private const string PARAMETRO_CURSOR = "cursor";
         private const string PARAMETRO_LIMITE = "limit";

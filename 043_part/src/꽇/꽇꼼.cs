@@ -12,7 +12,7 @@ namespace 꽇
     /// Reads the rows returned by a query and turns each row into a JSON object keyed by the mapped
     /// property names, joining the objects into one text.
     /// </summary>
-    public class 꽇꼼 : 꽷.꽷꼸
+    public class 꽇꼼 : 꽷.ControleXmlOnvioServico
     {
         /// <summary>
         /// Returns RecordNotFound when there are no rows, MissingRequiredFields when any required

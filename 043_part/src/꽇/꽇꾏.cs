@@ -11,7 +11,7 @@ namespace 꽇
     /// Destination handler that sends companies, partners and accountants to the cloud platform and
     /// records the returned ids and statuses in the local control tables.
     /// </summary>
-    public class 꽇꾏 : 꽷.꽷꾄
+    public class 꽇꾏 : 꽷.ProcessarAcaoOnvioServico
     {
         protected new 꽋.꽋꼱 꽷()
         {
@@ -58,7 +58,7 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.꽷꼭(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
                 var comando = consulta.꽫();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
@@ -273,7 +273,7 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.꽷꼭(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
                 var comando = consulta.꽫();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
@@ -534,7 +534,7 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.꽷꼭(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
                 var comando = consulta.꽫();
 
                 // The placeholder in the query template is replaced by the company id before the
@@ -772,7 +772,7 @@ namespace 꽇
         /// <summary>
         /// Writes one retry entry for the id. It records the group, table, action, id, message and
         /// time. The InitialLoad type stores 꽀(), and other types store the value from a cast to
-        /// 꽷꽁.
+        /// DadosAcaoOnvioServico.
         /// </summary>
         private void GravarPendencia(string id)
         {
@@ -799,12 +799,12 @@ namespace 꽇
                 }
                 else
                 {
-                    // Casting to 꽷꽁 throws InvalidCastException for actions of any other type.
-                    linha[a.gv.꼨꽘()] = ((꽷.꽷꽁)this.꼨꽅).꼻();
+                    // Casting to DadosAcaoOnvioServico throws InvalidCastException for actions of any other type.
+                    linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.꼨꽅).꼻();
                 }
                 linha[a.gv.꽫꽸()] = this.꼨꽅.꽫();
                 linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
-                linha[a.gv.꼦꼶()] = ((꽷.꽷꽁)this.꼨꽅).꾅() ? 1 : 0;
+                linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.꼨꽅).꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
 
                 this.꼨꽧.UpdateDataSet(dados, gerenciador, false);

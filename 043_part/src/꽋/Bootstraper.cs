@@ -12,7 +12,7 @@ namespace 꽋
         public Bootstraper()
         {
             this.꽀((ProcessarAcaoServico)new 꽇.BaseConfigurations());
-            this.꽀((꽷꽞)new 꽋꽰());
+            this.꽀((RequisicaoOnvioServico)new 꽋꽰());
         }
     }
 }

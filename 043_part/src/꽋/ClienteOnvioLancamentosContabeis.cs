@@ -3,7 +3,7 @@ namespace 꽋
     /// <summary>
     /// Written from its callers (TarefaLancamentosContabeis, RotaLancamentosContabeis): the Onvio
     /// API client of the accounting-entries worker, the integrations' API client (꽇.AtendimentoOnvioMethods) that
-    /// pages the entry files (꽀(address, body, method, authenticated), from 꽷.꽷꽞) and fetches
+    /// pages the entry files (꽀(address, body, method, authenticated), from 꽷.RequisicaoOnvioServico) and fetches
     /// one file by its id when it is registered (꽫(id), true when the fetch succeeded). The file
     /// resource is not known: it is not in the project, so fetching fails there.
     /// </summary>

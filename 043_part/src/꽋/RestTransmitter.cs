@@ -8,7 +8,7 @@ namespace 꽋
     /// <summary>
     /// REST
     /// </summary>
-    public class RestTransmitter : 꽷.꽷꽞
+    public class RestTransmitter : 꽷.RequisicaoOnvioServico
     {
         /// <summary>
         /// Each ServiceUnavailable retry waits this long on the calling thread.
@@ -78,11 +78,11 @@ namespace 꽋
             }
         }
 
-        public 꽷.꽷꽁 Certification
+        public 꽷.DadosAcaoOnvioServico Certification
         {
             get
             {
-                return (꽷.꽷꽁)(object)this.꽿꾆;
+                return (꽷.DadosAcaoOnvioServico)(object)this.꽿꾆;
             }
         }
 

@@ -27,7 +27,7 @@ namespace 꽋
         public TarefaLancamentosContabeis()
         {
             this.꽀((global::꽀.ProcessarAcaoServico)new RotaLancamentosContabeis());
-            this.꽀((global::꽷.꽷꽞)new ClienteOnvioLancamentosContabeis());
+            this.꽀((global::꽷.RequisicaoOnvioServico)new ClienteOnvioLancamentosContabeis());
         }
 
         /// <summary>

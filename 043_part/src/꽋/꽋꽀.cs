@@ -9,10 +9,10 @@ namespace 꽋
     /// Written from its callers (꽇꾏.cs, the Onvio companies worker, which keeps it as its action
     /// processor's builder (꽀.ControleXmlServico); TorreTro.Utilidades.MetodosContador, the accountant's JSON, and
     /// MetodosSocio, the partner's, which derive from it): the general XML/JSON builder of the actions
-    /// (꽷.꽷꼸) with the field helpers the JSON models use: a date text (꾈), a phone (꼨) and a
+    /// (꽷.ControleXmlOnvioServico) with the field helpers the JSON models use: a date text (꾈), a phone (꼨) and a
     /// list of e-mails (꽫).
     /// </summary>
-    public class 꽋꽀 : global::꽷.꽷꼸
+    public class 꽋꽀 : global::꽷.ControleXmlOnvioServico
     {
         /// <summary>
         /// A date column as ISO text (yyyy-MM-dd); empty stays empty and a text that is not a date

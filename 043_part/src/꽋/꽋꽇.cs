@@ -15,7 +15,7 @@ namespace 꽋
 
         protected void 꽀(꼻.ResultadoOperacaoBancaria value) { this.resultadoOperacao = value; }
 
-        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
@@ -64,7 +64,7 @@ namespace 꽋
             return true;
         }
 
-        public override string 꽀(꽷.꽷꽁 approvingObject)
+        public override string 꽀(꽷.DadosAcaoOnvioServico approvingObject)
         {
             return approvingObject.꽰();
         }

@@ -6,7 +6,7 @@ namespace 꽋
         public 꽋꾅()
         {
             // Two components are registered here, once per instance, in this fixed order.
-            this.꽀(new 꽷.꽷꾄());
+            this.꽀(new 꽷.ProcessarAcaoOnvioServico());
             this.꽀(new 꽋꽰());
         }      
    

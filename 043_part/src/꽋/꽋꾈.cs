@@ -15,15 +15,15 @@ namespace 꽋
         protected string 꽇() { return this.identificador; }
         protected void 꽫(string value) { this.identificador = value; }
 
-        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.꽷꽁 objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
 
         protected override atendimento.Enums.GeneralReturns 꽀(out string dsMensagemErro)
         {
-            꽷.꽷꼸 objetoRequisicaoProcessarAguardandoResposta = new 꽷.꽷꼸();
-            var _construtorReqT_Processar = new 꽷.꽷꼭(this.꽰(), this.꽿꾆);
+            꽷.ControleXmlOnvioServico objetoRequisicaoProcessarAguardandoResposta = new 꽷.ControleXmlOnvioServico();
+            var _construtorReqT_Processar = new 꽷.MontarSelectOnvioServico(this.꽰(), this.꽿꾆);
             string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
 
             ((꽀.ControleXmlServico)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());

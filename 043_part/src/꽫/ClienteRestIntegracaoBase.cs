@@ -14,7 +14,7 @@ namespace 꽫
     {
         private static bool recarregarContas;
 
-        protected 꽷.꽷꽁 꽿꾆;
+        protected 꽷.DadosAcaoOnvioServico 꽿꾆;
         private MultiConexaoSybase conexao;
         private global::꽀.LogGrupo log;
         private global::꽀.StatusGruposServico eventos;
@@ -87,7 +87,7 @@ namespace 꽫
         /// The account for the job, with its token: the result carries the account, and fails when
         /// there is none or it gets no token.
         /// </summary>
-        public global::꽀.ResultadoOperacao 꽫(꽷.꽷꽁 parametros)
+        public global::꽀.ResultadoOperacao 꽫(꽷.DadosAcaoOnvioServico parametros)
         {
             꽷.꽷꽂 conta = this.꽫();
             if (conta != null && conta.꾈() == null)

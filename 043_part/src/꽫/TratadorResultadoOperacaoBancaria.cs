@@ -13,16 +13,16 @@ namespace 꽫
     /// </summary>
     public class TratadorResultadoOperacaoBancaria
     {
-        private readonly global::꽷.꽷꽁 modelo;
+        private readonly global::꽷.DadosAcaoOnvioServico modelo;
         private readonly MultiConexaoSybase conexao;
 
-        private TratadorResultadoOperacaoBancaria(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
+        private TratadorResultadoOperacaoBancaria(global::꽷.DadosAcaoOnvioServico modelo, MultiConexaoSybase conexao)
         {
             this.modelo = modelo;
             this.conexao = conexao;
         }
 
-        public static TratadorResultadoOperacaoBancaria 꽀(global::꽷.꽷꽁 modelo, MultiConexaoSybase conexao)
+        public static TratadorResultadoOperacaoBancaria 꽀(global::꽷.DadosAcaoOnvioServico modelo, MultiConexaoSybase conexao)
         {
             return new TratadorResultadoOperacaoBancaria(modelo, conexao);
         }

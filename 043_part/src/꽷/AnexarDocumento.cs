@@ -22,10 +22,10 @@ namespace 꽷
 
         private readonly 꽀.LogGrupo _log;
         private readonly 꽇.AtendimentoOnvioMethods _api;
-        private readonly 꽷꽁 _sessao;
+        private readonly DadosAcaoOnvioServico _sessao;
         private readonly MultiConexaoSybase _conexao;
 
-        public 꽷꼤(꽀.LogGrupo log, 꽇.AtendimentoOnvioMethods api, 꽷꽁 sessao, MultiConexaoSybase conexao,
+        public AnexarDocumento(꽀.LogGrupo log, 꽇.AtendimentoOnvioMethods api, DadosAcaoOnvioServico sessao, MultiConexaoSybase conexao,
             int codigo) : base(codigo)
         {
             this._log = log;

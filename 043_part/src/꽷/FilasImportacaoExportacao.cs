@@ -91,9 +91,9 @@ namespace 꽷
             return retorno;
         }
 
-        protected 꽷꽁 CriarAcao(System.Data.DataRow linha)
+        protected DadosAcaoOnvioServico CriarAcao(System.Data.DataRow linha)
         {
-            var acao = new 꽷꽁();
+            var acao = new DadosAcaoOnvioServico();
             ((꽀.DadosAcaoServico)acao).꽀(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
             if (!(linha[a.gv.꼨꽘()] is System.DBNull))
             {
@@ -134,7 +134,7 @@ namespace 꽷
         /// Looks for a row with the same table, key and Started status; only the first match is
         /// used, and the action is left unchanged when none exists.
         /// </summary>
-        protected bool LocalizarAcaoIniciada(꽷꽁 acao)
+        protected bool LocalizarAcaoIniciada(DadosAcaoOnvioServico acao)
         {
             var sql = new System.Text.StringBuilder();
             var encontrada = false;
@@ -221,7 +221,7 @@ namespace 꽷
         /// Copies action results onto the queue row; empty Guids, empty strings and a missing or
         /// MinValue date are skipped so existing column values stay.
         /// </summary>
-        protected void AtualizarLinhaAcao(System.Data.DataRow linha, 꽷꽁 acao)
+        protected void AtualizarLinhaAcao(System.Data.DataRow linha, DadosAcaoOnvioServico acao)
         {
             linha[a.gv.꽹꼼()] = System.DateTime.Now;
             if (acao.꽒() != System.Guid.Empty)
@@ -256,7 +256,7 @@ namespace 꽷
         /// Adds one request row for the failed action through a DataSet update; each call inserts a
         /// new row, so repeated failures create repeated requests.
         /// </summary>
-        protected virtual void RegistrarRequisicao(꽷꽁 acao)
+        protected virtual void RegistrarRequisicao(DadosAcaoOnvioServico acao)
         {
             var sql = new System.Text.StringBuilder();
             sql.Length = 0;
@@ -289,7 +289,7 @@ namespace 꽷
         /// Marks the row as Error, registers a request and resets the attempt counter to 0, so a
         /// later retry of this row starts counting again.
         /// </summary>
-        protected atendimento.Enums.GeneralReturns RegistrarErroAcao(System.Data.DataRow linha, 꽷꽁 acao)
+        protected atendimento.Enums.GeneralReturns RegistrarErroAcao(System.Data.DataRow linha, DadosAcaoOnvioServico acao)
         {
             var mensagem = new System.Text.StringBuilder();
             if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽄()))
@@ -316,7 +316,7 @@ namespace 꽷
         /// is used, and a display label made of type and table is built if reading that data
         /// throws.
         /// </summary>
-        private string ObterTenantId(꽷꽁 acao)
+        private string ObterTenantId(DadosAcaoOnvioServico acao)
         {
             string tenantId = a.gv.꽵();
             if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽫()))

@@ -17,7 +17,7 @@ namespace 				꽷
 		private 				꽫.꽫꽢						destinationNotifier									;
 		private 				꽀.꼮					companyHelper							;
 		private 				꽀.ProcessarAcaoServico							eventProcessor							;
-		private 				꽷꽞 					serviceClient								;
+		private 				RequisicaoOnvioServico 					serviceClient								;
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected 				꽀.ProcessarAcaoServico 				꾉()							{ return eventProcessor;  }
@@ -25,16 +25,16 @@ namespace 				꽷
 		protected 				void 				꽀(꽀.ProcessarAcaoServico 		 	 			value)	{ eventProcessor= value; }
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				꽷꽞   		 	 	꽄()							{ return serviceClient;  }
+		protected 				RequisicaoOnvioServico   		 	 	꽄()							{ return serviceClient;  }
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				void 			    	 		꽀(꽷꽞 				value)	{ serviceClient= value; }
+		protected 				void 			    	 		꽀(RequisicaoOnvioServico 				value)	{ serviceClient= value; }
 		
 		protected 			꽀.꼜 꾑꽏 						= 		new 꽀.꼜 (); 
 
 		public 					IntegrationWorker 				(								)
 		{
 			this.꽀( new 꽀.ProcessarAcaoServico() 					);
-			this.꽀( new 꽷꽞(	) 		);
+			this.꽀( new RequisicaoOnvioServico(	) 		);
 		}
 
 		protected 			override 	atendimento.Enums.GeneralReturns 꼻					()

@@ -63,9 +63,9 @@ namespace 꽷
         }
 
         /// <summary>The transfer model of a queue row: its action code, clause, type and attempts.</summary>
-        protected 꽷꽁 꽀(DataRow linha)
+        protected DadosAcaoOnvioServico 꽀(DataRow linha)
         {
-            꽷꽁 modelo = new 꽷꽁();
+            DadosAcaoOnvioServico modelo = new DadosAcaoOnvioServico();
             global::꽀.DadosAcaoServico acao = modelo;
             acao.꽋(Convert.ToInt64(linha[Texto(0)]));
             acao.꽀(linha[Texto(1)].ToString());
@@ -75,7 +75,7 @@ namespace 꽷
         }
 
         /// <summary>Writes the model's attempts and error back to its row.</summary>
-        protected void 꽀(DataRow linha, 꽷꽁 modelo)
+        protected void 꽀(DataRow linha, DadosAcaoOnvioServico modelo)
         {
             linha[Texto(3)] = ((global::꽀.DadosAcaoServico)modelo).꽿();
             linha[Texto(5)] = ((global::꽀.DadosAcaoServico)modelo).꽫();
@@ -85,7 +85,7 @@ namespace 꽷
         /// An action at its tenth attempt is given up: the row becomes an error and its error is
         /// recorded; the queue goes on (Success).
         /// </summary>
-        protected GeneralReturns 꽫(DataRow linha, 꽷꽁 modelo)
+        protected GeneralReturns 꽫(DataRow linha, DadosAcaoOnvioServico modelo)
         {
             linha[Texto(4)] = ActionStatus.Error;
             this.꽫(modelo);
@@ -93,7 +93,7 @@ namespace 꽷
         }
 
         /// <summary>Records the action's error in the group's log.</summary>
-        protected void 꽫(꽷꽁 modelo)
+        protected void 꽫(DadosAcaoOnvioServico modelo)
         {
             this.꽰꽁.꽀(((global::꽀.DadosAcaoServico)modelo).꽫(), 1L, 0L, SolutionCodes.None);
         }

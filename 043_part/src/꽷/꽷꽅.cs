@@ -7,8 +7,8 @@ namespace 꽷
 {
     /// <summary>
     /// Base of the remote operation requests (꽇.RequisicaoOperacaoRemota and its subclasses): the job they run
-    /// (꽷꽁), the account list they log in with (꼻.꼻꼵) and the login state they keep. RequisicaoOperacaoRemota routes
-    /// each of these virtual members to the shared session (꽷꼬, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
+    /// (DadosAcaoOnvioServico), the account list they log in with (꼻.꼻꼵) and the login state they keep. RequisicaoOperacaoRemota routes
+    /// each of these virtual members to the shared session (ListaContasCompartilhada, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
     /// share one; these are the members for a session of its own.
     /// </summary>
     public abstract class 꽷꽅 : 꽫.ClienteRestIntegracaoBase
@@ -21,7 +21,7 @@ namespace 꽷
         /// <summary>
         /// The job the request runs for.
         /// </summary>
-        public 꽷꽁 꽷() => this.꽿꾆;
+        public DadosAcaoOnvioServico 꽷() => this.꽿꾆;
 
         /// <summary>
         /// The account the requests go out with.
@@ -72,7 +72,7 @@ namespace 꽷
         /// <summary>
         /// The path of the job's request.
         /// </summary>
-        public virtual string 꽀(꽷꽁 parametros) => parametros.꽫();
+        public virtual string 꽀(DadosAcaoOnvioServico parametros) => parametros.꽫();
 
         /// <summary>
         /// What the last answer said about the operation (read by the subclasses from its headers).

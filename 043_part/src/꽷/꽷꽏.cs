@@ -17,7 +17,7 @@ namespace 꽷
         private 꽀.ControleDestino variaveisGlobais;
         private MultiConexaoSybase multiConexao;
         private 꽇.AtendimentoOnvioMethods orientacoesProcessamento;
-        private 꽷꽁 requisicao;
+        private DadosAcaoOnvioServico requisicao;
         private 꽀.LogGrupo logger;
         private 꽀.ControleDestino ObterVariaveisGlobais()
         {
@@ -49,12 +49,12 @@ namespace 꽷
             orientacoesProcessamento = valor;
         }
 
-        private 꽷꽁 ObterRequisicao()
+        private DadosAcaoOnvioServico ObterRequisicao()
         {
             return requisicao;
         }
 
-        private void DefinirRequisicao(꽷꽁 valor)
+        private void DefinirRequisicao(DadosAcaoOnvioServico valor)
         {
             requisicao = valor;
         }
@@ -69,8 +69,8 @@ namespace 꽷
             logger = valor;
         }
 
-        public 꽷꽏(꽀.ControleDestino oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.AtendimentoOnvioMethods oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
-            꽷꽁 requestPar)
+        public EnvioContasPagarBancarias(꽀.ControleDestino oVariaveisGlobaisPar, MultiConexaoSybase oMultiConexao, 꽇.AtendimentoOnvioMethods oOrientacoesProcessamentoPar, 꽀.LogGrupo oLoggerPar,
+            DadosAcaoOnvioServico requestPar)
         {
             DefinirVariaveisGlobais(oVariaveisGlobaisPar);
             DefinirMultiConexao(oMultiConexao);

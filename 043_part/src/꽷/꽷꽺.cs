@@ -25,7 +25,7 @@ namespace 꽷
     {
         private readonly 꽇.AtendimentoOnvioMethods dranenexApi;
         private readonly 꽀.LogGrupo logger;
-        private readonly 꽷꽁 document;
+        private readonly DadosAcaoOnvioServico document;
         private readonly MultiConexaoSybase connectionLayer;
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace 꽷
         /// </summary>
         private 꼻.RespostaUploadDocumento uploadedDocument;
 
-        public 꽷꽺(꽇.AtendimentoOnvioMethods apiDranenexOperations, 꽀.LogGrupo logger, 꽷꽁 document, MultiConexaoSybase connetionLayer
+        public PublicarDocumentosServico(꽇.AtendimentoOnvioMethods apiDranenexOperations, 꽀.LogGrupo logger, DadosAcaoOnvioServico document, MultiConexaoSybase connetionLayer
             , int iDestination) : base(iDestination)
         {
             this.dranenexApi = apiDranenexOperations;

@@ -14,7 +14,7 @@ namespace 꾈
         private 꽀.LogGrupo _status; //STATUS LOG
         private 꽷.AtendimentoApiClient _moduloDranenex; //MODULO DRANENEX
         private MultiConexaoSybase _sybase;
-        private 꽷.꽷꽁 _nomeUsuario; //NOME USUARIO GESSTA
+        private 꽷.DadosAcaoOnvioServico _nomeUsuario; //NOME USUARIO GESSTA
 
         private string _authorization;
         private string _path;
@@ -31,7 +31,7 @@ namespace 꾈
             set { this._moduloDranenex = value; }
         }
 
-        public EnvioParcelaDranenex(꽀.LogGrupo p_oStatus, 꽷.꽷꽁 p_sNomeUsuario, MultiConexaoSybase p_oSybase)
+        public EnvioParcelaDranenex(꽀.LogGrupo p_oStatus, 꽷.DadosAcaoOnvioServico p_sNomeUsuario, MultiConexaoSybase p_oSybase)
         {
             this.Status = p_oStatus;
             this.ModuloDranenex = new 꽷.AtendimentoApiClient(this.Status);

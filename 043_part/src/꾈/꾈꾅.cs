@@ -5,7 +5,7 @@ using atendimento.Enums;
 namespace 꾈
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꾄 SendOnvioMessenger in 꽷꾄.cs): hands the action's record (the
+    /// Written from its caller (꽷.ProcessarAcaoOnvioServico SendOnvioMessenger in ProcessarAcaoOnvioServico.cs): hands the action's record (the
     /// select the action processor built for it) on to the Onvio messenger queue with the job's
     /// parameters: the record is queued for sending (Success) or, when the select finds nothing,
     /// None is returned. The queue's insert is not in the project, so queuing
@@ -20,7 +20,7 @@ namespace 꾈
             this.conexao = conexao;
         }
 
-        public GeneralReturns 꽀(string select, 꽷.꽷꽁 parametros)
+        public GeneralReturns 꽀(string select, 꽷.DadosAcaoOnvioServico parametros)
         {
             using (System.Data.DataTable registro = this.conexao.GetDataTable(new ODBCManager { CommandModel = select, TableName = "ONVIO_MESSENGER" }, false))
             {

@@ -58,7 +58,7 @@ namespace Processing
 
         protected void SetClient(OnvioPublicationClient client)
         {
-            this.꽀((꽷.꽷꽞)client);
+            this.꽀((꽷.RequisicaoOnvioServico)client);
         }
 
         protected OnvioPublicationClient Client()

@@ -5,10 +5,10 @@ namespace Transfer
 {
     /// <summary>
     /// The select of a record's dependency columns (OnvioPublicationProcessor.EnqueueDependencies):
-    /// the service's select builder of the Onvio actions 꽷.꽷꼭, the record's select with the given
+    /// the service's select builder of the Onvio actions 꽷.MontarSelectOnvioServico, the record's select with the given
     /// columns, on the connection and record it is given.
     /// </summary>
-    public class DependencyQueryBuilder : 꽷.꽷꼭
+    public class DependencyQueryBuilder : 꽷.MontarSelectOnvioServico
     {
         public QueueRecord Record
         {

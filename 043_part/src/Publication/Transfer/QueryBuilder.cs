@@ -7,9 +7,9 @@ namespace Transfer
     /// <summary>
     /// The select of the sender's current record with its filter values as parameters
     /// (OnvioPublicationProcessor.SyncPayrollReference): the service's select builder of the Onvio
-    /// actions 꽷.꽷꼭, its record select with the clause's columns bound in order.
+    /// actions 꽷.MontarSelectOnvioServico, its record select with the clause's columns bound in order.
     /// </summary>
-    public class QueryBuilder : 꽷.꽷꼭
+    public class QueryBuilder : 꽷.MontarSelectOnvioServico
     {
         public QueryBuilder(MultiConexaoSybase connection, global::꽀.DadosAcaoServico action)
             : base(connection, action)

@@ -5,11 +5,11 @@ namespace Transfer
 {
     /// <summary>
     /// A queued row a processor works on (OnvioPublicationProcessor, TransferProcessorBase), written
-    /// from them: the service's Onvio action 꽷.꽷꽁 (table, clause, code, action, company, attempts,
+    /// from them: the service's Onvio action 꽷.DadosAcaoOnvioServico (table, clause, code, action, company, attempts,
     /// status, error), with the definition of its table, its user, the message the server answered
     /// and the key of its queue's settings.
     /// </summary>
-    public class QueueRecord : 꽷.꽷꽁
+    public class QueueRecord : 꽷.DadosAcaoOnvioServico
     {
         private TransferDefinition definition;
         private long userCode;

@@ -98,7 +98,7 @@ namespace TorreTro.Comunicacao
 
 		public void EnviarRegistro(ClientWebSocket webSocket, CancellationToken cancelamento)
 		{
-			new global::꽷.꽷꽞();
+			new global::꽷.RequisicaoOnvioServico();
 			string value = JsonConvert.SerializeObject(new global::꽇.RequisicaoRegistro());
 			// The send is not awaited, so this method returns before the registration notice has
 			// gone out.

@@ -8,12 +8,12 @@ namespace TransbordoUniversal
 {
     /// <summary>
     /// The queries of a package's protocols (ExecutorProtocolo, RemocaoProtocolo), on the service's
-    /// select builder of the Onvio actions 꽷.꽷꼭 (its connection, and whether the priority table's
+    /// select builder of the Onvio actions 꽷.MontarSelectOnvioServico (its connection, and whether the priority table's
     /// actions are still pending). The package's processed documents, its protocol, its
     /// authorizations and the GUID keys of its records are read with the package's id through the
     /// executor's hidden table, which fails plainly.
     /// </summary>
-    public class ConsultaProtocolo : 꽷.꽷꼭
+    public class ConsultaProtocolo : 꽷.MontarSelectOnvioServico
     {
         public Transbordo objTransbordo;
 

@@ -5,11 +5,11 @@ namespace atendimento.AtendimentoOnvio.Core
 {
     /// <summary>
     /// One action of a URL-short service as it is posted (the window's DadosAcaoOnvio): the
-    /// service's Onvio action (꽷.꽷꽁) with the address of its record on the platform (its
+    /// service's Onvio action (꽷.DadosAcaoOnvioServico) with the address of its record on the platform (its
     /// webhook), the id of the created record, the batch result of an asynchronous post and the
     /// error the platform reported for it.
     /// </summary>
-    public class AbstractPost : 꽷.꽷꽁
+    public class AbstractPost : 꽷.DadosAcaoOnvioServico
     {
         private string dataWebhook;
         private BatchResult batchResult;

@@ -12,11 +12,11 @@ namespace atendimento.AtendimentoOnvio.Core
 {
     /// <summary>
     /// Base of the URL-short services (the window's ControleRequisicaoOnvio): the service client
-    /// 꽷.꽷꽞 an integration worker sends its actions through, under the names these callers use.
+    /// 꽷.RequisicaoOnvioServico an integration worker sends its actions through, under the names these callers use.
     /// It sends a request with the robot's token (꽫.ClienteRestIntegracaoBase's request), logs it, and turns a refused
-    /// answer into a GeneralReturns code (Treatment); the post is the client's message (꽷.꽷꽁).
+    /// answer into a GeneralReturns code (Treatment); the post is the client's message (꽷.DadosAcaoOnvioServico).
     /// </summary>
-    public abstract class AbstractURLShort : 꽷.꽷꽞
+    public abstract class AbstractURLShort : 꽷.RequisicaoOnvioServico
     {
         /// <summary>One request: its address, method, content type, parameters and body.</summary>
         public class Request

@@ -3,18 +3,18 @@ using System;
 namespace FrameworkTecnologia.TorreTro.Entidades.Parametros
 {
     /// <summary>
-    /// The parameters of the job a DeRE transmitter runs for, read from its message (꽷.꽷꽁): the
+    /// The parameters of the job a DeRE transmitter runs for, read from its message (꽷.DadosAcaoOnvioServico): the
     /// period the submission is looked up by, and the JSON of the OAuth data (the action's
     /// parameters, as the DeRE lot query reads them).
     /// </summary>
     public class ParametrosTransmissor
     {
-        public ParametrosTransmissor(꽷.꽷꽁 mensagem)
+        public ParametrosTransmissor(꽷.DadosAcaoOnvioServico mensagem)
         {
             this.Mensagem = mensagem;
         }
 
-        public 꽷.꽷꽁 Mensagem { get; private set; }
+        public 꽷.DadosAcaoOnvioServico Mensagem { get; private set; }
 
         public DateTime? Produto
         {

@@ -4,11 +4,11 @@ using FrameworkTecnologia.TorreTro.Entidades.Parametros;
 namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 {
     /// <summary>
-    /// Base of the DeRE transmitters: the integration workers' service client 꽷.꽷꽞 under the
+    /// Base of the DeRE transmitters: the integration workers' service client 꽷.RequisicaoOnvioServico under the
     /// names the DeRE framework uses. The worker hands it the connection and the log (꽫.ClienteRestIntegracaoBase's);
-    /// its parameters are the job's message (꽷.꽷꽁, the REST clients' 꽿꾆).
+    /// its parameters are the job's message (꽷.DadosAcaoOnvioServico, the REST clients' 꽿꾆).
     /// </summary>
-    public class TransmissorClienteBase : 꽷.꽷꽞
+    public class TransmissorClienteBase : 꽷.RequisicaoOnvioServico
     {
         public ParametrosTransmissor oParametros
         {

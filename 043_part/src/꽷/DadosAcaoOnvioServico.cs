@@ -11,7 +11,7 @@ namespace 꽷
     /// Per-request state for an absence record sent to the HR platform; each pair of methods below
     /// is a getter and setter over one private field, overloaded by parameter type.
     /// </summary>
-    public class 꽷꽁 : 꽀.DadosAcaoServico
+    public class DadosAcaoOnvioServico : 꽀.DadosAcaoServico
     {
         /// <summary>
         /// Set by the row-to-JSON conversion: true when the key column carried a non-empty value in

@@ -1,16 +1,16 @@
 namespace 꽷
 {
-    public class 꽷꾄 : 꽀.ProcessarAcaoServico
+    public class ProcessarAcaoOnvioServico : 꽀.ProcessarAcaoServico
     {
-        protected 꽷꽁 꽷() => (꽷꽁)this.꼨꽅;
+        protected DadosAcaoOnvioServico 꽷() => (DadosAcaoOnvioServico)this.꼨꽅;
         protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.꼨꾁;
-        protected 꽷꼭 꽋() => (꽷꼭)this.꼨꽂;
-        public 꽷꾄()
+        protected MontarSelectOnvioServico 꽋() => (MontarSelectOnvioServico)this.꼨꽂;
+        public ProcessarAcaoOnvioServico()
         {
-            this.꼨꽑 = new 꽷꾁();
-            this.꼨꽂 = new 꽷꼭();
-            this.꼨꽛 = new 꽷꼸();
-            this.꼨꾄 = new 꽷꼛();
+            this.꼨꽑 = new AcaoCargaInicialOnvioServico();
+            this.꼨꽂 = new MontarSelectOnvioServico();
+            this.꼨꽛 = new ControleXmlOnvioServico();
+            this.꼨꾄 = new RecebimentoInformacoesOnvioServico();
         }
         /// <summary>
         /// Decides whether the current record must be skipped. True means skip, and every send and
@@ -306,11 +306,11 @@ namespace 꽷
                 }
                 else
                 {
-                    drwRow[a.gv.꼨꽘()] = ((꽷꽁)this.꼨꽅).꼻();
+                    drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.꼨꽅).꼻();
                 }
                 drwRow[a.gv.꽫꽸()] = this.꼨꽅.꽫();
                 drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
-                drwRow[a.gv.꼦꼶()] = ((꽷꽁)this.꼨꽅).꾅() ? 1 : 0;
+                drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.꼨꽅).꾅() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
                 this.꼨꽧.UpdateDataSet(datDSInclusaoCabeca, manager3, false);
             }
@@ -784,7 +784,7 @@ namespace 꽷
         }
         public override void 꾈()
         {
-            this.꼨꽅 = new 꽷꽁();
+            this.꼨꽅 = new DadosAcaoOnvioServico();
         }
         /// <summary>
         /// Only DateTime values are formatted, using the invariant culture. Any other type yields

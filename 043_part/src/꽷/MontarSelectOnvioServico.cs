@@ -8,7 +8,7 @@ using ConexoesDBODBC.Util;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽷꾄, ServicoIntegracaoBancaria's processors, IntegrationKey,
+    /// Written from its callers (ProcessarAcaoOnvioServico, ServicoIntegracaoBancaria's processors, IntegrationKey,
     /// IntegrationKeyPI, 꽇꾏.cs, 꽋꾈.cs, IntegrationWorker.cs): the select builder of the Onvio actions, in
     /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.MontarSelectServico (its ControleMontarSelect):
     /// the record's select, optionally FIRST and with given columns (꽀(bool, string)), the
@@ -16,15 +16,15 @@ namespace 꽷
     /// column (꽒()) and whether Onvio accounting entries are still pending (꽀()), on the
     /// connection given at construction or later (꽀(conexao)).
     /// </summary>
-    public class 꽷꼭 : global::꽀.MontarSelectServico
+    public class MontarSelectOnvioServico : global::꽀.MontarSelectServico
     {
         private MultiConexaoSybase conexao;
 
-        public 꽷꼭()
+        public MontarSelectOnvioServico()
         {
         }
 
-        public 꽷꼭(MultiConexaoSybase conexao, global::꽀.DadosAcaoServico acao)
+        public MontarSelectOnvioServico(MultiConexaoSybase conexao, global::꽀.DadosAcaoServico acao)
             : base(conexao, acao)
         {
             this.conexao = conexao;

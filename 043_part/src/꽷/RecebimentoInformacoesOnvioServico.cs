@@ -1,11 +1,11 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (꽷.꽷꾄 in 꽷꾄.cs, which keeps it as the action processor's answer
+    /// Written from its caller (꽷.ProcessarAcaoOnvioServico in ProcessarAcaoOnvioServico.cs, which keeps it as the action processor's answer
     /// reader 꼨꾄 and reads it back `as 꽇.LeitorRespostaApi`): the API-answer reader of the integration actions,
     /// 꽇.LeitorRespostaApi as it is (no member of its own is called).
     /// </summary>
-    public class 꽷꼛 : 꽇.LeitorRespostaApi
+    public class RecebimentoInformacoesOnvioServico : 꽇.LeitorRespostaApi
     {
     }
 }

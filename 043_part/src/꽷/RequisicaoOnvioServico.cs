@@ -10,7 +10,7 @@ namespace 꽷
     /// rebuilt), notifies the destination through the worker's notifier, and sends the worker's
     /// requests with the session's token.
     /// </summary>
-    public class 꽷꽞 : 꽫.ClienteRestIntegracaoBase
+    public class RequisicaoOnvioServico : 꽫.ClienteRestIntegracaoBase
     {
         private 꽫.꽫꽢 notificador;
         private string agente;

@@ -10,7 +10,7 @@ namespace 꽷
     /// The command is not in the project, so processing fails there (the failure
     /// is logged and Error returned).
     /// </summary>
-    public class 꽷꾁
+    public class AcaoCargaInicialOnvioServico
     {
         /// <summary>The connection the action is processed on.</summary>
         public MultiConexaoSybase 꼨꽃;
@@ -26,7 +26,7 @@ namespace 꽷
         {
             try
             {
-                throw new System.NotSupportedException("꽷.꽷꾁: o comando (SQL) da ação, com a sua cláusula, não faz parte do projeto.");
+                throw new System.NotSupportedException("꽷.AcaoCargaInicialOnvioServico: o comando (SQL) da ação, com a sua cláusula, não faz parte do projeto.");
             }
             catch (System.Exception ex)
             {

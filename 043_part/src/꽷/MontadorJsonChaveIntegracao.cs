@@ -7,10 +7,10 @@ namespace 꽷
     /// <summary>
     /// Builds the JSON of an integration key (IntegrationKey, IntegrationKeyPI): the key's query
     /// filled with the values of the base row (in the token form the project's records fill
-    /// commands with), read into JSON the way 꽷꼸 reads any query; for the HSP keys the record
+    /// commands with), read into JSON the way ControleXmlOnvioServico reads any query; for the HSP keys the record
     /// type goes along.
     /// </summary>
-    public class 꽷꾆 : 꽷꼸
+    public class MontadorJsonChaveIntegracao : ControleXmlOnvioServico
     {
         public GeneralReturns 꽀(string comando, out string json, string tipoRegistro, DataRow linha, bool normalizar)
         {
@@ -39,7 +39,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꾆: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.MontadorJsonChaveIntegracao: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -11,7 +11,7 @@ using 꽀;
 
 namespace 꽷
 {
-    public class 꽷꼸 : 꽀.ControleXmlServico
+    public class ControleXmlOnvioServico : 꽀.ControleXmlServico
     {
         private 꽀.LogGrupo logger;
 
@@ -26,9 +26,9 @@ namespace 꽷
 
         public const string 꼱꾅="Id";
 
-        protected new 꽷꽁 꽫()
+        protected new DadosAcaoOnvioServico 꽫()
         {
-            return (꽷꽁)(object)base.꽫();
+            return (DadosAcaoOnvioServico)(object)base.꽫();
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace 꽷
                             {
                                 value = 꽒(value);
                                 builder.Append(a.gv.꽾꼚() + column + a.gv.꽂() + value + a.gv.꽾꽹() + column + a.gv.꽇꽼());
-                                // Finding this column with a value sets the flag on the 꽷꽁 object.
+                                // Finding this column with a value sets the flag on the DadosAcaoOnvioServico object.
                                 if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                 {
                                      꽫().꽀(true);
