@@ -492,7 +492,7 @@ namespace 꽇
         }
     }
 
-    public class PaymentOperationContext : 꽷.꽷꽟
+    public class PaymentOperationContext : 꽷.PaymentOperationContextBase
     {
         private string correlationId;
         private string operatorId;
@@ -555,7 +555,7 @@ namespace 꽷
 
 namespace 꽇
 {
-    public class PixTransferDetails : 꽷.꽷꼱
+    public class PixTransferDetails : 꽷.IDadosTransferenciaPix
     {
         private long keyType;
         private string key;
@@ -610,13 +610,13 @@ namespace 꽇
             set { this.accountType = value; }
         }
 
-        // The getters the payment builder reads through 꽷꼱, in this class's declaration order.
-        long 꽷.꽷꼱.꽀() { return this.KeyType; }
-        string 꽷.꽷꼱.꽫() { return this.Key; }
-        string 꽷.꽷꼱.꼻() { return this.Account; }
-        string 꽷.꽷꼱.꼨() { return this.Bank; }
-        string 꽷.꽷꼱.꽒() { return this.Branch; }
-        long 꽷.꽷꼱.꾈() { return this.AccountType; }
+        // The getters the payment builder reads through IDadosTransferenciaPix, in this class's declaration order.
+        long 꽷.IDadosTransferenciaPix.꽀() { return this.KeyType; }
+        string 꽷.IDadosTransferenciaPix.꽫() { return this.Key; }
+        string 꽷.IDadosTransferenciaPix.꼻() { return this.Account; }
+        string 꽷.IDadosTransferenciaPix.꼨() { return this.Bank; }
+        string 꽷.IDadosTransferenciaPix.꽒() { return this.Branch; }
+        long 꽷.IDadosTransferenciaPix.꾈() { return this.AccountType; }
 
         public override string ToString()
         {
@@ -624,7 +624,7 @@ namespace 꽇
         }
     }
 
-    public class BarCodePaymentDetails : 꽷.꽷꾊
+    public class BarCodePaymentDetails : 꽷.IDadosPagamentoCodigoBarras
     {
         private string barCode;
         private DateTime dueDate;
@@ -691,14 +691,14 @@ namespace 꽇
             set { this.type = value; }
         }
 
-        // The getters the payment builder reads through 꽷꾊, in this class's declaration order.
-        string 꽷.꽷꾊.꽀() { return this.BarCode; }
-        DateTime 꽷.꽷꾊.꽫() { return this.DueDate; }
-        string 꽷.꽷꾊.꼻() { return this.Subject; }
-        string 꽷.꽷꾊.꼨() { return this.DocumentNumber; }
-        long 꽷.꽷꾊.꽒() { return this.DocumentType; }
-        string 꽷.꽷꾊.꾈() { return this.Name; }
-        long 꽷.꽷꾊.꽷() { return this.Type; }
+        // The getters the payment builder reads through IDadosPagamentoCodigoBarras, in this class's declaration order.
+        string 꽷.IDadosPagamentoCodigoBarras.꽀() { return this.BarCode; }
+        DateTime 꽷.IDadosPagamentoCodigoBarras.꽫() { return this.DueDate; }
+        string 꽷.IDadosPagamentoCodigoBarras.꼻() { return this.Subject; }
+        string 꽷.IDadosPagamentoCodigoBarras.꼨() { return this.DocumentNumber; }
+        long 꽷.IDadosPagamentoCodigoBarras.꽒() { return this.DocumentType; }
+        string 꽷.IDadosPagamentoCodigoBarras.꾈() { return this.Name; }
+        long 꽷.IDadosPagamentoCodigoBarras.꽷() { return this.Type; }
 
         public override string ToString()
         {
@@ -706,7 +706,7 @@ namespace 꽇
         }
     }
 
-    public class BankAccountDetails : 꽷.꽷꾔
+    public class BankAccountDetails : 꽷.BankAccountDetailsBase
     {
         private string bank;
         private string branch;
@@ -753,7 +753,7 @@ namespace 꽇
     public class PaymentPayer : 꽷.PaymentPayerBase
     {
         private PaymentPayerType type;
-        private 꽷.꽷꾔 details;
+        private 꽷.BankAccountDetailsBase details;
 
         /// <summary>
         /// A payer type equal to the enum default is omitted from the JSON.
@@ -766,7 +766,7 @@ namespace 꽇
         }
 
         [JsonProperty("details", NullValueHandling = NullValueHandling.Ignore, DefaultValueHandling = DefaultValueHandling.Ignore)]
-        public 꽷.꽷꾔 Details
+        public 꽷.BankAccountDetailsBase Details
         {
             get { return this.details; }
             set { this.details = value; }

@@ -6,13 +6,13 @@ namespace 꽋
     /// Written from its callers (ServicoIntegracaoBancaria, ProcessadorIntegracaoBancaria,
     /// newStructerFiles.cs): the banking API client of the banking integration worker, an
     /// integrations' API client (꽇.AtendimentoOnvioMethods) that is given its job (꽀(ControleDestino), from 꽫.ClienteRestIntegracaoBase) and sends a
-    /// banking request (꽀(꽷꽰)) with the account's token, keeping the result for 꽿().
+    /// banking request (꽀(RequisicaoBancaria)) with the account's token, keeping the result for 꽿().
     /// </summary>
     public class ClienteIntegracaoBancaria : 꽇.AtendimentoOnvioMethods
     {
         private global::꽀.ResultadoOperacao ultimoRetorno;
 
-        public void 꽀(global::꽷.꽷꽰 requisicao)
+        public void 꽀(global::꽷.RequisicaoBancaria requisicao)
         {
             global::꽀.RequisicaoRestServico.EMethod metodo;
             switch (requisicao.Metodo)

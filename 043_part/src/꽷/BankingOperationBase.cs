@@ -1,7 +1,7 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽷꽏.cs, API.cs, Pagamentos/Detalhes): a banking
+    /// Written from its callers (EnvioContasPagarBancarias.cs, API.cs, Pagamentos/Detalhes): a banking
     /// operation with its details, the common base of the two BankingOperation&lt;TDetails&gt;
     /// models (꽷.BankingOperation and Pagamentos.BankingOperation) that the payment builder
     /// returns as one type.

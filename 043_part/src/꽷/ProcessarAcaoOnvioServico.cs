@@ -150,7 +150,7 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayable(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꽷꽏(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new EnvioContasPagarBancarias(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>
@@ -236,7 +236,7 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayableRemoval(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꽷꼦(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new ExclusaoContasPagarBancarias(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>

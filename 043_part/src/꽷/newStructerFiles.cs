@@ -350,7 +350,7 @@ namespace 꽷 {
         protected 꽀.ResultadoOperacao EnviarRequisicao(object conteudo, String endereco, Method metodo, JsonSerializerSettings configuracoes = null) {
             String json = configuracoes == null ? JsonConvert.SerializeObject(conteudo) : JsonConvert.SerializeObject(conteudo, configuracoes);
             꽋.ClienteIntegracaoBancaria cliente = GetCliente();
-            꽷꽰 requisicao = new 꽷꽰();
+            RequisicaoBancaria requisicao = new RequisicaoBancaria();
             requisicao.꽀(endereco);
             requisicao.꽫(json);
             // The address, body and method are all set on the request before it is handed to the

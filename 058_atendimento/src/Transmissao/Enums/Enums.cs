@@ -99,7 +99,7 @@ namespace atendimento.Transmissao.Enums
         /// </summary>
         OtherSalary,
 
-        // Added for 043 (TorreTro 꽷꽏.cs, the payroll account and transfer
+        // Added for 043 (TorreTro EnvioContasPagarBancarias.cs, the payroll account and transfer
         // operations): the members it switches on that this enum lacked, appended after the
         // existing ones so their values stay as they were; the product's own numbers for them are
         // not known.

@@ -1,11 +1,11 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽷꽏.cs MontarOperacaoPix): a Pix transfer's data read
+    /// Written from its callers (EnvioContasPagarBancarias.cs MontarOperacaoPix): a Pix transfer's data read
     /// through getters, in the declaration order of its model 꽇.PixTransferDetails (API.cs), which
     /// implements it: key type, key, account, bank, branch, account type.
     /// </summary>
-    public interface 꽷꼱
+    public interface IDadosTransferenciaPix
     {
         long 꽀();
 

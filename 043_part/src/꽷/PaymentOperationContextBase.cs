@@ -4,7 +4,7 @@ namespace 꽷
     /// Written from its callers: the base of a payment operation's context
     /// (PaymentOperationContext).
     /// </summary>
-    public abstract class 꽷꽟
+    public abstract class PaymentOperationContextBase
     {
     }
 }

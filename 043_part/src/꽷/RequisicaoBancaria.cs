@@ -5,9 +5,9 @@ namespace 꽷
     /// <summary>
     /// Written from its caller (newStructerFiles.cs EnviarRequisicao): one banking API request, its
     /// address (꽀(string)), JSON body (꽫(string)) and method (꽀(Method)), handed to the banking
-    /// client (꽋.ClienteIntegracaoBancaria.꽀(꽷꽰)).
+    /// client (꽋.ClienteIntegracaoBancaria.꽀(RequisicaoBancaria)).
     /// </summary>
-    public class 꽷꽰
+    public class RequisicaoBancaria
     {
         public string Endereco { get; private set; }
 

@@ -16,7 +16,7 @@ namespace 꽷
     /// so the first row fails there. No row gives None; a row the API refuses gives Error, and the
     /// rows after it are not sent.
     /// </summary>
-    public class 꽷꼦
+    public class ExclusaoContasPagarBancarias
     {
         private readonly global::꽀.ControleDestino tarefa;
         private readonly MultiConexaoSybase conexao;
@@ -24,7 +24,7 @@ namespace 꽷
         private readonly global::꽀.LogGrupo log;
         private readonly global::꽷.DadosAcaoOnvioServico sessao;
 
-        public 꽷꼦(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.RequisicaoOnvioServico cliente, global::꽀.LogGrupo log, global::꽷.DadosAcaoOnvioServico sessao)
+        public ExclusaoContasPagarBancarias(global::꽀.ControleDestino tarefa, MultiConexaoSybase conexao, global::꽷.RequisicaoOnvioServico cliente, global::꽀.LogGrupo log, global::꽷.DadosAcaoOnvioServico sessao)
         {
             this.tarefa = tarefa;
             this.conexao = conexao;
@@ -35,7 +35,7 @@ namespace 꽷
 
         public GeneralReturns 꽀(string select)
         {
-            ODBCManager consulta = new ODBCManager { CommandModel = select, TableName = "꽷꼦" };
+            ODBCManager consulta = new ODBCManager { CommandModel = select, TableName = "ExclusaoContasPagarBancarias" };
             using (DataTable tabela = this.conexao.GetDataTable(consulta, false))
             {
                 if (tabela.Rows.Count == 0)
@@ -65,7 +65,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꼦: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ExclusaoContasPagarBancarias: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

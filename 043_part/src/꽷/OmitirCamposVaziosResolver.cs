@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace 꽷
 {
     // Filtro para omitir campos vazios do JSON serializado
-    public class 꽷꽐 : DefaultContractResolver
+    public class OmitirCamposVaziosResolver : DefaultContractResolver
     {
         protected override JsonProperty CreateProperty(MemberInfo member,
             MemberSerialization memberSerialization)

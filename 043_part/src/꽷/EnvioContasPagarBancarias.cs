@@ -7,7 +7,7 @@ using atendimento.Enums;
 using atendimento.Transmissao.Enums;
 namespace 꽷
 {
-    public class 꽷꽏
+    public class EnvioContasPagarBancarias
     {
         private const int MaximoTentativas = 4;
         private const int AtrasoPrimeiraTentativa = 60;
@@ -106,42 +106,42 @@ namespace 꽷
                         var linha = tabela.Rows[0];
                         // A null default here reaches ToString, so that read depends on the column
                         // being present and filled.
-                        string idCliente = 꽷꽿.꽀(linha, a.gv.꼨꽘(), null)
+                        string idCliente = ValorColunaLinha.꽀(linha, a.gv.꼨꽘(), null)
                             .ToString();
                         // The account identifier comes from a different column for the Escrita
                         // table than for the Fees and Payroll tables.
                         if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
                         {
-                            identificadorConta = 꽷꽿.꽀(linha, a.gv.꼘꽾(), null)
+                            identificadorConta = ValorColunaLinha.꽀(linha, a.gv.꼘꽾(), null)
                                 .ToString() ?? string.Empty;
                         }
                         else
                         {
-                            identificadorConta = 꽷꽿.꽀(linha, a.gv.꼲꼠(), null)
+                            identificadorConta = ValorColunaLinha.꽀(linha, a.gv.꼲꼠(), null)
                                 .ToString() ?? string.Empty;
                         }
 
-                        var dadosPagador = ObterDadosCliente(꽷꽿.꽀(linha, a.gv.꽷(), null)
+                        var dadosPagador = ObterDadosCliente(ValorColunaLinha.꽀(linha, a.gv.꽷(), null)
                             .ToString() ?? string.Empty);
-                        string codigoPagamento = 꽷꽿.꽀(linha, a.gv.꼘꾍(), string.Empty).ToString();
+                        string codigoPagamento = ValorColunaLinha.꽀(linha, a.gv.꼘꾍(), string.Empty).ToString();
                         string codigoBoleto = codigoPagamento;
-                        string chavePix = 꽷꽿.꽀(linha, a.gv.꼘꼳(), string.Empty).ToString();
-                        int formaPagamentoId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꼙(), 0));
-                        int operacaoId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꽡(), 0));
-                        int tipoChavePixId = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꼘꽽(), 0));
-                        string instituicaoPix = 꽷꽿.꽀(linha, a.gv.꼘꽘(), string.Empty).ToString();
-                        string agenciaDestino = 꽷꽿.꽀(linha, a.gv.꼘꼝(), string.Empty).ToString();
-                        string documentoFavorecido = 꽷꽿.꽀(linha, a.gv.꼘꽶(), string.Empty).ToString();
-                        string bancoDestino = 꽷꽿.꽀(linha, a.gv.꼘꽊(), string.Empty).ToString();
-                        string contaPix = 꽷꽿.꽀(linha, a.gv.꼘꽲(), string.Empty).ToString();
+                        string chavePix = ValorColunaLinha.꽀(linha, a.gv.꼘꼳(), string.Empty).ToString();
+                        int formaPagamentoId = Convert.ToInt32(ValorColunaLinha.꽀(linha, a.gv.꼘꼙(), 0));
+                        int operacaoId = Convert.ToInt32(ValorColunaLinha.꽀(linha, a.gv.꼘꽡(), 0));
+                        int tipoChavePixId = Convert.ToInt32(ValorColunaLinha.꽀(linha, a.gv.꼘꽽(), 0));
+                        string instituicaoPix = ValorColunaLinha.꽀(linha, a.gv.꼘꽘(), string.Empty).ToString();
+                        string agenciaDestino = ValorColunaLinha.꽀(linha, a.gv.꼘꼝(), string.Empty).ToString();
+                        string documentoFavorecido = ValorColunaLinha.꽀(linha, a.gv.꼘꽶(), string.Empty).ToString();
+                        string bancoDestino = ValorColunaLinha.꽀(linha, a.gv.꼘꽊(), string.Empty).ToString();
+                        string contaPix = ValorColunaLinha.꽀(linha, a.gv.꼘꽲(), string.Empty).ToString();
                         // The Pix account is the two columns joined as text, with no separator
                         // between them.
-                        contaPix += 꽷꽿.꽀(linha, a.gv.꼘꾇(), string.Empty).ToString();
-                        int tipoContaPix = Convert.ToInt32(꽷꽿.꽀(linha, a.gv.꽗꽍(), 0).ToString());
+                        contaPix += ValorColunaLinha.꽀(linha, a.gv.꼘꾇(), string.Empty).ToString();
+                        int tipoContaPix = Convert.ToInt32(ValorColunaLinha.꽀(linha, a.gv.꽗꽍(), 0).ToString());
                         // If the date is empty or cannot be parsed, TryParse leaves
                         // DateTime.MinValue, and that value is sent as both due date and effective
                         // date.
-                        DateTime.TryParse(꽷꽿.꽀(linha, a.gv.꼱꽉()
+                        DateTime.TryParse(ValorColunaLinha.꽀(linha, a.gv.꼱꽉()
                             , string.Empty).ToString(), out DateTime dataVencimento);
                         int sequencial = 1;
                         DateTime dataEfetiva = dataVencimento;
@@ -172,12 +172,12 @@ namespace 꽷
                         // identifier above.
                         if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
                         {
-                            valorTexto = 꽷꽿.꽀(linha, a.gv.꼘꽬(), string.Empty)
+                            valorTexto = ValorColunaLinha.꽀(linha, a.gv.꼘꽬(), string.Empty)
                                 .ToString();
                         }
                         else
                         {
-                            valorTexto = 꽷꽿.꽀(linha, a.gv.꼘꽕(), string.Empty)
+                            valorTexto = ValorColunaLinha.꽀(linha, a.gv.꼘꽕(), string.Empty)
                                 .ToString();
                         }
 
@@ -203,7 +203,7 @@ namespace 꽷
                         BankingOperationBase<Pagamentos.Detalhes.CounterpartyOperationDetails> operacaoFolhaTransferencia = null;
                         Pagamentos.PaymentMethod condicoesPagamento = null;
                         Pagamentos.PaymentMethodDetails dadosBoleto;
-                        꽷꾊 contaBancaria;
+                        IDadosPagamentoCodigoBarras contaBancaria;
 
                         ObterLogger().꽀(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨()),
                                 1, 0, SolutionCodes.None);
@@ -301,7 +301,7 @@ namespace 꽷
                                             return retorno;
                                         }
 
-                                        꽷꼱 dadosPix = new 꽇.PixTransferDetails()
+                                        IDadosTransferenciaPix dadosPix = new 꽇.PixTransferDetails()
                                         {
                                             KeyType = tipoChavePixId,
                                             Key = chavePix,
@@ -399,7 +399,7 @@ namespace 꽷
                                 json,
                                 1, 0,
                                 SolutionCodes.None);
-                            var gateway = new 꽷꽆(ObterLogger(), ObterMultiConexao());
+                            var gateway = new GatewayPagamentos(ObterLogger(), ObterMultiConexao());
 
                             꽀.ResultadoOperacao retornoGateway = gateway.꽀(json);
                             if (retornoGateway.꽀())
@@ -492,7 +492,7 @@ namespace 꽷
             {
                 var configuracoes = new JsonSerializerSettings
                 {
-                    ContractResolver = new 꽷꽐()
+                    ContractResolver = new OmitirCamposVaziosResolver()
                         , NullValueHandling = NullValueHandling.Ignore
                 };
                 json = JsonConvert.SerializeObject(request, configuracoes);
@@ -519,7 +519,7 @@ namespace 꽷
                 return (0, string.Empty);
             }
 
-            string consulta = 꽷꼘.꽀();
+            string consulta = ConsultaDadosPagador.꽀();
             var gerenciadorOdbc = new ODBCManager
                 { CommandModel = consulta, TableName = a.gv.꽗꼲() };
             gerenciadorOdbc.AddArgumentsValue(a.gv.꽷(), chaveCliente);
@@ -566,7 +566,7 @@ namespace 꽷
         /// that the code produces, or the cast throws InvalidCastException.
         /// </summary>
         private BankingOperationBase<TDados> MontarOperacaoBancaria<TDados>(BankingOperationCode codigoOperacao
-            , 꽷꾊 bankAccountPar)
+            , IDadosPagamentoCodigoBarras bankAccountPar)
         {
             if (Enum.IsDefined(typeof(BankingOperationCode), codigoOperacao))
             {
@@ -704,7 +704,7 @@ namespace 꽷
         /// returns a Pix wrapper, but with null operation data.
         /// </summary>
         private Pagamentos.Detalhes.PixPaymentMethod MontarOperacaoPix(BankingPixKeyType tipoChave
-            , 꽷꼱 dadosPix)
+            , IDadosTransferenciaPix dadosPix)
         {
             Pagamentos.Detalhes.PixPaymentDetails subPaymentOperationData = null;
             if (Enum.IsDefined(typeof(BankingPixKeyType), tipoChave))

@@ -4,10 +4,10 @@ using System.Data;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽷꽏.cs): one column of a row, or the given default
+    /// Written from its callers (EnvioContasPagarBancarias.cs): one column of a row, or the given default
     /// when the table has no such column or the value is null.
     /// </summary>
-    public static class 꽷꽿
+    public static class ValorColunaLinha
     {
         public static object 꽀(DataRow linha, string coluna, object padrao)
         {

@@ -3,16 +3,16 @@ using ConexoesDBODBC.Sybase;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (꽷꽏.cs): sends a payment request (its JSON) to the
+    /// Written from its caller (EnvioContasPagarBancarias.cs): sends a payment request (its JSON) to the
     /// payments API through 꽇.PaymentsApiClient and returns the client's result (꽀.ResultadoOperacao). The path of
     /// the payments resource is not in the project, so sending fails there.
     /// </summary>
-    public class 꽷꽆
+    public class GatewayPagamentos
     {
         private readonly global::꽀.LogGrupo registro;
         private readonly MultiConexaoSybase conexao;
 
-        public 꽷꽆(global::꽀.LogGrupo registro, MultiConexaoSybase conexao)
+        public GatewayPagamentos(global::꽀.LogGrupo registro, MultiConexaoSybase conexao)
         {
             this.registro = registro;
             this.conexao = conexao;
@@ -29,7 +29,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꽆: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.GatewayPagamentos: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -1,10 +1,10 @@
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (꽷꽏.cs ObterDadosCliente): the select of a client's
+    /// Written from its caller (EnvioContasPagarBancarias.cs ObterDadosCliente): the select of a client's
     /// payer data by its key. Not in the project: reading it fails.
     /// </summary>
-    public static class 꽷꼘
+    public static class ConsultaDadosPagador
     {
         public static string 꽀()
         {
@@ -17,7 +17,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꼘: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ConsultaDadosPagador: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -3,12 +3,12 @@ using System;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽷꽏.cs MontarOperacaoBancaria): a bar-code payment's
+    /// Written from its callers (EnvioContasPagarBancarias.cs MontarOperacaoBancaria): a bar-code payment's
     /// or a transfer's data read through getters, in the declaration order of its model
     /// 꽇.BarCodePaymentDetails (API.cs), which implements it: bar code, due date, subject, document
     /// number, document type, name, type.
     /// </summary>
-    public interface 꽷꾊
+    public interface IDadosPagamentoCodigoBarras
     {
         string 꽀();
 
