@@ -506,7 +506,7 @@ namespace 꽀
         {
             try
             {
-                var resposta = JsonConvert.DeserializeObject<꽷꽮>(conteudo);
+                var resposta = JsonConvert.DeserializeObject<RespostaEnvioMensagemBeneficio>(conteudo);
 
                 var messageId = resposta?.꽾꽆?.꽾꽏;
                 if (!string.IsNullOrEmpty(messageId))

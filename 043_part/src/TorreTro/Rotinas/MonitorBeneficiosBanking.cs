@@ -20,8 +20,8 @@ namespace TorreTro.Rotinas
         private bool _servicosInicializados = false;
         public bool EmExecucao = false;
         public const int IntervaloMinutos = 60;
-        private 꽷꼵 _servicoBeneficios;
-        private 꽷꽄 _repositorioBeneficios;
+        private ServicoBeneficios _servicoBeneficios;
+        private RegistroClientesBeneficio _repositorioBeneficios;
         private CancellationTokenSource _cancelaThread;
         private LogGrupo _registroAtendimento;
         private MultiConexaoSybase _conexao = new MultiConexaoSybase();
@@ -104,8 +104,8 @@ namespace TorreTro.Rotinas
                 // on every pass instead of being recreated.
                 if (_servicoBeneficios == null || _repositorioBeneficios == null)
                 {
-                    _servicoBeneficios = new 꽷꼵(_conexao);
-                    _repositorioBeneficios = new 꽷꽄(_conexao);
+                    _servicoBeneficios = new ServicoBeneficios(_conexao);
+                    _repositorioBeneficios = new RegistroClientesBeneficio(_conexao);
                     _servicosInicializados = true;
                 }
             }
@@ -323,7 +323,7 @@ namespace TorreTro.Rotinas
                 }
 
                 if (clientesComBeneficio == null || clientesComBeneficio.Count == 0)
-                    clientesComBeneficio = new System.Collections.Generic.List<꽷꼺>();
+                    clientesComBeneficio = new System.Collections.Generic.List<ClienteBeneficio>();
 
                 // The comparison ignores case, so GUID strings that differ only in letter case
                 // still match between the service list and the database.
@@ -380,7 +380,7 @@ namespace TorreTro.Rotinas
             }
         }
 
-        private void RegistrarClienteBeneficio(꽷꼺 cliente)
+        private void RegistrarClienteBeneficio(ClienteBeneficio cliente)
         {
             try
             {

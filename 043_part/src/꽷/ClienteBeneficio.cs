@@ -5,7 +5,7 @@ namespace 꽷
     /// as the benefits service lists it: its GUID (꽾꼾) and its name (꽾꽐). The JSON names of the
     /// service's answer are not known, so the properties keep the caller's names.
     /// </summary>
-    public class 꽷꼺
+    public class ClienteBeneficio
     {
         public string 꽾꼾 { get; set; }
 

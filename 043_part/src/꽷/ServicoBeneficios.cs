@@ -11,16 +11,16 @@ namespace 꽷
     /// address is not in the project, so the call fails there; a failure is
     /// reported as success = false and an empty list, as the caller expects.
     /// </summary>
-    public class 꽷꼵
+    public class ServicoBeneficios
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꽷꼵(MultiConexaoSybase conexao)
+        public ServicoBeneficios(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
 
-        public List<꽷꼺> 꽀(Guid guidCliente, out bool sucesso)
+        public List<ClienteBeneficio> 꽀(Guid guidCliente, out bool sucesso)
         {
             sucesso = false;
             try
@@ -29,16 +29,16 @@ namespace 꽷
                 global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
                 if (resposta.꽀() != System.Net.HttpStatusCode.OK)
                 {
-                    return new List<꽷꼺>();
+                    return new List<ClienteBeneficio>();
                 }
-                List<꽷꼺> clientes = JsonConvert.DeserializeObject<List<꽷꼺>>(resposta.꽫()) ?? new List<꽷꼺>();
+                List<ClienteBeneficio> clientes = JsonConvert.DeserializeObject<List<ClienteBeneficio>>(resposta.꽫()) ?? new List<ClienteBeneficio>();
                 sucesso = true;
                 return clientes;
             }
             catch (Exception ex)
             {
-                global::꽀.FieldFormatting.LogDetail(ex.Message, "꽷꼵");
-                return new List<꽷꼺>();
+                global::꽀.FieldFormatting.LogDetail(ex.Message, "ServicoBeneficios");
+                return new List<ClienteBeneficio>();
             }
         }
 
@@ -48,7 +48,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꼵: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ServicoBeneficios: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -8,13 +8,13 @@ namespace 꽷
     /// answers of the same API (newStructerFiles.cs ErrorResponse); the caller reads the message
     /// id (꽾꽆.꽾꽏).
     /// </summary>
-    public class 꽷꽮
+    public class RespostaEnvioMensagemBeneficio
     {
         [JsonProperty("status")]
         public int 꽾꽃 { get; set; }
 
         [JsonProperty("result")]
-        public 꽷꽮.Resultado 꽾꽆 { get; set; }
+        public RespostaEnvioMensagemBeneficio.Resultado 꽾꽆 { get; set; }
 
         /// <summary>The result of a message send.</summary>
         public class Resultado

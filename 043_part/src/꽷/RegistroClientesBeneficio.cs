@@ -11,11 +11,11 @@ namespace 꽷
     /// registers one, 꽀(guid, company) removes a client's company (true when it worked). Where the
     /// register is kept is not in the project, so each call fails there.
     /// </summary>
-    public class 꽷꽄
+    public class RegistroClientesBeneficio
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꽷꽄(MultiConexaoSybase conexao)
+        public RegistroClientesBeneficio(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -30,7 +30,7 @@ namespace 꽷
             }
         }
 
-        public bool 꽫(꽷꼺 cliente)
+        public bool 꽫(ClienteBeneficio cliente)
         {
             ODBCManager comando = new ODBCManager { CommandModel = Texto(1) };
             comando.AddArgumentsValue("GUID_CLIENTE", cliente.꽾꼾);
@@ -59,7 +59,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꽄: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.RegistroClientesBeneficio: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
