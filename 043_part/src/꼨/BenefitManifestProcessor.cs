@@ -230,7 +230,7 @@ namespace 꼨 {
         }
         public 꽀.ResultadoOperacao SendRequest(string url, string token) {
             꽀.ResultadoOperacao result = new 꽀.ResultadoOperacao();
-            var client = new 꽷.꽷꼿();
+            var client = new 꽷.FabricaRequisicoesGarveLia();
             꽀.RespostaRestServico response;
             var authorization = new global::꽫.ChaveAutorizacao(token);
             // The empty-value token means the request is sent without any authorization header.

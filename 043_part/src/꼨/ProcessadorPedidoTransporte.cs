@@ -197,7 +197,7 @@ namespace 꼨
         public global::꽀.ResultadoOperacao ObtemRespostaAutorizacao(string documento, string conteudo)
         {
             global::꽀.ResultadoOperacao _response = new global::꽀.ResultadoOperacao();
-            global::꽷.꽷꼿 cliente = new global::꽷.꽷꼿();
+            global::꽷.FabricaRequisicoesGarveLia cliente = new global::꽷.FabricaRequisicoesGarveLia();
 
             global::꽫.ChaveAutorizacao corpo = new global::꽫.ChaveAutorizacao(conteudo);
 

@@ -121,7 +121,7 @@ namespace 꼨
 
         private bool EnviarReprocessamento(long codigo, decimal valor)
         {
-            꽷꼿 cliente = new 꽷꼿();
+            FabricaRequisicoesGarveLia cliente = new FabricaRequisicoesGarveLia();
             bool resultado;
 
             ChaveAutorizacao configuracao = new ChaveAutorizacao(ConversorSecureString.꽀(new ChaveApiOnvioMessenger().꽀(true)));

@@ -316,7 +316,7 @@ namespace 꼨
 
     public class 꼨꼡
     {
-        private readonly global::꽷.꽷꼿 requestFactory = new global::꽷.꽷꼿();
+        private readonly global::꽷.FabricaRequisicoesGarveLia requestFactory = new global::꽷.FabricaRequisicoesGarveLia();
 
         public global::꽀.ResultadoOperacao 꽀(string url)
         {

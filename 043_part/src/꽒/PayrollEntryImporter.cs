@@ -31,7 +31,7 @@ namespace 꽒
 
         private readonly MultiConexaoSybase _connection;
 
-        private readonly 꽷.꽷꼿 _requestFactory;
+        private readonly 꽷.FabricaRequisicoesGarveLia _requestFactory;
 
         private 꽀.LogGrupo _currentPayload;
         private 꽀.LogGrupo _CurrentPayload
@@ -53,7 +53,7 @@ namespace 꽒
             _CurrentPayload.꽀(doDominio);
             _CurrentPayload.꽀(ExecutionGroup.ApiFolha);
             _CurrentPayload.꽀(TransferTables.APIFolhaLancamentoRubricas);
-            _requestFactory = new 꽷.꽷꼿();
+            _requestFactory = new 꽷.FabricaRequisicoesGarveLia();
         }
 
         public IEnumerable<string> GetDocuments()

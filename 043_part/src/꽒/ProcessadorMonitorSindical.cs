@@ -29,7 +29,7 @@ namespace 꽒
         private const int ServidorApp16 = 16;
 
         private readonly MultiConexaoSybase conexao;
-        private readonly global::꽷.꽷꼿 clienteHttp;
+        private readonly global::꽷.FabricaRequisicoesGarveLia clienteHttp;
 
         private global::꽀.LogGrupo Log { get; set; }
 
@@ -40,7 +40,7 @@ namespace 꽒
             Log.꽀(conexao);
             Log.꽀(ExecutionGroup.MonitorSindical);
             Log.꽀(TransferTables.MonitorSindical);
-            clienteHttp = new global::꽷.꽷꼿();
+            clienteHttp = new global::꽷.FabricaRequisicoesGarveLia();
         }
 
         /// <summary>

@@ -93,77 +93,77 @@ namespace 꽫
         /// Takes a different company type than the other getters and casts it before the request.
         /// The headers are built from the same company code.
         /// </summary>
-        public static List<ModelIntegrationInformation> GetModelIntegrationInformation(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager)
+        public static List<ModelIntegrationInformation> GetModelIntegrationInformation(꽷.EmpresaModeloGarveLia company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꾆();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<List<ModelIntegrationInformation>>((GarveLiaCredential)company, qry, headers);
         }
 
-        public static List<IntegrationInformation> GetIntegrationInformation(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
+        public static List<IntegrationInformation> GetIntegrationInformation(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽁();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<List<IntegrationInformation>>(company, qry, headers);
         }
 
-        public static List<IntegrationParameter> GetIntegrationParameters(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager)
+        public static List<IntegrationParameter> GetIntegrationParameters(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager)
         {
             string qry = gv.꽍꽳();
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<List<IntegrationParameter>>(company, qry, headers);
         }
 
-        public static IntegrationDocumentPage GetSelfDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetSelfDocuments(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildSelfDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static IntegrationDocumentPage GetEdocDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetEdocDocuments(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildEdocDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static IntegrationDocumentPage GetCteDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetCteDocuments(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildCteDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static IntegrationDocumentPage GetNfseDocuments(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
+        public static IntegrationDocumentPage GetNfseDocuments(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date, long position)
         {
             string qry = BuildNfseDocumentsQuery(date, position);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationDocumentPage>(company, qry, headers);
         }
 
-        public static IntegrationChanges GetInvoiceChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime date)
+        public static IntegrationChanges GetInvoiceChanges(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime date)
         {
             string qry = BuildInvoiceChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static IntegrationChanges GetCteChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetCteChanges(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildCteChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static IntegrationChanges GetInactivatedChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetInactivatedChanges(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildInactivatedChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
             return global::꽫.GarveLiaApi.Get<IntegrationChanges>(company, qry, headers);
         }
 
-        public static IntegrationChanges GetNfseChanges(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, DateTime? date)
+        public static IntegrationChanges GetNfseChanges(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, DateTime? date)
         {
             string qry = BuildNfseChangesQuery(date);
             System.Net.WebHeaderCollection headers = CreateHeaders(company, sessionManager);
@@ -172,7 +172,7 @@ namespace 꽫
 
         // ************* Nota fiscal
 
-        public static bool SendDocument(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId,
+        public static bool SendDocument(꽷.EmpresaIntegradaGarveLia company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId,
             out System.Net.HttpStatusCode statusCode)
         {
             Guid d = Guid.Empty;
@@ -239,7 +239,7 @@ namespace 꽫
         /// Unlike SendDocument, the call id is read inside the try, so a null response on failure
         /// ends up in the outer catch.
         /// </summary>
-        public static bool SendDocumentContent(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
+        public static bool SendDocumentContent(꽷.EmpresaIntegradaGarveLia company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -291,7 +291,7 @@ namespace 꽫
         /// Sends the update through a different transport method than SendDocument, using another
         /// document value as the body. Logging follows the same pattern.
         /// </summary>
-        public static bool UpdateDocument(꽷.꽷꽚 company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
+        public static bool UpdateDocument(꽷.EmpresaIntegradaGarveLia company, FormularioIntegracao document, AtendimentoRepositorio sessionManager, out Guid callId)
         {
             Guid d = Guid.Empty;
             bool success = false;
@@ -367,12 +367,12 @@ namespace 꽫
             return r;
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꽚 company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.EmpresaIntegradaGarveLia company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }
 
-        private static System.Net.WebHeaderCollection CreateHeaders(꽷.꽷꼪 company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
+        private static System.Net.WebHeaderCollection CreateHeaders(꽷.EmpresaModeloGarveLia company, AtendimentoRepositorio sessionManager, FormularioIntegracao document = null)
         {
             return CreateHeaders((long)company.꼨(), sessionManager, document);
         }

@@ -23,7 +23,7 @@ namespace 꽫
         /// statusCode keeps Continue unless a notice send sets it, and nothing is sent when the
         /// context check fails.
         /// </summary>
-        public bool Send(꽷.꽷꽚 context, FormularioIntegracao formulario, out Guid id, out HttpStatusCode statusCode)
+        public bool Send(꽷.EmpresaIntegradaGarveLia context, FormularioIntegracao formulario, out Guid id, out HttpStatusCode statusCode)
         {
             Guid sentId = Guid.Empty;
             bool sent = false;
@@ -80,7 +80,7 @@ namespace 꽫
         /// <summary>
         /// The failure is logged even when the context check blocks the update.
         /// </summary>
-        public bool Update(꽷.꽷꽚 context, FormularioIntegracao formulario)
+        public bool Update(꽷.EmpresaIntegradaGarveLia context, FormularioIntegracao formulario)
         {
             Guid id = Guid.Empty;
             bool sent = false;

@@ -79,7 +79,7 @@ namespace 꽫
         /// <param name="headers">Headers adicionais para a requisição.</param>
         /// <returns>Objeto com o retorno do GET realizado no sistema GarveLia.</returns>
         public static T Get<T>(
-            꽷꽚 token,
+            EmpresaIntegradaGarveLia token,
             string dataPath,
             WebHeaderCollection headers = null)
         {
@@ -126,7 +126,7 @@ namespace 꽫
         /// <param name="responseStatusCode">Status code.</param>
         /// <param name="token">Token de consentimento.</param>
         /// <returns>True se a chamada foi autorizada, false se a chave foi renovada e a chamada deve ser refeita.</returns>
-        private static bool PostTokenConsent(HttpStatusCode responseStatusCode, 꽷꽚 token)
+        private static bool PostTokenConsent(HttpStatusCode responseStatusCode, EmpresaIntegradaGarveLia token)
         {
             if (responseStatusCode == HttpStatusCode.Unauthorized)
             {
@@ -258,7 +258,7 @@ namespace 꽫
             object body,
             out global::꽀.RespostaRestServico responseData,
             out HttpStatusCode responseStatusCode,
-            꽷꽚 token,
+            EmpresaIntegradaGarveLia token,
             WebHeaderCollection headers = null)
         {
             responseData = null;
@@ -312,7 +312,7 @@ namespace 꽫
             object enterprise,
             out global::꽀.RespostaRestServico responseData,
             out HttpStatusCode responseStatusCode,
-            꽷꽚 token,
+            EmpresaIntegradaGarveLia token,
             WebHeaderCollection headers = null)
         {
             responseData = null;

@@ -17,7 +17,7 @@ namespace 꽫
             this.sessionManager = sessionManager;
         }
 
-        private bool SyncIntegrationInformation(꽷꽚 company)
+        private bool SyncIntegrationInformation(EmpresaIntegradaGarveLia company)
         {
             var personeity = ContabilIntegrationApi.GetIntegrationInformation(company, sessionManager);
             foreach (var persona in personeity)
@@ -31,7 +31,7 @@ namespace 꽫
             return true;
         }
 
-        private bool SyncIntegrationParameters(꽷꽚 company)
+        private bool SyncIntegrationParameters(EmpresaIntegradaGarveLia company)
         {
             var personas = ContabilIntegrationApi.GetIntegrationParameters(company, sessionManager);
             foreach (var persona in personas)
@@ -97,7 +97,7 @@ namespace 꽫
         /// Saves one page of documents and returns the service's two paging values, the next date
         /// and position, so the caller can save them as the new sync state.
         /// </summary>
-        private DocumentSyncPosition SyncSelfDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncSelfDocuments(EmpresaIntegradaGarveLia company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetSelfDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
@@ -110,7 +110,7 @@ namespace 꽫
             return result;
         }
 
-        private DocumentSyncPosition SyncEdocDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncEdocDocuments(EmpresaIntegradaGarveLia company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetEdocDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
@@ -123,7 +123,7 @@ namespace 꽫
             return result;
         }
 
-        private DocumentSyncPosition SyncCteDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncCteDocuments(EmpresaIntegradaGarveLia company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetCteDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
@@ -136,7 +136,7 @@ namespace 꽫
             return result;
         }
 
-        private DocumentSyncPosition SyncNfseDocuments(꽷꽚 company, DateTime? date, long position)
+        private DocumentSyncPosition SyncNfseDocuments(EmpresaIntegradaGarveLia company, DateTime? date, long position)
         {
             var personeity = ContabilIntegrationApi.GetNfseDocuments(company, sessionManager, date, position);
             foreach (var persona in personeity.꼩꼷)
@@ -153,7 +153,7 @@ namespace 꽫
         /// Returns the date the service reports, so the next run asks only for changes after it.
         /// Change types not listed in the switch are ignored.
         /// </summary>
-        private System.DateTime SyncInvoiceChanges(꽷꽚 company, System.DateTime date)
+        private System.DateTime SyncInvoiceChanges(EmpresaIntegradaGarveLia company, System.DateTime date)
         {
             var persona = ContabilIntegrationApi.GetInvoiceChanges(company, sessionManager, date);
             foreach (var item in persona.꼩꼯)
@@ -175,7 +175,7 @@ namespace 꽫
             return persona.꼩꼡;
         }
 
-        private DateTime SyncCteChanges(꽷꽚 company, DateTime date)
+        private DateTime SyncCteChanges(EmpresaIntegradaGarveLia company, DateTime date)
         {
             var persona = ContabilIntegrationApi.GetCteChanges(company, sessionManager, date);
             foreach (var item in persona.꼩꼯)
@@ -191,7 +191,7 @@ namespace 꽫
             return persona.꼩꼡;
         }
 
-        private DateTime SyncNfseChanges(꽷꽚 company, DateTime date)
+        private DateTime SyncNfseChanges(EmpresaIntegradaGarveLia company, DateTime date)
         {
             var persona = ContabilIntegrationApi.GetNfseChanges(company, sessionManager, date);
             foreach (var item in persona.꼩꼯)
@@ -235,7 +235,7 @@ namespace 꽫
         /// 0. The new state is saved only after every feed succeeds, so an error anywhere leaves
         /// all positions unchanged and the next run repeats the work.
         /// </summary>
-        private void SyncDocuments(꽷꽚 company)
+        private void SyncDocuments(EmpresaIntegradaGarveLia company)
         {
             var params_integracao = this.sessionManager.ObterDados(company.꽒());
             var p = new ContabilUltimaConsultaImportacaoEntity();
@@ -257,7 +257,7 @@ namespace 꽫
             this.sessionManager.Salvar(params_integracao, p);
         }
 
-        public bool Synchronize(꽷꽚 company)
+        public bool Synchronize(EmpresaIntegradaGarveLia company)
         {
 
             // Companies that fail this check are skipped and still report true. Each stage runs in

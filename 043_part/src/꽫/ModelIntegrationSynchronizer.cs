@@ -15,7 +15,7 @@ namespace 꽫
             this.sessionManager = sessionManager;
         }
 
-        private bool SyncModelInformation(꽷꼪 company)
+        private bool SyncModelInformation(EmpresaModeloGarveLia company)
         {
             var personeity = ContabilIntegrationApi.GetModelIntegrationInformation(company, sessionManager);
             var params_modelo = this.sessionManager.ListarCodigosEmpresa();
@@ -37,7 +37,7 @@ namespace 꽫
             return true;
         }
 
-        public bool Synchronize(꽷꼪 company)
+        public bool Synchronize(EmpresaModeloGarveLia company)
         {
             try
             {

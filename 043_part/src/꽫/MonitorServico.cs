@@ -318,7 +318,7 @@ return verificadorBase.꽒();
 private void SincronizarConfiguracao()
 {
 꽀.RespostaRestServico response;
-꽷.꽷꼿 salvadorRotina = new 꽷.꽷꼿();
+꽷.FabricaRequisicoesGarveLia salvadorRotina = new 꽷.FabricaRequisicoesGarveLia();
 AtendimentoRepositorio persistencia = new AtendimentoRepositorio(this.conexao);
 if (this.ultimaSincronizacao.HasValue)
 {

@@ -21,7 +21,7 @@ namespace 꾈
         private readonly MultiConexaoSybase conexao;
         private readonly 꾈꽋 repositorio;
         private readonly Func<bool> deveParar;
-        private readonly 꽷꼿 clienteHttp = new 꽷꼿();
+        private readonly FabricaRequisicoesGarveLia clienteHttp = new FabricaRequisicoesGarveLia();
 
         public SincronizadorEventosVendas(MultiConexaoSybase conexao, Func<bool> deveParar = null)
         {

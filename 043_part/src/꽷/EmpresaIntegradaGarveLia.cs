@@ -4,13 +4,13 @@ namespace 꽷
     /// A company integrated with GarveLia: its code, its agency key and the token path the key is
     /// renewed from (GarveLiaToken) when GarveLia refuses it.
     /// </summary>
-    public class 꽷꽚 : 꽫.GarveLiaCredential
+    public class EmpresaIntegradaGarveLia : 꽫.GarveLiaCredential
     {
         private readonly int codigo;
         private readonly string caminhoToken;
         private 꽫.ChaveAutorizacao chaveAnterior;
 
-        public 꽷꽚(int codigo, string caminhoToken, 꽫.ChaveAutorizacao chave) : base(chave)
+        public EmpresaIntegradaGarveLia(int codigo, string caminhoToken, 꽫.ChaveAutorizacao chave) : base(chave)
         {
             this.codigo = codigo;
             this.caminhoToken = caminhoToken;

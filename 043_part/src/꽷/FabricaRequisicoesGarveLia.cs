@@ -8,7 +8,7 @@ namespace 꽷
     /// a token is given (as the REST clients send it, 꽫.ClienteRestIntegracaoBase); 꽀(base, path, method, body) gives
     /// it with the body. The callers then set the content type, body and parameters.
     /// </summary>
-    public class 꽷꼿
+    public class FabricaRequisicoesGarveLia
     {
         public global::꽀.RequisicaoRestServico 꽀(string enderecoBase, string caminho, global::꽀.RequisicaoRestServico.EMethod metodo, global::꽫.ChaveAutorizacao autorizacao)
         {

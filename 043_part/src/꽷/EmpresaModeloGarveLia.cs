@@ -3,11 +3,11 @@ namespace 꽷
     /// <summary>
     /// A model company of the GarveLia integration: its code and agency key.
     /// </summary>
-    public class 꽷꼪 : 꽫.GarveLiaCredential
+    public class EmpresaModeloGarveLia : 꽫.GarveLiaCredential
     {
         private readonly long codigo;
 
-        public 꽷꼪(long codigo, 꽫.ChaveAutorizacao chave) : base(chave)
+        public EmpresaModeloGarveLia(long codigo, 꽫.ChaveAutorizacao chave) : base(chave)
         {
             this.codigo = codigo;
         }
