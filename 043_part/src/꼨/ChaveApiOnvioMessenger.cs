@@ -15,10 +15,10 @@ namespace 꼨
         public SecureString 꽀(bool instancia = true)
         {
             SecureString chave = new SecureString();
-            꽷.꽷꽂 configuracao;
+            꽷.ContaIntegracao configuracao;
             if (instancia == false)
             {
-                configuracao = new 꽷.꽷꼬().꽒();
+                configuracao = new 꽷.ListaContasCompartilhada().꽒();
             }
             else
             {

@@ -110,7 +110,7 @@ namespace 꼨
         {
             try
             {
-                꽷꽂 credentials = api.꽫();
+                ContaIntegracao credentials = api.꽫();
                 if (credentials == null || credentials.꾈() == null)
                 {
                     EventLogServico.꽀(a.gv.꼦꽦() + key, Thread.CurrentThread.Name, a.gv.꼦꽎(), a.gv.꼣(), connection);

@@ -58,7 +58,7 @@ namespace 꼻
             Int64 iTotalCommits = 0;
 
             꽀.ResultadoOperacao oCastIDResult;
-            꽷.꽷꽂 oCastIDService;
+            꽷.ContaIntegracao oCastIDService;
 
             IResult = GeneralReturns.Success;
             
@@ -106,7 +106,7 @@ namespace 꼻
                     return IResult;
                 }
 
-                oCastIDService = (꽷.꽷꽂)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
                 oParameters.꽀(a.gv.꽃꽪(), 1, 0, SolutionCodes.None);
 
@@ -224,7 +224,7 @@ namespace 꼻
             Int64 iTotalCommits = 0;
             
             꽀.ResultadoOperacao oCastIDResult;
-            꽷.꽷꽂 oCastIDService;
+            꽷.ContaIntegracao oCastIDService;
 
             string sDownloadPath;
             string sDownloadPathHint;
@@ -273,7 +273,7 @@ namespace 꼻
                     return IResult;
                 }
 
-                oCastIDService = (꽷.꽷꽂)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
                 oParameters.꽀(a.gv.꽃꽣(), 1, 0, SolutionCodes.None);
 
@@ -505,7 +505,7 @@ namespace 꼻
         /// path deletes the unique temporary folder it created, so only a successful call leaves
         /// files behind for the caller to clean up.
         /// </summary>
-        private string DownloadAndExtractZip(string url, 꽷.꽷꽂 castIDService)
+        private string DownloadAndExtractZip(string url, 꽷.ContaIntegracao castIDService)
         {
             string sExtractedPath = string.Empty;
             try
@@ -579,7 +579,7 @@ namespace 꼻
         /// Returns null on a non-OK status or on any exception. The caller checks for both null and
         /// empty results.
         /// </summary>
-        private byte[] DownloadFile(string url, 꽷.꽷꽂 castIDService)
+        private byte[] DownloadFile(string url, 꽷.ContaIntegracao castIDService)
         {
             try
             {
@@ -817,7 +817,7 @@ namespace 꼻
         /// be read as a known message. Callers stop the row loop on false. Transport failures and
         /// save failures return true and mark the outcome only through result.
         /// </summary>
-        private Boolean RequestXml(string xmlContent, Int32 notaCodigo, Boolean isHint, 꽷.꽷꽂 castIDService, ref Int64 totalCommits, 
+        private Boolean RequestXml(string xmlContent, Int32 notaCodigo, Boolean isHint, 꽷.ContaIntegracao castIDService, ref Int64 totalCommits, 
             ref GeneralReturns result, ref 꽀.ResultadoOperacao requestResult)
         {
             // The same GET is sent through the orchestrator. The content string is passed as the
@@ -1255,7 +1255,7 @@ namespace 꼻
             Int64 iTotalCommits = 0;
 
             꽀.ResultadoOperacao oCastIDResult;
-            꽷.꽷꽂 oCastIDService;
+            꽷.ContaIntegracao oCastIDService;
 
             IResult = GeneralReturns.Success;
             
@@ -1304,7 +1304,7 @@ namespace 꼻
                     return IResult;
                 }
 
-                oCastIDService = (꽷.꽷꽂)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
                 oParameters.꽀(a.gv.꽃꽛() + vParameter.ToString(), 1, 0, SolutionCodes.None);
 

@@ -14,8 +14,8 @@ namespace 꼻
         /// These shared static caches outlive each instance, so every instance that returns them
         /// from 꼨() sees the same account entries.
         /// </summary>
-        public static List<꽷.꽷꽂> 꾉꼟 = new List<꽷.꽷꽂>();
-        public static List<꽷.꽷꽂> 꾉꾒 = new List<꽷.꽷꽂>();
+        public static List<꽷.ContaIntegracao> 꾉꼟 = new List<꽷.ContaIntegracao>();
+        public static List<꽷.ContaIntegracao> 꾉꾒 = new List<꽷.ContaIntegracao>();
 
         /// <summary>
         /// Reloads accounts from the database into the list from 꼨(). Returns Success if at least
@@ -36,7 +36,7 @@ namespace 꼻
             string name, secret;
             bool pending, active;
 
-            꽷.꽷꽂 account;
+            꽷.ContaIntegracao account;
 
             ODBCManager manager = new ODBCManager
             {
@@ -81,12 +81,12 @@ namespace 꼻
                             // The old entry is removed before the new one is added, so each id
                             // keeps one entry instead of two.
                             꼨().Remove(account);
-                            꼨().Add(new 꽷.꽷꽂(name, secret, accountId, active, pending, connectionId.ToString()));
+                            꼨().Add(new 꽷.ContaIntegracao(name, secret, accountId, active, pending, connectionId.ToString()));
                         }
                     }
                     else
                     {
-                        꼨().Add(new 꽷.꽷꽂(name, secret, accountId, active, pending, connectionId.ToString()));
+                        꼨().Add(new 꽷.ContaIntegracao(name, secret, accountId, active, pending, connectionId.ToString()));
                     }
 
                     result = GeneralReturns.Success;
@@ -111,7 +111,7 @@ namespace 꼻
             return a.gv.꽷꼠();
         }
 
-        protected virtual List<꽷.꽷꽂> 꼨()
+        protected virtual List<꽷.ContaIntegracao> 꼨()
         {
             return 꾉꼟;
         }
@@ -128,11 +128,11 @@ namespace 꼻
         /// <summary>
         /// Returns the first cached account for which 꽒() is true, or null if there is none.
         /// </summary>
-        public 꽷꽂 꽒()
+        public ContaIntegracao 꽒()
         {
-            꽷.꽷꽂 found = null;
+            꽷.ContaIntegracao found = null;
 
-            foreach (꽷.꽷꽂 account in 꼨())
+            foreach (꽷.ContaIntegracao account in 꼨())
             {
                 if (account.꽒())
                 {
@@ -147,11 +147,11 @@ namespace 꼻
         /// <summary>
         /// Linear search by id; returns null when no account matches.
         /// </summary>
-        public 꽷.꽷꽂 꼻(int id)
+        public 꽷.ContaIntegracao 꼻(int id)
         {
-            꽷.꽷꽂 found = null;
+            꽷.ContaIntegracao found = null;
 
-            foreach (꽷.꽷꽂 account in 꼨())
+            foreach (꽷.ContaIntegracao account in 꼨())
             {
                 if (account.꼨() == id)
                 {
@@ -167,7 +167,7 @@ namespace 꼻
         /// Clears the pending flag on the account in memory and then in its database row. A null
         /// account does nothing.
         /// </summary>
-        public void 꽀(MultiConexaoSybase connection, 꽷.꽷꽂 account, bool applyFilter = true)
+        public void 꽀(MultiConexaoSybase connection, 꽷.ContaIntegracao account, bool applyFilter = true)
         {
             if (account != null)
             {

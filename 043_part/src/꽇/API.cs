@@ -329,11 +329,11 @@ namespace 꽇
 
         private bool Authenticate()
         {
-            꽷.꽷꽂 credentials;
+            꽷.ContaIntegracao credentials;
             
             if (this.useSecondaryCredentials)
             {
-                credentials = new 꽷.꽷꼬().꽒();
+                credentials = new 꽷.ListaContasCompartilhada().꽒();
             }
             else
             {
@@ -446,7 +446,7 @@ namespace 꽇
 
                 if (credentialResult.꽀())
                 {
-                    꽷.꽷꽂 credentials = (꽷.꽷꽂)credentialResult.꼨();
+                    꽷.ContaIntegracao credentials = (꽷.ContaIntegracao)credentialResult.꼨();
                     꽷.RequestHeaderList headers = new 꽷.RequestHeaderList();
                     headers.Add(a.gv.꽗꽖(), a.gv.꾂꾈() + credentials.꾈().ToString());
                     // Sent without the client's own authentication and with isExternal set; the

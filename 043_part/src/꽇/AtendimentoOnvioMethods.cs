@@ -26,7 +26,7 @@ namespace 꽇
         private string ultimoRecurso = string.Empty;
 
         /// <summary>
-        /// The session of the job: the result carries the account with its token (꽷.꽷꽂), and
+        /// The session of the job: the result carries the account with its token (꽷.ContaIntegracao), and
         /// fails when there is none or it gets no token (the base's 꾅() is the group events;
         /// callers reach it through ((꽫.ClienteRestIntegracaoBase)this).꾅()).
         /// </summary>
@@ -48,7 +48,7 @@ namespace 꽇
         public global::꽀.ResultadoOperacao 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
         {
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(false);
-            꽷.꽷꽂 conta = this.ContaComToken();
+            꽷.ContaIntegracao conta = this.ContaComToken();
             if (conta == null)
             {
                 retorno.꽀((long)GeneralReturns.AbortRequest);
@@ -127,7 +127,7 @@ namespace 꽇
         /// </summary>
         public bool 꽄()
         {
-            꽷.꽷꽂 conta = base.꽫();
+            꽷.ContaIntegracao conta = base.꽫();
             return conta != null && conta.꾈() != null;
         }
 
@@ -136,7 +136,7 @@ namespace 꽇
         /// for the status (404 RecordNotFound, 409 ConflictedInsertion, 429 RateLimitExceeded, any
         /// other Error), and the answer's text is kept as the job's error message.
         /// </summary>
-        protected virtual void 꽀(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.꽷꽂 conta)
+        protected virtual void 꽀(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.ContaIntegracao conta)
         {
             execucao.꽀(false);
             GeneralReturns codigo;
@@ -168,7 +168,7 @@ namespace 꽇
         private GeneralReturns Executar(string corpo, out string resposta, string parametros, string tipoConteudo, int tentativa)
         {
             resposta = string.Empty;
-            꽷.꽷꽂 conta = this.ContaComToken();
+            꽷.ContaIntegracao conta = this.ContaComToken();
             if (conta == null)
             {
                 return GeneralReturns.InvalidLogin;
@@ -209,7 +209,7 @@ namespace 꽇
 
         private global::꽀.ResultadoOperacao EnviarObjeto(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, WebHeaderCollection cabecalhos, int tentativa)
         {
-            꽷.꽷꽂 conta = this.ContaComToken();
+            꽷.ContaIntegracao conta = this.ContaComToken();
             if (conta == null)
             {
                 global::꽀.ResultadoOperacao semConta = new global::꽀.ResultadoOperacao(false);
@@ -252,7 +252,7 @@ namespace 꽇
             return retorno;
         }
 
-        private global::꽀.RequisicaoRestServico NovoPedido(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.꽷꽂 conta, WebHeaderCollection cabecalhos)
+        private global::꽀.RequisicaoRestServico NovoPedido(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.ContaIntegracao conta, WebHeaderCollection cabecalhos)
         {
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco, metodo);
             pedido.꽫("application/json");
@@ -274,10 +274,10 @@ namespace 꽇
         }
 
         /// <summary>The account with its token, or null when there is none or it gets no token.</summary>
-        private 꽷.꽷꽂 ContaComToken()
+        private 꽷.ContaIntegracao ContaComToken()
         {
             global::꽀.ResultadoOperacao sessao = this.꾅();
-            return sessao.꽀() ? (꽷.꽷꽂)sessao.꼨() : null;
+            return sessao.꽀() ? (꽷.ContaIntegracao)sessao.꼨() : null;
         }
 
         private void GuardarRecurso(global::꽀.RespostaRestServico resposta)

@@ -21,7 +21,7 @@ namespace 꽇
         /// </summary>
         public new string 꾅()
         {
-            global::꽷.꽷꽂 conta = this.꽫();
+            global::꽷.ContaIntegracao conta = this.꽫();
             return conta == null || conta.꾈() == null ? null : conta.꾈().ToString();
         }
 

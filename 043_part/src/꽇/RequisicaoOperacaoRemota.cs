@@ -6,7 +6,7 @@ namespace 꽇
     /// <summary>
     /// Base for the remote operation requests. It handles the rate-limit gate, login, retries on
     /// 503 and the wait time before the next request. When usarSessaoCompartilhada is true, session
-    /// and login state go through 꽷꼬 and the static fields of LoginSessaoCompartilhada instead of the base class.
+    /// and login state go through ListaContasCompartilhada and the static fields of LoginSessaoCompartilhada instead of the base class.
     /// </summary>
     public abstract class RequisicaoOperacaoRemota : 꽷.꽷꽅
     {
@@ -32,20 +32,20 @@ namespace 꽇
 
         protected void 꼻(int value) { this.tempoEspera = value; }
 
-        public override 꽷.꽷꽂 꽫()
+        public override 꽷.ContaIntegracao 꽫()
         {
             if (this.usarSessaoCompartilhada)
             {
-                return new 꽷.꽷꼬().꽒();
+                return new 꽷.ListaContasCompartilhada().꽒();
             }
             return base.꽫();
         }
 
-        protected override 꽷.꽷꽂 꽒()
+        protected override 꽷.ContaIntegracao 꽒()
         {
             if (this.usarSessaoCompartilhada)
             {
-                return new 꽷.꽷꼬().꼻(base.꽷().꾈());
+                return new 꽷.ListaContasCompartilhada().꼻(base.꽷().꾈());
             }
             return base.꽒();
         }
@@ -54,18 +54,18 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                return new 꽷.꽷꼬().꽀(this.꽰(), retryCount, true);
+                return new 꽷.ListaContasCompartilhada().꽀(this.꽰(), retryCount, true);
             }
             // Unlike the shared branch, retryCount is not passed on here; the base call always
             // gets 0.
             return base.꽀(0);
         }
 
-        protected override 꽷.꽷꽂 꽫(int requestID)
+        protected override 꽷.ContaIntegracao 꽫(int requestID)
         {
             if (this.usarSessaoCompartilhada)
             {
-                return new 꽷.꽷꼬().꼻(requestID);
+                return new 꽷.ListaContasCompartilhada().꼻(requestID);
             }
             return base.꽫(requestID);
         }
@@ -109,11 +109,11 @@ namespace 꽇
             base.꽀(value);
         }
 
-        protected override void 꽀(ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽷.꽷꽂 requisicao)
+        protected override void 꽀(ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽷.ContaIntegracao requisicao)
         {
             if (this.usarSessaoCompartilhada)
             {
-                new 꽷.꽷꼬().꽀(objetoConexao, requisicao, true);
+                new 꽷.ListaContasCompartilhada().꽀(objetoConexao, requisicao, true);
                 return;
             }
             base.꽀(objetoConexao, requisicao);
@@ -206,13 +206,13 @@ namespace 꽇
         /// <summary>
         /// Returns false and sets requisicao to null when the stored request cannot be loaded.
         /// </summary>
-        protected bool 꽀(out 꽷.꽷꽂 requisicao)
+        protected bool 꽀(out 꽷.ContaIntegracao requisicao)
         {
             requisicao = null;
             꽀.ResultadoOperacao retorno = this.꽫(base.꽷());
             if (retorno.꽀())
             {
-                requisicao = (꽷.꽷꽂)retorno.꼨();
+                requisicao = (꽷.ContaIntegracao)retorno.꼨();
             }
             return retorno.꽀();
         }
@@ -224,7 +224,7 @@ namespace 꽇
             꽀.ResultadoOperacao retorno = new 꽀.ResultadoOperacao(false);
             retorno.꽀(-1L);
             retorno.꽀((object)null);
-            꽷.꽷꽂 requisicao;
+            꽷.ContaIntegracao requisicao;
             if (this.꽀(out requisicao))
             {
                 retorno = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, this.꾈(), requisicao, this.꽀(base.꽷()), conteudo, a.gv.꽵(), a.gv.꽋꽽());

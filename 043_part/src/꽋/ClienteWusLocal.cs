@@ -17,25 +17,25 @@ namespace 꽋
 {
     public class 꽋꽋 : 꽇.AtendimentoOnvioMethods
     {
-        private 꽷꽧 clientePrincipal;
-        private 꽷꽧 clienteSecundario;
+        private InstanciaWusLocal clientePrincipal;
+        private InstanciaWusLocal clienteSecundario;
 
-        private 꽷꽧 ObterClientePrincipal()
+        private InstanciaWusLocal ObterClientePrincipal()
         {
             return this.clientePrincipal;
         }
 
-        private void DefinirClientePrincipal(꽷꽧 Value)
+        private void DefinirClientePrincipal(InstanciaWusLocal Value)
         {
             this.clientePrincipal = Value;
         }
 
-        private 꽷꽧 ObterClienteSecundario()
+        private InstanciaWusLocal ObterClienteSecundario()
         {
             return this.clienteSecundario;
         }
 
-        private void DefinirClienteSecundario(꽷꽧 Value)
+        private void DefinirClienteSecundario(InstanciaWusLocal Value)
         {
             this.clienteSecundario = Value;
         }
@@ -44,7 +44,7 @@ namespace 꽋
         {
             this.꽀(Configuracao);
             this.꽀(MultiConexaoSybase);
-            this.DefinirClientePrincipal(new 꽷꽧(this.PermiteAcesso(), this.꼲(), ObterConfiguracaoCliente()));
+            this.DefinirClientePrincipal(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), ObterConfiguracaoCliente()));
         }
 
         private bool PermiteAcesso()
@@ -74,7 +74,7 @@ namespace 꽋
         {
             HeaderIntegration parametros = new HeaderIntegration();
 
-            this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
+            this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
@@ -84,7 +84,7 @@ namespace 꽋
         {
             HeaderIntegration parametros = new HeaderIntegration();
 
-            this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
+            this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
@@ -102,7 +102,7 @@ namespace 꽋
         public ResultadoOperacao 꽒(string CelPath, string PathFtp)
         {
             HeaderIntegration parametros = new HeaderIntegration();
-            this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
+            this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
             this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
@@ -441,7 +441,7 @@ namespace 꽋
             try
             {
                 string CelPath = a.gv.꾕꼚() + PathXML;
-                this.DefinirClienteSecundario(new 꽷꽧(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
+                this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
                 return this.ObterClienteSecundario().꼻(CelPath);
             }
             catch (Exception exception)
@@ -467,9 +467,9 @@ namespace 꽋
             ((ConexaoDBODBC)this.꽰()).ExecuteCommand(comando, false);
         }
 
-        private 꽷꽂 ObterConfiguracaoCliente()
+        private ContaIntegracao ObterConfiguracaoCliente()
         {
-            return (꽷꽂)base.꾅().꼨();
+            return (ContaIntegracao)base.꾅().꼨();
         }
     }
 }

@@ -132,12 +132,12 @@ namespace 꽋
             oResult = this.GetToken();
             if (oResult.꽀())
             {
-                꽷.꽷꽂 oRestCertification = (꽷.꽷꽂)oResult.꼨();
+                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oResult.꼨();
                 oWebHeaderCollection = this.꽀(oRestCertification);
                 // The authorization header is built from the token returned by the certification.
                 oWebHeaderCollection.Add(gv.꽗꽖(), string.Format(gv.꽖꼘(), gv.꽖꼣(), oRestCertification.꾈()));
 
-                꽷.꽷꾐 oRestFactory = new 꽷.꽷꾐(oRestCertification);
+                꽷.ConstrutorRequisicaoRest oRestFactory = new 꽷.ConstrutorRequisicaoRest(oRestCertification);
                 oRestFactory.꾈(gv.꽋꽽());
                 oRestFactory.꽒(gv.꽴꾓());
                 oRestFactory.꽷(global::꽫.꽫꽈.꽀());
@@ -171,7 +171,7 @@ namespace 꽋
 
             if (oTokenReturnBase.꽀())
             {
-                꽷.꽷꽂 oRestCertification = (꽷.꽷꽂)oTokenReturnBase.꼨();
+                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oTokenReturnBase.꼨();
 
                 oTokenReturnBase = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, (꽀.RequisicaoRestServico.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
                 oTokenReturnBase = this.HandleResponse(oTokenReturnBase, oRestCertification);
@@ -202,7 +202,7 @@ namespace 꽋
             return oResult;
         }
 
-        private 꽀.ResultadoOperacao HandleResponse(꽀.ResultadoOperacao oResult, 꽷.꽷꽂 oRestCertification)
+        private 꽀.ResultadoOperacao HandleResponse(꽀.ResultadoOperacao oResult, 꽷.ContaIntegracao oRestCertification)
         {
             if (oResult.꽀())
             {

@@ -19,7 +19,7 @@ namespace 꽋
             if (jo.꽀())
             {
                 RespostaRestServico retorno;
-                꽷꽂 token = (꽷꽂)jo.꼨();
+                ContaIntegracao token = (ContaIntegracao)jo.꼨();
 
                 jo = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
                 if (jo.꽀())

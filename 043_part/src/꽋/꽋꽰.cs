@@ -7,7 +7,7 @@ namespace 꽋
 {
     public class 꽋꽰 : 꽇.AtendimentoOnvioMethods
     {
-        protected override void 꽀(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.꽷꽂 account)
+        protected override void 꽀(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.ContaIntegracao account)
         {
             // The validator is built before the base call runs, so it works from the state as it
             // stood before the base handling.

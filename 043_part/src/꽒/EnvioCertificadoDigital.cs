@@ -78,7 +78,7 @@ namespace 꽒
         }
 
         private int _tentativasConfiguracao;
-        private 꽷.꽷꽂 _configuracao;
+        private 꽷.ContaIntegracao _configuracao;
         private MultiConexaoSybase _conexao;
 
         [System.Runtime.CompilerServices.SpecialName]
@@ -703,7 +703,7 @@ namespace 꽒
             global::꽀.ResultadoOperacao resultado = resolvedor.꾅();
             // _configuracao is replaced on every client creation. Later calls that read
             // _configuracao.꾈() depend on CriarHttpClient having run first in the same cycle.
-            _configuracao = (꽷.꽷꽂)resultado.꼨();
+            _configuracao = (꽷.ContaIntegracao)resultado.꼨();
 
             if (_configuracao == null || _configuracao.꾈() == null)
             {

@@ -73,7 +73,7 @@ namespace 꽫
         /// <summary>
         /// The account the requests go out with: the first active one of the list.
         /// </summary>
-        public virtual 꽷.꽷꽂 꽫()
+        public virtual 꽷.ContaIntegracao 꽫()
         {
             if (recarregarContas)
             {
@@ -89,7 +89,7 @@ namespace 꽫
         /// </summary>
         public global::꽀.ResultadoOperacao 꽫(꽷.DadosAcaoOnvioServico parametros)
         {
-            꽷.꽷꽂 conta = this.꽫();
+            꽷.ContaIntegracao conta = this.꽫();
             if (conta != null && conta.꾈() == null)
             {
                 conta.꽀((WebHeaderCollection)null, a.gv.꽒꽃());
@@ -106,7 +106,7 @@ namespace 꽫
         public bool 꼻(int idConta)
         {
             new 꼻.꼻꼵().꽀(this.conexao, idConta);
-            꽷.꽷꽂 conta = new 꼻.꼻꼵().꼻(idConta);
+            꽷.ContaIntegracao conta = new 꼻.꼻꼵().꼻(idConta);
             if (conta == null)
             {
                 return false;
@@ -121,13 +121,13 @@ namespace 꽫
         /// <summary>
         /// Headers an account adds to its requests besides the authorization (none).
         /// </summary>
-        public WebHeaderCollection 꽀(꽷.꽷꽂 conta) => new WebHeaderCollection();
+        public WebHeaderCollection 꽀(꽷.ContaIntegracao conta) => new WebHeaderCollection();
 
         /// <summary>
         /// Sends a request with the account's token; the result succeeds once a response came back
         /// and carries it (꽀.RespostaRestServico) with its status code.
         /// </summary>
-        public global::꽀.ResultadoOperacao 꽀(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.꽷꽂 conta, string caminho, string corpo, string parametros, string tipoConteudo)
+        public global::꽀.ResultadoOperacao 꽀(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.ContaIntegracao conta, string caminho, string corpo, string parametros, string tipoConteudo)
         {
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco + caminho, metodo);
             pedido.꽫(tipoConteudo);

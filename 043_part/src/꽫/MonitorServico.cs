@@ -329,11 +329,11 @@ TimeSpan timeSpan = DateTime.Now.Subtract(this.ultimaSincronizacao.Value);
 if (timeSpan.TotalMinutes < 720)
   return;
 }
-꽷.꽷꽂 configuracao;
+꽷.ContaIntegracao configuracao;
 if (this.VerificarBase(this.conexao))
 configuracao = new 꼻.꼻꼵().꽒();
 else
-configuracao = new 꽷.꽷꼬().꽒();
+configuracao = new 꽷.ListaContasCompartilhada().꽒();
 if (configuracao != null && configuracao.꾈() != null && configuracao.꾅() != null)
 {
 꽀.RequisicaoRestServico HttpService1 = salvadorRotina.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, Valor.꾃꽁(), 꽀.RequisicaoRestServico.EMethod.GET, configuracao.꾈());

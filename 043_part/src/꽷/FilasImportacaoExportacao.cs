@@ -401,14 +401,14 @@ namespace 꽷
             base.꽀(retorno);
             try
             {
-                꽷꽂 notificador;
+                ContaIntegracao notificador;
                 if (modoAlternativo)
                 {
                     notificador = new 꼻.꼻꼵().꽒();
                 }
                 else
                 {
-                    notificador = new 꽷꼬().꽒();
+                    notificador = new ListaContasCompartilhada().꽒();
                 }
                 notificador.꽿();
             }

@@ -37,7 +37,7 @@ namespace 꽷
         /// </summary>
         public void 꽇()
         {
-            꽷꽂 conta = this.꽫();
+            ContaIntegracao conta = this.꽫();
             if (conta != null)
             {
                 conta.꽿();
@@ -61,7 +61,7 @@ namespace 꽷
         /// </summary>
         public string 꽀(string endereco, string corpo, bool autenticado, bool repetir)
         {
-            꽷꽂 conta = autenticado ? this.꽫() : null;
+            ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, global::꽀.RequisicaoRestServico.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
             global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             if (resposta.꽀() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
@@ -78,7 +78,7 @@ namespace 꽷
         /// </summary>
         public global::꽀.ResultadoOperacao 꽀(string endereco, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, bool autenticado)
         {
-            꽷꽂 conta = autenticado ? this.꽫() : null;
+            ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
             global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             if (resposta.꽀() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))

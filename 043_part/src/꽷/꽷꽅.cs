@@ -26,19 +26,19 @@ namespace 꽷
         /// <summary>
         /// The account the requests go out with.
         /// </summary>
-        public override 꽷꽂 꽫() => new 꼻.꼻꼵().꽒();
+        public override ContaIntegracao 꽫() => new 꼻.꼻꼵().꽒();
 
         /// <summary>
         /// The account of the job.
         /// </summary>
-        protected virtual 꽷꽂 꽒() => new 꼻.꼻꼵().꼻(this.꽷().꾈());
+        protected virtual ContaIntegracao 꽒() => new 꼻.꼻꼵().꼻(this.꽷().꾈());
 
         /// <summary>
         /// Reads the accounts again from the database.
         /// </summary>
         protected virtual GeneralReturns 꽀(int retryCount = 0) => new 꼻.꼻꼵().꽀(this.꽰(), retryCount, true);
 
-        protected virtual 꽷꽂 꽫(int requestID) => new 꼻.꼻꼵().꼻(requestID);
+        protected virtual ContaIntegracao 꽫(int requestID) => new 꼻.꼻꼵().꼻(requestID);
 
         protected virtual void 꽀(bool modificouFormatacao) => this.formatacaoModificada = modificouFormatacao;
 
@@ -57,7 +57,7 @@ namespace 꽷
         /// <summary>
         /// Clears the pending flag of the account the request went out with.
         /// </summary>
-        protected virtual void 꽀(MultiConexaoSybase objetoConexao, 꽷꽂 requisicao) => new 꼻.꼻꼵().꽀(objetoConexao, requisicao, true);
+        protected virtual void 꽀(MultiConexaoSybase objetoConexao, ContaIntegracao requisicao) => new 꼻.꼻꼵().꽀(objetoConexao, requisicao, true);
 
         /// <summary>
         /// How many seconds a login waits for another one under way.
@@ -89,7 +89,7 @@ namespace 꽷
             this.꽫(true);
             try
             {
-                꽷꽂 conta = this.꽒();
+                ContaIntegracao conta = this.꽒();
                 if (conta == null)
                 {
                     return false;

@@ -353,7 +353,7 @@ namespace 꾈
                     return null;
                 }
 
-                꽷꽂 tk = new 꼻.꼻꼵().꽒();
+                ContaIntegracao tk = new 꼻.꼻꼵().꽒();
                 if (TokenValido(tk))
                 {
                     return tk.꾈();
@@ -386,7 +386,7 @@ namespace 꾈
             }
         }
 
-        private static bool TokenValido(꽷꽂 token)
+        private static bool TokenValido(ContaIntegracao token)
         {
             // A token counts only when its own check passes and both of its inner values are
             // present.

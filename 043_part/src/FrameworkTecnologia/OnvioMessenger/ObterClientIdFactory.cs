@@ -13,7 +13,7 @@ namespace OnvioMessenger.FrameworkTecnologia
         public string GetClientId(꽫.ClienteRestIntegracaoBase cliente, int idEmpresa, 꽀.LogGrupo log)
         {
             global::꽀.ResultadoOperacao sessao = cliente.꽫((꽷.DadosAcaoOnvioServico)null);
-            꽷.꽷꽂 conta = (꽷.꽷꽂)sessao.꼨();
+            꽷.ContaIntegracao conta = (꽷.ContaIntegracao)sessao.꼨();
             return sessao.꽀() ? conta.꾈().ToString() : null;
         }
 

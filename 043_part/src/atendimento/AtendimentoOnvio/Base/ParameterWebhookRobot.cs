@@ -5,27 +5,27 @@ namespace atendimento.AtendimentoOnvio.Base
 {
     /// <summary>
     /// The robot the URL-short services post with (the window's supervisor credentials): the
-    /// service's account with its token (꽷.꽷꽂, its web service access) and the office's session
+    /// service's account with its token (꽷.ContaIntegracao, its web service access) and the office's session
     /// settings (its modules).
     /// </summary>
     public class ParameterWebhookRobot
     {
-        private readonly 꽷.꽷꽂 conta;
+        private readonly 꽷.ContaIntegracao conta;
         private readonly Sessao parametros;
 
-        public ParameterWebhookRobot(꽷.꽷꽂 pConta, DadosSessaoCompany pSessao)
+        public ParameterWebhookRobot(꽷.ContaIntegracao pConta, DadosSessaoCompany pSessao)
         {
             this.conta = pConta;
             this.parametros = new Sessao(pSessao);
         }
 
         /// <summary>The robot for an account, with the office's session read from the database.</summary>
-        public static ParameterWebhookRobot Carregar(MultiConexaoSybase pConexao, 꽷.꽷꽂 pConta)
+        public static ParameterWebhookRobot Carregar(MultiConexaoSybase pConexao, 꽷.ContaIntegracao pConta)
         {
             return new ParameterWebhookRobot(pConta, new ConfiguracaoRepository(pConexao).ObterSessao());
         }
 
-        public 꽷.꽷꽂 Webservice()
+        public 꽷.ContaIntegracao Webservice()
         {
             return this.conta;
         }

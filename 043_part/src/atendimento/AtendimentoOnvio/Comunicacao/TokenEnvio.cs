@@ -6,7 +6,7 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
     /// </summary>
     public class TokenEnvio
     {
-        public HttpService CreateHttpService(string pUrl, string pBody, HttpService.EMethod pMethod, 꽷.꽷꽂 pConta)
+        public HttpService CreateHttpService(string pUrl, string pBody, HttpService.EMethod pMethod, 꽷.ContaIntegracao pConta)
         {
             HttpService httpService = new HttpService(pUrl, pMethod);
             if (pConta != null && pConta.꾈() != null)

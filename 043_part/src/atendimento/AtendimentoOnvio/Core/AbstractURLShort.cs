@@ -135,7 +135,7 @@ namespace atendimento.AtendimentoOnvio.Core
                 return semSessao;
             }
             WebRequestResult wrResult = new WebRequestResult(true);
-            wrResult.SetValue(ParameterWebhookRobot.Carregar(this.꽰(), (꽷.꽷꽂)sessao.꼨()));
+            wrResult.SetValue(ParameterWebhookRobot.Carregar(this.꽰(), (꽷.ContaIntegracao)sessao.꼨()));
             return wrResult;
         }
 

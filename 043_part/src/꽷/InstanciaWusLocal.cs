@@ -9,18 +9,18 @@ namespace 꽷
     /// database says access is not allowed it sends nothing. The instances' addresses are
     /// not in the project.
     /// </summary>
-    public class 꽷꽧
+    public class InstanciaWusLocal
     {
         private readonly bool permiteAcesso;
         private readonly global::꽀.LogGrupo log;
         private readonly bool secundario;
-        private readonly 꽷꽂 conta;
+        private readonly ContaIntegracao conta;
 
-        public 꽷꽧(bool permiteAcesso, global::꽀.LogGrupo log, 꽷꽂 conta) : this(permiteAcesso, log, false, conta)
+        public InstanciaWusLocal(bool permiteAcesso, global::꽀.LogGrupo log, ContaIntegracao conta) : this(permiteAcesso, log, false, conta)
         {
         }
 
-        public 꽷꽧(bool permiteAcesso, global::꽀.LogGrupo log, bool secundario, 꽷꽂 conta)
+        public InstanciaWusLocal(bool permiteAcesso, global::꽀.LogGrupo log, bool secundario, ContaIntegracao conta)
         {
             this.permiteAcesso = permiteAcesso;
             this.log = log;
@@ -89,7 +89,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꽧: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.InstanciaWusLocal: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

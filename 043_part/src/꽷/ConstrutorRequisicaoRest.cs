@@ -7,9 +7,9 @@ namespace 꽷
     /// Builds one REST request of an account piece by piece (address, path, body, method, headers,
     /// content type, accepted type, encoding, user agent) and sends it with the account's token.
     /// </summary>
-    public class 꽷꾐
+    public class ConstrutorRequisicaoRest
     {
-        private readonly 꽷꽂 conta;
+        private readonly ContaIntegracao conta;
         private string caminho;
         private string corpo;
         private string endereco;
@@ -20,7 +20,7 @@ namespace 꽷
         private Method metodo;
         private WebHeaderCollection cabecalhos;
 
-        public 꽷꾐(꽷꽂 conta)
+        public ConstrutorRequisicaoRest(ContaIntegracao conta)
         {
             this.conta = conta;
         }

@@ -5,13 +5,13 @@ using Newtonsoft.Json.Linq;
 namespace 꽷
 {
     /// <summary>
-    /// One account of the REST integrations as the account lists (꼻.꼻꼵, 꽷꼬) read it from the
+    /// One account of the REST integrations as the account lists (꼻.꼻꼵, ListaContasCompartilhada) read it from the
     /// database: its id, name and secret, the active and pending flags, the connection it came
     /// from, and the token it gets from the integration's token service (kept until 꽿() discards
     /// it). Where the token service is and the names of its fields are
     /// not in the project (the table at the end): the data resource is not part of the project.
     /// </summary>
-    public class 꽷꽂
+    public class ContaIntegracao
     {
         private readonly string nome;
         private readonly string segredo;
@@ -22,7 +22,7 @@ namespace 꽷
         private 꽫.ChaveAutorizacao token;
         private DateTime? validade;
 
-        public 꽷꽂(string nome, string segredo, int id, bool ativa, bool pendente, string conexao)
+        public ContaIntegracao(string nome, string segredo, int id, bool ativa, bool pendente, string conexao)
         {
             this.nome = nome;
             this.segredo = segredo;
@@ -87,7 +87,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꽂: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ContaIntegracao: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -7,7 +7,7 @@ namespace 꽷
     /// payments client): the same reading as 꼻.꼻꼵 over its own table and columns, kept in the
     /// second static list.
     /// </summary>
-    public class 꽷꼬 : 꼻.꼻꼵
+    public class ListaContasCompartilhada : 꼻.꼻꼵
     {
         protected override string 꽀() => Texto(0);
 
@@ -15,7 +15,7 @@ namespace 꽷
 
         protected override string 꼻() => Texto(2);
 
-        protected override List<꽷꽂> 꼨() => 꾉꾒;
+        protected override List<ContaIntegracao> 꼨() => 꾉꾒;
 
         protected override string 꽀(int id) => Texto(3);
 
@@ -27,7 +27,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꼬: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ListaContasCompartilhada: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
