@@ -1,7 +1,7 @@
 namespace 꼻
 {
     /// <summary>
-    /// Written from its caller (꽷꽺.cs): the answer of a document upload to the platform
+    /// Written from its caller (PublicarDocumentosServico.cs): the answer of a document upload to the platform
     /// (the object the upload call returns), holding the stored document: its path relative to
     /// the platform's base address, its content id and its folder id. The JSON names of the
     /// answer are not known, so the properties keep the callers' names.

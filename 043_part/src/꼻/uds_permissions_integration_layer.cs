@@ -617,7 +617,7 @@ namespace 꼻
         /// </summary>
         private bool UpdateModuleSettings()
         {
-            꽷.꽷꽺 settings = new 꽷.꽷꽺(null, this.logger, null, this.connection, 0);
+            꽷.PublicarDocumentosServico settings = new 꽷.PublicarDocumentosServico(null, this.logger, null, this.connection, 0);
             // Each term uses | rather than ||, so every setting is compared and written even after
             // an earlier one reports a change. Starting from false lets all four terms line up the
             // same way.

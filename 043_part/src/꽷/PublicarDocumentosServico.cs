@@ -21,7 +21,7 @@ namespace 꽷
     /// the inbox rules, and 꼻 for the steps after upload. Several members rely on fields that 꽫
     /// sets, so 꽫 must run first for each row.
     /// </summary>
-    public class 꽷꽺 : 꼻.꼻꼺
+    public class PublicarDocumentosServico : 꼻.꼻꼺
     {
         private readonly 꽇.AtendimentoOnvioMethods dranenexApi;
         private readonly 꽀.LogGrupo logger;
@@ -63,7 +63,7 @@ namespace 꽷
         /// </summary>
         private List<string> ObterDadosStorage(string data)
         {
-            var dataUtil = JsonConvert.DeserializeObject<꽷꾎<꾈.꾈꽄>>(data);
+            var dataUtil = JsonConvert.DeserializeObject<EnvelopePublicacao<꾈.DadosChatbotPublicacao>>(data);
 
             var sbCommand = new StringBuilder();
             sbCommand.Length = 0;
@@ -326,11 +326,11 @@ namespace 꽷
                 var id = oRow[@"NU_ID"].ToString();
                 if (!string.IsNullOrEmpty(id))
                 {
-                    switch (JsonConvert.DeserializeObject<꽷꾎<object>>(id).꽄꼮)
+                    switch (JsonConvert.DeserializeObject<EnvelopePublicacao<object>>(id).꽄꼮)
                     {
                         case TipoContrato.DranenexProcessos:
                         {
-                            var generalData = JsonConvert.DeserializeObject<꽷꾎<꼻.꼻꽡>>(id);
+                            var generalData = JsonConvert.DeserializeObject<EnvelopePublicacao<꼻.꼻꽡>>(id);
                             var pgUri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
                             pgUri = new Uri(pgUri, uploadedDocument.꼣꽡.꼣꽯);
                             // The payload is stored with the new document URL so the later upload
@@ -391,7 +391,7 @@ namespace 꽷
                         }
                         case TipoContrato.Chatbot:
                         {
-                            var chatbotData = JsonConvert.DeserializeObject<꽷꾎<꾈.꾈꽄>>(id);
+                            var chatbotData = JsonConvert.DeserializeObject<EnvelopePublicacao<꾈.DadosChatbotPublicacao>>(id);
                             var chatUri = new Uri(global::꽫.GarveLiaApi.UrlBlueMoonApp);
                             var session = dranenexApi.꽫();
                             chatUri = new Uri(chatUri, uploadedDocument.꼣꽡.꼣꽯);

@@ -3,11 +3,11 @@ using OnvioMessengerCommons.Enums;
 namespace 꾈
 {
     /// <summary>
-    /// Written from its caller (꽷꽺.cs): the chatbot data of a publication envelope (꽷꾎): the
+    /// Written from its caller (PublicarDocumentosServico.cs): the chatbot data of a publication envelope (EnvelopePublicacao): the
     /// storage row's id, the content key the answer is written under and the chatbot action's
     /// type. The JSON names are not known, so the properties keep the callers' names.
     /// </summary>
-    public class 꾈꽄
+    public class DadosChatbotPublicacao
     {
         public long 꽸꾋 { get; set; }
 
