@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using ListaItens = System.Collections.Generic.List<꽷.꽷꽷>;
+using ListaItens = System.Collections.Generic.List<꽷.ItemEventoCte>;
 
 namespace 꽇
 {
@@ -158,7 +158,7 @@ namespace 꽇
                 MissingMemberHandling = MissingMemberHandling.Ignore
             };
 
-            꽷.꽷꽇 evento = JsonConvert.DeserializeObject<꽷.꽷꽇>(conteudo, configuracoes);
+            꽷.EventoCte evento = JsonConvert.DeserializeObject<꽷.EventoCte>(conteudo, configuracoes);
             documento = a.gv.꽵();
             // An unknown event company yields a code of 0, and the record is skipped.
             Int64 codigoEmpresa = this.ObterCodigoEmpresa(evento);
@@ -192,7 +192,7 @@ namespace 꽇
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
-                        꽷.꽷꽷 item = new 꽷.꽷꽷();
+                        꽷.ItemEventoCte item = new 꽷.ItemEventoCte();
                         item.꽀(linha[a.gv.꼪()].ToString());
                         item.꽫(linha[a.gv.꽏꾊()].ToString());
                         item.꼻(linha[a.gv.꽟꼬()].ToString());
@@ -211,7 +211,7 @@ namespace 꽇
             documento = a.gv.꽵();
             return false;
         }
-        private Int64 ObterCodigoDocumento(꽷.꽷꽇 evento, Int64 codigoEmpresa)
+        private Int64 ObterCodigoDocumento(꽷.EventoCte evento, Int64 codigoEmpresa)
         {
             Int64 codigo = 0;
 
@@ -237,7 +237,7 @@ namespace 꽇
 
             return codigo;
         }
-        private Int64 ObterCodigoEmpresa(꽷.꽷꽇 evento)
+        private Int64 ObterCodigoEmpresa(꽷.EventoCte evento)
         {
             Int64 codigo = 0;
 

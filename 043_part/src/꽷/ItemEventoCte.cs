@@ -9,7 +9,7 @@ namespace 꽷
     /// a row (꽀..꽷, in that order) and sent in the event's JSON. Their JSON names are not known:
     /// they are not in the project, so setting one fails there.
     /// </summary>
-    public class 꽷꽷
+    public class ItemEventoCte
     {
         [JsonExtensionData]
         public IDictionary<string, JToken> Campos { get; set; } = new Dictionary<string, JToken>();
@@ -34,7 +34,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꽷: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ItemEventoCte: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }

@@ -8,11 +8,11 @@ namespace 꽷
     /// and the items the caller adds before sending it on (꽾꾅). The JSON names are not known, so
     /// the properties keep the caller's names.
     /// </summary>
-    public class 꽷꽇
+    public class EventoCte
     {
-        public 꽷꽇.Identificacao 꽾꽰 { get; set; }
+        public EventoCte.Identificacao 꽾꽰 { get; set; }
 
-        public List<꽷꽷> 꽾꾅 { get; set; }
+        public List<ItemEventoCte> 꽾꾅 { get; set; }
 
         /// <summary>The identification of a CTe event.</summary>
         public class Identificacao
