@@ -3,11 +3,11 @@ namespace 꽀
     /// <summary>The processor of the eSocial dismissal decisions, over their repository.</summary>
     public class 꾄
     {
-        public 꾄(global::꽷.꽷꼧 repositorio)
+        public 꾄(global::꽷.RepositorioDesligamentoEsocial repositorio)
         {
             this.Repositorio = repositorio;
         }
 
-        internal global::꽷.꽷꼧 Repositorio { get; private set; }
+        internal global::꽷.RepositorioDesligamentoEsocial Repositorio { get; private set; }
     }
 }

@@ -8,7 +8,7 @@ namespace 꽇 {
 	using global::atendimento.Enums;
 
 
-	public class GrupoExecucaoFilaEnvio : 꽷.꽷꼽 {
+	public class GrupoExecucaoFilaEnvio : 꽷.ThreadEnvioFilaTransferencia {
 
 		/// <summary>
 		/// This is the core function that processes all the data in the send table

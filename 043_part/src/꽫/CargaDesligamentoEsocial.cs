@@ -57,7 +57,7 @@ namespace 꽫
                 return;
             }
 
-            global::꽀.꾄 processador = new global::꽀.꾄(new global::꽷.꽷꼧(conexao));
+            global::꽀.꾄 processador = new global::꽀.꾄(new global::꽷.RepositorioDesligamentoEsocial(conexao));
             // The false flag is passed unchanged; its meaning lies in the called code.
             global::꽀.꾀.꽀(conexao, processador, decisoes, controle, false);
 

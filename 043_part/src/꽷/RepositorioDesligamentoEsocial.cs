@@ -7,11 +7,11 @@ namespace 꽷
     /// eSocial dismissal decisions, over the run's connection (꽀()). No other member of it is
     /// called in the checkout.
     /// </summary>
-    public class 꽷꼧
+    public class RepositorioDesligamentoEsocial
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꽷꼧(MultiConexaoSybase conexao)
+        public RepositorioDesligamentoEsocial(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }

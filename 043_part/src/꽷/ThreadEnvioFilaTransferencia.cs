@@ -17,7 +17,7 @@ namespace 꽷
     /// (꽫(model)). The queue's column names are not known: they are
     /// not in the project, so reading a row fails there.
     /// </summary>
-    public abstract class 꽷꼽 : global::꽫.ThreadAcaoBase
+    public abstract class ThreadEnvioFilaTransferencia : global::꽫.ThreadAcaoBase
     {
         /// <summary>The core asked for a pause of 꾑꽆 minutes before the next pass.</summary>
         protected bool 꾑꼦;
@@ -104,7 +104,7 @@ namespace 꽷
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꽷.꽷꼽: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꽷.ThreadEnvioFilaTransferencia: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
