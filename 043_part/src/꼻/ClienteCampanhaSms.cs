@@ -58,15 +58,15 @@ namespace 꼻
             }
         }
 
-        public void 꽀(List<꾈.꾈꼝> controles) => this.Enviar(Texto(4), controles);
+        public void 꽀(List<꾈.ControleCampanhaSms> controles) => this.Enviar(Texto(4), controles);
 
-        public void 꽀(List<꾈.꾈꽹> usuarios) => this.Enviar(Texto(5), usuarios);
+        public void 꽀(List<꾈.UsuarioCampanhaSms> usuarios) => this.Enviar(Texto(5), usuarios);
 
-        public void 꽀(List<꾈.꾈꽕> configuracoes) => this.Enviar(Texto(6), configuracoes);
+        public void 꽀(List<꾈.ConfiguracaoCampanhaSms> configuracoes) => this.Enviar(Texto(6), configuracoes);
 
-        public void 꽀(List<꾈.꾈꽤> agendamentos) => this.Enviar(Texto(7), agendamentos);
+        public void 꽀(List<꾈.AgendamentoCampanhaSms> agendamentos) => this.Enviar(Texto(7), agendamentos);
 
-        public void 꽀(List<꾈.꾈꽢> empresas) => this.Enviar(Texto(8), empresas);
+        public void 꽀(List<꾈.EmpresaCampanhaSms> empresas) => this.Enviar(Texto(8), empresas);
 
         private void Enviar<T>(string caminho, List<T> itens)
         {

@@ -170,33 +170,33 @@ namespace 꽫
 
         private void EnviarDadosControles()
         {
-            List<꾈.꾈꼝> controles = this.ObterControles();
+            List<꾈.ControleCampanhaSms> controles = this.ObterControles();
             this.envio.꽀(controles);
         }
         private void EnviarDadosUsuarios()
         {
-            List<꾈.꾈꽹> usuarios = this.ObterUsuarios();
+            List<꾈.UsuarioCampanhaSms> usuarios = this.ObterUsuarios();
             this.envio.꽀(usuarios);
         }
         private void EnviarDadosConfiguracoes()
         {
-            List<꾈.꾈꽕> configuracoes = this.ObterConfiguracoes();
+            List<꾈.ConfiguracaoCampanhaSms> configuracoes = this.ObterConfiguracoes();
             this.envio.꽀(configuracoes);
         }
         private void EnviarDadosAgendamentos()
         {
-            List<꾈.꾈꽤> agendamentos = this.ObterAgendamentos();
+            List<꾈.AgendamentoCampanhaSms> agendamentos = this.ObterAgendamentos();
             this.envio.꽀(agendamentos);
         }
         private void EnviarDadosEmpresas()
         {
-            List<꾈.꾈꽢> empresas = this.ObterEmpresas();
+            List<꾈.EmpresaCampanhaSms> empresas = this.ObterEmpresas();
             this.envio.꽀(empresas);
         }
 
-        private List<꾈.꾈꼝> ObterControles()
+        private List<꾈.ControleCampanhaSms> ObterControles()
         {
-            List<꾈.꾈꼝> lista = new List<꾈.꾈꼝>();
+            List<꾈.ControleCampanhaSms> lista = new List<꾈.ControleCampanhaSms>();
 
             // One query lists the items, then two more queries run per item, so the number of
             // database round trips grows with the row count.
@@ -208,7 +208,7 @@ namespace 꽫
             {
                 codigo = Convert.ToInt32(DataRow[atendimento.gv.꾃꽱()]);
 
-                꾈.꾈꼝 item = new 꾈.꾈꼝();
+                꾈.ControleCampanhaSms item = new 꾈.ControleCampanhaSms();
 
                 item.꼚꽘 = new 꾈.꾈꽶();
 
@@ -249,9 +249,9 @@ namespace 꽫
 
             return lista;
         }
-        private List<꾈.꾈꽹> ObterUsuarios()
+        private List<꾈.UsuarioCampanhaSms> ObterUsuarios()
         {
-            List<꾈.꾈꽹> lista = new List<꾈.꾈꽹>();
+            List<꾈.UsuarioCampanhaSms> lista = new List<꾈.UsuarioCampanhaSms>();
 
             // Up to seven extra queries run for every row here.
             DataTable tabela = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽫());
@@ -260,7 +260,7 @@ namespace 꽫
 
             foreach (DataRow DataRow in tabela.Rows)
             {
-                꾈.꾈꽹 item = new 꾈.꾈꽹();
+                꾈.UsuarioCampanhaSms item = new 꾈.UsuarioCampanhaSms();
 
                 item.꼚꾑 = new 꾈.꾈꽜();
 
@@ -332,13 +332,13 @@ namespace 꽫
 
             return lista;
         }
-        private List<꾈.꾈꽤> ObterAgendamentos()
+        private List<꾈.AgendamentoCampanhaSms> ObterAgendamentos()
         {
-            List<꾈.꾈꽤> lista = new List<꾈.꾈꽤>();
+            List<꾈.AgendamentoCampanhaSms> lista = new List<꾈.AgendamentoCampanhaSms>();
 
             foreach (DataRow DataRow in global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꽒()).Rows)
             {
-                꾈.꾈꽤 item = new 꾈.꾈꽤();
+                꾈.AgendamentoCampanhaSms item = new 꾈.AgendamentoCampanhaSms();
 
                 item.꽸꾖 = new 꾈.꾈꾂();
 
@@ -370,10 +370,10 @@ namespace 꽫
 
             return lista;
         }
-        private List<꾈.꾈꽢> ObterEmpresas()
+        private List<꾈.EmpresaCampanhaSms> ObterEmpresas()
         {
             DataTable tabela = global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼨());
-            List<꾈.꾈꽢> lista = new List<꾈.꾈꽢>();
+            List<꾈.EmpresaCampanhaSms> lista = new List<꾈.EmpresaCampanhaSms>();
             DataTable tabelaListaA, tabelaListaB, tabelaListaC, tabelaResumo, tabelaDados, tabelaCodigos, tabelaListaD, tabelaListaE;
             String codigo;
 
@@ -383,7 +383,7 @@ namespace 꽫
                 // unlike the integer codes in the other groups.
                 codigo = DataRow[atendimento.gv.꽷()].ToString();
 
-                꾈.꾈꽢 item = new 꾈.꾈꽢();
+                꾈.EmpresaCampanhaSms item = new 꾈.EmpresaCampanhaSms();
 
                 item.꽸꽈 = global::꽀.DadosSessaoServico.꽒꼩;
                 item.꽸꾓 = codigo;
@@ -443,15 +443,15 @@ namespace 꽫
 
             return lista;
         }
-        private List<꾈.꾈꽕> ObterConfiguracoes()
+        private List<꾈.ConfiguracaoCampanhaSms> ObterConfiguracoes()
         {
-            List<꾈.꾈꽕> lista = new List<꾈.꾈꽕>();
+            List<꾈.ConfiguracaoCampanhaSms> lista = new List<꾈.ConfiguracaoCampanhaSms>();
 
             // Every nested object is created before the flags are read, so none of them is null
             // even when parsing fails partway.
             foreach (DataRow DataRow in global::꼻.ConsultaCampanhaSms.꽀(this.conexao, global::꼻.꼻꽿.꼻()).Rows)
             {
-                꾈.꾈꽕 item = new 꾈.꾈꽕();
+                꾈.ConfiguracaoCampanhaSms item = new 꾈.ConfiguracaoCampanhaSms();
 
                 item.꼚꽉 = new 꾈.꾈꼶();
                 item.꼚꼷 = new 꾈.꾈꼟();

@@ -6,7 +6,7 @@ namespace 꾈
     /// One record of the SMS campaign data (a user) that CampanhaSms (CampanhaSms) reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
-    public class 꾈꽹
+    public class UsuarioCampanhaSms
     {
         public 꾈꽜 꼚꾑 { get; set; }
         public string 꼚꼥 { get; set; }

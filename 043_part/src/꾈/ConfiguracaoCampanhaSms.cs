@@ -4,7 +4,7 @@ namespace 꾈
     /// One record of the SMS campaign data (a configuration) that CampanhaSms (CampanhaSms) reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
-    public class 꾈꽕
+    public class ConfiguracaoCampanhaSms
     {
         public 꾈꼶 꼚꽉 { get; set; }
         public 꾈꼟 꼚꼷 { get; set; }

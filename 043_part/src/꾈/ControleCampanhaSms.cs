@@ -6,7 +6,7 @@ namespace 꾈
     /// One record of the SMS campaign data (a control group) that CampanhaSms (CampanhaSms) reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
-    public class 꾈꼝
+    public class ControleCampanhaSms
     {
         public 꾈꽶 꼚꽘 { get; set; }
         public 꾈꽊 꼚꼝 { get; set; }

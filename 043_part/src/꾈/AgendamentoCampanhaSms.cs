@@ -6,7 +6,7 @@ namespace 꾈
     /// One record of the SMS campaign data (a schedule) that CampanhaSms (CampanhaSms) reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
-    public class 꾈꽤
+    public class AgendamentoCampanhaSms
     {
         public 꾈꾂 꽸꾖 { get; set; }
         public string 꽸꾄 { get; set; }

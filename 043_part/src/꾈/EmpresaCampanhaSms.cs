@@ -4,7 +4,7 @@ namespace 꾈
     /// One record of the SMS campaign data (a company) that CampanhaSms (CampanhaSms) reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
-    public class 꾈꽢
+    public class EmpresaCampanhaSms
     {
         public string 꽸꽈 { get; set; }
         public string 꽸꾓 { get; set; }
