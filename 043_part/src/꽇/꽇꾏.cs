@@ -128,7 +128,7 @@ namespace 꽇
 
             if (requisicao.꽀())
             {
-                var conteudo = JsonConvert.DeserializeObject<꾈.꾈꽙>(resposta.꽫());
+                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.꽫());
                 this.AtualizarIdSocio(conteudo.꽜꼾, id);
                 retorno = GeneralReturns.Success;
             }
@@ -331,7 +331,7 @@ namespace 꽇
             resposta = (꽀.RespostaRestServico)requisicao.꼨();
             if (requisicao.꽀())
             {
-                var conteudo = JsonConvert.DeserializeObject<꾈.꾈꽙>(resposta.꽫());
+                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.꽫());
                 this.AtualizarIdContador(conteudo.꽜꼾, id);
                 retorno = GeneralReturns.Success;
             }
@@ -402,7 +402,7 @@ namespace 꽇
         /// <returns></returns>
         private bool ExistemEmpresasAguardandoPriorizacao()
         {
-            var priorizacao = new 꾈.꾈꽱(this.꼨꽧);
+            var priorizacao = new 꾈.PriorizacaoEmpresas(this.꼨꽧);
             return priorizacao.꽫();
         }
 
@@ -609,7 +609,7 @@ namespace 꽇
         /// <param name="mensagemRetornoErro"></param>
         private void LogarRetorno(꽀.RespostaRestServico resposta, string mensagemRetornoErro = "Falha ao enviar a Empresa para o Onvio")
         {
-            var erro = JsonConvert.DeserializeObject<꾈.꾈꼤>(resposta.꽫());
+            var erro = JsonConvert.DeserializeObject<꾈.RespostaErroPlataforma>(resposta.꽫());
             // When the error list is not empty, only its first entry is used. Its code text adds a
             // known hint, and its message is appended.
             if (erro.꽜꽐.꽜꾋.Count > 0)

@@ -7,7 +7,7 @@ namespace 꾈
     /// An error answer of the platform: an "error" object with its message and the list of
     /// details, each detail the code/message/target shape of Erro.
     /// </summary>
-    public class 꾈꼤
+    public class RespostaErroPlataforma
     {
         [JsonProperty("error")]
         public Corpo 꽜꽐 { get; set; }

@@ -6,7 +6,7 @@ namespace 꾈
     /// The platform's answer to an update sent to it: the identifier it gave the record (read
     /// under "id", as its other answers, ResultadoEnvio, carry it).
     /// </summary>
-    public class 꾈꽙
+    public class RespostaAtualizacao
     {
         [JsonProperty("id")]
         public string 꽜꼾 { get; set; }

@@ -8,11 +8,11 @@ namespace 꾈
     /// Whether companies wait for their priority to be set (the BR client queue reads it before
     /// working).
     /// </summary>
-    public class 꾈꽱
+    public class PriorizacaoEmpresas
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꾈꽱(MultiConexaoSybase conexao)
+        public PriorizacaoEmpresas(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -32,7 +32,7 @@ namespace 꾈
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꾈.꾈꽱: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꾈.PriorizacaoEmpresas: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
