@@ -277,10 +277,10 @@ namespace 꾈
         /// Nested address object; its DefaultValue of empty string never matches an object, so a
         /// null address is treated as non-default.
         /// </summary>
-        private 꾈꽑 endereco;
+        private EnderecoEmpresa endereco;
         [DefaultValue("")]
         [JsonProperty("address")]
-        public 꾈꽑 Endereco
+        public EnderecoEmpresa Endereco
         {
             get
             {
@@ -341,10 +341,10 @@ namespace 꾈
         /// Nested collections and objects use a null default instead of an empty string, matching
         /// what their type can hold.
         /// </summary>
-        private List<꾈꽂> atividades;
+        private List<AtividadeEmpresa> atividades;
         [DefaultValue(null)]
         [JsonProperty("activities")]
-        public List<꾈꽂> Atividades
+        public List<AtividadeEmpresa> Atividades
         {
             get
             {
@@ -499,10 +499,10 @@ namespace 꾈
             }
         }
 
-        private 꾈꾁 shareholder;
+        private ComposicaoSocietariaEmpresa shareholder;
         [DefaultValue(null)]
         [JsonProperty("shareholderComposition")]
-        public 꾈꾁 Shareholder
+        public ComposicaoSocietariaEmpresa Shareholder
         {
             get
             {

@@ -4,7 +4,7 @@ namespace 꾈
     /// one activity of a client company (꾈.Empresa) in the JSON exchanged with the online service;
     /// nothing in the project reads or fills its fields, so it declares none.
     /// </summary>
-    public class 꾈꽂
+    public class AtividadeEmpresa
     {
     }
 }

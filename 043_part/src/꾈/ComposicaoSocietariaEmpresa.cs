@@ -4,7 +4,7 @@ namespace 꾈
     /// the shareholder composition of a client company (꾈.Empresa) in the JSON exchanged with the
     /// online service; nothing in the project reads or fills its fields, so it declares none.
     /// </summary>
-    public class 꾈꾁
+    public class ComposicaoSocietariaEmpresa
     {
     }
 }
