@@ -116,7 +116,7 @@ namespace AtualizaOrigemInformacoes
         /// CursorOffset.Offset.
         /// </summary>
         private string _nextCursor;
-        private System.Collections.Generic.List<꾈.꾈꽷> _items = new System.Collections.Generic.List<꾈.꾈꽷>();
+        private System.Collections.Generic.List<꾈.EventoVenda> _items = new System.Collections.Generic.List<꾈.EventoVenda>();
 
         [Newtonsoft.Json.JsonProperty("sessionId")]
         public string SessionId
@@ -131,7 +131,7 @@ namespace AtualizaOrigemInformacoes
             }
         }
         [Newtonsoft.Json.JsonProperty("items")]
-        public System.Collections.Generic.List<꾈.꾈꽷> Items
+        public System.Collections.Generic.List<꾈.EventoVenda> Items
         {
             get
             {

@@ -19,14 +19,14 @@ namespace 꾈
     public class SincronizadorEventosVendas
     {
         private readonly MultiConexaoSybase conexao;
-        private readonly 꾈꽋 repositorio;
+        private readonly RepositorioEventosVendas repositorio;
         private readonly Func<bool> deveParar;
         private readonly FabricaRequisicoesGarveLia clienteHttp = new FabricaRequisicoesGarveLia();
 
         public SincronizadorEventosVendas(MultiConexaoSybase conexao, Func<bool> deveParar = null)
         {
             this.conexao = conexao;
-            this.repositorio = new 꾈꽋(conexao);
+            this.repositorio = new RepositorioEventosVendas(conexao);
             this.deveParar = deveParar;
         }
 
@@ -102,7 +102,7 @@ namespace 꾈
             try
             {
                 // Stops before any network call when the repository check on the connection fails.
-                if (!꾈꽋.꽀(this.conexao))
+                if (!RepositorioEventosVendas.꽀(this.conexao))
                 {
                     this.Registrar(gv.꼾꾎());
                     return;
@@ -219,7 +219,7 @@ namespace 꾈
             // A body that deserializes to null is treated as an empty, final page by the fallbacks
             // below.
             AtualizaOrigemInformacoes.LoteReidratacao pagina = JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.LoteReidratacao>(resposta.꽫());
-            List<꾈꽷> eventos = pagina?.Items ?? new List<꾈꽷>();
+            List<EventoVenda> eventos = pagina?.Items ?? new List<EventoVenda>();
             // A missing last-page flag defaults to true, so an incomplete reply ends the loop
             // instead of repeating.
             ultimaPagina = pagina?.SessionCompleted ?? true;
@@ -227,7 +227,7 @@ namespace 꾈
 
             this.Registrar(gv.꼩꼨() + eventos.Count.ToString() + gv.꼩꽒() + (pagina?.DeliveredInThisBatch).ToString() + gv.꼩꾈() + DescreverCursor(cursor));
 
-            foreach (꾈꽷 evento in eventos)
+            foreach (EventoVenda evento in eventos)
             {
                 if (this.DevePararExecucao())
                 {

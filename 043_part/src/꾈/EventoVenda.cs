@@ -6,9 +6,9 @@ namespace 꾈
 {
     /// <summary>
     /// One sales event of the events API page, kept as it came (every field of its JSON), so the
-    /// repository (꾈꽋) can store it and read its identifier to confirm it.
+    /// repository (RepositorioEventosVendas) can store it and read its identifier to confirm it.
     /// </summary>
-    public class 꾈꽷
+    public class EventoVenda
     {
         [JsonExtensionData]
         public IDictionary<string, JToken> Dados { get; set; } = new Dictionary<string, JToken>();

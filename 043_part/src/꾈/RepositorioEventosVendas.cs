@@ -11,11 +11,11 @@ namespace 꾈
     /// office has the integration, the date of the last event stored, and each event received,
     /// confirmed to the API once it is stored.
     /// </summary>
-    public class 꾈꽋
+    public class RepositorioEventosVendas
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꾈꽋(MultiConexaoSybase conexao)
+        public RepositorioEventosVendas(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -48,7 +48,7 @@ namespace 꾈
         /// <summary>
         /// Stores the event and, when it is stored and confirmar is true, confirms it on the API.
         /// </summary>
-        public void 꽀(꾈꽷 evento, bool haMaisPaginas, Func<string, bool> confirmarEvento, bool confirmar)
+        public void 꽀(EventoVenda evento, bool haMaisPaginas, Func<string, bool> confirmarEvento, bool confirmar)
         {
             string id = Convert.ToString(evento.Dados[Texto(2)]);
             ODBCManager comando = new ODBCManager { CommandModel = Texto(3) };
@@ -67,7 +67,7 @@ namespace 꾈
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꾈.꾈꽋: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꾈.RepositorioEventosVendas: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
