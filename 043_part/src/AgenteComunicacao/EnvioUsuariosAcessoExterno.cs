@@ -4,7 +4,7 @@ using System.Globalization;
 namespace AgenteComunicacao
 {
     //    Envio de Usuários com Acesso Externo
-    public class EnvioUsuariosAcessoExterno : 꾈.꾈꼰
+    public class EnvioUsuariosAcessoExterno : 꾈.IActiveExecutionDao
     {
         /// <summary>
         /// These constants are never read below; every table name, command model, argument name and
@@ -110,10 +110,10 @@ namespace AgenteComunicacao
             _conexao.ExecuteCommand(odbcManager, false);
         }
 
-        // The sender (Onvio...ExternalAccessUsersSender) reads the flag and the counts through 꾈꼰.
-        bool 꾈.꾈꼰.IsFlagProcessed() { return JaExecutado(); }
-        int? 꾈.꾈꼰.GetCompanyId() { return ObterCodigoEscritorio(); }
-        int 꾈.꾈꼰.GetContagem() { return ObterQuantidadeRegistros(); }
-        void 꾈.꾈꼰.UpdateFlagProcessed() { RegistrarExecucao(); }
+        // The sender (Onvio...ExternalAccessUsersSender) reads the flag and the counts through IActiveExecutionDao.
+        bool 꾈.IActiveExecutionDao.IsFlagProcessed() { return JaExecutado(); }
+        int? 꾈.IActiveExecutionDao.GetCompanyId() { return ObterCodigoEscritorio(); }
+        int 꾈.IActiveExecutionDao.GetContagem() { return ObterQuantidadeRegistros(); }
+        void 꾈.IActiveExecutionDao.UpdateFlagProcessed() { RegistrarExecucao(); }
     }
 }

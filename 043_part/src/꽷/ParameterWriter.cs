@@ -35,7 +35,7 @@ namespace 꽷
         /// Returns false instead of throwing; the error goes to the message log only when one has
         /// been assigned.
         /// </summary>
-        public bool Save(꾈.꾈꾏 parametros)
+        public bool Save(꾈.ParValoresParametro parametros)
         {
             try
             {

@@ -921,7 +921,7 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SendOnvioMessenger()
         {
-            var adapterService = new 꾈.꾈꾅(this.꼨꽧);
+            var adapterService = new 꾈.FilaOnvioMessenger(this.꼨꽧);
             return adapterService.꽀(this.꽀(false, a.gv.꼨꽞()), this.꽷());
         }
         private bool UpdateCarrousselQueue()

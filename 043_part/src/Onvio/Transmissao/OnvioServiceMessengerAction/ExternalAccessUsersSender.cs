@@ -14,7 +14,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
     /// </summary>
     public class ExternalAccessUsersSender
     {
-        private readonly 꾈.꾈꼰 _activeExecutionDao;
+        private readonly 꾈.IActiveExecutionDao _activeExecutionDao;
         private readonly IUsageEventSender _eventSender;
 
         public ExternalAccessUsersSender(ConexoesDBODBC.Sybase.MultiConexaoSybase connection)
@@ -24,7 +24,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
         }
 
-        internal ExternalAccessUsersSender(꾈.꾈꼰 activeExecutionDao, IUsageEventSender eventSender)
+        internal ExternalAccessUsersSender(꾈.IActiveExecutionDao activeExecutionDao, IUsageEventSender eventSender)
         {
             _activeExecutionDao = activeExecutionDao;
             _eventSender = eventSender;

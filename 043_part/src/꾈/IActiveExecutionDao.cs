@@ -5,7 +5,7 @@ namespace 꾈
     /// (Onvio...ExternalAccessUsersSender calls these; AgenteComunicacao.EnvioUsuariosAcessoExterno
     /// reads them from the database).
     /// </summary>
-    public interface 꾈꼰
+    public interface IActiveExecutionDao
     {
         bool IsFlagProcessed();
 

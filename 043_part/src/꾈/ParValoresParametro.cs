@@ -3,12 +3,12 @@ namespace 꾈
     /// <summary>
     /// The pair of values ParameterWriter saves in one call.
     /// </summary>
-    public class 꾈꾏
+    public class ParValoresParametro
     {
         private readonly object primeiro;
         private readonly object segundo;
 
-        public 꾈꾏(object primeiro, object segundo)
+        public ParValoresParametro(object primeiro, object segundo)
         {
             this.primeiro = primeiro;
             this.segundo = segundo;

@@ -11,11 +11,11 @@ namespace 꾈
     /// None is returned. The queue's insert is not in the project, so queuing
     /// fails there.
     /// </summary>
-    public class 꾈꾅
+    public class FilaOnvioMessenger
     {
         private readonly MultiConexaoSybase conexao;
 
-        public 꾈꾅(MultiConexaoSybase conexao)
+        public FilaOnvioMessenger(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -41,7 +41,7 @@ namespace 꾈
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꾈.꾈꾅: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꾈.FilaOnvioMessenger: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
