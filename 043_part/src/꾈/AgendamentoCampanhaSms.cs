@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace 꾈
 {
     /// <summary>
-    /// One record of the SMS campaign data (a schedule) that CampanhaSms (CampanhaSms) reads from the
+    /// One record of the SMS campaign data (a schedule) that CampanhaSms reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
     public class AgendamentoCampanhaSms

@@ -1,7 +1,7 @@
 namespace 꾈
 {
     /// <summary>
-    /// One record of the SMS campaign data (a configuration) that CampanhaSms (CampanhaSms) reads from the
+    /// One record of the SMS campaign data (a configuration) that CampanhaSms reads from the
     /// database and hands to 꼻.ClienteCampanhaSms to send; its members are the ones CampanhaSms fills.
     /// </summary>
     public class ConfiguracaoCampanhaSms

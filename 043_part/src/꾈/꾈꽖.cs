@@ -1,7 +1,7 @@
 namespace 꾈
 {
     /// <summary>
-    /// A part of the SMS campaign data that CampanhaSms (CampanhaSms) fills and 꼻.ClienteCampanhaSms sends.
+    /// A part of the SMS campaign data that CampanhaSms fills and 꼻.ClienteCampanhaSms sends.
     /// </summary>
     public class 꾈꽖
     {
