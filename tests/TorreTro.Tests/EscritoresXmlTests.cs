@@ -72,8 +72,8 @@ public class ApiFolhaTests
             tarefa.꽀(true);
             this.꽰꼛 = tarefa;
             this.꽀(conexao);
-            this.꽰꽁.꽀(conexao);
-            this.꽰꽁.꽀(grupo);
+            this.꽰꽁.DefinirConexao(conexao);
+            this.꽰꽁.DefinirGrupo(grupo);
             this.꽰꽳.꼨꼿 = conexao;
             this.꽰꽳.꽀(grupo);
             this.꼻();

@@ -41,7 +41,7 @@ public class ApiReceitaIntegraTests : IDisposable
     {
         var repositorio = new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository();
         var log = new 꽀.LogGrupo();
-        log.꽀(conexao);
+        log.DefinirConexao(conexao);
         var dados = new 꽀.DadosTabelaServico();
         dados.꽀(tabela);
         repositorio.꾈();

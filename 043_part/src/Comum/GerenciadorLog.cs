@@ -19,7 +19,7 @@ namespace Comum
 
         public void Configurar(MultiConexaoSybase conexao)
         {
-            this.꽀(conexao);
+            this.DefinirConexao(conexao);
         }
 
         public void Configurar(int identificador)

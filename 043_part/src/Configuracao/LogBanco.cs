@@ -11,12 +11,12 @@ namespace Configuracao
     {
         public void Conexao(MultiConexaoSybase conexao)
         {
-            this.꽀(conexao);
+            this.DefinirConexao(conexao);
         }
 
         public void Grava(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
-            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+            this.GravarLog(mensagem, tipo, tipoDataCenter, solucao);
         }
     }
 }

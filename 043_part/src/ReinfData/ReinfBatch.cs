@@ -157,7 +157,7 @@ namespace ReinfData
                     catch (Exception ex)
                     {
                         signed = false;
-                        Logger.꽀(StringTable.SignError() + Event.GetEventCode().ToString() + StringTable.SignErrorDetail() + Event.GetTransmission().GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                        Logger.GravarLog(StringTable.SignError() + Event.GetEventCode().ToString() + StringTable.SignErrorDetail() + Event.GetTransmission().GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                     }
                     break;
             }
@@ -227,7 +227,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                this.Logger.꽀(StringTable.ReadResponseError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Logger.GravarLog(StringTable.ReadResponseError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return responseCode;
         }
@@ -271,7 +271,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                this.Logger.꽀(StringTable.ReadOccurrencesError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Logger.GravarLog(StringTable.ReadOccurrencesError() + this.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return true;
         }

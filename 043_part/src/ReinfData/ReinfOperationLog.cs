@@ -54,7 +54,7 @@ namespace ReinfData
             }
             catch (Exception ex)
             {
-                logger.꽀(StringTable.SendLogError() + batch.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                logger.GravarLog(StringTable.SendLogError() + batch.Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -125,7 +125,7 @@ namespace ReinfData
                     }
                     catch (Exception ex)
                     {
-                        logger.꽀(StringTable.ReturnLogError() + code.ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                        logger.GravarLog(StringTable.ReturnLogError() + code.ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
                     }
 
                     ReinfEvent.RegisterReturn(connection, logger, firstCode, secondCode, thirdCode);

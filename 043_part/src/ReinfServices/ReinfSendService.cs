@@ -163,7 +163,7 @@ namespace ReinfServices
                 }
                 catch (Exception ex)
                 {
-                    Logger.꽀(StringTable.ReadParametersError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                    Logger.GravarLog(StringTable.ReadParametersError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return GeneralReturns.Error;
@@ -209,7 +209,7 @@ namespace ReinfServices
                 if (errorResponse == null)
                 {
                     result = GeneralReturns.Error;
-                    Logger.꽀(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + webException.Message, 1, 0, SolutionCodes.None);
+                    Logger.GravarLog(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + webException.Message, 1, 0, SolutionCodes.None);
                 }
                 else
                 {
@@ -219,7 +219,7 @@ namespace ReinfServices
             catch (Exception ex)
             {
                 result = GeneralReturns.Error;
-                Logger.꽀(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
+                Logger.GravarLog(StringTable.SendError() + Transmission.GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }

@@ -49,7 +49,7 @@ namespace ReinfTransfer
             }
             catch (Exception ex)
             {
-                this.Logger.꽀(StringTable.SendFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.Logger.GravarLog(StringTable.SendFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }
@@ -72,7 +72,7 @@ namespace ReinfTransfer
             }
             catch (Exception ex)
             {
-                this.Logger.꽀(StringTable.QueryFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.Logger.GravarLog(StringTable.QueryFailure() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }

@@ -90,7 +90,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.꽀(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.GravarLog(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
                 retorno = GeneralReturns.Error;
             }
 
@@ -157,7 +157,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.꽀(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.GravarLog(a.gv.꾈꼽() + da.Message, 1L, 0L, SolutionCodes.None);
                 retorno = GeneralReturns.Error;
             }
 
@@ -218,7 +218,7 @@ namespace TorreTro
             }
             catch (Exception da)
             {
-                Processo.꽀(a.gv.꾈꼿() + da.Message, 1L, 0L, SolutionCodes.None);
+                Processo.GravarLog(a.gv.꾈꼿() + da.Message, 1L, 0L, SolutionCodes.None);
             }
 
             condicao = lei.ToString();

@@ -52,7 +52,7 @@ namespace TorreTro
                 // insere linha no log e adiciona no array de mensagens se tiver
                 string coLei = a.gv.꽵();
                 coLei = a.gv.꾈꽾() + da.Message + a.gv.꾈꾍() + jsonData;
-                this.Processo.꽀(coLei, 1L, 0L, SolutionCodes.None);
+                this.Processo.GravarLog(coLei, 1L, 0L, SolutionCodes.None);
 
                 dados.AdicionarMensagem(coLei);
             }

@@ -221,7 +221,7 @@ namespace TorreTro
                 // applied only once the connection is open.
                 this.connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
 
-                this.logger.꽀(this.connection);
+                this.logger.DefinirConexao(this.connection);
                 this.integration.SetLogger(this.logger);
                 return true;
             }
@@ -340,16 +340,16 @@ namespace TorreTro
                 }
                 else
                 {
-                    this.logger.꽀(Texts.HttpErrorPrefix() + response.ObterDescricaoStatus() + Texts.Separator() + response.ObterConteudo(), 1, 0, SolutionCodes.None);
+                    this.logger.GravarLog(Texts.HttpErrorPrefix() + response.ObterDescricaoStatus() + Texts.Separator() + response.ObterConteudo(), 1, 0, SolutionCodes.None);
                 }
             }
             catch (ExcecaoWeb e)
             {
-                this.logger.꽀(e.Message.Replace(Texts.MessageTextToReplace(), Texts.MessageReplacement()), 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(e.Message.Replace(Texts.MessageTextToReplace(), Texts.MessageReplacement()), 1, 0, SolutionCodes.None);
             }
             catch (Exception e)
             {
-                this.logger.꽀(Texts.OnvioRequestErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.OnvioRequestErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }
@@ -388,7 +388,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 status = null;
-                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
@@ -404,7 +404,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 status = null;
-                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
@@ -420,7 +420,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 status = null;
-                this.logger.꽀(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.DeserializeErrorPrefix() + e.Message + Texts.DeserializeContentLabel() + content, 1, 0, SolutionCodes.None);
             }
             return status;
         }
@@ -496,12 +496,12 @@ namespace TorreTro
                     // on every poll.
                     if (savedSituacao != status.situacao || this.HasSerialChanged(row, status))
                     {
-                        this.logger.꽀(Texts.StatusChangeFromLabel() + Convert.ToInt16(savedSituacao) + Texts.StatusChangeToLabel() + Convert.ToInt16(status.situacao) + Texts.StatusChangeSerialLabel() + ((row[Texts.SerialColumn()] != null) ? row[Texts.SerialColumn()].ToString() : Texts.NoSerialText()) + Texts.StatusChangeNewSerialLabel() + status.codigoCliente, 1, 0, SolutionCodes.None);
+                        this.logger.GravarLog(Texts.StatusChangeFromLabel() + Convert.ToInt16(savedSituacao) + Texts.StatusChangeToLabel() + Convert.ToInt16(status.situacao) + Texts.StatusChangeSerialLabel() + ((row[Texts.SerialColumn()] != null) ? row[Texts.SerialColumn()].ToString() : Texts.NoSerialText()) + Texts.StatusChangeNewSerialLabel() + status.codigoCliente, 1, 0, SolutionCodes.None);
 
                         row[Texts.SerialColumn()] = status.codigoCliente;
                         row[Texts.SituacaoColumn()] = status.situacao;
                         this.connection.UpdateDataTable(table, query, false);
-                        this.logger.꽀(Texts.StatusSavedMessage() + Convert.ToInt16(status.situacao).ToString(), 1, 0, SolutionCodes.None);
+                        this.logger.GravarLog(Texts.StatusSavedMessage() + Convert.ToInt16(status.situacao).ToString(), 1, 0, SolutionCodes.None);
                         result.sucesso = true;
                     }
                     else
@@ -531,7 +531,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 result.sucesso = false;
-                this.logger.꽀(Texts.StatusUpdateErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.StatusUpdateErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return result;
         }
@@ -558,7 +558,7 @@ namespace TorreTro
             catch (Exception e)
             {
                 changed = false;
-                this.logger.꽀(Texts.SerialCompareErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.SerialCompareErrorPrefix() + e.Message, 1, 0, SolutionCodes.None);
             }
             return changed;
         }
@@ -572,11 +572,11 @@ namespace TorreTro
             bool applied = true;
             if (atendimento.DadosEscritorio.isReiniciarGrupos(situacao))
             {
-                this.logger.꽀(Texts.StopServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
+                this.logger.GravarLog(Texts.StopServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
                 this.host.Stop();
                 if (this.IsDatabaseUpdated())
                 {
-                    this.logger.꽀(Texts.RestartServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
+                    this.logger.GravarLog(Texts.RestartServicesMessage() + Convert.ToInt16(situacao).ToString(), 1, 0, SolutionCodes.None);
                     applied = this.host.Initialize(this.connection) == InitializationReturn.Success;
                 }
             }

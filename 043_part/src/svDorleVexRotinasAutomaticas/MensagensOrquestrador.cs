@@ -12,22 +12,22 @@ namespace svDorleVexRotinasAutomaticas
     {
         public void AdicionarMensagemPararContagemTempo(ExecutionGroup grupo)
         {
-            this.꽀(grupo);
+            this.DefinirGrupo(grupo);
         }
 
         public void AdicionarMensagemPararContagemTempo(TransferTables tabela)
         {
-            this.꽀(tabela);
+            this.DefinirTabela(tabela);
         }
 
         public void AdicionarMensagemReiniciarContagemTempo(long seqExecucao)
         {
-            this.꽀(seqExecucao);
+            this.DefinirCodigoAcao(seqExecucao);
         }
 
         public void AdicionarLog(string mensagem, int tipo)
         {
-            this.꽀(mensagem, tipo, 0L, SolutionCodes.None);
+            this.GravarLog(mensagem, tipo, 0L, SolutionCodes.None);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace svDorleVexRotinasAutomaticas
             this.Timer = timer;
             this.Config = config;
             this._mensagensOrquestrador = new MensagensOrquestrador();
-            this._mensagensOrquestrador.꽀(conexaoLogReduzido);
+            this._mensagensOrquestrador.DefinirConexao(conexaoLogReduzido);
         }
 
         protected MultiConexaoSybase ConexaoLogReduzido { get; private set; }

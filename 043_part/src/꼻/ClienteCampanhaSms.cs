@@ -80,7 +80,7 @@ namespace 꼻
             global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
             if (resposta.꽀() != System.Net.HttpStatusCode.OK)
             {
-                this.log.꽀(Texto(9) + caminho + " - " + resposta.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.log.GravarLog(Texto(9) + caminho + " - " + resposta.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
         }
 

@@ -43,7 +43,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.꽫().꽀(ex.Message, 1, 0, SolutionCodes.None);
+                this.꽫().GravarLog(ex.Message, 1, 0, SolutionCodes.None);
             }
             return GeneralReturns.Success;
         }

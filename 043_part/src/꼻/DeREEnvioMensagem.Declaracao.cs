@@ -95,7 +95,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꽼꽔() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꽔() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
                 // Any failure in loading, parsing or processing is reported to the caller as
                 // ErroInterno after logging.
                 retorno = DeRECdResposta.ErroInterno;
@@ -172,7 +172,7 @@ namespace 꼻
             #region "Try/Catch"
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꽼꼼() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꼼() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
             #endregion "Try/Catch"
 
@@ -262,7 +262,7 @@ namespace 꼻
             #region "Try/Catch"
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꽼꽨() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꽨() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
             #endregion "Try/Catch"
 
@@ -326,7 +326,7 @@ namespace 꼻
             #region "Try/Catch"
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꽼꽅() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꽅() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
             #endregion "Try/Catch"
             return true;
@@ -368,7 +368,7 @@ namespace 꼻
             #region "Try/Catch"
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꽼꽧() + this.Ambiente + a.gv.꽼꼽() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꽧() + this.Ambiente + a.gv.꽼꼽() + this.MensagemTransmitir.꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
             #endregion "Try/Catch"
 
@@ -384,7 +384,7 @@ namespace 꼻
 
             if (listaEventos.Count == 0)
             {
-                this.Log.꽀(a.gv.꽼꾁() + this.Ambiente + a.gv.꽼꼽() + this.MensagemTransmitir.꽀().ToString() + a.gv.꽼꼭(), 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽼꾁() + this.Ambiente + a.gv.꽼꼽() + this.MensagemTransmitir.꽀().ToString() + a.gv.꽼꼭(), 1, 0, SolutionCodes.None);
                 // An empty event list is logged and treated as a failure.
                 return false;
             }

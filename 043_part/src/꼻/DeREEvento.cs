@@ -163,7 +163,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.log.꽀(Texto(18) + this.mensagem.꽀() + " - " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.log.GravarLog(Texto(18) + this.mensagem.꽀() + " - " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }

@@ -87,7 +87,7 @@ namespace 꼻
             }
             catch (Exception Erro)
             {
-                Log().꽀(string.Concat("Erro DeRE STA (ProtocoloTransmissao) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
+                Log().GravarLog(string.Concat("Erro DeRE STA (ProtocoloTransmissao) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
             }
 
             // Success is returned even after a logged failure, so callers cannot tell whether the
@@ -118,7 +118,7 @@ namespace 꼻
             }
             catch (Exception Erro)
             {
-                Log().꽀(string.Concat("Erro DeRE MPREV (ProtocoloTransmissao) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
+                Log().GravarLog(string.Concat("Erro DeRE MPREV (ProtocoloTransmissao) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

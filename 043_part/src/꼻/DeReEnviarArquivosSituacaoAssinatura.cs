@@ -90,7 +90,7 @@ namespace 꼻
             }
             catch (Exception Erro)
             {
-                Log().꽀(string.Concat("Erro DeRE STA (ProtocoloAssinatura) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
+                Log().GravarLog(string.Concat("Erro DeRE STA (ProtocoloAssinatura) - ", Retorno().꽋(), " - RegistroNum[", Retorno().꼻().꽀().ToString(), "] - Detalhes do Erro: ", Erro.Message), 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

@@ -660,7 +660,7 @@ namespace 꼻
                         }
                         else
                         {
-                            Context.꽀(a.gv.꽦꽖(),
+                            Context.GravarLog(a.gv.꽦꽖(),
                                 1L, 0L,
                                 SolutionCodes.None);
                         }
@@ -668,7 +668,7 @@ namespace 꼻
                 }
                 else
                 {
-                    Context.꽀(a.gv.꽦꾔(), 1L, 0L,
+                    Context.GravarLog(a.gv.꽦꾔(), 1L, 0L,
                         SolutionCodes.None);
                 }
             }
@@ -1442,7 +1442,7 @@ namespace 꼻
         /// </summary>
         private void touchDb(string message, Estagio stage = Estagio.SemMigracaoCadastrada)
         {
-            Context.꽀(message + getStageDesc(stage),
+            Context.GravarLog(message + getStageDesc(stage),
                 1L, 0L,
                 SolutionCodes.None);
         }

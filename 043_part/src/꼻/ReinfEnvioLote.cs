@@ -399,7 +399,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(a.gv.꼹꼺() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(a.gv.꼹꼺() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -449,7 +449,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(a.gv.꼹꼺() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(a.gv.꼹꼺() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
 
@@ -483,7 +483,7 @@ namespace 꼻
             {
                 // The log names the company code passed in, because there is no instance to read
                 // it from.
-                log.꽀(a.gv.꼹꼺() + codigoEmpresa + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                log.GravarLog(a.gv.꼹꼺() + codigoEmpresa + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -558,7 +558,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(a.gv.꼹꽆() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(a.gv.꼹꽆() + this.GetEmpresa().꽀() + a.gv.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return true;
@@ -592,7 +592,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(a.gv.꼹꽏() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(a.gv.꼹꽏() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
 
@@ -624,7 +624,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(a.gv.꼹꾑() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(a.gv.꼹꾑() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
 
@@ -706,7 +706,7 @@ namespace 꼻
                 {
                     // One failed item is logged and skipped. The rest are still inserted and the
                     // method returns true.
-                    this.GetLog().꽀(a.gv.꼹꽌() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                    this.GetLog().GravarLog(a.gv.꼹꽌() + this.GetEmpresa().꽀() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return true;

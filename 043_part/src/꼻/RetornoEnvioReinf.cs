@@ -153,7 +153,7 @@ namespace 꼻
             // Log de Gravação e Processamento
             catch (System.Exception ex)
             {
-                this.GetMonitoramento().꽀(a.gv.꼹꽵() + this.GetParametros().GetResponsavel() + a.gv.꽼꽻() + this.GetParametros().GetEmpresa().꽀().ToString() + a.gv.꽷꼲() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                this.GetMonitoramento().GravarLog(a.gv.꼹꽵() + this.GetParametros().GetResponsavel() + a.gv.꽼꽻() + this.GetParametros().GetEmpresa().꽀().ToString() + a.gv.꽷꼲() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
 
             return atendimento.Enums.GeneralReturns.Success;

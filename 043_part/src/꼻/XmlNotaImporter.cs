@@ -108,7 +108,7 @@ namespace 꼻
 
                 oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
-                oParameters.꽀(a.gv.꽃꽪(), 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽪(), 1, 0, SolutionCodes.None);
 
                 if (oLogEvents.꽀() == ExecutionGroup.API)
                 {
@@ -182,13 +182,13 @@ namespace 꼻
                     }
                     catch (DBConcurrencyException cEx)
                     {
-                        oParameters.꽀(a.gv.꽃꽍() + cEx.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꽍() + cEx.Message, 1, 0, SolutionCodes.None);
                         IResult = GeneralReturns.AbortRequest;
                         break;
                     }
                     catch (Exception cEx)
                     {
-                        oParameters.꽀(a.gv.꽃꼴() + cEx.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꼴() + cEx.Message, 1, 0, SolutionCodes.None);
                         // The orchestrator result is checked after an unexpected exception. A code
                         // of -123 changes the outcome to an abort that the caller is told not to
                         // retry.
@@ -203,7 +203,7 @@ namespace 꼻
                     }
                 }
 
-                oParameters.꽀(a.gv.꽃꽗() + iTotalCommits.ToString(), 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽗() + iTotalCommits.ToString(), 1, 0, SolutionCodes.None);
             }
 
             return IResult;
@@ -275,7 +275,7 @@ namespace 꼻
 
                 oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
-                oParameters.꽀(a.gv.꽃꽣(), 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽣(), 1, 0, SolutionCodes.None);
 
                 if (oLogEvents.꽀() == ExecutionGroup.API)
                 {
@@ -298,7 +298,7 @@ namespace 꼻
                             // parent is the folder that the finally block removes. The downloaded
                             // ZIP inside it is removed along with it.
                             sTempExtractionDir = Directory.GetParent(sDownloadPathHint).FullName;
-                            oParameters.꽀(a.gv.꽃꽃() + sDownloadPathHint + a.gv.꽃꽦() + 
+                            oParameters.GravarLog(a.gv.꽃꽃() + sDownloadPathHint + a.gv.꽃꽦() + 
                             sTempExtractionDir, 1, 0, SolutionCodes.None);
 
                             foreach (DataRow oRow in dtSelect.Rows)
@@ -344,7 +344,7 @@ namespace 꼻
                                         //Se existe arquivo para enviar, envia e verifica pelo hint também
                                         if (bNFFileSentForIntegration == true)
                                         {
-                                            oParameters.꽀(
+                                            oParameters.GravarLog(
                                                 string.Format(a.gv.꽃꽵(), viCodigoNota), 
                                                 1, 
                                                 0,
@@ -379,7 +379,7 @@ namespace 꼻
                                             //Arquivos de NF-e carregados com sucesso         
                                             if (bIsSuccess == true)
                                             {
-                                                oParameters.꽀(
+                                                oParameters.GravarLog(
                                                     string.Format(a.gv.꽃꼹(), viCodigoNota), 
                                                     1, 
                                                     0, 
@@ -387,7 +387,7 @@ namespace 꼻
                                             }
                                             else
                                             {
-                                                oParameters.꽀(
+                                                oParameters.GravarLog(
                                                     string.Format(a.gv.꽃꼺(), viCodigoNota),
                                                     1, 
                                                     0, 
@@ -397,7 +397,7 @@ namespace 꼻
                                         //Senão existe arquivo para enviar, apenas retorna mensagem de aviso
                                         else
                                         {
-                                            oParameters.꽀(
+                                            oParameters.GravarLog(
                                                     string.Format(a.gv.꽃꼥(), viCodigoNota), 
                                                     1, 
                                                     0, 
@@ -410,13 +410,13 @@ namespace 꼻
                                 }
                                 catch (DBConcurrencyException cEx)
                                 {
-                                    oParameters.꽀(a.gv.꽃꼦() + cEx.Message, 1, 0, SolutionCodes.None);
+                                    oParameters.GravarLog(a.gv.꽃꼦() + cEx.Message, 1, 0, SolutionCodes.None);
                                     IResult = GeneralReturns.AbortRequest;
                                     break;
                                 }
                                 catch (Exception cEx)
                                 {
-                                    oParameters.꽀(a.gv.꽃꽆() + cEx.Message, 1, 0, SolutionCodes.None);
+                                    oParameters.GravarLog(a.gv.꽃꽆() + cEx.Message, 1, 0, SolutionCodes.None);
                                     IResult = GeneralReturns.Error;
                                 }
                             }
@@ -424,7 +424,7 @@ namespace 꼻
                         }
                         else
                         {
-                            oParameters.꽀(a.gv.꽃꽏(), 1, 0, SolutionCodes.None);
+                            oParameters.GravarLog(a.gv.꽃꽏(), 1, 0, SolutionCodes.None);
                             IResult = GeneralReturns.Error;
                         }
                     }
@@ -446,18 +446,18 @@ namespace 꼻
                             }
                             catch (Exception exCleanupDir)
                             {
-                                oParameters.꽀(a.gv.꽃꾑() + exCleanupDir.Message, 1, 0, SolutionCodes.None);
+                                oParameters.GravarLog(a.gv.꽃꾑() + exCleanupDir.Message, 1, 0, SolutionCodes.None);
                             }
                         }
                     }
                 }
                 else
                 {
-                    oParameters.꽀(a.gv.꽃꼱(), 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꼱(), 1, 0, SolutionCodes.None);
                     IResult = GeneralReturns.Error;
                 }
 
-                oParameters.꽀(a.gv.꽃꾊() + iTotalCommits.ToString(), 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꾊() + iTotalCommits.ToString(), 1, 0, SolutionCodes.None);
             }
 
             return IResult;
@@ -494,7 +494,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꾔() + ex.Message, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꾔() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return string.Empty;
@@ -510,7 +510,7 @@ namespace 꼻
             string sExtractedPath = string.Empty;
             try
             {
-                oParameters.꽀(a.gv.꽃꽢() + url, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽢() + url, 1, 0, SolutionCodes.None);
 
                 byte[] zipData = DownloadFile(url, castIDService);
 
@@ -524,13 +524,13 @@ namespace 꼻
                     string zipFilePath = Path.Combine(sExtractedPath, a.gv.꽃꽐());
                     File.WriteAllBytes(zipFilePath, zipData);
 
-                    oParameters.꽀(string.Format(
+                    oParameters.GravarLog(string.Format(
                         a.gv.꽃꼾(), zipFilePath, 
                         new FileInfo(zipFilePath).Length), 1, 0, SolutionCodes.None);
 
                     if (!IsValidZipFile(zipFilePath))
                     {
-                        oParameters.꽀(a.gv.꽃꼩(), 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꼩(), 1, 0, SolutionCodes.None);
                         DeleteDirectory(sExtractedPath);
                         return string.Empty;
                     }
@@ -546,26 +546,26 @@ namespace 꼻
                         // only the extracted entries.
                         File.Delete(zipFilePath);
 
-                        oParameters.꽀(a.gv.꽃꽃() + extractPath + 
+                        oParameters.GravarLog(a.gv.꽃꽃() + extractPath + 
                         a.gv.꽃꼣() + sExtractedPath, 1, 0, SolutionCodes.None);
 
                         return extractPath;
                     }
                     catch (Exception ex)
                     {
-                        oParameters.꽀(a.gv.꽃꼮() + ex.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꼮() + ex.Message, 1, 0, SolutionCodes.None);
                         DeleteDirectory(sExtractedPath);
                         return string.Empty;
                     }
                 }
                 else
                 {
-                    oParameters.꽀(a.gv.꽃꾗(), 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꾗(), 1, 0, SolutionCodes.None);
                 }
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꽯() + ex.Message, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽯() + ex.Message, 1, 0, SolutionCodes.None);
                 if (!string.IsNullOrEmpty(sExtractedPath) && Directory.Exists(sExtractedPath))
                 {
                     DeleteDirectory(sExtractedPath);
@@ -610,7 +610,7 @@ namespace 꼻
                             {
                                 responseStream.CopyTo(memoryStream);
                                 byte[] fileBytes = memoryStream.ToArray();
-                                oParameters.꽀(string.Format(
+                                oParameters.GravarLog(string.Format(
                                     a.gv.꽃꼚(), fileBytes.Length), 1, 0, SolutionCodes.None);
                                 return fileBytes;
                             }
@@ -618,7 +618,7 @@ namespace 꼻
                     }
                     else
                     {
-                        oParameters.꽀(string.Format(
+                        oParameters.GravarLog(string.Format(
                             a.gv.꽃꽹(), response.StatusCode), 1, 0, SolutionCodes.None);
                         return null;
                     }
@@ -626,7 +626,7 @@ namespace 꼻
             }
             catch (WebException webEx)
             {
-                oParameters.꽀(a.gv.꽃꽜() + webEx.Message, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽜() + webEx.Message, 1, 0, SolutionCodes.None);
                 // An HTTP error status arrives as a WebException. When a response is present, its
                 // body is read and logged to help with diagnosis.
                 if (webEx.Response != null)
@@ -636,7 +636,7 @@ namespace 꼻
                         using (StreamReader streamReader = new StreamReader(responseStream))
                         {
                             string errorContent = streamReader.ReadToEnd();
-                            oParameters.꽀(a.gv.꽃꽾() + errorContent, 1, 0, SolutionCodes.None);
+                            oParameters.GravarLog(a.gv.꽃꽾() + errorContent, 1, 0, SolutionCodes.None);
                         }
                     }
                 }
@@ -644,7 +644,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꾍() + ex.Message, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꾍() + ex.Message, 1, 0, SolutionCodes.None);
                 return null;
             }
         }
@@ -659,19 +659,19 @@ namespace 꼻
             {
                 if (!File.Exists(zipFilePath))
                 {
-                    oParameters.꽀(a.gv.꽃꼳(), 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꼳(), 1, 0, SolutionCodes.None);
                     return false;
                 }
 
                 FileInfo zipFileInfo = new FileInfo(zipFilePath);
-                oParameters.꽀(string.Format(
+                oParameters.GravarLog(string.Format(
                     a.gv.꽃꼙(), zipFileInfo.Length), 1, 0, SolutionCodes.None);
 
                 // 22 bytes is the size of the smallest valid ZIP end-of-central-directory record,
                 // so anything shorter cannot be an archive.
                 if (zipFileInfo.Length < 22)
                 {
-                    oParameters.꽀(a.gv.꽃꽡(), 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꽡(), 1, 0, SolutionCodes.None);
                     return false;
                 }
 
@@ -683,7 +683,7 @@ namespace 꼻
                     // two are compared, and the other two bytes that are read are ignored.
                     if (header[0] != 0x50 || header[1] != 0x4B)
                     {
-                        oParameters.꽀(string.Format(
+                        oParameters.GravarLog(string.Format(
                             a.gv.꽃꽽(), header[0], header[1]), 1, 0, SolutionCodes.None);
                         return false;
                     }
@@ -692,14 +692,14 @@ namespace 꼻
                 using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
                 {
                     int entryCount = archive.Entries.Count;
-                    oParameters.꽀(string.Format(
+                    oParameters.GravarLog(string.Format(
                         a.gv.꽃꽘(), entryCount), 1, 0, SolutionCodes.None);
 
                     // Only the first three entries are logged, so the log stays short for large
                     // bundles.
                     foreach (ZipArchiveEntry entry in archive.Entries.Take(3))
                     {
-                        oParameters.꽀(string.Format(
+                        oParameters.GravarLog(string.Format(
                             a.gv.꽃꼝(), entry.Name, entry.Length), 1, 0, SolutionCodes.None);
                     }
 
@@ -708,7 +708,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꽶() + ex.Message, 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽶() + ex.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }
@@ -737,7 +737,7 @@ namespace 꼻
                     }
                     else
                     {
-                        oParameters.꽀(string.Format(
+                        oParameters.GravarLog(string.Format(
                             a.gv.꽃꽊(), fileKey, notaCodigo), 1, 0, SolutionCodes.None);
                     }
                 }
@@ -745,14 +745,14 @@ namespace 꼻
                 {
                     if (!isHint)
                     {
-                        oParameters.꽀(a.gv.꽃꽲() + fileKey + a.gv.꽃꾇() + fileName, 
+                        oParameters.GravarLog(a.gv.꽃꽲() + fileKey + a.gv.꽃꾇() + fileName, 
                         1, 0, SolutionCodes.None);
                     }
                 }
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꽴() + fileKey + a.gv.꽷꼲() + ex.Message, 1, 0, 
+                oParameters.GravarLog(a.gv.꽃꽴() + fileKey + a.gv.꽷꼲() + ex.Message, 1, 0, 
                 SolutionCodes.None);
             }
 
@@ -781,32 +781,32 @@ namespace 꼻
                     }
                     catch (Exception cleanEx)
                     {
-                        oParameters.꽀(a.gv.꽃꽬() + cleanEx.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꽬() + cleanEx.Message, 1, 0, SolutionCodes.None);
                     }
 
                     Directory.Delete(path, true);
-                    oParameters.꽀(a.gv.꽃꽕() + path, 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꽕() + path, 1, 0, SolutionCodes.None);
                 }
                 else if (!string.IsNullOrEmpty(path))
                 {
-                    oParameters.꽀(a.gv.꽃꼶() + path, 1, 0, SolutionCodes.None);
+                    oParameters.GravarLog(a.gv.꽃꼶() + path, 1, 0, SolutionCodes.None);
                 }
             }
             catch (Exception ex)
             {
-                oParameters.꽀(a.gv.꽃꼟() + path + a.gv.꽷꼲() + 
+                oParameters.GravarLog(a.gv.꽃꼟() + path + a.gv.꽷꼲() + 
                 ex.Message, 1, 0, SolutionCodes.None);
                 try
                 {
                     if (Directory.Exists(path))
                     {
                         Directory.Delete(path, true);
-                        oParameters.꽀(a.gv.꽃꾒() + path, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꾒() + path, 1, 0, SolutionCodes.None);
                     }
                 }
                 catch (Exception retryEx)
                 {
-                    oParameters.꽀(a.gv.꽃꽞() + path + a.gv.꽷꼲() + 
+                    oParameters.GravarLog(a.gv.꽃꽞() + path + a.gv.꽷꼲() + 
                     retryEx.Message, 1, 0, SolutionCodes.None);
                 }
             }
@@ -1069,7 +1069,7 @@ namespace 꼻
             }
             catch (Exception cEx)
             {
-                oParameters.꽀(
+                oParameters.GravarLog(
                     a.gv.꽃꽓() + notaCodigo.ToString() + 
                     a.gv.꽃꽨() + xmlTag + a.gv.꽷꼲() + cEx.Message, 
                     1, 0, SolutionCodes.None);
@@ -1141,7 +1141,7 @@ namespace 꼻
             }
             catch (Exception cEx)
             {
-                oParameters.꽀(
+                oParameters.GravarLog(
                     a.gv.꽃꼛() + notaCodigo.ToString() +                    
                     a.gv.꽃꼸() + cEx.Message, 
                     1, 0, SolutionCodes.None);
@@ -1171,9 +1171,9 @@ namespace 꼻
             {
                 var oTask1 = Task.Run(() =>
                 {
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꽃(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꽃(), 1, 0, SolutionCodes.None);
                     threadData.MultiThreadIResult[0] = threadData.NewParent.ExecuteXmlImport(1);
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꽦(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꽦(), 1, 0, SolutionCodes.None);
                 }
                 );
                 
@@ -1184,9 +1184,9 @@ namespace 꼻
             {
                 var oTask2 = Task.Run(() =>
                 {                   
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꽎(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꽎(), 1, 0, SolutionCodes.None);
                     threadData.MultiThreadIResult[1] = threadData.NewParent.ExecuteXmlImport(2);
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꽼(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꽼(), 1, 0, SolutionCodes.None);
                 }
                 );
                 
@@ -1197,9 +1197,9 @@ namespace 꼻
             {
                 var oTask3 = Task.Run(() =>
                 {                     
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꽵(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꽵(), 1, 0, SolutionCodes.None);
                     threadData.MultiThreadIResult[2] = threadData.NewParent.ExecuteXmlImport(3);
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꼹(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꼹(), 1, 0, SolutionCodes.None);
                 }
                 );
                 
@@ -1210,9 +1210,9 @@ namespace 꼻
             {
                 var oTask4 = Task.Run(() =>
                 {                    
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꼺(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꼺(), 1, 0, SolutionCodes.None);
                     threadData.MultiThreadIResult[3] = threadData.NewParent.ExecuteXmlImport(4);
-                    threadData.NewParent.oParameters.꽀(a.gv.꽾꼥(), 1, 0, SolutionCodes.None);
+                    threadData.NewParent.oParameters.GravarLog(a.gv.꽾꼥(), 1, 0, SolutionCodes.None);
                 }
                 );
                 
@@ -1223,7 +1223,7 @@ namespace 꼻
             // a slot could still hold its default value.
             Task.WaitAll(lstTask.ToArray());
 
-            oParameters.꽀(a.gv.꽃꾆() + oLogEvents.꼻().ToString() + 
+            oParameters.GravarLog(a.gv.꽃꾆() + oLogEvents.꼻().ToString() + 
             a.gv.꽃꽁(), 1, 0, SolutionCodes.None);
             oLogEvents.꼨(oLogEvents.꾉());
 
@@ -1306,7 +1306,7 @@ namespace 꼻
 
                 oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
 
-                oParameters.꽀(a.gv.꽃꽛() + vParameter.ToString(), 1, 0, SolutionCodes.None);
+                oParameters.GravarLog(a.gv.꽃꽛() + vParameter.ToString(), 1, 0, SolutionCodes.None);
 
                 if (oLogEvents.꽀() == ExecutionGroup.API)
                 {
@@ -1320,7 +1320,7 @@ namespace 꼻
                 int startIndex = (vParameter - 1) * 1000;
                 int stopIndex = startIndex + 1000;
 
-                oParameters.꽀(a.gv.꽃꽑() + vParameter.ToString() + 
+                oParameters.GravarLog(a.gv.꽃꽑() + vParameter.ToString() + 
                 a.gv.꽃꽂() + startIndex.ToString() + 
                 a.gv.꽃꾄() + stopIndex.ToString() + 
                 a.gv.꽃꼬() + dtSelect.Rows.Count.ToString(), 1, 0, SolutionCodes.None);
@@ -1386,13 +1386,13 @@ namespace 꼻
                     }
                     catch (DBConcurrencyException cEx)
                     {
-                        oParameters.꽀(a.gv.꽃꽍() + cEx.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꽍() + cEx.Message, 1, 0, SolutionCodes.None);
                         IResult = GeneralReturns.AbortRequest;
                         break;
                     }
                     catch (Exception cEx)
                     {
-                        oParameters.꽀(a.gv.꽃꼴() + cEx.Message, 1, 0, SolutionCodes.None);
+                        oParameters.GravarLog(a.gv.꽃꼴() + cEx.Message, 1, 0, SolutionCodes.None);
                         if ((int)oCastIDResult.꼻() == -123)
                         {
                             IResult = GeneralReturns.AbortRequestDontVerifyRetry;
@@ -1404,7 +1404,7 @@ namespace 꼻
                     }
                 }
 
-                oParameters.꽀(a.gv.꽃꽗() + iTotalCommits.ToString() + 
+                oParameters.GravarLog(a.gv.꽃꽗() + iTotalCommits.ToString() + 
                 a.gv.꽃꽭() + vParameter.ToString(), 1, 0, SolutionCodes.None);
             }
 

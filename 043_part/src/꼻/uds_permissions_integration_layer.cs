@@ -474,7 +474,7 @@ namespace 꼻
             catch (Exception e)
             {
                 if (this.logger != null)
-                    this.logger.꽀(a.gv.꽃꾓() + e.Message, 1L, 0L, SolutionCodes.None);
+                    this.logger.GravarLog(a.gv.꽃꾓() + e.Message, 1L, 0L, SolutionCodes.None);
             }
 
             return result;
@@ -518,7 +518,7 @@ namespace 꼻
             catch (Exception e)
             {
                 if (this.logger != null)
-                    this.logger.꽀(a.gv.꽦꽀() + e.Message, 1L, 0L, SolutionCodes.None);
+                    this.logger.GravarLog(a.gv.꽦꽀() + e.Message, 1L, 0L, SolutionCodes.None);
             }
 
             return result;
@@ -551,7 +551,7 @@ namespace 꼻
             if (onvioChanged)
             {
                 new Atendimento.Notificacoes.IndicadoresDestino().DefinirSituacao(this.connection);
-                this.logger.꽀(a.gv.꽦꽫(), 1L, 0L, SolutionCodes.None);
+                this.logger.GravarLog(a.gv.꽦꽫(), 1L, 0L, SolutionCodes.None);
             }
         }
 
@@ -692,7 +692,7 @@ namespace 꼻
             {
                 if (log != null)
                 {
-                    log.꽀(ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                    log.GravarLog(ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 return string.Empty;
             }

@@ -21,7 +21,7 @@ namespace 꼻
             }
             catch (Exception ex)
             {
-                log.꽀(Texto(3) + codigo + " - " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                log.GravarLog(Texto(3) + codigo + " - " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
         }
 

@@ -53,7 +53,7 @@ namespace 꽀
         private bool possuiCampoControle;
         private string configuracaoApi = string.Empty;
 
-        public void 꽀(MultiConexaoSybase conexao) { this.conexao = conexao; this.꽒꾕.꽀(conexao); }
+        public void 꽀(MultiConexaoSybase conexao) { this.conexao = conexao; this.꽒꾕.DefinirConexao(conexao); }
         public MultiConexaoSybase 꽀() { return this.conexao; }
         public void 꽀(ExecutionGroup grupo) { this.grupo = grupo; }
         public ExecutionGroup 꾈() { return this.grupo; }
@@ -205,7 +205,7 @@ namespace 꽀
         /// <summary>Writes a message to the table's log.</summary>
         public void 꽄(string mensagem)
         {
-            this.꽒꾕.꽀(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.꽒꾕.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>

@@ -35,28 +35,28 @@ namespace 꽀
             }
         }
 
-        public void 꽀(MultiConexaoSybase conexao)
+        public void DefinirConexao(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
 
-        public void 꽀(ExecutionGroup grupo)
+        public void DefinirGrupo(ExecutionGroup grupo)
         {
             this.grupo = grupo;
         }
 
-        public void 꽀(TransferTables tabela)
+        public void DefinirTabela(TransferTables tabela)
         {
             this.tabela = tabela;
         }
 
-        public void 꽀(long codigoAcao)
+        public void DefinirCodigoAcao(long codigoAcao)
         {
             this.codigoAcao = codigoAcao;
         }
 
         /// <summary>The managed thread the rows are written for.</summary>
-        public void 꽀(int idThread)
+        public void DefinirIdThread(int idThread)
         {
             this.idThread = idThread;
         }
@@ -66,7 +66,7 @@ namespace 꽀
         /// non-zero data-center type, the data-center line. The solution code of the message is
         /// written with it. A failure to write goes to the event log.
         /// </summary>
-        public void 꽀(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
+        public void GravarLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
             try
             {

@@ -233,7 +233,7 @@ namespace 꽀
         {
             if (this.꼨꽅 != null && this.꼨꼛 != null)
             {
-                this.꼨꼛.꽀(this.꼨꽅.꼻());
+                this.꼨꼛.DefinirCodigoAcao(this.꼨꽅.꼻());
             }
         }
     }

@@ -190,7 +190,7 @@ namespace 꽀 {
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(manager, false);
                 string mensagem = a.gv.꽫꽵() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString();
                 // This log entry is written only after the insert returned without throwing.
-                this.registroAtendimento.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+                this.registroAtendimento.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
             } catch {}
         }
 
@@ -259,7 +259,7 @@ namespace 꽀 {
                 ((ConexaoDBODBC)this.conexao).ExecuteCommand(manager, false);
 
                 string mensagem = a.gv.꽫꼫() + codigoEmpresa.ToString() + a.gv.꽫꼹() + processoId.ToString() + a.gv.꽫꽤() + mensagemErro;
-                this.registroAtendimento.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+                this.registroAtendimento.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
             } catch {}
         }
 

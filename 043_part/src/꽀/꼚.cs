@@ -58,13 +58,13 @@ namespace 꽀
         /// <summary>Logs that the employee's event was sent.</summary>
         public void 꽫(int codigoEmpresa, int codigoEmpregado, string tipoEvento)
         {
-            this.log.꽀("Evento " + tipoEvento + " do empregado " + codigoEmpregado + " da empresa " + codigoEmpresa + " enviado.", GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.log.GravarLog("Evento " + tipoEvento + " do empregado " + codigoEmpregado + " da empresa " + codigoEmpresa + " enviado.", GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>Logs that the employee's event failed.</summary>
         public void 꽀(int codigoEmpresa, int codigoEmpregado, string tipoEvento, string erro)
         {
-            this.log.꽀("Evento " + tipoEvento + " do empregado " + codigoEmpregado + " da empresa " + codigoEmpresa + " não enviado: " + erro, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
+            this.log.GravarLog("Evento " + tipoEvento + " do empregado " + codigoEmpregado + " da empresa " + codigoEmpresa + " não enviado: " + erro, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
         }
 
         /// <summary>

@@ -234,7 +234,7 @@ namespace 꽇
         {
             try
             {
-                this.Logger.꽀(a.gv.꽾꾉() + path, 1L, 0L, SolutionCodes.None);
+                this.Logger.GravarLog(a.gv.꽾꾉() + path, 1L, 0L, SolutionCodes.None);
                 꽀.RequisicaoRestServico request = this.CreateRequest(path, method, authenticate, isExternal);
 
                 // A null request means authentication was refused; nothing is sent and the
@@ -264,7 +264,7 @@ namespace 꽇
                 // On an exception the stored Result is flagged as failed and returned, so callers
                 // see the last status code with a false flag rather than a new object.
                 this.Result.꽀(false);
-                this.Logger.꽀(a.gv.꽾꾐() + path + a.gv.꽾꽪() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this.Logger.GravarLog(a.gv.꽾꾐() + path + a.gv.꽾꽪() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
 
             // The same Result instance is kept between calls, so a call that sends nothing returns
@@ -290,13 +290,13 @@ namespace 꽇
 
                 if (response.꼻() == 401L)
                 {
-                    this.Logger.꽀(a.gv.꽶꼦(), 1L, 0L, SolutionCodes.None);
+                    this.Logger.GravarLog(a.gv.꽶꼦(), 1L, 0L, SolutionCodes.None);
                 }
             }
             else if (statusCode == 404L)
             {
                 // A 404 is logged with the same message as a repeated 401 and is not retried.
-                this.Logger.꽀(a.gv.꽶꼦(), 1L, 0L, SolutionCodes.None);
+                this.Logger.GravarLog(a.gv.꽶꼦(), 1L, 0L, SolutionCodes.None);
             }
 
             return response;
@@ -427,7 +427,7 @@ namespace 꽇
             {
                 if (message.Length > 0)
                 {
-                    this.Logger.꽀(message, 1L, 0L, SolutionCodes.None);
+                    this.Logger.GravarLog(message, 1L, 0L, SolutionCodes.None);
                     parsed.꽀(message);
                 }
             }
@@ -478,7 +478,7 @@ namespace 꽇
                     }
                     else
                     {
-                        this.Logger.꽀(a.gv.꽾꽩() + response.꽫() + a.gv.꾈꽦() + answer.꽾꽹, 1L, 0L, SolutionCodes.None);
+                        this.Logger.GravarLog(a.gv.꽾꽩() + response.꽫() + a.gv.꾈꽦() + answer.꽾꽹, 1L, 0L, SolutionCodes.None);
                     }
                 }
 
@@ -486,7 +486,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                this.Logger.꽀(a.gv.꽾꼠() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this.Logger.GravarLog(a.gv.꽾꼠() + ex.Message, 1L, 0L, SolutionCodes.None);
                 return outcome;
             }
         }

@@ -13,7 +13,7 @@ namespace 꽇
             // Started before any work so the logged duration covers scope creation and the whole
             // drain, on both the success and failure paths.
             Stopwatch stopwatch = Stopwatch.StartNew();
-            꽰꽁.꽀(atendimento.Enums.TransferTables.NFEventos);
+            꽰꽁.DefinirTabela(atendimento.Enums.TransferTables.NFEventos);
             try
             {
                 this.RegistrarLog(global::a.gv.꽲꽳());

@@ -39,7 +39,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                꽰꽁.꽀(a.gv.꽶꼱() + ex.Message, 1L, 0, SolutionCodes.None);
+                꽰꽁.GravarLog(a.gv.꽶꼱() + ex.Message, 1L, 0, SolutionCodes.None);
 
                 return false;
             }
@@ -77,7 +77,7 @@ namespace 꽇
                             {
                                 if (꽰꼛.꾈())
                                 {
-                                    꽰꽁.꽀(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
+                                    꽰꽁.GravarLog(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
 
                                     break;
                                 }
@@ -90,7 +90,7 @@ namespace 꽇
                     }
                     else
                     {
-                        꽰꽁.꽀(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
+                        꽰꽁.GravarLog(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
                     }
 
                     꽰꽳.꽀(ExecutionGroupStatus.Stopped);
@@ -101,7 +101,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                꽰꽁.꽀(a.gv.꽶꽌() + ex.Message, 1L, 0, SolutionCodes.None);
+                꽰꽁.GravarLog(a.gv.꽶꽌() + ex.Message, 1L, 0, SolutionCodes.None);
             }
             finally
             {
@@ -140,7 +140,7 @@ namespace 꽇
                     }
                     else
                     {
-                        꽰꽁.꽀(a.gv.꽶꼫(), 1L, 0, SolutionCodes.None);
+                        꽰꽁.GravarLog(a.gv.꽶꼫(), 1L, 0, SolutionCodes.None);
 
                         break;
                     }

@@ -65,7 +65,7 @@ namespace 꽇
 			}
 			catch (Exception e)
 			{
-				꽰꽁.꽀("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
+				꽰꽁.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
 			}
 			finally
 			{
@@ -88,7 +88,7 @@ namespace 꽇
 			}
 			catch (Exception e)
 			{
-				꽰꽁.꽀("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
+				꽰꽁.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
 			}
 			finally
 			{

@@ -26,9 +26,9 @@ namespace 꽇
             return resultado;
         }
 
-        public void MarcarTransferencia(TransferTables tabela) { this.꽰꽁.꽀(tabela); }
+        public void MarcarTransferencia(TransferTables tabela) { this.꽰꽁.DefinirTabela(tabela); }
 
-        public void RegistrarLog(string mensagem, long tipo, long codigo, SolutionCodes solucao) { this.꽰꽁.꽀(mensagem, tipo, codigo, solucao); }
+        public void RegistrarLog(string mensagem, long tipo, long codigo, SolutionCodes solucao) { this.꽰꽁.GravarLog(mensagem, tipo, codigo, solucao); }
 
         public int ObterIntervalo() { return this.intervalo; }
 

@@ -71,7 +71,7 @@ namespace 꽇
 			{
 				if (꾉() != null)
 				{
-					꽰꽁.꽀("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+					꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 					this.FecharConexao(꾉());
 				}
 			}
@@ -104,7 +104,7 @@ namespace 꽇
 					}
 					catch (ExcecaoMonitorSindicalDesabilitado e1)
 					{
-						꽰꽁.꽀(Thread.CurrentThread.Name + ":\t" + e1.Message, 1L, 0L, SolutionCodes.None);
+						꽰꽁.GravarLog(Thread.CurrentThread.Name + ":\t" + e1.Message, 1L, 0L, SolutionCodes.None);
 						// This exception type stops all six jobs through the shared flag, not only
 						// this one.
 						this.DefinirInterrompido(true);
@@ -117,7 +117,7 @@ namespace 꽇
 					catch (Exception e2)
 					{
 						num++;
-						꽰꽁.꽀(Thread.CurrentThread.Name + ":\t" + e2.Message, 1L, 0L, SolutionCodes.None);
+						꽰꽁.GravarLog(Thread.CurrentThread.Name + ":\t" + e2.Message, 1L, 0L, SolutionCodes.None);
 						if (multiConexaoSybase != null)
 						{
 							this.FecharConexao(multiConexaoSybase);
@@ -163,7 +163,7 @@ namespace 꽇
 					}
 					catch (AggregateException e)
 					{
-						꽰꽁.꽀("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+						꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 					}
 					T.Dispose();
 				});
@@ -206,7 +206,7 @@ namespace 꽇
 			}
 			catch (Exception e)
 			{
-				꽰꽁.꽀("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+				꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 				return GeneralReturns.None;
 			}
 		}

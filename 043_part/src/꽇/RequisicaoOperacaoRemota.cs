@@ -158,7 +158,7 @@ namespace 꽇
             // sending anything.
             if (controlaLimite.GetValueOrDefault() && !global::꽫.GarveLiaCircuitBreaker.ShouldContinue())
             {
-                this.꼲().꽀(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼲().GravarLog(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.RateLimitExceeded;
             }
 
@@ -233,14 +233,14 @@ namespace 꽇
                     // An empty body is not logged.
                     if (conteudo != string.Empty)
                     {
-                        this.꼲().꽀(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼲().GravarLog(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                     꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.꼨();
                     if (this.꽀(mensagem))
                     {
                         if (mensagem.꽫() != string.Empty)
                         {
-                            this.꼲().꽀(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         // The HTTP status goes into the result so the caller can map it.
                         retorno.꽀((long)(int)mensagem.꽀());

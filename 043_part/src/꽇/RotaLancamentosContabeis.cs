@@ -118,7 +118,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                this.꼨꼛.꽀(a.gv.꾇꼜() + ex.Message, 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꼜() + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.RetryRequest;
             }
 
@@ -143,7 +143,7 @@ namespace 꽇
         {
             // A null item list is handled as an empty page.
             List<LancamentoContabilItem> itens = pagina.Itens ?? new List<LancamentoContabilItem>();
-            this.꼨꼛.꽀(a.gv.꾇꽠() + itens.Count.ToString(), 1, 0, SolutionCodes.None);
+            this.꼨꼛.GravarLog(a.gv.꾇꽠() + itens.Count.ToString(), 1, 0, SolutionCodes.None);
             foreach (LancamentoContabilItem item in itens)
             {
                 // Cancellation is checked between items, so a page can be left partly stored.
@@ -176,7 +176,7 @@ namespace 꽇
             // No response object means a transport failure, which is retried.
             if (resposta == null)
             {
-                this.꼨꼛.꽀(a.gv.꾇꼽() + retorno.꽫(), 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꼽() + retorno.꽫(), 1, 0, SolutionCodes.None);
                 return GeneralReturns.RetryRequest;
             }
 

@@ -86,7 +86,7 @@ namespace 꽇
             {
                 // Unlike the base, an exception here is only logged and the group status is not
                 // set to WithError.
-                this.Log.꽀(a.gv.꽶꽖() + erro.Message, 1L, 0L, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꽶꽖() + erro.Message, 1L, 0L, SolutionCodes.None);
             }
             finally
             {

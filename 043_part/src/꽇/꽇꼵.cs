@@ -91,7 +91,7 @@ namespace 꽇
 			}
 			catch (Exception ex)
 			{
-				base.Log.꽀(a.gv.꽡꼰() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+				base.Log.GravarLog(a.gv.꽡꼰() + base.Contexto.GetEmpresa().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
 			}
 			return true;
 		}

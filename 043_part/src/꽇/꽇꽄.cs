@@ -108,7 +108,7 @@ namespace 꽇
             }
             catch (Exception erro)
             {
-                base.Log.꽀(
+                base.Log.GravarLog(
                     a.gv.꽡꼰() +
                     base.Contexto.GetEmpresa().꽀().ToString() +
                     a.gv.꾅꽺() +

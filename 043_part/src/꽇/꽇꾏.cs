@@ -102,7 +102,7 @@ namespace 꽇
                 // initial value of id is stored instead.
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.꽀(a.gv.꾇꽟() + ex.Message, 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꽟() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -172,12 +172,12 @@ namespace 꽇
                 // pending.
                 if (this.EstaEmPriorizacao())
                 {
-                    this.꼨꼛.꽀(a.gv.꾇꼫(), 1, 0, SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾇꼫(), 1, 0, SolutionCodes.None);
                     return GeneralReturns.BRClientWaitingPriorities;
                 }
                 else if (this.ExistemEmpresasAguardandoPriorizacao())
                 {
-                    this.꼨꼛.꽀(a.gv.꾇꽤(), 1, 0, SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾇꽤(), 1, 0, SolutionCodes.None);
                     return GeneralReturns.BRClientWaitingPriorities;
                 }
                 else
@@ -186,7 +186,7 @@ namespace 꽇
                     // asks the caller to update its status. The load itself runs on a later pass.
                     if (this.꼨꽅.꽇().Equals(ActionStatus.WaitingPriorities)) return GeneralReturns.BRClientAtualizarStatus;
 
-                    this.꼨꼛.꽀(a.gv.꾇꾂(), 1, 0, SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾇꾂(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
                         CommandModel = a.gv.꾇꽖(),
@@ -233,7 +233,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.꽀(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
                 // Unlike the partner and accountant routines, this one rethrows after recording
                 // the failure, so the caller also sees the exception.
                 throw;
@@ -309,7 +309,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.꽀(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -424,7 +424,7 @@ namespace 꽇
                 // returned with no pending entry written.
                 if (this.ConfiguracaoEnvioAtiva())
                 {
-                    this.꼨꼛.꽀(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
                         CommandModel = this.꼨꽅.꾅().꽄(),
@@ -516,7 +516,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.꽀(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -647,7 +647,7 @@ namespace 꽇
         private bool NaoExistemEmpresasAEnviar()
         {
             bool retorno = false;
-            this.꼨꼛.꽀(a.gv.꾇꼝(), 1, 0, SolutionCodes.None);
+            this.꼨꼛.GravarLog(a.gv.꾇꼝(), 1, 0, SolutionCodes.None);
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager
             {
                 CommandModel = a.gv.꾇꽖(),
@@ -660,7 +660,7 @@ namespace 꽇
                 if (tabela.Rows.Count == 0)
                 {
                     retorno = true;
-                    this.꼨꼛.꽀(a.gv.꾇꽶(), 1, 0, SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾇꽶(), 1, 0, SolutionCodes.None);
                 }
             }
             return retorno;
@@ -677,7 +677,7 @@ namespace 꽇
         {
             try
             {
-                this.꼨꼛.꽀(a.gv.꾇꽊(), 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꽊(), 1, 0, SolutionCodes.None);
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = a.gv.꾇꽲(),
@@ -686,7 +686,7 @@ namespace 꽇
             }
             catch (Exception)
             {
-                this.꼨꼛.꽀(a.gv.꾇꾇(), 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꾇(), 1, 0, SolutionCodes.None);
                 // The failure is logged first and then rethrown, which makes the caller's catch
                 // mark the whole load as an error.
                 throw;

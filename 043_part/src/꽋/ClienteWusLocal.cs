@@ -66,7 +66,7 @@ namespace 꽋
             HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
             ResultadoOperacao retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾐(), CelPath, parametros, true, false);
-            this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
+            this.꼲().GravarLog(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
@@ -76,7 +76,7 @@ namespace 꽋
 
             this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(gv.꾕꽪(), CelPath, parametros, true, false);
-            this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
+            this.꼲().GravarLog(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
@@ -86,7 +86,7 @@ namespace 꽋
 
             this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
-            this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
+            this.꼲().GravarLog(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
@@ -95,7 +95,7 @@ namespace 꽋
             HeaderIntegration parametros = new HeaderIntegration();
             parametros.꽀(a.gv.꾕꼵(), PathFtp);
             ResultadoOperacao retorno = this.ObterClientePrincipal().꽀(a.gv.꾕꾃(), CelPath, parametros, true, false);
-            this.꼲().꽀(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
+            this.꼲().GravarLog(gv.꼘꽻(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
@@ -104,7 +104,7 @@ namespace 꽋
             HeaderIntegration parametros = new HeaderIntegration();
             this.DefinirClienteSecundario(new InstanciaWusLocal(this.PermiteAcesso(), this.꼲(), true, ObterConfiguracaoCliente()));
             ResultadoOperacao retorno = this.ObterClienteSecundario().꽀(a.gv.꾕꽪(), CelPath, parametros, true, false);
-            this.꼲().꽀(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
+            this.꼲().GravarLog(a.gv.꾕꼰(), 1L, 0L, SolutionCodes.None);
             return retorno;
         }
 
@@ -446,7 +446,7 @@ namespace 꽋
             }
             catch (Exception exception)
             {
-                base.꼲().꽀(gv.꾕꽹() + exception.Message, 1L, 0L, SolutionCodes.None);
+                base.꼲().GravarLog(gv.꾕꽹() + exception.Message, 1L, 0L, SolutionCodes.None);
                 return resultado;
             }
         }

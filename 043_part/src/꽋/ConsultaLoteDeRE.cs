@@ -26,7 +26,7 @@ namespace 꽋
             // Success.
             if (!꾋꽩.VerificarEnvioEmProcessamento())
             {
-                ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀("Empresa Codigo " + 꾋꾃.꽀().ToString() + " referencia " + 꾋꽩.Ambiente + " monitoramento para envio do efinanceira ereinf nao esta configurado nos seus parametros(Empresa Tributacional)", 1, 0, SolutionCodes.None);
+                ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Empresa Codigo " + 꾋꾃.꽀().ToString() + " referencia " + 꾋꽩.Ambiente + " monitoramento para envio do efinanceira ereinf nao esta configurado nos seus parametros(Empresa Tributacional)", 1, 0, SolutionCodes.None);
                 return GeneralReturns.Success;
             }
 
@@ -157,7 +157,7 @@ namespace 꽋
                 }
                 catch (Exception pError)
                 {
-                    ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀("Falha ao carregar informações da empresa : " + 꾋꾃.꽀().ToString() + " " + pError.Message, 1, 0, SolutionCodes.None);
+                    ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Falha ao carregar informações da empresa : " + 꾋꾃.꽀().ToString() + " " + pError.Message, 1, 0, SolutionCodes.None);
                 }
             }
 
@@ -174,7 +174,7 @@ namespace 꽋
             if (string.IsNullOrEmpty(token))
             {
                 mensagem = "Token da empresa nao configurado na referencia " + 꾋꾃.꽀().ToString();
-                ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀(mensagem, 1, 0, SolutionCodes.None);
+                ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog(mensagem, 1, 0, SolutionCodes.None);
                 return GeneralReturns.CancelProcessingWaitNextCycle;
             }
             bool naoAutorizado;
@@ -186,13 +186,13 @@ namespace 꽋
                 string tokenPadrao = base.꾅();
                 if (!string.IsNullOrEmpty(tokenPadrao))
                 {
-                    ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀("Empresa Codigo " + 꾋꾃.꽀().ToString() + " tentando enviar pacote de solicitacao com autenticação por token padrão", 1, 0, SolutionCodes.None);
+                    ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Empresa Codigo " + 꾋꾃.꽀().ToString() + " tentando enviar pacote de solicitacao com autenticação por token padrão", 1, 0, SolutionCodes.None);
                     retorno = EnviarRequisicao(endereco, tokenPadrao, out naoAutorizado);
                 }
                 else
                 {
                     mensagem = "Token da empresa nao configurado na referencia " + 꾋꾃.꽀().ToString();
-                    ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀(mensagem, 1, 0, SolutionCodes.None);
+                    ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog(mensagem, 1, 0, SolutionCodes.None);
                     return GeneralReturns.CancelProcessingWaitNextCycle;
                 }
             }
@@ -243,7 +243,7 @@ namespace 꽋
                 System.Net.HttpWebResponse resposta = error.Response as System.Net.HttpWebResponse;
                 if (resposta == null)
                 {
-                    ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀("Falha ao consultar solicitacao : " + 꾋꾃.꽀().ToString() + " " + error.Message, 1, 0, SolutionCodes.None);
+                    ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Falha ao consultar solicitacao : " + 꾋꾃.꽀().ToString() + " " + error.Message, 1, 0, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
                 DeREHttpStatusCode status = (DeREHttpStatusCode)Enum.Parse(typeof(DeREHttpStatusCode), resposta.StatusCode.ToString());
@@ -256,7 +256,7 @@ namespace 꽋
             catch (Exception pError)
             {
                 retorno = GeneralReturns.Error;
-                ((꽫.ClienteRestIntegracaoBase)this).꼲().꽀("Falha ao consultar solicitacao : " + 꾋꾃.꽀().ToString() + " " + pError.Message, 1, 0, SolutionCodes.None);
+                ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Falha ao consultar solicitacao : " + 꾋꾃.꽀().ToString() + " " + pError.Message, 1, 0, SolutionCodes.None);
             }
 
             return retorno;

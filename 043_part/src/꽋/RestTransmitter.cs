@@ -250,7 +250,7 @@ namespace 꽋
                         else
                         {
                             oResult.꽀(-3L);
-                            base.꼲().꽀(gv.꽲꽷() + oResponseResult.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            base.꼲().GravarLog(gv.꽲꽷() + oResponseResult.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         break;
                     default:

@@ -96,7 +96,7 @@ namespace 꽋
             {
                 // Exceptions are logged and swallowed, so the finally block always runs the
                 // cleanup.
-                꽰꽁.꽀(ex.Message + gv.꾕꽀(), 1, 0, SolutionCodes.None);
+                꽰꽁.GravarLog(ex.Message + gv.꾕꽀(), 1, 0, SolutionCodes.None);
             }
             finally
             {

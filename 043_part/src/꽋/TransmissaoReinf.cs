@@ -111,7 +111,7 @@ namespace 꽋 {
 
                     returnResult = GeneralReturns.Success;
                 } catch (Exception exc) {
-                    꼲().꽀(a.gv.꾕꼯() + 꾋꼴.꽀().ToString() + a.gv.꾅꽺() + exc.Message, 1, 0, SolutionCodes.None);
+                    꼲().GravarLog(a.gv.꾕꼯() + 꾋꼴.꽀().ToString() + a.gv.꾅꽺() + exc.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return returnResult;
@@ -161,7 +161,7 @@ namespace 꽋 {
                 WebExc.Response.Close();
             } catch (Exception exc) {
                 loteReturn = GeneralReturns.Error;
-                꼲().꽀(a.gv.꾕꼿() + 꾋꼴.꽀().ToString() + a.gv.꾅꽺() + exc.Message, 1, 0, SolutionCodes.None);
+                꼲().GravarLog(a.gv.꾕꼿() + 꾋꼴.꽀().ToString() + a.gv.꾅꽺() + exc.Message, 1, 0, SolutionCodes.None);
             }
 
             return loteReturn;

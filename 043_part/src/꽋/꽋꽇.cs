@@ -57,7 +57,7 @@ namespace 꽋
             {
                 // The raw body is added to the log, since the parse failure may come from its
                 // content.
-                this.꼲().꽀(a.gv.꾕꼲() + ex.Message + a.gv.꾕꽿() + dsMessage.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼲().GravarLog(a.gv.꾕꼲() + ex.Message + a.gv.꾕꽿() + dsMessage.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
 

@@ -60,7 +60,7 @@ namespace 꽋
             }
             catch (Exception ex)
             {
-                this.꼲().꽀(a.gv.꾕꼲() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼲().GravarLog(a.gv.꾕꼲() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
             return true;

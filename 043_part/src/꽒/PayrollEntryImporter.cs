@@ -50,9 +50,9 @@ namespace 꽒
         {
             _connection = doDominio;
             _CurrentPayload = new 꽀.LogGrupo();
-            _CurrentPayload.꽀(doDominio);
-            _CurrentPayload.꽀(ExecutionGroup.ApiFolha);
-            _CurrentPayload.꽀(TransferTables.APIFolhaLancamentoRubricas);
+            _CurrentPayload.DefinirConexao(doDominio);
+            _CurrentPayload.DefinirGrupo(ExecutionGroup.ApiFolha);
+            _CurrentPayload.DefinirTabela(TransferTables.APIFolhaLancamentoRubricas);
             _requestFactory = new 꽷.FabricaRequisicoesGarveLia();
         }
 
@@ -114,8 +114,8 @@ namespace 꽒
 
                 // Each page's request and raw response are written to the log payload before the
                 // result is examined.
-                this._CurrentPayload.꽀(a.gv.꾂꽀() + request.꼨(), 1L, 0L, SolutionCodes.None);
-                this._CurrentPayload.꽀(a.gv.꾂꽫() + response.꽫(), 1L, 0L, SolutionCodes.None);
+                this._CurrentPayload.GravarLog(a.gv.꾂꽀() + request.꼨(), 1L, 0L, SolutionCodes.None);
+                this._CurrentPayload.GravarLog(a.gv.꾂꽫() + response.꽫(), 1L, 0L, SolutionCodes.None);
 
                 // Import stops entirely, without processing any entries gathered so far, on an
                 // empty page or when the payload signals a stop. A stop signal after some pages
@@ -156,12 +156,12 @@ namespace 꽒
                 }
                 catch (AggregateException ex)
                 {
-                    this._CurrentPayload.꽀(string.Concat(a.gv.꽘꼧(), entry.꽻꽱, a.gv.꽘꽝(), string.Join(a.gv.꽷꽦(), ex.InnerExceptions.Select(inner => inner.Message))), 1L, 0L, SolutionCodes.None);
+                    this._CurrentPayload.GravarLog(string.Concat(a.gv.꽘꼧(), entry.꽻꽱, a.gv.꽘꽝(), string.Join(a.gv.꽷꽦(), ex.InnerExceptions.Select(inner => inner.Message))), 1L, 0L, SolutionCodes.None);
                     processed.Add(entry);
                 }
                 catch (Exception ex)
                 {
-                    this._CurrentPayload.꽀(a.gv.꽘꼜() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    this._CurrentPayload.GravarLog(a.gv.꽘꼜() + ex.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
             // Confirmation runs once per document after all its entries, even when none succeeded;
@@ -213,7 +213,7 @@ namespace 꽒
             }
             catch (Exception ex)
             {
-                this._CurrentPayload.꽀(a.gv.꾂꽷() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._CurrentPayload.GravarLog(a.gv.꾂꽷() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
         }
 

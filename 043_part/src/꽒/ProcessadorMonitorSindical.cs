@@ -37,9 +37,9 @@ namespace 꽒
         {
             this.conexao = conexao;
             Log = new global::꽀.LogGrupo();
-            Log.꽀(conexao);
-            Log.꽀(ExecutionGroup.MonitorSindical);
-            Log.꽀(TransferTables.MonitorSindical);
+            Log.DefinirConexao(conexao);
+            Log.DefinirGrupo(ExecutionGroup.MonitorSindical);
+            Log.DefinirTabela(TransferTables.MonitorSindical);
             clienteHttp = new global::꽷.FabricaRequisicoesGarveLia();
         }
 
@@ -75,7 +75,7 @@ namespace 꽒
                     // update fails after the call, the API has already been notified.
                     Requisitar<string, object>(a.gv.꾋꼦() + item.꽀(), global::꽀.RequisicaoRestServico.EMethod.DELETE, null);
                     AtualizarMonitoramento(item.꽫(), item.꽀(), StatusMonitoramentoEnum.CancelamentoConfirmado, StatusChaveMonitoramentoEnum.Cancelado);
-                    Log.꽀(a.gv.꾋꽆() + item.꽀() + a.gv.꾋꽏(), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꾋꽆() + item.꽀() + a.gv.꾋꽏(), 1L, 0L, SolutionCodes.None);
                 }
                 catch (Exception erro)
                 {
@@ -84,11 +84,11 @@ namespace 꽒
                     // and rethrown.
                     if (!erro.Message.Trim().Equals(a.gv.꾋꾑(), StringComparison.InvariantCultureIgnoreCase))
                     {
-                        Log.꽀(a.gv.꾋꼱() + item.꽀() + a.gv.꽷꼲() + erro.Message, 1L, 0L, SolutionCodes.None);
+                        Log.GravarLog(a.gv.꾋꼱() + item.꽀() + a.gv.꽷꼲() + erro.Message, 1L, 0L, SolutionCodes.None);
                         throw erro;
                     }
                     AtualizarMonitoramento(item.꽫(), item.꽀(), StatusMonitoramentoEnum.CancelamentoConfirmado, StatusChaveMonitoramentoEnum.Cancelado);
-                    Log.꽀(a.gv.꾋꽆() + item.꽀() + a.gv.꾋꾊(), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꾋꽆() + item.꽀() + a.gv.꾋꾊(), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace 꽒
         /// </summary>
         private void EncerrarMonitoramento()
         {
-            Log.꽀(a.gv.꾋꽟(), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(a.gv.꾋꽟(), 1L, 0L, SolutionCodes.None);
 
             // The value 1 is formatted into the command text, while the other value is passed as a
             // parameter.
@@ -136,7 +136,7 @@ namespace 꽒
             // before the final command runs. An exception from 꼨 skips the final command.
             꼨();
 
-            Log.꽀(a.gv.꾋꾂(), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(a.gv.꾋꾂(), 1L, 0L, SolutionCodes.None);
 
             odbcManager = new ODBCManager { CommandModel = a.gv.꾋꽖() };
             ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, false);
@@ -164,7 +164,7 @@ namespace 꽒
             // API has been told.
             if (꼻())
             {
-                Log.꽀(a.gv.꾋꽢(), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꽢(), 1L, 0L, SolutionCodes.None);
                 return;
             }
 
@@ -172,7 +172,7 @@ namespace 꽒
             // changed in between can make the logged count differ from what is processed.
             var convencoesMonitoradas = ObterConvencoesMonitoradas(status);
 
-            Log.꽀(string.Format(a.gv.꾋꾋(), status.ToString(), convencoesMonitoradas.Count()), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꾋꾋(), status.ToString(), convencoesMonitoradas.Count()), 1L, 0L, SolutionCodes.None);
 
             // Each monitored convention gets its own transaction. A failure rolls back only that
             // convention's inserts, and the loop continues with the next one.
@@ -193,7 +193,7 @@ namespace 꽒
                         null,
                         a.gv.꾋꼾() + convencaoMonitorada.꽥꽜.ToString(a.gv.꼻꽕()));
 
-                    Log.꽀(string.Format(a.gv.꾋꼩(), convencoesProcessar.Count, convencaoMonitorada.꽥꽜.ToLongDateString()), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꾋꼩(), convencoesProcessar.Count, convencaoMonitorada.꽥꽜.ToLongDateString()), 1L, 0L, SolutionCodes.None);
 
                     foreach (var convencao in convencoesProcessar)
                     {
@@ -233,7 +233,7 @@ namespace 꽒
                     // The error status is written after the rollback with a non-transactional
                     // command, so the rollback can't undo it.
                     AtualizarMonitoramento(convencaoMonitorada.꽥꽥, convencaoMonitorada.꽥꽹, StatusMonitoramentoEnum.Erro);
-                    Log.꽀(a.gv.꾋꼘() + convencaoMonitorada.꽥꽻 + a.gv.꽷꼲() + erro.Message, 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꾋꼘() + convencaoMonitorada.꽥꽻 + a.gv.꽷꼲() + erro.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -245,7 +245,7 @@ namespace 꽒
         {
             if (string.IsNullOrWhiteSpace(idConvencao))
             {
-                Log.꽀(a.gv.꾋꼣(), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꼣(), 1L, 0L, SolutionCodes.None);
                 return;
             }
 
@@ -257,7 +257,7 @@ namespace 꽒
             // inserts, and later runs just log.
             if (conexao.GetDataTable(odbcManager, true).Rows.Count > 0)
             {
-                Log.꽀(a.gv.꾋꽻() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꽻() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
@@ -268,7 +268,7 @@ namespace 꽒
 
             ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-            Log.꽀(a.gv.꾋꼚() + idConvencao, 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(a.gv.꾋꼚() + idConvencao, 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>
@@ -356,11 +356,11 @@ namespace 꽒
         {
             if (sindicatos == null || !sindicatos.Any())
             {
-                Log.꽀(a.gv.꾋꽽() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꽽() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꾋꽘(), sindicatos.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꾋꽘(), sindicatos.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var sindicato in sindicatos)
             {
@@ -400,7 +400,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꽕(), sindicato.꽥꾔, sindicato.꽥꽢), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꾋꽕(), sindicato.꽥꾔, sindicato.꽥꽢), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -428,7 +428,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꼜(), sindicato.꽥꾔, sindicato.꽥꽢), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꾋꼜(), sindicato.꽥꾔, sindicato.꽥꽢), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -443,11 +443,11 @@ namespace 꽒
         {
             if (sindicatos == null || !sindicatos.Any())
             {
-                Log.꽀(a.gv.꾋꽠() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꽠() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꾋꼽(), sindicatos.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꾋꼽(), sindicatos.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var sindicato in sindicatos)
             {
@@ -517,7 +517,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꽚(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꾋꽚(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -538,7 +538,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꾋꽨(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꾋꽨(), sindicato.Id, sindicato.Descricao, sindicato.Valor), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -551,7 +551,7 @@ namespace 꽒
             // The list is materialised once, so the count, the loop and the Any() check all see
             // the same rows.
             var convencoesPendentes = ObterConvencoesPendentes().ToList();
-            Log.꽀(string.Format(a.gv.꾋꽅(), convencoesPendentes.Count), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꾋꽅(), convencoesPendentes.Count), 1L, 0L, SolutionCodes.None);
 
             foreach (var convencaoPendente in convencoesPendentes)
             {
@@ -562,14 +562,14 @@ namespace 꽒
                     // status set here is the one 꽀 picks up at the end of this method.
                     AtualizarMonitoramento(convencaoPendente.꽸꽪, convencaoESocial.꽥꽟, StatusMonitoramentoEnum.PendentePrimeiroSincronismo, StatusChaveMonitoramentoEnum.Processado);
 
-                    Log.꽀(a.gv.꾋꾁() + convencaoPendente.꽸꼵 + a.gv.꾋꼭() + convencaoPendente.꽸꾐 + a.gv.꾋꼛(), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꾋꾁() + convencaoPendente.꽸꼵 + a.gv.꾋꼭() + convencaoPendente.꽸꾐 + a.gv.꾋꼛(), 1L, 0L, SolutionCodes.None);
                 }
                 catch (Exception erro)
                 {
                     // This runs without the transaction flag because no transaction is open here.
                     // It marks only the failed convention, and the loop continues.
                     AtualizarStatusConvencao(convencaoPendente.꽸꼰, StatusConvencaoInstrumentoEnum.Erro, false);
-                    Log.꽀(a.gv.꾋꼸() + convencaoPendente.꽸꼰 + a.gv.꾋꾆() + erro.Message, 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꾋꼸() + convencaoPendente.꽸꼰 + a.gv.꾋꾆() + erro.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
 
@@ -596,7 +596,7 @@ namespace 꽒
             // transaction.
             if (string.IsNullOrWhiteSpace(idTransferTables) || idConvencaoEsocial <= 0)
             {
-                Log.꽀(a.gv.꾋꽁(), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꽁(), 1L, 0L, SolutionCodes.None);
                 return;
             }
 
@@ -638,7 +638,7 @@ namespace 꽒
 
                 ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, false);
 
-                Log.꽀(string.Format(a.gv.꾋꽭(), idTransferTables, idConvencaoEsocial), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(string.Format(a.gv.꾋꽭(), idTransferTables, idConvencaoEsocial), 1L, 0L, SolutionCodes.None);
                 return;
             }
 
@@ -654,7 +654,7 @@ namespace 꽒
 
             ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, false);
 
-            Log.꽀(string.Format(a.gv.꾋꾎(), idTransferTables, idConvencaoEsocial), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꾋꾎(), idTransferTables, idConvencaoEsocial), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>
@@ -758,11 +758,11 @@ namespace 꽒
             var clausulas = convencao?.꽥꼯?.ReajustesSalariais;
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꾋꾓() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꾋꾓() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꽀(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽀(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -850,7 +850,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꾅(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꾅(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -866,7 +866,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽿(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽿(), clausula.Id, clausula.TipoReajuste), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -878,11 +878,11 @@ namespace 꽒
         {
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꽐꾉() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꽐꾉() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꽄(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽄(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -946,7 +946,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꼴(), clausula.꽥꾈, clausula.꽥꽷), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꼴(), clausula.꽥꾈, clausula.꽥꽷), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -962,7 +962,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽣(), clausula.꽥꾈, clausula.꽥꽷), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽣(), clausula.꽥꾈, clausula.꽥꽷), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -974,11 +974,11 @@ namespace 꽒
         {
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꽐꽃() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꽐꽃() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꽦(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽦(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -1026,7 +1026,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꼥(), clausula.꽥꼵, clausula.꽥꾐), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꼥(), clausula.꽥꼵, clausula.꽥꾐), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -1042,7 +1042,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽆(), clausula.꽥꼵, clausula.꽥꾐), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽆(), clausula.꽥꼵, clausula.꽥꾐), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1054,11 +1054,11 @@ namespace 꽒
         {
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꽐꽏() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꽐꽏() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꾑(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꾑(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -1106,7 +1106,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽌(), clausula.꽥꽃, clausula.꽥꽦), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽌(), clausula.꽥꽃, clausula.꽥꽦), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -1122,7 +1122,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽤(), clausula.꽥꽃, clausula.꽥꽦), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽤(), clausula.꽥꽃, clausula.꽥꽦), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1134,11 +1134,11 @@ namespace 꽒
         {
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꽐꾂() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꽐꾂() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꽖(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽖(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -1186,7 +1186,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꼘(), clausula.꽥꼺, clausula.꽥꼥), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꼘(), clausula.꽥꼺, clausula.꽥꼥), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -1202,7 +1202,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꼮(), clausula.꽥꼺, clausula.꽥꼥), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꼮(), clausula.꽥꼺, clausula.꽥꼥), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1214,11 +1214,11 @@ namespace 꽒
         {
             if (clausulas == null || !clausulas.Any())
             {
-                Log.꽀(a.gv.꽐꾗() + idConvencao, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꽐꾗() + idConvencao, 1L, 0L, SolutionCodes.None);
                 return;
             }
 
-            Log.꽀(string.Format(a.gv.꽐꽯(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽯(), clausulas.Count(), idConvencao), 1L, 0L, SolutionCodes.None);
 
             foreach (var clausula in clausulas)
             {
@@ -1266,7 +1266,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꽾(), clausula.꽥꼠, clausula.꽥꽮), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽾(), clausula.꽥꼠, clausula.꽥꽮), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -1282,7 +1282,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                    Log.꽀(string.Format(a.gv.꽐꼳(), clausula.꽥꼠, clausula.꽥꽮), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꼳(), clausula.꽥꼠, clausula.꽥꽮), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1316,7 +1316,7 @@ namespace 꽒
         private void InserirInstrumentos(SindicatoCadastrado sindicato, IEnumerable<InstrumentoColetivo> instrumentos)
         {
             // Instruments may not be null here, because Count() runs before any check.
-            Log.꽀(string.Format(a.gv.꽐꽬(), instrumentos.Count()), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽬(), instrumentos.Count()), 1L, 0L, SolutionCodes.None);
 
             foreach (var instrumento in instrumentos)
             {
@@ -1453,7 +1453,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, false);
 
-                    Log.꽀(a.gv.꽐꼭() + instrumento.꽥꽔 + a.gv.꽐꼛() + sindicato.꽀(), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꽐꼭() + instrumento.꽥꽔 + a.gv.꽐꼛() + sindicato.꽀(), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
@@ -1469,7 +1469,7 @@ namespace 꽒
 
                     ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, false);
 
-                    Log.꽀(a.gv.꽐꽁() + instrumento.꽥꽔 + a.gv.꽐꼛() + sindicato.꽀(), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(a.gv.꽐꽁() + instrumento.꽥꽔 + a.gv.꽐꼛() + sindicato.꽀(), 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -1555,7 +1555,7 @@ namespace 꽒
             var sindicatos = ObterSindicatos(codigoCliente);
             var errosConsecutivos = 0;
 
-            Log.꽀(string.Format(a.gv.꽐꽛(), sindicatos.Count()), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꽐꽛(), sindicatos.Count()), 1L, 0L, SolutionCodes.None);
 
             foreach (var sindicato in sindicatos)
             {
@@ -1573,7 +1573,7 @@ namespace 꽒
                     }
 
                     var instrumentos = Requisitar<object, List<InstrumentoColetivo>>(a.gv.꽐꽂(), global::꽀.RequisicaoRestServico.EMethod.GET, null, a.gv.꽐꾄() + sindicato.꽀(), a.gv.꽐꼬() + codigoCliente);
-                    Log.꽀(string.Format(a.gv.꽐꽭(), sindicato.꽀(), instrumentos.Count), 1L, 0L, SolutionCodes.None);
+                    Log.GravarLog(string.Format(a.gv.꽐꽭(), sindicato.꽀(), instrumentos.Count), 1L, 0L, SolutionCodes.None);
 
                     InserirInstrumentos(sindicato, instrumentos);
 
@@ -1604,7 +1604,7 @@ namespace 꽒
                     }
                     else if (statusMonitoramento.Equals(StatusSindicatoMonitorSindicalEnum.Erro))
                     {
-                        Log.꽀(a.gv.꽐꽱() + sindicato.꽀() + a.gv.꽷꼲() + motivoErro, 1L, 0L, SolutionCodes.None);
+                        Log.GravarLog(a.gv.꽐꽱() + sindicato.꽀() + a.gv.꽷꼲() + motivoErro, 1L, 0L, SolutionCodes.None);
                         // This counts toward the three-in-a-row limit below. Any successful union
                         // in between sets it back to zero.
                         errosConsecutivos++;
@@ -1791,11 +1791,11 @@ namespace 꽒
             }
             catch (global::꽫.GarveLiaIntegrationException erro)
             {
-                Log.꽀(erro.Message.Replace(a.gv.꾃꽼(), a.gv.꾃꽵()), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(erro.Message.Replace(a.gv.꾃꽼(), a.gv.꾃꽵()), 1L, 0L, SolutionCodes.None);
             }
             catch (Exception erro)
             {
-                Log.꽀(a.gv.꼾꽫() + erro.Message, 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꼾꽫() + erro.Message, 1L, 0L, SolutionCodes.None);
             }
 
             // Errors are only logged, and the caller gets default(T). 꼲 turns that null into an
@@ -1878,11 +1878,11 @@ namespace 꽒
         {
             if (convencao == null)
             {
-                Log.꽀(a.gv.꼾꽰(), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(a.gv.꼾꽰(), 1L, 0L, SolutionCodes.None);
                 return null;
             }
 
-            Log.꽀(string.Format(a.gv.꼾꾅(), convencao.꽥꽽, convencao.꽥꽘), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꼾꾅(), convencao.꽥꽽, convencao.꽥꽘), 1L, 0L, SolutionCodes.None);
 
             var parametros = new Dictionary<string, object>();
             parametros[a.gv.꽐꽕()] = idSindicato;
@@ -2018,7 +2018,7 @@ namespace 꽒
 
                 ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-                Log.꽀(string.Format(a.gv.꼾꾐(), convencao.꽥꽘, convencao.꽥꽽), 1L, 0L, SolutionCodes.None);
+                Log.GravarLog(string.Format(a.gv.꼾꾐(), convencao.꽥꽘, convencao.꽥꽽), 1L, 0L, SolutionCodes.None);
                 // The new GUID is returned as a string, and the child rows are linked to it within
                 // the same transaction.
                 return parametros[a.gv.꾋꽸()].ToString();
@@ -2036,7 +2036,7 @@ namespace 꽒
 
             ((ConexaoDBODBC)conexao).ExecuteCommand(odbcManager, true);
 
-            Log.꽀(string.Format(a.gv.꼾꾃(), convencao.꽥꽘, convencao.꽥꽽), 1L, 0L, SolutionCodes.None);
+            Log.GravarLog(string.Format(a.gv.꼾꾃(), convencao.꽥꽘, convencao.꽥꽽), 1L, 0L, SolutionCodes.None);
             return id;
         }
 

@@ -27,7 +27,7 @@ namespace 꽫
             this.conexao = new MultiConexaoSybase();
             this.꽰꼫 = false;
             this.log = new 꽀.LogGrupo();
-            this.log.꽀(this.conexao);
+            this.log.DefinirConexao(this.conexao);
 
             this.caminhoLog = atendimento.gv.꾃꽛(); //Caminho padrão
 
@@ -105,7 +105,7 @@ namespace 꽫
                     }
                     catch (System.Exception Excecao)
                     {
-                        this.log.꽀(atendimento.gv.꾃꾄() + Excecao.Message, 1L, 0L, SolutionCodes.None);
+                        this.log.GravarLog(atendimento.gv.꾃꾄() + Excecao.Message, 1L, 0L, SolutionCodes.None);
                         // After a failed pass the next run time is recomputed from the same
                         // reference date, so the failed day is tried again on a later check
                         // instead of being skipped.
@@ -154,7 +154,7 @@ namespace 꽫
                 // the reference date has already moved, so a day whose checks fail is not retried.
                 if (this.envio.꼨().꽀() && this.envio.꽒())
                 {
-                    this.log.꽀(atendimento.gv.꾃꼬(), 1L, 0L, SolutionCodes.None);
+                    this.log.GravarLog(atendimento.gv.꾃꼬(), 1L, 0L, SolutionCodes.None);
                     // The five groups are read and sent in this order, each group fully read from
                     // the database before it is handed on; an exception in one group stops the
                     // groups after it and skips the end log entry.
@@ -163,7 +163,7 @@ namespace 꽫
                     this.EnviarDadosControles();
                     this.EnviarDadosUsuarios();
                     this.EnviarDadosConfiguracoes();
-                    this.log.꽀(atendimento.gv.꾃꽭(), 1L, 0L, SolutionCodes.None);
+                    this.log.GravarLog(atendimento.gv.꾃꽭(), 1L, 0L, SolutionCodes.None);
                 }
             }
         }

@@ -102,8 +102,8 @@ namespace 꽫
             if (_garveliaHandler != null)
             {
                 // Sets the transfer table before logging; this order is kept as the code has it.
-                _garveliaHandler.꽀(atendimento.Enums.TransferTables.Indefinida);
-                _garveliaHandler.꽀(message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                _garveliaHandler.DefinirTabela(atendimento.Enums.TransferTables.Indefinida);
+                _garveliaHandler.GravarLog(message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
         }
         #endregion

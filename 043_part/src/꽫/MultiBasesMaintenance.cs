@@ -88,7 +88,7 @@ using ConexoesDBODBC.Util;
                 CONEXAO_DB_ODBC.ExecuteCommand(commandObject, false);
                 return true;
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets_Buscar_Dados_Limpeza_Legado + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.GravarLog(message.MSG_Erro_Limpar_Tickets_Buscar_Dados_Limpeza_Legado + exception.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }
@@ -118,7 +118,7 @@ using ConexoesDBODBC.Util;
                             };
                             limpezaDados.FillFromDataRow(dtLimpeza.Rows[0]);
                             if (PossuiLimpezaPendente(limpezaDados)) {
-                                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Info_Limpar_Tickets_Inciada, 1, 0, SolutionCodes.None);
+                                CONTROLE_LOG_EVENTOS.GravarLog(message.MSG_Info_Limpar_Tickets_Inciada, 1, 0, SolutionCodes.None);
 
                                 // The row is marked concluded and stamped with today's date only
                                 // when the delete succeeds; on failure the status stays as it was.
@@ -126,14 +126,14 @@ using ConexoesDBODBC.Util;
                                     limpezaDados.PARAM_VALOR = StatusLimpezaDados.LimpezaConcluida;
                                     limpezaDados.PARAM_DT_LIMPEZA = DateTime.Now.Date;
                                     TB_LIMPEZA_BASE.Update(limpezaDados);
-                                    CONTROLE_LOG_EVENTOS.꽀(message.MSG_Info_Limpar_Tickets_Concluida, 1, 0, SolutionCodes.None);
+                                    CONTROLE_LOG_EVENTOS.GravarLog(message.MSG_Info_Limpar_Tickets_Concluida, 1, 0, SolutionCodes.None);
                                 }
                             }
                         }
                     }
                 }
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.GravarLog(message.MSG_Erro_Limpar_Tickets + exception.Message, 1, 0, SolutionCodes.None);
             }
         }
 
@@ -158,7 +158,7 @@ using ConexoesDBODBC.Util;
                 CONEXAO_DB_ODBC.ExecuteCommand(comandObject, false);
                 return true;
             } catch (Exception exception) {
-                CONTROLE_LOG_EVENTOS.꽀(message.MSG_Erro_Limpar_Tickets_Executar + exception.Message, 1, 0, SolutionCodes.None);
+                CONTROLE_LOG_EVENTOS.GravarLog(message.MSG_Erro_Limpar_Tickets_Executar + exception.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }

@@ -55,7 +55,7 @@ namespace 꽫
             Tarefas = new List<DadosTabelaServico>();
             StatusGrupo = new StatusGruposServico();
             StatusGrupo.꼨꼿 = Conexao;
-            Log.꽀(Conexao);
+            Log.DefinirConexao(Conexao);
             Auxiliar.꽀(Conexao);
         }
         #endregion
@@ -315,10 +315,10 @@ namespace 꽫
             // The connection and identifying values are handed to the task before 꽏 and 꽆 run,
             // since those calls may rely on them.
             tarefa.꽀(this.Conexao);
-            tarefa.꽒꾕.꽀(tarefa.꽀());
-            tarefa.꽒꾕.꽀(tarefa.꾈());
-            tarefa.꽒꾕.꽀(tarefa.꼨());
-            tarefa.꽒꾕.꽀(this.Controle.꽒());
+            tarefa.꽒꾕.DefinirConexao(tarefa.꽀());
+            tarefa.꽒꾕.DefinirGrupo(tarefa.꾈());
+            tarefa.꽒꾕.DefinirTabela(tarefa.꼨());
+            tarefa.꽒꾕.DefinirIdThread(this.Controle.꽒());
 
             tarefa.꽏();
 
@@ -383,15 +383,15 @@ namespace 꽫
 
         protected void GravarLog(String mensagem, ExecutionGroup grupo, TransferTables tabela)
         {
-            this.Log.꽀(grupo);
-            this.Log.꽀(tabela);
+            this.Log.DefinirGrupo(grupo);
+            this.Log.DefinirTabela(tabela);
             // Both overloads always log with the same fixed counters and SolutionCodes.None.
-            this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+            this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
         }
         protected void GravarLog(String mensagem)
         {
-            this.Log.꽀(this.Controle.꽀());
-            this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+            this.Log.DefinirGrupo(this.Controle.꽀());
+            this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
         }
         #endregion
 
@@ -423,7 +423,7 @@ namespace 꽫
                     if (resultado == -3)
                     {
                         mensagem = this.VerificadorServicos.꽀(resultado);
-                        this.Log.꽀(mensagem, 1L, 0L, SolutionCodes.None);
+                        this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
                     }
 
                     꼶.꼨(true);
@@ -465,7 +465,7 @@ namespace 꽫
         {
             this.StatusGrupo.꽀(this.Controle.꽀());
             this.StatusGrupo.꽀(this.Controle.꼨());
-            this.Log.꽀(this.Controle.꽀());
+            this.Log.DefinirGrupo(this.Controle.꽀());
         }
 
         //Atribui o status de finalizado nos registro utilizados na execução, no final do processo de tarefas dos serviços

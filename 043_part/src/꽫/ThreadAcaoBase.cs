@@ -49,7 +49,7 @@ namespace 꽫
             this.꽰꽑 = new global::꽀.InteracaoBancoServico();
             this.꽰꾆 = new List<global::꽀.DadosTabelaServico>();
             this.꽰꽳.꼨꼿 = this.꽰꼸;
-            this.꽰꽁.꽀(this.꽰꼸);
+            this.꽰꽁.DefinirConexao(this.꽰꼸);
             this.꽰꽑.꽀(this.꽰꼸);
         }
 
@@ -174,9 +174,9 @@ namespace 꽫
             this.꽰꽳.꼨꼿 = this.꽰꼸;
             this.꽰꽳.꽀(this.꽰꼛.꽀());
             this.꽰꽳.꽀(this.꽰꼛.꼨());
-            this.꽰꽁.꽀(this.꽰꼸);
-            this.꽰꽁.꽀(this.꽰꼛.꽀());
-            this.꽰꽁.꽀(this.꽰꼛.꽒());
+            this.꽰꽁.DefinirConexao(this.꽰꼸);
+            this.꽰꽁.DefinirGrupo(this.꽰꼛.꽀());
+            this.꽰꽁.DefinirIdThread(this.꽰꼛.꽒());
             this.꽰꽑.꽀(this.꽰꼸);
             this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.꽀()));
         }
@@ -193,8 +193,8 @@ namespace 꽫
         /// <summary>Writes a message to the group's log.</summary>
         public void 꽀(string mensagem)
         {
-            this.꽰꽁.꽀(this.꽰꼛.꽀());
-            this.꽰꽁.꽀(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.꽰꽁.DefinirGrupo(this.꽰꼛.꽀());
+            this.꽰꽁.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>
@@ -203,9 +203,9 @@ namespace 꽫
         /// </summary>
         protected void 꽀(string mensagem, ExecutionGroup grupo, TransferTables tabela)
         {
-            this.꽰꽁.꽀(grupo);
-            this.꽰꽁.꽀(tabela);
-            this.꽰꽁.꽀(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.꽰꽁.DefinirGrupo(grupo);
+            this.꽰꽁.DefinirTabela(tabela);
+            this.꽰꽁.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>Sets the isolation level of the worker's connection (ThreadAcaoBase.alteraIsolationLevel).</summary>
@@ -334,9 +334,9 @@ namespace 꽫
             item.꽰(linha["NOME_TABELA_BLOCO_INFORMACOES"].ToString());
             item.꾈(Convert.ToInt32(linha["UPLOAD_STATIC_FILES"]));
             item.꽀(this.꽰꼸);
-            item.꽒꾕.꽀(item.꾈());
-            item.꽒꾕.꽀(item.꼨());
-            item.꽒꾕.꽀(this.꽰꼛.꽒());
+            item.꽒꾕.DefinirGrupo(item.꾈());
+            item.꽒꾕.DefinirTabela(item.꼨());
+            item.꽒꾕.DefinirIdThread(this.꽰꼛.꽒());
             item.꽏();
             if (item.꼵())
             {

@@ -202,10 +202,10 @@ namespace 꽫
             this.cancelamento = cancelamentoExterno;
 
             this.contexto = new 꽀.LogGrupo();
-            this.contexto.꽀(ExecutionGroup.BankingBeneficiosEmpregados);
-            this.contexto.꽀(TransferTables.BankingBeneficiosEmpregados);
-            this.contexto.꽀(this.conexao);
-            this.contexto.꽀(Thread.CurrentThread.ManagedThreadId);
+            this.contexto.DefinirGrupo(ExecutionGroup.BankingBeneficiosEmpregados);
+            this.contexto.DefinirTabela(TransferTables.BankingBeneficiosEmpregados);
+            this.contexto.DefinirConexao(this.conexao);
+            this.contexto.DefinirIdThread(Thread.CurrentThread.ManagedThreadId);
         }
 
         // ==================== CICLO PRINCIPAL ====================

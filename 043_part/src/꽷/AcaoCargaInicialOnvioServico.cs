@@ -32,7 +32,7 @@ namespace 꽷
             {
                 if (this.log != null)
                 {
-                    this.log.꽀(ex.Message, 1L, 0L, SolutionCodes.None);
+                    this.log.GravarLog(ex.Message, 1L, 0L, SolutionCodes.None);
                 }
                 return GeneralReturns.Error;
             }

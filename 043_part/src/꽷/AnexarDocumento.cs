@@ -44,14 +44,14 @@ namespace 꽷
             // Verifica se o token está carregado
             if (!this._api.꽄())
             {
-                this._log.꽀(gv.꾍꽚(), 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽚(), 1L, 0L, SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
 
             // Valida se dados do documento foram fornecidos
             if (linha[gv.꾍꼪()] == null || string.IsNullOrEmpty(linha[gv.꾍꼪()].ToString()))
             {
-                this._log.꽀(gv.꾍꽓(), 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽓(), 1L, 0L, SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
 
@@ -59,7 +59,7 @@ namespace 꽷
             // read in EnviarDocumento.
             if (linha[gv.꾍꾕()] == null || linha[gv.꾍꾕()] is DBNull)
             {
-                this._log.꽀(gv.꾍꽨(), 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽨(), 1L, 0L, SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
 
@@ -76,13 +76,13 @@ namespace 꽷
                     || string.IsNullOrEmpty(dados?[gv.꾍꼭()]?.ToString())
                     || string.IsNullOrEmpty(dados?[gv.꾍꼛()]?.ToString()))
                 {
-                    this._log.꽀(gv.꾍꼸(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꼸(), 1L, 0L, SolutionCodes.None);
                     return atendimento.Enums.GeneralReturns.Error;
                 }
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꾍꾆() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꾆() + ex.Message, 1L, 0L, SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
             }
 
@@ -109,7 +109,7 @@ namespace 꽷
                 // here, the same as an empty string.
                 if (string.IsNullOrEmpty(json) || json == gv.꾍꽁())
                 {
-                    this._log.꽀(gv.꾍꽳(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꽳(), 1L, 0L, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
 
@@ -121,7 +121,7 @@ namespace 꽷
 
                 if (token == null)
                 {
-                    this._log.꽀(gv.꾍꽛(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꽛(), 1L, 0L, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
 
@@ -137,7 +137,7 @@ namespace 꽷
                     // response, and falls back to gv.꾍꽂() when the session has none.
                     string mensagem = ((global::꽀.DadosAcaoServico)this._sessao).꽫() ?? gv.꾍꽂();
 
-                    this._log.꽀(string.Format(gv.꾍꾄(), codigo, mensagem), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(string.Format(gv.꾍꾄(), codigo, mensagem), 1L, 0L, SolutionCodes.None);
                     // A response code of -2 aborts the whole request rather than reporting an
                     // error; any other code is mapped by ConversorGeneralReturns.꽀, with Error as its fallback.
                     if (codigo == -2L)
@@ -154,19 +154,19 @@ namespace 꽷
                 // alone is not checked.
                 if (dadosUpload == null || string.IsNullOrEmpty(dadosUpload.꼳꼥))
                 {
-                    this._log.꽀(gv.꾍꼬(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꼬(), 1L, 0L, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
 
-                this._log.꽀(gv.꾍꽭() + dadosUpload.꼳꼺, 1L, 0L, SolutionCodes.None);
-                this._log.꽀(gv.꾍꽱() + dadosUpload.꼳꼥, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽭() + dadosUpload.꼳꼺, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽱() + dadosUpload.꼳꼥, 1L, 0L, SolutionCodes.None);
 
                 // Faz o POST na URL pré-assinada para anexar o arquivo
                 resultado = this.EnviarDocumento(linha, dadosUpload.꼳꼥);
 
                 if (resultado == GeneralReturns.Success)
                 {
-                    this._log.꽀(gv.꾍꾖(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꾖(), 1L, 0L, SolutionCodes.None);
                     // The audit row is written only after a successful upload; a failure while
                     // writing it is logged inside RegistrarTrilha and does not turn the result
                     // into an error.
@@ -174,12 +174,12 @@ namespace 꽷
                 }
                 else
                 {
-                    this._log.꽀(gv.꾍꾎(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꾍꾎(), 1L, 0L, SolutionCodes.None);
                 }
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꾍꾌() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꾌() + ex.Message, 1L, 0L, SolutionCodes.None);
                 resultado = GeneralReturns.Error;
             }
 
@@ -219,7 +219,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꾍꾏() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꾏() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
         }
 
@@ -229,7 +229,7 @@ namespace 꽷
             {
                 string JSONSerializado = linha[gv.꾍꼪()].ToString();
 
-                this._log.꽀(gv.꾍꽈() + JSONSerializado, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꾍꽈() + JSONSerializado, 1L, 0L, SolutionCodes.None);
 
                 JObject JSON = (JObject)JsonConvert.DeserializeObject(JSONSerializado);
 
@@ -255,12 +255,12 @@ namespace 꽷
 
                 string JSONEnvio = JSONFinal.ToString();
 
-                this._log.꽀(gv.꼳꽒() + JSONEnvio, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꽒() + JSONEnvio, 1L, 0L, SolutionCodes.None);
                 return JSONEnvio;
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꼳꾈() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꾈() + ex.Message, 1L, 0L, SolutionCodes.None);
                 return gv.꾍꽁();
             }
         }
@@ -312,16 +312,16 @@ namespace 꽷
 
                 if (string.IsNullOrEmpty(json))
                 {
-                    this._log.꽀(gv.꼳꽷(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꼳꽷(), 1L, 0L, SolutionCodes.None);
                     return null;
                 }
 
-                this._log.꽀(gv.꼳꽇() + json, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꽇() + json, 1L, 0L, SolutionCodes.None);
                 return JsonConvert.DeserializeObject<cv>(json);
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꼳꽋() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꽋() + ex.Message, 1L, 0L, SolutionCodes.None);
                 return null;
             }
         }
@@ -347,11 +347,11 @@ namespace 꽷
                 {
                     fileName = gv.꼳꽰() + Guid.NewGuid().ToString().Substring(0, 8) + gv.꽻꼿();
 
-                    this._log.꽀(gv.꼳꾅() + fileName, 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꼳꾅() + fileName, 1L, 0L, SolutionCodes.None);
                 }
 
-                this._log.꽀(string.Format(gv.꼳꼲(), documentBytes.Length), 1L, 0L, SolutionCodes.None);
-                this._log.꽀(gv.꼳꽿() + fileName, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(string.Format(gv.꼳꼲(), documentBytes.Length), 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꽿() + fileName, 1L, 0L, SolutionCodes.None);
 
                 // Cria o arquivo temporário usando o nome original.
                 tempFilePath = Path.Combine(path1: Path.GetTempPath(), path2: fileName);
@@ -365,18 +365,18 @@ namespace 꽷
 
                 if (resultado == GeneralReturns.Success)
                 {
-                    this._log.꽀(gv.꼳꾉(), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(gv.꼳꾉(), 1L, 0L, SolutionCodes.None);
                 }
                 else
                 {
-                    this._log.꽀(string.Format(gv.꼳꽄(), resposta.꼻(), resposta.꽫()), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(string.Format(gv.꼳꽄(), resposta.꼻(), resposta.꽫()), 1L, 0L, SolutionCodes.None);
                 }
 
                 return resultado;
             }
             catch (Exception ex)
             {
-                this._log.꽀(gv.꼳꼵() + ex.Message, 1L, 0L, SolutionCodes.None);
+                this._log.GravarLog(gv.꼳꼵() + ex.Message, 1L, 0L, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
             finally
@@ -391,7 +391,7 @@ namespace 꽷
                     }
                     catch (Exception ex)
                     {
-                        this._log.꽀(gv.꼳꾐() + ex.Message, 1L, 0L, SolutionCodes.None);
+                        this._log.GravarLog(gv.꼳꾐() + ex.Message, 1L, 0L, SolutionCodes.None);
                     }
                 }
             }

@@ -315,7 +315,7 @@ namespace 꽷
 				{
 					response.꽀(false);
 					response.꽀(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
-					Logger.꽀(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
+					Logger.GravarLog(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
 				}
 			}
 			return response;
@@ -324,7 +324,7 @@ namespace 꽷
 		private 꽀.ResultadoOperacao SendRawPost<T>(string url, string body, 꽷.RequestHeaderList headers = null, bool authenticate = true) where T : class
 		{
 			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
-			Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
+			Logger.GravarLog(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
 			try
 			{
 				꽀.RequisicaoRestServico request = CreateRequest(url, global::꽀.RequisicaoRestServico.EMethod.POST, authenticate);
@@ -348,7 +348,7 @@ namespace 꽷
 			{
 				response.꽀(false);
 				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
-				Logger.꽀(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
+				Logger.GravarLog(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
 			}
 			return response;
 		}
@@ -364,7 +364,7 @@ namespace 꽷
 				response = Send<T>(method, url, body, headers, authenticate);
 				if (response.꼻() == 401)
 				{
-					Logger.꽀(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
+					Logger.GravarLog(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
 				}
 			}
 			return response;
@@ -375,7 +375,7 @@ namespace 꽷
 			꽀.ResultadoOperacao response = new 꽀.ResultadoOperacao(false);
 			try
 			{
-				Logger.꽀(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
+				Logger.GravarLog(a.gv.꽾꾉() + url, 1u, 0u, SolutionCodes.None);
 				// Serialized before the request is built, so a body that cannot be serialized
 				// fails without requesting a token.
 				string json = JsonConvert.SerializeObject(body);
@@ -401,7 +401,7 @@ namespace 꽷
 			{
 				response.꽀(false);
 				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
-				Logger.꽀(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
+				Logger.GravarLog(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
 			}
 			return response;
 		}
@@ -506,7 +506,7 @@ namespace 꽷
 						// half-parsed object.
 						response.꽀((object)a.gv.꽵());
 					}
-					Logger.꽀(message + a.gv.꽷꼲() + httpResponse.꽫(), 1u, 0u, SolutionCodes.None);
+					Logger.GravarLog(message + a.gv.꽷꼲() + httpResponse.꽫(), 1u, 0u, SolutionCodes.None);
 				}
 				else
 				{
@@ -521,14 +521,14 @@ namespace 꽷
 					{
 						message = errorDetail;
 					}
-					Logger.꽀(message, 1u, 0u, SolutionCodes.None);
+					Logger.GravarLog(message, 1u, 0u, SolutionCodes.None);
 					response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + message);
 				}
 			}
 			else if (rejected)
 			{
 				response.꽀(false);
-				Logger.꽀(message, 1u, 0u, SolutionCodes.None);
+				Logger.GravarLog(message, 1u, 0u, SolutionCodes.None);
 				response.꽀(message);
 			}
 			return response;

@@ -104,8 +104,8 @@ namespace 꽷
                 mensagem.Append(gv.꼣꽤());
                 mensagem.Append(ex.Message);
                 RegistrarLog(mensagem.ToString());
-                fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
-                fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
+                fnAmbiente.DefinirTabela(TransferTables.AuditorEnvioCargaInicial);
+                fnAmbiente.DefinirGrupo(ExecutionGroup.AuditorSendsInitialLoad);
                 // Any failure while reading or sending aborts this run after it is logged.
                 retorno = GeneralReturns.AbortRequest;
             }
@@ -137,8 +137,8 @@ namespace 꽷
                 stringBuilder.Append(gv.꼣꽤());
                 stringBuilder.Append(ex.Message);
                 RegistrarLog(stringBuilder.ToString());
-                fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
-                fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
+                fnAmbiente.DefinirTabela(TransferTables.AuditorEnvioCargaInicial);
+                fnAmbiente.DefinirGrupo(ExecutionGroup.AuditorSendsInitialLoad);
                 retorno = GeneralReturns.AbortRequest;
             }
 
@@ -309,9 +309,9 @@ namespace 꽷
 
         private void RegistrarLog(string mensagem)
         {
-            fnAmbiente.꽀(TransferTables.AuditorEnvioCargaInicial);
-            fnAmbiente.꽀(ExecutionGroup.AuditorSendsInitialLoad);
-            fnAmbiente.꽀(mensagem.ToString(), 1L, 0L, SolutionCodes.None);
+            fnAmbiente.DefinirTabela(TransferTables.AuditorEnvioCargaInicial);
+            fnAmbiente.DefinirGrupo(ExecutionGroup.AuditorSendsInitialLoad);
+            fnAmbiente.GravarLog(mensagem.ToString(), 1L, 0L, SolutionCodes.None);
         }
     }
     #pragma warning restore IDE1006

@@ -106,8 +106,8 @@ namespace 꽷
         private void LogError(string message)
         {
             꽀.LogGrupo oMessage = new 꽀.LogGrupo();
-            oMessage.꽀(this.Connection);
-            oMessage.꽀(message, 2L, 0L, atendimento.Enums.SolutionCodes.None);
+            oMessage.DefinirConexao(this.Connection);
+            oMessage.GravarLog(message, 2L, 0L, atendimento.Enums.SolutionCodes.None);
         }
 
         private DateTime GetNtpLocalTime()

@@ -388,7 +388,7 @@ namespace 꽷
                     }
                     catch (Exception ex)
                     {
-                        꽀().꽀(a.gv.꽾꽽() + ex.Message, 1, 0, SolutionCodes.None);
+                        꽀().GravarLog(a.gv.꽾꽽() + ex.Message, 1, 0, SolutionCodes.None);
                     }
                 }
             }

@@ -202,7 +202,7 @@ namespace 꽷
             #region "Try/Catch"
             catch (Exception ex)
             {
-                this.Log.꽀(a.gv.꼙꼦() + this.Evento.꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꼙꼦() + this.Evento.꼻().꽀().ToString() + a.gv.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
                 throw;
             }
             #endregion "Try/Catch"

@@ -89,7 +89,7 @@ namespace 꽷
             // The command is copied before use, so the caller's string is never handed to the ODBC
             // manager.
             string comando = comandoSql.Clone().ToString();
-            ObterLogger().꽀(a.gv.꼘꽜(), 1, 0, SolutionCodes.None);
+            ObterLogger().GravarLog(a.gv.꼘꽜(), 1, 0, SolutionCodes.None);
             var gerenciadorOdbc = new ODBCManager
                 { CommandModel = comando, TableName = a.gv.꽗꼲() };
             try
@@ -161,7 +161,7 @@ namespace 꽷
                         if (formaPagamento.Equals(PaymentMethodType.None)
                             || codigoOperacao.Equals(BankingOperationCode.None))
                         {
-                            ObterLogger().꽀(a.gv.꼘꽴(), 1, 0, SolutionCodes.None);
+                            ObterLogger().GravarLog(a.gv.꼘꽴(), 1, 0, SolutionCodes.None);
                             retorno = GeneralReturns.Error;
                             ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(a.gv.꼘꾕());
                             ObterRequisicao().꼻(true);
@@ -181,8 +181,8 @@ namespace 꽷
                                 .ToString();
                         }
 
-                        ObterLogger().꽀(a.gv.꼘꼶(), 1, 0, SolutionCodes.None);
-                        ObterLogger().꽀(a.gv.꼘꼟(), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(a.gv.꼘꼶(), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(a.gv.꼘꼟(), 1, 0, SolutionCodes.None);
                         var identificacaoPagador =
                             new Pagamentos.Detalhes.DocumentPayerDetails
                             {
@@ -195,7 +195,7 @@ namespace 꽷
                                 Type = PaymentPayerType.Document,
                                 Details = identificacaoPagador
                             };
-                        ObterLogger().꽀(string.Format(a.gv.꼘꾒(), pagador), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(string.Format(a.gv.꼘꾒(), pagador), 1, 0, SolutionCodes.None);
 
                         BankingOperationBase<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoHonorarios = null;
                         BankingOperationBase<Pagamentos.Detalhes.BankSlipOperationDetails> operacaoFolhaConta = null;
@@ -205,7 +205,7 @@ namespace 꽷
                         Pagamentos.PaymentMethodDetails dadosBoleto;
                         IDadosPagamentoCodigoBarras contaBancaria;
 
-                        ObterLogger().꽀(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨()),
+                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨()),
                                 1, 0, SolutionCodes.None);
                         // Each table produces a banking operation. Fees and Escrita always pay by
                         // bar code, while Payroll takes its payment conditions from the payment
@@ -222,7 +222,7 @@ namespace 꽷
                                 };
                                 operacaoHonorarios =
                                     MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao, contaBancaria);
-                                ObterLogger().꽀(string.Format(a.gv.꼘꼧(), operacaoHonorarios),
+                                ObterLogger().GravarLog(string.Format(a.gv.꼘꼧(), operacaoHonorarios),
                                     1, 0, SolutionCodes.None);
                                 dadosBoleto = new Pagamentos.Detalhes.BankSlipPaymentDetails
                                 {
@@ -234,7 +234,7 @@ namespace 꽷
                                         Type = PaymentMethodType.BarCode,
                                         Details = dadosBoleto
                                     };
-                                ObterLogger().꽀(
+                                ObterLogger().GravarLog(
                                     a.gv.꼘꽝() + condicoesPagamento.ToString(),
                                     1, 0,
                                     SolutionCodes.None);
@@ -256,7 +256,7 @@ namespace 꽷
                                             MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao,
                                                 contaBancaria
                                             );
-                                        ObterLogger().꽀(string.Format(a.gv.꼘꼜(), operacaoFolhaConta),
+                                        ObterLogger().GravarLog(string.Format(a.gv.꼘꼜(), operacaoFolhaConta),
                                             1, 0, SolutionCodes.None);
                                         break;
                                     case BankingOperationCode.TED_ANOTHER_OWNERSHIP:
@@ -277,7 +277,7 @@ namespace 꽷
                                             MontarOperacaoBancaria<Pagamentos.Detalhes.CounterpartyOperationDetails>(codigoOperacao,
                                                 contaTransferencia
                                             );
-                                        ObterLogger().꽀(string.Format(a.gv.꼘꽠(), operacaoFolhaTransferencia),
+                                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽠(), operacaoFolhaTransferencia),
                                             1, 0, SolutionCodes.None);
                                         break;
                                 }
@@ -293,7 +293,7 @@ namespace 꽷
                                         // the retry logic.
                                         if (tipoChavePix.Equals(BankingPixKeyType.NONE))
                                         {
-                                            ObterLogger().꽀(a.gv.꼘꼽(), 1, 0, SolutionCodes.None);
+                                            ObterLogger().GravarLog(a.gv.꼘꼽(), 1, 0, SolutionCodes.None);
                                             retorno = GeneralReturns.Error;
                                             ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(a.gv.꼘꼡());
                                             ObterRequisicao().꼻(true);
@@ -312,7 +312,7 @@ namespace 꽷
                                         };
                                         condicoesPagamento =
                                             MontarOperacaoPix(tipoChavePix, dadosPix);
-                                        ObterLogger().꽀(string.Format(a.gv.꼘꼯(), condicoesPagamento),
+                                        ObterLogger().GravarLog(string.Format(a.gv.꼘꼯(), condicoesPagamento),
                                             1, 0, SolutionCodes.None);
                                         break;
                                     case PaymentMethodType.BarCode:
@@ -327,7 +327,7 @@ namespace 꽷
                                                 Type = PaymentMethodType.BarCode,
                                                 Details = dadosBoleto
                                             };
-                                        ObterLogger().꽀(
+                                        ObterLogger().GravarLog(
                                             string.Format(
                                                 a.gv.꼘꼿(), condicoesPagamento), 1, 0,
                                             SolutionCodes.None);
@@ -346,7 +346,7 @@ namespace 꽷
                                     MontarOperacaoBancaria<Pagamentos.Detalhes.BankSlipOperationDetails>(codigoOperacao,
                                         contaBancaria
                                     );
-                                ObterLogger().꽀(string.Format(a.gv.꼘꽔(), operacaoEscrita),
+                                ObterLogger().GravarLog(string.Format(a.gv.꼘꽔(), operacaoEscrita),
                                     1, 0, SolutionCodes.None);
                                 dadosBoleto = new Pagamentos.Detalhes.BankSlipPaymentDetails
                                 {
@@ -358,13 +358,13 @@ namespace 꽷
                                         Type = PaymentMethodType.BarCode,
                                         Details = dadosBoleto
                                     };
-                                ObterLogger().꽀(string.Format(a.gv.꼘꽉(), condicoesPagamento),
+                                ObterLogger().GravarLog(string.Format(a.gv.꼘꽉(), condicoesPagamento),
                                     1, 0,
                                     SolutionCodes.None);
                                 break;
                         }
 
-                        ObterLogger().꽀(a.gv.꼘꼷(), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(a.gv.꼘꼷(), 1, 0, SolutionCodes.None);
 
                         // If the amount text does not parse, the value stays 0 and the request is
                         // still sent.
@@ -394,7 +394,7 @@ namespace 꽷
                         // below never schedules a retry.
                         if (SerializarRequisicao(out string json, requisicaoPagamento))
                         {
-                            ObterLogger().꽀(
+                            ObterLogger().GravarLog(
                                 a.gv.꼘꼼() +
                                 json,
                                 1, 0,
@@ -410,7 +410,7 @@ namespace 꽷
                                 {
                                     mensagemAviso = retornoGateway.꽫();
                                     retorno = GeneralReturns.Warning;
-                                    ObterLogger().꽀(
+                                    ObterLogger().GravarLog(
                                         string.Format(
                                             a.gv.꼘꽚(),
                                             ObterRequisicao().꼵()),
@@ -425,7 +425,7 @@ namespace 꽷
                                     // payment.
                                     ObterRequisicao().꽒(Guid.Parse(respostaApi.Data.Id));
                                     retorno = GeneralReturns.Success;
-                                    ObterLogger().꽀(
+                                    ObterLogger().GravarLog(
                                         string.Format(
                                             a.gv.꼘꼪(),
                                             ObterRequisicao().꼵()),
@@ -447,7 +447,7 @@ namespace 꽷
 
                             mensagemErro = retornoGateway.꽫();
 
-                            ObterLogger().꽀(a.gv.꼘꽓() + mensagemErro, 1, 0,
+                            ObterLogger().GravarLog(a.gv.꼘꽓() + mensagemErro, 1, 0,
                                 SolutionCodes.None);
                         }
 
@@ -465,11 +465,11 @@ namespace 꽷
 
                     if (ObterVariaveisGlobais().꾈())
                     {
-                        ObterLogger().꽀(a.gv.꼘꽨(), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(a.gv.꼘꽨(), 1, 0, SolutionCodes.None);
                     }
                     else
                     {
-                        ObterLogger().꽀(a.gv.꼘꽅(), 1, 0, SolutionCodes.None);
+                        ObterLogger().GravarLog(a.gv.꼘꽅(), 1, 0, SolutionCodes.None);
                     }
 
                     retorno = GeneralReturns.Success;
@@ -481,7 +481,7 @@ namespace 꽷
                 retorno = GeneralReturns.Error;
                 ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(ex.Message);
                 ObterRequisicao().꼻(true);
-                ObterLogger().꽀(a.gv.꼘꽓() + ex.Message, 1, 0, SolutionCodes.None);
+                ObterLogger().GravarLog(a.gv.꼘꽓() + ex.Message, 1, 0, SolutionCodes.None);
                 return retorno;
             }
         }
@@ -501,7 +501,7 @@ namespace 꽷
             }
             catch (Exception e)
             {
-                ObterLogger().꽀(a.gv.꼘꽧() + e.Message, 1, 0, SolutionCodes.None);
+                ObterLogger().GravarLog(a.gv.꼘꽧() + e.Message, 1, 0, SolutionCodes.None);
                 return false;
             }
         }
@@ -668,14 +668,14 @@ namespace 꽷
                 // The error flag set on the failure path is cleared, so the request is picked up
                 // again in a later cycle.
                 ObterRequisicao().꼻(false);
-                ObterLogger().꽀(
+                ObterLogger().GravarLog(
                     string.Format(a.gv.꼘꽳(), ObterRequisicao().꼠(),
                         MaximoTentativas, atraso, mensagem), 1, 0, SolutionCodes.None);
                 ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(mensagem);
                 return GeneralReturns.CancelProcessingWaitNextCycle;
             }
 
-            ObterLogger().꽀(
+            ObterLogger().GravarLog(
                 string.Format(a.gv.꼘꽛(), MaximoTentativas, mensagem),
                 1, 0, SolutionCodes.None);
             return retorno;

@@ -40,7 +40,7 @@ namespace 꽷
             catch (Exception ex)
             {
                 // Any escaping exception is logged with its message and ends the group.
-                꽰꽁.꽀(a.gv.꽹꽢() + ex.Message, 1L, 0L, SolutionCodes.None);
+                꽰꽁.GravarLog(a.gv.꽹꽢() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
             finally
             {

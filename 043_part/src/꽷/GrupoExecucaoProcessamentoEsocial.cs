@@ -33,7 +33,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                꽰꽁.꽀(a.gv.꽹꽐() + ex.Message, 1L, 0L, SolutionCodes.None);
+                꽰꽁.GravarLog(a.gv.꽹꽐() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
             finally
             {

@@ -319,7 +319,7 @@ namespace 				꽷
 
 						// Resets the per-event value on the shared basic-data object before the
 						// next row reuses it.
-						rBasicData.꽒꾕.꽀				(0									);
+						rBasicData.꽒꾕.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error ||
 							this.꽫(result) == true ||
 							bProcTmp)
@@ -490,7 +490,7 @@ namespace 				꽷
 							bProcTmp = true;
 						}
 
-						rBasicData.꽒꾕.꽀				(0									);
+						rBasicData.꽒꾕.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error || 
 							this.꽫(result) == true ||
 							bProcTmp == true)

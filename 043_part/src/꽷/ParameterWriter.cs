@@ -54,7 +54,7 @@ namespace 꽷
             {
                 // MessageLog is never set in this class, so without an assignment elsewhere the
                 // failure is swallowed silently.
-                this.MessageLog?.꽀(gv.꼩꽘() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.MessageLog?.GravarLog(gv.꼩꽘() + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }

@@ -40,9 +40,9 @@ namespace 꽷
         {
             // The log context is set before any work so that errors inside the try are recorded
             // against this group and table.
-            this.Registro.꽀(this.Parametros.GrupoExecucao);
-            this.Registro.꽀(this.Parametros.TabelaTransferencia);
-            this.Registro.꽀(this.ConexaoServico);
+            this.Registro.DefinirGrupo(this.Parametros.GrupoExecucao);
+            this.Registro.DefinirTabela(this.Parametros.TabelaTransferencia);
+            this.Registro.DefinirConexao(this.ConexaoServico);
 
             try
             {
@@ -61,7 +61,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                this.Registro.꽀(gv.꼘꽇() + ex.Message.ToString(), 1, 0, SolutionCodes.None);
+                this.Registro.GravarLog(gv.꼘꽇() + ex.Message.ToString(), 1, 0, SolutionCodes.None);
             }
         }
 
@@ -73,10 +73,10 @@ namespace 꽷
         {
             // The log context is reset to the general banking group with no table before writing
             // the conclusion.
-            this.Registro.꽀(0L);
-            this.Registro.꽀(ExecutionGroup.IntegrationBanking);
-            this.Registro.꽀(TransferTables.Indefinida);
-            this.Registro.꽀(gv.꼘꽋(), 1, 0, SolutionCodes.None);
+            this.Registro.DefinirCodigoAcao(0L);
+            this.Registro.DefinirGrupo(ExecutionGroup.IntegrationBanking);
+            this.Registro.DefinirTabela(TransferTables.Indefinida);
+            this.Registro.GravarLog(gv.꼘꽋(), 1, 0, SolutionCodes.None);
         }
 
         private Boolean PossuiRegistrosIntegracao()
@@ -88,9 +88,9 @@ namespace 꽷
 
             try
             {
-                this.Registro.꽀(0L);
-                this.Registro.꽀(ExecutionGroup.IntegrationBanking);
-                this.Registro.꽀(TransferTables.Indefinida);
+                this.Registro.DefinirCodigoAcao(0L);
+                this.Registro.DefinirGrupo(ExecutionGroup.IntegrationBanking);
+                this.Registro.DefinirTabela(TransferTables.Indefinida);
 
                 ODBCManager oODBCManager = new ODBCManager();
                 oODBCManager.CommandModel = command;
@@ -113,13 +113,13 @@ namespace 꽷
                     }
                 }
                 // These two log lines are written only when the query succeeds.
-                this.Registro.꽀(gv.꼘꽿(), 1, 0, SolutionCodes.None);
-                this.Registro.꽀(gv.꼘꾉() + (registrosIntegracaoContabil ? gv.꽐꾇() : gv.꽐꾕()), 1, 0, SolutionCodes.None);
+                this.Registro.GravarLog(gv.꼘꽿(), 1, 0, SolutionCodes.None);
+                this.Registro.GravarLog(gv.꼘꾉() + (registrosIntegracaoContabil ? gv.꽐꾇() : gv.꽐꾕()), 1, 0, SolutionCodes.None);
 
             }
             catch (Exception ex)
             {
-                this.Registro.꽀(gv.꼘꽄() + ex.Message.ToString() + gv.꼘꼵(), 1, 0, SolutionCodes.None);
+                this.Registro.GravarLog(gv.꼘꽄() + ex.Message.ToString() + gv.꼘꼵(), 1, 0, SolutionCodes.None);
             }
             return registrosIntegracaoContabil;
         }

@@ -143,7 +143,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
@@ -221,7 +221,7 @@ namespace 꽷
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -229,7 +229,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -261,7 +261,7 @@ namespace 꽷
                 else
                 {
                     payload = new 꽀.ResultadoOperacao(true);
-                    this.꼨꼛.꽀(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (payload.꽀())
                 {
@@ -376,13 +376,13 @@ namespace 꽷
                     // Faster passes leave no timing entry.
                     if ((dtbEnd - dtbStart).TotalSeconds > 3)
                     {
-                        this.꼨꼛.꽀(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -390,7 +390,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 string strMensagem2 = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem2);
             }
             return eGeneralReturn;
@@ -428,7 +428,7 @@ namespace 꽷
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -436,7 +436,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -456,7 +456,7 @@ namespace 꽷
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -464,7 +464,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -518,7 +518,7 @@ namespace 꽷
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -526,7 +526,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -547,7 +547,7 @@ namespace 꽷
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -555,7 +555,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -597,13 +597,13 @@ namespace 꽷
                     System.DateTime dtbEnd = System.DateTime.Now;
                     if ((dtbEnd - dtbStart).TotalSeconds > 3)
                     {
-                        this.꼨꼛.꽀(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
                 else
                 {
                     string text = a.gv.꽇꽙();
-                    this.꼨꼛.꽀(text, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(text, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     this.꼨꽅.꽫(text);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
@@ -611,7 +611,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.꽀(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
@@ -688,7 +688,7 @@ namespace 꽷
                 System.DateTime dtbStartGenerateJson = this.ParseGenerationStart(strLibelleErreurConso);
                 if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                 {
-                    this.꼨꼛.꽀(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                 {
@@ -707,13 +707,13 @@ namespace 꽷
                 }
                 if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                 {
-                    this.꼨꼛.꽀(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
                     if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                     {
-                        this.꼨꼛.꽀(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
@@ -723,7 +723,7 @@ namespace 꽷
                     // A callback that cannot be processed turns a successful send into Error.
                     if (!this.꼨꾄.꽀(strCallBack))
                     {
-                        this.꼨꼛.꽀(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
                     else if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
@@ -736,18 +736,18 @@ namespace 꽷
                             // at the end is never reached on this path.
                             if (this.꼨꼸.꽄() > 1 && this.꼨꼸.꼻() != 30)
                             {
-                                this.꼨꼛.꽀(a.gv.꾍꽣() + this.꼨꼸.꽄().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                                this.꼨꼛.GravarLog(a.gv.꾍꽣() + this.꼨꼸.꽄().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                                 this.꼨꼸.꼨(this.꼨꼸.꽄() - 1);
                                 this.RecordJsonNotifications(dtbStartGenerateJson, eGeneralReturn);
                                 return eGeneralReturn;
                             }
                             // The countdown has reached 1, or the other value is 30. Control falls
                             // through to the next queue step below.
-                            this.꼨꼛.꽀(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼨꼛.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         else
                         {
-                            this.꼨꼛.꽀(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼨꼛.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                     }
                     // This is checked again because a failed callback processing above may have
@@ -867,15 +867,15 @@ namespace 꽷
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
-                            this.꼨꼛.꽀(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼨꼛.GravarLog(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                             if (!objWSGlobal.꽫())
-                                this.꼨꼛.꽀(a.gv.꾍꽎(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                                this.꼨꼛.GravarLog(a.gv.꾍꽎(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         else
-                            this.꼨꼛.꽀(a.gv.꾍꽼(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼨꼛.GravarLog(a.gv.꾍꽼(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                     else
-                        this.꼨꼛.꽀(a.gv.꾍꽵(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(a.gv.꾍꽵(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 }
             }
             else
@@ -1001,7 +1001,7 @@ namespace 꽷
                     {
                         string strMessage = a.gv.꾍꼹() + exception.Message;
                         valido = false;
-                        this.꼨꼛.꽀(strMessage, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼨꼛.GravarLog(strMessage, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
             }
@@ -1095,26 +1095,26 @@ namespace 꽷
                 string strErreurMessageHistoricoEnregistrement = this.GetPendingHistoryMessage();
                 if (!string.IsNullOrEmpty(strErreurMessageHistoricoEnregistrement))
                 {
-                    this.꼨꼛.꽀(a.gv.꾍꼺() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꼥(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꼺() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꼥(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     strErreurLibelle = a.gv.꾍꼦() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꽆();
                     eGeneralReturn = atendimento.Enums.GeneralReturns.Success;
                     return eGeneralReturn;
                 }
-                this.꼨꼛.꽀(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string strTimestampDernierEnvoi = this.BuildLastSendTimestamp(strLibelleErreur);
                 eGeneralReturn = this.꽇().꽫(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    this.꼨꼛.꽀(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     // This blocks the calling thread for 15 seconds after every successful online
                     // request, before the next step runs.
                     System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(15.0));
-                    this.꼨꼛.꽀(a.gv.꾍꼱(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.꼨꼛.GravarLog(a.gv.꾍꼱(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.꽀(a.gv.꾍꾊() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꾊() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             }
             return eGeneralReturn;
@@ -1133,12 +1133,12 @@ namespace 꽷
                     xmlExtractor.꽀(this.꽇());
                     return xmlExtractor.꼻();
                 }
-                this.꼨꼛.꽀(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return string.Empty;
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.꽀(a.gv.꾍꽌() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꽌() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return string.Empty;
             }
         }
@@ -1168,9 +1168,9 @@ namespace 꽷
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.꽀(a.gv.꾍꽖() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꽖() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string erroTimestampDernierEnvoi = a.gv.꾍꽤();
-                this.꼨꼛.꽀(a.gv.꾍꾔() + erroTimestampDernierEnvoi, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꾔() + erroTimestampDernierEnvoi, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return erroTimestampDernierEnvoi;
             }
         }
@@ -1214,7 +1214,7 @@ namespace 꽷
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.꽀(a.gv.꾍꾋() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾍꾋() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 global::꽀.EventLogServico.꼨꾗 = false;
                 return false;
             }

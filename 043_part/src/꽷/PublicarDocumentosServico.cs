@@ -386,7 +386,7 @@ namespace 꽷
                             // upload, not finished.
                             generalReturn = GeneralReturns.IgnoreWaitOnSuccess;
 
-                            logger.꽀($@"[{guId}]Anotação aguardando upload.", 1, 0, atendimento.Enums.SolutionCodes.None);
+                            logger.GravarLog($@"[{guId}]Anotação aguardando upload.", 1, 0, atendimento.Enums.SolutionCodes.None);
                             break;
                         }
                         case TipoContrato.Chatbot:
@@ -481,7 +481,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger.꽀(gv.꼳꽴() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger.GravarLog(gv.꼳꽴() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
 
@@ -625,7 +625,7 @@ namespace 꽷
                     }
                     catch (Exception ex)
                     {
-                        logger.꽀(gv.꼳꼷() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                        logger.GravarLog(gv.꼳꼷() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                     }
                 }
 
@@ -637,7 +637,7 @@ namespace 꽷
                 }
                 catch (Exception ex)
                 {
-                    logger.꽀(gv.꾍꽉() + sFile + gv.꾍꼷() + ex.Message, 1,0, atendimento.Enums.SolutionCodes.None);
+                    logger.GravarLog(gv.꾍꽉() + sFile + gv.꾍꼷() + ex.Message, 1,0, atendimento.Enums.SolutionCodes.None);
                 }
             }
             catch (Exception ex)
@@ -654,7 +654,7 @@ namespace 꽷
         /// </summary>
         internal GeneralReturns 꽀(Exception ex)
         {
-            logger.꽀(gv.꾍꼼() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+            logger.GravarLog(gv.꾍꼼() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
 
             ((꽀.DadosAcaoServico)document).꽫(ex.Message);
             document.꼻(true);
@@ -701,18 +701,18 @@ namespace 꽷
             {
                 if (row[@"NU_STORAGE_CLOUD_CODE"] != null && !string.IsNullOrEmpty(row[@"NU_STORAGE_CLOUD_CODE"].ToString()))
                 {
-                    logger.꽀(gv.꼳꼼(), 1, 0, atendimento.Enums.SolutionCodes.None); 
+                    logger.GravarLog(gv.꼳꼼(), 1, 0, atendimento.Enums.SolutionCodes.None); 
                     return GeneralReturns.Success;
                 }
                 else
                 {
-                    logger.꽀(gv.꼳꽚(), 1, 0, atendimento.Enums.SolutionCodes.None);
+                    logger.GravarLog(gv.꼳꽚(), 1, 0, atendimento.Enums.SolutionCodes.None);
                     return GeneralReturns.Success;
                 }     
             }
             catch (Exception ex)
             {
-                logger.꽀(gv.꼳꼪() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger.GravarLog(gv.꼳꼪() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return GeneralReturns.Success;
             }
         }
@@ -768,7 +768,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꽨() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꽨() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }
@@ -801,7 +801,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꾁() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꾁() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
 
@@ -832,7 +832,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꽂() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꽂() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }
@@ -864,7 +864,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꾆() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꾆() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }
@@ -896,7 +896,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꽳() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꽳() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
 
@@ -927,7 +927,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꾁() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꾁() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
 
@@ -954,7 +954,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꽛() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꽛() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
 
@@ -990,7 +990,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꾖() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꾖() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
         }
@@ -1022,7 +1022,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                logger?.꽀(gv.꼳꽭() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                logger?.GravarLog(gv.꼳꽭() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
             }
         }
     }

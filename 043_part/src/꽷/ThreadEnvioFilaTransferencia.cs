@@ -95,7 +95,7 @@ namespace 꽷
         /// <summary>Records the action's error in the group's log.</summary>
         protected void 꽫(DadosAcaoOnvioServico modelo)
         {
-            this.꽰꽁.꽀(((global::꽀.DadosAcaoServico)modelo).꽫(), 1L, 0L, SolutionCodes.None);
+            this.꽰꽁.GravarLog(((global::꽀.DadosAcaoServico)modelo).꽫(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>

@@ -198,7 +198,7 @@ namespace 꽷
                 }
                 catch (Exception ex)
                 {
-                    fnAmbiente.꽀(a.gv.꼣꽂() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.GravarLog(a.gv.꼣꽂() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
         }
@@ -245,7 +245,7 @@ namespace 꽷
             }
             catch (Exception ex)
             {
-                fnAmbiente.꽀(a.gv.꼣꼬() + path + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                fnAmbiente.GravarLog(a.gv.꼣꼬() + path + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
 
             return Directory.Exists(path);
@@ -314,7 +314,7 @@ namespace 꽷
                 {
                     // Write failures are logged, and the path is still returned so the caller's
                     // delete step can run.
-                    fnAmbiente.꽀(a.gv.꼣꽱() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.GravarLog(a.gv.꼣꽱() + filePath + a.gv.꼣꾄() + ex.Message, 1L, 0L, SolutionCodes.None);
                 }
             }
 
@@ -576,8 +576,8 @@ namespace 꽷
                 log.Append(a.gv.꼮꽇());
                 log.Append(ex.Message);
                 this.WriteLog(log.ToString());
-                fnAmbiente.꽀(TransferTables.ImportacaoCatalogoASIS);
-                fnAmbiente.꽀(ExecutionGroup.AuditorSend);
+                fnAmbiente.DefinirTabela(TransferTables.ImportacaoCatalogoASIS);
+                fnAmbiente.DefinirGrupo(ExecutionGroup.AuditorSend);
                 result = GeneralReturns.AbortRequest;
             }
 
@@ -605,9 +605,9 @@ namespace 꽷
         {
             // Both context values are set before each entry is logged, so every entry is filed
             // under the same transfer table and execution group.
-            fnAmbiente.꽀(TransferTables.ImportacaoCatalogoASIS);
-            fnAmbiente.꽀(ExecutionGroup.AuditorSend);
-            fnAmbiente.꽀(message.ToString(), 1L, 0L, SolutionCodes.None);
+            fnAmbiente.DefinirTabela(TransferTables.ImportacaoCatalogoASIS);
+            fnAmbiente.DefinirGrupo(ExecutionGroup.AuditorSend);
+            fnAmbiente.GravarLog(message.ToString(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>

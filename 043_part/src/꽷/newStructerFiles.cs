@@ -258,7 +258,7 @@ namespace 꽷 {
                     manager.AddArgumentsValue(a.gv.꽷(), (object)id);
                     GetConexaoTransferencia().ExecuteCommand(manager, true);
                 } catch (System.Exception ex) {
-                    GetLog().꽀(a.gv.꼘꾔() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    GetLog().GravarLog(a.gv.꼘꾔() + ex.Message, 1L, 0L, SolutionCodes.None);
                     sucesso = false;
                 } finally {
                     if (sucesso) sucesso = GetConexaoTransferencia().CommitTransaction();
@@ -285,7 +285,7 @@ namespace 꽷 {
                     id = Int64.Parse(tabelaDados.Rows[0][a.gv.꾉꽴()].ToString());
                 }
             } catch (System.Exception ex) {
-                GetLog().꽀(a.gv.꼘꾋() + ex.Message, 1L, 0L, SolutionCodes.None);
+                GetLog().GravarLog(a.gv.꼘꾋() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
 
             return id;
@@ -312,7 +312,7 @@ namespace 꽷 {
                     GetConexao().CommitTransaction();
                 }
             } catch (System.Exception ex) {
-                GetLog().꽀(a.gv.꼘꼣() + ex.Message.ToString(), 1L, 0L, SolutionCodes.None);
+                GetLog().GravarLog(a.gv.꼘꼣() + ex.Message.ToString(), 1L, 0L, SolutionCodes.None);
                 GetConexao().RollbackTransaction();
             }
         }
@@ -332,7 +332,7 @@ namespace 꽷 {
                     manager.AddArgumentsValue(a.gv.꽷꼚(), id);
                     GetConexaoTransferencia().ExecuteCommand(manager, true);
                 } catch (System.Exception ex) {
-                    GetLog().꽀(a.gv.꼘꼮() + ex.Message, 1L, 0L, SolutionCodes.None);
+                    GetLog().GravarLog(a.gv.꼘꼮() + ex.Message, 1L, 0L, SolutionCodes.None);
                     sucesso = false;
                 } finally {
                     if (sucesso) sucesso = GetConexaoTransferencia().CommitTransaction();

@@ -63,13 +63,13 @@ namespace 꽷
                     }
                     // Only the result of the last processed request is returned, not a combined
                     // result.
-                    fnAmbiente.꽀(a.gv.꼣꼙(), 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.GravarLog(a.gv.꼣꼙(), 1L, 0L, SolutionCodes.None);
 
                 }
                 else
                 {
                     //no executions in progress closing
-                    fnAmbiente.꽀(a.gv.꼣꽡(), 1L, 0L, SolutionCodes.None);
+                    fnAmbiente.GravarLog(a.gv.꼣꽡(), 1L, 0L, SolutionCodes.None);
                 }
             }
             return comando;
@@ -144,7 +144,7 @@ namespace 꽷
             {
                 // statusCode is still 0 here, so ShowStatus always adds its "100 below base" text
                 // to the message.
-                fnAmbiente.꽀((statusMonitoramento + ShowStatus(statusCode) + a.gv.꼣꾇()), 1L, 0L, SolutionCodes.None);
+                fnAmbiente.GravarLog((statusMonitoramento + ShowStatus(statusCode) + a.gv.꼣꾇()), 1L, 0L, SolutionCodes.None);
                 comando = GeneralReturns.None;
             }
             return comando;

@@ -50,13 +50,13 @@ namespace 꾈
         /// </summary>
         private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.ParcelaDranenex.꽀 data)
         { // parcela
-            this.Status.꽀(gv.꼩꽼(), 1, 0, SolutionCodes.None);
+            this.Status.GravarLog(gv.꼩꽼(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
             // The path argument is not used here; the route comes from the first argument of this
             // call.
             꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.ParcelaDranenex.꽀>(gv.꼩꽵(), data, true, q_Header, true);
-            this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
+            this.Status.GravarLog(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
         /// <summary>
@@ -65,11 +65,11 @@ namespace 꾈
         /// </summary>
         private 꽀.ResultadoOperacao EnviaRequisicao(string p_sAuthorization, string p_sPath, 꼻.ProcessamentoDranenex data)
         { // processamento
-            this.Status.꽀(gv.꽎꽒(), 1, 0, SolutionCodes.None);
+            this.Status.GravarLog(gv.꽎꽒(), 1, 0, SolutionCodes.None);
             꽷.RequestHeaderList q_Header = new 꽷.RequestHeaderList();
             q_Header.Add(gv.꼴꽀(), p_sAuthorization);
             꽀.ResultadoOperacao r = this.ModuloDranenex.Post<꼻.ProcessamentoDranenex>(gv.꼩꼹(), data, true, q_Header, true);
-            this.Status.꽀(gv.꽎꾈(), 1, 0, SolutionCodes.None);
+            this.Status.GravarLog(gv.꽎꾈(), 1, 0, SolutionCodes.None);
             return r;
         }
         private void EnviaWarning(string p_sDetaile)
@@ -108,26 +108,26 @@ namespace 꾈
                     {
                         // A conflict is logged and counted as success, so processing still runs.
                         case 409:
-                            this.Status.꽀(gv.꼩꼺(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼺(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.Success;
                         case 412:
-                            this.Status.꽀(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.Success;
                         // A bad request is logged, then falls through to the final Error return
                         // after the try block.
                         case 400:
-                            this.Status.꽀(gv.꼩꼦() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼦() + r.꽫(), 1, 0, SolutionCodes.None);
                             break;
                         case 200:
                         case 201:
-                            this.Status.꽀(gv.꼩꽏(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꽏(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.Success;
                         // Status 0 is grouped with server errors, so a request that got no HTTP
                         // response is reported as a server problem rather than a generic Error.
                         case 0:
                         case 500:
                         case 503:
-                            this.Status.꽀(gv.꼩꽆() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꽆() + r.꽫(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.DranenexParametrosErroServidor;
                         // Any status not listed, for example 404, returns Error without writing a
                         // log entry.
@@ -137,13 +137,13 @@ namespace 꾈
                 }
                 else
                 {
-                    this.Status.꽀(gv.꼩꾑(), 1, 0, SolutionCodes.None);
+                    this.Status.GravarLog(gv.꼩꾑(), 1, 0, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
             }
             catch (Exception e)
             {
-                this.Status.꽀(gv.꼩꼱() + e.Message, 1, 0, SolutionCodes.None);
+                this.Status.GravarLog(gv.꼩꼱() + e.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
             return GeneralReturns.Error;
@@ -171,19 +171,19 @@ namespace 꾈
                     switch (r.꼻())
                     {
                         case 409:
-                            this.Status.꽀(gv.꼩꾊(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꾊(), 1, 0, SolutionCodes.None);
                             // On 409 and 412 the result of that call is ignored and Success is
                             // returned anyway.
                             HELP208.꽫();
                             return GeneralReturns.Success;
                         case 412:
-                            this.Status.꽀(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
                             HELP208.꽫();
                             return GeneralReturns.Success;
                         case 0:
                         case 500:
                         case 503:
-                            this.Status.꽀(gv.꼩꽟() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꽟() + r.꽫(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.DranenexParametrosErroServidor;
                         case 200:
                         case 201:
@@ -191,12 +191,12 @@ namespace 꾈
                             // returns false, a different message is logged and Error is returned.
                             if (HELP208.꽫())
                             {
-                                this.Status.꽀(gv.꼩꽏(), 1, 0, SolutionCodes.None);
+                                this.Status.GravarLog(gv.꼩꽏(), 1, 0, SolutionCodes.None);
                                 return GeneralReturns.Success;
                             }
                             else
                             {
-                                this.Status.꽀(gv.꼩꽌(), 1, 0, SolutionCodes.None);
+                                this.Status.GravarLog(gv.꼩꽌(), 1, 0, SolutionCodes.None);
                                 return GeneralReturns.Error;
                             }
                         default:
@@ -210,7 +210,7 @@ namespace 꾈
             }
             catch (Exception e)
             {
-                this.Status.꽀(gv.꼩꼫() + e.Message, 1, 0, SolutionCodes.None);
+                this.Status.GravarLog(gv.꼩꼫() + e.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
         }

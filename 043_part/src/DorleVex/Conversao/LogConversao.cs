@@ -18,7 +18,7 @@ namespace DorleVex.Conversao
         public LogConversao(MultiConexaoSybase contexto)
         {
             this.contexto = contexto;
-            this.꽀(contexto);
+            this.DefinirConexao(contexto);
         }
 
         public MultiConexaoSybase Contexto
@@ -28,14 +28,14 @@ namespace DorleVex.Conversao
 
         public void Registrar(string mensagem, bool erro)
         {
-            this.꽀(0L);
-            this.꽀(mensagem, erro ? GravaLog.ERRO : GravaLog.NORMAL, 0L, SolutionCodes.None);
+            this.DefinirCodigoAcao(0L);
+            this.GravarLog(mensagem, erro ? GravaLog.ERRO : GravaLog.NORMAL, 0L, SolutionCodes.None);
         }
 
         public void Registrar(Nota nota, string mensagem, bool erro)
         {
-            this.꽀((long)nota.ID);
-            this.꽀(mensagem, erro ? GravaLog.ERRO : GravaLog.NORMAL, 0L, SolutionCodes.None);
+            this.DefinirCodigoAcao((long)nota.ID);
+            this.GravarLog(mensagem, erro ? GravaLog.ERRO : GravaLog.NORMAL, 0L, SolutionCodes.None);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Execucao
     {
         public void Gravar(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
-            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+            this.GravarLog(mensagem, tipo, tipoDataCenter, solucao);
         }
     }
 }

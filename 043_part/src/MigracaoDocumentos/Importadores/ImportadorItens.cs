@@ -81,7 +81,7 @@ namespace MigracaoDocumentos.Importadores {
                 // logged with the context key and the message, and the next item is still written.
                 throw new System.Data.DBConcurrencyException();
             } catch (System.Exception ex) {
-                this.Log.꽀($"{a.gv.꽡꼹()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog($"{a.gv.꽡꼹()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
 
             return true;

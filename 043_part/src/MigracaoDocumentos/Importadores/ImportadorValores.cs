@@ -50,7 +50,7 @@ namespace MigracaoDocumentos.Importadores {
             } catch (System.Data.DBConcurrencyException) {
                 throw new System.Data.DBConcurrencyException();
             } catch (System.Exception ex) {
-                this.Log.꽀($"{a.gv.꽡꼣()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog($"{a.gv.꽡꼣()}{this.Contexto.GetEmpresa().꽀()}{a.gv.꾅꽺()}{ex.Message}", 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
 
             return true;

@@ -17,7 +17,7 @@ namespace OrchestrationCore
 
         public void Write(string message, long type, long dataCenterType, SolutionCodes solution)
         {
-            this.registro.꽀(message, type, dataCenterType, solution);
+            this.registro.GravarLog(message, type, dataCenterType, solution);
         }
     }
 }

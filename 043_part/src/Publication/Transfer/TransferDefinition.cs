@@ -61,7 +61,7 @@ namespace Transfer
         /// <summary>Writes an error of the table's records to its log.</summary>
         public void AddError(string message)
         {
-            this.table.꽒꾕.꽀(message, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
+            this.table.꽒꾕.GravarLog(message, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
         }
 
         /// <summary>Writes a message to the table's log.</summary>

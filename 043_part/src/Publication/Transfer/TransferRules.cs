@@ -37,7 +37,7 @@ namespace Transfer
 
         public void ResetCounter(long value)
         {
-            this.table.꽒꾕.꽀(value);
+            this.table.꽒꾕.DefinirCodigoAcao(value);
         }
 
         /// <summary>The table's log, which the sender writes the record's messages to.</summary>

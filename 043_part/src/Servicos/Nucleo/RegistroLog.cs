@@ -11,12 +11,12 @@ namespace Nucleo
         /// <summary>The connection the rows are written over (꽀.LogGrupo's).</summary>
         public void Inicializar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
-            this.꽀(conexao);
+            this.DefinirConexao(conexao);
         }
 
         public void Registrar(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
-            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+            this.GravarLog(mensagem, tipo, tipoDataCenter, solucao);
         }
     }
 }

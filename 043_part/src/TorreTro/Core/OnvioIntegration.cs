@@ -87,7 +87,7 @@ namespace TorreTro.Core
             {
                 if (this.logger != null)
                 {
-                    this.logger.꽀("Erro ao obter as informações do estágio da migração com dados: " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.logger.GravarLog("Erro ao obter as informações do estágio da migração com dados: " + ex.Message, 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 return null;
             }

@@ -51,8 +51,8 @@ namespace TorreTro.Rotinas
             {
                 _cancelaThread = cancelaThread;
                 _registroAtendimento = new LogGrupo();
-                _registroAtendimento.꽀(_conexao);
-                _registroAtendimento.꽀(Thread.CurrentThread.ManagedThreadId);
+                _registroAtendimento.DefinirConexao(_conexao);
+                _registroAtendimento.DefinirIdThread(Thread.CurrentThread.ManagedThreadId);
             }
             catch (Exception ex)
             {
@@ -399,7 +399,7 @@ namespace TorreTro.Rotinas
                 {
                     string message = gv.꼰꼼() + cliente.꽾꼾 + gv.꼰꽚() + cliente.꽾꽐;
                     global::꽀.FieldFormatting.Log(message, gv.꼰꽽());
-                    _registroAtendimento.꽀(message, 1, 0, atendimento.Enums.SolutionCodes.None);
+                    _registroAtendimento.GravarLog(message, 1, 0, atendimento.Enums.SolutionCodes.None);
                 }
                 else
                 {

@@ -7,7 +7,7 @@ namespace TransbordoUniversal
     {
         public void saveLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
         {
-            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
+            this.GravarLog(mensagem, tipo, tipoDataCenter, solucao);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Modelos
     {
         public void Log(string message, long type, long dataCenterType, SolutionCodes solution)
         {
-            this.꽀(message, type, dataCenterType, solution);
+            this.GravarLog(message, type, dataCenterType, solution);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace apiReceitaIntegra.Models
 
         public void WriteLog(string message, int type, int dataCenterType, SolutionCodes solution)
         {
-            this.log.꽀(message, type, dataCenterType, solution);
+            this.log.GravarLog(message, type, dataCenterType, solution);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace atendimento.Servicos
 
         public void AdicionarMensagem(string mensagem, long tipo, long codigo, SolutionCodes solucao)
         {
-            this.Log.꽀(mensagem, tipo, codigo, solucao);
+            this.Log.GravarLog(mensagem, tipo, codigo, solucao);
         }
     }
 }

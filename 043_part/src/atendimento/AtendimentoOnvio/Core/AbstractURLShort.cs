@@ -220,7 +220,7 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>Logs a request with its answer (the window's gravarLogRequisicao).</summary>
         protected void RegisterResult(Request pRequest, HTTPServiceResult pHttpServiceResult, string pMessage)
         {
-            this.Logger().꽀(pMessage + StringsValue._strSeparadorLog + pRequest.Method() + StringsValue._strSeparadorLog + pRequest.Url()
+            this.Logger().GravarLog(pMessage + StringsValue._strSeparadorLog + pRequest.Method() + StringsValue._strSeparadorLog + pRequest.Url()
                 + StringsValue._strSeparadorLog + pRequest.Parameters() + StringsValue._strSeparadorLog + pHttpServiceResult.HttpStatusCode()
                 + StringsValue._strSeparadorLog + pHttpServiceResult.StrOutMessage(), 1L, 0L, SolutionCodes.None);
         }

@@ -100,7 +100,7 @@ namespace atendimento.AtendimentoOnvio.TAP
             catch (Exception ex)
             {
                 wrResult = new WebRequestResult(false, ex.Message + StringsValue._strConteudo + pContent);
-                Logger().꽀(wrResult.ErrorMessage(), 1L, 0L, SolutionCodes.None);
+                Logger().GravarLog(wrResult.ErrorMessage(), 1L, 0L, SolutionCodes.None);
             }
 
             return wrResult;
@@ -171,7 +171,7 @@ namespace atendimento.AtendimentoOnvio.TAP
                 }
                 catch (Exception ex)
                 {
-                    Logger().꽀(StringsValue._strErroDeserializacao + ex.Message + StringsValue._strRetorno + httpServiceResult.StrOutMessage(), 1L, 0L, SolutionCodes.None);
+                    Logger().GravarLog(StringsValue._strErroDeserializacao + ex.Message + StringsValue._strRetorno + httpServiceResult.StrOutMessage(), 1L, 0L, SolutionCodes.None);
                     returns = GeneralReturns.Error;
                 }
             }

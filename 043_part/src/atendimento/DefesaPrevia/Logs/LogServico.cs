@@ -1,5 +1,3 @@
-using atendimento.Enums;
-
 namespace atendimento.DefesaPrevia.Logs
 {
     /// <summary>
@@ -8,9 +6,5 @@ namespace atendimento.DefesaPrevia.Logs
     /// </summary>
     public class LogServico : 꽀.LogGrupo
     {
-        public void GravarLog(string mensagem, long tipo, long tipoDataCenter, SolutionCodes solucao)
-        {
-            this.꽀(mensagem, tipo, tipoDataCenter, solucao);
-        }
     }
 }

@@ -65,7 +65,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 {
                     if (oDataTable.Rows.Count == 0)
                     {
-                        this.oLogDB.꽀(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
+                        this.oLogDB.GravarLog(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
                         return GeneralReturns.Error;
                     }
                     this.StrArquivoNome = oDataTable.Rows[0][Textos.strArquivoNome].ToString();
@@ -79,7 +79,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
             return GeneralReturns.Success;
@@ -115,7 +115,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
             return GeneralReturns.Success;
@@ -143,7 +143,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
             return GeneralReturns.Success;
@@ -168,7 +168,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                poLogDB.꽀(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                poLogDB.GravarLog(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return GeneralReturns.Success;
         }

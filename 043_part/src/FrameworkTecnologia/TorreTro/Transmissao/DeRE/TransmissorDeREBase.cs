@@ -48,7 +48,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                FncLogDB().꽀(Textos.strErroEfdReinfExecutar + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().GravarLog(Textos.strErroEfdReinfExecutar + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
         }
@@ -69,7 +69,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                FncLogDB().꽀(Textos.strErroEfdReinfConsultarRetorno + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().GravarLog(Textos.strErroEfdReinfConsultarRetorno + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.Error;
             }
         }
@@ -85,7 +85,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             {
                 string strMensagem = Textos.strEfdReinfErrorExcessoConexoesEFDReinf;
                 this.GravarMensagem(strMensagem);
-                FncLogDB().꽀(strMensagem, 1, 0, SolutionCodes.None);
+                FncLogDB().GravarLog(strMensagem, 1, 0, SolutionCodes.None);
             }
             return strClientId;
         }

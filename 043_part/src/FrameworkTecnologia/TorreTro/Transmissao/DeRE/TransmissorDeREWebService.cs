@@ -177,7 +177,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 }
                 catch (Exception ex)
                 {
-                    FncLogDB().꽀(Textos.strErroEfdReinfAutenticarTransmissor + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                    FncLogDB().GravarLog(Textos.strErroEfdReinfAutenticarTransmissor + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                 }
             }
             return oRetorno;
@@ -193,7 +193,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             string strClientId = base.ObterClientId();
             if (string.IsNullOrEmpty(strClientId))
             {
-                FncLogDB().꽀(Textos.strClienteIdNaoCarregado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
+                FncLogDB().GravarLog(Textos.strClienteIdNaoCarregado + this.oTransmissorUtilsDeRE.iCdLote.ToString(), 1, 0, SolutionCodes.None);
 
                 return GeneralReturns.Error;
             }
@@ -206,7 +206,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 // If no new id can be obtained, the 401 result from the first attempt is returned.
                 if (!string.IsNullOrEmpty(strClientIdAlterado))
                 {
-                    FncLogDB().꽀(Textos.strEfdReinfTokenAlteradoCarregadoImediatamente + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strEfdReinfTokenAlteradoComplemento, 1, 0, SolutionCodes.None);
+                    FncLogDB().GravarLog(Textos.strEfdReinfTokenAlteradoCarregadoImediatamente + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strEfdReinfTokenAlteradoComplemento, 1, 0, SolutionCodes.None);
 
                     oRetorno = EnviarRequisicao(strCertificadoUmbraBase64, strClientIdAlterado, out bRenovarToken);
                 }
@@ -263,7 +263,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 // returned.
                 if (ex.Response == null)
                 {
-                    FncLogDB().꽀(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                    FncLogDB().GravarLog(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                     return GeneralReturns.Error;
                 }
                 DeREHttpStatusCode oHttpStatusCode = (DeREHttpStatusCode)Enum.Parse(typeof(DeREHttpStatusCode), ((HttpWebResponse)ex.Response).StatusCode.ToString());
@@ -274,7 +274,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             catch (Exception ex)
             {
                 oRetorno = GeneralReturns.Error;
-                FncLogDB().꽀(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                FncLogDB().GravarLog(Textos.strErroEfdReinfWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return oRetorno;

@@ -65,7 +65,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                poLogDB.꽀(Textos.strErroEfdReinfGravarLOG + pTransmissorDeRERequest.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                poLogDB.GravarLog(Textos.strErroEfdReinfGravarLOG + pTransmissorDeRERequest.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return GeneralReturns.Success;
         }
@@ -134,7 +134,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                     }
                     catch (Exception ex)
                     {
-                        poLogDB.꽀(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                        poLogDB.GravarLog(Textos.strErroEfdReinfGravarLOGLote + pCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
                     }
                     // Runs even when the insert failed, so the row is marked without a matching
                     // log entry.

@@ -69,7 +69,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                     }
                     else
                     {
-                        this.oLogDB.꽀(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strDependencia + this.oTipoDeRE.StrArquivoNome.ToString(), 1, 0, SolutionCodes.None);
+                        this.oLogDB.GravarLog(Textos.strErroEfdReinfArquivoNaoEncontrado + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strDependencia + this.oTipoDeRE.StrArquivoNome.ToString(), 1, 0, SolutionCodes.None);
                     }
                 }
             }
@@ -79,7 +79,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroConsultarArquivoERP + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return this.strArquivo != Textos.strVazio;
         }
@@ -151,7 +151,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroEfdReinfValidarRetornoEnvioWebService + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return oRetornoResponseCodigo;
         }
@@ -188,7 +188,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             }
             catch (Exception ex)
             {
-                this.oLogDB.꽀(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
+                this.oLogDB.GravarLog(Textos.strErroEfdReinfProcessarXMLRetornoOcorrencias + this.oTransmissorUtilsDeRE.iCdLote.ToString() + Textos.strMensagem + ex.Message, 1, 0, SolutionCodes.None);
             }
             return true;
         }

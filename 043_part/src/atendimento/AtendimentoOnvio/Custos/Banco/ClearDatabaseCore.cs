@@ -34,7 +34,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             sybaseConnection = pSybaseConnection;
             databaseManager = new DatabaseManager(sybaseConnection);
             logErrorMessages = new EventLogger();
-            logErrorMessages.꽀(sybaseConnection);
+            logErrorMessages.DefinirConexao(sybaseConnection);
         }
 
         public void Execute()
@@ -72,7 +72,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                             // today.
                             if (table.StatusLimpezaDados == StatusLimpezaDados.ExecutarLimpeza)
                             {
-                                logErrorMessages.꽀(
+                                logErrorMessages.GravarLog(
                                     StringsValue._strLimpezaIniciada,
                                     1L,
                                     0L,
@@ -86,7 +86,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
                                     table.DataUltimaLimpeza = DateTime.Now.Date;
                                     databaseManager.Executar(table);
 
-                                    logErrorMessages.꽀(
+                                    logErrorMessages.GravarLog(
                                         StringsValue._strLimpezaConcluida,
                                         1L,
                                         0L,
@@ -107,7 +107,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             }
             catch (Exception ex)
             {
-                logErrorMessages.꽀(
+                logErrorMessages.GravarLog(
                     StringsValue._strErroLimpeza + ex.Message,
                     1L,
                     0L,
@@ -132,7 +132,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             }
             catch (Exception e)
             {
-                logErrorMessages.꽀(
+                logErrorMessages.GravarLog(
                     StringsValue._strErroExecucaoLimpeza + e.Message,
                     1L,
                     0L,

@@ -25,7 +25,7 @@ namespace atendimento.AtendimentoOnvio.Custos.Banco
             _sybaseConnection = pSybaseConnection;
             _databaseManager = new DatabaseManager(_sybaseConnection);
             _eventLogger = new EventLogger();
-            _eventLogger.꽀(_sybaseConnection);
+            _eventLogger.DefinirConexao(_sybaseConnection);
         }
 
         /// <summary>

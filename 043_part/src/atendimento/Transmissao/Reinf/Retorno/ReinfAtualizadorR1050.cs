@@ -126,7 +126,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (System.Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -171,7 +171,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꼳() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

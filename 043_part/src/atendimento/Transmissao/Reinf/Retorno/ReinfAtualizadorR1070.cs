@@ -119,7 +119,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -146,7 +146,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -172,7 +172,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -200,7 +200,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽵() + this.GetEvento().GetResponsavel() + Constantes.꽼꽻() + this.GetEvento().GetEmpresa().꽀().ToString() + Constantes.꽷꼲() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;

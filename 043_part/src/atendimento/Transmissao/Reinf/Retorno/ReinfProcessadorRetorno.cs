@@ -165,7 +165,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꼫() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꼫() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return resposta;
@@ -251,7 +251,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽢() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽢() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return GeneralReturns.Success;
@@ -397,7 +397,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽯() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽯() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return true;
@@ -453,7 +453,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
             }
             catch (Exception ex)
             {
-                this.GetLog().꽀(Constantes.꼹꽻() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
+                this.GetLog().GravarLog(Constantes.꼹꽻() + this.GetEnvio().꽀().ToString() + Constantes.꾅꽺() + ex.Message, 1, 0, SolutionCodes.None);
             }
 
             return bv;
