@@ -47,7 +47,7 @@ namespace Comum
             }
             catch (Exception ex)
             {
-                꽀.EventLogServico.꽀(Textos.MensagemErroListarPendencias() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemListarPendencias(), Textos.ServicoOrigem(), conexao);
+                꽀.EventLogServico.IncluirLog(Textos.MensagemErroListarPendencias() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemListarPendencias(), Textos.ServicoOrigem(), conexao);
                 // Errors are logged, not thrown, so a failed read looks the same as an empty
                 // queue.
                 return pendencias;
@@ -72,7 +72,7 @@ namespace Comum
             }
             catch (Exception ex)
             {
-                꽀.EventLogServico.꽀(Textos.MensagemErroConcluirPendencia() + codigo.ToString() + Textos.SeparadorErro() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemConcluirPendencia(), Textos.ServicoOrigem(), conexao);
+                꽀.EventLogServico.IncluirLog(Textos.MensagemErroConcluirPendencia() + codigo.ToString() + Textos.SeparadorErro() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemConcluirPendencia(), Textos.ServicoOrigem(), conexao);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Comum
             }
             catch (Exception ex)
             {
-                꽀.EventLogServico.꽀(Textos.MensagemErroRegistrarFalha() + codigo.ToString() + Textos.SeparadorErro() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemRegistrarFalha(), Textos.ServicoOrigem(), conexao);
+                꽀.EventLogServico.IncluirLog(Textos.MensagemErroRegistrarFalha() + codigo.ToString() + Textos.SeparadorErro() + ex.Message, Thread.CurrentThread.Name, Textos.OrigemRegistrarFalha(), Textos.ServicoOrigem(), conexao);
             }
         }
     }

@@ -64,7 +64,7 @@ namespace IngestaoS1200
                 // Exceptions mark the event with HTTP code 0 and the exception message, and
                 // processing continues with the next event.
                 AtualizadorSituacao.Atualizar(conexao, evento.NumeroOrdem(), evento.Identificador(), 0, ex.Message, false);
-                global::꽀.EventLogServico.꽀(Recursos.Textos.ErroProcessarEvento() + evento.NumeroOrdem() + Recursos.Textos.SeparadorMensagem() + ex.Message, Recursos.Textos.OrigemPipeline(), evento.NumeroOrdem(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.EventLogServico.IncluirLog(Recursos.Textos.ErroProcessarEvento() + evento.NumeroOrdem() + Recursos.Textos.SeparadorMensagem() + ex.Message, Recursos.Textos.OrigemPipeline(), evento.NumeroOrdem(), Recursos.Textos.OrigemLog(), null);
             }
         }
 

@@ -50,7 +50,7 @@ namespace TorreTro
         private void Connect()
         {
             connection = new MultiConexaoSybase();
-            connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.BlockCheckConnectionName());
             validator = new EnvironmentValidator(connection);
         }
@@ -189,7 +189,7 @@ namespace TorreTro
                 }
                 else
                 {
-                    global::꽀.EventLogServico.꽀(Texts.CompanyNotFoundMessage(), Thread.CurrentThread.Name, Texts.BlockCheckLogTitle(), Texts.Empty(), this.connection);
+                    global::꽀.EventLogServico.IncluirLog(Texts.CompanyNotFoundMessage(), Thread.CurrentThread.Name, Texts.BlockCheckLogTitle(), Texts.Empty(), this.connection);
                 }
             }
             catch

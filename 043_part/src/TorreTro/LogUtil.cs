@@ -12,12 +12,12 @@ namespace TorreTro
     {
         public static void Write(string message, string threadName, string operation, string type, MultiConexaoSybase cx)
         {
-            global::꽀.EventLogServico.꽀(message, threadName, operation, type, cx);
+            global::꽀.EventLogServico.IncluirLog(message, threadName, operation, type, cx);
         }
 
         public static void Write(string message, string threadName, string operation, string type, string customerRegistrationNumber)
         {
-            global::꽀.EventLogServico.꽀(message, threadName, operation, type);
+            global::꽀.EventLogServico.IncluirLog(message, threadName, operation, type);
         }
     }
 }

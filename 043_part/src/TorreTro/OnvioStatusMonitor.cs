@@ -219,7 +219,7 @@ namespace TorreTro
 
                 // Set after Conectar, unlike CompanyBlockMonitor, so the data-center flag is
                 // applied only once the connection is open.
-                this.connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                this.connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 this.logger.DefinirConexao(this.connection);
                 this.integration.SetLogger(this.logger);

@@ -10,7 +10,7 @@ namespace TorreTro
     {
         public static void SalvarMensagem(string mensagem, string nomeThread, string modulo, string modo, MultiConexaoSybase conexao)
         {
-            global::꽀.EventLogServico.꽀(mensagem, nomeThread, modulo, modo, conexao);
+            global::꽀.EventLogServico.IncluirLog(mensagem, nomeThread, modulo, modo, conexao);
         }
     }
 }

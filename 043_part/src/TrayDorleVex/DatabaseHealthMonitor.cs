@@ -402,7 +402,7 @@ namespace TrayDorleVex
 
 		private static void Log(string message, string source, string level)
 		{
-			global::꽀.EventLogServico.꽀(message, Thread.CurrentThread.Name, source, level, (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+			global::꽀.EventLogServico.IncluirLog(message, Thread.CurrentThread.Name, source, level, (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
 		}
 
 		private void WaitNextCheck()

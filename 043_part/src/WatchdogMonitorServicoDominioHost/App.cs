@@ -10,12 +10,12 @@ namespace WatchdogMonitorServicoDominioHost
     {
         public static bool DataCenter
         {
-            get { return 꽀.EventLogServico.꼨꼣; }
+            get { return 꽀.EventLogServico.DataCenter; }
         }
 
         public static void GravaLog(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
-            꽀.EventLogServico.꽀(mensagem, nomeThread, origem, tipo, conexao);
+            꽀.EventLogServico.IncluirLog(mensagem, nomeThread, origem, tipo, conexao);
         }
     }
 }

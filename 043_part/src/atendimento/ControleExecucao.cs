@@ -178,7 +178,7 @@ namespace atendimento
             {
                 if (LogDetailsModel.PodeRegistrarMensagem(messageError))
                 {
-                    global::꽀.EventLogServico.꽀(messageError, Thread.CurrentThread.Name, str.ERROR_DOWNLOAD_BLOCK, str.ERRO_EXECUCAO_CR, null);
+                    global::꽀.EventLogServico.IncluirLog(messageError, Thread.CurrentThread.Name, str.ERROR_DOWNLOAD_BLOCK, str.ERRO_EXECUCAO_CR, null);
                 }
             }
             catch { }

@@ -122,7 +122,7 @@ namespace Atendimento {
                 }
             }
             catch (System.Exception ex) {
-                global::꽀.EventLogServico.꽀(Recursos.Textos.ErroLeituraConfiguracao() + ex.Message, Recursos.Textos.OrigemFiltrosSql(), System.Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.EventLogServico.IncluirLog(Recursos.Textos.ErroLeituraConfiguracao() + ex.Message, Recursos.Textos.OrigemFiltrosSql(), System.Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
                 return string.Empty;
             }
         }

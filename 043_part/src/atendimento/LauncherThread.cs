@@ -64,7 +64,7 @@ namespace atendimento
 
             // Outside the AWS environment the product path comes from the registry and the licence
             // is checked; in AWS the base path is taken as given and no licence check runs.
-            if (!global::꽀.EventLogServico.꼨꼣)
+            if (!global::꽀.EventLogServico.DataCenter)
             {
                 // Any missing key along this chain throws here, outside the try blocks, and the
                 // exception propagates to the caller.
@@ -88,7 +88,7 @@ namespace atendimento
                 catch
                 {
                     string mensagemLog = str.ERRO_CAMINHO_PRODUTO + AppDomain.CurrentDomain.BaseDirectory;
-                    global::꽀.EventLogServico.꽀(mensagemLog, Thread.CurrentThread.Name, str.ERRO_INIT_SERVICO, str.ERRO_CR, null);
+                    global::꽀.EventLogServico.IncluirLog(mensagemLog, Thread.CurrentThread.Name, str.ERRO_INIT_SERVICO, str.ERRO_CR, null);
                     return InitializationReturn.Error;
                 }
 
@@ -110,12 +110,12 @@ namespace atendimento
                     }
                     // Set after connecting so that later version updates and logging see the
                     // data-centre flag.
-                    bancoControle.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                    bancoControle.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                     orch_manager.Initialize(bancoControle);
                     orch_manager.Autenticador = new AutenticadorServico(bancoControle);
 
-                    global::꽀.EventLogServico.꽀(str.APLICATIVO_INICIALIZADO, Thread.CurrentThread.Name, str.INFO, str.INFO_CR, bancoControle);
+                    global::꽀.EventLogServico.IncluirLog(str.APLICATIVO_INICIALIZADO, Thread.CurrentThread.Name, str.INFO, str.INFO_CR, bancoControle);
 
                     // Loads access data, registry settings and parameters; only the base-return
                     // check feeds initSuccess, and other step failures do not block start-up.
@@ -130,7 +130,7 @@ namespace atendimento
 
                             orch_manager.Execute();
 
-                            if (!global::꽀.EventLogServico.꼨꼣)
+                            if (!global::꽀.EventLogServico.DataCenter)
                             {
                                 // Unknown-event initialisation runs before the event processor
                                 // starts, and only outside AWS.
@@ -149,16 +149,16 @@ namespace atendimento
                                 retorno = executadorCargaInicialObj.Iniciar(bancoControle);
                                 if (retorno == InitializationReturn.Success)
                                 {
-                                    global::꽀.EventLogServico.꽀(str.EXECUTADOR_CARGA_INICIAL_INICIADO, Thread.CurrentThread.Name, str.CARGA_INICIAL, str.INFO_CR, bancoControle);
+                                    global::꽀.EventLogServico.IncluirLog(str.EXECUTADOR_CARGA_INICIAL_INICIADO, Thread.CurrentThread.Name, str.CARGA_INICIAL, str.INFO_CR, bancoControle);
                                 }
                                 else
                                 {
-                                    global::꽀.EventLogServico.꽀(str.ERRO_EXECUTAR_PRE_CARGA, Thread.CurrentThread.Name, str.ERRO_CARGA_INICIAL, str.ERRO_EXECUCAO_CR, bancoControle);
+                                    global::꽀.EventLogServico.IncluirLog(str.ERRO_EXECUTAR_PRE_CARGA, Thread.CurrentThread.Name, str.ERRO_CARGA_INICIAL, str.ERRO_EXECUCAO_CR, bancoControle);
                                 }
                             }
                             else
                             {
-                                global::꽀.EventLogServico.꽀(str.ERRO_EXECUTAR_PRE_CARGA, Thread.CurrentThread.Name, str.ERRO_PRE_CARGA, str.ERRO_EXECUCAO_CR, bancoControle);
+                                global::꽀.EventLogServico.IncluirLog(str.ERRO_EXECUTAR_PRE_CARGA, Thread.CurrentThread.Name, str.ERRO_PRE_CARGA, str.ERRO_EXECUCAO_CR, bancoControle);
                             }
                         }
                         else
@@ -174,15 +174,15 @@ namespace atendimento
                 catch (Exception e)
                 {
                     string mensagemErro = str.ERRO_INICIALIZAR_RECURSOS + e.GetType().FullName + str.PONTEIRO + e.Message;
-                    global::꽀.EventLogServico.꽀(mensagemErro, Thread.CurrentThread.Name, str.ERRO_EXECUCAO_SERVICO, str.ERRO_EXECUCAO_CR, bancoControle);
-                    global::꽀.EventLogServico.꽀(mensagemErro, Thread.CurrentThread.Name, str.INFO, 3, str.vazio);
+                    global::꽀.EventLogServico.IncluirLog(mensagemErro, Thread.CurrentThread.Name, str.ERRO_EXECUCAO_SERVICO, str.ERRO_EXECUCAO_CR, bancoControle);
+                    global::꽀.EventLogServico.IncluirLogFisicoErro(mensagemErro, Thread.CurrentThread.Name, str.INFO, 3, str.vazio);
                     retorno = InitializationReturn.Error;
                     isParametrosGlobaisContexto = false;
                 }
             }
             else
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_RECURSOS_INICIALIZACAO_INDISPONIVEIS, Thread.CurrentThread.Name, str.VALIDACAO_PRODUTO, str.ERRO_CR, bancoControle);
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_RECURSOS_INICIALIZACAO_INDISPONIVEIS, Thread.CurrentThread.Name, str.VALIDACAO_PRODUTO, str.ERRO_CR, bancoControle);
                 retorno = InitializationReturn.Error;
             }
 
@@ -227,7 +227,7 @@ namespace atendimento
             }
             catch (Exception e)
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_LER_CONTROLE_SERVICO + e.GetType().FullName + str.PONTEIRO + e.Message, Thread.CurrentThread.Name, str.ERRO_REGISTRO, str.ERRO_CR, bancoControle);
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_LER_CONTROLE_SERVICO + e.GetType().FullName + str.PONTEIRO + e.Message, Thread.CurrentThread.Name, str.ERRO_REGISTRO, str.ERRO_CR, bancoControle);
             }
         }
 
@@ -258,7 +258,7 @@ namespace atendimento
                 }
                 catch (Exception e)
                 {
-                    global::꽀.EventLogServico.꽀(str.ERRO_ENCERRAR_SERVICO + e.GetType().FullName + str.PONTEIRO + e.Message, Thread.CurrentThread.Name, str.ENCERRAMENTO_SERVICO, str.ERRO_EXECUCAO_CR, bancoControle);
+                    global::꽀.EventLogServico.IncluirLog(str.ERRO_ENCERRAR_SERVICO + e.GetType().FullName + str.PONTEIRO + e.Message, Thread.CurrentThread.Name, str.ENCERRAMENTO_SERVICO, str.ERRO_EXECUCAO_CR, bancoControle);
                 }
 
                 // The disconnect runs even if the cleanup above failed.
@@ -294,7 +294,7 @@ namespace atendimento
                 }
                 else
                 {
-                    global::꽀.EventLogServico.꽀(verificaExecut.ObterMensagemVersao(resultado), Thread.CurrentThread.Name, str.VALIDACAO_VERSAO, str.ERRO_CR, bancoControle);
+                    global::꽀.EventLogServico.IncluirLog(verificaExecut.ObterMensagemVersao(resultado), Thread.CurrentThread.Name, str.VALIDACAO_VERSAO, str.ERRO_CR, bancoControle);
                     retorno = false;
                 }
             }
@@ -340,7 +340,7 @@ namespace atendimento
             }
             catch
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_VALIDAR_PRODUTO, Thread.CurrentThread.Name, str.AUTENTICACAO_PRODUTO, str.ERRO_CR, bancoControle);
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_VALIDAR_PRODUTO, Thread.CurrentThread.Name, str.AUTENTICACAO_PRODUTO, str.ERRO_CR, bancoControle);
             }
 
             return retorno;
@@ -350,7 +350,7 @@ namespace atendimento
         {
             // Collectors run only outside AWS and when not disabled in the registry; failures to
             // start them are ignored.
-            if (!global::꽀.EventLogServico.꼨꼣 && !IsTarefasDesabilitadas())
+            if (!global::꽀.EventLogServico.DataCenter && !IsTarefasDesabilitadas())
             {
                 try
                 {
@@ -467,7 +467,7 @@ namespace atendimento
 
                 if (retorno)
                 {
-                    global::꽀.EventLogServico.꽀(str.vazio, Thread.CurrentThread.Name, str.TIPO_RETORNO_BASE, 1, str.vazio);
+                    global::꽀.EventLogServico.IncluirLogFisicoErro(str.vazio, Thread.CurrentThread.Name, str.TIPO_RETORNO_BASE, 1, str.vazio);
                 }
             }
             catch
@@ -544,7 +544,7 @@ namespace atendimento
             }
             catch
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_INICIALIZAR_UNKNOWN_EVENT, Thread.CurrentThread.Name, str.EVENTOS_DESCONHECIDOS,
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_INICIALIZAR_UNKNOWN_EVENT, Thread.CurrentThread.Name, str.EVENTOS_DESCONHECIDOS,
                     str.ERRO_EXECUCAO_CR, bancoControle);
             }
         }

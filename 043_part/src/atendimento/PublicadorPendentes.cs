@@ -41,7 +41,7 @@ namespace Atendimento
                         resumo.RegistrarMonitorEnfileirado(1);
                     }
                     catch (Exception ex) {
-                        global::꽀.EventLogServico.꽀(Recursos.Textos.ErroPublicarPendente() + ex.Message, Recursos.Textos.OrigemPublicadorPendentes(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                        global::꽀.EventLogServico.IncluirLog(Recursos.Textos.ErroPublicarPendente() + ex.Message, Recursos.Textos.OrigemPublicadorPendentes(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
                     }
                 }
             }

@@ -162,7 +162,7 @@ namespace Atendimento
                 ExecutorSql.Executar(conexao, comando);
             }
             catch (Exception ex) {
-                global::꽀.EventLogServico.꽀(Recursos.Textos.ErroRegistrarResumo() + ex.Message, Recursos.Textos.OrigemResumoIngestao(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
+                global::꽀.EventLogServico.IncluirLog(Recursos.Textos.ErroRegistrarResumo() + ex.Message, Recursos.Textos.OrigemResumoIngestao(), Guid.NewGuid().ToString(), Recursos.Textos.OrigemLog(), null);
             }
         }
     }

@@ -33,7 +33,7 @@ namespace atendimento
             {
                 // The failure is logged before the process exits, since Environment.Exit ends the
                 // process without returning to the caller.
-                꽀.EventLogServico.꽀(a.gv.꼤() + mensagem + a.gv.꽙(), Thread.CurrentThread.Name, a.gv.꾀(), a.gv.꼣(), null);
+                꽀.EventLogServico.IncluirLog(a.gv.꼤() + mensagem + a.gv.꽙(), Thread.CurrentThread.Name, a.gv.꾀(), a.gv.꼣(), null);
                 Environment.Exit(0);
             }
         }
@@ -54,11 +54,11 @@ namespace atendimento
                     // normal shutdown log and flag reset.
                     ExitCode = 13816;
                     Stop();
-                    꽀.EventLogServico.꽀(a.gv.꽺(), Thread.CurrentThread.Name, a.gv.꼞(), a.gv.꼢(), null);
+                    꽀.EventLogServico.IncluirLog(a.gv.꽺(), Thread.CurrentThread.Name, a.gv.꼞(), a.gv.꼢(), null);
                 }
                 else
                 {
-                    꽀.EventLogServico.꽀(a.gv.꾏(), Thread.CurrentThread.Name, a.gv.꽈(), a.gv.꾓(), null);
+                    꽀.EventLogServico.IncluirLog(a.gv.꾏(), Thread.CurrentThread.Name, a.gv.꽈(), a.gv.꾓(), null);
                 }
             }
             catch
@@ -78,7 +78,7 @@ namespace atendimento
                 // flag reset are skipped.
                 if (ExitCode != 13816)
                 {
-                    꽀.EventLogServico.꽀(a.gv.꽫꽀(), Thread.CurrentThread.Name, a.gv.꽫꽫(), a.gv.꾓(), null);
+                    꽀.EventLogServico.IncluirLog(a.gv.꽫꽀(), Thread.CurrentThread.Name, a.gv.꽫꽫(), a.gv.꾓(), null);
                     FnExecucao.꼨꼶 = false;
                 }
             }
@@ -95,7 +95,7 @@ namespace atendimento
         /// </summary>
         internal void TestStartupAndStop(string[] args)
         {
-            꽀.EventLogServico.꽀(a.gv.꽫꼻(), Thread.CurrentThread.Name, a.gv.꽫꼨(), a.gv.꼢(), null);
+            꽀.EventLogServico.IncluirLog(a.gv.꽫꼻(), Thread.CurrentThread.Name, a.gv.꽫꼨(), a.gv.꼢(), null);
             OnStart(args);
             Console.ReadLine();
         }

@@ -94,7 +94,7 @@ namespace atendimento
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_ATUALIZAR_VERSAO_LOCAL + ex.Message, Thread.CurrentThread.Name, str.ATUALIZACAO_VERSAO_LOCAL, str.ERRO_EXECUCAO_CR, bancoControle);
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_ATUALIZAR_VERSAO_LOCAL + ex.Message, Thread.CurrentThread.Name, str.ATUALIZACAO_VERSAO_LOCAL, str.ERRO_EXECUCAO_CR, bancoControle);
             }
         }
 
@@ -116,7 +116,7 @@ namespace atendimento
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(str.ERRO_ATUALIZAR_VERSAO_REMOTA + ex.Message, Thread.CurrentThread.Name, str.ATUALIZACAO_VERSAO_REMOTA, str.ERRO_EXECUCAO_CR, bancoControle);
+                global::꽀.EventLogServico.IncluirLog(str.ERRO_ATUALIZAR_VERSAO_REMOTA + ex.Message, Thread.CurrentThread.Name, str.ATUALIZACAO_VERSAO_REMOTA, str.ERRO_EXECUCAO_CR, bancoControle);
             }
         }
 
@@ -164,7 +164,7 @@ namespace atendimento
                 if (ignorarVerificacao.Trim() == str.VALOR_PADRAO_REGISTRO)
                 {
                     retorno = VERSAO_COMPATIVEL;
-                    global::꽀.EventLogServico.꽀(str.VERIFICACAO_VERSAO_IGNORADA, Thread.CurrentThread.Name, str.COMPARACAO_VERSAO, str.vazio, bancoControle);
+                    global::꽀.EventLogServico.IncluirLog(str.VERIFICACAO_VERSAO_IGNORADA, Thread.CurrentThread.Name, str.COMPARACAO_VERSAO, str.vazio, bancoControle);
                     return retorno;
                 }
 

@@ -79,11 +79,11 @@ namespace 꼨 {
 
             // Operation 1 means inserted and 2 means updated, and each picks its own log message.
             // Save returns 0 on failure.
-            if (succeeded) global::꽀.EventLogServico.꽀(operation == 1 ? 꼨꽱.꼻(contract.꼮꽞.꼮꽝.꼮꼡.ToString()) : 꼨꽱.꽀(contract.꼮꽞.꼮꽝.꼮꼡.ToString()),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽽(),  a.gv.꾓(),  connection);
+            if (succeeded) global::꽀.EventLogServico.IncluirLog(operation == 1 ? 꼨꽱.꼻(contract.꼮꽞.꼮꽝.꼮꼡.ToString()) : 꼨꽱.꽀(contract.꼮꽞.꼮꽝.꼮꼡.ToString()),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽽(),  a.gv.꾓(),  connection);
             else {
                 // Operation is only ever 1 or 2 here, so the -1 branch never runs and failures
                 // always log through the second message.
-                global::꽀.EventLogServico.꽀(operation == -1 ? 꼨꽱.꼨(contract.꼮꽞.꼮꽝.꼮꼡.ToString()) : 꼨꽱.꽫(contract.꼮꽞.꼮꽝.꼮꼡.ToString()),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽘(),  a.gv.꽤꼝(),  connection);
+                global::꽀.EventLogServico.IncluirLog(operation == -1 ? 꼨꽱.꼨(contract.꼮꽞.꼮꽝.꼮꼡.ToString()) : 꼨꽱.꽫(contract.꼮꽞.꼮꽝.꼮꼡.ToString()),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽘(),  a.gv.꽤꼝(),  connection);
                 return 0;
             }
 
@@ -227,7 +227,7 @@ namespace 꼨 {
                             // to no defined member is also rejected. Rejected names are logged and
                             // skipped, and the other benefits are still applied to the row.
                             if (!Enum.TryParse(benefit.꼮꼸, true, out atendimento.Transmissao.Enums.BenefitContract benefitType) || !Enum.IsDefined(typeof(atendimento.Transmissao.Enums.BenefitContract), benefitType)) {
-                                global::꽀.EventLogServico.꽀(string.Format(a.gv.꽤꽶(), benefit.꼮꼸, contract.꼮꽕), System.Threading.Thread.CurrentThread.Name, a.gv.꽤꽊(), a.gv.꼢(), connection);
+                                global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽤꽶(), benefit.꼮꼸, contract.꼮꽕), System.Threading.Thread.CurrentThread.Name, a.gv.꽤꽊(), a.gv.꼢(), connection);
                                 continue;
                             }
                             switch (benefitType) {
@@ -282,7 +282,7 @@ namespace 꼨 {
                                 // Defined types with no case here are logged. The continue only
                                 // skips to the next benefit, so the row is still added.
                                 default:
-                                    global::꽀.EventLogServico.꽀(string.Format(a.gv.꽤꽲(), benefitType, contract.꼮꽕), System.Threading.Thread.CurrentThread.Name, a.gv.꽤꾇(), a.gv.꼢(), connection);
+                                    global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽤꽲(), benefitType, contract.꼮꽕), System.Threading.Thread.CurrentThread.Name, a.gv.꽤꾇(), a.gv.꼢(), connection);
                                     continue;
                             }
                         }
@@ -297,12 +297,12 @@ namespace 꼨 {
                     // saved.
                     connection.UpdateDataSet(dataSet, query, true);
 
-                    global::꽀.EventLogServico.꽀(꼨꽱.꽋(string.Format(a.gv.꽤꽴(), referenceDate, contract.꼮꽞.꼮꽝.꼮꽅) + string.Format(a.gv.꽤꾕(), Id)),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽬(),  a.gv.꾓(),  connection);
+                    global::꽀.EventLogServico.IncluirLog(꼨꽱.꽋(string.Format(a.gv.꽤꽴(), referenceDate, contract.꼮꽞.꼮꽝.꼮꽅) + string.Format(a.gv.꽤꾕(), Id)),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽬(),  a.gv.꾓(),  connection);
                     return true;
                 }
             }
             catch (Exception e) {
-                global::꽀.EventLogServico.꽀(꼨꽱.꽰(e.Message),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽕(),  a.gv.꽤꼝(),  connection);
+                global::꽀.EventLogServico.IncluirLog(꼨꽱.꽰(e.Message),  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽕(),  a.gv.꽤꼝(),  connection);
                 return false;
             }
         }

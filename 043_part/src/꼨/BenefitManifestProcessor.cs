@@ -60,7 +60,7 @@ namespace 꼨 {
                 }
                 fullLoad = fullLoadFlag == 1;
             } catch (Exception exc) {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꽘() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꼝(), a.gv.꼣(), connection);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꽘() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꼝(), a.gv.꼣(), connection);
             }
         }
         /// <summary>
@@ -91,7 +91,7 @@ namespace 꼨 {
                     }
                 }
             } catch (Exception exc) {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꽲() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꾇(), a.gv.꼣(), connection);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꽲() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꾇(), a.gv.꼣(), connection);
             }
             return atendimento.Enums.GeneralReturns.Success;
         }
@@ -166,7 +166,7 @@ namespace 꼨 {
                     return true;
                 }
             } catch (Exception exc) {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꼟() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꾒(), a.gv.꼣(), connection);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꼟() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꾒(), a.gv.꼣(), connection);
             }
             return false;
         }
@@ -197,7 +197,7 @@ namespace 꼨 {
                     this.SaveDocumentContent(documentId, content, connection);
                 }
             } catch (Exception exc) {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꼡() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꼯(), a.gv.꼣(), connection);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꼡() + exc.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼥꼯(), a.gv.꼣(), connection);
                 throw;
             }
         }

@@ -54,7 +54,7 @@ namespace 꼨
                     string clientCode = this.FindClientCode(message.꼳꾊.꽯꽷, connection);
                     if (string.IsNullOrEmpty(clientCode))
                     {
-                        EventLogServico.꽀(a.gv.꼦꽪() + message.꼳꾊.꽯꽷 + a.gv.꼦꼰() + message.꼳꾊.꽯꼲, Thread.CurrentThread.Name, a.gv.꼦꾃(), a.gv.꼣(), connection);
+                        EventLogServico.IncluirLog(a.gv.꼦꽪() + message.꼳꾊.꽯꽷 + a.gv.꼦꼰() + message.꼳꾊.꽯꼲, Thread.CurrentThread.Name, a.gv.꼦꾃(), a.gv.꼣(), connection);
                         return;
                     }
                     sql.Length = 0;
@@ -80,7 +80,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꽗() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽮(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꽗() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽮(), a.gv.꼣(), connection);
             }
         }
         private void ReopenRequest(string requestKey, MultiConexaoSybase connection)
@@ -113,7 +113,7 @@ namespace 꼨
                 ContaIntegracao credentials = api.꽫();
                 if (credentials == null || credentials.꾈() == null)
                 {
-                    EventLogServico.꽀(a.gv.꼦꽦() + key, Thread.CurrentThread.Name, a.gv.꼦꽎(), a.gv.꼣(), connection);
+                    EventLogServico.IncluirLog(a.gv.꼦꽦() + key, Thread.CurrentThread.Name, a.gv.꼦꽎(), a.gv.꼣(), connection);
                     return null;
                 }
                 꽀.RespostaRestServico response = api.꽀(global::꽫.GarveLiaApi.UrlGarveLia, RequisicaoRestServico.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).꼨() as 꽀.RespostaRestServico;
@@ -124,7 +124,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꽼() + key + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽵(), a.gv.꼣(), null);
+                EventLogServico.IncluirLog(a.gv.꼦꽼() + key + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽵(), a.gv.꼣(), null);
             }
             return null;
         }
@@ -148,7 +148,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꼺() + ex.Message + a.gv.꼦꼥() + clientCode, Thread.CurrentThread.Name, a.gv.꼦꼦(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꼺() + ex.Message + a.gv.꼦꼥() + clientCode, Thread.CurrentThread.Name, a.gv.꼦꼦(), a.gv.꼣(), connection);
             }
             return 0L;
         }
@@ -186,7 +186,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꼫() + companyId + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽤(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꼫() + companyId + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꽤(), a.gv.꼣(), connection);
             }
         }
         private void InsertClientData(long companyId, string name, string value, string key, DateTime date, MultiConexaoSybase connection)
@@ -237,7 +237,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꾋() + companyId.ToString() + a.gv.꼦꽐() + key + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼾(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꾋() + companyId.ToString() + a.gv.꼦꽐() + key + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼾(), a.gv.꼣(), connection);
                 throw;
             }
         }
@@ -274,7 +274,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꼘() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼣(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꼘() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼣(), a.gv.꼣(), connection);
             }
             return GeneralReturns.Success;
         }
@@ -285,13 +285,13 @@ namespace 꼨
                 long companyId = this.FindCompanyId(clientCode, connection);
                 if (companyId <= 0)
                 {
-                    EventLogServico.꽀(a.gv.꼦꼮() + requestId.ToString() + a.gv.꼦꾗() + clientCode, Thread.CurrentThread.Name, a.gv.꼦꽯(), a.gv.꼣(), connection);
+                    EventLogServico.IncluirLog(a.gv.꼦꼮() + requestId.ToString() + a.gv.꼦꾗() + clientCode, Thread.CurrentThread.Name, a.gv.꼦꽯(), a.gv.꼣(), connection);
                     return false;
                 }
                 string content = this.FetchRemoteData(key, api, connection);
                 if (string.IsNullOrEmpty(content))
                 {
-                    EventLogServico.꽀(a.gv.꼦꼮() + requestId.ToString() + a.gv.꼦꽻() + key, Thread.CurrentThread.Name, a.gv.꼦꽥(), a.gv.꼣(), connection);
+                    EventLogServico.IncluirLog(a.gv.꼦꼮() + requestId.ToString() + a.gv.꼦꽻() + key, Thread.CurrentThread.Name, a.gv.꼦꽥(), a.gv.꼣(), connection);
                     return false;
                 }
                 this.SaveRemoteData(requestId, companyId, key, content, connection);
@@ -300,7 +300,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼦꽸() + requestId.ToString() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼚(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼦꽸() + requestId.ToString() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼦꼚(), a.gv.꼣(), connection);
             }
             return false;
         }

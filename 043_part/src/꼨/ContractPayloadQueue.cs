@@ -39,7 +39,7 @@ namespace 꼨
             catch (Exception err)
             {
                 multiConexaoSybase.RollbackTransaction();
-                global::꽀.EventLogServico.꽀(꼨꽱.꽒(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼟(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(꼨꽱.꽒(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼟(), a.gv.꼣(), multiConexaoSybase);
             }
 
         }
@@ -73,7 +73,7 @@ namespace 꼨
             }
             catch (Exception err)
             {
-                global::꽀.EventLogServico.꽀(꼨꽱.꾈(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꾒(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(꼨꽱.꾈(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꾒(), a.gv.꼣(), multiConexaoSybase);
                 return GeneralReturns.Success;
             }
 
@@ -132,7 +132,7 @@ namespace 꼨
                 // committed.
                 multiConexaoSybase.RollbackTransaction();
                 multiConexaoSybase.BeginTransaction();
-                global::꽀.EventLogServico.꽀(꼨꽱.꽷(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽞(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(꼨꽱.꽷(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽞(), a.gv.꼣(), multiConexaoSybase);
                 multiConexaoSybase.CommitTransaction();
                 return false;
             }
@@ -159,7 +159,7 @@ namespace 꼨
             }
             catch (Exception err)
             {
-                global::꽀.EventLogServico.꽀(꼨꽱.꽇(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼧(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(꼨꽱.꽇(err.Message), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼧(), a.gv.꼣(), multiConexaoSybase);
                 return false;
             }
         }

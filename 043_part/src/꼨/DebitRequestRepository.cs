@@ -28,14 +28,14 @@ namespace 꼨
                 // Rolls back the caller's transaction too, so the caller must not commit
                 // afterwards.
                 multiConexaoSy.RollbackTransaction();
-                global::꽀.EventLogServico.꽀(a.gv.꼫꽂() + debitRequest.꽯꽴.ToString() + System.Environment.NewLine + a.gv.꼫꾄() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼬(), a.gv.꼣(), multiConexaoSy);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꽂() + debitRequest.꽯꽴.ToString() + System.Environment.NewLine + a.gv.꼫꾄() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼬(), a.gv.꼣(), multiConexaoSy);
                 return false;
             }
 
             // Zero affected rows still returns true; only the success log is skipped.
             if (retorno > 0)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꽭() + debitRequest.꽯꽴.ToString(), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽱(), a.gv.꼢(), multiConexaoSy);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꽭() + debitRequest.꽯꽴.ToString(), System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽱(), a.gv.꼢(), multiConexaoSy);
             }
 
             return true;

@@ -87,7 +87,7 @@ namespace 꼨 {
                 return payload.꼳꾂.꽯꼜;
             }
             catch (Exception e) {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꽄() + e.Message,  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽊(),  a.gv.꼣(),  connection);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꽄() + e.Message,  System.Threading.Thread.CurrentThread.Name,  a.gv.꽤꽊(),  a.gv.꼣(),  connection);
                 return false;
             }
         }

@@ -87,14 +87,14 @@ namespace 꼨
 
                 conexao.CommitTransaction();
                 // The success log is written only after the commit.
-                global::꽀.EventLogServico.꽀(string.Format(a.gv.꽏꼷(), id, codigo, dados.꼳꽏.꾗꽗), Thread.CurrentThread.Name, a.gv.꽏꼼(), a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽏꼷(), id, codigo, dados.꼳꽏.꾗꽗), Thread.CurrentThread.Name, a.gv.꽏꼼(), a.gv.꼢(), conexao);
             }
             catch (Exception ex)
             {
                 // The insert is rolled back and logged, then the original exception is rethrown
                 // unchanged to the caller.
                 conexao.RollbackTransaction();
-                global::꽀.EventLogServico.꽀(a.gv.꽏꽚() + id + a.gv.꽏꼪() + codigo + a.gv.꽏꽓() + ex.Message, Thread.CurrentThread.Name, a.gv.꽏꽨(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽏꽚() + id + a.gv.꽏꼪() + codigo + a.gv.꽏꽓() + ex.Message, Thread.CurrentThread.Name, a.gv.꽏꽨(), a.gv.꼣(), conexao);
                 throw;
             }
         }
@@ -217,7 +217,7 @@ namespace 꼨
                     }
                     catch (Exception ex)
                     {
-                        global::꽀.EventLogServico.꽀(a.gv.꽏꽁() + ex.Message, Thread.CurrentThread.Name, a.gv.꽏꽳(), a.gv.꼣(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꽏꽁() + ex.Message, Thread.CurrentThread.Name, a.gv.꽏꽳(), a.gv.꼣(), conexao);
                         throw;
                     }
                 }
@@ -233,7 +233,7 @@ namespace 꼨
                     conexao.RollbackTransaction();
                     // Returns 3 so the row is marked and not retried as pending.
                     erro = a.gv.꽏꽛();
-                    global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꽏꽑(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꽏꽑(), a.gv.꼢(), conexao);
                     return 3;
                 }
                 if (!this.ValidarCliente(dados, conexao) && situacao == 0)
@@ -246,7 +246,7 @@ namespace 꼨
                     var codigoTexto = (dados?.꼳꽏?.꾗꼠.ToString() ?? string.Empty);
                     var codigoEmpresa = this.ObterCodigoEmpresa(codigoTexto, conexao);
                     erro = a.gv.꽏꽂() + (codigoEmpresa.HasValue ? codigoEmpresa.Value.ToString() : a.gv.꽏꾄()) + a.gv.꽏꼬() + documento + a.gv.꽏꽭() + identificador + a.gv.꽏꽱() + id + a.gv.꽏꾖() + (string.IsNullOrEmpty(tipo) ? a.gv.꽆꼲() : tipo);
-                    global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꽏꾎(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꽏꾎(), a.gv.꼢(), conexao);
                     return 3;
                 }
 
@@ -280,7 +280,7 @@ namespace 꼨
                 {
                     string registro = dados?.꼳꽏?.꾗꽍?.ToString() ?? a.gv.꽏꽙();
                     string contato = dados?.꼳꽏?.꾗꽮?.꾗꽎?.꾗꼹?.ToString() ?? a.gv.꽏꽙();
-                    global::꽀.EventLogServico.꽀(string.Format(a.gv.꽏꾀(), registro, contato, empresa.꽀()), Thread.CurrentThread.Name, a.gv.꽏꽺(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽏꾀(), registro, contato, empresa.꽀()), Thread.CurrentThread.Name, a.gv.꽏꽺(), a.gv.꼢(), conexao);
                 }
                 // Sending happens only when neither the request nor the record already exists.
                 if (!atendimentoExistente && !jaRegistrado)
@@ -294,7 +294,7 @@ namespace 꼨
                         string contato = dados?.꼳꽏?.꾗꽮?.꾗꽎?.꾗꼹?.ToString() ?? a.gv.꽏꽙();
                         string origem = dados?.꼳꽏?.꾗꽮?.꾗꽣?.ToString() ?? a.gv.꽏꽙();
                         string destino = dados?.꼳꽏?.꾗꽮?.꾗꽎?.꾗꼦?.ToString() ?? a.gv.꽏꽙();
-                        global::꽀.EventLogServico.꽀(string.Format(a.gv.꽏꼞(), registro, contato, origem, destino, empresa.꽀()), Thread.CurrentThread.Name, a.gv.꽏꼢(), a.gv.꼢(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽏꼞(), registro, contato, origem, destino, empresa.꽀()), Thread.CurrentThread.Name, a.gv.꽏꼢(), a.gv.꼢(), conexao);
                     }
                     if (configuracao.꼲())
                     {
@@ -376,35 +376,35 @@ namespace 꼨
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꽏꽈() + ex.Message;
-                global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꽏꾓(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꽏꾓(), a.gv.꼣(), conexao);
                 return 0;
             }
             catch (ErroEnvioException ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꾑꽀() + ex.Message;
-                global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꾑꽫(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꾑꽫(), a.gv.꼣(), conexao);
                 return 0;
             }
             catch (KeyNotFoundException ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꾑꼻() + ex.Message;
-                global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꾑꼨(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꾑꼨(), a.gv.꼣(), conexao);
                 return 3;
             }
             catch (InvalidOperationException ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꾑꽒() + ex.Message;
-                global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꾑꾈(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꾑꾈(), a.gv.꼣(), conexao);
                 return 3;
             }
             catch (Exception ex)
             {
                 conexao.RollbackTransaction();
                 erro = a.gv.꾑꽷() + ex.Message;
-                global::꽀.EventLogServico.꽀(erro, Thread.CurrentThread.Name, a.gv.꾑꽇(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(erro, Thread.CurrentThread.Name, a.gv.꾑꽇(), a.gv.꼣(), conexao);
                 return 0;
             }
         }
@@ -681,7 +681,7 @@ namespace 꼨
 
                     if (dataAtendimentoSegundos.Date <= dataLimiteSegundos.Date)
                     {
-                        global::꽀.EventLogServico.꽀(string.Format(a.gv.꾑꽦(), dataAtendimentoSegundos, dataLimiteSegundos), Thread.CurrentThread.Name, a.gv.꾑꽎(), a.gv.꼢(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꾑꽦(), dataAtendimentoSegundos, dataLimiteSegundos), Thread.CurrentThread.Name, a.gv.꾑꽎(), a.gv.꼢(), conexao);
                         return true;
                     }
                 }
@@ -691,7 +691,7 @@ namespace 꼨
             catch (Exception ex)
             {
                 // Any failure here is logged and the person is treated as not a dependent.
-                global::꽀.EventLogServico.꽀(a.gv.꾑꽼() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽎(), a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾑꽼() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽎(), a.gv.꼢(), conexao);
                 return false;
             }
         }
@@ -723,7 +723,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꽆꽎() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽵(), a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽆꽎() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽵(), a.gv.꼢(), conexao);
                 return default(long?);
             }
         }
@@ -814,7 +814,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꾑꼺() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꼥(), a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾑꼺() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꼥(), a.gv.꼢(), conexao);
                 return true;
             }
         }
@@ -835,7 +835,7 @@ namespace 꼨
                 }
                 if (string.IsNullOrEmpty(dados?.꼳꽏?.꾗꽮?.꾗꽎?.꾗꽶 ?? string.Empty))
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꾑꼦(), Thread.CurrentThread.Name, a.gv.꾑꽆(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꾑꼦(), Thread.CurrentThread.Name, a.gv.꾑꽆(), a.gv.꼢(), conexao);
                     return false;
                 }
 
@@ -845,13 +845,13 @@ namespace 꼨
                 var codigoEmpresa = this.ObterCodigoEmpresa(codigo, conexao);
                 if (!codigoEmpresa.HasValue)
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꾑꽏() + codigo + a.gv.꾑꾑(), Thread.CurrentThread.Name, a.gv.꾑꼱(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꾑꽏() + codigo + a.gv.꾑꾑(), Thread.CurrentThread.Name, a.gv.꾑꼱(), a.gv.꼢(), conexao);
                     return false;
                 }
 
                 if (!this.ExisteCliente(codigoEmpresa.Value, identificador, documento, conexao))
                 {
-                    global::꽀.EventLogServico.꽀(string.Format(a.gv.꾑꾊(), codigoEmpresa.Value, identificador, documento), Thread.CurrentThread.Name, a.gv.꾑꽟(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꾑꾊(), codigoEmpresa.Value, identificador, documento), Thread.CurrentThread.Name, a.gv.꾑꽟(), a.gv.꼢(), conexao);
                     return false;
                 }
 
@@ -859,7 +859,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꾑꽌() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꼫(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾑꽌() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꼫(), a.gv.꼣(), conexao);
                 return false;
             }
         }
@@ -886,7 +886,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꾑꾂() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽖(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾑꾂() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꽖(), a.gv.꼣(), conexao);
                 return false;
             }
 
@@ -920,7 +920,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꾑꽢() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꾋(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾑꽢() + ex.Message, Thread.CurrentThread.Name, a.gv.꾑꾋(), a.gv.꼣(), conexao);
                 return string.Empty;
             }
         }

@@ -118,12 +118,12 @@ namespace 꼨
             }
             catch (꽒.ExcecaoConexaoRecusada ex)
             {
-                global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꼻꾕(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꽉(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꼻꾕(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꽉(), a.gv.꼣(), conexao);
                 await PararAsync();
             }
             catch (꽒.ExcecaoFalhaWebSocket ex)
             {
-                global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꼷(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼼(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꼷(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼼(), a.gv.꼣(), conexao);
                 // Fixed 300000 ms, which is 5 minutes. This wait does not depend on the attempt
                 // count.
                 await AguardarReconexaoFalhaAsync();
@@ -138,7 +138,7 @@ namespace 꼨
                 if (!_ultimoErro.Equals(ex.Message))
                 {
                     _ultimoErro = ex.Message;
-                    global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꼷(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꽚(), a.gv.꼣(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꼷(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꽚(), a.gv.꼣(), conexao);
                 }
 
                 // The first 3 failures (count 0, 1 and 2) wait 60 s each; from the 4th on, the
@@ -178,7 +178,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꽡꼸(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꾆(), a.gv.꼢(), null);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꽡꼸(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꾆(), a.gv.꼢(), null);
             }
             finally
             {
@@ -187,7 +187,7 @@ namespace 꼨
                 _status = atendimento.Transmissao.WebSocket.WebSocketManagerStatus.Stopped;
                 _ctsEncerramento.Dispose();
                 _tcsParado.TrySetResult(true);
-                global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꽡꽁()), Thread.CurrentThread.Name, a.gv.꽡꽳(), a.gv.꽆꽊(), null);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꽡꽁()), Thread.CurrentThread.Name, a.gv.꽡꽳(), a.gv.꽆꽊(), null);
             }
         }
 
@@ -275,7 +275,7 @@ namespace 꼨
                 conexao.Desconectar();
 
             conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
-            conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼺꽯());
         }
 
@@ -297,7 +297,7 @@ namespace 꼨
                 // The field is cleared before the old client is aborted, so senders stop using it
                 // first.
                 Cliente = null;
-                global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꼺꽻(), Thread.CurrentThread.Name, a.gv.꼺꽥(), a.gv.꼢(), null);
+                global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꼺꽻(), Thread.CurrentThread.Name, a.gv.꼺꽥(), a.gv.꼢(), null);
                 Abortar(anterior);
             }
 
@@ -323,13 +323,13 @@ namespace 꼨
                 return;
 
             var wsUri = Contexto.꼵();
-            global::꽀.EventLogServico.꽀(string.Format(a.gv.꽡꽛(), _fabrica.꽀(), wsUri), Thread.CurrentThread.Name, a.gv.꽡꽑(), a.gv.꽆꽊(), conexao);
+            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽡꽛(), _fabrica.꽀(), wsUri), Thread.CurrentThread.Name, a.gv.꽡꽑(), a.gv.꽆꽊(), conexao);
 
             await cliente.ConnectAsync(wsUri, TokenConexao);
 
             _status = atendimento.Transmissao.WebSocket.WebSocketManagerStatus.Running;
             _tentativas = 0;
-            global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꽂(), _fabrica.꽀(), a.gv.꽡꾄()), Thread.CurrentThread.Name, a.gv.꽡꼬(), a.gv.꽆꽊(), conexao);
+            global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꽂(), _fabrica.꽀(), a.gv.꽡꾄()), Thread.CurrentThread.Name, a.gv.꽡꼬(), a.gv.꽆꽊(), conexao);
 
             IniciarManipuladores(cliente);
 
@@ -346,7 +346,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꼞(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼢(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꼞(), _fabrica.꽀(), a.gv.꼻꽊(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼢(), a.gv.꼣(), conexao);
             }
         }
 
@@ -435,7 +435,7 @@ namespace 꼨
 
         private async Task ReceberAsync(System.Net.WebSockets.Managed.ClientWebSocket cliente)
         {
-            global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꽭(), _fabrica.꽀(), a.gv.꼻꽊()), Thread.CurrentThread.Name, a.gv.꽡꽱(), a.gv.꼢(), conexao);
+            global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꽭(), _fabrica.꽀(), a.gv.꼻꽊()), Thread.CurrentThread.Name, a.gv.꽡꽱(), a.gv.꼢(), conexao);
 
             // A loop that ends without a stop request throws at the bottom. That sends Executar
             // into its reconnect path.
@@ -443,7 +443,7 @@ namespace 꼨
             {
                 if (cliente.CloseStatus.HasValue)
                 {
-                    global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꽡꾖()), Thread.CurrentThread.Name, a.gv.꽡꾎(), a.gv.꼢(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꽡꾖()), Thread.CurrentThread.Name, a.gv.꽡꾎(), a.gv.꼢(), conexao);
                     break;
                 }
 
@@ -472,14 +472,14 @@ namespace 꼨
                     }
                     catch (WebSocketException ex)
                     {
-                        global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꾌(), _fabrica.꽀(), a.gv.꽇꼠(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼤(), a.gv.꼣(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꾌(), _fabrica.꽀(), a.gv.꽇꼠(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꼤(), a.gv.꼣(), conexao);
                         // Socket errors end the loop. Any other error, such as one from message
                         // handling, is logged and the next message is read.
                         break;
                     }
                     catch (Exception ex)
                     {
-                        global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꽙(), _fabrica.꽀(), a.gv.꽇꼠(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꾀(), a.gv.꼣(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꽙(), _fabrica.꽀(), a.gv.꽇꼠(), ex.Message), Thread.CurrentThread.Name, a.gv.꽡꾀(), a.gv.꼣(), conexao);
                     }
                 }
             }
@@ -504,7 +504,7 @@ namespace 꼨
                     {
                         // Text that cannot be deserialised is logged with its raw JSON and
                         // ignored.
-                        global::꽀.EventLogServico.꽀(string.Concat(a.gv.꽡꽝(), _fabrica.꽀(), a.gv.꽡꼜(), json), Thread.CurrentThread.Name, a.gv.꽡꽠(), a.gv.꼣(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Concat(a.gv.꽡꽝(), _fabrica.꽀(), a.gv.꽡꼜(), json), Thread.CurrentThread.Name, a.gv.꽡꽠(), a.gv.꼣(), conexao);
                         return;
                     }
 
@@ -536,7 +536,7 @@ namespace 꼨
                 }
                 catch (Exception ex)
                 {
-                    global::꽀.EventLogServico.꽀(string.Concat(new[] { a.gv.꽡꼡(), _fabrica.꽀(), a.gv.꽏꽓(), ex.Message, a.gv.꽡꼯(), ex.StackTrace, a.gv.꽡꼿(), json }), Thread.CurrentThread.Name, a.gv.꽡꽔(), a.gv.꼣(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Concat(new[] { a.gv.꽡꼡(), _fabrica.꽀(), a.gv.꽏꽓(), ex.Message, a.gv.꽡꼯(), ex.StackTrace, a.gv.꽡꼿(), json }), Thread.CurrentThread.Name, a.gv.꽡꽔(), a.gv.꼣(), conexao);
                 }
             }
         }
@@ -572,7 +572,7 @@ namespace 꼨
                 var cts = CtsConexao;
                 CtsConexao = null;
 
-                global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꽡꼪()), Thread.CurrentThread.Name, a.gv.꽡꽓(), a.gv.꽆꽊(), null);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꽡꼪()), Thread.CurrentThread.Name, a.gv.꽡꽓(), a.gv.꽆꽊(), null);
 
                 await FecharClienteAsync(cliente).ConfigureAwait(false);
 
@@ -583,7 +583,7 @@ namespace 꼨
                 cts?.Dispose();
                 DesconectarBanco();
 
-                global::꽀.EventLogServico.꽀(string.Concat(_fabrica.꽀(), a.gv.꽡꽨()), Thread.CurrentThread.Name, a.gv.꽡꽅(), a.gv.꽆꽊(), null);
+                global::꽀.EventLogServico.IncluirLog(string.Concat(_fabrica.꽀(), a.gv.꽡꽨()), Thread.CurrentThread.Name, a.gv.꽡꽅(), a.gv.꽆꽊(), null);
             }
             finally
             {
@@ -601,7 +601,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꼻꾕() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽸(), a.gv.꼢(), null);
+                global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꼻꾕() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽸(), a.gv.꼢(), null);
             }
         }
 
@@ -627,7 +627,7 @@ namespace 꼨
                             // The abandoned close task's exception is observed, so it is not left
                             // as an unobserved task exception.
                             _ = closeTask.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
-                            global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꽡꽧(), Thread.CurrentThread.Name, a.gv.꽡꾁(), a.gv.꼢(), null);
+                            global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꽡꽧(), Thread.CurrentThread.Name, a.gv.꽡꾁(), a.gv.꼢(), null);
                             return;
                         }
 
@@ -637,7 +637,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꽡꼭() + ex.Message, Thread.CurrentThread.Name, a.gv.꽡꼛(), a.gv.꼢(), null);
+                global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꽡꼭() + ex.Message, Thread.CurrentThread.Name, a.gv.꽡꼛(), a.gv.꼢(), null);
             }
         }
 
@@ -647,8 +647,8 @@ namespace 꼨
                 return;
 
             // Abort and Dispose each have their own try, so Dispose still runs when Abort throws.
-            try { cliente.Abort(); } catch (Exception ex) { global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꼺꼚() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽹(), a.gv.꼢(), null); }
-            try { cliente.Dispose(); } catch (Exception ex) { global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꼺꽜() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽾(), a.gv.꼢(), null); }
+            try { cliente.Abort(); } catch (Exception ex) { global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꼺꼚() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽹(), a.gv.꼢(), null); }
+            try { cliente.Dispose(); } catch (Exception ex) { global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꼺꽜() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꽾(), a.gv.꼢(), null); }
         }
 
         private void Cancelar(CancellationTokenSource cts)
@@ -656,7 +656,7 @@ namespace 꼨
             if (cts == null)
                 return;
 
-            try { cts.Cancel(); } catch (Exception ex) { global::꽀.EventLogServico.꽀(_fabrica.꽀() + a.gv.꼺꾍() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꼳(), a.gv.꼢(), null); }
+            try { cts.Cancel(); } catch (Exception ex) { global::꽀.EventLogServico.IncluirLog(_fabrica.꽀() + a.gv.꼺꾍() + ex.Message, Thread.CurrentThread.Name, a.gv.꼺꼳(), a.gv.꼢(), null); }
         }
 
         public bool EstaParado()

@@ -79,7 +79,7 @@ namespace 꼨
                     }
                     catch (Exception e)
                     {
-                        global::꽀.EventLogServico.꽀(a.gv.꽽꽡() + e.Message, Thread.CurrentThread.Name, a.gv.꽽꽽(), a.gv.꼣(), null);
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꽽꽡() + e.Message, Thread.CurrentThread.Name, a.gv.꽽꽽(), a.gv.꼣(), null);
                     }
                     // This wait runs after every pass, including one that logged an error. So a
                     // failing query is retried once per interval, not in a tight loop.
@@ -141,7 +141,7 @@ namespace 꼨
                         }
                         catch (Exception e)
                         {
-                            global::꽀.EventLogServico.꽀(a.gv.꽽꼳() + conteudo + a.gv.꼲꽃() + e.Message, Thread.CurrentThread.Name, a.gv.꽽꼙(), a.gv.꼣(), null);
+                            global::꽀.EventLogServico.IncluirLog(a.gv.꽽꼳() + conteudo + a.gv.꼲꽃() + e.Message, Thread.CurrentThread.Name, a.gv.꽽꼙(), a.gv.꼣(), null);
                             // Stopping the batch after one failed send keeps the remaining rows
                             // pending, which is better than sending them on a socket that may be
                             // broken.

@@ -79,7 +79,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꽄() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꼵(), a.gv.꼣(), bdSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꽄() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꼵(), a.gv.꼣(), bdSybase);
             }
         }
         /// <summary>
@@ -134,7 +134,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼥꾃() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꽩(), a.gv.꼣(), bdSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꾃() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꽩(), a.gv.꼣(), bdSybase);
             }
 
             return GeneralReturns.Success;
@@ -348,7 +348,7 @@ namespace 꼨
             catch (Exception ex)
             {
                 ((ConexaoDBODBC)bdSybase).RollbackTransaction();
-                global::꽀.EventLogServico.꽀(a.gv.꼥꼥() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꼦(), a.gv.꼣(), bdSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼥꼥() + ex.Message, Thread.CurrentThread.Name, a.gv.꼥꼦(), a.gv.꼣(), bdSybase);
                 return false;
             }
 

@@ -40,7 +40,7 @@ namespace 꼨
             }
             catch (Exception e)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼿(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼿(), a.gv.꼣(), multiConexaoSybase);
             }
         }
 
@@ -67,7 +67,7 @@ namespace 꼨
             }
             catch (Exception e)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼷(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼷(), a.gv.꼣(), multiConexaoSybase);
                 return false;
             }
         }
@@ -103,7 +103,7 @@ namespace 꼨
             }
             catch (Exception e)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽨(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽨(), a.gv.꼣(), multiConexaoSybase);
             }
 
             return GeneralReturns.Success;
@@ -141,7 +141,7 @@ namespace 꼨
             catch (Exception err)
             {
                 multiConexaoSybase.RollbackTransaction();
-                global::꽀.EventLogServico.꽀(a.gv.꼫꼯() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽨(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꼯() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꽨(), a.gv.꼣(), multiConexaoSybase);
                 return false;
             }
         }

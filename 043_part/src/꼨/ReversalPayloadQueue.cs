@@ -36,7 +36,7 @@ namespace 꼨
             }
             catch (Exception e)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꾁() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼭(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꾁() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼭(), a.gv.꼣(), multiConexaoSybase);
             }
 
         }
@@ -65,7 +65,7 @@ namespace 꼨
             }
             catch (Exception err)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼸(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼸(), a.gv.꼣(), multiConexaoSybase);
                 return GeneralReturns.Success;
             }
 
@@ -95,7 +95,7 @@ namespace 꼨
             {
                 isOk = false;
                 multiConexaoSybase.RollbackTransaction();
-                global::꽀.EventLogServico.꽀(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼭(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼭(), a.gv.꼣(), multiConexaoSybase);
             }
             return isOk;
         }
@@ -118,7 +118,7 @@ namespace 꼨
             }
             catch (Exception err)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼸(), a.gv.꼣(), multiConexaoSybase);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼫꾁() + err.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼸(), a.gv.꼣(), multiConexaoSybase);
                 return false;
             }
         }

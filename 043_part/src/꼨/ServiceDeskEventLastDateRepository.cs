@@ -26,14 +26,14 @@ namespace 꼨
             DateTime valor;
             if (!DateTime.TryParse(data, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out valor))
             {
-                global::꽀.EventLogServico.꽀(Descricao + ": " + data, Thread.CurrentThread.Name, Descricao, a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(Descricao + ": " + data, Thread.CurrentThread.Name, Descricao, a.gv.꼣(), conexao);
                 return;
             }
 
             RegistroMensagensRecebidas.AvancarData(Descricao, valor, conexao);
             if (gravarLog)
             {
-                global::꽀.EventLogServico.꽀(Descricao + ": " + valor.ToString("yyyy-MM-dd HH:mm:ss"), Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(Descricao + ": " + valor.ToString("yyyy-MM-dd HH:mm:ss"), Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
             }
         }
     }

@@ -115,7 +115,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀($"{a.gv.꼫꽡()}{ex.Message}{Environment.NewLine}{ex.StackTrace}", 
+                global::꽀.EventLogServico.IncluirLog($"{a.gv.꼫꽡()}{ex.Message}{Environment.NewLine}{ex.StackTrace}", 
                                 Thread.CurrentThread.Name, 
                                 a.gv.꼫꽽(), 
                                 a.gv.꼣(), 

@@ -17,7 +17,7 @@ namespace 꼨
         {
             if (RegistroMensagensRecebidas.AvancarData(Descricao, data, conexao, true) && gravarLog)
             {
-                global::꽀.EventLogServico.꽀(Descricao + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
+                global::꽀.EventLogServico.IncluirLog(Descricao + ": " + data.ToString("yyyy-MM-dd HH:mm:ss"), System.Threading.Thread.CurrentThread.Name, Descricao, a.gv.꼢(), conexao);
             }
         }
     }

@@ -61,7 +61,7 @@ namespace 꼨
                 {
                     // Extraction errors are rethrown so the outer catch rolls back the transaction
                     // begun above.
-                    global::꽀.EventLogServico.꽀("Erro ao processar controleAPI: " + ex.Message, Thread.CurrentThread.Name, "LeituraControleAPI", "Erro", conexao);
+                    global::꽀.EventLogServico.IncluirLog("Erro ao processar controleAPI: " + ex.Message, Thread.CurrentThread.Name, "LeituraControleAPI", "Erro", conexao);
                     throw;
                 }
                 if (clsEventoEmail.VerificaEEmail(tipoEvento) && !string.IsNullOrEmpty(dataOriginal))
@@ -84,20 +84,20 @@ namespace 꼨
                                     dados.data.details.details.message.dateTime = dataCorrigida;
                                     json = JsonConvert.SerializeObject(dados);
                                     dataEvento = dataCorrigida.ToString("yyyy-MM-dd HH:mm:ss.fff");
-                                    global::꽀.EventLogServico.꽀(string.Format("Dif Data Correcao:  {0}  {1}  {2}  {3}", dataParse, dataCorrigida, tipoEvento, transactionId), Thread.CurrentThread.Name, "CorrecaoDataControleAPI", TipoAviso, conexao);
+                                    global::꽀.EventLogServico.IncluirLog(string.Format("Dif Data Correcao:  {0}  {1}  {2}  {3}", dataParse, dataCorrigida, tipoEvento, transactionId), Thread.CurrentThread.Name, "CorrecaoDataControleAPI", TipoAviso, conexao);
                                 }
                             }
                         }
                         else
                         {
-                            global::꽀.EventLogServico.꽀("Aviso: Falha ao parsear dateTime original de controleAPI.json", Thread.CurrentThread.Name, "ParseDataControleAPI", TipoAviso, conexao);
+                            global::꽀.EventLogServico.IncluirLog("Aviso: Falha ao parsear dateTime original de controleAPI.json", Thread.CurrentThread.Name, "ParseDataControleAPI", TipoAviso, conexao);
                         }
                     }
                     catch (Exception ex)
                     {
                         // Correction failures are logged as warnings and swallowed, so the event
                         // is still recorded with its original date.
-                        global::꽀.EventLogServico.꽀("Erro ao corrigir data de controleAPI: " + ex.Message + ".", Thread.CurrentThread.Name, "CorrecaoDataControleAPI", TipoAviso, conexao);
+                        global::꽀.EventLogServico.IncluirLog("Erro ao corrigir data de controleAPI: " + ex.Message + ".", Thread.CurrentThread.Name, "CorrecaoDataControleAPI", TipoAviso, conexao);
                     }
                 }
                 if (string.IsNullOrEmpty(dataEvento) && !string.IsNullOrEmpty(dataOriginal))
@@ -198,7 +198,7 @@ namespace 꼨
             catch (Exception ex)
             {
                 conexao.RollbackTransaction();
-                global::꽀.EventLogServico.꽀("Erro DB ao processar controleAPI: " + ex.Message, Thread.CurrentThread.Name, "GravacaoControleAPI", "Erro", conexao);
+                global::꽀.EventLogServico.IncluirLog("Erro DB ao processar controleAPI: " + ex.Message, Thread.CurrentThread.Name, "GravacaoControleAPI", "Erro", conexao);
                 throw;
             }
         }
@@ -223,7 +223,7 @@ namespace 꼨
                 if (transactionIdFromControle.HasValue &&
                     new clsControleAPI(conexao).GetStatus(transactionIdFromControle.Value, dadosEvento.TipoEvento, conexao) == "Sucesso")
                 {
-                    global::꽀.EventLogServico.꽀(string.Format("TransactionId: {0}, ModalDocumentTypeCode: {1}, EventType: {2}, ProtocolIdentifier: {3}, Recipient: {4}",
+                    global::꽀.EventLogServico.IncluirLog(string.Format("TransactionId: {0}, ModalDocumentTypeCode: {1}, EventType: {2}, ProtocolIdentifier: {3}, Recipient: {4}",
                         transactionIdFromControle.Value, dadosEvento.Estado, dadosEvento.TipoEvento, dadosEvento.TransactionId,
                         string.IsNullOrEmpty(dadosEvento.RetornoWs) ? string.Empty : dadosEvento.RetornoWs),
                         Thread.CurrentThread.Name, "StatusControleAPI", TipoAviso, conexao);
@@ -327,7 +327,7 @@ namespace 꼨
                     // recorded event with the same state and file name.
                     if (dataHistorico <= dataBanco)
                     {
-                        global::꽀.EventLogServico.꽀(string.Format("Data do histórico ({0:yyyy-MM-dd HH:mm:ss.fff}) é <= data do banco ({1:yyyy-MM-dd HH:mm:ss.fff})", dataHistorico, dataBanco), Thread.CurrentThread.Name, "PodeUpdateState", TipoAviso, conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Format("Data do histórico ({0:yyyy-MM-dd HH:mm:ss.fff}) é <= data do banco ({1:yyyy-MM-dd HH:mm:ss.fff})", dataHistorico, dataBanco), Thread.CurrentThread.Name, "PodeUpdateState", TipoAviso, conexao);
                         return true;
                     }
                 }
@@ -335,7 +335,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀("Erro PodeUpdateState: " + ex.Message, Thread.CurrentThread.Name, "PodeUpdateState", TipoAviso, conexao);
+                global::꽀.EventLogServico.IncluirLog("Erro PodeUpdateState: " + ex.Message, Thread.CurrentThread.Name, "PodeUpdateState", TipoAviso, conexao);
                 return false;
             }
         }
@@ -364,7 +364,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀("Erro GetTransactionIdControleAPI: " + ex.Message, Thread.CurrentThread.Name, "GetTransactionIdControleAPI", TipoAviso, conexao);
+                global::꽀.EventLogServico.IncluirLog("Erro GetTransactionIdControleAPI: " + ex.Message, Thread.CurrentThread.Name, "GetTransactionIdControleAPI", TipoAviso, conexao);
                 return null;
             }
         }
@@ -380,7 +380,7 @@ namespace 꼨
                     new clsRede().AtualizarDataEvento(data, conexao, atualizar);
                     return;
                 }
-                global::꽀.EventLogServico.꽀("Erro ao converter a data " + dataHora, Thread.CurrentThread.Name, "AtualizarData", "Erro", conexao);
+                global::꽀.EventLogServico.IncluirLog("Erro ao converter a data " + dataHora, Thread.CurrentThread.Name, "AtualizarData", "Erro", conexao);
             }
         }
 

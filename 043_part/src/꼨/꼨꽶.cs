@@ -152,7 +152,7 @@ namespace 꼨
                 (conn as ConexaoDBODBC).RollbackTransaction();
                 // Logged before the rethrow, so a failure also appears in the log when the caller
                 // handles it.
-                global::꽀.EventLogServico.꽀(gv.꽆꼱() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꼱() + ex.Message, Thread.CurrentThread.Name,
                 gv.꽆꾊(), gv.꼣(), conn);
                 throw;
             }
@@ -207,7 +207,7 @@ namespace 꼨
                 }
                 catch (Exception ex)
                 {
-                    global::꽀.EventLogServico.꽀(gv.꽆꽟() + ex.Message, System.Threading.Thread.CurrentThread.Name,
+                    global::꽀.EventLogServico.IncluirLog(gv.꽆꽟() + ex.Message, System.Threading.Thread.CurrentThread.Name,
                         gv.꽆꽌(), gv.꼢(), conn);
                     throw;
                 }
@@ -237,7 +237,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽐() + ex.Message, System.Threading.Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽐() + ex.Message, System.Threading.Thread.CurrentThread.Name,
                     gv.꽆꼾(), gv.꼣(), conn);
                 throw;
             }
@@ -270,7 +270,7 @@ namespace 꼨
                 }
                 catch (Exception ex)
                 {
-                    global::꽀.EventLogServico.꽀(gv.꽆꼩() + ex.Message, System.Threading.Thread.CurrentThread.Name,
+                    global::꽀.EventLogServico.IncluirLog(gv.꽆꼩() + ex.Message, System.Threading.Thread.CurrentThread.Name,
                         gv.꽆꼘(), gv.꼢(), conn);
                     throw;
                 }
@@ -295,7 +295,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽻() + ex.Message, System.Threading.Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽻() + ex.Message, System.Threading.Thread.CurrentThread.Name,
                     gv.꽆꽥(), gv.꼣(), conn);
                 throw;
             }
@@ -351,7 +351,7 @@ namespace 꼨
                 }
                 else
                 {
-                    global::꽀.EventLogServico.꽀(gv.꽆꽹() + sData, Thread.CurrentThread.Name,
+                    global::꽀.EventLogServico.IncluirLog(gv.꽆꽹() + sData, Thread.CurrentThread.Name,
                         gv.꽆꽜(), gv.꼣(), conn);
                 }
             }
@@ -486,14 +486,14 @@ namespace 꼨
                 {
                     bool success = dt.Rows.Count > 0;
                     if (success)
-                        global::꽀.EventLogServico.꽀(Format(gv.꽆꼝(), idConversaExterno, numero), Thread.CurrentThread.Name,
+                        global::꽀.EventLogServico.IncluirLog(Format(gv.꽆꼝(), idConversaExterno, numero), Thread.CurrentThread.Name,
                           gv.꽆꽶(), gv.꽆꽊(), conn);
                     return success;
                 }
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽲() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽲() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꾇(), gv.꼣(), conn);
                 return false;
             }
@@ -519,7 +519,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽴() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽴() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꾕(), gv.꼣(), conn);
                 return Empty;
             }
@@ -567,7 +567,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽬() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽬() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꽕(), gv.꼣(), conn);
                 throw;
             }
@@ -677,7 +677,7 @@ namespace 꼨
             odbc1.AddArgumentsValue(gv.꽷(), iCodiEmp);
 
             (conn as ConexaoDBODBC).ExecuteCommand(odbc1, false);
-            global::꽀.EventLogServico.꽀(Format(gv.꽆꽔(), sIdDaConversa, iCodiEmp, iUpdateStatus), Thread.CurrentThread.Name, gv.꾗(), gv.꼢(), conn);
+            global::꽀.EventLogServico.IncluirLog(Format(gv.꽆꽔(), sIdDaConversa, iCodiEmp, iUpdateStatus), Thread.CurrentThread.Name, gv.꾗(), gv.꼢(), conn);
         }
 
         /// <summary>
@@ -701,7 +701,7 @@ namespace 꼨
                 // the history tables.
                 if (EventoProtocolo == 3 || EventoProtocolo == 4)
                 {
-                    global::꽀.EventLogServico.꽀(gv.꽆꽉(), Thread.CurrentThread.Name, gv.꽆꼷(), gv.꼢(), conn);
+                    global::꽀.EventLogServico.IncluirLog(gv.꽆꽉(), Thread.CurrentThread.Name, gv.꽆꼷(), gv.꼢(), conn);
                     return true;
                 }
 
@@ -711,7 +711,7 @@ namespace 꼨
 
                 if (IsNullOrEmpty(DataEventoUTC))
                 {
-                    global::꽀.EventLogServico.꽀(gv.꽆꼼() + sIdDaConversa + gv.꽆꽚(), System.Threading.Thread.CurrentThread.Name,
+                    global::꽀.EventLogServico.IncluirLog(gv.꽆꼼() + sIdDaConversa + gv.꽆꽚(), System.Threading.Thread.CurrentThread.Name,
                             gv.꽆꼷(), gv.꼢(), conn);
                     return false;
                 }
@@ -722,7 +722,7 @@ namespace 꼨
                 // retried.
                 if (IsNullOrEmpty(consExiste.Item1))
                 {
-                    global::꽀.EventLogServico.꽀(Format(gv.꽆꼪(), DataEventoUTC, iCodiEmp), Thread.CurrentThread.Name, gv.꽆꽓(), gv.꼢(),
+                    global::꽀.EventLogServico.IncluirLog(Format(gv.꽆꼪(), DataEventoUTC, iCodiEmp), Thread.CurrentThread.Name, gv.꽆꽓(), gv.꼢(),
                     conn);
                     return true;
                 }
@@ -760,7 +760,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꼭() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꼭() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꼛(), gv.꼣(), conn);
                 // Errors return false, which leaves the pending row unflagged so it is retried on
                 // the next run.
@@ -796,13 +796,13 @@ namespace 꼨
                 int quantidade = (conn as ConexaoDBODBC).ExecuteCommand(odbc1, false);
                 if (quantidade > 0)
                 {
-                    global::꽀.EventLogServico.꽀(Format(gv.꽆꾆(), quantidade, iCodiEmp, sIdDaConversa),
+                    global::꽀.EventLogServico.IncluirLog(Format(gv.꽆꾆(), quantidade, iCodiEmp, sIdDaConversa),
                         Thread.CurrentThread.Name, gv.꽆꽁(), gv.꼢(), conn);
                 }
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꽳() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꽳() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꽛(), gv.꼣(), conn);
                 throw;
             }
@@ -842,7 +842,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꼬() + idconversa + gv.꽷꼲() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꼬() + idconversa + gv.꽷꼲() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꽭(), gv.꼣(), conn);
             }
             // Reached only after an exception, which is logged and turned into Empty.
@@ -886,7 +886,7 @@ namespace 꼨
 
                 string sSendMessage = conversa?.꼳꽟?.꽯꼰?.꽯꼴?.꽯꽗?.꽯꽣.ToString() ?? Empty;
 
-                global::꽀.EventLogServico.꽀(Format(gv.꽆꽱(),
+                global::꽀.EventLogServico.IncluirLog(Format(gv.꽆꽱(),
                     new string[]
                         {iCodiEmp.ToString(), idconversa, sSendMessage, protocolo, IsNullOrEmpty(data) ? gv.꽆꾖(): data}),
                      System.Threading.Thread.CurrentThread.Name, gv.꽆꾎(), gv.꼢(), conn);
@@ -894,7 +894,7 @@ namespace 꼨
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(gv.꽆꾌() + ex.Message, Thread.CurrentThread.Name,
+                global::꽀.EventLogServico.IncluirLog(gv.꽆꾌() + ex.Message, Thread.CurrentThread.Name,
                     gv.꽆꼤(), gv.꼣(), conn);
                 return false;
             }

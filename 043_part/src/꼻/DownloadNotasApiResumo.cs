@@ -98,7 +98,7 @@ namespace 꼻
             if (this.JaRegistradoHoje(gv.꽣꽓()))
                 return;
 
-            bool baixa_api_web = 꽀.EventLogServico.꼨꾗;
+            bool baixa_api_web = 꽀.EventLogServico.ModoOnline;
             string funcionalidade = gv.꽣꽨();
             string status = gv.꽣꽅();
             var payload_atrasada = new DadosDownload
@@ -111,8 +111,8 @@ namespace 꼻
                 DiasAtrasoCatalogo = tempo_aguardando_download,
                 ResultadoCiclo = resultado_ciclo.ToString(),
                 ModoDownload = baixa_api_web ? gv.꽣꼭() : gv.꽣꾁(),
-                DominioWeb = 꽀.EventLogServico.꼨꼣,
-                MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.꼨꼮,
+                DominioWeb = 꽀.EventLogServico.DataCenter,
+                MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.ConexaoLigada,
                 Host = Environment.MachineName,
                 MinutosAguardar = (long)controleThreads.꼻(),
                 ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.꾉(),
@@ -138,7 +138,7 @@ namespace 꼻
                 return;
 
             var baixas = this.ObterUltimaBaixa();
-            bool baixa_api_web = 꽀.EventLogServico.꼨꾗;
+            bool baixa_api_web = 꽀.EventLogServico.ModoOnline;
             string funcionalidade = gv.꽣꽁();
             string status = gv.꽣꽳();
             var payload_resumo = new DadosDownload
@@ -152,8 +152,8 @@ namespace 꼻
                 DiasAtrasoCatalogo = tempo_aguardando_download,
                 ResultadoCiclo = resultado_ciclo.ToString(),
                 ModoDownload = baixa_api_web ? gv.꽣꼭() : gv.꽣꾁(),
-                DominioWeb = 꽀.EventLogServico.꼨꼣,
-                MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.꼨꼮,
+                DominioWeb = 꽀.EventLogServico.DataCenter,
+                MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.ConexaoLigada,
                 Host = Environment.MachineName,
                 MinutosAguardar = (long)controleThreads.꼻(),
                 ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.꾉(),
@@ -439,7 +439,7 @@ namespace 꼻
                     return;
                 }
                 
-                꽀.EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, gv.꽃꾅(), gv.꼢(), conexaoSybase);
+                꽀.EventLogServico.IncluirLog(mensagem, Thread.CurrentThread.Name, gv.꽃꾅(), gv.꼢(), conexaoSybase);
             }
             catch (Exception)
             {

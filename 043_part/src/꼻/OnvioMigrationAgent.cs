@@ -1389,7 +1389,7 @@ namespace 꼻
                     꼻꼟.꽀(), 꼻꼟.꽫(),
                     a.gv.꽦꼛());
 
-                dbConnection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                dbConnection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
             catch

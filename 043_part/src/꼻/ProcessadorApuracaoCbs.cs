@@ -38,7 +38,7 @@ namespace 꼻 {
                     // The item is marked done only after its transaction has committed.
                     repositorioFila.꽀(conexao, item.꽀());
                 } catch (Exception ex) {
-                    global::꽀.EventLogServico.꽀(a.gv.꽡꽰() + item.꽀() + a.gv.꽡꾅() + item.꽫() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꽡꼲(), a.gv.꼣(), conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꽡꽰() + item.꽀() + a.gv.꽡꾅() + item.꽫() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꽡꼲(), a.gv.꼣(), conexao);
                     // If this failure marking also throws, the exception leaves Percorrer and the
                     // remaining items are not processed.
                     repositorioFila.꽀(conexao, item.꽀(), item.꼨());

@@ -59,10 +59,10 @@ using atendimento.constants;
         private void AbreconexaoDB() {
             try {
                 CONEXAO = new MultiConexaoSybase();
-                CONEXAO.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                CONEXAO.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 CONEXAO.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), message.TRACE_Abertura_Conexao);
             } catch (Exception e) {
-                global::꽀.EventLogServico.꽀(message.EX_Erro_Generico + e.Message, Thread.CurrentThread.Name, message.LogTrace_Local_APP, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                global::꽀.EventLogServico.IncluirLog(message.EX_Erro_Generico + e.Message, Thread.CurrentThread.Name, message.LogTrace_Local_APP, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
             }
         }
 
@@ -130,7 +130,7 @@ using atendimento.constants;
                             PortProxy = atendimento.DadosProxy.iiPorta,
                             UserProxy = atendimento.DadosProxy.isUsuario,
                             PasswordProxy = passwordProxy,
-                            Datacenter = global::꽀.EventLogServico.꼨꼣,
+                            Datacenter = global::꽀.EventLogServico.DataCenter,
                             DBServer = global::꽀.FonteDadosServico.꽀(),
                             DBUser = global::꼻.꼻꼟.꽀(),
                             DBPass = senhaBanco,
@@ -164,7 +164,7 @@ using atendimento.constants;
                                 LanneVik.InterfaceDLL.StartComunication();
                             }
 
-                            if (global::꽀.EventLogServico.꼨꼣) {
+                            if (global::꽀.EventLogServico.DataCenter) {
                                 VerificaOperacoesMonitoradas();
                             }
 
@@ -185,7 +185,7 @@ using atendimento.constants;
                 }
 
                 ULTIMA_EXECUCAO_PASSO = exception.Message;
-                global::꽀.EventLogServico.꽀(
+                global::꽀.EventLogServico.IncluirLog(
                     cnt.Strings.LOG_ONVIO_ERRO_EXECUCAO + exception.GetType().FullName + cnt.Strings.LOG_ONVIO_MOTIVO + exception.Message,
                     Thread.CurrentThread.Name,
                     message.LogTrace_Erro_Localizado_Servico,
@@ -275,10 +275,10 @@ using atendimento.constants;
                                 token.AppendChar(unformatedPasswordChar);
                             }
                         } catch (Exception ex) {
-                            global::꽀.EventLogServico.꽀(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_PrefParser, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                            global::꽀.EventLogServico.IncluirLog(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_PrefParser, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                         }
                     } else {
-                        global::꽀.EventLogServico.꽀(message.MSG_Falhar_Obter_Token, Thread.CurrentThread.Name, message.MSG_Erro_Falhar_Obeter_Token, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                        global::꽀.EventLogServico.IncluirLog(message.MSG_Falhar_Obter_Token, Thread.CurrentThread.Name, message.MSG_Erro_Falhar_Obeter_Token, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                     }
                 }
 
@@ -288,11 +288,11 @@ using atendimento.constants;
                 // with AtivaIntegracaoRest.
                 if (!ULTIMA_EXECUCAO_PASSO.Equals(nece.Message)) {
                     ULTIMA_EXECUCAO_PASSO = nece.Message;
-                    global::꽀.EventLogServico.꽀(nece.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_Connexao_WBS, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                    global::꽀.EventLogServico.IncluirLog(nece.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_Connexao_WBS, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
                 }
 
             } catch (Exception ex) {
-                global::꽀.EventLogServico.꽀(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_CallBack, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
+                global::꽀.EventLogServico.IncluirLog(message.MSG_Erro_Erro_Connexao_WBS + ex.Message, Thread.CurrentThread.Name, message.TRACEID_Erro_CallBack, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
             }
 
             return token;

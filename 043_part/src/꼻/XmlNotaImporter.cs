@@ -1023,7 +1023,7 @@ namespace 꼻
 
                 // The extra clause applies only to the second document and only when the global
                 // setting is on.
-                if (global::꽀.EventLogServico.꼨꾗 && isHint)
+                if (global::꽀.EventLogServico.ModoOnline && isHint)
                 {                                    
                     sbQuery.Append(a.gv.꽃꼷());
                 }

@@ -503,7 +503,7 @@ namespace 꽀
         {
             // Logging passes a null connection and a fresh GUID per entry rather than this
             // instance's connection.
-            EventLogServico.꽀(message, a.gv.꼨꼹(), Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+            EventLogServico.IncluirLog(message, a.gv.꼨꼹(), Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
         }
 
         /// <summary>

@@ -15,27 +15,27 @@ namespace 꽀
         /// Data-center mode of the process (ControleEventLog.ibDataCenter): connections are marked
         /// with it and the text-file log is written only in this mode.
         /// </summary>
-        public static bool 꼨꼣
+        public static bool DataCenter
         {
             get { return ControleEventLog.ibDataCenter; }
             set { ControleEventLog.ibDataCenter = value; }
         }
 
         /// <summary>Online mode of the API processors, refreshed by them on each pass.</summary>
-        public static bool 꼨꾗;
+        public static bool ModoOnline;
 
         /// <summary>Connection-on mode of the API processors (false unless set by the process).</summary>
-        public static bool 꼨꼮;
+        public static bool ConexaoLigada;
 
         /// <summary>Time-count logging, handed to each job of the service when it starts.</summary>
-        public static bool 꼨꽯;
+        public static bool ContagemTempo;
 
         /// <summary>
         /// Writes one entry. The connection, when given, is the one the caller works on: in
         /// data-center mode its log is the text file of the connection named in ControleEventLog.
         /// A failure to write is swallowed, so logging never stops a caller.
         /// </summary>
-        public static void 꽀(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
+        public static void IncluirLog(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
             try
             {
@@ -47,9 +47,9 @@ namespace 꽀
         }
 
         /// <summary>The same entry without a connection (the callers that have none at hand).</summary>
-        public static void 꽀(string mensagem, string nomeThread, string origem, string tipo)
+        public static void IncluirLog(string mensagem, string nomeThread, string origem, string tipo)
         {
-            꽀(mensagem, nomeThread, origem, tipo, (MultiConexaoSybase)null);
+            IncluirLog(mensagem, nomeThread, origem, tipo, (MultiConexaoSybase)null);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace 꽀
         /// in data-center mode and, for DATACENTER_NAOGRAVARLOG and the error types, to the event
         /// log. The last argument is extra text appended to the message.
         /// </summary>
-        public static void 꽀(string mensagem, string nomeThread, string origem, long tipoDataCenter, string complemento)
+        public static void IncluirLogFisicoErro(string mensagem, string nomeThread, string origem, long tipoDataCenter, string complemento)
         {
             try
             {
@@ -74,7 +74,7 @@ namespace 꽀
         }
 
         /// <summary>The name of the machine the service runs on (ControleEventLog.of_nome_maquina).</summary>
-        public static string 꽀()
+        public static string NomeMaquina()
         {
             return ControleEventLog.of_nome_maquina();
         }

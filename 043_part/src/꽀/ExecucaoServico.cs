@@ -41,8 +41,8 @@ namespace 꽀
             InitializationReturn retorno;
             try
             {
-                this.꼨꽕 = EventLogServico.꼨꼣;
-                this.꼨꼧.IsDataCenter = EventLogServico.꼨꼣;
+                this.꼨꽕 = EventLogServico.DataCenter;
+                this.꼨꼧.IsDataCenter = EventLogServico.DataCenter;
                 this.꼨꼧.Conectar(FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
 
                 this.gerenciador = new IntegrationWorkerManager(this);
@@ -54,7 +54,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀("Erro ao iniciar a transmissão: " + ex.Message, Thread.CurrentThread.Name, "TorreTro", "Erro", null);
+                EventLogServico.IncluirLog("Erro ao iniciar a transmissão: " + ex.Message, Thread.CurrentThread.Name, "TorreTro", "Erro", null);
                 retorno = InitializationReturn.Error;
             }
 

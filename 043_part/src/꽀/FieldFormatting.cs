@@ -352,13 +352,13 @@ namespace 꽀
         public static void Log(string message, string source)
         {
             // Each log entry gets a new GUID, so separate calls are never grouped under one id.
-            EventLogServico.꽀(message, source, Guid.NewGuid().ToString(), a.gv.꼨꽪(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+            EventLogServico.IncluirLog(message, source, Guid.NewGuid().ToString(), a.gv.꼨꽪(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
         }
 
         public static void LogDetail(string message, string detail)
         {
             // Thread.Name is null unless the thread was given a name.
-            EventLogServico.꽀(message, System.Threading.Thread.CurrentThread.Name, Guid.NewGuid().ToString(), 3L, detail);
+            EventLogServico.IncluirLogFisicoErro(message, System.Threading.Thread.CurrentThread.Name, Guid.NewGuid().ToString(), 3L, detail);
         }
 
         public static string ExtractErrorMessage(string content, System.Net.HttpStatusCode statusCode)

@@ -13,7 +13,7 @@ namespace 꽀
     {
         public static string 꽀()
         {
-            if (EventLogServico.꼨꼣)
+            if (EventLogServico.DataCenter)
             {
                 return ControleEventLog.NomeConexao;
             }

@@ -140,7 +140,7 @@ namespace 꽀
                 /* Verify if have information */
                 if (IsFidelizeConnection(connection) == false || IsRestrictedMode())
                 {
-                    EventLogServico.꽀(a.gv.꼺(), Thread.CurrentThread.Name, a.gv.꼥(), a.gv.꽵(), (MultiConexaoSybase)null);
+                    EventLogServico.IncluirLog(a.gv.꼺(), Thread.CurrentThread.Name, a.gv.꼥(), a.gv.꽵(), (MultiConexaoSybase)null);
                     /* Fill query with predefined structure */
                     sql.Length = 0;
                     sql.Append(a.gv.꼦());
@@ -156,7 +156,7 @@ namespace 꽀
                     // one condition without the other breaks the query.
                     if (IsFidelizeConnection(connection) && IsRestrictedMode())
                     {
-                        EventLogServico.꽀(a.gv.꽌(), Thread.CurrentThread.Name, a.gv.꼫(), a.gv.꽵(), (MultiConexaoSybase)null);
+                        EventLogServico.IncluirLog(a.gv.꽌(), Thread.CurrentThread.Name, a.gv.꼫(), a.gv.꽵(), (MultiConexaoSybase)null);
                         sql.Append(a.gv.꽤());
                     }
 
@@ -198,7 +198,7 @@ namespace 꽀
                             item.꼨(ServiceEnvironment.꼨꽕);
                             item.꽒(ServiceEnvironment.꼨꽕);
                             item.꽀(jobsCancellation);
-                            item.꾈(EventLogServico.꼨꽯);
+                            item.꾈(EventLogServico.ContagemTempo);
                             // Only a job whose destination is OnvioWebSocket is skipped, and only
                             // when the setting is false; every other row is always started.
                             if (!(OneWorkerEnabled == false & item.꼨() == DestinationType.OnvioWebSocket))
@@ -302,7 +302,7 @@ namespace 꽀
                 }
                 else
                 {
-                    EventLogServico.꽀(a.gv.꾋(), Thread.CurrentThread.Name, a.gv.꽐(), a.gv.꽵(), connection);
+                    EventLogServico.IncluirLog(a.gv.꾋(), Thread.CurrentThread.Name, a.gv.꽐(), a.gv.꽵(), connection);
                 }
 
                 result = InitializationReturn.Success;
@@ -310,11 +310,11 @@ namespace 꽀
             catch (ThreadStartException ex)
             {
                 result = InitializationReturn.AppAbort;
-                EventLogServico.꽀(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼘(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼘(), a.gv.꼣(), connection);
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾗(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾗(), a.gv.꼣(), connection);
                 result = InitializationReturn.Error;
             }
             return result;
@@ -354,7 +354,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꽻() + ex.Message, Thread.CurrentThread.Name, a.gv.꽥(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꽻() + ex.Message, Thread.CurrentThread.Name, a.gv.꽥(), a.gv.꼣(), connection);
             }
         }
 
@@ -375,7 +375,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼚() + ex.Message, Thread.CurrentThread.Name, a.gv.꽹(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼚() + ex.Message, Thread.CurrentThread.Name, a.gv.꽹(), a.gv.꼣(), connection);
             }
         }
 
@@ -664,7 +664,7 @@ namespace 꽀
                 // The messenger worker starts only when this flag is false, while the eSocial,
                 // implantation-integration and second limit workers start only when it is true;
                 // the two sets never run together.
-                if (!EventLogServico.꼨꼣)
+                if (!EventLogServico.DataCenter)
                 {
                     OnvioMessenger = new global::꽫.AtualizadorAgente(integrationCancellation);
                     OnvioMessenger.Configuracao = GetDatabaseName();
@@ -694,7 +694,7 @@ namespace 꽀
                 clipThread.Start(environmentManager);
                 // The eSocial worker needs both the flag and the WebSocket registry value; if
                 // either fails, eSocialWorker stays null and is skipped during stop and wait.
-                if (EventLogServico.꼨꼣 && IsWebSocketEnabled())
+                if (EventLogServico.DataCenter && IsWebSocketEnabled())
                 {
                     eSocialWorker = new global::TrayDorleVex.DatabaseHealthMonitor(integrationCancellation);
                     Thread eSocialThread = new Thread(new ParameterizedThreadStart(eSocialWorker.Start));
@@ -705,7 +705,7 @@ namespace 꽀
                 Thread implantationOrchestrationThread = new Thread(new ParameterizedThreadStart(implantationOrchestration.Executar));
                 implantationOrchestrationThread.Name = a.gv.꽲();
                 implantationOrchestrationThread.Start(environmentManager);
-                if (EventLogServico.꼨꼣)
+                if (EventLogServico.DataCenter)
                 {
                     implantationIntegration = new 꽒.ImplantationIntegration(integrationCancellation, null, true, null, null, null, null);
                     Thread implantationIntegrationThread = new Thread(new ParameterizedThreadStart(implantationIntegration.꽀));
@@ -716,7 +716,7 @@ namespace 꽀
                 Thread bankingOrchestrationThread = new Thread(new ParameterizedThreadStart(bankingOrchestration.Executar));
                 bankingOrchestrationThread.Name = a.gv.꽴();
                 bankingOrchestrationThread.Start(environmentManager);
-                if (EventLogServico.꼨꼣)
+                if (EventLogServico.DataCenter)
                 {
                     secondLimitWorker = new global::Onvio.Transmissao.OnvioServiceMessengerAction.ActionSynchronizationWorker(integrationCancellation);
                     Thread secondLimitThread = new Thread(new ParameterizedThreadStart(secondLimitWorker.DoWork));
@@ -742,11 +742,11 @@ namespace 꽀
             catch (ThreadStartException ex)
             {
                 result = InitializationReturn.AppAbort;
-                EventLogServico.꽀(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼟(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼾() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼟(), a.gv.꼣(), connection);
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꼣(), connection);
+                EventLogServico.IncluirLog(a.gv.꼮() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꼣(), connection);
                 result = InitializationReturn.Error;
             }
             return result;
@@ -941,7 +941,7 @@ namespace 꽀
                 var jobs = executionJobs.Where(item => item.꽷()).ToArray();
                 if (jobs.Any())
                 {
-                    if (EventLogServico.꼨꼣)
+                    if (EventLogServico.DataCenter)
                     {
                         for (int i = 0; i < jobs.Length; i++)
                         {
@@ -950,18 +950,18 @@ namespace 꽀
                             // snapshot was taken a moment earlier.
                             if (item.꽷())
                             {
-                                EventLogServico.꽀(a.gv.꽞() + item.꾅() + a.gv.꼧(), Thread.CurrentThread.Name, a.gv.꽝(), a.gv.꽵(), (MultiConexaoSybase)null);
+                                EventLogServico.IncluirLog(a.gv.꽞() + item.꾅() + a.gv.꼧(), Thread.CurrentThread.Name, a.gv.꽝(), a.gv.꽵(), (MultiConexaoSybase)null);
                             }
                         }
 
-                        EventLogServico.꽀(string.Format(a.gv.꼜(), jobs.Count()), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
+                        EventLogServico.IncluirLog(string.Format(a.gv.꼜(), jobs.Count()), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
                     }
                 }
                 else
                 {
-                    if (EventLogServico.꼨꼣)
+                    if (EventLogServico.DataCenter)
                     {
-                        EventLogServico.꽀(a.gv.꼽(), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
+                        EventLogServico.IncluirLog(a.gv.꼽(), Thread.CurrentThread.Name, a.gv.꽠(), a.gv.꽵(), (MultiConexaoSybase)null);
                     }
                     break;
                 }

@@ -135,16 +135,16 @@ namespace 꽀
                 }
                 if (this.TabelaTransferencia == atendimento.Enums.TransferTables.Indefinida)
                 {
-                    EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, a.gv.꼨꽾(), a.gv.꽵(), null);
+                    EventLogServico.IncluirLog(mensagem, Thread.CurrentThread.Name, a.gv.꼨꽾(), a.gv.꽵(), null);
                 }
-                if (EventLogServico.꼨꼣 && duracao != 0L)
+                if (EventLogServico.DataCenter && duracao != 0L)
                 {
-                    EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, a.gv.꼨꾍(), duracao, ((int)this.GrupoExecucao).ToString());
+                    EventLogServico.IncluirLogFisicoErro(mensagem, Thread.CurrentThread.Name, a.gv.꼨꾍(), duracao, ((int)this.GrupoExecucao).ToString());
                 }
             }
             catch (Exception ex)
             {
-                EventLogServico.꽀(a.gv.꼨꼳() + stringBuilder.ToString() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼨꼙(), a.gv.꼣(), null);
+                EventLogServico.IncluirLog(a.gv.꼨꼳() + stringBuilder.ToString() + a.gv.꽫꼶() + ex.Message, Thread.CurrentThread.Name, a.gv.꼨꼙(), a.gv.꼣(), null);
             }
         }
     }

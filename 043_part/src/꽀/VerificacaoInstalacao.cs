@@ -19,7 +19,7 @@ namespace 꽀
         /// </summary>
         public string 꽀()
         {
-            if (EventLogServico.꼨꼣)
+            if (EventLogServico.DataCenter)
             {
                 return string.IsNullOrEmpty(atendimento.ControleEventLog.NomeConexao)
                     ? "Conexão do data center não informada."

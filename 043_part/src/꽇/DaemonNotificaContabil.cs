@@ -156,7 +156,7 @@ namespace 꽇
             settings.꽀(global::꽀.DadosProxyServico.꽒꼱);
             settings.꾈(global::꽀.DadosProxyServico.꽒꽟);
             settings.꽀(this.GetProxyPassword());
-            settings.꽀(global::꽀.EventLogServico.꼨꼣);
+            settings.꽀(global::꽀.EventLogServico.DataCenter);
             settings.꽒(a.gv.꽽꽀());
             settings.꽀(a.gv.꽵());
             settings.꽫(a.gv.꽵());

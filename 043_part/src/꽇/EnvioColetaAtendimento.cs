@@ -67,7 +67,7 @@ namespace 꽇
             }
             catch (WebException ex)
             {
-                global::꽀.EventLogServico.꽀("Coleta não enviada: " + ex.Message, System.Threading.Thread.CurrentThread.Name, "ColetaAtendimento", a.gv.꼣(), this.conexao);
+                global::꽀.EventLogServico.IncluirLog("Coleta não enviada: " + ex.Message, System.Threading.Thread.CurrentThread.Name, "ColetaAtendimento", a.gv.꼣(), this.conexao);
                 return false;
             }
         }

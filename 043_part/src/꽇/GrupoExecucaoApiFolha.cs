@@ -105,7 +105,7 @@ namespace 꽇
 			try
 			{
 				this.꾉().Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Folha");
-				this.꾉().IsDataCenter = EventLogServico.꼨꼣;
+				this.꾉().IsDataCenter = EventLogServico.DataCenter;
 				return true;
 			}
 			catch (Exception)

@@ -217,7 +217,7 @@ namespace 꽇
 			try
 			{
 				this.꾉().Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
-				this.꾉().IsDataCenter = EventLogServico.꼨꼣;
+				this.꾉().IsDataCenter = EventLogServico.DataCenter;
 				return true;
 			}
 			catch (Exception)
@@ -230,7 +230,7 @@ namespace 꽇
 		{
 			MultiConexaoSybase multiConexaoSybase = new MultiConexaoSybase();
 			multiConexaoSybase.Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
-			multiConexaoSybase.IsDataCenter = EventLogServico.꼨꼣;
+			multiConexaoSybase.IsDataCenter = EventLogServico.DataCenter;
 			return multiConexaoSybase;
 		}
 

@@ -88,7 +88,7 @@ namespace 꽇
 
             if (retorno.꼮꽦 == a.gv.꽖꽢())
             {
-                global::꽀.EventLogServico.꽀(a.gv.꽽꾅()
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽽꾅()
                      + retorno.꼮꽣,
                       Thread.CurrentThread.Name,
                       a.gv.꽽꼲(),

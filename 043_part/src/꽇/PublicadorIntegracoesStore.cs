@@ -85,7 +85,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꽘꾇() + ex.Message, Thread.CurrentThread.Name, a.gv.꽘꽴(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽘꾇() + ex.Message, Thread.CurrentThread.Name, a.gv.꽘꽴(), a.gv.꼣(), conexao);
                 // The bare throw keeps the original stack trace after logging.
                 throw;
             }

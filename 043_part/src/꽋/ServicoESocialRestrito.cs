@@ -19,7 +19,7 @@ namespace 꽋
 
             // In a data center each run gets its own temp path with a fresh Guid, so concurrent
             // runs do not share it. Otherwise the path is under the working directory.
-            if (global::꽀.EventLogServico.꼨꼣)
+            if (global::꽀.EventLogServico.DataCenter)
                 base.꽢꽖.꼻(System.IO.Path.GetTempPath() + a.gv.꾕꽋() + System.Guid.NewGuid().ToString() + a.gv.꽷꾅());
             else
                 base.꽢꽖.꼻(System.Environment.CurrentDirectory + a.gv.꾕꽋());

@@ -119,7 +119,7 @@ namespace 꽋
             // banking payroll.
             base.꽄().꽀(DestinationType.BankingPayroll, false);
             if (ServicoBloqueado())
-                global::꽀.EventLogServico.꽀(gv.꼚꽛() + DescricaoBloqueio(), Thread.CurrentThread.Name, gv.꾕꽫(), 3, gv.꽵());
+                global::꽀.EventLogServico.IncluirLogFisicoErro(gv.꼚꽛() + DescricaoBloqueio(), Thread.CurrentThread.Name, gv.꾕꽫(), 3, gv.꽵());
             base.꽄().꼨();
             // ServicoBloqueado is evaluated a second time; the value returned may differ from the
             // one that drove the log line.
@@ -137,7 +137,7 @@ namespace 꽋
             try
             {
                 ConexaoIntegracao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꾕꼻());
-                ConexaoIntegracao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                ConexaoIntegracao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 // Any exception while connecting turns into false instead of propagating.
                 return ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)ConexaoIntegracao).IsConexaoAberta();
             }

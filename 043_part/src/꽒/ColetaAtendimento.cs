@@ -403,7 +403,7 @@ namespace 꽒
             try
             {
                 conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꾒());
-                conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
             catch
@@ -427,7 +427,7 @@ namespace 꽒
         {
             try
             {
-                global::꽀.EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, a.gv.꾔꽞(), tipo, conexao);
+                global::꽀.EventLogServico.IncluirLog(mensagem, Thread.CurrentThread.Name, a.gv.꾔꽞(), tipo, conexao);
             }
             catch
             {

@@ -1429,7 +1429,7 @@ namespace 꽒
             {
                 try
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꽖꾖() + ex.Message, Thread.CurrentThread.Name, a.gv.꽖꾎(), a.gv.꼣(), (MultiConexaoSybase)null);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꽖꾖() + ex.Message, Thread.CurrentThread.Name, a.gv.꽖꾎(), a.gv.꼣(), (MultiConexaoSybase)null);
                 }
                 catch
                 {
@@ -1526,7 +1526,7 @@ namespace 꽒
                     }
                 }
 
-                global::꽀.EventLogServico.꽀(texto, Thread.CurrentThread.Name, a.gv.꽖꽙(), a.gv.꼣(), (MultiConexaoSybase)null);
+                global::꽀.EventLogServico.IncluirLog(texto, Thread.CurrentThread.Name, a.gv.꽖꽙(), a.gv.꼣(), (MultiConexaoSybase)null);
             }
             catch
             {

@@ -96,7 +96,7 @@ namespace 꽒
             try
             {
                 _conexao.Conectar();
-                _conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                _conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
             catch (Exception)
@@ -167,7 +167,7 @@ namespace 꽒
                         // finished its check, or else when its current or next tick completes.
                         Thread.Sleep(1000);
                     }
-                    global::꽀.EventLogServico.꽀(a.gv.꼾꼠(), Thread.CurrentThread.Name, a.gv.꼾꽍(), a.gv.꼢(), _conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼾꼠(), Thread.CurrentThread.Name, a.gv.꼾꽍(), a.gv.꼢(), _conexao);
 
                     //Finaliza o controle de execução
                     _controleExecucao.EmExecucao = false; 
@@ -182,7 +182,7 @@ namespace 꽒
                     if ( _controle == null ||
                         (int)_controle.Periodo == 0 || _controle.Data.Date == DateTime.Now.Date)
                     {
-                        global::꽀.EventLogServico.꽀(a.gv.꼾꼴(), Thread.CurrentThread.Name, a.gv.꼾꽗(), a.gv.꼢(), _conexao);
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꼾꼴(), Thread.CurrentThread.Name, a.gv.꼾꽗(), a.gv.꼢(), _conexao);
                         continue;
                     }
 
@@ -210,7 +210,7 @@ namespace 꽒
                         continue;
                     }
 
-                    global::꽀.EventLogServico.꽀(a.gv.꼾꽮(), Thread.CurrentThread.Name, a.gv.꼾꽣(), a.gv.꼢(), _conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼾꽮(), Thread.CurrentThread.Name, a.gv.꼾꽣(), a.gv.꼢(), _conexao);
 
                     //Finaliza o processo com sucesso
                     _registroExclusao.RegistrarExclusao(new atendimento.Auditoria.ExcluirAuditorias.ModelHistoricoNFReceitaAutoExcluir()
@@ -225,7 +225,7 @@ namespace 꽒
                 {
                     // A cancellation is logged and then falls through to the single-run check
                     // below.
-                    global::꽀.EventLogServico.꽀(a.gv.꼾꽃(), Thread.CurrentThread.Name, a.gv.꾔꼴(), a.gv.꼢(), _conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼾꽃(), Thread.CurrentThread.Name, a.gv.꾔꼴(), a.gv.꼢(), _conexao);
                 }
                 catch (Exception e)
                 {
@@ -278,7 +278,7 @@ namespace 꽒
             // sees it.
             if (_controleExecucao.Cancelado || _cancellationTokenSource.IsCancellationRequested)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼾꽃(), Thread.CurrentThread.Name, a.gv.꼾꽦(), a.gv.꼢(), _conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼾꽃(), Thread.CurrentThread.Name, a.gv.꼾꽦(), a.gv.꼢(), _conexao);
                 return false;
             }
 
@@ -322,7 +322,7 @@ namespace 꽒
         {
             try
             {
-                global::꽀.EventLogServico.꽀(a.gv.꾔꽣() + Environment.NewLine + e.Message + Environment.NewLine + e.StackTrace, Thread.CurrentThread.Name, a.gv.꾔꽃(), a.gv.꼢(), _conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꾔꽣() + Environment.NewLine + e.Message + Environment.NewLine + e.StackTrace, Thread.CurrentThread.Name, a.gv.꾔꽃(), a.gv.꼢(), _conexao);
                 // The exception is stored on the control data before that data is saved.
                 _controle.Excecao = e;
                 _registroExclusao.EnviarNotificacao(_controle);

@@ -225,9 +225,9 @@ public class AtualizadorAgente
                 {
                     if (!this.UsuarioConectado())
                     {
-                        global::꽀.EventLogServico.꽀(a.gv.꽩꾍(), Thread.CurrentThread.Name, a.gv.꽩꼳(), EventLogEntryType.Information.ToString());
-                        global::꽀.EventLogServico.꽀(string.Format(a.gv.꽩꼙(), versaoAtual, versaoDesejada, versaoMaior), Thread.CurrentThread.Name, a.gv.꽩꽡(), EventLogEntryType.Information.ToString());
-                        global::꽀.EventLogServico.꽀(a.gv.꽩꽽() + versaoDesejada + a.gv.꽩꽘(), Thread.CurrentThread.Name, a.gv.꽩꼝(), EventLogEntryType.Information.ToString(), conexao);
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꾍(), Thread.CurrentThread.Name, a.gv.꽩꼳(), EventLogEntryType.Information.ToString());
+                        global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽩꼙(), versaoAtual, versaoDesejada, versaoMaior), Thread.CurrentThread.Name, a.gv.꽩꽡(), EventLogEntryType.Information.ToString());
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽽() + versaoDesejada + a.gv.꽩꽘(), Thread.CurrentThread.Name, a.gv.꽩꼝(), EventLogEntryType.Information.ToString(), conexao);
                         this.AtualizarStatus(2);
                         LimparPastaDownload();
                         CarregarListaArquivos();
@@ -253,12 +253,12 @@ public class AtualizadorAgente
                     }
                     else
                     {
-                        global::꽀.EventLogServico.꽀(a.gv.꽩꽶(), Thread.CurrentThread.Name, a.gv.꽩꽊(), EventLogEntryType.Information.ToString());
+                        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽶(), Thread.CurrentThread.Name, a.gv.꽩꽊(), EventLogEntryType.Information.ToString());
                     }
                 }
                 else if (versaoMaior && !forcarAtualizacao)
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꽩꽲(), Thread.CurrentThread.Name, a.gv.꽩꾇(), EventLogEntryType.Information.ToString());
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽲(), Thread.CurrentThread.Name, a.gv.꽩꾇(), EventLogEntryType.Information.ToString());
                 }
 
                 if (umaVez)
@@ -300,18 +300,18 @@ public class AtualizadorAgente
         try
         {
             string text = ObterPastaDownload();
-            global::꽀.EventLogServico.꽀(a.gv.꽩꽴() + urlVersao + a.gv.꽩꾕() + text, Thread.CurrentThread.Name, a.gv.꽩꽬(), EventLogEntryType.Information.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽴() + urlVersao + a.gv.꽩꾕() + text, Thread.CurrentThread.Name, a.gv.꽩꽬(), EventLogEntryType.Information.ToString());
             string parametroDownload = ObterParametroDownload();
-            global::꽀.EventLogServico.꽀(a.gv.꽩꽕() + parametroDownload, Thread.CurrentThread.Name, a.gv.꽩꼶(), EventLogEntryType.Information.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽕() + parametroDownload, Thread.CurrentThread.Name, a.gv.꽩꼶(), EventLogEntryType.Information.ToString());
             new global::TorreTro.Observability.GitHubApiClient(a.gv.꽩꼟() + urlVersao, parametroDownload, a.gv.꽩꾒(), a.gv.꽩꽞()).BaixarUltimaReleaseAsync(text).Wait();
-            global::꽀.EventLogServico.꽀(a.gv.꽩꼧() + text, Thread.CurrentThread.Name, a.gv.꽩꽝(), EventLogEntryType.Information.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼧() + text, Thread.CurrentThread.Name, a.gv.꽩꽝(), EventLogEntryType.Information.ToString());
             ZipFile.ExtractToDirectory(Path.Combine(text, a.gv.꽩꽞()), text);
-            global::꽀.EventLogServico.꽀(a.gv.꽩꼜(), Thread.CurrentThread.Name, a.gv.꽩꽠(), EventLogEntryType.Information.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼜(), Thread.CurrentThread.Name, a.gv.꽩꽠(), EventLogEntryType.Information.ToString());
             DownloadConcluido = true;
         }
         catch (Exception ex)
         {
-            global::꽀.EventLogServico.꽀(a.gv.꽩꼽() + ex.Message + a.gv.꽩꼡() + ex.InnerException?.Message, Thread.CurrentThread.Name, a.gv.꽩꼯(), EventLogEntryType.Error.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼽() + ex.Message + a.gv.꽩꼡() + ex.InnerException?.Message, Thread.CurrentThread.Name, a.gv.꽩꼯(), EventLogEntryType.Error.ToString());
             DownloadConcluido = false;
         }
     }
@@ -353,14 +353,14 @@ public class AtualizadorAgente
         string text2 = Path.Combine(text, agilizaSwt.꽀());
         if (!Directory.Exists(text))
         {
-            global::꽀.EventLogServico.꽀(a.gv.꽩꽔() + text, Thread.CurrentThread.Name, a.gv.꾗(), EventLogEntryType.Information.ToString(), conexao);
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽔() + text, Thread.CurrentThread.Name, a.gv.꾗(), EventLogEntryType.Information.ToString(), conexao);
             try
             {
                 Directory.CreateDirectory(text);
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꽩꽉() + text + a.gv.꽷꼲() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꼷(), a.gv.꼣(), conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽉() + text + a.gv.꽷꼲() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꼷(), a.gv.꼣(), conexao);
                 throw;
             }
         }
@@ -373,7 +373,7 @@ public class AtualizadorAgente
         }
 
         Downloader.userAgent = 꽫꽈.꽀();
-        global::꽀.EventLogServico.꽀(a.gv.꽩꼼() + agilizaSwt.꽀() + a.gv.꽩꽚() + text2 + a.gv.꼻꽊(), Thread.CurrentThread.Name, a.gv.꽩꼪(), EventLogEntryType.Information.ToString(), conexao);
+        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼼() + agilizaSwt.꽀() + a.gv.꽩꽚() + text2 + a.gv.꼻꽊(), Thread.CurrentThread.Name, a.gv.꽩꼪(), EventLogEntryType.Information.ToString(), conexao);
         Downloader.IniciaDownload(agilizaSwt.꽫(), text2, AtualizaPercentual, AtualizaVelocidade, TrataErro);
         while (Downloader.Status == 0)
         {
@@ -385,7 +385,7 @@ public class AtualizadorAgente
             agilizaSwt.꽀(true);
             DownloadConcluido = true;
             long length = new FileInfo(text2).Length;
-            global::꽀.EventLogServico.꽀(a.gv.꽩꽓() + agilizaSwt.꽀() + a.gv.꽩꽨() + FormatarTamanho(length), Thread.CurrentThread.Name, a.gv.꽩꽅(), EventLogEntryType.Information.ToString(), conexao);
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽓() + agilizaSwt.꽀() + a.gv.꽩꽨() + FormatarTamanho(length), Thread.CurrentThread.Name, a.gv.꽩꽅(), EventLogEntryType.Information.ToString(), conexao);
         }
         else
         {
@@ -433,7 +433,7 @@ public class AtualizadorAgente
             case 4:
                 {
                     string msgType = ((tipo == 2) ? a.gv.꼣() : a.gv.꼢());
-                    global::꽀.EventLogServico.꽀(a.gv.꽩꽁() + mensagem, Thread.CurrentThread.Name, a.gv.꽩꽳(), msgType, conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽁() + mensagem, Thread.CurrentThread.Name, a.gv.꽩꽳(), msgType, conexao);
                     break;
                 }
         }
@@ -503,12 +503,12 @@ public class AtualizadorAgente
         }
         catch (WebException ex)
         {
-            global::꽀.EventLogServico.꽀(string.Format(a.gv.꽩꽑(), ex.Message, ex.Status), Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꼣(), conexao);
+            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽩꽑(), ex.Message, ex.Status), Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꼣(), conexao);
             result = a.gv.꽵();
         }
         catch (Exception ex2)
         {
-            global::꽀.EventLogServico.꽀(a.gv.꽩꾄() + ex2.Message, Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꼣(), conexao);
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꾄() + ex2.Message, Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꼣(), conexao);
             result = a.gv.꽵();
         }
 
@@ -542,7 +542,7 @@ public class AtualizadorAgente
         catch (Exception ex)
         {
             existe = false;
-            global::꽀.EventLogServico.꽀(a.gv.꽩꼬() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꽭(), a.gv.꼣(), conexao);
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼬() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꽭(), a.gv.꼣(), conexao);
         }
 
         return existe;
@@ -686,7 +686,7 @@ public class AtualizadorAgente
         try
         {
             conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼨꾗());
-            conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             return true;
         }
         catch (Exception)
@@ -756,13 +756,13 @@ public class AtualizadorAgente
             oDBCManager.CommandModel = commandText;
             if (((ConexaoDBODBC)conexao).ExecuteCommand(oDBCManager, false) > 0)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼠꽷() + text + a.gv.꼠꽇(), Thread.CurrentThread.Name, a.gv.꼠꽋(), a.gv.꼢());
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽷() + text + a.gv.꼠꽇(), Thread.CurrentThread.Name, a.gv.꼠꽋(), a.gv.꼢());
                 return true;
             }
         }
         catch (Exception ex)
         {
-            global::꽀.EventLogServico.꽀(a.gv.꼠꽰() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꾅(), a.gv.꼣());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽰() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꾅(), a.gv.꼣());
         }
 
         return false;
@@ -831,7 +831,7 @@ public class AtualizadorAgente
         }
         catch (Exception)
         {
-            global::꽀.EventLogServico.꽀(a.gv.꼠꼵(), Thread.CurrentThread.Name, a.gv.꼠꾐(), EventLogEntryType.Warning.ToString());
+            global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼵(), Thread.CurrentThread.Name, a.gv.꼠꾐(), EventLogEntryType.Warning.ToString());
             return false;
         }
     }

@@ -539,7 +539,7 @@ namespace 꽫
         private bool Conectar()
         {
             this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.gv.꾃꽡());
-            this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             return true;
         }
     }

@@ -58,7 +58,7 @@ private bool Conectar()
 try
 {
 conexao.Conectar(꽀.FonteDadosServico.꽀(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
-conexao.IsDataCenter = 꽀.EventLogServico.꼨꼣;
+conexao.IsDataCenter = 꽀.EventLogServico.DataCenter;
 verificador = new 꽀.InteracaoBancoServico();
 verificador.꽀(conexao);
 return true;
@@ -100,7 +100,7 @@ while (continuar)
 {
   AtualizarStatus();
   SincronizarConfiguracao();
-  if (꽀.EventLogServico.꼨꼣)
+  if (꽀.EventLogServico.DataCenter)
     VerificarDataCenter();
   Aguardar();
 }
@@ -184,14 +184,14 @@ using (DataTable dataTable = this.conexao.GetDataTable(odbcManager, false))
 {
 // With no rows, a fixed message is logged. Otherwise the first row's two columns are logged.
 if (dataTable.Rows.Count <= 0)
-    꽀.EventLogServico.꽀(Valor.꾃꼯(), Thread.CurrentThread.Name, Valor.꾃꼿(), Valor.꼨꽪(), this.conexao);
+    꽀.EventLogServico.IncluirLog(Valor.꾃꼯(), Thread.CurrentThread.Name, Valor.꾃꼿(), Valor.꼨꽪(), this.conexao);
 else
-    꽀.EventLogServico.꽀(Valor.꾃꽝() + dataTable.Rows[0][Valor.꾃꼜()].ToString() + Valor.꾃꽠() + dataTable.Rows[0][Valor.꾃꼽()].ToString(), Thread.CurrentThread.Name, Valor.꾃꼡(), Valor.꼨꽪(), this.conexao);
+    꽀.EventLogServico.IncluirLog(Valor.꾃꽝() + dataTable.Rows[0][Valor.꾃꼜()].ToString() + Valor.꾃꽠() + dataTable.Rows[0][Valor.꾃꼽()].ToString(), Thread.CurrentThread.Name, Valor.꾃꼡(), Valor.꼨꽪(), this.conexao);
 }
 }
 catch (Exception ex)
 {
-꽀.EventLogServico.꽀(Valor.꾃꽔() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽉(), 3L, Valor.꽵());
+꽀.EventLogServico.IncluirLogFisicoErro(Valor.꾃꽔() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽉(), 3L, Valor.꽵());
 }
 }
 
@@ -217,7 +217,7 @@ this.requisicao.Proxy = webProxy;
 }
 catch (Exception ex)
 {
-꽀.EventLogServico.꽀(Valor.꾃꼼() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽚(), Valor.꼣(), this.conexao);
+꽀.EventLogServico.IncluirLog(Valor.꾃꼼() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽚(), Valor.꼣(), this.conexao);
 }
 HttpWebResponse webResponse = null;
 try
@@ -231,7 +231,7 @@ catch (Exception ex)
 // The error response is kept so the finally block closes it too.
 webResponse = (ex as WebException)?.Response as HttpWebResponse ?? webResponse;
 num = 0L;
-꽀.EventLogServico.꽀(Valor.꾃꼪() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽓(), Valor.꼣(), this.conexao);
+꽀.EventLogServico.IncluirLog(Valor.꾃꼪() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽓(), Valor.꼣(), this.conexao);
 }
 finally
 {
@@ -253,7 +253,7 @@ response.Close();
 }
 catch (Exception ex)
 {
-꽀.EventLogServico.꽀(Valor.꾃꽨() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽅(), Valor.꼣(), this.conexao);
+꽀.EventLogServico.IncluirLog(Valor.꾃꽨() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꽅(), Valor.꼣(), this.conexao);
 }
 }
 
@@ -269,11 +269,11 @@ num = global::꽫.GarveLiaApi.ObterValoresGarveLiaBlueMoon() ? 1L : 0L;
 }
 catch (global::꽫.GarveLiaIntegrationException ex)
 {
-꽀.EventLogServico.꽀(ex.Message.Replace(Valor.꾃꽼(), Valor.꾃꽧()), Thread.CurrentThread.Name, Valor.꾃꾁(), Valor.꼣(), this.conexao);
+꽀.EventLogServico.IncluirLog(ex.Message.Replace(Valor.꾃꽼(), Valor.꾃꽧()), Thread.CurrentThread.Name, Valor.꾃꾁(), Valor.꼣(), this.conexao);
 }
 catch (Exception ex)
 {
-꽀.EventLogServico.꽀(Valor.꾃꼭() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꼛(), Valor.꼣(), this.conexao);
+꽀.EventLogServico.IncluirLog(Valor.꾃꼭() + ex.Message, Thread.CurrentThread.Name, Valor.꾃꼛(), Valor.꼣(), this.conexao);
 }
 }
 if (num == 0L)
@@ -287,7 +287,7 @@ string result = Valor.꽵();
 bool flag = true;
 try
 {
-result = 꽀.EventLogServico.꽀();
+result = 꽀.EventLogServico.NomeMaquina();
 꽀.StatusServicoMaquina status = new 꽀.StatusServicoMaquina(this.conexao);
 int[] iTypeValue = new int[] { 7 };
 string[] strValue = new string[] { Valor.꾃꼸() };
@@ -297,7 +297,7 @@ long UltimoStatus = this.VerificarServico();
 // down.
 if (UltimoStatus == 1L)
     UltimoStatus = this.VerificarUrl();
-꽀.EventLogServico.꽀(Valor.꽵(), Thread.CurrentThread.Name, Valor.꾃꾆(), 1L, Valor.꽵());
+꽀.EventLogServico.IncluirLogFisicoErro(Valor.꽵(), Thread.CurrentThread.Name, Valor.꾃꾆(), 1L, Valor.꽵());
 iTypeValue = new int[] { 2, 1 };
 strValue = new string[] { UltimoStatus.ToString(), Valor.꼛() };
 status.꽀(iTypeValue, strValue, result);

@@ -109,28 +109,28 @@ namespace 꽫
                                 switch (indice)
                                 {
                                     case AcaoExecutar - 1:
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽃(), Thread.CurrentThread.Name, a.gv.꽩꽬(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽃(), Thread.CurrentThread.Name, a.gv.꽩꽬(), a.gv.꽵(), this.conexao);
                                         this.orquestrador.Stop();
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꽩꼶(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꽩꼶(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         break;
 
                                     case AcaoInterromper - 1:
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽎(), Thread.CurrentThread.Name, a.gv.꽩꽝(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽎(), Thread.CurrentThread.Name, a.gv.꽩꽝(), a.gv.꽵(), this.conexao);
                                         this.orquestrador.ServiceEnvironment.꽰();
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽼(), Thread.CurrentThread.Name, a.gv.꽩꽠(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽼(), Thread.CurrentThread.Name, a.gv.꽩꽠(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         break;
 
                                     case AcaoAtualizar - 1:
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽵(), Thread.CurrentThread.Name, a.gv.꽩꼯(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽵(), Thread.CurrentThread.Name, a.gv.꽩꼯(), a.gv.꽵(), this.conexao);
                                         this.orquestrador.Initialize(this.conexao);
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꼹(), Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼹(), Thread.CurrentThread.Name, a.gv.꽩꽂(), a.gv.꽵(), this.conexao);
                                         // The orchestrator is only notified when the flag is off,
                                         // the member is set and the status check allows it, in
                                         // that order, so the status query never runs when the
                                         // member is null.
-                                        if (!global::꽀.EventLogServico.꼨꼣 && this.orquestrador.OnvioMessenger != null && this.SituacaoPermiteExecucao())
+                                        if (!global::꽀.EventLogServico.DataCenter && this.orquestrador.OnvioMessenger != null && this.SituacaoPermiteExecucao())
                                         {
                                             this.orquestrador.OnvioMessenger.ForcarAtualizacao();
                                         }
@@ -139,9 +139,9 @@ namespace 꽫
                                         break;
 
                                     case AcaoForcarExecucao - 1:
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꼺(), Thread.CurrentThread.Name, a.gv.꽩꽭(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼺(), Thread.CurrentThread.Name, a.gv.꽩꽭(), a.gv.꽵(), this.conexao);
                                         this.orquestrador.Stop();
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꼥(), Thread.CurrentThread.Name, a.gv.꼠꼦(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼥(), Thread.CurrentThread.Name, a.gv.꼠꼦(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         // Writing 2 back marks the request as handled; actions 1,
                                         // 2 and 3 write 0 instead.
@@ -149,11 +149,11 @@ namespace 꽫
                                         break;
 
                                     case AcaoReiniciar - 1:
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽆(), Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽆(), Thread.CurrentThread.Name, a.gv.꾒(), a.gv.꽵(), this.conexao);
                                         this.orquestrador.Stop();
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꼠꽏(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽦(), Thread.CurrentThread.Name, a.gv.꼠꽏(), a.gv.꽵(), this.conexao);
                                         var duracao = this.ObterDuracaoExecucao();
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꾑(), Thread.CurrentThread.Name, a.gv.꼠꼱(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꾑(), Thread.CurrentThread.Name, a.gv.꼠꼱(), a.gv.꽵(), this.conexao);
                                         // The row is written back with 0 before disconnecting, so
                                         // the restart request is cleared even if reconnecting
                                         // fails.
@@ -164,7 +164,7 @@ namespace 꽫
                                         // for example a duration of 20 gives 1800 seconds, which
                                         // is 30 minutes.
                                         this.AguardarReconexao(duracao);
-                                        global::꽀.EventLogServico.꽀(a.gv.꼠꾊(), Thread.CurrentThread.Name, a.gv.꼠꽟(), a.gv.꽵(), this.conexao);
+                                        global::꽀.EventLogServico.IncluirLog(a.gv.꼠꾊(), Thread.CurrentThread.Name, a.gv.꼠꽟(), a.gv.꽵(), this.conexao);
                                         // After the wait the connection is new, so the row is
                                         // written again with 2 through it; the break then skips
                                         // the shared write-back below.
@@ -195,7 +195,7 @@ namespace 꽫
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼠꽌() + ex.GetType().FullName +a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꼫(), a.gv.꼣(), this.conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽌() + ex.GetType().FullName +a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꼫(), a.gv.꼣(), this.conexao);
                 try
                 {
                     // When the flag is on, stopping the Windows service is tried first; the
@@ -214,7 +214,7 @@ namespace 꽫
                 }
                 catch (Exception ex2)
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꼠꽤() + ex.GetType().FullName + a.gv.꼩() + ex2.Message, Thread.CurrentThread.Name, a.gv.꼠꾂(), a.gv.꼣(), this.conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽤() + ex.GetType().FullName + a.gv.꼩() + ex2.Message, Thread.CurrentThread.Name, a.gv.꼠꾂(), a.gv.꼣(), this.conexao);
                 }
             }
             finally
@@ -225,7 +225,7 @@ namespace 꽫
                 }
                 catch (Exception ex)
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꼠꽖() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꾔(), a.gv.꼣(), this.conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽖() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꾔(), a.gv.꼣(), this.conexao);
                 }
             }
 
@@ -350,7 +350,7 @@ namespace 꽫
             // A new connection object is made on every call, so a failed attempt never reuses a
             // half-open one.
             this.conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
-            this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꼩());
         }
 
@@ -379,7 +379,7 @@ namespace 꽫
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼠꼘() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꼣(), a.gv.꼣(), this.conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼘() + ex.GetType().FullName + a.gv.꼩() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꼣(), a.gv.꼣(), this.conexao);
             }
 
             return parado;

@@ -97,7 +97,7 @@ namespace 꽫
             try
             {
                 this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾃꽡());
-                this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 this.auxiliarConexao = new global::꽀.InteracaoBancoServico();
                 this.auxiliarConexao.꽀(this.conexao);
@@ -157,7 +157,7 @@ namespace 꽫
                 }
                 catch (Exception ex)
                 {
-                    global::꽀.EventLogServico.꽀(a.gv.꼠꼠() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꽍(), a.gv.꼣(), this.conexao);
+                    global::꽀.EventLogServico.IncluirLog(a.gv.꼠꼠() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꽍(), a.gv.꼣(), this.conexao);
                 }
             }
             else if (this.dataUltimaManutencao < DateTime.Now.Date)

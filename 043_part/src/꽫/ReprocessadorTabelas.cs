@@ -90,7 +90,7 @@ namespace 꽫
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼠꽜() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꽾(), a.gv.꼣(), this.conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽜() + ex.Message, Thread.CurrentThread.Name, a.gv.꼠꽾(), a.gv.꼣(), this.conexao);
             }
         }
 
@@ -146,7 +146,7 @@ namespace 꽫
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(a.gv.꼠꽊() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꽡(), a.gv.꼣(), this.conexao);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽊() + ex.Message, Thread.CurrentThread.Name, a.gv.꽩꽡(), a.gv.꼣(), this.conexao);
             }
         }
 
@@ -156,7 +156,7 @@ namespace 꽫
             try
             {
                 this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꽲());
-                this.conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
             catch (Exception)

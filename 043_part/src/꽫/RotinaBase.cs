@@ -165,7 +165,7 @@ namespace 꽫
                 // normalized control text, capped at 255 characters by ObterIdentificacao.
                 this.Conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
 
-                this.Conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                this.Conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;
             }

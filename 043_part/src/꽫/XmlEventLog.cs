@@ -11,7 +11,7 @@ namespace 꽫
     {
         public static void 꽀(string origem, XmlDocument documento)
         {
-            global::꽀.EventLogServico.꽀(documento.OuterXml, Thread.CurrentThread.Name, origem, a.gv.꼣(), null);
+            global::꽀.EventLogServico.IncluirLog(documento.OuterXml, Thread.CurrentThread.Name, origem, a.gv.꼣(), null);
         }
     }
 }

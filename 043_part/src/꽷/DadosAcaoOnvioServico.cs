@@ -430,7 +430,7 @@ namespace 꽷
                     // POST is used for a read only when all three hold: the static switch is on,
                     // the execution group is API, and the base text is non-empty. If any one fails
                     // the request stays a plain GET.
-                    if (global::꽀.EventLogServico.꼨꾗 && base.꾅().꾈() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().꽵()))
+                    if (global::꽀.EventLogServico.ModoOnline && base.꾅().꾈() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().꽵()))
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.POST;
                     }

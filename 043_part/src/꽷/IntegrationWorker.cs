@@ -179,7 +179,7 @@ namespace 				꽷
 				(	꽰꼛.꼨() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				global::꽀.EventLogServico
-					.꽀(a.gv.꼚꽛() + global::꽀.꼶.꾈(), 
+					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.꼶.꾈(), 
 					    Thread.CurrentThread.Name,
 					    a.gv.꽷꽲(),
 					    3,
@@ -680,7 +680,7 @@ namespace 				꽷
   			
 			while (!꽰꼛.꾈() && IsGroupBlocked() == true)
     		{
-	            global::꽀.EventLogServico.꽀(string.Format(a.gv.꽜꽒(), 꽰꼛.꽀()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
+	            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽜꽒(), 꽰꼛.꽀()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
 	            Thread.Sleep(span);
     		}
 		}

@@ -639,7 +639,7 @@ namespace 꽷
             object objValCarrousselFinaliser = null;
             strErreurLibelle = a.gv.꽵();
             eGeneralReturn = atendimento.Enums.GeneralReturns.Success;
-            string strNumeroArticle = global::꽀.EventLogServico.꽀();
+            string strNumeroArticle = global::꽀.EventLogServico.NomeMaquina();
             // Online mode must be refreshed before the queue update, which returns early while
             // online.
             this.RefreshOnlineMode();
@@ -692,7 +692,7 @@ namespace 꽷
                 }
                 if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                 {
-                    if (!global::꽀.EventLogServico.꼨꾗)
+                    if (!global::꽀.EventLogServico.ModoOnline)
                     {
                         eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                     }
@@ -728,7 +728,7 @@ namespace 꽷
                     }
                     else if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
                     {
-                        if (!global::꽀.EventLogServico.꼨꾗)
+                        if (!global::꽀.EventLogServico.ModoOnline)
                         {
                             // While the countdown is above 1, and the other value is not 30, this
                             // pass only counts down. It returns early without running the next
@@ -840,11 +840,11 @@ namespace 꽷
         private atendimento.Enums.GeneralReturns RunNextCarrousel()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            bool connectionOn = global::꽀.EventLogServico.꼨꼮;
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
+            bool connectionOn = global::꽀.EventLogServico.ConexaoLigada;
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.SignatureTransferRecorder, this.ErroEnvioException, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
             if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
             {
-                if (!global::꽀.EventLogServico.꼨꾗)
+                if (!global::꽀.EventLogServico.ModoOnline)
                 {
                     // Offline API picks the processor step by tier. Tiers above 1 use the paced
                     // variant.
@@ -929,7 +929,7 @@ namespace 꽷
             System.Text.StringBuilder strSbCommand = new System.Text.StringBuilder();
             bool valido = true;
             // In online mode pacing is not used at all, and no volume check runs.
-            if (global::꽀.EventLogServico.꼨꾗)
+            if (global::꽀.EventLogServico.ModoOnline)
             {
                 return true;
             }
@@ -1069,8 +1069,8 @@ namespace 꽷
         private bool IsConnectionAvailable()
         {
             bool result = true;
-            bool isBoxe = global::꽀.EventLogServico.꼨꼣;
-            bool isConnectionOn = global::꽀.EventLogServico.꼨꼮;
+            bool isBoxe = global::꽀.EventLogServico.DataCenter;
+            bool isConnectionOn = global::꽀.EventLogServico.ConexaoLigada;
             if (isBoxe && !isConnectionOn)
             {
                 result = false;
@@ -1199,15 +1199,15 @@ namespace 꽷
                             // This is a process-wide flag. It decides between the online request
                             // and the paced queue for every later step in this pass, so it must be
                             // refreshed before UpdateCarrousselQueue.
-                            global::꽀.EventLogServico.꼨꾗 = true;
+                            global::꽀.EventLogServico.ModoOnline = true;
                             return true;
                         }
-                        global::꽀.EventLogServico.꼨꾗 = false;
+                        global::꽀.EventLogServico.ModoOnline = false;
                         return false;
                     }
                     else
                     {
-                        global::꽀.EventLogServico.꼨꾗 = false;
+                        global::꽀.EventLogServico.ModoOnline = false;
                         return false;
                     }
                 }
@@ -1215,7 +1215,7 @@ namespace 꽷
             catch (System.Exception ex)
             {
                 this.꼨꼛.GravarLog(a.gv.꾍꾋() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                global::꽀.EventLogServico.꼨꾗 = false;
+                global::꽀.EventLogServico.ModoOnline = false;
                 return false;
             }
         }

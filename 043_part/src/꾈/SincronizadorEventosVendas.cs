@@ -437,7 +437,7 @@ namespace 꾈
 
         private void Registrar(string mensagem)
         {
-            EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, gv.꼩꽮(), gv.꼢(), this.conexao);
+            EventLogServico.IncluirLog(mensagem, Thread.CurrentThread.Name, gv.꼩꽮(), gv.꼢(), this.conexao);
         }
 
         #endregion

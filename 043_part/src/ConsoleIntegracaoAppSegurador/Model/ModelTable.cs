@@ -70,7 +70,7 @@ namespace ConsoleIntegracaoAppSegurador.Model
         public void RegistrarErro(string mensagem)
         {
             this.Erros.Add(mensagem);
-            global::꽀.EventLogServico.꽀(mensagem, System.Threading.Thread.CurrentThread.Name, this.nomeTabela, "Erro");
+            global::꽀.EventLogServico.IncluirLog(mensagem, System.Threading.Thread.CurrentThread.Name, this.nomeTabela, "Erro");
         }
     }
 }

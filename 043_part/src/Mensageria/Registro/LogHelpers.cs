@@ -10,7 +10,7 @@ namespace Registro
     {
         public static void Gravar(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
-            꽀.EventLogServico.꽀(mensagem, nomeThread, origem, tipo, conexao);
+            꽀.EventLogServico.IncluirLog(mensagem, nomeThread, origem, tipo, conexao);
         }
     }
 }

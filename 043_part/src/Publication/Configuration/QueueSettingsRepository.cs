@@ -64,7 +64,7 @@ namespace Configuration
         private MultiConexaoSybase Connect()
         {
             MultiConexaoSybase connection = new MultiConexaoSybase();
-            connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+            connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), TextosProcessamento.NomeConexaoFila());
             return connection;
         }

@@ -5,7 +5,7 @@ namespace Processing
     {
         public static void Write(string message, string threadName, string origin, long dataCenterType, string complement)
         {
-            global::꽀.EventLogServico.꽀(message, threadName, origin, dataCenterType, complement);
+            global::꽀.EventLogServico.IncluirLogFisicoErro(message, threadName, origin, dataCenterType, complement);
         }
     }
 }

@@ -10,12 +10,12 @@ namespace Monitoramento
     {
         public static bool IsDataCenter
         {
-            get { return 꽀.EventLogServico.꼨꼣; }
+            get { return 꽀.EventLogServico.DataCenter; }
         }
 
         public static void GravarLog(string mensagem, string nomeThread, string origem, string tipo, MultiConexaoSybase conexao)
         {
-            꽀.EventLogServico.꽀(mensagem, nomeThread, origem, tipo, conexao);
+            꽀.EventLogServico.IncluirLog(mensagem, nomeThread, origem, tipo, conexao);
         }
     }
 }

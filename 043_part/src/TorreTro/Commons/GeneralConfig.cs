@@ -23,7 +23,7 @@ namespace TorreTro.Commons
         public void LogMessage(string message)
         {
             this.logMessage = message;
-            global::꽀.EventLogServico.꽀(message, System.Threading.Thread.CurrentThread.Name, this.routineConfig.Routine, string.Empty);
+            global::꽀.EventLogServico.IncluirLog(message, System.Threading.Thread.CurrentThread.Name, this.routineConfig.Routine, string.Empty);
         }
 
         public string LogMessage()

@@ -17,7 +17,7 @@ namespace TorreTro.Observability
             {
                 return;
             }
-            global::꽀.EventLogServico.꽀(mensagem, nomeThread, origem + ":" + categoria, string.Empty, conexao);
+            global::꽀.EventLogServico.IncluirLog(mensagem, nomeThread, origem + ":" + categoria, string.Empty, conexao);
         }
     }
 }

@@ -187,7 +187,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(
+                global::꽀.EventLogServico.IncluirLog(
                     gv.꼰꾓() + ex.Message,
                     Thread.CurrentThread.Name,
                     gv.꾃꽀(),
@@ -208,7 +208,7 @@ namespace TorreTro.Rotinas
                 var flushed = DdMeterProvider.ForceFlush(DdForceFlushTimeoutMilliseconds);
 
                 if (!flushed)
-                    global::꽀.EventLogServico.꽀(
+                    global::꽀.EventLogServico.IncluirLog(
                         gv.꾃꽫(),
                         Thread.CurrentThread.Name,
                         gv.꾃꼻(),
@@ -218,7 +218,7 @@ namespace TorreTro.Rotinas
             }
             catch (Exception ex)
             {
-                global::꽀.EventLogServico.꽀(
+                global::꽀.EventLogServico.IncluirLog(
                     gv.꾃꼨() + ex.Message,
                     Thread.CurrentThread.Name,
                     gv.꾃꽒(),

@@ -15,7 +15,7 @@ namespace TorreTro.modelos
 
         public void GeraLog(string mensagem)
         {
-            global::꽀.EventLogServico.꽀(mensagem, Thread.CurrentThread.Name, this.Descricao, string.Empty);
+            global::꽀.EventLogServico.IncluirLog(mensagem, Thread.CurrentThread.Name, this.Descricao, string.Empty);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace atendimento.Services
         {
             global::꽀.ExecucaoServico controlador = new global::꽀.ExecucaoServico();
             controlador.꼨꼧 = this.conexao;
-            controlador.꼨꽕 = global::꽀.EventLogServico.꼨꼣;
+            controlador.꼨꽕 = global::꽀.EventLogServico.DataCenter;
             this.gerenciador = new global::꽀.IntegrationWorkerManager(controlador);
             this.gerenciador.Initialize(this.conexao);
         }

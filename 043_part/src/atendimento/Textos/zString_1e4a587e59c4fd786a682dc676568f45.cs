@@ -597,7 +597,7 @@ namespace Atendimento.Notificacoes
 				if (!_gerenciador.AguardarParada(15000))
 				{
 					// No connection is passed here, so this log call works without the database.
-					global::꽀.EventLogServico.꽀(a.gv.꼺꼣(), Thread.CurrentThread.Name, a.gv.꼺꼮(), a.gv.꼢(), (MultiConexaoSybase)null);
+					global::꽀.EventLogServico.IncluirLog(a.gv.꼺꼣(), Thread.CurrentThread.Name, a.gv.꼺꼮(), a.gv.꼢(), (MultiConexaoSybase)null);
 				}
 			}
 		}

@@ -45,7 +45,7 @@ namespace DominioESocialService.Metodos.ESocial
             {
                 // Logs under the payables origin, then rethrows with the original stack trace
                 // preserved.
-                global::꽀.EventLogServico.꽀(TextosRotinas.ErroAtualizarContasPagar + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogContasPagar, TextosRotinas.TipoLogErro, conexao);
+                global::꽀.EventLogServico.IncluirLog(TextosRotinas.ErroAtualizarContasPagar + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogContasPagar, TextosRotinas.TipoLogErro, conexao);
                 throw;
             }
         }

@@ -54,7 +54,7 @@ namespace DominioESocialService.Metodos.ESocial
             {
                 // Logs message and stack trace, then rethrows so the caller still sees the
                 // failure; erroConexao stays false.
-                global::꽀.EventLogServico.꽀(TextosRotinas.ErroAtualizarFolhaIntegrado + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogFolhaIntegrado, TextosRotinas.TipoLogErro, conexao);
+                global::꽀.EventLogServico.IncluirLog(TextosRotinas.ErroAtualizarFolhaIntegrado + ex.Message + TextosRotinas.SeparadorStackTrace + ex.StackTrace, Thread.CurrentThread.Name, TextosRotinas.OrigemLogFolhaIntegrado, TextosRotinas.TipoLogErro, conexao);
                 throw;
             }
         }

@@ -58,7 +58,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
             try
             {
                 connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.Properties.Settings.Default.SchemaDb);
-                connection.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 actionHandlerDAO = new ActionHandlerDAO();
                 actionHandlerDAO.SetGenericConnection(connection);
                 return true;

@@ -262,7 +262,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
                 if (ExportAction.GetComunicationStatus() != 1)
                     return Enums.GeneralReturns.AbortRequest;
 
-                if (global::꽀.EventLogServico.꼨꼣)
+                if (global::꽀.EventLogServico.DataCenter)
                 {
                     var guidTrack = dt.Rows[0][FieldsDAO.TB_APICALLS_VENTURA_COLUMN_GUID_TRACK].ToString();
                     // A nonzero sync flag means the row was already synchronized, so it is skipped

@@ -129,7 +129,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
             try
             {
-                global::꽀.EventLogServico.꽀(message, Thread.CurrentThread.Name, routineName, logType, (MultiConexaoSybase)null);
+                global::꽀.EventLogServico.IncluirLog(message, Thread.CurrentThread.Name, routineName, logType, (MultiConexaoSybase)null);
             }
             catch
             {

@@ -10,7 +10,7 @@ namespace atendimento.AtendimentoOnvio.Core
     {
         public static void Register(string pMessage)
         {
-            꽀.EventLogServico.꽀(pMessage, Thread.CurrentThread.Name, StringsValue._strOrigemErro, StringsValue._strTipoLogErro);
+            꽀.EventLogServico.IncluirLog(pMessage, Thread.CurrentThread.Name, StringsValue._strOrigemErro, StringsValue._strTipoLogErro);
         }
     }
 }

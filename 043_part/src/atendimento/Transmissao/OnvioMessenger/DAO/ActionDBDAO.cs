@@ -18,7 +18,7 @@ namespace atendimento.Transmissao.OnvioMessenger.DAO
 
         public void SetLogDB(string message, long type, long code, SolutionCodes solution)
         {
-            global::꽀.EventLogServico.꽀(message, System.Threading.Thread.CurrentThread.Name, FieldsDAO.LOG_ACTION_SERVICE_ORIGIN, string.Empty, this.Connection);
+            global::꽀.EventLogServico.IncluirLog(message, System.Threading.Thread.CurrentThread.Name, FieldsDAO.LOG_ACTION_SERVICE_ORIGIN, string.Empty, this.Connection);
         }
     }
 }

@@ -186,7 +186,7 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
             {
                 // A registry failure is only logged, and the URL lookup moves on to the fallback
                 // source.
-                global::꽀.EventLogServico.꽀(a.gv.꽋꼝() + ex.Message, a.gv.꽋꽶(), string.Empty, a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽋꼝() + ex.Message, a.gv.꽋꽶(), string.Empty, a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
             }
 
             return BuscarUrlPelaFolha();

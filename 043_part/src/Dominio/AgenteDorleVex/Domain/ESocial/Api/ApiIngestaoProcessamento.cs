@@ -141,7 +141,7 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
             {
                 // A new Guid is used as the identifier, so each failure appears as a separate log
                 // entry.
-                global::꽀.EventLogServico.꽀(a.gv.꽋꼟() + ex.Message, a.gv.꽋꾒(), System.Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽋꼟() + ex.Message, a.gv.꽋꾒(), System.Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
             }
         }
 
@@ -231,7 +231,7 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
             {
                 // Logs the company code with the message. The company keeps its previous state and
                 // is picked up again on the next run.
-                global::꽀.EventLogServico.꽀(a.gv.꽋꼪() + empresa.ToString() + a.gv.꽷꼲() + ex.Message, a.gv.꽋꾒(), System.Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
+                global::꽀.EventLogServico.IncluirLog(a.gv.꽋꼪() + empresa.ToString() + a.gv.꽷꼲() + ex.Message, a.gv.꽋꾒(), System.Guid.NewGuid().ToString(), a.gv.꼢(), (ConexoesDBODBC.Sybase.MultiConexaoSybase)null);
             }
         }
 

@@ -36,7 +36,7 @@ namespace Dominio.AgenteDorleVex.Domain.ESocial.Api
 
         public void Registrar(ConexoesDBODBC.Sybase.MultiConexaoSybase conexao)
         {
-            global::꽀.EventLogServico.꽀(TextosIngestao.ResumoInicio() + this.EmpresasConcluidas + TextosIngestao.ResumoSeparador() + this.EmpresasComErro +
+            global::꽀.EventLogServico.IncluirLog(TextosIngestao.ResumoInicio() + this.EmpresasConcluidas + TextosIngestao.ResumoSeparador() + this.EmpresasComErro +
                 TextosIngestao.ResumoSeparador() + this.EventosEnviados + TextosIngestao.ResumoSeparador() + this.EventosComErro,
                 System.Threading.Thread.CurrentThread.Name, TextosIngestao.OrigemLog(), TextosIngestao.TipoLog(), conexao);
         }

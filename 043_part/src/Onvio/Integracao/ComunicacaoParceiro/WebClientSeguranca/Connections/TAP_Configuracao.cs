@@ -48,7 +48,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
             tentidade.TempoSessaoMinutos(WebClientSegurancaSettings.WebClientSegurancaTempoSessaoMinutos);
             tentidade.UrlAppStreaming(WebClientSegurancaSettings.WebClientSegurancaUrlAppStreaming);
             tentidade.TokenKeyApp(this.GetTokenKeyApp());
-            tentidade.LogSendoArquivo(global::꽀.EventLogServico.꼨꼣);
+            tentidade.LogSendoArquivo(global::꽀.EventLogServico.DataCenter);
             tentidade.SistemaOrigem(WebClientSegurancaTextos.SistemaOrigem());
             tentidade.ClientId(sClientId);
             tentidade.TokenApp(sTokenApp);
@@ -171,7 +171,7 @@ namespace Onvio.Integracao.ComunicacaoParceiro.WebClientSeguranca.Connections
                 }
                 else
                 {
-                    global::꽀.EventLogServico.꽀("Erro Exception em 5 tentativas, Erro: " + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLog(), WebClientSegurancaTextos.NivelLog(), conexao);
+                    global::꽀.EventLogServico.IncluirLog("Erro Exception em 5 tentativas, Erro: " + Erro.Message, Thread.CurrentThread.Name, WebClientSegurancaTextos.OrigemLog(), WebClientSegurancaTextos.NivelLog(), conexao);
 
                     tentidade.WebSocketHabilitado(false);
                     tentidade.IPServidorAPI(WebClientSegurancaTextos.Vazio());

@@ -58,9 +58,9 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
             try
             {
                 _conexao.Conectar();
-                _conexao.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                _conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 _conexaoExclusoes.Conectar();
-                _conexaoExclusoes.IsDataCenter = global::꽀.EventLogServico.꼨꼣;
+                _conexaoExclusoes.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
             catch (Exception)
@@ -128,7 +128,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     if (_restauracaoAtual == null)
                         continue;
 
-                    global::꽀.EventLogServico.꽀(string.Format(Resources.Atendimento.RestauracaoClienteIniciada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemInicioRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Format(Resources.Atendimento.RestauracaoClienteIniciada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemInicioRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                     _restauracaoAtual.DataInicio = DateTime.Now;
                     _restauracaoAtual.Situacao = SituacaoExclusao.EmAndamento;
                     _restauracaoRepository.Atualizar(_restauracaoAtual);
@@ -156,11 +156,11 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                         // This is progress after restoring the current client. For example, with 4
                         // clients, index 0 gives 25 and index 3 gives 100.
                         porcentagem = (index + 1) / (double)lstExclusoes.Count * 100;
-                        global::꽀.EventLogServico.꽀(string.Format(Resources.Atendimento.ProgressoRestauracaoCliente, porcentagem, exclusao.ObterDescricao()), Thread.CurrentThread.Name, Resources.Atendimento.OrigemProgressoRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                        global::꽀.EventLogServico.IncluirLog(string.Format(Resources.Atendimento.ProgressoRestauracaoCliente, porcentagem, exclusao.ObterDescricao()), Thread.CurrentThread.Name, Resources.Atendimento.OrigemProgressoRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
 
                         _restauradorCliente.Restaurar(_restauracaoAtual, exclusao, _cancellationTokenSource.Token);
 
-                        global::꽀.EventLogServico.꽀(exclusao.ObterDescricao() + Resources.Atendimento.ClienteRestauradoComSucesso, Thread.CurrentThread.Name, Resources.Atendimento.OrigemClienteRestaurado, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                        global::꽀.EventLogServico.IncluirLog(exclusao.ObterDescricao() + Resources.Atendimento.ClienteRestauradoComSucesso, Thread.CurrentThread.Name, Resources.Atendimento.OrigemClienteRestaurado, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                     }
 
                     // A pause or cancel discards every client restored so far in this run. The
@@ -187,7 +187,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     _restauracaoAtual.Situacao = SituacaoExclusao.Excluida;
                     _restauracaoRepository.Atualizar(_restauracaoAtual);
 
-                    global::꽀.EventLogServico.꽀(string.Format(Resources.Atendimento.RestauracaoFinalizada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemFimRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                    global::꽀.EventLogServico.IncluirLog(string.Format(Resources.Atendimento.RestauracaoFinalizada, _restauracaoAtual.Nome), Thread.CurrentThread.Name, Resources.Atendimento.OrigemFimRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
                 }
                 catch (OperationCanceledException)
                 {
@@ -309,7 +309,7 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
                     }
                 }
 
-                global::꽀.EventLogServico.꽀(string.Format(Resources.Atendimento.ErroRestauracao, exclusaoEmpresa?.Nome, Environment.NewLine, ex.Message, Environment.NewLine, ex.StackTrace), Thread.CurrentThread.Name, Resources.Atendimento.OrigemErroRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
+                global::꽀.EventLogServico.IncluirLog(string.Format(Resources.Atendimento.ErroRestauracao, exclusaoEmpresa?.Nome, Environment.NewLine, ex.Message, Environment.NewLine, ex.StackTrace), Thread.CurrentThread.Name, Resources.Atendimento.OrigemErroRestauracao, Resources.Atendimento.RotinaRestauracaoClienteInadimplente, _conexao);
             }
             catch { }
         }
