@@ -69,7 +69,7 @@ public class ApiFolhaTests
         {
             global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
             // Stop already asked: the interval wait after the pass ends at once.
-            tarefa.꽀(true);
+            tarefa.DefinirParado(true);
             this.꽰꼛 = tarefa;
             this.꽀(conexao);
             this.꽰꽁.DefinirConexao(conexao);

@@ -83,7 +83,7 @@ public class InicioServicoTests : IDisposable
         Assert.Equal("CODI_EMP", trabalhador.Tabela.꽤().꼨());
         Assert.NotNull(trabalhador.Tabela.꽿("nome_emp"));
         Assert.Equal("codigo", trabalhador.Tabela.꽿("CODI_EMP").꽪());
-        Assert.False(job.꽷());
+        Assert.False(job.IntegracaoEnviada());
         Assert.Equal((int)ExecutionGroupStatus.Stopped, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
     }
 
@@ -98,7 +98,7 @@ public class InicioServicoTests : IDisposable
 
         Assert.Equal((int)ExecutionGroupStatus.WithError, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
         Assert.Contains("falha do teste", Convert.ToString(Ambiente.Valor("SELECT mensagem_log FROM bethadba.geatendimentolog WHERE codigo_grupo = " + Grupo)));
-        Assert.False(job.꽷());
+        Assert.False(job.IntegracaoEnviada());
     }
 
     [Fact]
@@ -111,7 +111,7 @@ public class InicioServicoTests : IDisposable
             꽀.ControleDestino job = Job(mono: false);
             trabalhador.꽀(job);
             Assert.Equal(0, trabalhador.Passes);
-            Assert.False(job.꽷());
+            Assert.False(job.IntegracaoEnviada());
         }
         finally
         {
@@ -143,8 +143,8 @@ public class InicioServicoTests : IDisposable
             Thread.Sleep(100);
         }
         // The manager's stop: every job is flagged to stop.
-        job1.꽀(true);
-        job2.꽀(true);
+        job1.DefinirParado(true);
+        job2.DefinirParado(true);
 
         Assert.True(t1.Join(60000) && t2.Join(60000) && rodizio.Join(60000));
         Assert.True(primeiro.Passes >= 2 && segundo.Passes >= 2);
@@ -155,16 +155,16 @@ public class InicioServicoTests : IDisposable
     static 꽀.ControleDestino Job(bool mono)
     {
         꽀.ControleDestino job = new 꽀.ControleDestino();
-        job.꽀((ExecutionGroup)Grupo);
-        job.꽀(ExecutionGroupType.send);
-        job.꽀(1);
-        job.꽀(DestinationType.DorleVex);
-        job.꽀("Teste");
-        job.꽀(false);
-        job.꽫(true);
-        job.꼨(mono);
-        job.꽒(mono);
-        job.꽀(new CancellationTokenSource());
+        job.DefinirGrupoExecucao((ExecutionGroup)Grupo);
+        job.DefinirTipoGrupoExecucao(ExecutionGroupType.send);
+        job.DefinirIdGrupoExecucao(1);
+        job.DefinirTipoDestino(DestinationType.DorleVex);
+        job.DefinirDescricaoControle("Teste");
+        job.DefinirParado(false);
+        job.DefinirIntegracaoEnviada(true);
+        job.DefinirIntegracaoNotificada(mono);
+        job.DefinirControleFalha(mono);
+        job.DefinirCancelamento(new CancellationTokenSource());
         return job;
     }
 
@@ -185,7 +185,7 @@ public class InicioServicoTests : IDisposable
             {
                 throw this.Falha;
             }
-            if (this.Outro != null && !this.Outro.꽋())
+            if (this.Outro != null && !this.Outro.IntegracaoNotificada())
             {
                 this.RodouJuntoComOutro = true;
             }
@@ -194,7 +194,7 @@ public class InicioServicoTests : IDisposable
             this.Passes++;
             if (this.Passes >= this.PassesAteParar)
             {
-                this.꽰꼛.꽀(true);
+                this.꽰꼛.DefinirParado(true);
             }
             return GeneralReturns.Success;
         }

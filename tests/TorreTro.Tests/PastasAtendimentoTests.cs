@@ -192,8 +192,8 @@ public class TurnosTests
     {
         꽀.ControleDestino a = new 꽀.ControleDestino();
         꽀.ControleDestino b = new 꽀.ControleDestino();
-        a.꼨(true);
-        b.꼨(true);
+        a.DefinirIntegracaoNotificada(true);
+        b.DefinirIntegracaoNotificada(true);
         List<string> ordem = new List<string>();
         int simultaneos = 0, maximo = 0;
         bool fim = false;
@@ -202,14 +202,14 @@ public class TurnosTests
         {
             while (!Volatile.Read(ref fim))
             {
-                if (!job.꽋())
+                if (!job.IntegracaoNotificada())
                 {
                     int agora = Interlocked.Increment(ref simultaneos);
                     lock (ordem) { ordem.Add(nome); maximo = Math.Max(maximo, agora); }
                     Thread.Sleep(30);
                     Interlocked.Decrement(ref simultaneos);
-                    lock (ordem) { if (ordem.Count >= 4) a.꽀(true); }
-                    job.꼨(true);
+                    lock (ordem) { if (ordem.Count >= 4) a.DefinirParado(true); }
+                    job.DefinirIntegracaoNotificada(true);
                 }
                 Thread.Sleep(5);
             }

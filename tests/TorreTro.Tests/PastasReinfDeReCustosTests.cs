@@ -23,7 +23,7 @@ public class ReinfTransferTests
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
-        tarefa.꽀(parado);
+        tarefa.DefinirParado(parado);
         return new ReinfTransfer.ReinfTransferHandler { 꼨꽅 = acao, 꼨꼸 = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
     }
 
@@ -53,7 +53,7 @@ public class TransmissaoDeReTests
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
-        tarefa.꽀(doWorkflow);
+        tarefa.DefinirParado(doWorkflow);
         return new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE
         {
             꼨꽅 = acao,

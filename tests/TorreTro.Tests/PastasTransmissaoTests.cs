@@ -15,8 +15,8 @@ public class WebSocketOrchestratorTests
         public GeneralReturns Passar(ExecutionGroup grupo, DestinationType destino)
         {
             global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
-            tarefa.꽀(grupo);
-            tarefa.꽀(destino);
+            tarefa.DefinirGrupoExecucao(grupo);
+            tarefa.DefinirTipoDestino(destino);
             this.꽰꼛 = tarefa;
             return this.꽇();
         }

@@ -255,7 +255,7 @@ namespace ImportacaoContabil
                     {
                         // For API rows, and for one table of the other group, a date from each row
                         // is passed on before matching.
-                        꼨꽲.꽀(Convert.ToDateTime(registro[a.gv.꽾꼾()]));
+                        꼨꽲.DefinirDataInicio(Convert.ToDateTime(registro[a.gv.꽾꼾()]));
                     }
 
                     // Rows whose scenario code is unknown are logged and skipped, never inserted

@@ -106,7 +106,7 @@ namespace ReinfTransfer
             {
                 transmitter.Control = Control;
             }
-            if (!Control.꾈())
+            if (!Control.Parado())
             {
                 switch (꼨꽅.꾅().꼨())
                 {

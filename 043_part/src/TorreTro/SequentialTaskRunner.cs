@@ -26,19 +26,19 @@ namespace TorreTro
                 {
                     // Only the task about to start is asked about stopping, and the break leaves
                     // the remaining tasks of that pass unrun.
-                    stop = task.꾈();
+                    stop = task.Parado();
                     if (stop)
                     {
                         break;
                     }
                     // Releasing the task and then polling every 500 ms means at most one task from
                     // this list runs at a time.
-                    task.꼨(false);
-                    while (!task.꽋())
+                    task.DefinirIntegracaoNotificada(false);
+                    while (!task.IntegracaoNotificada())
                     {
                         Thread.Sleep(500);
                     }
-                    task.꼨(true);
+                    task.DefinirIntegracaoNotificada(true);
                 }
             }
             while (!stop);

@@ -140,7 +140,7 @@ namespace 꼻
                 {
                     // As soon as this configuration check is true the whole reply is reported as
                     // EmProcessamento, even if earlier events were already processed.
-                    if (!this.Configuracao.꾈())
+                    if (!this.Configuracao.Parado())
                     {
                         // Ordinal prefix match, so case and culture never affect which children
                         // count as events.

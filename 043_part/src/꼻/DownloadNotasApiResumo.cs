@@ -114,9 +114,9 @@ namespace 꼻
                 DominioWeb = 꽀.EventLogServico.DataCenter,
                 MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.ConexaoLigada,
                 Host = Environment.MachineName,
-                MinutosAguardar = (long)controleThreads.꼻(),
-                ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.꾉(),
-                NotasBaixadasDiaAtual = controleThreads.꼵()
+                MinutosAguardar = (long)controleThreads.IdGrupoExecucao(),
+                ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.TentativasGlobais(),
+                NotasBaixadasDiaAtual = controleThreads.IdFilaExecucao()
             };
 
             Registro registro = MontarRegistro(funcionalidade, status, payload_atrasada);
@@ -155,9 +155,9 @@ namespace 꼻
                 DominioWeb = 꽀.EventLogServico.DataCenter,
                 MultiThreadsApi = baixa_api_web ? ((bool?)null) : 꽀.EventLogServico.ConexaoLigada,
                 Host = Environment.MachineName,
-                MinutosAguardar = (long)controleThreads.꼻(),
-                ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.꾉(),
-                NotasBaixadasDiaAtual = controleThreads.꼵(),
+                MinutosAguardar = (long)controleThreads.IdGrupoExecucao(),
+                ThreadsDownload = baixa_api_web ? ((int?)null) : controleThreads.TentativasGlobais(),
+                NotasBaixadasDiaAtual = controleThreads.IdFilaExecucao(),
                 NotasBaixadasOntem = this.ObterNotasBaixadasOntem(),
                 UltimoJobId = baixas.JobId,
                 UltimoJobStatus = baixas.JobStatus,

@@ -110,7 +110,7 @@ namespace 꼻
 
                 oParameters.GravarLog(a.gv.꽃꽪(), 1, 0, SolutionCodes.None);
 
-                if (oLogEvents.꽀() == ExecutionGroup.API)
+                if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
                     oImportLog.꼨();
                 }
@@ -134,7 +134,7 @@ namespace 꼻
                                 oCastIDResult))
                                 break;
 
-                            if (oLogEvents.꾈())
+                            if (oLogEvents.Parado())
                                 break;
 
                             // The second document is requested only when its column holds a
@@ -146,7 +146,7 @@ namespace 꼻
                                 oCastIDResult))
                                     break;
 
-                                if (oLogEvents.꾈())
+                                if (oLogEvents.Parado())
                                     break;
                             }
                         }
@@ -158,7 +158,7 @@ namespace 꼻
                                 oCastIDResult))
                                 break;
 
-                            if (oLogEvents.꾈())
+                            if (oLogEvents.Parado())
                                 break;
                         }
 
@@ -166,7 +166,7 @@ namespace 꼻
                         // no batch id get a status update while the result is Error. IResult is
                         // not reset between rows, so once an error occurs, every later row with no
                         // batch id in the loop is also updated.
-                        if (oLogEvents.꽀() == ExecutionGroup.OnvioInvoice)
+                        if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                         {
                             if (((꽀.DadosAcaoServico)oParCastIDService).꾅().꼨() == TransferTables.ImportacaoBoxe)
                             {
@@ -277,7 +277,7 @@ namespace 꼻
 
                 oParameters.GravarLog(a.gv.꽃꽣(), 1, 0, SolutionCodes.None);
 
-                if (oLogEvents.꽀() == ExecutionGroup.API)
+                if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
                     oImportLog.꼨();
                 }
@@ -405,7 +405,7 @@ namespace 꼻
                                         }
                                     }
 
-                                    if (oLogEvents.꾈() == true)
+                                    if (oLogEvents.Parado() == true)
                                         break;
                                 }
                                 catch (DBConcurrencyException cEx)
@@ -731,7 +731,7 @@ namespace 꼻
                     {
                         // Successful loads update both the shared counter and the caller's total,
                         // matching what RequestXml does on success.
-                        oLogEvents.꽒(oLogEvents.꼵() + 1);
+                        oLogEvents.DefinirIdFilaExecucao(oLogEvents.IdFilaExecucao() + 1);
                         totalCommits++;
                         return true;
                     }
@@ -835,7 +835,7 @@ namespace 꼻
             {
                 꽀.RespostaRestServico response = (꽀.RespostaRestServico)requestResult.꼨();
 
-                if (oLogEvents.꽀() == ExecutionGroup.API)
+                if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
                     // In the API group a response other than OK or NotFound gets exactly one
                     // retry. A second failure is not retried again.
@@ -865,13 +865,13 @@ namespace 꼻
                     }
                     else
                     {
-                        oLogEvents.꽒(oLogEvents.꼵() + 1);
+                        oLogEvents.DefinirIdFilaExecucao(oLogEvents.IdFilaExecucao() + 1);
                         totalCommits++;
                     }
                 }
                 else
                 {
-                    if (oLogEvents.꽀() == ExecutionGroup.API)
+                    if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                     {
                         // A 404 in the API group counts as an error but returns true, so the
                         // caller goes on with the next invoice instead of stopping the batch.
@@ -962,7 +962,7 @@ namespace 꼻
                         {
                             // This warning is logged for unreadable error responses only. Here the
                             // method returns false and the caller's loop stops.
-                            oImportLog.꽀(oLogEvents.꼨(), WarningType.ProxyError, false, 
+                            oImportLog.꽀(oLogEvents.TipoDestino(), WarningType.ProxyError, false, 
                                 a.gv.꽃꼧(), false); 
 
                             return false;
@@ -971,7 +971,7 @@ namespace 꼻
 
                     // For the invoice group, only a 404 marks the result as Error. Other non-OK
                     // statuses leave the result unchanged.
-                    if (oLogEvents.꽀() == ExecutionGroup.OnvioInvoice)
+                    if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                     {
                         if (response.꽀() == System.Net.HttpStatusCode.NotFound)
                         {
@@ -1167,7 +1167,7 @@ namespace 꼻
             // The configured worker count decides how many tasks start. Counts 1, 2 and 3 use >=,
             // but the fourth worker starts only on an exact 4, so any value above 4 runs three
             // workers.
-            if (oLogEvents.꾉() >= 1)
+            if (oLogEvents.TentativasGlobais() >= 1)
             {
                 var oTask1 = Task.Run(() =>
                 {
@@ -1180,7 +1180,7 @@ namespace 꼻
                 lstTask.Add(oTask1); 
             }
 
-            if (oLogEvents.꾉() >= 2)
+            if (oLogEvents.TentativasGlobais() >= 2)
             {
                 var oTask2 = Task.Run(() =>
                 {                   
@@ -1193,7 +1193,7 @@ namespace 꼻
                 lstTask.Add(oTask2);
             }
 
-            if (oLogEvents.꾉() >= 3)
+            if (oLogEvents.TentativasGlobais() >= 3)
             {
                 var oTask3 = Task.Run(() =>
                 {                     
@@ -1206,7 +1206,7 @@ namespace 꼻
                 lstTask.Add(oTask3);
             }
 
-            if (oLogEvents.꾉() == 4)
+            if (oLogEvents.TentativasGlobais() == 4)
             {
                 var oTask4 = Task.Run(() =>
                 {                    
@@ -1223,9 +1223,9 @@ namespace 꼻
             // a slot could still hold its default value.
             Task.WaitAll(lstTask.ToArray());
 
-            oParameters.GravarLog(a.gv.꽃꾆() + oLogEvents.꼻().ToString() + 
+            oParameters.GravarLog(a.gv.꽃꾆() + oLogEvents.IdGrupoExecucao().ToString() + 
             a.gv.꽃꽁(), 1, 0, SolutionCodes.None);
-            oLogEvents.꼨(oLogEvents.꾉());
+            oLogEvents.DefinirTentativas(oLogEvents.TentativasGlobais());
 
             // Only Error is taken up into the overall result. AbortRequest or
             // AbortRequestDontVerifyRetry returned by a worker is not passed to the caller.
@@ -1308,7 +1308,7 @@ namespace 꼻
 
                 oParameters.GravarLog(a.gv.꽃꽛() + vParameter.ToString(), 1, 0, SolutionCodes.None);
 
-                if (oLogEvents.꽀() == ExecutionGroup.API)
+                if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
                     oImportLog.꼨();
                 }
@@ -1345,7 +1345,7 @@ namespace 꼻
                                 ref oCastIDResult))
                                 break;
 
-                            if (oLogEvents.꾈())
+                            if (oLogEvents.Parado())
                                 break;
 
                             if (xmlHint.Trim() != a.gv.꽵())
@@ -1354,7 +1354,7 @@ namespace 꼻
                                     ref oCastIDResult))
                                     break;                                               
 
-                                if (oLogEvents.꾈())
+                                if (oLogEvents.Parado())
                                     break;
                             }
                         }
@@ -1366,11 +1366,11 @@ namespace 꼻
                                 ref oCastIDResult))
                                 break;
 
-                            if (oLogEvents.꾈())
+                            if (oLogEvents.Parado())
                                 break;
                         }
 
-                        if (oLogEvents.꽀() == ExecutionGroup.OnvioInvoice)
+                        if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                         {
                             if (((꽀.DadosAcaoServico)oParCastIDService).꾅().꼨() == TransferTables.ImportacaoBoxe)
                             {

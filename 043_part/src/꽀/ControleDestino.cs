@@ -23,8 +23,8 @@ namespace 꽀
         private DestinationType tipoDestino;
         //Controle de Ordem de preferencia - distribuição de tarefas
         private int ordemPreferencia;
-        //Controle de Leitura opcional, apenas para verificar se algum destino esta desativado chegou a iniciar os objetos e preparar variavel para iniciar preenchimento
-        private bool leituraIniciada;
+        //Pedido de parada do destino: true quando o serviço para ou a espera da fila é cancelada
+        private bool parado;
         /// <summary>
         /// Set once an integration has been sent during the current run.
         /// </summary>
@@ -60,56 +60,52 @@ namespace 꽀
         /// </summary>
         private 꽷.ThreadNameRegistry fnLogWebclient;
 
-        /// <summary>
-        /// Overloads named 꽀 are resolved only by argument type, so a new setter with a matching
-        /// parameter type would clash.
-        /// </summary>
-        public atendimento.Enums.ExecutionGroup 꽀()
+        public atendimento.Enums.ExecutionGroup GrupoExecucao()
         {
             return this.grupoExecucao;
         }
 
-        public void 꽀(atendimento.Enums.ExecutionGroup @as)
+        public void DefinirGrupoExecucao(atendimento.Enums.ExecutionGroup @as)
         {
             this.grupoExecucao = @as;
         }
 
-        public atendimento.Enums.ExecutionGroupType 꽫()
+        public atendimento.Enums.ExecutionGroupType TipoGrupoExecucao()
         {
             return this.tipoGrupoExecucao;
         }
 
-        public void 꽀(atendimento.Enums.ExecutionGroupType @as)
+        public void DefinirTipoGrupoExecucao(atendimento.Enums.ExecutionGroupType @as)
         {
             this.tipoGrupoExecucao = @as;
         }
 
-        public int 꼻()
+        public int IdGrupoExecucao()
         {
             return this.idGrupoExecucao;
         }
 
-        public void 꽀(int @as)
+        public void DefinirIdGrupoExecucao(int @as)
         {
             this.idGrupoExecucao = @as;
         }
 
-        public atendimento.Enums.DestinationType 꼨()
+        public atendimento.Enums.DestinationType TipoDestino()
         {
             return this.tipoDestino;
         }
 
-        public void 꽀(atendimento.Enums.DestinationType @as)
+        public void DefinirTipoDestino(atendimento.Enums.DestinationType @as)
         {
             this.tipoDestino = @as;
         }
 
-        public int 꽒()
+        public int OrdemPreferencia()
         {
             return this.ordemPreferencia;
         }
 
-        public void 꽫(int @as)
+        public void DefinirOrdemPreferencia(int @as)
         {
             this.ordemPreferencia = @as;
         }
@@ -117,142 +113,142 @@ namespace 꽀
         /// <summary>
         /// The caller in 꽷꼟 stops its queue loop as soon as this flag is true.
         /// </summary>
-        public bool 꾈()
+        public bool Parado()
         {
-            return this.leituraIniciada;
+            return this.parado;
         }
 
-        public void 꽀(bool @as)
+        public void DefinirParado(bool @as)
         {
-            this.leituraIniciada = @as;
+            this.parado = @as;
         }
 
-        public bool 꽷()
+        public bool IntegracaoEnviada()
         {
             return this.integracaoEnviada;
         }
 
-        public void 꽫(bool @as)
+        public void DefinirIntegracaoEnviada(bool @as)
         {
             this.integracaoEnviada = @as;
         }
 
-        public bool 꽇()
+        public bool IntegracaoComErro()
         {
             return this.integracaoComErro;
         }
 
-        public void 꼻(bool @as)
+        public void DefinirIntegracaoComErro(bool @as)
         {
             this.integracaoComErro = @as;
         }
 
-        public bool 꽋()
+        public bool IntegracaoNotificada()
         {
             return this.integracaoNotificada;
         }
 
-        public void 꼨(bool @as)
+        public void DefinirIntegracaoNotificada(bool @as)
         {
             this.integracaoNotificada = @as;
         }
 
-        public bool 꽰()
+        public bool ControleFalha()
         {
             return this.controleFalha;
         }
 
-        public void 꽒(bool @as)
+        public void DefinirControleFalha(bool @as)
         {
             this.controleFalha = @as;
         }
 
-        public string 꾅()
+        public string DescricaoControle()
         {
             return this.descricaoControle;
         }
 
-        public void 꽀(string @as)
+        public void DefinirDescricaoControle(string @as)
         {
             this.descricaoControle = @as;
         }
 
-        public CancellationTokenSource 꼲()
+        public CancellationTokenSource Cancelamento()
         {
             return this.fnFilaExecucao;
         }
 
-        public void 꽀(CancellationTokenSource @as)
+        public void DefinirCancelamento(CancellationTokenSource @as)
         {
             this.fnFilaExecucao = @as;
         }
 
-        public DateTime 꽿()
+        public DateTime DataInicio()
         {
             return this.dataInicio;
         }
 
-        public void 꽀(DateTime @as)
+        public void DefinirDataInicio(DateTime @as)
         {
             this.dataInicio = @as;
         }
 
-        public int 꾉()
+        public int TentativasGlobais()
         {
             return this.tentativasGlobais;
         }
 
-        public void 꼻(int @as)
+        public void DefinirTentativasGlobais(int @as)
         {
             this.tentativasGlobais = @as;
         }
 
-        public int 꽄()
+        public int Tentativas()
         {
             return this.tentativas;
         }
 
-        public void 꼨(int @as)
+        public void DefinirTentativas(int @as)
         {
             this.tentativas = @as;
         }
 
-        public int 꼵()
+        public int IdFilaExecucao()
         {
             return this.idFilaExecucao;
         }
 
-        public void 꽒(int @as)
+        public void DefinirIdFilaExecucao(int @as)
         {
             this.idFilaExecucao = @as;
         }
 
-        public DateTime 꾐()
+        public DateTime DataCriacaoFila()
         {
             return this.dataCriacaoFila;
         }
 
-        public void 꽫(DateTime @as)
+        public void DefinirDataCriacaoFila(DateTime @as)
         {
             this.dataCriacaoFila = @as;
         }
 
-        public bool 꽪()
+        public bool ContagemTempo()
         {
             return this.contagemTempo;
         }
 
-        public void 꾈(bool @as)
+        public void DefinirContagemTempo(bool @as)
         {
             this.contagemTempo = @as;
         }
 
-        public 꽷.ThreadNameRegistry 꼰()
+        public 꽷.ThreadNameRegistry RegistroThreads()
         {
             return this.fnLogWebclient;
         }
 
-        public void 꽀(꽷.ThreadNameRegistry @as)
+        public void DefinirRegistroThreads(꽷.ThreadNameRegistry @as)
         {
             this.fnLogWebclient = @as;
         }

@@ -188,20 +188,20 @@ namespace 꽀
                             // the query above must not change; a null or non-numeric value in the
                             // first four columns throws and aborts the whole initialization
                             // through the catch below.
-                            item.꽀((ExecutionGroup)Convert.ToInt32(dr.ItemArray[0]));
-                            item.꽀((ExecutionGroupType)Convert.ToInt32(dr.ItemArray[1]));
-                            item.꽀(Convert.ToInt32(dr.ItemArray[2]));
-                            item.꽀((DestinationType)Convert.ToInt32(dr.ItemArray[3]));
-                            item.꽀(Convert.ToString(dr.ItemArray[4]));
-                            item.꽀(false);
-                            item.꽫(true);
-                            item.꼨(ServiceEnvironment.꼨꽕);
-                            item.꽒(ServiceEnvironment.꼨꽕);
-                            item.꽀(jobsCancellation);
-                            item.꾈(EventLogServico.ContagemTempo);
+                            item.DefinirGrupoExecucao((ExecutionGroup)Convert.ToInt32(dr.ItemArray[0]));
+                            item.DefinirTipoGrupoExecucao((ExecutionGroupType)Convert.ToInt32(dr.ItemArray[1]));
+                            item.DefinirIdGrupoExecucao(Convert.ToInt32(dr.ItemArray[2]));
+                            item.DefinirTipoDestino((DestinationType)Convert.ToInt32(dr.ItemArray[3]));
+                            item.DefinirDescricaoControle(Convert.ToString(dr.ItemArray[4]));
+                            item.DefinirParado(false);
+                            item.DefinirIntegracaoEnviada(true);
+                            item.DefinirIntegracaoNotificada(ServiceEnvironment.꼨꽕);
+                            item.DefinirControleFalha(ServiceEnvironment.꼨꽕);
+                            item.DefinirCancelamento(jobsCancellation);
+                            item.DefinirContagemTempo(EventLogServico.ContagemTempo);
                             // Only a job whose destination is OnvioWebSocket is skipped, and only
                             // when the setting is false; every other row is always started.
-                            if (!(OneWorkerEnabled == false & item.꼨() == DestinationType.OnvioWebSocket))
+                            if (!(OneWorkerEnabled == false & item.TipoDestino() == DestinationType.OnvioWebSocket))
                             {
                                 // The flag is set for every started job, not only WebSocket ones,
                                 // so license control runs whenever at least one job is started.
@@ -213,7 +213,7 @@ namespace 꽀
                                 // The mapping from destination and group to a worker class lives
                                 // here and in the helpers below; a new destination that has no
                                 // case falls through to GetDefaultThread.
-                                switch (item.꼨())
+                                switch (item.TipoDestino())
                                 {
                                     case DestinationType.AtendimentoOnvio:
                                     case DestinationType.ContaAzul:
@@ -221,16 +221,16 @@ namespace 꽀
                                     case DestinationType.OnvioWebSocket:
                                     case DestinationType.IcebergWebSocket:
                                     case DestinationType.BankingPayroll:
-                                        thread = GetIntegrationThread(item.꽀(), connection);
+                                        thread = GetIntegrationThread(item.GrupoExecucao(), connection);
                                         break;
                                     case DestinationType.BankingAccountsPayable:
-                                        thread = GetIntegrationThread(item.꽀(), connection);
+                                        thread = GetIntegrationThread(item.GrupoExecucao(), connection);
                                         break;
                                     case DestinationType.AuditorAsis:
                                         thread = GetAuditorAsisThread();
                                         break;
                                     case DestinationType.OnvioViaOperations:
-                                        thread = GetOperationsThread(item.꽀());
+                                        thread = GetOperationsThread(item.GrupoExecucao());
                                         break;
                                     case DestinationType.EfdReinf:
                                         thread = GetReinfThread();
@@ -239,21 +239,21 @@ namespace 꽀
                                         thread = GetDeReThread();
                                         break;
                                     case DestinationType.ReceitaIntegra:
-                                        thread = GetReceitaIntegraThread(item.꽀());
+                                        thread = GetReceitaIntegraThread(item.GrupoExecucao());
                                         break;
                                     case DestinationType.IngestaoESocial:
-                                        thread = GetESocialIngestionThread(item.꽀());
+                                        thread = GetESocialIngestionThread(item.GrupoExecucao());
                                         break;
                                     case DestinationType.NFEventos:
                                         thread = GetNFEventosThread();
                                         break;
                                     default:
-                                        thread = GetDefaultThread(item.꽀());
+                                        thread = GetDefaultThread(item.GrupoExecucao());
                                         break;
                                 }
                                 // The environment manager must be attached before Start, because
                                 // the job object is the argument the worker thread receives.
-                                item.꽀(environmentManager);
+                                item.DefinirRegistroThreads(environmentManager);
 
                                 // If a helper returned null, as GetReceitaIntegraThread does for
                                 // any group but CredenciaisReceitaIntegra, this line throws and
@@ -263,7 +263,7 @@ namespace 꽀
                                 // The managed thread id is known as soon as the Thread object
                                 // exists, so it is stored before the thread starts; the thread
                                 // takes its name from column 4.
-                                item.꽫(obj1.ManagedThreadId);
+                                item.DefinirOrdemPreferencia(obj1.ManagedThreadId);
                                 obj1.Name = dr.ItemArray[4].ToString();
                                 obj1.Start(item);
                             }
@@ -812,7 +812,7 @@ namespace 꽀
             // not in it.
             foreach (ControleDestino job in executionJobs)
             {
-                job.꽀(true);
+                job.DefinirParado(true);
             }
 
             WaitJobs();
@@ -842,7 +842,7 @@ namespace 꽀
             // job decides what to do with the flag.
             foreach (ControleDestino job in executionJobs)
             {
-                job.꼻(true);
+                job.DefinirIntegracaoComErro(true);
             }
         }
 
@@ -853,7 +853,7 @@ namespace 꽀
         {
             foreach (ControleDestino job in executionJobs)
             {
-                job.꼻(false);
+                job.DefinirIntegracaoComErro(false);
             }
         }
 
@@ -938,7 +938,7 @@ namespace 꽀
 
             while (true)
             {
-                var jobs = executionJobs.Where(item => item.꽷()).ToArray();
+                var jobs = executionJobs.Where(item => item.IntegracaoEnviada()).ToArray();
                 if (jobs.Any())
                 {
                     if (EventLogServico.DataCenter)
@@ -948,9 +948,9 @@ namespace 꽀
                             var item = jobs[i];
                             // The job is checked again because it may have finished since the
                             // snapshot was taken a moment earlier.
-                            if (item.꽷())
+                            if (item.IntegracaoEnviada())
                             {
-                                EventLogServico.IncluirLog(a.gv.꽞() + item.꾅() + a.gv.꼧(), Thread.CurrentThread.Name, a.gv.꽝(), a.gv.꽵(), (MultiConexaoSybase)null);
+                                EventLogServico.IncluirLog(a.gv.꽞() + item.DescricaoControle() + a.gv.꼧(), Thread.CurrentThread.Name, a.gv.꽝(), a.gv.꽵(), (MultiConexaoSybase)null);
                             }
                         }
 

@@ -24,7 +24,7 @@ namespace 꽇
                     꽷.EventosPipelineFactory repository = new 꽷.EventosPipelineFactory(scope.ServiceProvider, 꽰꼸);
                     System.Action<string> logAction = this.RegistrarLog;
                     global::꼻.EventosDrainManager manager = new global::꼻.EventosDrainManager(꽰꼸, repository, logAction);
-                    manager.Executar(꽰꼛.꼲().Token);
+                    manager.Executar(꽰꼛.Cancelamento().Token);
                 }
                 stopwatch.Stop();
                 this.RegistrarLog(string.Concat(global::a.gv.꽲꽛(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽰꽄()));

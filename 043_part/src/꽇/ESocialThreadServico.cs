@@ -67,7 +67,7 @@ namespace 꽇
                         // A one-shot mode runs a single cycle. Otherwise cycles repeat until the
                         // stop flag is seen. Each cycle includes its own wait, so the flag is
                         // checked between waits.
-                        if (꽰꼛.꽰())
+                        if (꽰꼛.ControleFalha())
                         {
                             꼻();
                         }
@@ -75,7 +75,7 @@ namespace 꽇
                         {
                             while (true)
                             {
-                                if (꽰꼛.꾈())
+                                if (꽰꼛.Parado())
                                 {
                                     꽰꽁.GravarLog(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
 
@@ -112,7 +112,7 @@ namespace 꽇
 
                 // Always clears the flag, even after an exception, so the next run does not start
                 // already marked.
-                꽰꼛.꽫(false);
+                꽰꼛.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -125,16 +125,16 @@ namespace 꽇
             Int64 innerSleepTimeSec;
             Int64 dummyTimeCounter = 0;
 
-            innerSleepTimeSec = 꽰꼛.꼻() * ObterTempoEspera();
+            innerSleepTimeSec = 꽰꼛.IdGrupoExecucao() * ObterTempoEspera();
 
             꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
             while (true)
             {
                 // When both the time is up and stop is requested, the stop branch logs. Either way
                 // the loop exits, and the status returns to Started.
-                if ((dummyTimeCounter >= innerSleepTimeSec) || 꽰꼛.꾈())
+                if ((dummyTimeCounter >= innerSleepTimeSec) || 꽰꼛.Parado())
                 {
-                    if (!꽰꼛.꾈())
+                    if (!꽰꼛.Parado())
                     {
                         break;
                     }

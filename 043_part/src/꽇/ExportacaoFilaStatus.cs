@@ -15,7 +15,7 @@ namespace 꽇
         protected override atendimento.Enums.GeneralReturns ProcessarFila()
         {
             atendimento.Enums.GeneralReturns ret;
-            if (꽰꼛.꽫() == atendimento.Enums.ExecutionGroupType.receivement)
+            if (꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement)
             {
                 ret = ProcessarExportacao();
             }
@@ -206,7 +206,7 @@ namespace 꽇
                         #region Pedido de cancelamento
                         // Cancellation is checked only after the current row has been saved, so a
                         // row is never left half written.
-                        cancela = 꽰꼛.꾈() || 꽰꼛.꽇();
+                        cancela = 꽰꼛.Parado() || 꽰꼛.IntegracaoComErro();
                         if (ret == GeneralReturns.CancelProcessingWaitNextCycle || cancela)
                             break;
                         #endregion

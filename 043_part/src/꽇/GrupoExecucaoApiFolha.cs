@@ -46,13 +46,13 @@ namespace 꽇
 						verificador.꽀(꾉(), 0, true);
 						// When 꽰() is true the routine runs once; otherwise it repeats until a
 						// stop is requested.
-						if (꽰꼛.꽰())
+						if (꽰꼛.ControleFalha())
 						{
 							꼻();
 						}
 						else
 						{
-							while (!꽰꼛.꾈())
+							while (!꽰꼛.Parado())
 							{
 								꼻();
 							}
@@ -75,7 +75,7 @@ namespace 꽇
 					FecharConexao(꾉());
 				}
 				// The flag is reset on every exit path, including after an exception.
-				꽰꼛.꽫(false);
+				꽰꼛.DefinirIntegracaoEnviada(false);
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace 꽇
 			// Sleeping in one-second steps lets a stop request end the wait within about a second.
 			for (int i = 0; i < num; i++)
 			{
-				if (꽰꼛.꾈())
+				if (꽰꼛.Parado())
 				{
 					break;
 				}

@@ -35,9 +35,9 @@ namespace 꽇
             this.꽫();
             if (this.ExistemRegistrosPendentes())
             {
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽅() + 꽰꼛.꾈());
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꽅() + 꽰꼛.Parado());
                 generalReturns = this.꼲();
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꽧() + 꽰꼛.꾈());
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꽧() + 꽰꼛.Parado());
             }
             return generalReturns;
         }
@@ -85,12 +85,12 @@ namespace 꽇
                 };
                 using (DataTable dataTable = 꽰꼸.GetDataTable(oDBCManager, false))
                 {
-                    ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꼛() + 꽰꼛.꾈() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
+                    ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꼛() + 꽰꼛.Parado() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
                     foreach (DataRow dataRow in dataTable.Rows)
                     {
                         // The loop checks this flag before each row, so a stop request takes
                         // effect between rows and never in the middle of a transaction.
-                        if (꽰꼛.꾈())
+                        if (꽰꼛.Parado())
                         {
                             break;
                         }
@@ -338,7 +338,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.꾅() + a.gv.꽶꾓() + ex.Message);
+                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꾓() + ex.Message);
             }
         }
     }

@@ -19,9 +19,9 @@ namespace 꽇
         protected override GeneralReturns 꼻()
         {
             GeneralReturns resultado = this.꽪() ? this.acao.Executar(this.꽰꼸, this, this) : GeneralReturns.None;
-            if (!this.꽰꼛.꽰())
+            if (!this.꽰꼛.ControleFalha())
             {
-                this.꽰꼛.꽀(this.꽰꼛.꼲().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.intervalo)));
+                this.꽰꼛.DefinirParado(this.꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.intervalo)));
             }
             return resultado;
         }

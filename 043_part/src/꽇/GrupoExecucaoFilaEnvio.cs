@@ -18,7 +18,7 @@ namespace 꽇 {
 			GeneralReturns by;
 			
 			// Only the send execution group is supported; any other group throws.
-			if (꽰꼛.꽫() == ExecutionGroupType.send) {
+			if (꽰꼛.TipoGrupoExecucao() == ExecutionGroupType.send) {
 				by = ProcessSendQueue();
 			} else {
 				throw new NotSupportedException();
@@ -164,7 +164,7 @@ namespace 꽇 {
 						}
 
 						TransferTable.꽒꾕.DefinirCodigoAcao(0L);
-						Exit = (꽰꼛.꾈() || 꽰꼛.꽇());
+						Exit = (꽰꼛.Parado() || 꽰꼛.IntegracaoComErro());
 
 						// The loop stops on a wait-next-cycle result or when an exit is signalled.
 						// The method returns the last row's result, and an empty queue returns

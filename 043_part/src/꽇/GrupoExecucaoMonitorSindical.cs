@@ -139,7 +139,7 @@ namespace 꽇
 						this.AguardarIntervalo(intervaloPadrao);
 					}
 				}
-				while (!꽰꼛.꾈() && !this.Interrompido());
+				while (!꽰꼛.Parado() && !this.Interrompido());
 			});
 		}
 
@@ -246,7 +246,7 @@ namespace 꽇
 			꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
 			for (int i = 0; i < num; i++)
 			{
-				if (꽰꼛.꾈())
+				if (꽰꼛.Parado())
 				{
 					break;
 				}
@@ -266,7 +266,7 @@ namespace 꽇
 			{
 				// The interruption flag is checked here too, so a restart does not wait out a long
 				// interval.
-				if (꽰꼛.꾈() || this.Interrompido())
+				if (꽰꼛.Parado() || this.Interrompido())
 				{
 					break;
 				}

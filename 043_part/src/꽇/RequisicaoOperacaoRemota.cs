@@ -285,7 +285,7 @@ namespace 꽇
                     for (int limite = new Random().Next(10, 30), segundo = 0; segundo <= limite; segundo++)
                     {
                         Thread.Sleep(1000);
-                        if (this.objetoConversao.꾈() || !this.꾉())
+                        if (this.objetoConversao.Parado() || !this.꾉())
                         {
                             break;
                         }

@@ -81,7 +81,7 @@ namespace 꽇
                 {
                     // Cancellation is checked before each request, so a stop does not wait for the
                     // remaining pages.
-                    if (this.꼨꼸.꾈())
+                    if (this.꼨꼸.Parado())
                     {
                         return GeneralReturns.Error;
                     }
@@ -147,7 +147,7 @@ namespace 꽇
             foreach (LancamentoContabilItem item in itens)
             {
                 // Cancellation is checked between items, so a page can be left partly stored.
-                if (this.꼨꼸.꾈())
+                if (this.꼨꼸.Parado())
                 {
                     return false;
                 }

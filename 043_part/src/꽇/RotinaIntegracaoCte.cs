@@ -23,7 +23,7 @@ namespace 꽇
         /// </summary>
         protected override void AguardarIntervalo()
         {
-            this.Controle.꼲().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.Controle.꼻()));
+            this.Controle.Cancelamento().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.Controle.IdGrupoExecucao()));
         }
 
         protected override void AguardarCiclo()
@@ -61,7 +61,7 @@ namespace 꽇
                 {
                     this.ValidarExecucao();
 
-                    if (this.Controle.꽰())
+                    if (this.Controle.ControleFalha())
                     {
                         this.ProcessarTarefas();
                     }
@@ -69,7 +69,7 @@ namespace 꽇
                     {
                         while (true)
                         {
-                            if (this.Controle.꾈())
+                            if (this.Controle.Parado())
                             {
                                 break;
                             }
@@ -91,7 +91,7 @@ namespace 꽇
             finally
             {
                 this.Conexao.Desconectar();
-                this.Controle.꽫(false);
+                this.Controle.DefinirIntegracaoEnviada(false);
             }
         }
         #endregion

@@ -75,9 +75,9 @@ namespace 꽇
                         // when 꾈() reports true. In the second case the result is forced to
                         // ErrorEnvioBRClient, so a stop from 꾈() is never reported as Error or as
                         // a plain retry.
-                        if (this.꼨꼸.꾈() || retorno.Equals(GeneralReturns.Error))
+                        if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
                         {
-                            if (!this.꼨꼸.꾈()) break;
+                            if (!this.꼨꼸.Parado()) break;
                             retorno = GeneralReturns.ErrorEnvioBRClient;
                             break;
                         }
@@ -201,9 +201,9 @@ namespace 꽇
                             // company. When it is empty, EnviarEmpresa stores the id that comes
                             // back.
                             retorno = this.EnviarEmpresa(id, linha[a.gv.꼨꽣()].ToString());
-                            if (this.꼨꼸.꾈() || retorno.Equals(GeneralReturns.Error))
+                            if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
                             {
-                                if (!this.꼨꼸.꾈()) break;
+                                if (!this.꼨꼸.Parado()) break;
                                 retorno = GeneralReturns.ErrorEnvioBRClient;
                                 break;
                             }
@@ -287,9 +287,9 @@ namespace 꽇
                         id = linha[a.gv.꾇꽢()].ToString();
                         retorno = this.EnviarContador(linha, id);
                         // Same stop rule as for partners: a hard Error or 꾈() ends the loop.
-                        if (this.꼨꼸.꾈() || retorno.Equals(GeneralReturns.Error))
+                        if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
                         {
-                            if (!this.꼨꼸.꾈()) break;
+                            if (!this.꼨꼸.Parado()) break;
                             retorno = GeneralReturns.ErrorEnvioBRClient;
                             break;
                         }
@@ -484,9 +484,9 @@ namespace 꽇
                                 // survives a later break or exception.
                                 this.꼨꽧.UpdateDataSet(dados, gerenciador, false);
 
-                                if (this.꼨꼸.꾈() || retorno.Equals(GeneralReturns.Error)) 
+                                if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error)) 
                                 {
-                                    if (!this.꼨꼸.꾈()) break;
+                                    if (!this.꼨꼸.Parado()) break;
                                     retorno = GeneralReturns.ErrorEnvioBRClient;
                                     break;
                                 }
@@ -498,7 +498,7 @@ namespace 꽇
                     // succeeding.
                     if (this.NaoExistemEmpresasAConsultar() && this.FinalizarConsulta())
                     {
-                        base.꽇().꽀(this.꼨꼸.꼨(), true);
+                        base.꽇().꽀(this.꼨꼸.TipoDestino(), true);
                         retorno = GeneralReturns.Success;
                     }
                     if (this.꼨꼭.꼻())

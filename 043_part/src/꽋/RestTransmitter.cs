@@ -223,7 +223,7 @@ namespace 꽋
                         oRestCertification.꽿();
                         ((꽫.ClienteRestIntegracaoBase)this).꽀(true);
                         // The resend re-enters HandleResponse; a second 401 during it gets -2.
-                        if (!this._unauthorizedResent && !this.Settings.꾈() && base.꼻(oRestCertification.꼨()))
+                        if (!this._unauthorizedResent && !this.Settings.Parado() && base.꼻(oRestCertification.꼨()))
                         {
                             this._unauthorizedResent = true;
                             try

@@ -54,7 +54,7 @@ namespace 꽋
                             token.꽿();
                             ((ClienteRestIntegracaoBase)this).꽀(true);
 
-                            if (!this.꽋().꾈() && ((ClienteRestIntegracaoBase)this).꼻(token.꼨()))
+                            if (!this.꽋().Parado() && ((ClienteRestIntegracaoBase)this).꼻(token.꼨()))
                             {
                                 jo = this.Requisitar(url, corpo, metodo, false);
                                 break;

@@ -51,7 +51,7 @@ namespace 꽋
                 servico.ConexaoServico = 꽰꼸;
                 // Each run is pinned to the banking people transfer table; the execution group
                 // comes from the current group settings.
-                servico.Parametros = new ParametrosIntegracao() { GrupoExecucao = 꽰꼛.꽀(), TabelaTransferencia = TransferTables.IntegrationBankingPeople };
+                servico.Parametros = new ParametrosIntegracao() { GrupoExecucao = 꽰꼛.GrupoExecucao(), TabelaTransferencia = TransferTables.IntegrationBankingPeople };
                 servico.Executar();
             }
             this.꼨();
@@ -73,13 +73,13 @@ namespace 꽋
                     {
                         // Either a single pass, or repeated passes until 꾈 reports true; the loop
                         // has no delay of its own between cycles.
-                        if (꽰꼛.꽰())
+                        if (꽰꼛.ControleFalha())
                         {
                             this.꼻();
                         }
                         else
                         {
-                            while (!꽰꼛.꾈())
+                            while (!꽰꼛.Parado())
                             {
                                 this.꼻();
                             }
@@ -108,7 +108,7 @@ namespace 꽋
                     this.Desconectar(ConexaoIntegracao);
                 }
                 // Always cleared here, whether the run succeeded, failed or was skipped.
-                꽰꼛.꽫(false);
+                꽰꼛.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -168,7 +168,7 @@ namespace 꽋
             // Only a connection that reports a data center can run; a failed check yields false.
             if (UtilitariosSybase.IsDataCenter(ConexaoIntegracao))
             {
-                ret = global::꽀.LoginServico.꽀(꽰꼛.꼨(), ConexaoIntegracao);
+                ret = global::꽀.LoginServico.꽀(꽰꼛.TipoDestino(), ConexaoIntegracao);
             }
             return ret;
         }

@@ -50,14 +50,14 @@ namespace 꽋
         private void AjustarIntervalo(GeneralReturns resultado, RotaLancamentosContabeis rota)
         {
             // When this check is true, the interval is left untouched.
-            if (this.꽰꼛.꽰())
+            if (this.꽰꼛.ControleFalha())
             {
                 return;
             }
 
             if (!intervaloBase.HasValue)
             {
-                intervaloBase = this.꽰꼛.꼻();
+                intervaloBase = this.꽰꼛.IdGrupoExecucao();
             }
             // A zero or negative base disables the backoff.
             if (intervaloBase.Value <= 0)
@@ -80,7 +80,7 @@ namespace 꽋
 
             int intervalo = CalcularIntervalo(intervaloBase.Value, nivelBackoff, PASSO_BACKOFF, INTERVALO_MAXIMO);
             // Logs only when the interval changes or stays above the base.
-            if (intervalo != this.꽰꼛.꼻() || intervalo > intervaloBase.Value)
+            if (intervalo != this.꽰꼛.IdGrupoExecucao() || intervalo > intervaloBase.Value)
             {
                 if (nivelBackoff == 0)
                 {
@@ -93,7 +93,7 @@ namespace 꽋
             }
 
             // Always written back, so a reset to level 0 also restores the base.
-            this.꽰꼛.꽀(intervalo);
+            this.꽰꼛.DefinirIdGrupoExecucao(intervalo);
         }
 
         /// <summary>Intervalo com backoff, limitado ao máximo (ou ao intervalo base, se este for maior).</summary>

@@ -120,7 +120,7 @@ namespace 꽒
                 // Import stops entirely, without processing any entries gathered so far, on an
                 // empty page or when the payload signals a stop. A stop signal after some pages
                 // discards those pages.
-                if (!result.꽯꼷.Any() || payload.꾈())
+                if (!result.꽯꼷.Any() || payload.Parado())
                     return;
 
                 entries.AddRange(result.꽯꼷);
@@ -139,7 +139,7 @@ namespace 꽒
 
         private void ProcessDocument(꽀.ControleDestino payload, List<PayrollEntry> entries, string document)
         {
-            if (payload.꾈())
+            if (payload.Parado())
                 return;
 
             IOrderedEnumerable<PayrollEntry> documentEntries = entries

@@ -68,20 +68,20 @@ namespace 꽫
         {
             this.Controle = (ControleDestino)parametros;
             Int32 identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
-            this.Controle.꼰().TryRegister(identificador, this.Controle.꾅());
+            this.Controle.RegistroThreads().TryRegister(identificador, this.Controle.DescricaoControle());
 
             // When 꽰 is true the routine repeats Executar until 꾈 says to stop, skipping a cycle
             // whenever 꽋 is true; otherwise Executar runs exactly once.
-            if (this.Controle.꽰())
+            if (this.Controle.ControleFalha())
             {
                 while (true)
                 {
-                    if (!this.Controle.꽋())
+                    if (!this.Controle.IntegracaoNotificada())
                     {
                         this.Executar();
                     }
 
-                    if (this.Controle.꾈())
+                    if (this.Controle.Parado())
                     {
                         break;
                     }
@@ -95,7 +95,7 @@ namespace 꽫
             }
 
             // Cleared on every exit path of this method, after the loop or the single run.
-            this.Controle.꽫(false);
+            this.Controle.DefinirIntegracaoEnviada(false);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace 꽫
 
                     // Note the inverse of Iniciar: when 꽰 is true ProcessarTarefas runs once per
                     // Executar, otherwise it loops here until 꾈 returns true.
-                    if (this.Controle.꽰())
+                    if (this.Controle.ControleFalha())
                     {
                         retorno = this.ProcessarTarefas();
                     }
@@ -124,7 +124,7 @@ namespace 꽫
                     {
                         while (true)
                         {
-                            if (this.Controle.꾈())
+                            if (this.Controle.Parado())
                             {
                                 break;
                             }
@@ -149,7 +149,7 @@ namespace 꽫
             finally
             {
                 this.Conexao.Desconectar();
-                this.Controle.꽫(false);
+                this.Controle.DefinirIntegracaoEnviada(false);
             }
         }
         #endregion
@@ -163,7 +163,7 @@ namespace 꽫
             {
                 // The session identification passed last is built from the group code and the
                 // normalized control text, capped at 255 characters by ObterIdentificacao.
-                this.Conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.꽀()));
+                this.Conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.GrupoExecucao()));
 
                 this.Conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
@@ -180,7 +180,7 @@ namespace 꽫
         //Seleciona o CommandCode com base no tipo de execução
         protected void CarregarTarefas()
         {
-            this.CarregarTarefas(this.Controle.꽀());
+            this.CarregarTarefas(this.Controle.GrupoExecucao());
         }
         protected void CarregarTarefas(ExecutionGroup grupo)
         {
@@ -318,7 +318,7 @@ namespace 꽫
             tarefa.꽒꾕.DefinirConexao(tarefa.꽀());
             tarefa.꽒꾕.DefinirGrupo(tarefa.꾈());
             tarefa.꽒꾕.DefinirTabela(tarefa.꼨());
-            tarefa.꽒꾕.DefinirIdThread(this.Controle.꽒());
+            tarefa.꽒꾕.DefinirIdThread(this.Controle.OrdemPreferencia());
 
             tarefa.꽏();
 
@@ -390,7 +390,7 @@ namespace 꽫
         }
         protected void GravarLog(String mensagem)
         {
-            this.Log.DefinirGrupo(this.Controle.꽀());
+            this.Log.DefinirGrupo(this.Controle.GrupoExecucao());
             this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
         }
         #endregion
@@ -407,7 +407,7 @@ namespace 꽫
             {
                 this.VerificadorServicos.꼨꼪 = this.Conexao;
                 String mensagem;
-                resultado = this.VerificadorServicos.꽀(this.Controle.꽰(), out String detalhe);
+                resultado = this.VerificadorServicos.꽀(this.Controle.ControleFalha(), out String detalhe);
 
                 if (resultado == 1)
                 {
@@ -437,13 +437,13 @@ namespace 꽫
         protected void AguardarProcessamento()
         {
             // In repeat mode the wait is delegated to the control object instead of sleeping here.
-            if (!this.Controle.꽰())
+            if (!this.Controle.ControleFalha())
             {
                 this.AguardarIntervalo();
             }
             else
             {
-                this.Controle.꼨(this.Ativo);
+                this.Controle.DefinirIntegracaoNotificada(this.Ativo);
             }
         }
 
@@ -463,9 +463,9 @@ namespace 꽫
         //Faz validações anteriores ao 'Executar' as TASKs
         protected virtual void ValidarExecucao()
         {
-            this.StatusGrupo.꽀(this.Controle.꽀());
-            this.StatusGrupo.꽀(this.Controle.꼨());
-            this.Log.DefinirGrupo(this.Controle.꽀());
+            this.StatusGrupo.꽀(this.Controle.GrupoExecucao());
+            this.StatusGrupo.꽀(this.Controle.TipoDestino());
+            this.Log.DefinirGrupo(this.Controle.GrupoExecucao());
         }
 
         //Atribui o status de finalizado nos registro utilizados na execução, no final do processo de tarefas dos serviços
@@ -473,7 +473,7 @@ namespace 꽫
         {
             // WithError is recorded only for send-type groups; an error in any other group type
             // still ends as Stopped.
-            if ((retorno == GeneralReturns.Error) && (this.Controle.꽫() == ExecutionGroupType.send))
+            if ((retorno == GeneralReturns.Error) && (this.Controle.TipoGrupoExecucao() == ExecutionGroupType.send))
             {
 
                 this.StatusGrupo.꽀(ExecutionGroupStatus.WithError);
@@ -486,7 +486,7 @@ namespace 꽫
 
         protected String ObterIdentificacao(Int32 codigo)
         {
-            String identificacao = a.gv.꼠꾁() + codigo.ToString() + this.NormalizarTexto(this.Controle.꾅());
+            String identificacao = a.gv.꼠꾁() + codigo.ToString() + this.NormalizarTexto(this.Controle.DescricaoControle());
 
             // Capped at 255 characters to fit the session identification passed to Conectar.
             if (identificacao.Length > 255)

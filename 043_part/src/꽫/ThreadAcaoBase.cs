@@ -70,18 +70,18 @@ namespace 꽫
         public void 꽀(object argumento)
         {
             this.꽰꼛 = (global::꽀.ControleDestino)argumento;
-            if (this.꽰꼛.꽰())
+            if (this.꽰꼛.ControleFalha())
             {
                 while (true)
                 {
-                    if (!this.꽰꼛.꽋())
+                    if (!this.꽰꼛.IntegracaoNotificada())
                     {
                         this.꽀();
                         // The turn is handed back (ThreadAcaoBase.verificacaoAguardarNucleoProcessoThread):
                         // the worker waits for the next one unless its sleep was skipped.
-                        this.꽰꼛.꼨(this.꽰꼭);
+                        this.꽰꼛.DefinirIntegracaoNotificada(this.꽰꼭);
                     }
-                    if (this.꽰꼛.꾈())
+                    if (this.꽰꼛.Parado())
                     {
                         break;
                     }
@@ -92,7 +92,7 @@ namespace 꽫
             {
                 this.꽀();
             }
-            this.꽰꼛.꽫(false);
+            this.꽰꼛.DefinirIntegracaoEnviada(false);
         }
 
         /// <summary>
@@ -106,13 +106,13 @@ namespace 꽫
                 if (this.꾉())
                 {
                     this.꽫();
-                    if (this.꽰꼛.꽰())
+                    if (this.꽰꼛.ControleFalha())
                     {
                         this.꼻();
                     }
                     else
                     {
-                        while (!this.꽰꼛.꾈())
+                        while (!this.꽰꼛.Parado())
                         {
                             this.꼻();
                         }
@@ -140,7 +140,7 @@ namespace 꽫
                 catch (Exception)
                 {
                 }
-                this.꽰꼛.꽫(false);
+                this.꽰꼛.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -150,7 +150,7 @@ namespace 꽫
             try
             {
                 this.꽰꼸.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.꽀()));
+                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.GrupoExecucao()));
                 return true;
             }
             catch (Exception)
@@ -172,13 +172,13 @@ namespace 꽫
         protected virtual void 꽫()
         {
             this.꽰꽳.꼨꼿 = this.꽰꼸;
-            this.꽰꽳.꽀(this.꽰꼛.꽀());
-            this.꽰꽳.꽀(this.꽰꼛.꼨());
+            this.꽰꽳.꽀(this.꽰꼛.GrupoExecucao());
+            this.꽰꽳.꽀(this.꽰꼛.TipoDestino());
             this.꽰꽁.DefinirConexao(this.꽰꼸);
-            this.꽰꽁.DefinirGrupo(this.꽰꼛.꽀());
-            this.꽰꽁.DefinirIdThread(this.꽰꼛.꽒());
+            this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
+            this.꽰꽁.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
             this.꽰꽑.꽀(this.꽰꼸);
-            this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.꽀()));
+            this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.GrupoExecucao()));
         }
 
         /// <summary>Records the result of a pass: an error marks the group with error.</summary>
@@ -193,7 +193,7 @@ namespace 꽫
         /// <summary>Writes a message to the group's log.</summary>
         public void 꽀(string mensagem)
         {
-            this.꽰꽁.DefinirGrupo(this.꽰꼛.꽀());
+            this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
             this.꽰꽁.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
@@ -257,7 +257,7 @@ namespace 꽫
 
             global::꽀.VerificacaoVersao verificador = new global::꽀.VerificacaoVersao(this.꽰꼸);
             string versaoBanco;
-            int resultado = verificador.꽀(this.꽰꼛.꽰(), out versaoBanco);
+            int resultado = verificador.꽀(this.꽰꼛.ControleFalha(), out versaoBanco);
             if (resultado == global::꽀.VerificacaoVersao.VERSAO_COMPATIVEL)
             {
                 return true;
@@ -277,13 +277,13 @@ namespace 꽫
         /// </summary>
         protected void 꼰()
         {
-            if (!this.꽰꼛.꽰())
+            if (!this.꽰꼛.ControleFalha())
             {
                 this.꼨();
             }
             else
             {
-                this.꽰꼛.꼨(this.꽰꼭);
+                this.꽰꼛.DefinirIntegracaoNotificada(this.꽰꼭);
             }
         }
 
@@ -336,7 +336,7 @@ namespace 꽫
             item.꽀(this.꽰꼸);
             item.꽒꾕.DefinirGrupo(item.꾈());
             item.꽒꾕.DefinirTabela(item.꼨());
-            item.꽒꾕.DefinirIdThread(this.꽰꼛.꽒());
+            item.꽒꾕.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
             item.꽏();
             if (item.꼵())
             {

@@ -61,9 +61,9 @@ namespace 꽷
             tentativaAtual = tentativa;
             // Resets the wait to the default of 1 before each run, so a back-off set by an earlier
             // error does not carry over.
-            if (fnControleDestino.꼻() != 1)
+            if (fnControleDestino.IdGrupoExecucao() != 1)
             {
-                fnControleDestino.꽀(1);
+                fnControleDestino.DefinirIdGrupoExecucao(1);
             }
 
             ODBCManager oDBCManager = new ODBCManager
@@ -181,7 +181,7 @@ namespace 꽷
 
                 // Stops the PUT loop early when the check reports true. The last reply is still
                 // returned.
-                if (fnControleDestino.꾈())
+                if (fnControleDestino.Parado())
                 {
                     break;
                 }
@@ -254,15 +254,15 @@ namespace 꽷
                     // 360. For example, attempt 5 waits 180.
                     if (tentativaAtual <= 3)
                     {
-                        fnControleDestino.꽀(IntervaloErroInternoCurto);
+                        fnControleDestino.DefinirIdGrupoExecucao(IntervaloErroInternoCurto);
                     }
                     else if (tentativaAtual <= 6)
                     {
-                        fnControleDestino.꽀(IntervaloErroInternoMedio);
+                        fnControleDestino.DefinirIdGrupoExecucao(IntervaloErroInternoMedio);
                     }
                     else
                     {
-                        fnControleDestino.꽀(IntervaloErroInternoLongo);
+                        fnControleDestino.DefinirIdGrupoExecucao(IntervaloErroInternoLongo);
                     }
 
                     RegistrarErro(gv.꼣꾗(), gv.꼣꾂());
@@ -272,17 +272,17 @@ namespace 꽷
                     return GeneralReturns.AbortRequest;
                 case HttpStatusCode.ServiceUnavailable:
                     // 503 and 504 share the short wait of 10.
-                    fnControleDestino.꽀(IntervaloServicoIndisponivel);
+                    fnControleDestino.DefinirIdGrupoExecucao(IntervaloServicoIndisponivel);
                     RegistrarErro(gv.꼣꽻(), gv.꼣꾂());
                     return GeneralReturns.AbortRequest;
                 case HttpStatusCode.GatewayTimeout:
-                    fnControleDestino.꽀(IntervaloServicoIndisponivel);
+                    fnControleDestino.DefinirIdGrupoExecucao(IntervaloServicoIndisponivel);
                     RegistrarErro(gv.꼣꽥(), gv.꼣꾂());
                     return GeneralReturns.AbortRequest;
                 default:
                     if (num == 509)
                     {
-                        fnControleDestino.꽀(IntervaloLimiteBanda);
+                        fnControleDestino.DefinirIdGrupoExecucao(IntervaloLimiteBanda);
                         RegistrarLog(gv.꼣꽸());
                         return GeneralReturns.AbortRequest;
                     }

@@ -99,7 +99,7 @@ namespace 꽷
                     // Only the first row is processed. When the global flag is set, the row is
                     // ignored and the method still ends with Success.
                     if (tabela.Rows.Count > 0
-                        && !ObterVariaveisGlobais().꾈())
+                        && !ObterVariaveisGlobais().Parado())
                     {
                         string identificadorConta = string.Empty;
                         string valorTexto = string.Empty;
@@ -463,7 +463,7 @@ namespace 꽷
                         return AvaliarNovaTentativa(retorno, mensagemErro ?? string.Empty);
                     }
 
-                    if (ObterVariaveisGlobais().꾈())
+                    if (ObterVariaveisGlobais().Parado())
                     {
                         ObterLogger().GravarLog(a.gv.꼘꽨(), 1, 0, SolutionCodes.None);
                     }

@@ -48,13 +48,13 @@ namespace 꽷
                                 꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
                                 ProcessarFila();
                             }
-                            if (!꽰꼛.꽰())
+                            if (!꽰꼛.ControleFalha())
                             {
                                 꼨();
                             }
                             else
                             {
-                                꽰꼛.꼨(꽰꼭);
+                                꽰꼛.DefinirIntegracaoNotificada(꽰꼭);
                             }
                         }
                         else
@@ -185,7 +185,7 @@ namespace 꽷
         {
             long tempoEspera;
             if (!usarTempoEsperaRetorno)
-                tempoEspera = 꽰꼛.꼻() * 60;
+                tempoEspera = 꽰꼛.IdGrupoExecucao() * 60;
             else
                 tempoEspera = tempoEsperaRetorno;
 
@@ -199,20 +199,20 @@ namespace 꽷
                 return;
             }
 
-            if (꽰꼛.꾈())
+            if (꽰꼛.Parado())
                 return;
 
             // Each wait ends early when the cancellation token is signalled; the result of WaitOne
             // is stored so cancellation is seen by later checks.
-            while (!꽰꼛.꾈() && 꽰꼛.꽇())
+            while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
             {
                 TimeSpan intervalo = System.TimeSpan.FromSeconds(tempoEspera);
-                꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+                꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             }
             // One more full wait always follows the loop, unless cancellation was already seen
             // above.
             TimeSpan espera = System.TimeSpan.FromSeconds(tempoEspera);
-            꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(espera));
+            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(espera));
 
             꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
         }
@@ -380,9 +380,9 @@ namespace 꽷
 
             while (true)
             {
-                if (contador >= limite || 꽰꼛.꾈() || !꽰꼭)
+                if (contador >= limite || 꽰꼛.Parado() || !꽰꼭)
                 {
-                    if (꽰꼛.꾈() || !꽰꼛.꽇())
+                    if (꽰꼛.Parado() || !꽰꼛.IntegracaoComErro())
                         break;
                     contador = 0;
                 }

@@ -20,13 +20,13 @@ namespace 꽷
                 if (꾉())
                 {
                     this.꽫();
-                    if (꽰꼛.꽰())
+                    if (꽰꼛.ControleFalha())
                     {
                         this.꼻();
                     }
                     else
                     {
-                        while (!꽰꼛.꾈())
+                        while (!꽰꼛.Parado())
                         {
                             this.꼻();
                         }
@@ -46,7 +46,7 @@ namespace 꽷
             {
                 ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꽰꼸).Desconectar();
                 // Disconnection and resetting the flag happen on every exit path, errors included.
-                꽰꼛.꽫(false);
+                꽰꼛.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -78,15 +78,15 @@ namespace 꽷
         {
             꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
             // Skips the wait when a stop has already been requested.
-            if (꽰꼛.꾈())
+            if (꽰꼛.Parado())
             {
                 return;
             }
 
-            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.꼻());
+            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
             // Waits for the configured minutes or until the token is cancelled; the wait result is
             // stored, true meaning cancelled.
-            꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             꽰꽳.꽀(ExecutionGroupStatus.Started);
         }
 
@@ -96,7 +96,7 @@ namespace 꽷
             long segundos = 0L;
             // Polls once per second, up to the limit, ending early on a stop request or when the
             // flag turns false.
-            while (segundos < limite && !꽰꼛.꾈() && 꽰꼭)
+            while (segundos < limite && !꽰꼛.Parado() && 꽰꼭)
             {
                 segundos++;
                 Thread.Sleep(1000);

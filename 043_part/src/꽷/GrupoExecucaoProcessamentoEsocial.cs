@@ -16,13 +16,13 @@ namespace 꽷
                 if (꾉())
                 {
                     this.꽫();
-                    if (꽰꼛.꽰())
+                    if (꽰꼛.ControleFalha())
                     {
                         this.꼻();
                     }
                     else
                     {
-                        while (!꽰꼛.꾈())
+                        while (!꽰꼛.Parado())
                         {
                             this.꼻();
                         }
@@ -38,7 +38,7 @@ namespace 꽷
             finally
             {
                 ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꽰꼸).Desconectar();
-                꽰꼛.꽫(false);
+                꽰꼛.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -76,15 +76,15 @@ namespace 꽷
         protected override void 꼨()
         {
             꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
-            if (꽰꼛.꾈())
+            if (꽰꼛.Parado())
             {
                 return;
             }
 
-            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.꼻());
+            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
             // Cancellation wakes the wait at once, so a stop takes effect without waiting out the
             // full interval.
-            꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             꽰꽳.꽀(ExecutionGroupStatus.Started);
         }
 
@@ -94,7 +94,7 @@ namespace 꽷
             long segundos = 0L;
             // One-second polling bounds how long a stop request waits to be seen, to about a
             // second.
-            while (segundos < limite && !꽰꼛.꾈() && 꽰꼭)
+            while (segundos < limite && !꽰꼛.Parado() && 꽰꼭)
             {
                 segundos++;
                 Thread.Sleep(1000);

@@ -48,7 +48,7 @@ namespace 				꽷
 				bool canRun = 꽰();
 				// Company settings are refreshed only by the Global group, and only while the two
 				// RH flags are not both set, so other groups never touch them.
-				if (꽰꼛.꽀() == atendimento.Enums.ExecutionGroup.Global && (AreRhSettingsEnabled() == false))
+				if (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.Global && (AreRhSettingsEnabled() == false))
 					SynchronizeCompanySettings();
 
 				if (canRun)
@@ -66,7 +66,7 @@ namespace 				꽷
 								if (꽰꽳.꼨() == false)
 								{
 									꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started	);
-									if (꽰꼛.꽫() == atendimento.Enums.ExecutionGroupType.send)
+									if (꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.send)
 									{
 										result = 꽇();
 									}
@@ -85,17 +85,17 @@ namespace 				꽷
 							// Retries and aborts go through the blocked-group wait rather than the
 							// normal sleep unless the group is receiving and neither the Garvelia
 							// nor the migration error case applies.
-							if (!꽰꼛.꽰())
+							if (!꽰꼛.ControleFalha())
 							{
 								// For these two destinations an Error result must not be treated
 								// as a plain receive success, so they fall through to the
 								// blocked-group wait.
-								bool garveliaError = (꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia && result == atendimento.Enums.GeneralReturns.Error);
-								bool migrationError = (꽰꼛.꽀() == atendimento.Enums.ExecutionGroup.OnvioMigrationSync && result == atendimento.Enums.GeneralReturns.Error);
+								bool garveliaError = (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia && result == atendimento.Enums.GeneralReturns.Error);
+								bool migrationError = (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.OnvioMigrationSync && result == atendimento.Enums.GeneralReturns.Error);
 								
 								if (result == atendimento.Enums.GeneralReturns.Success ||
 									result == atendimento.Enums.GeneralReturns.Warning ||
-									((꽰꼛.꽫() == atendimento.Enums.ExecutionGroupType.receivement) && garveliaError == false && migrationError == false) ||
+									((꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement) && garveliaError == false && migrationError == false) ||
 									this.꽫(result) == true)
 								{
 									this.꼨();
@@ -109,7 +109,7 @@ namespace 				꽷
 							{
 								// When the flag checked above is set, the cycle's continue flag is
 								// handed back to the group instead of sleeping here.
-								꽰꼛.꼨(	꽰꼭)		;
+								꽰꼛.DefinirIntegracaoNotificada(	꽰꼭)		;
 							}
 						}
 						else
@@ -160,23 +160,23 @@ namespace 				꽷
 			((꽫.ClienteRestIntegracaoBase)꽄()).꽀(꽰꼸);
 			꽄().꽀(destinationNotifier)						;
 
-			if (꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)
+			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
 				return true;
 			}
 
-			if (꽰꼛.꼨() == atendimento.Enums.DestinationType.AuditorAsis)
+			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.AuditorAsis)
 			{
 				return true;
 			}
 
-			꽄().꽀(꽰꼛.꼨() ,false)			;
+			꽄().꽀(꽰꼛.TipoDestino() ,false)			;
 
 
 			// The same condition is tested before and after the preparation call; when it holds
 			// the attempt is logged and the method reports false so the cycle is skipped.
 			if ((	global::꽀.꼶.꽫()				) && 
-				(	꽰꼛.꼨() == atendimento.Enums.DestinationType.DorleVex	))		
+				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				global::꽀.EventLogServico
 					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.꼶.꾈(), 
@@ -187,7 +187,7 @@ namespace 				꽷
 			}
 			꽄().꼨()							;
 			if ((	global::꽀.꼶.꽫()				) && 
-				(	꽰꼛.꼨() == atendimento.Enums.DestinationType.DorleVex	))		
+				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				ok								= false						;
 			}
@@ -275,7 +275,7 @@ namespace 				꽷
 						// continues.
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().꽀(꽰꼛.꼨())			;
+							result						= 꾉().꽀(꽰꼛.TipoDestino())			;
 						}
 						else
 						{
@@ -302,7 +302,7 @@ namespace 				꽷
 							else
 							{
 								this.꽀(result, EachRow, rInvoiceEventsData, rBasicData, true);
-								bProcTmp = 꽰꼛.꾈();
+								bProcTmp = 꽰꼛.Parado();
 							}
 						}
 
@@ -330,7 +330,7 @@ namespace 				꽷
 
 			// For Garvelia an Error result is reported as Success, because those rows were put
 			// back to Pending by the status writer.
-			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)
+			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 				result = atendimento.Enums.GeneralReturns.Success;
 
 			return result;
@@ -372,7 +372,7 @@ namespace 				꽷
 			// The continue flag is set at the start of each batch; status handlers clear it to
 			// request an immediate next cycle.
 			꽰꼭 = true;
-			if (꽰꼛.꽰())
+			if (꽰꼛.ControleFalha())
 			{
 
 				loStrBld.Append(a.gv.꽹꼬());
@@ -451,7 +451,7 @@ namespace 				꽷
 						
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().꽀(꽰꼛.꼨()			);
+							result						= 꾉().꽀(꽰꼛.TipoDestino()			);
 						}
 						else
 						{
@@ -477,7 +477,7 @@ namespace 				꽷
 								// Counts rows handed to the status writer so Garvelia is notified
 								// only when at least one row was handled.
 								loopcontador++;
-								bProcTmp = 꽰꼛.꾈();
+								bProcTmp = 꽰꼛.Parado();
 							}
 						}
 
@@ -503,7 +503,7 @@ namespace 				꽷
 				}
 			}
 
-			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)
+			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 				result = atendimento.Enums.GeneralReturns.Success;
 
 			return result;
@@ -516,7 +516,7 @@ namespace 				꽷
 		/// </summary>
 		protected override void 꼨()
 		{
-			if (꽰꼛.꽀() == atendimento.Enums.ExecutionGroup.AuditorSendsInitialLoad)
+			if (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.AuditorSendsInitialLoad)
 			{
 				WaitInitialLoadInterval();
 				return;
@@ -530,19 +530,19 @@ namespace 				꽷
 				return;
 			}
 
-			if (꽰꼛.꾈())
+			if (꽰꼛.Parado())
 				return;
 
-			while (!꽰꼛.꾈() && 꽰꼛.꽇())
+			while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
     		{
-    			TimeSpan to = TimeSpan.FromMinutes(꽰꼛.꼻());
+    			TimeSpan to = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
 				// WaitOne returns true when the cancellation handle is signalled, and that result
 				// is stored as the group's stop flag.
-				꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(to));
+				꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(to));
     		}
 
-    		TimeSpan span = TimeSpan.FromMinutes(꽰꼛.꼻());
-    		꽰꼛.꽀(꽰꼛.꼲().Token.WaitHandle.WaitOne(span));
+    		TimeSpan span = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
+    		꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(span));
 	  		
 
 			꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
@@ -557,94 +557,94 @@ namespace 				꽷
 		{
 			꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
-			if (꽰꼛.꽪())
-				base.꽀(string.Format(a.gv.꽹꾀(), 꽰꼛.꾈(), 꽰꼛.꽇(), 꽰꼛.꼻()));
+			if (꽰꼛.ContagemTempo())
+				base.꽀(string.Format(a.gv.꽹꾀(), 꽰꼛.Parado(), 꽰꼛.IntegracaoComErro(), 꽰꼛.IdGrupoExecucao()));
 
 			if (!꽰꼭)
 			{
 				꽰꼭 = true;
-				if (꽰꼛.꽪())
+				if (꽰꼛.ContagemTempo())
 					base.꽀(a.gv.꽹꽺());
 				return;
 			}
 
-			if (꽰꼛.꾈())
+			if (꽰꼛.Parado())
 			{
-				if (꽰꼛.꽪())
+				if (꽰꼛.ContagemTempo())
 					base.꽀(a.gv.꽹꼞());
 				return;
 			}
 			
-			while (!꽰꼛.꾈() && 꽰꼛.꽇())
+			while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
 			{
-				if (꽰꼛.꽪())
-					base.꽀(string.Format(a.gv.꽹꼢(), 꽰꼛.꽇()));
+				if (꽰꼛.ContagemTempo())
+					base.꽀(string.Format(a.gv.꽹꼢(), 꽰꼛.IntegracaoComErro()));
 
 				// Minutes converted to seconds; example: 5 minutes gives 300 seconds, about 150
 				// two-second waits.
-				int sec = 꽰꼛.꼻() * 60;
+				int sec = 꽰꼛.IdGrupoExecucao() * 60;
 				int nunSec;
-				for (; sec > 0 && !꽰꼛.꾈() && 꽰꼛.꽇(); sec -= nunSec)
+				for (; sec > 0 && !꽰꼛.Parado() && 꽰꼛.IntegracaoComErro(); sec -= nunSec)
 				{
 					nunSec = Math.Min(2, sec);
 
 					// A timed-out wait continues the countdown only while no cancellation is
 					// requested; a signal or a cancellation sets the stop flag and leaves the
 					// loop.
-					if (!(꽰꼛.꼲().Token.WaitHandle.WaitOne(nunSec * 1000)))
+					if (!(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000)))
 					{
-						if (!(꽰꼛.꼲().Token.IsCancellationRequested))
+						if (!(꽰꼛.Cancelamento().Token.IsCancellationRequested))
 							continue;
 					}
 
-					if (꽰꼛.꽪())
+					if (꽰꼛.ContagemTempo())
 						base.꽀(a.gv.꽹꾏());
 
-					꽰꼛.꽀(true);
+					꽰꼛.DefinirParado(true);
 					break;
 				}
-				if (꽰꼛.꽪())
-					base.꽀(string.Format(a.gv.꽹꽈(), 꽰꼛.꾈(), 꽰꼛.꼲().Token.IsCancellationRequested));
+				if (꽰꼛.ContagemTempo())
+					base.꽀(string.Format(a.gv.꽹꽈(), 꽰꼛.Parado(), 꽰꼛.Cancelamento().Token.IsCancellationRequested));
 			}
 
-			if (꽰꼛.꾈())
+			if (꽰꼛.Parado())
 			{
-				if (꽰꼛.꽪())
+				if (꽰꼛.ContagemTempo())
 					base.꽀(a.gv.꽹꾓());
 				
 				꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started);
 				return;
 			}
-			if (꽰꼛.꽪())
-				base.꽀(string.Format(a.gv.꽜꽀(), 꽰꼛.꼻()));
-			int total = 꽰꼛.꼻() * 60;
+			if (꽰꼛.ContagemTempo())
+				base.꽀(string.Format(a.gv.꽜꽀(), 꽰꼛.IdGrupoExecucao()));
+			int total = 꽰꼛.IdGrupoExecucao() * 60;
 
 			int total_sleep = 0;
-			while (total > 0 && !꽰꼛.꾈())
+			while (total > 0 && !꽰꼛.Parado())
 			{
 				int nunSec = Math.Min(2, total);
 
-				bool waitResult = 꽰꼛.꼲().Token.WaitHandle.WaitOne(nunSec * 1000);
+				bool waitResult = 꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000);
 				
 				total_sleep += nunSec;
 
-				if (waitResult || 꽰꼛.꼲().Token.IsCancellationRequested)
+				if (waitResult || 꽰꼛.Cancelamento().Token.IsCancellationRequested)
 				{
-					if (꽰꼛.꽪())
+					if (꽰꼛.ContagemTempo())
 						base.꽀(string.Format(a.gv.꽜꽫(), total_sleep));
-					꽰꼛.꽀(true);
+					꽰꼛.DefinirParado(true);
 					break;
 				}
 
 				total -= nunSec;
 
 				// A progress line is logged every 30 seconds slept while time still remains.
-				if (꽰꼛.꽪() && total_sleep % 30 == 0 && total > 0)
-					base.꽀(string.Format(a.gv.꽜꼻(), total, 꽰꼛.꾈()));
+				if (꽰꼛.ContagemTempo() && total_sleep % 30 == 0 && total > 0)
+					base.꽀(string.Format(a.gv.꽜꼻(), total, 꽰꼛.Parado()));
 			}
 
-			if (꽰꼛.꽪())
-				base.꽀(string.Format(a.gv.꽜꼨(), 꽰꼛.꾈(), total_sleep));
+			if (꽰꼛.ContagemTempo())
+				base.꽀(string.Format(a.gv.꽜꼨(), 꽰꼛.Parado(), total_sleep));
 
 			꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started);
 		}
@@ -660,9 +660,9 @@ namespace 				꽷
 			tot_seg = global::꽀.DadosSessaoServico.꽒꾂		;
 			while (true)
 			{
-				if (i >= tot_seg || 꽰꼛.꾈() || !꽰꼭)
+				if (i >= tot_seg || 꽰꼛.Parado() || !꽰꼭)
 				{
-					if (꽰꼛.꾈() || 꽰꼛.꽇() == false)
+					if (꽰꼛.Parado() || 꽰꼛.IntegracaoComErro() == false)
 						break;
 					i = 0;
 				}
@@ -678,9 +678,9 @@ namespace 				꽷
 		{
 			TimeSpan span  = TimeSpan.FromMinutes(1);
   			
-			while (!꽰꼛.꾈() && IsGroupBlocked() == true)
+			while (!꽰꼛.Parado() && IsGroupBlocked() == true)
     		{
-	            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽜꽒(), 꽰꼛.꽀()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
+	            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽜꽒(), 꽰꼛.GrupoExecucao()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
 	            Thread.Sleep(span);
     		}
 		}
@@ -689,7 +689,7 @@ namespace 				꽷
 		private bool IsGroupBlocked	()
 		{
 			ODBCManager				oODBCManager1									= new ODBCManager()			;			
-			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.꽀(꽰꼛.꽀(), 꽰꼛.꼨())		    				;
+			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.꽀(꽰꼛.GrupoExecucao(), 꽰꼛.TipoDestino())		    				;
 			oODBCManager1.TableName						= a.gv.꽜꽇()				;
 			DataTable								 	dtbBlock            	        = 꽰꼸.GetDataTable(oODBCManager1,false);
 			
@@ -717,14 +717,14 @@ namespace 				꽷
 			{
 				꾉().꼨꽅.꽀			(eachBasicData		);
 				꾉().꼨꼛	= eachBasicData.꽒꾕	;
-				result					= 꾉().꽫(꽰꼛.꼨());
+				result					= 꾉().꽫(꽰꼛.TipoDestino());
 
 				if (result == atendimento.Enums.GeneralReturns.Error || result == atendimento.Enums.GeneralReturns.AbortRequest)
 				{
 					break;
 				}
 
-				if (꽰꼛.꾈())
+				if (꽰꼛.Parado())
 				{
 					break;
 				}
@@ -752,7 +752,7 @@ namespace 				꽷
 			꾉().꼨꼸			= 꽰꼛				;
 			꾑꽏.꼨꾇											= 꽰꼸				;
 
-			꾑꽏.꽀(꽰꼛.꽀()									);
+			꾑꽏.꽀(꽰꼛.GrupoExecucao()									);
 			꽄().꽀(꽰꽳);
 		}
 
@@ -764,7 +764,7 @@ namespace 				꽷
 		{
 			bool									result						= true				;
 
-			if (꽰꼛.꽰() && basicData.꼨() != atendimento.Enums.TransferTables.EmpresaFolha)
+			if (꽰꼛.ControleFalha() && basicData.꼨() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
 				꾉().꼨꽂.꽀			(꾉().꼨꽧				);
 				result							= !꾉().꼨꽂.꽀	()						;
@@ -892,7 +892,7 @@ namespace 				꽷
 				invoiceEvent.꾅().꾈() == warningGroup2)
 			{
 				꽰꽑.꼨꽒			= invoiceEvent						;
-				꽰꽑.꽀			(	꽰꼛.꼨() 					, 
+				꽰꽑.꽀			(	꽰꼛.TipoDestino() 					, 
 									atendimento.Enums.WarningType.None	,
 									true					, 
 									friendlyMsg.ToString()		, true)		;
@@ -937,7 +937,7 @@ namespace 				꽷
 			case 	atendimento.Enums					.GeneralReturns.Error						:
  				// For Garvelia an Error row goes back to Pending so it is retried rather than
  				// marked failed.
- 				if (꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)
+ 				if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
  				{
 		 			BasicRowDataBase[a.gv.꽫꽍()]											= atendimento.Enums.ActionStatus.Pending								    ;
  				}
@@ -1273,7 +1273,7 @@ namespace 				꽷
 
 		private 			void 		NotifyGarvelia()
 		{
-			if (꽰꼛.꼨() == atendimento.Enums.DestinationType.Garvelia)
+			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
 				destinationNotifier.꽫				();	
 			}
@@ -1675,7 +1675,7 @@ namespace 				꽷
 		
 		protected virtual bool 꽰()
 		{
-			return global::꽀.LoginServico.꽀(꽰꼛.꼨(), 꽰꼸);
+			return global::꽀.LoginServico.꽀(꽰꼛.TipoDestino(), 꽰꼸);
 		}
 	}
 }

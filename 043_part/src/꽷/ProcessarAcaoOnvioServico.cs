@@ -650,7 +650,7 @@ namespace 꽷
                 {
                     // For API, the stored reference value is read only when no date has been kept
                     // yet. Other groups always read it.
-                    if (this.꼨꼸.꽿() == default(System.DateTime))
+                    if (this.꼨꼸.DataInicio() == default(System.DateTime))
                     {
                         objValCarrousselFinaliser = this.꽋().꽒();
                     }
@@ -673,9 +673,9 @@ namespace 꽷
                 // value read above.
                 if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API || (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.꼨꽅.꾅().꼨() == atendimento.Enums.TransferTables.ImportacaoBoxe))
                 {
-                    if (this.꼨꼸.꽿() != default(System.DateTime))
+                    if (this.꼨꼸.DataInicio() != default(System.DateTime))
                     {
-                        strLibelleErreurConso = this.FormatDateValue(this.꼨꼸.꽿());
+                        strLibelleErreurConso = this.FormatDateValue(this.꼨꼸.DataInicio());
                     }
                 }
                 if (!string.IsNullOrEmpty(strLibelleErreurConso))
@@ -734,10 +734,10 @@ namespace 꽷
                             // pass only counts down. It returns early without running the next
                             // queue step. Notifications are recorded here because the shared call
                             // at the end is never reached on this path.
-                            if (this.꼨꼸.꽄() > 1 && this.꼨꼸.꼻() != 30)
+                            if (this.꼨꼸.Tentativas() > 1 && this.꼨꼸.IdGrupoExecucao() != 30)
                             {
-                                this.꼨꼛.GravarLog(a.gv.꾍꽣() + this.꼨꼸.꽄().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                                this.꼨꼸.꼨(this.꼨꼸.꽄() - 1);
+                                this.꼨꼛.GravarLog(a.gv.꾍꽣() + this.꼨꼸.Tentativas().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                                this.꼨꼸.DefinirTentativas(this.꼨꼸.Tentativas() - 1);
                                 this.RecordJsonNotifications(dtbStartGenerateJson, eGeneralReturn);
                                 return eGeneralReturn;
                             }
@@ -848,7 +848,7 @@ namespace 꽷
                 {
                     // Offline API picks the processor step by tier. Tiers above 1 use the paced
                     // variant.
-                    if (this.꼨꼸.꾉() > 1)
+                    if (this.꼨꼸.TentativasGlobais() > 1)
                     {
                         eGeneralReturn = nextCarrousselProcessor.MultiThreadRun();
                     }
@@ -937,11 +937,11 @@ namespace 꽷
             // recount runs today.
             if (!this.IsConnectionAvailable())
             {
-                this.꼨꼸.꼻(1);
-                this.꼨꼸.꽫(System.DateTime.Today);
+                this.꼨꼸.DefinirTentativasGlobais(1);
+                this.꼨꼸.DefinirDataCriacaoFila(System.DateTime.Today);
                 return true;
             }
-            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.꾐() != System.DateTime.Today)
+            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.DataCriacaoFila() != System.DateTime.Today)
             {
                 strSbCommand.Length = 0;
                 strSbCommand.Append(a.gv.꽣꼤());
@@ -957,7 +957,7 @@ namespace 꽷
                         // The day is stamped before the count is read. A failed query or
                         // conversion is therefore not retried until the next day, and the previous
                         // tier stays in effect.
-                        this.꼨꼸.꽫(System.DateTime.Today);
+                        this.꼨꼸.DefinirDataCriacaoFila(System.DateTime.Today);
                         // Convert.ToInt32 throws on DBNull or on an empty table (Rows[0]). Either
                         // case lands in the catch and returns false.
                         long numeroAtual = System.Convert.ToInt32(datDSIQuantidade.Tables[a.gv.꽣꾌()].Rows[0][a.gv.꽣꾌()]);
@@ -966,36 +966,36 @@ namespace 꽷
                         // negative count falls through to 1. Example: 350000 pending gives tier 2.
                         if (numeroAtual >= 0L && numeroAtual <= 200000L)
                         {
-                            this.꼨꼸.꼻(1);
+                            this.꼨꼸.DefinirTentativasGlobais(1);
                         }
                         else
                         {
                             long iQuantidadeRegistro = numeroAtual;
                             if (iQuantidadeRegistro >= 200001L && iQuantidadeRegistro <= 400000L)
                             {
-                                this.꼨꼸.꼻(2);
+                                this.꼨꼸.DefinirTentativasGlobais(2);
                             }
                             else
                             {
                                 long iQuantidadeRegistro2 = numeroAtual;
                                 if (iQuantidadeRegistro2 >= 400001L && iQuantidadeRegistro2 <= 700000L)
                                 {
-                                    this.꼨꼸.꼻(3);
+                                    this.꼨꼸.DefinirTentativasGlobais(3);
                                 }
                                 else if (numeroAtual > 700000L)
                                 {
-                                    this.꼨꼸.꼻(4);
+                                    this.꼨꼸.DefinirTentativasGlobais(4);
                                 }
                                 else
                                 {
-                                    this.꼨꼸.꼻(1);
+                                    this.꼨꼸.DefinirTentativasGlobais(1);
                                 }
                             }
                         }
                         // The countdown is reloaded from the new tier and the second counter is
                         // reset to zero. Each day therefore starts a fresh cycle.
-                        this.꼨꼸.꼨(this.꼨꼸.꾉());
-                        this.꼨꼸.꽒(0);
+                        this.꼨꼸.DefinirTentativas(this.꼨꼸.TentativasGlobais());
+                        this.꼨꼸.DefinirIdFilaExecucao(0);
                     }
                     catch (System.Exception exception)
                     {
@@ -1015,17 +1015,17 @@ namespace 꽷
             // Tiers here are only ever raised, never lowered, and the thresholds are lower than in
             // the daily recount. Example: 250000 pending with tier 2 moves to 3. The same count
             // with tier 3 changes nothing.
-            long numeroAtual = this.꼨꼸.꼵();
+            long numeroAtual = this.꼨꼸.IdFilaExecucao();
             bool boolUpdate = false;
             // Tier 4 is the ceiling, so nothing is checked once it is reached.
-            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.꾉() < 4)
+            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.TentativasGlobais() < 4)
             {
                 long iQuantidadeRegistro = numeroAtual;
                 if (iQuantidadeRegistro >= 100001L && iQuantidadeRegistro <= 200000L)
                 {
-                    if (this.꼨꼸.꾉() < 2)
+                    if (this.꼨꼸.TentativasGlobais() < 2)
                     {
-                        this.꼨꼸.꼻(2);
+                        this.꼨꼸.DefinirTentativasGlobais(2);
                         boolUpdate = true;
                     }
                 }
@@ -1034,23 +1034,23 @@ namespace 꽷
                     long iQuantidadeRegistro2 = iQuantidadeRegistro;
                     if (iQuantidadeRegistro2 >= 200001L && iQuantidadeRegistro2 <= 350000L)
                     {
-                        if (this.꼨꼸.꾉() < 3)
+                        if (this.꼨꼸.TentativasGlobais() < 3)
                         {
-                            this.꼨꼸.꼻(3);
+                            this.꼨꼸.DefinirTentativasGlobais(3);
                             boolUpdate = true;
                         }
                     }
                     else if (iQuantidadeRegistro > 350000L)
                     {
-                        if (this.꼨꼸.꾉() < 4)
+                        if (this.꼨꼸.TentativasGlobais() < 4)
                         {
-                            this.꼨꼸.꼻(4);
+                            this.꼨꼸.DefinirTentativasGlobais(4);
                             boolUpdate = true;
                         }
                     }
-                    else if (this.꼨꼸.꾉() == 0)
+                    else if (this.꼨꼸.TentativasGlobais() == 0)
                     {
-                        this.꼨꼸.꼻(1);
+                        this.꼨꼸.DefinirTentativasGlobais(1);
                         boolUpdate = true;
                     }
                 }
@@ -1058,7 +1058,7 @@ namespace 꽷
                 // cycle is not restarted on every pass.
                 if (boolUpdate)
                 {
-                    this.꼨꼸.꼨(this.꼨꼸.꾉());
+                    this.꼨꼸.DefinirTentativas(this.꼨꼸.TentativasGlobais());
                 }
             }
         }
@@ -1163,7 +1163,7 @@ namespace 꽷
                 string strTimestampDernierEnvoi = a.gv.꾍꾂() + result.Trim() + a.gv.꾍꽆();
                 // The stored last-send date is updated only after the timestamp text has been
                 // built and parsed.
-                this.꼨꼸.꽀(System.Convert.ToDateTime(result));
+                this.꼨꼸.DefinirDataInicio(System.Convert.ToDateTime(result));
                 return strTimestampDernierEnvoi;
             }
             catch (System.Exception ex)

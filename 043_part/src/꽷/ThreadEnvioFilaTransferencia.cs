@@ -41,13 +41,13 @@ namespace 꽷
         protected override void 꼨()
         {
             this.꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
-            if (this.꽰꼛.꾈())
+            if (this.꽰꼛.Parado())
             {
                 return;
             }
-            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.꽰꼛.꼻());
+            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.꽰꼛.IdGrupoExecucao());
             this.꾑꼦 = false;
-            this.꽰꼛.꽀(this.꽰꼛.꼲().Token.WaitHandle.WaitOne(intervalo));
+            this.꽰꼛.DefinirParado(this.꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             this.꽰꽳.꽀(ExecutionGroupStatus.Started);
         }
 
@@ -55,7 +55,7 @@ namespace 꽷
         {
             long limite = global::꽀.DadosSessaoServico.꽒꾂;
             long segundos = 0L;
-            while (segundos < limite && !this.꽰꼛.꾈() && this.꽰꼭)
+            while (segundos < limite && !this.꽰꼛.Parado() && this.꽰꼭)
             {
                 segundos++;
                 Thread.Sleep(1000);

@@ -169,7 +169,7 @@ namespace 꽷
 
                         // This stop check runs after each row, so at most one more row is
                         // processed after a stop is requested.
-                        if (fnControleDestino.꾈())
+                        if (fnControleDestino.Parado())
                         {
                             break;
                         }
@@ -410,9 +410,9 @@ namespace 꽷
                         // A successful response puts the timeout back to DefaultTimeout (30). This
                         // undoes any longer delay that an earlier 500 or 509 set, and it only
                         // writes the value when it differs.
-                        if (fnControleDestino.꼻() != DefaultTimeout)
+                        if (fnControleDestino.IdGrupoExecucao() != DefaultTimeout)
                         {
-                            fnControleDestino.꽀(DefaultTimeout);
+                            fnControleDestino.DefinirIdGrupoExecucao(DefaultTimeout);
                         }
 
                         break;
@@ -502,15 +502,15 @@ namespace 꽷
                         // so it waits 180.
                         if (this.attemptCount <= FirstAttemptLimit)
                         {
-                            fnControleDestino.꽀(FirstRetryTimeout);
+                            fnControleDestino.DefinirIdGrupoExecucao(FirstRetryTimeout);
                         }
                         else if (this.attemptCount <= SecondAttemptLimit)
                         {
-                            fnControleDestino.꽀(SecondRetryTimeout);
+                            fnControleDestino.DefinirIdGrupoExecucao(SecondRetryTimeout);
                         }
                         else
                         {
-                            fnControleDestino.꽀(LastRetryTimeout);
+                            fnControleDestino.DefinirIdGrupoExecucao(LastRetryTimeout);
                         }
 
                         log.Append(a.gv.꼮꼨());
@@ -552,7 +552,7 @@ namespace 꽷
                         // TooManyRequestsTimeout (180) and aborts.
                         if (statusCode == TooManyRequestsStatusCode)
                         {
-                            fnControleDestino.꽀(TooManyRequestsTimeout);
+                            fnControleDestino.DefinirIdGrupoExecucao(TooManyRequestsTimeout);
                             //estrutura mensagem
                             log.Append(a.gv.꼣꽸());
                             result = GeneralReturns.AbortRequest;

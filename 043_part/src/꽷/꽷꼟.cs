@@ -56,7 +56,7 @@ namespace 꽷
                         comando = GetRequesterResult(oportunidade);
                         // The loop stops early once the read flag on the shared destination
                         // control is set.
-                        if (fnControleDestino.꾈())
+                        if (fnControleDestino.Parado())
                         {
                             break;
                         }

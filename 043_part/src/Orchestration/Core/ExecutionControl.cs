@@ -18,12 +18,12 @@ namespace OrchestrationCore
 
         public bool IsStopped()
         {
-            return this.job.꾈();
+            return this.job.Parado();
         }
 
         public CancellationTokenSource GetCancellationSource()
         {
-            return this.job.꼲();
+            return this.job.Cancelamento();
         }
     }
 }

@@ -22,17 +22,17 @@ namespace Transfer
 
         public DestinationType Destination()
         {
-            return this.job.꼨();
+            return this.job.TipoDestino();
         }
 
         public bool SingleRecord()
         {
-            return this.job.꾈();
+            return this.job.Parado();
         }
 
         public bool WaitRequested()
         {
-            return this.job.꽇();
+            return this.job.IntegracaoComErro();
         }
 
         public void ResetCounter(long value)

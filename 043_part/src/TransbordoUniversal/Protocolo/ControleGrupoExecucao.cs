@@ -8,7 +8,7 @@ namespace TransbordoUniversal
     {
         public bool hasFinalizeGroup()
         {
-            return this.꾈();
+            return this.Parado();
         }
     }
 }

@@ -30,7 +30,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
                 oTransmissorDeREBase.FncSetJobFila(oJobFila);
             }
             // Jobs from the workflow are not run here and are requeued as RetryRequest.
-            if (!oJobFila.꾈())
+            if (!oJobFila.Parado())
             {
                 // Other transfer tables leave the result as Error.
                 switch (꼨꽅.꾅().꼨())

@@ -221,7 +221,7 @@ namespace atendimento.Transmissao.Reinf.Retorno
                 {
                     // Checked before each child. Once it is true the walk ends at once, and events
                     // already recorded stay recorded.
-                    if (this.GetControle().꾈() == false)
+                    if (this.GetControle().Parado() == false)
                     {
                         if (filho.Name == Constantes.꼹꽤() || filho.Name == Constantes.꼹꾂() || filho.Name == Constantes.꼹꽖() || filho.Name == Constantes.꼹꾔())
                         {
