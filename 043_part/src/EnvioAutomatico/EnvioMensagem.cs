@@ -186,9 +186,9 @@ namespace EnvioAutomatico
                 try
                 {
                     꽀.RequisicaoRestServico requisicao = new 꽀.RequisicaoRestServico(Idiomas.EnderecoGatewaySms(), 꽀.RequisicaoRestServico.EMethod.POST);
-                    requisicao.꽫(Idiomas.TipoConteudoSms());
-                    requisicao.꼻(string.Format(Idiomas.CorpoSms(), telefone.Trim(), texto));
-                    HttpStatusCode status = requisicao.꽋(string.Empty).꽀();
+                    requisicao.SetContentType(Idiomas.TipoConteudoSms());
+                    requisicao.SetPostData(string.Format(Idiomas.CorpoSms(), telefone.Trim(), texto));
+                    HttpStatusCode status = requisicao.Enviar(string.Empty).GetStatusCode();
                     enviado |= (int)status >= 200 && (int)status < 300;
                     this.registro.Registrar(Idiomas.SmsEnviado() + mensagem.Id().ToString() + Idiomas.Separador() + ((int)status).ToString(), false);
                 }

@@ -110,8 +110,8 @@ namespace 꼨 {
                 url = secondaryUrl;
             }
             var response = (꽀.RespostaRestServico)this.SendRequest(url, token).꼨();
-            if (response.꽀() == HttpStatusCode.OK) {
-                if (this.ImportBenefitXml(response.꽫(), connection)) {
+            if (response.GetStatusCode() == HttpStatusCode.OK) {
+                if (this.ImportBenefitXml(response.GetConteudo(), connection)) {
                     return true;
                 }
             }
@@ -239,9 +239,9 @@ namespace 꼨 {
             }
             var request = client.꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, authorization);
     
-            request.꽫(a.gv.꼴꼾());
-            request.꾈(global::꽫.꽫꽈.꽀());
-            response = request.꽋(a.gv.꽵());
+            request.SetContentType(a.gv.꼴꼾());
+            request.SetUserAgent(global::꽫.꽫꽈.꽀());
+            response = request.Enviar(a.gv.꽵());
             result.꽀(response);
             return result;
         }

@@ -117,9 +117,9 @@ namespace 꼨
                     return null;
                 }
                 꽀.RespostaRestServico response = api.꽀(global::꽫.GarveLiaApi.UrlGarveLia, RequisicaoRestServico.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).꼨() as 꽀.RespostaRestServico;
-                if (response != null && response.꽀() == HttpStatusCode.OK)
+                if (response != null && response.GetStatusCode() == HttpStatusCode.OK)
                 {
-                    return response.꽫();
+                    return response.GetConteudo();
                 }
             }
             catch (Exception ex)

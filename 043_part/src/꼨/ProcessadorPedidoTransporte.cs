@@ -186,7 +186,7 @@ namespace 꼨
 
             // Order recording is attempted only on HTTP 200; short-circuit evaluation keeps it
             // from running otherwise.
-            if (consultaCPF.꽀() == HttpStatusCode.OK && CadastraPedidoTransporte(consultaCPF.꽫(), idQRCode, bdSybase))
+            if (consultaCPF.GetStatusCode() == HttpStatusCode.OK && CadastraPedidoTransporte(consultaCPF.GetConteudo(), idQRCode, bdSybase))
             {
                 return true;
             }
@@ -212,10 +212,10 @@ namespace 꼨
                                    global::꽀.RequisicaoRestServico.EMethod.GET,
                                    corpo);
 
-            responseApi.꽫(a.gv.꼴꼾());
-            responseApi.꾈(global::꽫.꽫꽈.꽀());
+            responseApi.SetContentType(a.gv.꼴꼾());
+            responseApi.SetUserAgent(global::꽫.꽫꽈.꽀());
 
-            global::꽀.RespostaRestServico respostaApi = responseApi.꽋(a.gv.꽵());
+            global::꽀.RespostaRestServico respostaApi = responseApi.Enviar(a.gv.꽵());
             _response.꽀(respostaApi);
             return _response;
         }

@@ -142,13 +142,13 @@ namespace 꼨
             configuracao
             );
 
-            requisicao.꽫(a.gv.꽋꽽());
+            requisicao.SetContentType(a.gv.꽋꽽());
 
-            var resposta = requisicao.꽋(a.gv.꽵());
+            var resposta = requisicao.Enviar(a.gv.꽵());
 
             // Only 200 OK counts as success; any other status, including other 2xx codes, yields
             // false.
-            if (resposta.꽀() == HttpStatusCode.OK)
+            if (resposta.GetStatusCode() == HttpStatusCode.OK)
                 resultado = true;
             else
                 resultado = false;

@@ -322,9 +322,9 @@ namespace 꼨
         {
             var callbackAuthorization = new 꽫.ChaveAutorizacao(this.꽀());
             var request = requestFactory.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, url, global::꽀.RequisicaoRestServico.EMethod.GET, callbackAuthorization);
-            request.꽫(a.gv.꽋꽽());
-            request.꾈(꽫.꽫꽈.꽀());
-            var executeAsync = request.꽋(a.gv.꽵());
+            request.SetContentType(a.gv.꽋꽽());
+            request.SetUserAgent(꽫.꽫꽈.꽀());
+            var executeAsync = request.Enviar(a.gv.꽵());
             var response = new global::꽀.ResultadoOperacao();
             response.꽀(executeAsync);
             return response;
@@ -630,9 +630,9 @@ namespace 꼨
             // The call is synchronous. Any status other than OK, or a result that does not match
             // the expected value, ends with false.
             var response = (global::꽀.RespostaRestServico)client.꽀(url).꼨();
-            if (response.꽀() == HttpStatusCode.OK)
+            if (response.GetStatusCode() == HttpStatusCode.OK)
             {
-                var company = JsonConvert.DeserializeObject<꼨꼮>(response.꽫());
+                var company = JsonConvert.DeserializeObject<꼨꼮>(response.GetConteudo());
                 if (company.꾗꽑 == a.gv.꼱꽙())
                 {
                     participant.꽒(0x1L);

@@ -32,17 +32,17 @@ namespace 꼻
         public global::꽀.ResultadoOperacao 꼨()
         {
             global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(Texto(0), Texto(1), global::꽀.RequisicaoRestServico.EMethod.POST);
-            pedido.꽫(a.gv.꽋꽽());
-            pedido.꼻(Texto(2));
-            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
-            bool autenticado = resposta.꽀() == System.Net.HttpStatusCode.OK;
+            pedido.SetContentType(a.gv.꽋꽽());
+            pedido.SetPostData(Texto(2));
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
+            bool autenticado = resposta.GetStatusCode() == System.Net.HttpStatusCode.OK;
             if (autenticado)
             {
-                this.token = new 꽫.ChaveAutorizacao(resposta.꽫());
+                this.token = new 꽫.ChaveAutorizacao(resposta.GetConteudo());
             }
 
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(autenticado);
-            retorno.꽀((long)resposta.꽀());
+            retorno.꽀((long)resposta.GetStatusCode());
             return retorno;
         }
 
@@ -74,13 +74,13 @@ namespace 꼻
             File.WriteAllText(Path.Combine(this.caminhoLog, caminho.Replace('/', '_') + DateTime.Now.ToString("yyyyMMddHHmmss") + ".json"), corpo);
 
             global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(Texto(0), caminho, global::꽀.RequisicaoRestServico.EMethod.POST);
-            pedido.꽫(a.gv.꽋꽽());
-            pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.token));
-            pedido.꼻(corpo);
-            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
-            if (resposta.꽀() != System.Net.HttpStatusCode.OK)
+            pedido.SetContentType(a.gv.꽋꽽());
+            pedido.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.token));
+            pedido.SetPostData(corpo);
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
+            if (resposta.GetStatusCode() != System.Net.HttpStatusCode.OK)
             {
-                this.log.GravarLog(Texto(9) + caminho + " - " + resposta.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.log.GravarLog(Texto(9) + caminho + " - " + resposta.GetConteudo(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
             }
         }
 

@@ -839,8 +839,8 @@ namespace 꼻
                 {
                     // In the API group a response other than OK or NotFound gets exactly one
                     // retry. A second failure is not retried again.
-                    if (response.꽀() != System.Net.HttpStatusCode.OK &&
-                        response.꽀() != System.Net.HttpStatusCode.NotFound)
+                    if (response.GetStatusCode() != System.Net.HttpStatusCode.OK &&
+                        response.GetStatusCode() != System.Net.HttpStatusCode.NotFound)
                     {
                         requestResult = CallROrchestrator.꽀(
                     xmlContent,
@@ -857,9 +857,9 @@ namespace 꼻
                     }
                 }
 
-                if (response.꽀() == HttpStatusCode.OK)
+                if (response.GetStatusCode() == HttpStatusCode.OK)
                 {
-                    if (!SaveXml(notaCodigo, response.꽫(), isHint))
+                    if (!SaveXml(notaCodigo, response.GetConteudo(), isHint))
                     {
                         result = GeneralReturns.Error;
                     }
@@ -875,7 +875,7 @@ namespace 꼻
                     {
                         // A 404 in the API group counts as an error but returns true, so the
                         // caller goes on with the next invoice instead of stopping the batch.
-                        if (response.꽀() == System.Net.HttpStatusCode.NotFound)
+                        if (response.GetStatusCode() == System.Net.HttpStatusCode.NotFound)
                         {
                             result = GeneralReturns.Error;
                             return true;
@@ -884,7 +884,7 @@ namespace 꼻
                         bool bXmlErrorMessageRead = false;
                         bool bXmlSuccessMessageRead = false;
 
-                        string xmlResponseContent = response.꽫();
+                        string xmlResponseContent = response.GetConteudo();
                         if (!string.IsNullOrEmpty(xmlResponseContent))
                         {
                             try
@@ -973,7 +973,7 @@ namespace 꼻
                     // statuses leave the result unchanged.
                     if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                     {
-                        if (response.꽀() == System.Net.HttpStatusCode.NotFound)
+                        if (response.GetStatusCode() == System.Net.HttpStatusCode.NotFound)
                         {
                             result = GeneralReturns.Error;
                         }

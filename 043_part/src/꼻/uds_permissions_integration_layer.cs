@@ -409,64 +409,64 @@ namespace 꼻
             {
                 // DateTime.Parse uses the current culture, so the accepted timestamp format
                 // depends on the machine's regional settings.
-                꽀(DateTime.Parse(global::꽀.RequisicaoRestServico.꽫(json, a.gv.꽃꼞())));
-                꽒(new Guid(global::꽀.RequisicaoRestServico.꽫(json, a.gv.꽃꼢())));
+                꽀(DateTime.Parse(global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, a.gv.꽃꼞())));
+                꽒(new Guid(global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, a.gv.꽃꼢())));
                 // new Guid throws on a value that is not a GUID. That exception ends the whole
                 // read and makes the method return false.
-                꽀(new Guid(global::꽀.RequisicaoRestServico.꽀(json, Propriedades.companyId.ToString())));
-                꼨(new Guid(global::꽀.RequisicaoRestServico.꽀(json, a.gv.꽃꾏())));
-                꽫(global::꽀.RequisicaoRestServico.꽫(json, a.gv.꽃꽈()));
-                SetUserId(new Guid(global::꽀.RequisicaoRestServico.꽀(json, Propriedades.userId.ToString())));
-                SetUdsSessionId(new Guid(global::꽀.RequisicaoRestServico.꽀(json, Propriedades.udsSessionId.ToString())));
-                string permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brCustos);
+                꽀(new Guid(global::꽀.RequisicaoRestServico.ValorJson(json, Propriedades.companyId.ToString())));
+                꼨(new Guid(global::꽀.RequisicaoRestServico.ValorJson(json, a.gv.꽃꾏())));
+                꽫(global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, a.gv.꽃꽈()));
+                SetUserId(new Guid(global::꽀.RequisicaoRestServico.ValorJson(json, Propriedades.userId.ToString())));
+                SetUdsSessionId(new Guid(global::꽀.RequisicaoRestServico.ValorJson(json, Propriedades.udsSessionId.ToString())));
+                string permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brCustos);
                 // Granted is matched case-insensitively. Any other value, including "Denied",
                 // clears the flag.
                 SetCustosGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 // The employee portal grant is read under its own brEmployeePortal key, not under
                 // applications like the other application grants.
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.brEmployeePortal + a.gv.꽷꾅() + Propriedades.brEmployeePortal);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.brEmployeePortal + a.gv.꽷꾅() + Propriedades.brEmployeePortal);
                 // Stores the whole permissions map text, separate from the per-feature flags read
                 // around it.
-                꽀(global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath()));
+                꽀(global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath()));
                 SetEmployeePortalGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brProcess);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brProcess);
                 SetProcessGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brChat);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brChat);
                 SetChatGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brIceberg);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brIceberg);
                 SetIcebergGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brEmprestimoConsignado);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brEmprestimoConsignado);
                 SetEmprestimoConsignadoGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brAtendimento);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brAtendimento);
                 SetAtendimentoGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brCertificados);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.applications + a.gv.꽷꾅() + Propriedades.brCertificados);
                 SetCertificadosGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 // Certificate import is read under the brCertificados key, not under applications.
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.brCertificados + a.gv.꽷꾅() + Propriedades.importCertificates);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.brCertificados + a.gv.꽷꾅() + Propriedades.importCertificates);
                 SetImportCertificatesGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.enablePublishingPublicLink);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.enablePublishingPublicLink);
                 SetPublicLinkGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.newEmployeePortal);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.newEmployeePortal);
                 SetNewEmployeePortalGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.BlockScreenEmployeePortal);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.BlockScreenEmployeePortal);
                 SetBlockScreenGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
                 // The infrastructure access controls are expected as a JSON array of strings. The
                 // three control flags are true when the array contains the matching name, compared
                 // case-insensitively.
-                string souGestor = global::꽀.RequisicaoRestServico.꽫(json, InfrastructureAccessControlsPath());
+                string souGestor = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, InfrastructureAccessControlsPath());
                 List<string> listaSessoes = JsonConvert.DeserializeObject<List<string>>(souGestor);
                 this.SetPublicLinkControlEnabled(listaSessoes.Any(x => x.Equals(Propriedades.BR_EnablePublishingPublicLink.ToString(), StringComparison.InvariantCultureIgnoreCase)));
                 SetNewEmployeePortalControlEnabled(listaSessoes.Any(x => x.Equals(Propriedades.BR_NewEmployeePortal.ToString(), StringComparison.InvariantCultureIgnoreCase)));
                 SetBlockScreenControlEnabled(listaSessoes.Any(x => x.Equals(Propriedades.BR_BlockScreenEmployeePortal.ToString(), StringComparison.InvariantCultureIgnoreCase)));
                 
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.enableAddClientsMigration);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.enableAddClientsMigration);
                 SetAddClientsMigrationGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
-                permission = global::꽀.RequisicaoRestServico.꽫(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.contabil_Onvio_Integration);
+                permission = global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(json, PermissionsMapPath() + a.gv.꽷꾅() + Propriedades.onvioBR + a.gv.꽷꾅() + Propriedades.contabil_Onvio_Integration);
                 SetContabilIntegrationGranted(permission.Equals(Valores.Granted.ToString(), StringComparison.InvariantCultureIgnoreCase));
                 
                 result = true;
@@ -686,7 +686,7 @@ namespace 꼻
         {
             try
             {
-                return global::꽀.RequisicaoRestServico.꽫(this.꽍(), key) ?? string.Empty;
+                return global::꽀.RequisicaoRestServico.ValorJsonPorCaminho(this.꽍(), key) ?? string.Empty;
             }
             catch (Exception ex)
             {

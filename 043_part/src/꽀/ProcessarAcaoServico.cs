@@ -152,9 +152,9 @@ namespace 꽀
             try
             {
                 RequisicaoRestServico requisicao = new RequisicaoRestServico(DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
-                requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
-                resposta = requisicao.꽋(string.Empty).꽫();
+                requisicao.SetContentType(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
+                requisicao.SetPostData("ps_sessao=" + DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                resposta = requisicao.Enviar(string.Empty).GetConteudo();
             }
             catch (Exception ex)
             {

@@ -21,85 +21,85 @@ namespace 꽀
         }
 
         /// <summary>The address the request goes to.</summary>
-        public string 꽀()
+        public string GetEndPoint()
         {
             return this.EndPoint;
         }
 
-        public void 꽀(EMethod metodo)
+        public void SetMethod(EMethod metodo)
         {
             this.Method = metodo;
         }
 
         /// <summary>Adds a header.</summary>
-        public void 꼻(string nome, string valor)
+        public void AdicionarCabecalho(string nome, string valor)
         {
             this.addHeader(nome, valor);
         }
 
         /// <summary>The body sent with POST and PUT.</summary>
-        public void 꼻(string corpo)
+        public void SetPostData(string corpo)
         {
             this.PostData = corpo;
         }
 
         /// <summary>The encoding of the body (a name such as utf-8).</summary>
-        public void 꼨(string codificacao)
+        public void SetEncodingPost(string codificacao)
         {
             this.EncodingPost = codificacao;
         }
 
-        public string 꼨()
+        public string GetEncodingPost()
         {
             return this.EncodingPost;
         }
 
-        public void 꽫(string tipoConteudo)
+        public void SetContentType(string tipoConteudo)
         {
             this.ContentType = tipoConteudo;
         }
 
-        public void 꽒(string aceita)
+        public void SetAccept(string aceita)
         {
             this.Accept = aceita;
         }
 
-        public void 꾈(string agente)
+        public void SetUserAgent(string agente)
         {
             this.UserAgent = agente;
         }
 
         /// <summary>The separator put between the address and its parameters ("?" or "/").</summary>
-        public void 꽷(string separador)
+        public void SetSeparadorParametros(string separador)
         {
             this.SeparadorParametros = separador;
         }
 
-        public WebHeaderCollection 꾈()
+        public WebHeaderCollection GetHeaders()
         {
             return this.Headers;
         }
 
         /// <summary>Sends the request, with the parameters appended to the address.</summary>
-        public RespostaRestServico 꽋(string parametros)
+        public RespostaRestServico Enviar(string parametros)
         {
             return new RespostaRestServico(this.ExecutaRequisicao(parametros));
         }
 
         /// <summary>Uploads a file, with its content header, parameters, field headers and method.</summary>
-        public RespostaRestServico 꽀(string arquivo, string cabecalhoConteudo, string parametros, string cabecalhosCampos, string metodo)
+        public RespostaRestServico EnviarArquivo(string arquivo, string cabecalhoConteudo, string parametros, string cabecalhosCampos, string metodo)
         {
             return new RespostaRestServico(this.uploadArquivoHeaderConteudo(arquivo, cabecalhoConteudo, parametros, cabecalhosCampos, metodo));
         }
 
         /// <summary>The value of a property of a JSON text.</summary>
-        public static string 꽀(string json, string propriedade)
+        public static string ValorJson(string json, string propriedade)
         {
             return getValorJSON(json, propriedade);
         }
 
         /// <summary>The value at a path of a JSON text.</summary>
-        public static string 꽫(string json, string caminho)
+        public static string ValorJsonPorCaminho(string json, string caminho)
         {
             return getValorJSONByPath(json, caminho);
         }

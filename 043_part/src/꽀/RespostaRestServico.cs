@@ -20,22 +20,22 @@ namespace 꽀
         {
         }
 
-        public HttpStatusCode 꽀()
+        public HttpStatusCode GetStatusCode()
         {
             return this.StatusCode;
         }
 
-        public string 꽫()
+        public string GetConteudo()
         {
             return this.Conteudo;
         }
 
-        public string 꼻()
+        public string GetMensagem()
         {
             return this.Mensagem;
         }
 
-        public Dictionary<string, object> 꼨()
+        public Dictionary<string, object> GetHeaders()
         {
             return this.Headers;
         }

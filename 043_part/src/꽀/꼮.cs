@@ -59,9 +59,9 @@ namespace 꽀
         protected void SetGlobalConfigs(ref RequisicaoRestServico oConfigurations)
         {
             //TOKEN
-            oConfigurations.꼻(a.gv.꽫꽋(), this.sqnTokenPipefy);
+            oConfigurations.AdicionarCabecalho(a.gv.꽫꽋(), this.sqnTokenPipefy);
             //Id do setor para envio da solicitação.
-            oConfigurations.꼻(a.gv.꽫꽰(), this.sqnPipeId);
+            oConfigurations.AdicionarCabecalho(a.gv.꽫꽰(), this.sqnPipeId);
         }
         /// <summary>
         /// Routes by destination id; an unrecognised id returns Error without calling either

@@ -245,15 +245,15 @@ namespace 꽇
                     {
                         foreach (꽷.RequestHeader header in headers.GetItems())
                         {
-                            request.꼻(header.Name, header.Value);
+                            request.AdicionarCabecalho(header.Name, header.Value);
                         }
                     }
 
-                    request.꼻(body);
-                    request.꼨(Encoding.UTF8.BodyName);
-                    request.꽫(a.gv.꽋꽽());
-                    request.꽒(a.gv.꽋꽽());
-                    꽀.RespostaRestServico response = request.꽋(a.gv.꽵());
+                    request.SetPostData(body);
+                    request.SetEncodingPost(Encoding.UTF8.BodyName);
+                    request.SetContentType(a.gv.꽋꽽());
+                    request.SetAccept(a.gv.꽋꽽());
+                    꽀.RespostaRestServico response = request.Enviar(a.gv.꽵());
                     // Paths with the checked suffix skip body deserialization on success, so their
                     // 2xx answers carry no parsed object.
                     this.Result = this.ParseResponse(response, path.EndsWith(a.gv.꽶꼥()));
@@ -316,7 +316,7 @@ namespace 꽇
             {
                 if (this.Authenticate())
                 {
-                    request.꼻(HttpRequestHeader.Authorization.ToString(), PaymentsApiClient.AccessToken);
+                    request.AdicionarCabecalho(HttpRequestHeader.Authorization.ToString(), PaymentsApiClient.AccessToken);
                 }
                 else
                 {
@@ -361,23 +361,23 @@ namespace 꽇
             parsed.꽀(false);
             // The status code is recorded before the switch so every branch, including failures,
             // reports it.
-            parsed.꽀((long)(int)response.꽀());
+            parsed.꽀((long)(int)response.GetStatusCode());
 
-            switch (response.꽀())
+            switch (response.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:
                 case HttpStatusCode.Accepted:
                     if (!skipBody)
                     {
-                        parsed.꽀(JsonConvert.DeserializeObject<Pagamentos.PaymentConfirmation>(response.꽫()));
+                        parsed.꽀(JsonConvert.DeserializeObject<Pagamentos.PaymentConfirmation>(response.GetConteudo()));
                     }
 
                     parsed.꽀(true);
                     break;
 
                 case HttpStatusCode.BadRequest:
-                    parsed.꽀(JsonConvert.DeserializeObject<꽷.ErrorResult>(response.꽫()));
+                    parsed.꽀(JsonConvert.DeserializeObject<꽷.ErrorResult>(response.GetConteudo()));
 
                     // A 400 whose body does not deserialize leaves no error object; the result
                     // stays failed with a fixed message.
@@ -417,7 +417,7 @@ namespace 꽇
                     break;
 
                 default:
-                    message = string.Format(a.gv.꽶꾑(), (int)response.꽀());
+                    message = string.Format(a.gv.꽶꾑(), (int)response.GetStatusCode());
                     break;
             }
 
@@ -454,17 +454,17 @@ namespace 꽇
                     꽀.RequisicaoRestServico request = this.CreateRequest(path, global::꽀.RequisicaoRestServico.EMethod.POST, false, true);
                     foreach (꽷.RequestHeader header in headers.GetItems())
                     {
-                        request.꼻(header.Name, header.Value);
+                        request.AdicionarCabecalho(header.Name, header.Value);
                     }
 
-                    request.꼻(string.Empty);
-                    request.꼨(Encoding.UTF8.BodyName);
-                    request.꽫(a.gv.꽋꽽());
-                    request.꽒(a.gv.꽋꽽());
+                    request.SetPostData(string.Empty);
+                    request.SetEncodingPost(Encoding.UTF8.BodyName);
+                    request.SetContentType(a.gv.꽋꽽());
+                    request.SetAccept(a.gv.꽋꽽());
                     // The raw response is kept here so its body can be read as the answer below.
-                    꽀.RespostaRestServico response = request.꽋(a.gv.꽵());
+                    꽀.RespostaRestServico response = request.Enviar(a.gv.꽵());
                     outcome = this.ParseResponse(response, path.EndsWith(a.gv.꽶꼥()));
-                    꽷.꽷꾑 answer = JsonConvert.DeserializeObject<꽷.꽷꾑>(response.꽫());
+                    꽷.꽷꾑 answer = JsonConvert.DeserializeObject<꽷.꽷꾑>(response.GetConteudo());
 
                     // Only a positive flag in the answer replaces the outcome with a fresh
                     // success; otherwise the post result is returned as is and the raw body is
@@ -478,7 +478,7 @@ namespace 꽇
                     }
                     else
                     {
-                        this.Logger.GravarLog(a.gv.꽾꽩() + response.꽫() + a.gv.꾈꽦() + answer.꽾꽹, 1L, 0L, SolutionCodes.None);
+                        this.Logger.GravarLog(a.gv.꽾꽩() + response.GetConteudo() + a.gv.꾈꽦() + answer.꽾꽹, 1L, 0L, SolutionCodes.None);
                     }
                 }
 

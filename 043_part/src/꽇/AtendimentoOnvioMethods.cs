@@ -63,13 +63,13 @@ namespace 꽇
                 { "transfer", tipoTransferencia.ToString() },
                 { "annotation", anotacao ?? string.Empty },
             });
-            global::꽀.RespostaRestServico resposta = pedido.꽀(arquivo, string.Empty, string.Empty, campos, "POST");
-            retorno.꽀((long)(int)resposta.꽀());
-            if (Sucesso(resposta.꽀()))
+            global::꽀.RespostaRestServico resposta = pedido.EnviarArquivo(arquivo, string.Empty, string.Empty, campos, "POST");
+            retorno.꽀((long)(int)resposta.GetStatusCode());
+            if (Sucesso(resposta.GetStatusCode()))
             {
                 retorno.꽀(true);
                 retorno.꽀((long)GeneralReturns.Success);
-                retorno.꽀((object)(string.IsNullOrEmpty(resposta.꽫()) ? new global::꼻.RespostaUploadDocumento() : JsonConvert.DeserializeObject<global::꼻.RespostaUploadDocumento>(resposta.꽫())));
+                retorno.꽀((object)(string.IsNullOrEmpty(resposta.GetConteudo()) ? new global::꼻.RespostaUploadDocumento() : JsonConvert.DeserializeObject<global::꼻.RespostaUploadDocumento>(resposta.GetConteudo())));
             }
             else
             {
@@ -140,7 +140,7 @@ namespace 꽇
         {
             execucao.꽀(false);
             GeneralReturns codigo;
-            switch (resposta.꽀())
+            switch (resposta.GetStatusCode())
             {
                 case HttpStatusCode.NotFound:
                     codigo = GeneralReturns.RecordNotFound;
@@ -157,7 +157,7 @@ namespace 꽇
                     break;
             }
             execucao.꽀((long)codigo);
-            string mensagem = string.IsNullOrEmpty(resposta.꽫()) ? resposta.꼻() : resposta.꽫();
+            string mensagem = string.IsNullOrEmpty(resposta.GetConteudo()) ? resposta.GetMensagem() : resposta.GetConteudo();
             execucao.꽀(mensagem ?? string.Empty);
             if (this.꽿꾆 != null)
             {
@@ -177,9 +177,9 @@ namespace 꽇
             global::꽀.RequisicaoRestServico.EMethod metodo = string.IsNullOrEmpty(corpo) ? global::꽀.RequisicaoRestServico.EMethod.GET : global::꽀.RequisicaoRestServico.EMethod.POST;
             global::꽀.ResultadoOperacao envio = base.꽀(this.Endereco(), metodo, conta, this.Recurso(), corpo, parametros, tipoConteudo);
             global::꽀.RespostaRestServico retorno = (global::꽀.RespostaRestServico)envio.꼨();
-            resposta = retorno.꽫();
+            resposta = retorno.GetConteudo();
 
-            switch (retorno.꽀())
+            switch (retorno.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:
@@ -220,18 +220,18 @@ namespace 꽇
             global::꽀.RequisicaoRestServico pedido = this.NovoPedido(this.Endereco() + recurso, metodo, conta, cabecalhos);
             if (!string.IsNullOrEmpty(corpo))
             {
-                pedido.꼻(corpo);
+                pedido.SetPostData(corpo);
             }
-            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
-            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(Sucesso(resposta.꽀()));
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
+            global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(Sucesso(resposta.GetStatusCode()));
             retorno.꽀((object)resposta);
-            retorno.꽀((long)(int)resposta.꽀());
+            retorno.꽀((long)(int)resposta.GetStatusCode());
 
             if (retorno.꽀())
             {
                 this.GuardarRecurso(resposta);
             }
-            else if (resposta.꽀() == HttpStatusCode.Unauthorized)
+            else if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized)
             {
                 if (tentativa == 0 && base.꼻(conta.꼨()))
                 {
@@ -240,7 +240,7 @@ namespace 꽇
                 base.꽀(true);
                 retorno.꽀((long)GeneralReturns.AbortRequest);
             }
-            else if (resposta.꽀() == HttpStatusCode.ServiceUnavailable && tentativa < TentativasIndisponivel)
+            else if (resposta.GetStatusCode() == HttpStatusCode.ServiceUnavailable && tentativa < TentativasIndisponivel)
             {
                 Thread.Sleep(EsperaIndisponivelMs);
                 return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, tentativa + 1);
@@ -255,18 +255,18 @@ namespace 꽇
         private global::꽀.RequisicaoRestServico NovoPedido(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.ContaIntegracao conta, WebHeaderCollection cabecalhos)
         {
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco, metodo);
-            pedido.꽫("application/json");
-            pedido.꽒("application/json");
-            pedido.꼨(System.Text.Encoding.UTF8.BodyName);
-            pedido.꾈(global::꽫.꽫꽈.꽀());
-            pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
+            pedido.SetContentType("application/json");
+            pedido.SetAccept("application/json");
+            pedido.SetEncodingPost(System.Text.Encoding.UTF8.BodyName);
+            pedido.SetUserAgent(global::꽫.꽫꽈.꽀());
+            pedido.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
             if (cabecalhos != null)
             {
                 foreach (string nome in cabecalhos.AllKeys)
                 {
                     if (!string.Equals(nome, a.gv.꽗꽖(), StringComparison.OrdinalIgnoreCase))
                     {
-                        pedido.꼻(nome, cabecalhos[nome]);
+                        pedido.AdicionarCabecalho(nome, cabecalhos[nome]);
                     }
                 }
             }
@@ -283,7 +283,7 @@ namespace 꽇
         private void GuardarRecurso(global::꽀.RespostaRestServico resposta)
         {
             object local;
-            this.ultimoRecurso = resposta.꼨() != null && resposta.꼨().TryGetValue("Location", out local) && local != null
+            this.ultimoRecurso = resposta.GetHeaders() != null && resposta.GetHeaders().TryGetValue("Location", out local) && local != null
                 ? local.ToString()
                 : string.Empty;
         }

@@ -51,7 +51,7 @@ namespace 꽇
                     global::꽀.ResultadoOperacao retorno = this.EnviarRequisicao(conteudo, endereco, Method.POST);
                     global::꽀.RespostaRestServico resposta = retorno.꼨() as global::꽀.RespostaRestServico;
                     this.GravarRequisicao(Guid.NewGuid(), endereco, Newtonsoft.Json.JsonConvert.SerializeObject(conteudo),
-                        resposta != null ? resposta.꽫() : retorno.꽫(), Method.POST, retorno.꽀() ? 1L : 2L);
+                        resposta != null ? resposta.GetConteudo() : retorno.꽫(), Method.POST, retorno.꽀() ? 1L : 2L);
                     if (retorno.꽀())
                     {
                         this.GravarControleTransferencia(tabela, id);

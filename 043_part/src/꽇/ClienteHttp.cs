@@ -39,15 +39,15 @@ namespace 꽇
                 // replaced.
                 foreach (꾈.CamposAdicionais q_campo in p_oCabecalho.ObtemCampos())
                 {
-                    q_requisicao.꼻(q_campo.Nome, q_campo.Valor);
+                    q_requisicao.AdicionarCabecalho(q_campo.Nome, q_campo.Valor);
                 }
             }
             // The body is always set, even on GET, and defaults to an empty string.
-            q_requisicao.꼻(p_sCorpo);
-            q_requisicao.꼨(Encoding.UTF8.BodyName);
-            q_requisicao.꽫(gv.꽋꽽());
-            q_requisicao.꽒(gv.꽋꽽());
-            꽀.RespostaRestServico q_resposta = q_requisicao.꽋(gv.꽵());
+            q_requisicao.SetPostData(p_sCorpo);
+            q_requisicao.SetEncodingPost(Encoding.UTF8.BodyName);
+            q_requisicao.SetContentType(gv.꽋꽽());
+            q_requisicao.SetAccept(gv.꽋꽽());
+            꽀.RespostaRestServico q_resposta = q_requisicao.Enviar(gv.꽵());
             return this.MontaRetorno(q_resposta);
         }
 
@@ -56,16 +56,16 @@ namespace 꽇
             // The result starts as unsuccessful and is marked successful only for 200, 201 or 202;
             // the numeric status and the response content are copied in either case.
             꽀.ResultadoOperacao q_retorno = new 꽀.ResultadoOperacao(false);
-            q_retorno.꽀((long)p_oResposta.꽀());
-            HttpStatusCode q_status = p_oResposta.꽀();
+            q_retorno.꽀((long)p_oResposta.GetStatusCode());
+            HttpStatusCode q_status = p_oResposta.GetStatusCode();
             if (q_status == HttpStatusCode.OK || q_status == HttpStatusCode.Created || q_status == HttpStatusCode.Accepted)
             {
-                q_retorno.꽀(p_oResposta.꽫());
+                q_retorno.꽀(p_oResposta.GetConteudo());
                 q_retorno.꽀(true);
             }
             else
             {
-                q_retorno.꽀(p_oResposta.꽫());
+                q_retorno.꽀(p_oResposta.GetConteudo());
             }
             return q_retorno;
         }

@@ -238,12 +238,12 @@ namespace 꽇
                     꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.꼨();
                     if (this.꽀(mensagem))
                     {
-                        if (mensagem.꽫() != string.Empty)
+                        if (mensagem.GetConteudo() != string.Empty)
                         {
-                            this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.꽫() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.GetConteudo() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         // The HTTP status goes into the result so the caller can map it.
-                        retorno.꽀((long)(int)mensagem.꽀());
+                        retorno.꽀((long)(int)mensagem.GetStatusCode());
                     }
                     else
                     {

@@ -98,7 +98,7 @@ namespace 꽇
                             resposta);
                     }
 
-                    LancamentoContabilResposta pagina = JsonConvert.DeserializeObject<LancamentoContabilResposta>(resposta.꽫());
+                    LancamentoContabilResposta pagina = JsonConvert.DeserializeObject<LancamentoContabilResposta>(resposta.GetConteudo());
                     // A "null" body is treated as an empty page instead of failing.
                     if (pagina == null)
                     {
@@ -180,7 +180,7 @@ namespace 꽇
                 return GeneralReturns.RetryRequest;
             }
 
-            HttpStatusCode status = resposta.꽀();
+            HttpStatusCode status = resposta.GetStatusCode();
             // Authorization failures return Error instead of a retry, since repeating the same
             // credentials would not help.
             if (status == HttpStatusCode.Unauthorized ||

@@ -128,7 +128,7 @@ namespace 꽇
 
             if (requisicao.꽀())
             {
-                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.꽫());
+                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.GetConteudo());
                 this.AtualizarIdSocio(conteudo.꽜꼾, id);
                 retorno = GeneralReturns.Success;
             }
@@ -137,7 +137,7 @@ namespace 꽇
                 this.LogarRetorno(resposta, a.gv.꾇꽌());
                 base.꽷().꼻(true);
                 this.GravarPendencia(id);
-                var status = resposta.꽀();
+                var status = resposta.GetStatusCode();
                 // 401 and 403 end the whole batch as Error, because credentials will not fix
                 // themselves. Any other failure returns RetryRequest and the loop goes on with the
                 // next row.
@@ -331,7 +331,7 @@ namespace 꽇
             resposta = (꽀.RespostaRestServico)requisicao.꼨();
             if (requisicao.꽀())
             {
-                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.꽫());
+                var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.GetConteudo());
                 this.AtualizarIdContador(conteudo.꽜꼾, id);
                 retorno = GeneralReturns.Success;
             }
@@ -340,7 +340,7 @@ namespace 꽇
                 this.LogarRetorno(resposta, a.gv.꾇꽐());
                 base.꽷().꼻(true);
                 this.GravarPendencia(id);
-                var status = resposta.꽀(); 
+                var status = resposta.GetStatusCode(); 
 
                 if (status == System.Net.HttpStatusCode.Unauthorized || status == System.Net.HttpStatusCode.Forbidden)
                 {
@@ -441,7 +441,7 @@ namespace 꽇
                                 string url = this.MontarUrlConsulta(linha[a.gv.꾇꾗()].ToString(), linha[a.gv.꾇꽯()].ToString());
                                 var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, false);
                                 var resposta = (꽀.RespostaRestServico)requisicao.꼨();
-                                var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.꽫());
+                                var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.GetConteudo());
                                 // The returned code and message are written to the row before
                                 // success is decided, so failures are persisted too.
                                 linha[a.gv.꾇꽻()] = consulta.Result;
@@ -469,7 +469,7 @@ namespace 꽇
                                     }
                                     id = linha[a.gv.꽷()].ToString();
                                     this.GravarPendencia(id);
-                                    var status = resposta.꽀();
+                                    var status = resposta.GetStatusCode();
                                     if (status == System.Net.HttpStatusCode.Unauthorized || status == System.Net.HttpStatusCode.Forbidden)
                                     {
                                         retorno = GeneralReturns.Error;
@@ -548,7 +548,7 @@ namespace 꽇
 
                 if (requisicao.꽀())
                 {
-                    var retornoConsulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.꽫());
+                    var retornoConsulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.GetConteudo());
                     this.AtualizarControleEmpresa(retornoConsulta, id, atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Enviado);
                     // An existing platform id is never overwritten. Only an empty one is filled
                     // from the response.
@@ -563,7 +563,7 @@ namespace 꽇
                     this.LogarRetorno(resposta, a.gv.꾇꽸());
                     base.꽷().꼻(true);
                     this.GravarPendencia(id);
-                    var status = resposta.꽀();
+                    var status = resposta.GetStatusCode();
                     if (status == System.Net.HttpStatusCode.Unauthorized || status == System.Net.HttpStatusCode.Forbidden)
                     {
                         retorno = GeneralReturns.Error;
@@ -609,7 +609,7 @@ namespace 꽇
         /// <param name="mensagemRetornoErro"></param>
         private void LogarRetorno(꽀.RespostaRestServico resposta, string mensagemRetornoErro = "Falha ao enviar a Empresa para o Onvio")
         {
-            var erro = JsonConvert.DeserializeObject<꾈.RespostaErroPlataforma>(resposta.꽫());
+            var erro = JsonConvert.DeserializeObject<꾈.RespostaErroPlataforma>(resposta.GetConteudo());
             // When the error list is not empty, only its first entry is used. Its code text adds a
             // known hint, and its message is appended.
             if (erro.꽜꽐.꽜꾋.Count > 0)

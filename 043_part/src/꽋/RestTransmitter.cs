@@ -208,7 +208,7 @@ namespace 꽋
             {
                 꽀.RespostaRestServico oResponseResult = (꽀.RespostaRestServico)oResult.꼨();
                 this.꽀(this.꽫(oResponseResult));
-                switch (oResponseResult.꽀())
+                switch (oResponseResult.GetStatusCode())
                 {
                     case HttpStatusCode.OK:
                     case HttpStatusCode.Created:
@@ -250,7 +250,7 @@ namespace 꽋
                         else
                         {
                             oResult.꽀(-3L);
-                            base.꼲().GravarLog(gv.꽲꽷() + oResponseResult.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            base.꼲().GravarLog(gv.꽲꽷() + oResponseResult.GetConteudo(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         break;
                     default:

@@ -26,7 +26,7 @@ namespace 꽋
                 {
                     retorno = (RespostaRestServico)jo.꼨();
 
-                    switch (retorno.꽀())
+                    switch (retorno.GetStatusCode())
                     {
                         case System.Net.HttpStatusCode.OK:
                         case System.Net.HttpStatusCode.Created:
@@ -37,7 +37,7 @@ namespace 꽋
                         case System.Net.HttpStatusCode.BadRequest:
                         case System.Net.HttpStatusCode.NotFound:
                             jo.꽀(true);
-                            jo.꽀((long)retorno.꽀());
+                            jo.꽀((long)retorno.GetStatusCode());
                             break;
 
                         case System.Net.HttpStatusCode.Unauthorized:

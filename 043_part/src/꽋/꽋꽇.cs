@@ -30,25 +30,25 @@ namespace 꽋
         {
             try
             {
-                this.꼻(dsMessage.꼨().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.꼨()[a.gv.꾕꾅()]) : 0);
+                this.꼻(dsMessage.GetHeaders().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.GetHeaders()[a.gv.꾕꾅()]) : 0);
 
                 // Only a 200 body is parsed as the operation result. Any other body is treated as
                 // an error payload.
-                if (dsMessage.꽀() == System.Net.HttpStatusCode.OK)
+                if (dsMessage.GetStatusCode() == System.Net.HttpStatusCode.OK)
                 {
-                    this.꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.ResultadoOperacaoBancaria>(dsMessage.꽫()));
+                    this.꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.ResultadoOperacaoBancaria>(dsMessage.GetConteudo()));
                 }
                 else
                 {
                     try
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.꽫()));
+                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
                     }
                     catch
                     {
                         꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
                         retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
-                        retornoErro.꼘꽺.꾍꾋 = dsMessage.꽫();
+                        retornoErro.꼘꽺.꾍꾋 = dsMessage.GetConteudo();
                         ((꽷.꽷꽅)this).꽷().꽀(retornoErro);
                     }
                 }
@@ -57,7 +57,7 @@ namespace 꽋
             {
                 // The raw body is added to the log, since the parse failure may come from its
                 // content.
-                this.꼲().GravarLog(a.gv.꾕꼲() + ex.Message + a.gv.꾕꽿() + dsMessage.꽫(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                this.꼲().GravarLog(a.gv.꾕꼲() + ex.Message + a.gv.꾕꽿() + dsMessage.GetConteudo(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 return false;
             }
 

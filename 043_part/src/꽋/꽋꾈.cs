@@ -37,23 +37,23 @@ namespace 꽋
         {
             try
             {
-                this.꽫(dsMessage.꼨().ContainsKey(a.gv.꾕꽰()) ? (string)dsMessage.꼨()[a.gv.꾕꽰()] : string.Empty);
+                this.꽫(dsMessage.GetHeaders().ContainsKey(a.gv.꾕꽰()) ? (string)dsMessage.GetHeaders()[a.gv.꾕꽰()] : string.Empty);
                 // A missing key means a wait of 0. A value that is not a number throws, and the
                 // catch below turns that into false.
-                this.꼻(dsMessage.꼨().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.꼨()[a.gv.꾕꾅()]) : 0);
+                this.꼻(dsMessage.GetHeaders().ContainsKey(a.gv.꾕꾅()) ? int.Parse((string)dsMessage.GetHeaders()[a.gv.꾕꾅()]) : 0);
 
-                if (!string.IsNullOrEmpty(dsMessage.꽫()))
+                if (!string.IsNullOrEmpty(dsMessage.GetConteudo()))
                 {
                     ((꽷.꽷꽅)this).꽷().꽀(new 꼻.꼻꾐());
                     try
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.꽫()));
+                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
                     }
                     catch
                     {
                         꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
                         retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
-                        retornoErro.꼘꽺.꾍꾋 = dsMessage.꽫();
+                        retornoErro.꼘꽺.꾍꾋 = dsMessage.GetConteudo();
                         ((꽷.꽷꽅)this).꽷().꽀(retornoErro);
                     }
                 }

@@ -85,37 +85,37 @@ namespace 꽒
             
             var request = _requestFactory.꽀(baseUrl, endpoint, 꽀.RequisicaoRestServico.EMethod.POST, new 꽫.ChaveAutorizacao(signature));
             
-            request.꼨(Encoding.UTF8.BodyName);
-            request.꾈(꽫.꽫꽈.꽀());
-            request.꽫(a.gv.꽋꽽());
+            request.SetEncodingPost(Encoding.UTF8.BodyName);
+            request.SetUserAgent(꽫.꽫꽈.꽀());
+            request.SetContentType(a.gv.꽋꽽());
             var filter = new PayrollEntryFilter
             {
                 꽻꼬 = documents,
                 꽻꽭 = a.gv.꽏꾏()
             };
-            request.꼻(JsonConvert.SerializeObject(filter));
-            request.꽷(a.gv.꽇꽴());
+            request.SetPostData(JsonConvert.SerializeObject(filter));
+            request.SetSeparadorParametros(a.gv.꽇꽴());
             Boolean lastPage = false;
             Int32 page = 1;
             List<PayrollEntry> entries = new List<PayrollEntry>();
             do
             {
 
-                꽀.RespostaRestServico response = request.꽋(string.Format(a.gv.꽤꽈(), page));
+                꽀.RespostaRestServico response = request.Enviar(string.Format(a.gv.꽤꽈(), page));
 
                 // A missing response or any status other than 200 aborts the whole import with the
                 // response text or a fallback message.
-                if (response == null || response?.꽀() != HttpStatusCode.OK)
+                if (response == null || response?.GetStatusCode() != HttpStatusCode.OK)
                 {
-                    throw new Exception(response?.꼻() ?? a.gv.꽤꾓());
+                    throw new Exception(response?.GetMensagem() ?? a.gv.꽤꾓());
                 }
 
-                PayrollEntryPage result = JsonConvert.DeserializeObject<PayrollEntryPage>(response.꽫());
+                PayrollEntryPage result = JsonConvert.DeserializeObject<PayrollEntryPage>(response.GetConteudo());
 
                 // Each page's request and raw response are written to the log payload before the
                 // result is examined.
-                this._CurrentPayload.GravarLog(a.gv.꾂꽀() + request.꼨(), 1L, 0L, SolutionCodes.None);
-                this._CurrentPayload.GravarLog(a.gv.꾂꽫() + response.꽫(), 1L, 0L, SolutionCodes.None);
+                this._CurrentPayload.GravarLog(a.gv.꾂꽀() + request.GetEncodingPost(), 1L, 0L, SolutionCodes.None);
+                this._CurrentPayload.GravarLog(a.gv.꾂꽫() + response.GetConteudo(), 1L, 0L, SolutionCodes.None);
 
                 // Import stops entirely, without processing any entries gathered so far, on an
                 // empty page or when the payload signals a stop. A stop signal after some pages

@@ -1494,29 +1494,29 @@ namespace 꽒
             var token = autenticacao.꾈();
             string servico = global::꽫.GarveLiaApi.UrlGarveLia;
             var requisicao = clienteHttp.꽀(servico, url, metodo, token);
-            requisicao.꼨(Encoding.UTF8.BodyName);
-            requisicao.꾈(global::꽫.꽫꽈.꽀());
-            requisicao.꽫(a.gv.꽋꽽());
+            requisicao.SetEncodingPost(Encoding.UTF8.BodyName);
+            requisicao.SetUserAgent(global::꽫.꽫꽈.꽀());
+            requisicao.SetContentType(a.gv.꽋꽽());
             if (corpo != null)
             {
-                requisicao.꼻(JsonConvert.SerializeObject(corpo));
+                requisicao.SetPostData(JsonConvert.SerializeObject(corpo));
             }
-            requisicao.꽷(a.gv.꽇꽴());
+            requisicao.SetSeparadorParametros(a.gv.꽇꽴());
 
             // Query parameters are joined into one string. The caller supplies each one as a
             // complete prefix-plus-value pair.
-            var resposta = requisicao.꽋(string.Join(a.gv.꽇꾾(), parametros));
+            var resposta = requisicao.Enviar(string.Join(a.gv.꽇꾾(), parametros));
 
             // A non-OK answer never returns. A readable API error message becomes a ExcecaoApiMonitorSindical so that
             // callers can match its exact text. An unparsable body falls back to the status
             // description, and a missing body to the default message.
-            if (resposta == null || resposta?.꽀() != HttpStatusCode.OK)
+            if (resposta == null || resposta?.GetStatusCode() != HttpStatusCode.OK)
             {
-                if (!string.IsNullOrWhiteSpace(resposta?.꽫()))
+                if (!string.IsNullOrWhiteSpace(resposta?.GetConteudo()))
                 {
                     try
                     {
-                        var retornoErro = JsonConvert.DeserializeObject<RetornoErroMonitorSindical>(resposta.꽫());
+                        var retornoErro = JsonConvert.DeserializeObject<RetornoErroMonitorSindical>(resposta.GetConteudo());
                         if (!string.IsNullOrEmpty(retornoErro?.꽥꾍))
                         {
                             throw new ExcecaoApiMonitorSindical(retornoErro?.꽥꾍);
@@ -1530,20 +1530,20 @@ namespace 꽒
                     }
                     catch (Exception erro)
                     {
-                        if (!string.IsNullOrEmpty(resposta?.꼻()))
+                        if (!string.IsNullOrEmpty(resposta?.GetMensagem()))
                         {
-                            throw new Exception(resposta?.꼻());
+                            throw new Exception(resposta?.GetMensagem());
                         }
                         throw erro;
                     }
                 }
-                throw new Exception(resposta?.꼻() ?? a.gv.꽐꽳());
+                throw new Exception(resposta?.GetMensagem() ?? a.gv.꽐꽳());
             }
 
             // Null members in the JSON are skipped. Only the inner payload of the response
             // envelope is returned.
             var configuracao = new JsonSerializerSettings { MaxDepth = 128, NullValueHandling = NullValueHandling.Ignore };
-            return JsonConvert.DeserializeObject<RespostaApi<TRetorno>>(resposta?.꽫(), configuracao).Data;
+            return JsonConvert.DeserializeObject<RespostaApi<TRetorno>>(resposta?.GetConteudo(), configuracao).Data;
         }
 
         /// <summary>
@@ -1779,14 +1779,14 @@ namespace 꽒
             try
             {
                 var requisicao = new global::꽀.RequisicaoRestServico(url, global::꽀.RequisicaoRestServico.EMethod.GET);
-                requisicao.꼻(a.gv.꾃꽦(), GerarChaveAcesso(usandoPadrao));
-                requisicao.꾈(global::꽫.꽫꽈.꽀());
+                requisicao.AdicionarCabecalho(a.gv.꾃꽦(), GerarChaveAcesso(usandoPadrao));
+                requisicao.SetUserAgent(global::꽫.꽫꽈.꽀());
                 // A non-OK status raises an exception, but `resposta` is already set by then, so
                 // the body is still deserialised below after the log.
-                resposta = requisicao.꽋(a.gv.꽵());
-                if (resposta.꽀() != HttpStatusCode.OK)
+                resposta = requisicao.Enviar(a.gv.꽵());
+                if (resposta.GetStatusCode() != HttpStatusCode.OK)
                 {
-                    throw new Exception(string.Format(a.gv.꼾꽀(), (int)resposta.꽀(), resposta.꼻()));
+                    throw new Exception(string.Format(a.gv.꼾꽀(), (int)resposta.GetStatusCode(), resposta.GetMensagem()));
                 }
             }
             catch (global::꽫.GarveLiaIntegrationException erro)
@@ -1806,7 +1806,7 @@ namespace 꽒
             }
 
             var serializador = new XmlSerializer(typeof(T));
-            using (var leitor = new StringReader(resposta.꽫()))
+            using (var leitor = new StringReader(resposta.GetConteudo()))
             using (var leitorXml = XmlReader.Create(leitor, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
             {
                 return (T)serializador.Deserialize(leitorXml);

@@ -17,18 +17,18 @@ namespace 꽫
 
         public HttpStatusCode 꽀(global::꽀.RequisicaoRestServico requisicao, out string conteudo)
         {
-            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
-            conteudo = resposta.꽫();
-            return resposta.꽀();
+            global::꽀.RespostaRestServico resposta = requisicao.Enviar(string.Empty);
+            conteudo = resposta.GetConteudo();
+            return resposta.GetStatusCode();
         }
 
         public T 꽀<T>(global::꽀.RequisicaoRestServico requisicao, out HttpStatusCode status)
         {
-            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
-            status = resposta.꽀();
+            global::꽀.RespostaRestServico resposta = requisicao.Enviar(string.Empty);
+            status = resposta.GetStatusCode();
             if (status == HttpStatusCode.OK || status == HttpStatusCode.Created || status == HttpStatusCode.Accepted)
             {
-                return JsonConvert.DeserializeObject<T>(resposta.꽫());
+                return JsonConvert.DeserializeObject<T>(resposta.GetConteudo());
             }
             return default(T);
         }

@@ -59,7 +59,7 @@ namespace 꽫
         public int 꽫(global::꽀.RespostaRestServico resposta)
         {
             object valor;
-            if (resposta != null && resposta.꼨() != null && resposta.꼨().TryGetValue(Texto(0), out valor))
+            if (resposta != null && resposta.GetHeaders() != null && resposta.GetHeaders().TryGetValue(Texto(0), out valor))
             {
                 int segundos;
                 if (int.TryParse(Convert.ToString(valor), out segundos))
@@ -130,22 +130,22 @@ namespace 꽫
         public global::꽀.ResultadoOperacao 꽀(string endereco, global::꽀.RequisicaoRestServico.EMethod metodo, 꽷.ContaIntegracao conta, string caminho, string corpo, string parametros, string tipoConteudo)
         {
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(endereco + caminho, metodo);
-            pedido.꽫(tipoConteudo);
-            pedido.꼨(Encoding.UTF8.BodyName);
-            pedido.꾈(꽫꽈.꽀());
+            pedido.SetContentType(tipoConteudo);
+            pedido.SetEncodingPost(Encoding.UTF8.BodyName);
+            pedido.SetUserAgent(꽫꽈.꽀());
             if (conta != null && conta.꾈() != null)
             {
-                pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
+                pedido.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), conta.꾈()));
             }
             if (!string.IsNullOrEmpty(corpo))
             {
-                pedido.꼻(corpo);
+                pedido.SetPostData(corpo);
             }
 
-            global::꽀.RespostaRestServico resposta = pedido.꽋(parametros);
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(parametros);
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
             retorno.꽀((object)resposta);
-            retorno.꽀((long)resposta.꽀());
+            retorno.꽀((long)resposta.GetStatusCode());
             return retorno;
         }
 

@@ -202,7 +202,7 @@ namespace 꽫
                 GarveLiaMessages.LogSystemError(gv.꽍꽑(), null, d.ToString());
                 // The response body is parsed only on success. If the expected field is present,
                 // its value is written back into the document.
-                Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(bodyResult.꽫());
+                Newtonsoft.Json.Linq.JObject result = Newtonsoft.Json.Linq.JObject.Parse(bodyResult.GetConteudo());
                 if ((result[gv.꽍꽂()] != null))
                 {
                     document.꼻(((object)result[gv.꽍꽂()]).ToString());
@@ -219,7 +219,7 @@ namespace 꽫
                 {
                     if ((bodyResult != null))
                     {
-                        erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
+                        erro = gv.꽍꾄() + bodyResult.GetMensagem() + gv.꽍꼬() + bodyResult.GetConteudo();
                     }
 
                     GarveLiaMessages.LogSystemError(gv.꽍꽭() + erro, null, d.ToString());
@@ -264,7 +264,7 @@ namespace 꽫
                     {
                         if ((bodyResult != null))
                         {
-                            erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
+                            erro = gv.꽍꾄() + bodyResult.GetMensagem() + gv.꽍꼬() + bodyResult.GetConteudo();
                         }
 
                         GarveLiaMessages.LogSystemError(gv.꽍꾌() + erro, null, d.ToString());
@@ -316,7 +316,7 @@ namespace 꽫
                     {
                         if ((bodyResult != null))
                         {
-                            erro = gv.꽍꾄() + bodyResult.꼻() + gv.꽍꼬() + bodyResult.꽫();
+                            erro = gv.꽍꾄() + bodyResult.GetMensagem() + gv.꽍꼬() + bodyResult.GetConteudo();
                         }
 
                         GarveLiaMessages.LogSystemError(gv.꽍꽺() + erro, null, d.ToString());
@@ -350,7 +350,7 @@ namespace 꽫
 
             try
             {
-                foreach (var key in response.꼨())
+                foreach (var key in response.GetHeaders())
                 {
                     if (key.Key.Equals(gv.꽍꾏(), StringComparison.InvariantCultureIgnoreCase))
                     {

@@ -10,10 +10,10 @@ namespace 꽫
         public bool 꽀(string documento)
         {
             global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
-            requisicao.꽫("application/json");
-            requisicao.꼻(documento);
-            global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
-            int codigo = (int)resposta.꽀();
+            requisicao.SetContentType("application/json");
+            requisicao.SetPostData(documento);
+            global::꽀.RespostaRestServico resposta = requisicao.Enviar(string.Empty);
+            int codigo = (int)resposta.GetStatusCode();
             return codigo >= 200 && codigo < 300;
         }
 

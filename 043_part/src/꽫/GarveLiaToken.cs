@@ -26,7 +26,7 @@ namespace 꽫
         {
             // Sent without an agency key header.
             var request = _http.꽀(_urlToken, dataPath, global::꽀.RequisicaoRestServico.EMethod.GET);
-            request.꾈(꽫꽈.꽀());
+            request.SetUserAgent(꽫꽈.꽀());
 
             // Only exactly OK counts as success; tokenGarveLia is filled by the call no matter
             // what status comes back.

@@ -337,12 +337,12 @@ configuracao = new 꽷.ListaContasCompartilhada().꽒();
 if (configuracao != null && configuracao.꾈() != null && configuracao.꾅() != null)
 {
 꽀.RequisicaoRestServico HttpService1 = salvadorRotina.꽀(global::꽫.GarveLiaApi.UrlBlueMoonApp, Valor.꾃꽁(), 꽀.RequisicaoRestServico.EMethod.GET, configuracao.꾈());
-HttpService1.꽫(Valor.꽋꽽());
-HttpService1.꾈(꽫꽈.꽀());
-response = HttpService1.꽋(Valor.꽵());
-if (response.꽀() == HttpStatusCode.OK)
+HttpService1.SetContentType(Valor.꽋꽽());
+HttpService1.SetUserAgent(꽫꽈.꽀());
+response = HttpService1.Enviar(Valor.꽵());
+if (response.GetStatusCode() == HttpStatusCode.OK)
 {
-  꼻.DadosSessaoSieg remoto = JsonConvert.DeserializeObject<꼻.DadosSessaoSieg>(response.꽫());
+  꼻.DadosSessaoSieg remoto = JsonConvert.DeserializeObject<꼻.DadosSessaoSieg>(response.GetConteudo());
   꼻.DadosSessaoSieg atual = new 꼻.DadosSessaoSieg();
   atual.꼣꼧 = 1;
   string comando = ((꽷.DbEntity<꼻.DadosSessaoSieg>) atual).BuildSelect(true);

@@ -298,7 +298,7 @@ namespace 꽷
                     // each form is turned into JSON text before deserializing.
                     if (resposta.꼨() is global::꽀.RespostaRestServico conteudo)
                     {
-                        json = conteudo.꽫();
+                        json = conteudo.GetConteudo();
                     }
                     else if (resposta.꼨() is string text)
                     {

@@ -244,7 +244,7 @@ namespace 꽷
 				{
 					if (Authenticate())
 					{
-						request.꼻(HttpRequestHeader.Authorization.ToString(), AccessToken);
+						request.AdicionarCabecalho(HttpRequestHeader.Authorization.ToString(), AccessToken);
 					}
 					else
 					{
@@ -253,7 +253,7 @@ namespace 꽷
 				}
 				else if (AuthenticateAlternate().꽀())
 				{
-					request.꼻(HttpRequestHeader.Authorization.ToString(), AccessToken);
+					request.AdicionarCabecalho(HttpRequestHeader.Authorization.ToString(), AccessToken);
 				}
 				else
 				{
@@ -330,17 +330,17 @@ namespace 꽷
 				꽀.RequisicaoRestServico request = CreateRequest(url, global::꽀.RequisicaoRestServico.EMethod.POST, authenticate);
 				if (request != null)
 				{
-					request.꼨(Encoding.UTF8.BodyName);
-					request.꽒(a.gv.꽋꽽());
+					request.SetEncodingPost(Encoding.UTF8.BodyName);
+					request.SetAccept(a.gv.꽋꽽());
 					if (headers != null)
 					{
 						foreach (꽷.RequestHeader item in headers.GetItems())
 						{
-							request.꼻(item.Name, item.Value);
+							request.AdicionarCabecalho(item.Name, item.Value);
 						}
 					}
 					// Posts the body as given, without JSON serialization, unlike Send.
-					꽀.RespostaRestServico httpResponse = request.꽀(body, a.gv.꽵(), a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
+					꽀.RespostaRestServico httpResponse = request.EnviarArquivo(body, a.gv.꽵(), a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
 					response = HandleResponse<T>(httpResponse, url);
 				}
 			}
@@ -386,14 +386,14 @@ namespace 꽷
 					{
 						foreach (꽷.RequestHeader item in headers.GetItems())
 						{
-							request.꼻(item.Name, item.Value);
+							request.AdicionarCabecalho(item.Name, item.Value);
 						}
 					}
-					request.꼻(json);
-					request.꼨(Encoding.UTF8.BodyName);
-					request.꽫(a.gv.꽋꽽());
-					request.꽒(a.gv.꽋꽽());
-					꽀.RespostaRestServico httpResponse = request.꽋(a.gv.꽵());
+					request.SetPostData(json);
+					request.SetEncodingPost(Encoding.UTF8.BodyName);
+					request.SetContentType(a.gv.꽋꽽());
+					request.SetAccept(a.gv.꽋꽽());
+					꽀.RespostaRestServico httpResponse = request.Enviar(a.gv.꽵());
 					response = HandleResponse<T>(httpResponse, url);
 				}
 			}
@@ -413,12 +413,12 @@ namespace 꽷
 			bool rejected = false;
 			string message = a.gv.꽵();
 			string errorDetail = a.gv.꽵();
-			response.꽀((long)httpResponse.꽀());
+			response.꽀((long)httpResponse.GetStatusCode());
 			// For the one special URL, timeout, conflict and server error are rejections with a
 			// specific message instead of generic failures.
-			if (url == a.gv.꽎꼨() && (httpResponse.꽀() == HttpStatusCode.RequestTimeout || httpResponse.꽀() == HttpStatusCode.Conflict || httpResponse.꽀() == HttpStatusCode.InternalServerError))
+			if (url == a.gv.꽎꼨() && (httpResponse.GetStatusCode() == HttpStatusCode.RequestTimeout || httpResponse.GetStatusCode() == HttpStatusCode.Conflict || httpResponse.GetStatusCode() == HttpStatusCode.InternalServerError))
 			{
-				switch (httpResponse.꽀())
+				switch (httpResponse.GetStatusCode())
 				{
 				case HttpStatusCode.RequestTimeout:
 					message = a.gv.꼳꾏();
@@ -435,7 +435,7 @@ namespace 꽷
 			}
 			else
 			{
-				switch (httpResponse.꽀())
+				switch (httpResponse.GetStatusCode())
 				{
 				case HttpStatusCode.OK:
 				case HttpStatusCode.Created:
@@ -445,7 +445,7 @@ namespace 꽷
 					{
 						// NoContent is treated as success; an empty body deserializes to null, so
 						// the payload can be null with success true.
-						response.꽀((object)JsonConvert.DeserializeObject<T>(httpResponse.꽫()));
+						response.꽀((object)JsonConvert.DeserializeObject<T>(httpResponse.GetConteudo()));
 						response.꽀(true);
 					}
 					catch (Exception ex)
@@ -482,13 +482,13 @@ namespace 꽷
 			if (failed)
 			{
 				response.꽀(false);
-				if (!string.IsNullOrEmpty(httpResponse.꽫()))
+				if (!string.IsNullOrEmpty(httpResponse.GetConteudo()))
 				{
 					try
 					{
 						// The error body is parsed into the error model; if parsing fails, the
 						// earlier message is kept when it is set.
-						atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError error = JsonConvert.DeserializeObject<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError>(httpResponse.꽫());
+						atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError error = JsonConvert.DeserializeObject<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError>(httpResponse.GetConteudo());
 						response.꽀((object)error);
 						message = a.gv.꼙꾈();
 						response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.Message);
@@ -506,7 +506,7 @@ namespace 꽷
 						// half-parsed object.
 						response.꽀((object)a.gv.꽵());
 					}
-					Logger.GravarLog(message + a.gv.꽷꼲() + httpResponse.꽫(), 1u, 0u, SolutionCodes.None);
+					Logger.GravarLog(message + a.gv.꽷꼲() + httpResponse.GetConteudo(), 1u, 0u, SolutionCodes.None);
 				}
 				else
 				{

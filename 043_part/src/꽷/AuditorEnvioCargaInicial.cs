@@ -156,25 +156,25 @@ namespace 꽷
             string url;
             string urlConsulta = gv.꼣꽖().Replace(gv.꼣꾔(), cargaInicial.꽀());
             RespostaRestServico resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.GET, urlConsulta, false);
-            if (resposta.꽀() != HttpStatusCode.OK)
+            if (resposta.GetStatusCode() != HttpStatusCode.OK)
             {
                 return resposta;
             }
 
-            if (string.IsNullOrEmpty(resposta.꽫()) || cargaInicial.꽀(resposta.꽫()))
+            if (string.IsNullOrEmpty(resposta.GetConteudo()) || cargaInicial.꽀(resposta.GetConteudo()))
             {
                 return EnviarRequisicao(RequisicaoRestServico.EMethod.POST, gv.꼣꾂(), false);
             }
 
             // A reply of "null" deserializes to null and the foreach would throw. That exception
             // is caught in EnviarCargaInicial and ends the run as AbortRequest.
-            List<IdentificadorCadastro> list = JsonConvert.DeserializeObject<List<IdentificadorCadastro>>(resposta.꽫());
+            List<IdentificadorCadastro> list = JsonConvert.DeserializeObject<List<IdentificadorCadastro>>(resposta.GetConteudo());
             foreach (IdentificadorCadastro item in list)
             {
                 num = item.Id;
                 url = gv.꼣꽢().Replace(gv.꼣꾋(), num.ToString());
                 resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.PUT, url, true);
-                if (resposta.꽀() != HttpStatusCode.OK)
+                if (resposta.GetStatusCode() != HttpStatusCode.OK)
                 {
                     return resposta;
                 }
@@ -202,13 +202,13 @@ namespace 꽷
             }
 
             RequisicaoRestServico requisicao = new RequisicaoRestServico(url);
-            requisicao.꽀(metodo);
-            requisicao.꼻(text);
-            requisicao.꼨(Encoding.UTF8.BodyName);
-            requisicao.꽫(gv.꽋꽽());
+            requisicao.SetMethod(metodo);
+            requisicao.SetPostData(text);
+            requisicao.SetEncodingPost(Encoding.UTF8.BodyName);
+            requisicao.SetContentType(gv.꽋꽽());
             requisicaoEnviada = requisicao;
             SetGlobalConfigs(ref requisicaoEnviada);
-            return requisicaoEnviada.꽋(gv.꽵());
+            return requisicaoEnviada.Enviar(gv.꽵());
         }
 
         private GeneralReturns TratarResposta(RespostaRestServico resposta, long codigoRegistro, long codigoEmpresa)
@@ -216,8 +216,8 @@ namespace 꽷
             StringBuilder stringBuilder = new StringBuilder();
             // The numeric code is needed because 509 has no HttpStatusCode member, so it can only
             // be matched in the default branch.
-            int num = (int)resposta.꽀();
-            switch (resposta.꽀())
+            int num = (int)resposta.GetStatusCode();
+            switch (resposta.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                     // Marks the entry as done with status 2.
@@ -229,11 +229,11 @@ namespace 꽷
                 case HttpStatusCode.Unauthorized:
                     // A 401 whose body contains the gv marker is treated as final. The entry is
                     // stored with status 3 and the action is ignored, not retried.
-                    if (resposta.꽫().Contains(gv.꼣꼾()))
+                    if (resposta.GetConteudo().Contains(gv.꼣꼾()))
                     {
                         cargaInicial.꽫();
                         cargaInicial.꽀(codigoRegistro, codigoEmpresa, 3L);
-                        stringBuilder.Append(resposta.꽫().ToString());
+                        stringBuilder.Append(resposta.GetConteudo().ToString());
                         RegistrarLog(stringBuilder.ToString());
                         return GeneralReturns.IgnoreAction;
                     }
@@ -288,7 +288,7 @@ namespace 꽷
                     }
 
                     stringBuilder.Append(gv.꼣꼚());
-                    stringBuilder.Append(resposta.꽀().ToString());
+                    stringBuilder.Append(resposta.GetStatusCode().ToString());
                     RegistrarLog(stringBuilder.ToString());
                     // Any other status is logged and counted as Success without updating the
                     // stored status.

@@ -49,23 +49,23 @@ namespace 꽷
         public global::꽀.ResultadoOperacao 꾐()
         {
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(this.endereco + this.caminho, (global::꽀.RequisicaoRestServico.EMethod)this.metodo);
-            pedido.꽫(this.tipoConteudo);
-            pedido.꽒(this.aceita);
-            pedido.꼨(this.codificacao);
-            pedido.꾈(this.agente);
+            pedido.SetContentType(this.tipoConteudo);
+            pedido.SetAccept(this.aceita);
+            pedido.SetEncodingPost(this.codificacao);
+            pedido.SetUserAgent(this.agente);
             if (this.cabecalhos != null)
             {
-                pedido.꾈().Add(this.cabecalhos);
+                pedido.GetHeaders().Add(this.cabecalhos);
             }
             if (!string.IsNullOrEmpty(this.corpo))
             {
-                pedido.꼻(this.corpo);
+                pedido.SetPostData(this.corpo);
             }
 
-            global::꽀.RespostaRestServico resposta = pedido.꽋(string.Empty);
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
             retorno.꽀((object)resposta);
-            retorno.꽀((long)resposta.꽀());
+            retorno.꽀((long)resposta.GetStatusCode());
             return retorno;
         }
     }

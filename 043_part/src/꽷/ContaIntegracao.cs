@@ -64,18 +64,18 @@ namespace 꽷
         public void 꽀(WebHeaderCollection cabecalhos, string codificacao)
         {
             global::꽀.RequisicaoRestServico pedido = new 꽫.ClienteHttpBase().꽀(global::꽫.GarveLiaApi.UrlGarveLia, Texto(0), global::꽀.RequisicaoRestServico.EMethod.POST);
-            pedido.꼻(string.Format(Texto(1), this.nome, this.segredo));
-            pedido.꼨(codificacao);
-            pedido.꽫(a.gv.꽋꽽());
+            pedido.SetPostData(string.Format(Texto(1), this.nome, this.segredo));
+            pedido.SetEncodingPost(codificacao);
+            pedido.SetContentType(a.gv.꽋꽽());
             if (cabecalhos != null)
             {
-                pedido.꾈().Add(cabecalhos);
+                pedido.GetHeaders().Add(cabecalhos);
             }
 
-            global::꽀.RespostaRestServico resposta = pedido.꽋(a.gv.꽵());
-            if (resposta.꽀() == HttpStatusCode.OK)
+            global::꽀.RespostaRestServico resposta = pedido.Enviar(a.gv.꽵());
+            if (resposta.GetStatusCode() == HttpStatusCode.OK)
             {
-                JObject corpo = JObject.Parse(resposta.꽫());
+                JObject corpo = JObject.Parse(resposta.GetConteudo());
                 this.token = new 꽫.ChaveAutorizacao((string)corpo[Texto(2)]);
                 this.validade = DateTime.Now.AddSeconds((double)corpo[Texto(3)]);
             }

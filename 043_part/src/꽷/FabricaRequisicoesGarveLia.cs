@@ -15,7 +15,7 @@ namespace 꽷
             global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(enderecoBase + caminho, metodo);
             if (autorizacao != null)
             {
-                requisicao.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), autorizacao));
+                requisicao.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), autorizacao));
             }
             return requisicao;
         }
@@ -25,7 +25,7 @@ namespace 꽷
             global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(enderecoBase + caminho, metodo);
             if (!string.IsNullOrEmpty(corpo))
             {
-                requisicao.꼻(corpo);
+                requisicao.SetPostData(corpo);
             }
             return requisicao;
         }

@@ -18,7 +18,7 @@ namespace 꽷
             {
                 // The header value is built by formatting the key object, so its string form must
                 // be what the service expects.
-                webRequestModel.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), idAgencyKeys));
+                webRequestModel.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), idAgencyKeys));
             }
 
             return webRequestModel;
@@ -32,7 +32,7 @@ namespace 꽷
         /// <param name="idAgencyKeys">Dados da chave de integração com o Garvelia.</param>
         /// <returns>Caso seja true esta em funcionamento, caso false está indisponível</returns>
         public bool IsOnline(string url, string token, 꽫.ChaveAutorizacao idAgencyKeys) =>
-            this.CreateRequest(url, token, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys).꽋(string.Empty).꽀() == HttpStatusCode.OK;
+            this.CreateRequest(url, token, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys).Enviar(string.Empty).GetStatusCode() == HttpStatusCode.OK;
 
         /// <summary>
         /// Faz um GET positivo para o endpoint desejado configurado no sistema GarveLia.
@@ -50,16 +50,16 @@ namespace 꽷
             var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.GET, idAgencyKeys);
             // Headers are set before the extra headers are added, so the caller's headers go onto
             // the same collection.
-            request.꾈(꽫꽈.꽀());
+            request.SetUserAgent(꽫꽈.꽀());
 
             if (headers != null)
             {
                 // Add with a WebHeaderCollection appends entries and does not remove any already
                 // present.
-                request.꾈().Add(headers);
+                request.GetHeaders().Add(headers);
             }
 
-            request.꽫(a.gv.꽋꽽());
+            request.SetContentType(a.gv.꽋꽽());
 
             // Recebe a resposta após chamada ao Garvelia
             return this.꽀<T>(request, out responseStatusCode);
@@ -89,34 +89,34 @@ namespace 꽷
             string encoding = "iso-8859-1") where T : new()
         {
             var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.POST, idAgencyKeys);
-            request.꽫(a.gv.꽋꽽());
+            request.SetContentType(a.gv.꽋꽽());
 
             // The body is serialized with default Json.NET settings.
-            request.꼻(Newtonsoft.Json.JsonConvert.SerializeObject(body));
+            request.SetPostData(Newtonsoft.Json.JsonConvert.SerializeObject(body));
 
-            request.꾈(꽫꽈.꽀());
+            request.SetUserAgent(꽫꽈.꽀());
 
             // The encoding name, which defaults to iso-8859-1, is applied to the request.
-            request.꼨(encoding);
+            request.SetEncodingPost(encoding);
 
             if (headers != null)
             {
-                request.꾈().Add(headers);
+                request.GetHeaders().Add(headers);
             }
 
-            var response = request.꽋(a.gv.꽵());
+            var response = request.Enviar(a.gv.꽵());
 
             // Atribui o status code do retorno da chamada do Garvelia à variável responseStatusCode
-            responseStatusCode = response.꽀();
+            responseStatusCode = response.GetStatusCode();
 
-            switch (response.꽀())
+            switch (response.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:
                 case HttpStatusCode.Accepted:
                     // An empty success body gives null for class types from DeserializeObject,
                     // even though T has a constructor.
-                    data = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(response.꽫());
+                    data = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(response.GetConteudo());
                     return true;
                 case HttpStatusCode.InternalServerError:
                     // A 500 throws, so retry loops that only look at 503 never see this status.
@@ -154,24 +154,24 @@ namespace 꽷
             data = null;
 
             var request = this.CreateRequest(url, dataPath, global::꽀.RequisicaoRestServico.EMethod.POST, idAgencyKeys);
-            request.꽫(a.gv.꽋꽽());
-            request.꼨(a.gv.꼴꾕());
-            request.꾈(꽫꽈.꽀());
+            request.SetContentType(a.gv.꽋꽽());
+            request.SetEncodingPost(a.gv.꼴꾕());
+            request.SetUserAgent(꽫꽈.꽀());
 
             // The body goes out as ToString(), with no JSON serialization.
-            request.꼻(body.ToString());
+            request.SetPostData(body.ToString());
 
             if (headers != null)
             {
-                request.꾈().Add(headers);
+                request.GetHeaders().Add(headers);
             }
 
-            var response = request.꽋(a.gv.꽵());
+            var response = request.Enviar(a.gv.꽵());
 
             // Atribui o status code do retorno da chamada do Garvelia à variável responseStatusCode
-            responseStatusCode = response.꽀();
+            responseStatusCode = response.GetStatusCode();
 
-            switch (response.꽀())
+            switch (response.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:
@@ -223,23 +223,23 @@ namespace 꽷
             var endpoint = dataPath + a.gv.꼻꽲() + body.ToString();
 
             var request = this.CreateRequest(url, endpoint, global::꽀.RequisicaoRestServico.EMethod.DELETE, idAgencyKeys);
-            request.꽫(a.gv.꽋꽽());
+            request.SetContentType(a.gv.꽋꽽());
 
-            request.꾈(꽫꽈.꽀());
+            request.SetUserAgent(꽫꽈.꽀());
 
-            request.꼨(a.gv.꼴꾕());
+            request.SetEncodingPost(a.gv.꼴꾕());
 
             if (headers != null)
             {
-                request.꾈().Add(headers);
+                request.GetHeaders().Add(headers);
             }
 
-            var response = request.꽋(a.gv.꽵());
+            var response = request.Enviar(a.gv.꽵());
 
             // Atribui o status code do retorno da chamada do Garvelia à variável responseStatusCode
-            responseStatusCode = response.꽀();
+            responseStatusCode = response.GetStatusCode();
 
-            switch (response.꽀())
+            switch (response.GetStatusCode())
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Created:

@@ -42,12 +42,12 @@ namespace 꽷
             global::꽀.RequisicaoRestServico pedido = this.Pedido(servico, global::꽀.RequisicaoRestServico.EMethod.POST);
             foreach (꼻.IntegrationKeyHeader cabecalho in cabecalhos.꽀())
             {
-                pedido.꼻(cabecalho.Key, cabecalho.Value);
+                pedido.AdicionarCabecalho(cabecalho.Key, cabecalho.Value);
             }
 
             global::꽀.RespostaRestServico resposta = enviarArquivo
-                ? pedido.꽀(caminhoArquivo, Path.GetFileName(caminhoArquivo), string.Empty, string.Empty, "POST")
-                : pedido.꽋(string.Empty);
+                ? pedido.EnviarArquivo(caminhoArquivo, Path.GetFileName(caminhoArquivo), string.Empty, string.Empty, "POST")
+                : pedido.Enviar(string.Empty);
             return Retorno(resposta);
         }
 
@@ -61,7 +61,7 @@ namespace 꽷
                 return new global::꽀.ResultadoOperacao(false);
             }
 
-            return Retorno(this.Pedido(caminho, global::꽀.RequisicaoRestServico.EMethod.GET).꽋(string.Empty));
+            return Retorno(this.Pedido(caminho, global::꽀.RequisicaoRestServico.EMethod.GET).Enviar(string.Empty));
         }
 
         private global::꽀.RequisicaoRestServico Pedido(string caminho, global::꽀.RequisicaoRestServico.EMethod metodo)
@@ -69,16 +69,16 @@ namespace 꽷
             global::꽀.RequisicaoRestServico pedido = new global::꽀.RequisicaoRestServico(Texto(this.secundario ? 1 : 0) + caminho, metodo);
             if (this.conta != null && this.conta.꾈() != null)
             {
-                pedido.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.conta.꾈()));
+                pedido.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), this.conta.꾈()));
             }
             return pedido;
         }
 
         private static global::꽀.ResultadoOperacao Retorno(global::꽀.RespostaRestServico resposta)
         {
-            bool sucesso = resposta.꽀() == HttpStatusCode.OK || resposta.꽀() == HttpStatusCode.Created || resposta.꽀() == HttpStatusCode.Accepted;
+            bool sucesso = resposta.GetStatusCode() == HttpStatusCode.OK || resposta.GetStatusCode() == HttpStatusCode.Created || resposta.GetStatusCode() == HttpStatusCode.Accepted;
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(sucesso);
-            retorno.꽀((long)resposta.꽀());
+            retorno.꽀((long)resposta.GetStatusCode());
             retorno.꽀((object)resposta);
             return retorno;
         }

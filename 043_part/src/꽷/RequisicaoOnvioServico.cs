@@ -64,11 +64,11 @@ namespace 꽷
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, global::꽀.RequisicaoRestServico.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
             global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
-            if (resposta.꽀() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
+            if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
             {
                 return this.꽀(endereco, corpo, autenticado, false);
             }
-            return resposta.꽫();
+            return resposta.GetConteudo();
         }
 
         /// <summary>
@@ -81,12 +81,12 @@ namespace 꽷
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
             global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
-            if (resposta.꽀() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))
+            if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))
             {
                 retorno = this.꽀(endereco, metodo, this.꽫(), string.Empty, corpo, string.Empty, a.gv.꽋꽽());
                 resposta = (global::꽀.RespostaRestServico)retorno.꼨();
             }
-            int codigo = (int)resposta.꽀();
+            int codigo = (int)resposta.GetStatusCode();
             retorno.꽀(codigo >= 200 && codigo < 300);
             return retorno;
         }

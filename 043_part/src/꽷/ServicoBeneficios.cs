@@ -26,12 +26,12 @@ namespace 꽷
             try
             {
                 global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(Texto(0) + guidCliente.ToString(), global::꽀.RequisicaoRestServico.EMethod.GET);
-                global::꽀.RespostaRestServico resposta = requisicao.꽋(string.Empty);
-                if (resposta.꽀() != System.Net.HttpStatusCode.OK)
+                global::꽀.RespostaRestServico resposta = requisicao.Enviar(string.Empty);
+                if (resposta.GetStatusCode() != System.Net.HttpStatusCode.OK)
                 {
                     return new List<ClienteBeneficio>();
                 }
-                List<ClienteBeneficio> clientes = JsonConvert.DeserializeObject<List<ClienteBeneficio>>(resposta.꽫()) ?? new List<ClienteBeneficio>();
+                List<ClienteBeneficio> clientes = JsonConvert.DeserializeObject<List<ClienteBeneficio>>(resposta.GetConteudo()) ?? new List<ClienteBeneficio>();
                 sucesso = true;
                 return clientes;
             }

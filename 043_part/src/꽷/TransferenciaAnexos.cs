@@ -355,40 +355,40 @@ namespace 꽷
                 {
                     log.AppendLine(a.gv.꼣꾎());
                     log.AppendLine(a.gv.꼣꾌());
-                    foreach (string key in credentials.꾈())
+                    foreach (string key in credentials.GetHeaders())
                     {
                         // Only the credential keys are logged. Their values are always replaced by
                         // asterisks.
                         log.AppendLine(string.Format(a.gv.꼣꼤(), key, "***"));
                     }
-                    log.AppendLine(a.gv.꼣꽙() + credentials.꽀());
+                    log.AppendLine(a.gv.꼣꽙() + credentials.GetEndPoint());
                     log.AppendLine(a.gv.꼣꾀() + filePath);
                     log.Append(a.gv.꼣꽺() + description);
-                    log.Append(a.gv.꼣꼞() + credentials.꼨());
+                    log.Append(a.gv.꼣꼞() + credentials.GetEncodingPost());
                     this.WriteLog(log.ToString());
                     log.Clear();
                 }
 
-                response = credentials.꽀(filePath, description, a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
+                response = credentials.EnviarArquivo(filePath, description, a.gv.꽵(), a.gv.꽵(), a.gv.꾉꼥());
 
                 if (this.logDetails)
                 {
                     log.AppendLine(a.gv.꼣꼢());
-                    log.AppendLine(a.gv.꼣꾏() + response.꽀().ToString());
+                    log.AppendLine(a.gv.꼣꾏() + response.GetStatusCode().ToString());
                     log.AppendLine(a.gv.꼣꽈());
 
-                    foreach (KeyValuePair<string, object> header in response.꼨())
+                    foreach (KeyValuePair<string, object> header in response.GetHeaders())
                     {
                         log.AppendLine(string.Format(a.gv.꼣꼤(), header.Key, header.Value));
                     }
 
-                    log.AppendLine(a.gv.꽍꾄() + response.꼻());
-                    log.Append(a.gv.꼣꼞() + response.꽫());
+                    log.AppendLine(a.gv.꽍꾄() + response.GetMensagem());
+                    log.Append(a.gv.꼣꼞() + response.GetConteudo());
                     this.WriteLog(log.ToString());
                     log.Clear();
                 }
 
-                status = response.꽀();
+                status = response.GetStatusCode();
 
                 switch (status)
                 {
@@ -396,7 +396,7 @@ namespace 꽷
                     case System.Net.HttpStatusCode.OK:
                         // The OK branch deserializes the response body. A body that fails to parse
                         // raises here and ends in the catch block as AbortRequest.
-                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.꽫());
+                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.GetConteudo());
 
                         // The record is marked status 2 only when the first message list has
                         // entries. An OK response with an empty list leaves the result at None and
@@ -422,9 +422,9 @@ namespace 꽷
                         // When the error list is empty, the warning text comes from 꽵, and the
                         // skip or abort choice is made against that text.
                         warning = a.gv.꽵();
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
-                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.꽫());
+                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.GetConteudo());
 
                         if (messages.꼾꽡.Count > 0)
                         {
@@ -454,24 +454,24 @@ namespace 꽷
                         break;
                     //401 não autorizado
                     case System.Net.HttpStatusCode.Unauthorized:
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         // A 401 whose body contains the 꼮꼻 text triggers the call on
                         // statusRepository, marks the file with status 3, and returns IgnoreAction
                         // at once. This branch bypasses the shared return at the end of the
                         // method.
-                        if (response.꽫().Contains(a.gv.꼮꼻()))
+                        if (response.GetConteudo().Contains(a.gv.꼮꼻()))
                         {
                             this.statusRepository.꽫();
                             this.UpdateStatus(3L);
-                            log.Append(response.꽫().ToString());
+                            log.Append(response.GetConteudo().ToString());
                             this.WriteLog(log.ToString());
                             return GeneralReturns.IgnoreAction;
                         }
 
                         log.Append(a.gv.꼮꽫());
                         log.Append(a.gv.꼣꾖());
-                        this.LogStatus(log.ToString(), statusCode.ToString() + a.gv.꽫꼶() + response.꽫().ToString());
+                        this.LogStatus(log.ToString(), statusCode.ToString() + a.gv.꽫꼶() + response.GetConteudo().ToString());
                         result = GeneralReturns.AbortRequest;
                         break;
                     //403 proibido
@@ -484,7 +484,7 @@ namespace 꽷
                     case System.Net.HttpStatusCode.BadGateway:
                         // 403, 404, 412 and 502 share one path: each is logged with its numeric
                         // code and aborts without changing the retry timeout.
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         log.Append(a.gv.꼮꽫());
                         log.Append(a.gv.꼣꾖());
@@ -493,7 +493,7 @@ namespace 꽷
                         break;
                     //500 erro interno do servidor
                     case System.Net.HttpStatusCode.InternalServerError:
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         // Retry delay tiers for a 500 response: attempts 1 to 3 wait
                         // FirstRetryTimeout (60), attempts 4 to 6 wait SecondRetryTimeout (180),
@@ -521,7 +521,7 @@ namespace 꽷
                     //503 Serviço Indisponível
                     case System.Net.HttpStatusCode.ServiceUnavailable:
                         // 503 and 504 abort without changing the timeout, unlike 500.
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         log.Append(a.gv.꼮꼨());
                         log.Append(a.gv.꼣꾖());
@@ -530,7 +530,7 @@ namespace 꽷
                         break;
                     //504 Timeout do servidor
                     case System.Net.HttpStatusCode.GatewayTimeout:
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         log.Append(a.gv.꼮꽒());
                         log.Append(a.gv.꼣꾖());
@@ -545,7 +545,7 @@ namespace 꽷
                         result = GeneralReturns.IgnoreAction;
                         break;
                     default:
-                        statusCode = (int)response.꽀();
+                        statusCode = (int)response.GetStatusCode();
 
                         // Status 509 is not a member of HttpStatusCode, so it reaches the default
                         // branch as a plain number. There it is the only code that sets
@@ -561,7 +561,7 @@ namespace 꽷
                         {
                             //estrutura mensagem
                             log.Append(a.gv.꼮꽷());
-                            log.Append(response.꽀().ToString());
+                            log.Append(response.GetStatusCode().ToString());
                             // Every other unlisted status code is reported as Success after being
                             // logged, so the caller does not retry it.
                             result = GeneralReturns.Success;

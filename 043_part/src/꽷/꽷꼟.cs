@@ -92,12 +92,12 @@ namespace 꽷
             꽀.RequisicaoRestServico APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽘());
             SetGlobalConfigs(ref APIConfigs);
 
-            꽀.RespostaRestServico ResultRequest = APIConfigs.꽋(idOportunidade.ToString());
+            꽀.RespostaRestServico ResultRequest = APIConfigs.Enviar(idOportunidade.ToString());
 
-            if (ResultRequest.꽀() == HttpStatusCode.OK)
+            if (ResultRequest.GetStatusCode() == HttpStatusCode.OK)
             {
                 // A non-JSON body throws here; this method does not catch the exception.
-                JObject jsonFormatado = JObject.Parse(ResultRequest.꽫());
+                JObject jsonFormatado = JObject.Parse(ResultRequest.GetConteudo());
                 // Without the status field the result stays Error and nothing is saved.
                 if (jsonFormatado[a.gv.꼻꽮()] != null)
                 {
@@ -134,7 +134,7 @@ namespace 꽷
                         case 500:
                             // For error statuses the raw response body is stored instead of the
                             // document.
-                            SaveIntegracao(idOportunidade, ResultRequest.꽫());
+                            SaveIntegracao(idOportunidade, ResultRequest.GetConteudo());
                             comando = GeneralReturns.Success;
                             break;
                     }
@@ -171,11 +171,11 @@ namespace 꽷
                     // card id.
                     APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽴().Replace(a.gv.꼣꾕(), oportunidade.ToString()).Replace(a.gv.꼣꽬(), IdIssue.ToString()));
                     SetGlobalConfigs(ref APIConfigs);
-                    ResultRequest = APIConfigs.꽋(a.gv.꽵());
+                    ResultRequest = APIConfigs.Enviar(a.gv.꽵());
 
-                    if (ResultRequest.꽀() == HttpStatusCode.OK)
+                    if (ResultRequest.GetStatusCode() == HttpStatusCode.OK)
                     {
-                        insertNewCall(oportunidade, IdIssue, ResultRequest.꽫());
+                        insertNewCall(oportunidade, IdIssue, ResultRequest.GetConteudo());
                         comando = GeneralReturns.Success;
                     }
                     else
@@ -230,11 +230,11 @@ namespace 꽷
 
             꽀.RequisicaoRestServico APIConfigs = new 꽀.RequisicaoRestServico(a.gv.꼣꽝());
             SetGlobalConfigs(ref APIConfigs);
-            꽀.RespostaRestServico ResultRequest = APIConfigs.꽋(oportunidade.ToString());
+            꽀.RespostaRestServico ResultRequest = APIConfigs.Enviar(oportunidade.ToString());
 
-            if (ResultRequest.꽀() == HttpStatusCode.OK)
+            if (ResultRequest.GetStatusCode() == HttpStatusCode.OK)
             {
-                fnSolicitationXML = ResultRequest.꽫();
+                fnSolicitationXML = ResultRequest.GetConteudo();
                 comando = GeneralReturns.Success;
             }
             else

@@ -88,7 +88,7 @@ namespace 꾈
         {
             // A null response means the request never produced a reply and counts as failure.
             if (resposta == null) return false;
-            HttpStatusCode status = resposta.꽀();
+            HttpStatusCode status = resposta.GetStatusCode();
             return status == HttpStatusCode.OK || status == HttpStatusCode.Created || status == HttpStatusCode.Accepted || status == HttpStatusCode.NoContent;
         }
         #endregion
@@ -218,7 +218,7 @@ namespace 꾈
 
             // A body that deserializes to null is treated as an empty, final page by the fallbacks
             // below.
-            AtualizaOrigemInformacoes.LoteReidratacao pagina = JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.LoteReidratacao>(resposta.꽫());
+            AtualizaOrigemInformacoes.LoteReidratacao pagina = JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.LoteReidratacao>(resposta.GetConteudo());
             List<EventoVenda> eventos = pagina?.Items ?? new List<EventoVenda>();
             // A missing last-page flag defaults to true, so an incomplete reply ends the loop
             // instead of repeating.
@@ -278,7 +278,7 @@ namespace 꾈
                 return null;
             }
 
-            return JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.SessaoReidratacao>(resposta.꽫());
+            return JsonConvert.DeserializeObject<AtualizaOrigemInformacoes.SessaoReidratacao>(resposta.GetConteudo());
         }
 
         /// <summary>
@@ -324,19 +324,19 @@ namespace 꾈
         private RespostaRestServico Enviar(string url, RequisicaoRestServico.EMethod metodo, ChaveAutorizacao token, string corpo = "")
         {
             RequisicaoRestServico requisicao = this.clienteHttp.꽀(global::꽫.GarveLiaApi.UrlGarveLia, url, metodo, token);
-            requisicao.꽒(gv.꽋꽽());
-            requisicao.꽫(gv.꽋꽽());
-            requisicao.꾈(global::꽫.꽫꽈.꽀());
+            requisicao.SetAccept(gv.꽋꽽());
+            requisicao.SetContentType(gv.꽋꽽());
+            requisicao.SetUserAgent(global::꽫.꽫꽈.꽀());
 
             // Content and charset are set only for a non-empty body, so GET and DELETE go out
             // without one.
             if (!string.IsNullOrEmpty(corpo))
             {
-                requisicao.꼻(corpo);
-                requisicao.꼨(System.Text.Encoding.UTF8.BodyName);
+                requisicao.SetPostData(corpo);
+                requisicao.SetEncodingPost(System.Text.Encoding.UTF8.BodyName);
             }
 
-            return requisicao.꽋(gv.꽵());
+            return requisicao.Enviar(gv.꽵());
         }
 
         #endregion
@@ -400,7 +400,7 @@ namespace 꾈
                 return gv.꼩꼠();
             }
 
-            return response.꽀().ToString();
+            return response.GetStatusCode().ToString();
         }
 
         private static string DescreverCursor(string cursor)
@@ -420,16 +420,16 @@ namespace 꾈
                 return gv.꼩꼠();
             }
 
-            string corpo = string.IsNullOrEmpty(response.꽫()) ? gv.꼩꼴() : response.꽫();
+            string corpo = string.IsNullOrEmpty(response.GetConteudo()) ? gv.꼩꼴() : response.GetConteudo();
             // Logged bodies are cut to 1000 characters plus a marker so the log stays bounded.
             if (corpo.Length > TamanhoMaximoCorpoLog)
             {
                 corpo = corpo.Substring(0, TamanhoMaximoCorpoLog) + gv.꼩꽗();
             }
 
-            if (!string.IsNullOrEmpty(response.꼻()))
+            if (!string.IsNullOrEmpty(response.GetMensagem()))
             {
-                return response.꼻() + gv.꽖꾌() + corpo;
+                return response.GetMensagem() + gv.꽖꾌() + corpo;
             }
 
             return corpo;

@@ -26,8 +26,8 @@ namespace TransbordoUniversal
         private GeneralReturns enviar(string endereco, string corpo)
         {
             global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(endereco, RequisicaoRESTFul.EMethod.POST);
-            requisicao.꼻(corpo);
-            int status = (int)requisicao.꽋(string.Empty).꽀();
+            requisicao.SetPostData(corpo);
+            int status = (int)requisicao.Enviar(string.Empty).GetStatusCode();
             return status >= 200 && status < 300 ? GeneralReturns.Success : GeneralReturns.Error;
         }
     }

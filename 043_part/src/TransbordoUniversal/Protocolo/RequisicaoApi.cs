@@ -48,10 +48,10 @@ namespace ApiDominio
             try
             {
                 global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
-                requisicao.꽫(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.꼻("ps_sessao=" + global::꽀.DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                requisicao.SetContentType(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
+                requisicao.SetPostData("ps_sessao=" + global::꽀.DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 XmlDocument documento = new XmlDocument();
-                documento.LoadXml(requisicao.꽋(string.Empty).꽫());
+                documento.LoadXml(requisicao.Enviar(string.Empty).GetConteudo());
                 XmlNode retorno = documento.SelectSingleNode("root/retorno");
                 codigo = (XmlReturns)Convert.ToInt64(retorno.SelectSingleNode("numero").InnerText);
                 mensagem = retorno.SelectSingleNode("mensagem")?.InnerText ?? string.Empty;

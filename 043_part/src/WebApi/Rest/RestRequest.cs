@@ -32,15 +32,6 @@ namespace Rest
             this.EncodingPost = codificacao;
         }
 
-        public void SetContentType(string tipoConteudo)
-        {
-            this.ContentType = tipoConteudo;
-        }
-
-        public void SetAccept(string aceita)
-        {
-            this.Accept = aceita;
-        }
 
         /// <summary>Sends the request, with the parameters appended to the address.</summary>
         public RestResponse Execute(string parametros)

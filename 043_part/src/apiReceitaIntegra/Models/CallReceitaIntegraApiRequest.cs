@@ -15,11 +15,6 @@ namespace apiReceitaIntegra.Models
         {
         }
 
-        public void SetContentType(string tipoConteudo)
-        {
-            this.ContentType = tipoConteudo;
-        }
-
         public void SetBody(string corpo)
         {
             this.PostData = corpo;

@@ -14,17 +14,12 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
 
         public void SetCharset(string charset)
         {
-            this.꼨(charset);
-        }
-
-        public void SetUserAgent(string userAgent)
-        {
-            this.꾈(userAgent);
+            this.SetEncodingPost(charset);
         }
 
         public void SetAcceptLanguage(string language)
         {
-            this.꼻("Accept-Language", language);
+            this.AdicionarCabecalho("Accept-Language", language);
         }
 
         public HttpResponse Send(string parameters)

@@ -10,7 +10,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
 
         public string GetContent()
         {
-            return this.꽫();
+            return this.GetConteudo();
         }
     }
 }

@@ -15,12 +15,12 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
 
         public string StrOutMessage()
         {
-            return this.꽫();
+            return this.GetConteudo();
         }
 
         public HttpStatusCode HttpStatusCode()
         {
-            return this.꽀();
+            return this.GetStatusCode();
         }
     }
 }

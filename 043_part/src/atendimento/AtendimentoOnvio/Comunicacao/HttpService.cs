@@ -16,12 +16,7 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
 
         public void SetEncoding(string pEncoding)
         {
-            this.꼨(pEncoding);
-        }
-
-        public void SetContentType(string pContentType)
-        {
-            this.꽫(pContentType);
+            this.SetEncodingPost(pEncoding);
         }
 
         public void SetServiceType(HttpServiceTypes pServiceType)
@@ -41,14 +36,14 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
 
         public System.Net.WebHeaderCollection Headers()
         {
-            return this.꾈();
+            return this.GetHeaders();
         }
 
         /// <summary>Sends the request with the body in the given format (its content type).</summary>
         public HTTPServiceResult Send(string pFormat)
         {
-            this.꽫(pFormat);
-            return new HTTPServiceResult(this.꽋(string.Empty));
+            this.SetContentType(pFormat);
+            return new HTTPServiceResult(this.Enviar(string.Empty));
         }
     }
 }

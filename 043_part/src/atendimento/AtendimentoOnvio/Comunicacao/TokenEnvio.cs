@@ -11,11 +11,11 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
             HttpService httpService = new HttpService(pUrl, pMethod);
             if (pConta != null && pConta.꾈() != null)
             {
-                httpService.꼻(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), pConta.꾈()));
+                httpService.AdicionarCabecalho(a.gv.꽗꽖(), string.Format(a.gv.꽖꼘(), a.gv.꽖꼣(), pConta.꾈()));
             }
             if (!string.IsNullOrEmpty(pBody))
             {
-                httpService.꼻(pBody);
+                httpService.SetPostData(pBody);
             }
             return httpService;
         }
