@@ -14,8 +14,8 @@ public class EscritoresXmlTests
         {
             global::꽀.ResultadoOperacao execucao = new global::꽀.ResultadoOperacao(true);
             this.꽀(execucao, new global::꽀.RespostaRestServico(status, corpo, "mensagem", new Dictionary<string, object>()), null);
-            Assert.False(execucao.꽀());
-            return (GeneralReturns)(int)execucao.꼻();
+            Assert.False(execucao.Sucesso());
+            return (GeneralReturns)(int)execucao.Codigo();
         }
     }
 

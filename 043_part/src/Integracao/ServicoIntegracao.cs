@@ -25,8 +25,8 @@ namespace Integracao
         {
             Result enviado = this.Send(Endereco(servico), metodo, credencial, rota, corpo, parametros, tipoConteudo);
             Resultado resultado = new Resultado(enviado.IsSuccess());
-            resultado.꽀(enviado.StatusCode());
-            resultado.꽀(enviado.Message());
+            resultado.DefinirCodigo(enviado.StatusCode());
+            resultado.DefinirMensagem(enviado.Message());
             RestResponse resposta = enviado.Data() as RestResponse;
             if (resposta != null)
             {

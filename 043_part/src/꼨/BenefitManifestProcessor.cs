@@ -109,7 +109,7 @@ namespace 꼨 {
                 token = this.GetToken();
                 url = secondaryUrl;
             }
-            var response = (꽀.RespostaRestServico)this.SendRequest(url, token).꼨();
+            var response = (꽀.RespostaRestServico)this.SendRequest(url, token).Dados();
             if (response.GetStatusCode() == HttpStatusCode.OK) {
                 if (this.ImportBenefitXml(response.GetConteudo(), connection)) {
                     return true;
@@ -242,7 +242,7 @@ namespace 꼨 {
             request.SetContentType(a.gv.꼴꼾());
             request.SetUserAgent(global::꽫.꽫꽈.꽀());
             response = request.Enviar(a.gv.꽵());
-            result.꽀(response);
+            result.DefinirDados(response);
             return result;
         }
         public string GetToken() {

@@ -116,7 +116,7 @@ namespace 꼨
                     EventLogServico.IncluirLog(a.gv.꼦꽦() + key, Thread.CurrentThread.Name, a.gv.꼦꽎(), a.gv.꼣(), connection);
                     return null;
                 }
-                꽀.RespostaRestServico response = api.꽀(global::꽫.GarveLiaApi.UrlGarveLia, RequisicaoRestServico.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).꼨() as 꽀.RespostaRestServico;
+                꽀.RespostaRestServico response = api.꽀(global::꽫.GarveLiaApi.UrlGarveLia, RequisicaoRestServico.EMethod.GET, credentials, BuildRequestUrl(key), a.gv.꽵(), a.gv.꽵(), a.gv.꽋꽽()).Dados() as 꽀.RespostaRestServico;
                 if (response != null && response.GetStatusCode() == HttpStatusCode.OK)
                 {
                     return response.GetConteudo();

@@ -182,7 +182,7 @@ namespace 꼨
                 docConsulta = docDestino;
             }
 
-            global::꽀.RespostaRestServico consultaCPF = (global::꽀.RespostaRestServico)ObtemRespostaAutorizacao(docConsulta, estadoOrigem).꼨();
+            global::꽀.RespostaRestServico consultaCPF = (global::꽀.RespostaRestServico)ObtemRespostaAutorizacao(docConsulta, estadoOrigem).Dados();
 
             // Order recording is attempted only on HTTP 200; short-circuit evaluation keeps it
             // from running otherwise.
@@ -216,7 +216,7 @@ namespace 꼨
             responseApi.SetUserAgent(global::꽫.꽫꽈.꽀());
 
             global::꽀.RespostaRestServico respostaApi = responseApi.Enviar(a.gv.꽵());
-            _response.꽀(respostaApi);
+            _response.DefinirDados(respostaApi);
             return _response;
         }
 

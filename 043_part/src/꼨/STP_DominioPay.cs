@@ -326,7 +326,7 @@ namespace 꼨
             request.SetUserAgent(꽫.꽫꽈.꽀());
             var executeAsync = request.Enviar(a.gv.꽵());
             var response = new global::꽀.ResultadoOperacao();
-            response.꽀(executeAsync);
+            response.DefinirDados(executeAsync);
             return response;
         }
 
@@ -629,7 +629,7 @@ namespace 꼨
             var client = new 꼨꼡();
             // The call is synchronous. Any status other than OK, or a result that does not match
             // the expected value, ends with false.
-            var response = (global::꽀.RespostaRestServico)client.꽀(url).꼨();
+            var response = (global::꽀.RespostaRestServico)client.꽀(url).Dados();
             if (response.GetStatusCode() == HttpStatusCode.OK)
             {
                 var company = JsonConvert.DeserializeObject<꼨꼮>(response.GetConteudo());

@@ -42,7 +42,7 @@ namespace 꼻
             }
 
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(autenticado);
-            retorno.꽀((long)resposta.GetStatusCode());
+            retorno.DefinirCodigo((long)resposta.GetStatusCode());
             return retorno;
         }
 

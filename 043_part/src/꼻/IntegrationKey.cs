@@ -65,7 +65,7 @@ namespace 꼻
 
             if (this.TryBuildIntegrationKey(out UrlIntegrationKey))
             {
-                if (new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).꽀())
+                if (new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso())
                 {
                     ret = atendimento.Enums.GeneralReturns.Success;
                     return ret;
@@ -77,7 +77,7 @@ namespace 꼻
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
             {
-                ret = this.TryBuildIntegrationKey(out UrlIntegrationKey) && new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).꽀()
+                ret = this.TryBuildIntegrationKey(out UrlIntegrationKey) && new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso()
                     ? atendimento.Enums.GeneralReturns.Success
                     : atendimento.Enums.GeneralReturns.Error;
 
@@ -190,7 +190,7 @@ namespace 꼻
                                             objRetorno = objUD.꼻(UrlIntegrationKey, nRecCore);
                                         }
 
-                                        if (objRetorno.꽀())
+                                        if (objRetorno.Sucesso())
                                         {
                                             this.UpdateXmlIk(1, pCodScritorio, row, valIk);
                                         }
@@ -380,9 +380,9 @@ namespace 꼻
                     var uDb = new 꽋.꽋꽋(_us, _cn);
                     var lRetorn = uDb.꼨(urlOrq);
 
-                    if (lRetorn.꽀())
+                    if (lRetorn.Sucesso())
                     {
-                        var lStatusurl = lRetorn.꽫();
+                        var lStatusurl = lRetorn.Mensagem();
 
                         if (lStatusurl != string.Empty && lStatusurl != ValInKey)
                         {

@@ -55,7 +55,7 @@ namespace 꼻
             var nRecCore = retm == null ? string.Empty : Convert.ToString(retm[gv.꽒꼰()].ToString());
 
 
-            if (retm != null && this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.꽋꽋(_us, _cn).꼨(urlIk, nRecCore).꽀())
+            if (retm != null && this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.꽋꽋(_us, _cn).꼨(urlIk, nRecCore).Sucesso())
             {
                 return GeneralReturns.Success;
             }
@@ -121,7 +121,7 @@ namespace 꼻
                             {
                                 this.UpdateXmlIk(1, lSearch, codigo);
                             }
-                            else if (this.TryBuildIntegrationKeyHsp(dtrBaseBC, out urlIk, dtrBaseBC) && objUD.꽒(urlIk, nRecCore).꽀())
+                            else if (this.TryBuildIntegrationKeyHsp(dtrBaseBC, out urlIk, dtrBaseBC) && objUD.꽒(urlIk, nRecCore).Sucesso())
                             {
                                 this.UpdateXmlIk(1, lSearch, codigo);
                             }

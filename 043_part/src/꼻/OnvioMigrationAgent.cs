@@ -71,53 +71,53 @@ namespace 꼻
                     global::꽀.LoginServico.꽀(DestinationType.DorleVex, dbConnection))
                 {
                     localReturnX = runGetGorXml();
-                    if (localReturnX.꽀())
+                    if (localReturnX.Sucesso())
                     {
                         // The transaction opens only after the server stage was read, so the
                         // network call is not held inside it.
-                        localReturnX.꽀(((ConexaoDBODBC)dbConnection).BeginTransaction());
+                        localReturnX.DefinirSucesso(((ConexaoDBODBC)dbConnection).BeginTransaction());
                     }
 
-                    if (localReturnX.꽀())
+                    if (localReturnX.Sucesso())
                     {
                         // On success, runGetGorXml leaves the MigrationQueue as the payload;
                         // updateQueue then replaces localReturnX with its own result.
-                        MigrationQueue queue = (MigrationQueue)localReturnX.꼨();
+                        MigrationQueue queue = (MigrationQueue)localReturnX.Dados();
                         localReturnX = updateQueue(queue);
-                        if (localReturnX.꽀())
+                        if (localReturnX.Sucesso())
                         {
                             // Commit only when every queue write and server report succeeded; any
                             // failure rolls all local queue changes back together.
-                            localReturnX.꽀(((ConexaoDBODBC)dbConnection).CommitTransaction());
+                            localReturnX.DefinirSucesso(((ConexaoDBODBC)dbConnection).CommitTransaction());
                         }
                         else
                         {
-                            localReturnX.꽀(((ConexaoDBODBC)dbConnection).RollbackTransaction());
+                            localReturnX.DefinirSucesso(((ConexaoDBODBC)dbConnection).RollbackTransaction());
                         }
                     }
 
                     // && binds tighter than ||, so this runs when updateQueue succeeded with code
                     // 1 (a server stage change was recorded), or whenever the previous call's
                     // re-initialization failed and was flagged for another attempt.
-                    if (localReturnX.꽀() && localReturnX.꼻() == 1L || isAgentRequestCheckExecuteX)
+                    if (localReturnX.Sucesso() && localReturnX.Codigo() == 1L || isAgentRequestCheckExecuteX)
                     {
                         // The payload is the queue.Stage that updateQueue stores together with
                         // code 1; a retry without a new stage change reuses the last stage.
-                        if (localReturnX.꽀() && localReturnX.꼻() == 1L && localReturnX.꼨() is Estagio)
+                        if (localReturnX.Sucesso() && localReturnX.Codigo() == 1L && localReturnX.Dados() is Estagio)
                         {
-                            lastNeedRunStageX = (Estagio)localReturnX.꼨();
+                            lastNeedRunStageX = (Estagio)localReturnX.Dados();
                         }
 
-                        localReturnX.꽀(NeedRunX(lastNeedRunStageX));
+                        localReturnX.DefinirSucesso(NeedRunX(lastNeedRunStageX));
                         // A failed re-initialization sets the flag, so the next Execute retries
                         // NeedRunX even without a new stage change.
-                        isAgentRequestCheckExecuteX = !localReturnX.꽀();
+                        isAgentRequestCheckExecuteX = !localReturnX.Sucesso();
                     }
                 }
             }
             catch (Exception e)
             {
-                localReturnX.꽀(false);
+                localReturnX.DefinirSucesso(false);
                 // The failure is logged before the rollback, so the message is kept even if the
                 // rollback also throws.
                 touchDb(a.gv.꽦꼲() + e.Message, Estagio.SemMigracaoCadastrada);
@@ -125,7 +125,7 @@ namespace 꼻
                 // exception may come before BeginTransaction or after Commit.
                 if (dbConnection != null && ((ConexaoDBODBC)dbConnection).IsTransactionValid())
                 {
-                    localReturnX.꽀(((ConexaoDBODBC)dbConnection).RollbackTransaction());
+                    localReturnX.DefinirSucesso(((ConexaoDBODBC)dbConnection).RollbackTransaction());
                 }
             }
             finally
@@ -248,8 +248,8 @@ namespace 꼻
             꽀.ResultadoOperacao localReturn = new 꽀.ResultadoOperacao();
             // The sync session must be valid before the call; if it cannot be made valid the
             // request is not sent.
-            localReturn.꽀(syncRun());
-            if (localReturn.꽀())
+            localReturn.DefinirSucesso(syncRun());
+            if (localReturn.Sucesso())
             {
                 꽷.RequisicaoOnvioServico localContext = new 꽷.RequisicaoOnvioServico();
                 localContext.꽀(Context);
@@ -262,7 +262,7 @@ namespace 꼻
 
                 // Starts as failure, so an empty response, a missing body node or an unknown code
                 // all return false.
-                localReturn.꽀(false);
+                localReturn.DefinirSucesso(false);
                 if (!string.IsNullOrEmpty(returned))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
@@ -288,37 +288,37 @@ namespace 꼻
                                     // recursion. The recursion stops once syncRun fails or the
                                     // server returns a code other than the two token codes.
                                     global::꽀.꼶.꽫(true);
-                                    localReturn.꽀(syncRun());
-                                    if (!localReturn.꽀())
+                                    localReturn.DefinirSucesso(syncRun());
+                                    if (!localReturn.Sucesso())
                                         break;
 
                                     localReturn = createTableXml(xmlModel);
                                     break;
                                 case XmlReturns.Success:
-                                    localReturn.꽀(true);
-                                    localReturn.꽀(nodeBody);
+                                    localReturn.DefinirSucesso(true);
+                                    localReturn.DefinirDados(nodeBody);
                                     break;
                                 default:
-                                    localReturn.꽀(a.gv.꽦꼵() + ((int)returnCode).ToString() +
+                                    localReturn.DefinirMensagem(a.gv.꽦꼵() + ((int)returnCode).ToString() +
                                                   a.gv.꽦꾐() + msgReturned);
                                     break;
                             }
                         }
                         else
                         {
-                            localReturn.꽀(a.gv.꽦꼵() + executeReturned.ToString() +
+                            localReturn.DefinirMensagem(a.gv.꽦꼵() + executeReturned.ToString() +
                                           a.gv.꽦꾐() + msgReturned);
                         }
                     }
                 }
                 else
                 {
-                    localReturn.꽀(a.gv.꽦꽪());
+                    localReturn.DefinirMensagem(a.gv.꽦꽪());
                 }
             }
             else
             {
-                localReturn.꽀(a.gv.꽦꼰());
+                localReturn.DefinirMensagem(a.gv.꽦꼰());
             }
 
             return localReturn;
@@ -331,9 +331,9 @@ namespace 꼻
         private 꽀.ResultadoOperacao runGetGorXml()
         {
             꽀.ResultadoOperacao returnedDX = createTableXml(a.gv.꽦꾃());
-            if (returnedDX.꽀())
+            if (returnedDX.Sucesso())
             {
-                XmlNode xmlNode = (XmlNode)returnedDX.꼨();
+                XmlNode xmlNode = (XmlNode)returnedDX.Dados();
 
                 xmlNode = xmlNode.SelectSingleNode(a.gv.꽦꽩());
 
@@ -355,7 +355,7 @@ namespace 꼻
                 returnedQueueX.AgentStage = returnedEnumX;
                 returnedQueueX.StageDate = returnedDateX;
 
-                returnedDX.꽀(returnedQueueX);
+                returnedDX.DefinirDados(returnedQueueX);
             }
 
             return returnedDX;
@@ -373,7 +373,7 @@ namespace 꼻
                 Convert.ToInt32(stage).ToString());
 
             꽀.ResultadoOperacao returnedDX = createTableXml(xmlModel);
-            if (returnedDX.꽀())
+            if (returnedDX.Sucesso())
             {
                 switch (stage)
                 {
@@ -391,7 +391,7 @@ namespace 꼻
                             xmlModel = a.gv.꽦꽣().Replace(a.gv.꽦꽃(), xmlError);
 
                             returnedDX = createTableXml(xmlModel);
-                            if (!returnedDX.꽀())
+                            if (!returnedDX.Sucesso())
                                 break;
                         }
 
@@ -409,13 +409,13 @@ namespace 꼻
         private 꽀.ResultadoOperacao getLastCatalogSequence()
         {
             꽀.ResultadoOperacao returnedDX = createTableXml(a.gv.꽦꽦());
-            if (returnedDX.꽀())
+            if (returnedDX.Sucesso())
             {
                 long idReturned =
-                    Convert.ToInt64(((XmlNode)returnedDX.꼨())
+                    Convert.ToInt64(((XmlNode)returnedDX.Dados())
                         .SelectSingleNode(a.gv.꽦꽎())
                         .InnerText);
-                returnedDX.꽀(idReturned);
+                returnedDX.DefinirCodigo(idReturned);
             }
 
             return returnedDX;
@@ -457,9 +457,9 @@ namespace 꼻
                         // isToUpdateDatabase is set before the check.
                         isToUpdateDatabase = true;
                         stepReturnX = syncDataCheck();
-                        if (stepReturnX.꽀())
+                        if (stepReturnX.Sucesso())
                         {
-                            rollbackControlId = Convert.ToInt64(((XmlNode)stepReturnX.꼨())
+                            rollbackControlId = Convert.ToInt64(((XmlNode)stepReturnX.Dados())
                                 .SelectSingleNode(a.gv.꽦꽵())
                                 .InnerText);
 
@@ -477,13 +477,13 @@ namespace 꼻
                             queue.AgentStage = Estagio.SincronizacaoDAIniciada;
                             // The sequence id comes from the code of the last catalog request that
                             // syncDataCheck returns.
-                            queue.SequenceId = stepReturnX.꼻();
+                            queue.SequenceId = stepReturnX.Codigo();
                             queue.RollbackControl = rollbackControlId;
                         }
                         else
                         {
                             queue.AgentStage = Estagio.SincronizacaoDAErro;
-                            errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
+                            errorReturned = (List<ErroMigracao>)stepReturnX.Dados();
                         }
 
                         break;
@@ -501,12 +501,12 @@ namespace 꼻
                         {
                             touchDb(a.gv.꽦꼦(), queue.Stage);
                             stepReturnX = RunDaSync(DestinationType.DorleVex);
-                            if (!stepReturnX.꽀())
+                            if (!stepReturnX.Sucesso())
                             {
                                 touchDb(a.gv.꽦꽆(), queue.Stage);
                                 queue.AgentStage = Estagio.SincronizacaoDAErro;
                                 isToUpdateDatabase = true;
-                                errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)stepReturnX.Dados();
                             }
                         }
 
@@ -531,11 +531,11 @@ namespace 꼻
                         {
                             stepReturnX = RunDaSync(DestinationType
                                 .AtendimentoOnvio);
-                            if (!stepReturnX.꽀())
+                            if (!stepReturnX.Sucesso())
                             {
                                 queue.AgentStage = Estagio.SincronizacaoCodigosSwiftErro;
                                 isToUpdateDatabase = true;
-                                errorReturned = (List<ErroMigracao>)stepReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)stepReturnX.Dados();
                             }
                         }
 
@@ -553,35 +553,35 @@ namespace 꼻
                 {
                     localReturnX = touchQueueRevert(queue, dbQueueDX,
                         isToUpdateDatabase, errorReturned);
-                    if (localReturnX.꽀())
+                    if (localReturnX.Sucesso())
                     {
                         if (queue.Stage != dbQueueDX.Stage)
                         {
                             // Stage-change logging runs only for a new server stage, not for a
                             // changed agent stage alone.
                             localReturnX = touchQueueLog(queue.Stage, dbQueueDX.Stage);
-                            if (localReturnX.꽀())
+                            if (localReturnX.Sucesso())
                             {
                                 // Code 2 means the agent rollback command ran; the queue moves to
                                 // AgenteRollbackFinalizado and that stage is reported, so it is
                                 // written twice in one transaction.
-                                if (localReturnX.꼻() == 2L)
+                                if (localReturnX.Codigo() == 2L)
                                 {
                                     queue.AgentStage = Estagio.AgenteRollbackFinalizado;
                                     localReturnX = touchQueueRevert(queue, dbQueueDX,
                                         true, errorReturned);
                                 }
 
-                                if (localReturnX.꽀())
+                                if (localReturnX.Sucesso())
                                 {
-                                    localReturnX.꽀(1L);
-                                    localReturnX.꽀((object)queue.Stage);
+                                    localReturnX.DefinirCodigo(1L);
+                                    localReturnX.DefinirDados((object)queue.Stage);
                                 }
                             }
-                            else if (localReturnX.꼻() == -1L)
+                            else if (localReturnX.Codigo() == -1L)
                             {
                                 queue.AgentStage = Estagio.AgenteRollbackErro;
-                                errorReturned = (List<ErroMigracao>)localReturnX.꼨();
+                                errorReturned = (List<ErroMigracao>)localReturnX.Dados();
                                 localReturnX = touchQueueRevert(queue, dbQueueDX,
                                     true, errorReturned);
                             }
@@ -590,11 +590,11 @@ namespace 꼻
                 }
                 else
                 {
-                    localReturnX.꽀(true);
+                    localReturnX.DefinirSucesso(true);
                 }
             }
 
-            touchDb(a.gv.꽦꽏() + localReturnX.꽀().ToString() +
+            touchDb(a.gv.꽦꽏() + localReturnX.Sucesso().ToString() +
                     a.gv.꽫꼶(), queue.Stage);
             return localReturnX;
         }
@@ -610,21 +610,21 @@ namespace 꼻
             touchDb(a.gv.꽦꾑() + getStageDesc(newQueue.AgentStage) +
                     a.gv.꽦꼱() + getStageDesc(newQueue.Stage), Estagio.SemMigracaoCadastrada);
             꽀.ResultadoOperacao localReturnX = new 꽀.ResultadoOperacao();
-            localReturnX.꽀(touchQueue(newQueue));
-            if (localReturnX.꽀())
+            localReturnX.DefinirSucesso(touchQueue(newQueue));
+            if (localReturnX.Sucesso())
             {
                 if (isToUpdateDatabase && actualQueue.AgentStage != newQueue.AgentStage)
                 {
                     touchDb(a.gv.꽦꾊(), newQueue.AgentStage);
                     localReturnX = touchQueueLogXml(newQueue.AgentStage, errorReturned);
-                    if (localReturnX.꽀())
+                    if (localReturnX.Sucesso())
                     {
                         touchDb(a.gv.꽦꽟(), Estagio
                             .SemMigracaoCadastrada);
                     }
                     else
                     {
-                        touchDb(a.gv.꽦꽌() + localReturnX.꽫(),
+                        touchDb(a.gv.꽦꽌() + localReturnX.Mensagem(),
                             Estagio.SemMigracaoCadastrada);
                     }
                 }
@@ -792,7 +792,7 @@ namespace 꼻
                     }
                     else
                     {
-                        localReturnX.꽀(true);
+                        localReturnX.DefinirSucesso(true);
                         logIt = false;
                     }
 
@@ -806,7 +806,7 @@ namespace 꼻
                         case Estagio
                             .SwiftInterromperProcessoMigracaoFinalizado:
                         case Estagio.SwiftRollbackIniciado:
-                            localReturnX.꽀(true);
+                            localReturnX.DefinirSucesso(true);
                             logIt = false;
                             break;
                         default:
@@ -834,7 +834,7 @@ namespace 꼻
                         case Estagio.SwiftInterromperProcessoMigracaoFinalizado:
                         case Estagio.SwiftRollbackIniciado:
                         case Estagio.SwiftRollbackFinalizado:
-                            localReturnX.꽀(true);
+                            localReturnX.DefinirSucesso(true);
                             logIt = false;
                             break;
                         default:
@@ -879,7 +879,7 @@ namespace 꼻
                     break;
 
                 default:
-                    localReturnX.꽀(true);
+                    localReturnX.DefinirSucesso(true);
                     logIt = false;
                     break;
             }
@@ -919,10 +919,10 @@ namespace 꼻
                     touchDb(a.gv.꾇(),
                         Estagio.SemMigracaoCadastrada);
 
-                    localReturnX.꽀(true);
+                    localReturnX.DefinirSucesso(true);
                     if (stage == Estagio.AgenteRollbackIniciado)
                     {
-                        localReturnX.꽀(2L);
+                        localReturnX.DefinirCodigo(2L);
                     }
                 }
                 catch (Exception e)
@@ -931,8 +931,8 @@ namespace 꼻
                         Estagio.SemMigracaoCadastrada);
                     if (stage == Estagio.AgenteRollbackIniciado)
                     {
-                        localReturnX.꽀(-1L);
-                        localReturnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꾕() + e.Message) });
+                        localReturnX.DefinirCodigo(-1L);
+                        localReturnX.DefinirDados(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꾕() + e.Message) });
                     }
                 }
             }
@@ -1161,22 +1161,22 @@ namespace 꼻
         private 꽀.ResultadoOperacao syncDataCheck()
         {
             꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao();
-            returnX.꽀(checkLocalData());
-            if (returnX.꽀())
+            returnX.DefinirSucesso(checkLocalData());
+            if (returnX.Sucesso())
             {
                 returnX = RunDaSync(DestinationType.DorleVex);
-                if (returnX.꽀())
+                if (returnX.Sucesso())
                 {
                     returnX = getLastCatalogSequence();
-                    if (!returnX.꽀())
+                    if (!returnX.Sucesso())
                     {
-                        returnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽔()) });
+                        returnX.DefinirDados(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽔()) });
                     }
                 }
             }
             else
             {
-                returnX.꽀(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽉()) });
+                returnX.DefinirDados(new List<ErroMigracao>() { new ErroMigracao(a.gv.꽦꽉()) });
             }
 
             return returnX;
@@ -1220,13 +1220,13 @@ namespace 꼻
             {
                 foreach (DataRow table in tables.Rows)
                 {
-                    returnX.꽀(false);
+                    returnX.DefinirSucesso(false);
                     queueCreateTable.Add(
                         new ErroMigracao(table[a.gv.꼨꽕()].ToString(),
                             table[a.gv.꽦꼼()].ToString()));
                 }
 
-                returnX.꽀(queueCreateTable);
+                returnX.DefinirDados(queueCreateTable);
             }
 
             return returnX;

@@ -100,13 +100,13 @@ namespace 꼻
                 // mapped to a GeneralReturns value and returned before any row is processed.
                 oCastIDResult = CallROrchestrator.꾅();
 
-                if (!oCastIDResult.꽀())
+                if (!oCastIDResult.Sucesso())
                 {
-                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.Codigo(), GeneralReturns.Error);
                     return IResult;
                 }
 
-                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.Dados();
 
                 oParameters.GravarLog(a.gv.꽃꽪(), 1, 0, SolutionCodes.None);
 
@@ -192,7 +192,7 @@ namespace 꼻
                         // The orchestrator result is checked after an unexpected exception. A code
                         // of -123 changes the outcome to an abort that the caller is told not to
                         // retry.
-                        if ((int)oCastIDResult.꼻() == -123)
+                        if ((int)oCastIDResult.Codigo() == -123)
                         {
                             IResult = GeneralReturns.AbortRequestDontVerifyRetry;
                         }
@@ -267,13 +267,13 @@ namespace 꼻
             {
                 oCastIDResult = CallROrchestrator.꾅();
 
-                if (!oCastIDResult.꽀())
+                if (!oCastIDResult.Sucesso())
                 {
-                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.Codigo(), GeneralReturns.Error);
                     return IResult;
                 }
 
-                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.Dados();
 
                 oParameters.GravarLog(a.gv.꽃꽣(), 1, 0, SolutionCodes.None);
 
@@ -831,9 +831,9 @@ namespace 꼻
                 a.gv.꽵(), 
                 a.gv.꼴꼾());
 
-            if (requestResult.꽀())
+            if (requestResult.Sucesso())
             {
-                꽀.RespostaRestServico response = (꽀.RespostaRestServico)requestResult.꼨();
+                꽀.RespostaRestServico response = (꽀.RespostaRestServico)requestResult.Dados();
 
                 if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
@@ -853,7 +853,7 @@ namespace 꼻
 
                         // The retried response replaces the first one, so the checks below see
                         // only the result of the retry.
-                        response = (꽀.RespostaRestServico)requestResult.꼨();
+                        response = (꽀.RespostaRestServico)requestResult.Dados();
                     }
                 }
 
@@ -1298,13 +1298,13 @@ namespace 꼻
             {
                 oCastIDResult = CallROrchestrator.꾅();
 
-                if (!oCastIDResult.꽀())
+                if (!oCastIDResult.Sucesso())
                 {
-                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.꼻(), GeneralReturns.Error);
+                    IResult = ConversorGeneralReturns.꽀(oCastIDResult.Codigo(), GeneralReturns.Error);
                     return IResult;
                 }
 
-                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.꼨();
+                oCastIDService = (꽷.ContaIntegracao)oCastIDResult.Dados();
 
                 oParameters.GravarLog(a.gv.꽃꽛() + vParameter.ToString(), 1, 0, SolutionCodes.None);
 
@@ -1393,7 +1393,7 @@ namespace 꼻
                     catch (Exception cEx)
                     {
                         oParameters.GravarLog(a.gv.꽃꼴() + cEx.Message, 1, 0, SolutionCodes.None);
-                        if ((int)oCastIDResult.꼻() == -123)
+                        if ((int)oCastIDResult.Codigo() == -123)
                         {
                             IResult = GeneralReturns.AbortRequestDontVerifyRetry;
                         }

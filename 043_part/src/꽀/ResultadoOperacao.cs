@@ -26,42 +26,42 @@ namespace 꽀
             this.mensagem = mensagem;
         }
 
-        public bool 꽀()
+        public bool Sucesso()
         {
             return this.sucesso;
         }
 
-        public void 꽀(bool sucesso)
+        public void DefinirSucesso(bool sucesso)
         {
             this.sucesso = sucesso;
         }
 
-        public long 꼻()
+        public long Codigo()
         {
             return this.codigo;
         }
 
-        public void 꽀(long codigo)
+        public void DefinirCodigo(long codigo)
         {
             this.codigo = codigo;
         }
 
-        public string 꽫()
+        public string Mensagem()
         {
             return this.mensagem;
         }
 
-        public void 꽀(string mensagem)
+        public void DefinirMensagem(string mensagem)
         {
             this.mensagem = mensagem;
         }
 
-        public object 꼨()
+        public object Dados()
         {
             return this.dados;
         }
 
-        public void 꽀(object dados)
+        public void DefinirDados(object dados)
         {
             this.dados = dados;
         }

@@ -263,7 +263,7 @@ namespace 꽇
             {
                 // On an exception the stored Result is flagged as failed and returned, so callers
                 // see the last status code with a false flag rather than a new object.
-                this.Result.꽀(false);
+                this.Result.DefinirSucesso(false);
                 this.Logger.GravarLog(a.gv.꽾꾐() + path + a.gv.꽾꽪() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
 
@@ -275,7 +275,7 @@ namespace 꽇
         private 꽀.ResultadoOperacao SendWithRetry(꽀.RequisicaoRestServico.EMethod method, string path, string body = "", 꽷.RequestHeaderList headers = null, bool authenticate = true, bool isExternal = false)
         {
             꽀.ResultadoOperacao response = this.Send(method, path, body, headers, authenticate, isExternal);
-            long statusCode = response.꼻();
+            long statusCode = response.Codigo();
 
             // A 401 clears the shared token and retries exactly once; a second 401 is only logged
             // and returned, so there is no retry loop.
@@ -288,7 +288,7 @@ namespace 꽇
                 // external post is retried as an ordinary one.
                 response = this.Send(method, path, body, headers, authenticate, false);
 
-                if (response.꼻() == 401L)
+                if (response.Codigo() == 401L)
                 {
                     this.Logger.GravarLog(a.gv.꽶꼦(), 1L, 0L, SolutionCodes.None);
                 }
@@ -358,10 +358,10 @@ namespace 꽇
         {
             꽀.ResultadoOperacao parsed = new 꽀.ResultadoOperacao(false);
             string message = a.gv.꽵();
-            parsed.꽀(false);
+            parsed.DefinirSucesso(false);
             // The status code is recorded before the switch so every branch, including failures,
             // reports it.
-            parsed.꽀((long)(int)response.GetStatusCode());
+            parsed.DefinirCodigo((long)(int)response.GetStatusCode());
 
             switch (response.GetStatusCode())
             {
@@ -370,36 +370,36 @@ namespace 꽇
                 case HttpStatusCode.Accepted:
                     if (!skipBody)
                     {
-                        parsed.꽀(JsonConvert.DeserializeObject<Pagamentos.PaymentConfirmation>(response.GetConteudo()));
+                        parsed.DefinirDados(JsonConvert.DeserializeObject<Pagamentos.PaymentConfirmation>(response.GetConteudo()));
                     }
 
-                    parsed.꽀(true);
+                    parsed.DefinirSucesso(true);
                     break;
 
                 case HttpStatusCode.BadRequest:
-                    parsed.꽀(JsonConvert.DeserializeObject<꽷.ErrorResult>(response.GetConteudo()));
+                    parsed.DefinirDados(JsonConvert.DeserializeObject<꽷.ErrorResult>(response.GetConteudo()));
 
                     // A 400 whose body does not deserialize leaves no error object; the result
                     // stays failed with a fixed message.
-                    if (parsed.꼨() == null)
+                    if (parsed.Dados() == null)
                     {
-                        parsed.꽀(false);
+                        parsed.DefinirSucesso(false);
                         message = a.gv.꽶꽆();
                         break;
                     }
 
-                    꽷.ErrorResult error = (꽷.ErrorResult)parsed.꼨();
+                    꽷.ErrorResult error = (꽷.ErrorResult)parsed.Dados();
 
                     if (error == null)
                     {
-                        parsed.꽀(false);
+                        parsed.DefinirSucesso(false);
                         message = a.gv.꽶꽏();
                     }
                     else if (error.Code != null)
                     {
                         // A 400 counts as success when its error code is one of the known codes,
                         // so these codes are treated as acceptable outcomes rather than failures.
-                        parsed.꽀(꽷.PaymentApiConstants.ContainsKnownCode(error.Code));
+                        parsed.DefinirSucesso(꽷.PaymentApiConstants.ContainsKnownCode(error.Code));
                         StringBuilder builder = new StringBuilder();
                         builder.Append(error.Code);
                         builder.Append(a.gv.꽫꼶());
@@ -423,12 +423,12 @@ namespace 꽇
 
             // Known-code messages are logged even on success, so accepted 400 answers still leave
             // a log entry. Empty messages are never logged or stored.
-            if (!parsed.꽀() || 꽷.PaymentApiConstants.ContainsKnownCode(message))
+            if (!parsed.Sucesso() || 꽷.PaymentApiConstants.ContainsKnownCode(message))
             {
                 if (message.Length > 0)
                 {
                     this.Logger.GravarLog(message, 1L, 0L, SolutionCodes.None);
-                    parsed.꽀(message);
+                    parsed.DefinirMensagem(message);
                 }
             }
 
@@ -444,9 +444,9 @@ namespace 꽇
                 AtendimentoOnvioMethods credentialSource = new AtendimentoOnvioMethods();
                 꽀.ResultadoOperacao credentialResult = credentialSource.꾅();
 
-                if (credentialResult.꽀())
+                if (credentialResult.Sucesso())
                 {
-                    꽷.ContaIntegracao credentials = (꽷.ContaIntegracao)credentialResult.꼨();
+                    꽷.ContaIntegracao credentials = (꽷.ContaIntegracao)credentialResult.Dados();
                     꽷.RequestHeaderList headers = new 꽷.RequestHeaderList();
                     headers.Add(a.gv.꽗꽖(), a.gv.꾂꾈() + credentials.꾈().ToString());
                     // Sent without the client's own authentication and with isExternal set; the
@@ -472,8 +472,8 @@ namespace 꽇
                     if (answer.꽾꽸)
                     {
                         꽀.ResultadoOperacao success = new 꽀.ResultadoOperacao();
-                        success.꽀(answer.꽾꽹);
-                        success.꽀(true);
+                        success.DefinirMensagem(answer.꽾꽹);
+                        success.DefinirSucesso(true);
                         outcome = success;
                     }
                     else

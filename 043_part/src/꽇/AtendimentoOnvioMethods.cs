@@ -51,7 +51,7 @@ namespace 꽇
             꽷.ContaIntegracao conta = this.ContaComToken();
             if (conta == null)
             {
-                retorno.꽀((long)GeneralReturns.AbortRequest);
+                retorno.DefinirCodigo((long)GeneralReturns.AbortRequest);
                 return retorno;
             }
 
@@ -64,12 +64,12 @@ namespace 꽇
                 { "annotation", anotacao ?? string.Empty },
             });
             global::꽀.RespostaRestServico resposta = pedido.EnviarArquivo(arquivo, string.Empty, string.Empty, campos, "POST");
-            retorno.꽀((long)(int)resposta.GetStatusCode());
+            retorno.DefinirCodigo((long)(int)resposta.GetStatusCode());
             if (Sucesso(resposta.GetStatusCode()))
             {
-                retorno.꽀(true);
-                retorno.꽀((long)GeneralReturns.Success);
-                retorno.꽀((object)(string.IsNullOrEmpty(resposta.GetConteudo()) ? new global::꼻.RespostaUploadDocumento() : JsonConvert.DeserializeObject<global::꼻.RespostaUploadDocumento>(resposta.GetConteudo())));
+                retorno.DefinirSucesso(true);
+                retorno.DefinirCodigo((long)GeneralReturns.Success);
+                retorno.DefinirDados((object)(string.IsNullOrEmpty(resposta.GetConteudo()) ? new global::꼻.RespostaUploadDocumento() : JsonConvert.DeserializeObject<global::꼻.RespostaUploadDocumento>(resposta.GetConteudo())));
             }
             else
             {
@@ -138,7 +138,7 @@ namespace 꽇
         /// </summary>
         protected virtual void 꽀(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.ContaIntegracao conta)
         {
-            execucao.꽀(false);
+            execucao.DefinirSucesso(false);
             GeneralReturns codigo;
             switch (resposta.GetStatusCode())
             {
@@ -156,9 +156,9 @@ namespace 꽇
                     ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.WithError);
                     break;
             }
-            execucao.꽀((long)codigo);
+            execucao.DefinirCodigo((long)codigo);
             string mensagem = string.IsNullOrEmpty(resposta.GetConteudo()) ? resposta.GetMensagem() : resposta.GetConteudo();
-            execucao.꽀(mensagem ?? string.Empty);
+            execucao.DefinirMensagem(mensagem ?? string.Empty);
             if (this.꽿꾆 != null)
             {
                 ((global::꽀.DadosAcaoServico)this.꽿꾆).꽫(mensagem);
@@ -176,7 +176,7 @@ namespace 꽇
 
             global::꽀.RequisicaoRestServico.EMethod metodo = string.IsNullOrEmpty(corpo) ? global::꽀.RequisicaoRestServico.EMethod.GET : global::꽀.RequisicaoRestServico.EMethod.POST;
             global::꽀.ResultadoOperacao envio = base.꽀(this.Endereco(), metodo, conta, this.Recurso(), corpo, parametros, tipoConteudo);
-            global::꽀.RespostaRestServico retorno = (global::꽀.RespostaRestServico)envio.꼨();
+            global::꽀.RespostaRestServico retorno = (global::꽀.RespostaRestServico)envio.Dados();
             resposta = retorno.GetConteudo();
 
             switch (retorno.GetStatusCode())
@@ -203,7 +203,7 @@ namespace 꽇
                     return GeneralReturns.AbortRequestDontVerifyRetry;
                 default:
                     this.꽀(envio, retorno, conta);
-                    return global::꼻.ConversorGeneralReturns.꽀(envio.꼻(), GeneralReturns.Error);
+                    return global::꼻.ConversorGeneralReturns.꽀(envio.Codigo(), GeneralReturns.Error);
             }
         }
 
@@ -213,7 +213,7 @@ namespace 꽇
             if (conta == null)
             {
                 global::꽀.ResultadoOperacao semConta = new global::꽀.ResultadoOperacao(false);
-                semConta.꽀((long)GeneralReturns.AbortRequest);
+                semConta.DefinirCodigo((long)GeneralReturns.AbortRequest);
                 return semConta;
             }
 
@@ -224,10 +224,10 @@ namespace 꽇
             }
             global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(Sucesso(resposta.GetStatusCode()));
-            retorno.꽀((object)resposta);
-            retorno.꽀((long)(int)resposta.GetStatusCode());
+            retorno.DefinirDados((object)resposta);
+            retorno.DefinirCodigo((long)(int)resposta.GetStatusCode());
 
-            if (retorno.꽀())
+            if (retorno.Sucesso())
             {
                 this.GuardarRecurso(resposta);
             }
@@ -238,7 +238,7 @@ namespace 꽇
                     return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, tentativa + 1);
                 }
                 base.꽀(true);
-                retorno.꽀((long)GeneralReturns.AbortRequest);
+                retorno.DefinirCodigo((long)GeneralReturns.AbortRequest);
             }
             else if (resposta.GetStatusCode() == HttpStatusCode.ServiceUnavailable && tentativa < TentativasIndisponivel)
             {
@@ -277,7 +277,7 @@ namespace 꽇
         private 꽷.ContaIntegracao ContaComToken()
         {
             global::꽀.ResultadoOperacao sessao = this.꾅();
-            return sessao.꽀() ? (꽷.ContaIntegracao)sessao.꼨() : null;
+            return sessao.Sucesso() ? (꽷.ContaIntegracao)sessao.Dados() : null;
         }
 
         private void GuardarRecurso(global::꽀.RespostaRestServico resposta)

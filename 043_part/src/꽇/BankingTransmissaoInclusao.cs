@@ -49,10 +49,10 @@ namespace 꽇
                     long id = Convert.ToInt64(linha[0]);
 
                     global::꽀.ResultadoOperacao retorno = this.EnviarRequisicao(conteudo, endereco, Method.POST);
-                    global::꽀.RespostaRestServico resposta = retorno.꼨() as global::꽀.RespostaRestServico;
+                    global::꽀.RespostaRestServico resposta = retorno.Dados() as global::꽀.RespostaRestServico;
                     this.GravarRequisicao(Guid.NewGuid(), endereco, Newtonsoft.Json.JsonConvert.SerializeObject(conteudo),
-                        resposta != null ? resposta.GetConteudo() : retorno.꽫(), Method.POST, retorno.꽀() ? 1L : 2L);
-                    if (retorno.꽀())
+                        resposta != null ? resposta.GetConteudo() : retorno.Mensagem(), Method.POST, retorno.Sucesso() ? 1L : 2L);
+                    if (retorno.Sucesso())
                     {
                         this.GravarControleTransferencia(tabela, id);
                     }

@@ -56,16 +56,16 @@ namespace 꽇
             // The result starts as unsuccessful and is marked successful only for 200, 201 or 202;
             // the numeric status and the response content are copied in either case.
             꽀.ResultadoOperacao q_retorno = new 꽀.ResultadoOperacao(false);
-            q_retorno.꽀((long)p_oResposta.GetStatusCode());
+            q_retorno.DefinirCodigo((long)p_oResposta.GetStatusCode());
             HttpStatusCode q_status = p_oResposta.GetStatusCode();
             if (q_status == HttpStatusCode.OK || q_status == HttpStatusCode.Created || q_status == HttpStatusCode.Accepted)
             {
-                q_retorno.꽀(p_oResposta.GetConteudo());
-                q_retorno.꽀(true);
+                q_retorno.DefinirMensagem(p_oResposta.GetConteudo());
+                q_retorno.DefinirSucesso(true);
             }
             else
             {
-                q_retorno.꽀(p_oResposta.GetConteudo());
+                q_retorno.DefinirMensagem(p_oResposta.GetConteudo());
             }
             return q_retorno;
         }

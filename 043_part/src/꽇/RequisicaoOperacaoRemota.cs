@@ -175,9 +175,9 @@ namespace 꽇
                     {
                         repetir = false;
                         꽀.ResultadoOperacao resposta = this.꽀(conteudo);
-                        if (resposta.꽀())
+                        if (resposta.Sucesso())
                         {
-                            System.Net.HttpStatusCode httpStatusCode = (System.Net.HttpStatusCode)(int)resposta.꼻();
+                            System.Net.HttpStatusCode httpStatusCode = (System.Net.HttpStatusCode)(int)resposta.Codigo();
                             // The count goes up only when a response arrives, so subclasses see 1
                             // on the first response. Their 401 re-login happens only when this
                             // count is 1.
@@ -210,11 +210,11 @@ namespace 꽇
         {
             requisicao = null;
             꽀.ResultadoOperacao retorno = this.꽫(base.꽷());
-            if (retorno.꽀())
+            if (retorno.Sucesso())
             {
-                requisicao = (꽷.ContaIntegracao)retorno.꼨();
+                requisicao = (꽷.ContaIntegracao)retorno.Dados();
             }
-            return retorno.꽀();
+            return retorno.Sucesso();
         }
 
         protected 꽀.ResultadoOperacao 꽀(string conteudo)
@@ -222,20 +222,20 @@ namespace 꽇
             // Starts as a failed result with code -1, so the caller skips status handling when no
             // request could be loaded.
             꽀.ResultadoOperacao retorno = new 꽀.ResultadoOperacao(false);
-            retorno.꽀(-1L);
-            retorno.꽀((object)null);
+            retorno.DefinirCodigo(-1L);
+            retorno.DefinirDados((object)null);
             꽷.ContaIntegracao requisicao;
             if (this.꽀(out requisicao))
             {
                 retorno = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, this.꾈(), requisicao, this.꽀(base.꽷()), conteudo, a.gv.꽵(), a.gv.꽋꽽());
-                if (retorno.꽀())
+                if (retorno.Sucesso())
                 {
                     // An empty body is not logged.
                     if (conteudo != string.Empty)
                     {
                         this.꼲().GravarLog(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
-                    꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.꼨();
+                    꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.Dados();
                     if (this.꽀(mensagem))
                     {
                         if (mensagem.GetConteudo() != string.Empty)
@@ -243,11 +243,11 @@ namespace 꽇
                             this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.GetConteudo() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         // The HTTP status goes into the result so the caller can map it.
-                        retorno.꽀((long)(int)mensagem.GetStatusCode());
+                        retorno.DefinirCodigo((long)(int)mensagem.GetStatusCode());
                     }
                     else
                     {
-                        retorno.꽀(false);
+                        retorno.DefinirSucesso(false);
                     }
                     base.꽷().꼻(this.꽫(mensagem));
                 }

@@ -90,8 +90,8 @@ namespace 꽇
                         string.Empty,
                         global::꽀.RequisicaoRestServico.EMethod.GET,
                         true);
-                    global::꽀.RespostaRestServico resposta = retorno.꼨() as global::꽀.RespostaRestServico;
-                    if (!retorno.꽀())
+                    global::꽀.RespostaRestServico resposta = retorno.Dados() as global::꽀.RespostaRestServico;
+                    if (!retorno.Sucesso())
                     {
                         return this.TratarFalha(
                             retorno,
@@ -176,7 +176,7 @@ namespace 꽇
             // No response object means a transport failure, which is retried.
             if (resposta == null)
             {
-                this.꼨꼛.GravarLog(a.gv.꾇꼽() + retorno.꽫(), 1, 0, SolutionCodes.None);
+                this.꼨꼛.GravarLog(a.gv.꾇꼽() + retorno.Mensagem(), 1, 0, SolutionCodes.None);
                 return GeneralReturns.RetryRequest;
             }
 

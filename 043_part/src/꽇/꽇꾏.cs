@@ -124,9 +124,9 @@ namespace 꽇
             modelo.꽀(linha, out json, false);
 
             var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
-            resposta = (꽀.RespostaRestServico)requisicao.꼨();
+            resposta = (꽀.RespostaRestServico)requisicao.Dados();
 
-            if (requisicao.꽀())
+            if (requisicao.Sucesso())
             {
                 var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.GetConteudo());
                 this.AtualizarIdSocio(conteudo.꽜꼾, id);
@@ -328,8 +328,8 @@ namespace 꽇
             string json;
             modelo.GerarJson(linha, out json, false);
             var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
-            resposta = (꽀.RespostaRestServico)requisicao.꼨();
-            if (requisicao.꽀())
+            resposta = (꽀.RespostaRestServico)requisicao.Dados();
+            if (requisicao.Sucesso())
             {
                 var conteudo = JsonConvert.DeserializeObject<꾈.RespostaAtualizacao>(resposta.GetConteudo());
                 this.AtualizarIdContador(conteudo.꽜꼾, id);
@@ -440,7 +440,7 @@ namespace 꽇
                                 // identifier from the row.
                                 string url = this.MontarUrlConsulta(linha[a.gv.꾇꾗()].ToString(), linha[a.gv.꾇꽯()].ToString());
                                 var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, false);
-                                var resposta = (꽀.RespostaRestServico)requisicao.꼨();
+                                var resposta = (꽀.RespostaRestServico)requisicao.Dados();
                                 var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.GetConteudo());
                                 // The returned code and message are written to the row before
                                 // success is decided, so failures are persisted too.
@@ -448,7 +448,7 @@ namespace 꽇
                                 linha[a.gv.꾇꽥()] = consulta.FailMessage;
                                 // Non-short-circuit &. Both sides are always evaluated, so a null
                                 // code throws even when the request itself failed.
-                                if (requisicao.꽀() & consulta.Result.Equals(a.gv.꼱꽙()))
+                                if (requisicao.Sucesso() & consulta.Result.Equals(a.gv.꼱꽙()))
                                 {
                                     linha[a.gv.꽫꽍()] =  atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Consultado;
                                 }
@@ -544,9 +544,9 @@ namespace 꽇
                 string json;
                 this.꼨꽛.꽀(comando, out json, false);
                 var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
-                var resposta = (꽀.RespostaRestServico)requisicao.꼨();
+                var resposta = (꽀.RespostaRestServico)requisicao.Dados();
 
-                if (requisicao.꽀())
+                if (requisicao.Sucesso())
                 {
                     var retornoConsulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.GetConteudo());
                     this.AtualizarControleEmpresa(retornoConsulta, id, atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Enviado);
@@ -762,7 +762,7 @@ namespace 꽇
         {
             return this.꽷().꽀(a.gv.꾇꽕()
                 , a.gv.꽵()
-                , global::꽀.RequisicaoRestServico.EMethod.PUT, false).꽀();
+                , global::꽀.RequisicaoRestServico.EMethod.PUT, false).Sucesso();
         }
 
         #endregion

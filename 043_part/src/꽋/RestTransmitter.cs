@@ -116,8 +116,8 @@ namespace 꽋
                 // Any exception becomes an unsuccessful result carrying the message, so callers
                 // never see a throw.
                 꽀.ResultadoOperacao oResult = new 꽀.ResultadoOperacao();
-                oResult.꽀(false);
-                oResult.꽀(ex.Message);
+                oResult.DefinirSucesso(false);
+                oResult.DefinirMensagem(ex.Message);
                 return oResult;
             }
         }
@@ -130,9 +130,9 @@ namespace 꽋
 
             // A fresh token is fetched before every send, including each retry.
             oResult = this.GetToken();
-            if (oResult.꽀())
+            if (oResult.Sucesso())
             {
-                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oResult.꼨();
+                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oResult.Dados();
                 oWebHeaderCollection = this.꽀(oRestCertification);
                 // The authorization header is built from the token returned by the certification.
                 oWebHeaderCollection.Add(gv.꽗꽖(), string.Format(gv.꽖꼘(), gv.꽖꼣(), oRestCertification.꾈()));
@@ -169,9 +169,9 @@ namespace 꽋
         {
             꽀.ResultadoOperacao oTokenReturnBase = this.GetToken();
 
-            if (oTokenReturnBase.꽀())
+            if (oTokenReturnBase.Sucesso())
             {
-                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oTokenReturnBase.꼨();
+                꽷.ContaIntegracao oRestCertification = (꽷.ContaIntegracao)oTokenReturnBase.Dados();
 
                 oTokenReturnBase = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, (꽀.RequisicaoRestServico.EMethod)method, oRestCertification, uri, body, gv.꽵(), gv.꽋꽽());
                 oTokenReturnBase = this.HandleResponse(oTokenReturnBase, oRestCertification);
@@ -204,9 +204,9 @@ namespace 꽋
 
         private 꽀.ResultadoOperacao HandleResponse(꽀.ResultadoOperacao oResult, 꽷.ContaIntegracao oRestCertification)
         {
-            if (oResult.꽀())
+            if (oResult.Sucesso())
             {
-                꽀.RespostaRestServico oResponseResult = (꽀.RespostaRestServico)oResult.꼨();
+                꽀.RespostaRestServico oResponseResult = (꽀.RespostaRestServico)oResult.Dados();
                 this.꽀(this.꽫(oResponseResult));
                 switch (oResponseResult.GetStatusCode())
                 {
@@ -214,7 +214,7 @@ namespace 꽋
                     case HttpStatusCode.Created:
                     case HttpStatusCode.Accepted:
                     case HttpStatusCode.NoContent:
-                        oResult.꽀(true);
+                        oResult.DefinirSucesso(true);
                         break;
                     // The cached token is discarded and the whole request is resent once with a
                     // new token, unless the setting blocks it or the renewal fails; then the code
@@ -237,7 +237,7 @@ namespace 꽋
                         }
                         else
                         {
-                            oResult.꽀(-2L);
+                            oResult.DefinirCodigo(-2L);
                         }
                         break;
                     // Retried through Send until CanRetry refuses; then the code is -3 and the
@@ -249,17 +249,17 @@ namespace 꽋
                         }
                         else
                         {
-                            oResult.꽀(-3L);
+                            oResult.DefinirCodigo(-3L);
                             base.꼲().GravarLog(gv.꽲꽷() + oResponseResult.GetConteudo(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         break;
                     default:
-                        oResult.꽀(false);
+                        oResult.DefinirSucesso(false);
                         break;
                 }
                 // Any outcome but -3 clears the counter so the next request gets the full retry
                 // budget.
-                if (oResult.꼻() != -3L)
+                if (oResult.Codigo() != -3L)
                 {
                     this.RetryCount = 0;
                 }

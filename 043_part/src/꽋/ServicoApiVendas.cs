@@ -16,15 +16,15 @@ namespace 꽋
         public ResultadoOperacao Requisitar(string url, string corpo, RequisicaoRestServico.EMethod metodo, bool renovarToken = true)
         {
             ResultadoOperacao jo = 꾅();
-            if (jo.꽀())
+            if (jo.Sucesso())
             {
                 RespostaRestServico retorno;
-                ContaIntegracao token = (ContaIntegracao)jo.꼨();
+                ContaIntegracao token = (ContaIntegracao)jo.Dados();
 
                 jo = this.꽀(global::꽫.GarveLiaApi.UrlGarveLia, metodo, token, url, corpo, gv.꽵(), gv.꽋꽽());
-                if (jo.꽀())
+                if (jo.Sucesso())
                 {
-                    retorno = (RespostaRestServico)jo.꼨();
+                    retorno = (RespostaRestServico)jo.Dados();
 
                     switch (retorno.GetStatusCode())
                     {
@@ -36,12 +36,12 @@ namespace 꽋
                         // must check the code as well as the flag.
                         case System.Net.HttpStatusCode.BadRequest:
                         case System.Net.HttpStatusCode.NotFound:
-                            jo.꽀(true);
-                            jo.꽀((long)retorno.GetStatusCode());
+                            jo.DefinirSucesso(true);
+                            jo.DefinirCodigo((long)retorno.GetStatusCode());
                             break;
 
                         case System.Net.HttpStatusCode.Unauthorized:
-                            jo.꽀(false);
+                            jo.DefinirSucesso(false);
 
                             // The retry call passes false, so a second 401 cannot recurse again.
                             if (!renovarToken)
@@ -61,13 +61,13 @@ namespace 꽋
                             }
 
                             // -2 marks a failed token renewal, as opposed to an HTTP status code.
-                            jo.꽀(-2L);
+                            jo.DefinirCodigo(-2L);
                             ((DadosAcaoServico)this.꽿꾆).꽫(gv.꼚꾖());
-                            jo.꽀(false);
+                            jo.DefinirSucesso(false);
                             break;
 
                         default:
-                            jo.꽀(false);
+                            jo.DefinirSucesso(false);
                             break;
                     }
 

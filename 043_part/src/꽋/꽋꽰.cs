@@ -24,8 +24,8 @@ namespace 꽋
                 ((꽫.ClienteRestIntegracaoBase)this).꾅().꽀(ExecutionGroupStatus.Started);
                 // A rejected company transfer is sent back to the started state and the execution
                 // is given a retry flag and a code of -5.
-                execution.꽀(true);
-                execution.꽀(-5L);
+                execution.DefinirSucesso(true);
+                execution.DefinirCodigo(-5L);
             }
         }
     }

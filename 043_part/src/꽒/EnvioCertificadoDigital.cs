@@ -703,7 +703,7 @@ namespace 꽒
             global::꽀.ResultadoOperacao resultado = resolvedor.꾅();
             // _configuracao is replaced on every client creation. Later calls that read
             // _configuracao.꾈() depend on CriarHttpClient having run first in the same cycle.
-            _configuracao = (꽷.ContaIntegracao)resultado.꼨();
+            _configuracao = (꽷.ContaIntegracao)resultado.Dados();
 
             if (_configuracao == null || _configuracao.꾈() == null)
             {

@@ -152,7 +152,7 @@ namespace 꽫
 
                 // Nothing is read or sent unless both checks on the new sending component pass;
                 // the reference date has already moved, so a day whose checks fail is not retried.
-                if (this.envio.꼨().꽀() && this.envio.꽒())
+                if (this.envio.꼨().Sucesso() && this.envio.꽒())
                 {
                     this.log.GravarLog(atendimento.gv.꾃꼬(), 1L, 0L, SolutionCodes.None);
                     // The five groups are read and sent in this order, each group fully read from

@@ -96,7 +96,7 @@ namespace 꽫
             }
 
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(conta != null && conta.꾈() != null);
-            retorno.꽀((object)conta);
+            retorno.DefinirDados((object)conta);
             return retorno;
         }
 
@@ -144,8 +144,8 @@ namespace 꽫
 
             global::꽀.RespostaRestServico resposta = pedido.Enviar(parametros);
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
-            retorno.꽀((object)resposta);
-            retorno.꽀((long)resposta.GetStatusCode());
+            retorno.DefinirDados((object)resposta);
+            retorno.DefinirCodigo((long)resposta.GetStatusCode());
             return retorno;
         }
 

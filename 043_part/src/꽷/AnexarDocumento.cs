@@ -130,9 +130,9 @@ namespace 꽷
 
                 // Solicita a URL de anexação pré-assinada
                 var resposta = this._api.꽀(gv.꾍꽑(), json, global::꽀.RequisicaoRestServico.EMethod.POST, headers);
-                if (!resposta.꽀())
+                if (!resposta.Sucesso())
                 {
-                    long codigo = resposta.꼻();
+                    long codigo = resposta.Codigo();
                     // The message shown for the failure comes from the session, not from the
                     // response, and falls back to gv.꾍꽂() when the session has none.
                     string mensagem = ((global::꽀.DadosAcaoServico)this._sessao).꽫() ?? gv.꾍꽂();
@@ -292,21 +292,21 @@ namespace 꽷
             try
             {
                 string json = gv.꽵();
-                if (resposta.꼨() != null)
+                if (resposta.Dados() != null)
                 {
                     // The body may arrive as a RespostaRestServico wrapper, a plain string or some other object;
                     // each form is turned into JSON text before deserializing.
-                    if (resposta.꼨() is global::꽀.RespostaRestServico conteudo)
+                    if (resposta.Dados() is global::꽀.RespostaRestServico conteudo)
                     {
                         json = conteudo.GetConteudo();
                     }
-                    else if (resposta.꼨() is string text)
+                    else if (resposta.Dados() is string text)
                     {
                         json = text;
                     }
                     else
                     {
-                        json = resposta.꼨().ToString();
+                        json = resposta.Dados().ToString();
                     }
                 }
 
@@ -361,7 +361,7 @@ namespace 꽷
                 var resposta = this.EnviarArquivoPost(url, tempFilePath);
                 // The codes set in EnviarArquivoPost are 1 for success and -1 for every failure,
                 // and ConversorGeneralReturns.꽀 turns them into a GeneralReturns, with Error as its fallback.
-                var resultado = global::꼻.ConversorGeneralReturns.꽀(resposta.꼻(), GeneralReturns.Error);
+                var resultado = global::꼻.ConversorGeneralReturns.꽀(resposta.Codigo(), GeneralReturns.Error);
 
                 if (resultado == GeneralReturns.Success)
                 {
@@ -369,7 +369,7 @@ namespace 꽷
                 }
                 else
                 {
-                    this._log.GravarLog(string.Format(gv.꼳꽄(), resposta.꼻(), resposta.꽫()), 1L, 0L, SolutionCodes.None);
+                    this._log.GravarLog(string.Format(gv.꼳꽄(), resposta.Codigo(), resposta.Mensagem()), 1L, 0L, SolutionCodes.None);
                 }
 
                 return resultado;
@@ -431,13 +431,13 @@ namespace 꽷
                         response.StatusCode == HttpStatusCode.NoContent)
                     {
                         var sucesso = new 꽀.ResultadoOperacao(true, gv.꼳꽪());
-                        sucesso.꽀(1L);
+                        sucesso.DefinirCodigo(1L);
                         return sucesso;
                     }
                     else
                     {
                         var falha = new 꽀.ResultadoOperacao(false, string.Format(gv.꼳꼰(), response.StatusCode));
-                        falha.꽀(-1L);
+                        falha.DefinirCodigo(-1L);
                         return falha;
                     }
                 }
@@ -457,13 +457,13 @@ namespace 꽷
                 }
 
                 var falhaWeb = new 꽀.ResultadoOperacao(false, gv.꼳꾃() + webEx.Message + gv.꼳꽩() + errorDetail);
-                falhaWeb.꽀(-1L);
+                falhaWeb.DefinirCodigo(-1L);
                 return falhaWeb;
             }
             catch (Exception ex)
             {
                 var falhaGeral = new 꽀.ResultadoOperacao(false, gv.꾉꼱() + ex.Message);
-                falhaGeral.꽀(-1L);
+                falhaGeral.DefinirCodigo(-1L);
                 return falhaGeral;
             }
         }

@@ -189,9 +189,9 @@ namespace 꽷
 				// Sent without authentication, which keeps CreateRequest from calling back into
 				// this method.
 				꽀.ResultadoOperacao response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꾌(), (object)credentials, null, false);
-				if (response.꼨() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
+				if (response.Dados() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
 				{
-					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.꼨()).isToken;
+					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.Dados()).isToken;
 					return true;
 				}
 				return result;
@@ -210,21 +210,21 @@ namespace 꽷
 				credentials.isClientID = AlternateClientId;
 				credentials.isClientSecret = AlternateClientSecret;
 				response = Post<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse>(a.gv.꼳꼤(), (object)credentials, null, false);
-				if (response.꼨() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
+				if (response.Dados() is atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)
 				{
-					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.꼨()).isToken;
+					AccessToken = ((atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexLoginResponse)response.Dados()).isToken;
 				}
 				else
 				{
-					response.꽀(false);
-					response.꽀(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), a.gv.꼳꽙()));
+					response.DefinirSucesso(false);
+					response.DefinirMensagem(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), a.gv.꼳꽙()));
 				}
 				return response;
 			}
 			// Reports success with status 200 when a token is already cached, without any network
 			// call.
-			response.꽀(true);
-			response.꽀((long)HttpStatusCode.OK);
+			response.DefinirSucesso(true);
+			response.DefinirCodigo((long)HttpStatusCode.OK);
 			return response;
 		}
 
@@ -251,7 +251,7 @@ namespace 꽷
 						request = null;
 					}
 				}
-				else if (AuthenticateAlternate().꽀())
+				else if (AuthenticateAlternate().Sucesso())
 				{
 					request.AdicionarCabecalho(HttpRequestHeader.Authorization.ToString(), AccessToken);
 				}
@@ -306,15 +306,15 @@ namespace 꽷
 			response = SendRawPost<T>(url, body, headers, authenticate);
 			// Clears the token and retries once, so a 401 from an expired token gets one fresh
 			// authentication.
-			if (response.꼻() == 401)
+			if (response.Codigo() == 401)
 			{
 				AccessToken = a.gv.꽵();
 				response = SendRawPost<T>(url, body, headers, authenticate);
 				// A second 401 is final and is not retried again.
-				if (response.꼻() == 401)
+				if (response.Codigo() == 401)
 				{
-					response.꽀(false);
-					response.꽀(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+					response.DefinirSucesso(false);
+					response.DefinirMensagem(a.gv.꽎꽀().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
 					Logger.GravarLog(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
 				}
 			}
@@ -346,8 +346,8 @@ namespace 꽷
 			}
 			catch (Exception ex)
 			{
-				response.꽀(false);
-				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+				response.DefinirSucesso(false);
+				response.DefinirMensagem(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
 				Logger.GravarLog(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
 			}
 			return response;
@@ -358,11 +358,11 @@ namespace 꽷
 			꽀.ResultadoOperacao response = Send<T>(method, url, body, headers, authenticate);
 			// Same single retry as the raw path, but the message set by HandleResponse is kept
 			// instead of being replaced.
-			if (response.꼻() == 401)
+			if (response.Codigo() == 401)
 			{
 				AccessToken = a.gv.꽵();
 				response = Send<T>(method, url, body, headers, authenticate);
-				if (response.꼻() == 401)
+				if (response.Codigo() == 401)
 				{
 					Logger.GravarLog(a.gv.꼳꼞(), 1u, 0u, SolutionCodes.None);
 				}
@@ -399,8 +399,8 @@ namespace 꽷
 			}
 			catch (Exception ex)
 			{
-				response.꽀(false);
-				response.꽀(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
+				response.DefinirSucesso(false);
+				response.DefinirMensagem(a.gv.꼳꼢().Replace(a.gv.꽇꾒(), (url != a.gv.꽎꼨()) ? a.gv.꼳꾀() : a.gv.꼳꽺()));
 				Logger.GravarLog(a.gv.꽾꾐() + url + a.gv.꽾꽪() + ex.Message, 1u, 0u, SolutionCodes.None);
 			}
 			return response;
@@ -413,7 +413,7 @@ namespace 꽷
 			bool rejected = false;
 			string message = a.gv.꽵();
 			string errorDetail = a.gv.꽵();
-			response.꽀((long)httpResponse.GetStatusCode());
+			response.DefinirCodigo((long)httpResponse.GetStatusCode());
 			// For the one special URL, timeout, conflict and server error are rejections with a
 			// specific message instead of generic failures.
 			if (url == a.gv.꽎꼨() && (httpResponse.GetStatusCode() == HttpStatusCode.RequestTimeout || httpResponse.GetStatusCode() == HttpStatusCode.Conflict || httpResponse.GetStatusCode() == HttpStatusCode.InternalServerError))
@@ -445,8 +445,8 @@ namespace 꽷
 					{
 						// NoContent is treated as success; an empty body deserializes to null, so
 						// the payload can be null with success true.
-						response.꽀((object)JsonConvert.DeserializeObject<T>(httpResponse.GetConteudo()));
-						response.꽀(true);
+						response.DefinirDados((object)JsonConvert.DeserializeObject<T>(httpResponse.GetConteudo()));
+						response.DefinirSucesso(true);
 					}
 					catch (Exception ex)
 					{
@@ -481,7 +481,7 @@ namespace 꽷
 			}
 			if (failed)
 			{
-				response.꽀(false);
+				response.DefinirSucesso(false);
 				if (!string.IsNullOrEmpty(httpResponse.GetConteudo()))
 				{
 					try
@@ -489,28 +489,28 @@ namespace 꽷
 						// The error body is parsed into the error model; if parsing fails, the
 						// earlier message is kept when it is set.
 						atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError error = JsonConvert.DeserializeObject<atendimento.AtendimentoSolbenor.Dranenex.Api.Body.DranenexResponseError>(httpResponse.GetConteudo());
-						response.꽀((object)error);
+						response.DefinirDados((object)error);
 						message = a.gv.꼙꾈();
-						response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.Message);
+						response.DefinirMensagem(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + error.Message);
 					}
 					catch (Exception ex2)
 					{
-						response.꽀(false);
+						response.DefinirSucesso(false);
 						if (string.IsNullOrEmpty(message))
 						{
 							errorDetail = ex2.Message;
 							message = a.gv.꼙꽷() + errorDetail;
-							response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + errorDetail);
+							response.DefinirMensagem(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + errorDetail);
 						}
 						// The payload is reset to the default value so callers do not get a
 						// half-parsed object.
-						response.꽀((object)a.gv.꽵());
+						response.DefinirDados((object)a.gv.꽵());
 					}
 					Logger.GravarLog(message + a.gv.꽷꼲() + httpResponse.GetConteudo(), 1u, 0u, SolutionCodes.None);
 				}
 				else
 				{
-					response.꽀(false);
+					response.DefinirSucesso(false);
 					// With no body, the deserialization exception text, if any, becomes the
 					// message.
 					if (string.IsNullOrEmpty(errorDetail))
@@ -522,14 +522,14 @@ namespace 꽷
 						message = errorDetail;
 					}
 					Logger.GravarLog(message, 1u, 0u, SolutionCodes.None);
-					response.꽀(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + message);
+					response.DefinirMensagem(a.gv.꼙꽀().Replace(a.gv.꽇꾒(), (url == a.gv.꽎꼨()) ? a.gv.꼳꽺() : a.gv.꼳꾀()) + message);
 				}
 			}
 			else if (rejected)
 			{
-				response.꽀(false);
+				response.DefinirSucesso(false);
 				Logger.GravarLog(message, 1u, 0u, SolutionCodes.None);
-				response.꽀(message);
+				response.DefinirMensagem(message);
 			}
 			return response;
 		}

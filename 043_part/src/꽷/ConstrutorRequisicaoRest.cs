@@ -64,8 +64,8 @@ namespace 꽷
 
             global::꽀.RespostaRestServico resposta = pedido.Enviar(string.Empty);
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(true);
-            retorno.꽀((object)resposta);
-            retorno.꽀((long)resposta.GetStatusCode());
+            retorno.DefinirDados((object)resposta);
+            retorno.DefinirCodigo((long)resposta.GetStatusCode());
             return retorno;
         }
     }

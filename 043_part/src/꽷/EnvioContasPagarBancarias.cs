@@ -402,13 +402,13 @@ namespace 꽷
                             var gateway = new GatewayPagamentos(ObterLogger(), ObterMultiConexao());
 
                             꽀.ResultadoOperacao retornoGateway = gateway.꽀(json);
-                            if (retornoGateway.꽀())
+                            if (retornoGateway.Sucesso())
                             {
                                 // Status 400 is treated as a business rejection: it produces a
                                 // customer warning and not an error, and it is never retried.
-                                if (retornoGateway.꼻() == 400)
+                                if (retornoGateway.Codigo() == 400)
                                 {
-                                    mensagemAviso = retornoGateway.꽫();
+                                    mensagemAviso = retornoGateway.Mensagem();
                                     retorno = GeneralReturns.Warning;
                                     ObterLogger().GravarLog(
                                         string.Format(
@@ -419,7 +419,7 @@ namespace 꽷
                                 }
                                 else
                                 {
-                                    var respostaApi = (Pagamentos.PaymentConfirmation)retornoGateway.꼨();
+                                    var respostaApi = (Pagamentos.PaymentConfirmation)retornoGateway.Dados();
                                     // Guid.Parse throws on a malformed id, and the outer catch
                                     // then reports Error even though the gateway accepted the
                                     // payment.
@@ -445,7 +445,7 @@ namespace 꽷
                                 return retorno;
                             }
 
-                            mensagemErro = retornoGateway.꽫();
+                            mensagemErro = retornoGateway.Mensagem();
 
                             ObterLogger().GravarLog(a.gv.꼘꽓() + mensagemErro, 1, 0,
                                 SolutionCodes.None);

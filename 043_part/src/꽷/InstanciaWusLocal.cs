@@ -78,8 +78,8 @@ namespace 꽷
         {
             bool sucesso = resposta.GetStatusCode() == HttpStatusCode.OK || resposta.GetStatusCode() == HttpStatusCode.Created || resposta.GetStatusCode() == HttpStatusCode.Accepted;
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(sucesso);
-            retorno.꽀((long)resposta.GetStatusCode());
-            retorno.꽀((object)resposta);
+            retorno.DefinirCodigo((long)resposta.GetStatusCode());
+            retorno.DefinirDados((object)resposta);
             return retorno;
         }
 

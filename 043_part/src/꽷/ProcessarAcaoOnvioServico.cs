@@ -263,7 +263,7 @@ namespace 꽷
                     payload = new 꽀.ResultadoOperacao(true);
                     this.꼨꼛.GravarLog(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
-                if (payload.꽀())
+                if (payload.Sucesso())
                 {
                     eGeneralReturn = atendimento.Enums.GeneralReturns.Success;
                 }
@@ -271,7 +271,7 @@ namespace 꽷
                 {
                     // An unsuccessful payload is mapped to a return code, with Error as the
                     // fallback.
-                    eGeneralReturn = global::꼻.ConversorGeneralReturns.꽀(payload.꼻(), atendimento.Enums.GeneralReturns.Error);
+                    eGeneralReturn = global::꼻.ConversorGeneralReturns.꽀(payload.Codigo(), atendimento.Enums.GeneralReturns.Error);
                 }
             }
             return eGeneralReturn;

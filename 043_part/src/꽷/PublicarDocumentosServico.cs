@@ -149,7 +149,7 @@ namespace 꽷
             data = json.ToString();
 
             oParser = dranenexApi.꽀(@"post/document", data, global::꽀.RequisicaoRestServico.EMethod.POST);
-            if (oParser.꽀())
+            if (oParser.Sucesso())
             {
                 generalReturn = GeneralReturns.Success;
             }
@@ -157,7 +157,7 @@ namespace 꽷
             {
                 // A zero code always maps to Error. Any other code is translated, with Error as
                 // the fallback.
-                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
+                generalReturn = oParser.Codigo() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.Codigo(), GeneralReturns.Error);
             }
 
             return generalReturn;
@@ -247,13 +247,13 @@ namespace 꽷
             var data = json.ToString();
             var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.RequisicaoRestServico.EMethod.POST);
 
-            if (oParser.꽀())
+            if (oParser.Sucesso())
             {
                 generalReturn = GeneralReturns.Success;
             }
             else
             {
-                generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
+                generalReturn = oParser.Codigo() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.Codigo(), GeneralReturns.Error);
             }
 
             return generalReturn;
@@ -290,13 +290,13 @@ namespace 꽷
                     var j = new JObject { { @"annotations", jArray } };
                     var dataUp = j.ToString();
                     var oParser = dranenexApi.꽀(gv.꼳꼘(), dataUp, global::꽀.RequisicaoRestServico.EMethod.POST);
-                    if (oParser.꽀())
+                    if (oParser.Sucesso())
                     {
                         generalReturn = GeneralReturns.Success;
                     }
                     else
                     {
-                        generalReturn = oParser.꼻() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.꼻(), GeneralReturns.Error);
+                        generalReturn = oParser.Codigo() == 0 ? GeneralReturns.Error : global::꼻.ConversorGeneralReturns.꽀(oParser.Codigo(), GeneralReturns.Error);
                     }
 
                 }
@@ -604,15 +604,15 @@ namespace 꽷
 
                 // The upload code is translated with Error as the fallback. Only Success stores
                 // the uploaded document and runs the reference update.
-                returns = global::꼻.ConversorGeneralReturns.꽀(oReturn.꼻(), GeneralReturns.Error);
+                returns = global::꼻.ConversorGeneralReturns.꽀(oReturn.Codigo(), GeneralReturns.Error);
 
                 if (returns == GeneralReturns.Success)
                 {
                     try
                     {
-                        if (oReturn.꼨() is 꼻.RespostaUploadDocumento variable)
+                        if (oReturn.Dados() is 꼻.RespostaUploadDocumento variable)
                         {
-                            variable = (꼻.RespostaUploadDocumento)oReturn.꼨();
+                            variable = (꼻.RespostaUploadDocumento)oReturn.Dados();
                             uploadedDocument = variable;
                         }
 

@@ -51,7 +51,7 @@ namespace 꽷
         public void 꼨()
         {
             global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
-            global::꽀.꼶.꽫(!sessao.꽀());
+            global::꽀.꼶.꽫(!sessao.Sucesso());
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace 꽷
         {
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, global::꽀.RequisicaoRestServico.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
+            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.Dados();
             if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
             {
                 return this.꽀(endereco, corpo, autenticado, false);
@@ -80,14 +80,14 @@ namespace 꽷
         {
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.꼨();
+            global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.Dados();
             if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized && conta != null && this.꼻(conta.꼨()))
             {
                 retorno = this.꽀(endereco, metodo, this.꽫(), string.Empty, corpo, string.Empty, a.gv.꽋꽽());
-                resposta = (global::꽀.RespostaRestServico)retorno.꼨();
+                resposta = (global::꽀.RespostaRestServico)retorno.Dados();
             }
             int codigo = (int)resposta.GetStatusCode();
-            retorno.꽀(codigo >= 200 && codigo < 300);
+            retorno.DefinirSucesso(codigo >= 200 && codigo < 300);
             return retorno;
         }
     }

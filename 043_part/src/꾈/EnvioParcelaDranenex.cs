@@ -104,19 +104,19 @@ namespace 꾈
                     // The instance is discarded; only its constructor's effects are wanted.
                     _ = new 꼻.꼻꼾(this.Status, this._nomeUsuario, this._sybase);
                     꽀.ResultadoOperacao r = this.EnviaRequisicao(this._authorization, this._path, data);
-                    switch (r.꼻())
+                    switch (r.Codigo())
                     {
                         // A conflict is logged and counted as success, so processing still runs.
                         case 409:
                             this.Status.GravarLog(gv.꼩꼺(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.Success;
                         case 412:
-                            this.Status.GravarLog(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼥() + r.Mensagem(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.Success;
                         // A bad request is logged, then falls through to the final Error return
                         // after the try block.
                         case 400:
-                            this.Status.GravarLog(gv.꼩꼦() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼦() + r.Mensagem(), 1, 0, SolutionCodes.None);
                             break;
                         case 200:
                         case 201:
@@ -127,7 +127,7 @@ namespace 꾈
                         case 0:
                         case 500:
                         case 503:
-                            this.Status.GravarLog(gv.꼩꽆() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꽆() + r.Mensagem(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.DranenexParametrosErroServidor;
                         // Any status not listed, for example 404, returns Error without writing a
                         // log entry.
@@ -168,7 +168,7 @@ namespace 꾈
                 {
                     _ = new 꼻.꼻꼾(this.Status, this._nomeUsuario, this._sybase);
                     꽀.ResultadoOperacao r = this.EnviaRequisicao(this._authorization, this._path, data);
-                    switch (r.꼻())
+                    switch (r.Codigo())
                     {
                         case 409:
                             this.Status.GravarLog(gv.꼩꾊(), 1, 0, SolutionCodes.None);
@@ -177,13 +177,13 @@ namespace 꾈
                             HELP208.꽫();
                             return GeneralReturns.Success;
                         case 412:
-                            this.Status.GravarLog(gv.꼩꼥() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꼥() + r.Mensagem(), 1, 0, SolutionCodes.None);
                             HELP208.꽫();
                             return GeneralReturns.Success;
                         case 0:
                         case 500:
                         case 503:
-                            this.Status.GravarLog(gv.꼩꽟() + r.꽫(), 1, 0, SolutionCodes.None);
+                            this.Status.GravarLog(gv.꼩꽟() + r.Mensagem(), 1, 0, SolutionCodes.None);
                             return GeneralReturns.DranenexParametrosErroServidor;
                         case 200:
                         case 201:

@@ -13,8 +13,8 @@ namespace OnvioMessenger.FrameworkTecnologia
         public string GetClientId(꽫.ClienteRestIntegracaoBase cliente, int idEmpresa, 꽀.LogGrupo log)
         {
             global::꽀.ResultadoOperacao sessao = cliente.꽫((꽷.DadosAcaoOnvioServico)null);
-            꽷.ContaIntegracao conta = (꽷.ContaIntegracao)sessao.꼨();
-            return sessao.꽀() ? conta.꾈().ToString() : null;
+            꽷.ContaIntegracao conta = (꽷.ContaIntegracao)sessao.Dados();
+            return sessao.Sucesso() ? conta.꾈().ToString() : null;
         }
 
         public HttpStatusCode? StatusCode()

@@ -14,12 +14,12 @@ namespace Nucleo
 
         public void DefinirConteudo(object valor)
         {
-            this.꽀(valor);
+            this.DefinirDados(valor);
         }
 
         public object ObterResultado()
         {
-            return this.꼨();
+            return this.Dados();
         }
     }
 }

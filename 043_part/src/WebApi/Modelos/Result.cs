@@ -13,42 +13,42 @@ namespace Modelos
 
         public bool IsSuccess()
         {
-            return this.꽀();
+            return this.Sucesso();
         }
 
         public void SetSuccess(bool value)
         {
-            this.꽀(value);
+            this.DefinirSucesso(value);
         }
 
         public long StatusCode()
         {
-            return this.꼻();
+            return this.Codigo();
         }
 
         public void SetStatusCode(long value)
         {
-            this.꽀(value);
+            this.DefinirCodigo(value);
         }
 
         public string Message()
         {
-            return this.꽫();
+            return this.Mensagem();
         }
 
         public void SetMessage(string value)
         {
-            this.꽀(value);
+            this.DefinirMensagem(value);
         }
 
         public object Data()
         {
-            return this.꼨();
+            return this.Dados();
         }
 
         public void SetData(object value)
         {
-            this.꽀(value);
+            this.DefinirDados(value);
         }
     }
 }

@@ -22,37 +22,37 @@ namespace atendimento.AtendimentoOnvio.Comunicacao
 
         public bool Success()
         {
-            return this.꽀();
+            return this.Sucesso();
         }
 
         public void SetSuccess(bool pSuccess)
         {
-            this.꽀(pSuccess);
+            this.DefinirSucesso(pSuccess);
         }
 
         public object Value()
         {
-            return this.꼨();
+            return this.Dados();
         }
 
         public void SetValue(object pValue)
         {
-            this.꽀(pValue);
+            this.DefinirDados(pValue);
         }
 
         public string ErrorMessage()
         {
-            return this.꽫();
+            return this.Mensagem();
         }
 
         public long ErrorCode()
         {
-            return this.꼻();
+            return this.Codigo();
         }
 
         public void SetErrorCode(long pErrorCode)
         {
-            this.꽀(pErrorCode);
+            this.DefinirCodigo(pErrorCode);
         }
     }
 }

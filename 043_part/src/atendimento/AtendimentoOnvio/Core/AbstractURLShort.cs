@@ -128,14 +128,14 @@ namespace atendimento.AtendimentoOnvio.Core
         public WebRequestResult GetRequestData()
         {
             global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
-            if (!sessao.꽀())
+            if (!sessao.Sucesso())
             {
                 WebRequestResult semSessao = new WebRequestResult(false, StringsValue._strSessaoNaoAutenticada);
                 semSessao.SetErrorCode((long)GeneralReturns.AbortRequest);
                 return semSessao;
             }
             WebRequestResult wrResult = new WebRequestResult(true);
-            wrResult.SetValue(ParameterWebhookRobot.Carregar(this.꽰(), (꽷.ContaIntegracao)sessao.꼨()));
+            wrResult.SetValue(ParameterWebhookRobot.Carregar(this.꽰(), (꽷.ContaIntegracao)sessao.Dados()));
             return wrResult;
         }
 
@@ -167,7 +167,7 @@ namespace atendimento.AtendimentoOnvio.Core
 
             ParameterWebhookRobot env = (ParameterWebhookRobot)wrResult.Value();
             global::꽀.ResultadoOperacao execucao = this.꽀(pRequest.Url(), pRequest.Method(), env.Webservice(), string.Empty, pRequest.Body(), pRequest.Parameters() ?? string.Empty, pRequest.ContentType());
-            HTTPServiceResult httpServiceResult = new HTTPServiceResult((global::꽀.RespostaRestServico)execucao.꼨());
+            HTTPServiceResult httpServiceResult = new HTTPServiceResult((global::꽀.RespostaRestServico)execucao.Dados());
             int codigo = (int)httpServiceResult.HttpStatusCode();
             if (codigo >= 200 && codigo < 300)
             {
