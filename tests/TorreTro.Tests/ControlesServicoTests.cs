@@ -61,8 +61,8 @@ public class ControlesServicoTests : IDisposable
     public void AvisoDaAcaoSegueOTipoDoRetorno()
     {
         꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
-        tabela.꽀((ExecutionGroup)9003);
-        tabela.꽀((TransferTables)9003);
+        tabela.DefinirGrupo((ExecutionGroup)9003);
+        tabela.DefinirTabela((TransferTables)9003);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
@@ -125,10 +125,10 @@ public class ControlesServicoTests : IDisposable
     public void SelectDoRegistroSaiDaClausulaDaAcao()
     {
         꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
-        tabela.꽀("GEEMPRE");
-        tabela.꽫("BETHADBA");
-        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
-        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
+        tabela.DefinirNomeTabela("GEEMPRE");
+        tabela.DefinirCriador("BETHADBA");
+        tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
@@ -147,20 +147,20 @@ public class ControlesServicoTests : IDisposable
     public void SelectDoPrimeiroRegistroEParametroDoFiltro()
     {
         꽀.DadosTabelaServico tabela = new 꽀.DadosTabelaServico();
-        tabela.꽀("GEEMPRE");
-        tabela.꽫("BETHADBA");
-        Assert.Equal(string.Empty, tabela.꽟());
-        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
-        tabela.꽒꽥.Add(new 꽀.DadosColunaServico { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
+        tabela.DefinirNomeTabela("GEEMPRE");
+        tabela.DefinirCriador("BETHADBA");
+        Assert.Equal(string.Empty, tabela.NomeParametroFiltro());
+        tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
+        tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(tabela);
         acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
 
         Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.MontarSelectServico(this.conexao, acao).꽫(true, string.Empty));
         // The API query filters by the first filter column (its XML name, else its column name).
-        Assert.Equal("DATA_ALTERACAO", tabela.꽟());
-        tabela.꽒꽥[1].nomeNodeXml = "dataAlteracao";
-        Assert.Equal("dataAlteracao", tabela.꽟());
+        Assert.Equal("DATA_ALTERACAO", tabela.NomeParametroFiltro());
+        tabela.Colunas[1].nomeNodeXml = "dataAlteracao";
+        Assert.Equal("dataAlteracao", tabela.NomeParametroFiltro());
     }
 
     [Fact]

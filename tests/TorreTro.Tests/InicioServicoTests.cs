@@ -78,11 +78,11 @@ public class InicioServicoTests : IDisposable
 
         Assert.Equal(3, trabalhador.Passes);
         Assert.Equal(Grupo.ToString(), trabalhador.Codigos);
-        Assert.Equal("GEEMPRE", trabalhador.Tabela.꾅());
-        Assert.Equal(2, trabalhador.Tabela.꽒꽥.Count);
-        Assert.Equal("CODI_EMP", trabalhador.Tabela.꽤().꼨());
-        Assert.NotNull(trabalhador.Tabela.꽿("nome_emp"));
-        Assert.Equal("codigo", trabalhador.Tabela.꽿("CODI_EMP").꽪());
+        Assert.Equal("GEEMPRE", trabalhador.Tabela.NomeTabela());
+        Assert.Equal(2, trabalhador.Tabela.Colunas.Count);
+        Assert.Equal("CODI_EMP", trabalhador.Tabela.ColunaFiltro().꼨());
+        Assert.NotNull(trabalhador.Tabela.ColunaPorNome("nome_emp"));
+        Assert.Equal("codigo", trabalhador.Tabela.ColunaPorNome("CODI_EMP").꽪());
         Assert.False(job.IntegracaoEnviada());
         Assert.Equal((int)ExecutionGroupStatus.Stopped, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
     }

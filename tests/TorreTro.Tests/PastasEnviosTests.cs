@@ -43,7 +43,7 @@ public class ApiReceitaIntegraTests : IDisposable
         var log = new 꽀.LogGrupo();
         log.DefinirConexao(conexao);
         var dados = new 꽀.DadosTabelaServico();
-        dados.꽀(tabela);
+        dados.DefinirTabela(tabela);
         repositorio.꾈();
         repositorio.꼨꽅.꽀(dados);
         repositorio.꼨꽧 = conexao;

@@ -19,7 +19,7 @@ public class ReinfTransferTests
     private static ReinfTransfer.ReinfTransferHandler Manipulador(TransferTables tabela, bool parado)
     {
         꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
-        definicao.꽀(tabela);
+        definicao.DefinirTabela(tabela);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
@@ -49,7 +49,7 @@ public class TransmissaoDeReTests
     private static FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE Processador(TransferTables tabela, bool doWorkflow)
     {
         꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
-        definicao.꽀(tabela);
+        definicao.DefinirTabela(tabela);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();

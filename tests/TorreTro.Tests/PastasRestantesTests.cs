@@ -152,8 +152,8 @@ public class ChatbotActionTransferTests
     private static global::꽀.DadosTabelaServico Tabela(TransferTables tipo)
     {
         global::꽀.DadosTabelaServico tabela = new global::꽀.DadosTabelaServico();
-        tabela.꽀(tipo);
-        tabela.꽀("APICALLS");
+        tabela.DefinirTabela(tipo);
+        tabela.DefinirNomeTabela("APICALLS");
         return tabela;
     }
 

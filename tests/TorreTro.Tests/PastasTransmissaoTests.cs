@@ -47,7 +47,7 @@ public class OnvioPublicationProcessorTests
     private static Transfer.PublicationRecord Registro(ExecutionGroup grupo)
     {
         global::꽀.DadosTabelaServico tabela = new global::꽀.DadosTabelaServico();
-        tabela.꽀(grupo);
+        tabela.DefinirGrupo(grupo);
         Transfer.PublicationRecord registro = new Transfer.PublicationRecord();
         registro.SetTable(new Transfer.TransferDefinition(tabela, new global::꽀.ControleDestino()));
         return registro;

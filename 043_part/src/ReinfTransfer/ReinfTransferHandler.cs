@@ -108,7 +108,7 @@ namespace ReinfTransfer
             }
             if (!Control.Parado())
             {
-                switch (꼨꽅.꾅().꼨())
+                switch (꼨꽅.꾅().Tabela())
                 {
                     case TransferTables.EfdReinfEnvioInformativo:
                         result = SendEvents();

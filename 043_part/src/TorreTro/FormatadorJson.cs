@@ -63,7 +63,7 @@ namespace TorreTro
                         }
                     }
 
-                    꽀.DadosColunaServico campo = this.Formulario.꽿(column.Coluna);
+                    꽀.DadosColunaServico campo = this.Formulario.ColunaPorNome(column.Coluna);
                     // Formata campo data se existir
                     if (campo != null)
                     {
@@ -203,9 +203,9 @@ namespace TorreTro
                         column.Valor = (column.Valor as JContainer)[0];
                     }
 
-                    comando = this.Formulario.꽿(column.Coluna).꼨();
+                    comando = this.Formulario.ColunaPorNome(column.Coluna).꼨();
                     // Formata campo data se existir
-                    if (this.Formulario.꽿(column.Coluna).꼲() == 1)
+                    if (this.Formulario.ColunaPorNome(column.Coluna).꼲() == 1)
                     {
                         column.Valor = Convert.ToDateTime(column.Valor).ToString(a.gv.꾈꼡(), CultureInfo.InvariantCulture);
                     }

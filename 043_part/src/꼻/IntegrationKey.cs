@@ -49,7 +49,7 @@ namespace 꼻
             atendimento.Enums.GeneralReturns ret;
 
             string UrlIntegrationKey = gv.꽵();
-            string envURL = ((꽀.DadosAcaoServico)_log).꾅().꾅();
+            string envURL = ((꽀.DadosAcaoServico)_log).꾅().NomeTabela();
 
             DataRow dtrConta = this.GetRow(pCodScritorio);
 

@@ -17,10 +17,10 @@ namespace 꽀
     public class DadosTabelaServico
     {
         /// <summary>The table's log (group, table and thread are set by its loader).</summary>
-        public LogGrupo 꽒꾕 = new LogGrupo();
+        public LogGrupo Log = new LogGrupo();
 
         /// <summary>The table's columns, attribute columns first.</summary>
-        public List<DadosColunaServico> 꽒꽥 = new List<DadosColunaServico>();
+        public List<DadosColunaServico> Colunas = new List<DadosColunaServico>();
 
         private MultiConexaoSybase conexao;
         private ExecutionGroup grupo;
@@ -53,137 +53,137 @@ namespace 꽀
         private bool possuiCampoControle;
         private string configuracaoApi = string.Empty;
 
-        public void 꽀(MultiConexaoSybase conexao) { this.conexao = conexao; this.꽒꾕.DefinirConexao(conexao); }
-        public MultiConexaoSybase 꽀() { return this.conexao; }
-        public void 꽀(ExecutionGroup grupo) { this.grupo = grupo; }
-        public ExecutionGroup 꾈() { return this.grupo; }
-        public void 꽀(TransferTables tabela) { this.tabela = tabela; }
-        public TransferTables 꼨() { return this.tabela; }
-        public void 꽀(string nomeTabela) { this.nomeTabela = nomeTabela; }
-        public string 꾅() { return this.nomeTabela; }
-        public void 꽫(string criador) { this.criador = criador; }
-        public string 꽿() { return this.criador; }
-        public void 꼻(string nomeXml) { this.nomeXml = nomeXml; }
-        public void 꼨(string tagPai) { this.tagPaiXmlRecebimento = tagPai; }
-        public void 꽀(bool possuiTabelaAuxiliar) { this.possuiTabelaAuxiliar = possuiTabelaAuxiliar; }
-        public bool 꼵() { return this.possuiTabelaAuxiliar; }
-        public void 꽫(int codigoTabelaBaixar) { this.codigoTabelaBaixar = codigoTabelaBaixar; }
-        public int 꽋() { return this.codigoTabelaBaixar; }
-        public void 꽒(string comando) { this.comandoCargaInicial = comando; }
-        public string 꽄() { return this.comandoCargaInicial; }
-        public void 꼻(int ordem) { this.ordem = ordem; }
-        public int 꽷() { return this.ordem; }
-        public void 꼨(int tagIdXml) { this.tagIdXml = tagIdXml; }
-        public void 꽒(int versaoXml) { this.versaoXml = versaoXml; }
-        public void 꾈(string endPoint) { this.endPoint = endPoint; }
-        public string 꽪() { return this.endPoint; }
-        public void 꼻(bool loginPorUsuario) { this.loginPorUsuario = loginPorUsuario; }
-        public bool 꾐() { return this.loginPorUsuario; }
-        public void 꼨(bool buscaPorGuid) { this.buscaRegistroPorGuid = buscaPorGuid; }
-        public bool 꾃() { return this.buscaRegistroPorGuid; }
-        public void 꾈(bool usaMetodoPost) { this.usaMetodoPost = usaMetodoPost; }
-        public void 꽒(bool excluirNaoRecebidos) { this.excluirRegistrosNaoRecebidos = excluirNaoRecebidos; }
-        public void 꽀(ReturnBodyType tipoRetorno) { this.tipoRetorno = tipoRetorno; }
+        public void DefinirConexao(MultiConexaoSybase conexao) { this.conexao = conexao; this.Log.DefinirConexao(conexao); }
+        public MultiConexaoSybase Conexao() { return this.conexao; }
+        public void DefinirGrupo(ExecutionGroup grupo) { this.grupo = grupo; }
+        public ExecutionGroup Grupo() { return this.grupo; }
+        public void DefinirTabela(TransferTables tabela) { this.tabela = tabela; }
+        public TransferTables Tabela() { return this.tabela; }
+        public void DefinirNomeTabela(string nomeTabela) { this.nomeTabela = nomeTabela; }
+        public string NomeTabela() { return this.nomeTabela; }
+        public void DefinirCriador(string criador) { this.criador = criador; }
+        public string Criador() { return this.criador; }
+        public void DefinirNomeXml(string nomeXml) { this.nomeXml = nomeXml; }
+        public void DefinirTagPaiXmlRecebimento(string tagPai) { this.tagPaiXmlRecebimento = tagPai; }
+        public void DefinirPossuiTabelaAuxiliar(bool possuiTabelaAuxiliar) { this.possuiTabelaAuxiliar = possuiTabelaAuxiliar; }
+        public bool PossuiTabelaAuxiliar() { return this.possuiTabelaAuxiliar; }
+        public void DefinirCodigoTabelaBaixar(int codigoTabelaBaixar) { this.codigoTabelaBaixar = codigoTabelaBaixar; }
+        public int CodigoTabelaBaixar() { return this.codigoTabelaBaixar; }
+        public void DefinirComandoCargaInicial(string comando) { this.comandoCargaInicial = comando; }
+        public string ComandoCargaInicial() { return this.comandoCargaInicial; }
+        public void DefinirOrdem(int ordem) { this.ordem = ordem; }
+        public int Ordem() { return this.ordem; }
+        public void DefinirTagIdXml(int tagIdXml) { this.tagIdXml = tagIdXml; }
+        public void DefinirVersaoXml(int versaoXml) { this.versaoXml = versaoXml; }
+        public void DefinirEndPoint(string endPoint) { this.endPoint = endPoint; }
+        public string EndPoint() { return this.endPoint; }
+        public void DefinirLoginPorUsuario(bool loginPorUsuario) { this.loginPorUsuario = loginPorUsuario; }
+        public bool LoginPorUsuario() { return this.loginPorUsuario; }
+        public void DefinirBuscaRegistroPorGuid(bool buscaPorGuid) { this.buscaRegistroPorGuid = buscaPorGuid; }
+        public bool BuscaRegistroPorGuid() { return this.buscaRegistroPorGuid; }
+        public void DefinirUsaMetodoPost(bool usaMetodoPost) { this.usaMetodoPost = usaMetodoPost; }
+        public void DefinirExcluirRegistrosNaoRecebidos(bool excluirNaoRecebidos) { this.excluirRegistrosNaoRecebidos = excluirNaoRecebidos; }
+        public void DefinirTipoRetorno(ReturnBodyType tipoRetorno) { this.tipoRetorno = tipoRetorno; }
         public ReturnBodyType TipoRetorno() { return this.tipoRetorno; }
-        public void 꽷(string endPointGarvelia) { this.endPointGarvelia = endPointGarvelia; }
-        public void 꽷(int tabelaBlocoInformacoes) { this.tabelaBlocoInformacoes = tabelaBlocoInformacoes; }
-        public void 꽷(bool sincroniaConcluida) { this.sincroniaOnvioConcluida = sincroniaConcluida; }
-        public void 꽇(string filtro) { this.filtroConsulta = filtro; }
-        public string 꼺() { return this.filtroConsulta; }
-        public void 꽋(string filtroPosWhere) { this.filtroConsultaPosWhere = filtroPosWhere; }
-        public void 꽇(bool envioAssincrono) { this.envioAssincrono = envioAssincrono; }
-        public bool 꼹() { return this.envioAssincrono; }
-        public void 꽰(string nomeTabelaBloco) { this.nomeTabelaBlocoInformacoes = nomeTabelaBloco; }
-        public void 꾈(int uploadStaticFiles) { this.uploadStaticFiles = uploadStaticFiles; }
-        public void 꾅(string descricao) { this.descricao = descricao; }
-        public void 꽋(bool possuiCampoControle) { this.possuiCampoControle = possuiCampoControle; }
-        public bool 꼥() { return this.possuiCampoControle; }
-        public void 꼲(string configuracaoApi) { this.configuracaoApi = configuracaoApi; }
+        public void DefinirEndPointGarvelia(string endPointGarvelia) { this.endPointGarvelia = endPointGarvelia; }
+        public void DefinirTabelaBlocoInformacoes(int tabelaBlocoInformacoes) { this.tabelaBlocoInformacoes = tabelaBlocoInformacoes; }
+        public void DefinirSincroniaOnvioConcluida(bool sincroniaConcluida) { this.sincroniaOnvioConcluida = sincroniaConcluida; }
+        public void DefinirFiltroConsulta(string filtro) { this.filtroConsulta = filtro; }
+        public string FiltroConsulta() { return this.filtroConsulta; }
+        public void DefinirFiltroConsultaPosWhere(string filtroPosWhere) { this.filtroConsultaPosWhere = filtroPosWhere; }
+        public void DefinirEnvioAssincrono(bool envioAssincrono) { this.envioAssincrono = envioAssincrono; }
+        public bool EnvioAssincrono() { return this.envioAssincrono; }
+        public void DefinirNomeTabelaBlocoInformacoes(string nomeTabelaBloco) { this.nomeTabelaBlocoInformacoes = nomeTabelaBloco; }
+        public void DefinirUploadStaticFiles(int uploadStaticFiles) { this.uploadStaticFiles = uploadStaticFiles; }
+        public void DefinirDescricao(string descricao) { this.descricao = descricao; }
+        public void DefinirPossuiCampoControle(bool possuiCampoControle) { this.possuiCampoControle = possuiCampoControle; }
+        public bool PossuiCampoControle() { return this.possuiCampoControle; }
+        public void DefinirConfiguracaoApi(string configuracaoApi) { this.configuracaoApi = configuracaoApi; }
 
         /// <summary>Name of the table in the XML (the table name when none is set).</summary>
-        public string 꼫()
+        public string NomeXmlTabela()
         {
             return this.nomeXml.Length > 0 ? this.nomeXml : this.nomeTabela;
         }
 
         /// <summary>Name of the table's XML element.</summary>
-        public string 꾑()
+        public string NomeElementoXml()
         {
-            return this.꼫();
+            return this.NomeXmlTabela();
         }
 
         /// <summary>The table's XML tag id.</summary>
-        public int 꽗()
+        public int TagIdXml()
         {
             return this.tagIdXml;
         }
 
         /// <summary>Name of the table of the information block.</summary>
-        public string 꽎()
+        public string NomeTabelaBlocoInformacoes()
         {
             return this.nomeTabelaBlocoInformacoes;
         }
 
         /// <summary>Whether received data comes under a parent tag.</summary>
-        public bool 꼦()
+        public bool PossuiTagPaiXmlRecebimento()
         {
             return !string.IsNullOrEmpty(this.tagPaiXmlRecebimento);
         }
 
         /// <summary>Whether stored rows the receive did not bring are removed.</summary>
-        public bool 꽩()
+        public bool ExcluirRegistrosNaoRecebidos()
         {
             return this.excluirRegistrosNaoRecebidos;
         }
 
         /// <summary>The table's control column (the first column marked as such); empty when none.</summary>
-        public string 꾊()
+        public string NomeColunaChaveAtendimento()
         {
-            DadosColunaServico coluna = this.꽒꽥.Find(x => x.ibColunaControleAtendimento);
+            DadosColunaServico coluna = this.Colunas.Find(x => x.ibColunaControleAtendimento);
             return coluna != null ? coluna.nomeColuna : string.Empty;
         }
 
         /// <summary>Name the table's data set is read under.</summary>
-        public string 꽌()
+        public string NomeTabelaDataSet()
         {
             return this.nomeTabela;
         }
 
         /// <summary>The column of that name (case ignored); null when the table has none.</summary>
-        public DadosColunaServico 꽿(string coluna)
+        public DadosColunaServico ColunaPorNome(string coluna)
         {
-            return this.꽒꽥.Find(x => string.Equals(x.nomeColuna, coluna, StringComparison.OrdinalIgnoreCase));
+            return this.Colunas.Find(x => string.Equals(x.nomeColuna, coluna, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>The first filter column; null when the table has none.</summary>
-        public DadosColunaServico 꽤()
+        public DadosColunaServico ColunaFiltro()
         {
-            return this.꽒꽥.Find(x => x.ibColunaFiltro);
+            return this.Colunas.Find(x => x.ibColunaFiltro);
         }
 
         /// <summary>
         /// Whether the table's files are uploaded as static files (1): its records then need no
         /// XML send (DadosTabela.iiUploadStaticFiles).
         /// </summary>
-        public int 꽰()
+        public int UploadStaticFiles()
         {
             return this.uploadStaticFiles;
         }
 
         /// <summary>The version of the table's record layout (DadosTabela.iiVersaoXML).</summary>
-        public int 꽇()
+        public int VersaoXml()
         {
             return this.versaoXml;
         }
 
         /// <summary>Whether an insert is sent as a POST (a table that does not use it sends a PUT).</summary>
-        public bool 꼠()
+        public bool UsaMetodoPost()
         {
             return this.usaMetodoPost;
         }
 
         /// <summary>The table's API configuration text (empty when it has none).</summary>
-        public string 꽵()
+        public string ConfiguracaoApi()
         {
             return this.configuracaoApi;
         }
@@ -192,9 +192,9 @@ namespace 꽀
         /// Name of the parameter an API query filters by: the XML name of the table's first filter
         /// column (its column name when it has none); empty when the table has no filter column.
         /// </summary>
-        public string 꽟()
+        public string NomeParametroFiltro()
         {
-            DadosColunaServico coluna = this.꽤();
+            DadosColunaServico coluna = this.ColunaFiltro();
             if (coluna == null)
             {
                 return string.Empty;
@@ -203,16 +203,16 @@ namespace 꽀
         }
 
         /// <summary>Writes a message to the table's log.</summary>
-        public void 꽄(string mensagem)
+        public void GravarLog(string mensagem)
         {
-            this.꽒꾕.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.Log.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>
         /// Loads the table's columns (DadosTabela.carregarColunas); an error is logged and leaves the
         /// columns read so far.
         /// </summary>
-        public void 꽏()
+        public void CarregarColunas()
         {
             StringBuilder sql = new StringBuilder();
             sql.Append("SELECT ALIAS, NOME_XML, ATRIBUTO_XML, SUB_QUERY, CONTEUDO_SUB_QUERY, COLUNA_CONTROLE_ATENDIMENTO,");
@@ -228,7 +228,7 @@ namespace 꽀
                 {
                     foreach (DataRow linha in colunas.Rows)
                     {
-                        this.꽒꽥.Add(new DadosColunaServico
+                        this.Colunas.Add(new DadosColunaServico
                         {
                             nomeColuna = linha["ALIAS"].ToString(),
                             nomeNodeXml = linha["NOME_XML"].ToString(),
@@ -257,7 +257,7 @@ namespace 꽀
             }
             catch (Exception e)
             {
-                this.꽄("Erro executando select colunas " + e.Message);
+                this.GravarLog("Erro executando select colunas " + e.Message);
             }
         }
 
@@ -265,7 +265,7 @@ namespace 꽀
         /// Checks that the table to download (GEATENDIMENTOTABELASBAIXAR) named by the table exists;
         /// an error reaches the caller, as in DadosTabela.carregarTabelaAuxiliar.
         /// </summary>
-        public void 꽆()
+        public void CarregarTabelaAuxiliar()
         {
             ODBCManager comando = new ODBCManager
             {

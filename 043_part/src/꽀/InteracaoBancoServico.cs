@@ -156,7 +156,7 @@ namespace 꽀
                 dados.isClausula = acao.꽄();
                 dados.ilCodigoEmpresa = acao.꽋();
                 dados.isErro = acao.꽫();
-                dados.iDadosTabela = new DadosTabela { iExecutionGroup = acao.꾅() != null ? acao.꾅().꾈() : ExecutionGroup.None, iTransferTables = acao.꾅() != null ? acao.꾅().꼨() : TransferTables.Indefinida };
+                dados.iDadosTabela = new DadosTabela { iExecutionGroup = acao.꾅() != null ? acao.꾅().Grupo() : ExecutionGroup.None, iTransferTables = acao.꾅() != null ? acao.꾅().Tabela() : TransferTables.Indefinida };
                 dados.iDadosTabela.iGravaLog.iConexao = conexaoJanela;
                 dados.iDadosTabela.iGravaLog.iiGrupo = dados.iDadosTabela.iExecutionGroup;
                 dados.iDadosTabela.iGravaLog.iiTabela = dados.iDadosTabela.iTransferTables;

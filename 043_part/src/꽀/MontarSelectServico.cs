@@ -102,7 +102,7 @@ namespace 꽀
             DadosTabelaServico tabela = this.꼨꽽.꾅();
             StringBuilder sql = new StringBuilder();
             sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n");
-            sql.Append(" FROM " + tabela.꽿() + "." + tabela.꾅());
+            sql.Append(" FROM " + tabela.Criador() + "." + tabela.NomeTabela());
             sql.Append(" WHERE " + this.꽀(campo).Replace(",", "."));
             return sql.ToString().ToUpper();
         }
@@ -111,7 +111,7 @@ namespace 꽀
         protected string 꼨()
         {
             StringBuilder colunas = new StringBuilder();
-            foreach (DadosColunaServico coluna in this.꼨꽽.꾅().꽒꽥)
+            foreach (DadosColunaServico coluna in this.꼨꽽.꾅().Colunas)
             {
                 if (colunas.Length > 0)
                 {
@@ -125,7 +125,7 @@ namespace 꽀
         private ControleClausulas Clausulas()
         {
             DadosTabela dados = new DadosTabela();
-            dados.iListaColunas.AddRange(this.꼨꽽.꾅().꽒꽥);
+            dados.iListaColunas.AddRange(this.꼨꽽.꾅().Colunas);
             return new ControleClausulas { iDadosTabela = dados, iGravaLog = new GravaLog() };
         }
     }

@@ -212,9 +212,9 @@ namespace 꽀
                 CommandModel = "INSERT INTO BETHADBA." + Selects.getNomeTabelaErros(DestinationType.DorleVex)
                     + " (CODIGO_TABELA, CODIGO_ACAO, CODIGO_GRUPO, CODI_EMP, MENSAGEM) VALUES (?, ?, ?, ?, ?)"
             };
-            comando.AddArgumentsValue("CODIGO_TABELA", tabela != null ? (int)tabela.꼨() : 0);
+            comando.AddArgumentsValue("CODIGO_TABELA", tabela != null ? (int)tabela.Tabela() : 0);
             comando.AddArgumentsValue("CODIGO_ACAO", this.꼨꽅.꼻());
-            comando.AddArgumentsValue("CODIGO_GRUPO", tabela != null ? (int)tabela.꾈() : 0);
+            comando.AddArgumentsValue("CODIGO_GRUPO", tabela != null ? (int)tabela.Grupo() : 0);
             comando.AddArgumentsValue("CODI_EMP", this.꼨꽅.꽋());
             comando.AddArgumentsValue("MENSAGEM", this.꼨꽅.꽫() ?? string.Empty);
             this.꼨꽧.ExecuteCommand(comando);

@@ -68,8 +68,8 @@ namespace 꽇
                         // The handler is given the action's identifiers before it runs, so
                         // anything it logs can be tied to this row.
                         꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).꼻());
-                        꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)acao).꾅().꾈());
-                        꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)acao).꾅().꼨());
+                        꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)acao).꾅().Grupo());
+                        꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)acao).꾅().Tabela());
                         acao.꼨(a.gv.꽶꼮() + ((꽀.DadosAcaoServico)acao).꼻().ToString());
 
                         var controle = 꽫(tabelaAtual);
@@ -202,7 +202,7 @@ namespace 꽇
                             ret = GeneralReturns.Error;
                         }
 
-                        controle.꽒꾕.DefinirCodigoAcao(0L);
+                        controle.Log.DefinirCodigoAcao(0L);
                         #region Pedido de cancelamento
                         // Cancellation is checked only after the current row has been saved, so a
                         // row is never left half written.

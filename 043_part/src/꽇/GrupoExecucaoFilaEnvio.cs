@@ -74,8 +74,8 @@ namespace 꽇 {
 						DataTransferModel = this.꽀(DataRow);
 						DataTransferModel.꼻(false);
 						꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).꼻());
-						꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).꾅().꾈());
-						꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).꾅().꼨());
+						꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).꾅().Grupo());
+						꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).꾅().Tabela());
 						DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.DadosAcaoServico)DataTransferModel).꼻());
 						TransferTable = base.꽫((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
 
@@ -163,7 +163,7 @@ namespace 꽇 {
 							by = GeneralReturns.Error;
 						}
 
-						TransferTable.꽒꾕.DefinirCodigoAcao(0L);
+						TransferTable.Log.DefinirCodigoAcao(0L);
 						Exit = (꽰꼛.Parado() || 꽰꼛.IntegracaoComErro());
 
 						// The loop stops on a wait-next-cycle result or when an exit is signalled.

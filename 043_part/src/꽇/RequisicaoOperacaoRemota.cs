@@ -153,7 +153,7 @@ namespace 꽇
             tempoAguardar = 꽢꾋;
             string conteudo;
             atendimento.Enums.GeneralReturns generalReturns;
-            bool? controlaLimite = ((꽀.DadosAcaoServico)base.꽷())?.꾅()?.꼹();
+            bool? controlaLimite = ((꽀.DadosAcaoServico)base.꽷())?.꾅()?.EnvioAssincrono();
             // When rate control is on and the gate refuses, the method returns before preparing or
             // sending anything.
             if (controlaLimite.GetValueOrDefault() && !global::꽫.GarveLiaCircuitBreaker.ShouldContinue())

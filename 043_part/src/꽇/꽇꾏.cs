@@ -28,7 +28,7 @@ namespace 꽇
             ((꽀.ProcessarAcaoServico)this).꾉();
             // The transfer table of the current action chooses the routine. A table not listed
             // here returns Error without sending anything.
-            switch (this.꼨꽅.꾅().꼨()) 
+            switch (this.꼨꽅.꾅().Tabela()) 
             {
                 case TransferTables.EnvioCargaInicialBRClient:
                     retorno = this.EnviarCargaInicial();
@@ -427,7 +427,7 @@ namespace 꽇
                     this.꼨꼛.GravarLog(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
-                        CommandModel = this.꼨꽅.꾅().꽄(),
+                        CommandModel = this.꼨꽅.꾅().ComandoCargaInicial(),
                         TableName = a.gv.꾇꼮()
                     };
                     using (var dados = this.꼨꽧.GetDataSet(gerenciador))
@@ -730,12 +730,12 @@ namespace 꽇
         {
             // The base URL placeholder is filled from the handler setting first, then the company
             // id and identifier.
-            return ((꽀.DadosAcaoServico)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().꽋().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
+            return ((꽀.DadosAcaoServico)base.꽷()).꾅().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().CodigoTabelaBaixar().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
         }
 
         private string MontarUrl()
         {
-            return ((꽀.DadosAcaoServico)base.꽷()).꾅().꽪().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().꽋().ToString());
+            return ((꽀.DadosAcaoServico)base.꽷()).꾅().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().CodigoTabelaBaixar().ToString());
         }
 
         private bool NaoExistemEmpresasAConsultar()
@@ -789,8 +789,8 @@ namespace 꽇
             using (var dados = this.꼨꽧.GetDataSet(gerenciador))
             {
                 var linha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                linha[a.gv.꽫꼣()] = this.꼨꽅.꾅().꾈();
-                linha[a.gv.꽫꽩()] = this.꼨꽅.꾅().꼨();
+                linha[a.gv.꽫꼣()] = this.꼨꽅.꾅().Grupo();
+                linha[a.gv.꽫꽩()] = this.꼨꽅.꾅().Tabela();
                 linha[a.gv.꽫꽥()] = this.꼨꽅.꼻();
                 linha[a.gv.꽷()] = id;
                 if (this.꼨꽅.꼨() == ActionType.InitialLoad)
@@ -821,7 +821,7 @@ namespace 꽇
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager { CommandModel = comando.ToString(), TableName = a.gv.꾂() };
             // Status -1 marks the error state for every action of the current execution group.
             gerenciador.AddArgumentsValue(a.gv.꽫꽍(), -1);
-            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.꼨꽅.꾅().꾈());
+            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.꼨꽅.꾅().Grupo());
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
         }
 

@@ -36,7 +36,7 @@ namespace 꽋
                 ExecutionGroup.OnvioPublication,
                 ExecutionGroup.OnvioMessengerPublication
             };
-            if (grupos.Contains(acao.꾅().꾈()))
+            if (grupos.Contains(acao.꾅().Grupo()))
             {
                 bool possuiEmpresa = acao.꽋() != 0;
                 bool possuiEstabelecimento = acao.꽰() != 0;
@@ -69,12 +69,12 @@ namespace 꽋
                         };
                         // When 꼰() is false, employee actions and employee portal publication are
                         // refused, whatever the first query found.
-                        if (!this.꼰() && tabelas.Contains(acao.꾅().꼨()))
+                        if (!this.꼰() && tabelas.Contains(acao.꾅().Tabela()))
                         {
                             permitido = false;
                         }
 
-                        if (!permitido && 꽀(acao.꾅().꼨()))
+                        if (!permitido && 꽀(acao.꾅().Tabela()))
                         {
                             comando.Length = 0;
                             comando.Append(a.gv.꼨꼤());
@@ -98,7 +98,7 @@ namespace 꽋
                         // Process publication falls back to a single flag in a settings table. A
                         // missing row, or a value that does not parse as a boolean, means not
                         // allowed.
-                        if (!permitido && acao.꾅().꼨() == TransferTables.PublicacaoDranenexProcessos)
+                        if (!permitido && acao.꾅().Tabela() == TransferTables.PublicacaoDranenexProcessos)
                         {
                             comando.Length = 0;
                             comando.Append(a.gv.꽜꼱());

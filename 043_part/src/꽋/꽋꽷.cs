@@ -36,7 +36,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.EnvioAssincrono() ?? false;
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {

@@ -70,7 +70,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.꼹() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.EnvioAssincrono() ?? false;
 
             // A 429 counts as a rate limit only when rate control is on; otherwise it falls to the
             // default, AbortRequest.

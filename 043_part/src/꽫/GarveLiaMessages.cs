@@ -89,7 +89,7 @@ namespace 꽫
                     message = a.gv.꽍꾋() + inputJson + a.gv.꼻꾕() + message;
                 }
 
-                _logHandler.꽄(message);
+                _logHandler.GravarLog(message);
             }
         }
 

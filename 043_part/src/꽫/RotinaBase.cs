@@ -265,66 +265,66 @@ namespace 꽫
         {
             DadosTabelaServico tarefa = new DadosTabelaServico();
 
-            tarefa.꽀((ExecutionGroup)Convert.ToInt32(linha[a.gv.꽷꽹()]));
-            tarefa.꽀((TransferTables)Convert.ToInt32(linha[a.gv.꾔()]));
-            tarefa.꽀(linha[a.gv.꽋꼲()].ToString());
-            tarefa.꽫(linha[a.gv.꽋꽿()].ToString());
-            tarefa.꼻(linha[a.gv.꽋꾉()].ToString());
-            tarefa.꼨(linha[a.gv.꽋꽄()].ToString());
+            tarefa.DefinirGrupo((ExecutionGroup)Convert.ToInt32(linha[a.gv.꽷꽹()]));
+            tarefa.DefinirTabela((TransferTables)Convert.ToInt32(linha[a.gv.꾔()]));
+            tarefa.DefinirNomeTabela(linha[a.gv.꽋꼲()].ToString());
+            tarefa.DefinirCriador(linha[a.gv.꽋꽿()].ToString());
+            tarefa.DefinirNomeXml(linha[a.gv.꽋꾉()].ToString());
+            tarefa.DefinirTagPaiXmlRecebimento(linha[a.gv.꽋꽄()].ToString());
 
-            tarefa.꽀(Convert.ToBoolean(linha[a.gv.꼠꼟()]));
-            tarefa.꽫(Convert.ToInt32(linha[a.gv.꽋꽜()]));
-            tarefa.꽒(linha[a.gv.꼠꾒()].ToString());
-            tarefa.꼻(Convert.ToInt32(linha[a.gv.꼠꽞()]));
-            tarefa.꼨(Convert.ToInt32(linha[a.gv.꽫꼴()]));
-            tarefa.꽒(Convert.ToInt32(linha[a.gv.꼠꼧()]));
+            tarefa.DefinirPossuiTabelaAuxiliar(Convert.ToBoolean(linha[a.gv.꼠꼟()]));
+            tarefa.DefinirCodigoTabelaBaixar(Convert.ToInt32(linha[a.gv.꽋꽜()]));
+            tarefa.DefinirComandoCargaInicial(linha[a.gv.꼠꾒()].ToString());
+            tarefa.DefinirOrdem(Convert.ToInt32(linha[a.gv.꼠꽞()]));
+            tarefa.DefinirTagIdXml(Convert.ToInt32(linha[a.gv.꽫꼴()]));
+            tarefa.DefinirVersaoXml(Convert.ToInt32(linha[a.gv.꼠꼧()]));
 
-            tarefa.꾈(linha[a.gv.꼠꽝()].ToString());
-            tarefa.꼻(Convert.ToBoolean(linha[a.gv.꼠꼜()]));
-            tarefa.꼨(Convert.ToBoolean(linha[a.gv.꼠꽠()]));
-            tarefa.꾈(Convert.ToBoolean(linha[a.gv.꼠꼽()]));
-            tarefa.꽒(Convert.ToBoolean(linha[a.gv.꼠꼡()]));
-            tarefa.꽀((ReturnBodyType)Convert.ToInt32(linha[a.gv.꼠꼯()]));
-            tarefa.꽷(linha[a.gv.꼠꽝()].ToString());
-            tarefa.꽷(Convert.ToInt32(linha[a.gv.꼠꼿()]));
-            tarefa.꽷(Convert.ToBoolean(linha[a.gv.꼠꽔()]));
-            tarefa.꽇(linha[a.gv.꼠꽉()].ToString());
-            tarefa.꽋(linha[a.gv.꼠꼷()].ToString());
-            tarefa.꽇(Convert.ToBoolean(linha[a.gv.꼠꼼()]));
-            tarefa.꽰(linha[a.gv.꼠꽚()].ToString());
-            tarefa.꾈(Convert.ToInt32(linha[a.gv.꼠꼪()]));
-            tarefa.꾅(linha[a.gv.꼠꽓()].ToString());
+            tarefa.DefinirEndPoint(linha[a.gv.꼠꽝()].ToString());
+            tarefa.DefinirLoginPorUsuario(Convert.ToBoolean(linha[a.gv.꼠꼜()]));
+            tarefa.DefinirBuscaRegistroPorGuid(Convert.ToBoolean(linha[a.gv.꼠꽠()]));
+            tarefa.DefinirUsaMetodoPost(Convert.ToBoolean(linha[a.gv.꼠꼽()]));
+            tarefa.DefinirExcluirRegistrosNaoRecebidos(Convert.ToBoolean(linha[a.gv.꼠꼡()]));
+            tarefa.DefinirTipoRetorno((ReturnBodyType)Convert.ToInt32(linha[a.gv.꼠꼯()]));
+            tarefa.DefinirEndPointGarvelia(linha[a.gv.꼠꽝()].ToString());
+            tarefa.DefinirTabelaBlocoInformacoes(Convert.ToInt32(linha[a.gv.꼠꼿()]));
+            tarefa.DefinirSincroniaOnvioConcluida(Convert.ToBoolean(linha[a.gv.꼠꽔()]));
+            tarefa.DefinirFiltroConsulta(linha[a.gv.꼠꽉()].ToString());
+            tarefa.DefinirFiltroConsultaPosWhere(linha[a.gv.꼠꼷()].ToString());
+            tarefa.DefinirEnvioAssincrono(Convert.ToBoolean(linha[a.gv.꼠꼼()]));
+            tarefa.DefinirNomeTabelaBlocoInformacoes(linha[a.gv.꼠꽚()].ToString());
+            tarefa.DefinirUploadStaticFiles(Convert.ToInt32(linha[a.gv.꼠꼪()]));
+            tarefa.DefinirDescricao(linha[a.gv.꼠꽓()].ToString());
 
             // Optional column: older result sets without it default the flag to false.
             if (linha.Table.Columns.Contains(a.gv.꼠꽨()))
             {
-                tarefa.꽋(Convert.ToBoolean(linha[a.gv.꼠꽨()]));
+                tarefa.DefinirPossuiCampoControle(Convert.ToBoolean(linha[a.gv.꼠꽨()]));
             }
             else
             {
-                tarefa.꽋(false);
+                tarefa.DefinirPossuiCampoControle(false);
             }
 
             // This extra column is read only for API tasks, so other groups' queries need not
             // return it.
-            if (tarefa.꾈() == ExecutionGroup.API)
+            if (tarefa.Grupo() == ExecutionGroup.API)
             {
-                tarefa.꼲(linha[a.gv.꼠꽅()].ToString());
+                tarefa.DefinirConfiguracaoApi(linha[a.gv.꼠꽅()].ToString());
             }
 
             // The connection and identifying values are handed to the task before 꽏 and 꽆 run,
             // since those calls may rely on them.
-            tarefa.꽀(this.Conexao);
-            tarefa.꽒꾕.DefinirConexao(tarefa.꽀());
-            tarefa.꽒꾕.DefinirGrupo(tarefa.꾈());
-            tarefa.꽒꾕.DefinirTabela(tarefa.꼨());
-            tarefa.꽒꾕.DefinirIdThread(this.Controle.OrdemPreferencia());
+            tarefa.DefinirConexao(this.Conexao);
+            tarefa.Log.DefinirConexao(tarefa.Conexao());
+            tarefa.Log.DefinirGrupo(tarefa.Grupo());
+            tarefa.Log.DefinirTabela(tarefa.Tabela());
+            tarefa.Log.DefinirIdThread(this.Controle.OrdemPreferencia());
 
-            tarefa.꽏();
+            tarefa.CarregarColunas();
 
-            if (tarefa.꼵())
+            if (tarefa.PossuiTabelaAuxiliar())
             {
-                tarefa.꽆();
+                tarefa.CarregarTabelaAuxiliar();
             }
 
             return tarefa;
@@ -344,7 +344,7 @@ namespace 꽫
                     texto.Append(a.gv.꽎());
                 }
 
-                texto.Append((Int32)tarefa.꼨());
+                texto.Append((Int32)tarefa.Tabela());
                 contador++;
             }
 
@@ -357,7 +357,7 @@ namespace 꽫
             this.Tarefas.ForEach(
                 delegate (DadosTabelaServico tarefa)
                 {
-                    tabelas.Add((int)tarefa.꼨());
+                    tabelas.Add((int)tarefa.Tabela());
                 });
 
             return tabelas;
@@ -371,7 +371,7 @@ namespace 꽫
             DadosTabelaServico encontrada = null;
             foreach (DadosTabelaServico tarefa in this.Tarefas)
             {
-                if (tarefa.꼨() == tabela)
+                if (tarefa.Tabela() == tabela)
                 {
                     encontrada = tarefa;
                     break;

@@ -220,7 +220,7 @@ namespace 꽫
         {
             foreach (global::꽀.DadosTabelaServico item in this.꽰꾆)
             {
-                if (item.꼨() == tabela)
+                if (item.Tabela() == tabela)
                 {
                     return item;
                 }
@@ -238,7 +238,7 @@ namespace 꽫
                 {
                     codigos.Append(",");
                 }
-                codigos.Append((int)item.꼨());
+                codigos.Append((int)item.Tabela());
             }
             return codigos.ToString();
         }
@@ -307,40 +307,40 @@ namespace 꽫
         private global::꽀.DadosTabelaServico CriarTabela(DataRow linha)
         {
             global::꽀.DadosTabelaServico item = new global::꽀.DadosTabelaServico();
-            item.꽀((ExecutionGroup)Convert.ToInt32(linha["GRUPO"]));
-            item.꽀((TransferTables)Convert.ToInt32(linha["CODIGO"]));
-            item.꽀(linha["TABELA"].ToString());
-            item.꽫(linha["CRIADOR"].ToString());
-            item.꼻(linha["NOME_XML"].ToString());
-            item.꼨(linha["TAG_PAI_XML_RECEBIMENTO"].ToString());
-            item.꽀(Convert.ToBoolean(linha["POSSUI_TABELA_AUXILIAR"]));
-            item.꽫(Convert.ToInt32(linha["CODIGO_TABELA_BAIXAR"]));
-            item.꽒(linha["COMANDO_CARGA_INICIAL"].ToString());
-            item.꼻(Convert.ToInt32(linha["ORDEM"]));
-            item.꼨(Convert.ToInt32(linha["TAG_ID_XML"]));
-            item.꽒(Convert.ToInt32(linha["VERSAO_XML"]));
-            item.꾈(linha["ENDPOINT"].ToString());
-            item.꼻(Convert.ToBoolean(linha["LOGIN_POR_USUARIO"]));
-            item.꼨(Convert.ToBoolean(linha["BUSCA_REGISTRO_POR_GUID"]));
-            item.꾈(Convert.ToBoolean(linha["USA_METODO_POST"]));
-            item.꽒(Convert.ToBoolean(linha["EXCLUIR_REGISTROS_NAO_RECEBIDOS"]));
-            item.꽀((ReturnBodyType)Convert.ToInt32(linha["TIPO_RETORNO"]));
-            item.꽷(linha["ENDPOINT"].ToString());
-            item.꽷(Convert.ToInt32(linha["TABELA_BLOCO_INFORMACOES"]));
-            item.꽷(Convert.ToBoolean(linha["SINCRONIA_ONVIO_CONCLUIDA"]));
-            item.꽇(linha["FILTRO_CONSULTA"].ToString());
-            item.꽋(linha["FILTRO_CONSULTA_POS_WHERE"].ToString());
-            item.꽇(Convert.ToBoolean(linha["ENVIO_ASSINCRONO"]));
-            item.꽰(linha["NOME_TABELA_BLOCO_INFORMACOES"].ToString());
-            item.꾈(Convert.ToInt32(linha["UPLOAD_STATIC_FILES"]));
-            item.꽀(this.꽰꼸);
-            item.꽒꾕.DefinirGrupo(item.꾈());
-            item.꽒꾕.DefinirTabela(item.꼨());
-            item.꽒꾕.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
-            item.꽏();
-            if (item.꼵())
+            item.DefinirGrupo((ExecutionGroup)Convert.ToInt32(linha["GRUPO"]));
+            item.DefinirTabela((TransferTables)Convert.ToInt32(linha["CODIGO"]));
+            item.DefinirNomeTabela(linha["TABELA"].ToString());
+            item.DefinirCriador(linha["CRIADOR"].ToString());
+            item.DefinirNomeXml(linha["NOME_XML"].ToString());
+            item.DefinirTagPaiXmlRecebimento(linha["TAG_PAI_XML_RECEBIMENTO"].ToString());
+            item.DefinirPossuiTabelaAuxiliar(Convert.ToBoolean(linha["POSSUI_TABELA_AUXILIAR"]));
+            item.DefinirCodigoTabelaBaixar(Convert.ToInt32(linha["CODIGO_TABELA_BAIXAR"]));
+            item.DefinirComandoCargaInicial(linha["COMANDO_CARGA_INICIAL"].ToString());
+            item.DefinirOrdem(Convert.ToInt32(linha["ORDEM"]));
+            item.DefinirTagIdXml(Convert.ToInt32(linha["TAG_ID_XML"]));
+            item.DefinirVersaoXml(Convert.ToInt32(linha["VERSAO_XML"]));
+            item.DefinirEndPoint(linha["ENDPOINT"].ToString());
+            item.DefinirLoginPorUsuario(Convert.ToBoolean(linha["LOGIN_POR_USUARIO"]));
+            item.DefinirBuscaRegistroPorGuid(Convert.ToBoolean(linha["BUSCA_REGISTRO_POR_GUID"]));
+            item.DefinirUsaMetodoPost(Convert.ToBoolean(linha["USA_METODO_POST"]));
+            item.DefinirExcluirRegistrosNaoRecebidos(Convert.ToBoolean(linha["EXCLUIR_REGISTROS_NAO_RECEBIDOS"]));
+            item.DefinirTipoRetorno((ReturnBodyType)Convert.ToInt32(linha["TIPO_RETORNO"]));
+            item.DefinirEndPointGarvelia(linha["ENDPOINT"].ToString());
+            item.DefinirTabelaBlocoInformacoes(Convert.ToInt32(linha["TABELA_BLOCO_INFORMACOES"]));
+            item.DefinirSincroniaOnvioConcluida(Convert.ToBoolean(linha["SINCRONIA_ONVIO_CONCLUIDA"]));
+            item.DefinirFiltroConsulta(linha["FILTRO_CONSULTA"].ToString());
+            item.DefinirFiltroConsultaPosWhere(linha["FILTRO_CONSULTA_POS_WHERE"].ToString());
+            item.DefinirEnvioAssincrono(Convert.ToBoolean(linha["ENVIO_ASSINCRONO"]));
+            item.DefinirNomeTabelaBlocoInformacoes(linha["NOME_TABELA_BLOCO_INFORMACOES"].ToString());
+            item.DefinirUploadStaticFiles(Convert.ToInt32(linha["UPLOAD_STATIC_FILES"]));
+            item.DefinirConexao(this.꽰꼸);
+            item.Log.DefinirGrupo(item.Grupo());
+            item.Log.DefinirTabela(item.Tabela());
+            item.Log.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
+            item.CarregarColunas();
+            if (item.PossuiTabelaAuxiliar())
             {
-                item.꽆();
+                item.CarregarTabelaAuxiliar();
             }
             return item;
         }

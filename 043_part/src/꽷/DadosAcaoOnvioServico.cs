@@ -413,7 +413,7 @@ namespace 꽷
                     // A record that already carries its key is sent as an overwrite (PUT) rather
                     // than a new creation, so repeating an insert does not create a duplicate
                     // record.
-                    if (this.꽀() || !base.꾅().꼠())
+                    if (this.꽀() || !base.꾅().UsaMetodoPost())
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.PUT;
                     }
@@ -430,7 +430,7 @@ namespace 꽷
                     // POST is used for a read only when all three hold: the static switch is on,
                     // the execution group is API, and the base text is non-empty. If any one fails
                     // the request stays a plain GET.
-                    if (global::꽀.EventLogServico.ModoOnline && base.꾅().꾈() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().꽵()))
+                    if (global::꽀.EventLogServico.ModoOnline && base.꾅().Grupo() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().ConfiguracaoApi()))
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.POST;
                     }

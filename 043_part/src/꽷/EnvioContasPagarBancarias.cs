@@ -84,7 +84,7 @@ namespace 꽷
             GeneralReturns retorno;
             string mensagemErro = string.Empty;
             var mensagemAviso = string.Empty;
-            string tabelaOrigem = ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꾅();
+            string tabelaOrigem = ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().NomeTabela();
 
             // The command is copied before use, so the caller's string is never handed to the ODBC
             // manager.
@@ -110,7 +110,7 @@ namespace 꽷
                             .ToString();
                         // The account identifier comes from a different column for the Escrita
                         // table than for the Fees and Payroll tables.
-                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
+                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasEscrita)
                         {
                             identificadorConta = ValorColunaLinha.꽀(linha, a.gv.꼘꽾(), null)
                                 .ToString() ?? string.Empty;
@@ -170,7 +170,7 @@ namespace 꽷
 
                         // The amount column depends on the table, in the same way as the account
                         // identifier above.
-                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasEscrita)
+                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasEscrita)
                         {
                             valorTexto = ValorColunaLinha.꽀(linha, a.gv.꼘꽬(), string.Empty)
                                 .ToString();
@@ -205,12 +205,12 @@ namespace 꽷
                         Pagamentos.PaymentMethodDetails dadosBoleto;
                         IDadosPagamentoCodigoBarras contaBancaria;
 
-                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨()),
+                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela()),
                                 1, 0, SolutionCodes.None);
                         // Each table produces a banking operation. Fees and Escrita always pay by
                         // bar code, while Payroll takes its payment conditions from the payment
                         // method.
-                        switch (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨())
+                        switch (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela())
                         {
                             case TransferTables.BankingContasHonorarios:
 
@@ -627,7 +627,7 @@ namespace 꽷
         // Verifica se a tabela pertence a Contas a Pagar/Folha
         private bool EhTabelaFolha()
         {
-            if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().꼨() == TransferTables.BankingContasFolha)
+            if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasFolha)
                 return true;
             return false;
         }

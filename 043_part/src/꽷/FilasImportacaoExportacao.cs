@@ -151,7 +151,7 @@ namespace 꽷
                 CommandModel = sql.ToString(),
                 TableName = a.gv.꾈꾐()
             };
-            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).꾅().꼨());
+            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).꾅().Tabela());
             odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
             odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
             using (var tabela = 꽰꼸.GetDataTable(odbc, false))
@@ -271,8 +271,8 @@ namespace 꽷
             using (var dados = 꽰꼸.GetDataSet(odbc))
             {
                 var novaLinha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).꾅().꾈();
-                novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).꾅().꼨();
+                novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).꾅().Grupo();
+                novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).꾅().Tabela();
                 novaLinha[a.gv.꽫꽥()] = ((꽀.DadosAcaoServico)acao).꼻();
                 novaLinha[a.gv.꽷()] = ((꽀.DadosAcaoServico)acao).꽋();
                 novaLinha[a.gv.꼨꽘()] = acao.꼻();
@@ -343,7 +343,7 @@ namespace 꽷
                 catch (Exception)
                 {
                     // Monta um tenant default para exibição
-                    tenantId = a.gv.꽹꽅() + ((꽀.DadosAcaoServico)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.DadosAcaoServico)acao).꾅().꼨().ToString();
+                    tenantId = a.gv.꽹꽅() + ((꽀.DadosAcaoServico)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.DadosAcaoServico)acao).꾅().Tabela().ToString();
                 }
             }
             else

@@ -267,7 +267,7 @@ namespace 				꽷
 
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
 
-						꾉().꼨꼛						= rBasicData.꽒꾕			;
+						꾉().꼨꼛						= rBasicData.Log			;
 						꾉()			.꼨꽅							= rInvoiceEventsData	;
 
 						// Events that fail the product or installation check are not sent; their
@@ -319,7 +319,7 @@ namespace 				꽷
 
 						// Resets the per-event value on the shared basic-data object before the
 						// next row reuses it.
-						rBasicData.꽒꾕.DefinirIdThread				(0									);
+						rBasicData.Log.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error ||
 							this.꽫(result) == true ||
 							bProcTmp)
@@ -446,7 +446,7 @@ namespace 				꽷
 						
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
 
-						꾉().꼨꼛					= rBasicData.꽒꾕			;
+						꾉().꼨꼛					= rBasicData.Log			;
 						꾉()			.꼨꽅							= rInvoiceEventsData	;
 						
 						if (this.꽀(rInvoiceEventsData))
@@ -490,7 +490,7 @@ namespace 				꽷
 							bProcTmp = true;
 						}
 
-						rBasicData.꽒꾕.DefinirIdThread				(0									);
+						rBasicData.Log.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error || 
 							this.꽫(result) == true ||
 							bProcTmp == true)
@@ -716,7 +716,7 @@ namespace 				꽷
 			foreach(꽀.DadosTabelaServico eachBasicData in 꽰꾆)
 			{
 				꾉().꼨꽅.꽀			(eachBasicData		);
-				꾉().꼨꼛	= eachBasicData.꽒꾕	;
+				꾉().꼨꼛	= eachBasicData.Log	;
 				result					= 꾉().꽫(꽰꼛.TipoDestino());
 
 				if (result == atendimento.Enums.GeneralReturns.Error || result == atendimento.Enums.GeneralReturns.AbortRequest)
@@ -764,7 +764,7 @@ namespace 				꽷
 		{
 			bool									result						= true				;
 
-			if (꽰꼛.ControleFalha() && basicData.꼨() != atendimento.Enums.TransferTables.EmpresaFolha)
+			if (꽰꼛.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
 				꾉().꼨꽂.꽀			(꾉().꼨꽧				);
 				result							= !꾉().꼨꽂.꽀	()						;
@@ -779,7 +779,7 @@ namespace 				꽷
 		/// </summary>
 		protected virtual void 꽀(꽀.DadosAcaoServico			invoiceEvent, 꽀.DadosTabelaServico basicData)
 		{
-			if (basicData.꾈() == atendimento.Enums.ExecutionGroup.Payroll)
+			if (basicData.Grupo() == atendimento.Enums.ExecutionGroup.Payroll)
 			{				
 				ODBCManager				oODBCManager			= new ODBCManager()				;
 				long CodInPayroll	= 0;
@@ -812,7 +812,7 @@ namespace 				꽷
 							}
 							else
 							{
-								basicData.꽄	(a.gv.꽜꽄() + invoiceEvent.꼻().ToString());	
+								basicData.GravarLog	(a.gv.꽜꽄() + invoiceEvent.꼻().ToString());	
 							}
 
 						}
@@ -843,12 +843,12 @@ namespace 				꽷
 						}
 						else
 						{
-							basicData.꽄	(a.gv.꽜꾃() + invoiceEvent.꼻().ToString());	
+							basicData.GravarLog	(a.gv.꽜꾃() + invoiceEvent.꼻().ToString());	
 						}
 					}
 					catch
 					{
-						basicData.꽄	(a.gv.꽜꽩() + invoiceEvent.꼻().ToString());	
+						basicData.GravarLog	(a.gv.꽜꽩() + invoiceEvent.꼻().ToString());	
 					}
 				}
 			}
@@ -888,8 +888,8 @@ namespace 				꽷
 
 
 
-			if (invoiceEvent.꾅().꾈() == warningGroup1 ||
-				invoiceEvent.꾅().꾈() == warningGroup2)
+			if (invoiceEvent.꾅().Grupo() == warningGroup1 ||
+				invoiceEvent.꾅().Grupo() == warningGroup2)
 			{
 				꽰꽑.꼨꽒			= invoiceEvent						;
 				꽰꽑.꽀			(	꽰꼛.TipoDestino() 					, 
@@ -946,11 +946,11 @@ namespace 				꽷
 			 		BasicRowDataBase[a.gv.꽫꽍()]											= atendimento.Enums.ActionStatus.Error									    ;
 			 		if (WarnErrorOrAbortRequst)
 			 		{
-						rBasicData.꽄						(a.gv.꽜꼠() + rInvoiceEventsData.꼻().ToString()	)					;
+						rBasicData.GravarLog						(a.gv.꽜꼠() + rInvoiceEventsData.꼻().ToString()	)					;
 			 		}
  					else
  					{
-						rBasicData.꽄						(a.gv.꽜꽍() + rInvoiceEventsData.꼻().ToString()	)					;
+						rBasicData.GravarLog						(a.gv.꽜꽍() + rInvoiceEventsData.꼻().ToString()	)					;
  					}
  				
  				} 
@@ -962,7 +962,7 @@ namespace 				꽷
 
 			case 	atendimento.Enums					.GeneralReturns.None						:
 		 		BasicRowDataBase[a.gv.꽫꽍()]					= atendimento.Enums.ActionStatus.Pending;
-				rBasicData.꽄			(a.gv.꽜꼴() + BasicRowDataBase[a.gv.꽫꾃()].ToString());
+				rBasicData.GravarLog			(a.gv.꽜꼴() + BasicRowDataBase[a.gv.꽫꾃()].ToString());
 
 				this.꽀						(	rInvoiceEventsData,			rBasicData)							;
 				꽰꼭 		     															= false								    ;
@@ -971,7 +971,7 @@ namespace 				꽷
 			case 			atendimento.Enums.GeneralReturns.CompanyExistsOnDA					:
 
 				this.꽀			(int.Parse(BasicRowDataBase[a.gv.꽷()].ToString()))											;
-				rBasicData.꽄			(a.gv.꽜꽗() 	+ BasicRowDataBase[a.gv.꽷()].ToString() 
+				rBasicData.GravarLog			(a.gv.꽜꽗() 	+ BasicRowDataBase[a.gv.꽷()].ToString() 
 												+ a.gv.꽜꽮()									)													;
 				꽰꼭 		     															= false								    ;
 				break;
@@ -1086,9 +1086,9 @@ namespace 				꽷
 			System.Text.StringBuilder 	sqlComand											= new System.Text.StringBuilder	()	;
 			bool													result										= true	;
 						
-			if (angInvoiceEvent.꾅().꾈() == group1 ||
-				angInvoiceEvent.꾅().꾈() == group2 ||
-				angInvoiceEvent.꾅().꾈() == group3)
+			if (angInvoiceEvent.꾅().Grupo() == group1 ||
+				angInvoiceEvent.꾅().Grupo() == group2 ||
+				angInvoiceEvent.꾅().Grupo() == group3)
 			{
 				bool doIgnoreKMValidation = angInvoiceEvent.꽋() != 0;
 				bool doIgnoreIsInstalled = angInvoiceEvent.꽰() != 0;
@@ -1116,16 +1116,16 @@ namespace 				꽷
 						// Employee and portal tables are rejected here when the global check
 						// fails, sending them on to the portal lookup below.
 						if ((!this.꼰()) && 
-							(angInvoiceEvent.꾅().꼨() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
-								angInvoiceEvent.꾅().꼨() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado ))
+							(angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
+								angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado ))
 						{
 							result = false;
 						}
 
 						if (!result)
 						{
-							if (angInvoiceEvent.꾅().꼨() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
-								angInvoiceEvent.꾅().꼨() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado)
+							if (angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
+								angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado)
 							{
 
 								sqlComand.Length		= 0;
@@ -1152,7 +1152,7 @@ namespace 				꽷
 
 						if (!result )
 						{
-							if (angInvoiceEvent.꾅().꼨() == atendimento.Enums.TransferTables.PublicacaoDranenexProcessos)
+							if (angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoDranenexProcessos)
 							{
 
 
@@ -1226,7 +1226,7 @@ namespace 				꽷
 			long		 	ViewRecordHandle													;
 			bool		 	igestta																= false							;
 			ViewRecordHandle															= angInvoiceEvent.꽋()			;
-			if (angInvoiceEvent.꾅().꾈() == atendimento.Enums.ExecutionGroup.Payroll)
+			if (angInvoiceEvent.꾅().Grupo() == atendimento.Enums.ExecutionGroup.Payroll)
 			{
 
 				try

@@ -47,7 +47,7 @@ namespace 꽷
             StringBuilder sql = new StringBuilder();
             sql.Append(primeira ? "SELECT FIRST \n" : "SELECT \n");
             sql.Append((string.IsNullOrEmpty(colunas) ? this.꼨() : colunas) + "\n");
-            sql.Append(" FROM " + tabela.꽿() + "." + tabela.꾅());
+            sql.Append(" FROM " + tabela.Criador() + "." + tabela.NomeTabela());
             sql.Append(" WHERE " + this.꽀(string.Empty).Replace(",", "."));
             return sql.ToString().ToUpper();
         }
@@ -64,7 +64,7 @@ namespace 꽷
             global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
             ODBCManager consulta = new ODBCManager
             {
-                CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.꽿() + "." + tabela.꾅()
+                CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.Criador() + "." + tabela.NomeTabela()
                     + " WHERE " + this.꽀(string.Empty).Replace(",", "."),
                 TableName = "BUSCAR_GUID_CONTABIL"
             };
@@ -115,10 +115,10 @@ namespace 꽷
         public object 꽒()
         {
             global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
-            string coluna = tabela.꽒꽥.Count > 0 ? tabela.꽒꽥[0].nomeColuna : "CODIGO";
+            string coluna = tabela.Colunas.Count > 0 ? tabela.Colunas[0].nomeColuna : "CODIGO";
             ODBCManager consulta = new ODBCManager
             {
-                CommandModel = "SELECT MAX(" + coluna + ") AS " + coluna + "\n FROM " + tabela.꽿() + "." + tabela.꾅(),
+                CommandModel = "SELECT MAX(" + coluna + ") AS " + coluna + "\n FROM " + tabela.Criador() + "." + tabela.NomeTabela(),
                 TableName = "MaxColunaControle"
             };
             using (DataTable linhas = this.conexao.GetDataTable(consulta, false))

@@ -25,7 +25,7 @@ namespace 꽷
             string strDomainMessenger = a.gv.꽵();
             // && binds tighter than ||. The block runs when the first identifier is unset, or when
             // the group is the additional-company-data group and the second identifier is unset.
-            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).꾅().꾈() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
+            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).꾅().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
             {
                 // Both identifiers are filled in from the database only when they are found. An
                 // empty Guid leaves the current value untouched.
@@ -47,7 +47,7 @@ namespace 꽷
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
-                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).꾅().꼨()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
+                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).꾅().Tabela()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
                 strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
@@ -296,8 +296,8 @@ namespace 꽷
             try
             {
                 drwRow = datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].NewRow();
-                drwRow[a.gv.꽫꼣()] = this.꼨꽅.꾅().꾈();
-                drwRow[a.gv.꽫꽩()] = this.꼨꽅.꾅().꼨();
+                drwRow[a.gv.꽫꼣()] = this.꼨꽅.꾅().Grupo();
+                drwRow[a.gv.꽫꽩()] = this.꼨꽅.꾅().Tabela();
                 drwRow[a.gv.꽫꽥()] = this.꼨꽅.꼻();
                 drwRow[a.gv.꽷()] = this.꼨꽅.꽋();
                 if (this.꼨꽅.꼨() == atendimento.Enums.ActionType.InitialLoad)
@@ -343,7 +343,7 @@ namespace 꽷
                             {
                                 // When the flag equals 1 the send is skipped but reported as
                                 // Success. Publication saving below still runs.
-                                if (this.꼨꽅.꾅().꽰() != 1)
+                                if (this.꼨꽅.꾅().UploadStaticFiles() != 1)
                                 {
                                     eGeneralReturn = base.꽫(strCallBack);
                                 }
@@ -366,7 +366,7 @@ namespace 꽷
                     {
                         // Publication records are saved locally only after a successful send, and
                         // only for the two publication groups.
-                        if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
+                        if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
                         {
                             eGeneralReturn = this.SavePublication(strSql);
                         }
@@ -474,7 +474,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             // The specific Conta Azul path saves without writing a local status code. The standard
             // path marks the rows itself.
-            if (((꽀.DadosAcaoServico)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).꾅().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.SendContaAzulSpecific();
             }
@@ -563,7 +563,7 @@ namespace 꽷
         private atendimento.Enums.GeneralReturns RemoveContaAzul()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            if (((꽀.DadosAcaoServico)this.꽷()).꾅().꾅() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).꾅().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.RemoveContaAzulSpecific();
             }
@@ -644,9 +644,9 @@ namespace 꽷
             // online.
             this.RefreshOnlineMode();
             this.UpdateCarrousselQueue();
-            if (this.꼨꽅.꾅().꾐())
+            if (this.꼨꽅.꾅().LoginPorUsuario())
             {
-                if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     // For API, the stored reference value is read only when no date has been kept
                     // yet. Other groups always read it.
@@ -655,13 +655,13 @@ namespace 꽷
                         objValCarrousselFinaliser = this.꽋().꽒();
                     }
                 }
-                if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     objValCarrousselFinaliser = this.꽋().꽒();
                 }
                 // A DBNull reference for invoices falls back to the next queued value, but only if
                 // the queue table exists.
-                if (objValCarrousselFinaliser is System.DBNull && this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
+                if (objValCarrousselFinaliser is System.DBNull && this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
                 {
                     objValCarrousselFinaliser = this.GetNextCarrousselValue();
                 }
@@ -671,7 +671,7 @@ namespace 꽷
                 }
                 // For API, and for invoices from the box import table, a stored date overrides the
                 // value read above.
-                if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API || (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.꼨꽅.꾅().꼨() == atendimento.Enums.TransferTables.ImportacaoBoxe))
+                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API || (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.꼨꽅.꾅().Tabela() == atendimento.Enums.TransferTables.ImportacaoBoxe))
                 {
                     if (this.꼨꼸.DataInicio() != default(System.DateTime))
                     {
@@ -682,15 +682,15 @@ namespace 꽷
                 {
                     // The filter is built only when there is a date label. With no label, the
                     // empty filter sends everything.
-                    strErreurLibelle = this.꼨꽅.꾅().꽟() + a.gv.꽇꽲() + strLibelleErreurConso;
+                    strErreurLibelle = this.꼨꽅.꾅().NomeParametroFiltro() + a.gv.꽇꽲() + strLibelleErreurConso;
                 }
                 // This yields MinValue outside API, or when the label is empty or fails to parse.
                 System.DateTime dtbStartGenerateJson = this.ParseGenerationStart(strLibelleErreurConso);
-                if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     this.꼨꼛.GravarLog(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
-                if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     if (!global::꽀.EventLogServico.ModoOnline)
                     {
@@ -705,13 +705,13 @@ namespace 꽷
                 {
                     eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                 }
-                if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     this.꼨꼛.GravarLog(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                    if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         this.꼨꼛.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
@@ -726,7 +726,7 @@ namespace 꽷
                         this.꼨꼛.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
-                    else if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                    else if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         if (!global::꽀.EventLogServico.ModoOnline)
                         {
@@ -755,7 +755,7 @@ namespace 꽷
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
                         // Only invoice and API groups advance the queue after a successful pass.
-                        if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+                        if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                         {
                             eGeneralReturn = this.RunNextCarrousel();
                         }
@@ -808,7 +808,7 @@ namespace 꽷
         }
         private System.DateTime ParseGenerationStart(string strString)
         {
-            if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return System.DateTime.MinValue;
             }
@@ -830,7 +830,7 @@ namespace 꽷
         /// </summary>
         private void RecordJsonNotifications(System.DateTime dttDataInicioGeracaoJson, atendimento.Enums.GeneralReturns eGeneralReturn)
         {
-            if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return;
             }
@@ -842,7 +842,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.EventLogServico.ConexaoLigada;
             var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.SignatureTransferRecorder, this.ErroEnvioException, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
-            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API)
+            if (this.ErroPosEnvioException.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.EventLogServico.ModoOnline)
                 {
@@ -941,7 +941,7 @@ namespace 꽷
                 this.꼨꼸.DefinirDataCriacaoFila(System.DateTime.Today);
                 return true;
             }
-            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.DataCriacaoFila() != System.DateTime.Today)
+            if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.DataCriacaoFila() != System.DateTime.Today)
             {
                 strSbCommand.Length = 0;
                 strSbCommand.Append(a.gv.꽣꼤());
@@ -1018,7 +1018,7 @@ namespace 꽷
             long numeroAtual = this.꼨꼸.IdFilaExecucao();
             bool boolUpdate = false;
             // Tier 4 is the ceiling, so nothing is checked once it is reached.
-            if (this.꼨꽅.꾅().꾈() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.TentativasGlobais() < 4)
+            if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.TentativasGlobais() < 4)
             {
                 long iQuantidadeRegistro = numeroAtual;
                 if (iQuantidadeRegistro >= 100001L && iQuantidadeRegistro <= 200000L)
@@ -1084,7 +1084,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             strErreurLibelle = string.Empty;
-            if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return eGeneralReturn;
             }
@@ -1146,7 +1146,7 @@ namespace 꽷
         {
             try
             {
-                if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return string.Empty;
                 }
@@ -1178,7 +1178,7 @@ namespace 꽷
         {
             try
             {
-                if (this.꼨꽅.꾅().꾈() != atendimento.Enums.ExecutionGroup.API)
+                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return false;
                 }

@@ -526,8 +526,8 @@ namespace 꽷
 
                 // Publication tables append the destination-specific suffix and annotation type.
                 // Other tables get one of two suffixes, chosen by the unique-documents parameter.
-                if (((꽀.DadosAcaoServico)document).꾅().꼨() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
-                    ((꽀.DadosAcaoServico)document).꾅().꼨() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
+                if (((꽀.DadosAcaoServico)document).꾅().Tabela() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
+                    ((꽀.DadosAcaoServico)document).꾅().Tabela() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
                 {
                     sType = sType + gv.꼳꾒() + document.꽿().XmlNotifyDranenex.ToString().ToLower();
                     gestaAnnotation = gv.꼳꽞();

@@ -84,7 +84,7 @@ namespace Processing
             List<int> codes = new List<int>();
             foreach (global::꽀.DadosTabelaServico table in this.꽰꾆)
             {
-                codes.Add((int)table.꼨());
+                codes.Add((int)table.Tabela());
             }
             return codes;
         }

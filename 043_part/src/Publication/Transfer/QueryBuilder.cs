@@ -20,7 +20,7 @@ namespace Transfer
         {
             global::꽀.DadosTabelaServico table = this.꼨꽽.꾅();
             string filter = this.꽀(out predicates);
-            return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.꽿() + "." + table.꾅() + " WHERE " + filter).ToUpper();
+            return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.Criador() + "." + table.NomeTabela() + " WHERE " + filter).ToUpper();
         }
     }
 }

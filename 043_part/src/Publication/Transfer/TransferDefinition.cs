@@ -27,30 +27,30 @@ namespace Transfer
 
         public ExecutionGroup Group()
         {
-            return this.table.꾈();
+            return this.table.Grupo();
         }
 
         public TransferTables TableId()
         {
-            return this.table.꼨();
+            return this.table.Tabela();
         }
 
         public string TableName()
         {
-            return this.table.꾅();
+            return this.table.NomeTabela();
         }
 
         /// <summary>The table's key column; empty when it has none.</summary>
         public string KeyColumn()
         {
-            global::꽀.DadosColunaServico column = this.table.꽒꽥.Find(x => x.ibColunaChave);
+            global::꽀.DadosColunaServico column = this.table.Colunas.Find(x => x.ibColunaChave);
             return column != null ? column.nomeColuna : string.Empty;
         }
 
         /// <summary>The table's order among the group's tables, which a queued row takes as its priority.</summary>
         public int Priority()
         {
-            return this.table.꽷();
+            return this.table.Ordem();
         }
 
         public ReturnBodyType ReturnBody()
@@ -61,13 +61,13 @@ namespace Transfer
         /// <summary>Writes an error of the table's records to its log.</summary>
         public void AddError(string message)
         {
-            this.table.꽒꾕.GravarLog(message, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
+            this.table.Log.GravarLog(message, GravaLog.TIPO_LOG, 0L, SolutionCodes.None);
         }
 
         /// <summary>Writes a message to the table's log.</summary>
         public void Log(string message)
         {
-            this.table.꽄(message);
+            this.table.GravarLog(message);
         }
     }
 }

@@ -37,13 +37,13 @@ namespace Transfer
 
         public void ResetCounter(long value)
         {
-            this.table.꽒꾕.DefinirCodigoAcao(value);
+            this.table.Log.DefinirCodigoAcao(value);
         }
 
         /// <summary>The table's log, which the sender writes the record's messages to.</summary>
         public global::꽀.LogGrupo Log()
         {
-            return this.table.꽒꾕;
+            return this.table.Log;
         }
     }
 }

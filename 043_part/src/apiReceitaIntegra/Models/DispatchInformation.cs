@@ -18,7 +18,7 @@ namespace apiReceitaIntegra.Models
 
         public TransferTables TransferFile()
         {
-            return this.acao.꾅() == null ? TransferTables.Indefinida : this.acao.꾅().꼨();
+            return this.acao.꾅() == null ? TransferTables.Indefinida : this.acao.꾅().Tabela();
         }
 
         public int LoteId()

@@ -39,14 +39,14 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
             ConexoesDBODBC.Util.ODBCManager odbm = new ConexoesDBODBC.Util.ODBCManager()
             {
                 CommandModel = sqlCommand,
-                TableName = tbEventsVenturaAPICalls.꾅()
+                TableName = tbEventsVenturaAPICalls.NomeTabela()
             };
 
             using (System.Data.DataTable dt = connection.GetDataTable(odbm))
             {
                 if (dt.Rows.Count > 0)
                 {
-                    switch (tbEventsVenturaAPICalls.꼨())
+                    switch (tbEventsVenturaAPICalls.Tabela())
                     {
                         case atendimento.Enums.TransferTables.ChatbotResposta:
                             result = TransferToVenturaAPICallsTable(dt);

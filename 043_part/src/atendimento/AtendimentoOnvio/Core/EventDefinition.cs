@@ -16,12 +16,12 @@ namespace atendimento.AtendimentoOnvio.Core
 
         public string Definition()
         {
-            return this.tabela.꽪();
+            return this.tabela.EndPoint();
         }
 
         public int Notice()
         {
-            return this.tabela.꽇();
+            return this.tabela.VersaoXml();
         }
     }
 }
