@@ -80,9 +80,9 @@ public class InicioServicoTests : IDisposable
         Assert.Equal(Grupo.ToString(), trabalhador.Codigos);
         Assert.Equal("GEEMPRE", trabalhador.Tabela.NomeTabela());
         Assert.Equal(2, trabalhador.Tabela.Colunas.Count);
-        Assert.Equal("CODI_EMP", trabalhador.Tabela.ColunaFiltro().꼨());
+        Assert.Equal("CODI_EMP", trabalhador.Tabela.ColunaFiltro().NomeColuna());
         Assert.NotNull(trabalhador.Tabela.ColunaPorNome("nome_emp"));
-        Assert.Equal("codigo", trabalhador.Tabela.ColunaPorNome("CODI_EMP").꽪());
+        Assert.Equal("codigo", trabalhador.Tabela.ColunaPorNome("CODI_EMP").NomeNodeXml());
         Assert.False(job.IntegracaoEnviada());
         Assert.Equal((int)ExecutionGroupStatus.Stopped, Convert.ToInt32(Ambiente.Valor("SELECT status FROM bethadba.geatendimentogrupoexecucao WHERE codigo = " + Grupo)));
     }

@@ -234,9 +234,9 @@ namespace ImportacaoContabil
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +
-                                         campoFiltro.꼨() +
+                                         campoFiltro.NomeColuna() +
                                          a.gv.꾈꽠() +
-                                         campoFiltro.꼵());
+                                         campoFiltro.ValorPadrao());
             }
 
             ODBCManager gerenciador = new ODBCManager()
@@ -269,9 +269,9 @@ namespace ImportacaoContabil
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +
-                                         campoFiltro.꼨() +
+                                         campoFiltro.NomeColuna() +
                                          a.gv.꾈꽠() +
-                                         campoFiltro.꼵());
+                                         campoFiltro.ValorPadrao());
             }
 
             // The whole statement is upper-cased, literal values from the filter field included.

@@ -94,13 +94,13 @@ namespace ImportacaoContabil
                         {
                             foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
                             {
-                                if (campo.꽿())
+                                if (campo.ColunaChave())
                                 {
-                                    if (dadosXml.Tables[nomeTabela].Columns.Contains(campo.꼨()))
+                                    if (dadosXml.Tables[nomeTabela].Columns.Contains(campo.NomeColuna()))
                                     {
-                                        chaveXml.Add(dadosXml.Tables[nomeTabela].Columns[campo.꼨()]);
+                                        chaveXml.Add(dadosXml.Tables[nomeTabela].Columns[campo.NomeColuna()]);
                                     }
-                                    chaveEsquema.Add(esquema.Tables[nomeTabela].Columns[campo.꼨()]);
+                                    chaveEsquema.Add(esquema.Tables[nomeTabela].Columns[campo.NomeColuna()]);
                                 }
                             }
 
@@ -131,9 +131,9 @@ namespace ImportacaoContabil
                             {
                                 foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
                                 {
-                                    if (campo.꽿())
+                                    if (campo.ColunaChave())
                                     {
-                                        chaveBanco.Add(dadosBanco.Tables[nomeTabela].Columns[campo.꼨()]);
+                                        chaveBanco.Add(dadosBanco.Tables[nomeTabela].Columns[campo.NomeColuna()]);
                                     }
                                 }
 
@@ -196,11 +196,11 @@ namespace ImportacaoContabil
 
             foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
             {
-                if (dados.Tables[nomeTabela].Columns.Contains(campo.꽪()))
+                if (dados.Tables[nomeTabela].Columns.Contains(campo.NomeNodeXml()))
                 {
                     // XML names are renamed to the column names, which are used later for key
                     // lookup and copying.
-                    dados.Tables[nomeTabela].Columns[campo.꽪()].ColumnName = campo.꼨();
+                    dados.Tables[nomeTabela].Columns[campo.NomeNodeXml()].ColumnName = campo.NomeColuna();
                 }
             }
 
@@ -238,7 +238,7 @@ namespace ImportacaoContabil
 
             novaLinha = false;
             chave = new List<object>();
-            camposChave = 꼨꼝.꾅().Colunas.FindAll(x => x.꽿());
+            camposChave = 꼨꼝.꾅().Colunas.FindAll(x => x.ColunaChave());
             // The cache is reset on every merge so each import sees the current scenario list; it
             // is only loaded for the API group.
             _API_CenarioValores = null;
@@ -279,11 +279,11 @@ namespace ImportacaoContabil
 
                         foreach (꽀.DadosColunaServico campo in camposChave)
                         {
-                            coluna = destino.Columns[campo.꼨()];
+                            coluna = destino.Columns[campo.NomeColuna()];
                             // Key values are converted to the destination column types; otherwise
                             // Find would compare, for example, a string to a Guid and miss the
                             // row.
-                            valor = this.Converter(registro[campo.꼨()], coluna.DataType);
+                            valor = this.Converter(registro[campo.NomeColuna()], coluna.DataType);
                             chave.Add(valor);
                         }
 
@@ -303,13 +303,13 @@ namespace ImportacaoContabil
                         // column type; fields with no default are left as they are.
                         foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
                         {
-                            if (origem.Columns.Contains(campo.꼨()))
+                            if (origem.Columns.Contains(campo.NomeColuna()))
                             {
-                                linha[campo.꼨()] = registro[campo.꼨()];
+                                linha[campo.NomeColuna()] = registro[campo.NomeColuna()];
                             }
-                            else if (!string.IsNullOrEmpty(campo.꼵()))
+                            else if (!string.IsNullOrEmpty(campo.ValorPadrao()))
                             {
-                                linha[campo.꼨()] = this.Converter(campo.꼵(), destino.Columns[campo.꼨()].DataType);
+                                linha[campo.NomeColuna()] = this.Converter(campo.ValorPadrao(), destino.Columns[campo.NomeColuna()].DataType);
                             }
                         }
 
@@ -370,7 +370,7 @@ namespace ImportacaoContabil
                     {
                         foreach (DataRow linha in destino.Rows)
                         {
-                            linha[coluna.ColumnName] = this.Converter(campo.꼵(), coluna.DataType);
+                            linha[coluna.ColumnName] = this.Converter(campo.ValorPadrao(), coluna.DataType);
                         }
                     }
                 }

@@ -67,7 +67,7 @@ namespace TorreTro
                     // Formata campo data se existir
                     if (campo != null)
                     {
-                        if (campo.꼲() == 1)
+                        if (campo.TipoColuna() == 1)
                         {
                             column.Valor = a.gv.꼨꽻() + DateTime.ParseExact(column.Valor.ToString(), a.gv.꾈꽽(), System.Globalization.CultureInfo.InvariantCulture).ToString(a.gv.꼻꽕(), CultureInfo.InvariantCulture) + a.gv.꼨꽻();
                         }
@@ -203,9 +203,9 @@ namespace TorreTro
                         column.Valor = (column.Valor as JContainer)[0];
                     }
 
-                    comando = this.Formulario.ColunaPorNome(column.Coluna).꼨();
+                    comando = this.Formulario.ColunaPorNome(column.Coluna).NomeColuna();
                     // Formata campo data se existir
-                    if (this.Formulario.ColunaPorNome(column.Coluna).꼲() == 1)
+                    if (this.Formulario.ColunaPorNome(column.Coluna).TipoColuna() == 1)
                     {
                         column.Valor = Convert.ToDateTime(column.Valor).ToString(a.gv.꾈꼡(), CultureInfo.InvariantCulture);
                     }

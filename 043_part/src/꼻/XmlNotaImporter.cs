@@ -78,7 +78,7 @@ namespace 꼻
             
             if (viUseDatabase != null)
             {
-                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.꼨() + a.gv.꾐꽖());                
+                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.NomeColuna() + a.gv.꾐꽖());                
             }
             
             ODBCManager oODSelect = new ODBCManager()
@@ -91,7 +91,7 @@ namespace 꼻
 
             if (viUseDatabase != null)
             {
-                oODSelect.AddArgumentsValue(viUseDatabase.꼨(), viUseDatabase.꼵());                
+                oODSelect.AddArgumentsValue(viUseDatabase.NomeColuna(), viUseDatabase.ValorPadrao());                
             }
 
             using (DataTable dtSelect = mcDB.GetDataTable(oODSelect, false))
@@ -247,7 +247,7 @@ namespace 꼻
 
             if (viUseDatabase != null)
             {
-                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.꼨() + a.gv.꾐꽖());                
+                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.NomeColuna() + a.gv.꾐꽖());                
             }
 
             ODBCManager oODSelect = new ODBCManager()
@@ -260,7 +260,7 @@ namespace 꼻
 
             if (viUseDatabase != null)
             {
-                oODSelect.AddArgumentsValue(viUseDatabase.꼨(), viUseDatabase.꼵());                
+                oODSelect.AddArgumentsValue(viUseDatabase.NomeColuna(), viUseDatabase.ValorPadrao());                
             }
             
             using (DataTable dtSelect = mcDB.GetDataTable(oODSelect, false))
@@ -1273,7 +1273,7 @@ namespace 꼻
             
             if (viUseDatabase != null)
             {
-                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.꼨() + a.gv.꾐꽖());                
+                sbQuery.Append(a.gv.꽪꼬() + viUseDatabase.NomeColuna() + a.gv.꾐꽖());                
             }
 
             // This extra clause is the only difference between this query and the single-threaded
@@ -1291,7 +1291,7 @@ namespace 꼻
 
             if (viUseDatabase != null)
             {
-                oODSelect.AddArgumentsValue(viUseDatabase.꼨(), viUseDatabase.꼵());                
+                oODSelect.AddArgumentsValue(viUseDatabase.NomeColuna(), viUseDatabase.ValorPadrao());                
             }
 
             using (DataTable dtSelect = mcDB.GetDataTable(oODSelect, false))

@@ -9,50 +9,50 @@ namespace 꽀
     public class DadosColunaServico : DadosColuna
     {
         /// <summary>Name of the column in the table.</summary>
-        public string 꼨()
+        public string NomeColuna()
         {
             return this.nomeColuna;
         }
 
         /// <summary>Name of the column in the XML (the column name when none is set).</summary>
-        public string 꽪()
+        public string NomeNodeXml()
         {
             return this.getNomeNodeXml();
         }
 
         /// <summary>Default value (the value a filter column is compared with).</summary>
-        public string 꼵()
+        public string ValorPadrao()
         {
             return this.isValorPadrao;
         }
 
         /// <summary>Type of the column (TIPO_COLUNA_*).</summary>
-        public int 꼲()
+        public int TipoColuna()
         {
             return this.iiTipoColuna;
         }
 
-        public bool 꼻()
+        public bool Obrigatoria()
         {
             return this.ibObrigatorio;
         }
 
-        public bool 꽷()
+        public bool AtributoXml()
         {
             return this.ibAtributoXml;
         }
 
-        public bool 꽿()
+        public bool ColunaChave()
         {
             return this.ibColunaChave;
         }
 
-        public bool 꾅()
+        public bool ColunaBase64()
         {
             return this.ibColunaBase64;
         }
 
-        public bool 꾉()
+        public bool TransmitirColuna()
         {
             return this.ibTransmitirColuna;
         }

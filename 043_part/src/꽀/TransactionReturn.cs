@@ -42,7 +42,7 @@ namespace 꽀 {
                             columnName = column.ToString();
                             value = row[columnName].ToString();
                             DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
-                            columnName = field.꽪();
+                            columnName = field.NomeNodeXml();
                             values.Add(columnName, (Newtonsoft.Json.Linq.JToken)value);
                         }
                     }
@@ -54,9 +54,9 @@ namespace 꽀 {
                         {
                             columnName = column.ToString();
                             DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
-                            if (!field.꾉())
+                            if (!field.TransmitirColuna())
                             {
-                                columnName = field.꽪();
+                                columnName = field.NomeNodeXml();
                                 values.Remove(columnName);
                             }
                         }
@@ -142,7 +142,7 @@ namespace 꽀 {
             builder.Append(a.gv.꽇꽣());
             builder.Append(a.gv.꽇꽃());
             builder.Append(a.gv.꽇꽦() + this.GetContext().꾅().NomeElementoXml() + a.gv.꼻꾕() + this.BuildAttributes());
-            if (this.GetContext().꾅().Colunas.FindAll(field => field.꽷()).Count == 0)
+            if (this.GetContext().꾅().Colunas.FindAll(field => field.AtributoXml()).Count == 0)
                 builder.Append(a.gv.꽂());
             using (System.Data.DataTable table = this.GetDataTable(query))
             {
@@ -160,10 +160,10 @@ namespace 꽀 {
                             value = row[columnName].ToString();
                         value = this.FormatValue(value, column.DataType.ToString().ToLower());
                         DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
-                        columnName = field.꽪();
-                        if (field.꾅())
+                        columnName = field.NomeNodeXml();
+                        if (field.ColunaBase64())
                             value = CodificadorSenha.EncodeBase64(value);
-                        if (field.꽷())
+                        if (field.AtributoXml())
                         {
                             builder.Append(a.gv.꼻꾕() + columnName + a.gv.꾈꼯() + value + a.gv.꾈꼳());
                             attributeOpen = true;
@@ -283,7 +283,7 @@ namespace 꽀 {
                         long key = int.Parse(table.Rows[0][a.gv.꽇꽭()].ToString());
                         if (key > 0L)
                         {
-                            name = this.GetContext().꾅().ColunaPorNome(a.gv.꽇꽭()).꽪();
+                            name = this.GetContext().꾅().ColunaPorNome(a.gv.꽇꽭()).NomeNodeXml();
                             attribute = a.gv.꼻꾕() + name + a.gv.꾈꼯() + key.ToString() + a.gv.꾈꼳();
                         }
                     }

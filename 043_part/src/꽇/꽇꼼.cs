@@ -53,7 +53,7 @@ namespace 꽇
                                 // exactly like an empty value.
                                 line = dr[col].ToString();
                                 sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().ColunaPorNome(col);
-                                col = sp.꽪();
+                                col = sp.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(line))
                                 {
                                     line = this.꽀(line, dc.DataType.ToString(), sp, false, false);
@@ -68,7 +68,7 @@ namespace 꽇
                                 }
                                 else
                                 {
-                                    if (sp.꼻())
+                                    if (sp.Obrigatoria())
                                     {
                                         // Each empty required column is recorded once per row, so
                                         // the same property can appear several times when many
@@ -98,9 +98,9 @@ namespace 꽇
                             {
                                 col = dc.ToString();
                                 sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().ColunaPorNome(col);
-                                if (!sp.꾉())
+                                if (!sp.TransmitirColuna())
                                 {
-                                    col = sp.꽪();
+                                    col = sp.NomeNodeXml();
                                     jo.Remove(col);
                                 }
                             }

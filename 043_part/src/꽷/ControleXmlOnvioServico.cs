@@ -65,7 +65,7 @@ namespace 꽷
                     {
                         column = dataColumn.ToString();
                         field = ((꽀.DadosAcaoServico)꽫()).꾅().ColunaPorNome(column);
-                        if (field.꾉())
+                        if (field.TransmitirColuna())
                         {
                             // For binary columns the bytes are read as ASCII text; a null value
                             // becomes an empty string.
@@ -79,12 +79,12 @@ namespace 꽷
                                 value = row[column].ToString();
                             }
 
-                            column = field.꽪();
+                            column = field.NomeNodeXml();
                             // The column type is passed so the formatter can pick the right date,
                             // string or bool handling, and escape is on because the value is
                             // placed inside XML.
                             value = 꽀(value, dataColumn.DataType.ToString(), field, false, true);
-                            if (field.꾅())
+                            if (field.ColunaBase64())
                             {
                                 value = global::꽀.CodificadorSenha.EncodeBase64(value);
                             }
@@ -93,7 +93,7 @@ namespace 꽷
                             // if the field is required.
                             if (string.IsNullOrEmpty(value))
                             {
-                                if (field.꼻())
+                                if (field.Obrigatoria())
                                 {
                                     missingFields.Add(field);
                                 }
@@ -163,7 +163,7 @@ namespace 꽷
 
                                 field = base.꽫().꾅().ColunaPorNome(column);
 
-                                column = field.꽪();
+                                column = field.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(value))
                                 {
                                     value = 꽀(value, dataColumn.DataType.ToString(), field, normalize, false);
@@ -177,7 +177,7 @@ namespace 꽷
                                 }
                                 else
                                 {
-                                    if (field.꼻())
+                                    if (field.Obrigatoria())
                                     {
                                         missingFields.Add(field);
                                     }
@@ -224,9 +224,9 @@ namespace 꽷
                             column = dataColumn.ToString();
 
                             field = base.꽫().꾅().ColunaPorNome(column);
-                            if (!field.꾉())
+                            if (!field.TransmitirColuna())
                             {
-                                column = field.꽪();
+                                column = field.NomeNodeXml();
                                 document.Remove(column);
                             }
                         }
@@ -408,7 +408,7 @@ namespace 꽷
                 string type = typeName.ToLowerInvariant();
                 if (type == a.gv.꽾꽘())
                 {
-                    if (field.꼲() == 1)
+                    if (field.TipoColuna() == 1)
                     {
                         // Field mode 1 chooses the first date format; any other mode uses the
                         // second. Both use the invariant culture so the output does not depend on
@@ -436,7 +436,7 @@ namespace 꽷
                 }
                 else if (type == a.gv.꽾꽊())
                 {
-                    if (field.꼲() == 2)
+                    if (field.TipoColuna() == 2)
                     {
                         // Only mode 2 turns a bool into lowercase true or false; in other modes
                         // the value is left as read.
