@@ -31,12 +31,12 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void GrupoComErroPendenteEAguardandoReenvio()
     {
-        꽀.StatusGruposServico status = new 꽀.StatusGruposServico { 꼨꼿 = this.conexao };
-        status.꽀(DestinationType.Garvelia);
-        status.꽀(ExecutionGroup.Garvelia);
-        Assert.True(status.꼻());
-        status.꽀(ExecutionGroup.Processes);
-        Assert.False(status.꼻());
+        꽀.StatusGruposServico status = new 꽀.StatusGruposServico { Conexao = this.conexao };
+        status.DefinirDestino(DestinationType.Garvelia);
+        status.DefinirGrupo(ExecutionGroup.Garvelia);
+        Assert.True(status.GrupoPossuiErro());
+        status.DefinirGrupo(ExecutionGroup.Processes);
+        Assert.False(status.GrupoPossuiErro());
 
         // The test group exists only while the stand-in's lock of the groups is held (InicioServicoTests).
         using (SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao"))
@@ -45,10 +45,10 @@ public class ControlesServicoTests : IDisposable
             Ambiente.Executar("INSERT INTO bethadba.geatendimentogrupoexecucao (codigo, descricao_grupo, status) VALUES (9002, 'Teste', 0)");
             try
             {
-                status.꽀((ExecutionGroup)9002);
-                Assert.False(status.꼨());
-                status.꽀(ExecutionGroupStatus.WaitingResend);
-                Assert.True(status.꼨());
+                status.DefinirGrupo((ExecutionGroup)9002);
+                Assert.False(status.GrupoAguardaReenvio());
+                status.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingResend);
+                Assert.True(status.GrupoAguardaReenvio());
             }
             finally
             {

@@ -74,8 +74,8 @@ public class ApiFolhaTests
             this.꽀(conexao);
             this.꽰꽁.DefinirConexao(conexao);
             this.꽰꽁.DefinirGrupo(grupo);
-            this.꽰꽳.꼨꼿 = conexao;
-            this.꽰꽳.꽀(grupo);
+            this.꽰꽳.Conexao = conexao;
+            this.꽰꽳.DefinirGrupo(grupo);
             this.꼻();
         }
     }

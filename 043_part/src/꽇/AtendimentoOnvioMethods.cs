@@ -88,14 +88,14 @@ namespace 꽇
         /// <summary>Runs the job's request with query parameters; the answer's body comes back in resposta.</summary>
         public GeneralReturns 꽀(out string resposta, string parametros, string tipoConteudo)
         {
-            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(string.Empty, out resposta, parametros, tipoConteudo, 0);
         }
 
         /// <summary>Runs the job's request with a JSON body; the answer's body comes back in resposta.</summary>
         public GeneralReturns 꽫(out string resposta, string corpoJson, string tipoConteudo)
         {
-            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.Started);
+            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(corpoJson, out resposta, string.Empty, tipoConteudo, 0);
         }
 
@@ -153,7 +153,7 @@ namespace 꽇
                     break;
                 default:
                     codigo = GeneralReturns.Error;
-                    ((꽫.ClienteRestIntegracaoBase)this).꾅()?.꽀(ExecutionGroupStatus.WithError);
+                    ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
                     break;
             }
             execucao.DefinirCodigo((long)codigo);

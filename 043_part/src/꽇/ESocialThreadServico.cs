@@ -93,7 +93,7 @@ namespace 꽇
                         꽰꽁.GravarLog(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
                     }
 
-                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
 
                     꽀(꽰꼸);
                     꽀(꽢꾔);
@@ -127,7 +127,7 @@ namespace 꽇
 
             innerSleepTimeSec = 꽰꼛.IdGrupoExecucao() * ObterTempoEspera();
 
-            꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             while (true)
             {
                 // When both the time is up and stop is requested, the stop branch logs. Either way
@@ -151,7 +151,7 @@ namespace 꽇
                     System.Threading.Thread.Sleep(1000);
                 }
             }
-            꽰꽳.꽀(ExecutionGroupStatus.Started);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
         protected override GeneralReturns 꼻()

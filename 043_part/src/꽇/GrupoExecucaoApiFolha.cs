@@ -58,7 +58,7 @@ namespace 꽇
 							}
 						}
 					}
-					꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+					꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
 					FecharConexao(꽰꼸);
 					FecharConexao(꾉());
 				}
@@ -122,7 +122,7 @@ namespace 꽇
 		protected override void 꼨()
 		{
 			long num = ObterIntervalo();
-			꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			// Sleeping in one-second steps lets a stop request end the wait within about a second.
 			for (int i = 0; i < num; i++)
 			{
@@ -132,7 +132,7 @@ namespace 꽇
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.꽀(ExecutionGroupStatus.Started);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private long ObterIntervalo()

@@ -243,7 +243,7 @@ namespace 꽇
 		{
 			// Without a usable registry value this waits 30 × 60 = 1800 seconds.
 			long num = this.ObterIntervaloMinutos().GetValueOrDefault(30L) * 60;
-			꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			for (int i = 0; i < num; i++)
 			{
 				if (꽰꼛.Parado())
@@ -252,7 +252,7 @@ namespace 꽇
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.꽀(ExecutionGroupStatus.Started);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private void AguardarIntervalo(int AValorPadrao)
@@ -261,7 +261,7 @@ namespace 꽇
 			// 60 = 86400 seconds.
 			long num = this.ObterIntervaloMinutos() ?? AValorPadrao;
 			long num2 = num * 60;
-			꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			for (int i = 0; i < num2; i++)
 			{
 				// The interruption flag is checked here too, so a restart does not wait out a long
@@ -272,7 +272,7 @@ namespace 꽇
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.꽀(ExecutionGroupStatus.Started);
+			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private long? ObterIntervaloMinutos()

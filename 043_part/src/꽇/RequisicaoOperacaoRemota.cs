@@ -275,7 +275,7 @@ namespace 꽇
             {
                 if (this.꾅() != null)
                 {
-                    this.꾅().꽀(atendimento.Enums.ExecutionGroupStatus.WaitingLogin);
+                    this.꾅().AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingLogin);
                 }
                 if (this.꾉())
                 {

@@ -78,7 +78,7 @@ namespace 꽇
                         }
                     }
 
-                    this.StatusGrupo.꽀(ExecutionGroupStatus.Stopped);
+                    this.StatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                     this.Conexao.Desconectar();
                 }
             }

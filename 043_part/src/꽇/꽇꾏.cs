@@ -84,7 +84,7 @@ namespace 꽇
                     }
                     // A failure flag raised while sending overrides any success from the loop, and
                     // the action is marked with error status -1.
-                    if (this.꼨꼭.꼻())
+                    if (this.꼨꼭.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -210,7 +210,7 @@ namespace 꽇
                         }
                     }
 
-                    if (this.꼨꼭.꼻())
+                    if (this.꼨꼭.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -295,7 +295,7 @@ namespace 꽇
                         }
                     }
 
-                    if (this.꼨꼭.꼻())
+                    if (this.꼨꼭.GrupoPossuiErro())
                     {
                        retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -501,7 +501,7 @@ namespace 꽇
                         base.꽇().꽀(this.꼨꼸.TipoDestino(), true);
                         retorno = GeneralReturns.Success;
                     }
-                    if (this.꼨꼭.꼻())
+                    if (this.꼨꼭.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();

@@ -87,7 +87,7 @@ namespace 꽋
                     }
                     // The group is marked stopped even when the connection failed and no cycle
                     // ran.
-                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                     this.Desconectar(꽰꼸);
                     this.Desconectar(ConexaoIntegracao);
                 }

@@ -54,7 +54,7 @@ namespace 꽫
             Auxiliar = new InteracaoBancoServico();
             Tarefas = new List<DadosTabelaServico>();
             StatusGrupo = new StatusGruposServico();
-            StatusGrupo.꼨꼿 = Conexao;
+            StatusGrupo.Conexao = Conexao;
             Log.DefinirConexao(Conexao);
             Auxiliar.꽀(Conexao);
         }
@@ -143,7 +143,7 @@ namespace 꽫
             {
                 // Any exception marks the group WithError, even though FinalizarExecucao was never
                 // reached.
-                this.StatusGrupo.꽀(ExecutionGroupStatus.WithError);
+                this.StatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
                 this.GravarLog(a.gv.꼠꾇() + erro.Message);
             }
             finally
@@ -463,8 +463,8 @@ namespace 꽫
         //Faz validações anteriores ao 'Executar' as TASKs
         protected virtual void ValidarExecucao()
         {
-            this.StatusGrupo.꽀(this.Controle.GrupoExecucao());
-            this.StatusGrupo.꽀(this.Controle.TipoDestino());
+            this.StatusGrupo.DefinirGrupo(this.Controle.GrupoExecucao());
+            this.StatusGrupo.DefinirDestino(this.Controle.TipoDestino());
             this.Log.DefinirGrupo(this.Controle.GrupoExecucao());
         }
 
@@ -476,11 +476,11 @@ namespace 꽫
             if ((retorno == GeneralReturns.Error) && (this.Controle.TipoGrupoExecucao() == ExecutionGroupType.send))
             {
 
-                this.StatusGrupo.꽀(ExecutionGroupStatus.WithError);
+                this.StatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
             else
             {
-                this.StatusGrupo.꽀(ExecutionGroupStatus.Stopped);
+                this.StatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
             }
         }
 

@@ -48,7 +48,7 @@ namespace 꽫
             this.꽰꽁 = new global::꽀.LogGrupo();
             this.꽰꽑 = new global::꽀.InteracaoBancoServico();
             this.꽰꾆 = new List<global::꽀.DadosTabelaServico>();
-            this.꽰꽳.꼨꼿 = this.꽰꼸;
+            this.꽰꽳.Conexao = this.꽰꼸;
             this.꽰꽁.DefinirConexao(this.꽰꼸);
             this.꽰꽑.꽀(this.꽰꼸);
         }
@@ -117,14 +117,14 @@ namespace 꽫
                             this.꼻();
                         }
                     }
-                    this.꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception e)
             {
                 try
                 {
-                    this.꽰꽳.꽀(ExecutionGroupStatus.WithError);
+                    this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
                     this.꽀(e.Message + " Principal ST:" + e.StackTrace);
                 }
                 catch (Exception)
@@ -171,9 +171,9 @@ namespace 꽫
         /// </summary>
         protected virtual void 꽫()
         {
-            this.꽰꽳.꼨꼿 = this.꽰꼸;
-            this.꽰꽳.꽀(this.꽰꼛.GrupoExecucao());
-            this.꽰꽳.꽀(this.꽰꼛.TipoDestino());
+            this.꽰꽳.Conexao = this.꽰꼸;
+            this.꽰꽳.DefinirGrupo(this.꽰꼛.GrupoExecucao());
+            this.꽰꽳.DefinirDestino(this.꽰꼛.TipoDestino());
             this.꽰꽁.DefinirConexao(this.꽰꼸);
             this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
             this.꽰꽁.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
@@ -186,7 +186,7 @@ namespace 꽫
         {
             if (retorno == GeneralReturns.Error)
             {
-                this.꽰꽳.꽀(ExecutionGroupStatus.WithError);
+                this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
         }
 

@@ -43,9 +43,9 @@ namespace 꽷
                         {
                             // The group is marked Started and the queue processed only when this
                             // check is false; the sleep-or-flag step below runs either way.
-                            if (!꽰꽳.꼨())
+                            if (!꽰꽳.GrupoAguardaReenvio())
                             {
-                                꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
+                                꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
                                 ProcessarFila();
                             }
                             if (!꽰꼛.ControleFalha())
@@ -189,7 +189,7 @@ namespace 꽷
             else
                 tempoEspera = tempoEsperaRetorno;
 
-            꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+            꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
             // The first call after the flag is cleared only sets it and returns, so that cycle
             // runs again without waiting.
@@ -214,7 +214,7 @@ namespace 꽷
             TimeSpan espera = System.TimeSpan.FromSeconds(tempoEspera);
             꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(espera));
 
-            꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
+            꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace 꽷
 
                     // Stopped is reported only after a normal exit from the loop, not after an
                     // exception.
-                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception ex)
@@ -55,7 +55,7 @@ namespace 꽷
             GeneralReturns resultado = GeneralReturns.Success;
             try
             {
-                꽰꽳.꽀(ExecutionGroupStatus.Started);
+                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // This call runs before the load on each cycle, on the same connection.
                 global::꽫.PreparacaoCargaDesligamentoEsocial.꽀(꽰꼸);
                 global::꽫.CargaDesligamentoEsocial.Executar(꽰꼸);
@@ -66,7 +66,7 @@ namespace 꽷
                 // next cycle.
                 resultado = GeneralReturns.Error;
                 this.꽀(a.gv.꽹꾋() + ex.Message);
-                꽰꽳.꽀(ExecutionGroupStatus.WithError);
+                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
 
             // The pause follows every cycle, whether it succeeded or failed.
@@ -76,7 +76,7 @@ namespace 꽷
 
         protected override void 꼨()
         {
-            꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             // Skips the wait when a stop has already been requested.
             if (꽰꼛.Parado())
             {
@@ -87,7 +87,7 @@ namespace 꽷
             // Waits for the configured minutes or until the token is cancelled; the wait result is
             // stored, true meaning cancelled.
             꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            꽰꽳.꽀(ExecutionGroupStatus.Started);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
         protected override void 꽒()

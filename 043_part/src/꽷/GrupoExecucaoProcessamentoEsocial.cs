@@ -28,7 +28,7 @@ namespace 꽷
                         }
                     }
 
-                    꽰꽳.꽀(ExecutionGroupStatus.Stopped);
+                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception ex)
@@ -47,7 +47,7 @@ namespace 꽷
             GeneralReturns resultado = GeneralReturns.Success;
             try
             {
-                꽰꽳.꽀(ExecutionGroupStatus.Started);
+                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // When this check is positive the cycle does no processing and only pauses, still
                 // reporting success.
                 if (global::Atendimento.FiltrosSql.DeveIgnorarIngestao(꽰꼸))
@@ -64,7 +64,7 @@ namespace 꽷
                 // A failed cycle is logged and marked with error without ending the loop.
                 resultado = GeneralReturns.Error;
                 this.꽀(a.gv.꽹꼾() + ex.Message);
-                꽰꽳.꽀(ExecutionGroupStatus.WithError);
+                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
 
             // Pause after each cycle; the early return above pauses on its own path, so a skipped
@@ -75,7 +75,7 @@ namespace 꽷
 
         protected override void 꼨()
         {
-            꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             if (꽰꼛.Parado())
             {
                 return;
@@ -85,7 +85,7 @@ namespace 꽷
             // Cancellation wakes the wait at once, so a stop takes effect without waiting out the
             // full interval.
             꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            꽰꽳.꽀(ExecutionGroupStatus.Started);
+            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
         protected override void 꽒()

@@ -61,11 +61,11 @@ namespace 				꽷
 							// A group already flagged in error is marked WithError and returns
 							// Error without processing; the second check skips a group already
 							// running.
-							if (꽰꽳.꼻() == false)
+							if (꽰꽳.GrupoPossuiErro() == false)
 							{
-								if (꽰꽳.꼨() == false)
+								if (꽰꽳.GrupoAguardaReenvio() == false)
 								{
-									꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started	);
+									꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started	);
 									if (꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.send)
 									{
 										result = 꽇();
@@ -78,7 +78,7 @@ namespace 				꽷
 							}
 							else
 							{
-								꽰꽳.꽀	(	atendimento.Enums.ExecutionGroupStatus	.WithError)	;
+								꽰꽳.AtualizarStatusGrupo	(	atendimento.Enums.ExecutionGroupStatus	.WithError)	;
 								result						= atendimento.Enums.GeneralReturns.Error							;
 							}
 					
@@ -522,7 +522,7 @@ namespace 				꽷
 				return;
 			}
 
-			꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
 			if (!꽰꼭)
 			{
@@ -545,7 +545,7 @@ namespace 				꽷
     		꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(span));
 	  		
 
-			꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.Started);
+			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
 		}
 
 		/// <summary>
@@ -555,7 +555,7 @@ namespace 				꽷
 		/// </summary>
 		private void WaitInitialLoadInterval()
 		{
-			꽰꽳.꽀(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
 			if (꽰꼛.ContagemTempo())
 				base.꽀(string.Format(a.gv.꽹꾀(), 꽰꼛.Parado(), 꽰꼛.IntegracaoComErro(), 꽰꼛.IdGrupoExecucao()));
@@ -612,7 +612,7 @@ namespace 				꽷
 				if (꽰꼛.ContagemTempo())
 					base.꽀(a.gv.꽹꾓());
 				
-				꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started);
+				꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
 				return;
 			}
 			if (꽰꼛.ContagemTempo())
@@ -646,7 +646,7 @@ namespace 				꽷
 			if (꽰꼛.ContagemTempo())
 				base.꽀(string.Format(a.gv.꽜꼨(), 꽰꼛.Parado(), total_sleep));
 
-			꽰꽳.꽀	(atendimento.Enums.ExecutionGroupStatus.Started);
+			꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
 		}
 		/// <summary>
 		/// Counts seconds up to the configured total and restarts the count while the group keeps
@@ -906,7 +906,7 @@ namespace 				꽷
 				invoiceEvent.꽫		(friendlyMsg.ToString())					;
 				row			[a.gv.꽫꽍()]	= atendimento.Enums.ActionStatus.Error;
 				result								= atendimento.Enums.GeneralReturns.Error								;
-				꽰꽳.꽀			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
+				꽰꽳.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
 				꾉().꽒	()					;
 				row			[a.gv.꽫꽦()]			= 0						;
 			}

@@ -40,7 +40,7 @@ namespace 꽷
 
         protected override void 꼨()
         {
-            this.꽰꽳.꽀(ExecutionGroupStatus.WaitingSleep);
+            this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             if (this.꽰꼛.Parado())
             {
                 return;
@@ -48,7 +48,7 @@ namespace 꽷
             TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.꽰꼛.IdGrupoExecucao());
             this.꾑꼦 = false;
             this.꽰꼛.DefinirParado(this.꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            this.꽰꽳.꽀(ExecutionGroupStatus.Started);
+            this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
         protected override void 꽒()

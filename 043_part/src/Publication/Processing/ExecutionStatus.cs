@@ -14,7 +14,7 @@ namespace Processing
 
         public void Update(ExecutionGroupStatus value)
         {
-            this.status.꽀(value);
+            this.status.AtualizarStatusGrupo(value);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace TransbordoUniversal
     {
         public void atualizarStatus(ExecutionGroupStatus status)
         {
-            this.꽀(status);
+            this.AtualizarStatusGrupo(status);
         }
     }
 }

@@ -212,7 +212,7 @@ namespace atendimento.AtendimentoOnvio.Core
                     break;
                 default:
                     pWebRequestResult.SetErrorCode((long)GeneralReturns.Error);
-                    this.ExecutionGroup().꽀(ExecutionGroupStatus.WithError);
+                    this.ExecutionGroup().AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
                     break;
             }
         }

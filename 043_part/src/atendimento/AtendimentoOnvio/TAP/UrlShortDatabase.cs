@@ -77,7 +77,7 @@ namespace atendimento.AtendimentoOnvio.TAP
 
             if (returns == GeneralReturns.Error)
             {
-                ExecutionGroup().꽀(ExecutionGroupStatus.WithError);
+                ExecutionGroup().AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
 
             return returns;
