@@ -55,7 +55,7 @@ public class InicioServicoTests : IDisposable
 
         Ambiente.Instalar(SybaseStandIn.Dsn);
         Assert.Equal(string.Empty, new 꽀.VerificacaoInstalacao().꽀());
-        Assert.Equal(SybaseStandIn.Dsn, 꽀.FonteDadosServico.꽀());
+        Assert.Equal(SybaseStandIn.Dsn, 꽀.FonteDadosServico.NomeConexao());
     }
 
     [Fact]

@@ -191,10 +191,10 @@ namespace ReinfServices
                 request.Method = StringTable.HttpMethod();
                 request.ContentType = StringTable.ContentType();
                 request.Accept = StringTable.AcceptType();
-                if (global::꽀.DadosProxyServico.꽒꼫)
+                if (global::꽀.DadosProxyServico.UtilizaProxy)
                 {
-                    WebProxy proxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                    proxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+                    WebProxy proxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                    proxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
                     request.Proxy = proxy;
                 }
                 Stream requestStream = request.GetRequestStream();

@@ -35,7 +35,7 @@ namespace Services
 
         protected string _customerRegistrationNumber
         {
-            get { return global::꽀.DadosSessaoServico.꽒꼩; }
+            get { return global::꽀.DadosSessaoServico.NumeroSerie; }
         }
     }
 }

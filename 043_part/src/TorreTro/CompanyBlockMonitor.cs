@@ -51,7 +51,7 @@ namespace TorreTro
         {
             connection = new MultiConexaoSybase();
             connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-            connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.BlockCheckConnectionName());
+            connection.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.BlockCheckConnectionName());
             validator = new EnvironmentValidator(connection);
         }
 

@@ -215,7 +215,7 @@ namespace TorreTro
         {
             try
             {
-                this.connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.OnvioConnectionName());
+                this.connection.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texts.OnvioConnectionName());
 
                 // Set after Conectar, unlike CompanyBlockMonitor, so the data-center flag is
                 // applied only once the connection is open.

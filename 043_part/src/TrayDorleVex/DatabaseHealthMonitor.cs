@@ -19,8 +19,8 @@ namespace TrayDorleVex
 
 		private static DatabaseProbe CreateProbe()
 		{
-			ValueTuple<string, int> tuple = ServiceInstanceIdentity.Resolve(global::꽀.FonteDadosServico.꽀());
-			return new SybaseDatabaseProbe(global::꽀.FonteDadosServico.꽀(), () => HostInfo.MachineName(), () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.Version()), tuple.Item1, tuple.Item2, () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.ServiceName()));
+			ValueTuple<string, int> tuple = ServiceInstanceIdentity.Resolve(global::꽀.FonteDadosServico.NomeConexao());
+			return new SybaseDatabaseProbe(global::꽀.FonteDadosServico.NomeConexao(), () => HostInfo.MachineName(), () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.Version()), tuple.Item1, tuple.Item2, () => SybaseDatabaseProbe.ParaTextoSimples(HostInfo.ServiceName()));
 		}
 
 		private void RunLoop()
@@ -263,7 +263,7 @@ namespace TrayDorleVex
 				Persistente = persistent,
 				DataHora = DateTime.Now,
 				Host = Environment.MachineName,
-				Engine = global::꽀.FonteDadosServico.꽀(),
+				Engine = global::꽀.FonteDadosServico.NomeConexao(),
 				CodigoCliente = EnvironmentInfo.ClienteId,
 				ConectividadeOk = connectivityOk,
 				ConexoesAtivas = activeConnections,

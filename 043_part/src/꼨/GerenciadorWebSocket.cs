@@ -276,7 +276,7 @@ namespace 꼨
 
             conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
             conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-            conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼺꽯());
+            conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼺꽯());
         }
 
         private void CriarContexto()

@@ -89,13 +89,13 @@ namespace 꼨
                         HttpClientHandler clientHandler;
                         // The same proxy setting decides both whether the handler is built with a
                         // proxy and whether UseProxy is on.
-                        if (global::꽀.DadosProxyServico.꽒꼫)
+                        if (global::꽀.DadosProxyServico.UtilizaProxy)
                         {
                             clientHandler = new HttpClientHandler
                             {
-                                Proxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱),
-                                DefaultProxyCredentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌),
-                                UseProxy = global::꽀.DadosProxyServico.꽒꼫
+                                Proxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta),
+                                DefaultProxyCredentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha),
+                                UseProxy = global::꽀.DadosProxyServico.UtilizaProxy
                             };
                         }
                         else

@@ -184,7 +184,7 @@ namespace 꼻
                 Escritorio = this.ObterEscritorio(),
                 EscritorioNome = this.ObterNomeEscritorio(),
                 CompanyId = this.ObterCompanyId(),
-                UsuarioOnvio = 꽀.DadosSessaoServico.꽒꽐 ?? gv.꽵(),
+                UsuarioOnvio = 꽀.DadosSessaoServico.Usuario ?? gv.꽵(),
                 Horario = DateTime.Now.ToString(gv.꼲꼰()),
                 Funcionalidade = funcionalidade,
                 Status = status,

@@ -256,8 +256,8 @@ namespace 꼻
                 localContext.꽫(global::꽫.꽫꽈.꽀());
 
                 returned = localContext.꽀(
-                    global::꽀.DadosSessaoServico.꽒꼣,
-                    a.gv.꽦꽿() + global::꽀.DadosSessaoServico.꽒꽢 + a.gv.꽦꾉() + xmlModel,
+                    global::꽀.DadosSessaoServico.UrlAtendimento,
+                    a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId + a.gv.꽦꾉() + xmlModel,
                     true, false);
 
                 // Starts as failure, so an empty response, a missing body node or an unknown code
@@ -1385,7 +1385,7 @@ namespace 꼻
         {
             try
             {
-                dbConnection.Conectar(global::꽀.FonteDadosServico.꽀(),
+                dbConnection.Conectar(global::꽀.FonteDadosServico.NomeConexao(),
                     꼻꼟.꽀(), 꼻꼟.꽫(),
                     a.gv.꽦꼛());
 

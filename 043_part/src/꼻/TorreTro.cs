@@ -60,7 +60,7 @@ using atendimento.constants;
             try {
                 CONEXAO = new MultiConexaoSybase();
                 CONEXAO.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-                CONEXAO.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), message.TRACE_Abertura_Conexao);
+                CONEXAO.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), message.TRACE_Abertura_Conexao);
             } catch (Exception e) {
                 global::꽀.EventLogServico.IncluirLog(message.EX_Erro_Generico + e.Message, Thread.CurrentThread.Name, message.LogTrace_Local_APP, cnt.Strings.APP_NAME_DORLEVEX, CONEXAO);
             }
@@ -131,7 +131,7 @@ using atendimento.constants;
                             UserProxy = atendimento.DadosProxy.isUsuario,
                             PasswordProxy = passwordProxy,
                             Datacenter = global::꽀.EventLogServico.DataCenter,
-                            DBServer = global::꽀.FonteDadosServico.꽀(),
+                            DBServer = global::꽀.FonteDadosServico.NomeConexao(),
                             DBUser = global::꼻.꼻꼟.꽀(),
                             DBPass = senhaBanco,
                             DBConnectionIdentifier = strings.IDENTIFICADOR_CONEXAO_DB,

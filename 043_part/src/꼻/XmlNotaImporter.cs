@@ -590,11 +590,11 @@ namespace 꼻
                 // The timeout is given in milliseconds: 120000 ms is two minutes for the whole
                 // response.
                 request.Timeout = 120000;
-                if (global::꽀.DadosProxyServico.꽒꼫)
+                if (global::꽀.DadosProxyServico.UtilizaProxy)
                 {
-                    request.Proxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                    if (!string.IsNullOrEmpty(global::꽀.DadosProxyServico.꽒꽟))
-                        request.Proxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+                    request.Proxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                    if (!string.IsNullOrEmpty(global::꽀.DadosProxyServico.Usuario))
+                        request.Proxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
                 }
                 // The service value is formatted into a request header for authentication on every
                 // bundle download.

@@ -8,31 +8,31 @@ namespace 꽀
     /// </summary>
     public static class DadosProxyServico
     {
-        public static bool 꽒꼫
+        public static bool UtilizaProxy
         {
             get { return DadosProxy.ibUtilizaProxy; }
             set { DadosProxy.ibUtilizaProxy = value; }
         }
 
-        public static string 꽒꾊
+        public static string EnderecoProxy
         {
             get { return DadosProxy.isEnderecoProxy; }
             set { DadosProxy.isEnderecoProxy = value; }
         }
 
-        public static int 꽒꼱
+        public static int Porta
         {
             get { return DadosProxy.iiPorta; }
             set { DadosProxy.iiPorta = value; }
         }
 
-        public static string 꽒꽟
+        public static string Usuario
         {
             get { return DadosProxy.isUsuario; }
             set { DadosProxy.isUsuario = value; }
         }
 
-        public static string 꽒꽌
+        public static string Senha
         {
             get { return DadosProxy.isSenha; }
             set { DadosProxy.isSenha = value; }

@@ -43,7 +43,7 @@ namespace 꽀
             {
                 this.꼨꽕 = EventLogServico.DataCenter;
                 this.꼨꼧.IsDataCenter = EventLogServico.DataCenter;
-                this.꼨꼧.Conectar(FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
+                this.꼨꼧.Conectar(FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
 
                 this.gerenciador = new IntegrationWorkerManager(this);
                 retorno = this.gerenciador.Initialize();

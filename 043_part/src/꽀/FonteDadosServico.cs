@@ -11,7 +11,7 @@ namespace 꽀
     /// </summary>
     public static class FonteDadosServico
     {
-        public static string 꽀()
+        public static string NomeConexao()
         {
             if (EventLogServico.DataCenter)
             {

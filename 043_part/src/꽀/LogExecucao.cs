@@ -109,7 +109,7 @@ namespace 꽀
                 bool flag = false;
                 if (this.Conexao.VerificaReconexao())
                 {
-                    this.Conexao.Conectar(FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼨꾗());
+                    this.Conexao.Conectar(FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼨꾗());
                     flag = true;
                 }
                 ODBCManager oDBCManager = new ODBCManager() { CommandModel = stringBuilder.ToString() };

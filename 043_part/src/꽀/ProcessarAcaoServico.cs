@@ -151,9 +151,9 @@ namespace 꽀
             string resposta;
             try
             {
-                RequisicaoRestServico requisicao = new RequisicaoRestServico(DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                RequisicaoRestServico requisicao = new RequisicaoRestServico(DadosSessaoServico.UrlAtendimento, RequisicaoRESTFul.EMethod.POST);
                 requisicao.SetContentType(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.SetPostData("ps_sessao=" + DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                requisicao.SetPostData("ps_sessao=" + DadosSessaoServico.SessionId + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 resposta = requisicao.Enviar(string.Empty).GetConteudo();
             }
             catch (Exception ex)

@@ -151,10 +151,10 @@ namespace 꽇
         public 꽒.IConfiguracaoWebSocket 꽀(MultiConexaoSybase connection)
         {
             ContextoNotificaContabil settings = new ContextoNotificaContabil();
-            settings.꼻(global::꽀.DadosProxyServico.꽒꼫);
-            settings.꼻(global::꽀.DadosProxyServico.꽒꾊);
-            settings.꽀(global::꽀.DadosProxyServico.꽒꼱);
-            settings.꾈(global::꽀.DadosProxyServico.꽒꽟);
+            settings.꼻(global::꽀.DadosProxyServico.UtilizaProxy);
+            settings.꼻(global::꽀.DadosProxyServico.EnderecoProxy);
+            settings.꽀(global::꽀.DadosProxyServico.Porta);
+            settings.꾈(global::꽀.DadosProxyServico.Usuario);
             settings.꽀(this.GetProxyPassword());
             settings.꽀(global::꽀.EventLogServico.DataCenter);
             settings.꽒(a.gv.꽽꽀());
@@ -176,9 +176,9 @@ namespace 꽇
         private SecureString GetProxyPassword()
         {
             SecureString password = new SecureString();
-            if (!string.IsNullOrEmpty(global::꽀.DadosProxyServico.꽒꽌))
+            if (!string.IsNullOrEmpty(global::꽀.DadosProxyServico.Senha))
             {
-                char[] characters = global::꽀.DadosProxyServico.꽒꽌.ToCharArray();
+                char[] characters = global::꽀.DadosProxyServico.Senha.ToCharArray();
                 for (int i = 0; (i < characters.Length); i = (i + 1))
                 {
                     char @char = characters[i];
@@ -410,7 +410,7 @@ namespace 꽇
         {
             get
             {
-                return 꽀.DadosSessaoServico.꽒꽻;
+                return 꽀.DadosSessaoServico.SessionIdMigracao;
             }
             set
             {

@@ -32,7 +32,7 @@ namespace 꽇
             꽢꾔 = new MultiConexaoSybase();
             try
             {
-                꽢꾔.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).꽀((Int32)꽢꽖.꽀()));
+                꽢꾔.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).꽀((Int32)꽢꽖.꽀()));
                 꽢꾔.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;

@@ -62,7 +62,7 @@ namespace 꽇
                 }
 
                 this.cliente.Headers[HttpRequestHeader.ContentType] = "application/json";
-                this.cliente.UploadString(global::꽀.DadosSessaoServico.꽒꼣, corpo);
+                this.cliente.UploadString(global::꽀.DadosSessaoServico.UrlAtendimento, corpo);
                 return true;
             }
             catch (WebException ex)

@@ -104,7 +104,7 @@ namespace 꽇
 			this.꽀(new MultiConexaoSybase());
 			try
 			{
-				this.꾉().Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Folha");
+				this.꾉().Conectar(FonteDadosServico.NomeConexao(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Folha");
 				this.꾉().IsDataCenter = EventLogServico.DataCenter;
 				return true;
 			}

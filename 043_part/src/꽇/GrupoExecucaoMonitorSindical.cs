@@ -216,7 +216,7 @@ namespace 꽇
 			this.꽀(new MultiConexaoSybase());
 			try
 			{
-				this.꾉().Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
+				this.꾉().Conectar(FonteDadosServico.NomeConexao(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
 				this.꾉().IsDataCenter = EventLogServico.DataCenter;
 				return true;
 			}
@@ -229,7 +229,7 @@ namespace 꽇
 		private MultiConexaoSybase CriarConexao()
 		{
 			MultiConexaoSybase multiConexaoSybase = new MultiConexaoSybase();
-			multiConexaoSybase.Conectar(FonteDadosServico.꽀(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
+			multiConexaoSybase.Conectar(FonteDadosServico.NomeConexao(), 꼻꼟.꽀(), 꼻꼟.꽫(), "Sindicato");
 			multiConexaoSybase.IsDataCenter = EventLogServico.DataCenter;
 			return multiConexaoSybase;
 		}

@@ -220,10 +220,10 @@ namespace 꽋
                 // The token is sent in a custom "authenticationToken" header, not in
                 // Authorization.
                 webrequest.Headers.Add("authenticationToken", "Bearer " + token);
-                if (global::꽀.DadosProxyServico.꽒꼫)
+                if (global::꽀.DadosProxyServico.UtilizaProxy)
                 {
-                    System.Net.WebProxy proxy = new System.Net.WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                    proxy.Credentials = new System.Net.NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+                    System.Net.WebProxy proxy = new System.Net.WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                    proxy.Credentials = new System.Net.NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
                     webrequest.Proxy = proxy;
                 }
 

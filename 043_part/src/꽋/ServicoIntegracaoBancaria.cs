@@ -136,7 +136,7 @@ namespace 꽋
             this.ConexaoIntegracao = new MultiConexaoSybase();
             try
             {
-                ConexaoIntegracao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꾕꼻());
+                ConexaoIntegracao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꾕꼻());
                 ConexaoIntegracao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 // Any exception while connecting turns into false instead of propagating.
                 return ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)ConexaoIntegracao).IsConexaoAberta();

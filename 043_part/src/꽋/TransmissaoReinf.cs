@@ -139,9 +139,9 @@ namespace 꽋 {
                 httpWebRequest.ContentType = a.gv.꾕꼶();
                 httpWebRequest.Accept = a.gv.꼴꼾();
 
-                if (global::꽀.DadosProxyServico.꽒꼫) {
-                    WebProxy wProxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                    wProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+                if (global::꽀.DadosProxyServico.UtilizaProxy) {
+                    WebProxy wProxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                    wProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
                     httpWebRequest.Proxy = wProxy;
                 }
 

@@ -296,7 +296,7 @@ namespace 꽒
             // A forced run also skips this second schedule check.
             if (!forcar)
             {
-                if (!agendaBackup.PodeExecutar(data, global::꽀.DadosSessaoServico.꽒꼩))
+                if (!agendaBackup.PodeExecutar(data, global::꽀.DadosSessaoServico.NumeroSerie))
                 {
                     return;
                 }
@@ -402,7 +402,7 @@ namespace 꽒
         {
             try
             {
-                conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꾒());
+                conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꾒());
                 conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 return true;
             }
@@ -436,7 +436,7 @@ namespace 꽒
 
         private static bool ExecucaoIgnorada()
         {
-            return string.Equals(global::꽀.DadosSessaoServico.꽒꼩, a.gv.꽰꾑(), StringComparison.Ordinal);
+            return string.Equals(global::꽀.DadosSessaoServico.NumeroSerie, a.gv.꽰꾑(), StringComparison.Ordinal);
         }
 
         protected virtual bool ForcarColetaMensal()

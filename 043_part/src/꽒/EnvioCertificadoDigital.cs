@@ -679,12 +679,12 @@ namespace 꽒
         private HttpClient CriarHttpClient()
         {
             HttpClientHandler manipulador;
-            if (global::꽀.DadosProxyServico.꽒꼫)
+            if (global::꽀.DadosProxyServico.UtilizaProxy)
             {
                 manipulador = new HttpClientHandler();
-                manipulador.Proxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                manipulador.DefaultProxyCredentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
-                manipulador.UseProxy = global::꽀.DadosProxyServico.꽒꼫;
+                manipulador.Proxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                manipulador.DefaultProxyCredentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
+                manipulador.UseProxy = global::꽀.DadosProxyServico.UtilizaProxy;
             }
             else
             {

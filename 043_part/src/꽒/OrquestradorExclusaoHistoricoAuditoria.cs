@@ -77,7 +77,7 @@ namespace 꽒
             Debug.AutoFlush = true;
             _cancellationTokenSource = cancellationTokenSource;
             // With no connection passed in, one is built here from the configured values.
-            _conexao = conexao ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꽀()));
+            _conexao = conexao ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾔꽀()));
             _loopInfinito = loopInfinito;
             _regrasExclusao = new RegrasExclusaoHistoricoAuditoria(_conexao);
             _registroExclusao = new atendimento.Auditoria.ExcluirAuditorias.RepositorioHistoricoParametroExclusao(_conexao);

@@ -1841,7 +1841,7 @@ namespace 꽒
             // The client identifier comes from a static member and is appended as a single query
             // parameter.
             var endpoint = a.gv.꼾꼻();
-            var cliente = ConsultarServico<SituacaoClienteMonitorSindical>(endpoint, a.gv.꼾꼨() + global::꽀.DadosSessaoServico.꽒꼩);
+            var cliente = ConsultarServico<SituacaoClienteMonitorSindical>(endpoint, a.gv.꼾꼨() + global::꽀.DadosSessaoServico.NumeroSerie);
             var modeloComando = string.Empty;
             var odbcManager = new ODBCManager();
 

@@ -124,11 +124,11 @@ namespace 꽒
         {
             // The shared identifier is loaded lazily on first use and reused afterwards; an empty
             // value triggers another load.
-            if (string.IsNullOrEmpty(global::꽀.DadosSessaoServico.꽒꽐))
+            if (string.IsNullOrEmpty(global::꽀.DadosSessaoServico.Usuario))
             {
                 global::꽀.LoginServico.꽀(_connection);
             }
-            return global::꽀.DadosSessaoServico.꽒꽐;
+            return global::꽀.DadosSessaoServico.Usuario;
         }
 
         private string ReadCompanyField(long companyCode)

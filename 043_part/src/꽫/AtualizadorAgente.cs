@@ -365,10 +365,10 @@ public class AtualizadorAgente
             }
         }
 
-        if (global::꽀.DadosProxyServico.꽒꼫)
+        if (global::꽀.DadosProxyServico.UtilizaProxy)
         {
-            WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-            webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+            WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+            webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
             Downloader.Proxy = webProxy;
         }
 
@@ -487,10 +487,10 @@ public class AtualizadorAgente
             string requestUriString = this.ObterUrlAtualizacao() + this.ObterVersaoSistema();
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(requestUriString);
             httpWebRequest.Timeout = 32000;
-            if (global::꽀.DadosProxyServico.꽒꼫)
+            if (global::꽀.DadosProxyServico.UtilizaProxy)
             {
-                WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.꽒꾊, global::꽀.DadosProxyServico.꽒꼱);
-                webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.꽒꽟, global::꽀.DadosProxyServico.꽒꽌);
+                WebProxy webProxy = new WebProxy(global::꽀.DadosProxyServico.EnderecoProxy, global::꽀.DadosProxyServico.Porta);
+                webProxy.Credentials = new NetworkCredential(global::꽀.DadosProxyServico.Usuario, global::꽀.DadosProxyServico.Senha);
                 httpWebRequest.Proxy = webProxy;
             }
 
@@ -685,7 +685,7 @@ public class AtualizadorAgente
     {
         try
         {
-            conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼨꾗());
+            conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼨꾗());
             conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             return true;
         }

@@ -220,7 +220,7 @@ namespace 꽫
 
                 item.꼚꽲 = new 꾈.꾈꽴();
 
-                item.꼚꼳 = global::꽀.DadosSessaoServico.꽒꼩;
+                item.꼚꼳 = global::꽀.DadosSessaoServico.NumeroSerie;
                 item.꼚꼙 = codigo;
                 item.꼚꽡 = 1;
                 item.꼚꽽 = 3;
@@ -267,7 +267,7 @@ namespace 꽫
 
                 codigo = Convert.ToInt32(DataRow[atendimento.gv.꾃꾏()]);
 
-                item.꼚꼥 = global::꽀.DadosSessaoServico.꽒꼩;
+                item.꼚꼥 = global::꽀.DadosSessaoServico.NumeroSerie;
                 item.꼚꼦 = codigo;
                 item.꼚꽆 = 1;
                 item.꼚꽏 = 19;
@@ -342,7 +342,7 @@ namespace 꽫
 
                 item.꽸꾖 = new 꾈.꾈꾂();
 
-                item.꽸꾄 = global::꽀.DadosSessaoServico.꽒꼩;
+                item.꽸꾄 = global::꽀.DadosSessaoServico.NumeroSerie;
                 item.꽸꼬 = Convert.ToInt32(DataRow[atendimento.gv.꾃꽱()]);
                 item.꽸꽭 = 1;
                 item.꽸꽱 = Convert.ToInt32(DataRow[atendimento.gv.꽩꼲()]);
@@ -385,7 +385,7 @@ namespace 꽫
 
                 꾈.EmpresaCampanhaSms item = new 꾈.EmpresaCampanhaSms();
 
-                item.꽸꽈 = global::꽀.DadosSessaoServico.꽒꼩;
+                item.꽸꽈 = global::꽀.DadosSessaoServico.NumeroSerie;
                 item.꽸꾓 = codigo;
                 item.꼚꽫 = 2;
                 item.꼚꽀 = 1;
@@ -473,7 +473,7 @@ namespace 꽫
                 item.꼚꽑 = new 꾈.꾈꼪();
                 item.꼚꽂 = new 꾈.꾈꽓();
 
-                item.꼚꼡 = global::꽀.DadosSessaoServico.꽒꼩;
+                item.꼚꼡 = global::꽀.DadosSessaoServico.NumeroSerie;
                 item.꼚꼯 = Convert.ToInt32(DataRow[atendimento.gv.꽷()]);
                 item.꼚꼿 = 1;
                 item.꼚꽔 = 17;
@@ -538,7 +538,7 @@ namespace 꽫
 
         private bool Conectar()
         {
-            this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.gv.꾃꽡());
+            this.conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.gv.꾃꽡());
             this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
             return true;
         }

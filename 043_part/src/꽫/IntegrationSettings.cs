@@ -37,11 +37,11 @@ namespace 꽫
 				LoadFromDatabase(connection, context);
 				return;
 			}
-			Token = global::꽀.DadosProxyServico.꽒꾊;
-			Code = global::꽀.DadosProxyServico.꽒꼱;
-			Secret = global::꽀.DadosProxyServico.꽒꽌;
-			Enabled = global::꽀.DadosProxyServico.꽒꼫;
-			Key = global::꽀.DadosProxyServico.꽒꽟;
+			Token = global::꽀.DadosProxyServico.EnderecoProxy;
+			Code = global::꽀.DadosProxyServico.Porta;
+			Secret = global::꽀.DadosProxyServico.Senha;
+			Enabled = global::꽀.DadosProxyServico.UtilizaProxy;
+			Key = global::꽀.DadosProxyServico.Usuario;
 		}
 
 		private static void LoadFromDatabase(MultiConexaoSybase connection, 꽫꾃 context)

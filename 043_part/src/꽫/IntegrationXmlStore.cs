@@ -15,7 +15,7 @@ namespace 꽫
         {
             xml = null;
             MultiConexaoSybase conexao = new MultiConexaoSybase();
-            conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "XML_INTEGRACAO");
+            conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "XML_INTEGRACAO");
             try
             {
                 ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = "XML_INTEGRACAO" };

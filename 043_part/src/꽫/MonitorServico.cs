@@ -35,8 +35,8 @@ set => emExecucao = value;
 public MonitorServico(CancellationTokenSource ct, 꽀.IntegrationWorkerManager options)
 {
 // The address is replaced by the configured one unless that equals Valor.꽵().
-if (꽀.DadosSessaoServico.꽒꼣 != Valor.꽵())
-url = 꽀.DadosSessaoServico.꽒꼣;
+if (꽀.DadosSessaoServico.UrlAtendimento != Valor.꽵())
+url = 꽀.DadosSessaoServico.UrlAtendimento;
 cancelamento = ct;
 opcoes = options;
 }
@@ -57,7 +57,7 @@ private bool Conectar()
 {
 try
 {
-conexao.Conectar(꽀.FonteDadosServico.꽀(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
+conexao.Conectar(꽀.FonteDadosServico.NomeConexao(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
 conexao.IsDataCenter = 꽀.EventLogServico.DataCenter;
 verificador = new 꽀.InteracaoBancoServico();
 verificador.꽀(conexao);
@@ -147,7 +147,7 @@ if (string.IsNullOrEmpty(Str))
 // must appear inside it, ignoring case.
 if (Str.ToUpper().Trim().Equals(Valor.꾃꽘()))
   return true;
-return !string.IsNullOrEmpty(꽀.FonteDadosServico.꽀()) && Str.IndexOf(꽀.FonteDadosServico.꽀(), StringComparison.OrdinalIgnoreCase) >= 0;
+return !string.IsNullOrEmpty(꽀.FonteDadosServico.NomeConexao()) && Str.IndexOf(꽀.FonteDadosServico.NomeConexao(), StringComparison.OrdinalIgnoreCase) >= 0;
 }
 
 private string ObterIdentificadorProcesso()
@@ -203,15 +203,15 @@ if (!verificador.꽒())
 {
 try
 {
-this.url = 꽀.DadosSessaoServico.꽒꼣;
+this.url = 꽀.DadosSessaoServico.UrlAtendimento;
 this.requisicao = (HttpWebRequest) WebRequest.Create(this.url);
 // Redirects are not followed. Only status 200 counts as up, so a 3xx response is stored as 0.
 this.requisicao.AllowAutoRedirect = false;
 this.requisicao.Method = Valor.꾃꼷();
-if (꽀.DadosProxyServico.꽒꼫)
+if (꽀.DadosProxyServico.UtilizaProxy)
 {
-WebProxy webProxy = new WebProxy(꽀.DadosProxyServico.꽒꾊, 꽀.DadosProxyServico.꽒꼱);
-webProxy.Credentials = new NetworkCredential(꽀.DadosProxyServico.꽒꽟, 꽀.DadosProxyServico.꽒꽌);
+WebProxy webProxy = new WebProxy(꽀.DadosProxyServico.EnderecoProxy, 꽀.DadosProxyServico.Porta);
+webProxy.Credentials = new NetworkCredential(꽀.DadosProxyServico.Usuario, 꽀.DadosProxyServico.Senha);
 this.requisicao.Proxy = webProxy;
 }
 }

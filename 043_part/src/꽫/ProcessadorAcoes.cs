@@ -351,7 +351,7 @@ namespace 꽫
             // half-open one.
             this.conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
             this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-            this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꼩());
+            this.conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꼠꼩());
         }
 
         private void Desconectar()

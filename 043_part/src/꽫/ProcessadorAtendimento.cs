@@ -96,7 +96,7 @@ namespace 꽫
         {
             try
             {
-                this.conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾃꽡());
+                this.conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), a.gv.꾃꽡());
                 this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 this.auxiliarConexao = new global::꽀.InteracaoBancoServico();

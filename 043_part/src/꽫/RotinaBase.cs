@@ -163,7 +163,7 @@ namespace 꽫
             {
                 // The session identification passed last is built from the group code and the
                 // normalized control text, capped at 255 characters by ObterIdentificacao.
-                this.Conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.GrupoExecucao()));
+                this.Conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.ObterIdentificacao((Int32)this.Controle.GrupoExecucao()));
 
                 this.Conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 

@@ -18,7 +18,7 @@ namespace 꽫
         {
             ODBCManager consulta = new ODBCManager { CommandModel = Texto(0), TableName = Texto(1) };
             ConexoesDBODBC.Sybase.MultiConexaoSybase conexao = new ConexoesDBODBC.Sybase.MultiConexaoSybase();
-            conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texto(1));
+            conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Texto(1));
             try
             {
                 using (DataTable tabela = conexao.GetDataTable(consulta, false))

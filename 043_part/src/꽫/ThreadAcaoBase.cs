@@ -150,7 +150,7 @@ namespace 꽫
             try
             {
                 this.꽰꼸.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.GrupoExecucao()));
+                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.GrupoExecucao()));
                 return true;
             }
             catch (Exception)

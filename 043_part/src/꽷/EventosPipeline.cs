@@ -69,11 +69,11 @@ namespace 꽷
             // not seen by a pipeline that already exists.
             var proxyConfig = new ProxyConfig
             {
-                Enabled  = global::꽀.DadosProxyServico.꽒꼫,
-                Address  = global::꽀.DadosProxyServico.꽒꾊,
-                Port     = global::꽀.DadosProxyServico.꽒꼱,
-                User     = global::꽀.DadosProxyServico.꽒꽟,
-                Password = global::꽀.DadosProxyServico.꽒꽌
+                Enabled  = global::꽀.DadosProxyServico.UtilizaProxy,
+                Address  = global::꽀.DadosProxyServico.EnderecoProxy,
+                Port     = global::꽀.DadosProxyServico.Porta,
+                User     = global::꽀.DadosProxyServico.Usuario,
+                Password = global::꽀.DadosProxyServico.Senha
             };
 
             var handler = SoapClientHandlerFactory.Create(clientCertificate, proxyConfig);

@@ -374,7 +374,7 @@ namespace 꽷
             long contador = 0;
 
             if (!usarTempoEsperaRetorno)
-                limite = global::꽀.DadosSessaoServico.꽒꾂;
+                limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             else
                 limite = tempoEsperaRetorno;
 

@@ -92,7 +92,7 @@ namespace 꽷
 
         protected override void 꽒()
         {
-            long limite = global::꽀.DadosSessaoServico.꽒꾂;
+            long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
             // Polls once per second, up to the limit, ending early on a stop request or when the
             // flag turns false.

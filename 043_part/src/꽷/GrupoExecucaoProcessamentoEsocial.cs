@@ -90,7 +90,7 @@ namespace 꽷
 
         protected override void 꽒()
         {
-            long limite = global::꽀.DadosSessaoServico.꽒꾂;
+            long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
             // One-second polling bounds how long a stop request waits to be seen, to about a
             // second.

@@ -657,7 +657,7 @@ namespace 				꽷
 			long tot_seg;
 			long i = 0;
 
-			tot_seg = global::꽀.DadosSessaoServico.꽒꾂		;
+			tot_seg = global::꽀.DadosSessaoServico.TempoEsperaMono		;
 			while (true)
 			{
 				if (i >= tot_seg || 꽰꼛.Parado() || !꽰꼭)
@@ -1343,9 +1343,9 @@ namespace 				꽷
 							this.꽀(a.gv.꽜꾍(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 
-							xmlomdk9 = a.gv.꽦꽿() + global::꽀.DadosSessaoServico.꽒꽢
+							xmlomdk9 = a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId
 										+ a.gv.꽜꼳();
-							xml = 꽄().꽀(global::꽀.DadosSessaoServico.꽒꼣, xmlomdk9, true, false);
+							xml = 꽄().꽀(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
 
 
 							this.꽀(a.gv.꽜꼙() + xml, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
@@ -1661,13 +1661,13 @@ namespace 				꽷
 		{
 			bool qualified;
 
-			if (global::꽀.DadosSessaoServico.꽒꼩.Length == 12)
-				qualified = global::꽀.DadosSessaoServico.꽒꼩.Substring(3, 3).Equals(a.gv.꽜꽳());
+			if (global::꽀.DadosSessaoServico.NumeroSerie.Length == 12)
+				qualified = global::꽀.DadosSessaoServico.NumeroSerie.Substring(3, 3).Equals(a.gv.꽜꽳());
 			else
-				qualified = global::꽀.DadosSessaoServico.꽒꼩.Substring(3, 4).Equals(a.gv.꽜꽛());
+				qualified = global::꽀.DadosSessaoServico.NumeroSerie.Substring(3, 4).Equals(a.gv.꽜꽛());
 
 			if (!qualified)
-				qualified = global::꽀.DadosSessaoServico.꽒꼩.Substring(0, 3).Equals(a.gv.꽜꽑());
+				qualified = global::꽀.DadosSessaoServico.NumeroSerie.Substring(0, 3).Equals(a.gv.꽜꽑());
 
 			return qualified;
 		}

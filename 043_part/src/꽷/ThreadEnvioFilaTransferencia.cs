@@ -53,7 +53,7 @@ namespace 꽷
 
         protected override void 꽒()
         {
-            long limite = global::꽀.DadosSessaoServico.꽒꾂;
+            long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
             while (segundos < limite && !this.꽰꼛.Parado() && this.꽰꼭)
             {

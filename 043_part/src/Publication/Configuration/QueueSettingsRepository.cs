@@ -65,7 +65,7 @@ namespace Configuration
         {
             MultiConexaoSybase connection = new MultiConexaoSybase();
             connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-            connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), TextosProcessamento.NomeConexaoFila());
+            connection.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), TextosProcessamento.NomeConexaoFila());
             return connection;
         }
     }

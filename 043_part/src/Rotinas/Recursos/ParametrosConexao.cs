@@ -8,12 +8,12 @@ namespace Recursos
     {
         public static string Dsn()
         {
-            return 꽀.FonteDadosServico.꽀();
+            return 꽀.FonteDadosServico.NomeConexao();
         }
 
         public static string Fonte()
         {
-            return 꽀.FonteDadosServico.꽀();
+            return 꽀.FonteDadosServico.NomeConexao();
         }
     }
 }

@@ -90,7 +90,7 @@ namespace TorreTro.Comunicacao
 			{
 				await Task.Delay(TimeSpan.FromMinutes(5.0), cancelamento).ContinueWith(async (Task _) =>
 				{
-					string json = JsonConvert.SerializeObject(new global::꽇.꽇꽮(string.Format(global::a.gv.꾇꾈(), global::꽀.DadosSessaoServico.꽒꽯)));
+					string json = JsonConvert.SerializeObject(new global::꽇.꽇꽮(string.Format(global::a.gv.꾇꾈(), global::꽀.DadosSessaoServico.VersaoBanco)));
 					await webSocket.SendAsync(ParaSegmento(json), WebSocketMessageType.Text, true, cancelamento);
 				}, cancelamento);
 			}

@@ -111,7 +111,7 @@ namespace TorreTro.Rotinas
                             MetricReaderTemporalityPreference.Delta;
                         options.HttpClientFactory = () =>
                         {
-                            var proxy = global::꽀.DadosProxyServico.꽒꼫;
+                            var proxy = global::꽀.DadosProxyServico.UtilizaProxy;
 
                             var handler = new HttpClientHandler
                             {
@@ -123,14 +123,14 @@ namespace TorreTro.Rotinas
                             if (proxy)
                             {
                                 var webProxy = new WebProxy(
-                                    global::꽀.DadosProxyServico.꽒꾊,
-                                    global::꽀.DadosProxyServico.꽒꼱
+                                    global::꽀.DadosProxyServico.EnderecoProxy,
+                                    global::꽀.DadosProxyServico.Porta
                                 );
 
                                 webProxy.Credentials =
                                     new NetworkCredential(
-                                        global::꽀.DadosProxyServico.꽒꽟,
-                                        global::꽀.DadosProxyServico.꽒꽌
+                                        global::꽀.DadosProxyServico.Usuario,
+                                        global::꽀.DadosProxyServico.Senha
                                     );
 
                                 handler.Proxy = webProxy;

@@ -143,7 +143,7 @@ namespace TorreTro.Rotinas
             {
                 // The return value is ignored by the loop, so a failed connect still lets the
                 // later steps run and fail on their own.
-                _conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꼰꽲());
+                _conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꼰꽲());
                 _conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;

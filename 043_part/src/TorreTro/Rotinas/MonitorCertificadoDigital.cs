@@ -217,7 +217,7 @@ namespace TorreTro.Rotinas
         {
             try
             {
-                _conexao.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꼰꼬());
+                _conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), gv.꼰꼬());
                 _conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;

@@ -47,9 +47,9 @@ namespace ApiDominio
             string mensagem = string.Empty;
             try
             {
-                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.DadosSessaoServico.꽒꼣, RequisicaoRESTFul.EMethod.POST);
+                global::꽀.RequisicaoRestServico requisicao = new global::꽀.RequisicaoRestServico(global::꽀.DadosSessaoServico.UrlAtendimento, RequisicaoRESTFul.EMethod.POST);
                 requisicao.SetContentType(RequisicaoRESTFul.MediaType.AppFormUrlEncoded);
-                requisicao.SetPostData("ps_sessao=" + global::꽀.DadosSessaoServico.꽒꽢 + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
+                requisicao.SetPostData("ps_sessao=" + global::꽀.DadosSessaoServico.SessionId + "&ps_xml=" + ControleRequisicao.codificaValorPost(xml));
                 XmlDocument documento = new XmlDocument();
                 documento.LoadXml(requisicao.Enviar(string.Empty).GetConteudo());
                 XmlNode retorno = documento.SelectSingleNode("root/retorno");

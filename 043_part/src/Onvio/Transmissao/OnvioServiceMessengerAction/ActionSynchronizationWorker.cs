@@ -57,7 +57,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
         {
             try
             {
-                connection.Conectar(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.Properties.Settings.Default.SchemaDb);
+                connection.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), atendimento.Properties.Settings.Default.SchemaDb);
                 connection.IsDataCenter = global::꽀.EventLogServico.DataCenter;
                 actionHandlerDAO = new ActionHandlerDAO();
                 actionHandlerDAO.SetGenericConnection(connection);
@@ -139,7 +139,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
                 {
                     CommandModel = commandModel.ToString()
                 };
-                odbm.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, global::꽀.FonteDadosServico.꽀());
+                odbm.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, global::꽀.FonteDadosServico.NomeConexao());
                 odbm.AddArgumentsValue(FieldsDAO.TB_APICALLS_VENTURA_COLUMN_SYNC_SUGAR_CRM, (short)0);
                 connection.ExecuteCommand(odbm);
             }

@@ -27,7 +27,7 @@ namespace Onvio.Transmissao.OnvioServiceMessengerAction
                 CommandModel = SQLCommands.TB_ACTIVE_EXECUTION_ACQUIRE,
                 TableName = FieldsDAO.TB_ACTIVE_EXECUTION_TABLE_NAME
             };
-            comando.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, global::꽀.FonteDadosServico.꽀());
+            comando.AddArgumentsValue(FieldsDAO.COLUMN_APP_INSTANCE, global::꽀.FonteDadosServico.NomeConexao());
             return this.conexao.ExecuteCommand(comando, false) > 0;
         }
     }

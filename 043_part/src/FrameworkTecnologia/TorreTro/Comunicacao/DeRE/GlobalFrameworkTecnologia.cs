@@ -8,27 +8,27 @@ namespace FrameworkTecnologia.TorreTro.Comunicacao.DeRE
     {
         public static bool HabilitarProxy
         {
-            get { return 꽀.DadosProxyServico.꽒꼫; }
+            get { return 꽀.DadosProxyServico.UtilizaProxy; }
         }
 
         public static string Host
         {
-            get { return 꽀.DadosProxyServico.꽒꾊; }
+            get { return 꽀.DadosProxyServico.EnderecoProxy; }
         }
 
         public static int Porta
         {
-            get { return 꽀.DadosProxyServico.꽒꼱; }
+            get { return 꽀.DadosProxyServico.Porta; }
         }
 
         public static string Usuario
         {
-            get { return 꽀.DadosProxyServico.꽒꽟; }
+            get { return 꽀.DadosProxyServico.Usuario; }
         }
 
         public static string Senha
         {
-            get { return 꽀.DadosProxyServico.꽒꽌; }
+            get { return 꽀.DadosProxyServico.Senha; }
         }
     }
 }

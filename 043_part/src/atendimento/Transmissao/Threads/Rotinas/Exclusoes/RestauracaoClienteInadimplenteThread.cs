@@ -37,8 +37,8 @@ namespace atendimento.Transmissao.Threads.Rotinas.Exclusoes
             Debug.AutoFlush = true;
 
             _cancellationTokenSource = cancellationTokenSource;
-            _conexao = conexaoValeTransporte ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoAtendimento));
-            _conexaoExclusoes = conexaoExclusoes ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.꽀(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoExclusoes));
+            _conexao = conexaoValeTransporte ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoAtendimento));
+            _conexaoExclusoes = conexaoExclusoes ?? new MultiConexaoSybase(new ConnectionString(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), Resources.Atendimento.BancoExclusoes));
             _executarContinuamente = executarContinuamente;
             _agendamentoRepository = new AgendamentoRestauracaoRepository(_conexao);
             _clienteInadimplenteRepository = new ClienteInadimplenteRepository(_conexao);
