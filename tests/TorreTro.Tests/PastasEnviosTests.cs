@@ -44,10 +44,10 @@ public class ApiReceitaIntegraTests : IDisposable
         log.DefinirConexao(conexao);
         var dados = new 꽀.DadosTabelaServico();
         dados.DefinirTabela(tabela);
-        repositorio.꾈();
-        repositorio.꼨꽅.꽀(dados);
-        repositorio.꼨꽧 = conexao;
-        repositorio.꼨꼛 = log;
+        repositorio.CriarAcaoPadrao();
+        repositorio.Acao.꽀(dados);
+        repositorio.Conexao = conexao;
+        repositorio.Log = log;
         return repositorio;
     }
 
@@ -67,7 +67,7 @@ public class ApiReceitaIntegraTests : IDisposable
         MultiConexaoSybase conexao = Ambiente.Conectar();
         try
         {
-            GeneralReturns retorno = Repositorio(conexao, TransferTables.CredenciaisReceitaIntegra).꽫(DestinationType.ReceitaIntegra);
+            GeneralReturns retorno = Repositorio(conexao, TransferTables.CredenciaisReceitaIntegra).ProcessarRecebimento(DestinationType.ReceitaIntegra);
 
             Assert.Equal(GeneralReturns.Success, retorno);
             Assert.Equal(1, Situacao(1));
@@ -93,10 +93,10 @@ public class ApiReceitaIntegraTests : IDisposable
         MultiConexaoSybase conexao = Ambiente.Conectar();
         try
         {
-            Assert.Equal(GeneralReturns.Error, Repositorio(conexao, TransferTables.EmpresaFolha).꽫(DestinationType.ReceitaIntegra));
+            Assert.Equal(GeneralReturns.Error, Repositorio(conexao, TransferTables.EmpresaFolha).ProcessarRecebimento(DestinationType.ReceitaIntegra));
             Assert.Equal(1, Convert.ToInt32(Ambiente.Valor("SELECT contb_apur_assist_acao_cod_status FROM dbserviconline.gec_contab_apur_assist_acao WHERE contb_apur_assist_acao_parcela = 1")));
 
-            GeneralReturns retorno = Repositorio(conexao, TransferTables.ApuracaoAssistidaAcao).꽫(DestinationType.ReceitaIntegra);
+            GeneralReturns retorno = Repositorio(conexao, TransferTables.ApuracaoAssistidaAcao).ProcessarRecebimento(DestinationType.ReceitaIntegra);
 
             Assert.Equal(GeneralReturns.Success, retorno);
             Assert.Equal(2, Convert.ToInt32(Ambiente.Valor("SELECT contb_apur_assist_acao_cod_status FROM dbserviconline.gec_contab_apur_assist_acao WHERE contb_apur_assist_acao_parcela = 1")));

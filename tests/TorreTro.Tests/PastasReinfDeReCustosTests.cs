@@ -24,7 +24,7 @@ public class ReinfTransferTests
         acao.꽀(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.DefinirParado(parado);
-        return new ReinfTransfer.ReinfTransferHandler { 꼨꽅 = acao, 꼨꼸 = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
+        return new ReinfTransfer.ReinfTransferHandler { Acao = acao, ControleDestino = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
     }
 
     [Fact]
@@ -32,14 +32,14 @@ public class ReinfTransferTests
     {
         // The worker calls the processor's 꽀(destination); a stopped job sends nothing and asks
         // for a retry, for the send and for the return query alike.
-        Assert.Equal(GeneralReturns.RetryRequest, Manipulador(TransferTables.EfdReinfEnvioInformativo, true).꽀(DestinationType.EfdReinf));
-        Assert.Equal(GeneralReturns.RetryRequest, Manipulador(TransferTables.EfdReinfConsultaRetorno, true).꽀(DestinationType.EfdReinf));
+        Assert.Equal(GeneralReturns.RetryRequest, Manipulador(TransferTables.EfdReinfEnvioInformativo, true).ProcessarLinhaAcao(DestinationType.EfdReinf));
+        Assert.Equal(GeneralReturns.RetryRequest, Manipulador(TransferTables.EfdReinfConsultaRetorno, true).ProcessarLinhaAcao(DestinationType.EfdReinf));
     }
 
     [Fact]
     public void TabelaQueNaoEDoReinfTerminaComErro()
     {
-        Assert.Equal(GeneralReturns.Error, Manipulador(TransferTables.DeREEnvioInformativo, false).꽀(DestinationType.EfdReinf));
+        Assert.Equal(GeneralReturns.Error, Manipulador(TransferTables.DeREEnvioInformativo, false).ProcessarLinhaAcao(DestinationType.EfdReinf));
     }
 }
 
@@ -56,8 +56,8 @@ public class TransmissaoDeReTests
         tarefa.DefinirParado(doWorkflow);
         return new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE
         {
-            꼨꽅 = acao,
-            꼨꼸 = tarefa,
+            Acao = acao,
+            ControleDestino = tarefa,
             꼨꾁 = new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase()
         };
     }
@@ -65,14 +65,14 @@ public class TransmissaoDeReTests
     [Fact]
     public void TrabalhoDoWorkflowVoltaParaAFila()
     {
-        Assert.Equal(GeneralReturns.RetryRequest, Processador(TransferTables.DeREEnvioInformativo, true).꽀(DestinationType.DeRE));
-        Assert.Equal(GeneralReturns.RetryRequest, Processador(TransferTables.DeREConsultaRetorno, true).꽀(DestinationType.DeRE));
+        Assert.Equal(GeneralReturns.RetryRequest, Processador(TransferTables.DeREEnvioInformativo, true).ProcessarLinhaAcao(DestinationType.DeRE));
+        Assert.Equal(GeneralReturns.RetryRequest, Processador(TransferTables.DeREConsultaRetorno, true).ProcessarLinhaAcao(DestinationType.DeRE));
     }
 
     [Fact]
     public void TabelaQueNaoEDoDeReTerminaComErro()
     {
-        Assert.Equal(GeneralReturns.Error, Processador(TransferTables.EfdReinfEnvioInformativo, false).꽀(DestinationType.DeRE));
+        Assert.Equal(GeneralReturns.Error, Processador(TransferTables.EfdReinfEnvioInformativo, false).ProcessarLinhaAcao(DestinationType.DeRE));
     }
 }
 
@@ -125,9 +125,9 @@ public class CustosUrlShortTests
     {
         AbstractPostInClearDatabase postagem = Postagem(false);
         ((꽀.DadosAcaoServico)postagem).꽀(ActionType.Delete);
-        CPServicesEventsSend envio = new CPServicesEventsSend { 꼨꽅 = postagem };
+        CPServicesEventsSend envio = new CPServicesEventsSend { Acao = postagem };
 
-        Assert.Equal(GeneralReturns.RecordNotFound, envio.꽀(DestinationType.AtendimentoOnvio));
+        Assert.Equal(GeneralReturns.RecordNotFound, envio.ProcessarLinhaAcao(DestinationType.AtendimentoOnvio));
     }
 }
 

@@ -108,7 +108,7 @@ namespace ReinfTransfer
             }
             if (!Control.Parado())
             {
-                switch (꼨꽅.꾅().Tabela())
+                switch (Acao.꾅().Tabela())
                 {
                     case TransferTables.EfdReinfEnvioInformativo:
                         result = SendEvents();

@@ -11,20 +11,20 @@ namespace Messaging
     /// </summary>
     public abstract class TransferHandlerBase : 꽀.ProcessarAcaoServico
     {
-        public override GeneralReturns 꽀(DestinationType destino)
+        public override GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {
             return this.Process(destino);
         }
 
         public virtual GeneralReturns Process(DestinationType destination)
         {
-            return base.꽀(destination);
+            return base.ProcessarLinhaAcao(destination);
         }
 
         /// <summary>Ties the action's log to the action before the run (꽀.ProcessarAcaoServico.꾉()).</summary>
         protected void Initialize()
         {
-            this.꾉();
+            this.Inicializar();
         }
 
         protected MessageProcessor Processor
@@ -34,12 +34,12 @@ namespace Messaging
 
         protected MultiConexaoSybase Connection
         {
-            get { return this.꼨꽧; }
+            get { return this.Conexao; }
         }
 
         protected 꽀.ControleDestino Control
         {
-            get { return this.꼨꼸; }
+            get { return this.ControleDestino; }
         }
     }
 }

@@ -9,7 +9,7 @@ using ConexoesDBODBC.Util;
 namespace 꽀
 {
     /// <summary>
-    /// Runs one action (꼨꽅) of a group against its destination: the service's counterpart of the
+    /// Runs one action (Acao) of a group against its destination: the service's counterpart of the
     /// window's ProcessarAcao (058). The worker hands it the action and its helpers; the send and
     /// receive paths dispatch on the action type and destination, and the concrete processors
     /// override the paths they serve. A path this base does not serve answers Error (or None for
@@ -17,23 +17,23 @@ namespace 꽀
     /// </summary>
     public class ProcessarAcaoServico
     {
-        public LogGrupo 꼨꼛;
-        public ControleDestino 꼨꼸;
-        public DadosAcaoServico 꼨꽅;
-        public MultiConexaoSybase 꼨꽧;
-        public StatusGruposServico 꼨꼭;
+        public LogGrupo Log;
+        public ControleDestino ControleDestino;
+        public DadosAcaoServico Acao;
+        public MultiConexaoSybase Conexao;
+        public StatusGruposServico StatusGrupos;
         public global::꽷.RequisicaoOnvioServico 꼨꾁;
-        public global::꽫.꽫꽢 꼨꾆;
-        public 꼮 꼨꽁;
+        public global::꽫.꽫꽢 SignatureTransferLastDateRepository;
+        public 꼮 SignatureEventLastDateRepository;
         public global::꽷.MontarSelectOnvioServico 꼨꽂;
-        public global::꽷.AcaoCargaInicialOnvioServico 꼨꽑;
-        public ControleXmlServico 꼨꽛;
+        public global::꽷.AcaoCargaInicialOnvioServico FinancialTransactionLastDateRepository;
+        public ControleXmlServico ControleXml;
         public global::꽇.LeitorRespostaApi 꼨꾄;
 
         /// <summary>The action as the Onvio processors use it.</summary>
         protected global::꽷.DadosAcaoOnvioServico 꽷()
         {
-            return this.꼨꽅 as global::꽷.DadosAcaoOnvioServico;
+            return this.Acao as global::꽷.DadosAcaoOnvioServico;
         }
 
         /// <summary>The action's queue reader (the 꼨꽂 field).</summary>
@@ -46,21 +46,21 @@ namespace 꽀
         /// The select of the action's record (ProcessarAcao.montarSelect): FIRST when asked, its
         /// filter built on the given field.
         /// </summary>
-        protected string 꽀(bool primeiro, string campo)
+        protected string MontarSelect(bool primeiro, string campo)
         {
-            return new MontarSelectServico(this.꼨꽧, this.꼨꽅).꽫(primeiro, campo);
+            return new MontarSelectServico(this.Conexao, this.Acao).꽫(primeiro, campo);
         }
 
         /// <summary>
         /// The action's document from its select (ProcessarAcao.montarXml), by the destination's
         /// builder, tied to this action's connection, data and log.
         /// </summary>
-        protected BuildXMLResult 꽀(string select, out string xml)
+        protected BuildXMLResult MontarXml(string select, out string xml)
         {
-            this.꼨꽛.꽀(this.꼨꽧);
-            this.꼨꽛.꽀(this.꼨꽅);
-            this.꼨꽛.꽀(this.꼨꼛);
-            return this.꼨꽛.꽀(select, out xml);
+            this.ControleXml.꽀(this.Conexao);
+            this.ControleXml.꽀(this.Acao);
+            this.ControleXml.꽀(this.Log);
+            return this.ControleXml.꽀(select, out xml);
         }
 
         /// <summary>The destination's service client.</summary>
@@ -74,69 +74,69 @@ namespace 꽀
         /// the send path, deletions through the delete path; an Error is recorded in the errors
         /// table, except for Garvelia, whose processors record it themselves.
         /// </summary>
-        public virtual GeneralReturns 꽀(DestinationType destino)
+        public virtual GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {
             GeneralReturns retorno = GeneralReturns.Error;
-            this.꾉();
-            switch (this.꼨꽅.꼨())
+            this.Inicializar();
+            switch (this.Acao.꼨())
             {
                 case ActionType.Insert:
-                    retorno = this.꼻(destino);
+                    retorno = this.ProcessarEnvio(destino);
                     break;
                 case ActionType.Delete:
-                    retorno = this.꼨(destino);
+                    retorno = this.ProcessarExclusao(destino);
                     break;
             }
             if (destino != DestinationType.Garvelia && retorno == GeneralReturns.Error)
             {
-                this.꽒();
+                this.InserirErro();
             }
             return retorno;
         }
 
         /// <summary>Receives for the action's table (ProcessarAcao.processarRecebimento).</summary>
-        public virtual GeneralReturns 꽫(DestinationType destino)
+        public virtual GeneralReturns ProcessarRecebimento(DestinationType destino)
         {
-            this.꾉();
+            this.Inicializar();
             if (destino == DestinationType.AuditorAsis)
             {
                 return GeneralReturns.Error;
             }
-            return this.꽀();
+            return this.ProcessarRecebimentoDA();
         }
 
         /// <summary>Receive of the office service's data (processarRecebimentoDA).</summary>
-        protected virtual GeneralReturns 꽀()
+        protected virtual GeneralReturns ProcessarRecebimentoDA()
         {
             return GeneralReturns.Error;
         }
 
         /// <summary>Send path by destination (processaEnvio): None for a destination without one.</summary>
-        protected virtual GeneralReturns 꼻(DestinationType destino)
+        protected virtual GeneralReturns ProcessarEnvio(DestinationType destino)
         {
-            return destino == DestinationType.DorleVex ? this.꽫() : GeneralReturns.None;
+            return destino == DestinationType.DorleVex ? this.ProcessarEnvioDA() : GeneralReturns.None;
         }
 
         /// <summary>Delete path by destination (processaExclusao): None for a destination without one.</summary>
-        protected virtual GeneralReturns 꼨(DestinationType destino)
+        protected virtual GeneralReturns ProcessarExclusao(DestinationType destino)
         {
-            return destino == DestinationType.DorleVex ? this.꼨() : GeneralReturns.None;
+            return destino == DestinationType.DorleVex ? this.ProcessarExclusaoDA() : GeneralReturns.None;
         }
 
         /// <summary>Send to the office service (processaEnvioDA).</summary>
-        protected virtual GeneralReturns 꽫()
+        protected virtual GeneralReturns ProcessarEnvioDA()
         {
             return GeneralReturns.Error;
         }
 
         /// <summary>Delete in the office service (processaExclusaoDA).</summary>
-        protected virtual GeneralReturns 꼨()
+        protected virtual GeneralReturns ProcessarExclusaoDA()
         {
             return GeneralReturns.Error;
         }
 
         /// <summary>Whether the group must wait for the priority group (none here).</summary>
-        protected virtual bool 꼻()
+        protected virtual bool AguardarGrupoPrincipal()
         {
             return false;
         }
@@ -146,7 +146,7 @@ namespace 꽀
         /// success stores the returned protocol in the action; a warning code writes the warning; any
         /// other code, or a failed request, is an Error with the returned message in the action.
         /// </summary>
-        protected virtual GeneralReturns 꽫(string xml)
+        protected virtual GeneralReturns EnviarXml(string xml)
         {
             string resposta;
             try
@@ -158,7 +158,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                this.꼨꽅.꽫(ex.Message);
+                this.Acao.꽫(ex.Message);
                 return GeneralReturns.Error;
             }
 
@@ -186,16 +186,16 @@ namespace 꽀
             switch (codigo)
             {
                 case XmlReturns.RequestOk:
-                    this.꼨꽅.꽷(protocolo);
+                    this.Acao.꽷(protocolo);
                     return GeneralReturns.Success;
                 case XmlReturns.WarningOnly:
                 case XmlReturns.WarningResendInformation:
-                    InteracaoBancoServico avisos = new InteracaoBancoServico(this.꼨꽧);
-                    avisos.꼨꽒 = this.꼨꽅;
+                    InteracaoBancoServico avisos = new InteracaoBancoServico(this.Conexao);
+                    avisos.꼨꽒 = this.Acao;
                     avisos.꽀(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
                     return GeneralReturns.Warning;
                 default:
-                    this.꼨꽅.꽫(mensagem);
+                    this.Acao.꽫(mensagem);
                     return GeneralReturns.Error;
             }
         }
@@ -204,36 +204,36 @@ namespace 꽀
         /// Records the action's error (ProcessarAcao.inserirErro) in the errors table of the
         /// office service's destination.
         /// </summary>
-        public virtual void 꽒()
+        public virtual void InserirErro()
         {
-            DadosTabelaServico tabela = this.꼨꽅.꾅();
+            DadosTabelaServico tabela = this.Acao.꾅();
             ODBCManager comando = new ODBCManager
             {
                 CommandModel = "INSERT INTO BETHADBA." + Selects.getNomeTabelaErros(DestinationType.DorleVex)
                     + " (CODIGO_TABELA, CODIGO_ACAO, CODIGO_GRUPO, CODI_EMP, MENSAGEM) VALUES (?, ?, ?, ?, ?)"
             };
             comando.AddArgumentsValue("CODIGO_TABELA", tabela != null ? (int)tabela.Tabela() : 0);
-            comando.AddArgumentsValue("CODIGO_ACAO", this.꼨꽅.꼻());
+            comando.AddArgumentsValue("CODIGO_ACAO", this.Acao.꼻());
             comando.AddArgumentsValue("CODIGO_GRUPO", tabela != null ? (int)tabela.Grupo() : 0);
-            comando.AddArgumentsValue("CODI_EMP", this.꼨꽅.꽋());
-            comando.AddArgumentsValue("MENSAGEM", this.꼨꽅.꽫() ?? string.Empty);
-            this.꼨꽧.ExecuteCommand(comando);
+            comando.AddArgumentsValue("CODI_EMP", this.Acao.꽋());
+            comando.AddArgumentsValue("MENSAGEM", this.Acao.꽫() ?? string.Empty);
+            this.Conexao.ExecuteCommand(comando);
         }
 
         /// <summary>Starts from an empty action (ProcessarAcao.criarAcaoPadrao).</summary>
-        public virtual void 꾈()
+        public virtual void CriarAcaoPadrao()
         {
-            this.꼨꽅 = new DadosAcaoServico();
+            this.Acao = new DadosAcaoServico();
         }
 
         /// <summary>
         /// Ties the action's log to the action before each run (ProcessarAcao.inicializa).
         /// </summary>
-        public void 꾉()
+        public void Inicializar()
         {
-            if (this.꼨꽅 != null && this.꼨꼛 != null)
+            if (this.Acao != null && this.Log != null)
             {
-                this.꼨꼛.DefinirCodigoAcao(this.꼨꽅.꼻());
+                this.Log.DefinirCodigoAcao(this.Acao.꼻());
             }
         }
     }

@@ -10,9 +10,9 @@ namespace 꽇
         /// </summary>
         public BaseConfigurations()
         {
-            this.꼨꽑 = new AcaoCargaInicialOnvioServico();
+            this.FinancialTransactionLastDateRepository = new AcaoCargaInicialOnvioServico();
             this.꼨꽂 = new MontarSelectOnvioServico();
-            this.꼨꽛 = new ControleXmlOnvioServico();
+            this.ControleXml = new ControleXmlOnvioServico();
             this.꼨꾄 = new LeitorRespostaApi();
         }
     }

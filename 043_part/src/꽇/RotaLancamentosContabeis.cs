@@ -34,10 +34,10 @@ namespace 꽇
         /// Resets state through the base call and builds the data access on the current connection
         /// before each run.
         /// </summary>
-        public override GeneralReturns 꽀(DestinationType destino)
+        public override GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {
-            ((global::꽀.ProcessarAcaoServico)this).꾉();
-            dados = new LancamentosContabeisDados(this.꼨꽧);
+            ((global::꽀.ProcessarAcaoServico)this).Inicializar();
+            dados = new LancamentosContabeisDados(this.Conexao);
             return this.ProcessarPaginas();
         }
 
@@ -81,7 +81,7 @@ namespace 꽇
                 {
                     // Cancellation is checked before each request, so a stop does not wait for the
                     // remaining pages.
-                    if (this.꼨꼸.Parado())
+                    if (this.ControleDestino.Parado())
                     {
                         return GeneralReturns.Error;
                     }
@@ -118,7 +118,7 @@ namespace 꽇
             }
             catch (Exception ex)
             {
-                this.꼨꼛.GravarLog(a.gv.꾇꼜() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꼜() + ex.Message, 1, 0, SolutionCodes.None);
                 return GeneralReturns.RetryRequest;
             }
 
@@ -143,11 +143,11 @@ namespace 꽇
         {
             // A null item list is handled as an empty page.
             List<LancamentoContabilItem> itens = pagina.Itens ?? new List<LancamentoContabilItem>();
-            this.꼨꼛.GravarLog(a.gv.꾇꽠() + itens.Count.ToString(), 1, 0, SolutionCodes.None);
+            this.Log.GravarLog(a.gv.꾇꽠() + itens.Count.ToString(), 1, 0, SolutionCodes.None);
             foreach (LancamentoContabilItem item in itens)
             {
                 // Cancellation is checked between items, so a page can be left partly stored.
-                if (this.꼨꼸.Parado())
+                if (this.ControleDestino.Parado())
                 {
                     return false;
                 }
@@ -176,7 +176,7 @@ namespace 꽇
             // No response object means a transport failure, which is retried.
             if (resposta == null)
             {
-                this.꼨꼛.GravarLog(a.gv.꾇꼽() + retorno.Mensagem(), 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꼽() + retorno.Mensagem(), 1, 0, SolutionCodes.None);
                 return GeneralReturns.RetryRequest;
             }
 

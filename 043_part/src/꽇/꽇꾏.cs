@@ -20,15 +20,15 @@ namespace 꽇
 
         public 꽇꾏()
         {
-            this.꼨꽛 = new 꽋.꽋꽀();
+            this.ControleXml = new 꽋.꽋꽀();
         }
-        public override GeneralReturns 꽀(DestinationType destino)
+        public override GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {
             var retorno = GeneralReturns.Error;
-            ((꽀.ProcessarAcaoServico)this).꾉();
+            ((꽀.ProcessarAcaoServico)this).Inicializar();
             // The transfer table of the current action chooses the routine. A table not listed
             // here returns Error without sending anything.
-            switch (this.꼨꽅.꾅().Tabela()) 
+            switch (this.Acao.꾅().Tabela()) 
             {
                 case TransferTables.EnvioCargaInicialBRClient:
                     retorno = this.EnviarCargaInicial();
@@ -58,14 +58,14 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
                 var comando = consulta.꽫();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = comando,
                     TableName = a.gv.꾇꼱()
                 };
-                using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+                using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
@@ -75,16 +75,16 @@ namespace 꽇
                         // when 꾈() reports true. In the second case the result is forced to
                         // ErrorEnvioBRClient, so a stop from 꾈() is never reported as Error or as
                         // a plain retry.
-                        if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
+                        if (this.ControleDestino.Parado() || retorno.Equals(GeneralReturns.Error))
                         {
-                            if (!this.꼨꼸.Parado()) break;
+                            if (!this.ControleDestino.Parado()) break;
                             retorno = GeneralReturns.ErrorEnvioBRClient;
                             break;
                         }
                     }
                     // A failure flag raised while sending overrides any success from the loop, and
                     // the action is marked with error status -1.
-                    if (this.꼨꼭.GrupoPossuiErro())
+                    if (this.StatusGrupos.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -102,7 +102,7 @@ namespace 꽇
                 // initial value of id is stored instead.
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.GravarLog(a.gv.꾇꽟() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꽟() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -172,27 +172,27 @@ namespace 꽇
                 // pending.
                 if (this.EstaEmPriorizacao())
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾇꼫(), 1, 0, SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾇꼫(), 1, 0, SolutionCodes.None);
                     return GeneralReturns.BRClientWaitingPriorities;
                 }
                 else if (this.ExistemEmpresasAguardandoPriorizacao())
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾇꽤(), 1, 0, SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾇꽤(), 1, 0, SolutionCodes.None);
                     return GeneralReturns.BRClientWaitingPriorities;
                 }
                 else
                 {
                     // An action still in WaitingPriorities after prioritization has ended only
                     // asks the caller to update its status. The load itself runs on a later pass.
-                    if (this.꼨꽅.꽇().Equals(ActionStatus.WaitingPriorities)) return GeneralReturns.BRClientAtualizarStatus;
+                    if (this.Acao.꽇().Equals(ActionStatus.WaitingPriorities)) return GeneralReturns.BRClientAtualizarStatus;
 
-                    this.꼨꼛.GravarLog(a.gv.꾇꾂(), 1, 0, SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾇꾂(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
                         CommandModel = a.gv.꾇꽖(),
                         TableName = a.gv.꽦꾀()
                     };
-                    using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+                    using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
                     {
                         foreach (DataRow linha in tabela.Rows)
                         {
@@ -201,16 +201,16 @@ namespace 꽇
                             // company. When it is empty, EnviarEmpresa stores the id that comes
                             // back.
                             retorno = this.EnviarEmpresa(id, linha[a.gv.꼨꽣()].ToString());
-                            if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
+                            if (this.ControleDestino.Parado() || retorno.Equals(GeneralReturns.Error))
                             {
-                                if (!this.꼨꼸.Parado()) break;
+                                if (!this.ControleDestino.Parado()) break;
                                 retorno = GeneralReturns.ErrorEnvioBRClient;
                                 break;
                             }
                         }
                     }
 
-                    if (this.꼨꼭.GrupoPossuiErro())
+                    if (this.StatusGrupos.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -233,7 +233,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
                 // Unlike the partner and accountant routines, this one rethrows after recording
                 // the failure, so the caller also sees the exception.
                 throw;
@@ -252,7 +252,7 @@ namespace 꽇
                 CommandModel = global::꾈.꾈꾀.꼺꼾,
                 TableName = a.gv.꾈꾐()
             };
-            using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+            using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
             {
                 // Any row at all means prioritization is in progress. Row contents are not
                 // inspected.
@@ -273,29 +273,29 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
                 var comando = consulta.꽫();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = comando,
                     TableName = a.gv.꽖꽐()
                 };
-                using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+                using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
                         id = linha[a.gv.꾇꽢()].ToString();
                         retorno = this.EnviarContador(linha, id);
                         // Same stop rule as for partners: a hard Error or 꾈() ends the loop.
-                        if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error))
+                        if (this.ControleDestino.Parado() || retorno.Equals(GeneralReturns.Error))
                         {
-                            if (!this.꼨꼸.Parado()) break;
+                            if (!this.ControleDestino.Parado()) break;
                             retorno = GeneralReturns.ErrorEnvioBRClient;
                             break;
                         }
                     }
 
-                    if (this.꼨꼭.GrupoPossuiErro())
+                    if (this.StatusGrupos.GrupoPossuiErro())
                     {
                        retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -309,7 +309,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.GravarLog(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -371,7 +371,7 @@ namespace 꽇
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager { CommandModel = comando.ToString(), TableName = a.gv.꽖꽐() };
             gerenciador.AddArgumentsValue(a.gv.꾇꼩(), idOnvio);
             gerenciador.AddArgumentsValue(a.gv.꾇꽢(), id);
-            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace 꽇
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager { CommandModel = comando.ToString(), TableName = a.gv.꾇꼱() };
             gerenciador.AddArgumentsValue(a.gv.꾇꼩(), idOnvio);
             gerenciador.AddArgumentsValue(a.gv.꾇꾊(), id);
-            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
         }
 
         #endregion
@@ -402,7 +402,7 @@ namespace 꽇
         /// <returns></returns>
         private bool ExistemEmpresasAguardandoPriorizacao()
         {
-            var priorizacao = new 꾈.PriorizacaoEmpresas(this.꼨꽧);
+            var priorizacao = new 꾈.PriorizacaoEmpresas(this.Conexao);
             return priorizacao.꽫();
         }
 
@@ -424,13 +424,13 @@ namespace 꽇
                 // returned with no pending entry written.
                 if (this.ConfiguracaoEnvioAtiva())
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
-                        CommandModel = this.꼨꽅.꾅().ComandoCargaInicial(),
+                        CommandModel = this.Acao.꾅().ComandoCargaInicial(),
                         TableName = a.gv.꾇꼮()
                     };
-                    using (var dados = this.꼨꽧.GetDataSet(gerenciador))
+                    using (var dados = this.Conexao.GetDataSet(gerenciador))
                     {
                         using (var tabela = dados.Tables[a.gv.꾇꼮()])
                         {
@@ -461,7 +461,7 @@ namespace 꽇
                                     // LogarRetorno.
                                     if (consulta.Result.Equals(a.gv.꽤꼸()))
                                     {
-                                        this.꼨꽅.꽫(consulta.FailMessage);
+                                        this.Acao.꽫(consulta.FailMessage);
                                     }
                                     else
                                     {
@@ -482,11 +482,11 @@ namespace 꽇
 
                                 // The dataset is saved after every row, so progress already made
                                 // survives a later break or exception.
-                                this.꼨꽧.UpdateDataSet(dados, gerenciador, false);
+                                this.Conexao.UpdateDataSet(dados, gerenciador, false);
 
-                                if (this.꼨꼸.Parado() || retorno.Equals(GeneralReturns.Error)) 
+                                if (this.ControleDestino.Parado() || retorno.Equals(GeneralReturns.Error)) 
                                 {
-                                    if (!this.꼨꼸.Parado()) break;
+                                    if (!this.ControleDestino.Parado()) break;
                                     retorno = GeneralReturns.ErrorEnvioBRClient;
                                     break;
                                 }
@@ -498,10 +498,10 @@ namespace 꽇
                     // succeeding.
                     if (this.NaoExistemEmpresasAConsultar() && this.FinalizarConsulta())
                     {
-                        base.꽇().꽀(this.꼨꼸.TipoDestino(), true);
+                        base.꽇().꽀(this.ControleDestino.TipoDestino(), true);
                         retorno = GeneralReturns.Success;
                     }
-                    if (this.꼨꼭.GrupoPossuiErro())
+                    if (this.StatusGrupos.GrupoPossuiErro())
                     {
                         retorno = GeneralReturns.Error;
                         this.AtualizarStatusErro();
@@ -516,7 +516,7 @@ namespace 꽇
                 ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
-                this.꼨꼛.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
             }
             return retorno;
         }
@@ -534,7 +534,7 @@ namespace 꽇
             var retorno = GeneralReturns.Error;
             try
             {
-                var consulta = new 꽷.MontarSelectOnvioServico(this.꼨꽧, this.꼨꽅);
+                var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
                 var comando = consulta.꽫();
 
                 // The placeholder in the query template is replaced by the company id before the
@@ -542,7 +542,7 @@ namespace 꽇
                 comando = comando.Replace(a.gv.꾇꼚(), id);
 
                 string json;
-                this.꼨꽛.꽀(comando, out json, false);
+                this.ControleXml.꽀(comando, out json, false);
                 var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
                 var resposta = (꽀.RespostaRestServico)requisicao.Dados();
 
@@ -599,7 +599,7 @@ namespace 꽇
             gerenciador.AddArgumentsValue(a.gv.꾇꾗(), modelo.Id);
             gerenciador.AddArgumentsValue(a.gv.꾇꽾(), modelo.Result);
             gerenciador.AddArgumentsValue(a.gv.꾇꽯(), modelo.Protocol);
-            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
         }
 
         /// <summary>
@@ -614,29 +614,29 @@ namespace 꽇
             // known hint, and its message is appended.
             if (erro.꽜꽐.꽜꾋.Count > 0)
             {
-                this.꼨꽅.꽫(mensagemRetornoErro ?? a.gv.꽵());
+                this.Acao.꽫(mensagemRetornoErro ?? a.gv.꽵());
                 if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꾍()))
                 {
-                    this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꼳());
+                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꼳());
                 }
                 else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꼙()))
                 {
-                    this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꽡());
+                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꽡());
                 }
                 else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().ToLower().Contains(a.gv.꾇꽽()))
                 {
-                    this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꾇꽘());
+                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꽘());
                 }
 
-                this.꼨꽅.꽫(this.꼨꽅.꽫() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].Mensagem);
+                this.Acao.꽫(this.Acao.꽫() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].Mensagem);
             }
-            else if (this.꼨꽅.꽄() != null)
+            else if (this.Acao.꽄() != null)
             {
-                this.꼨꽅.꽫(this.꼨꽅.꽄() + a.gv.꼻꾕() + erro.꽜꽐.꽜꾂);
+                this.Acao.꽫(this.Acao.꽄() + a.gv.꼻꾕() + erro.꽜꽐.꽜꾂);
             }
             else
             {
-                this.꼨꽅.꽫(mensagemRetornoErro + a.gv.꽫꼶() + erro.꽜꽐.꽜꾂);
+                this.Acao.꽫(mensagemRetornoErro + a.gv.꽫꼶() + erro.꽜꽐.꽜꾂);
             }
         }
 
@@ -647,20 +647,20 @@ namespace 꽇
         private bool NaoExistemEmpresasAEnviar()
         {
             bool retorno = false;
-            this.꼨꼛.GravarLog(a.gv.꾇꼝(), 1, 0, SolutionCodes.None);
+            this.Log.GravarLog(a.gv.꾇꼝(), 1, 0, SolutionCodes.None);
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager
             {
                 CommandModel = a.gv.꾇꽖(),
                 TableName = a.gv.꽦꾀()
             };
-            using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+            using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
             {
                 // This runs the same query as the send loop, so "none left" means every company
                 // left that query after being sent.
                 if (tabela.Rows.Count == 0)
                 {
                     retorno = true;
-                    this.꼨꼛.GravarLog(a.gv.꾇꽶(), 1, 0, SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾇꽶(), 1, 0, SolutionCodes.None);
                 }
             }
             return retorno;
@@ -677,16 +677,16 @@ namespace 꽇
         {
             try
             {
-                this.꼨꼛.GravarLog(a.gv.꾇꽊(), 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꽊(), 1, 0, SolutionCodes.None);
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = a.gv.꾇꽲(),
                 };
-                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (Exception)
             {
-                this.꼨꼛.GravarLog(a.gv.꾇꾇(), 1, 0, SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾇꾇(), 1, 0, SolutionCodes.None);
                 // The failure is logged first and then rethrown, which makes the caller's catch
                 // mark the whole load as an error.
                 throw;
@@ -708,7 +708,7 @@ namespace 꽇
             // is not active.
             gerenciador.AddArgumentsValue(a.gv.꽫꽩(), 175);
             gerenciador.AddArgumentsValue(a.gv.꽫꼠(), 4);
-            using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+            using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
             {
                 if (tabela.Rows.Count == 0)
                 {
@@ -748,7 +748,7 @@ namespace 꽇
                 TableName = a.gv.꾇꽜()
             };
             gerenciador.AddArgumentsValue(a.gv.꽫꽍(), atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.Consultado);
-            using (var tabela = this.꼨꽧.GetDataTable(gerenciador, false))
+            using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
             {
                 if (tabela.Rows.Count == 0)
                 {
@@ -786,28 +786,28 @@ namespace 꽇
                 CommandModel = comando.ToString(),
                 TableName = a.gv.꽇꾏()
             };
-            using (var dados = this.꼨꽧.GetDataSet(gerenciador))
+            using (var dados = this.Conexao.GetDataSet(gerenciador))
             {
                 var linha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                linha[a.gv.꽫꼣()] = this.꼨꽅.꾅().Grupo();
-                linha[a.gv.꽫꽩()] = this.꼨꽅.꾅().Tabela();
-                linha[a.gv.꽫꽥()] = this.꼨꽅.꼻();
+                linha[a.gv.꽫꼣()] = this.Acao.꾅().Grupo();
+                linha[a.gv.꽫꽩()] = this.Acao.꾅().Tabela();
+                linha[a.gv.꽫꽥()] = this.Acao.꼻();
                 linha[a.gv.꽷()] = id;
-                if (this.꼨꽅.꼨() == ActionType.InitialLoad)
+                if (this.Acao.꼨() == ActionType.InitialLoad)
                 {
-                    linha[a.gv.꽫꽹()] = this.꼨꽅.꽀();
+                    linha[a.gv.꽫꽹()] = this.Acao.꽀();
                 }
                 else
                 {
                     // Casting to DadosAcaoOnvioServico throws InvalidCastException for actions of any other type.
-                    linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.꼨꽅).꼻();
+                    linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꼻();
                 }
-                linha[a.gv.꽫꽸()] = this.꼨꽅.꽫();
+                linha[a.gv.꽫꽸()] = this.Acao.꽫();
                 linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
-                linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.꼨꽅).꾅() ? 1 : 0;
+                linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
 
-                this.꼨꽧.UpdateDataSet(dados, gerenciador, false);
+                this.Conexao.UpdateDataSet(dados, gerenciador, false);
             }
         }
 
@@ -821,8 +821,8 @@ namespace 꽇
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager { CommandModel = comando.ToString(), TableName = a.gv.꾂() };
             // Status -1 marks the error state for every action of the current execution group.
             gerenciador.AddArgumentsValue(a.gv.꽫꽍(), -1);
-            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.꼨꽅.꾅().Grupo());
-            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.Acao.꾅().Grupo());
+            ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
         }
 
         /// <summary>
@@ -845,7 +845,7 @@ namespace 꽇
                 };
                 gerenciador.AddArgumentsValue(a.gv.꼨꽣(), idOnvio);
                 gerenciador.AddArgumentsValue(a.gv.꽷(), id);
-                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(gerenciador, false);
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
             }
             catch (Exception)
             {

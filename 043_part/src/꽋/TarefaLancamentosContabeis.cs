@@ -40,8 +40,8 @@ namespace 꽋
 
             RotaLancamentosContabeis rota = (RotaLancamentosContabeis)this.꾉();
             this.꽄().꽀(this.꽰꽁);
-            this.꾉().꼨꼛 = this.꽰꽁;
-            retorno = rota.꽀(DestinationType.AtendimentoOnvio);
+            this.꾉().Log = this.꽰꽁;
+            retorno = rota.ProcessarLinhaAcao(DestinationType.AtendimentoOnvio);
             this.AjustarIntervalo(retorno, rota);
             return retorno;
         }

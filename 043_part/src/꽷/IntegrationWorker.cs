@@ -267,15 +267,15 @@ namespace 				꽷
 
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
 
-						꾉().꼨꼛						= rBasicData.Log			;
-						꾉()			.꼨꽅							= rInvoiceEventsData	;
+						꾉().Log						= rBasicData.Log			;
+						꾉()			.Acao							= rInvoiceEventsData	;
 
 						// Events that fail the product or installation check are not sent; their
 						// row status column is set to 0 and they count as Success so the loop
 						// continues.
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().꽀(꽰꼛.TipoDestino())			;
+							result						= 꾉().ProcessarLinhaAcao(꽰꼛.TipoDestino())			;
 						}
 						else
 						{
@@ -446,12 +446,12 @@ namespace 				꽷
 						
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
 
-						꾉().꼨꼛					= rBasicData.Log			;
-						꾉()			.꼨꽅							= rInvoiceEventsData	;
+						꾉().Log					= rBasicData.Log			;
+						꾉()			.Acao							= rInvoiceEventsData	;
 						
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().꽀(꽰꼛.TipoDestino()			);
+							result						= 꾉().ProcessarLinhaAcao(꽰꼛.TipoDestino()			);
 						}
 						else
 						{
@@ -710,14 +710,14 @@ namespace 				꽷
 		{
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success						;
 
-			꾉().꾈();
-			꾉().꼨꼸			= 꽰꼛				;
+			꾉().CriarAcaoPadrao();
+			꾉().ControleDestino			= 꽰꼛				;
 
 			foreach(꽀.DadosTabelaServico eachBasicData in 꽰꾆)
 			{
-				꾉().꼨꽅.꽀			(eachBasicData		);
-				꾉().꼨꼛	= eachBasicData.Log	;
-				result					= 꾉().꽫(꽰꼛.TipoDestino());
+				꾉().Acao.꽀			(eachBasicData		);
+				꾉().Log	= eachBasicData.Log	;
+				result					= 꾉().ProcessarRecebimento(꽰꼛.TipoDestino());
 
 				if (result == atendimento.Enums.GeneralReturns.Error || result == atendimento.Enums.GeneralReturns.AbortRequest)
 				{
@@ -744,12 +744,12 @@ namespace 				꽷
 
 			destinationNotifier						= new 꽫.꽫꽢(꽰꼸, 꽰꽳, 꽰꽁, this);
 			companyHelper						= new 꽀.꼮(꽰꼸, 꽰꽁, 꽰꼛)					;
-			꾉().꼨꼭		= 꽰꽳						;
+			꾉().StatusGrupos		= 꽰꽳						;
 			꾉().꼨꾁		= 꽄()			;
-			꾉().꼨꽧				= 꽰꼸				;
+			꾉().Conexao				= 꽰꼸				;
 			꾉().꼨꾆			= destinationNotifier				;
 			꾉().꼨꽁			= companyHelper				;
-			꾉().꼨꼸			= 꽰꼛				;
+			꾉().ControleDestino			= 꽰꼛				;
 			꾑꽏.꼨꾇											= 꽰꼸				;
 
 			꾑꽏.꽀(꽰꼛.GrupoExecucao()									);
@@ -766,7 +766,7 @@ namespace 				꽷
 
 			if (꽰꼛.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
-				꾉().꼨꽂.꽀			(꾉().꼨꽧				);
+				꾉().꼨꽂.꽀			(꾉().Conexao				);
 				result							= !꾉().꼨꽂.꽀	()						;
 			}
 
@@ -907,7 +907,7 @@ namespace 				꽷
 				row			[a.gv.꽫꽍()]	= atendimento.Enums.ActionStatus.Error;
 				result								= atendimento.Enums.GeneralReturns.Error								;
 				꽰꽳.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
-				꾉().꽒	()					;
+				꾉().InserirErro	()					;
 				row			[a.gv.꽫꽦()]			= 0						;
 			}
 			return result;

@@ -2,21 +2,21 @@ namespace 꽷
 {
     public class ProcessarAcaoOnvioServico : 꽀.ProcessarAcaoServico
     {
-        protected DadosAcaoOnvioServico 꽷() => (DadosAcaoOnvioServico)this.꼨꽅;
+        protected DadosAcaoOnvioServico 꽷() => (DadosAcaoOnvioServico)this.Acao;
         protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.꼨꾁;
         protected MontarSelectOnvioServico 꽋() => (MontarSelectOnvioServico)this.꼨꽂;
         public ProcessarAcaoOnvioServico()
         {
-            this.꼨꽑 = new AcaoCargaInicialOnvioServico();
+            this.FinancialTransactionLastDateRepository = new AcaoCargaInicialOnvioServico();
             this.꼨꽂 = new MontarSelectOnvioServico();
-            this.꼨꽛 = new ControleXmlOnvioServico();
+            this.ControleXml = new ControleXmlOnvioServico();
             this.꼨꾄 = new RecebimentoInformacoesOnvioServico();
         }
         /// <summary>
         /// Decides whether the current record must be skipped. True means skip, and every send and
         /// removal path checks it first.
         /// </summary>
-        protected override bool 꼻()
+        protected override bool AguardarGrupoPrincipal()
         {
             bool result = true;
             System.Text.StringBuilder strSbCommand;
@@ -54,7 +54,7 @@ namespace 꽷
                     CommandModel = strSbCommand.ToString(),
                     TableName = a.gv.꽦꼸()
                 };
-                using (System.Data.DataTable datDTSubGrupoClie = this.꼨꽧.GetDataTable(manager, false))
+                using (System.Data.DataTable datDTSubGrupoClie = this.Conexao.GetDataTable(manager, false))
                 {
                     // When no row comes back, or the flag column is DBNull, the result stays true.
                     // True means the record is skipped, because callers proceed only on a false
@@ -77,13 +77,13 @@ namespace 꽷
         /// <summary>
         /// Dispatches sending by destination. Destinations not listed here return Error.
         /// </summary>
-        protected override atendimento.Enums.GeneralReturns 꼻(atendimento.Enums.DestinationType DestinationApp)
+        protected override atendimento.Enums.GeneralReturns ProcessarEnvio(atendimento.Enums.DestinationType DestinationApp)
         {
             atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.Error;
             switch (DestinationApp)
             {
                 case atendimento.Enums.DestinationType.AtendimentoOnvio:
-                    result = this.꼨();
+                    result = this.ProcessarExclusaoDA();
                     break;
                 case atendimento.Enums.DestinationType.OnvioMessenger:
                     result = this.SendOnvioMessenger();
@@ -106,9 +106,9 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    string strSql = this.꽀(false, a.gv.꼨꽘());
+                    string strSql = this.MontarSelect(false, a.gv.꼨꽘());
                     eGeneralReturn = this.SaveBankingAccountsPayable(strSql);
                     System.Text.StringBuilder strSb = new System.Text.StringBuilder();
                     // The update part of the generated SQL is cut out as the text from the first
@@ -137,26 +137,26 @@ namespace 꽷
                     int iNumCodeCallBack = eGeneralReturn == atendimento.Enums.GeneralReturns.Success ? 1 : 2;
                     manager.AddArgumentsValue(a.gv.꽗꼨(), iNumCodeCallBack);
                     manager.AddArgumentsValue(a.gv.꼦꾏(), this.꽷().꼵());
-                    ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(manager, false);
+                    ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(manager, false);
                 }
             }
             catch (System.Exception ex)
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayable(string strSql)
         {
-            var oAtendimentoSaveHelper = new EnvioContasPagarBancarias(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new EnvioContasPagarBancarias(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>
         /// Dispatches removal by destination. Unlisted destinations return Error.
         /// </summary>
-        protected override atendimento.Enums.GeneralReturns 꼨(atendimento.Enums.DestinationType DestinationApp)
+        protected override atendimento.Enums.GeneralReturns ProcessarExclusao(atendimento.Enums.DestinationType DestinationApp)
         {
             atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.Error;
             switch (DestinationApp)
@@ -192,9 +192,9 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    strSql = this.꽀(false, a.gv.꼨꽘());
+                    strSql = this.MontarSelect(false, a.gv.꼨꽘());
                     eGeneralReturn = this.SaveBankingAccountsPayableRemoval(strSql);
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success || eGeneralReturn == atendimento.Enums.GeneralReturns.RecordNotFound)
                     {
@@ -215,35 +215,35 @@ namespace 꽷
                         // other result leaves the local rows untouched.
                         int iNumCodeCallBack = eGeneralReturn == atendimento.Enums.GeneralReturns.Success ? 5 : 6;
                         manager.AddArgumentsValue(a.gv.꽗꼨(), iNumCodeCallBack);
-                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(manager, false);
+                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(manager, false);
                     }
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayableRemoval(string strSql)
         {
-            var oAtendimentoSaveHelper = new ExclusaoContasPagarBancarias(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new ExclusaoContasPagarBancarias(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>
         /// Fetches the callback with a date-based lookup and pushes it with PUT. A missing key is
         /// logged and treated as success, so the step is not failed.
         /// </summary>
-        protected override atendimento.Enums.GeneralReturns 꽫()
+        protected override atendimento.Enums.GeneralReturns ProcessarEnvioDA()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             꽀.꽬 oDateDomFhWS = new 꽀.꽬();
@@ -261,7 +261,7 @@ namespace 꽷
                 else
                 {
                     payload = new 꽀.ResultadoOperacao(true);
-                    this.꼨꼛.GravarLog(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꽩(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (payload.Sucesso())
                 {
@@ -280,7 +280,7 @@ namespace 꽷
         /// Writes one header row for the run. Initial loads store a different column from other
         /// actions.
         /// </summary>
-        public override void 꽒()
+        public override void InserirErro()
         {
             System.Text.StringBuilder strSb3 = new System.Text.StringBuilder();
             strSb3.Length = 0;
@@ -292,27 +292,27 @@ namespace 꽷
                 CommandModel = strSb3.ToString(),
                 TableName = a.gv.꽇꾏()
             };
-            System.Data.DataSet datDSInclusaoCabeca = this.꼨꽧.GetDataSet(manager3);
+            System.Data.DataSet datDSInclusaoCabeca = this.Conexao.GetDataSet(manager3);
             try
             {
                 drwRow = datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].NewRow();
-                drwRow[a.gv.꽫꼣()] = this.꼨꽅.꾅().Grupo();
-                drwRow[a.gv.꽫꽩()] = this.꼨꽅.꾅().Tabela();
-                drwRow[a.gv.꽫꽥()] = this.꼨꽅.꼻();
-                drwRow[a.gv.꽷()] = this.꼨꽅.꽋();
-                if (this.꼨꽅.꼨() == atendimento.Enums.ActionType.InitialLoad)
+                drwRow[a.gv.꽫꼣()] = this.Acao.꾅().Grupo();
+                drwRow[a.gv.꽫꽩()] = this.Acao.꾅().Tabela();
+                drwRow[a.gv.꽫꽥()] = this.Acao.꼻();
+                drwRow[a.gv.꽷()] = this.Acao.꽋();
+                if (this.Acao.꼨() == atendimento.Enums.ActionType.InitialLoad)
                 {
-                    drwRow[a.gv.꽫꽹()] = this.꼨꽅.꽀();
+                    drwRow[a.gv.꽫꽹()] = this.Acao.꽀();
                 }
                 else
                 {
-                    drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.꼨꽅).꼻();
+                    drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.Acao).꼻();
                 }
-                drwRow[a.gv.꽫꽸()] = this.꼨꽅.꽫();
+                drwRow[a.gv.꽫꽸()] = this.Acao.꽫();
                 drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
-                drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.꼨꽅).꾅() ? 1 : 0;
+                drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
-                this.꼨꽧.UpdateDataSet(datDSInclusaoCabeca, manager3, false);
+                this.Conexao.UpdateDataSet(datDSInclusaoCabeca, manager3, false);
             }
             finally
             {
@@ -323,16 +323,16 @@ namespace 꽷
                 }
             }
         }
-        protected override atendimento.Enums.GeneralReturns 꼨()
+        protected override atendimento.Enums.GeneralReturns ProcessarExclusaoDA()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
                     System.DateTime dtbStart = System.DateTime.Now;
-                    string strSql = this.꽀(false, a.gv.꼨꽘());
-                    var eBuildXMLResult = this.꽀(strSql, out string strCallBack);
+                    string strSql = this.MontarSelect(false, a.gv.꼨꽘());
+                    var eBuildXMLResult = this.MontarXml(strSql, out string strCallBack);
                     // MissingRequiredFields and NotFound map to their own return codes. Only
                     // HasRows sends. Any other build result leaves Error.
                     if (eBuildXMLResult != atendimento.Enums.BuildXMLResult.MissingRequiredFields)
@@ -343,9 +343,9 @@ namespace 꽷
                             {
                                 // When the flag equals 1 the send is skipped but reported as
                                 // Success. Publication saving below still runs.
-                                if (this.꼨꽅.꾅().UploadStaticFiles() != 1)
+                                if (this.Acao.꾅().UploadStaticFiles() != 1)
                                 {
-                                    eGeneralReturn = base.꽫(strCallBack);
+                                    eGeneralReturn = base.EnviarXml(strCallBack);
                                 }
                                 else
                                 {
@@ -366,7 +366,7 @@ namespace 꽷
                     {
                         // Publication records are saved locally only after a successful send, and
                         // only for the two publication groups.
-                        if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
+                        if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
                         {
                             eGeneralReturn = this.SavePublication(strSql);
                         }
@@ -376,21 +376,21 @@ namespace 꽷
                     // Faster passes leave no timing entry.
                     if ((dtbEnd - dtbStart).TotalSeconds > 3)
                     {
-                        this.꼨꼛.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 string strMensagem2 = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem2);
             }
             return eGeneralReturn;
@@ -402,9 +402,9 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    strSql = this.꽀(false, a.gv.꼨꽘());
+                    strSql = this.MontarSelect(false, a.gv.꼨꽘());
                     eGeneralReturn = this.SaveContaAzul(strSql);
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
@@ -422,21 +422,21 @@ namespace 꽷
                         // Code 1 is written only after a successful save. Failed sends keep their
                         // previous status.
                         manager.AddArgumentsValue(a.gv.꽗꼨(), 1);
-                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(manager, false);
+                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(manager, false);
                     }
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -448,23 +448,23 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    strSql = this.꽀(false, a.gv.꼨꽘());
+                    strSql = this.MontarSelect(false, a.gv.꼨꽘());
                     eGeneralReturn = this.SaveContaAzulSpecific(strSql);
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -491,9 +491,9 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    strSql = this.꽀(false, a.gv.꼨꽘());
+                    strSql = this.MontarSelect(false, a.gv.꼨꽘());
                     eGeneralReturn = this.RemoveContaAzulRecords(strSql);
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
@@ -512,21 +512,21 @@ namespace 꽷
                         // Code 3 marks a successful standard removal. Like the send path, nothing
                         // is written on failure.
                         manager.AddArgumentsValue(a.gv.꽗꼨(), 3);
-                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.꼨꽧).ExecuteCommand(manager, false);
+                        ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(manager, false);
                     }
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -538,24 +538,24 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
-                    strSql = this.꽀(false, a.gv.꼨꽘());
+                    strSql = this.MontarSelect(false, a.gv.꼨꽘());
 
                     eGeneralReturn = this.RemoveContaAzulSpecificRecords(strSql);
                 }
                 else
                 {
                     string strMensagem = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(strMensagem);
+                    this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
             }
             return eGeneralReturn;
@@ -579,13 +579,13 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             try
             {
-                if (!this.꼻())
+                if (!this.AguardarGrupoPrincipal())
                 {
                     System.DateTime dtbStart = System.DateTime.Now;
-                    string strSql2 = this.꽀(false, a.gv.꼨꽘());
+                    string strSql2 = this.MontarSelect(false, a.gv.꼨꽘());
                     // Any result with a positive numeric value is taken as rows extracted to a
                     // table that is then sent.
-                    eGeneralReturn = this.꼨꽛.꽀(strSql2, out tableName, false);
+                    eGeneralReturn = this.ControleXml.꽀(strSql2, out tableName, false);
                     if ((int)eGeneralReturn > 0)
                     {
                         eGeneralReturn = this.꽇().꽀(tableName);
@@ -597,21 +597,21 @@ namespace 꽷
                     System.DateTime dtbEnd = System.DateTime.Now;
                     if ((dtbEnd - dtbStart).TotalSeconds > 3)
                     {
-                        this.꼨꼛.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(a.gv.꽇꼤() + (dtbEnd - dtbStart).ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
                 else
                 {
                     string text = a.gv.꽇꽙();
-                    this.꼨꼛.GravarLog(text, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.꼨꽅.꽫(text);
+                    this.Log.GravarLog(text, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Acao.꽫(text);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
             catch (System.Exception ex)
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
-                this.꼨꼛.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
             }
             return eGeneralReturn;
@@ -620,17 +620,17 @@ namespace 꽷
         /// Only the online service destination is handled here. Every other destination returns
         /// Error.
         /// </summary>
-        public override atendimento.Enums.GeneralReturns 꽫(atendimento.Enums.DestinationType DestinationApp)
+        public override atendimento.Enums.GeneralReturns ProcessarRecebimento(atendimento.Enums.DestinationType DestinationApp)
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             if (DestinationApp == atendimento.Enums.DestinationType.AtendimentoOnvio)
             {
-                base.꾉();
-                eGeneralReturn = this.꽀();
+                base.Inicializar();
+                eGeneralReturn = this.ProcessarRecebimentoDA();
             }
             return eGeneralReturn;
         }
-        protected override atendimento.Enums.GeneralReturns 꽀()
+        protected override atendimento.Enums.GeneralReturns ProcessarRecebimentoDA()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn;
             string strErreurLibelle;
@@ -644,24 +644,24 @@ namespace 꽷
             // online.
             this.RefreshOnlineMode();
             this.UpdateCarrousselQueue();
-            if (this.꼨꽅.꾅().LoginPorUsuario())
+            if (this.Acao.꾅().LoginPorUsuario())
             {
-                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     // For API, the stored reference value is read only when no date has been kept
                     // yet. Other groups always read it.
-                    if (this.꼨꼸.DataInicio() == default(System.DateTime))
+                    if (this.ControleDestino.DataInicio() == default(System.DateTime))
                     {
                         objValCarrousselFinaliser = this.꽋().꽒();
                     }
                 }
-                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     objValCarrousselFinaliser = this.꽋().꽒();
                 }
                 // A DBNull reference for invoices falls back to the next queued value, but only if
                 // the queue table exists.
-                if (objValCarrousselFinaliser is System.DBNull && this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
+                if (objValCarrousselFinaliser is System.DBNull && this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
                 {
                     objValCarrousselFinaliser = this.GetNextCarrousselValue();
                 }
@@ -671,26 +671,26 @@ namespace 꽷
                 }
                 // For API, and for invoices from the box import table, a stored date overrides the
                 // value read above.
-                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API || (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.꼨꽅.꾅().Tabela() == atendimento.Enums.TransferTables.ImportacaoBoxe))
+                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API || (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.Acao.꾅().Tabela() == atendimento.Enums.TransferTables.ImportacaoBoxe))
                 {
-                    if (this.꼨꼸.DataInicio() != default(System.DateTime))
+                    if (this.ControleDestino.DataInicio() != default(System.DateTime))
                     {
-                        strLibelleErreurConso = this.FormatDateValue(this.꼨꼸.DataInicio());
+                        strLibelleErreurConso = this.FormatDateValue(this.ControleDestino.DataInicio());
                     }
                 }
                 if (!string.IsNullOrEmpty(strLibelleErreurConso))
                 {
                     // The filter is built only when there is a date label. With no label, the
                     // empty filter sends everything.
-                    strErreurLibelle = this.꼨꽅.꾅().NomeParametroFiltro() + a.gv.꽇꽲() + strLibelleErreurConso;
+                    strErreurLibelle = this.Acao.꾅().NomeParametroFiltro() + a.gv.꽇꽲() + strLibelleErreurConso;
                 }
                 // This yields MinValue outside API, or when the label is empty or fails to parse.
                 System.DateTime dtbStartGenerateJson = this.ParseGenerationStart(strLibelleErreurConso);
-                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
-                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     if (!global::꽀.EventLogServico.ModoOnline)
                     {
@@ -705,15 +705,15 @@ namespace 꽷
                 {
                     eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                 }
-                if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                    if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
-                        this.꼨꼛.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
@@ -723,10 +723,10 @@ namespace 꽷
                     // A callback that cannot be processed turns a successful send into Error.
                     if (!this.꼨꾄.꽀(strCallBack))
                     {
-                        this.꼨꼛.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
-                    else if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                    else if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         if (!global::꽀.EventLogServico.ModoOnline)
                         {
@@ -734,20 +734,20 @@ namespace 꽷
                             // pass only counts down. It returns early without running the next
                             // queue step. Notifications are recorded here because the shared call
                             // at the end is never reached on this path.
-                            if (this.꼨꼸.Tentativas() > 1 && this.꼨꼸.IdGrupoExecucao() != 30)
+                            if (this.ControleDestino.Tentativas() > 1 && this.ControleDestino.IdGrupoExecucao() != 30)
                             {
-                                this.꼨꼛.GravarLog(a.gv.꾍꽣() + this.꼨꼸.Tentativas().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                                this.꼨꼸.DefinirTentativas(this.꼨꼸.Tentativas() - 1);
+                                this.Log.GravarLog(a.gv.꾍꽣() + this.ControleDestino.Tentativas().ToString(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                                this.ControleDestino.DefinirTentativas(this.ControleDestino.Tentativas() - 1);
                                 this.RecordJsonNotifications(dtbStartGenerateJson, eGeneralReturn);
                                 return eGeneralReturn;
                             }
                             // The countdown has reached 1, or the other value is 30. Control falls
                             // through to the next queue step below.
-                            this.꼨꼛.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.Log.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         else
                         {
-                            this.꼨꼛.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.Log.GravarLog(a.gv.꾍꽃(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                     }
                     // This is checked again because a failed callback processing above may have
@@ -755,7 +755,7 @@ namespace 꽷
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
                         // Only invoice and API groups advance the queue after a successful pass.
-                        if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                        if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
                         {
                             eGeneralReturn = this.RunNextCarrousel();
                         }
@@ -782,9 +782,9 @@ namespace 꽷
             }
             return eGeneralReturn;
         }
-        public override void 꾈()
+        public override void CriarAcaoPadrao()
         {
-            this.꼨꽅 = new DadosAcaoOnvioServico();
+            this.Acao = new DadosAcaoOnvioServico();
         }
         /// <summary>
         /// Only DateTime values are formatted, using the invariant culture. Any other type yields
@@ -808,7 +808,7 @@ namespace 꽷
         }
         private System.DateTime ParseGenerationStart(string strString)
         {
-            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return System.DateTime.MinValue;
             }
@@ -830,25 +830,25 @@ namespace 꽷
         /// </summary>
         private void RecordJsonNotifications(System.DateTime dttDataInicioGeracaoJson, atendimento.Enums.GeneralReturns eGeneralReturn)
         {
-            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return;
             }
-            var gravarNotificacoesJson = new 꼻.DownloadNotasApiResumo(this.꼨꽧, this.꼨꼸, this.꽷());
+            var gravarNotificacoesJson = new 꼻.DownloadNotasApiResumo(this.Conexao, this.ControleDestino, this.꽷());
             gravarNotificacoesJson.RegistrarResumo(dttDataInicioGeracaoJson, eGeneralReturn);
         }
         private atendimento.Enums.GeneralReturns RunNextCarrousel()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.EventLogServico.ConexaoLigada;
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.SignatureTransferRecorder, this.ErroEnvioException, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
-            if (this.ErroPosEnvioException.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.Log, this.꽷());
+            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.EventLogServico.ModoOnline)
                 {
                     // Offline API picks the processor step by tier. Tiers above 1 use the paced
                     // variant.
-                    if (this.꼨꼸.TentativasGlobais() > 1)
+                    if (this.ControleDestino.TentativasGlobais() > 1)
                     {
                         eGeneralReturn = nextCarrousselProcessor.MultiThreadRun();
                     }
@@ -867,15 +867,15 @@ namespace 꽷
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
-                            this.꼨꼛.GravarLog(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.Log.GravarLog(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                             if (!objWSGlobal.꽫())
-                                this.꼨꼛.GravarLog(a.gv.꾍꽎(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                                this.Log.GravarLog(a.gv.꾍꽎(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         else
-                            this.꼨꼛.GravarLog(a.gv.꾍꽼(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.Log.GravarLog(a.gv.꾍꽼(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                     else
-                        this.꼨꼛.GravarLog(a.gv.꾍꽵(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(a.gv.꾍꽵(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                 }
             }
             else
@@ -886,43 +886,43 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SavePublication(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꽵(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꽵(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns SaveContaAzul(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns SaveContaAzulSpecific(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oAtendimentoSaveHelper.꽫(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oDominioMessengerSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulSpecificRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.꼨꼸, this.꼨꽧, this.꽇(), this.꼨꼛, this.꽷());
+            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
             return oDominioMessengerSaveHelper.꽫(strSql);
         }
         private bool CarrousselExists()
         {
-            var carrousselChecker = new 꽀.InteracaoBancoServico(this.꼨꽧);
+            var carrousselChecker = new 꽀.InteracaoBancoServico(this.Conexao);
             return carrousselChecker.꽇();
         }
         private object GetNextCarrousselValue()
         {
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.꼨꼸, this.꼨꽧, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.꼨꼛, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.Log, this.꽷());
             return nextCarrousselProcessor.LoadMulticastParameters();
         }
         private atendimento.Enums.GeneralReturns SendOnvioMessenger()
         {
-            var adapterService = new 꾈.FilaOnvioMessenger(this.꼨꽧);
-            return adapterService.꽀(this.꽀(false, a.gv.꼨꽞()), this.꽷());
+            var adapterService = new 꾈.FilaOnvioMessenger(this.Conexao);
+            return adapterService.꽀(this.MontarSelect(false, a.gv.꼨꽞()), this.꽷());
         }
         private bool UpdateCarrousselQueue()
         {
@@ -937,11 +937,11 @@ namespace 꽷
             // recount runs today.
             if (!this.IsConnectionAvailable())
             {
-                this.꼨꼸.DefinirTentativasGlobais(1);
-                this.꼨꼸.DefinirDataCriacaoFila(System.DateTime.Today);
+                this.ControleDestino.DefinirTentativasGlobais(1);
+                this.ControleDestino.DefinirDataCriacaoFila(System.DateTime.Today);
                 return true;
             }
-            if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.DataCriacaoFila() != System.DateTime.Today)
+            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.DataCriacaoFila() != System.DateTime.Today)
             {
                 strSbCommand.Length = 0;
                 strSbCommand.Append(a.gv.꽣꼤());
@@ -950,14 +950,14 @@ namespace 꽷
                     CommandModel = strSbCommand.ToString(),
                     TableName = a.gv.꽣꾌()
                 };
-                using (System.Data.DataSet datDSIQuantidade = this.꼨꽧.GetDataSet(dbCommandManager))
+                using (System.Data.DataSet datDSIQuantidade = this.Conexao.GetDataSet(dbCommandManager))
                 {
                     try
                     {
                         // The day is stamped before the count is read. A failed query or
                         // conversion is therefore not retried until the next day, and the previous
                         // tier stays in effect.
-                        this.꼨꼸.DefinirDataCriacaoFila(System.DateTime.Today);
+                        this.ControleDestino.DefinirDataCriacaoFila(System.DateTime.Today);
                         // Convert.ToInt32 throws on DBNull or on an empty table (Rows[0]). Either
                         // case lands in the catch and returns false.
                         long numeroAtual = System.Convert.ToInt32(datDSIQuantidade.Tables[a.gv.꽣꾌()].Rows[0][a.gv.꽣꾌()]);
@@ -966,42 +966,42 @@ namespace 꽷
                         // negative count falls through to 1. Example: 350000 pending gives tier 2.
                         if (numeroAtual >= 0L && numeroAtual <= 200000L)
                         {
-                            this.꼨꼸.DefinirTentativasGlobais(1);
+                            this.ControleDestino.DefinirTentativasGlobais(1);
                         }
                         else
                         {
                             long iQuantidadeRegistro = numeroAtual;
                             if (iQuantidadeRegistro >= 200001L && iQuantidadeRegistro <= 400000L)
                             {
-                                this.꼨꼸.DefinirTentativasGlobais(2);
+                                this.ControleDestino.DefinirTentativasGlobais(2);
                             }
                             else
                             {
                                 long iQuantidadeRegistro2 = numeroAtual;
                                 if (iQuantidadeRegistro2 >= 400001L && iQuantidadeRegistro2 <= 700000L)
                                 {
-                                    this.꼨꼸.DefinirTentativasGlobais(3);
+                                    this.ControleDestino.DefinirTentativasGlobais(3);
                                 }
                                 else if (numeroAtual > 700000L)
                                 {
-                                    this.꼨꼸.DefinirTentativasGlobais(4);
+                                    this.ControleDestino.DefinirTentativasGlobais(4);
                                 }
                                 else
                                 {
-                                    this.꼨꼸.DefinirTentativasGlobais(1);
+                                    this.ControleDestino.DefinirTentativasGlobais(1);
                                 }
                             }
                         }
                         // The countdown is reloaded from the new tier and the second counter is
                         // reset to zero. Each day therefore starts a fresh cycle.
-                        this.꼨꼸.DefinirTentativas(this.꼨꼸.TentativasGlobais());
-                        this.꼨꼸.DefinirIdFilaExecucao(0);
+                        this.ControleDestino.DefinirTentativas(this.ControleDestino.TentativasGlobais());
+                        this.ControleDestino.DefinirIdFilaExecucao(0);
                     }
                     catch (System.Exception exception)
                     {
                         string strMessage = a.gv.꾍꼹() + exception.Message;
                         valido = false;
-                        this.꼨꼛.GravarLog(strMessage, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.Log.GravarLog(strMessage, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                 }
             }
@@ -1015,17 +1015,17 @@ namespace 꽷
             // Tiers here are only ever raised, never lowered, and the thresholds are lower than in
             // the daily recount. Example: 250000 pending with tier 2 moves to 3. The same count
             // with tier 3 changes nothing.
-            long numeroAtual = this.꼨꼸.IdFilaExecucao();
+            long numeroAtual = this.ControleDestino.IdFilaExecucao();
             bool boolUpdate = false;
             // Tier 4 is the ceiling, so nothing is checked once it is reached.
-            if (this.꼨꽅.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.꼨꼸.TentativasGlobais() < 4)
+            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.TentativasGlobais() < 4)
             {
                 long iQuantidadeRegistro = numeroAtual;
                 if (iQuantidadeRegistro >= 100001L && iQuantidadeRegistro <= 200000L)
                 {
-                    if (this.꼨꼸.TentativasGlobais() < 2)
+                    if (this.ControleDestino.TentativasGlobais() < 2)
                     {
-                        this.꼨꼸.DefinirTentativasGlobais(2);
+                        this.ControleDestino.DefinirTentativasGlobais(2);
                         boolUpdate = true;
                     }
                 }
@@ -1034,23 +1034,23 @@ namespace 꽷
                     long iQuantidadeRegistro2 = iQuantidadeRegistro;
                     if (iQuantidadeRegistro2 >= 200001L && iQuantidadeRegistro2 <= 350000L)
                     {
-                        if (this.꼨꼸.TentativasGlobais() < 3)
+                        if (this.ControleDestino.TentativasGlobais() < 3)
                         {
-                            this.꼨꼸.DefinirTentativasGlobais(3);
+                            this.ControleDestino.DefinirTentativasGlobais(3);
                             boolUpdate = true;
                         }
                     }
                     else if (iQuantidadeRegistro > 350000L)
                     {
-                        if (this.꼨꼸.TentativasGlobais() < 4)
+                        if (this.ControleDestino.TentativasGlobais() < 4)
                         {
-                            this.꼨꼸.DefinirTentativasGlobais(4);
+                            this.ControleDestino.DefinirTentativasGlobais(4);
                             boolUpdate = true;
                         }
                     }
-                    else if (this.꼨꼸.TentativasGlobais() == 0)
+                    else if (this.ControleDestino.TentativasGlobais() == 0)
                     {
-                        this.꼨꼸.DefinirTentativasGlobais(1);
+                        this.ControleDestino.DefinirTentativasGlobais(1);
                         boolUpdate = true;
                     }
                 }
@@ -1058,7 +1058,7 @@ namespace 꽷
                 // cycle is not restarted on every pass.
                 if (boolUpdate)
                 {
-                    this.꼨꼸.DefinirTentativas(this.꼨꼸.TentativasGlobais());
+                    this.ControleDestino.DefinirTentativas(this.ControleDestino.TentativasGlobais());
                 }
             }
         }
@@ -1084,7 +1084,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             strErreurLibelle = string.Empty;
-            if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return eGeneralReturn;
             }
@@ -1095,26 +1095,26 @@ namespace 꽷
                 string strErreurMessageHistoricoEnregistrement = this.GetPendingHistoryMessage();
                 if (!string.IsNullOrEmpty(strErreurMessageHistoricoEnregistrement))
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾍꼺() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꼥(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꼺() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꼥(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     strErreurLibelle = a.gv.꾍꼦() + strErreurMessageHistoricoEnregistrement + a.gv.꾍꽆();
                     eGeneralReturn = atendimento.Enums.GeneralReturns.Success;
                     return eGeneralReturn;
                 }
-                this.꼨꼛.GravarLog(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string strTimestampDernierEnvoi = this.BuildLastSendTimestamp(strLibelleErreur);
                 eGeneralReturn = this.꽇().꽫(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    this.꼨꼛.GravarLog(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                     // This blocks the calling thread for 15 seconds after every successful online
                     // request, before the next step runs.
                     System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(15.0));
-                    this.꼨꼛.GravarLog(a.gv.꾍꼱(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                    this.Log.GravarLog(a.gv.꾍꼱(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.GravarLog(a.gv.꾍꾊() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꾊() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             }
             return eGeneralReturn;
@@ -1133,12 +1133,12 @@ namespace 꽷
                     xmlExtractor.꽀(this.꽇());
                     return xmlExtractor.꼻();
                 }
-                this.꼨꼛.GravarLog(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return string.Empty;
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.GravarLog(a.gv.꾍꽌() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꽌() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return string.Empty;
             }
         }
@@ -1146,7 +1146,7 @@ namespace 꽷
         {
             try
             {
-                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return string.Empty;
                 }
@@ -1163,14 +1163,14 @@ namespace 꽷
                 string strTimestampDernierEnvoi = a.gv.꾍꾂() + result.Trim() + a.gv.꾍꽆();
                 // The stored last-send date is updated only after the timestamp text has been
                 // built and parsed.
-                this.꼨꼸.DefinirDataInicio(System.Convert.ToDateTime(result));
+                this.ControleDestino.DefinirDataInicio(System.Convert.ToDateTime(result));
                 return strTimestampDernierEnvoi;
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.GravarLog(a.gv.꾍꽖() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꽖() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string erroTimestampDernierEnvoi = a.gv.꾍꽤();
-                this.꼨꼛.GravarLog(a.gv.꾍꾔() + erroTimestampDernierEnvoi, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꾔() + erroTimestampDernierEnvoi, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return erroTimestampDernierEnvoi;
             }
         }
@@ -1178,7 +1178,7 @@ namespace 꽷
         {
             try
             {
-                if (this.꼨꽅.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return false;
                 }
@@ -1187,7 +1187,7 @@ namespace 꽷
                     CommandModel = global::꽀.SelectsServico.꽄(),
                     TableName = a.gv.꾂()
                 };
-                using (System.Data.DataTable datDTIOnlineConfig = this.꼨꽧.GetDataTable(dbCommandManager, false))
+                using (System.Data.DataTable datDTIOnlineConfig = this.Conexao.GetDataTable(dbCommandManager, false))
                 {
                     if (datDTIOnlineConfig.Rows.Count > 0)
                     {
@@ -1214,7 +1214,7 @@ namespace 꽷
             }
             catch (System.Exception ex)
             {
-                this.꼨꼛.GravarLog(a.gv.꾍꾋() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
+                this.Log.GravarLog(a.gv.꾍꾋() + ex.Message, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 global::꽀.EventLogServico.ModoOnline = false;
                 return false;
             }

@@ -20,29 +20,29 @@ namespace Processing
             set
             {
                 this.rules = value;
-                this.꼨꼛 = value == null ? null : value.Log();
+                this.Log = value == null ? null : value.Log();
             }
         }
 
         public QueueRecord Record
         {
-            get { return this.꼨꽅 as QueueRecord; }
-            set { this.꼨꽅 = value; }
+            get { return this.Acao as QueueRecord; }
+            set { this.Acao = value; }
         }
 
         public QueryBuilder QueryBuilder
         {
-            get { return new QueryBuilder(this.꼨꽧, this.꼨꽅); }
+            get { return new QueryBuilder(this.Conexao, this.Acao); }
         }
 
         public GeneralReturns Send(DestinationType destination)
         {
-            return this.꽀(destination);
+            return this.ProcessarLinhaAcao(destination);
         }
 
         public void Reset()
         {
-            this.꾈();
+            this.CriarAcaoPadrao();
         }
     }
 }

@@ -35,23 +35,23 @@ namespace apiReceitaIntegra.Repository
         }
 
         /// <summary>Receive path: the worker hands each table of the group in the action.</summary>
-        public override GeneralReturns 꽫(DestinationType destino)
+        public override GeneralReturns ProcessarRecebimento(DestinationType destino)
         {
-            this.꾉();
+            this.Inicializar();
             return this.ProcessMessages(destino);
         }
 
         /// <summary>Send path of an inserted action: the action's table is processed.</summary>
-        protected override GeneralReturns 꼻(DestinationType destino)
+        protected override GeneralReturns ProcessarEnvio(DestinationType destino)
         {
             return this.ProcessMessages(destino);
         }
 
         protected void SetInfoDbMultiConection()
         {
-            this.DbConnection = this.꼨꽧;
-            this.Loggers = new Loggers(this.꼨꼛 ?? new 꽀.LogGrupo());
-            this.InfoOrchestration = this.꼨꽅 == null ? null : new InfoOrchestration(this.꼨꽅);
+            this.DbConnection = this.Conexao;
+            this.Loggers = new Loggers(this.Log ?? new 꽀.LogGrupo());
+            this.InfoOrchestration = this.Acao == null ? null : new InfoOrchestration(this.Acao);
             this.ReceitaIntegraApiService.DbConnection = this.DbConnection;
             this.ReceitaIntegraApiService.Loggers = this.Loggers;
         }

@@ -13,12 +13,12 @@ namespace atendimento.AtendimentoOnvio.Core
     {
         protected AbstractURLShort _urlShortCore;
 
-        protected override GeneralReturns 꼻(DestinationType destino)
+        protected override GeneralReturns ProcessarEnvio(DestinationType destino)
         {
             return this._Post(destino);
         }
 
-        protected override GeneralReturns 꼨(DestinationType destino)
+        protected override GeneralReturns ProcessarExclusao(DestinationType destino)
         {
             return this._Delete(destino);
         }
@@ -34,7 +34,7 @@ namespace atendimento.AtendimentoOnvio.Core
 
         public AbstractPost ActionExecutionMain()
         {
-            return this.꼨꽅 as AbstractPost;
+            return this.Acao as AbstractPost;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace atendimento.AtendimentoOnvio.Core
         protected GeneralReturns ExecuteWebRequest()
         {
             string xml;
-            BuildXMLResult documento = this.꽀(this.꽀(false, string.Empty), out xml);
+            BuildXMLResult documento = this.MontarXml(this.MontarSelect(false, string.Empty), out xml);
             if (documento != BuildXMLResult.HasRows)
             {
                 return documento == BuildXMLResult.MissingRequiredFields ? GeneralReturns.MissingRequiredFields : GeneralReturns.RecordNotFound;

@@ -11,20 +11,20 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
     /// </summary>
     public abstract class TransmissorBatchBase : 꽀.ProcessarAcaoServico
     {
-        public override GeneralReturns 꽀(DestinationType destino)
+        public override GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {
             return this.Executar(destino);
         }
 
         public virtual GeneralReturns Executar(DestinationType pDestinationType)
         {
-            return base.꽀(pDestinationType);
+            return base.ProcessarLinhaAcao(pDestinationType);
         }
 
         /// <summary>Ties the action's log to the action before the run (꽀.ProcessarAcaoServico.꾉()).</summary>
         protected void FncInicializar()
         {
-            this.꾉();
+            this.Inicializar();
         }
 
         protected TransmissorClienteBase oTransmissor
@@ -34,12 +34,12 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 
         protected MultiConexaoSybase oMultiConexaoSybase
         {
-            get { return this.꼨꽧; }
+            get { return this.Conexao; }
         }
 
         protected 꽀.ControleDestino oJobFila
         {
-            get { return this.꼨꼸; }
+            get { return this.ControleDestino; }
         }
     }
 }
