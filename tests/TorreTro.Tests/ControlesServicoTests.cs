@@ -64,10 +64,10 @@ public class ControlesServicoTests : IDisposable
         tabela.DefinirGrupo((ExecutionGroup)9003);
         tabela.DefinirTabela((TransferTables)9003);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
-        acao.꽀(tabela);
-        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
-        acao.꽋(77L);
-        acao.꽒(1L);
+        acao.DefinirTabela(tabela);
+        acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
+        acao.DefinirCodigoAcao(77L);
+        acao.DefinirCodigoEmpresa(1L);
         꽀.InteracaoBancoServico avisos = new 꽀.InteracaoBancoServico(this.conexao) { 꼨꽒 = acao };
         try
         {
@@ -81,7 +81,7 @@ public class ControlesServicoTests : IDisposable
                 new[] { 0, 1, 2, 3 }.Select(i => Convert.ToInt32(linhas.Rows[i]["tipo_aviso"])).ToArray());
             Assert.Equal(new[] { "erro", "", "", "proxy" }, new[] { 0, 1, 2, 3 }.Select(i => Convert.ToString(linhas.Rows[i]["mensagem_erro"])).ToArray());
             Assert.Equal(77L, Convert.ToInt64(linhas.Rows[0]["codigo_acao"]));
-            Assert.Equal(acao.꽄(), Convert.ToString(linhas.Rows[0]["clausula_aviso"]));
+            Assert.Equal(acao.Clausula(), Convert.ToString(linhas.Rows[0]["clausula_aviso"]));
         }
         finally
         {
@@ -130,8 +130,8 @@ public class ControlesServicoTests : IDisposable
         tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
         tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "NOME_EMP", nomeNodeXml = "" });
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
-        acao.꽀(tabela);
-        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
+        acao.DefinirTabela(tabela);
+        acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
         꽀.MontarSelectServico select = new 꽀.MontarSelectServico(this.conexao, acao);
 
         string sql = select.꽫();
@@ -153,8 +153,8 @@ public class ControlesServicoTests : IDisposable
         tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "CODI_EMP", nomeNodeXml = "codigo" });
         tabela.Colunas.Add(new 꽀.DadosColunaServico { nomeColuna = "DATA_ALTERACAO", nomeNodeXml = "", ibColunaFiltro = true });
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
-        acao.꽀(tabela);
-        acao.꽀("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
+        acao.DefinirTabela(tabela);
+        acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
 
         Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.MontarSelectServico(this.conexao, acao).꽫(true, string.Empty));
         // The API query filters by the first filter column (its XML name, else its column name).
@@ -170,15 +170,15 @@ public class ControlesServicoTests : IDisposable
         꽷.DadosAcaoOnvioServico acaoOnvio = new 꽷.DadosAcaoOnvioServico();
         acaoOnvio.꽀(guid);
         꽀.DadosAcaoServico acao = acaoOnvio;
-        acao.꽋(81L);
-        acao.꽒(9005L);
-        acao.꽫("cadastro recusado");
+        acao.DefinirCodigoAcao(81L);
+        acao.DefinirCodigoEmpresa(9005L);
+        acao.DefinirErro("cadastro recusado");
         꽀.InteracaoBancoServico banco = new 꽀.InteracaoBancoServico(this.conexao);
         try
         {
             Assert.True(banco.꽀(acaoOnvio));
-            acao.꽋(82L);
-            acao.꽫("recusado de novo");
+            acao.DefinirCodigoAcao(82L);
+            acao.DefinirErro("recusado de novo");
             Assert.True(banco.꽀(acaoOnvio));
             DataTable linhas = Ambiente.Consulta("SELECT codigo_acao, codi_emp, mensagem FROM bethadba.geatendimento_onvio_empresas_ignoradas WHERE guid_contabil = '" + guid + "'");
             Assert.Equal(1, linhas.Rows.Count);

@@ -45,7 +45,7 @@ public class ApiReceitaIntegraTests : IDisposable
         var dados = new 꽀.DadosTabelaServico();
         dados.DefinirTabela(tabela);
         repositorio.CriarAcaoPadrao();
-        repositorio.Acao.꽀(dados);
+        repositorio.Acao.DefinirTabela(dados);
         repositorio.Conexao = conexao;
         repositorio.Log = log;
         return repositorio;

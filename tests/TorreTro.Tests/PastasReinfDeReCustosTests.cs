@@ -21,7 +21,7 @@ public class ReinfTransferTests
         꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
         definicao.DefinirTabela(tabela);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
-        acao.꽀(definicao);
+        acao.DefinirTabela(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.DefinirParado(parado);
         return new ReinfTransfer.ReinfTransferHandler { Acao = acao, ControleDestino = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
@@ -51,7 +51,7 @@ public class TransmissaoDeReTests
         꽀.DadosTabelaServico definicao = new 꽀.DadosTabelaServico();
         definicao.DefinirTabela(tabela);
         꽀.DadosAcaoServico acao = new 꽀.DadosAcaoServico();
-        acao.꽀(definicao);
+        acao.DefinirTabela(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.DefinirParado(doWorkflow);
         return new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE
@@ -124,7 +124,7 @@ public class CustosUrlShortTests
     public void ExclusaoSemEnderecoDoRegistroNaoVaiAPlataforma()
     {
         AbstractPostInClearDatabase postagem = Postagem(false);
-        ((꽀.DadosAcaoServico)postagem).꽀(ActionType.Delete);
+        ((꽀.DadosAcaoServico)postagem).DefinirTipoAcao(ActionType.Delete);
         CPServicesEventsSend envio = new CPServicesEventsSend { Acao = postagem };
 
         Assert.Equal(GeneralReturns.RecordNotFound, envio.ProcessarLinhaAcao(DestinationType.AtendimentoOnvio));

@@ -34,7 +34,7 @@ namespace ImportacaoContabil
         {
             string retorno = a.gv.꽵();
             bool encontrado = true;
-            if (!((꽀.DadosAcaoServico)Tabela()).꾅().BuscaRegistroPorGuid())
+            if (!((꽀.DadosAcaoServico)Tabela()).Tabela().BuscaRegistroPorGuid())
             {
                 retorno = base.꽀(a.gv.꼨꽘());
                 encontrado = CarregarGuidOnvio(retorno);
@@ -66,7 +66,7 @@ namespace ImportacaoContabil
 
             retorno = a.gv.꽵();
             encontrado = true;
-            if (!((꽀.DadosAcaoServico)Tabela()).꾅().BuscaRegistroPorGuid())
+            if (!((꽀.DadosAcaoServico)Tabela()).Tabela().BuscaRegistroPorGuid())
             {
                 retorno = base.꽀(out valores);
                 encontrado = CarregarGuidOnvio(retorno);
@@ -118,15 +118,15 @@ namespace ImportacaoContabil
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos +
                 a.gv.꽾꽆());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.꾅().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
+                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
             sql.Append(a.gv.꽷꽼() +
                              this.꽀(a.gv.꼨꽘()).Replace(a.gv.꽎(), a.gv.꼻꽊()));
 
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.꾅().NomeTabela()
+                TableName = 꼨꽽.Tabela().NomeTabela()
             };
 
             using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
@@ -191,15 +191,15 @@ namespace ImportacaoContabil
             sql.Length = 0;
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos + a.gv.꽾꾊());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.꾅().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
+                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
             sql.Append(a.gv.꽷꽼() +
                                 filtro.Replace(a.gv.꽎(), a.gv.꼻꽊()));
 
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.꾅().NomeTabela()
+                TableName = 꼨꽽.Tabela().NomeTabela()
             };
 
             using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
@@ -223,14 +223,14 @@ namespace ImportacaoContabil
 
             retorno = null;
 
-            string campo = 꼨꽽.꾅().NomeColunaChaveAtendimento();
+            string campo = 꼨꽽.Tabela().NomeColunaChaveAtendimento();
 
             sql.Length = 0;
             sql.Append(a.gv.꽾꽟() + campo + a.gv.꽾꽌() + campo + a.gv.꽷꽦());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.꾅().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
+                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
 
-            꽀.DadosColunaServico campoFiltro = 꼨꽽.꾅().ColunaFiltro();
+            꽀.DadosColunaServico campoFiltro = 꼨꽽.Tabela().ColunaFiltro();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +
@@ -242,7 +242,7 @@ namespace ImportacaoContabil
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.꾅().NomeTabela()
+                TableName = 꼨꽽.Tabela().NomeTabela()
             };
 
             using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
@@ -263,9 +263,9 @@ namespace ImportacaoContabil
             sql.Length = 0;
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos + a.gv.꽷꽦());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.꾅().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.꾅().NomeTabela());
-            꽀.DadosColunaServico campoFiltro = 꼨꽽.꾅().ColunaFiltro();
+            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
+                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
+            꽀.DadosColunaServico campoFiltro = 꼨꽽.Tabela().ColunaFiltro();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +

@@ -60,17 +60,17 @@ namespace ImportacaoContabil
                 xml = this.NormalizarXml(xml);
                 documento.LoadXml(xml);
 
-                nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeTabelaDataSet();
+                nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet();
 
-                if (꼨꼝.꾅().PossuiTagPaiXmlRecebimento())
+                if (꼨꼝.Tabela().PossuiTagPaiXmlRecebimento())
                 {
-                    if (((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeXmlTabela().StartsWith(a.gv.꽾꼫()))
+                    if (((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeXmlTabela().StartsWith(a.gv.꽾꼫()))
                     {
-                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeXmlTabela()).SelectSingleNode(a.gv.꽾꽤());
+                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeXmlTabela()).SelectSingleNode(a.gv.꽾꽤());
                     }
                     else
                     {
-                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeXmlTabela());
+                        no = documento.SelectSingleNode(((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeXmlTabela());
                     }
                 }
                 else
@@ -92,7 +92,7 @@ namespace ImportacaoContabil
                     {
                         using (DataSet dadosXml = this.꽀(no))
                         {
-                            foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
+                            foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
                             {
                                 if (campo.ColunaChave())
                                 {
@@ -129,7 +129,7 @@ namespace ImportacaoContabil
 
                             using (DataSet dadosBanco = this.꽀(comandoOrdenado, out gerenciador))
                             {
-                                foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
+                                foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
                                 {
                                     if (campo.ColunaChave())
                                     {
@@ -141,14 +141,14 @@ namespace ImportacaoContabil
 
                                 // Merging marks rows as added or modified; the later batch update
                                 // depends on those row states.
-                                this.MesclarLinhas(dadosBanco.Tables[nomeTabela], dadosXml.Tables[nomeTabela], 꼨꼝.꾅().ExcluirRegistrosNaoRecebidos());
+                                this.MesclarLinhas(dadosBanco.Tables[nomeTabela], dadosXml.Tables[nomeTabela], 꼨꼝.Tabela().ExcluirRegistrosNaoRecebidos());
 
                                 꼨꽶.UpdateDataSet(dadosBanco, gerenciador, false);
                             }
                         }
                     }
                 }
-                else if (꼨꼝.꾅().ExcluirRegistrosNaoRecebidos())
+                else if (꼨꼝.Tabela().ExcluirRegistrosNaoRecebidos())
                 {
                     꼨꽊.꼨꽽 = 꼨꼝;
 
@@ -168,7 +168,7 @@ namespace ImportacaoContabil
             }
             catch (Exception ex)
             {
-                꼨꼝.꾅().GravarLog(a.gv.꽷꽸() + ex.Message);
+                꼨꼝.Tabela().GravarLog(a.gv.꽷꽸() + ex.Message);
             }
 
             return sucesso;
@@ -187,14 +187,14 @@ namespace ImportacaoContabil
             string nomeTabela;
             DataSet dados = new DataSet();
 
-            nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeTabelaDataSet();
+            nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet();
             // Reading from OuterXml keeps the node's own element, so the table name in the DataSet
             // matches the node name.
             XmlTextReader leitor = new XmlTextReader(no.OuterXml, XmlNodeType.Element, null);
 
             dados.ReadXml(leitor);
 
-            foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
+            foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
             {
                 if (dados.Tables[nomeTabela].Columns.Contains(campo.NomeNodeXml()))
                 {
@@ -212,7 +212,7 @@ namespace ImportacaoContabil
             gerenciador = new ODBCManager()
             {
                 CommandModel = comando,
-                TableName = ((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeTabelaDataSet()
+                TableName = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet()
             };
             return 꼨꽶.GetDataSet(gerenciador);
         }
@@ -238,20 +238,20 @@ namespace ImportacaoContabil
 
             novaLinha = false;
             chave = new List<object>();
-            camposChave = 꼨꼝.꾅().Colunas.FindAll(x => x.ColunaChave());
+            camposChave = 꼨꼝.Tabela().Colunas.FindAll(x => x.ColunaChave());
             // The cache is reset on every merge so each import sees the current scenario list; it
             // is only loaded for the API group.
             _API_CenarioValores = null;
 
-            if (꼨꼝.꾅().Grupo() == ExecutionGroup.API)
+            if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API)
                 this.API_CarregaCenarioValores();
 
             if (camposChave != null && camposChave.Count > 0)
             {
                 foreach (DataRow registro in origem.Rows)
                 {
-                    if (꼨꼝.꾅().Grupo() == ExecutionGroup.API ||
-                        꼨꼝.꾅().Grupo() == ExecutionGroup.OnvioInvoice && 꼨꼝.꾅().Tabela() == TransferTables.ImportacaoBoxe)
+                    if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API ||
+                        꼨꼝.Tabela().Grupo() == ExecutionGroup.OnvioInvoice && 꼨꼝.Tabela().Tabela() == TransferTables.ImportacaoBoxe)
                     {
                         // For API rows, and for one table of the other group, a date from each row
                         // is passed on before matching.
@@ -260,7 +260,7 @@ namespace ImportacaoContabil
 
                     // Rows whose scenario code is unknown are logged and skipped, never inserted
                     // or updated.
-                    if (gruposCenario.Contains(꼨꼝.꾅().Grupo()) &&
+                    if (gruposCenario.Contains(꼨꼝.Tabela().Grupo()) &&
                         origem.Columns.Contains(a.gv.꽦꼶()) &&
                         !this.API_ExisteCenarioValor(registro[a.gv.꽦꼶()].ToString()))
                     {
@@ -268,7 +268,7 @@ namespace ImportacaoContabil
                     }
                     else
                     {
-                        if (꼨꼝.꾅().Grupo() == ExecutionGroup.API &&
+                        if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API &&
                             origem.Columns.Contains(a.gv.꼥꼽()) &&
                             registro[a.gv.꼥꼽()].ToString() != a.gv.꽰꽟())
                         {
@@ -301,7 +301,7 @@ namespace ImportacaoContabil
 
                         // Fields missing from the XML take their default value, converted to the
                         // column type; fields with no default are left as they are.
-                        foreach (꽀.DadosColunaServico campo in 꼨꼝.꾅().Colunas)
+                        foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
                         {
                             if (origem.Columns.Contains(campo.NomeColuna()))
                             {
@@ -336,7 +336,7 @@ namespace ImportacaoContabil
             string primeiro = registro.Table.Columns.Contains(a.gv.꽉()) ? registro[a.gv.꽉()].ToString() : a.gv.꽵();
             string segundo = registro.Table.Columns.Contains(a.gv.꽃꽎()) ? registro[a.gv.꽃꽎()].ToString() : a.gv.꽵();
             string cenario = registro.Table.Columns.Contains(a.gv.꽦꼶()) ? registro[a.gv.꽦꼶()].ToString() : a.gv.꽵();
-            꼨꼝.꾅().GravarLog(a.gv.꽾꼘() + primeiro + a.gv.꽾꼣() + segundo + a.gv.꽾꼮() + cenario + a.gv.꽾꾗());
+            꼨꼝.Tabela().GravarLog(a.gv.꽾꼘() + primeiro + a.gv.꽾꼣() + segundo + a.gv.꽾꼮() + cenario + a.gv.꽾꾗());
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace ImportacaoContabil
                 }
                 else
                 {
-                    campo = 꼨꼝.꾅().ColunaPorNome(coluna.ColumnName);
+                    campo = 꼨꼝.Tabela().ColunaPorNome(coluna.ColumnName);
 
                     if (campo != null)
                     {
@@ -453,7 +453,7 @@ namespace ImportacaoContabil
             catch (Exception ex)
             {
                 _API_CenarioValores = null;
-                꼨꼝.꾅().GravarLog(a.gv.꽾꽻() + ex.Message);
+                꼨꼝.Tabela().GravarLog(a.gv.꽾꽻() + ex.Message);
             }
         }
 
@@ -463,7 +463,7 @@ namespace ImportacaoContabil
         /// </summary>
         private bool API_ExisteCenarioValor(string valor)
         {
-            if (꼨꼝.꾅().Grupo() == ExecutionGroup.API && _API_CenarioValores != null)
+            if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API && _API_CenarioValores != null)
             {
                 return this._API_CenarioValores.Contains(this.API_Normalizar_Texto(valor));
             }
@@ -495,7 +495,7 @@ namespace ImportacaoContabil
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = comando,
-                TableName = ((꽀.DadosAcaoServico)this.Tabela()).꾅().NomeTabelaDataSet()
+                TableName = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet()
             };
             return 꼨꽶.GetSchema(gerenciador);
         }

@@ -136,11 +136,11 @@ namespace ReinfServices
         /// </summary>
         private GeneralReturns ReadParameters(ref string url, ref int firstCode, ref int secondCode)
         {
-            if (((global::꽀.DadosAcaoServico)CurrentMessage).꽀().Length > 0)
+            if (((global::꽀.DadosAcaoServico)CurrentMessage).Filtro().Length > 0)
             {
                 try
                 {
-                    ParameterList parameters = JsonConvert.DeserializeObject<ParameterList>(((global::꽀.DadosAcaoServico)CurrentMessage).꽀());
+                    ParameterList parameters = JsonConvert.DeserializeObject<ParameterList>(((global::꽀.DadosAcaoServico)CurrentMessage).Filtro());
                     foreach (Parameter parameter in parameters.Items)
                     {
                         string name = parameter.Name.ToUpper().Replace(StringTable.ParameterPrefix(), StringTable.NoValue());

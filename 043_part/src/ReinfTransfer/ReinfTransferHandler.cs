@@ -108,7 +108,7 @@ namespace ReinfTransfer
             }
             if (!Control.Parado())
             {
-                switch (Acao.꾅().Tabela())
+                switch (Acao.Tabela().Tabela())
                 {
                     case TransferTables.EfdReinfEnvioInformativo:
                         result = SendEvents();

@@ -53,7 +53,7 @@ namespace 꼻
                 // Returns without recording when there is no agent, when the agent has no
                 // execution data, or when the execution group is not API; only API agents write
                 // the summary and the alert.
-                if (infoAgente == null || ((꽀.DadosAcaoServico)infoAgente).꾅() == null || ((꽀.DadosAcaoServico)infoAgente).꾅().Grupo() != ExecutionGroup.API)
+                if (infoAgente == null || ((꽀.DadosAcaoServico)infoAgente).Tabela() == null || ((꽀.DadosAcaoServico)infoAgente).Tabela().Grupo() != ExecutionGroup.API)
                     return;
 
                 int? tempo_aguardando_download = CalcularDiasAtraso(data_ultimo_download);
@@ -433,9 +433,9 @@ namespace 꼻
         {
             try
             {
-                if (infoAgente != null && ((꽀.DadosAcaoServico)infoAgente).꾅() != null)
+                if (infoAgente != null && ((꽀.DadosAcaoServico)infoAgente).Tabela() != null)
                 {
-                    ((꽀.DadosAcaoServico)infoAgente).꾅().GravarLog(mensagem);
+                    ((꽀.DadosAcaoServico)infoAgente).Tabela().GravarLog(mensagem);
                     return;
                 }
                 

@@ -49,7 +49,7 @@ namespace 꼻
             atendimento.Enums.GeneralReturns ret;
 
             string UrlIntegrationKey = gv.꽵();
-            string envURL = ((꽀.DadosAcaoServico)_log).꾅().NomeTabela();
+            string envURL = ((꽀.DadosAcaoServico)_log).Tabela().NomeTabela();
 
             DataRow dtrConta = this.GetRow(pCodScritorio);
 
@@ -72,7 +72,7 @@ namespace 꼻
                 }
             }
 
-            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).꽋());
+            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
             atendimento.Models.TabelaToken.TypeTable integrationType = GetTypeTable(envURL);
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
@@ -94,7 +94,7 @@ namespace 꼻
             }
 
             ret = atendimento.Enums.GeneralReturns.Error;
-            ((꽀.DadosAcaoServico)_log).꽫(gv.꼴꼢());
+            ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꼴꼢());
             _log.꼻(true);
 
             return ret;
@@ -123,7 +123,7 @@ namespace 꼻
 
             string integrationKey = gv.꽵();
 
-            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).꽋());
+            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
             string oldValue = gv.꼴꾓();
             string newValue = gv.꽗꽀();
 
@@ -224,7 +224,7 @@ namespace 꼻
             }
 
             ret = atendimento.Enums.GeneralReturns.Error;
-            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꽒());
+            ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽒());
             _log.꼻(true);
 
             return ret;
@@ -386,10 +386,10 @@ namespace 꼻
 
                         if (lStatusurl != string.Empty && lStatusurl != ValInKey)
                         {
-                            if (!lWse.꽀(((꽀.DadosAcaoServico)_log).꽋(), lStatusurl, name, typeTable))
+                            if (!lWse.꽀(((꽀.DadosAcaoServico)_log).CodigoEmpresa(), lStatusurl, name, typeTable))
                             {
                                 int retFinal = -1;
-                                ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꽿() + lStatusurl + gv.꽗꾉());
+                                ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽿() + lStatusurl + gv.꽗꾉());
                                 _log.꼻(true);
 
                                 return (atendimento.Enums.GeneralReturns) retFinal;
@@ -397,7 +397,7 @@ namespace 꼻
                         }
                         else
                         {
-                            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꽄() + lStatusurl + gv.꽗꼵() + ValInKey + gv.꽗꾐());
+                            ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽄() + lStatusurl + gv.꽗꼵() + ValInKey + gv.꽗꾐());
                             _log.꼻(true);
                         }
                     }
@@ -411,7 +411,7 @@ namespace 꼻
             }
             catch (Exception e)
             {
-                ((꽀.DadosAcaoServico)_log).꽫(e.Message);
+                ((꽀.DadosAcaoServico)_log).DefinirErro(e.Message);
                 _log.꼻(true);
 
                 return atendimento.Enums.GeneralReturns.Error;

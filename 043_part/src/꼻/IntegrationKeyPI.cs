@@ -61,7 +61,7 @@ namespace 꼻
             }
 
             int retFinal = -1;
-            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꼦());
+            ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꼦());
             _log.꼻(true);
 
             return (GeneralReturns) retFinal;
@@ -136,7 +136,7 @@ namespace 꼻
             }
 
             ret = GeneralReturns.Error;
-            ((꽀.DadosAcaoServico)_log).꽫(gv.꽗꾑());
+            ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꾑());
             _log.꼻(true);
 
             return ret;

@@ -67,14 +67,14 @@ namespace 꼻
             sbQuery.Append(a.gv.꽃꽿());
             sbQuery.Append(a.gv.꽃꾉());
             
-            if (((꽀.DadosAcaoServico)oParCastIDService).꾅().Grupo() == ExecutionGroup.API)
+            if (((꽀.DadosAcaoServico)oParCastIDService).Tabela().Grupo() == ExecutionGroup.API)
             {
                 sbQuery.Append(a.gv.꽃꽄());
             }
             
             // When a database filter is configured, it adds both a query clause and a matching
             // argument, so the clause and its argument must be kept together.
-            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).꾅().ColunaFiltro();
+            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).Tabela().ColunaFiltro();
             
             if (viUseDatabase != null)
             {
@@ -168,7 +168,7 @@ namespace 꼻
                         // batch id in the loop is also updated.
                         if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                         {
-                            if (((꽀.DadosAcaoServico)oParCastIDService).꾅().Tabela() == TransferTables.ImportacaoBoxe)
+                            if (((꽀.DadosAcaoServico)oParCastIDService).Tabela().Tabela() == TransferTables.ImportacaoBoxe)
                             {
                                 if (IResult == GeneralReturns.Error)
                                 {
@@ -238,12 +238,12 @@ namespace 꼻
             sbQuery.Append(a.gv.꽃꽿());
             sbQuery.Append(a.gv.꽃꾉());
             
-            if (((꽀.DadosAcaoServico)oParCastIDService).꾅().Grupo() == ExecutionGroup.API)
+            if (((꽀.DadosAcaoServico)oParCastIDService).Tabela().Grupo() == ExecutionGroup.API)
             {
                 sbQuery.Append(a.gv.꽃꽄());
             }
             
-            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).꾅().ColunaFiltro();
+            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).Tabela().ColunaFiltro();
 
             if (viUseDatabase != null)
             {
@@ -1264,12 +1264,12 @@ namespace 꼻
             sbQuery.Append(a.gv.꽃꽿());
             sbQuery.Append(a.gv.꽃꾉());
             
-            if (((꽀.DadosAcaoServico)oParCastIDService).꾅().Grupo() == ExecutionGroup.API)
+            if (((꽀.DadosAcaoServico)oParCastIDService).Tabela().Grupo() == ExecutionGroup.API)
             {
                 sbQuery.Append(a.gv.꽃꽄());
             }
             
-            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).꾅().ColunaFiltro();
+            꽀.DadosColunaServico viUseDatabase = ((꽀.DadosAcaoServico)oParCastIDService).Tabela().ColunaFiltro();
             
             if (viUseDatabase != null)
             {
@@ -1372,7 +1372,7 @@ namespace 꼻
 
                         if (oLogEvents.GrupoExecucao() == ExecutionGroup.OnvioInvoice)
                         {
-                            if (((꽀.DadosAcaoServico)oParCastIDService).꾅().Tabela() == TransferTables.ImportacaoBoxe)
+                            if (((꽀.DadosAcaoServico)oParCastIDService).Tabela().Tabela() == TransferTables.ImportacaoBoxe)
                             {
                                 if (IResult == GeneralReturns.Error)
                                 {

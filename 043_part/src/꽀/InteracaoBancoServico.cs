@@ -152,11 +152,11 @@ namespace 꽀
             {
                 global::꽷.DadosAcaoOnvioServico acaoOnvio = acao as global::꽷.DadosAcaoOnvioServico;
                 DadosAcao dados = acaoOnvio != null ? new DadosAcaoOnvio { iGuidContabil = acaoOnvio.꼻() } : new DadosAcao();
-                dados.ilCodigoAcao = acao.꼻();
-                dados.isClausula = acao.꽄();
-                dados.ilCodigoEmpresa = acao.꽋();
-                dados.isErro = acao.꽫();
-                dados.iDadosTabela = new DadosTabela { iExecutionGroup = acao.꾅() != null ? acao.꾅().Grupo() : ExecutionGroup.None, iTransferTables = acao.꾅() != null ? acao.꾅().Tabela() : TransferTables.Indefinida };
+                dados.ilCodigoAcao = acao.CodigoAcao();
+                dados.isClausula = acao.Clausula();
+                dados.ilCodigoEmpresa = acao.CodigoEmpresa();
+                dados.isErro = acao.Erro();
+                dados.iDadosTabela = new DadosTabela { iExecutionGroup = acao.Tabela() != null ? acao.Tabela().Grupo() : ExecutionGroup.None, iTransferTables = acao.Tabela() != null ? acao.Tabela().Tabela() : TransferTables.Indefinida };
                 dados.iDadosTabela.iGravaLog.iConexao = conexaoJanela;
                 dados.iDadosTabela.iGravaLog.iiGrupo = dados.iDadosTabela.iExecutionGroup;
                 dados.iDadosTabela.iGravaLog.iiTabela = dados.iDadosTabela.iTransferTables;

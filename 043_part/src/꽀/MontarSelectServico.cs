@@ -45,7 +45,7 @@ namespace 꽀
         public virtual string 꽀(string campo = "")
         {
             string filtro;
-            this.Clausulas().getClausulaWhere(this.꼨꽽.꽄(), out filtro);
+            this.Clausulas().getClausulaWhere(this.꼨꽽.Clausula(), out filtro);
             return filtro;
         }
 
@@ -54,7 +54,7 @@ namespace 꽀
         {
             predicados = new List<PredicateValue>();
             StringBuilder filtro = new StringBuilder();
-            ListaClausulas clausulas = JsonConvert.DeserializeObject<ListaClausulas>(this.꼨꽽.꽄());
+            ListaClausulas clausulas = JsonConvert.DeserializeObject<ListaClausulas>(this.꼨꽽.Clausula());
             foreach (Clausula clausula in clausulas.clausula)
             {
                 if (filtro.Length > 0)
@@ -99,7 +99,7 @@ namespace 꽀
         /// </summary>
         public string 꽫(bool primeiro, string campo)
         {
-            DadosTabelaServico tabela = this.꼨꽽.꾅();
+            DadosTabelaServico tabela = this.꼨꽽.Tabela();
             StringBuilder sql = new StringBuilder();
             sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n");
             sql.Append(" FROM " + tabela.Criador() + "." + tabela.NomeTabela());
@@ -111,7 +111,7 @@ namespace 꽀
         protected string 꼨()
         {
             StringBuilder colunas = new StringBuilder();
-            foreach (DadosColunaServico coluna in this.꼨꽽.꾅().Colunas)
+            foreach (DadosColunaServico coluna in this.꼨꽽.Tabela().Colunas)
             {
                 if (colunas.Length > 0)
                 {
@@ -125,7 +125,7 @@ namespace 꽀
         private ControleClausulas Clausulas()
         {
             DadosTabela dados = new DadosTabela();
-            dados.iListaColunas.AddRange(this.꼨꽽.꾅().Colunas);
+            dados.iListaColunas.AddRange(this.꼨꽽.Tabela().Colunas);
             return new ControleClausulas { iDadosTabela = dados, iGravaLog = new GravaLog() };
         }
     }

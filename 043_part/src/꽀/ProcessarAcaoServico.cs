@@ -78,7 +78,7 @@ namespace 꽀
         {
             GeneralReturns retorno = GeneralReturns.Error;
             this.Inicializar();
-            switch (this.Acao.꼨())
+            switch (this.Acao.TipoAcao())
             {
                 case ActionType.Insert:
                     retorno = this.ProcessarEnvio(destino);
@@ -158,7 +158,7 @@ namespace 꽀
             }
             catch (Exception ex)
             {
-                this.Acao.꽫(ex.Message);
+                this.Acao.DefinirErro(ex.Message);
                 return GeneralReturns.Error;
             }
 
@@ -186,7 +186,7 @@ namespace 꽀
             switch (codigo)
             {
                 case XmlReturns.RequestOk:
-                    this.Acao.꽷(protocolo);
+                    this.Acao.DefinirSequencialRecebimento(protocolo);
                     return GeneralReturns.Success;
                 case XmlReturns.WarningOnly:
                 case XmlReturns.WarningResendInformation:
@@ -195,7 +195,7 @@ namespace 꽀
                     avisos.꽀(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
                     return GeneralReturns.Warning;
                 default:
-                    this.Acao.꽫(mensagem);
+                    this.Acao.DefinirErro(mensagem);
                     return GeneralReturns.Error;
             }
         }
@@ -206,17 +206,17 @@ namespace 꽀
         /// </summary>
         public virtual void InserirErro()
         {
-            DadosTabelaServico tabela = this.Acao.꾅();
+            DadosTabelaServico tabela = this.Acao.Tabela();
             ODBCManager comando = new ODBCManager
             {
                 CommandModel = "INSERT INTO BETHADBA." + Selects.getNomeTabelaErros(DestinationType.DorleVex)
                     + " (CODIGO_TABELA, CODIGO_ACAO, CODIGO_GRUPO, CODI_EMP, MENSAGEM) VALUES (?, ?, ?, ?, ?)"
             };
             comando.AddArgumentsValue("CODIGO_TABELA", tabela != null ? (int)tabela.Tabela() : 0);
-            comando.AddArgumentsValue("CODIGO_ACAO", this.Acao.꼻());
+            comando.AddArgumentsValue("CODIGO_ACAO", this.Acao.CodigoAcao());
             comando.AddArgumentsValue("CODIGO_GRUPO", tabela != null ? (int)tabela.Grupo() : 0);
-            comando.AddArgumentsValue("CODI_EMP", this.Acao.꽋());
-            comando.AddArgumentsValue("MENSAGEM", this.Acao.꽫() ?? string.Empty);
+            comando.AddArgumentsValue("CODI_EMP", this.Acao.CodigoEmpresa());
+            comando.AddArgumentsValue("MENSAGEM", this.Acao.Erro() ?? string.Empty);
             this.Conexao.ExecuteCommand(comando);
         }
 
@@ -233,7 +233,7 @@ namespace 꽀
         {
             if (this.Acao != null && this.Log != null)
             {
-                this.Log.DefinirCodigoAcao(this.Acao.꼻());
+                this.Log.DefinirCodigoAcao(this.Acao.CodigoAcao());
             }
         }
     }

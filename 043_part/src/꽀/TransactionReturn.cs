@@ -41,19 +41,19 @@ namespace 꽀 {
                         {
                             columnName = column.ToString();
                             value = row[columnName].ToString();
-                            DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
+                            DadosColunaServico field = this.GetContext().Tabela().ColunaPorNome(columnName);
                             columnName = field.NomeNodeXml();
                             values.Add(columnName, (Newtonsoft.Json.Linq.JToken)value);
                         }
                     }
-                    if (this.GetContext().꾅().PossuiCampoControle() && this.AddDetails(values) != atendimento.Enums.GeneralReturns.Success)
+                    if (this.GetContext().Tabela().PossuiCampoControle() && this.AddDetails(values) != atendimento.Enums.GeneralReturns.Success)
                         result = atendimento.Enums.GeneralReturns.Error;
                     foreach (System.Data.DataRow row in table.Rows)
                     {
                         foreach (System.Data.DataColumn column in table.Columns)
                         {
                             columnName = column.ToString();
-                            DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
+                            DadosColunaServico field = this.GetContext().Tabela().ColunaPorNome(columnName);
                             if (!field.TransmitirColuna())
                             {
                                 columnName = field.NomeNodeXml();
@@ -91,7 +91,7 @@ namespace 꽀 {
                     CommandModel = a.gv.꽇꽍().ToString(),
                     TableName = a.gv.꽇꽩()
                 };
-                headerManager.AddArgumentsValue(a.gv.꽇꼴(), (object)this.GetContext().꾅().TagIdXml());
+                headerManager.AddArgumentsValue(a.gv.꽇꼴(), (object)this.GetContext().Tabela().TagIdXml());
                 using (System.Data.DataTable header = this.GetConnection().GetDataTable(headerManager, false))
                 {
                     System.Data.DataRow headerRow = header.Rows[0];
@@ -141,8 +141,8 @@ namespace 꽀 {
             bool attributeOpen = false;
             builder.Append(a.gv.꽇꽣());
             builder.Append(a.gv.꽇꽃());
-            builder.Append(a.gv.꽇꽦() + this.GetContext().꾅().NomeElementoXml() + a.gv.꼻꾕() + this.BuildAttributes());
-            if (this.GetContext().꾅().Colunas.FindAll(field => field.AtributoXml()).Count == 0)
+            builder.Append(a.gv.꽇꽦() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꼻꾕() + this.BuildAttributes());
+            if (this.GetContext().Tabela().Colunas.FindAll(field => field.AtributoXml()).Count == 0)
                 builder.Append(a.gv.꽂());
             using (System.Data.DataTable table = this.GetDataTable(query))
             {
@@ -159,7 +159,7 @@ namespace 꽀 {
                         else
                             value = row[columnName].ToString();
                         value = this.FormatValue(value, column.DataType.ToString().ToLower());
-                        DadosColunaServico field = this.GetContext().꾅().ColunaPorNome(columnName);
+                        DadosColunaServico field = this.GetContext().Tabela().ColunaPorNome(columnName);
                         columnName = field.NomeNodeXml();
                         if (field.ColunaBase64())
                             value = CodificadorSenha.EncodeBase64(value);
@@ -185,7 +185,7 @@ namespace 꽀 {
             }
             if (attributeOpen)
                 builder.Append(a.gv.꽇꽼());
-            builder.Append(a.gv.꽇꼥() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽇꽼());
+            builder.Append(a.gv.꽇꼥() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽇꽼());
             builder.Append(a.gv.꽇꼦());
             xml = builder.ToString();
             result = rowCount <= 0L ? atendimento.Enums.BuildXMLResult.NoRows : atendimento.Enums.BuildXMLResult.HasRows;
@@ -210,7 +210,7 @@ namespace 꽀 {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append(a.gv.꽇꽏());
             builder.Append(a.gv.꽇꾑());
-            builder.Append(a.gv.꽇꼱() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽇꾊() + id.ToString() + a.gv.꽇꽟() + this.BuildAttributes() + a.gv.꽇꽌() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽂());
+            builder.Append(a.gv.꽇꼱() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽇꾊() + id.ToString() + a.gv.꽇꽟() + this.BuildAttributes() + a.gv.꽇꽌() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽂());
             builder.Append(a.gv.꽇꼫());
             return builder.ToString();
         }
@@ -220,7 +220,7 @@ namespace 꽀 {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append(a.gv.꽇꽤());
             builder.Append(a.gv.꽇꾂());
-            builder.Append(a.gv.꽇꽖() + this.GetContext().꾅().NomeElementoXml() + a.gv.꼻꾕() + value + a.gv.꼻꾕() + this.BuildKeyAttribute() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꾔() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽇꽢());
+            builder.Append(a.gv.꽇꽖() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꼻꾕() + value + a.gv.꼻꾕() + this.BuildKeyAttribute() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꾔() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽇꽢());
             builder.Append(a.gv.꽇꼫());
             return builder.ToString();
         }
@@ -230,7 +230,7 @@ namespace 꽀 {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append(a.gv.꽇꾋());
             builder.Append(a.gv.꽇꾂());
-            builder.Append(a.gv.꽇꽐() + this.GetContext().꾅().NomeElementoXml() + a.gv.꼻꾕() + value + a.gv.꼻꾕() + this.BuildKeyAttribute() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꼾() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽇꽢());
+            builder.Append(a.gv.꽇꽐() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꼻꾕() + value + a.gv.꼻꾕() + this.BuildKeyAttribute() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꼾() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽇꽢());
             builder.Append(a.gv.꽇꼫());
             return builder.ToString();
         }
@@ -238,8 +238,8 @@ namespace 꽀 {
         public string BuildAttributes()
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
-            this.GetContext().꼨(this.GetContext().꾅().FiltroConsulta());
-            builder.Append(a.gv.꽇꼩() + this.GetContext().꾅().CodigoTabelaBaixar().ToString() + a.gv.꽇꼘() + ((int)this.GetContext().꾅().Grupo()).ToString() + a.gv.꽇꼣() + this.GetContext().꽒().ToString() + a.gv.꽇꼮() + this.GetContext().꽷().ToString() + a.gv.꽇꾗() + this.GetContext().꾅().Ordem().ToString() + a.gv.꽇꽯() + ((int)this.GetContext().꼨()).ToString() + a.gv.꽇꽻() + this.GetContext().꼲().ToString() + a.gv.꽇꽥() + this.GetContext().꾉().ToString() + a.gv.꽇꽟());
+            this.GetContext().DefinirFiltro(this.GetContext().Tabela().FiltroConsulta());
+            builder.Append(a.gv.꽇꼩() + this.GetContext().Tabela().CodigoTabelaBaixar().ToString() + a.gv.꽇꼘() + ((int)this.GetContext().Tabela().Grupo()).ToString() + a.gv.꽇꼣() + this.GetContext().CodigoEmpresa().ToString() + a.gv.꽇꼮() + this.GetContext().SequencialRecebimento().ToString() + a.gv.꽇꾗() + this.GetContext().Tabela().Ordem().ToString() + a.gv.꽇꽯() + ((int)this.GetContext().TipoAcao()).ToString() + a.gv.꽇꽻() + this.GetContext().SequencialEnvio().ToString() + a.gv.꽇꽥() + this.GetContext().SequencialRecebimento().ToString() + a.gv.꽇꽟());
             return builder.ToString();
         }
 
@@ -248,7 +248,7 @@ namespace 꽀 {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             builder.Append(a.gv.꽇꽏());
             builder.Append(a.gv.꽇꽸());
-            builder.Append(a.gv.꽛() + this.GetContext().꾅().NomeElementoXml() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꽌() + this.GetContext().꾅().NomeElementoXml() + a.gv.꽂());
+            builder.Append(a.gv.꽛() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꼻꾕() + this.BuildAttributes() + a.gv.꽇꽌() + this.GetContext().Tabela().NomeElementoXml() + a.gv.꽂());
             builder.Append(a.gv.꽇꼚());
             return builder.ToString();
         }
@@ -267,7 +267,7 @@ namespace 꽀 {
         {
             string attribute = a.gv.꽵();
             string name = a.gv.꽵();
-            if (this.GetContext().꽋() > 0L)
+            if (this.GetContext().CodigoEmpresa() > 0L)
             {
                 string command = a.gv.꽇꽂();
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
@@ -275,7 +275,7 @@ namespace 꽀 {
                     CommandModel = command.ToString(),
                     TableName = a.gv.꽇꾄()
                 };
-                manager.AddArgumentsValue(a.gv.꽇꼬(), (object)this.GetContext().꽋());
+                manager.AddArgumentsValue(a.gv.꽇꼬(), (object)this.GetContext().CodigoEmpresa());
                 using (System.Data.DataTable table = this.GetConnection().GetDataTable(manager, false))
                 {
                     try
@@ -283,7 +283,7 @@ namespace 꽀 {
                         long key = int.Parse(table.Rows[0][a.gv.꽇꽭()].ToString());
                         if (key > 0L)
                         {
-                            name = this.GetContext().꾅().ColunaPorNome(a.gv.꽇꽭()).NomeNodeXml();
+                            name = this.GetContext().Tabela().ColunaPorNome(a.gv.꽇꽭()).NomeNodeXml();
                             attribute = a.gv.꼻꾕() + name + a.gv.꾈꼯() + key.ToString() + a.gv.꾈꼳();
                         }
                     }

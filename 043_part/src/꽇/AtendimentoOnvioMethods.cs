@@ -161,7 +161,7 @@ namespace 꽇
             execucao.DefinirMensagem(mensagem ?? string.Empty);
             if (this.꽿꾆 != null)
             {
-                ((global::꽀.DadosAcaoServico)this.꽿꾆).꽫(mensagem);
+                ((global::꽀.DadosAcaoServico)this.꽿꾆).DefinirErro(mensagem);
             }
         }
 

@@ -67,10 +67,10 @@ namespace 꽇
                         acao.꼻(false);
                         // The handler is given the action's identifiers before it runs, so
                         // anything it logs can be tied to this row.
-                        꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).꼻());
-                        꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)acao).꾅().Grupo());
-                        꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)acao).꾅().Tabela());
-                        acao.꼨(a.gv.꽶꼮() + ((꽀.DadosAcaoServico)acao).꼻().ToString());
+                        꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).CodigoAcao());
+                        꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)acao).Tabela().Grupo());
+                        꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)acao).Tabela().Tabela());
+                        acao.DefinirFiltro(a.gv.꽶꼮() + ((꽀.DadosAcaoServico)acao).CodigoAcao().ToString());
 
                         var controle = 꽫(tabelaAtual);
                         var processador = new 꽋.꽋꽇(modoAlternativo, acao, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛);
@@ -84,7 +84,7 @@ namespace 꽇
                             // remaining rows wait for the next one.
                             case atendimento.Enums.GeneralReturns.RateLimitExceeded:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
-                                acao.꼨(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
+                                acao.DefinirFiltro(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
                                 ret = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
                                 break;
                             case atendimento.Enums.GeneralReturns.Success:
@@ -101,25 +101,25 @@ namespace 꽇
                                 // of the configured minutes.
                                 usarTempoEsperaRetorno = true;
                                 tempoEsperaRetorno = tempoEspera;
-                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).꽿();
+                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
                                 acao.꼻(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
-                                if (((꽀.DadosAcaoServico)acao).꽿() > 3)
+                                if (((꽀.DadosAcaoServico)acao).Tentativas() > 3)
                                 {
-                                    ((꽀.DadosAcaoServico)acao).꼻(a.gv.꽶꾗());
+                                    ((꽀.DadosAcaoServico)acao).DefinirSituacao(a.gv.꽶꾗());
                                     RegistrarErroAcao(linha, acao);
                                 }
                                 break;
                             case atendimento.Enums.GeneralReturns.InvalidLogin:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
-                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).꽿();
+                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
                                 acao.꼻(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
-                                if (((꽀.DadosAcaoServico)acao).꽿() > 10)
+                                if (((꽀.DadosAcaoServico)acao).Tentativas() > 10)
                                 {
-                                    ((꽀.DadosAcaoServico)acao).꼻(a.gv.꽶꾗());
+                                    ((꽀.DadosAcaoServico)acao).DefinirSituacao(a.gv.꽶꾗());
                                     RegistrarErroAcao(linha, acao);
                                 }
                                 break;
@@ -128,13 +128,13 @@ namespace 꽇
                                 break;
                             case atendimento.Enums.GeneralReturns.ProcessingNotStarted:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
-                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).꽿();
+                                linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
                                 acao.꼻(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
-                                if (((꽀.DadosAcaoServico)acao).꽿() > 10)
+                                if (((꽀.DadosAcaoServico)acao).Tentativas() > 10)
                                 {
-                                    ((꽀.DadosAcaoServico)acao).꼻(a.gv.꽶꾗());
+                                    ((꽀.DadosAcaoServico)acao).DefinirSituacao(a.gv.꽶꾗());
                                     RegistrarErroAcao(linha, acao);
                                 }
                                 break;
@@ -182,7 +182,7 @@ namespace 꽇
                             // message and creates a request.
                             default:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.Error;
-                                ((꽀.DadosAcaoServico)acao).꽫(a.gv.꽶꽯());
+                                ((꽀.DadosAcaoServico)acao).DefinirErro(a.gv.꽶꽯());
                                 RegistrarRequisicao(acao);
                                 break;
                         }
@@ -198,7 +198,7 @@ namespace 꽇
                         }
                         catch (Exception ex)
                         {
-                            acao.꼨(a.gv.꽶꽻() + ex.Message);
+                            acao.DefinirFiltro(a.gv.꽶꽻() + ex.Message);
                             ret = GeneralReturns.Error;
                         }
 

@@ -73,13 +73,13 @@ namespace 꽇 {
 					foreach (DataRow DataRow in QueueTable.Rows) {
 						DataTransferModel = this.꽀(DataRow);
 						DataTransferModel.꼻(false);
-						꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).꼻());
-						꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).꾅().Grupo());
-						꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).꾅().Tabela());
-						DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.DadosAcaoServico)DataTransferModel).꼻());
+						꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
+						꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Grupo());
+						꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Tabela());
+						DataTransferModel.DefinirFiltro(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
 						TransferTable = base.꽫((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
 
-						switch (((꽀.DadosAcaoServico)DataTransferModel).꼨()) {
+						switch (((꽀.DadosAcaoServico)DataTransferModel).TipoAcao()) {
 							case ActionType.InitialLoad:
 							case ActionType.DeleteLoadOrQueryKeys:
 								by = this.꽀(DataTransferModel);
@@ -106,12 +106,12 @@ namespace 꽇 {
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
 								꾑꼦 = true;
 								꾑꽆 = MinMinutesBetweeAttempts;
-								DataRow[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)DataTransferModel).꽿();
+								DataRow[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)DataTransferModel).Tentativas();
 
 								// From the tenth attempt on, the result of this call replaces the
 								// cancel result, so the loop can go on to the next row instead of
 								// stopping.
-								if (((꽀.DadosAcaoServico)DataTransferModel).꽿() >= 10L) {
+								if (((꽀.DadosAcaoServico)DataTransferModel).Tentativas() >= 10L) {
 									by = this.꽫(DataRow, DataTransferModel);
 								}
 
@@ -121,7 +121,7 @@ namespace 꽇 {
 							// the loop stops at the check on line 154.
 							case GeneralReturns.RateLimitExceeded:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
-								DataTransferModel.꼨(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
+								DataTransferModel.DefinirFiltro(global::꽫.GarveLiaCircuitBreaker.GarveLiaApiIdleErrorMessage());
 								by = GeneralReturns.CancelProcessingWaitNextCycle;
 								break;
 
@@ -129,7 +129,7 @@ namespace 꽇 {
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Success;
 								break;
 							case GeneralReturns.Success:
-								DataRow[a.gv.꽫꽍()] = (((꽀.DadosAcaoServico)DataTransferModel).꼨() == ActionType.Insert) ? ActionStatus.PendingQuery : ActionStatus.Success;
+								DataRow[a.gv.꽫꽍()] = (((꽀.DadosAcaoServico)DataTransferModel).TipoAcao() == ActionType.Insert) ? ActionStatus.PendingQuery : ActionStatus.Success;
 
 								ActionStatus DataStatus;
 
@@ -146,7 +146,7 @@ namespace 꽇 {
 								break;
 							default:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
-								((꽀.DadosAcaoServico)DataTransferModel).꽫(a.gv.꽶꽯());
+								((꽀.DadosAcaoServico)DataTransferModel).DefinirErro(a.gv.꽶꽯());
 								base.꽫(DataTransferModel);
 								break;
 						}
@@ -159,7 +159,7 @@ namespace 꽇 {
 							// loop.
 							꽰꼸.UpdateDataSet(Queue, ODBCManager, false);
 						} catch (Exception e) {
-							DataTransferModel.꼨(this.GetActionLabel(Action) + a.gv.꽶꽻() + e.Message);
+							DataTransferModel.DefinirFiltro(this.GetActionLabel(Action) + a.gv.꽶꽻() + e.Message);
 							by = GeneralReturns.Error;
 						}
 

@@ -153,7 +153,7 @@ namespace 꽇
             tempoAguardar = 꽢꾋;
             string conteudo;
             atendimento.Enums.GeneralReturns generalReturns;
-            bool? controlaLimite = ((꽀.DadosAcaoServico)base.꽷())?.꾅()?.EnvioAssincrono();
+            bool? controlaLimite = ((꽀.DadosAcaoServico)base.꽷())?.Tabela()?.EnvioAssincrono();
             // When rate control is on and the gate refuses, the method returns before preparing or
             // sending anything.
             if (controlaLimite.GetValueOrDefault() && !global::꽫.GarveLiaCircuitBreaker.ShouldContinue())
@@ -233,14 +233,14 @@ namespace 꽇
                     // An empty body is not logged.
                     if (conteudo != string.Empty)
                     {
-                        this.꼲().GravarLog(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                        this.꼲().GravarLog(a.gv.꽊꽀() + conteudo + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).CodigoAcao().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                     }
                     꽀.RespostaRestServico mensagem = (꽀.RespostaRestServico)retorno.Dados();
                     if (this.꽀(mensagem))
                     {
                         if (mensagem.GetConteudo() != string.Empty)
                         {
-                            this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.GetConteudo() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).꼻().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
+                            this.꼲().GravarLog(a.gv.꽊꼻() + mensagem.GetConteudo() + a.gv.꽊꽫() + ((꽀.DadosAcaoServico)base.꽷()).CodigoAcao().ToString(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         // The HTTP status goes into the result so the caller can map it.
                         retorno.DefinirCodigo((long)(int)mensagem.GetStatusCode());

@@ -33,7 +33,7 @@ namespace 꽇
                 ODBCManager odbc = new ODBCManager
                 {
                     CommandModel = @as,
-                    TableName = ((global::꽀.DadosAcaoServico)this.꽫()).꾅().NomeTabela()
+                    TableName = ((global::꽀.DadosAcaoServico)this.꽫()).Tabela().NomeTabela()
                 };
                 tb = ((global::꽀.ControleXmlServico)this).꽀().GetDataTable(odbc, false);
                 try
@@ -52,7 +52,7 @@ namespace 꽇
                                 // A DBNull column yields an empty string here and is handled
                                 // exactly like an empty value.
                                 line = dr[col].ToString();
-                                sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().ColunaPorNome(col);
+                                sp = ((global::꽀.ControleXmlServico)this).꽫().Tabela().ColunaPorNome(col);
                                 col = sp.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(line))
                                 {
@@ -84,7 +84,7 @@ namespace 꽇
                             // The validation hook runs on the complete object before the non-sent
                             // columns are removed. Any result other than Success or
                             // AbortRequestDontVerifyRetry collapses to Error.
-                            if (((global::꽀.ControleXmlServico)this).꽫().꾅().PossuiCampoControle())
+                            if (((global::꽀.ControleXmlServico)this).꽫().Tabela().PossuiCampoControle())
                             {
                                 err = this.꽀(jo); // called on this (ControleXmlServico.꽀(JObject) is protected)
                                 if (err != GeneralReturns.Success && err != GeneralReturns.AbortRequestDontVerifyRetry)
@@ -97,7 +97,7 @@ namespace 꽇
                             foreach (DataColumn dc in tb.Columns)
                             {
                                 col = dc.ToString();
-                                sp = ((global::꽀.ControleXmlServico)this).꽫().꾅().ColunaPorNome(col);
+                                sp = ((global::꽀.ControleXmlServico)this).꽫().Tabela().ColunaPorNome(col);
                                 if (!sp.TransmitirColuna())
                                 {
                                     col = sp.NomeNodeXml();

@@ -28,7 +28,7 @@ namespace 꽇
             ((꽀.ProcessarAcaoServico)this).Inicializar();
             // The transfer table of the current action chooses the routine. A table not listed
             // here returns Error without sending anything.
-            switch (this.Acao.꾅().Tabela()) 
+            switch (this.Acao.Tabela().Tabela()) 
             {
                 case TransferTables.EnvioCargaInicialBRClient:
                     retorno = this.EnviarCargaInicial();
@@ -97,7 +97,7 @@ namespace 꽇
                 // The failure flag is raised before the pending entry is written, so the error
                 // state is recorded even if GravarPendencia throws.
                 base.꽷().꼻(true);
-                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 // The id is the last row reached. If the query failed before any row was read, the
                 // initial value of id is stored instead.
                 this.GravarPendencia(id);
@@ -184,7 +184,7 @@ namespace 꽇
                 {
                     // An action still in WaitingPriorities after prioritization has ended only
                     // asks the caller to update its status. The load itself runs on a later pass.
-                    if (this.Acao.꽇().Equals(ActionStatus.WaitingPriorities)) return GeneralReturns.BRClientAtualizarStatus;
+                    if (this.Acao.Status().Equals(ActionStatus.WaitingPriorities)) return GeneralReturns.BRClientAtualizarStatus;
 
                     this.Log.GravarLog(a.gv.꾇꾂(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
@@ -230,7 +230,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -306,7 +306,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
@@ -427,7 +427,7 @@ namespace 꽇
                     this.Log.GravarLog(a.gv.꾇꼣(), 1, 0, SolutionCodes.None);
                     var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                     {
-                        CommandModel = this.Acao.꾅().ComandoCargaInicial(),
+                        CommandModel = this.Acao.Tabela().ComandoCargaInicial(),
                         TableName = a.gv.꾇꼮()
                     };
                     using (var dados = this.Conexao.GetDataSet(gerenciador))
@@ -461,7 +461,7 @@ namespace 꽇
                                     // LogarRetorno.
                                     if (consulta.Result.Equals(a.gv.꽤꼸()))
                                     {
-                                        this.Acao.꽫(consulta.FailMessage);
+                                        this.Acao.DefinirErro(consulta.FailMessage);
                                     }
                                     else
                                     {
@@ -513,7 +513,7 @@ namespace 꽇
             {
                 retorno = GeneralReturns.Error;
                 base.꽷().꼻(true);
-                ((꽀.DadosAcaoServico)base.꽷()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -614,29 +614,29 @@ namespace 꽇
             // known hint, and its message is appended.
             if (erro.꽜꽐.꽜꾋.Count > 0)
             {
-                this.Acao.꽫(mensagemRetornoErro ?? a.gv.꽵());
+                this.Acao.DefinirErro(mensagemRetornoErro ?? a.gv.꽵());
                 if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꾍()))
                 {
-                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꼳());
+                    this.Acao.DefinirErro(this.Acao.Erro() + a.gv.꾇꼳());
                 }
                 else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().Contains(a.gv.꾇꼙()))
                 {
-                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꽡());
+                    this.Acao.DefinirErro(this.Acao.Erro() + a.gv.꾇꽡());
                 }
                 else if (erro.꽜꽐.꽜꾋[0].Codigo.ToString().ToLower().Contains(a.gv.꾇꽽()))
                 {
-                    this.Acao.꽫(this.Acao.꽫() + a.gv.꾇꽘());
+                    this.Acao.DefinirErro(this.Acao.Erro() + a.gv.꾇꽘());
                 }
 
-                this.Acao.꽫(this.Acao.꽫() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].Mensagem);
+                this.Acao.DefinirErro(this.Acao.Erro() + a.gv.꽫꼶() + erro.꽜꽐.꽜꾋[0].Mensagem);
             }
-            else if (this.Acao.꽄() != null)
+            else if (this.Acao.Clausula() != null)
             {
-                this.Acao.꽫(this.Acao.꽄() + a.gv.꼻꾕() + erro.꽜꽐.꽜꾂);
+                this.Acao.DefinirErro(this.Acao.Clausula() + a.gv.꼻꾕() + erro.꽜꽐.꽜꾂);
             }
             else
             {
-                this.Acao.꽫(mensagemRetornoErro + a.gv.꽫꼶() + erro.꽜꽐.꽜꾂);
+                this.Acao.DefinirErro(mensagemRetornoErro + a.gv.꽫꼶() + erro.꽜꽐.꽜꾂);
             }
         }
 
@@ -730,12 +730,12 @@ namespace 꽇
         {
             // The base URL placeholder is filled from the handler setting first, then the company
             // id and identifier.
-            return ((꽀.DadosAcaoServico)base.꽷()).꾅().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().CodigoTabelaBaixar().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
+            return ((꽀.DadosAcaoServico)base.꽷()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).Tabela().CodigoTabelaBaixar().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
         }
 
         private string MontarUrl()
         {
-            return ((꽀.DadosAcaoServico)base.꽷()).꾅().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).꾅().CodigoTabelaBaixar().ToString());
+            return ((꽀.DadosAcaoServico)base.꽷()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).Tabela().CodigoTabelaBaixar().ToString());
         }
 
         private bool NaoExistemEmpresasAConsultar()
@@ -789,20 +789,20 @@ namespace 꽇
             using (var dados = this.Conexao.GetDataSet(gerenciador))
             {
                 var linha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                linha[a.gv.꽫꼣()] = this.Acao.꾅().Grupo();
-                linha[a.gv.꽫꽩()] = this.Acao.꾅().Tabela();
-                linha[a.gv.꽫꽥()] = this.Acao.꼻();
+                linha[a.gv.꽫꼣()] = this.Acao.Tabela().Grupo();
+                linha[a.gv.꽫꽩()] = this.Acao.Tabela().Tabela();
+                linha[a.gv.꽫꽥()] = this.Acao.CodigoAcao();
                 linha[a.gv.꽷()] = id;
-                if (this.Acao.꼨() == ActionType.InitialLoad)
+                if (this.Acao.TipoAcao() == ActionType.InitialLoad)
                 {
-                    linha[a.gv.꽫꽹()] = this.Acao.꽀();
+                    linha[a.gv.꽫꽹()] = this.Acao.Filtro();
                 }
                 else
                 {
                     // Casting to DadosAcaoOnvioServico throws InvalidCastException for actions of any other type.
                     linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꼻();
                 }
-                linha[a.gv.꽫꽸()] = this.Acao.꽫();
+                linha[a.gv.꽫꽸()] = this.Acao.Erro();
                 linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
                 linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
@@ -821,7 +821,7 @@ namespace 꽇
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager { CommandModel = comando.ToString(), TableName = a.gv.꾂() };
             // Status -1 marks the error state for every action of the current execution group.
             gerenciador.AddArgumentsValue(a.gv.꽫꽍(), -1);
-            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.Acao.꾅().Grupo());
+            gerenciador.AddArgumentsValue(a.gv.꾔(), (int)this.Acao.Tabela().Grupo());
             ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(gerenciador, false);
         }
 

@@ -128,11 +128,11 @@ namespace 꽋
             string chave;
             GeneralReturns retorno = GeneralReturns.Error;
             // Empty properties return Error without attempting to parse.
-            if (((global::꽀.DadosAcaoServico)꽿꾆).꽀().Length > 0)
+            if (((global::꽀.DadosAcaoServico)꽿꾆).Filtro().Length > 0)
             {
                 try
                 {
-                    foreach (global::꽀.꼼 item in JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).꽀()).꼾꼜)
+                    foreach (global::꽀.꼼 item in JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro()).꼾꼜)
                     {
                         // Keys are upper-cased and have "ELSEIF" removed before an exact
                         // comparison. For example, "elseif:token" becomes ":TOKEN".

@@ -62,7 +62,7 @@ namespace 꽋
 
                             // -2 marks a failed token renewal, as opposed to an HTTP status code.
                             jo.DefinirCodigo(-2L);
-                            ((DadosAcaoServico)this.꽿꾆).꽫(gv.꼚꾖());
+                            ((DadosAcaoServico)this.꽿꾆).DefinirErro(gv.꼚꾖());
                             jo.DefinirSucesso(false);
                             break;
 

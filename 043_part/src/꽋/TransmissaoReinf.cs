@@ -95,9 +95,9 @@ namespace 꽋 {
             string jsonConfigReinf;
             var returnResult = GeneralReturns.Error;
 
-            if (((global::꽀.DadosAcaoServico)꽿꾆).꽀().Length > 0) {
+            if (((global::꽀.DadosAcaoServico)꽿꾆).Filtro().Length > 0) {
                 try {
-                    global::꽀.꽧 paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).꽀());
+                    global::꽀.꽧 paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro());
                     foreach (global::꽀.꼼 row in paramReinf.꼾꼜) {
                         jsonConfigReinf = row.꼾꾒.ToUpper().Replace(a.gv.꾈꼳(), a.gv.꽵());
                         if (jsonConfigReinf == a.gv.꾃꽱()) {

@@ -78,7 +78,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.Success;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.EnvioAssincrono() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.Tabela()?.EnvioAssincrono() ?? false;
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {
@@ -104,7 +104,7 @@ namespace 꽋
                             case atendimento.Enums.OperationStatus.Pending:
                             case atendimento.Enums.OperationStatus.InProgress:
                                 {
-                                    ((꽷.꽷꽅)this).꽷().꼨(a.gv.꾕꾉() + ((꽷.꽷꽅)this).꽷().꾈().ToString() + a.gv.꾕꽄() + this.꽇().꼣꽄.ToString());
+                                    ((꽷.꽷꽅)this).꽷().DefinirFiltro(a.gv.꾕꾉() + ((꽷.꽷꽅)this).꽷().꾈().ToString() + a.gv.꾕꽄() + this.꽇().꼣꽄.ToString());
                                     generalReturns = atendimento.Enums.GeneralReturns.ProcessingNotStarted;
                                     break;
                                 }

@@ -36,10 +36,10 @@ namespace 꽋
                 ExecutionGroup.OnvioPublication,
                 ExecutionGroup.OnvioMessengerPublication
             };
-            if (grupos.Contains(acao.꾅().Grupo()))
+            if (grupos.Contains(acao.Tabela().Grupo()))
             {
-                bool possuiEmpresa = acao.꽋() != 0;
-                bool possuiEstabelecimento = acao.꽰() != 0;
+                bool possuiEmpresa = acao.CodigoEmpresa() != 0;
+                bool possuiEstabelecimento = acao.CodigoFilial() != 0;
 
                 if (possuiEmpresa)
                 {
@@ -53,8 +53,8 @@ namespace 꽋
                         CommandModel = comando.ToString(),
                         TableName = a.gv.꽜꼦()
                     };
-                    gerenciador.AddArgumentsValue(a.gv.꽬꼧(), acao.꽋());
-                    gerenciador.AddArgumentsValue(a.gv.꽬꽝(), acao.꽋());
+                    gerenciador.AddArgumentsValue(a.gv.꽬꼧(), acao.CodigoEmpresa());
+                    gerenciador.AddArgumentsValue(a.gv.꽬꽝(), acao.CodigoEmpresa());
                     using (var tabela = this.꽰꼸.GetDataTable(gerenciador, false))
                     {
                         // The first check passes when the company query returns at least one row.
@@ -69,12 +69,12 @@ namespace 꽋
                         };
                         // When 꼰() is false, employee actions and employee portal publication are
                         // refused, whatever the first query found.
-                        if (!this.꼰() && tabelas.Contains(acao.꾅().Tabela()))
+                        if (!this.꼰() && tabelas.Contains(acao.Tabela().Tabela()))
                         {
                             permitido = false;
                         }
 
-                        if (!permitido && 꽀(acao.꾅().Tabela()))
+                        if (!permitido && 꽀(acao.Tabela().Tabela()))
                         {
                             comando.Length = 0;
                             comando.Append(a.gv.꼨꼤());
@@ -88,7 +88,7 @@ namespace 꽋
                                 TableName = a.gv.꽦꾀()
                             };
                             gerenciador.AddArgumentsValue(a.gv.꽒꽫(), 1);
-                            gerenciador.AddArgumentsValue(a.gv.꽷(), acao.꽋().ToString());
+                            gerenciador.AddArgumentsValue(a.gv.꽷(), acao.CodigoEmpresa().ToString());
                             using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
                             {
                                 permitido = resultado.Rows.Count > 0;
@@ -98,7 +98,7 @@ namespace 꽋
                         // Process publication falls back to a single flag in a settings table. A
                         // missing row, or a value that does not parse as a boolean, means not
                         // allowed.
-                        if (!permitido && acao.꾅().Tabela() == TransferTables.PublicacaoDranenexProcessos)
+                        if (!permitido && acao.Tabela().Tabela() == TransferTables.PublicacaoDranenexProcessos)
                         {
                             comando.Length = 0;
                             comando.Append(a.gv.꽜꼱());
@@ -133,8 +133,8 @@ namespace 꽋
                             comando.Append(a.gv.꼨꼤());
                             comando.Append(a.gv.꽜꽟());
                             comando.Append(a.gv.꽜꽌());
-                            comando.Append(a.gv.꽜꼫() + acao.꽋().ToString());
-                            comando.Append(a.gv.꽜꽤() + acao.꽰().ToString());
+                            comando.Append(a.gv.꽜꼫() + acao.CodigoEmpresa().ToString());
+                            comando.Append(a.gv.꽜꽤() + acao.CodigoFilial().ToString());
 
                             gerenciador = new ODBCManager
                             {

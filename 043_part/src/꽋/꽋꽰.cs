@@ -16,9 +16,9 @@ namespace 꽋
 
             // The callers' unqualified 꽰() here is the job's parameters (the client's 꽿꾆); the
             // base's 꽰() (as ((꽫.ClienteRestIntegracaoBase)this).꽰() above) is the connection.
-            if (((꽀.DadosAcaoServico)this.꽿꾆).꾅().Tabela() == atendimento.Enums.TransferTables.EmpresaOnvio &&
+            if (((꽀.DadosAcaoServico)this.꽿꾆).Tabela().Tabela() == atendimento.Enums.TransferTables.EmpresaOnvio &&
                 response.GetStatusCode() == HttpStatusCode.BadRequest &&
-                !validator.꽀(((꽀.DadosAcaoServico)this.꽿꾆).꽋()) &&
+                !validator.꽀(((꽀.DadosAcaoServico)this.꽿꾆).CodigoEmpresa()) &&
                 validator.꽀(this.꽿꾆))
             {
                 ((꽫.ClienteRestIntegracaoBase)this).꾅().AtualizarStatusGrupo(ExecutionGroupStatus.Started);

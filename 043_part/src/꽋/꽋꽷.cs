@@ -36,7 +36,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.EnvioAssincrono() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.Tabela()?.EnvioAssincrono() ?? false;
 
             if (httpStatusCode == (System.Net.HttpStatusCode)429 && controlaLimite)
             {
@@ -55,7 +55,7 @@ namespace 꽋
                     break;
 
                 case System.Net.HttpStatusCode.BadRequest:
-                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
+                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).DefinirErro(a.gv.꼘꽁());
                     generalReturns = atendimento.Enums.GeneralReturns.Error;
                     break;
 

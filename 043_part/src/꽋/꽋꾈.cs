@@ -70,7 +70,7 @@ namespace 꽋
         {
             atendimento.Enums.GeneralReturns result = atendimento.Enums.GeneralReturns.None;
             repeatRequest = false;
-            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.꾅()?.EnvioAssincrono() ?? false;
+            bool controlaLimite = ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷())?.Tabela()?.EnvioAssincrono() ?? false;
 
             // A 429 counts as a rate limit only when rate control is on; otherwise it falls to the
             // default, AbortRequest.
@@ -93,7 +93,7 @@ namespace 꽋
                     break;
 
                 case System.Net.HttpStatusCode.BadRequest:
-                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).꽫(a.gv.꼘꽁());
+                    ((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷()).DefinirErro(a.gv.꼘꽁());
                     result = atendimento.Enums.GeneralReturns.Error;
                     break;
 

@@ -548,8 +548,8 @@ namespace 꽫
         {
             var log_command = a.gv.꽵();
             var command = a.gv.꽵();
-            var url_separada = registro.꽫().꾅().NomeTabela();
-            var endpoint_separado = registro.꽫().꾅().Criador();
+            var url_separada = registro.꽫().Tabela().NomeTabela();
+            var endpoint_separado = registro.꽫().Tabela().Criador();
             var sucesso = false;
             try
             {

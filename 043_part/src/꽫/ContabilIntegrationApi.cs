@@ -391,8 +391,8 @@ namespace 꽫
             {
                 if ((document.꽫() != null))
                 {
-                    chainId = (((int)document.꽫().꾅().Grupo()).ToString() + gv.꼻꼝()
-                                + ((int)document.꽫().꾅().Tabela()).ToString() + gv.꼻꼝()
+                    chainId = (((int)document.꽫().Tabela().Grupo()).ToString() + gv.꼻꼝()
+                                + ((int)document.꽫().Tabela().Tabela()).ToString() + gv.꼻꼝()
                                 + callId);
                 }
                 else

@@ -31,7 +31,7 @@ namespace 꽫
         {
             ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
             comando.AddArgumentsValue("STATUS", (int)resultado.꼣꽄);
-            comando.AddArgumentsValue("CODIGO", ((global::꽀.DadosAcaoServico)this.modelo).꼻());
+            comando.AddArgumentsValue("CODIGO", ((global::꽀.DadosAcaoServico)this.modelo).CodigoAcao());
             this.conexao.ExecuteCommand(comando, false);
             return resultado.꼣꽄 == OperationStatus.Completed ? GeneralReturns.Success : GeneralReturns.Error;
         }

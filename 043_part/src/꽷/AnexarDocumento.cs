@@ -135,7 +135,7 @@ namespace 꽷
                     long codigo = resposta.Codigo();
                     // The message shown for the failure comes from the session, not from the
                     // response, and falls back to gv.꾍꽂() when the session has none.
-                    string mensagem = ((global::꽀.DadosAcaoServico)this._sessao).꽫() ?? gv.꾍꽂();
+                    string mensagem = ((global::꽀.DadosAcaoServico)this._sessao).Erro() ?? gv.꾍꽂();
 
                     this._log.GravarLog(string.Format(gv.꾍꾄(), codigo, mensagem), 1L, 0L, SolutionCodes.None);
                     // A response code of -2 aborts the whole request rather than reporting an

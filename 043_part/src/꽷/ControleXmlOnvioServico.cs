@@ -48,14 +48,14 @@ namespace 꽷
 
             List<꽀.DadosColunaServico> missingFields = new List<꽀.DadosColunaServico>();
 
-            rootName = ((꽀.DadosAcaoServico)꽫()).꾅().NomeTabelaDataSet();
+            rootName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabelaDataSet();
 
             builder.Append(a.gv.꽾꽸());
             builder.Append(a.gv.꽛() + rootName + a.gv.꽇꽼());
             ODBCManager manager = new ODBCManager
             {
                 CommandModel = command,
-                TableName = ((꽀.DadosAcaoServico)꽫()).꾅().NomeTabela(),
+                TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
             };
             using (DataTable table = base.꽀().GetDataTable(manager, false))
             {
@@ -64,7 +64,7 @@ namespace 꽷
                     foreach (System.Data.DataColumn dataColumn in table.Columns)
                     {
                         column = dataColumn.ToString();
-                        field = ((꽀.DadosAcaoServico)꽫()).꾅().ColunaPorNome(column);
+                        field = ((꽀.DadosAcaoServico)꽫()).Tabela().ColunaPorNome(column);
                         if (field.TransmitirColuna())
                         {
                             // For binary columns the bytes are read as ASCII text; a null value
@@ -148,7 +148,7 @@ namespace 꽷
                 ODBCManager manager = new ODBCManager
                 {
                     CommandModel = command,
-                    TableName = ((꽀.DadosAcaoServico)꽫()).꾅().NomeTabela(),
+                    TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
                 };
                 using (DataTable table = base.꽀().GetDataTable(manager, false))
                 {
@@ -161,7 +161,7 @@ namespace 꽷
                                 column = dataColumn.ToString();
                                 value = row[column].ToString();
 
-                                field = base.꽫().꾅().ColunaPorNome(column);
+                                field = base.꽫().Tabela().ColunaPorNome(column);
 
                                 column = field.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(value))
@@ -202,7 +202,7 @@ namespace 꽷
 
                     // The item list is added before the filtered columns are removed, so its child
                     // query can still use their values.
-                    if (base.꽫().꾅().PossuiCampoControle())
+                    if (base.꽫().Tabela().PossuiCampoControle())
                     {
                         result = 꽀(document);
                         // Any other failure from the item lookup becomes Error.
@@ -223,7 +223,7 @@ namespace 꽷
                         {
                             column = dataColumn.ToString();
 
-                            field = base.꽫().꾅().ColunaPorNome(column);
+                            field = base.꽫().Tabela().ColunaPorNome(column);
                             if (!field.TransmitirColuna())
                             {
                                 column = field.NomeNodeXml();
@@ -275,7 +275,7 @@ namespace 꽷
                     CommandModel = query,
                     TableName = a.gv.꽾꽜(),
                 };
-                manager.AddArgumentsValue(a.gv.꽇꼴(), base.꽫().꾅().TagIdXml().ToString());
+                manager.AddArgumentsValue(a.gv.꽇꼴(), base.꽫().Tabela().TagIdXml().ToString());
                 using (DataTable settings = base.꽀().GetDataTable(manager, false))
                 {
                     string value = a.gv.꽵();
@@ -286,7 +286,7 @@ namespace 꽷
                     query = settingsRow[a.gv.꽇꽮()].ToString();
 
                     query = 꽀(document, query);
-                    if (base.꽫().꾅().Tabela() == TransferTables.PublicacaoItemCusto)
+                    if (base.꽫().Tabela().Tabela() == TransferTables.PublicacaoItemCusto)
                     {
                         // For cost item publishing, items already sent are checked first. If any
                         // are found, result changes and the item query is skipped.
@@ -298,7 +298,7 @@ namespace 꽷
                         manager = new ODBCManager
                         {
                             CommandModel = query,
-                            TableName = base.꽫().꾅().NomeTabelaBlocoInformacoes(),
+                            TableName = base.꽫().Tabela().NomeTabelaBlocoInformacoes(),
                         };
                         using (DataTable items = base.꽀().GetDataTable(manager, false))
                         {

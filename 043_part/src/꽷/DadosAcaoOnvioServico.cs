@@ -407,13 +407,13 @@ namespace 꽷
         public global::꽀.RequisicaoRestServico.EMethod 꼴()
         {
             global::꽀.RequisicaoRestServico.EMethod res;
-            switch(base.꼨())
+            switch(base.TipoAcao())
             {
                 case ActionType.Insert:
                     // A record that already carries its key is sent as an overwrite (PUT) rather
                     // than a new creation, so repeating an insert does not create a duplicate
                     // record.
-                    if (this.꽀() || !base.꾅().UsaMetodoPost())
+                    if (this.꽀() || !base.Tabela().UsaMetodoPost())
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.PUT;
                     }
@@ -430,7 +430,7 @@ namespace 꽷
                     // POST is used for a read only when all three hold: the static switch is on,
                     // the execution group is API, and the base text is non-empty. If any one fails
                     // the request stays a plain GET.
-                    if (global::꽀.EventLogServico.ModoOnline && base.꾅().Grupo() == ExecutionGroup.API && !string.IsNullOrEmpty(base.꾅().ConfiguracaoApi()))
+                    if (global::꽀.EventLogServico.ModoOnline && base.Tabela().Grupo() == ExecutionGroup.API && !string.IsNullOrEmpty(base.Tabela().ConfiguracaoApi()))
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.POST;
                     }

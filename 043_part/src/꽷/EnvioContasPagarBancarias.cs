@@ -84,7 +84,7 @@ namespace 꽷
             GeneralReturns retorno;
             string mensagemErro = string.Empty;
             var mensagemAviso = string.Empty;
-            string tabelaOrigem = ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().NomeTabela();
+            string tabelaOrigem = ((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().NomeTabela();
 
             // The command is copied before use, so the caller's string is never handed to the ODBC
             // manager.
@@ -110,7 +110,7 @@ namespace 꽷
                             .ToString();
                         // The account identifier comes from a different column for the Escrita
                         // table than for the Fees and Payroll tables.
-                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasEscrita)
+                        if (((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().Tabela() == TransferTables.BankingContasEscrita)
                         {
                             identificadorConta = ValorColunaLinha.꽀(linha, a.gv.꼘꽾(), null)
                                 .ToString() ?? string.Empty;
@@ -163,14 +163,14 @@ namespace 꽷
                         {
                             ObterLogger().GravarLog(a.gv.꼘꽴(), 1, 0, SolutionCodes.None);
                             retorno = GeneralReturns.Error;
-                            ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(a.gv.꼘꾕());
+                            ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(a.gv.꼘꾕());
                             ObterRequisicao().꼻(true);
                             return retorno;
                         }
 
                         // The amount column depends on the table, in the same way as the account
                         // identifier above.
-                        if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasEscrita)
+                        if (((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().Tabela() == TransferTables.BankingContasEscrita)
                         {
                             valorTexto = ValorColunaLinha.꽀(linha, a.gv.꼘꽬(), string.Empty)
                                 .ToString();
@@ -205,12 +205,12 @@ namespace 꽷
                         Pagamentos.PaymentMethodDetails dadosBoleto;
                         IDadosPagamentoCodigoBarras contaBancaria;
 
-                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela()),
+                        ObterLogger().GravarLog(string.Format(a.gv.꼘꽞(), ((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().Tabela()),
                                 1, 0, SolutionCodes.None);
                         // Each table produces a banking operation. Fees and Escrita always pay by
                         // bar code, while Payroll takes its payment conditions from the payment
                         // method.
-                        switch (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela())
+                        switch (((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().Tabela())
                         {
                             case TransferTables.BankingContasHonorarios:
 
@@ -295,7 +295,7 @@ namespace 꽷
                                         {
                                             ObterLogger().GravarLog(a.gv.꼘꼽(), 1, 0, SolutionCodes.None);
                                             retorno = GeneralReturns.Error;
-                                            ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(a.gv.꼘꼡());
+                                            ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(a.gv.꼘꼡());
                                             ObterRequisicao().꼻(true);
                                             ObterRequisicao().꽒(Guid.Empty);
                                             return retorno;
@@ -454,11 +454,11 @@ namespace 꽷
                         // Shared failure path for gateway errors and serialization errors. The
                         // request is marked as an error first, and AvaliarNovaTentativa may then
                         // reopen it for retry.
-                        new 꽀.InteracaoBancoServico(ObterMultiConexao()).꼻(((꽀.DadosAcaoServico)ObterRequisicao()).꽋());
+                        new 꽀.InteracaoBancoServico(ObterMultiConexao()).꼻(((꽀.DadosAcaoServico)ObterRequisicao()).CodigoEmpresa());
                         // The result is discarded, so this call has no effect on the flow.
                         ObterTipoTabela(tabelaOrigem);
                         retorno = GeneralReturns.Error;
-                        ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(mensagemErro ?? string.Empty);
+                        ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(mensagemErro ?? string.Empty);
                         ObterRequisicao().꼻(true);
                         return AvaliarNovaTentativa(retorno, mensagemErro ?? string.Empty);
                     }
@@ -479,7 +479,7 @@ namespace 꽷
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(ex.Message);
+                ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(ex.Message);
                 ObterRequisicao().꼻(true);
                 ObterLogger().GravarLog(a.gv.꼘꽓() + ex.Message, 1, 0, SolutionCodes.None);
                 return retorno;
@@ -627,7 +627,7 @@ namespace 꽷
         // Verifica se a tabela pertence a Contas a Pagar/Folha
         private bool EhTabelaFolha()
         {
-            if (((꽀.DadosAcaoServico)ObterRequisicao()).꾅().Tabela() == TransferTables.BankingContasFolha)
+            if (((꽀.DadosAcaoServico)ObterRequisicao()).Tabela().Tabela() == TransferTables.BankingContasFolha)
                 return true;
             return false;
         }
@@ -671,7 +671,7 @@ namespace 꽷
                 ObterLogger().GravarLog(
                     string.Format(a.gv.꼘꽳(), ObterRequisicao().꼠(),
                         MaximoTentativas, atraso, mensagem), 1, 0, SolutionCodes.None);
-                ((꽀.DadosAcaoServico)ObterRequisicao()).꽫(mensagem);
+                ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(mensagem);
                 return GeneralReturns.CancelProcessingWaitNextCycle;
             }
 

@@ -94,28 +94,28 @@ namespace 꽷
         protected DadosAcaoOnvioServico CriarAcao(System.Data.DataRow linha)
         {
             var acao = new DadosAcaoOnvioServico();
-            ((꽀.DadosAcaoServico)acao).꽀(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
+            ((꽀.DadosAcaoServico)acao).DefinirTabela(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
             if (!(linha[a.gv.꼨꽘()] is System.DBNull))
             {
                 (acao).꽀((System.Guid)linha[a.gv.꼨꽘()]);
             }
-            ((꽀.DadosAcaoServico)acao).꽀(linha[a.gv.꽫꾃()].ToString());
-            ((꽀.DadosAcaoServico)acao).꽀(System.Convert.ToInt64(linha[a.gv.꾔()]));
-            ((꽀.DadosAcaoServico)acao).꽀((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
+            ((꽀.DadosAcaoServico)acao).DefinirClausula(linha[a.gv.꽫꾃()].ToString());
+            ((꽀.DadosAcaoServico)acao).DefinirCodigoTabela(System.Convert.ToInt64(linha[a.gv.꾔()]));
+            ((꽀.DadosAcaoServico)acao).DefinirTipoAcao((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
             acao.꽀(linha[a.gv.꽹꽞()].ToString());
-            ((꽀.DadosAcaoServico)acao).꽒(System.Convert.ToInt64(linha[a.gv.꽷()]));
-            acao.꾈(System.Convert.ToInt64(linha[a.gv.꽫꽃()]));
+            ((꽀.DadosAcaoServico)acao).DefinirCodigoEmpresa(System.Convert.ToInt64(linha[a.gv.꽷()]));
+            acao.DefinirSequencialEnvio(System.Convert.ToInt64(linha[a.gv.꽫꽃()]));
             // The stored attempt count is raised by one here, so an action read with 3 prior
             // attempts is handled as attempt 4.
-            acao.꽇(System.Convert.ToInt64(linha[a.gv.꽫꽦()]) + 1);
+            acao.DefinirTentativas(System.Convert.ToInt64(linha[a.gv.꽫꽦()]) + 1);
             acao.꽀(System.Convert.ToInt32(linha[a.gv.꽃꾀()]));
-            ((꽀.DadosAcaoServico)acao).꽀((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
+            ((꽀.DadosAcaoServico)acao).DefinirStatus((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
             acao.꽫(System.Convert.ToBoolean(linha[a.gv.꽹꼧()]));
             acao.꽫(linha[a.gv.꽹꽝()].ToString());
             acao.꽀(System.Convert.ToBoolean(linha[a.gv.꼣꼫()]));
             // A Delete with an empty value here is filled from a matching Started row, and that
             // row's values are copied back into the queue row.
-            if (((꽀.DadosAcaoServico)acao).꼨() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
+            if (((꽀.DadosAcaoServico)acao).TipoAcao() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
                 if (LocalizarAcaoIniciada(acao))
                 {
                     linha[a.gv.꼨꽣()] = acao.꼨();
@@ -151,7 +151,7 @@ namespace 꽷
                 CommandModel = sql.ToString(),
                 TableName = a.gv.꾈꾐()
             };
-            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).꾅().Tabela());
+            odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).Tabela().Tabela());
             odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
             odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
             using (var tabela = 꽰꼸.GetDataTable(odbc, false))
@@ -271,10 +271,10 @@ namespace 꽷
             using (var dados = 꽰꼸.GetDataSet(odbc))
             {
                 var novaLinha = dados.Tables[a.gv.꽇꾏()].NewRow();
-                novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).꾅().Grupo();
-                novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).꾅().Tabela();
-                novaLinha[a.gv.꽫꽥()] = ((꽀.DadosAcaoServico)acao).꼻();
-                novaLinha[a.gv.꽷()] = ((꽀.DadosAcaoServico)acao).꽋();
+                novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).Tabela().Grupo();
+                novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).Tabela().Tabela();
+                novaLinha[a.gv.꽫꽥()] = ((꽀.DadosAcaoServico)acao).CodigoAcao();
+                novaLinha[a.gv.꽷()] = ((꽀.DadosAcaoServico)acao).CodigoEmpresa();
                 novaLinha[a.gv.꼨꽘()] = acao.꼻();
                 var tenantId = ObterTenantId(acao);
                 novaLinha[a.gv.꽫꽸()] = tenantId;
@@ -292,16 +292,16 @@ namespace 꽷
         protected atendimento.Enums.GeneralReturns RegistrarErroAcao(System.Data.DataRow linha, DadosAcaoOnvioServico acao)
         {
             var mensagem = new System.Text.StringBuilder();
-            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽄()))
+            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).Clausula()))
             {
                 mensagem.Append(a.gv.꽹꽓());
                 mensagem.Append(a.gv.꽹꽨() + ObterTenantId(acao));
             }
             else
             {
-                mensagem.Append(((꽀.DadosAcaoServico)acao).꽄());
+                mensagem.Append(((꽀.DadosAcaoServico)acao).Clausula());
             }
-            ((꽀.DadosAcaoServico)acao).꽫(mensagem.ToString());
+            ((꽀.DadosAcaoServico)acao).DefinirErro(mensagem.ToString());
             linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.Error;
             // The -1 is cast to the enum as is, so the caller gets whatever member, if any, has
             // that value.
@@ -319,7 +319,7 @@ namespace 꽷
         private string ObterTenantId(DadosAcaoOnvioServico acao)
         {
             string tenantId = a.gv.꽵();
-            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).꽫()))
+            if (string.IsNullOrEmpty(((꽀.DadosAcaoServico)acao).Erro()))
             {
                 try
                 {
@@ -343,12 +343,12 @@ namespace 꽷
                 catch (Exception)
                 {
                     // Monta um tenant default para exibição
-                    tenantId = a.gv.꽹꽅() + ((꽀.DadosAcaoServico)acao).꼨().ToString() + a.gv.꽹꽧() + ((꽀.DadosAcaoServico)acao).꾅().Tabela().ToString();
+                    tenantId = a.gv.꽹꽅() + ((꽀.DadosAcaoServico)acao).TipoAcao().ToString() + a.gv.꽹꽧() + ((꽀.DadosAcaoServico)acao).Tabela().Tabela().ToString();
                 }
             }
             else
             {
-                tenantId = ((꽀.DadosAcaoServico)acao).꽫();
+                tenantId = ((꽀.DadosAcaoServico)acao).Erro();
             }
 
             return tenantId;

@@ -242,30 +242,30 @@ namespace 				꽷
 						꽀.DadosAcaoServico							rInvoiceEventsData						= new 꽀.DadosAcaoServico	()					;	
 						꽀.DadosTabelaServico							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
 
-						rInvoiceEventsData.꽀(					rBasicData												);
-						rInvoiceEventsData.꽀(					EachRow[a.gv.꽫꾃()].ToString()								);
-						rInvoiceEventsData.꽀(					(atendimento.Enums.ActionType)Convert.ToInt64(EachRow[a.gv.꽫꼠()]));
-						rInvoiceEventsData.꽀(					Convert.ToInt64(EachRow[a.gv.꾔()])							);
-						rInvoiceEventsData.꽒(       							Convert.ToInt64(EachRow[a.gv.꽷()])							);
-						rInvoiceEventsData.꾈(     							Convert.ToInt64(EachRow[a.gv.꽫꽃()])							);
-						rInvoiceEventsData.꽷(   Convert.ToInt64(EachRow[a.gv.꽫꽮()])							);
+						rInvoiceEventsData.DefinirTabela(					rBasicData												);
+						rInvoiceEventsData.DefinirClausula(					EachRow[a.gv.꽫꾃()].ToString()								);
+						rInvoiceEventsData.DefinirTipoAcao(					(atendimento.Enums.ActionType)Convert.ToInt64(EachRow[a.gv.꽫꼠()]));
+						rInvoiceEventsData.DefinirCodigoTabela(					Convert.ToInt64(EachRow[a.gv.꾔()])							);
+						rInvoiceEventsData.DefinirCodigoEmpresa(       							Convert.ToInt64(EachRow[a.gv.꽷()])							);
+						rInvoiceEventsData.DefinirSequencialEnvio(     							Convert.ToInt64(EachRow[a.gv.꽫꽃()])							);
+						rInvoiceEventsData.DefinirSequencialRecebimento(   Convert.ToInt64(EachRow[a.gv.꽫꽮()])							);
 						// The stored retry count is raised by one up front; AbortRequest writes
 						// this raised value back, so each aborted attempt counts once. Example:
 						// stored 9 becomes 10, which reaches the limit below.
-						rInvoiceEventsData.꽇(       Convert.ToInt64(EachRow[a.gv.꽫꽦()]) + 1						);
-						rInvoiceEventsData.꽋(		Convert.ToInt64(EachRow[a.gv.꽫꽼()])		  );
-						rInvoiceEventsData.꼨(		a.gv.꽹꾆()
+						rInvoiceEventsData.DefinirTentativas(       Convert.ToInt64(EachRow[a.gv.꽫꽦()]) + 1						);
+						rInvoiceEventsData.DefinirCodigoAcao(		Convert.ToInt64(EachRow[a.gv.꽫꽼()])		  );
+						rInvoiceEventsData.DefinirFiltro(		a.gv.꽹꾆()
 																+ EachRow[a.gv.꽫꾃()].ToString()
 																+ a.gv.꽹꽁()
 																+ angViewRecordHandle.ToString()				);
 
 						// The tracker takes the row's description and returns an id that is copied
 						// into the event and the row before the send.
-						꾑꽏.꽀(rInvoiceEventsData.꼨());
+						꾑꽏.꽀(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.꽫(꾑꽏.꼻());
+						rInvoiceEventsData.DefinirErro(꾑꽏.꼻());
 
-						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
+						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
 						꾉().Log						= rBasicData.Log			;
 						꾉()			.Acao							= rInvoiceEventsData	;
@@ -279,7 +279,7 @@ namespace 				꽷
 						}
 						else
 						{
-							rInvoiceEventsData.꼨(	a.gv.꽹꽛()
+							rInvoiceEventsData.DefinirFiltro(	a.gv.꽹꽛()
 																 + EachRow[a.gv.꽫꾃()].ToString()
 																 + a.gv.꽹꽑()						);
 
@@ -293,10 +293,10 @@ namespace 				꽷
 						{
 							if (result == atendimento.Enums.GeneralReturns.AbortRequest)
 							{
-								EachRow[a.gv.꽫꽦 ()] = rInvoiceEventsData.꽿 ();
+								EachRow[a.gv.꽫꽦 ()] = rInvoiceEventsData.Tentativas ();
 								// From the tenth attempt on, the row is finalised as Warning or
 								// Error instead of being left for another retry.
-								if (rInvoiceEventsData.꽿() >= 10)
+								if (rInvoiceEventsData.Tentativas() >= 10)
 									result = this.꽀 (EachRow, rInvoiceEventsData);
 							}
 							else
@@ -417,19 +417,19 @@ namespace 				꽷
 						if (!this.CanProcessBasicData(rBasicData))
 							break;
 
-						rInvoiceEventsData.꽀(					rBasicData												);
-						rInvoiceEventsData.꽀(					EachRow[a.gv.꽫꾃()].ToString()								);
-						rInvoiceEventsData.꽀(					(atendimento.Enums.ActionType)Convert.ToInt64(EachRow[a.gv.꽫꼠()]));
-						rInvoiceEventsData.꽀(					Convert.ToInt64(EachRow[a.gv.꾔()])							);
-						rInvoiceEventsData.꽒(       							Convert.ToInt64(EachRow[a.gv.꽷()])							);
-						rInvoiceEventsData.꾈(     							Convert.ToInt64(EachRow[a.gv.꽫꽃()])							);
-						rInvoiceEventsData.꽷(   Convert.ToInt64(EachRow[a.gv.꽫꽮()])							);
-						rInvoiceEventsData.꽇(       Convert.ToInt64(EachRow[a.gv.꽫꽦()]) + 1						);
-						rInvoiceEventsData.꽋(		Convert.ToInt64(EachRow[a.gv.꽫꽼()]) );
+						rInvoiceEventsData.DefinirTabela(					rBasicData												);
+						rInvoiceEventsData.DefinirClausula(					EachRow[a.gv.꽫꾃()].ToString()								);
+						rInvoiceEventsData.DefinirTipoAcao(					(atendimento.Enums.ActionType)Convert.ToInt64(EachRow[a.gv.꽫꼠()]));
+						rInvoiceEventsData.DefinirCodigoTabela(					Convert.ToInt64(EachRow[a.gv.꾔()])							);
+						rInvoiceEventsData.DefinirCodigoEmpresa(       							Convert.ToInt64(EachRow[a.gv.꽷()])							);
+						rInvoiceEventsData.DefinirSequencialEnvio(     							Convert.ToInt64(EachRow[a.gv.꽫꽃()])							);
+						rInvoiceEventsData.DefinirSequencialRecebimento(   Convert.ToInt64(EachRow[a.gv.꽫꽮()])							);
+						rInvoiceEventsData.DefinirTentativas(       Convert.ToInt64(EachRow[a.gv.꽫꽦()]) + 1						);
+						rInvoiceEventsData.DefinirCodigoAcao(		Convert.ToInt64(EachRow[a.gv.꽫꽼()]) );
 				 
-						if (rInvoiceEventsData.꼨() == atendimento.Enums.ActionType.Delete)
+						if (rInvoiceEventsData.TipoAcao() == atendimento.Enums.ActionType.Delete)
 						{
-							result = this.꽀(rInvoiceEventsData.꼻(), a.gv.꾔());
+							result = this.꽀(rInvoiceEventsData.CodigoAcao(), a.gv.꾔());
 							if (result != atendimento.Enums.GeneralReturns.Success)
 								break;
 
@@ -437,14 +437,14 @@ namespace 				꽷
 							break;
 						}
 
-						rInvoiceEventsData.꼨(		     a.gv.꽹꼤()
+						rInvoiceEventsData.DefinirFiltro(		     a.gv.꽹꼤()
 																+ EachRow[a.gv.꽫꾃()].ToString()									);
 
-						꾑꽏.꽀(rInvoiceEventsData.꼨());
+						꾑꽏.꽀(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.꽫(꾑꽏.꼻());
+						rInvoiceEventsData.DefinirErro(꾑꽏.꼻());
 						
-						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.꽒();
+						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
 						꾉().Log					= rBasicData.Log			;
 						꾉()			.Acao							= rInvoiceEventsData	;
@@ -455,7 +455,7 @@ namespace 				꽷
 						}
 						else
 						{
-							rInvoiceEventsData.꼨(	a.gv.꽹꽙() 
+							rInvoiceEventsData.DefinirFiltro(	a.gv.꽹꽙() 
 													 + EachRow[a.gv.꽫꾃()].ToString()
 														 	+ a.gv.꽹꽑()						);
 
@@ -467,8 +467,8 @@ namespace 				꽷
 						{
 							if (result == atendimento.Enums.GeneralReturns.AbortRequest)
 							{
-								EachRow[a.gv.꽫꽦()] 					= rInvoiceEventsData.꽿 ();
-								if (rInvoiceEventsData.꽿() >= 10)
+								EachRow[a.gv.꽫꽦()] 					= rInvoiceEventsData.Tentativas ();
+								if (rInvoiceEventsData.Tentativas() >= 10)
 									result = this.꽀(EachRow, rInvoiceEventsData);
 							}
 							else
@@ -715,7 +715,7 @@ namespace 				꽷
 
 			foreach(꽀.DadosTabelaServico eachBasicData in 꽰꾆)
 			{
-				꾉().Acao.꽀			(eachBasicData		);
+				꾉().Acao.DefinirTabela			(eachBasicData		);
 				꾉().Log	= eachBasicData.Log	;
 				result					= 꾉().ProcessarRecebimento(꽰꼛.TipoDestino());
 
@@ -790,10 +790,10 @@ namespace 				꽷
 				sb.Append(a.gv.꽜꽰()							)			;
 				sb.Append(a.gv.꽜꾅()		)										;
 				sb.Append(a.gv.꽜꼲()	)																;
-				sb.Append(a.gv.꽜꽿() + invoiceEvent.꼻().ToString())										;
+				sb.Append(a.gv.꽜꽿() + invoiceEvent.CodigoAcao().ToString())										;
 				oODBCManager.CommandModel 		= sb.ToString()				;
 				oODBCManager.TableName			= a.gv.꽹꾌();
-				oODBCManager.AddArgumentsValue	(a.gv.꾔(), invoiceEvent.꼻())			;
+				oODBCManager.AddArgumentsValue	(a.gv.꾔(), invoiceEvent.CodigoAcao())			;
 
 				using (DataTable 				tabBusiness	= 꽰꼸.GetDataTable(oODBCManager, false))
 				{
@@ -812,7 +812,7 @@ namespace 				꽷
 							}
 							else
 							{
-								basicData.GravarLog	(a.gv.꽜꽄() + invoiceEvent.꼻().ToString());	
+								basicData.GravarLog	(a.gv.꽜꽄() + invoiceEvent.CodigoAcao().ToString());	
 							}
 
 						}
@@ -837,18 +837,18 @@ namespace 				꽷
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꼴(), 0)					;
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꽗(), 0)					;
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꽮(), 1)					;
-							oODBCManager.AddArgumentsValue		(a.gv.꽫꽣(), invoiceEvent.꼻().ToString());
-							oODBCManager.AddArgumentsValue		(a.gv.꽫꽃(), invoiceEvent.꽰().ToString());
+							oODBCManager.AddArgumentsValue		(a.gv.꽫꽣(), invoiceEvent.CodigoAcao().ToString());
+							oODBCManager.AddArgumentsValue		(a.gv.꽫꽃(), invoiceEvent.CodigoFilial().ToString());
 							((ConexaoDBODBC)꽰꼸).ExecuteCommand	(oODBCManager, false)			;
 						}
 						else
 						{
-							basicData.GravarLog	(a.gv.꽜꾃() + invoiceEvent.꼻().ToString());	
+							basicData.GravarLog	(a.gv.꽜꾃() + invoiceEvent.CodigoAcao().ToString());	
 						}
 					}
 					catch
 					{
-						basicData.GravarLog	(a.gv.꽜꽩() + invoiceEvent.꼻().ToString());	
+						basicData.GravarLog	(a.gv.꽜꽩() + invoiceEvent.CodigoAcao().ToString());	
 					}
 				}
 			}
@@ -876,20 +876,20 @@ namespace 				꽷
 			
 			// With no reason text on the event, a default message plus the event's identifier is
 			// used.
-			if (string.IsNullOrEmpty(invoiceEvent.꽄()))
+			if (string.IsNullOrEmpty(invoiceEvent.Clausula()))
 			{
 				friendlyMsg.Append(a.gv.꽹꽓());
-				friendlyMsg.Append(a.gv.꽹꽨() + invoiceEvent.꽫())		;										
+				friendlyMsg.Append(a.gv.꽹꽨() + invoiceEvent.Erro())		;										
 			}
 			else
 			{
-				friendlyMsg.Append			(invoiceEvent.꽄()					)		;
+				friendlyMsg.Append			(invoiceEvent.Clausula()					)		;
 			}
 
 
 
-			if (invoiceEvent.꾅().Grupo() == warningGroup1 ||
-				invoiceEvent.꾅().Grupo() == warningGroup2)
+			if (invoiceEvent.Tabela().Grupo() == warningGroup1 ||
+				invoiceEvent.Tabela().Grupo() == warningGroup2)
 			{
 				꽰꽑.꼨꽒			= invoiceEvent						;
 				꽰꽑.꽀			(	꽰꼛.TipoDestino() 					, 
@@ -903,7 +903,7 @@ namespace 				꽷
 			}
 			else
 			{
-				invoiceEvent.꽫		(friendlyMsg.ToString())					;
+				invoiceEvent.DefinirErro		(friendlyMsg.ToString())					;
 				row			[a.gv.꽫꽍()]	= atendimento.Enums.ActionStatus.Error;
 				result								= atendimento.Enums.GeneralReturns.Error								;
 				꽰꽳.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
@@ -946,11 +946,11 @@ namespace 				꽷
 			 		BasicRowDataBase[a.gv.꽫꽍()]											= atendimento.Enums.ActionStatus.Error									    ;
 			 		if (WarnErrorOrAbortRequst)
 			 		{
-						rBasicData.GravarLog						(a.gv.꽜꼠() + rInvoiceEventsData.꼻().ToString()	)					;
+						rBasicData.GravarLog						(a.gv.꽜꼠() + rInvoiceEventsData.CodigoAcao().ToString()	)					;
 			 		}
  					else
  					{
-						rBasicData.GravarLog						(a.gv.꽜꽍() + rInvoiceEventsData.꼻().ToString()	)					;
+						rBasicData.GravarLog						(a.gv.꽜꽍() + rInvoiceEventsData.CodigoAcao().ToString()	)					;
  					}
  				
  				} 
@@ -999,8 +999,8 @@ namespace 				꽷
 
 			// Every result also stores the event's value in this column and sends its id to the
 			// tracker.
-			BasicRowDataBase	    [a.gv.꽜꽣()]											= rInvoiceEventsData.꾈	()											;
-			꾑꽏.꽀	                			(rInvoiceEventsData.꽒()													)							;
+			BasicRowDataBase	    [a.gv.꽜꽣()]											= rInvoiceEventsData.SequencialEnvio	()											;
+			꾑꽏.꽀	                			(rInvoiceEventsData.CodigoEmpresa()													)							;
 		}
 		/// <summary>
 		/// These results stop a batch; the cycle uses them to choose the blocked-group wait instead
@@ -1086,12 +1086,12 @@ namespace 				꽷
 			System.Text.StringBuilder 	sqlComand											= new System.Text.StringBuilder	()	;
 			bool													result										= true	;
 						
-			if (angInvoiceEvent.꾅().Grupo() == group1 ||
-				angInvoiceEvent.꾅().Grupo() == group2 ||
-				angInvoiceEvent.꾅().Grupo() == group3)
+			if (angInvoiceEvent.Tabela().Grupo() == group1 ||
+				angInvoiceEvent.Tabela().Grupo() == group2 ||
+				angInvoiceEvent.Tabela().Grupo() == group3)
 			{
-				bool doIgnoreKMValidation = angInvoiceEvent.꽋() != 0;
-				bool doIgnoreIsInstalled = angInvoiceEvent.꽰() != 0;
+				bool doIgnoreKMValidation = angInvoiceEvent.CodigoEmpresa() != 0;
+				bool doIgnoreIsInstalled = angInvoiceEvent.CodigoFilial() != 0;
 
 				if (doIgnoreKMValidation)
 				{
@@ -1108,7 +1108,7 @@ namespace 				꽷
 					locoODBCManager.TableName			= a.gv.꽜꼦();
 				
 					locoODBCManager.AddArgumentsValue	(a.gv.꽜꽆()         , 1	 );
-					locoODBCManager.AddArgumentsValue	(a.gv.꽷()       , angInvoiceEvent.꽋().ToString());
+					locoODBCManager.AddArgumentsValue	(a.gv.꽷()       , angInvoiceEvent.CodigoEmpresa().ToString());
 			
 					using (DataTable tabGSE =  꽰꼸.GetDataTable(locoODBCManager, false))
 					{
@@ -1116,16 +1116,16 @@ namespace 				꽷
 						// Employee and portal tables are rejected here when the global check
 						// fails, sending them on to the portal lookup below.
 						if ((!this.꼰()) && 
-							(angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
-								angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado ))
+							(angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
+								angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado ))
 						{
 							result = false;
 						}
 
 						if (!result)
 						{
-							if (angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
-								angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado)
+							if (angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
+								angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado)
 							{
 
 								sqlComand.Length		= 0;
@@ -1141,7 +1141,7 @@ namespace 				꽷
 			
 				
 								locoODBCManager.AddArgumentsValue	(a.gv.꽒꽫()        , 1	 );
-								locoODBCManager.AddArgumentsValue	(a.gv.꽷()  , angInvoiceEvent.꽋().ToString());
+								locoODBCManager.AddArgumentsValue	(a.gv.꽷()  , angInvoiceEvent.CodigoEmpresa().ToString());
 			
 								using (DataTable tabPortal =  꽰꼸.GetDataTable(locoODBCManager, false))
 								{
@@ -1152,7 +1152,7 @@ namespace 				꽷
 
 						if (!result )
 						{
-							if (angInvoiceEvent.꾅().Tabela() == atendimento.Enums.TransferTables.PublicacaoDranenexProcessos)
+							if (angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.PublicacaoDranenexProcessos)
 							{
 
 
@@ -1189,8 +1189,8 @@ namespace 				꽷
 							sqlComand	.Append(a.gv.꼨꼤());
 							sqlComand	.Append(a.gv.꽜꽟())						;
 							sqlComand	.Append(a.gv.꽜꽌())			;
-							sqlComand	.Append(a.gv.꽜꼫() + angInvoiceEvent.꽋().ToString())					;
-							sqlComand	.Append(a.gv.꽜꽤() + angInvoiceEvent.꽰().ToString())						;
+							sqlComand	.Append(a.gv.꽜꼫() + angInvoiceEvent.CodigoEmpresa().ToString())					;
+							sqlComand	.Append(a.gv.꽜꽤() + angInvoiceEvent.CodigoFilial().ToString())						;
 
 							locoODBCManager				= new ODBCManager		(	);
 							locoODBCManager.CommandModel		= sqlComand.ToString(	);
@@ -1225,8 +1225,8 @@ namespace 				꽷
 		{
 			long		 	ViewRecordHandle													;
 			bool		 	igestta																= false							;
-			ViewRecordHandle															= angInvoiceEvent.꽋()			;
-			if (angInvoiceEvent.꾅().Grupo() == atendimento.Enums.ExecutionGroup.Payroll)
+			ViewRecordHandle															= angInvoiceEvent.CodigoEmpresa()			;
+			if (angInvoiceEvent.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.Payroll)
 			{
 
 				try
@@ -1249,7 +1249,7 @@ namespace 				꽷
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 0						)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 0						)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 1						)				;
-					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, angInvoiceEvent.꼻().ToString()	)				;
+					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, angInvoiceEvent.CodigoAcao().ToString()	)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 0						)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 0						)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 1						)				;

@@ -43,7 +43,7 @@ namespace 꽷
         /// </summary>
         public string 꽀(bool primeira, string colunas)
         {
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
             StringBuilder sql = new StringBuilder();
             sql.Append(primeira ? "SELECT FIRST \n" : "SELECT \n");
             sql.Append((string.IsNullOrEmpty(colunas) ? this.꼨() : colunas) + "\n");
@@ -61,7 +61,7 @@ namespace 꽷
         {
             guidContabil = Guid.Empty;
             guidOnvio = Guid.Empty;
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
             ODBCManager consulta = new ODBCManager
             {
                 CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.Criador() + "." + tabela.NomeTabela()
@@ -114,7 +114,7 @@ namespace 꽷
         /// </summary>
         public object 꽒()
         {
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
             string coluna = tabela.Colunas.Count > 0 ? tabela.Colunas[0].nomeColuna : "CODIGO";
             ODBCManager consulta = new ODBCManager
             {

@@ -25,7 +25,7 @@ namespace 꽷
             string strDomainMessenger = a.gv.꽵();
             // && binds tighter than ||. The block runs when the first identifier is unset, or when
             // the group is the additional-company-data group and the second identifier is unset.
-            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).꾅().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
+            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).Tabela().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
             {
                 // Both identifiers are filled in from the database only when they are found. An
                 // empty Guid leaves the current value untouched.
@@ -47,8 +47,8 @@ namespace 꽷
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
-                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).꾅().Tabela()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
-                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽋().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꽰().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).꼻().ToString() + a.gv.꾍꽪());
+                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).Tabela().Tabela()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
+                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoEmpresa().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoFilial().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoAcao().ToString() + a.gv.꾍꽪());
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
                     CommandModel = strSbCommand.ToString(),
@@ -144,7 +144,7 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem);
             }
             return eGeneralReturn;
         }
@@ -222,7 +222,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -230,7 +230,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -247,7 +247,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             꽀.꽬 oDateDomFhWS = new 꽀.꽬();
-            eGeneralReturn = oDateDomFhWS.꼻(((꽀.DadosAcaoServico)this.꽷()).꽀(), out string strCallBack);
+            eGeneralReturn = oDateDomFhWS.꼻(((꽀.DadosAcaoServico)this.꽷()).Filtro(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request
@@ -296,19 +296,19 @@ namespace 꽷
             try
             {
                 drwRow = datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].NewRow();
-                drwRow[a.gv.꽫꼣()] = this.Acao.꾅().Grupo();
-                drwRow[a.gv.꽫꽩()] = this.Acao.꾅().Tabela();
-                drwRow[a.gv.꽫꽥()] = this.Acao.꼻();
-                drwRow[a.gv.꽷()] = this.Acao.꽋();
-                if (this.Acao.꼨() == atendimento.Enums.ActionType.InitialLoad)
+                drwRow[a.gv.꽫꼣()] = this.Acao.Tabela().Grupo();
+                drwRow[a.gv.꽫꽩()] = this.Acao.Tabela().Tabela();
+                drwRow[a.gv.꽫꽥()] = this.Acao.CodigoAcao();
+                drwRow[a.gv.꽷()] = this.Acao.CodigoEmpresa();
+                if (this.Acao.TipoAcao() == atendimento.Enums.ActionType.InitialLoad)
                 {
-                    drwRow[a.gv.꽫꽹()] = this.Acao.꽀();
+                    drwRow[a.gv.꽫꽹()] = this.Acao.Filtro();
                 }
                 else
                 {
                     drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.Acao).꼻();
                 }
-                drwRow[a.gv.꽫꽸()] = this.Acao.꽫();
+                drwRow[a.gv.꽫꽸()] = this.Acao.Erro();
                 drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
                 drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
@@ -343,7 +343,7 @@ namespace 꽷
                             {
                                 // When the flag equals 1 the send is skipped but reported as
                                 // Success. Publication saving below still runs.
-                                if (this.Acao.꾅().UploadStaticFiles() != 1)
+                                if (this.Acao.Tabela().UploadStaticFiles() != 1)
                                 {
                                     eGeneralReturn = base.EnviarXml(strCallBack);
                                 }
@@ -366,7 +366,7 @@ namespace 꽷
                     {
                         // Publication records are saved locally only after a successful send, and
                         // only for the two publication groups.
-                        if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
+                        if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.OnvioPublication || this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.OnvioMessengerPublication)
                         {
                             eGeneralReturn = this.SavePublication(strSql);
                         }
@@ -383,7 +383,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -391,7 +391,7 @@ namespace 꽷
             {
                 string strMensagem2 = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem2);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem2);
             }
             return eGeneralReturn;
         }
@@ -429,7 +429,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -437,7 +437,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -457,7 +457,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -465,7 +465,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -474,7 +474,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             // The specific Conta Azul path saves without writing a local status code. The standard
             // path marks the rows itself.
-            if (((꽀.DadosAcaoServico)this.꽷()).꾅().NomeTabela() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).Tabela().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.SendContaAzulSpecific();
             }
@@ -519,7 +519,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -527,7 +527,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -548,7 +548,7 @@ namespace 꽷
                 {
                     string strMensagem = a.gv.꽇꽙();
                     this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(strMensagem);
+                    this.Acao.DefinirErro(strMensagem);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -556,14 +556,14 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strWhere);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzul()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            if (((꽀.DadosAcaoServico)this.꽷()).꾅().NomeTabela() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.꽷()).Tabela().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.RemoveContaAzulSpecific();
             }
@@ -604,7 +604,7 @@ namespace 꽷
                 {
                     string text = a.gv.꽇꽙();
                     this.Log.GravarLog(text, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                    this.Acao.꽫(text);
+                    this.Acao.DefinirErro(text);
                     eGeneralReturn = atendimento.Enums.GeneralReturns.AbortRequest;
                 }
             }
@@ -612,7 +612,7 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).꽫(strMensagem);
+                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem);
             }
             return eGeneralReturn;
         }
@@ -644,9 +644,9 @@ namespace 꽷
             // online.
             this.RefreshOnlineMode();
             this.UpdateCarrousselQueue();
-            if (this.Acao.꾅().LoginPorUsuario())
+            if (this.Acao.Tabela().LoginPorUsuario())
             {
-                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     // For API, the stored reference value is read only when no date has been kept
                     // yet. Other groups always read it.
@@ -655,13 +655,13 @@ namespace 꽷
                         objValCarrousselFinaliser = this.꽋().꽒();
                     }
                 }
-                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     objValCarrousselFinaliser = this.꽋().꽒();
                 }
                 // A DBNull reference for invoices falls back to the next queued value, but only if
                 // the queue table exists.
-                if (objValCarrousselFinaliser is System.DBNull && this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
+                if (objValCarrousselFinaliser is System.DBNull && this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.CarrousselExists())
                 {
                     objValCarrousselFinaliser = this.GetNextCarrousselValue();
                 }
@@ -671,7 +671,7 @@ namespace 꽷
                 }
                 // For API, and for invoices from the box import table, a stored date overrides the
                 // value read above.
-                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API || (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.Acao.꾅().Tabela() == atendimento.Enums.TransferTables.ImportacaoBoxe))
+                if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API || (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice && this.Acao.Tabela().Tabela() == atendimento.Enums.TransferTables.ImportacaoBoxe))
                 {
                     if (this.ControleDestino.DataInicio() != default(System.DateTime))
                     {
@@ -682,15 +682,15 @@ namespace 꽷
                 {
                     // The filter is built only when there is a date label. With no label, the
                     // empty filter sends everything.
-                    strErreurLibelle = this.Acao.꾅().NomeParametroFiltro() + a.gv.꽇꽲() + strLibelleErreurConso;
+                    strErreurLibelle = this.Acao.Tabela().NomeParametroFiltro() + a.gv.꽇꽲() + strLibelleErreurConso;
                 }
                 // This yields MinValue outside API, or when the label is empty or fails to parse.
                 System.DateTime dtbStartGenerateJson = this.ParseGenerationStart(strLibelleErreurConso);
-                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     this.Log.GravarLog(a.gv.꾍꽍() + strNumeroArticle, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
-                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     if (!global::꽀.EventLogServico.ModoOnline)
                     {
@@ -705,13 +705,13 @@ namespace 꽷
                 {
                     eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                 }
-                if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
                     this.Log.GravarLog(a.gv.꾍꼴(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 }
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                    if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         this.Log.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
@@ -726,7 +726,7 @@ namespace 꽷
                         this.Log.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
-                    else if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                    else if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         if (!global::꽀.EventLogServico.ModoOnline)
                         {
@@ -755,7 +755,7 @@ namespace 꽷
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
                         // Only invoice and API groups advance the queue after a successful pass.
-                        if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+                        if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.OnvioInvoice || this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                         {
                             eGeneralReturn = this.RunNextCarrousel();
                         }
@@ -808,7 +808,7 @@ namespace 꽷
         }
         private System.DateTime ParseGenerationStart(string strString)
         {
-            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return System.DateTime.MinValue;
             }
@@ -830,7 +830,7 @@ namespace 꽷
         /// </summary>
         private void RecordJsonNotifications(System.DateTime dttDataInicioGeracaoJson, atendimento.Enums.GeneralReturns eGeneralReturn)
         {
-            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return;
             }
@@ -842,7 +842,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.EventLogServico.ConexaoLigada;
             var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.Log, this.꽷());
-            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.EventLogServico.ModoOnline)
                 {
@@ -941,7 +941,7 @@ namespace 꽷
                 this.ControleDestino.DefinirDataCriacaoFila(System.DateTime.Today);
                 return true;
             }
-            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.DataCriacaoFila() != System.DateTime.Today)
+            if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.DataCriacaoFila() != System.DateTime.Today)
             {
                 strSbCommand.Length = 0;
                 strSbCommand.Append(a.gv.꽣꼤());
@@ -1018,7 +1018,7 @@ namespace 꽷
             long numeroAtual = this.ControleDestino.IdFilaExecucao();
             bool boolUpdate = false;
             // Tier 4 is the ceiling, so nothing is checked once it is reached.
-            if (this.Acao.꾅().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.TentativasGlobais() < 4)
+            if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API && this.ControleDestino.TentativasGlobais() < 4)
             {
                 long iQuantidadeRegistro = numeroAtual;
                 if (iQuantidadeRegistro >= 100001L && iQuantidadeRegistro <= 200000L)
@@ -1084,7 +1084,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             strErreurLibelle = string.Empty;
-            if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+            if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
             {
                 return eGeneralReturn;
             }
@@ -1146,7 +1146,7 @@ namespace 꽷
         {
             try
             {
-                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return string.Empty;
                 }
@@ -1178,7 +1178,7 @@ namespace 꽷
         {
             try
             {
-                if (this.Acao.꾅().Grupo() != atendimento.Enums.ExecutionGroup.API)
+                if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
                     return false;
                 }

@@ -223,7 +223,7 @@ namespace 꽷
 
                 if (forceGoNext)
                 {
-                    gVersioning.꽀(((꽀.DadosAcaoServico)document).꼻(), oRow[@"NU_ID"].ToString(), warningType, null);
+                    gVersioning.꽀(((꽀.DadosAcaoServico)document).CodigoAcao(), oRow[@"NU_ID"].ToString(), warningType, null);
                 }
                 else
                 {
@@ -526,8 +526,8 @@ namespace 꽷
 
                 // Publication tables append the destination-specific suffix and annotation type.
                 // Other tables get one of two suffixes, chosen by the unique-documents parameter.
-                if (((꽀.DadosAcaoServico)document).꾅().Tabela() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
-                    ((꽀.DadosAcaoServico)document).꾅().Tabela() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
+                if (((꽀.DadosAcaoServico)document).Tabela().Tabela() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
+                    ((꽀.DadosAcaoServico)document).Tabela().Tabela() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
                 {
                     sType = sType + gv.꼳꾒() + document.꽿().XmlNotifyDranenex.ToString().ToLower();
                     gestaAnnotation = gv.꼳꽞();
@@ -656,7 +656,7 @@ namespace 꽷
         {
             logger.GravarLog(gv.꾍꼼() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
 
-            ((꽀.DadosAcaoServico)document).꽫(ex.Message);
+            ((꽀.DadosAcaoServico)document).DefinirErro(ex.Message);
             document.꼻(true);
 
             return GeneralReturns.Error;

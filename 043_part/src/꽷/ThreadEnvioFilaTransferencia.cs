@@ -67,18 +67,18 @@ namespace 꽷
         {
             DadosAcaoOnvioServico modelo = new DadosAcaoOnvioServico();
             global::꽀.DadosAcaoServico acao = modelo;
-            acao.꽋(Convert.ToInt64(linha[Texto(0)]));
-            acao.꽀(linha[Texto(1)].ToString());
-            acao.꽀((ActionType)Convert.ToInt32(linha[Texto(2)]));
-            acao.꽇(Convert.ToInt64(linha[Texto(3)]));
+            acao.DefinirCodigoAcao(Convert.ToInt64(linha[Texto(0)]));
+            acao.DefinirClausula(linha[Texto(1)].ToString());
+            acao.DefinirTipoAcao((ActionType)Convert.ToInt32(linha[Texto(2)]));
+            acao.DefinirTentativas(Convert.ToInt64(linha[Texto(3)]));
             return modelo;
         }
 
         /// <summary>Writes the model's attempts and error back to its row.</summary>
         protected void 꽀(DataRow linha, DadosAcaoOnvioServico modelo)
         {
-            linha[Texto(3)] = ((global::꽀.DadosAcaoServico)modelo).꽿();
-            linha[Texto(5)] = ((global::꽀.DadosAcaoServico)modelo).꽫();
+            linha[Texto(3)] = ((global::꽀.DadosAcaoServico)modelo).Tentativas();
+            linha[Texto(5)] = ((global::꽀.DadosAcaoServico)modelo).Erro();
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace 꽷
         /// <summary>Records the action's error in the group's log.</summary>
         protected void 꽫(DadosAcaoOnvioServico modelo)
         {
-            this.꽰꽁.GravarLog(((global::꽀.DadosAcaoServico)modelo).꽫(), 1L, 0L, SolutionCodes.None);
+            this.꽰꽁.GravarLog(((global::꽀.DadosAcaoServico)modelo).Erro(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>

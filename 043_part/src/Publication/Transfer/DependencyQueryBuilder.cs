@@ -26,7 +26,7 @@ namespace Transfer
             command = new ODBCManager
             {
                 CommandModel = this.꽀(false, columns),
-                TableName = this.꼨꽽.꾅().NomeTabela()
+                TableName = this.꼨꽽.Tabela().NomeTabela()
             };
         }
     }

@@ -62,7 +62,7 @@ namespace Transfer
         public void SetNextAttempt(DateTime value) { this.nextAttempt = value; }
 
         /// <summary>The state text written back with the action.</summary>
-        public void SetStatusMessage(string value) { ((global::꽀.DadosAcaoServico)this).꼻(value); }
+        public void SetStatusMessage(string value) { ((global::꽀.DadosAcaoServico)this).DefinirSituacao(value); }
 
         public bool RetryLater() { return this.retryLater; }
         public void SetRetryLater(bool value) { this.retryLater = value; }

@@ -18,7 +18,7 @@ namespace Transfer
 
         public string BuildSelect(out List<PredicateValue> predicates, bool first)
         {
-            global::꽀.DadosTabelaServico table = this.꼨꽽.꾅();
+            global::꽀.DadosTabelaServico table = this.꼨꽽.Tabela();
             string filter = this.꽀(out predicates);
             return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.Criador() + "." + table.NomeTabela() + " WHERE " + filter).ToUpper();
         }

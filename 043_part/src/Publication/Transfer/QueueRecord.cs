@@ -23,48 +23,48 @@ namespace Transfer
         public void SetTable(TransferDefinition value)
         {
             this.definition = value;
-            this.AsAction().꽀(value == null ? null : value.Table());
+            this.AsAction().DefinirTabela(value == null ? null : value.Table());
         }
 
         public long QueueId()
         {
-            return this.AsAction().꼻();
+            return this.AsAction().CodigoAcao();
         }
 
         public void SetQueueId(long value)
         {
-            this.AsAction().꽋(value);
+            this.AsAction().DefinirCodigoAcao(value);
         }
 
         public ActionType Action()
         {
-            return this.AsAction().꼨();
+            return this.AsAction().TipoAcao();
         }
 
         public void SetAction(ActionType value)
         {
-            this.AsAction().꽀(value);
+            this.AsAction().DefinirTipoAcao(value);
         }
 
         /// <summary>The clause that identifies the record.</summary>
         public string Key()
         {
-            return this.AsAction().꽄();
+            return this.AsAction().Clausula();
         }
 
         public void SetKey(string value)
         {
-            this.AsAction().꽀(value);
+            this.AsAction().DefinirClausula(value);
         }
 
         public long CompanyCode()
         {
-            return this.AsAction().꽋();
+            return this.AsAction().CodigoEmpresa();
         }
 
         public void SetCompanyCode(long value)
         {
-            this.AsAction().꽒(value);
+            this.AsAction().DefinirCodigoEmpresa(value);
         }
 
         public long UserCode()
@@ -79,32 +79,32 @@ namespace Transfer
 
         public long Attempts()
         {
-            return this.AsAction().꽿();
+            return this.AsAction().Tentativas();
         }
 
         public void SetAttempts(long value)
         {
-            this.AsAction().꽇(value);
+            this.AsAction().DefinirTentativas(value);
         }
 
         public ActionStatus Status()
         {
-            return this.AsAction().꽇();
+            return this.AsAction().Status();
         }
 
         public void SetStatus(ActionStatus value)
         {
-            this.AsAction().꽀(value);
+            this.AsAction().DefinirStatus(value);
         }
 
         public string ErrorMessage()
         {
-            return this.AsAction().꽫();
+            return this.AsAction().Erro();
         }
 
         public void SetErrorMessage(string value)
         {
-            this.AsAction().꽫(value);
+            this.AsAction().DefinirErro(value);
         }
 
         /// <summary>The record as the service's action (its members, not those its Onvio form hides).</summary>

@@ -18,12 +18,12 @@ namespace apiReceitaIntegra.Models
 
         public TransferTables TransferFile()
         {
-            return this.acao.꾅() == null ? TransferTables.Indefinida : this.acao.꾅().Tabela();
+            return this.acao.Tabela() == null ? TransferTables.Indefinida : this.acao.Tabela().Tabela();
         }
 
         public int LoteId()
         {
-            return (int)this.acao.꾈();
+            return (int)this.acao.SequencialEnvio();
         }
     }
 }

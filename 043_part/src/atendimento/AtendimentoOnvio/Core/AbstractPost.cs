@@ -53,7 +53,7 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>The error the platform answered the post with.</summary>
         public void ReportRequestExecution(Webhook_Object pRequestExecution)
         {
-            ((global::꽀.DadosAcaoServico)this).꽫(pRequestExecution.error.message);
+            ((global::꽀.DadosAcaoServico)this).DefinirErro(pRequestExecution.error.message);
         }
 
         public Guid UserId()

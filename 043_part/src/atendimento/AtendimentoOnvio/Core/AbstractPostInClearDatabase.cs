@@ -11,22 +11,22 @@ namespace atendimento.AtendimentoOnvio.Core
     {
         public ActionType ActionType()
         {
-            return ((global::꽀.DadosAcaoServico)this).꼨();
+            return ((global::꽀.DadosAcaoServico)this).TipoAcao();
         }
 
         public long SequenciaAQ()
         {
-            return ((global::꽀.DadosAcaoServico)this).꼲();
+            return ((global::꽀.DadosAcaoServico)this).SequencialEnvio();
         }
 
         public EventDefinition EventDefinition()
         {
-            return new EventDefinition(((global::꽀.DadosAcaoServico)this).꾅());
+            return new EventDefinition(((global::꽀.DadosAcaoServico)this).Tabela());
         }
 
         public void SetErrorMessage(string pErrorMessage)
         {
-            ((global::꽀.DadosAcaoServico)this).꽫(pErrorMessage);
+            ((global::꽀.DadosAcaoServico)this).DefinirErro(pErrorMessage);
         }
     }
 }

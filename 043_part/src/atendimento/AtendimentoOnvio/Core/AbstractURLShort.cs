@@ -198,7 +198,7 @@ namespace atendimento.AtendimentoOnvio.Core
             AbstractPost post = this.PostInClearDatabase();
             if (post != null)
             {
-                ((global::꽀.DadosAcaoServico)post).꽫(pHttpServiceResult.StrOutMessage());
+                ((global::꽀.DadosAcaoServico)post).DefinirErro(pHttpServiceResult.StrOutMessage());
             }
 
             switch (pHttpServiceResult.HttpStatusCode())

@@ -23,7 +23,7 @@ namespace FrameworkTecnologia.TorreTro.Entidades.Parametros
 
         public string DadosOAuth
         {
-            get { return ((꽀.DadosAcaoServico)this.Mensagem).꽀(); }
+            get { return ((꽀.DadosAcaoServico)this.Mensagem).Filtro(); }
         }
     }
 }

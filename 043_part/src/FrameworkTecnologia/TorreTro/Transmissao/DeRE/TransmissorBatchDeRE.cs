@@ -33,7 +33,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
             if (!oJobFila.Parado())
             {
                 // Other transfer tables leave the result as Error.
-                switch (Acao.꾅().Tabela())
+                switch (Acao.Tabela().Tabela())
                 {
                     case TransferTables.DeREEnvioInformativo:
                         oRetorno = ExecutarTransmissorDeREEnvioInformativo();
