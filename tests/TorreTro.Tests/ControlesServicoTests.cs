@@ -68,13 +68,13 @@ public class ControlesServicoTests : IDisposable
         acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
         acao.DefinirCodigoAcao(77L);
         acao.DefinirCodigoEmpresa(1L);
-        꽀.InteracaoBancoServico avisos = new 꽀.InteracaoBancoServico(this.conexao) { 꼨꽒 = acao };
+        꽀.InteracaoBancoServico avisos = new 꽀.InteracaoBancoServico(this.conexao) { Acao = acao };
         try
         {
-            avisos.꽀(DestinationType.DorleVex, WarningType.OnlyWarning, true, "erro", false);
-            avisos.꽀(DestinationType.DorleVex, WarningType.ResendInformation, false, "ignorada", true);
-            avisos.꽀(DestinationType.DorleVex, WarningType.OnlyWarning, false, "mensagem", true);
-            avisos.꽀(DestinationType.DorleVex, WarningType.ProxyError, false, "proxy", false);
+            avisos.InserirAviso(DestinationType.DorleVex, WarningType.OnlyWarning, true, "erro", false);
+            avisos.InserirAviso(DestinationType.DorleVex, WarningType.ResendInformation, false, "ignorada", true);
+            avisos.InserirAviso(DestinationType.DorleVex, WarningType.OnlyWarning, false, "mensagem", true);
+            avisos.InserirAviso(DestinationType.DorleVex, WarningType.ProxyError, false, "proxy", false);
 
             DataTable linhas = Ambiente.Consulta("SELECT tipo_aviso, mensagem_erro, codigo_acao, codi_emp, clausula_aviso FROM bethadba.geatendimentoacoes_avisos WHERE codigo_grupo = 9003 ORDER BY codigo");
             Assert.Equal(new[] { (int)WarningType.GeneratedFromError, (int)WarningType.AwaitingInformation, (int)WarningType.InformationSend, (int)WarningType.ProxyError },
@@ -176,10 +176,10 @@ public class ControlesServicoTests : IDisposable
         꽀.InteracaoBancoServico banco = new 꽀.InteracaoBancoServico(this.conexao);
         try
         {
-            Assert.True(banco.꽀(acaoOnvio));
+            Assert.True(banco.RegistrarEmpresaOnvioErroIgnorado(acaoOnvio));
             acao.DefinirCodigoAcao(82L);
             acao.DefinirErro("recusado de novo");
-            Assert.True(banco.꽀(acaoOnvio));
+            Assert.True(banco.RegistrarEmpresaOnvioErroIgnorado(acaoOnvio));
             DataTable linhas = Ambiente.Consulta("SELECT codigo_acao, codi_emp, mensagem FROM bethadba.geatendimento_onvio_empresas_ignoradas WHERE guid_contabil = '" + guid + "'");
             Assert.Equal(1, linhas.Rows.Count);
             Assert.Equal(82L, Convert.ToInt64(linhas.Rows[0]["codigo_acao"]));
@@ -188,7 +188,7 @@ public class ControlesServicoTests : IDisposable
 
             // Outside Onvio attendance (the stand-in office) no company counts as using the portal.
             Ambiente.Executar("INSERT INTO bethadba.geempresas_moduloweb (codi_emp, usa_dominio_web) VALUES (9005, 1)");
-            Assert.False(banco.꽀(9005L));
+            Assert.False(banco.EmpresaUsaPortalDoCliente(9005L));
         }
         finally
         {

@@ -72,7 +72,7 @@ namespace 꼻
                 }
             }
 
-            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
+            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).ChaveIntegracao(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
             atendimento.Models.TabelaToken.TypeTable integrationType = GetTypeTable(envURL);
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
@@ -123,7 +123,7 @@ namespace 꼻
 
             string integrationKey = gv.꽵();
 
-            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).꼻(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
+            string valIntegrationKey = new 꽀.InteracaoBancoServico(_cn).ChaveIntegracao(((꽀.DadosAcaoServico)_log).CodigoEmpresa());
             string oldValue = gv.꼴꾓();
             string newValue = gv.꽗꽀();
 
@@ -386,7 +386,7 @@ namespace 꼻
 
                         if (lStatusurl != string.Empty && lStatusurl != ValInKey)
                         {
-                            if (!lWse.꽀(((꽀.DadosAcaoServico)_log).CodigoEmpresa(), lStatusurl, name, typeTable))
+                            if (!lWse.GravarChaveIntegracao(((꽀.DadosAcaoServico)_log).CodigoEmpresa(), lStatusurl, name, typeTable))
                             {
                                 int retFinal = -1;
                                 ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽿() + lStatusurl + gv.꽗꾉());

@@ -1236,7 +1236,7 @@ namespace 꼻
         {
             꽀.InteracaoBancoServico swiftEnabled =
                 new 꽀.InteracaoBancoServico(dbConnection);
-            return swiftEnabled.꾅();
+            return swiftEnabled.EmMigracaoComDados();
         }
 
         /// <summary>

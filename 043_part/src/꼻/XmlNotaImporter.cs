@@ -36,7 +36,7 @@ namespace 꼻
             oParCastIDService = castIdParameters;
 
             oImportLog = new 꽀.InteracaoBancoServico(mcDB);
-            oImportLog.꼨꽒 = oParCastIDService;
+            oImportLog.Acao = oParCastIDService;
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace 꼻
 
                 if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
-                    oImportLog.꼨();
+                    oImportLog.RemoverAvisoProxy();
                 }
 
                 foreach (DataRow oRow in dtSelect.Rows)
@@ -279,7 +279,7 @@ namespace 꼻
 
                 if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
-                    oImportLog.꼨();
+                    oImportLog.RemoverAvisoProxy();
                 }
                 
                 sDownloadPath = GetDownloadUrl();
@@ -962,7 +962,7 @@ namespace 꼻
                         {
                             // This warning is logged for unreadable error responses only. Here the
                             // method returns false and the caller's loop stops.
-                            oImportLog.꽀(oLogEvents.TipoDestino(), WarningType.ProxyError, false, 
+                            oImportLog.InserirAviso(oLogEvents.TipoDestino(), WarningType.ProxyError, false, 
                                 a.gv.꽃꼧(), false); 
 
                             return false;
@@ -1310,7 +1310,7 @@ namespace 꼻
 
                 if (oLogEvents.GrupoExecucao() == ExecutionGroup.API)
                 {
-                    oImportLog.꼨();
+                    oImportLog.RemoverAvisoProxy();
                 }
 
                 // Each worker takes a fixed slice of 1000 rows from the same query result: worker

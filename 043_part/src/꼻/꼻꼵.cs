@@ -32,7 +32,7 @@ namespace 꼻
             string command = 꽫(id);
             // The connection id is saved with each account so the account can be matched to the
             // Sybase connection it came from.
-            int connectionId = new 꽀.InteracaoBancoServico(connection).꾉();
+            int connectionId = new 꽀.InteracaoBancoServico(connection).NumeroConexao();
             string name, secret;
             bool pending, active;
 

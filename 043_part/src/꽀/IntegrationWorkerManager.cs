@@ -176,7 +176,7 @@ namespace 꽀
                     // is kept at all; GetIntegrationThread reads the same setting again for each
                     // job.
                     InteracaoBancoServico settings = new InteracaoBancoServico(connection);
-                    OneWorkerEnabled = settings.꽒();
+                    OneWorkerEnabled = settings.ModoMonoUsuario();
 
                     using (var dataTable = connection.GetDataTable(obj, false))
                     {
@@ -1169,7 +1169,7 @@ namespace 꽀
         protected bool IsSingleThreadEnabled(MultiConexaoSybase connection)
         {
             InteracaoBancoServico settings = new InteracaoBancoServico(connection);
-            return settings.꽒();
+            return settings.ModoMonoUsuario();
         }
 
         /// <summary>

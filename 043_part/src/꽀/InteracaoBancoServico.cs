@@ -10,7 +10,7 @@ namespace 꽀
     /// Queries and records of the office database that the workers share: the window's
     /// InteracaoBanco (058) over the service's connection (warnings of an action, the database
     /// clock, the Onvio company code, the migration state), plus the mode switches the manager
-    /// reads. The action the warnings are written for is 꼨꽒. What InteracaoBanco does not hold
+    /// reads. The action the warnings are written for is Acao. What InteracaoBanco does not hold
     /// (the connection number, the integration key kept per company, a warning per record) needs
     /// the product's SQL, which is not in the project: those members fail plainly.
     /// </summary>
@@ -19,7 +19,7 @@ namespace 꽀
         private MultiConexaoSybase conexao;
 
         /// <summary>The action a warning is written for.</summary>
-        public DadosAcaoServico 꼨꽒;
+        public DadosAcaoServico Acao;
 
         public InteracaoBancoServico()
         {
@@ -30,7 +30,7 @@ namespace 꽀
             this.conexao = conexao;
         }
 
-        public void 꽀(MultiConexaoSybase conexao)
+        public void DefinirConexao(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -39,7 +39,7 @@ namespace 꽀
         /// Single-thread mode: each group's worker takes its turn (the window's mono-user mode),
         /// which is the data-center mode of the connection.
         /// </summary>
-        public bool 꽒()
+        public bool ModoMonoUsuario()
         {
             return this.conexao != null && this.conexao.IsDataCenter;
         }
@@ -48,73 +48,73 @@ namespace 꽀
         /// Whether the database may be read now: no update user connected, no audit running, the
         /// agent's version the one the database asks for (InteracaoBanco.isPermiteConsultarBanco).
         /// </summary>
-        public bool 꾈()
+        public bool PermiteConsultarBanco()
         {
             return this.Banco(null).isPermiteConsultarBanco();
         }
 
         /// <summary>Whether the office is migrating to Onvio with its data.</summary>
-        public bool 꾅()
+        public bool EmMigracaoComDados()
         {
             return this.Banco(null).isEmMigracaoComDados();
         }
 
         /// <summary>Whether the office is served through Onvio.</summary>
-        public bool 꽇()
+        public bool AtendidoPorOnvio()
         {
             return this.Banco(null).isAtendimentoOnvio();
         }
 
         /// <summary>The number of this connection in the database.</summary>
-        public int 꾉()
+        public int NumeroConexao()
         {
             throw NaoNoProjeto("o SQL do número da conexão");
         }
 
         /// <summary>The Onvio company code of a company's GUID; 0 when it has none.</summary>
-        public int 꽀(Guid empresa)
+        public int CodigoOnvioEmpresa(Guid empresa)
         {
             return this.Banco(null).getCodiSeqOnvioEmpresa(empresa);
         }
 
         /// <summary>The database's clock, plus the given seconds.</summary>
-        public DateTime 꽀(int segundos)
+        public DateTime DataHoraBanco(int segundos)
         {
             return this.Banco(null).GetDatabaseDateTime(segundos);
         }
 
         /// <summary>
-        /// Writes a warning of the action 꼨꽒 for a destination (InteracaoBanco.insereAviso): an
+        /// Writes a warning of the action Acao for a destination (InteracaoBanco.insereAviso): an
         /// error, a document-publication warning or a plain one, in the destination's warnings
         /// table.
         /// </summary>
-        public void 꽀(DestinationType destino, WarningType aviso, bool erro, string mensagem, bool avisoPublicacao)
+        public void InserirAviso(DestinationType destino, WarningType aviso, bool erro, string mensagem, bool avisoPublicacao)
         {
-            this.Banco(this.꼨꽒).insereAviso(destino, aviso, erro, mensagem, avisoPublicacao);
+            this.Banco(this.Acao).insereAviso(destino, aviso, erro, mensagem, avisoPublicacao);
         }
 
         /// <summary>
         /// Writes a warning for one record (its identifier) of an action (its code).
         /// </summary>
-        public void 꽀(long codigoAcao, string identificador, WarningType aviso, string mensagem)
+        public void InserirAvisoRegistro(long codigoAcao, string identificador, WarningType aviso, string mensagem)
         {
             throw NaoNoProjeto("o SQL do aviso de um registro da ação");
         }
 
         /// <summary>Removes the proxy warnings (InteracaoBanco.removerAvisoProxy).</summary>
-        public void 꼨()
+        public void RemoverAvisoProxy()
         {
             this.Banco(null).removerAvisoProxy();
         }
 
         /// <summary>The integration key (its address) kept for a company.</summary>
-        public string 꼻(long codigoEmpresa)
+        public string ChaveIntegracao(long codigoEmpresa)
         {
             throw NaoNoProjeto("a tabela da chave de integração");
         }
 
         /// <summary>Keeps the integration key of a company, with its name and kind.</summary>
-        public bool 꽀(long codigoEmpresa, string url, string nome, atendimento.Models.TabelaToken.TypeTable tipo)
+        public bool GravarChaveIntegracao(long codigoEmpresa, string url, string nome, atendimento.Models.TabelaToken.TypeTable tipo)
         {
             throw NaoNoProjeto("a tabela da chave de integração");
         }
@@ -123,7 +123,7 @@ namespace 꽀
         /// Whether the company uses the client portal (the Domínio Web module); false when the office
         /// is not served through Onvio (InteracaoBanco.isEmpresaUsaPortalDoCliente).
         /// </summary>
-        public bool 꽀(long codigoEmpresa)
+        public bool EmpresaUsaPortalDoCliente(long codigoEmpresa)
         {
             return this.Banco(null).isEmpresaUsaPortalDoCliente(codigoEmpresa);
         }
@@ -133,7 +133,7 @@ namespace 꽀
         /// row per accounting GUID (InteracaoBanco.registraEmpresaOnvioErroIgnorado). False, with
         /// the error in the log of the action's group, when it cannot be written.
         /// </summary>
-        public bool 꽀(global::꽷.DadosAcaoOnvioServico acaoOnvio)
+        public bool RegistrarEmpresaOnvioErroIgnorado(global::꽷.DadosAcaoOnvioServico acaoOnvio)
         {
             InteracaoBanco banco = this.Banco(acaoOnvio);
             return banco.registraEmpresaOnvioErroIgnorado((DadosAcaoOnvio)banco.iDadosAcao);

@@ -191,8 +191,8 @@ namespace 꽀
                 case XmlReturns.WarningOnly:
                 case XmlReturns.WarningResendInformation:
                     InteracaoBancoServico avisos = new InteracaoBancoServico(this.Conexao);
-                    avisos.꼨꽒 = this.Acao;
-                    avisos.꽀(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
+                    avisos.Acao = this.Acao;
+                    avisos.InserirAviso(DestinationType.DorleVex, codigo == XmlReturns.WarningOnly ? WarningType.OnlyWarning : WarningType.ResendInformation, false, string.Empty, true);
                     return GeneralReturns.Warning;
                 default:
                     this.Acao.DefinirErro(mensagem);

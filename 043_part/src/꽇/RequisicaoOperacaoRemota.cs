@@ -301,7 +301,7 @@ namespace 꽇
         protected DateTime 꼨(int valor = 0)
         {
             꽀.InteracaoBancoServico calculadora = new 꽀.InteracaoBancoServico(this.꽰());
-            return calculadora.꽀(valor);
+            return calculadora.DataHoraBanco(valor);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace 꽋
 
         protected override bool 꽰()
         {
-            return 꽰꽑.꾈();
+            return 꽰꽑.PermiteConsultarBanco();
         }
     }
 }

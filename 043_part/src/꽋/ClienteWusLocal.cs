@@ -53,7 +53,7 @@ namespace 꽋
             {
                 InteracaoBancoServico verificador = new InteracaoBancoServico(base.꽰());
 
-                return !verificador.꽒();
+                return !verificador.ModoMonoUsuario();
             }
             catch
             {

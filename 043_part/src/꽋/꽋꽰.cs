@@ -18,8 +18,8 @@ namespace 꽋
             // base's 꽰() (as ((꽫.ClienteRestIntegracaoBase)this).꽰() above) is the connection.
             if (((꽀.DadosAcaoServico)this.꽿꾆).Tabela().Tabela() == atendimento.Enums.TransferTables.EmpresaOnvio &&
                 response.GetStatusCode() == HttpStatusCode.BadRequest &&
-                !validator.꽀(((꽀.DadosAcaoServico)this.꽿꾆).CodigoEmpresa()) &&
-                validator.꽀(this.꽿꾆))
+                !validator.EmpresaUsaPortalDoCliente(((꽀.DadosAcaoServico)this.꽿꾆).CodigoEmpresa()) &&
+                validator.RegistrarEmpresaOnvioErroIgnorado(this.꽿꾆))
             {
                 ((꽫.ClienteRestIntegracaoBase)this).꾅().AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // A rejected company transfer is sent back to the started state and the execution

@@ -613,17 +613,17 @@ namespace 꽫
 
         public bool ConsultarStatus()
         {
-            return this.servico.꽒();
+            return this.servico.ModoMonoUsuario();
         }
 
         public bool ConsultarDisponibilidade()
         {
-            return this.servico.꾈();
+            return this.servico.PermiteConsultarBanco();
         }
 
         public int ObterCodigo(Guid guid)
         {
-            return this.servico.꽀(guid);
+            return this.servico.CodigoOnvioEmpresa(guid);
         }
 
         public Guid ObterGuidParceiro()

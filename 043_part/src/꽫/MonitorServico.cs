@@ -60,7 +60,7 @@ try
 conexao.Conectar(꽀.FonteDadosServico.NomeConexao(), 꼻.꼻꼟.꽀(), 꼻.꼻꼟.꽫(), Valor.꾃꽡());
 conexao.IsDataCenter = 꽀.EventLogServico.DataCenter;
 verificador = new 꽀.InteracaoBancoServico();
-verificador.꽀(conexao);
+verificador.DefinirConexao(conexao);
 return true;
 }
 catch (Exception)
@@ -199,7 +199,7 @@ private long VerificarUrl()
 {
 long num = 1;
 // The web request is made only when verificador.꽒() returns false. Otherwise the result stays 1.
-if (!verificador.꽒())
+if (!verificador.ModoMonoUsuario())
 {
 try
 {
@@ -260,7 +260,7 @@ catch (Exception ex)
 private long VerificarServico()
 {
 long num = 1;
-if (verificador.꾈())
+if (verificador.PermiteConsultarBanco())
 {
 try
 {
@@ -312,7 +312,7 @@ return flag;
 private bool VerificarBase(MultiConexaoSybase con)
 {
 꽀.InteracaoBancoServico verificadorBase = new 꽀.InteracaoBancoServico(con);
-return verificadorBase.꽒();
+return verificadorBase.ModoMonoUsuario();
 }
 
 private void SincronizarConfiguracao()

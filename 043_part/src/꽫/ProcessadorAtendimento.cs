@@ -100,7 +100,7 @@ namespace 꽫
                 this.conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 this.auxiliarConexao = new global::꽀.InteracaoBancoServico();
-                this.auxiliarConexao.꽀(this.conexao);
+                this.auxiliarConexao.DefinirConexao(this.conexao);
 
                 return true;
             }

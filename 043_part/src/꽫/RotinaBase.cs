@@ -56,7 +56,7 @@ namespace 꽫
             StatusGrupo = new StatusGruposServico();
             StatusGrupo.Conexao = Conexao;
             Log.DefinirConexao(Conexao);
-            Auxiliar.꽀(Conexao);
+            Auxiliar.DefinirConexao(Conexao);
         }
         #endregion
 

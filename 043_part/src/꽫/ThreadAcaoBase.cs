@@ -50,7 +50,7 @@ namespace 꽫
             this.꽰꾆 = new List<global::꽀.DadosTabelaServico>();
             this.꽰꽳.Conexao = this.꽰꼸;
             this.꽰꽁.DefinirConexao(this.꽰꼸);
-            this.꽰꽑.꽀(this.꽰꼸);
+            this.꽰꽑.DefinirConexao(this.꽰꼸);
         }
 
         /// <summary>The group's work for one pass.</summary>
@@ -177,7 +177,7 @@ namespace 꽫
             this.꽰꽁.DefinirConexao(this.꽰꼸);
             this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
             this.꽰꽁.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
-            this.꽰꽑.꽀(this.꽰꼸);
+            this.꽰꽑.DefinirConexao(this.꽰꼸);
             this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.GrupoExecucao()));
         }
 

@@ -436,9 +436,9 @@ namespace 꽷
                                 if (retorno == GeneralReturns.Warning)
                                 {
                                     var aviso = new 꽀.InteracaoBancoServico();
-                                    aviso.꽀(ObterMultiConexao());
-                                    aviso.꼨꽒 = ObterRequisicao();
-                                    aviso.꽀(DestinationType.AtendimentoOnvio, WarningType.InovaNotice, false,
+                                    aviso.DefinirConexao(ObterMultiConexao());
+                                    aviso.Acao = ObterRequisicao();
+                                    aviso.InserirAviso(DestinationType.AtendimentoOnvio, WarningType.InovaNotice, false,
                                         mensagemAviso, false);
                                 }
 
@@ -454,7 +454,7 @@ namespace 꽷
                         // Shared failure path for gateway errors and serialization errors. The
                         // request is marked as an error first, and AvaliarNovaTentativa may then
                         // reopen it for retry.
-                        new 꽀.InteracaoBancoServico(ObterMultiConexao()).꼻(((꽀.DadosAcaoServico)ObterRequisicao()).CodigoEmpresa());
+                        new 꽀.InteracaoBancoServico(ObterMultiConexao()).ChaveIntegracao(((꽀.DadosAcaoServico)ObterRequisicao()).CodigoEmpresa());
                         // The result is discarded, so this call has no effect on the flow.
                         ObterTipoTabela(tabelaOrigem);
                         retorno = GeneralReturns.Error;

@@ -24,7 +24,7 @@ namespace 꽷
         private bool VerificarModoAlternativo()
         {
             꽀.InteracaoBancoServico verificador = new 꽀.InteracaoBancoServico(꽰꼸);
-            return !verificador.꽒();
+            return !verificador.ModoMonoUsuario();
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace 꽷
 
         protected bool PodeProcessar()
         {
-            return 꽰꽑.꾈();
+            return 꽰꽑.PermiteConsultarBanco();
         }
 
         /// <summary>

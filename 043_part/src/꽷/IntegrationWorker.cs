@@ -891,8 +891,8 @@ namespace 				꽷
 			if (invoiceEvent.Tabela().Grupo() == warningGroup1 ||
 				invoiceEvent.Tabela().Grupo() == warningGroup2)
 			{
-				꽰꽑.꼨꽒			= invoiceEvent						;
-				꽰꽑.꽀			(	꽰꼛.TipoDestino() 					, 
+				꽰꽑.Acao			= invoiceEvent						;
+				꽰꽑.InserirAviso			(	꽰꼛.TipoDestino() 					, 
 									atendimento.Enums.WarningType.None	,
 									true					, 
 									friendlyMsg.ToString()		, true)		;
@@ -1069,7 +1069,7 @@ namespace 				꽷
 		protected		bool			  꼰()
 		{
 			꽀.InteracaoBancoServico oGseData = new 꽀.InteracaoBancoServico(꽰꼸);
-			return oGseData.꽒();
+			return oGseData.ModoMonoUsuario();
 		}
 		/// <summary>
 		/// Events in the three given groups pass only if the company is found for the settings

@@ -912,7 +912,7 @@ namespace 꽷
         private bool CarrousselExists()
         {
             var carrousselChecker = new 꽀.InteracaoBancoServico(this.Conexao);
-            return carrousselChecker.꽇();
+            return carrousselChecker.AtendidoPorOnvio();
         }
         private object GetNextCarrousselValue()
         {

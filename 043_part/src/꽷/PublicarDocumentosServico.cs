@@ -218,16 +218,16 @@ namespace 꽷
             if (forceContinue)
             {
                 var gVersioning = new 꽀.InteracaoBancoServico();
-                gVersioning.꽀(connectionLayer);
-                gVersioning.꼨꽒 = document;
+                gVersioning.DefinirConexao(connectionLayer);
+                gVersioning.Acao = document;
 
                 if (forceGoNext)
                 {
-                    gVersioning.꽀(((꽀.DadosAcaoServico)document).CodigoAcao(), oRow[@"NU_ID"].ToString(), warningType, null);
+                    gVersioning.InserirAvisoRegistro(((꽀.DadosAcaoServico)document).CodigoAcao(), oRow[@"NU_ID"].ToString(), warningType, null);
                 }
                 else
                 {
-                    gVersioning.꽀(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.꽿().XmlWarningMessageDranenex, true);
+                    gVersioning.InserirAviso(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.꽿().XmlWarningMessageDranenex, true);
                 }
 
                 generalReturn = GeneralReturns.Warning;

@@ -76,9 +76,9 @@ namespace 꾈
         {
             // Envia Warning para o atendimento Onvio
             꽀.InteracaoBancoServico q_warning = new 꽀.InteracaoBancoServico();
-            q_warning.꽀(this._sybase);
-            q_warning.꼨꽒 = this._nomeUsuario;
-            q_warning.꽀(DestinationType.AtendimentoOnvio, WarningType.DranenexProcess, false, p_sDetaile, false);
+            q_warning.DefinirConexao(this._sybase);
+            q_warning.Acao = this._nomeUsuario;
+            q_warning.InserirAviso(DestinationType.AtendimentoOnvio, WarningType.DranenexProcess, false, p_sDetaile, false);
         }
 
         /// <summary>

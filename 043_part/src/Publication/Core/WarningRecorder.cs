@@ -13,18 +13,18 @@ namespace Core
     {
         public QueueRecord Record
         {
-            get { return this.꼨꽒 as QueueRecord; }
-            set { this.꼨꽒 = value; }
+            get { return this.Acao as QueueRecord; }
+            set { this.Acao = value; }
         }
 
         public void SetConnection(MultiConexaoSybase connection)
         {
-            this.꽀(connection);
+            this.DefinirConexao(connection);
         }
 
         public void Register(long queueId, string identifier, WarningType warning, string description)
         {
-            this.꽀(queueId, identifier, warning, description);
+            this.InserirAvisoRegistro(queueId, identifier, warning, description);
         }
     }
 }
