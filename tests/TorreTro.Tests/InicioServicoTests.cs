@@ -63,8 +63,8 @@ public class InicioServicoTests : IDisposable
     {
         Ambiente.Instalar("SemFonte");
         꽀.ExecucaoServico servico = new 꽀.ExecucaoServico();
-        Assert.Equal(InitializationReturn.Error, servico.꼻());
-        Assert.False(servico.꼨꼧.IsConexaoAberta());
+        Assert.Equal(InitializationReturn.Error, servico.IniciarProcesso());
+        Assert.False(servico.Conexao.IsConexaoAberta());
     }
 
     [Fact]

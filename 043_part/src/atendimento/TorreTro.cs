@@ -46,8 +46,8 @@ namespace atendimento
             {
                 // The running flag is set before initialisation so work started by it sees the
                 // service as active.
-                FnExecucao.꼨꼶 = true;
-                InitializationReturn Incializa = FnExecucao.꼻();
+                FnExecucao.ExecutandoServico = true;
+                InitializationReturn Incializa = FnExecucao.IniciarProcesso();
                 if (Incializa != InitializationReturn.Success)
                 {
                     // Exit code 13816 marks a failed start; OnStop checks this value to skip the
@@ -73,13 +73,13 @@ namespace atendimento
         {
             try
             {
-                FnExecucao.꽰();
+                FnExecucao.InterromperProcesso();
                 // After a failed start, only the shutdown call above runs; the stop message and
                 // flag reset are skipped.
                 if (ExitCode != 13816)
                 {
                     꽀.EventLogServico.IncluirLog(a.gv.꽫꽀(), Thread.CurrentThread.Name, a.gv.꽫꽫(), a.gv.꾓(), null);
-                    FnExecucao.꼨꼶 = false;
+                    FnExecucao.ExecutandoServico = false;
                 }
             }
             catch

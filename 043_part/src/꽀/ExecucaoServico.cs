@@ -20,13 +20,13 @@ namespace 꽀
         public static readonly TimeSpan AtrasoIntegracaoBancaria = TimeSpan.FromMinutes(1);
 
         /// <summary>The service's connection, which the manager and its control threads use.</summary>
-        public MultiConexaoSybase 꼨꼧 = new MultiConexaoSybase();
+        public MultiConexaoSybase Conexao = new MultiConexaoSybase();
 
         /// <summary>Workers take turns on one action (data-center mode), as the window's ibMonoUsuario.</summary>
-        public bool 꼨꽕;
+        public bool MonoUsuario;
 
         /// <summary>True while the service runs (set by the service around start and stop).</summary>
-        public bool 꼨꼶;
+        public bool ExecutandoServico;
 
         private IntegrationWorkerManager gerenciador;
         private CancellationTokenSource cancelamentoBancario;
@@ -36,14 +36,14 @@ namespace 꽀
         /// Connects and starts the workers. Any failure stops what was started and returns Error
         /// (AppAbort when a thread could not start).
         /// </summary>
-        public InitializationReturn 꼻()
+        public InitializationReturn IniciarProcesso()
         {
             InitializationReturn retorno;
             try
             {
-                this.꼨꽕 = EventLogServico.DataCenter;
-                this.꼨꼧.IsDataCenter = EventLogServico.DataCenter;
-                this.꼨꼧.Conectar(FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
+                this.MonoUsuario = EventLogServico.DataCenter;
+                this.Conexao.IsDataCenter = EventLogServico.DataCenter;
+                this.Conexao.Conectar(FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), "TorreTro");
 
                 this.gerenciador = new IntegrationWorkerManager(this);
                 retorno = this.gerenciador.Initialize();
@@ -60,7 +60,7 @@ namespace 꽀
 
             if (retorno != InitializationReturn.Success)
             {
-                this.꽰();
+                this.InterromperProcesso();
             }
             return retorno;
         }
@@ -69,7 +69,7 @@ namespace 꽀
         /// Stops the banking integration (or its pending start) and the groups' workers, waits for
         /// them, and closes the connection.
         /// </summary>
-        public void 꽰()
+        public void InterromperProcesso()
         {
             if (this.cancelamentoBancario != null)
             {
@@ -88,7 +88,7 @@ namespace 꽀
 
             try
             {
-                this.꼨꼧.Desconectar();
+                this.Conexao.Desconectar();
             }
             catch (Exception)
             {
@@ -104,7 +104,7 @@ namespace 꽀
             {
                 if (!cancelamento.Token.WaitHandle.WaitOne(AtrasoIntegracaoBancaria))
                 {
-                    manager.InitializeIntegrationBanking(this.꼨꼧);
+                    manager.InitializeIntegrationBanking(this.Conexao);
                 }
             });
             this.threadBancaria.Name = "IntegracaoBancaria";

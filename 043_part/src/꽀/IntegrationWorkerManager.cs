@@ -109,7 +109,7 @@ namespace 꽀
         /// <returns> Returns the object from type <see cref="InitializationReturn"/> with the result of the initialization of the services. </returns>
         public InitializationReturn Initialize()
         {
-            return Initialize(ServiceEnvironment.꼨꼧);
+            return Initialize(ServiceEnvironment.Conexao);
         }
 
         /// <summary>
@@ -195,8 +195,8 @@ namespace 꽀
                             item.DefinirDescricaoControle(Convert.ToString(dr.ItemArray[4]));
                             item.DefinirParado(false);
                             item.DefinirIntegracaoEnviada(true);
-                            item.DefinirIntegracaoNotificada(ServiceEnvironment.꼨꽕);
-                            item.DefinirControleFalha(ServiceEnvironment.꼨꽕);
+                            item.DefinirIntegracaoNotificada(ServiceEnvironment.MonoUsuario);
+                            item.DefinirControleFalha(ServiceEnvironment.MonoUsuario);
                             item.DefinirCancelamento(jobsCancellation);
                             item.DefinirContagemTempo(EventLogServico.ContagemTempo);
                             // Only a job whose destination is OnvioWebSocket is skipped, and only
@@ -272,7 +272,7 @@ namespace 꽀
 
                     // The monitor receives the live list, so it sees the jobs added above; it has
                     // no cancellation token and is not stopped by Stop.
-                    if (ServiceEnvironment.꼨꽕)
+                    if (ServiceEnvironment.MonoUsuario)
                     {
                         global::TorreTro.SequentialTaskRunner jobsMonitor = new global::TorreTro.SequentialTaskRunner { Tasks = executionJobs };
                         Thread monitorThread = new Thread(new ThreadStart(jobsMonitor.Run));
@@ -1089,7 +1089,7 @@ namespace 꽀
                 TableName = a.gv.꼡()
             };
 
-            using (var dataTable = ServiceEnvironment.꼨꼧.GetDataTable(obj, false))
+            using (var dataTable = ServiceEnvironment.Conexao.GetDataTable(obj, false))
             {
                 if (dataTable.Rows.Count > 0)
                 {

@@ -117,7 +117,7 @@ namespace 꽫
 
                                     case AcaoInterromper - 1:
                                         global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽎(), Thread.CurrentThread.Name, a.gv.꽩꽝(), a.gv.꽵(), this.conexao);
-                                        this.orquestrador.ServiceEnvironment.꽰();
+                                        this.orquestrador.ServiceEnvironment.InterromperProcesso();
                                         global::꽀.EventLogServico.IncluirLog(a.gv.꼠꽼(), Thread.CurrentThread.Name, a.gv.꽩꽠(), a.gv.꽵(), this.conexao);
                                         atualizar = true;
                                         break;
@@ -200,16 +200,16 @@ namespace 꽫
                 {
                     // When the flag is on, stopping the Windows service is tried first; the
                     // orchestrator member is only called when that did not start a stop.
-                    if (this.orquestrador.ServiceEnvironment.꼨꼶)
+                    if (this.orquestrador.ServiceEnvironment.ExecutandoServico)
                     {
                         if (!this.PararServico())
                         {
-                            this.orquestrador.ServiceEnvironment.꽰();
+                            this.orquestrador.ServiceEnvironment.InterromperProcesso();
                         }
                     }
                     else
                     {
-                        this.orquestrador.ServiceEnvironment.꽰();
+                        this.orquestrador.ServiceEnvironment.InterromperProcesso();
                     }
                 }
                 catch (Exception ex2)

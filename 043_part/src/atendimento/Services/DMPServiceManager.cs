@@ -23,8 +23,8 @@ namespace atendimento.Services
         public void Execute()
         {
             global::꽀.ExecucaoServico controlador = new global::꽀.ExecucaoServico();
-            controlador.꼨꼧 = this.conexao;
-            controlador.꼨꽕 = global::꽀.EventLogServico.DataCenter;
+            controlador.Conexao = this.conexao;
+            controlador.MonoUsuario = global::꽀.EventLogServico.DataCenter;
             this.gerenciador = new global::꽀.IntegrationWorkerManager(controlador);
             this.gerenciador.Initialize(this.conexao);
         }
