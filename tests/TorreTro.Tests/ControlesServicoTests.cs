@@ -112,13 +112,13 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void LoginCarregaOGerenteEDizQuemPodeLogar()
     {
-        Assert.Equal(GeneralReturns.Success, 꽀.LoginServico.꽀(this.conexao));
+        Assert.Equal(GeneralReturns.Success, 꽀.LoginServico.CarregarUsuarioSenhaDA(this.conexao));
         Assert.Equal("gerente", DadosSessao.isUsuario);
         Assert.False(string.IsNullOrEmpty(DadosSessao.isSenha));
-        Assert.True(꽀.LoginServico.꽀(DestinationType.DorleVex, this.conexao));
-        Assert.True(꽀.LoginServico.꽀(DestinationType.Garvelia, this.conexao));
-        Assert.False(꽀.LoginServico.꽀(DestinationType.OnvioViaOperations, this.conexao));
-        Assert.False(꽀.LoginServico.꽀(DestinationType.BankingPayroll, this.conexao));
+        Assert.True(꽀.LoginServico.VerificarThreadPodeLogar(DestinationType.DorleVex, this.conexao));
+        Assert.True(꽀.LoginServico.VerificarThreadPodeLogar(DestinationType.Garvelia, this.conexao));
+        Assert.False(꽀.LoginServico.VerificarThreadPodeLogar(DestinationType.OnvioViaOperations, this.conexao));
+        Assert.False(꽀.LoginServico.VerificarThreadPodeLogar(DestinationType.BankingPayroll, this.conexao));
     }
 
     [Fact]

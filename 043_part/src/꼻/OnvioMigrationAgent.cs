@@ -68,7 +68,7 @@ namespace 꼻
             try
             {
                 if (dbConnect() &&
-                    global::꽀.LoginServico.꽀(DestinationType.DorleVex, dbConnection))
+                    global::꽀.LoginServico.VerificarThreadPodeLogar(DestinationType.DorleVex, dbConnection))
                 {
                     localReturnX = runGetGorXml();
                     if (localReturnX.Sucesso())

@@ -17,7 +17,7 @@ namespace 꽀
         /// Loads the web user and password of the manager (GERENTE) into the session (DadosSessao);
         /// None when the office has no such row.
         /// </summary>
-        public static GeneralReturns 꽀(MultiConexaoSybase conexao)
+        public static GeneralReturns CarregarUsuarioSenhaDA(MultiConexaoSybase conexao)
         {
             using (DataTable dados = Consultar(conexao, Selects.getSelectSenhaAtendimento(), "SENHA_DA"))
             {
@@ -39,7 +39,7 @@ namespace 꽀
         /// Whether a worker of the destination may log in (ControleLogin.verificaThreadPodeLogar):
         /// the office must use the destination's service; any other destination may not.
         /// </summary>
-        public static bool 꽀(DestinationType destino, MultiConexaoSybase conexao)
+        public static bool VerificarThreadPodeLogar(DestinationType destino, MultiConexaoSybase conexao)
         {
             switch (destino)
             {

@@ -261,7 +261,7 @@ namespace 꽇
         /// </summary>
         protected bool 꼻(bool forcarLogin = false)
         {
-            if (global::꽀.LoginServico.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, this.꽰()))
+            if (global::꽀.LoginServico.VerificarThreadPodeLogar(atendimento.Enums.DestinationType.OnvioViaOperations, this.꽰()))
             {
                 this.AguardarLiberacaoLogin();
                 return this.꽀(atendimento.Enums.DestinationType.OnvioViaOperations, forcarLogin);

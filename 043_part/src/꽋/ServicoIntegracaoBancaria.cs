@@ -168,7 +168,7 @@ namespace 꽋
             // Only a connection that reports a data center can run; a failed check yields false.
             if (UtilitariosSybase.IsDataCenter(ConexaoIntegracao))
             {
-                ret = global::꽀.LoginServico.꽀(꽰꼛.TipoDestino(), ConexaoIntegracao);
+                ret = global::꽀.LoginServico.VerificarThreadPodeLogar(꽰꼛.TipoDestino(), ConexaoIntegracao);
             }
             return ret;
         }

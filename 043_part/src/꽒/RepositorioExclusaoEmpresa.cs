@@ -126,7 +126,7 @@ namespace 꽒
             // value triggers another load.
             if (string.IsNullOrEmpty(global::꽀.DadosSessaoServico.Usuario))
             {
-                global::꽀.LoginServico.꽀(_connection);
+                global::꽀.LoginServico.CarregarUsuarioSenhaDA(_connection);
             }
             return global::꽀.DadosSessaoServico.Usuario;
         }

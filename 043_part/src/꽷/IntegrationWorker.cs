@@ -1675,7 +1675,7 @@ namespace 				꽷
 		
 		protected virtual bool 꽰()
 		{
-			return global::꽀.LoginServico.꽀(꽰꼛.TipoDestino(), 꽰꼸);
+			return global::꽀.LoginServico.VerificarThreadPodeLogar(꽰꼛.TipoDestino(), 꽰꼸);
 		}
 	}
 }
