@@ -134,12 +134,12 @@ public class ControlesServicoTests : IDisposable
         acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"}]}");
         꽀.MontarSelectServico select = new 꽀.MontarSelectServico(this.conexao, acao);
 
-        string sql = select.꽫();
+        string sql = select.MontarSelect();
         Assert.Equal("SELECT \nCODI_EMP,NOME_EMP\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1 AND NOME_EMP = 'EMPRESA MODELO LTDA'", sql);
         Assert.Equal("EMPRESA MODELO LTDA", Convert.ToString(this.conexao.GetDataTable(new ODBCManager { CommandModel = sql, TableName = "T" }, false).Rows[0]["NOME_EMP"]));
 
         List<PredicateValue> parametros;
-        Assert.Equal("CODI_EMP = ? AND NOME_EMP = ?", select.꽀(out parametros));
+        Assert.Equal("CODI_EMP = ? AND NOME_EMP = ?", select.BuscarWhereComParametros(out parametros));
         Assert.Equal(2, parametros.Count);
     }
 
@@ -156,7 +156,7 @@ public class ControlesServicoTests : IDisposable
         acao.DefinirTabela(tabela);
         acao.DefinirClausula("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1}]}");
 
-        Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.MontarSelectServico(this.conexao, acao).꽫(true, string.Empty));
+        Assert.Equal("SELECT FIRST \nCODI_EMP,DATA_ALTERACAO\n FROM BETHADBA.GEEMPRE WHERE CODI_EMP = 1", new 꽀.MontarSelectServico(this.conexao, acao).MontarSelect(true, string.Empty));
         // The API query filters by the first filter column (its XML name, else its column name).
         Assert.Equal("DATA_ALTERACAO", tabela.NomeParametroFiltro());
         tabela.Colunas[1].nomeNodeXml = "dataAlteracao";

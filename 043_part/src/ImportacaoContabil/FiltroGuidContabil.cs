@@ -19,7 +19,7 @@ namespace ImportacaoContabil
 
         private DadosAcaoOnvioServico Tabela()
         {
-            return (DadosAcaoOnvioServico)(object)꼨꽽;
+            return (DadosAcaoOnvioServico)(object)Acao;
         }
 
         public FiltroGuidContabil() { }
@@ -30,13 +30,13 @@ namespace ImportacaoContabil
         /// When the table's flag is not set, the identifier is first loaded from the database using
         /// the base filter; if nothing is found, the base filter string is returned unchanged.
         /// </summary>
-        public override string 꽀(string campo = GUID_CONTABIL)
+        public override string BuscarWhere(string campo = GUID_CONTABIL)
         {
             string retorno = a.gv.꽵();
             bool encontrado = true;
             if (!((꽀.DadosAcaoServico)Tabela()).Tabela().BuscaRegistroPorGuid())
             {
-                retorno = base.꽀(a.gv.꼨꽘());
+                retorno = base.BuscarWhere(a.gv.꼨꽘());
                 encontrado = CarregarGuidOnvio(retorno);
             }
 
@@ -57,7 +57,7 @@ namespace ImportacaoContabil
         /// Parameterized counterpart of the string overload: on success the predicate list is
         /// replaced by a single value, the loaded identifier.
         /// </summary>
-        public override string 꽀(out List<PredicateValue> predicados)
+        public override string BuscarWhereComParametros(out List<PredicateValue> predicados)
         {
             string retorno;
             bool encontrado;
@@ -68,7 +68,7 @@ namespace ImportacaoContabil
             encontrado = true;
             if (!((꽀.DadosAcaoServico)Tabela()).Tabela().BuscaRegistroPorGuid())
             {
-                retorno = base.꽀(out valores);
+                retorno = base.BuscarWhereComParametros(out valores);
                 encontrado = CarregarGuidOnvio(retorno);
             }
 
@@ -92,7 +92,7 @@ namespace ImportacaoContabil
 
             string filtro = a.gv.꽵();
 
-            filtro = base.꽀(a.gv.꼨꽘());
+            filtro = base.BuscarWhere(a.gv.꼨꽘());
             if (CarregarGuidOnvio(filtro))
             {
                 retorno = Tabela().꼻();
@@ -111,25 +111,25 @@ namespace ImportacaoContabil
             guidAnterior = Guid.Empty;
 
             StringBuilder sql;
-            string campos = base.꼨();
+            string campos = base.BuscarColunas();
 
             sql = new StringBuilder();
             sql.Length = 0;
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos +
                 a.gv.꽾꽆());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + Acao.Tabela().Criador() +
+                              a.gv.꼻꽊() + Acao.Tabela().NomeTabela());
             sql.Append(a.gv.꽷꽼() +
-                             this.꽀(a.gv.꼨꽘()).Replace(a.gv.꽎(), a.gv.꼻꽊()));
+                             this.BuscarWhere(a.gv.꼨꽘()).Replace(a.gv.꽎(), a.gv.꼻꽊()));
 
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.Tabela().NomeTabela()
+                TableName = Acao.Tabela().NomeTabela()
             };
 
-            using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
+            using (DataTable tabela = base.Conexao().GetDataTable(gerenciador, false))
             {
                 if (tabela.Rows.Count > 0)
                 {
@@ -151,7 +151,7 @@ namespace ImportacaoContabil
         /// Counts rows matching a fixed code and a fixed list of values; it assumes the count query
         /// always returns one row.
         /// </summary>
-        public override bool 꽀()
+        public override bool PossuiDadosPendenteTabelaPrioritaria()
         {
             StringBuilder sql = new StringBuilder();
             bool retorno = false;
@@ -168,7 +168,7 @@ namespace ImportacaoContabil
                 TableName = a.gv.꾈꾐()
             };
 
-            using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
+            using (DataTable tabela = base.Conexao().GetDataTable(gerenciador, false))
             {
                 retorno = Convert.ToInt64(tabela.Rows[0][a.gv.꼨꼜()]) > 0;
             }
@@ -186,23 +186,23 @@ namespace ImportacaoContabil
             string campos;
             bool encontrado = false;
 
-            campos = base.꼨();
+            campos = base.BuscarColunas();
 
             sql.Length = 0;
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos + a.gv.꽾꾊());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + Acao.Tabela().Criador() +
+                              a.gv.꼻꽊() + Acao.Tabela().NomeTabela());
             sql.Append(a.gv.꽷꽼() +
                                 filtro.Replace(a.gv.꽎(), a.gv.꼻꽊()));
 
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.Tabela().NomeTabela()
+                TableName = Acao.Tabela().NomeTabela()
             };
 
-            using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
+            using (DataTable tabela = base.Conexao().GetDataTable(gerenciador, false))
             {
                 if (tabela.Rows.Count > 0 && !(tabela.Rows[0][a.gv.꼨꽘()] is DBNull))
                 {
@@ -223,14 +223,14 @@ namespace ImportacaoContabil
 
             retorno = null;
 
-            string campo = 꼨꽽.Tabela().NomeColunaChaveAtendimento();
+            string campo = Acao.Tabela().NomeColunaChaveAtendimento();
 
             sql.Length = 0;
             sql.Append(a.gv.꽾꽟() + campo + a.gv.꽾꽌() + campo + a.gv.꽷꽦());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
+            sql.Append(a.gv.꽷꽎() + Acao.Tabela().Criador() +
+                              a.gv.꼻꽊() + Acao.Tabela().NomeTabela());
 
-            꽀.DadosColunaServico campoFiltro = 꼨꽽.Tabela().ColunaFiltro();
+            꽀.DadosColunaServico campoFiltro = Acao.Tabela().ColunaFiltro();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +
@@ -242,10 +242,10 @@ namespace ImportacaoContabil
             ODBCManager gerenciador = new ODBCManager()
             {
                 CommandModel = sql.ToString(),
-                TableName = 꼨꽽.Tabela().NomeTabela()
+                TableName = Acao.Tabela().NomeTabela()
             };
 
-            using (DataTable tabela = base.꼻().GetDataTable(gerenciador, false))
+            using (DataTable tabela = base.Conexao().GetDataTable(gerenciador, false))
             {
                 retorno = tabela.Rows[0][campo];
             }
@@ -253,19 +253,19 @@ namespace ImportacaoContabil
             return retorno;
         }
 
-        public override string 꽫()
+        public override string MontarSelect()
         {
             StringBuilder sql = new StringBuilder();
             string campos = a.gv.꽵();
 
-            campos = base.꼨();
+            campos = base.BuscarColunas();
 
             sql.Length = 0;
             sql.Append(a.gv.꽷꽃());
             sql.Append(campos + a.gv.꽷꽦());
-            sql.Append(a.gv.꽷꽎() + 꼨꽽.Tabela().Criador() +
-                              a.gv.꼻꽊() + 꼨꽽.Tabela().NomeTabela());
-            꽀.DadosColunaServico campoFiltro = 꼨꽽.Tabela().ColunaFiltro();
+            sql.Append(a.gv.꽷꽎() + Acao.Tabela().Criador() +
+                              a.gv.꼻꽊() + Acao.Tabela().NomeTabela());
+            꽀.DadosColunaServico campoFiltro = Acao.Tabela().ColunaFiltro();
             if (campoFiltro != null)
             {
                 sql.Append(a.gv.꽷꽼() +

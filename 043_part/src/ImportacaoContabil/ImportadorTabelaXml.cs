@@ -85,9 +85,9 @@ namespace ImportacaoContabil
                 // unchanged stored row is deleted.
                 if (no.HasChildNodes)
                 {
-                    꼨꽊.꼨꽽 = 꼨꼝;
+                    꼨꽊.Acao = 꼨꼝;
 
-                    comando = 꼨꽊.꽫();
+                    comando = 꼨꽊.MontarSelect();
                     using (DataSet esquema = this.ObterEsquema(comando))
                     {
                         using (DataSet dadosXml = this.꽀(no))
@@ -150,9 +150,9 @@ namespace ImportacaoContabil
                 }
                 else if (꼨꼝.Tabela().ExcluirRegistrosNaoRecebidos())
                 {
-                    꼨꽊.꼨꽽 = 꼨꼝;
+                    꼨꽊.Acao = 꼨꼝;
 
-                    comando = 꼨꽊.꽫();
+                    comando = 꼨꽊.MontarSelect();
 
                     using (DataSet dadosBanco = this.꽀(comando, out gerenciador))
                     {

@@ -20,7 +20,7 @@ namespace 꽀
         private MultiConexaoSybase conexao;
 
         /// <summary>The action whose record is selected.</summary>
-        public DadosAcaoServico 꼨꽽;
+        public DadosAcaoServico Acao;
 
         public MontarSelectServico()
         {
@@ -29,11 +29,11 @@ namespace 꽀
         public MontarSelectServico(MultiConexaoSybase conexao, DadosAcaoServico acao)
         {
             this.conexao = conexao;
-            this.꼨꽽 = acao;
+            this.Acao = acao;
         }
 
         /// <summary>The connection the selects run on.</summary>
-        protected MultiConexaoSybase 꼻()
+        protected MultiConexaoSybase Conexao()
         {
             return this.conexao;
         }
@@ -42,19 +42,19 @@ namespace 꽀
         /// The filter of the action's record, from its clause (ControleMontarSelect.buscarWhere);
         /// the field is the one a concrete filter selects the record by.
         /// </summary>
-        public virtual string 꽀(string campo = "")
+        public virtual string BuscarWhere(string campo = "")
         {
             string filtro;
-            this.Clausulas().getClausulaWhere(this.꼨꽽.Clausula(), out filtro);
+            this.Clausulas().getClausulaWhere(this.Acao.Clausula(), out filtro);
             return filtro;
         }
 
         /// <summary>The same filter with its values as parameters (column = ?), in the clause's order.</summary>
-        public virtual string 꽀(out List<PredicateValue> predicados)
+        public virtual string BuscarWhereComParametros(out List<PredicateValue> predicados)
         {
             predicados = new List<PredicateValue>();
             StringBuilder filtro = new StringBuilder();
-            ListaClausulas clausulas = JsonConvert.DeserializeObject<ListaClausulas>(this.꼨꽽.Clausula());
+            ListaClausulas clausulas = JsonConvert.DeserializeObject<ListaClausulas>(this.Acao.Clausula());
             foreach (Clausula clausula in clausulas.clausula)
             {
                 if (filtro.Length > 0)
@@ -71,7 +71,7 @@ namespace 꽀
         /// Whether actions of the priority table (the accounting file records) are still being
         /// processed (ControleMontarSelect.possuiDadosPendenteTabelaPrioritaria).
         /// </summary>
-        public virtual bool 꽀()
+        public virtual bool PossuiDadosPendenteTabelaPrioritaria()
         {
             ODBCManager comando = new ODBCManager
             {
@@ -88,30 +88,30 @@ namespace 꽀
         }
 
         /// <summary>The select of the action's record (ControleMontarSelect.montarSelect).</summary>
-        public virtual string 꽫()
+        public virtual string MontarSelect()
         {
-            return this.꽫(false, string.Empty);
+            return this.MontarSelect(false, string.Empty);
         }
 
         /// <summary>
         /// The same select, with FIRST when asked (montarSelect(abFirst)) and the filter built on the
         /// given field.
         /// </summary>
-        public string 꽫(bool primeiro, string campo)
+        public string MontarSelect(bool primeiro, string campo)
         {
-            DadosTabelaServico tabela = this.꼨꽽.Tabela();
+            DadosTabelaServico tabela = this.Acao.Tabela();
             StringBuilder sql = new StringBuilder();
-            sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n");
+            sql.Append((primeiro ? "SELECT FIRST \n" : "SELECT \n") + this.BuscarColunas() + "\n");
             sql.Append(" FROM " + tabela.Criador() + "." + tabela.NomeTabela());
-            sql.Append(" WHERE " + this.꽀(campo).Replace(",", "."));
+            sql.Append(" WHERE " + this.BuscarWhere(campo).Replace(",", "."));
             return sql.ToString().ToUpper();
         }
 
         /// <summary>The table's columns, a subquery in place of its column (ControleMontarSelect.buscarColunas).</summary>
-        protected string 꼨()
+        protected string BuscarColunas()
         {
             StringBuilder colunas = new StringBuilder();
-            foreach (DadosColunaServico coluna in this.꼨꽽.Tabela().Colunas)
+            foreach (DadosColunaServico coluna in this.Acao.Tabela().Colunas)
             {
                 if (colunas.Length > 0)
                 {
@@ -125,7 +125,7 @@ namespace 꽀
         private ControleClausulas Clausulas()
         {
             DadosTabela dados = new DadosTabela();
-            dados.iListaColunas.AddRange(this.꼨꽽.Tabela().Colunas);
+            dados.iListaColunas.AddRange(this.Acao.Tabela().Colunas);
             return new ControleClausulas { iDadosTabela = dados, iGravaLog = new GravaLog() };
         }
     }

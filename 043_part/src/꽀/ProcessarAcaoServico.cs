@@ -48,7 +48,7 @@ namespace 꽀
         /// </summary>
         protected string MontarSelect(bool primeiro, string campo)
         {
-            return new MontarSelectServico(this.Conexao, this.Acao).꽫(primeiro, campo);
+            return new MontarSelectServico(this.Conexao, this.Acao).MontarSelect(primeiro, campo);
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace 꽇
             try
             {
                 var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
-                var comando = consulta.꽫();
+                var comando = consulta.MontarSelect();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = comando,
@@ -274,7 +274,7 @@ namespace 꽇
             try
             {
                 var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
-                var comando = consulta.꽫();
+                var comando = consulta.MontarSelect();
                 var gerenciador = new ConexoesDBODBC.Util.ODBCManager
                 {
                     CommandModel = comando,
@@ -535,7 +535,7 @@ namespace 꽇
             try
             {
                 var consulta = new 꽷.MontarSelectOnvioServico(this.Conexao, this.Acao);
-                var comando = consulta.꽫();
+                var comando = consulta.MontarSelect();
 
                 // The placeholder in the query template is replaced by the company id before the
                 // row is serialized into the POST body.

@@ -767,7 +767,7 @@ namespace 				꽷
 			if (꽰꼛.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
 				꾉().꼨꽂.꽀			(꾉().Conexao				);
-				result							= !꾉().꼨꽂.꽀	()						;
+				result							= !꾉().꼨꽂.PossuiDadosPendenteTabelaPrioritaria	()						;
 			}
 
 			return result									;

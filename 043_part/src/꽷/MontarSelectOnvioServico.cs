@@ -43,12 +43,12 @@ namespace 꽷
         /// </summary>
         public string 꽀(bool primeira, string colunas)
         {
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
+            global::꽀.DadosTabelaServico tabela = this.Acao.Tabela();
             StringBuilder sql = new StringBuilder();
             sql.Append(primeira ? "SELECT FIRST \n" : "SELECT \n");
-            sql.Append((string.IsNullOrEmpty(colunas) ? this.꼨() : colunas) + "\n");
+            sql.Append((string.IsNullOrEmpty(colunas) ? this.BuscarColunas() : colunas) + "\n");
             sql.Append(" FROM " + tabela.Criador() + "." + tabela.NomeTabela());
-            sql.Append(" WHERE " + this.꽀(string.Empty).Replace(",", "."));
+            sql.Append(" WHERE " + this.BuscarWhere(string.Empty).Replace(",", "."));
             return sql.ToString().ToUpper();
         }
 
@@ -61,11 +61,11 @@ namespace 꽷
         {
             guidContabil = Guid.Empty;
             guidOnvio = Guid.Empty;
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
+            global::꽀.DadosTabelaServico tabela = this.Acao.Tabela();
             ODBCManager consulta = new ODBCManager
             {
                 CommandModel = "SELECT \nGUID_CONTABIL, GUID_ONVIO\n FROM " + tabela.Criador() + "." + tabela.NomeTabela()
-                    + " WHERE " + this.꽀(string.Empty).Replace(",", "."),
+                    + " WHERE " + this.BuscarWhere(string.Empty).Replace(",", "."),
                 TableName = "BUSCAR_GUID_CONTABIL"
             };
             using (DataTable linhas = this.conexao.GetDataTable(consulta, false))
@@ -88,7 +88,7 @@ namespace 꽷
         /// Whether an Onvio accounting entry action is still waiting, processing or in error
         /// (ControleMontarSelectOnvio.possuiDadosPendenteTabelaPrioritaria).
         /// </summary>
-        public override bool 꽀()
+        public override bool PossuiDadosPendenteTabelaPrioritaria()
         {
             ODBCManager consulta = new ODBCManager
             {
@@ -114,7 +114,7 @@ namespace 꽷
         /// </summary>
         public object 꽒()
         {
-            global::꽀.DadosTabelaServico tabela = this.꼨꽽.Tabela();
+            global::꽀.DadosTabelaServico tabela = this.Acao.Tabela();
             string coluna = tabela.Colunas.Count > 0 ? tabela.Colunas[0].nomeColuna : "CODIGO";
             ODBCManager consulta = new ODBCManager
             {

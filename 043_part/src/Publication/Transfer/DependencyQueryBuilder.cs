@@ -12,8 +12,8 @@ namespace Transfer
     {
         public QueueRecord Record
         {
-            get { return this.꼨꽽 as QueueRecord; }
-            set { this.꼨꽽 = value; }
+            get { return this.Acao as QueueRecord; }
+            set { this.Acao = value; }
         }
 
         public void SetConnection(MultiConexaoSybase connection)
@@ -26,7 +26,7 @@ namespace Transfer
             command = new ODBCManager
             {
                 CommandModel = this.꽀(false, columns),
-                TableName = this.꼨꽽.Tabela().NomeTabela()
+                TableName = this.Acao.Tabela().NomeTabela()
             };
         }
     }

@@ -18,9 +18,9 @@ namespace Transfer
 
         public string BuildSelect(out List<PredicateValue> predicates, bool first)
         {
-            global::꽀.DadosTabelaServico table = this.꼨꽽.Tabela();
-            string filter = this.꽀(out predicates);
-            return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.꼨() + "\n" + " FROM " + table.Criador() + "." + table.NomeTabela() + " WHERE " + filter).ToUpper();
+            global::꽀.DadosTabelaServico table = this.Acao.Tabela();
+            string filter = this.BuscarWhereComParametros(out predicates);
+            return ((first ? "SELECT FIRST \n" : "SELECT \n") + this.BuscarColunas() + "\n" + " FROM " + table.Criador() + "." + table.NomeTabela() + " WHERE " + filter).ToUpper();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace TransbordoUniversal
 
         public bool existeTabelaPrioritaria()
         {
-            return this.꽀();
+            return this.PossuiDadosPendenteTabelaPrioritaria();
         }
 
         /// <summary>The package's processed documents (candidates and protocols); jsonRequest is the package's parameters.</summary>
