@@ -284,11 +284,11 @@ namespace 꼻
             var objGc = new 꽷.ControleXmlOnvioServico();
             string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
-            objGc.꽀(_cn);
-            objGc.꽀((꽀.DadosAcaoServico)_log);
+            objGc.DefinirConexao(_cn);
+            objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
             objGc.꽀(_us);
 
-            var retOrc = objGc.꽀(IKPI, out pUrlIk, true);
+            var retOrc = objGc.MontarJson(IKPI, out pUrlIk, true);
 
             if (IKPI.Contains(gv.꽗꽋()))
             {
@@ -325,8 +325,8 @@ namespace 꼻
             var objGc = new 꽷.MontadorJsonChaveIntegracao();
             string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
-            objGc.꽀(_cn);
-            objGc.꽀((꽀.DadosAcaoServico)_log);
+            objGc.DefinirConexao(_cn);
+            objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
             objGc.꽀(_us);
 
             return objGc.꽀(IKPI, out pUrlIk, pRecPai, r, true) == atendimento.Enums.GeneralReturns.Success;

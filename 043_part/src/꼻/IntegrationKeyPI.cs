@@ -185,11 +185,11 @@ namespace 꼻
             var lExecOrq = new 꽷.ControleXmlOnvioServico();
             var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
-            lExecOrq.꽀(_cn);
-            lExecOrq.꽀((꽀.DadosAcaoServico)_log);
+            lExecOrq.DefinirConexao(_cn);
+            lExecOrq.DefinirAcao((꽀.DadosAcaoServico)_log);
             lExecOrq.꽀(_us);
 
-            var retOrc = lExecOrq.꽀(IKPI, out pkey, true);
+            var retOrc = lExecOrq.MontarJson(IKPI, out pkey, true);
 
             var lstIkPI = new List<꼻꽷>();
             var modelPI = JsonConvert.DeserializeObject<꼻꽇>(pkey);
@@ -217,8 +217,8 @@ namespace 꼻
             var objGc = new 꽷.MontadorJsonChaveIntegracao();
             var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
 
-            objGc.꽀(_cn);
-            objGc.꽀((꽀.DadosAcaoServico)_log);
+            objGc.DefinirConexao(_cn);
+            objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
             objGc.꽀(_us);
 
             return objGc.꽀(IKPI, out pJson, r, true) == GeneralReturns.Success;

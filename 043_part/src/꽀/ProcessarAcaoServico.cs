@@ -57,10 +57,10 @@ namespace 꽀
         /// </summary>
         protected BuildXMLResult MontarXml(string select, out string xml)
         {
-            this.ControleXml.꽀(this.Conexao);
-            this.ControleXml.꽀(this.Acao);
-            this.ControleXml.꽀(this.Log);
-            return this.ControleXml.꽀(select, out xml);
+            this.ControleXml.DefinirConexao(this.Conexao);
+            this.ControleXml.DefinirAcao(this.Acao);
+            this.ControleXml.DefinirLog(this.Log);
+            return this.ControleXml.MontarXml(select, out xml);
         }
 
         /// <summary>The destination's service client.</summary>

@@ -19,7 +19,7 @@ namespace 꽇
         /// column was empty, and Error on any exception. The JSON text is passed out through the
         /// out parameter.
         /// </summary>
-        public override GeneralReturns 꽀(string @as, out string by, bool ci = false)
+        public override GeneralReturns MontarJson(string @as, out string by, bool ci = false)
         {
             string col = a.gv.꽵(), line;
             DataTable tb;
@@ -35,7 +35,7 @@ namespace 꽇
                     CommandModel = @as,
                     TableName = ((global::꽀.DadosAcaoServico)this.꽫()).Tabela().NomeTabela()
                 };
-                tb = ((global::꽀.ControleXmlServico)this).꽀().GetDataTable(odbc, false);
+                tb = ((global::꽀.ControleXmlServico)this).Conexao().GetDataTable(odbc, false);
                 try
                 {
                     // With zero rows, the code returns early and the out text is reset, so no
@@ -52,7 +52,7 @@ namespace 꽇
                                 // A DBNull column yields an empty string here and is handled
                                 // exactly like an empty value.
                                 line = dr[col].ToString();
-                                sp = ((global::꽀.ControleXmlServico)this).꽫().Tabela().ColunaPorNome(col);
+                                sp = ((global::꽀.ControleXmlServico)this).Acao().Tabela().ColunaPorNome(col);
                                 col = sp.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(line))
                                 {
@@ -84,9 +84,9 @@ namespace 꽇
                             // The validation hook runs on the complete object before the non-sent
                             // columns are removed. Any result other than Success or
                             // AbortRequestDontVerifyRetry collapses to Error.
-                            if (((global::꽀.ControleXmlServico)this).꽫().Tabela().PossuiCampoControle())
+                            if (((global::꽀.ControleXmlServico)this).Acao().Tabela().PossuiCampoControle())
                             {
-                                err = this.꽀(jo); // called on this (ControleXmlServico.꽀(JObject) is protected)
+                                err = this.CompletarJson(jo); // called on this (ControleXmlServico.꽀(JObject) is protected)
                                 if (err != GeneralReturns.Success && err != GeneralReturns.AbortRequestDontVerifyRetry)
                                 {
                                     err = GeneralReturns.Error;
@@ -97,7 +97,7 @@ namespace 꽇
                             foreach (DataColumn dc in tb.Columns)
                             {
                                 col = dc.ToString();
-                                sp = ((global::꽀.ControleXmlServico)this).꽫().Tabela().ColunaPorNome(col);
+                                sp = ((global::꽀.ControleXmlServico)this).Acao().Tabela().ColunaPorNome(col);
                                 if (!sp.TransmitirColuna())
                                 {
                                     col = sp.NomeNodeXml();

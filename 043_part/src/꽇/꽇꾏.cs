@@ -542,7 +542,7 @@ namespace 꽇
                 comando = comando.Replace(a.gv.꾇꼚(), id);
 
                 string json;
-                this.ControleXml.꽀(comando, out json, false);
+                this.ControleXml.MontarJson(comando, out json, false);
                 var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
                 var resposta = (꽀.RespostaRestServico)requisicao.Dados();
 

@@ -26,11 +26,11 @@ namespace 꽋
             var _construtorReqT_Processar = new 꽷.MontarSelectOnvioServico(this.꽰(), this.꽿꾆);
             string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
 
-            ((꽀.ControleXmlServico)objetoRequisicaoProcessarAguardandoResposta).꽀(this.꽰());
-            objetoRequisicaoProcessarAguardandoResposta.꽀((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷());
+            ((꽀.ControleXmlServico)objetoRequisicaoProcessarAguardandoResposta).DefinirConexao(this.꽰());
+            objetoRequisicaoProcessarAguardandoResposta.DefinirAcao((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷());
             objetoRequisicaoProcessarAguardandoResposta.꽀(this.꼲());
 
-            return objetoRequisicaoProcessarAguardandoResposta.꽀(jsonPostAguardandoResposta, out dsMensagemErro, true);
+            return objetoRequisicaoProcessarAguardandoResposta.MontarJson(jsonPostAguardandoResposta, out dsMensagemErro, true);
         }
 
         protected override bool 꽀(꽀.RespostaRestServico dsMessage)

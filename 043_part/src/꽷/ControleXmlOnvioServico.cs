@@ -26,9 +26,9 @@ namespace 꽷
 
         public const string 꼱꾅="Id";
 
-        protected new DadosAcaoOnvioServico 꽫()
+        protected DadosAcaoOnvioServico 꽫()
         {
-            return (DadosAcaoOnvioServico)(object)base.꽫();
+            return (DadosAcaoOnvioServico)(object)base.Acao();
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace 꽷
         /// HasRows otherwise, and MissingRequiredFields overrides both when a required field is
         /// empty.
         /// </summary>
-        public override BuildXMLResult 꽀(string command, out string xml)
+        public override BuildXMLResult MontarXml(string command, out string xml)
         {
             StringBuilder builder = new StringBuilder();
 
@@ -57,7 +57,7 @@ namespace 꽷
                 CommandModel = command,
                 TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
             };
-            using (DataTable table = base.꽀().GetDataTable(manager, false))
+            using (DataTable table = base.Conexao().GetDataTable(manager, false))
             {
                 foreach (System.Data.DataRow row in table.Rows)
                 {
@@ -131,7 +131,7 @@ namespace 꽷
         /// Builds the JSON for one query. An empty result returns RecordNotFound with an empty json
         /// string, and any exception ends as Error.
         /// </summary>
-        public override GeneralReturns 꽀(string command, out string json, bool normalize = false)
+        public override GeneralReturns MontarJson(string command, out string json, bool normalize = false)
         {
             string column = a.gv.꽵();
             string value = a.gv.꽵();
@@ -150,7 +150,7 @@ namespace 꽷
                     CommandModel = command,
                     TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
                 };
-                using (DataTable table = base.꽀().GetDataTable(manager, false))
+                using (DataTable table = base.Conexao().GetDataTable(manager, false))
                 {
                     if (table.Rows.Count > 0)
                     {
@@ -161,7 +161,7 @@ namespace 꽷
                                 column = dataColumn.ToString();
                                 value = row[column].ToString();
 
-                                field = base.꽫().Tabela().ColunaPorNome(column);
+                                field = base.Acao().Tabela().ColunaPorNome(column);
 
                                 column = field.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(value))
@@ -202,9 +202,9 @@ namespace 꽷
 
                     // The item list is added before the filtered columns are removed, so its child
                     // query can still use their values.
-                    if (base.꽫().Tabela().PossuiCampoControle())
+                    if (base.Acao().Tabela().PossuiCampoControle())
                     {
-                        result = 꽀(document);
+                        result = CompletarJson(document);
                         // Any other failure from the item lookup becomes Error.
                         // AbortRequestDontVerifyRetry passes through unchanged so the caller can
                         // tell the two apart.
@@ -223,7 +223,7 @@ namespace 꽷
                         {
                             column = dataColumn.ToString();
 
-                            field = base.꽫().Tabela().ColunaPorNome(column);
+                            field = base.Acao().Tabela().ColunaPorNome(column);
                             if (!field.TransmitirColuna())
                             {
                                 column = field.NomeNodeXml();
@@ -260,7 +260,7 @@ namespace 꽷
         /// Adds an array of items, built from a settings row and a per-document query, to the
         /// document.
         /// </summary>
-        protected override GeneralReturns 꽀(JObject document)
+        protected override GeneralReturns CompletarJson(JObject document)
         {
             GeneralReturns result = GeneralReturns.Success;
 
@@ -275,8 +275,8 @@ namespace 꽷
                     CommandModel = query,
                     TableName = a.gv.꽾꽜(),
                 };
-                manager.AddArgumentsValue(a.gv.꽇꼴(), base.꽫().Tabela().TagIdXml().ToString());
-                using (DataTable settings = base.꽀().GetDataTable(manager, false))
+                manager.AddArgumentsValue(a.gv.꽇꼴(), base.Acao().Tabela().TagIdXml().ToString());
+                using (DataTable settings = base.Conexao().GetDataTable(manager, false))
                 {
                     string value = a.gv.꽵();
                     // Rows[0] throws when the settings query returns no row; the catch below turns
@@ -286,7 +286,7 @@ namespace 꽷
                     query = settingsRow[a.gv.꽇꽮()].ToString();
 
                     query = 꽀(document, query);
-                    if (base.꽫().Tabela().Tabela() == TransferTables.PublicacaoItemCusto)
+                    if (base.Acao().Tabela().Tabela() == TransferTables.PublicacaoItemCusto)
                     {
                         // For cost item publishing, items already sent are checked first. If any
                         // are found, result changes and the item query is skipped.
@@ -298,9 +298,9 @@ namespace 꽷
                         manager = new ODBCManager
                         {
                             CommandModel = query,
-                            TableName = base.꽫().Tabela().NomeTabelaBlocoInformacoes(),
+                            TableName = base.Acao().Tabela().NomeTabelaBlocoInformacoes(),
                         };
-                        using (DataTable items = base.꽀().GetDataTable(manager, false))
+                        using (DataTable items = base.Conexao().GetDataTable(manager, false))
                         {
                             JArray array = new JArray();
                             JProperty property = new JProperty(propertyName, array);
@@ -359,7 +359,7 @@ namespace 꽷
                 CommandModel = builder.ToString(),
             };
 
-            using (DataTable table = base.꽀().GetDataTable(manager, false))
+            using (DataTable table = base.Conexao().GetDataTable(manager, false))
             {
                 if (table.Rows.Count > 0)
                 {
@@ -377,7 +377,7 @@ namespace 꽷
                             manager.CommandModel = a.gv.꽾꽡();
                             manager.AddArgumentsValue(a.gv.꽫꽍(), 0);
                             manager.AddArgumentsValue(a.gv.꼨꽘(), row[a.gv.꼨꽘()].ToString());
-                            base.꽀().ExecuteCommand(manager, false);
+                            base.Conexao().ExecuteCommand(manager, false);
                         }
                     }
                     catch (DBConcurrencyException)

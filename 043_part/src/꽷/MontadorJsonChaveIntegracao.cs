@@ -30,7 +30,7 @@ namespace 꽷
             {
                 comando = comando.Replace(string.Format(a.gv.꽾꽀(), coluna.ColumnName), linha[coluna].ToString());
             }
-            return this.꽀(comando, out json, normalizar);
+            return this.MontarJson(comando, out json, normalizar);
         }
 
         /// <summary>

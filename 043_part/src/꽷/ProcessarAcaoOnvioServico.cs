@@ -585,7 +585,7 @@ namespace 꽷
                     string strSql2 = this.MontarSelect(false, a.gv.꼨꽘());
                     // Any result with a positive numeric value is taken as rows extracted to a
                     // table that is then sent.
-                    eGeneralReturn = this.ControleXml.꽀(strSql2, out tableName, false);
+                    eGeneralReturn = this.ControleXml.MontarJson(strSql2, out tableName, false);
                     if ((int)eGeneralReturn > 0)
                     {
                         eGeneralReturn = this.꽇().꽀(tableName);
