@@ -29,13 +29,13 @@ namespace ImportacaoContabil
 
         private DadosAcaoOnvioServico Tabela()
         {
-            return (DadosAcaoOnvioServico)(object)꼨꼝;
+            return (DadosAcaoOnvioServico)(object)Acao;
         }
 
         /// <summary>
         /// Returns false and logs the message on any exception, so callers see only the flag.
         /// </summary>
-        public override bool 꽀(string xml)
+        public override bool AtualizarTabela(string xml)
         {
             bool sucesso = false;
 
@@ -62,7 +62,7 @@ namespace ImportacaoContabil
 
                 nomeTabela = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet();
 
-                if (꼨꼝.Tabela().PossuiTagPaiXmlRecebimento())
+                if (Acao.Tabela().PossuiTagPaiXmlRecebimento())
                 {
                     if (((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeXmlTabela().StartsWith(a.gv.꽾꼫()))
                     {
@@ -85,14 +85,14 @@ namespace ImportacaoContabil
                 // unchanged stored row is deleted.
                 if (no.HasChildNodes)
                 {
-                    꼨꽊.Acao = 꼨꼝;
+                    MontadorSelect.Acao = Acao;
 
-                    comando = 꼨꽊.MontarSelect();
+                    comando = MontadorSelect.MontarSelect();
                     using (DataSet esquema = this.ObterEsquema(comando))
                     {
-                        using (DataSet dadosXml = this.꽀(no))
+                        using (DataSet dadosXml = this.MontarDataSetXml(no))
                         {
-                            foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
+                            foreach (꽀.DadosColunaServico campo in Acao.Tabela().Colunas)
                             {
                                 if (campo.ColunaChave())
                                 {
@@ -127,9 +127,9 @@ namespace ImportacaoContabil
                                 }
                             }
 
-                            using (DataSet dadosBanco = this.꽀(comandoOrdenado, out gerenciador))
+                            using (DataSet dadosBanco = this.MontarDataSetTabela(comandoOrdenado, out gerenciador))
                             {
-                                foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
+                                foreach (꽀.DadosColunaServico campo in Acao.Tabela().Colunas)
                                 {
                                     if (campo.ColunaChave())
                                     {
@@ -141,24 +141,24 @@ namespace ImportacaoContabil
 
                                 // Merging marks rows as added or modified; the later batch update
                                 // depends on those row states.
-                                this.MesclarLinhas(dadosBanco.Tables[nomeTabela], dadosXml.Tables[nomeTabela], 꼨꼝.Tabela().ExcluirRegistrosNaoRecebidos());
+                                this.MesclarLinhas(dadosBanco.Tables[nomeTabela], dadosXml.Tables[nomeTabela], Acao.Tabela().ExcluirRegistrosNaoRecebidos());
 
-                                꼨꽶.UpdateDataSet(dadosBanco, gerenciador, false);
+                                Conexao.UpdateDataSet(dadosBanco, gerenciador, false);
                             }
                         }
                     }
                 }
-                else if (꼨꼝.Tabela().ExcluirRegistrosNaoRecebidos())
+                else if (Acao.Tabela().ExcluirRegistrosNaoRecebidos())
                 {
-                    꼨꽊.Acao = 꼨꼝;
+                    MontadorSelect.Acao = Acao;
 
-                    comando = 꼨꽊.MontarSelect();
+                    comando = MontadorSelect.MontarSelect();
 
-                    using (DataSet dadosBanco = this.꽀(comando, out gerenciador))
+                    using (DataSet dadosBanco = this.MontarDataSetTabela(comando, out gerenciador))
                     {
                         this.RemoverNaoAlteradas(dadosBanco.Tables[nomeTabela]);
 
-                        꼨꽶.UpdateDataSet(dadosBanco, gerenciador, false);
+                        Conexao.UpdateDataSet(dadosBanco, gerenciador, false);
                     }
                 }
 
@@ -168,7 +168,7 @@ namespace ImportacaoContabil
             }
             catch (Exception ex)
             {
-                꼨꼝.Tabela().GravarLog(a.gv.꽷꽸() + ex.Message);
+                Acao.Tabela().GravarLog(a.gv.꽷꽸() + ex.Message);
             }
 
             return sucesso;
@@ -182,7 +182,7 @@ namespace ImportacaoContabil
                      .Replace(a.gv.꽾꽐(), a.gv.꽾꾋());
         }
 
-        public override DataSet 꽀(XmlNode no)
+        public override DataSet MontarDataSetXml(XmlNode no)
         {
             string nomeTabela;
             DataSet dados = new DataSet();
@@ -194,7 +194,7 @@ namespace ImportacaoContabil
 
             dados.ReadXml(leitor);
 
-            foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
+            foreach (꽀.DadosColunaServico campo in Acao.Tabela().Colunas)
             {
                 if (dados.Tables[nomeTabela].Columns.Contains(campo.NomeNodeXml()))
                 {
@@ -207,14 +207,14 @@ namespace ImportacaoContabil
             return dados;
         }
 
-        public override DataSet 꽀(string comando, out ODBCManager gerenciador)
+        public override DataSet MontarDataSetTabela(string comando, out ODBCManager gerenciador)
         {
             gerenciador = new ODBCManager()
             {
                 CommandModel = comando,
                 TableName = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet()
             };
-            return 꼨꽶.GetDataSet(gerenciador);
+            return Conexao.GetDataSet(gerenciador);
         }
 
         /// <summary>
@@ -238,29 +238,29 @@ namespace ImportacaoContabil
 
             novaLinha = false;
             chave = new List<object>();
-            camposChave = 꼨꼝.Tabela().Colunas.FindAll(x => x.ColunaChave());
+            camposChave = Acao.Tabela().Colunas.FindAll(x => x.ColunaChave());
             // The cache is reset on every merge so each import sees the current scenario list; it
             // is only loaded for the API group.
             _API_CenarioValores = null;
 
-            if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API)
+            if (Acao.Tabela().Grupo() == ExecutionGroup.API)
                 this.API_CarregaCenarioValores();
 
             if (camposChave != null && camposChave.Count > 0)
             {
                 foreach (DataRow registro in origem.Rows)
                 {
-                    if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API ||
-                        꼨꼝.Tabela().Grupo() == ExecutionGroup.OnvioInvoice && 꼨꼝.Tabela().Tabela() == TransferTables.ImportacaoBoxe)
+                    if (Acao.Tabela().Grupo() == ExecutionGroup.API ||
+                        Acao.Tabela().Grupo() == ExecutionGroup.OnvioInvoice && Acao.Tabela().Tabela() == TransferTables.ImportacaoBoxe)
                     {
                         // For API rows, and for one table of the other group, a date from each row
                         // is passed on before matching.
-                        꼨꽲.DefinirDataInicio(Convert.ToDateTime(registro[a.gv.꽾꼾()]));
+                        ControleDestino.DefinirDataInicio(Convert.ToDateTime(registro[a.gv.꽾꼾()]));
                     }
 
                     // Rows whose scenario code is unknown are logged and skipped, never inserted
                     // or updated.
-                    if (gruposCenario.Contains(꼨꼝.Tabela().Grupo()) &&
+                    if (gruposCenario.Contains(Acao.Tabela().Grupo()) &&
                         origem.Columns.Contains(a.gv.꽦꼶()) &&
                         !this.API_ExisteCenarioValor(registro[a.gv.꽦꼶()].ToString()))
                     {
@@ -268,7 +268,7 @@ namespace ImportacaoContabil
                     }
                     else
                     {
-                        if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API &&
+                        if (Acao.Tabela().Grupo() == ExecutionGroup.API &&
                             origem.Columns.Contains(a.gv.꼥꼽()) &&
                             registro[a.gv.꼥꼽()].ToString() != a.gv.꽰꽟())
                         {
@@ -301,7 +301,7 @@ namespace ImportacaoContabil
 
                         // Fields missing from the XML take their default value, converted to the
                         // column type; fields with no default are left as they are.
-                        foreach (꽀.DadosColunaServico campo in 꼨꼝.Tabela().Colunas)
+                        foreach (꽀.DadosColunaServico campo in Acao.Tabela().Colunas)
                         {
                             if (origem.Columns.Contains(campo.NomeColuna()))
                             {
@@ -336,7 +336,7 @@ namespace ImportacaoContabil
             string primeiro = registro.Table.Columns.Contains(a.gv.꽉()) ? registro[a.gv.꽉()].ToString() : a.gv.꽵();
             string segundo = registro.Table.Columns.Contains(a.gv.꽃꽎()) ? registro[a.gv.꽃꽎()].ToString() : a.gv.꽵();
             string cenario = registro.Table.Columns.Contains(a.gv.꽦꼶()) ? registro[a.gv.꽦꼶()].ToString() : a.gv.꽵();
-            꼨꼝.Tabela().GravarLog(a.gv.꽾꼘() + primeiro + a.gv.꽾꼣() + segundo + a.gv.꽾꼮() + cenario + a.gv.꽾꾗());
+            Acao.Tabela().GravarLog(a.gv.꽾꼘() + primeiro + a.gv.꽾꼣() + segundo + a.gv.꽾꼮() + cenario + a.gv.꽾꾗());
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace ImportacaoContabil
                 }
                 else
                 {
-                    campo = 꼨꼝.Tabela().ColunaPorNome(coluna.ColumnName);
+                    campo = Acao.Tabela().ColunaPorNome(coluna.ColumnName);
 
                     if (campo != null)
                     {
@@ -436,7 +436,7 @@ namespace ImportacaoContabil
                 // so formatting differences do not cause misses.
                 HashSet<string> valores = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-                using (DataTable tabela = 꼨꽶.GetDataTable(gerenciador, false))
+                using (DataTable tabela = Conexao.GetDataTable(gerenciador, false))
                 {
                     foreach (DataRow linha in tabela.Rows)
                     {
@@ -453,7 +453,7 @@ namespace ImportacaoContabil
             catch (Exception ex)
             {
                 _API_CenarioValores = null;
-                꼨꼝.Tabela().GravarLog(a.gv.꽾꽻() + ex.Message);
+                Acao.Tabela().GravarLog(a.gv.꽾꽻() + ex.Message);
             }
         }
 
@@ -463,7 +463,7 @@ namespace ImportacaoContabil
         /// </summary>
         private bool API_ExisteCenarioValor(string valor)
         {
-            if (꼨꼝.Tabela().Grupo() == ExecutionGroup.API && _API_CenarioValores != null)
+            if (Acao.Tabela().Grupo() == ExecutionGroup.API && _API_CenarioValores != null)
             {
                 return this._API_CenarioValores.Contains(this.API_Normalizar_Texto(valor));
             }
@@ -476,7 +476,7 @@ namespace ImportacaoContabil
 
             gerenciador.AddArgumentsValue(a.gv.꼨꽣(), valor);
 
-            return Convert.ToInt64(꼨꽶.GetDataTable(gerenciador, false).Rows[0][a.gv.꼩꽖()]) > 0;
+            return Convert.ToInt64(Conexao.GetDataTable(gerenciador, false).Rows[0][a.gv.꼩꽖()]) > 0;
         }
 
         private string API_Normalizar_Texto(object valor)
@@ -497,7 +497,7 @@ namespace ImportacaoContabil
                 CommandModel = comando,
                 TableName = ((꽀.DadosAcaoServico)this.Tabela()).Tabela().NomeTabelaDataSet()
             };
-            return 꼨꽶.GetSchema(gerenciador);
+            return Conexao.GetSchema(gerenciador);
         }
     }
 }
