@@ -95,8 +95,8 @@ public class ControlesServicoTests : IDisposable
         꽀.StatusServicoMaquina estado = new 꽀.StatusServicoMaquina(this.conexao);
         try
         {
-            estado.꽀(new[] { 1 }, new[] { "1" }, "maquina-teste");
-            estado.꽀(new[] { 2, 1 }, new[] { "0", "0" }, "maquina-teste");
+            estado.GravarStatus(new[] { 1 }, new[] { "1" }, "maquina-teste");
+            estado.GravarStatus(new[] { 2, 1 }, new[] { "0", "0" }, "maquina-teste");
             DataTable linhas = Ambiente.Consulta("SELECT status_conectado, status_internet_atendimento, status_servico FROM bethadba.geatendimento_status_servico WHERE nome_maquina = 'maquina-teste'");
             Assert.Single(linhas.Rows);
             Assert.Equal(0, Convert.ToInt32(linhas.Rows[0]["status_conectado"]));

@@ -44,17 +44,17 @@ public class InicioServicoTests : IDisposable
     public void VerificacaoDeInstalacaoPedeOAgenteSuaConexaoEAFonteDeDados()
     {
         Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex", false);
-        Assert.Contains("não instalado", new 꽀.VerificacaoInstalacao().꽀());
+        Assert.Contains("não instalado", new 꽀.VerificacaoInstalacao().Verificar());
 
         using (RegistryKey k = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Domínio Sistemas Ltda.\AgenteDorleVex"))
             k.SetValue("Outro", "1");
-        Assert.Contains("NomeConexao", new 꽀.VerificacaoInstalacao().꽀());
+        Assert.Contains("NomeConexao", new 꽀.VerificacaoInstalacao().Verificar());
 
         Ambiente.Instalar("SemFonte");
-        Assert.Contains("'SemFonte'", new 꽀.VerificacaoInstalacao().꽀());
+        Assert.Contains("'SemFonte'", new 꽀.VerificacaoInstalacao().Verificar());
 
         Ambiente.Instalar(SybaseStandIn.Dsn);
-        Assert.Equal(string.Empty, new 꽀.VerificacaoInstalacao().꽀());
+        Assert.Equal(string.Empty, new 꽀.VerificacaoInstalacao().Verificar());
         Assert.Equal(SybaseStandIn.Dsn, 꽀.FonteDadosServico.NomeConexao());
     }
 

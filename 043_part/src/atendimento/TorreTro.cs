@@ -22,7 +22,7 @@ namespace atendimento
         public TorreTro()
         {
             꽀.VerificacaoInstalacao oSistema = new 꽀.VerificacaoInstalacao();
-            string mensagem = oSistema.꽀();
+            string mensagem = oSistema.Verificar();
             // Only a result equal to the expected marker lets the service initialise; any other
             // text is treated as a failure message.
             if (mensagem == a.gv.꽵())

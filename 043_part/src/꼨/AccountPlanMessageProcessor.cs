@@ -111,7 +111,7 @@ namespace 꼨
             command.AddArgumentsValue(a.gv.꽷(), companyId);
             command.AddArgumentsValue(a.gv.꼨꽘(), clientCode);
             command.AddArgumentsValue(a.gv.꽫꽸(), text);
-            command.AddArgumentsValue(a.gv.꽫꼚(), VerificacaoVersao.꽀());
+            command.AddArgumentsValue(a.gv.꽫꼚(), VerificacaoVersao.VersaoAplicativo());
             command.AddArgumentsValue(a.gv.꼦꼶(), 1);
             connection.ExecuteCommand(command, false);
         }

@@ -27,7 +27,7 @@ namespace 꽀
             this.conexao = conexao;
         }
 
-        public void 꽀(int[] tipos, string[] valores, string maquina)
+        public void GravarStatus(int[] tipos, string[] valores, string maquina)
         {
             ODBCManager existe = new ODBCManager { CommandModel = "SELECT COUNT(1) FROM BETHADBA.GEATENDIMENTO_STATUS_SERVICO WHERE NOME_MAQUINA = ?", TableName = "STATUS" };
             existe.AddArgumentsValue("NOME_MAQUINA", maquina);

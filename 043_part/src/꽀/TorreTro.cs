@@ -343,7 +343,7 @@ namespace 꽀 {
                 // Caps the stored message at 500 characters. For example, a message 620 characters
                 // long keeps only its first 500.
                 manager.AddArgumentsValue(a.gv.꽫꽸(), mensagem.Length > 500 ? mensagem.Substring(0, 500) : mensagem);
-                manager.AddArgumentsValue(a.gv.꽫꼚(), VerificacaoVersao.꽀());
+                manager.AddArgumentsValue(a.gv.꽫꼚(), VerificacaoVersao.VersaoAplicativo());
                 // This key combines the process id with the process name. ExcluirErro matches
                 // entries by the process id plus a fixed suffix, so a change here must be kept in
                 // step with that method.

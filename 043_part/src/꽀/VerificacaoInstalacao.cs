@@ -17,7 +17,7 @@ namespace 꽀
         /// <summary>
         /// Returns an empty text when the installation is valid, or the reason it is not.
         /// </summary>
-        public string 꽀()
+        public string Verificar()
         {
             if (EventLogServico.DataCenter)
             {

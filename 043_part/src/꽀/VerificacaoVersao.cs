@@ -19,38 +19,38 @@ namespace 꽀
         }
 
         /// <summary>The connection the versions are read from.</summary>
-        public MultiConexaoSybase 꼨꼪
+        public MultiConexaoSybase BancoControle
         {
             get { return this.bancoControle; }
             set { this.bancoControle = value; }
         }
 
         /// <summary>The service's version as major.minor (the one written to the database).</summary>
-        public static string 꽀()
+        public static string VersaoAplicativo()
         {
             return ObterVersaoAplicativo();
         }
 
         /// <summary>A database version text as a full version.</summary>
-        public static Version 꽀(string versao)
+        public static Version VersaoDoTexto(string versao)
         {
             return ConverterVersao(versao);
         }
 
         /// <summary>The service's full version.</summary>
-        public static Version 꽫()
+        public static Version VersaoAssembly()
         {
             return ObterVersaoAssembly();
         }
 
         /// <summary>Compares the database's version with the service's (VERSAO_* result).</summary>
-        public int 꽀(bool permitirVersaoSuperior, out string versaoBanco)
+        public int Comparar(bool permitirVersaoSuperior, out string versaoBanco)
         {
             return this.CompararVersoes(permitirVersaoSuperior, out versaoBanco);
         }
 
         /// <summary>The message of a comparison's result.</summary>
-        public string 꽀(int resultado)
+        public string MensagemVersao(int resultado)
         {
             return this.ObterMensagemVersao(resultado);
         }

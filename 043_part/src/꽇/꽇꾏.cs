@@ -803,7 +803,7 @@ namespace 꽇
                     linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꼻();
                 }
                 linha[a.gv.꽫꽸()] = this.Acao.Erro();
-                linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
+                linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
                 linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
 

@@ -528,7 +528,7 @@ public class AtualizadorAgente
                 string[] array = strVersao.Split(separator);
                 char[] separator2 = new[] { '|' };
                 string[] array2 = array[0].Split(separator2);
-                existe = global::꽀.VerificacaoVersao.꽀(array2[0]).CompareTo(global::꽀.VerificacaoVersao.꽫()) > 0;
+                existe = global::꽀.VerificacaoVersao.VersaoDoTexto(array2[0]).CompareTo(global::꽀.VerificacaoVersao.VersaoAssembly()) > 0;
                 if (!existe && AtualizacaoForcada)
                 {
                     AtualizacaoForcada = false;
@@ -562,7 +562,7 @@ public class AtualizadorAgente
                 DataRow dataRow = dataTable.Rows[0];
                 string stringVersaoAtual = dataRow[a.gv.꽇꼻()].ToString();
                 string stringVersaoDesejada = dataRow[a.gv.꽇꽿()].ToString();
-                bool desejadaMaiorQueAtual = global::꽀.VerificacaoVersao.꽀(stringVersaoAtual).CompareTo(global::꽀.VerificacaoVersao.꽀(stringVersaoDesejada)) < 0;
+                bool desejadaMaiorQueAtual = global::꽀.VerificacaoVersao.VersaoDoTexto(stringVersaoAtual).CompareTo(global::꽀.VerificacaoVersao.VersaoDoTexto(stringVersaoDesejada)) < 0;
                 int statusAgenda = Convert.ToInt32(dataRow[a.gv.꽩꾌()]);
                 bool semAgenda = dataRow.IsNull(a.gv.꽩꼤());
                 bool consolidadorRedeAtivo = Convert.ToInt32(dataRow[a.gv.꽩꽙()]) == 1;
@@ -792,7 +792,7 @@ public class AtualizadorAgente
         using (DataTable dataTable = conexao.GetDataTable(oDBCManager, false))
         {
             string stringVersaoDesejada = dataTable.Rows[0][a.gv.꽇꽿()].ToString();
-            versaoDesatualizada = global::꽀.VerificacaoVersao.꽫().CompareTo(global::꽀.VerificacaoVersao.꽀(stringVersaoDesejada)) == 1;
+            versaoDesatualizada = global::꽀.VerificacaoVersao.VersaoAssembly().CompareTo(global::꽀.VerificacaoVersao.VersaoDoTexto(stringVersaoDesejada)) == 1;
         }
 
         if (!versaoDesatualizada)
@@ -803,10 +803,10 @@ public class AtualizadorAgente
 
         try
         {
-            updateStatusQuery = a.gv.꼠꾉() + global::꽀.VerificacaoVersao.꽀() + a.gv.꼠꽄();
+            updateStatusQuery = a.gv.꼠꾉() + global::꽀.VerificacaoVersao.VersaoAplicativo() + a.gv.꼠꽄();
             ODBCManager updateManager = new ODBCManager();
             updateManager.CommandModel = updateStatusQuery.ToString();
-            updateManager.AddArgumentsValue(a.gv.꽇꽿(), global::꽀.VerificacaoVersao.꽀());
+            updateManager.AddArgumentsValue(a.gv.꽇꽿(), global::꽀.VerificacaoVersao.VersaoAplicativo());
             updateManager.AddArgumentsValue(a.gv.꾔(), 1);
             ((ConexaoDBODBC)conexao).ExecuteCommand(updateManager, false);
             return true;

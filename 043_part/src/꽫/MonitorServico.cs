@@ -291,7 +291,7 @@ result = 꽀.EventLogServico.NomeMaquina();
 꽀.StatusServicoMaquina status = new 꽀.StatusServicoMaquina(this.conexao);
 int[] iTypeValue = new int[] { 7 };
 string[] strValue = new string[] { Valor.꾃꼸() };
-status.꽀(iTypeValue, strValue, result);
+status.GravarStatus(iTypeValue, strValue, result);
 long UltimoStatus = this.VerificarServico();
 // The address is checked only when the service check passed. A status of 1 means up and 0 means
 // down.
@@ -300,7 +300,7 @@ if (UltimoStatus == 1L)
 꽀.EventLogServico.IncluirLogFisicoErro(Valor.꽵(), Thread.CurrentThread.Name, Valor.꾃꾆(), 1L, Valor.꽵());
 iTypeValue = new int[] { 2, 1 };
 strValue = new string[] { UltimoStatus.ToString(), Valor.꼛() };
-status.꽀(iTypeValue, strValue, result);
+status.GravarStatus(iTypeValue, strValue, result);
 }
 catch
 {

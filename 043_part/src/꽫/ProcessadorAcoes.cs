@@ -342,7 +342,7 @@ namespace 꽫
         private bool SituacaoPermiteExecucao()
         {
             // The query result 1 is the only value that blocks execution.
-            return new 꽀.VerificacaoVersao(this.conexao).꽀(false, out string mensagem) != 1;
+            return new 꽀.VerificacaoVersao(this.conexao).Comparar(false, out string mensagem) != 1;
         }
 
         private void Conectar()

@@ -405,9 +405,9 @@ namespace 꽫
 
             if (!꼶.꼨())
             {
-                this.VerificadorServicos.꼨꼪 = this.Conexao;
+                this.VerificadorServicos.BancoControle = this.Conexao;
                 String mensagem;
-                resultado = this.VerificadorServicos.꽀(this.Controle.ControleFalha(), out String detalhe);
+                resultado = this.VerificadorServicos.Comparar(this.Controle.ControleFalha(), out String detalhe);
 
                 if (resultado == 1)
                 {
@@ -422,7 +422,7 @@ namespace 꽫
                     // flag.
                     if (resultado == -3)
                     {
-                        mensagem = this.VerificadorServicos.꽀(resultado);
+                        mensagem = this.VerificadorServicos.MensagemVersao(resultado);
                         this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
                     }
 

@@ -257,7 +257,7 @@ namespace 꽫
 
             global::꽀.VerificacaoVersao verificador = new global::꽀.VerificacaoVersao(this.꽰꼸);
             string versaoBanco;
-            int resultado = verificador.꽀(this.꽰꼛.ControleFalha(), out versaoBanco);
+            int resultado = verificador.Comparar(this.꽰꼛.ControleFalha(), out versaoBanco);
             if (resultado == global::꽀.VerificacaoVersao.VERSAO_COMPATIVEL)
             {
                 return true;
@@ -265,7 +265,7 @@ namespace 꽫
 
             if (resultado == global::꽀.VerificacaoVersao.VERSAO_BANCO_INFERIOR)
             {
-                this.꽀(verificador.꽀(resultado));
+                this.꽀(verificador.MensagemVersao(resultado));
             }
             global::꽀.꼶.꼨(true);
             return false;

@@ -278,7 +278,7 @@ namespace 꽷
                 novaLinha[a.gv.꼨꽘()] = acao.꼻();
                 var tenantId = ObterTenantId(acao);
                 novaLinha[a.gv.꽫꽸()] = tenantId;
-                novaLinha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
+                novaLinha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
                 novaLinha[a.gv.꼦꼶()] = acao.꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(novaLinha);
                 꽰꼸.UpdateDataSet(dados, odbc, false);

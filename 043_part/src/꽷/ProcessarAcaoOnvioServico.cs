@@ -309,7 +309,7 @@ namespace 꽷
                     drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.Acao).꼻();
                 }
                 drwRow[a.gv.꽫꽸()] = this.Acao.Erro();
-                drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.꽀();
+                drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
                 drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
                 this.Conexao.UpdateDataSet(datDSInclusaoCabeca, manager3, false);
