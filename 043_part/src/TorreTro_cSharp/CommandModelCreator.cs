@@ -13,12 +13,12 @@ namespace TorreTro_cSharp
     {
         public static string GetCommandExistsByDestinationType(DestinationType destino)
         {
-            return 꽀.SelectsServico.꽫(destino);
+            return 꽀.SelectsServico.SelectGruposDestino(destino);
         }
 
         public static string GetCommandByDestinationType(DestinationType destino)
         {
-            return 꽀.SelectsServico.꽀(destino);
+            return 꽀.SelectsServico.SelectGruposAtivosDestino(destino);
         }
 
         public static string GetCommandIsProductEnabled()

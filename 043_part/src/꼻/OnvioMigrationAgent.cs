@@ -967,7 +967,7 @@ namespace 꼻
                 isParserCompany();
 
             commandText =
-                global::꽀.SelectsServico.꽀(ExecutionGroup.OnvioMigrationSync);
+                global::꽀.SelectsServico.SelectCarregarTabelas(ExecutionGroup.OnvioMigrationSync);
 
             dbManager =
                 new ODBCManager
@@ -1049,7 +1049,7 @@ namespace 꼻
             try
             {
                 queueSyncByCommand =
-                    global::꽀.SelectsServico.꽿();
+                    global::꽀.SelectsServico.SelectDadosEscritorio();
 
                 dbManager = new ODBCManager
                 {
@@ -1117,7 +1117,7 @@ namespace 꼻
             try
             {
                 string queueSyncByCommand =
-                    global::꽀.SelectsServico.꽿();
+                    global::꽀.SelectsServico.SelectDadosEscritorio();
 
                 dbManager = new ODBCManager
                 {
@@ -1213,7 +1213,7 @@ namespace 꼻
             꽀.ResultadoOperacao returnX = new 꽀.ResultadoOperacao(true);
             List<ErroMigracao> queueCreateTable = new List<ErroMigracao>();
             string commandText =
-                global::꽀.SelectsServico.꾈(destiny);
+                global::꽀.SelectsServico.SelectTabelasDestino(destiny);
             dbManager.CommandModel = commandText;
             using (DataTable tables =
                 dbConnection.GetDataTable(dbManager, true))
@@ -1248,7 +1248,7 @@ namespace 꼻
             string commandText;
             bool isHavingPending = false;
             commandText =
-                global::꽀.SelectsServico.꾅();
+                global::꽀.SelectsServico.SelectDadosPendentesAtendimentoLegado();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,
@@ -1278,7 +1278,7 @@ namespace 꼻
             string commandText;
             bool isHavingPending = false;
             commandText =
-                global::꽀.SelectsServico.꼲();
+                global::꽀.SelectsServico.SelectTabelasPendentesSincroniaOnvio();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,
@@ -1303,7 +1303,7 @@ namespace 꼻
         {
             bool resultX;
             string commandText =
-                global::꽀.SelectsServico.꽿();
+                global::꽀.SelectsServico.SelectDadosEscritorio();
             dbManager = new ODBCManager
             {
                 CommandModel = commandText,

@@ -118,11 +118,11 @@ namespace 꼻
 
         protected virtual string 꽀(int id)
         {
-            return global::꽀.SelectsServico.꽀(id);
+            return global::꽀.SelectsServico.SelectGruposIntegracaoContas(id);
         }
         protected virtual string 꽫(int id)
         {
-            return global::꽀.SelectsServico.꽫(id);
+            return global::꽀.SelectsServico.SelectGruposIntegracaoContasTodos(id);
         }
 
         /// <summary>

@@ -1081,7 +1081,7 @@ namespace 꽀
         {
             // If the query returns no rows, the method returns the default value set on the next
             // line instead of throwing.
-            var model = SelectsServico.꽰();
+            var model = SelectsServico.SelectNomeBancoVersao();
             var result = a.gv.꽵();
             ODBCManager obj = new ODBCManager
             {

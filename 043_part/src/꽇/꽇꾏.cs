@@ -779,7 +779,7 @@ namespace 꽇
             var comando = new StringBuilder();
             comando.Length = 0;
             comando.Append(a.gv.꽹꼪());
-            comando.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.꼻(DestinationType.AtendimentoOnvio));
+            comando.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.NomeTabelaAcoes(DestinationType.AtendimentoOnvio));
 
             var gerenciador = new ConexoesDBODBC.Util.ODBCManager
             {

@@ -453,7 +453,7 @@ public class AtualizadorAgente
     {
         string comando = a.gv.꽵();
         string versao = a.gv.꽵();
-        comando = global::꽀.SelectsServico.꽰();
+        comando = global::꽀.SelectsServico.SelectNomeBancoVersao();
         bool conexaoJaAberta = ((ConexaoDBODBC)conexao).IsConexaoAberta();
         if (!conexaoJaAberta)
         {

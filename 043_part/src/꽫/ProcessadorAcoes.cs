@@ -62,7 +62,7 @@ namespace 꽫
                 var identificador = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
                 this.orquestrador.EnvironmentManager.TryRegister(identificador, Thread.CurrentThread.Name);
 
-                var consulta = global::꽀.SelectsServico.꽷();
+                var consulta = global::꽀.SelectsServico.SelectPararServico();
                 var tentativas = 0;
                 while (!this.Cancelado)
                 {

@@ -137,10 +137,10 @@ namespace 꽫
                     var sql = new System.Text.StringBuilder();
                     sql.Append(a.gv.꼠꽪());
 
-                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.꼻(DestinationType.DorleVex) + a.gv.꼠꾃());
-                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.꽒(DestinationType.DorleVex) + a.gv.꼠꽩());
-                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.꼻(DestinationType.AtendimentoOnvio) + a.gv.꼠꾃());
-                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.꽒(DestinationType.AtendimentoOnvio) + a.gv.꼠꽩());
+                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.NomeTabelaAcoes(DestinationType.DorleVex) + a.gv.꼠꾃());
+                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.NomeTabelaErros(DestinationType.DorleVex) + a.gv.꼠꽩());
+                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.NomeTabelaAcoes(DestinationType.AtendimentoOnvio) + a.gv.꼠꾃());
+                    sql.Append(a.gv.꼠꼰() + global::꽀.SelectsServico.NomeTabelaErros(DestinationType.AtendimentoOnvio) + a.gv.꼠꽩());
 
                     ConexoesDBODBC.Util.ODBCManager comando = new ConexoesDBODBC.Util.ODBCManager();
                     comando.CommandModel = sql.ToString();

@@ -54,7 +54,7 @@ namespace 꽫
             var sql = new System.Text.StringBuilder();
             try
             {
-                var tabelaDestino = global::꽀.SelectsServico.꼻(destino);
+                var tabelaDestino = global::꽀.SelectsServico.NomeTabelaAcoes(destino);
                 sql.Length = 0;
                 sql.Append(a.gv.꼠꼮() + tabelaDestino + a.gv.꼠꾗());
                 sql.Append(a.gv.꼠꽯());
@@ -106,8 +106,8 @@ namespace 꽫
                 var sqlDestino = new System.Text.StringBuilder();
                 var sqlControle = new System.Text.StringBuilder();
                 var sqlLog = new System.Text.StringBuilder();
-                var tabelaDestino = global::꽀.SelectsServico.꼻(tabela.Destino);
-                var tabelaLog = global::꽀.SelectsServico.꼨(tabela.Destino);
+                var tabelaDestino = global::꽀.SelectsServico.NomeTabelaAcoes(tabela.Destino);
+                var tabelaLog = global::꽀.SelectsServico.NomeTabelaAvisos(tabela.Destino);
 
                 sqlDestino.Append(a.gv.꼠꾍() + tabelaDestino + a.gv.꼻꾕());
                 sqlDestino.Append(a.gv.꽷꽺());

@@ -188,7 +188,7 @@ namespace 꽫
 
             // This assignment overwrites the initial value, so only the result of SelectsServico.꽀 is used as
             // the command.
-            comando = SelectsServico.꽀();
+            comando = SelectsServico.SelectTabelasGruposAtivos();
 
             this.CarregarTarefas(comando, (Object)grupo);
         }
@@ -196,7 +196,7 @@ namespace 꽫
         {
             String comando = a.gv.꽵();
 
-            comando = SelectsServico.꽀(tabela);
+            comando = SelectsServico.SelectCarregarTabela(tabela);
 
             this.CarregarTarefas(comando, (Object)tabela);
         }

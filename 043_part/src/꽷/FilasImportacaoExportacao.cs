@@ -261,7 +261,7 @@ namespace 꽷
             var sql = new System.Text.StringBuilder();
             sql.Length = 0;
             sql.Append(a.gv.꽹꼪());
-            sql.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.꼻(atendimento.Enums.DestinationType.OnvioViaOperations));
+            sql.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.NomeTabelaAcoes(atendimento.Enums.DestinationType.OnvioViaOperations));
             // Cria uma requisição no schema onvio
             var odbc = new ConexoesDBODBC.Util.ODBCManager()
             {

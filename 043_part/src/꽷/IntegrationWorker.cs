@@ -689,7 +689,7 @@ namespace 				꽷
 		private bool IsGroupBlocked	()
 		{
 			ODBCManager				oODBCManager1									= new ODBCManager()			;			
-			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.꽀(꽰꼛.GrupoExecucao(), 꽰꼛.TipoDestino())		    				;
+			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.SelectRegistroErro(꽰꼛.GrupoExecucao(), 꽰꼛.TipoDestino())		    				;
 			oODBCManager1.TableName						= a.gv.꽜꽇()				;
 			DataTable								 	dtbBlock            	        = 꽰꼸.GetDataTable(oODBCManager1,false);
 			

@@ -285,7 +285,7 @@ namespace 꽷
             System.Text.StringBuilder strSb3 = new System.Text.StringBuilder();
             strSb3.Length = 0;
             strSb3.Append(a.gv.꽹꼪());
-            strSb3.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.꼻(atendimento.Enums.DestinationType.AtendimentoOnvio));
+            strSb3.Append(a.gv.꼵꽝() + global::꽀.SelectsServico.NomeTabelaAcoes(atendimento.Enums.DestinationType.AtendimentoOnvio));
             System.Data.DataRow drwRow;
             ConexoesDBODBC.Util.ODBCManager manager3 = new ConexoesDBODBC.Util.ODBCManager()
             {
@@ -1184,7 +1184,7 @@ namespace 꽷
                 }
                 ConexoesDBODBC.Util.ODBCManager dbCommandManager = new ConexoesDBODBC.Util.ODBCManager()
                 {
-                    CommandModel = global::꽀.SelectsServico.꽄(),
+                    CommandModel = global::꽀.SelectsServico.SelectGrupoApi(),
                     TableName = a.gv.꾂()
                 };
                 using (System.Data.DataTable datDTIOnlineConfig = this.Conexao.GetDataTable(dbCommandManager, false))

@@ -547,7 +547,7 @@ namespace Atendimento.Notificacoes
 			bool existe = false;
 			ODBCManager comando = new ODBCManager
 			{
-				CommandModel = global::꽀.SelectsServico.꽫(DestinationType.SGDNotificacoes),
+				CommandModel = global::꽀.SelectsServico.SelectGruposDestino(DestinationType.SGDNotificacoes),
 				TableName = a.gv.꾂()
 			};
 			using (DataTable tabela = conexao.GetDataTable(comando, false))
@@ -563,7 +563,7 @@ namespace Atendimento.Notificacoes
 			List<global::꼨.IManipuladorMensagensWebSocket> ouvintes = new List<global::꼨.IManipuladorMensagensWebSocket>();
 			ODBCManager comando = new ODBCManager
 			{
-				CommandModel = global::꽀.SelectsServico.꽀(DestinationType.SGDNotificacoes),
+				CommandModel = global::꽀.SelectsServico.SelectGruposAtivosDestino(DestinationType.SGDNotificacoes),
 				TableName = a.gv.꾂()
 			};
 			using (DataTable tabela = conexao.GetDataTable(comando, false))
@@ -621,7 +621,7 @@ namespace Atendimento.Notificacoes
 			bool alterado = false;
 			ODBCManager comando = new ODBCManager
 			{
-				CommandModel = global::꽀.SelectsServico.꽫(destino),
+				CommandModel = global::꽀.SelectsServico.SelectGruposDestino(destino),
 				TableName = a.gv.꾂()
 			};
 			bool haDesligado = false;
@@ -665,7 +665,7 @@ namespace Atendimento.Notificacoes
 			bool alterado = false;
 			ODBCManager comando = new ODBCManager
 			{
-				CommandModel = global::꽀.SelectsServico.꽫(destino),
+				CommandModel = global::꽀.SelectsServico.SelectGruposDestino(destino),
 				TableName = a.gv.꾂()
 			};
 			bool haLigado = false;
@@ -705,7 +705,7 @@ namespace Atendimento.Notificacoes
 		/// </summary>
 		public void DefinirSituacao(MultiConexaoSybase conexao)
 		{
-			string consulta = global::꽀.SelectsServico.꽷();
+			string consulta = global::꽀.SelectsServico.SelectPararServico();
 			ODBCManager comando = new ODBCManager
 			{
 				CommandModel = consulta,
