@@ -47,12 +47,12 @@ namespace 꽷
         /// </summary>
         private long tentativaAtual = 0L;
 
-        private readonly 꽀.꾂 cargaInicial;
+        private readonly 꽀.RegistrosAuditoria cargaInicial;
 
         public AuditorEnvioCargaInicial(MultiConexaoSybase conexao, 꽀.LogGrupo dependencia, 꽀.ControleDestino configuracao)
             : base(conexao, dependencia, configuracao)
         {
-            cargaInicial = new 꽀.꾂(conexao);
+            cargaInicial = new 꽀.RegistrosAuditoria(conexao);
         }
         public GeneralReturns Executar(string comando, string tabela, long tentativa)
         {

@@ -18,7 +18,7 @@ namespace 꽷
     /// </summary>
     public class TransferenciaAnexos : 꽀.꼮
     {
-        private 꽀.꽯 currentFile;
+        private 꽀.ArquivoUpload currentFile;
         private string tempDirectory;
         /// <summary>
         /// Retry and timeout settings that SendFile applies according to the response status and
@@ -34,13 +34,13 @@ namespace 꽷
         private const int DefaultTimeout = 30;
         private bool logDetails;
         private long attemptCount;
-        private readonly 꽀.꾂 statusRepository;
+        private readonly 꽀.RegistrosAuditoria statusRepository;
 
         public TransferenciaAnexos(MultiConexaoSybase connection, 꽀.LogGrupo settings, 꽀.ControleDestino context) : base(connection, settings, context)
         {
             // The temp folder is built once per instance, before any transfer. Every file this
             // instance writes goes below it, in one subfolder per owner.
-            this.statusRepository = new 꽀.꾂(connection);
+            this.statusRepository = new 꽀.RegistrosAuditoria(connection);
             this.CreateTempDirectory();
         }
 
@@ -49,7 +49,7 @@ namespace 꽷
         private void SetCurrentFile(string tableName, long ownerId, long attachmentId, string fileName, long referenceId, long sourceId, DateTime fileDate, long? parentId)
         {
             this.currentFile = null;
-            this.currentFile = new 꽀.꽯();
+            this.currentFile = new 꽀.ArquivoUpload();
             this.currentFile.꽀(tableName);
             this.currentFile.꼻(ownerId);
             this.currentFile.꾈(attachmentId);
@@ -335,10 +335,10 @@ namespace 꽷
             꽀.RequisicaoRestServico credentials;
             꽀.RespostaRestServico response;
             int statusCode;
-            꽀.꽻 messages = new 꽀.꽻();
+            꽀.RetornoAuditoria messages = new 꽀.RetornoAuditoria();
 
-            messages.꼾꼙 = new List<꽀.꽸>();
-            messages.꼾꽡 = new List<꽀.꽥>();
+            messages.꼾꼙 = new List<꽀.ErroAuditoria>();
+            messages.꼾꽡 = new List<꽀.AvisoAuditoria>();
             StringBuilder log = new StringBuilder();
             System.Net.HttpStatusCode status;
             string warning;
@@ -396,7 +396,7 @@ namespace 꽷
                     case System.Net.HttpStatusCode.OK:
                         // The OK branch deserializes the response body. A body that fails to parse
                         // raises here and ends in the catch block as AbortRequest.
-                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.GetConteudo());
+                        messages = JsonConvert.DeserializeObject<꽀.RetornoAuditoria>(response.GetConteudo());
 
                         // The record is marked status 2 only when the first message list has
                         // entries. An OK response with an empty list leaves the result at None and
@@ -424,7 +424,7 @@ namespace 꽷
                         warning = a.gv.꽵();
                         statusCode = (int)response.GetStatusCode();
 
-                        messages = JsonConvert.DeserializeObject<꽀.꽻>(response.GetConteudo());
+                        messages = JsonConvert.DeserializeObject<꽀.RetornoAuditoria>(response.GetConteudo());
 
                         if (messages.꼾꽡.Count > 0)
                         {

@@ -6,7 +6,7 @@ namespace 꽀
     /// The file an upload is working on: its table and owner, the attachment, its name, the record
     /// it refers to and where it came from, its date, when it was taken and its parent.
     /// </summary>
-    public class 꽯
+    public class ArquivoUpload
     {
         private string tabela;
         private long dono;

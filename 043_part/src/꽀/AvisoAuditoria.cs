@@ -2,8 +2,8 @@ using Newtonsoft.Json;
 
 namespace 꽀
 {
-    /// <summary>An error the audit service returned for an uploaded file.</summary>
-    public class 꽸
+    /// <summary>A warning the audit service returned for an uploaded file.</summary>
+    public class AvisoAuditoria
     {
         [JsonProperty("message")]
         public string 꼾꽘;

@@ -11,12 +11,12 @@ namespace 꽀
     /// being loaded, the body that registers it and its load status. The product's tables, SQL and
     /// body for them are not in the project: the members that need them fail plainly.
     /// </summary>
-    public class 꾂
+    public class RegistrosAuditoria
     {
         private readonly MultiConexaoSybase conexao;
         private long codigoEmpresa;
 
-        public 꾂(MultiConexaoSybase conexao)
+        public RegistrosAuditoria(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }

@@ -4,12 +4,12 @@ using Newtonsoft.Json;
 namespace 꽀
 {
     /// <summary>The errors and warnings the audit service returned for an uploaded file.</summary>
-    public class 꽻
+    public class RetornoAuditoria
     {
         [JsonProperty("errors")]
-        public List<꽸> 꼾꼙;
+        public List<ErroAuditoria> 꼾꼙;
 
         [JsonProperty("warnings")]
-        public List<꽥> 꼾꽡;
+        public List<AvisoAuditoria> 꼾꽡;
     }
 }
