@@ -3,7 +3,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its caller (CargaDesligamentoEsocial, through 꽀.꾄): the repository of the
+    /// Written from its caller (CargaDesligamentoEsocial, through 꽀.ProcessadorDecisoesDesligamento): the repository of the
     /// eSocial dismissal decisions, over the run's connection (꽀()). No other member of it is
     /// called in the checkout.
     /// </summary>

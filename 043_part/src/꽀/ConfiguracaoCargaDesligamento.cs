@@ -8,7 +8,7 @@ namespace 꽀
     /// run it at any hour, and the alternative sending mode. Their section and keys are not in the
     /// project: each read fails plainly.
     /// </summary>
-    public static class 꽺
+    public static class ConfiguracaoCargaDesligamento
     {
         /// <summary>Whether the load may run outside the night window.</summary>
         public static bool 꽫(MultiConexaoSybase conexao)
@@ -24,7 +24,7 @@ namespace 꽀
 
         private static NotSupportedException Ausente(string valor)
         {
-            return new NotSupportedException("꽀.꽺: a seção e a chave da GEINICIAL (" + valor + ") não fazem parte do projeto.");
+            return new NotSupportedException("꽀.ConfiguracaoCargaDesligamento: a seção e a chave da GEINICIAL (" + valor + ") não fazem parte do projeto.");
         }
     }
 }

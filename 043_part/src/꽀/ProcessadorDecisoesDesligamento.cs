@@ -1,9 +1,9 @@
 namespace 꽀
 {
     /// <summary>The processor of the eSocial dismissal decisions, over their repository.</summary>
-    public class 꾄
+    public class ProcessadorDecisoesDesligamento
     {
-        public 꾄(global::꽷.RepositorioDesligamentoEsocial repositorio)
+        public ProcessadorDecisoesDesligamento(global::꽷.RepositorioDesligamentoEsocial repositorio)
         {
             this.Repositorio = repositorio;
         }

@@ -3,11 +3,11 @@ using ConexoesDBODBC.Sybase;
 
 namespace 꽀
 {
-    /// <summary>Opens the control record of a run of the eSocial dismissal load (see 꽈); the
+    /// <summary>Opens the control record of a run of the eSocial dismissal load (see ControleCargaDesligamento); the
     /// product's table and SQL for it are not in the project, so it fails plainly.</summary>
-    public static class 꾓
+    public static class AberturaControleCargaDesligamento
     {
-        public static void 꽀(MultiConexaoSybase conexao, 꽈 controle)
+        public static void 꽀(MultiConexaoSybase conexao, ControleCargaDesligamento controle)
         {
             throw new NotSupportedException("A tabela e o SQL do controle da carga de desligamento do eSocial não fazem parte do projeto.");
         }

@@ -4,11 +4,11 @@ using ConexoesDBODBC.Sybase;
 namespace 꽀
 {
     /// <summary>
-    /// The control record of a run of the eSocial dismissal load: 꾓 opens it, and 꽀 closes it when
+    /// The control record of a run of the eSocial dismissal load: AberturaControleCargaDesligamento opens it, and Fechar closes it when
     /// the run ends. The product's table and SQL for it are not in the project, so closing fails
     /// plainly.
     /// </summary>
-    public class 꽈
+    public class ControleCargaDesligamento
     {
         /// <summary>The id of the open control record (0 while none is open).</summary>
         internal long Codigo;

@@ -9,9 +9,9 @@ namespace 꽀
     /// event, tied to the run's control record; the product's queue table and SQL are not in the
     /// project, so it fails plainly.
     /// </summary>
-    internal static class 꾀
+    internal static class FilaDecisoesDesligamento
     {
-        public static void 꽀(MultiConexaoSybase conexao, 꾄 processador, List<global::꽫.DecisaoDesligamentoEsocial> decisoes, 꽈 controle, bool reenviar)
+        public static void 꽀(MultiConexaoSybase conexao, ProcessadorDecisoesDesligamento processador, List<global::꽫.DecisaoDesligamentoEsocial> decisoes, ControleCargaDesligamento controle, bool reenviar)
         {
             throw new NotSupportedException("A tabela e o SQL da fila de transmissão dos desligamentos do eSocial não fazem parte do projeto.");
         }
