@@ -7,7 +7,7 @@ namespace 꽀
     /// product's table and SQL for it are not in the project, so it fails plainly.</summary>
     public static class AberturaControleCargaDesligamento
     {
-        public static void 꽀(MultiConexaoSybase conexao, ControleCargaDesligamento controle)
+        public static void Abrir(MultiConexaoSybase conexao, ControleCargaDesligamento controle)
         {
             throw new NotSupportedException("A tabela e o SQL do controle da carga de desligamento do eSocial não fazem parte do projeto.");
         }

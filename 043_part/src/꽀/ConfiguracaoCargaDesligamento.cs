@@ -11,13 +11,13 @@ namespace 꽀
     public static class ConfiguracaoCargaDesligamento
     {
         /// <summary>Whether the load may run outside the night window.</summary>
-        public static bool 꽫(MultiConexaoSybase conexao)
+        public static bool LiberadaForaHorario(MultiConexaoSybase conexao)
         {
             throw Ausente("liberação fora do horário");
         }
 
         /// <summary>Whether the decisions go in the alternative sending mode.</summary>
-        public static bool 꽀(MultiConexaoSybase conexao)
+        public static bool ModoEnvioAlternativo(MultiConexaoSybase conexao)
         {
             throw Ausente("modo de envio alternativo");
         }

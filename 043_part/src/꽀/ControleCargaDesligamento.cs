@@ -14,7 +14,7 @@ namespace 꽀
         internal long Codigo;
 
         /// <summary>Closes the run: its end time is written.</summary>
-        public void 꽀(MultiConexaoSybase conexao)
+        public void Fechar(MultiConexaoSybase conexao)
         {
             throw new NotSupportedException("A tabela e o SQL do controle da carga de desligamento do eSocial não fazem parte do projeto.");
         }

@@ -11,7 +11,7 @@ namespace 꽀
     /// </summary>
     internal static class FilaDecisoesDesligamento
     {
-        public static void 꽀(MultiConexaoSybase conexao, ProcessadorDecisoesDesligamento processador, List<global::꽫.DecisaoDesligamentoEsocial> decisoes, ControleCargaDesligamento controle, bool reenviar)
+        public static void Enfileirar(MultiConexaoSybase conexao, ProcessadorDecisoesDesligamento processador, List<global::꽫.DecisaoDesligamentoEsocial> decisoes, ControleCargaDesligamento controle, bool reenviar)
         {
             throw new NotSupportedException("A tabela e o SQL da fila de transmissão dos desligamentos do eSocial não fazem parte do projeto.");
         }

@@ -45,7 +45,7 @@ namespace 꽫
             // The control object is opened before the load so that both the empty path and the
             // processing path close it with the same call.
             global::꽀.ControleCargaDesligamento controle = new global::꽀.ControleCargaDesligamento();
-            global::꽀.AberturaControleCargaDesligamento.꽀(conexao, controle);
+            global::꽀.AberturaControleCargaDesligamento.Abrir(conexao, controle);
 
             System.Collections.Generic.List<DecisaoDesligamentoEsocial> decisoes = CarregarDecisoes(conexao);
 
@@ -53,15 +53,15 @@ namespace 꽫
             // full one.
             if (decisoes.Count == 0)
             {
-                controle.꽀(conexao);
+                controle.Fechar(conexao);
                 return;
             }
 
             global::꽀.ProcessadorDecisoesDesligamento processador = new global::꽀.ProcessadorDecisoesDesligamento(new global::꽷.RepositorioDesligamentoEsocial(conexao));
             // The false flag is passed unchanged; its meaning lies in the called code.
-            global::꽀.FilaDecisoesDesligamento.꽀(conexao, processador, decisoes, controle, false);
+            global::꽀.FilaDecisoesDesligamento.Enfileirar(conexao, processador, decisoes, controle, false);
 
-            controle.꽀(conexao);
+            controle.Fechar(conexao);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace 꽫
         {
             // An authorised pre-check lets the load run at any hour, outside the night window as
             // well.
-            if (global::꽀.ConfiguracaoCargaDesligamento.꽫(conexao))
+            if (global::꽀.ConfiguracaoCargaDesligamento.LiberadaForaHorario(conexao))
             {
                 return true;
             }
@@ -87,7 +87,7 @@ namespace 꽫
         {
             System.Collections.Generic.List<DecisaoDesligamentoEsocial> decisoes = new System.Collections.Generic.List<DecisaoDesligamentoEsocial>();
             // This flag changes only the second filter fragment built further down.
-            bool opcao = global::꽀.ConfiguracaoCargaDesligamento.꽀(conexao);
+            bool opcao = global::꽀.ConfiguracaoCargaDesligamento.ModoEnvioAlternativo(conexao);
 
             System.Text.StringBuilder sql = new System.Text.StringBuilder();
             // The row limit is placed in the opening fragment, so the database caps the result at
