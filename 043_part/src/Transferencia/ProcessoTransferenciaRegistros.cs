@@ -48,14 +48,14 @@ namespace Transferencia {
                             registro = dr[global::a.gv.꼨꽘()].ToString();
                         } else {
 
-                            꽀.꽧 dados = new 꽀.꽧 {
-                                꼾꼜 = new List<꽀.꼼>()
+                            꽀.RegistroColunasJson dados = new 꽀.RegistroColunasJson {
+                                꼾꼜 = new List<꽀.ColunaValorJson>()
                             };
 
                             foreach (DataColumn dc in dt.Columns) {
                                 if ((꼨꽎.Tabela().Tabela() != Enums.TransferTables.EventosFolhaOnvio ||
                                     !dc.ColumnName.ToUpper().Equals(global::a.gv.꽾꽍()))) {
-                                    꽀.꼼 item = new 꽀.꼼();
+                                    꽀.ColunaValorJson item = new 꽀.ColunaValorJson();
                                     item.꼾꾒 = dc.ToString();
                                     item.꼾꽞 = dr[item.꼾꾒].ToString();
                                     if (dr[item.꼾꾒] != DBNull.Value &&

@@ -490,7 +490,7 @@ namespace 꽀
 
     public class ClausulasRetorno
     {
-        private IList<꼼> _clausulas;
+        private IList<ColunaValorJson> _clausulas;
 
         /// <summary>
         /// The JSON key is the singular "clausula" even though it holds a list. The property stays
@@ -498,7 +498,7 @@ namespace 꽀
         /// </summary>
         [JsonProperty("clausula")]
 #pragma warning disable IDE0006, IDE1006
-        public IList<꼼> Clausulas
+        public IList<ColunaValorJson> Clausulas
 #pragma warning restore IDE0006, IDE1006
         {
             get { return _clausulas; }

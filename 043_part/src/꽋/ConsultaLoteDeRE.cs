@@ -132,7 +132,7 @@ namespace 꽋
             {
                 try
                 {
-                    foreach (global::꽀.꼼 item in JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro()).꼾꼜)
+                    foreach (global::꽀.ColunaValorJson item in JsonConvert.DeserializeObject<global::꽀.RegistroColunasJson>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro()).꼾꼜)
                     {
                         // Keys are upper-cased and have "ELSEIF" removed before an exact
                         // comparison. For example, "elseif:token" becomes ":TOKEN".

@@ -97,8 +97,8 @@ namespace 꽋 {
 
             if (((global::꽀.DadosAcaoServico)꽿꾆).Filtro().Length > 0) {
                 try {
-                    global::꽀.꽧 paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.꽧>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro());
-                    foreach (global::꽀.꼼 row in paramReinf.꼾꼜) {
+                    global::꽀.RegistroColunasJson paramReinf = Newtonsoft.Json.JsonConvert.DeserializeObject<global::꽀.RegistroColunasJson>(((global::꽀.DadosAcaoServico)꽿꾆).Filtro());
+                    foreach (global::꽀.ColunaValorJson row in paramReinf.꼾꼜) {
                         jsonConfigReinf = row.꼾꾒.ToUpper().Replace(a.gv.꾈꼳(), a.gv.꽵());
                         if (jsonConfigReinf == a.gv.꾃꽱()) {
                             caminhoCertificado = row.꼾꽞.ToString();

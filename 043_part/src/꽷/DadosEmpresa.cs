@@ -5,7 +5,7 @@ namespace 꽷
     /// names on the wire, so renaming a property does not change the JSON, but changing an
     /// attribute does.
     /// </summary>
-    public class DadosEmpresa : 꽀.꽖
+    public class DadosEmpresa : 꽀.CadastroJsonBase
     {
         private string nome;
 

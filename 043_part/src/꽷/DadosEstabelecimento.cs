@@ -5,7 +5,7 @@ namespace 꽷
     /// Establishment payload with the same JSON keys as DadosEmpresa, including "ie" and the nested
     /// "estado", so both serialize to the same shape.
     /// </summary>
-    public class DadosEstabelecimento : 꽀.꽖
+    public class DadosEstabelecimento : 꽀.CadastroJsonBase
     {
         private string cnpj;
 

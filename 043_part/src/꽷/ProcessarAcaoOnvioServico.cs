@@ -246,7 +246,7 @@ namespace 꽷
         protected override atendimento.Enums.GeneralReturns ProcessarEnvioDA()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            꽀.꽬 oDateDomFhWS = new 꽀.꽬();
+            꽀.MontadorCorpoCallback oDateDomFhWS = new 꽀.MontadorCorpoCallback();
             eGeneralReturn = oDateDomFhWS.꼻(((꽀.DadosAcaoServico)this.꽷()).Filtro(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {

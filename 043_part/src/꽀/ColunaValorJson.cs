@@ -1,7 +1,7 @@
 namespace 꽀
 {
     /// <summary>One setting of a record sent as JSON: a column (key) and its value.</summary>
-    public class 꼼
+    public class ColunaValorJson
     {
         public string 꼾꾒;
         public string 꼾꽞;

@@ -12,7 +12,7 @@ namespace 꽀
     /// The callback body of a record from its clause (the key columns and values the action
     /// names): a JSON object of the columns and values, dates (dd/MM/yyyy) written as yyyy-MM-dd.
     /// </summary>
-    public class 꽬
+    public class MontadorCorpoCallback
     {
         /// <summary>
         /// Success with the body; RecordNotFound when the clause names no column; Error when the
