@@ -11,7 +11,7 @@ namespace Control
     {
         public static bool IsLocked(MultiConexaoSybase connection)
         {
-            return global::꽀.꼶.꽫();
+            return global::꽀.EstadoProcesso.꽫();
         }
     }
 }

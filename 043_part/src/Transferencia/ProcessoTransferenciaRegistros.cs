@@ -11,7 +11,7 @@ namespace Transferencia {
 
     using Json = Newtonsoft.Json.JsonConvert;
 
-    public class ProcessoTransferenciaRegistros : 꽀.꾕 {
+    public class ProcessoTransferenciaRegistros : 꽀.ProcessoTransferenciaBase {
         private const int ValorPadrao = 1;
 
         private const string CampoCodiEmpAcao = "CP_CODI_EMP_ACAO";

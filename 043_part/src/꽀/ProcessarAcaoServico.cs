@@ -24,7 +24,7 @@ namespace 꽀
         public StatusGruposServico StatusGrupos;
         public global::꽷.RequisicaoOnvioServico 꼨꾁;
         public global::꽫.꽫꽢 SignatureTransferLastDateRepository;
-        public 꼮 SignatureEventLastDateRepository;
+        public RoteadorSolicitacoes SignatureEventLastDateRepository;
         public global::꽷.MontarSelectOnvioServico 꼨꽂;
         public global::꽷.AcaoCargaInicialOnvioServico FinancialTransactionLastDateRepository;
         public ControleXmlServico ControleXml;

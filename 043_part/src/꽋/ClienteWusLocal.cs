@@ -193,7 +193,7 @@ namespace 꽋
                     {
                         caracteristica = a.gv.꽵();
                     }
-                    꽮 arquivo = new 꽮
+                    ArquivoWus arquivo = new ArquivoWus
                     {
                         꽐꾁 = row[a.gv.꽗꼠()].ToString(),
                         꽐꼼 = Convert.ToInt32(row[a.gv.꽷()].ToString()),
@@ -247,7 +247,7 @@ namespace 꽋
             return result;
         }
 
-        public void 꽀(꽮 Arq) 
+        public void 꽀(ArquivoWus Arq) 
         {
             long indicador = 1;
             string consulta = gv.꾕꽍();

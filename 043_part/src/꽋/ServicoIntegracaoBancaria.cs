@@ -154,12 +154,12 @@ namespace 꽋
 
         protected virtual Boolean ServicoBloqueado()
         {
-            return global::꽀.꼶.꽫();
+            return global::꽀.EstadoProcesso.꽫();
         }
 
         protected virtual String DescricaoBloqueio()
         {
-            return global::꽀.꼶.꾈();
+            return global::꽀.EstadoProcesso.꾈();
         }
 
         protected virtual Boolean PodeExecutar()

@@ -36,7 +36,7 @@ public class AtualizadorAgente
 
     public bool PularEspera;
 
-    public List<global::꽀.꼷> Arquivos = new List<global::꽀.꼷>();
+    public List<global::꽀.ArquivoAtualizacao> Arquivos = new List<global::꽀.ArquivoAtualizacao>();
 
     public Download Downloader = new Download();
 
@@ -283,7 +283,7 @@ public class AtualizadorAgente
     private void BaixarArquivos()
     {
         bool houveFalha = false;
-        foreach (global::꽀.꼷 item in Arquivos)
+        foreach (global::꽀.ArquivoAtualizacao item in Arquivos)
         {
             this.BaixarArquivo(item);
             houveFalha |= !DownloadConcluido;
@@ -340,14 +340,14 @@ public class AtualizadorAgente
                 contador++;
                 if (!linha.Equals(a.gv.꽵()))
                 {
-                    global::꽀.꼷 item = this.CriarItemArquivo(linha);
+                    global::꽀.ArquivoAtualizacao item = this.CriarItemArquivo(linha);
                     Arquivos.Add(item);
                 }
             }
         }
     }
 
-    public void BaixarArquivo(global::꽀.꼷 agilizaSwt)
+    public void BaixarArquivo(global::꽀.ArquivoAtualizacao agilizaSwt)
     {
         string text = ObterPastaDownload();
         string text2 = Path.Combine(text, agilizaSwt.꽀());
@@ -439,11 +439,11 @@ public class AtualizadorAgente
         }
     }
 
-    public global::꽀.꼷 CriarItemArquivo(string linha)
+    public global::꽀.ArquivoAtualizacao CriarItemArquivo(string linha)
     {
         char[] separator = new[] { '|' };
         string[] array = linha.Split(separator);
-        global::꽀.꼷 obj = new global::꽀.꼷();
+        global::꽀.ArquivoAtualizacao obj = new global::꽀.ArquivoAtualizacao();
         obj.꽫(array[1]);
         obj.꽀(Path.GetFileName(array[1]));
         return obj;

@@ -34,12 +34,12 @@ namespace 꽫
         {
             private readonly int id;
             private readonly int idReferencia;
-            private readonly global::꽀.꽽 configuracao;
+            private readonly global::꽀.ConfiguracaoEventosSst configuracao;
             private readonly OpcaoValorEvento opcao1;
             private readonly OpcaoValorEvento opcaoPadrao;
             private readonly OpcaoValorEvento opcao2;
 
-            public Parametros(int id, int idReferencia, global::꽀.꽽 configuracao, OpcaoValorEvento opcao1, OpcaoValorEvento opcaoPadrao, OpcaoValorEvento opcao2)
+            public Parametros(int id, int idReferencia, global::꽀.ConfiguracaoEventosSst configuracao, OpcaoValorEvento opcao1, OpcaoValorEvento opcaoPadrao, OpcaoValorEvento opcao2)
             {
                 this.id = id;
                 this.idReferencia = idReferencia;
@@ -59,7 +59,7 @@ namespace 꽫
                 return this.idReferencia;
             }
 
-            public global::꽀.꽽 꽋()
+            public global::꽀.ConfiguracaoEventosSst 꽋()
             {
                 return this.configuracao;
             }

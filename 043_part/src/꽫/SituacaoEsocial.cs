@@ -23,7 +23,7 @@ namespace 꽫
         /// <summary>
         /// Interpreta a situação a partir da data informada e da situação trabalhada.
         /// </summary>
-        public static global::꽀.꼤 InterpretarSituacao(System.Nullable<System.DateTime> data, string situacao)
+        public static global::꽀.LeituraSituacaoEsocial InterpretarSituacao(System.Nullable<System.DateTime> data, string situacao)
         {
             // No date gives no interpretation at all, and the caller receives null.
             if (!data.HasValue)
@@ -51,9 +51,9 @@ namespace 꽫
         /// <summary>
         /// Monta a representação da interpretação da situação.
         /// </summary>
-        public static global::꽀.꼤 CriarInterpretacao(string primeiro, string segundo, string terceiro)
+        public static global::꽀.LeituraSituacaoEsocial CriarInterpretacao(string primeiro, string segundo, string terceiro)
         {
-            return new global::꽀.꼤()
+            return new global::꽀.LeituraSituacaoEsocial()
             {
                 꼾꽱 = primeiro,
                 꼾꾖 = segundo,

@@ -250,7 +250,7 @@ namespace 꽫
         /// </summary>
         protected bool 꽪()
         {
-            if (global::꽀.꼶.꼨())
+            if (global::꽀.EstadoProcesso.꼨())
             {
                 return false;
             }
@@ -267,7 +267,7 @@ namespace 꽫
             {
                 this.꽀(verificador.MensagemVersao(resultado));
             }
-            global::꽀.꼶.꼨(true);
+            global::꽀.EstadoProcesso.꼨(true);
             return false;
         }
 

@@ -269,7 +269,7 @@ namespace 꽫
         /// <summary>
         /// Only these four event codes can be enabled. Every other code gives false.
         /// </summary>
-        public static Boolean 꽀(EventoEsocialEnvio evento, 꽀.꽽 configuracao)
+        public static Boolean 꽀(EventoEsocialEnvio evento, 꽀.ConfiguracaoEventosSst configuracao)
         {
             Boolean habilitado = false;
 
@@ -361,7 +361,7 @@ namespace 꽫
         /// Empty whenever the master switch 꾈() is off, whatever the individual flags say. The
         /// order is fixed: 2210, 2240, 2220, 2221.
         /// </summary>
-        public static List<Int64> 꽀(꽀.꽽 configuracao)
+        public static List<Int64> 꽀(꽀.ConfiguracaoEventosSst configuracao)
         {
             List<Int64> eventos = new List<Int64>();
 

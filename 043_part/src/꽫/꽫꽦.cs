@@ -187,8 +187,8 @@ namespace 꽫
               ) T
              WHERE T.PRECISA_CARGA_BENEFICIO = 1";
 
-        private 꽀.꽹 preparador = null;
-        private 꽀.꼚 gravador = null;
+        private 꽀.ClienteSincronizacaoColaboradores preparador = null;
+        private 꽀.GravadorAcoesEmpregados gravador = null;
 
         private System.Threading.CancellationTokenSource cancelamento = null;
 
@@ -245,9 +245,9 @@ namespace 꽫
                 // were given, which is reconnected every cycle.
                 if (this.preparador == null)
                 {
-                    this.preparador = new global::꽀.꽹(this.conexao);
+                    this.preparador = new global::꽀.ClienteSincronizacaoColaboradores(this.conexao);
 
-                    this.gravador = new global::꽀.꼚(this.conexao, this.contexto);
+                    this.gravador = new global::꽀.GravadorAcoesEmpregados(this.conexao, this.contexto);
 
                     this.inicializado = true;
                 }

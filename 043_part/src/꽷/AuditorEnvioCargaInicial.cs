@@ -16,7 +16,7 @@ namespace 꽷
     /// Sends the initial company load and turns each HTTP reply into a GeneralReturns value plus a
     /// wait before the next run.
     /// </summary>
-    public class AuditorEnvioCargaInicial : 꽀.꼮
+    public class AuditorEnvioCargaInicial : 꽀.RoteadorSolicitacoes
     {
         private const int IntervaloPadrao = 1;
 

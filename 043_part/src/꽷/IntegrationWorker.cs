@@ -15,7 +15,7 @@ namespace 				꽷
 	public class 			IntegrationWorker : 꽫.ThreadAcaoBase
 	{
 		private 				꽫.꽫꽢						destinationNotifier									;
-		private 				꽀.꼮					companyHelper							;
+		private 				꽀.RoteadorSolicitacoes					companyHelper							;
 		private 				꽀.ProcessarAcaoServico							eventProcessor							;
 		private 				RequisicaoOnvioServico 					serviceClient								;
 
@@ -29,7 +29,7 @@ namespace 				꽷
 		[System.Runtime.CompilerServices.SpecialName]
 		protected 				void 			    	 		꽀(RequisicaoOnvioServico 				value)	{ serviceClient= value; }
 		
-		protected 			꽀.꼜 꾑꽏 						= 		new 꽀.꼜 (); 
+		protected 			꽀.RastreioAcoes 꾑꽏 						= 		new 꽀.RastreioAcoes (); 
 
 		public 					IntegrationWorker 				(								)
 		{
@@ -175,18 +175,18 @@ namespace 				꽷
 
 			// The same condition is tested before and after the preparation call; when it holds
 			// the attempt is logged and the method reports false so the cycle is skipped.
-			if ((	global::꽀.꼶.꽫()				) && 
+			if ((	global::꽀.EstadoProcesso.꽫()				) && 
 				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				global::꽀.EventLogServico
-					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.꼶.꾈(), 
+					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.EstadoProcesso.꾈(), 
 					    Thread.CurrentThread.Name,
 					    a.gv.꽷꽲(),
 					    3,
 					    a.gv.꽵())			;
 			}
 			꽄().꼨()							;
-			if ((	global::꽀.꼶.꽫()				) && 
+			if ((	global::꽀.EstadoProcesso.꽫()				) && 
 				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				ok								= false						;
@@ -743,7 +743,7 @@ namespace 				꽷
 			base.꽫();
 
 			destinationNotifier						= new 꽫.꽫꽢(꽰꼸, 꽰꽳, 꽰꽁, this);
-			companyHelper						= new 꽀.꼮(꽰꼸, 꽰꽁, 꽰꼛)					;
+			companyHelper						= new 꽀.RoteadorSolicitacoes(꽰꼸, 꽰꽁, 꽰꼛)					;
 			꾉().StatusGrupos		= 꽰꽳						;
 			꾉().꼨꾁		= 꽄()			;
 			꾉().Conexao				= 꽰꼸				;

@@ -28,7 +28,7 @@ namespace 꽷
             this.destino = destino;
             if (forcarSessao)
             {
-                global::꽀.꼶.꽫(true);
+                global::꽀.EstadoProcesso.꽫(true);
             }
         }
 
@@ -51,7 +51,7 @@ namespace 꽷
         public void 꼨()
         {
             global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
-            global::꽀.꼶.꽫(!sessao.Sucesso());
+            global::꽀.EstadoProcesso.꽫(!sessao.Sucesso());
         }
 
         /// <summary>

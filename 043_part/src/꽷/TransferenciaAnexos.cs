@@ -16,7 +16,7 @@ namespace 꽷
     /// file is deleted. The HTTP status then decides whether to retry, skip or abort, and which
     /// processing status to record.
     /// </summary>
-    public class TransferenciaAnexos : 꽀.꼮
+    public class TransferenciaAnexos : 꽀.RoteadorSolicitacoes
     {
         private 꽀.ArquivoUpload currentFile;
         private string tempDirectory;

@@ -15,7 +15,7 @@ namespace 꽷
     /// <summary>
     /// Polls queued requests, asks the external API for their status and records the results.
     /// </summary>
-    public class 꽷꼟 : 꽀.꼮
+    public class 꽷꼟 : 꽀.RoteadorSolicitacoes
     {
         public 꽷꼟(MultiConexaoSybase conexão, 꽀.LogGrupo conexaoAmbiente, 꽀.ControleDestino destinoControle) : base(conexão, conexaoAmbiente, destinoControle)
         {

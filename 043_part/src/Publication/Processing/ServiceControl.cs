@@ -8,12 +8,12 @@ namespace Processing
     {
         public static bool StopRequested()
         {
-            return global::꽀.꼶.꽫();
+            return global::꽀.EstadoProcesso.꽫();
         }
 
         public static string StopReason()
         {
-            return global::꽀.꼶.꾈();
+            return global::꽀.EstadoProcesso.꾈();
         }
     }
 }

@@ -28,7 +28,7 @@ namespace atendimento.Services
                 VerificaExecut verificador = new VerificaExecut(this.conexao);
                 string versaoBanco;
                 int resultado = verificador.CompararVersoes(true, out versaoBanco);
-                global::꽀.꼶.꼨(resultado != VerificaExecut.VERSAO_COMPATIVEL && resultado != VerificaExecut.VERSAO_BANCO_SUPERIOR_PERMITIDA);
+                global::꽀.EstadoProcesso.꼨(resultado != VerificaExecut.VERSAO_COMPATIVEL && resultado != VerificaExecut.VERSAO_BANCO_SUPERIOR_PERMITIDA);
                 Thread.Sleep(Intervalo);
             }
         }

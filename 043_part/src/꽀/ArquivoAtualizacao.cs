@@ -1,7 +1,7 @@
 namespace 꽀
 {
     /// <summary>A file of an update listing: its address, its name and whether it was downloaded.</summary>
-    public class 꼷
+    public class ArquivoAtualizacao
     {
         private string endereco;
         private string nome;

@@ -9,7 +9,7 @@ namespace 꽀
     /// and a new GUID (꼻), which goes with the action; the trace of a company is closed when its
     /// action is finished.
     /// </summary>
-    public class 꼜
+    public class RastreioAcoes
     {
         /// <summary>The connection of the group the trace belongs to.</summary>
         public MultiConexaoSybase 꼨꾇;

@@ -11,7 +11,7 @@ namespace 꽀
     /// Base for destination handlers; it reads the API token, pipe id and request id once, during
     /// construction.
     /// </summary>
-    public class 꼮
+    public class RoteadorSolicitacoes
     {
         protected MultiConexaoSybase fnBaseConexões;
         protected LogGrupo fnAmbiente;
@@ -22,7 +22,7 @@ namespace 꽀
         private 꽷.TransferenciaAnexos fnDB2;
         private 꽷.AuditorEnvioCargaInicial fnEVENTBOOK;
 
-        public 꼮(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, ControleDestino destinoControle)
+        public RoteadorSolicitacoes(MultiConexaoSybase conexão, LogGrupo conexaoAmbiente, ControleDestino destinoControle)
         {
             fnBaseConexões = conexão;
             fnAmbiente = conexaoAmbiente;

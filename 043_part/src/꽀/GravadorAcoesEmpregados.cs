@@ -11,12 +11,12 @@ namespace 꽀
     /// (PROCESSADO), its attempts are counted, the body sent and the last error are kept per
     /// employee and event, and a sent employee is marked as known to the banking service.
     /// </summary>
-    public class 꼚
+    public class GravadorAcoesEmpregados
     {
         private readonly MultiConexaoSybase conexao;
         private readonly LogGrupo log;
 
-        public 꼚(MultiConexaoSybase conexao, LogGrupo log)
+        public GravadorAcoesEmpregados(MultiConexaoSybase conexao, LogGrupo log)
         {
             this.conexao = conexao;
             this.log = log;

@@ -8,7 +8,7 @@ namespace 꽀
     /// processes, which hold the action (꼨꽎) and the connection (꼨꽃) and run the command of the
     /// records to transfer (꽀).
     /// </summary>
-    public abstract class 꾕
+    public abstract class ProcessoTransferenciaBase
     {
         public DadosAcaoServico 꼨꽎;
         public MultiConexaoSybase 꼨꽃;

@@ -6,7 +6,7 @@ namespace 꽀
     /// before sending (set at every start, so the first pass logs in), the monitored service being
     /// unavailable, and the version mismatch found by the stop check.
     /// </summary>
-    public static class 꼶
+    public static class EstadoProcesso
     {
         private static volatile bool sessaoRenovar;
         private static volatile bool servicoIndisponivel;

@@ -6,7 +6,7 @@ namespace 꽀
     /// Daily schedule of a routine: the reference date of a run (today) and the time of the next
     /// run after it (the start of the next day), so a routine runs once a day.
     /// </summary>
-    public static class 꼙
+    public static class AgendaDiaria
     {
         public static DateTime 꽀()
         {

@@ -14,7 +14,7 @@ namespace 꽀
     /// <summary>
     /// Cliente responsável por comunicar-se com a API v2 para sincronização de colaboradores
     /// </summary>
-    internal class 꽹
+    internal class ClienteSincronizacaoColaboradores
     {
         // Caminho do endpoint de token
         private const string TokenPath = "/realms/external-integration/protocol/openid-connect/token";
@@ -39,7 +39,7 @@ namespace 꽀
         private DateTime tokenExpiraEm = DateTime.MinValue;
         private bool inicializado;
 
-        public 꽹(MultiConexaoSybase conexao)
+        public ClienteSincronizacaoColaboradores(MultiConexaoSybase conexao)
         {
             try
             {

@@ -4,7 +4,7 @@ namespace 꽀
     /// How an eSocial situation reads: its three texts, as SituacaoEsocial interprets a date and a
     /// situation.
     /// </summary>
-    public class 꼤
+    public class LeituraSituacaoEsocial
     {
         public string 꼾꽱;
         public string 꼾꾖;

@@ -6,7 +6,7 @@ namespace 꽀
     /// pick the event's first or second option, any other its default) and the value configured
     /// (0 when none).
     /// </summary>
-    public class 꽽
+    public class ConfiguracaoEventosSst
     {
         private readonly bool habilitado;
         private readonly bool evento2210;
@@ -16,7 +16,7 @@ namespace 꽀
         private readonly int modo;
         private readonly long valor;
 
-        public 꽽(bool habilitado, bool evento2210, bool evento2240, bool evento2220, bool evento2221, int modo, long valor)
+        public ConfiguracaoEventosSst(bool habilitado, bool evento2210, bool evento2240, bool evento2220, bool evento2221, int modo, long valor)
         {
             this.habilitado = habilitado;
             this.evento2210 = evento2210;

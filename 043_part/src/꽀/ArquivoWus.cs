@@ -6,7 +6,7 @@ namespace 꽀
     /// A file of the local update service (WUS) to register: its name, company, origin and code,
     /// its texts and the period it covers.
     /// </summary>
-    public class 꽮
+    public class ArquivoWus
     {
         public string 꽐꾁;
         public int 꽐꼼;
