@@ -133,8 +133,8 @@ public class CompanyCommunicationHandlerTests
     [Fact]
     public void MensagemRecebidaComOServicoBloqueadoNaoEProcessada()
     {
-        bool anterior = global::꽀.EstadoProcesso.꽫();
-        global::꽀.EstadoProcesso.꽫(true);
+        bool anterior = global::꽀.EstadoProcesso.SessaoRenovar();
+        global::꽀.EstadoProcesso.DefinirSessaoRenovar(true);
         try
         {
             bool processada;
@@ -145,7 +145,7 @@ public class CompanyCommunicationHandlerTests
         }
         finally
         {
-            global::꽀.EstadoProcesso.꽫(anterior);
+            global::꽀.EstadoProcesso.DefinirSessaoRenovar(anterior);
         }
     }
 }

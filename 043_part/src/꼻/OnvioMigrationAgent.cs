@@ -287,7 +287,7 @@ namespace 꼻
                                     // rebuild the session, and the request is sent again by
                                     // recursion. The recursion stops once syncRun fails or the
                                     // server returns a code other than the two token codes.
-                                    global::꽀.EstadoProcesso.꽫(true);
+                                    global::꽀.EstadoProcesso.DefinirSessaoRenovar(true);
                                     localReturn.DefinirSucesso(syncRun());
                                     if (!localReturn.Sucesso())
                                         break;
@@ -1371,11 +1371,11 @@ namespace 꼻
             꽷.RequisicaoOnvioServico syncRun = new 꽷.RequisicaoOnvioServico();
             ((꽫.ClienteRestIntegracaoBase)syncRun).꽀(dbConnection);
             syncRun.꽀(Context);
-            if (global::꽀.EstadoProcesso.꽫())
+            if (global::꽀.EstadoProcesso.SessaoRenovar())
                 syncRun.꽇();
             syncRun.꼨();
 
-            return !global::꽀.EstadoProcesso.꽫();
+            return !global::꽀.EstadoProcesso.SessaoRenovar();
         }
 
         /// <summary>

@@ -14,41 +14,41 @@ namespace 꽀
         private static volatile bool iniciado;
 
         /// <summary>True while the session to the office service must be renewed before sending.</summary>
-        public static bool 꽫()
+        public static bool SessaoRenovar()
         {
             return sessaoRenovar;
         }
 
-        public static void 꽫(bool valor)
+        public static void DefinirSessaoRenovar(bool valor)
         {
             sessaoRenovar = valor;
         }
 
         /// <summary>Marks the start of the service's workers.</summary>
-        public static void 꽒(bool valor)
+        public static void DefinirIniciado(bool valor)
         {
             iniciado = valor;
         }
 
         /// <summary>Set when the monitored service answers as stopped.</summary>
-        public static void 꼻(bool valor)
+        public static void DefinirServicoIndisponivel(bool valor)
         {
             servicoIndisponivel = valor;
         }
 
         /// <summary>Set when the stop check finds the database and the service in different versions.</summary>
-        public static bool 꼨()
+        public static bool VersaoIncompativel()
         {
             return versaoIncompativel;
         }
 
-        public static void 꼨(bool valor)
+        public static void DefinirVersaoIncompativel(bool valor)
         {
             versaoIncompativel = valor;
         }
 
         /// <summary>Why sending is held back, for the log; empty when it is not.</summary>
-        public static string 꾈()
+        public static string MotivoEnvioRetido()
         {
             if (sessaoRenovar)
             {

@@ -123,8 +123,8 @@ namespace 꽀
             // ThreadStartException instead yields AppAbort so the caller can tell a thread-start
             // failure from any other failure.
             var sql = new StringBuilder();
-            EstadoProcesso.꽫(true);
-            EstadoProcesso.꽒(true);
+            EstadoProcesso.DefinirSessaoRenovar(true);
+            EstadoProcesso.DefinirIniciado(true);
             global::꼻.FormatacaoSessaoCompartilhada.꽫(true);
             InitializationReturn result;
             bool OneWorkerEnabled = false;

@@ -154,12 +154,12 @@ namespace 꽋
 
         protected virtual Boolean ServicoBloqueado()
         {
-            return global::꽀.EstadoProcesso.꽫();
+            return global::꽀.EstadoProcesso.SessaoRenovar();
         }
 
         protected virtual String DescricaoBloqueio()
         {
-            return global::꽀.EstadoProcesso.꾈();
+            return global::꽀.EstadoProcesso.MotivoEnvioRetido();
         }
 
         protected virtual Boolean PodeExecutar()

@@ -89,7 +89,7 @@ int num1 = global::꽷.ThreadNameRegistry.GetCurrentThreadId();
 ((global::꽷.ThreadNameRegistry)target).TryRegister(num1, Thread.CurrentThread.Name);
 continuar = true;
 EmExecucao = true;
-꽀.EstadoProcesso.꼻(false);
+꽀.EstadoProcesso.DefinirServicoIndisponivel(false);
 // If the connection fails, the loop never starts, and the finally block clears EmExecucao.
 if (!Conectar())
   return;
@@ -238,7 +238,7 @@ finally
 this.FecharResposta(webResponse);
 }
 if (num == 0L)
-  꽀.EstadoProcesso.꼻(true);
+  꽀.EstadoProcesso.DefinirServicoIndisponivel(true);
 }
 return num;
 }
@@ -277,7 +277,7 @@ catch (Exception ex)
 }
 }
 if (num == 0L)
-  꽀.EstadoProcesso.꼻(true);
+  꽀.EstadoProcesso.DefinirServicoIndisponivel(true);
 return num;
 }
 

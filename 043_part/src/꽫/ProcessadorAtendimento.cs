@@ -59,7 +59,7 @@ namespace 꽫
                 this.executando = true;
                 this.EmExecucao = true;
 
-                global::꽀.EstadoProcesso.꼻(false);
+                global::꽀.EstadoProcesso.DefinirServicoIndisponivel(false);
                 // When connecting fails, the routines are never created and the method returns at
                 // once. EmExecucao is still reset by the finally.
                 if (this.Conectar())

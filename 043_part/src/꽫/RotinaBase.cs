@@ -403,7 +403,7 @@ namespace 꽫
             Int32 resultado;
             Boolean parados = false;
 
-            if (!EstadoProcesso.꼨())
+            if (!EstadoProcesso.VersaoIncompativel())
             {
                 this.VerificadorServicos.BancoControle = this.Conexao;
                 String mensagem;
@@ -412,7 +412,7 @@ namespace 꽫
                 if (resultado == 1)
                 {
                     parados = true;
-                    EstadoProcesso.꼨(false);
+                    EstadoProcesso.DefinirVersaoIncompativel(false);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ namespace 꽫
                         this.Log.GravarLog(mensagem, 1L, 0L, SolutionCodes.None);
                     }
 
-                    EstadoProcesso.꼨(true);
+                    EstadoProcesso.DefinirVersaoIncompativel(true);
                 }
             }
 

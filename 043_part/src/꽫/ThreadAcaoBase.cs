@@ -245,12 +245,12 @@ namespace 꽫
 
         /// <summary>
         /// Whether the database and the service are in the same version. Once a mismatch is found
-        /// (global::꽀.꼶.꼨) every later call answers false without checking again; only a mismatch where
+        /// (global::꽀.EstadoProcesso.VersaoIncompativel) every later call answers false without checking again; only a mismatch where
         /// the database is older is logged.
         /// </summary>
         protected bool 꽪()
         {
-            if (global::꽀.EstadoProcesso.꼨())
+            if (global::꽀.EstadoProcesso.VersaoIncompativel())
             {
                 return false;
             }
@@ -267,7 +267,7 @@ namespace 꽫
             {
                 this.꽀(verificador.MensagemVersao(resultado));
             }
-            global::꽀.EstadoProcesso.꼨(true);
+            global::꽀.EstadoProcesso.DefinirVersaoIncompativel(true);
             return false;
         }
 

@@ -175,18 +175,18 @@ namespace 				꽷
 
 			// The same condition is tested before and after the preparation call; when it holds
 			// the attempt is logged and the method reports false so the cycle is skipped.
-			if ((	global::꽀.EstadoProcesso.꽫()				) && 
+			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
 				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				global::꽀.EventLogServico
-					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.EstadoProcesso.꾈(), 
+					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.EstadoProcesso.MotivoEnvioRetido(), 
 					    Thread.CurrentThread.Name,
 					    a.gv.꽷꽲(),
 					    3,
 					    a.gv.꽵())			;
 			}
 			꽄().꼨()							;
-			if ((	global::꽀.EstadoProcesso.꽫()				) && 
+			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
 				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				ok								= false						;

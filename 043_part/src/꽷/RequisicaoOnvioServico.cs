@@ -6,7 +6,7 @@ namespace 꽷
 {
     /// <summary>
     /// The service client an integration worker (IntegrationWorker) talks to its destination with, and the base
-    /// of the API clients: it keeps the session (the account's token, 꽀.꼶 says when it must be
+    /// of the API clients: it keeps the session (the account's token, 꽀.EstadoProcesso says when it must be
     /// rebuilt), notifies the destination through the worker's notifier, and sends the worker's
     /// requests with the session's token.
     /// </summary>
@@ -28,7 +28,7 @@ namespace 꽷
             this.destino = destino;
             if (forcarSessao)
             {
-                global::꽀.EstadoProcesso.꽫(true);
+                global::꽀.EstadoProcesso.DefinirSessaoRenovar(true);
             }
         }
 
@@ -45,13 +45,13 @@ namespace 꽷
         }
 
         /// <summary>
-        /// Makes sure there is a session: the account gets a token when it has none, and 꽀.꼶 is
+        /// Makes sure there is a session: the account gets a token when it has none, and 꽀.EstadoProcesso is
         /// told whether the session is good.
         /// </summary>
         public void 꼨()
         {
             global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
-            global::꽀.EstadoProcesso.꽫(!sessao.Sucesso());
+            global::꽀.EstadoProcesso.DefinirSessaoRenovar(!sessao.Sucesso());
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace atendimento.Services
     /// <summary>
     /// The execution monitor of the plain service start: until the start asks it to stop, it
     /// checks every minute that the control database and the service are in the same version and
-    /// holds the workers' sending (꽀.꼶.꼨) while they are not, as the workers' own check does.
+    /// holds the workers' sending (꽀.EstadoProcesso.VersaoIncompativel) while they are not, as the workers' own check does.
     /// </summary>
     public class MonitorExecucao
     {
@@ -28,7 +28,7 @@ namespace atendimento.Services
                 VerificaExecut verificador = new VerificaExecut(this.conexao);
                 string versaoBanco;
                 int resultado = verificador.CompararVersoes(true, out versaoBanco);
-                global::꽀.EstadoProcesso.꼨(resultado != VerificaExecut.VERSAO_COMPATIVEL && resultado != VerificaExecut.VERSAO_BANCO_SUPERIOR_PERMITIDA);
+                global::꽀.EstadoProcesso.DefinirVersaoIncompativel(resultado != VerificaExecut.VERSAO_COMPATIVEL && resultado != VerificaExecut.VERSAO_BANCO_SUPERIOR_PERMITIDA);
                 Thread.Sleep(Intervalo);
             }
         }

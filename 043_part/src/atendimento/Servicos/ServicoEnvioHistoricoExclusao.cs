@@ -57,7 +57,7 @@ namespace atendimento.Servicos
                         ((ComandoHistoricoExclusao)DataCommand).DefinirTabela(dados);
                         foreach (DataRow linha in dados.Rows)
                         {
-                            if (global::꽀.EstadoProcesso.꼨())
+                            if (global::꽀.EstadoProcesso.VersaoIncompativel())
                             {
                                 result = GeneralReturns.Error;
                                 break;

@@ -164,7 +164,7 @@ namespace atendimento.Threads
                     break;
                 }
 
-                if (global::꽀.EstadoProcesso.꼨())
+                if (global::꽀.EstadoProcesso.VersaoIncompativel())
                 {
                     break;
                 }
