@@ -8,12 +8,12 @@ namespace 꽀
     /// </summary>
     public static class AgendaDiaria
     {
-        public static DateTime 꽀()
+        public static DateTime DataReferencia()
         {
             return DateTime.Today;
         }
 
-        public static DateTime 꽀(DateTime referencia)
+        public static DateTime ProximaExecucao(DateTime referencia)
         {
             return referencia.Date.AddDays(1);
         }

@@ -7,13 +7,13 @@ namespace 꽀
         private string nome;
         private bool baixado;
 
-        public string 꽫() { return this.endereco; }
-        public void 꽫(string endereco) { this.endereco = endereco; }
+        public string Endereco() { return this.endereco; }
+        public void DefinirEndereco(string endereco) { this.endereco = endereco; }
 
-        public string 꽀() { return this.nome; }
-        public void 꽀(string nome) { this.nome = nome; }
+        public string Nome() { return this.nome; }
+        public void DefinirNome(string nome) { this.nome = nome; }
 
-        public bool 꼻() { return this.baixado; }
-        public void 꽀(bool baixado) { this.baixado = baixado; }
+        public bool Baixado() { return this.baixado; }
+        public void DefinirBaixado(bool baixado) { this.baixado = baixado; }
     }
 }

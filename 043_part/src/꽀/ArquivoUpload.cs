@@ -18,22 +18,22 @@ namespace 꽀
         private DateTime dataRegistro;
         private long? pai;
 
-        public void 꽀(string tabela) { this.tabela = tabela; }
-        public string 꽰() { return this.tabela; }
-        public void 꼻(long dono) { this.dono = dono; }
-        public long 꼻() { return this.dono; }
-        public void 꾈(long anexo) { this.anexo = anexo; }
-        public long 꽋() { return this.anexo; }
-        public void 꽫(string nome) { this.nome = nome; }
-        public string 꾅() { return this.nome; }
-        public void 꽋(long referencia) { this.referencia = referencia; }
-        public long 꾉() { return this.referencia; }
-        public void 꽷(long origem) { this.origem = origem; }
-        public long 꼲() { return this.origem; }
-        public void 꼨(DateTime dataArquivo) { this.dataArquivo = dataArquivo; }
-        public void 꼻(DateTime dataRegistro) { this.dataRegistro = dataRegistro; }
-        public DateTime 꼵() { return this.dataRegistro; }
-        public void 꽀(long? pai) { this.pai = pai; }
-        public long? 꽀() { return this.pai; }
+        public void DefinirTabela(string tabela) { this.tabela = tabela; }
+        public string Tabela() { return this.tabela; }
+        public void DefinirDono(long dono) { this.dono = dono; }
+        public long Dono() { return this.dono; }
+        public void DefinirAnexo(long anexo) { this.anexo = anexo; }
+        public long Anexo() { return this.anexo; }
+        public void DefinirNome(string nome) { this.nome = nome; }
+        public string Nome() { return this.nome; }
+        public void DefinirReferencia(long referencia) { this.referencia = referencia; }
+        public long Referencia() { return this.referencia; }
+        public void DefinirOrigem(long origem) { this.origem = origem; }
+        public long Origem() { return this.origem; }
+        public void DefinirDataArquivo(DateTime dataArquivo) { this.dataArquivo = dataArquivo; }
+        public void DefinirDataRegistro(DateTime dataRegistro) { this.dataRegistro = dataRegistro; }
+        public DateTime DataRegistro() { return this.dataRegistro; }
+        public void DefinirPai(long? pai) { this.pai = pai; }
+        public long? Pai() { return this.pai; }
     }
 }

@@ -27,12 +27,12 @@ namespace 꽀
             this.valor = valor;
         }
 
-        public bool 꾈() { return this.habilitado; }
-        public bool 꽫() { return this.evento2210; }
-        public bool 꼨() { return this.evento2240; }
-        public bool 꼻() { return this.evento2220; }
-        public bool 꽇() { return this.evento2221; }
-        public int 꽀() { return this.modo; }
-        public long 꽒() { return this.valor; }
+        public bool Habilitado() { return this.habilitado; }
+        public bool Evento2210() { return this.evento2210; }
+        public bool Evento2240() { return this.evento2240; }
+        public bool Evento2220() { return this.evento2220; }
+        public bool Evento2221() { return this.evento2221; }
+        public int Modo() { return this.modo; }
+        public long Valor() { return this.valor; }
     }
 }

@@ -12,30 +12,30 @@ namespace 꽀
     public class RastreioAcoes
     {
         /// <summary>The connection of the group the trace belongs to.</summary>
-        public MultiConexaoSybase 꼨꾇;
+        public MultiConexaoSybase Conexao;
 
         private ExecutionGroup grupo;
         private string rastreio = string.Empty;
 
-        public void 꽀(ExecutionGroup grupo)
+        public void DefinirGrupo(ExecutionGroup grupo)
         {
             this.grupo = grupo;
         }
 
         /// <summary>Starts the trace of an action of this type.</summary>
-        public void 꽀(ActionType acao)
+        public void IniciarRastreio(ActionType acao)
         {
             this.rastreio = (int)this.grupo + "-" + acao + "-" + Guid.NewGuid().ToString("N");
         }
 
         /// <summary>Closes the trace (the action of the company is finished).</summary>
-        public void 꽀(long codigoEmpresa)
+        public void EncerrarRastreio(long codigoEmpresa)
         {
             this.rastreio = string.Empty;
         }
 
         /// <summary>The trace id of the current action.</summary>
-        public string 꼻()
+        public string Rastreio()
         {
             return this.rastreio;
         }

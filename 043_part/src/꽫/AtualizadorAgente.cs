@@ -350,7 +350,7 @@ public class AtualizadorAgente
     public void BaixarArquivo(global::꽀.ArquivoAtualizacao agilizaSwt)
     {
         string text = ObterPastaDownload();
-        string text2 = Path.Combine(text, agilizaSwt.꽀());
+        string text2 = Path.Combine(text, agilizaSwt.Nome());
         if (!Directory.Exists(text))
         {
             global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽔() + text, Thread.CurrentThread.Name, a.gv.꾗(), EventLogEntryType.Information.ToString(), conexao);
@@ -373,8 +373,8 @@ public class AtualizadorAgente
         }
 
         Downloader.userAgent = 꽫꽈.꽀();
-        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼼() + agilizaSwt.꽀() + a.gv.꽩꽚() + text2 + a.gv.꼻꽊(), Thread.CurrentThread.Name, a.gv.꽩꼪(), EventLogEntryType.Information.ToString(), conexao);
-        Downloader.IniciaDownload(agilizaSwt.꽫(), text2, AtualizaPercentual, AtualizaVelocidade, TrataErro);
+        global::꽀.EventLogServico.IncluirLog(a.gv.꽩꼼() + agilizaSwt.Nome() + a.gv.꽩꽚() + text2 + a.gv.꼻꽊(), Thread.CurrentThread.Name, a.gv.꽩꼪(), EventLogEntryType.Information.ToString(), conexao);
+        Downloader.IniciaDownload(agilizaSwt.Endereco(), text2, AtualizaPercentual, AtualizaVelocidade, TrataErro);
         while (Downloader.Status == 0)
         {
             Thread.Sleep(100);
@@ -382,14 +382,14 @@ public class AtualizadorAgente
 
         if (Downloader.Status == 1)
         {
-            agilizaSwt.꽀(true);
+            agilizaSwt.DefinirBaixado(true);
             DownloadConcluido = true;
             long length = new FileInfo(text2).Length;
-            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽓() + agilizaSwt.꽀() + a.gv.꽩꽨() + FormatarTamanho(length), Thread.CurrentThread.Name, a.gv.꽩꽅(), EventLogEntryType.Information.ToString(), conexao);
+            global::꽀.EventLogServico.IncluirLog(a.gv.꽩꽓() + agilizaSwt.Nome() + a.gv.꽩꽨() + FormatarTamanho(length), Thread.CurrentThread.Name, a.gv.꽩꽅(), EventLogEntryType.Information.ToString(), conexao);
         }
         else
         {
-            agilizaSwt.꽀(false);
+            agilizaSwt.DefinirBaixado(false);
             DownloadConcluido = false;
         }
 
@@ -444,8 +444,8 @@ public class AtualizadorAgente
         char[] separator = new[] { '|' };
         string[] array = linha.Split(separator);
         global::꽀.ArquivoAtualizacao obj = new global::꽀.ArquivoAtualizacao();
-        obj.꽫(array[1]);
-        obj.꽀(Path.GetFileName(array[1]));
+        obj.DefinirEndereco(array[1]);
+        obj.DefinirNome(Path.GetFileName(array[1]));
         return obj;
     }
 

@@ -92,8 +92,8 @@ namespace 꽫
 
                 // The reference date and the first run time are fixed once per start, before the
                 // loop, so restarting the worker recomputes the schedule.
-                this.dataReferencia = global::꽀.AgendaDiaria.꽀();
-                this.proximaExecucao = global::꽀.AgendaDiaria.꽀(this.dataReferencia);
+                this.dataReferencia = global::꽀.AgendaDiaria.DataReferencia();
+                this.proximaExecucao = global::꽀.AgendaDiaria.ProximaExecucao(this.dataReferencia);
 
                 // One pass per loop turn, then a wait; the loop ends only when the flag is cleared
                 // or the token is cancelled.
@@ -109,7 +109,7 @@ namespace 꽫
                         // After a failed pass the next run time is recomputed from the same
                         // reference date, so the failed day is tried again on a later check
                         // instead of being skipped.
-                        this.proximaExecucao = global::꽀.AgendaDiaria.꽀(this.dataReferencia);
+                        this.proximaExecucao = global::꽀.AgendaDiaria.ProximaExecucao(this.dataReferencia);
                     }
 
                     this.Aguardar();
@@ -147,7 +147,7 @@ namespace 꽫
                 // successful check runs the day's send once, and a later failure inside this pass
                 // does not move it back.
                 this.dataReferencia = this.dataReferencia.AddDays(1);
-                this.proximaExecucao = global::꽀.AgendaDiaria.꽀(this.dataReferencia);
+                this.proximaExecucao = global::꽀.AgendaDiaria.ProximaExecucao(this.dataReferencia);
                 this.envio = new 꼻.ClienteCampanhaSms(this.log, this.conexao, this.caminhoLog);
 
                 // Nothing is read or sent unless both checks on the new sending component pass;

@@ -237,9 +237,9 @@ namespace 꽫
             Int64 tipo = 2;
             OpcaoValorEvento retorno = new OpcaoValorEvento();
 
-            if (꽀(evento.꼲().꽋()).Contains(evento.꼨()) && 꽀(evento, evento.꼲().꽋()) && (evento.꼲().꽋() != null) && evento.꼲().꽋().꾈())
+            if (꽀(evento.꼲().꽋()).Contains(evento.꼨()) && 꽀(evento, evento.꼲().꽋()) && (evento.꼲().꽋() != null) && evento.꼲().꽋().Habilitado())
             {
-                switch (evento.꼲().꽋().꽀())
+                switch (evento.꼲().꽋().Modo())
                 {
                     case 1:
                         tipo = 1;
@@ -276,16 +276,16 @@ namespace 꽫
             switch (evento.꼨())
             {
                 case 2210:
-                    habilitado = configuracao.꽫();
+                    habilitado = configuracao.Evento2210();
                     break;
                 case 2240:
-                    habilitado = configuracao.꼨();
+                    habilitado = configuracao.Evento2240();
                     break;
                 case 2220:
-                    habilitado = configuracao.꼻();
+                    habilitado = configuracao.Evento2220();
                     break;
                 case 2221:
-                    habilitado = configuracao.꽇();
+                    habilitado = configuracao.Evento2221();
                     break;
             }
 
@@ -301,7 +301,7 @@ namespace 꽫
         {
             OpcaoValorEvento dados = 꽀(evento);
             Boolean eventoHabilitado = 꽀(evento.꼲().꽋()).Contains(evento.꼨());
-            Boolean possuiValor = evento.꼲().꽋().꽒() > 0;
+            Boolean possuiValor = evento.꼲().꽋().Valor() > 0;
             Int32 resultado = dados.꼻();
 
             if ((evento.꼲().꽀() != evento.꼲().꼨()) && !(possuiValor && eventoHabilitado))
@@ -331,7 +331,7 @@ namespace 꽫
             String resultado = 꽀(evento).꼨();
             Boolean diferente = evento.꼲().꽀() != evento.꼲().꼨();
             Boolean eventoHabilitado = 꽀(evento.꼲().꽋()).Contains(evento.꼨());
-            Boolean possuiValor = evento.꼲().꽋().꽒() > 0;
+            Boolean possuiValor = evento.꼲().꽋().Valor() > 0;
 
             // Because eventoHabilitado appears on both sides, this reduces to: ids differ, event
             // enabled, no value.
@@ -365,18 +365,18 @@ namespace 꽫
         {
             List<Int64> eventos = new List<Int64>();
 
-            if (configuracao.꾈())
+            if (configuracao.Habilitado())
             {
-                if (configuracao.꽫())
+                if (configuracao.Evento2210())
                     eventos.Add(2210);
 
-                if (configuracao.꼨())
+                if (configuracao.Evento2240())
                     eventos.Add(2240);
 
-                if (configuracao.꼻())
+                if (configuracao.Evento2220())
                     eventos.Add(2220);
 
-                if (configuracao.꽇())
+                if (configuracao.Evento2221())
                     eventos.Add(2221);
             }
 

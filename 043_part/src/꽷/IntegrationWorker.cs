@@ -261,9 +261,9 @@ namespace 				꽷
 
 						// The tracker takes the row's description and returns an id that is copied
 						// into the event and the row before the send.
-						꾑꽏.꽀(rInvoiceEventsData.TipoAcao());
+						꾑꽏.IniciarRastreio(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.DefinirErro(꾑꽏.꼻());
+						rInvoiceEventsData.DefinirErro(꾑꽏.Rastreio());
 
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
@@ -440,9 +440,9 @@ namespace 				꽷
 						rInvoiceEventsData.DefinirFiltro(		     a.gv.꽹꼤()
 																+ EachRow[a.gv.꽫꾃()].ToString()									);
 
-						꾑꽏.꽀(rInvoiceEventsData.TipoAcao());
+						꾑꽏.IniciarRastreio(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.DefinirErro(꾑꽏.꼻());
+						rInvoiceEventsData.DefinirErro(꾑꽏.Rastreio());
 						
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
@@ -750,9 +750,9 @@ namespace 				꽷
 			꾉().꼨꾆			= destinationNotifier				;
 			꾉().꼨꽁			= companyHelper				;
 			꾉().ControleDestino			= 꽰꼛				;
-			꾑꽏.꼨꾇											= 꽰꼸				;
+			꾑꽏.Conexao											= 꽰꼸				;
 
-			꾑꽏.꽀(꽰꼛.GrupoExecucao()									);
+			꾑꽏.DefinirGrupo(꽰꼛.GrupoExecucao()									);
 			꽄().꽀(꽰꽳);
 		}
 
@@ -1000,7 +1000,7 @@ namespace 				꽷
 			// Every result also stores the event's value in this column and sends its id to the
 			// tracker.
 			BasicRowDataBase	    [a.gv.꽜꽣()]											= rInvoiceEventsData.SequencialEnvio	()											;
-			꾑꽏.꽀	                			(rInvoiceEventsData.CodigoEmpresa()													)							;
+			꾑꽏.EncerrarRastreio	                			(rInvoiceEventsData.CodigoEmpresa()													)							;
 		}
 		/// <summary>
 		/// These results stop a batch; the cycle uses them to choose the blocked-group wait instead

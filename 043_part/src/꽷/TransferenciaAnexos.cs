@@ -50,15 +50,15 @@ namespace 꽷
         {
             this.currentFile = null;
             this.currentFile = new 꽀.ArquivoUpload();
-            this.currentFile.꽀(tableName);
-            this.currentFile.꼻(ownerId);
-            this.currentFile.꾈(attachmentId);
-            this.currentFile.꽫(fileName);
-            this.currentFile.꽋(referenceId);
-            this.currentFile.꽷(sourceId);
-            this.currentFile.꼨(fileDate);
-            this.currentFile.꼻(DateTime.Now);
-            this.currentFile.꽀(parentId);
+            this.currentFile.DefinirTabela(tableName);
+            this.currentFile.DefinirDono(ownerId);
+            this.currentFile.DefinirAnexo(attachmentId);
+            this.currentFile.DefinirNome(fileName);
+            this.currentFile.DefinirReferencia(referenceId);
+            this.currentFile.DefinirOrigem(sourceId);
+            this.currentFile.DefinirDataArquivo(fileDate);
+            this.currentFile.DefinirDataRegistro(DateTime.Now);
+            this.currentFile.DefinirPai(parentId);
         }
 
         /// <summary>
@@ -619,13 +619,13 @@ namespace 꽷
         {
             long recordId = 0;
 
-            this.statusRepository.꽀(this.currentFile.꽋(), this.currentFile.꽰(), this.currentFile.꼻(), status, this.currentFile.꽀(), this.currentFile.꼵());
+            this.statusRepository.꽀(this.currentFile.Anexo(), this.currentFile.Tabela(), this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
 
-            string tableName = this.statusRepository.꽫(this.currentFile.꽋());
+            string tableName = this.statusRepository.꽫(this.currentFile.Anexo());
 
-            if (this.FindRecord(tableName, this.currentFile.꼻(), this.currentFile.꾉(), this.currentFile.꼲(), this.currentFile.꾅(), ref recordId))
+            if (this.FindRecord(tableName, this.currentFile.Dono(), this.currentFile.Referencia(), this.currentFile.Origem(), this.currentFile.Nome(), ref recordId))
             {
-                this.statusRepository.꽀(tableName, recordId, this.currentFile.꼻(), status, this.currentFile.꽀(), this.currentFile.꼵());
+                this.statusRepository.꽀(tableName, recordId, this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
             }
         }
 
