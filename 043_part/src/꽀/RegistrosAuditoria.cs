@@ -22,55 +22,55 @@ namespace 꽀
         }
 
         /// <summary>Writes the status of an uploaded file (by its attachment) of a table.</summary>
-        public void 꽀(long anexo, string tabela, long dono, long status, long? pai, DateTime data)
+        public void GravarStatusArquivo(long anexo, string tabela, long dono, long status, long? pai, DateTime data)
         {
             this.GravarStatus(tabela, anexo, dono, status, pai, data);
         }
 
         /// <summary>Writes the status of the record a file belongs to.</summary>
-        public void 꽀(string tabela, long registro, long dono, long status, long? pai, DateTime data)
+        public void GravarStatusRegistro(string tabela, long registro, long dono, long status, long? pai, DateTime data)
         {
             this.GravarStatus(tabela, registro, dono, status, pai, data);
         }
 
         /// <summary>The table an attachment's status was written for; empty when none was.</summary>
-        public string 꽫(long anexo)
+        public string TabelaDoAnexo(long anexo)
         {
             throw Ausente("O SQL do status dos arquivos enviados ao auditor");
         }
 
         /// <summary>Forgets the company being loaded.</summary>
-        public void 꽫()
+        public void LimparEmpresa()
         {
             this.codigoEmpresa = 0;
         }
 
         /// <summary>The company the initial load is sending.</summary>
-        public void 꽀(long codigoEmpresa)
+        public void DefinirEmpresa(long codigoEmpresa)
         {
             this.codigoEmpresa = codigoEmpresa;
         }
 
-        public string 꽀()
+        public string EmpresaTexto()
         {
             return this.codigoEmpresa.ToString();
         }
 
         /// <summary>Whether the service's list of the company's registrations is empty.</summary>
-        public bool 꽀(string resposta)
+        public bool ListaCadastrosVazia(string resposta)
         {
             List<object> itens = JsonConvert.DeserializeObject<List<object>>(resposta);
             return itens == null || itens.Count == 0;
         }
 
         /// <summary>The body that registers (or updates) the company: its code and name.</summary>
-        public string 꽀(bool atualizacao)
+        public string CorpoCadastroEmpresa(bool atualizacao)
         {
             throw Ausente("O corpo que cadastra a empresa no auditor");
         }
 
         /// <summary>Writes the load status of a company's entry (2 sent, 3 refused).</summary>
-        public void 꽀(long codigoRegistro, long codigoEmpresa, long status)
+        public void GravarStatusCarga(long codigoRegistro, long codigoEmpresa, long status)
         {
             throw Ausente("O SQL da carga inicial das empresas no auditor");
         }

@@ -686,9 +686,9 @@ namespace 꽫
             // its payload uses GE.CPF, which survives the removal.
             if (Convert.ToInt32(linha["EMPREGADO_EXCLUIDO"]) == 1 && tipoEvento.ToUpper() != "DELETE")
             {
-                this.gravador.꽀(codigoAcao, codigoEmpresa, codigoEmpregado, tipoEvento);
-                this.gravador.꼻(codigoEmpresa, codigoEmpregado, tipoEvento);
-                this.gravador.꽫(codigoEmpresa, codigoEmpregado, tipoEvento);
+                this.gravador.FecharAcao(codigoAcao, codigoEmpresa, codigoEmpregado, tipoEvento);
+                this.gravador.LimparErro(codigoEmpresa, codigoEmpregado, tipoEvento);
+                this.gravador.LogarEnvio(codigoEmpresa, codigoEmpregado, tipoEvento);
                 return;
             }
 
@@ -731,7 +731,7 @@ namespace 꽫
                 // the action can be marked processed.
                 if (string.IsNullOrEmpty(bodyJson))
                 {
-                    this.gravador.꼻(codigoAcao);
+                    this.gravador.ContarTentativa(codigoAcao);
 
                     string mensagemErro = "Body JSON vazio ou nulo.";
                     global::꽀.FieldFormatting.LogDetail(mensagemErro +
@@ -740,20 +740,20 @@ namespace 꽫
                             " | " + tipoEvento, 
                             메.싆);
 
-                    this.gravador.꽫(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
+                    this.gravador.GravarErro(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
                     return;
                 }
 
-                this.gravador.꼻(codigoEmpresa, codigoEmpregado, bodyJson, tipoEvento);
+                this.gravador.GravarCorpoEnviado(codigoEmpresa, codigoEmpregado, bodyJson, tipoEvento);
             }
 
             // These four calls run for every successful event, including a DELETE and a duplicate
             // deactivation. For any other event they run only after the body has been written
             // above.
-            this.gravador.꽀(codigoAcao, codigoEmpresa, codigoEmpregado, tipoEvento);
-            this.gravador.꽀(codigoEmpresa, codigoEmpregado, tipoEvento);
-            this.gravador.꼻(codigoEmpresa, codigoEmpregado, tipoEvento);
-            this.gravador.꽫(codigoEmpresa, codigoEmpregado, tipoEvento);
+            this.gravador.FecharAcao(codigoAcao, codigoEmpresa, codigoEmpregado, tipoEvento);
+            this.gravador.MarcarEmpregadoConhecido(codigoEmpresa, codigoEmpregado, tipoEvento);
+            this.gravador.LimparErro(codigoEmpresa, codigoEmpregado, tipoEvento);
+            this.gravador.LogarEnvio(codigoEmpresa, codigoEmpregado, tipoEvento);
         }
 
         private void TratarFalha(int codigoAcao, int codigoEmpresa, int codigoEmpregado, string tipoEvento, string mensagemErro)
@@ -764,7 +764,7 @@ namespace 꽫
             {
                 // The attempt is counted first. The query only selects rows with NUMERO_TENTATIVAS
                 // < 5, so a row that fails five times stops being picked up.
-                this.gravador.꼻(codigoAcao);
+                this.gravador.ContarTentativa(codigoAcao);
 
                  global::꽀.FieldFormatting.LogDetail(mensagemErro +
                             " | Código da empresa: " + codigoEmpresa.ToString() +
@@ -772,8 +772,8 @@ namespace 꽫
                             " | " + tipoEvento, 
                             메.싆);
 
-                this.gravador.꽫(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
-                this.gravador.꽀(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
+                this.gravador.GravarErro(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
+                this.gravador.LogarFalha(codigoEmpresa, codigoEmpregado, tipoEvento, mensagemErro);
             }
             catch
             {

@@ -87,7 +87,7 @@ namespace 꽷
                         bool flag = dataTable.Rows[0][gv.꼣꼫()].ToString() == gv.꽓();
                         // The company code must be loaded before sending, because the request body
                         // and the lookup URL are built from it.
-                        cargaInicial.꽀(num2);
+                        cargaInicial.DefinirEmpresa(num2);
                         retorno = EnviarCargaInicial(num, num2, flag);
                     }
                 }
@@ -154,14 +154,14 @@ namespace 꽷
         {
             int num;
             string url;
-            string urlConsulta = gv.꼣꽖().Replace(gv.꼣꾔(), cargaInicial.꽀());
+            string urlConsulta = gv.꼣꽖().Replace(gv.꼣꾔(), cargaInicial.EmpresaTexto());
             RespostaRestServico resposta = EnviarRequisicao(RequisicaoRestServico.EMethod.GET, urlConsulta, false);
             if (resposta.GetStatusCode() != HttpStatusCode.OK)
             {
                 return resposta;
             }
 
-            if (string.IsNullOrEmpty(resposta.GetConteudo()) || cargaInicial.꽀(resposta.GetConteudo()))
+            if (string.IsNullOrEmpty(resposta.GetConteudo()) || cargaInicial.ListaCadastrosVazia(resposta.GetConteudo()))
             {
                 return EnviarRequisicao(RequisicaoRestServico.EMethod.POST, gv.꼣꾂(), false);
             }
@@ -198,7 +198,7 @@ namespace 꽷
             // form of the payload.
             if (metodo != RequisicaoRestServico.EMethod.GET)
             {
-                text = cargaInicial.꽀(atualizacao);
+                text = cargaInicial.CorpoCadastroEmpresa(atualizacao);
             }
 
             RequisicaoRestServico requisicao = new RequisicaoRestServico(url);
@@ -221,7 +221,7 @@ namespace 꽷
             {
                 case HttpStatusCode.OK:
                     // Marks the entry as done with status 2.
-                    cargaInicial.꽀(codigoRegistro, codigoEmpresa, 2L);
+                    cargaInicial.GravarStatusCarga(codigoRegistro, codigoEmpresa, 2L);
                     return GeneralReturns.Success;
                 case HttpStatusCode.BadRequest:
                     RegistrarErro(gv.꼣꽐(), gv.꼣꾂());
@@ -231,8 +231,8 @@ namespace 꽷
                     // stored with status 3 and the action is ignored, not retried.
                     if (resposta.GetConteudo().Contains(gv.꼣꼾()))
                     {
-                        cargaInicial.꽫();
-                        cargaInicial.꽀(codigoRegistro, codigoEmpresa, 3L);
+                        cargaInicial.LimparEmpresa();
+                        cargaInicial.GravarStatusCarga(codigoRegistro, codigoEmpresa, 3L);
                         stringBuilder.Append(resposta.GetConteudo().ToString());
                         RegistrarLog(stringBuilder.ToString());
                         return GeneralReturns.IgnoreAction;

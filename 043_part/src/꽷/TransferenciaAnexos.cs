@@ -462,7 +462,7 @@ namespace 꽷
                         // method.
                         if (response.GetConteudo().Contains(a.gv.꼮꼻()))
                         {
-                            this.statusRepository.꽫();
+                            this.statusRepository.LimparEmpresa();
                             this.UpdateStatus(3L);
                             log.Append(response.GetConteudo().ToString());
                             this.WriteLog(log.ToString());
@@ -619,13 +619,13 @@ namespace 꽷
         {
             long recordId = 0;
 
-            this.statusRepository.꽀(this.currentFile.Anexo(), this.currentFile.Tabela(), this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
+            this.statusRepository.GravarStatusArquivo(this.currentFile.Anexo(), this.currentFile.Tabela(), this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
 
-            string tableName = this.statusRepository.꽫(this.currentFile.Anexo());
+            string tableName = this.statusRepository.TabelaDoAnexo(this.currentFile.Anexo());
 
             if (this.FindRecord(tableName, this.currentFile.Dono(), this.currentFile.Referencia(), this.currentFile.Origem(), this.currentFile.Nome(), ref recordId))
             {
-                this.statusRepository.꽀(tableName, recordId, this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
+                this.statusRepository.GravarStatusRegistro(tableName, recordId, this.currentFile.Dono(), status, this.currentFile.Pai(), this.currentFile.DataRegistro());
             }
         }
 
