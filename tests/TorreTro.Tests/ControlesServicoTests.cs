@@ -212,7 +212,7 @@ public class ControlesServicoTests : IDisposable
     [Fact]
     public void CaracteresEspeciaisSemAcento()
     {
-        Dictionary<string, string> especiais = 꽀.CaracteresEspeciais.꽀();
+        Dictionary<string, string> especiais = 꽀.CaracteresEspeciais.Equivalentes();
         Assert.Equal("a", especiais["ã"]);
         Assert.Equal("C", especiais["Ç"]);
         Assert.Equal("e", new 꽀.DicionarioEspeciais(Language.PT_BR).getEquivalentFrom("é"));

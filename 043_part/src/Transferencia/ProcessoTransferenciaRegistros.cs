@@ -16,18 +16,18 @@ namespace Transferencia {
 
         private const string CampoCodiEmpAcao = "CP_CODI_EMP_ACAO";
 
-        protected override Enums.GeneralReturns 꽀(string comando) {
+        protected override Enums.GeneralReturns TransferirRegistros(string comando) {
             Enums.GeneralReturns gr = Enums.GeneralReturns.Error;
             StringBuilder sql = new StringBuilder();
             if (comando.Length > 0) {
-                ODBCManager odbc = new ODBCManager { CommandModel = comando, TableName = 꼨꽎.Tabela().NomeTabela() };
-                using (DataTable dt = 꼨꽃.GetDataTable(odbc, false)) {
+                ODBCManager odbc = new ODBCManager { CommandModel = comando, TableName = Acao.Tabela().NomeTabela() };
+                using (DataTable dt = Conexao.GetDataTable(odbc, false)) {
                     foreach (DataRow dr in dt.Rows) {
-                        String codi_emp_acao = 꼨꽎.CodigoEmpresa().ToString();
+                        String codi_emp_acao = Acao.CodigoEmpresa().ToString();
 
                         if ((String.IsNullOrEmpty(codi_emp_acao) ||
                             codi_emp_acao.Equals(global::a.gv.꽳()))) {
-                            if (꼨꽎.Tabela().Tabela() == Enums.TransferTables.EventosFolhaOnvio &&
+                            if (Acao.Tabela().Tabela() == Enums.TransferTables.EventosFolhaOnvio &&
                                 dr.Table.Columns.Contains(global::a.gv.꽾꽍()) &&
                                 dr[global::a.gv.꽾꽍()] != null) {
                                 codi_emp_acao = dr[global::a.gv.꽾꽍()].ToString();
@@ -43,7 +43,7 @@ namespace Transferencia {
                         }
 
                         String tipo_retorno, registro;
-                        if (꼨꽎.Tabela().BuscaRegistroPorGuid()) {
+                        if (Acao.Tabela().BuscaRegistroPorGuid()) {
                             tipo_retorno = global::a.gv.꼨꽘();
                             registro = dr[global::a.gv.꼨꽘()].ToString();
                         } else {
@@ -53,7 +53,7 @@ namespace Transferencia {
                             };
 
                             foreach (DataColumn dc in dt.Columns) {
-                                if ((꼨꽎.Tabela().Tabela() != Enums.TransferTables.EventosFolhaOnvio ||
+                                if ((Acao.Tabela().Tabela() != Enums.TransferTables.EventosFolhaOnvio ||
                                     !dc.ColumnName.ToUpper().Equals(global::a.gv.꽾꽍()))) {
                                     꽀.ColunaValorJson item = new 꽀.ColunaValorJson();
                                     item.꼾꾒 = dc.ToString();
@@ -65,9 +65,9 @@ namespace Transferencia {
                                             CultureInfo.InvariantCulture);
                                     }
                                     if (item.꼾꾒.ToLower().Equals(global::a.gv.꾈꽘()) &&
-                                        꼨꽎.CodigoEmpresa() == 0 &&
-                                        꼨꽎.Tabela().Grupo() == Enums.ExecutionGroup.Processes &&
-                                        꼨꽎.Tabela().Tabela() == Enums.TransferTables.EmpresaProcessos) {
+                                        Acao.CodigoEmpresa() == 0 &&
+                                        Acao.Tabela().Grupo() == Enums.ExecutionGroup.Processes &&
+                                        Acao.Tabela().Tabela() == Enums.TransferTables.EmpresaProcessos) {
                                         codi_emp_acao = item.꼾꽞.ToString();
                                     }
                                     dados.꼾꼜.Add(item);
@@ -82,13 +82,13 @@ namespace Transferencia {
                         sql.Append(global::a.gv.꽾꽮());
                         odbc = new ODBCManager { CommandModel = sql.ToString(), TableName = global::a.gv.꾈꾐() };
                         odbc.AddArgumentsValue(global::a.gv.꽾꽣(), registro);
-                        odbc.AddArgumentsValue(global::a.gv.꽫꽩(), (int)꼨꽎.Tabela().Tabela());
+                        odbc.AddArgumentsValue(global::a.gv.꽫꽩(), (int)Acao.Tabela().Tabela());
                         odbc.AddArgumentsValue(global::a.gv.꽫꼠(), 1);
                         odbc.AddArgumentsValue(global::a.gv.꽷(), codi_emp_acao);
-                        odbc.AddArgumentsValue(global::a.gv.꽫꼴(), 꼨꽎.Tabela().VersaoXml());
+                        odbc.AddArgumentsValue(global::a.gv.꽫꼴(), Acao.Tabela().VersaoXml());
                         odbc.AddArgumentsValue(global::a.gv.꽫꽗(), 1);
-                        odbc.AddArgumentsValue(global::a.gv.꽫꽃(), 꼨꽎.CodigoFilial());
-                        ((ConexaoDBODBC)꼨꽃).ExecuteCommand(odbc, false);
+                        odbc.AddArgumentsValue(global::a.gv.꽫꽃(), Acao.CodigoFilial());
+                        ((ConexaoDBODBC)Conexao).ExecuteCommand(odbc, false);
                     }
                 }
                 gr = Enums.GeneralReturns.Success;

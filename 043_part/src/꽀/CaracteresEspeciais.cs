@@ -12,7 +12,7 @@ namespace 꽀
     {
         private const string LetrasEspeciais = "áàâãäéèêëíìîïóòôõöúùûüçÁÀÂÃÄÉÈÊËÍÌÎÏÓÒÔÕÖÚÙÛÜÇ";
 
-        public static Dictionary<string, string> 꽀()
+        public static Dictionary<string, string> Equivalentes()
         {
             Dictionary<string, string> especiais = new Dictionary<string, string>();
             foreach (char letra in LetrasEspeciais)

@@ -41,7 +41,7 @@ namespace 꽀
             {
                 return;
             }
-            this.especiais = CaracteresEspeciais.꽀();
+            this.especiais = CaracteresEspeciais.Equivalentes();
         }
         public string getEquivalentFrom(string key)
         {

@@ -67,7 +67,7 @@ namespace 꽀
         /// Routes by destination id; an unrecognised id returns Error without calling either
         /// handler.
         /// </summary>
-        public GeneralReturns 꽀(string requesterID, string destinationID, long solicitationID)
+        public GeneralReturns RotearSolicitacao(string requesterID, string destinationID, long solicitationID)
         {
             GeneralReturns retorno = GeneralReturns.Error;
 
