@@ -24,7 +24,7 @@ public class ReinfTransferTests
         acao.DefinirTabela(definicao);
         꽀.ControleDestino tarefa = new 꽀.ControleDestino();
         tarefa.DefinirParado(parado);
-        return new ReinfTransfer.ReinfTransferHandler { Acao = acao, ControleDestino = tarefa, 꼨꾁 = new ReinfTransfer.ReinfTransmitter() };
+        return new ReinfTransfer.ReinfTransferHandler { Acao = acao, ControleDestino = tarefa, ClienteServico = new ReinfTransfer.ReinfTransmitter() };
     }
 
     [Fact]
@@ -58,7 +58,7 @@ public class TransmissaoDeReTests
         {
             Acao = acao,
             ControleDestino = tarefa,
-            꼨꾁 = new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase()
+            ClienteServico = new FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase()
         };
     }
 

@@ -29,7 +29,7 @@ namespace Messaging
 
         protected MessageProcessor Processor
         {
-            get { return this.꼨꾁 as MessageProcessor; }
+            get { return this.ClienteServico as MessageProcessor; }
         }
 
         protected MultiConexaoSybase Connection

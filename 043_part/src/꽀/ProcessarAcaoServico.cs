@@ -22,13 +22,13 @@ namespace 꽀
         public DadosAcaoServico Acao;
         public MultiConexaoSybase Conexao;
         public StatusGruposServico StatusGrupos;
-        public global::꽷.RequisicaoOnvioServico 꼨꾁;
-        public global::꽫.꽫꽢 SignatureTransferLastDateRepository;
-        public RoteadorSolicitacoes SignatureEventLastDateRepository;
-        public global::꽷.MontarSelectOnvioServico 꼨꽂;
-        public global::꽷.AcaoCargaInicialOnvioServico FinancialTransactionLastDateRepository;
+        public global::꽷.RequisicaoOnvioServico ClienteServico;
+        public global::꽫.꽫꽢 Notificador;
+        public RoteadorSolicitacoes Roteador;
+        public global::꽷.MontarSelectOnvioServico MontadorSelect;
+        public global::꽷.AcaoCargaInicialOnvioServico ProcessadorTransferencia;
         public ControleXmlServico ControleXml;
-        public global::꽇.LeitorRespostaApi 꼨꾄;
+        public global::꽇.LeitorRespostaApi LeitorRespostaApi;
 
         /// <summary>The action as the Onvio processors use it.</summary>
         protected global::꽷.DadosAcaoOnvioServico 꽷()
@@ -36,10 +36,10 @@ namespace 꽀
             return this.Acao as global::꽷.DadosAcaoOnvioServico;
         }
 
-        /// <summary>The action's queue reader (the 꼨꽂 field).</summary>
+        /// <summary>The action's select builder (the MontadorSelect field).</summary>
         protected global::꽷.MontarSelectOnvioServico 꽋()
         {
-            return this.꼨꽂;
+            return this.MontadorSelect;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace 꽀
         /// <summary>The destination's service client.</summary>
         protected global::꽷.RequisicaoOnvioServico 꽇()
         {
-            return this.꼨꾁;
+            return this.ClienteServico;
         }
 
         /// <summary>

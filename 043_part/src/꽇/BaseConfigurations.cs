@@ -10,10 +10,10 @@ namespace 꽇
         /// </summary>
         public BaseConfigurations()
         {
-            this.FinancialTransactionLastDateRepository = new AcaoCargaInicialOnvioServico();
-            this.꼨꽂 = new MontarSelectOnvioServico();
+            this.ProcessadorTransferencia = new AcaoCargaInicialOnvioServico();
+            this.MontadorSelect = new MontarSelectOnvioServico();
             this.ControleXml = new ControleXmlOnvioServico();
-            this.꼨꾄 = new LeitorRespostaApi();
+            this.LeitorRespostaApi = new LeitorRespostaApi();
         }
     }
 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 namespace 꽇
 {
     /// <summary>
-    /// The reader of the API's answers that an action processor (꽀.ProcessarAcaoServico's 꼨꾄) keeps: it is given the
+    /// The reader of the API's answers that an action processor (꽀.ProcessarAcaoServico's LeitorRespostaApi) keeps: it is given the
     /// API client of the job (꽀(AtendimentoOnvioMethods)), reads the answer of each send (꽀(string): false when the
     /// answer cannot be read, which turns a successful send into an error), tells whether the last
     /// answer was read (꽫()), and gives the message the last answer carried (꼻(), empty when

@@ -27,7 +27,7 @@ namespace 꽇
 
         protected ClienteOnvioLancamentosContabeis ClienteOnvio()
         {
-            return (ClienteOnvioLancamentosContabeis)꼨꾁;
+            return (ClienteOnvioLancamentosContabeis)ClienteServico;
         }
 
         /// <summary>

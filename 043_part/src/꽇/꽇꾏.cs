@@ -15,7 +15,7 @@ namespace 꽇
     {
         protected new 꽋.꽋꼱 꽷()
         {
-            return (꽋.꽋꼱)this.꼨꾁;
+            return (꽋.꽋꼱)this.ClienteServico;
         }
 
         public 꽇꾏()

@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꽷
 {
     /// <summary>
-    /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs; 꽀.ProcessarAcaoServico keeps one as its 꼨꽑): processes a transfer
+    /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs; 꽀.ProcessarAcaoServico keeps one as its ProcessadorTransferencia): processes a transfer
     /// action against the local database on the connection 꼨꽃, logging to the group log given by
     /// 꽀(LogGrupo): 꽀(action) runs the action's command with its clause and returns Success when it ran.
     /// The command is not in the project, so processing fails there (the failure

@@ -745,10 +745,10 @@ namespace 				꽷
 			destinationNotifier						= new 꽫.꽫꽢(꽰꼸, 꽰꽳, 꽰꽁, this);
 			companyHelper						= new 꽀.RoteadorSolicitacoes(꽰꼸, 꽰꽁, 꽰꼛)					;
 			꾉().StatusGrupos		= 꽰꽳						;
-			꾉().꼨꾁		= 꽄()			;
+			꾉().ClienteServico		= 꽄()			;
 			꾉().Conexao				= 꽰꼸				;
-			꾉().꼨꾆			= destinationNotifier				;
-			꾉().꼨꽁			= companyHelper				;
+			꾉().Notificador			= destinationNotifier				;
+			꾉().Roteador			= companyHelper				;
 			꾉().ControleDestino			= 꽰꼛				;
 			꾑꽏.Conexao											= 꽰꼸				;
 
@@ -766,8 +766,8 @@ namespace 				꽷
 
 			if (꽰꼛.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
-				꾉().꼨꽂.꽀			(꾉().Conexao				);
-				result							= !꾉().꼨꽂.PossuiDadosPendenteTabelaPrioritaria	()						;
+				꾉().MontadorSelect.꽀			(꾉().Conexao				);
+				result							= !꾉().MontadorSelect.PossuiDadosPendenteTabelaPrioritaria	()						;
 			}
 
 			return result									;

@@ -3,14 +3,14 @@ namespace 꽷
     public class ProcessarAcaoOnvioServico : 꽀.ProcessarAcaoServico
     {
         protected DadosAcaoOnvioServico 꽷() => (DadosAcaoOnvioServico)this.Acao;
-        protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.꼨꾁;
-        protected MontarSelectOnvioServico 꽋() => (MontarSelectOnvioServico)this.꼨꽂;
+        protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.ClienteServico;
+        protected MontarSelectOnvioServico 꽋() => (MontarSelectOnvioServico)this.MontadorSelect;
         public ProcessarAcaoOnvioServico()
         {
-            this.FinancialTransactionLastDateRepository = new AcaoCargaInicialOnvioServico();
-            this.꼨꽂 = new MontarSelectOnvioServico();
+            this.ProcessadorTransferencia = new AcaoCargaInicialOnvioServico();
+            this.MontadorSelect = new MontarSelectOnvioServico();
             this.ControleXml = new ControleXmlOnvioServico();
-            this.꼨꾄 = new RecebimentoInformacoesOnvioServico();
+            this.LeitorRespostaApi = new RecebimentoInformacoesOnvioServico();
         }
         /// <summary>
         /// Decides whether the current record must be skipped. True means skip, and every send and
@@ -714,14 +714,14 @@ namespace 꽷
                     if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                     {
                         this.Log.GravarLog(a.gv.꾍꽗(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                        var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
+                        var objWSGlobal = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
                             objWSGlobal.꽀(this.꽇());
                         }
                     }
                     // A callback that cannot be processed turns a successful send into Error.
-                    if (!this.꼨꾄.꽀(strCallBack))
+                    if (!this.LeitorRespostaApi.꽀(strCallBack))
                     {
                         this.Log.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
@@ -769,12 +769,12 @@ namespace 꽷
                 eGeneralReturn = this.꽇().꽀(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
-                    var objWSGlobal2 = this.꼨꾄 as 꽇.LeitorRespostaApi;
+                    var objWSGlobal2 = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                     if (objWSGlobal2 != null)
                     {
                         objWSGlobal2.꽀(this.꽇());
                     }
-                    if (!this.꼨꾄.꽀(strCallBack))
+                    if (!this.LeitorRespostaApi.꽀(strCallBack))
                     {
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
@@ -864,7 +864,7 @@ namespace 꽷
                     eGeneralReturn = nextCarrousselProcessor.ExportXmlFile();
                     if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                     {
-                        var objWSGlobal = this.꼨꾄 as 꽇.LeitorRespostaApi;
+                        var objWSGlobal = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
                             this.Log.GravarLog(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
@@ -1127,7 +1127,7 @@ namespace 꽷
         {
             try
             {
-                var xmlExtractor = this.꼨꾄 as 꽇.LeitorRespostaApi;
+                var xmlExtractor = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                 if (xmlExtractor != null)
                 {
                     xmlExtractor.꽀(this.꽇());

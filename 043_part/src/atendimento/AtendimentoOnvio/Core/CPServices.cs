@@ -29,7 +29,7 @@ namespace atendimento.AtendimentoOnvio.Core
 
         public AbstractURLShort UrlShortCore()
         {
-            return this._urlShortCore ?? this.꼨꾁 as AbstractURLShort;
+            return this._urlShortCore ?? this.ClienteServico as AbstractURLShort;
         }
 
         public AbstractPost ActionExecutionMain()

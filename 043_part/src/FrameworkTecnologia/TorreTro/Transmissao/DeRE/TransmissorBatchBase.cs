@@ -29,7 +29,7 @@ namespace FrameworkTecnologia.TorreTro.Transmissao.DeRE
 
         protected TransmissorClienteBase oTransmissor
         {
-            get { return this.꼨꾁 as TransmissorClienteBase; }
+            get { return this.ClienteServico as TransmissorClienteBase; }
         }
 
         protected MultiConexaoSybase oMultiConexaoSybase
