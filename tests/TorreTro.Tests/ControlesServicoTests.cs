@@ -201,12 +201,12 @@ public class ControlesServicoTests : IDisposable
     public void RetornoDoRegistroConverteDatasENaoLeClausulaVaziaOuInvalida()
     {
         string corpo;
-        Assert.Equal(GeneralReturns.Success, new 꽀.MontadorCorpoCallback().꼻("{\"clausula\":[{\"coluna\":\"DATA\",\"valor\":\"31/12/2024\"},{\"coluna\":\"CODI_EMP\",\"valor\":7}]}", out corpo));
+        Assert.Equal(GeneralReturns.Success, new 꽀.MontadorCorpoCallback().MontarCorpo("{\"clausula\":[{\"coluna\":\"DATA\",\"valor\":\"31/12/2024\"},{\"coluna\":\"CODI_EMP\",\"valor\":7}]}", out corpo));
         JObject json = JObject.Parse(corpo);
         Assert.Equal("2024-12-31", (string)json["DATA"]);
         Assert.Equal(7, (int)json["CODI_EMP"]);
-        Assert.Equal(GeneralReturns.RecordNotFound, new 꽀.MontadorCorpoCallback().꼻("{\"clausula\":[]}", out corpo));
-        Assert.Equal(GeneralReturns.Error, new 꽀.MontadorCorpoCallback().꼻("{", out corpo));
+        Assert.Equal(GeneralReturns.RecordNotFound, new 꽀.MontadorCorpoCallback().MontarCorpo("{\"clausula\":[]}", out corpo));
+        Assert.Equal(GeneralReturns.Error, new 꽀.MontadorCorpoCallback().MontarCorpo("{", out corpo));
     }
 
     [Fact]

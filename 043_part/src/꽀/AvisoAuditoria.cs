@@ -6,6 +6,6 @@ namespace 꽀
     public class AvisoAuditoria
     {
         [JsonProperty("message")]
-        public string 꼾꽘;
+        public string Mensagem;
     }
 }

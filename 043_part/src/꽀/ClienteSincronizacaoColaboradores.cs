@@ -63,7 +63,7 @@ namespace 꽀
         /// <summary>
         /// Sincroniza uma operação de colaborador. Lida com tokenização, serialização e retentativas.
         /// </summary>
-        public (bool sucesso, string valor_operacao, string erro) 꽀(DataRow linha)
+        public (bool sucesso, string valor_operacao, string erro) SincronizarColaborador(DataRow linha)
         {
             // A failure in the constructor leaves the instance unusable for good. Every call then
             // fails at once, with no HTTP attempt and no retry.

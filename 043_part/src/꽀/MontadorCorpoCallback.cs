@@ -18,7 +18,7 @@ namespace 꽀
         /// Success with the body; RecordNotFound when the clause names no column; Error when the
         /// clause cannot be read.
         /// </summary>
-        public GeneralReturns 꼻(string clausula, out string retorno)
+        public GeneralReturns MontarCorpo(string clausula, out string retorno)
         {
             retorno = string.Empty;
             try

@@ -7,9 +7,9 @@ namespace 꽀
     public class RetornoAuditoria
     {
         [JsonProperty("errors")]
-        public List<ErroAuditoria> 꼾꼙;
+        public List<ErroAuditoria> Erros;
 
         [JsonProperty("warnings")]
-        public List<AvisoAuditoria> 꼾꽡;
+        public List<AvisoAuditoria> Avisos;
     }
 }

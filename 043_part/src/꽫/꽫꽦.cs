@@ -696,7 +696,7 @@ namespace 꽫
             // generic message. One bad row therefore never stops the remaining rows of the batch.
             try
             {
-                var resultado = this.preparador.꽀(linha);
+                var resultado = this.preparador.SincronizarColaborador(linha);
 
                 bool valido = resultado.Item1;
                 string bodyJson = resultado.Item2;

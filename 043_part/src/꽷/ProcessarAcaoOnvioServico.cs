@@ -247,7 +247,7 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             꽀.MontadorCorpoCallback oDateDomFhWS = new 꽀.MontadorCorpoCallback();
-            eGeneralReturn = oDateDomFhWS.꼻(((꽀.DadosAcaoServico)this.꽷()).Filtro(), out string strCallBack);
+            eGeneralReturn = oDateDomFhWS.MontarCorpo(((꽀.DadosAcaoServico)this.꽷()).Filtro(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
                 // The callers' 꽇().꼲() is the address of the resource the API client's last request

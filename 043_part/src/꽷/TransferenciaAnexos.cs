@@ -337,8 +337,8 @@ namespace 꽷
             int statusCode;
             꽀.RetornoAuditoria messages = new 꽀.RetornoAuditoria();
 
-            messages.꼾꼙 = new List<꽀.ErroAuditoria>();
-            messages.꼾꽡 = new List<꽀.AvisoAuditoria>();
+            messages.Erros = new List<꽀.ErroAuditoria>();
+            messages.Avisos = new List<꽀.AvisoAuditoria>();
             StringBuilder log = new StringBuilder();
             System.Net.HttpStatusCode status;
             string warning;
@@ -401,7 +401,7 @@ namespace 꽷
                         // The record is marked status 2 only when the first message list has
                         // entries. An OK response with an empty list leaves the result at None and
                         // the status unchanged.
-                        if (messages.꼾꼙.Count > 0)
+                        if (messages.Erros.Count > 0)
                         {
                             this.UpdateStatus(2L);
                             result = GeneralReturns.Success;
@@ -426,9 +426,9 @@ namespace 꽷
 
                         messages = JsonConvert.DeserializeObject<꽀.RetornoAuditoria>(response.GetConteudo());
 
-                        if (messages.꼾꽡.Count > 0)
+                        if (messages.Avisos.Count > 0)
                         {
-                            warning = messages.꼾꽡[0].꼾꽘;
+                            warning = messages.Avisos[0].Mensagem;
                         }
 
                         // The warning is matched both as received and after a Default-to-UTF8 byte
