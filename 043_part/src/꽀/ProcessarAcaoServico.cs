@@ -31,13 +31,13 @@ namespace 꽀
         public global::꽇.LeitorRespostaApi LeitorRespostaApi;
 
         /// <summary>The action as the Onvio processors use it.</summary>
-        protected global::꽷.DadosAcaoOnvioServico 꽷()
+        protected global::꽷.DadosAcaoOnvioServico AcaoOnvio()
         {
             return this.Acao as global::꽷.DadosAcaoOnvioServico;
         }
 
         /// <summary>The action's select builder (the MontadorSelect field).</summary>
-        protected global::꽷.MontarSelectOnvioServico 꽋()
+        protected global::꽷.MontarSelectOnvioServico MontadorSelectOnvio()
         {
             return this.MontadorSelect;
         }
@@ -64,7 +64,7 @@ namespace 꽀
         }
 
         /// <summary>The destination's service client.</summary>
-        protected global::꽷.RequisicaoOnvioServico 꽇()
+        protected global::꽷.RequisicaoOnvioServico ClienteDestino()
         {
             return this.ClienteServico;
         }
