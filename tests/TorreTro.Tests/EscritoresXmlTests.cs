@@ -70,13 +70,13 @@ public class ApiFolhaTests
             global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
             // Stop already asked: the interval wait after the pass ends at once.
             tarefa.DefinirParado(true);
-            this.꽰꼛 = tarefa;
+            this.Argumento = tarefa;
             this.꽀(conexao);
-            this.꽰꽁.DefinirConexao(conexao);
-            this.꽰꽁.DefinirGrupo(grupo);
-            this.꽰꽳.Conexao = conexao;
-            this.꽰꽳.DefinirGrupo(grupo);
-            this.꼻();
+            this.LogGeral.DefinirConexao(conexao);
+            this.LogGeral.DefinirGrupo(grupo);
+            this.ControleStatusGrupo.Conexao = conexao;
+            this.ControleStatusGrupo.DefinirGrupo(grupo);
+            this.NucleoProcessoThread();
         }
     }
 

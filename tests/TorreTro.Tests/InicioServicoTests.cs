@@ -72,7 +72,7 @@ public class InicioServicoTests : IDisposable
     {
         Trabalhador trabalhador = new Trabalhador { PassesAteParar = 3 };
         꽀.ControleDestino job = Job(mono: false);
-        Thread thread = new Thread(trabalhador.꽀);
+        Thread thread = new Thread(trabalhador.ExecutaThread);
         thread.Start(job);
         Assert.True(thread.Join(60000));
 
@@ -92,7 +92,7 @@ public class InicioServicoTests : IDisposable
     {
         Trabalhador trabalhador = new Trabalhador { Falha = new InvalidOperationException("falha do teste") };
         꽀.ControleDestino job = Job(mono: false);
-        Thread thread = new Thread(trabalhador.꽀);
+        Thread thread = new Thread(trabalhador.ExecutaThread);
         thread.Start(job);
         Assert.True(thread.Join(60000));
 
@@ -109,7 +109,7 @@ public class InicioServicoTests : IDisposable
         {
             Trabalhador trabalhador = new Trabalhador();
             꽀.ControleDestino job = Job(mono: false);
-            trabalhador.꽀(job);
+            trabalhador.ExecutaThread(job);
             Assert.Equal(0, trabalhador.Passes);
             Assert.False(job.IntegracaoEnviada());
         }
@@ -130,8 +130,8 @@ public class InicioServicoTests : IDisposable
         segundo.Outro = job1;
         global::TorreTro.SequentialTaskRunner vez = new global::TorreTro.SequentialTaskRunner { Tasks = new List<꽀.ControleDestino> { job1, job2 } };
 
-        Thread t1 = new Thread(primeiro.꽀);
-        Thread t2 = new Thread(segundo.꽀);
+        Thread t1 = new Thread(primeiro.ExecutaThread);
+        Thread t2 = new Thread(segundo.ExecutaThread);
         Thread rodizio = new Thread(vez.Run);
         t1.Start(job1);
         t2.Start(job2);
@@ -179,7 +179,7 @@ public class InicioServicoTests : IDisposable
         public 꽀.ControleDestino Outro;
         public bool RodouJuntoComOutro;
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
             if (this.Falha != null)
             {
@@ -189,21 +189,21 @@ public class InicioServicoTests : IDisposable
             {
                 this.RodouJuntoComOutro = true;
             }
-            this.Codigos = this.꼵();
-            this.Tabela = this.꽫((TransferTables)Grupo);
+            this.Codigos = this.GetListaCodigosTabela();
+            this.Tabela = this.GetDadosTabela((TransferTables)Grupo);
             this.Passes++;
             if (this.Passes >= this.PassesAteParar)
             {
-                this.꽰꼛.DefinirParado(true);
+                this.Argumento.DefinirParado(true);
             }
             return GeneralReturns.Success;
         }
 
-        protected override void 꼨()
+        protected override void Aguardar()
         {
         }
 
-        protected override void 꽒()
+        protected override void AguardarQuandoMono()
         {
             Thread.Sleep(100);
         }

@@ -17,7 +17,7 @@ public class WebSocketOrchestratorTests
             global::꽀.ControleDestino tarefa = new global::꽀.ControleDestino();
             tarefa.DefinirGrupoExecucao(grupo);
             tarefa.DefinirTipoDestino(destino);
-            this.꽰꼛 = tarefa;
+            this.Argumento = tarefa;
             return this.꽇();
         }
     }

@@ -34,12 +34,12 @@ namespace Orchestration
 
         private GeneralReturns Run()
         {
-            ExecutionParameters parameters = new ExecutionParameters(this.꽰꼛.GrupoExecucao(), this.꽰꼛.TipoDestino(), this.꽰꼸);
-            ExecutionSettings.SetCurrent(new ExecutionSettings(parameters, new ExecutionControl(this.꽰꼛), new Log(this.꽰꽁), null));
+            ExecutionParameters parameters = new ExecutionParameters(this.Argumento.GrupoExecucao(), this.Argumento.TipoDestino(), this.Conexao);
+            ExecutionSettings.SetCurrent(new ExecutionSettings(parameters, new ExecutionControl(this.Argumento), new Log(this.LogGeral), null));
             GeneralReturns result = GeneralReturns.Success;
             foreach (Contracts.IOrchestrator orchestrator in this.orchestrators)
             {
-                GeneralReturns returned = orchestrator.Execute(this.꽰꼛.TipoDestino());
+                GeneralReturns returned = orchestrator.Execute(this.Argumento.TipoDestino());
                 if (returned != GeneralReturns.Success)
                 {
                     result = returned;

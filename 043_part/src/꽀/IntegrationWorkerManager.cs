@@ -259,7 +259,7 @@ namespace 꽀
                                 // any group but CredenciaisReceitaIntegra, this line throws and
                                 // the catch turns it into an Error result after earlier jobs have
                                 // already been started.
-                                Thread obj1 = new Thread(new ParameterizedThreadStart(thread.꽀));
+                                Thread obj1 = new Thread(new ParameterizedThreadStart(thread.ExecutaThread));
                                 // The managed thread id is known as soon as the Thread object
                                 // exists, so it is stored before the thread starts; the thread
                                 // takes its name from column 4.

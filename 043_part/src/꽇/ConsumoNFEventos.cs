@@ -8,12 +8,12 @@ namespace 꽇
     /// </summary>
     public class ConsumoNFEventos : 꽷.IntegrationWorker
     {
-        protected override atendimento.Enums.GeneralReturns 꼻()
+        protected override atendimento.Enums.GeneralReturns NucleoProcessoThread()
         {
             // Started before any work so the logged duration covers scope creation and the whole
             // drain, on both the success and failure paths.
             Stopwatch stopwatch = Stopwatch.StartNew();
-            꽰꽁.DefinirTabela(atendimento.Enums.TransferTables.NFEventos);
+            LogGeral.DefinirTabela(atendimento.Enums.TransferTables.NFEventos);
             try
             {
                 this.RegistrarLog(global::a.gv.꽲꽳());
@@ -21,10 +21,10 @@ namespace 꽇
                 // drain.
                 using (var scope = global::꼻.EventosServiceProvider.CriarEscopo())
                 {
-                    꽷.EventosPipelineFactory repository = new 꽷.EventosPipelineFactory(scope.ServiceProvider, 꽰꼸);
+                    꽷.EventosPipelineFactory repository = new 꽷.EventosPipelineFactory(scope.ServiceProvider, Conexao);
                     System.Action<string> logAction = this.RegistrarLog;
-                    global::꼻.EventosDrainManager manager = new global::꼻.EventosDrainManager(꽰꼸, repository, logAction);
-                    manager.Executar(꽰꼛.Cancelamento().Token);
+                    global::꼻.EventosDrainManager manager = new global::꼻.EventosDrainManager(Conexao, repository, logAction);
+                    manager.Executar(Argumento.Cancelamento().Token);
                 }
                 stopwatch.Stop();
                 this.RegistrarLog(string.Concat(global::a.gv.꽲꽛(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽰꽄()));
@@ -42,7 +42,7 @@ namespace 꽇
         }
         private void RegistrarLog(string message)
         {
-            ((꽫.ThreadAcaoBase)this).꽀(message);
+            ((꽫.ThreadAcaoBase)this).GravarLog(message);
         }
     }
 }

@@ -32,14 +32,14 @@ namespace 꽇
             꽢꾔 = new MultiConexaoSybase();
             try
             {
-                꽢꾔.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).꽀((Int32)꽢꽖.꽀()));
+                꽢꾔.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).NomeConexaoGrupo((Int32)꽢꽖.꽀()));
                 꽢꾔.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;
             }
             catch (Exception ex)
             {
-                꽰꽁.GravarLog(a.gv.꽶꼱() + ex.Message, 1L, 0, SolutionCodes.None);
+                LogGeral.GravarLog(a.gv.꽶꼱() + ex.Message, 1L, 0, SolutionCodes.None);
 
                 return false;
             }
@@ -50,69 +50,69 @@ namespace 꽇
             conexao.Desconectar();
         }
 
-        protected override void 꽀()
+        protected override void ProcessoThread()
         {
             try
             {
                 // Subclass setup must run before the check below and before the connect, because
                 // the connection arguments are read from 꽢꽖.
-                꽀(꽰꽁);
+                꽀(LogGeral);
 
-                if (((꽫.ThreadAcaoBase)this).꾉())
+                if (((꽫.ThreadAcaoBase)this).ConectarBanco())
                 {
-                    꽫();
+                    Inicializa();
 
                     if (ConectarBanco())
                     {
                         // A one-shot mode runs a single cycle. Otherwise cycles repeat until the
                         // stop flag is seen. Each cycle includes its own wait, so the flag is
                         // checked between waits.
-                        if (꽰꼛.ControleFalha())
+                        if (Argumento.ControleFalha())
                         {
-                            꼻();
+                            NucleoProcessoThread();
                         }
                         else
                         {
                             while (true)
                             {
-                                if (꽰꼛.Parado())
+                                if (Argumento.Parado())
                                 {
-                                    꽰꽁.GravarLog(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
+                                    LogGeral.GravarLog(a.gv.꽶꾊(), 1L, 0, SolutionCodes.None);
 
                                     break;
                                 }
                                 else
                                 {
-                                    꼻();
+                                    NucleoProcessoThread();
                                 }
                             }
                         }
                     }
                     else
                     {
-                        꽰꽁.GravarLog(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
+                        LogGeral.GravarLog(a.gv.꽶꽟(), 1L, 0, SolutionCodes.None);
                     }
 
-                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+                    ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
 
-                    꽀(꽰꼸);
+                    꽀(Conexao);
                     꽀(꽢꾔);
                 }
             }
             catch (Exception ex)
             {
-                꽰꽁.GravarLog(a.gv.꽶꽌() + ex.Message, 1L, 0, SolutionCodes.None);
+                LogGeral.GravarLog(a.gv.꽶꽌() + ex.Message, 1L, 0, SolutionCodes.None);
             }
             finally
             {
-                꽀(꽰꼸);
+                꽀(Conexao);
 
                 if (꽢꾔 != null)
                     꽀(꽢꾔);
 
                 // Always clears the flag, even after an exception, so the next run does not start
                 // already marked.
-                꽰꼛.DefinirIntegracaoEnviada(false);
+                Argumento.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -120,27 +120,27 @@ namespace 꽇
         /// Waits in one-second steps so a stop request ends the wait within about a second. For
         /// example, a multiplier of 2 with a registry value of 30 gives 60 one-second sleeps.
         /// </summary>
-        protected override void 꼨()
+        protected override void Aguardar()
         {
             Int64 innerSleepTimeSec;
             Int64 dummyTimeCounter = 0;
 
-            innerSleepTimeSec = 꽰꼛.IdGrupoExecucao() * ObterTempoEspera();
+            innerSleepTimeSec = Argumento.IdGrupoExecucao() * ObterTempoEspera();
 
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             while (true)
             {
                 // When both the time is up and stop is requested, the stop branch logs. Either way
                 // the loop exits, and the status returns to Started.
-                if ((dummyTimeCounter >= innerSleepTimeSec) || 꽰꼛.Parado())
+                if ((dummyTimeCounter >= innerSleepTimeSec) || Argumento.Parado())
                 {
-                    if (!꽰꼛.Parado())
+                    if (!Argumento.Parado())
                     {
                         break;
                     }
                     else
                     {
-                        꽰꽁.GravarLog(a.gv.꽶꼫(), 1L, 0, SolutionCodes.None);
+                        LogGeral.GravarLog(a.gv.꽶꼫(), 1L, 0, SolutionCodes.None);
 
                         break;
                     }
@@ -151,15 +151,15 @@ namespace 꽇
                     System.Threading.Thread.Sleep(1000);
                 }
             }
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
-            꽫.ProcessadorEventosEsocial processador = new 꽫.ProcessadorEventosEsocial(꽢꾔, 꽰꼸, 꽢꽖, this);
+            꽫.ProcessadorEventosEsocial processador = new 꽫.ProcessadorEventosEsocial(꽢꾔, Conexao, 꽢꽖, this);
             processador.꾈();
 
-            꼨();
+            Aguardar();
 
             return GeneralReturns.Success;
         }

@@ -15,7 +15,7 @@ namespace 꽇
         protected override atendimento.Enums.GeneralReturns ProcessarFila()
         {
             atendimento.Enums.GeneralReturns ret;
-            if (꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement)
+            if (Argumento.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement)
             {
                 ret = ProcessarExportacao();
             }
@@ -35,12 +35,12 @@ namespace 꽇
             bool cancela = false;
             // Setting the flag here means the next pause waits its full time instead of returning
             // straight away.
-            꽰꼭 = true;
+            AguardarSleep = true;
 
             ret = atendimento.Enums.GeneralReturns.Success;
             // Read committed is used only for the query that loads the queue; the row updates
             // after it run under read uncommitted.
-            base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
+            base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
             sql = MontarConsultaAcoes(null, a.gv.꽶꼣());
             var odbc = new ConexoesDBODBC.Util.ODBCManager()
             {
@@ -48,9 +48,9 @@ namespace 꽇
                 TableName = a.gv.꽹꾌()
             };
 
-            using (DataSet dados = 꽰꼸.GetDataSet(odbc))
+            using (DataSet dados = Conexao.GetDataSet(odbc))
             {
-                base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
+                base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
                 using (DataTable tabela = dados.Tables[a.gv.꽹꾌()])
                 {
                     foreach (DataRow linha in tabela.Rows)
@@ -61,19 +61,19 @@ namespace 꽇
                         // row, so the rows being sorted by table keeps these switches few.
                         if (tabelaAtual != tabelaAnterior)
                         {
-                            base.꽀(tabelaAtual);
+                            base.ExecutaThread(tabelaAtual);
                         }
                         var acao = base.CriarAcao(linha);
                         acao.꼻(false);
                         // The handler is given the action's identifiers before it runs, so
                         // anything it logs can be tied to this row.
-                        꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).CodigoAcao());
-                        꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)acao).Tabela().Grupo());
-                        꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)acao).Tabela().Tabela());
+                        LogGeral.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).CodigoAcao());
+                        LogGeral.DefinirGrupo(((꽀.DadosAcaoServico)acao).Tabela().Grupo());
+                        LogGeral.DefinirTabela(((꽀.DadosAcaoServico)acao).Tabela().Tabela());
                         acao.DefinirFiltro(a.gv.꽶꼮() + ((꽀.DadosAcaoServico)acao).CodigoAcao().ToString());
 
-                        var controle = 꽫(tabelaAtual);
-                        var processador = new 꽋.꽋꽇(modoAlternativo, acao, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛);
+                        var controle = GetDadosTabela(tabelaAtual);
+                        var processador = new 꽋.꽋꽇(modoAlternativo, acao, Conexao, ControleStatusGrupo, LogGeral, Argumento);
 
                         int tempoEspera;
                         ret = processador.꽀(out tempoEspera);
@@ -194,7 +194,7 @@ namespace 꽇
                         // Error return rather than thrown.
                         try
                         {
-                            꽰꼸.UpdateDataSet(dados, odbc, false);
+                            Conexao.UpdateDataSet(dados, odbc, false);
                         }
                         catch (Exception ex)
                         {
@@ -206,7 +206,7 @@ namespace 꽇
                         #region Pedido de cancelamento
                         // Cancellation is checked only after the current row has been saved, so a
                         // row is never left half written.
-                        cancela = 꽰꼛.Parado() || 꽰꼛.IntegracaoComErro();
+                        cancela = Argumento.Parado() || Argumento.IntegracaoComErro();
                         if (ret == GeneralReturns.CancelProcessingWaitNextCycle || cancela)
                             break;
                         #endregion
@@ -231,7 +231,7 @@ namespace 꽇
             System.Collections.Generic.List<string> listaStatus = new System.Collections.Generic.List<string>();
 
             order = a.gv.꽵();
-            꼵();
+            GetListaCodigosTabela();
             sqlAtendStatus = a.gv.꽵();
             // A null status list defaults to PendingQuery only.
             if (atendStatus == null)

@@ -34,67 +34,67 @@ namespace 꽇
 			verificador = new 꼻꼵();
 		}
 
-		protected override void 꽀()
+		protected override void ProcessoThread()
 		{
 			try
 			{
-				if (((ThreadAcaoBase)this).꾉())
+				if (((ThreadAcaoBase)this).ConectarBanco())
 				{
-					꽫();
+					Inicializa();
 					if (ConectarBanco())
 					{
 						verificador.꽀(꾉(), 0, true);
 						// When 꽰() is true the routine runs once; otherwise it repeats until a
 						// stop is requested.
-						if (꽰꼛.ControleFalha())
+						if (Argumento.ControleFalha())
 						{
-							꼻();
+							NucleoProcessoThread();
 						}
 						else
 						{
-							while (!꽰꼛.Parado())
+							while (!Argumento.Parado())
 							{
-								꼻();
+								NucleoProcessoThread();
 							}
 						}
 					}
-					꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
-					FecharConexao(꽰꼸);
+					ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+					FecharConexao(Conexao);
 					FecharConexao(꾉());
 				}
 			}
 			catch (Exception e)
 			{
-				꽰꽁.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
+				LogGeral.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
 			}
 			finally
 			{
-				FecharConexao(꽰꼸);
+				FecharConexao(Conexao);
 				if (꾉() != null)
 				{
 					FecharConexao(꾉());
 				}
 				// The flag is reset on every exit path, including after an exception.
-				꽰꼛.DefinirIntegracaoEnviada(false);
+				Argumento.DefinirIntegracaoEnviada(false);
 			}
 		}
 
-		protected override GeneralReturns 꼻()
+		protected override GeneralReturns NucleoProcessoThread()
 		{
 			try
 			{
 				PayrollEntryImporter lDeRotina = new PayrollEntryImporter(꾉());
-				lDeRotina.Import(꽰꼛);
+				lDeRotina.Import(Argumento);
 			}
 			catch (Exception e)
 			{
-				꽰꽁.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
+				LogGeral.GravarLog("DAT" + e.Message, 1L, 0L, SolutionCodes.None);
 			}
 			finally
 			{
 				// The interval wait runs in finally, so a failed run still pauses before the next
 				// one.
-				꼨();
+				Aguardar();
 			}
 			return GeneralReturns.Success;
 		}
@@ -119,20 +119,20 @@ namespace 꽇
 			((ConexaoDBODBC)conexaoAberta).Desconectar();
 		}
 
-		protected override void 꼨()
+		protected override void Aguardar()
 		{
 			long num = ObterIntervalo();
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			// Sleeping in one-second steps lets a stop request end the wait within about a second.
 			for (int i = 0; i < num; i++)
 			{
-				if (꽰꼛.Parado())
+				if (Argumento.Parado())
 				{
 					break;
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private long ObterIntervalo()

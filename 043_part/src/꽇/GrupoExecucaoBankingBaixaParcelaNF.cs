@@ -31,13 +31,13 @@ namespace 꽇
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.Success;
             // This call must come before the pending check; the check and the batch both read from
-            // this.꽰꼸.
-            this.꽫();
+            // this.Conexao.
+            this.Inicializa();
             if (this.ExistemRegistrosPendentes())
             {
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꽅() + 꽰꼛.Parado());
+                ((꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽞() + Argumento.DescricaoControle() + a.gv.꽶꽅() + Argumento.Parado());
                 generalReturns = this.꼲();
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꽧() + 꽰꼛.Parado());
+                ((꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽞() + Argumento.DescricaoControle() + a.gv.꽶꽧() + Argumento.Parado());
             }
             return generalReturns;
         }
@@ -53,7 +53,7 @@ namespace 꽇
                 CommandModel = a.gv.꽶꾁(),
                 TableName = a.gv.꽆꼯()
             };
-            using (DataTable dataTable = 꽰꼸.GetDataTable(oDBCManager, false))
+            using (DataTable dataTable = Conexao.GetDataTable(oDBCManager, false))
             {
                 return dataTable.Rows.Count > 0;
             }
@@ -83,14 +83,14 @@ namespace 꽇
                     CommandModel = stringBuilder.ToString(),
                     TableName = a.gv.꼱꽈()
                 };
-                using (DataTable dataTable = 꽰꼸.GetDataTable(oDBCManager, false))
+                using (DataTable dataTable = Conexao.GetDataTable(oDBCManager, false))
                 {
-                    ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꼛() + 꽰꼛.Parado() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
+                    ((꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽞() + Argumento.DescricaoControle() + a.gv.꽶꼛() + Argumento.Parado() + a.gv.꽶꼸() + dataTable.Rows.Count.ToString());
                     foreach (DataRow dataRow in dataTable.Rows)
                     {
                         // The loop checks this flag before each row, so a stop request takes
                         // effect between rows and never in the middle of a transaction.
-                        if (꽰꼛.Parado())
+                        if (Argumento.Parado())
                         {
                             break;
                         }
@@ -137,7 +137,7 @@ namespace 꽇
                                 // The transaction starts only after parsing succeeds. A bad
                                 // payload throws before any write, so there is nothing to roll
                                 // back.
-                                this.꽰꼸.BeginTransaction();
+                                this.Conexao.BeginTransaction();
                                 try
                                 {
                                     long? idCliOrigem = null;
@@ -148,12 +148,12 @@ namespace 꽇
                                         idCliOrigem = new long?(Convert.ToInt64(dataRow[a.gv.꽏꽇()]));
                                     }
 
-                                    processadorPedido.꽀(requisicao, this.꽰꼸, dadosPedido, idCliOrigem);
+                                    processadorPedido.꽀(requisicao, this.Conexao, dadosPedido, idCliOrigem);
                                     // The order of these calls matters: dadosPedido is filled by
                                     // the call above, and the objects built here read from it.
-                                    꼨꽨 solicitantePedidoID = new 꼨꽨(servicoAtendimento.꽀(dadosPedido, this.꽰꼸), dadosPedido.꽀(), this.꽰꼸, dadosPedido.꽫());
-                                    ValidadorEmpresa identificadorPedido = new ValidadorEmpresa(dadosPedido.꽀(), this.꽰꼸);
-                                    gravadorItens.꽀(dadosPedido, requisicao.꼳꽏, solicitantePedidoID, identificadorPedido, this.꽰꼸);
+                                    꼨꽨 solicitantePedidoID = new 꼨꽨(servicoAtendimento.꽀(dadosPedido, this.Conexao), dadosPedido.꽀(), this.Conexao, dadosPedido.꽫());
+                                    ValidadorEmpresa identificadorPedido = new ValidadorEmpresa(dadosPedido.꽀(), this.Conexao);
+                                    gravadorItens.꽀(dadosPedido, requisicao.꼳꽏, solicitantePedidoID, identificadorPedido, this.Conexao);
                                     servicoAtendimento.꽫(idReferencia);
                                     int situacaoProdutor = Convert.ToInt32(dataRow[a.gv.꽶꽛()].ToString());
                                     int ambiente = Convert.ToInt32(dataRow[a.gv.꽟꾏()]);
@@ -165,11 +165,11 @@ namespace 꽇
                                     {
                                         if (indicadorEspecial)
                                         {
-                                            finalizador.꽀(dadosPedido, servicoAtendimento, requisicao.꼳꽏, gravadorItens, auxiliarItens, this.꽰꼸, true, blFinalizado, ambiente);
+                                            finalizador.꽀(dadosPedido, servicoAtendimento, requisicao.꼳꽏, gravadorItens, auxiliarItens, this.Conexao, true, blFinalizado, ambiente);
                                         }
                                         else
                                         {
-                                            servicoAtendimento.꽀(dadosPedido, requisicao.꼳꽏, gravadorItens, auxiliarItens, this.꽰꼸, true, blFinalizado, ambiente);
+                                            servicoAtendimento.꽀(dadosPedido, requisicao.꼳꽏, gravadorItens, auxiliarItens, this.Conexao, true, blFinalizado, ambiente);
                                         }
                                     }
                                     // This step runs for every row that does not carry the special
@@ -177,15 +177,15 @@ namespace 꽇
                                     // entirely inside the branch above.
                                     if (!indicadorEspecial)
                                     {
-                                        finalizador.꽀(dadosPedido.꽀(), servicoAtendimento.꾉(), this.꽰꼸);
+                                        finalizador.꽀(dadosPedido.꽀(), servicoAtendimento.꾉(), this.Conexao);
                                     }
-                                    this.꽰꼸.CommitTransaction();
+                                    this.Conexao.CommitTransaction();
                                 }
                                 catch (Exception)
                                 {
                                     // Rolls back and rethrows, so the outer catch logs the row and
                                     // the loop moves on to the next row.
-                                    this.꽰꼸.RollbackTransaction();
+                                    this.Conexao.RollbackTransaction();
                                     throw;
                                 }
                             }
@@ -202,7 +202,7 @@ namespace 꽇
             }
             catch (Exception ex2)
             {
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽶꼬() + ex2.Message);
+                ((꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽶꼬() + ex2.Message);
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }
@@ -221,7 +221,7 @@ namespace 꽇
                 TableName = ex_TableName
             };
             consultaPedido.AddArgumentsValue(a.gv.꼦꼢(), pedidoID);
-            using (DataTable dataTable = 꽰꼸.GetDataTable(consultaPedido, false))
+            using (DataTable dataTable = Conexao.GetDataTable(consultaPedido, false))
             {
                 if (dataTable.Rows.Count > 0)
                 {
@@ -242,7 +242,7 @@ namespace 꽇
                 TableName = ex_TableName
             };
             consultaCliente.AddArgumentsValue(a.gv.꼦꾏(), cliCodigo);
-            using (DataTable dataTable = 꽰꼸.GetDataTable(consultaCliente, false))
+            using (DataTable dataTable = Conexao.GetDataTable(consultaCliente, false))
             {
                 if (dataTable.Rows.Count == 0)
                 {
@@ -281,7 +281,7 @@ namespace 꽇
                 // an argument.
                 consultaCatalogo.AddArgumentsValue(a.gv.꽶꾀(), a.gv.꽇꽹() + pedidoID + a.gv.꽇꽹());
 
-                using (DataTable dataTableCatalogo = 꽰꼸.GetDataTable(consultaCatalogo, false))
+                using (DataTable dataTableCatalogo = Conexao.GetDataTable(consultaCatalogo, false))
                 {
                     if (dataTableCatalogo.Rows.Count > 0)
                     {
@@ -307,7 +307,7 @@ namespace 꽇
                     TableName = a.gv.꽶꼞()
                 };
                 comandoLimpeza.AddArgumentsValue(a.gv.꽶꼢(), a.gv.꽶꾏());
-                this.꽰꼸.ExecuteCommand(comandoLimpeza, false);
+                this.Conexao.ExecuteCommand(comandoLimpeza, false);
             }
             catch
             {
@@ -334,11 +334,11 @@ namespace 꽇
                 comandoRegistro.AddArgumentsValue(a.gv.꼨꽸(), a.gv.꽇꾏());
                 comandoRegistro.AddArgumentsValue(a.gv.꽶꼢(), a.gv.꽶꾏());
                 comandoRegistro.AddArgumentsValue(a.gv.꼲꼠(), eh_TextoLimitado);
-                this.꽰꼸.ExecuteCommand(comandoRegistro, false);
+                this.Conexao.ExecuteCommand(comandoRegistro, false);
             }
             catch (Exception ex)
             {
-                ((꽫.ThreadAcaoBase)this).꽀(a.gv.꽞() + 꽰꼛.DescricaoControle() + a.gv.꽶꾓() + ex.Message);
+                ((꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽞() + Argumento.DescricaoControle() + a.gv.꽶꾓() + ex.Message);
             }
         }
     }

@@ -16,19 +16,19 @@ namespace 꽇
         private readonly TorreTro.Acoes.DominioVigenciaAcao acao = new TorreTro.Acoes.DominioVigenciaAcao();
         private int intervalo = 60;
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
-            GeneralReturns resultado = this.꽪() ? this.acao.Executar(this.꽰꼸, this, this) : GeneralReturns.None;
-            if (!this.꽰꼛.ControleFalha())
+            GeneralReturns resultado = this.VerificaVersaoCorreta() ? this.acao.Executar(this.Conexao, this, this) : GeneralReturns.None;
+            if (!this.Argumento.ControleFalha())
             {
-                this.꽰꼛.DefinirParado(this.꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.intervalo)));
+                this.Argumento.DefinirParado(this.Argumento.Cancelamento().Token.WaitHandle.WaitOne(TimeSpan.FromMinutes(this.intervalo)));
             }
             return resultado;
         }
 
-        public void MarcarTransferencia(TransferTables tabela) { this.꽰꽁.DefinirTabela(tabela); }
+        public void MarcarTransferencia(TransferTables tabela) { this.LogGeral.DefinirTabela(tabela); }
 
-        public void RegistrarLog(string mensagem, long tipo, long codigo, SolutionCodes solucao) { this.꽰꽁.GravarLog(mensagem, tipo, codigo, solucao); }
+        public void RegistrarLog(string mensagem, long tipo, long codigo, SolutionCodes solucao) { this.LogGeral.GravarLog(mensagem, tipo, codigo, solucao); }
 
         public int ObterIntervalo() { return this.intervalo; }
 

@@ -18,7 +18,7 @@ namespace 꽇 {
 			GeneralReturns by;
 			
 			// Only the send execution group is supported; any other group throws.
-			if (꽰꼛.TipoGrupoExecucao() == ExecutionGroupType.send) {
+			if (Argumento.TipoGrupoExecucao() == ExecutionGroupType.send) {
 				by = ProcessSendQueue();
 			} else {
 				throw new NotSupportedException();
@@ -47,7 +47,7 @@ namespace 꽇 {
 			string BaseStatement;
 			Boolean Exit = false;
 
-			꽰꼭 = true;
+			AguardarSleep = true;
 			by = GeneralReturns.Success;
 			
 			꽀.DadosTabelaServico TransferTable;
@@ -58,26 +58,26 @@ namespace 꽇 {
 
 			// The queue is read under ReadCommitted, then the isolation drops to ReadUncommitted
 			// (66) while rows are handled and written back.
-			base.꽀(SybaseIsolationLevel.ReadCommitted);
+			base.AlteraIsolationLevel(SybaseIsolationLevel.ReadCommitted);
 			// The order clause passed here replaces the default ORDER BY in the query builder, so
 			// the default is used only by other callers.
 			BaseStatement = this.꽀(Action, null, a.gv.꽶꼡());
 
 			ODBCManager ODBCManager = new ODBCManager() { CommandModel = BaseStatement, TableName = a.gv.꽹꾌() };
 			
-			using (DataSet Queue = 꽰꼸.GetDataSet(ODBCManager)) {
+			using (DataSet Queue = Conexao.GetDataSet(ODBCManager)) {
 				
-				base.꽀(SybaseIsolationLevel.ReadUncommitted);
+				base.AlteraIsolationLevel(SybaseIsolationLevel.ReadUncommitted);
 				using (DataTable QueueTable = Queue.Tables[a.gv.꽹꾌()]) {
 				
 					foreach (DataRow DataRow in QueueTable.Rows) {
 						DataTransferModel = this.꽀(DataRow);
 						DataTransferModel.꼻(false);
-						꽰꽁.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
-						꽰꽁.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Grupo());
-						꽰꽁.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Tabela());
+						LogGeral.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
+						LogGeral.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Grupo());
+						LogGeral.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Tabela());
 						DataTransferModel.DefinirFiltro(this.GetActionLabel(Action) + a.gv.꽶꼯() + ((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
-						TransferTable = base.꽫((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
+						TransferTable = base.GetDadosTabela((TransferTables)Convert.ToInt32(DataRow[a.gv.꽫꽩()]));
 
 						switch (((꽀.DadosAcaoServico)DataTransferModel).TipoAcao()) {
 							case ActionType.InitialLoad:
@@ -157,14 +157,14 @@ namespace 꽇 {
 							// The data set is saved after each row, so statuses already written
 							// survive a later stop. A save failure sets Error but does not end the
 							// loop.
-							꽰꼸.UpdateDataSet(Queue, ODBCManager, false);
+							Conexao.UpdateDataSet(Queue, ODBCManager, false);
 						} catch (Exception e) {
 							DataTransferModel.DefinirFiltro(this.GetActionLabel(Action) + a.gv.꽶꽻() + e.Message);
 							by = GeneralReturns.Error;
 						}
 
 						TransferTable.Log.DefinirCodigoAcao(0L);
-						Exit = (꽰꼛.Parado() || 꽰꼛.IntegracaoComErro());
+						Exit = (Argumento.Parado() || Argumento.IntegracaoComErro());
 
 						// The loop stops on a wait-next-cycle result or when an exit is signalled.
 						// The method returns the last row's result, and an empty queue returns
@@ -181,15 +181,15 @@ namespace 꽇 {
 		
 		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process) {
 			
-			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { 꼨꽃 = 꽰꼸 };
+			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { 꼨꽃 = Conexao };
 			
-			frDataBase.꽀(꽰꽁);
+			frDataBase.꽀(LogGeral);
 			return frDataBase.꽀((꽀.DadosAcaoServico)Data2Process);
 		}
 		
 		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
 			
-			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(꾑꼥, Data2Process, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛) {
+			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(꾑꼥, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
 			};
 
 			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
@@ -204,7 +204,7 @@ namespace 꽇 {
 			if (String.IsNullOrEmpty(Data2Process.꽫())) {
 				by = GeneralReturns.RecordNotFound;
 			} else {
-				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(꾑꼥, Data2Process, 꽰꼸, 꽰꽳, 꽰꽁, 꽰꼛);
+				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(꾑꼥, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);
 				by = frProcessaDelete.꽇();
 			}
 
@@ -244,7 +244,7 @@ namespace 꽇 {
 			List<String> tempList = new List<String>();
 
 			ACAO = a.gv.꽵();
-			ACAO_Value = this.꼵();
+			ACAO_Value = this.GetListaCodigosTabela();
 			ACAO_Key = a.gv.꽵();
 			
 			// A null array becomes one default element, so the filter selects status value 0.

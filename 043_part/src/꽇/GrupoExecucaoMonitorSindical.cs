@@ -57,13 +57,13 @@ namespace 꽇
 		/// <summary>
 		/// This connection serves only the check in 꽋; the jobs connect separately.
 		/// </summary>
-		protected override void 꽀()
+		protected override void ProcessoThread()
 		{
 			try
 			{
 				if (ConectarBanco())
 				{
-					base.꽀();
+					base.ProcessoThread();
 					this.FecharConexao(꾉());
 				}
 			}
@@ -71,7 +71,7 @@ namespace 꽇
 			{
 				if (꾉() != null)
 				{
-					꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+					LogGeral.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 					this.FecharConexao(꾉());
 				}
 			}
@@ -104,7 +104,7 @@ namespace 꽇
 					}
 					catch (ExcecaoMonitorSindicalDesabilitado e1)
 					{
-						꽰꽁.GravarLog(Thread.CurrentThread.Name + ":\t" + e1.Message, 1L, 0L, SolutionCodes.None);
+						LogGeral.GravarLog(Thread.CurrentThread.Name + ":\t" + e1.Message, 1L, 0L, SolutionCodes.None);
 						// This exception type stops all six jobs through the shared flag, not only
 						// this one.
 						this.DefinirInterrompido(true);
@@ -117,7 +117,7 @@ namespace 꽇
 					catch (Exception e2)
 					{
 						num++;
-						꽰꽁.GravarLog(Thread.CurrentThread.Name + ":\t" + e2.Message, 1L, 0L, SolutionCodes.None);
+						LogGeral.GravarLog(Thread.CurrentThread.Name + ":\t" + e2.Message, 1L, 0L, SolutionCodes.None);
 						if (multiConexaoSybase != null)
 						{
 							this.FecharConexao(multiConexaoSybase);
@@ -139,7 +139,7 @@ namespace 꽇
 						this.AguardarIntervalo(intervaloPadrao);
 					}
 				}
-				while (!꽰꼛.Parado() && !this.Interrompido());
+				while (!Argumento.Parado() && !this.Interrompido());
 			});
 		}
 
@@ -163,7 +163,7 @@ namespace 꽇
 					}
 					catch (AggregateException e)
 					{
-						꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+						LogGeral.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 					}
 					T.Dispose();
 				});
@@ -206,7 +206,7 @@ namespace 꽇
 			}
 			catch (Exception e)
 			{
-				꽰꽁.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
+				LogGeral.GravarLog("Erro ao Iniciar " + e.Message, 1L, 0L, SolutionCodes.None);
 				return GeneralReturns.None;
 			}
 		}
@@ -239,20 +239,20 @@ namespace 꽇
 			((ConexaoDBODBC)conexaoAberta).Desconectar();
 		}
 
-		protected override void 꼨()
+		protected override void Aguardar()
 		{
 			// Without a usable registry value this waits 30 × 60 = 1800 seconds.
 			long num = this.ObterIntervaloMinutos().GetValueOrDefault(30L) * 60;
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			for (int i = 0; i < num; i++)
 			{
-				if (꽰꼛.Parado())
+				if (Argumento.Parado())
 				{
 					break;
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private void AguardarIntervalo(int AValorPadrao)
@@ -261,18 +261,18 @@ namespace 꽇
 			// 60 = 86400 seconds.
 			long num = this.ObterIntervaloMinutos() ?? AValorPadrao;
 			long num2 = num * 60;
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
 			for (int i = 0; i < num2; i++)
 			{
 				// The interruption flag is checked here too, so a restart does not wait out a long
 				// interval.
-				if (꽰꼛.Parado() || this.Interrompido())
+				if (Argumento.Parado() || this.Interrompido())
 				{
 					break;
 				}
 				Task.Delay(TimeSpan.FromSeconds(1.0)).Wait();
 			}
-			꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+			ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
 		}
 
 		private long? ObterIntervaloMinutos()

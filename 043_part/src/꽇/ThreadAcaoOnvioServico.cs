@@ -58,7 +58,7 @@ namespace 꽇
             {
                 gerenciador.AddArgumentsValue("STATUS", (int)situacao);
             }
-            gerenciador.AddArgumentsValue("GRUPO", (int)this.꽰꼛.GrupoExecucao());
+            gerenciador.AddArgumentsValue("GRUPO", (int)this.Argumento.GrupoExecucao());
             if (parametro == 1 || parametro == 2)
             {
                 gerenciador.AddArgumentsValue("ACAO", (int)ActionType.DeleteLoadOrQueryKeys);

@@ -11,12 +11,12 @@ namespace 꽋
     {
         public ClientNexus()
         {
-            this.꽀(new 꽇.꽇꽉());
+            this.ExecutaThread(new 꽇.꽇꽉());
         }
 
         protected override bool 꽰()
         {
-            return 꽰꽑.PermiteConsultarBanco();
+            return InteracaoBanco.PermiteConsultarBanco();
         }
     }
 }

@@ -31,13 +31,13 @@ namespace 꽋
 
         #region Métodos Virtuais
 
-        protected override void 꽫()
+        protected override void Inicializa()
         {
-            base.꽫();
-            ((ClienteIntegracaoBancaria)base.꽄()).꽀(꽰꼛);
+            base.Inicializa();
+            ((ClienteIntegracaoBancaria)base.꽄()).꽀(Argumento);
         }
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
             // Both checks must pass: the integration connection must report a data center and the
             // service must not be blocked; otherwise the cycle only runs 꼨 and still reports
@@ -48,47 +48,47 @@ namespace 꽋
                 // between runs.
                 ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((ClienteIntegracaoBancaria)base.꽄(), this);
                 servico.ConexaoIntegracao = this.ConexaoIntegracao;
-                servico.ConexaoServico = 꽰꼸;
+                servico.ConexaoServico = Conexao;
                 // Each run is pinned to the banking people transfer table; the execution group
                 // comes from the current group settings.
-                servico.Parametros = new ParametrosIntegracao() { GrupoExecucao = 꽰꼛.GrupoExecucao(), TabelaTransferencia = TransferTables.IntegrationBankingPeople };
+                servico.Parametros = new ParametrosIntegracao() { GrupoExecucao = Argumento.GrupoExecucao(), TabelaTransferencia = TransferTables.IntegrationBankingPeople };
                 servico.Executar();
             }
-            this.꼨();
+            this.Aguardar();
             return GeneralReturns.Success;
         }
 
-        protected override void 꽀()
+        protected override void ProcessoThread()
         {
             try
             {
                 // Nothing else happens, not even the finally cleanup beyond disconnects, unless
                 // this check passes.
-                if (((global::꽫.ThreadAcaoBase)this).꾉())
+                if (((global::꽫.ThreadAcaoBase)this).ConectarBanco())
                 {
                     // 꽫 must run before Conectar so the manager is bound to the current group
                     // before any cycle executes.
-                    this.꽫();
+                    this.Inicializa();
                     if (Conectar())
                     {
                         // Either a single pass, or repeated passes until 꾈 reports true; the loop
                         // has no delay of its own between cycles.
-                        if (꽰꼛.ControleFalha())
+                        if (Argumento.ControleFalha())
                         {
-                            this.꼻();
+                            this.NucleoProcessoThread();
                         }
                         else
                         {
-                            while (!꽰꼛.Parado())
+                            while (!Argumento.Parado())
                             {
-                                this.꼻();
+                                this.NucleoProcessoThread();
                             }
                         }
                     }
                     // The group is marked stopped even when the connection failed and no cycle
                     // ran.
-                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
-                    this.Desconectar(꽰꼸);
+                    ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+                    this.Desconectar(Conexao);
                     this.Desconectar(ConexaoIntegracao);
                 }
             }
@@ -96,19 +96,19 @@ namespace 꽋
             {
                 // Exceptions are logged and swallowed, so the finally block always runs the
                 // cleanup.
-                꽰꽁.GravarLog(ex.Message + gv.꾕꽀(), 1, 0, SolutionCodes.None);
+                LogGeral.GravarLog(ex.Message + gv.꾕꽀(), 1, 0, SolutionCodes.None);
             }
             finally
             {
                 // Disconnect also happens in the normal path above, so each connection may be
                 // closed twice; the integration one is skipped only if Conectar never created it.
-                this.Desconectar(꽰꼸);
+                this.Desconectar(Conexao);
                 if (ConexaoIntegracao != null)
                 {
                     this.Desconectar(ConexaoIntegracao);
                 }
                 // Always cleared here, whether the run succeeded, failed or was skipped.
-                꽰꼛.DefinirIntegracaoEnviada(false);
+                Argumento.DefinirIntegracaoEnviada(false);
             }
         }
 
@@ -168,7 +168,7 @@ namespace 꽋
             // Only a connection that reports a data center can run; a failed check yields false.
             if (UtilitariosSybase.IsDataCenter(ConexaoIntegracao))
             {
-                ret = global::꽀.LoginServico.VerificarThreadPodeLogar(꽰꼛.TipoDestino(), ConexaoIntegracao);
+                ret = global::꽀.LoginServico.VerificarThreadPodeLogar(Argumento.TipoDestino(), ConexaoIntegracao);
             }
             return ret;
         }

@@ -39,8 +39,8 @@ namespace 꽋
             GeneralReturns retorno;
 
             RotaLancamentosContabeis rota = (RotaLancamentosContabeis)this.꾉();
-            this.꽄().꽀(this.꽰꽁);
-            this.꾉().Log = this.꽰꽁;
+            this.꽄().꽀(this.LogGeral);
+            this.꾉().Log = this.LogGeral;
             retorno = rota.ProcessarLinhaAcao(DestinationType.AtendimentoOnvio);
             this.AjustarIntervalo(retorno, rota);
             return retorno;
@@ -50,14 +50,14 @@ namespace 꽋
         private void AjustarIntervalo(GeneralReturns resultado, RotaLancamentosContabeis rota)
         {
             // When this check is true, the interval is left untouched.
-            if (this.꽰꼛.ControleFalha())
+            if (this.Argumento.ControleFalha())
             {
                 return;
             }
 
             if (!intervaloBase.HasValue)
             {
-                intervaloBase = this.꽰꼛.IdGrupoExecucao();
+                intervaloBase = this.Argumento.IdGrupoExecucao();
             }
             // A zero or negative base disables the backoff.
             if (intervaloBase.Value <= 0)
@@ -80,20 +80,20 @@ namespace 꽋
 
             int intervalo = CalcularIntervalo(intervaloBase.Value, nivelBackoff, PASSO_BACKOFF, INTERVALO_MAXIMO);
             // Logs only when the interval changes or stays above the base.
-            if (intervalo != this.꽰꼛.IdGrupoExecucao() || intervalo > intervaloBase.Value)
+            if (intervalo != this.Argumento.IdGrupoExecucao() || intervalo > intervaloBase.Value)
             {
                 if (nivelBackoff == 0)
                 {
-                    ((global::꽫.ThreadAcaoBase)this).꽀(a.gv.꽬꽣() + intervalo + a.gv.꽬꽃());
+                    ((global::꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽬꽣() + intervalo + a.gv.꽬꽃());
                 }
                 else
                 {
-                    ((global::꽫.ThreadAcaoBase)this).꽀(a.gv.꽬꽦() + nivelBackoff + a.gv.꽬꽎() + intervalo + a.gv.꽬꽼() + intervaloBase.Value + a.gv.꽬꽵() + INTERVALO_MAXIMO + a.gv.꽰꼤());
+                    ((global::꽫.ThreadAcaoBase)this).GravarLog(a.gv.꽬꽦() + nivelBackoff + a.gv.꽬꽎() + intervalo + a.gv.꽬꽼() + intervaloBase.Value + a.gv.꽬꽵() + INTERVALO_MAXIMO + a.gv.꽰꼤());
                 }
             }
 
             // Always written back, so a reset to level 0 also restores the base.
-            this.꽰꼛.DefinirIdGrupoExecucao(intervalo);
+            this.Argumento.DefinirIdGrupoExecucao(intervalo);
         }
 
         /// <summary>Intervalo com backoff, limitado ao máximo (ou ao intervalo base, se este for maior).</summary>

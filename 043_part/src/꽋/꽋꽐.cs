@@ -55,7 +55,7 @@ namespace 꽋
                     };
                     gerenciador.AddArgumentsValue(a.gv.꽬꼧(), acao.CodigoEmpresa());
                     gerenciador.AddArgumentsValue(a.gv.꽬꽝(), acao.CodigoEmpresa());
-                    using (var tabela = this.꽰꼸.GetDataTable(gerenciador, false))
+                    using (var tabela = this.Conexao.GetDataTable(gerenciador, false))
                     {
                         // The first check passes when the company query returns at least one row.
                         // The checks that follow can only overturn or re-grant this result in the
@@ -89,7 +89,7 @@ namespace 꽋
                             };
                             gerenciador.AddArgumentsValue(a.gv.꽒꽫(), 1);
                             gerenciador.AddArgumentsValue(a.gv.꽷(), acao.CodigoEmpresa().ToString());
-                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            using (var resultado = this.Conexao.GetDataTable(gerenciador, false))
                             {
                                 permitido = resultado.Rows.Count > 0;
                             }
@@ -108,7 +108,7 @@ namespace 꽋
                                 CommandModel = comando.ToString(),
                                 TableName = a.gv.꼴꼘()
                             };
-                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            using (var resultado = this.Conexao.GetDataTable(gerenciador, false))
                             {
                                 if (resultado.Rows.Count > 0)
                                 {
@@ -141,7 +141,7 @@ namespace 꽋
                                 CommandModel = comando.ToString(),
                                 TableName = a.gv.꽜꾂()
                             };
-                            using (var resultado = this.꽰꼸.GetDataTable(gerenciador, false))
+                            using (var resultado = this.Conexao.GetDataTable(gerenciador, false))
                             {
                                 permitido = resultado.Rows.Count > 0;
                             }

@@ -15,7 +15,7 @@ namespace 꽋
         /// </summary>
         protected override bool 꽰()
         {
-            bool result = 꽰꽑.PermiteConsultarBanco();       
+            bool result = InteracaoBanco.PermiteConsultarBanco();       
             return result;            
         }
 

@@ -18,114 +18,114 @@ namespace 꽫
     public abstract class ThreadAcaoBase
     {
         /// <summary>The job the manager created for this worker.</summary>
-        protected global::꽀.ControleDestino 꽰꼛;
+        protected global::꽀.ControleDestino Argumento;
 
         /// <summary>The worker's own connection.</summary>
-        protected MultiConexaoSybase 꽰꼸;
+        protected MultiConexaoSybase Conexao;
 
         /// <summary>The group's status row.</summary>
-        protected global::꽀.StatusGruposServico 꽰꽳;
+        protected global::꽀.StatusGruposServico ControleStatusGrupo;
 
         /// <summary>The group's log.</summary>
-        protected global::꽀.LogGrupo 꽰꽁;
+        protected global::꽀.LogGrupo LogGeral;
 
         /// <summary>Warnings and database queries of the group.</summary>
-        protected global::꽀.InteracaoBancoServico 꽰꽑;
+        protected global::꽀.InteracaoBancoServico InteracaoBanco;
 
         /// <summary>The group's transfer tables, in execution order.</summary>
-        protected List<global::꽀.DadosTabelaServico> 꽰꾆;
+        protected List<global::꽀.DadosTabelaServico> ListaTabelas;
 
         /// <summary>
         /// Cleared when the next sleep must be skipped once (ThreadAcaoBase.ibAguardarSleep).
         /// </summary>
-        protected bool 꽰꼭;
+        protected bool AguardarSleep;
 
         protected ThreadAcaoBase()
         {
-            this.꽰꼭 = true;
-            this.꽰꼸 = new MultiConexaoSybase();
-            this.꽰꽳 = new global::꽀.StatusGruposServico();
-            this.꽰꽁 = new global::꽀.LogGrupo();
-            this.꽰꽑 = new global::꽀.InteracaoBancoServico();
-            this.꽰꾆 = new List<global::꽀.DadosTabelaServico>();
-            this.꽰꽳.Conexao = this.꽰꼸;
-            this.꽰꽁.DefinirConexao(this.꽰꼸);
-            this.꽰꽑.DefinirConexao(this.꽰꼸);
+            this.AguardarSleep = true;
+            this.Conexao = new MultiConexaoSybase();
+            this.ControleStatusGrupo = new global::꽀.StatusGruposServico();
+            this.LogGeral = new global::꽀.LogGrupo();
+            this.InteracaoBanco = new global::꽀.InteracaoBancoServico();
+            this.ListaTabelas = new List<global::꽀.DadosTabelaServico>();
+            this.ControleStatusGrupo.Conexao = this.Conexao;
+            this.LogGeral.DefinirConexao(this.Conexao);
+            this.InteracaoBanco.DefinirConexao(this.Conexao);
         }
 
         /// <summary>The group's work for one pass.</summary>
-        protected abstract GeneralReturns 꼻();
+        protected abstract GeneralReturns NucleoProcessoThread();
 
         /// <summary>Sleep between passes.</summary>
-        protected abstract void 꼨();
+        protected abstract void Aguardar();
 
         /// <summary>Wait for the next turn in mono-user mode.</summary>
-        protected abstract void 꽒();
+        protected abstract void AguardarQuandoMono();
 
         /// <summary>
         /// Thread entry: in mono-user mode the worker runs one pass whenever it has its turn, until
         /// it is stopped; otherwise it runs its loop once. The job's started flag is cleared when
         /// the thread ends.
         /// </summary>
-        public void 꽀(object argumento)
+        public void ExecutaThread(object argumento)
         {
-            this.꽰꼛 = (global::꽀.ControleDestino)argumento;
-            if (this.꽰꼛.ControleFalha())
+            this.Argumento = (global::꽀.ControleDestino)argumento;
+            if (this.Argumento.ControleFalha())
             {
                 while (true)
                 {
-                    if (!this.꽰꼛.IntegracaoNotificada())
+                    if (!this.Argumento.IntegracaoNotificada())
                     {
-                        this.꽀();
+                        this.ProcessoThread();
                         // The turn is handed back (ThreadAcaoBase.verificacaoAguardarNucleoProcessoThread):
                         // the worker waits for the next one unless its sleep was skipped.
-                        this.꽰꼛.DefinirIntegracaoNotificada(this.꽰꼭);
+                        this.Argumento.DefinirIntegracaoNotificada(this.AguardarSleep);
                     }
-                    if (this.꽰꼛.Parado())
+                    if (this.Argumento.Parado())
                     {
                         break;
                     }
-                    this.꽒();
+                    this.AguardarQuandoMono();
                 }
             }
             else
             {
-                this.꽀();
+                this.ProcessoThread();
             }
-            this.꽰꼛.DefinirIntegracaoEnviada(false);
+            this.Argumento.DefinirIntegracaoEnviada(false);
         }
 
         /// <summary>
         /// One run: connects, initialises and runs the core once (mono-user) or until stopped. Any
         /// exception marks the group with error and is logged; the connection is always closed.
         /// </summary>
-        protected virtual void 꽀()
+        protected virtual void ProcessoThread()
         {
             try
             {
-                if (this.꾉())
+                if (this.ConectarBanco())
                 {
-                    this.꽫();
-                    if (this.꽰꼛.ControleFalha())
+                    this.Inicializa();
+                    if (this.Argumento.ControleFalha())
                     {
-                        this.꼻();
+                        this.NucleoProcessoThread();
                     }
                     else
                     {
-                        while (!this.꽰꼛.Parado())
+                        while (!this.Argumento.Parado())
                         {
-                            this.꼻();
+                            this.NucleoProcessoThread();
                         }
                     }
-                    this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+                    this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception e)
             {
                 try
                 {
-                    this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
-                    this.꽀(e.Message + " Principal ST:" + e.StackTrace);
+                    this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
+                    this.GravarLog(e.Message + " Principal ST:" + e.StackTrace);
                 }
                 catch (Exception)
                 {
@@ -135,22 +135,22 @@ namespace 꽫
             {
                 try
                 {
-                    this.꽰꼸.Desconectar();
+                    this.Conexao.Desconectar();
                 }
                 catch (Exception)
                 {
                 }
-                this.꽰꼛.DefinirIntegracaoEnviada(false);
+                this.Argumento.DefinirIntegracaoEnviada(false);
             }
         }
 
         /// <summary>Connects the worker's connection; false when it cannot.</summary>
-        public bool 꾉()
+        public bool ConectarBanco()
         {
             try
             {
-                this.꽰꼸.IsDataCenter = global::꽀.EventLogServico.DataCenter;
-                this.꽰꼸.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.꽀((int)this.꽰꼛.GrupoExecucao()));
+                this.Conexao.IsDataCenter = global::꽀.EventLogServico.DataCenter;
+                this.Conexao.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), this.NomeConexaoGrupo((int)this.Argumento.GrupoExecucao()));
                 return true;
             }
             catch (Exception)
@@ -160,7 +160,7 @@ namespace 꽫
         }
 
         /// <summary>The name the connection of a group is identified by.</summary>
-        public string 꽀(int grupo)
+        public string NomeConexaoGrupo(int grupo)
         {
             return "Grupo-" + grupo;
         }
@@ -169,56 +169,56 @@ namespace 꽫
         /// Ties the status, the log and the queries to the job's group and connection, and loads
         /// the group's transfer tables.
         /// </summary>
-        protected virtual void 꽫()
+        protected virtual void Inicializa()
         {
-            this.꽰꽳.Conexao = this.꽰꼸;
-            this.꽰꽳.DefinirGrupo(this.꽰꼛.GrupoExecucao());
-            this.꽰꽳.DefinirDestino(this.꽰꼛.TipoDestino());
-            this.꽰꽁.DefinirConexao(this.꽰꼸);
-            this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
-            this.꽰꽁.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
-            this.꽰꽑.DefinirConexao(this.꽰꼸);
-            this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.꽰꼛.GrupoExecucao()));
+            this.ControleStatusGrupo.Conexao = this.Conexao;
+            this.ControleStatusGrupo.DefinirGrupo(this.Argumento.GrupoExecucao());
+            this.ControleStatusGrupo.DefinirDestino(this.Argumento.TipoDestino());
+            this.LogGeral.DefinirConexao(this.Conexao);
+            this.LogGeral.DefinirGrupo(this.Argumento.GrupoExecucao());
+            this.LogGeral.DefinirIdThread(this.Argumento.OrdemPreferencia());
+            this.InteracaoBanco.DefinirConexao(this.Conexao);
+            this.CarregarTabelas(Selects.getSelectCarregarTabelas(this.Argumento.GrupoExecucao()));
         }
 
         /// <summary>Records the result of a pass: an error marks the group with error.</summary>
-        protected virtual void 꽀(GeneralReturns retorno)
+        protected virtual void Finaliza(GeneralReturns retorno)
         {
             if (retorno == GeneralReturns.Error)
             {
-                this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
+                this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
         }
 
         /// <summary>Writes a message to the group's log.</summary>
-        public void 꽀(string mensagem)
+        public void GravarLog(string mensagem)
         {
-            this.꽰꽁.DefinirGrupo(this.꽰꼛.GrupoExecucao());
-            this.꽰꽁.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.LogGeral.DefinirGrupo(this.Argumento.GrupoExecucao());
+            this.LogGeral.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>
         /// Writes a message to the log under the given group and table
         /// (ThreadAcaoBase.gravarLog(asInformacao, aiGrupo, aiTabela)).
         /// </summary>
-        protected void 꽀(string mensagem, ExecutionGroup grupo, TransferTables tabela)
+        protected void GravarLog(string mensagem, ExecutionGroup grupo, TransferTables tabela)
         {
-            this.꽰꽁.DefinirGrupo(grupo);
-            this.꽰꽁.DefinirTabela(tabela);
-            this.꽰꽁.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
+            this.LogGeral.DefinirGrupo(grupo);
+            this.LogGeral.DefinirTabela(tabela);
+            this.LogGeral.GravarLog(mensagem, GravaLog.TIPO_MENSAGEM, 0L, SolutionCodes.None);
         }
 
         /// <summary>Sets the isolation level of the worker's connection (ThreadAcaoBase.alteraIsolationLevel).</summary>
-        protected void 꽀(SybaseIsolationLevel nivel)
+        protected void AlteraIsolationLevel(SybaseIsolationLevel nivel)
         {
             ODBCManager comando = new ODBCManager { CommandModel = "set transaction isolation level " + (int)nivel };
-            this.꽰꼸.ExecuteCommand(comando);
+            this.Conexao.ExecuteCommand(comando);
         }
 
         /// <summary>The loaded transfer table of a code; null when the group has no such table.</summary>
-        protected global::꽀.DadosTabelaServico 꽫(TransferTables tabela)
+        protected global::꽀.DadosTabelaServico GetDadosTabela(TransferTables tabela)
         {
-            foreach (global::꽀.DadosTabelaServico item in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico item in this.ListaTabelas)
             {
                 if (item.Tabela() == tabela)
                 {
@@ -229,10 +229,10 @@ namespace 꽫
         }
 
         /// <summary>Comma-separated codes of the loaded tables, for an SQL IN list ("1,5,9").</summary>
-        protected string 꼵()
+        protected string GetListaCodigosTabela()
         {
             StringBuilder codigos = new StringBuilder();
-            foreach (global::꽀.DadosTabelaServico item in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico item in this.ListaTabelas)
             {
                 if (codigos.Length > 0)
                 {
@@ -248,16 +248,16 @@ namespace 꽫
         /// (global::꽀.EstadoProcesso.VersaoIncompativel) every later call answers false without checking again; only a mismatch where
         /// the database is older is logged.
         /// </summary>
-        protected bool 꽪()
+        protected bool VerificaVersaoCorreta()
         {
             if (global::꽀.EstadoProcesso.VersaoIncompativel())
             {
                 return false;
             }
 
-            global::꽀.VerificacaoVersao verificador = new global::꽀.VerificacaoVersao(this.꽰꼸);
+            global::꽀.VerificacaoVersao verificador = new global::꽀.VerificacaoVersao(this.Conexao);
             string versaoBanco;
-            int resultado = verificador.Comparar(this.꽰꼛.ControleFalha(), out versaoBanco);
+            int resultado = verificador.Comparar(this.Argumento.ControleFalha(), out versaoBanco);
             if (resultado == global::꽀.VerificacaoVersao.VERSAO_COMPATIVEL)
             {
                 return true;
@@ -265,7 +265,7 @@ namespace 꽫
 
             if (resultado == global::꽀.VerificacaoVersao.VERSAO_BANCO_INFERIOR)
             {
-                this.꽀(verificador.MensagemVersao(resultado));
+                this.GravarLog(verificador.MensagemVersao(resultado));
             }
             global::꽀.EstadoProcesso.DefinirVersaoIncompativel(true);
             return false;
@@ -275,27 +275,27 @@ namespace 꽫
         /// When a pass cannot run: a multi-user worker sleeps; a mono-user one gives its turn back
         /// (it waits for the action only if the sleep flag asks it to).
         /// </summary>
-        protected void 꼰()
+        protected void VerificacaoAguardarNucleoProcessoThread()
         {
-            if (!this.꽰꼛.ControleFalha())
+            if (!this.Argumento.ControleFalha())
             {
-                this.꼨();
+                this.Aguardar();
             }
             else
             {
-                this.꽰꼛.DefinirIntegracaoNotificada(this.꽰꼭);
+                this.Argumento.DefinirIntegracaoNotificada(this.AguardarSleep);
             }
         }
 
         private void CarregarTabelas(string consulta)
         {
-            this.꽰꾆.Clear();
+            this.ListaTabelas.Clear();
             ODBCManager comando = new ODBCManager { CommandModel = consulta, TableName = "TABELA" };
-            using (DataTable tabela = this.꽰꼸.GetDataTable(comando, false))
+            using (DataTable tabela = this.Conexao.GetDataTable(comando, false))
             {
                 foreach (DataRow linha in tabela.Rows)
                 {
-                    this.꽰꾆.Add(this.CriarTabela(linha));
+                    this.ListaTabelas.Add(this.CriarTabela(linha));
                 }
             }
         }
@@ -333,10 +333,10 @@ namespace 꽫
             item.DefinirEnvioAssincrono(Convert.ToBoolean(linha["ENVIO_ASSINCRONO"]));
             item.DefinirNomeTabelaBlocoInformacoes(linha["NOME_TABELA_BLOCO_INFORMACOES"].ToString());
             item.DefinirUploadStaticFiles(Convert.ToInt32(linha["UPLOAD_STATIC_FILES"]));
-            item.DefinirConexao(this.꽰꼸);
+            item.DefinirConexao(this.Conexao);
             item.Log.DefinirGrupo(item.Grupo());
             item.Log.DefinirTabela(item.Tabela());
-            item.Log.DefinirIdThread(this.꽰꼛.OrdemPreferencia());
+            item.Log.DefinirIdThread(this.Argumento.OrdemPreferencia());
             item.CarregarColunas();
             if (item.PossuiTabelaAuxiliar())
             {

@@ -13,9 +13,9 @@ namespace 꽷
         protected bool usarTempoEsperaRetorno;
         protected int tempoEsperaRetorno;
 
-        protected override void 꽫()
+        protected override void Inicializa()
         {
-            base.꽫();
+            base.Inicializa();
             // The mode is read once at start-up and kept for the whole run; it also picks which
             // notifier is built when a cycle ends.
             modoAlternativo = VerificarModoAlternativo();
@@ -23,7 +23,7 @@ namespace 꽷
 
         private bool VerificarModoAlternativo()
         {
-            꽀.InteracaoBancoServico verificador = new 꽀.InteracaoBancoServico(꽰꼸);
+            꽀.InteracaoBancoServico verificador = new 꽀.InteracaoBancoServico(Conexao);
             return !verificador.ModoMonoUsuario();
         }
 
@@ -31,44 +31,44 @@ namespace 꽷
         /// One cycle: the queue is processed only when every gate passes, and every rejected gate
         /// takes the same path as the ODBC -306 error.
         /// </summary>
-        protected override atendimento.Enums.GeneralReturns 꼻()
+        protected override atendimento.Enums.GeneralReturns NucleoProcessoThread()
         {
             var retorno = atendimento.Enums.GeneralReturns.Success;
             try
             {
                 if (PodeProcessar())
-                    if (꽪())
+                    if (VerificaVersaoCorreta())
                     {
                         if (ValidarProcessamento())
                         {
                             // The group is marked Started and the queue processed only when this
                             // check is false; the sleep-or-flag step below runs either way.
-                            if (!꽰꽳.GrupoAguardaReenvio())
+                            if (!ControleStatusGrupo.GrupoAguardaReenvio())
                             {
-                                꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
+                                ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
                                 ProcessarFila();
                             }
-                            if (!꽰꼛.ControleFalha())
+                            if (!Argumento.ControleFalha())
                             {
-                                꼨();
+                                Aguardar();
                             }
                             else
                             {
-                                꽰꼛.DefinirIntegracaoNotificada(꽰꼭);
+                                Argumento.DefinirIntegracaoNotificada(AguardarSleep);
                             }
                         }
                         else
                         {
-                            꼰();
+                            VerificacaoAguardarNucleoProcessoThread();
                         }
                     }
                     else
                     {
-                        꼰();
+                        VerificacaoAguardarNucleoProcessoThread();
                     }
                 else
                 {
-                    꼰();
+                    VerificacaoAguardarNucleoProcessoThread();
                 }
             }
             catch (System.Data.Odbc.OdbcException ex)
@@ -78,8 +78,8 @@ namespace 꽷
                 if (ex.Errors[0].NativeError == -306)
                 {
                     retorno = atendimento.Enums.GeneralReturns.Error;
-                    꽀(a.gv.꽹꾒() + ex.Message);
-                    꼰();
+                    GravarLog(a.gv.꽹꾒() + ex.Message);
+                    VerificacaoAguardarNucleoProcessoThread();
                 }
                 else
                 {
@@ -94,7 +94,7 @@ namespace 꽷
         protected DadosAcaoOnvioServico CriarAcao(System.Data.DataRow linha)
         {
             var acao = new DadosAcaoOnvioServico();
-            ((꽀.DadosAcaoServico)acao).DefinirTabela(꽫((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
+            ((꽀.DadosAcaoServico)acao).DefinirTabela(GetDadosTabela((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
             if (!(linha[a.gv.꼨꽘()] is System.DBNull))
             {
                 (acao).꽀((System.Guid)linha[a.gv.꼨꽘()]);
@@ -154,7 +154,7 @@ namespace 꽷
             odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).Tabela().Tabela());
             odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
             odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
-            using (var tabela = 꽰꼸.GetDataTable(odbc, false))
+            using (var tabela = Conexao.GetDataTable(odbc, false))
             {
                 if (tabela.Rows.Count > 0)
                 {
@@ -174,47 +174,47 @@ namespace 꽷
 
         protected bool PodeProcessar()
         {
-            return 꽰꽑.PermiteConsultarBanco();
+            return InteracaoBanco.PermiteConsultarBanco();
         }
 
         /// <summary>
         /// Pause between cycles: by default the setting is taken as minutes (5 becomes 300
         /// seconds), but after a retry request the handler's wait in seconds is used instead.
         /// </summary>
-        protected override void 꼨()
+        protected override void Aguardar()
         {
             long tempoEspera;
             if (!usarTempoEsperaRetorno)
-                tempoEspera = 꽰꼛.IdGrupoExecucao() * 60;
+                tempoEspera = Argumento.IdGrupoExecucao() * 60;
             else
                 tempoEspera = tempoEsperaRetorno;
 
-            꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+            ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
             // The first call after the flag is cleared only sets it and returns, so that cycle
             // runs again without waiting.
-            if (!꽰꼭)
+            if (!AguardarSleep)
             {
-                꽰꼭 = true;
+                AguardarSleep = true;
                 return;
             }
 
-            if (꽰꼛.Parado())
+            if (Argumento.Parado())
                 return;
 
             // Each wait ends early when the cancellation token is signalled; the result of WaitOne
             // is stored so cancellation is seen by later checks.
-            while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
+            while (!Argumento.Parado() && Argumento.IntegracaoComErro())
             {
                 TimeSpan intervalo = System.TimeSpan.FromSeconds(tempoEspera);
-                꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
+                Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             }
             // One more full wait always follows the loop, unless cancellation was already seen
             // above.
             TimeSpan espera = System.TimeSpan.FromSeconds(tempoEspera);
-            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(espera));
+            Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(espera));
 
-            꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
+            ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace 꽷
                 CommandModel = sql.ToString(),
                 TableName = a.gv.꽇꾏()
             };
-            using (var dados = 꽰꼸.GetDataSet(odbc))
+            using (var dados = Conexao.GetDataSet(odbc))
             {
                 var novaLinha = dados.Tables[a.gv.꽇꾏()].NewRow();
                 novaLinha[a.gv.꽫꼣()] = ((꽀.DadosAcaoServico)acao).Tabela().Grupo();
@@ -281,7 +281,7 @@ namespace 꽷
                 novaLinha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
                 novaLinha[a.gv.꼦꼶()] = acao.꾅() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(novaLinha);
-                꽰꼸.UpdateDataSet(dados, odbc, false);
+                Conexao.UpdateDataSet(dados, odbc, false);
             }
         }
 
@@ -368,7 +368,7 @@ namespace 꽷
         /// cancellation or when the other check fails, otherwise it resets the counter and keeps
         /// ticking.
         /// </summary>
-        protected override void 꽒()
+        protected override void AguardarQuandoMono()
         {
             long limite;
             long contador = 0;
@@ -380,9 +380,9 @@ namespace 꽷
 
             while (true)
             {
-                if (contador >= limite || 꽰꼛.Parado() || !꽰꼭)
+                if (contador >= limite || Argumento.Parado() || !AguardarSleep)
                 {
-                    if (꽰꼛.Parado() || !꽰꼛.IntegracaoComErro())
+                    if (Argumento.Parado() || !Argumento.IntegracaoComErro())
                         break;
                     contador = 0;
                 }
@@ -396,9 +396,9 @@ namespace 꽷
         /// Notifier errors are swallowed so a failed notification never stops the cycle that has
         /// already finished.
         /// </summary>
-        protected override void 꽀(atendimento.Enums.GeneralReturns retorno)
+        protected override void Finaliza(atendimento.Enums.GeneralReturns retorno)
         {
-            base.꽀(retorno);
+            base.Finaliza(retorno);
             try
             {
                 ContaIntegracao notificador;

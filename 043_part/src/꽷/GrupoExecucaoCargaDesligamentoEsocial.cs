@@ -13,90 +13,90 @@ namespace 꽷
         /// Single-shot mode runs one cycle; otherwise cycles repeat until the stop check reports
         /// true.
         /// </summary>
-        protected override void 꽀()
+        protected override void ProcessoThread()
         {
             try
             {
-                if (꾉())
+                if (ConectarBanco())
                 {
-                    this.꽫();
-                    if (꽰꼛.ControleFalha())
+                    this.Inicializa();
+                    if (Argumento.ControleFalha())
                     {
-                        this.꼻();
+                        this.NucleoProcessoThread();
                     }
                     else
                     {
-                        while (!꽰꼛.Parado())
+                        while (!Argumento.Parado())
                         {
-                            this.꼻();
+                            this.NucleoProcessoThread();
                         }
                     }
 
                     // Stopped is reported only after a normal exit from the loop, not after an
                     // exception.
-                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+                    ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception ex)
             {
                 // Any escaping exception is logged with its message and ends the group.
-                꽰꽁.GravarLog(a.gv.꽹꽢() + ex.Message, 1L, 0L, SolutionCodes.None);
+                LogGeral.GravarLog(a.gv.꽹꽢() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
             finally
             {
-                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꽰꼸).Desconectar();
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)Conexao).Desconectar();
                 // Disconnection and resetting the flag happen on every exit path, errors included.
-                꽰꼛.DefinirIntegracaoEnviada(false);
+                Argumento.DefinirIntegracaoEnviada(false);
             }
         }
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
             GeneralReturns resultado = GeneralReturns.Success;
             try
             {
-                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+                ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // This call runs before the load on each cycle, on the same connection.
-                global::꽫.PreparacaoCargaDesligamentoEsocial.꽀(꽰꼸);
-                global::꽫.CargaDesligamentoEsocial.Executar(꽰꼸);
+                global::꽫.PreparacaoCargaDesligamentoEsocial.꽀(Conexao);
+                global::꽫.CargaDesligamentoEsocial.Executar(Conexao);
             }
             catch (Exception ex)
             {
                 // A failed cycle is logged and marked with error, and the loop continues at the
                 // next cycle.
                 resultado = GeneralReturns.Error;
-                this.꽀(a.gv.꽹꾋() + ex.Message);
-                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
+                this.GravarLog(a.gv.꽹꾋() + ex.Message);
+                ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
 
             // The pause follows every cycle, whether it succeeded or failed.
-            this.꼨();
+            this.Aguardar();
             return resultado;
         }
 
-        protected override void 꼨()
+        protected override void Aguardar()
         {
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
             // Skips the wait when a stop has already been requested.
-            if (꽰꼛.Parado())
+            if (Argumento.Parado())
             {
                 return;
             }
 
-            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
+            TimeSpan intervalo = TimeSpan.FromMinutes(Argumento.IdGrupoExecucao());
             // Waits for the configured minutes or until the token is cancelled; the wait result is
             // stored, true meaning cancelled.
-            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
-        protected override void 꽒()
+        protected override void AguardarQuandoMono()
         {
             long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
             // Polls once per second, up to the limit, ending early on a stop request or when the
             // flag turns false.
-            while (segundos < limite && !꽰꼛.Parado() && 꽰꼭)
+            while (segundos < limite && !Argumento.Parado() && AguardarSleep)
             {
                 segundos++;
                 Thread.Sleep(1000);

@@ -9,92 +9,92 @@ namespace 꽷
     /// </summary>
     public class GrupoExecucaoProcessamentoEsocial : global::꽫.ThreadAcaoBase
     {
-        protected override void 꽀()
+        protected override void ProcessoThread()
         {
             try
             {
-                if (꾉())
+                if (ConectarBanco())
                 {
-                    this.꽫();
-                    if (꽰꼛.ControleFalha())
+                    this.Inicializa();
+                    if (Argumento.ControleFalha())
                     {
-                        this.꼻();
+                        this.NucleoProcessoThread();
                     }
                     else
                     {
-                        while (!꽰꼛.Parado())
+                        while (!Argumento.Parado())
                         {
-                            this.꼻();
+                            this.NucleoProcessoThread();
                         }
                     }
 
-                    꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
+                    ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
                 }
             }
             catch (Exception ex)
             {
-                꽰꽁.GravarLog(a.gv.꽹꽐() + ex.Message, 1L, 0L, SolutionCodes.None);
+                LogGeral.GravarLog(a.gv.꽹꽐() + ex.Message, 1L, 0L, SolutionCodes.None);
             }
             finally
             {
-                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)꽰꼸).Desconectar();
-                꽰꼛.DefinirIntegracaoEnviada(false);
+                ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)Conexao).Desconectar();
+                Argumento.DefinirIntegracaoEnviada(false);
             }
         }
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
             GeneralReturns resultado = GeneralReturns.Success;
             try
             {
-                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+                ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // When this check is positive the cycle does no processing and only pauses, still
                 // reporting success.
-                if (global::Atendimento.FiltrosSql.DeveIgnorarIngestao(꽰꼸))
+                if (global::Atendimento.FiltrosSql.DeveIgnorarIngestao(Conexao))
                 {
-                    this.꼨();
+                    this.Aguardar();
                     return resultado;
                 }
 
                 // Runs the processing only when the check above is negative.
-                global::Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.Processar(꽰꼸);
+                global::Dominio.AgenteDorleVex.Domain.ESocial.Api.ApiIngestaoProcessamento.Processar(Conexao);
             }
             catch (Exception ex)
             {
                 // A failed cycle is logged and marked with error without ending the loop.
                 resultado = GeneralReturns.Error;
-                this.꽀(a.gv.꽹꼾() + ex.Message);
-                꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
+                this.GravarLog(a.gv.꽹꼾() + ex.Message);
+                ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
             }
 
             // Pause after each cycle; the early return above pauses on its own path, so a skipped
             // cycle is never paused twice.
-            this.꼨();
+            this.Aguardar();
             return resultado;
         }
 
-        protected override void 꼨()
+        protected override void Aguardar()
         {
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
-            if (꽰꼛.Parado())
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+            if (Argumento.Parado())
             {
                 return;
             }
 
-            TimeSpan intervalo = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
+            TimeSpan intervalo = TimeSpan.FromMinutes(Argumento.IdGrupoExecucao());
             // Cancellation wakes the wait at once, so a stop takes effect without waiting out the
             // full interval.
-            꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
+            ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
-        protected override void 꽒()
+        protected override void AguardarQuandoMono()
         {
             long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
             // One-second polling bounds how long a stop request waits to be seen, to about a
             // second.
-            while (segundos < limite && !꽰꼛.Parado() && 꽰꼭)
+            while (segundos < limite && !Argumento.Parado() && AguardarSleep)
             {
                 segundos++;
                 Thread.Sleep(1000);

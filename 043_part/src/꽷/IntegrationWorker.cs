@@ -37,7 +37,7 @@ namespace 				꽷
 			this.꽀( new RequisicaoOnvioServico(	) 		);
 		}
 
-		protected 			override 	atendimento.Enums.GeneralReturns 꼻					()
+		protected 			override 	atendimento.Enums.GeneralReturns NucleoProcessoThread					()
 		{
 			atendimento.Enums.GeneralReturns				result							= atendimento.Enums.GeneralReturns.Success					;
 
@@ -48,12 +48,12 @@ namespace 				꽷
 				bool canRun = 꽰();
 				// Company settings are refreshed only by the Global group, and only while the two
 				// RH flags are not both set, so other groups never touch them.
-				if (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.Global && (AreRhSettingsEnabled() == false))
+				if (Argumento.GrupoExecucao() == atendimento.Enums.ExecutionGroup.Global && (AreRhSettingsEnabled() == false))
 					SynchronizeCompanySettings();
 
 				if (canRun)
 				{
-					if (base.꽪() == true)
+					if (base.VerificaVersaoCorreta() == true)
 					{
 
 						if (this.꽷() == true)
@@ -61,12 +61,12 @@ namespace 				꽷
 							// A group already flagged in error is marked WithError and returns
 							// Error without processing; the second check skips a group already
 							// running.
-							if (꽰꽳.GrupoPossuiErro() == false)
+							if (ControleStatusGrupo.GrupoPossuiErro() == false)
 							{
-								if (꽰꽳.GrupoAguardaReenvio() == false)
+								if (ControleStatusGrupo.GrupoAguardaReenvio() == false)
 								{
-									꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started	);
-									if (꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.send)
+									ControleStatusGrupo.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started	);
+									if (Argumento.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.send)
 									{
 										result = 꽇();
 									}
@@ -78,27 +78,27 @@ namespace 				꽷
 							}
 							else
 							{
-								꽰꽳.AtualizarStatusGrupo	(	atendimento.Enums.ExecutionGroupStatus	.WithError)	;
+								ControleStatusGrupo.AtualizarStatusGrupo	(	atendimento.Enums.ExecutionGroupStatus	.WithError)	;
 								result						= atendimento.Enums.GeneralReturns.Error							;
 							}
 					
 							// Retries and aborts go through the blocked-group wait rather than the
 							// normal sleep unless the group is receiving and neither the Garvelia
 							// nor the migration error case applies.
-							if (!꽰꼛.ControleFalha())
+							if (!Argumento.ControleFalha())
 							{
 								// For these two destinations an Error result must not be treated
 								// as a plain receive success, so they fall through to the
 								// blocked-group wait.
-								bool garveliaError = (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia && result == atendimento.Enums.GeneralReturns.Error);
-								bool migrationError = (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.OnvioMigrationSync && result == atendimento.Enums.GeneralReturns.Error);
+								bool garveliaError = (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia && result == atendimento.Enums.GeneralReturns.Error);
+								bool migrationError = (Argumento.GrupoExecucao() == atendimento.Enums.ExecutionGroup.OnvioMigrationSync && result == atendimento.Enums.GeneralReturns.Error);
 								
 								if (result == atendimento.Enums.GeneralReturns.Success ||
 									result == atendimento.Enums.GeneralReturns.Warning ||
-									((꽰꼛.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement) && garveliaError == false && migrationError == false) ||
+									((Argumento.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement) && garveliaError == false && migrationError == false) ||
 									this.꽫(result) == true)
 								{
-									this.꼨();
+									this.Aguardar();
 								}
 								else
 								{
@@ -109,22 +109,22 @@ namespace 				꽷
 							{
 								// When the flag checked above is set, the cycle's continue flag is
 								// handed back to the group instead of sleeping here.
-								꽰꼛.DefinirIntegracaoNotificada(	꽰꼭)		;
+								Argumento.DefinirIntegracaoNotificada(	AguardarSleep)		;
 							}
 						}
 						else
 						{
-							base.꼰();
+							base.VerificacaoAguardarNucleoProcessoThread();
 						}
 					}
 					else
 					{
-						base.꼰();
+						base.VerificacaoAguardarNucleoProcessoThread();
 					}
 				}
 				else
 				{
-					base.꼰();
+					base.VerificacaoAguardarNucleoProcessoThread();
 				}
 			}
 			catch(OdbcException hErro)
@@ -134,8 +134,8 @@ namespace 				꽷
   				if (hErro.Errors[0].NativeError == -306)
  				{
  					result = atendimento.Enums.GeneralReturns.Error;
- 					base.꽀(a.gv.꽹꾒() + hErro.Message);
- 					base.꼰();
+ 					base.GravarLog(a.gv.꽹꾒() + hErro.Message);
+ 					base.VerificacaoAguardarNucleoProcessoThread();
  				}
    				else 
 				{
@@ -156,27 +156,27 @@ namespace 				꽷
 		{ 
 			bool 						ok					= false						;
 
-			꽄().꽀(꽰꽁)						;
-			((꽫.ClienteRestIntegracaoBase)꽄()).꽀(꽰꼸);
+			꽄().꽀(LogGeral)						;
+			((꽫.ClienteRestIntegracaoBase)꽄()).꽀(Conexao);
 			꽄().꽀(destinationNotifier)						;
 
-			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
+			if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
 				return true;
 			}
 
-			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.AuditorAsis)
+			if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.AuditorAsis)
 			{
 				return true;
 			}
 
-			꽄().꽀(꽰꼛.TipoDestino() ,false)			;
+			꽄().꽀(Argumento.TipoDestino() ,false)			;
 
 
 			// The same condition is tested before and after the preparation call; when it holds
 			// the attempt is logged and the method reports false so the cycle is skipped.
 			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
-				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
+				(	Argumento.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				global::꽀.EventLogServico
 					.IncluirLogFisicoErro(a.gv.꼚꽛() + global::꽀.EstadoProcesso.MotivoEnvioRetido(), 
@@ -187,7 +187,7 @@ namespace 				꽷
 			}
 			꽄().꼨()							;
 			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
-				(	꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
+				(	Argumento.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
 				ok								= false						;
 			}
@@ -211,7 +211,7 @@ namespace 				꽷
 			string 										sEmpDataCor						= a.gv.꽵()						;
 			bool 	 									bProcTmp 						= false				    				;
 
-			sEmpDataCor					= base.꼵()						;
+			sEmpDataCor					= base.GetListaCodigosTabela()						;
 
 
 			// The literal 0 becomes part of the query text through string concatenation.
@@ -225,22 +225,22 @@ namespace 				꽷
 		
 			// Rows are read under ReadCommitted, then the level drops to ReadUncommitted for the
 			// per-row work and writes.
-			base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
+			base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
 
 			ODBCManager									oODBCManager							= new ODBCManager()			;
 			oODBCManager.CommandModel	               		= sqlComand								    				;
 			oODBCManager.TableName						= a.gv.꽹꼸()				                	;
-			using (DataSet                              ds                                      = 꽰꼸.GetDataSet(oODBCManager))
+			using (DataSet                              ds                                      = Conexao.GetDataSet(oODBCManager))
 			{
 				using (DataTable ctbQueue                   = ds.Tables[a.gv.꽹꼸()])
 				{
-					base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
+					base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
 
 					
 					foreach (DataRow								EachRow								in ctbQueue.Rows							)
 					{
 						꽀.DadosAcaoServico							rInvoiceEventsData						= new 꽀.DadosAcaoServico	()					;	
-						꽀.DadosTabelaServico							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
+						꽀.DadosTabelaServico							rBasicData								= base.GetDadosTabela((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
 
 						rInvoiceEventsData.DefinirTabela(					rBasicData												);
 						rInvoiceEventsData.DefinirClausula(					EachRow[a.gv.꽫꾃()].ToString()								);
@@ -275,7 +275,7 @@ namespace 				꽷
 						// continues.
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().ProcessarLinhaAcao(꽰꼛.TipoDestino())			;
+							result						= 꾉().ProcessarLinhaAcao(Argumento.TipoDestino())			;
 						}
 						else
 						{
@@ -302,7 +302,7 @@ namespace 				꽷
 							else
 							{
 								this.꽀(result, EachRow, rInvoiceEventsData, rBasicData, true);
-								bProcTmp = 꽰꼛.Parado();
+								bProcTmp = Argumento.Parado();
 							}
 						}
 
@@ -310,7 +310,7 @@ namespace 				꽷
 						// state if a later one stops the loop; a failed save stops further rows.
 						try
 						{
-							꽰꼸.UpdateDataSet(ds, oODBCManager, false);
+							Conexao.UpdateDataSet(ds, oODBCManager, false);
 						}
 						catch
 						{
@@ -330,7 +330,7 @@ namespace 				꽷
 
 			// For Garvelia an Error result is reported as Success, because those rows were put
 			// back to Pending by the status writer.
-			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
+			if (result == atendimento.Enums.GeneralReturns.Error && Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 				result = atendimento.Enums.GeneralReturns.Success;
 
 			return result;
@@ -367,12 +367,12 @@ namespace 				꽷
 			string						  				sEmpDataCor													= a.gv.꽵()					;
 			bool				bProcTmp																		= false							;
 			
-			sEmpDataCor					= base.꼵()						;
+			sEmpDataCor					= base.GetListaCodigosTabela()						;
 
 			// The continue flag is set at the start of each batch; status handlers clear it to
 			// request an immediate next cycle.
-			꽰꼭 = true;
-			if (꽰꼛.ControleFalha())
+			AguardarSleep = true;
+			if (Argumento.ControleFalha())
 			{
 
 				loStrBld.Append(a.gv.꽹꼬());
@@ -395,22 +395,22 @@ namespace 				꽷
 								
 			sqlComand = loStrBld.ToString();
 
-			base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
+			base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadCommitted);
 
 			ODBCManager									oODBCManager							= new ODBCManager()			;
 			oODBCManager.CommandModel	               		= sqlComand								    				;
 			oODBCManager.TableName						= a.gv.꽹꾌()				                	;
-			using (DataSet                              ds                                      = 꽰꼸.GetDataSet(oODBCManager))
+			using (DataSet                              ds                                      = Conexao.GetDataSet(oODBCManager))
 			{
 				using (DataTable ctbQueue                   = ds.Tables[a.gv.꽹꾌()])
 				{
-					base.꽀(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
+					base.AlteraIsolationLevel(atendimento.Enums.SybaseIsolationLevel.ReadUncommitted);
 
 					
 					foreach (DataRow								EachRow								in ctbQueue.Rows							)
 					{
 						꽀.DadosAcaoServico							rInvoiceEventsData						= new 꽀.DadosAcaoServico	()					;	
-						꽀.DadosTabelaServico							rBasicData								= base.꽫((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
+						꽀.DadosTabelaServico							rBasicData								= base.GetDadosTabela((atendimento.Enums.TransferTables)Convert.ToInt32(EachRow[a.gv.꽫꽩()]));
 						
 						// Once the first row that fails the availability check is reached, the
 						// batch stops and later rows wait for the next cycle.
@@ -433,7 +433,7 @@ namespace 				꽷
 							if (result != atendimento.Enums.GeneralReturns.Success)
 								break;
 
-							꽰꼭 = false;
+							AguardarSleep = false;
 							break;
 						}
 
@@ -451,7 +451,7 @@ namespace 				꽷
 						
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().ProcessarLinhaAcao(꽰꼛.TipoDestino()			);
+							result						= 꾉().ProcessarLinhaAcao(Argumento.TipoDestino()			);
 						}
 						else
 						{
@@ -477,13 +477,13 @@ namespace 				꽷
 								// Counts rows handed to the status writer so Garvelia is notified
 								// only when at least one row was handled.
 								loopcontador++;
-								bProcTmp = 꽰꼛.Parado();
+								bProcTmp = Argumento.Parado();
 							}
 						}
 
 						try
 						{
-							꽰꼸.UpdateDataSet(ds, oODBCManager, false);
+							Conexao.UpdateDataSet(ds, oODBCManager, false);
 						}
 						catch
 						{
@@ -503,7 +503,7 @@ namespace 				꽷
 				}
 			}
 
-			if (result == atendimento.Enums.GeneralReturns.Error && 꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
+			if (result == atendimento.Enums.GeneralReturns.Error && Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 				result = atendimento.Enums.GeneralReturns.Success;
 
 			return result;
@@ -514,38 +514,38 @@ namespace 				꽷
 		/// otherwise it waits in whole-minute steps while the group stays paused, then once more
 		/// for the configured interval.
 		/// </summary>
-		protected override void 꼨()
+		protected override void Aguardar()
 		{
-			if (꽰꼛.GrupoExecucao() == atendimento.Enums.ExecutionGroup.AuditorSendsInitialLoad)
+			if (Argumento.GrupoExecucao() == atendimento.Enums.ExecutionGroup.AuditorSendsInitialLoad)
 			{
 				WaitInitialLoadInterval();
 				return;
 			}
 
-			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+			ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
-			if (!꽰꼭)
+			if (!AguardarSleep)
 			{
-				꽰꼭 = true;
+				AguardarSleep = true;
 				return;
 			}
 
-			if (꽰꼛.Parado())
+			if (Argumento.Parado())
 				return;
 
-			while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
+			while (!Argumento.Parado() && Argumento.IntegracaoComErro())
     		{
-    			TimeSpan to = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
+    			TimeSpan to = TimeSpan.FromMinutes(Argumento.IdGrupoExecucao());
 				// WaitOne returns true when the cancellation handle is signalled, and that result
 				// is stored as the group's stop flag.
-				꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(to));
+				Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(to));
     		}
 
-    		TimeSpan span = TimeSpan.FromMinutes(꽰꼛.IdGrupoExecucao());
-    		꽰꼛.DefinirParado(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(span));
+    		TimeSpan span = TimeSpan.FromMinutes(Argumento.IdGrupoExecucao());
+    		Argumento.DefinirParado(Argumento.Cancelamento().Token.WaitHandle.WaitOne(span));
 	  		
 
-			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
+			ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.Started);
 		}
 
 		/// <summary>
@@ -555,104 +555,104 @@ namespace 				꽷
 		/// </summary>
 		private void WaitInitialLoadInterval()
 		{
-			꽰꽳.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
+			ControleStatusGrupo.AtualizarStatusGrupo(atendimento.Enums.ExecutionGroupStatus.WaitingSleep);
 
-			if (꽰꼛.ContagemTempo())
-				base.꽀(string.Format(a.gv.꽹꾀(), 꽰꼛.Parado(), 꽰꼛.IntegracaoComErro(), 꽰꼛.IdGrupoExecucao()));
+			if (Argumento.ContagemTempo())
+				base.GravarLog(string.Format(a.gv.꽹꾀(), Argumento.Parado(), Argumento.IntegracaoComErro(), Argumento.IdGrupoExecucao()));
 
-			if (!꽰꼭)
+			if (!AguardarSleep)
 			{
-				꽰꼭 = true;
-				if (꽰꼛.ContagemTempo())
-					base.꽀(a.gv.꽹꽺());
+				AguardarSleep = true;
+				if (Argumento.ContagemTempo())
+					base.GravarLog(a.gv.꽹꽺());
 				return;
 			}
 
-			if (꽰꼛.Parado())
+			if (Argumento.Parado())
 			{
-				if (꽰꼛.ContagemTempo())
-					base.꽀(a.gv.꽹꼞());
+				if (Argumento.ContagemTempo())
+					base.GravarLog(a.gv.꽹꼞());
 				return;
 			}
 			
-			while (!꽰꼛.Parado() && 꽰꼛.IntegracaoComErro())
+			while (!Argumento.Parado() && Argumento.IntegracaoComErro())
 			{
-				if (꽰꼛.ContagemTempo())
-					base.꽀(string.Format(a.gv.꽹꼢(), 꽰꼛.IntegracaoComErro()));
+				if (Argumento.ContagemTempo())
+					base.GravarLog(string.Format(a.gv.꽹꼢(), Argumento.IntegracaoComErro()));
 
 				// Minutes converted to seconds; example: 5 minutes gives 300 seconds, about 150
 				// two-second waits.
-				int sec = 꽰꼛.IdGrupoExecucao() * 60;
+				int sec = Argumento.IdGrupoExecucao() * 60;
 				int nunSec;
-				for (; sec > 0 && !꽰꼛.Parado() && 꽰꼛.IntegracaoComErro(); sec -= nunSec)
+				for (; sec > 0 && !Argumento.Parado() && Argumento.IntegracaoComErro(); sec -= nunSec)
 				{
 					nunSec = Math.Min(2, sec);
 
 					// A timed-out wait continues the countdown only while no cancellation is
 					// requested; a signal or a cancellation sets the stop flag and leaves the
 					// loop.
-					if (!(꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000)))
+					if (!(Argumento.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000)))
 					{
-						if (!(꽰꼛.Cancelamento().Token.IsCancellationRequested))
+						if (!(Argumento.Cancelamento().Token.IsCancellationRequested))
 							continue;
 					}
 
-					if (꽰꼛.ContagemTempo())
-						base.꽀(a.gv.꽹꾏());
+					if (Argumento.ContagemTempo())
+						base.GravarLog(a.gv.꽹꾏());
 
-					꽰꼛.DefinirParado(true);
+					Argumento.DefinirParado(true);
 					break;
 				}
-				if (꽰꼛.ContagemTempo())
-					base.꽀(string.Format(a.gv.꽹꽈(), 꽰꼛.Parado(), 꽰꼛.Cancelamento().Token.IsCancellationRequested));
+				if (Argumento.ContagemTempo())
+					base.GravarLog(string.Format(a.gv.꽹꽈(), Argumento.Parado(), Argumento.Cancelamento().Token.IsCancellationRequested));
 			}
 
-			if (꽰꼛.Parado())
+			if (Argumento.Parado())
 			{
-				if (꽰꼛.ContagemTempo())
-					base.꽀(a.gv.꽹꾓());
+				if (Argumento.ContagemTempo())
+					base.GravarLog(a.gv.꽹꾓());
 				
-				꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
+				ControleStatusGrupo.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
 				return;
 			}
-			if (꽰꼛.ContagemTempo())
-				base.꽀(string.Format(a.gv.꽜꽀(), 꽰꼛.IdGrupoExecucao()));
-			int total = 꽰꼛.IdGrupoExecucao() * 60;
+			if (Argumento.ContagemTempo())
+				base.GravarLog(string.Format(a.gv.꽜꽀(), Argumento.IdGrupoExecucao()));
+			int total = Argumento.IdGrupoExecucao() * 60;
 
 			int total_sleep = 0;
-			while (total > 0 && !꽰꼛.Parado())
+			while (total > 0 && !Argumento.Parado())
 			{
 				int nunSec = Math.Min(2, total);
 
-				bool waitResult = 꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000);
+				bool waitResult = Argumento.Cancelamento().Token.WaitHandle.WaitOne(nunSec * 1000);
 				
 				total_sleep += nunSec;
 
-				if (waitResult || 꽰꼛.Cancelamento().Token.IsCancellationRequested)
+				if (waitResult || Argumento.Cancelamento().Token.IsCancellationRequested)
 				{
-					if (꽰꼛.ContagemTempo())
-						base.꽀(string.Format(a.gv.꽜꽫(), total_sleep));
-					꽰꼛.DefinirParado(true);
+					if (Argumento.ContagemTempo())
+						base.GravarLog(string.Format(a.gv.꽜꽫(), total_sleep));
+					Argumento.DefinirParado(true);
 					break;
 				}
 
 				total -= nunSec;
 
 				// A progress line is logged every 30 seconds slept while time still remains.
-				if (꽰꼛.ContagemTempo() && total_sleep % 30 == 0 && total > 0)
-					base.꽀(string.Format(a.gv.꽜꼻(), total, 꽰꼛.Parado()));
+				if (Argumento.ContagemTempo() && total_sleep % 30 == 0 && total > 0)
+					base.GravarLog(string.Format(a.gv.꽜꼻(), total, Argumento.Parado()));
 			}
 
-			if (꽰꼛.ContagemTempo())
-				base.꽀(string.Format(a.gv.꽜꼨(), 꽰꼛.Parado(), total_sleep));
+			if (Argumento.ContagemTempo())
+				base.GravarLog(string.Format(a.gv.꽜꼨(), Argumento.Parado(), total_sleep));
 
-			꽰꽳.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
+			ControleStatusGrupo.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started);
 		}
 		/// <summary>
 		/// Counts seconds up to the configured total and restarts the count while the group keeps
 		/// running; leaves only when the group stops or is no longer active.
 		/// </summary>
-		protected override void 꽒()
+		protected override void AguardarQuandoMono()
 		{
 			long tot_seg;
 			long i = 0;
@@ -660,9 +660,9 @@ namespace 				꽷
 			tot_seg = global::꽀.DadosSessaoServico.TempoEsperaMono		;
 			while (true)
 			{
-				if (i >= tot_seg || 꽰꼛.Parado() || !꽰꼭)
+				if (i >= tot_seg || Argumento.Parado() || !AguardarSleep)
 				{
-					if (꽰꼛.Parado() || 꽰꼛.IntegracaoComErro() == false)
+					if (Argumento.Parado() || Argumento.IntegracaoComErro() == false)
 						break;
 					i = 0;
 				}
@@ -678,9 +678,9 @@ namespace 				꽷
 		{
 			TimeSpan span  = TimeSpan.FromMinutes(1);
   			
-			while (!꽰꼛.Parado() && IsGroupBlocked() == true)
+			while (!Argumento.Parado() && IsGroupBlocked() == true)
     		{
-	            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽜꽒(), 꽰꼛.GrupoExecucao()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
+	            global::꽀.EventLogServico.IncluirLog(string.Format(a.gv.꽜꽒(), Argumento.GrupoExecucao()), a.gv.꽜꾈(), a.gv.꽜꽷(), a.gv.꽵(), null);
 	            Thread.Sleep(span);
     		}
 		}
@@ -689,9 +689,9 @@ namespace 				꽷
 		private bool IsGroupBlocked	()
 		{
 			ODBCManager				oODBCManager1									= new ODBCManager()			;			
-			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.SelectRegistroErro(꽰꼛.GrupoExecucao(), 꽰꼛.TipoDestino())		    				;
+			oODBCManager1.CommandModel             		    = global::꽀.SelectsServico.SelectRegistroErro(Argumento.GrupoExecucao(), Argumento.TipoDestino())		    				;
 			oODBCManager1.TableName						= a.gv.꽜꽇()				;
-			DataTable								 	dtbBlock            	        = 꽰꼸.GetDataTable(oODBCManager1,false);
+			DataTable								 	dtbBlock            	        = Conexao.GetDataTable(oODBCManager1,false);
 			
 			// Expects at least one row; any nonzero value in the block column means blocked.
 			bool result = Convert.ToUInt32(dtbBlock.Rows[0][a.gv.꽜꽋()]) != 0;
@@ -711,20 +711,20 @@ namespace 				꽷
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success						;
 
 			꾉().CriarAcaoPadrao();
-			꾉().ControleDestino			= 꽰꼛				;
+			꾉().ControleDestino			= Argumento				;
 
-			foreach(꽀.DadosTabelaServico eachBasicData in 꽰꾆)
+			foreach(꽀.DadosTabelaServico eachBasicData in ListaTabelas)
 			{
 				꾉().Acao.DefinirTabela			(eachBasicData		);
 				꾉().Log	= eachBasicData.Log	;
-				result					= 꾉().ProcessarRecebimento(꽰꼛.TipoDestino());
+				result					= 꾉().ProcessarRecebimento(Argumento.TipoDestino());
 
 				if (result == atendimento.Enums.GeneralReturns.Error || result == atendimento.Enums.GeneralReturns.AbortRequest)
 				{
 					break;
 				}
 
-				if (꽰꼛.Parado())
+				if (Argumento.Parado())
 				{
 					break;
 				}
@@ -738,22 +738,22 @@ namespace 				꽷
 		/// Builds the notifier and company helper from the base connection and shares them with the
 		/// processor; base initialisation must run first because these use the objects it creates.
 		/// </summary>
-		protected 		override 	void 							 꽫()
+		protected 		override 	void 							 Inicializa()
 		{
-			base.꽫();
+			base.Inicializa();
 
-			destinationNotifier						= new 꽫.꽫꽢(꽰꼸, 꽰꽳, 꽰꽁, this);
-			companyHelper						= new 꽀.RoteadorSolicitacoes(꽰꼸, 꽰꽁, 꽰꼛)					;
-			꾉().StatusGrupos		= 꽰꽳						;
+			destinationNotifier						= new 꽫.꽫꽢(Conexao, ControleStatusGrupo, LogGeral, this);
+			companyHelper						= new 꽀.RoteadorSolicitacoes(Conexao, LogGeral, Argumento)					;
+			꾉().StatusGrupos		= ControleStatusGrupo						;
 			꾉().ClienteServico		= 꽄()			;
-			꾉().Conexao				= 꽰꼸				;
+			꾉().Conexao				= Conexao				;
 			꾉().Notificador			= destinationNotifier				;
 			꾉().Roteador			= companyHelper				;
-			꾉().ControleDestino			= 꽰꼛				;
-			꾑꽏.Conexao											= 꽰꼸				;
+			꾉().ControleDestino			= Argumento				;
+			꾑꽏.Conexao											= Conexao				;
 
-			꾑꽏.DefinirGrupo(꽰꼛.GrupoExecucao()									);
-			꽄().꽀(꽰꽳);
+			꾑꽏.DefinirGrupo(Argumento.GrupoExecucao()									);
+			꽄().꽀(ControleStatusGrupo);
 		}
 
 		/// <summary>
@@ -764,7 +764,7 @@ namespace 				꽷
 		{
 			bool									result						= true				;
 
-			if (꽰꼛.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
+			if (Argumento.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
 				꾉().MontadorSelect.꽀			(꾉().Conexao				);
 				result							= !꾉().MontadorSelect.PossuiDadosPendenteTabelaPrioritaria	()						;
@@ -795,7 +795,7 @@ namespace 				꽷
 				oODBCManager.TableName			= a.gv.꽹꾌();
 				oODBCManager.AddArgumentsValue	(a.gv.꾔(), invoiceEvent.CodigoAcao())			;
 
-				using (DataTable 				tabBusiness	= 꽰꼸.GetDataTable(oODBCManager, false))
+				using (DataTable 				tabBusiness	= Conexao.GetDataTable(oODBCManager, false))
 				{
 					try
 					{
@@ -839,7 +839,7 @@ namespace 				꽷
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꽮(), 1)					;
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꽣(), invoiceEvent.CodigoAcao().ToString());
 							oODBCManager.AddArgumentsValue		(a.gv.꽫꽃(), invoiceEvent.CodigoFilial().ToString());
-							((ConexaoDBODBC)꽰꼸).ExecuteCommand	(oODBCManager, false)			;
+							((ConexaoDBODBC)Conexao).ExecuteCommand	(oODBCManager, false)			;
 						}
 						else
 						{
@@ -891,8 +891,8 @@ namespace 				꽷
 			if (invoiceEvent.Tabela().Grupo() == warningGroup1 ||
 				invoiceEvent.Tabela().Grupo() == warningGroup2)
 			{
-				꽰꽑.Acao			= invoiceEvent						;
-				꽰꽑.InserirAviso			(	꽰꼛.TipoDestino() 					, 
+				InteracaoBanco.Acao			= invoiceEvent						;
+				InteracaoBanco.InserirAviso			(	Argumento.TipoDestino() 					, 
 									atendimento.Enums.WarningType.None	,
 									true					, 
 									friendlyMsg.ToString()		, true)		;
@@ -906,7 +906,7 @@ namespace 				꽷
 				invoiceEvent.DefinirErro		(friendlyMsg.ToString())					;
 				row			[a.gv.꽫꽍()]	= atendimento.Enums.ActionStatus.Error;
 				result								= atendimento.Enums.GeneralReturns.Error								;
-				꽰꽳.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
+				ControleStatusGrupo.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
 				꾉().InserirErro	()					;
 				row			[a.gv.꽫꽦()]			= 0						;
 			}
@@ -937,7 +937,7 @@ namespace 				꽷
 			case 	atendimento.Enums					.GeneralReturns.Error						:
  				// For Garvelia an Error row goes back to Pending so it is retried rather than
  				// marked failed.
- 				if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
+ 				if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
  				{
 		 			BasicRowDataBase[a.gv.꽫꽍()]											= atendimento.Enums.ActionStatus.Pending								    ;
  				}
@@ -965,7 +965,7 @@ namespace 				꽷
 				rBasicData.GravarLog			(a.gv.꽜꼴() + BasicRowDataBase[a.gv.꽫꾃()].ToString());
 
 				this.꽀						(	rInvoiceEventsData,			rBasicData)							;
-				꽰꼭 		     															= false								    ;
+				AguardarSleep 		     															= false								    ;
 				break																				;
 
 			case 			atendimento.Enums.GeneralReturns.CompanyExistsOnDA					:
@@ -973,18 +973,18 @@ namespace 				꽷
 				this.꽀			(int.Parse(BasicRowDataBase[a.gv.꽷()].ToString()))											;
 				rBasicData.GravarLog			(a.gv.꽜꽗() 	+ BasicRowDataBase[a.gv.꽷()].ToString() 
 												+ a.gv.꽜꽮()									)													;
-				꽰꼭 		     															= false								    ;
+				AguardarSleep 		     															= false								    ;
 				break;
 
 			case 			atendimento.Enums.GeneralReturns.CompanyAlterationNotFound			:
 
 				this.꽀			(BasicRowDataBase 			)																			;
-				꽰꼭 		     															= false								    ;
+				AguardarSleep 		     															= false								    ;
 				break;
 
 			case 			atendimento.Enums.GeneralReturns.CompanyNotFound					:
 				this.꽫						(rInvoiceEventsData						)													;
-				꽰꼭 		     															= false								    ;
+				AguardarSleep 		     															= false								    ;
 				break																				;
 
 			case 			atendimento.Enums.GeneralReturns.IgnoreAction						:
@@ -1031,7 +1031,7 @@ namespace 				꽷
 			locoODBCManager				  		= new ODBCManager()			;
 			locoODBCManager.CommandModel 		= sqlComand.ToString()			;
 			locoODBCManager.TableName			= a.gv.꽜꽎()						;
-			using (DataTable 				tabBusiness	= 꽰꼸.GetDataTable(locoODBCManager, false))
+			using (DataTable 				tabBusiness	= Conexao.GetDataTable(locoODBCManager, false))
 			{
 				try
 				{				
@@ -1048,7 +1048,7 @@ namespace 				꽷
 					locoODBCManager.AddArgumentsValue					(a.gv.꽇꽭(), loIdRegistroApp	   )	;
 					locoODBCManager.AddArgumentsValue					(a.gv.꽫꽍(), 1				   )	;
 					locoODBCManager.AddArgumentsValue					(a.gv.꽇꼬(), angViewRecordHandle )	;
-					((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+					((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 
 				}
 				catch
@@ -1068,7 +1068,7 @@ namespace 				꽷
 		}
 		protected		bool			  꼰()
 		{
-			꽀.InteracaoBancoServico oGseData = new 꽀.InteracaoBancoServico(꽰꼸);
+			꽀.InteracaoBancoServico oGseData = new 꽀.InteracaoBancoServico(Conexao);
 			return oGseData.ModoMonoUsuario();
 		}
 		/// <summary>
@@ -1110,7 +1110,7 @@ namespace 				꽷
 					locoODBCManager.AddArgumentsValue	(a.gv.꽜꽆()         , 1	 );
 					locoODBCManager.AddArgumentsValue	(a.gv.꽷()       , angInvoiceEvent.CodigoEmpresa().ToString());
 			
-					using (DataTable tabGSE =  꽰꼸.GetDataTable(locoODBCManager, false))
+					using (DataTable tabGSE =  Conexao.GetDataTable(locoODBCManager, false))
 					{
 						result			= tabGSE.Rows.Count > 0;
 						// Employee and portal tables are rejected here when the global check
@@ -1143,7 +1143,7 @@ namespace 				꽷
 								locoODBCManager.AddArgumentsValue	(a.gv.꽒꽫()        , 1	 );
 								locoODBCManager.AddArgumentsValue	(a.gv.꽷()  , angInvoiceEvent.CodigoEmpresa().ToString());
 			
-								using (DataTable tabPortal =  꽰꼸.GetDataTable(locoODBCManager, false))
+								using (DataTable tabPortal =  Conexao.GetDataTable(locoODBCManager, false))
 								{
 									result			= tabPortal.Rows.Count > 0;
 								}
@@ -1163,7 +1163,7 @@ namespace 				꽷
 								locoODBCManager.CommandModel		= sqlComand.ToString(	);
 								locoODBCManager.TableName             	= a.gv.꼴꼘()						;
 
-								using (DataTable tabDranenex =  꽰꼸.GetDataTable(locoODBCManager, false))
+								using (DataTable tabDranenex =  Conexao.GetDataTable(locoODBCManager, false))
 								{
 									if (tabDranenex.Rows.Count > 0)
 									{
@@ -1196,7 +1196,7 @@ namespace 				꽷
 							locoODBCManager.CommandModel		= sqlComand.ToString(	);
 							locoODBCManager.TableName             	= a.gv.꽜꾂()						;
 
-							using (DataTable tabInstalled =  꽰꼸.GetDataTable(locoODBCManager, false))
+							using (DataTable tabInstalled =  Conexao.GetDataTable(locoODBCManager, false))
 							{
 								result			= tabInstalled.Rows.Count > 0;
 							}
@@ -1255,7 +1255,7 @@ namespace 				꽷
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 1						)				;
 					locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 1						)				;
 
-					((ConexaoDBODBC)꽰꼸).ExecuteCommand					(locoODBCManager,false)				;
+					((ConexaoDBODBC)Conexao).ExecuteCommand					(locoODBCManager,false)				;
 				}
 				catch
 				{
@@ -1273,7 +1273,7 @@ namespace 				꽷
 
 		private 			void 		NotifyGarvelia()
 		{
-			if (꽰꼛.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
+			if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
 				destinationNotifier.꽫				();	
 			}
@@ -1308,7 +1308,7 @@ namespace 				꽷
 				ODBCManager				locoODBCManager								  = new ODBCManager( );
 				locoODBCManager.CommandModel		= sqlComand;
 				locoODBCManager.TableName			= a.gv.꽜꽐();
-				using (DataTable tabGSE =  꽰꼸.GetDataTable(locoODBCManager, false))
+				using (DataTable tabGSE =  Conexao.GetDataTable(locoODBCManager, false))
 				{
 					if (tabGSE.Rows.Count > 0)
 					{
@@ -1340,7 +1340,7 @@ namespace 				꽷
 										+ a.gv.꽜꽾());
 						if (bLastDominioRhDNES == false)
 						{
-							this.꽀(a.gv.꽜꾍(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+							this.GravarLog(a.gv.꽜꾍(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 
 							xmlomdk9 = a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId
@@ -1348,7 +1348,7 @@ namespace 				꽷
 							xml = 꽄().꽀(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
 
 
-							this.꽀(a.gv.꽜꼙() + xml, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+							this.GravarLog(a.gv.꽜꼙() + xml, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 							if (string.IsNullOrEmpty(xml) == false)
 							{
 								XmlDocument Documentxml;
@@ -1374,9 +1374,9 @@ namespace 				꽷
 										locoODBCManager.TableName			= a.gv.꽜꽐();
 			  							locoODBCManager.AddArgumentsValue	(a.gv.꾅꽟()		, 1							)									;
   										locoODBCManager.AddArgumentsValue	(a.gv.꾅꽌()		, 1							)									;
-			  							((ConexaoDBODBC)꽰꼸).ExecuteCommand					(locoODBCManager,false)									;
+			  							((ConexaoDBODBC)Conexao).ExecuteCommand					(locoODBCManager,false)									;
 			  	
-										this.꽀(a.gv.꽜꽨(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+										this.GravarLog(a.gv.꽜꽨(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 									}
 									else
 									{
@@ -1397,13 +1397,13 @@ namespace 				꽷
 												locoODBCManager = new ODBCManager();
 												locoODBCManager.CommandModel = sqlComand;
 												locoODBCManager.TableName = a.gv.꽦꾀();
-												using (DataTable tblKMEmp = 꽰꼸.GetDataTable(locoODBCManager, false))
+												using (DataTable tblKMEmp = Conexao.GetDataTable(locoODBCManager, false))
 												{
 													haveCompanyInKM = tblKMEmp.Rows.Count > 0;
 													if (haveCompanyInKM)
 														companyExists = tblKMEmp.Rows[0][a.gv.꼨꼢()].ToString() == a.gv.꼛();
 												}
-												this.꽀(a.gv.꽜꽊() + filCod + a.gv.꽜꽲() + empCod + a.gv.꽜꾇() + haveCompanyInKM + a.gv.꽜꽴() + companyExists, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+												this.GravarLog(a.gv.꽜꽊() + filCod + a.gv.꽜꽲() + empCod + a.gv.꽜꾇() + haveCompanyInKM + a.gv.꽜꽴() + companyExists, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 												if (haveCompanyInKM && !companyExists)
 												{
 													stbuilder.Length = 0;
@@ -1411,14 +1411,14 @@ namespace 				꽷
 													locoODBCManager = new ODBCManager();
 													locoODBCManager.CommandModel = stbuilder.ToString();
 													locoODBCManager.TableName = a.gv.꽦꾀();
-													((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+													((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 
 													stbuilder.Length = 0;
 													stbuilder.Append(a.gv.꽜꽬() + xmlomdk8 + a.gv.꼻꾍());
 													locoODBCManager = new ODBCManager();
 													locoODBCManager.CommandModel = stbuilder.ToString();
 													locoODBCManager.TableName = a.gv.꽜꼦();
-													((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+													((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 
 													codDnes = Convert.ToInt64(TipoEstabelecimento.SelectNodes(a.gv.꽜꽕())[0].InnerText.ToString());
 													documento = TipoEstabelecimento.SelectNodes(a.gv.꼥꽃())[0].InnerText.ToString();
@@ -1439,7 +1439,7 @@ namespace 				꽷
 														locoODBCManager.CommandModel = stbuilder.ToString();
 														locoODBCManager.TableName = a.gv.꽦꾀();
 
-														using (DataTable t_SEE = 꽰꼸.GetDataTable(locoODBCManager, false))
+														using (DataTable t_SEE = Conexao.GetDataTable(locoODBCManager, false))
 														{
 															if (t_SEE.Rows.Count > 0 && Convert.ToBoolean(t_SEE.Rows[0][a.gv.꽜꼟()]))
 															{
@@ -1452,13 +1452,13 @@ namespace 				꽷
 																locoODBCManager = new ODBCManager();
 																locoODBCManager.CommandModel = stbuilder.ToString();
 																locoODBCManager.TableName = a.gv.꽜꾂();
-																((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+																((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 															}
 														}
 													}
 													else
 													{
-														base.꽀(a.gv.꽜꽝() + empCod + a.gv.꽜꼜());
+														base.GravarLog(a.gv.꽜꽝() + empCod + a.gv.꽜꼜());
 													}
 
 													stbuilder.Length = 0;
@@ -1467,22 +1467,22 @@ namespace 				꽷
 													locoODBCManager = new ODBCManager();
 													locoODBCManager.CommandModel = stbuilder.ToString();
 													locoODBCManager.TableName = a.gv.꽜꼽();
-													using (DataTable tSettings = 꽰꼸.GetDataTable(locoODBCManager, false))
+													using (DataTable tSettings = Conexao.GetDataTable(locoODBCManager, false))
 
 													{
 														// The three settings updates run in one transaction
 														// so they are applied together or not at all.
 														if (tSettings.Rows.Count > 0 && !Convert.ToBoolean(tSettings.Rows[0][a.gv.꽜꼟()]))
 														{
-															((ConexaoDBODBC)꽰꼸).BeginTransaction();
+															((ConexaoDBODBC)Conexao).BeginTransaction();
 
 															stbuilder.Length = 0;
 															stbuilder.Append(a.gv.꽜꼡() + xmlomdk8 + a.gv.꽷꾗());
 															locoODBCManager = new ODBCManager();
 															locoODBCManager.CommandModel = stbuilder.ToString();
 															locoODBCManager.TableName = a.gv.꽜꼽();
-															((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, true);
-															this.꽀(a.gv.꽜꼯()
+															((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, true);
+															this.GravarLog(a.gv.꽜꼯()
 																	+ empCod
 																	+ a.gv.꽫꼶()
 																	+ stbuilder
@@ -1495,8 +1495,8 @@ namespace 				꽷
 															locoODBCManager = new ODBCManager();
 															locoODBCManager.CommandModel = stbuilder.ToString();
 															locoODBCManager.TableName = a.gv.꽜꽔();
-															((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, true);
-															this.꽀(a.gv.꽜꼯()
+															((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, true);
+															this.GravarLog(a.gv.꽜꼯()
 																	+ empCod
 																	+ a.gv.꽫꼶()
 																	+ stbuilder
@@ -1507,13 +1507,13 @@ namespace 				꽷
 															locoODBCManager = new ODBCManager();
 															locoODBCManager.CommandModel = stbuilder.ToString();
 															locoODBCManager.TableName = a.gv.꽜꼷();
-															((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, true);
-															this.꽀(a.gv.꽜꼯()
+															((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, true);
+															this.GravarLog(a.gv.꽜꼯()
 																+ empCod
 																+ a.gv.꽫꼶()
 																+ stbuilder
 																, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
-															((ConexaoDBODBC)꽰꼸).CommitTransaction();
+															((ConexaoDBODBC)Conexao).CommitTransaction();
 														}
 													}
 												}
@@ -1527,9 +1527,9 @@ namespace 				꽷
 											stbuilder.Append(a.gv.꽜꽚());
 											locoODBCManager = new ODBCManager();
 											locoODBCManager.CommandModel = stbuilder.ToString();
-											((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+											((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 
-											this.꽀(a.gv.꽜꼪(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+											this.GravarLog(a.gv.꽜꼪(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 
 										}
@@ -1540,14 +1540,14 @@ namespace 				꽷
 						else if (bLastDominioRhFPW == false)
 						{
 							bHaveXMl = false;
-							this.꽀(a.gv.꽜꽅(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+							this.GravarLog(a.gv.꽜꽅(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 							stbuilder.Length = 0;
 							stbuilder.Append(a.gv.꽜꽧());
 							locoODBCManager = new ODBCManager();
 							locoODBCManager.CommandModel = stbuilder.ToString();
 							locoODBCManager.TableName = a.gv.꽎꽣();
-							using (DataTable tGetSO = 꽰꼸.GetDataTable(locoODBCManager, false))
+							using (DataTable tGetSO = Conexao.GetDataTable(locoODBCManager, false))
 							{
 								bHaveXMl = tGetSO.Rows.Count > 0;
 							}
@@ -1559,7 +1559,7 @@ namespace 				꽷
 								locoODBCManager = new ODBCManager();
 								locoODBCManager.CommandModel = stbuilder.ToString();
 								locoODBCManager.TableName = a.gv.꽜꾁();
-								((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
+								((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
 
 							}
 							stbuilder.Length = 0;
@@ -1567,8 +1567,8 @@ namespace 				꽷
 							locoODBCManager = new ODBCManager();
 							locoODBCManager.CommandModel = stbuilder.ToString();
 							locoODBCManager.TableName = a.gv.꽜꽐();
-							((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
-							this.꽀(a.gv.꽜꼛() + bHaveXMl, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+							((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
+							this.GravarLog(a.gv.꽜꼛() + bHaveXMl, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 
 						}
@@ -1589,8 +1589,8 @@ namespace 				꽷
 						locoODBCManager				          = new ODBCManager();
 						locoODBCManager.CommandModel		= stbuilder.ToString();
 						locoODBCManager.TableName			= a.gv.꽜꽐();
-						((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
-						this.꽀(a.gv.꽜꼸(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+						((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
+						this.GravarLog(a.gv.꽜꼸(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 					}
 				}
 				else
@@ -1609,13 +1609,13 @@ namespace 				꽷
 					locoODBCManager				          = new ODBCManager();
 					locoODBCManager.CommandModel		= stbuilder.ToString();
 					locoODBCManager.TableName			= a.gv.꽜꽐();
-					((ConexaoDBODBC)꽰꼸).ExecuteCommand(locoODBCManager, false);
-					this.꽀(a.gv.꽜꾆(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+					((ConexaoDBODBC)Conexao).ExecuteCommand(locoODBCManager, false);
+					this.GravarLog(a.gv.꽜꾆(), atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 				}
 			}
 			catch (Exception t)
 			{
-				this.꽀(a.gv.꽜꽁() + empCod + a.gv.꽷꼲() + t.Message, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
+				this.GravarLog(a.gv.꽜꽁() + empCod + a.gv.꽷꼲() + t.Message, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
 
 			}
 
@@ -1634,7 +1634,7 @@ namespace 				꽷
 			ODBCManager locoODBCManager = new ODBCManager();
 			locoODBCManager.CommandModel = stbuilder.ToString();
 			locoODBCManager.TableName = a.gv.꽜꽐();
-			using (DataTable tabGSE = 꽰꼸.GetDataTable(locoODBCManager, false))
+			using (DataTable tabGSE = Conexao.GetDataTable(locoODBCManager, false))
 			{
 				if (tabGSE.Rows.Count > 0)
 				{
@@ -1675,7 +1675,7 @@ namespace 				꽷
 		
 		protected virtual bool 꽰()
 		{
-			return global::꽀.LoginServico.VerificarThreadPodeLogar(꽰꼛.TipoDestino(), 꽰꼸);
+			return global::꽀.LoginServico.VerificarThreadPodeLogar(Argumento.TipoDestino(), Conexao);
 		}
 	}
 }

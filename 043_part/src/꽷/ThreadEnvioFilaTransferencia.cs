@@ -31,31 +31,31 @@ namespace 꽷
         /// <summary>The queue's pass: sends what is pending and returns the last row's result.</summary>
         protected abstract GeneralReturns 꾈();
 
-        protected override GeneralReturns 꼻()
+        protected override GeneralReturns NucleoProcessoThread()
         {
             GeneralReturns retorno = this.꾈();
-            this.꼨();
+            this.Aguardar();
             return retorno;
         }
 
-        protected override void 꼨()
+        protected override void Aguardar()
         {
-            this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
-            if (this.꽰꼛.Parado())
+            this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.WaitingSleep);
+            if (this.Argumento.Parado())
             {
                 return;
             }
-            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.꽰꼛.IdGrupoExecucao());
+            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.Argumento.IdGrupoExecucao());
             this.꾑꼦 = false;
-            this.꽰꼛.DefinirParado(this.꽰꼛.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
-            this.꽰꽳.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            this.Argumento.DefinirParado(this.Argumento.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
+            this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
 
-        protected override void 꽒()
+        protected override void AguardarQuandoMono()
         {
             long limite = global::꽀.DadosSessaoServico.TempoEsperaMono;
             long segundos = 0L;
-            while (segundos < limite && !this.꽰꼛.Parado() && this.꽰꼭)
+            while (segundos < limite && !this.Argumento.Parado() && this.AguardarSleep)
             {
                 segundos++;
                 Thread.Sleep(1000);
@@ -95,7 +95,7 @@ namespace 꽷
         /// <summary>Records the action's error in the group's log.</summary>
         protected void 꽫(DadosAcaoOnvioServico modelo)
         {
-            this.꽰꽁.GravarLog(((global::꽀.DadosAcaoServico)modelo).Erro(), 1L, 0L, SolutionCodes.None);
+            this.LogGeral.GravarLog(((global::꽀.DadosAcaoServico)modelo).Erro(), 1L, 0L, SolutionCodes.None);
         }
 
         /// <summary>

@@ -20,20 +20,20 @@ namespace Processing
     {
         protected MultiConexaoSybase Connection
         {
-            get { return this.꽰꼸; }
+            get { return this.Conexao; }
         }
 
         /// <summary>The group's log, which the client reports with (as the worker prepares it).</summary>
         protected global::꽀.LogGrupo ServiceConfig
         {
-            get { return this.꽰꽁; }
+            get { return this.LogGeral; }
         }
 
         /// <summary>Cleared when the next sleep must be skipped once.</summary>
         protected bool StopProcess
         {
-            get { return this.꽰꼭; }
-            set { this.꽰꼭 = value; }
+            get { return this.AguardarSleep; }
+            set { this.AguardarSleep = value; }
         }
 
         protected TransferRules CurrentRules
@@ -43,7 +43,7 @@ namespace Processing
 
         protected ExecutionStatus ExecutionStatus
         {
-            get { return new ExecutionStatus(this.꽰꽳); }
+            get { return new ExecutionStatus(this.ControleStatusGrupo); }
         }
 
         protected void SetSender(SenderFactory sender)
@@ -68,21 +68,21 @@ namespace Processing
 
         protected void SetIsolationLevel(SybaseIsolationLevel level)
         {
-            this.꽀(level);
+            this.AlteraIsolationLevel(level);
         }
 
         /// <summary>The group's loaded transfer table of a code, with the job's rules; null when the group has none.</summary>
         protected TransferDefinition GetTransferDefinition(TransferTables table)
         {
-            global::꽀.DadosTabelaServico loaded = this.꽫(table);
-            return loaded == null ? null : new TransferDefinition(loaded, this.꽰꼛);
+            global::꽀.DadosTabelaServico loaded = this.GetDadosTabela(table);
+            return loaded == null ? null : new TransferDefinition(loaded, this.Argumento);
         }
 
         /// <summary>Codes of the group's transfer tables.</summary>
         protected List<int> AllowedTables()
         {
             List<int> codes = new List<int>();
-            foreach (global::꽀.DadosTabelaServico table in this.꽰꾆)
+            foreach (global::꽀.DadosTabelaServico table in this.ListaTabelas)
             {
                 codes.Add((int)table.Tabela());
             }
@@ -92,7 +92,7 @@ namespace Processing
         /// <summary>The same codes, comma-separated for an SQL IN list.</summary>
         protected string AllowedTablesList()
         {
-            return this.꼵();
+            return this.GetListaCodigosTabela();
         }
 
         protected virtual bool Prepare()

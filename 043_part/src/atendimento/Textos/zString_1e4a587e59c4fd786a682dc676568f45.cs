@@ -493,8 +493,8 @@ namespace Atendimento.Mensagens
 	{
         public ClienteProcessos()
         {
-            base.꽀(new global::꽇.꽇꼻());
-            base.꽀(new global::꽇.ClienteTransmissaoReinf());
+            base.ExecutaThread(new global::꽇.꽇꼻());
+            base.ExecutaThread(new global::꽇.ClienteTransmissaoReinf());
         }
         /// <summary>
         /// Returns true every time, whatever the state of the instance.

@@ -15,13 +15,13 @@ namespace atendimento.AtendimentoOnvio.Core
     {
         protected MultiConexaoSybase _sybaseConnection
         {
-            get { return this.꽰꼸; }
+            get { return this.Conexao; }
         }
 
         /// <summary>The robot the worker's posts go out with (its account and the office's modules).</summary>
         protected ParameterWebhookRobot _parameters
         {
-            get { return ParameterWebhookRobot.Carregar(this.꽰꼸, new 꼻.꼻꼵().꽒()); }
+            get { return ParameterWebhookRobot.Carregar(this.Conexao, new 꼻.꼻꼵().꽒()); }
         }
 
         protected void SetServices(CPServices pServices)
