@@ -18,7 +18,7 @@ public class WebSocketOrchestratorTests
             tarefa.DefinirGrupoExecucao(grupo);
             tarefa.DefinirTipoDestino(destino);
             this.Argumento = tarefa;
-            return this.꽇();
+            return this.ExecutarLinhasAcoes();
         }
     }
 

@@ -22,12 +22,12 @@ namespace Orchestration
             this.orchestrators.Add(orchestrator);
         }
 
-        protected override GeneralReturns 꽇()
+        protected override GeneralReturns ExecutarLinhasAcoes()
         {
             return this.Run();
         }
 
-        protected override GeneralReturns 꽋()
+        protected override GeneralReturns ExecutarAcoesRecebimento()
         {
             return this.Run();
         }

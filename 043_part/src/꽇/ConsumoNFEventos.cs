@@ -29,14 +29,14 @@ namespace 꽇
                 stopwatch.Stop();
                 this.RegistrarLog(string.Concat(global::a.gv.꽲꽛(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽰꽄()));
                 // Called on both paths, so it runs whether the drain finishes or throws.
-                this.꼰();
+                this.ModoMonoUsuario();
                 return atendimento.Enums.GeneralReturns.Success;
             }
             catch (System.Exception exc)
             {
                 stopwatch.Stop();
                 this.RegistrarLog(string.Concat(global::a.gv.꽲꽂(), stopwatch.Elapsed.TotalSeconds.ToString(global::a.gv.꽲꽑()), global::a.gv.꽲꾄(), exc.Message));
-                this.꼰();
+                this.ModoMonoUsuario();
                 return atendimento.Enums.GeneralReturns.Error;
             }
         }

@@ -19,7 +19,7 @@ namespace 꽇
         /// Hook for subclasses to set up the execution group before anything runs. The base does
         /// nothing, so a direct instance runs with 꽢꽖 left at its defaults.
         /// </summary>
-        protected virtual void 꽀(꽀.LogGrupo parametro)
+        protected virtual void ExecutarLinhasAcoes(꽀.LogGrupo parametro)
         {
         }
 
@@ -56,7 +56,7 @@ namespace 꽇
             {
                 // Subclass setup must run before the check below and before the connect, because
                 // the connection arguments are read from 꽢꽖.
-                꽀(LogGeral);
+                ExecutarLinhasAcoes(LogGeral);
 
                 if (((꽫.ThreadAcaoBase)this).ConectarBanco())
                 {

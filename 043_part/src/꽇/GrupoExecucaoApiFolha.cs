@@ -44,7 +44,7 @@ namespace 꽇
 					if (ConectarBanco())
 					{
 						verificador.꽀(꾉(), 0, true);
-						// When 꽰() is true the routine runs once; otherwise it repeats until a
+						// When ControleFalha() is true the routine runs once; otherwise it repeats until a
 						// stop is requested.
 						if (Argumento.ControleFalha())
 						{

@@ -18,7 +18,7 @@ namespace 꽇
     /// </summary>
     public class GrupoExecucaoBankingBaixaParcelaNF : 꽷.IntegrationWorker
     {
-        protected override bool 꽷()
+        protected override bool RealizaLogin()
         {
             return true;
         }
@@ -27,7 +27,7 @@ namespace 꽇
         /// The batch runs only when the pending check finds at least one row. Otherwise the result
         /// stays Success and nothing is logged.
         /// </summary>
-        protected override atendimento.Enums.GeneralReturns 꽇()
+        protected override atendimento.Enums.GeneralReturns ExecutarLinhasAcoes()
         {
             atendimento.Enums.GeneralReturns generalReturns = atendimento.Enums.GeneralReturns.Success;
             // This call must come before the pending check; the check and the batch both read from

@@ -10,8 +10,8 @@ namespace 꽇
     {
         public GrupoExecucaoDeRE()
         {
-            this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE());
-            this.꽀(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase());
+            this.DefinirProcessarAcao(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorBatchDeRE());
+            this.DefinirClienteServico(new global::FrameworkTecnologia.TorreTro.Transmissao.DeRE.TransmissorDeREBase());
         }
     }
 }

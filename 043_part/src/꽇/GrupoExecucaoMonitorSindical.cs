@@ -143,7 +143,7 @@ namespace 꽇
 			});
 		}
 
-		protected override GeneralReturns 꽋()
+		protected override GeneralReturns ExecutarAcoesRecebimento()
 		{
 			try
 			{

@@ -10,8 +10,8 @@ namespace 꽇
     {
         public GrupoExecucaoReinf()
         {
-            this.꽀(new global::ReinfTransfer.ReinfTransferHandler());
-            this.꽀(new global::ReinfTransfer.ReinfTransmitter());
+            this.DefinirProcessarAcao(new global::ReinfTransfer.ReinfTransferHandler());
+            this.DefinirClienteServico(new global::ReinfTransfer.ReinfTransmitter());
         }
     }
 }

@@ -15,7 +15,7 @@ namespace 꽇
     /// </summary>
     public class ThreadAcaoOnvioServico : 꽷.IntegrationWorker
     {
-        protected virtual ODBCManager 꽫(int parametro, long identificador = 0)
+        protected virtual ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
         {
             return this.꽫(parametro, new[] { ActionStatus.Pending }, " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO", identificador);
         }

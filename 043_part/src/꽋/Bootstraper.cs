@@ -11,8 +11,8 @@ namespace 꽋
         /// </summary>
         public Bootstraper()
         {
-            this.꽀((ProcessarAcaoServico)new 꽇.BaseConfigurations());
-            this.꽀((RequisicaoOnvioServico)new 꽋꽰());
+            this.DefinirProcessarAcao((ProcessarAcaoServico)new 꽇.BaseConfigurations());
+            this.DefinirClienteServico((RequisicaoOnvioServico)new 꽋꽰());
         }
     }
 }

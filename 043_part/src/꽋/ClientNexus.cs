@@ -14,7 +14,7 @@ namespace 꽋
             this.ExecutaThread(new 꽇.꽇꽉());
         }
 
-        protected override bool 꽰()
+        protected override bool VerificaThreadPodeLogar()
         {
             return InteracaoBanco.PermiteConsultarBanco();
         }

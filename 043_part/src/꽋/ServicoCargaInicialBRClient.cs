@@ -12,10 +12,10 @@ namespace 꽋
         public ServicoCargaInicialBRClient()
         {
             // Registers this destination handler together with its source model.
-            this.꽀(new 꽇꾏());
-            this.꽀(new 꽋꼱());
+            this.DefinirProcessarAcao(new 꽇꾏());
+            this.DefinirClienteServico(new 꽋꼱());
         }
-        protected override ODBCManager 꽫(int parametro, long identificador = 0)
+        protected override ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
         {
             // Both Pending and WaitingPriorities actions are selected, so waiting loads are picked
             // up again once prioritization ends.

@@ -11,7 +11,7 @@ namespace 꽋
     {
         public ServicoCredenciaisReceitaIntegra()
         {
-            this.꽀(new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository());
+            this.DefinirProcessarAcao(new apiReceitaIntegra.Repository.Lgpd.ReceitaIntegraMessageLgpdRepository());
         }
     }
 }

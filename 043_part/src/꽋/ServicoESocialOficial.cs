@@ -6,7 +6,7 @@ namespace 꽋
     {
         #region Métodos (methods)
 
-        protected override void 꽀(꽀.LogGrupo parametro)
+        protected override void ExecutarLinhasAcoes(꽀.LogGrupo parametro)
         {
             base.꽢꽖.꽀(ExecutionGroup.OfficialESocial);
             base.꽢꽖.꽀(TransferTables.ESocialOficial);

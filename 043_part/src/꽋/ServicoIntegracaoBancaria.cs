@@ -23,8 +23,8 @@ namespace 꽋
 
         public ServicoIntegracaoBancaria() : base()
         {
-            base.꽀(new ClienteIntegracaoBancaria());
-            base.꽄().꽀(new global::꽀.LogGrupo());
+            base.DefinirClienteServico(new ClienteIntegracaoBancaria());
+            base.ClienteServico().꽀(new global::꽀.LogGrupo());
         }
 
         #endregion
@@ -34,7 +34,7 @@ namespace 꽋
         protected override void Inicializa()
         {
             base.Inicializa();
-            ((ClienteIntegracaoBancaria)base.꽄()).꽀(Argumento);
+            ((ClienteIntegracaoBancaria)base.ClienteServico()).꽀(Argumento);
         }
 
         protected override GeneralReturns NucleoProcessoThread()
@@ -42,11 +42,11 @@ namespace 꽋
             // Both checks must pass: the integration connection must report a data center and the
             // service must not be blocked; otherwise the cycle only runs 꼨 and still reports
             // Success.
-            if (PodeExecutar() && this.꽷())
+            if (PodeExecutar() && this.RealizaLogin())
             {
                 // A new processor is built on every cycle, so no processor state carries over
                 // between runs.
-                ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((ClienteIntegracaoBancaria)base.꽄(), this);
+                ProcessadorIntegracaoBancaria servico = new ProcessadorIntegracaoBancaria((ClienteIntegracaoBancaria)base.ClienteServico(), this);
                 servico.ConexaoIntegracao = this.ConexaoIntegracao;
                 servico.ConexaoServico = Conexao;
                 // Each run is pinned to the banking people transfer table; the execution group
@@ -112,15 +112,15 @@ namespace 꽋
             }
         }
 
-        protected override Boolean 꽷()
+        protected override Boolean RealizaLogin()
         {
-            ((global::꽫.ClienteRestIntegracaoBase)base.꽄()).꽀(ConexaoIntegracao);
+            ((global::꽫.ClienteRestIntegracaoBase)base.ClienteServico()).꽀(ConexaoIntegracao);
             // The destination is set before the block check so any block message is logged against
             // banking payroll.
-            base.꽄().꽀(DestinationType.BankingPayroll, false);
+            base.ClienteServico().꽀(DestinationType.BankingPayroll, false);
             if (ServicoBloqueado())
                 global::꽀.EventLogServico.IncluirLogFisicoErro(gv.꼚꽛() + DescricaoBloqueio(), Thread.CurrentThread.Name, gv.꾕꽫(), 3, gv.꽵());
-            base.꽄().꼨();
+            base.ClienteServico().꼨();
             // ServicoBloqueado is evaluated a second time; the value returned may differ from the
             // one that drove the log line.
             return !ServicoBloqueado();

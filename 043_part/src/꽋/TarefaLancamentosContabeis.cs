@@ -26,21 +26,21 @@ namespace 꽋
 
         public TarefaLancamentosContabeis()
         {
-            this.꽀((global::꽀.ProcessarAcaoServico)new RotaLancamentosContabeis());
-            this.꽀((global::꽷.RequisicaoOnvioServico)new ClienteOnvioLancamentosContabeis());
+            this.DefinirProcessarAcao((global::꽀.ProcessarAcaoServico)new RotaLancamentosContabeis());
+            this.DefinirClienteServico((global::꽷.RequisicaoOnvioServico)new ClienteOnvioLancamentosContabeis());
         }
 
         /// <summary>
         /// Runs the route, then adjusts the next interval from the result and the counters the
         /// route left.
         /// </summary>
-        protected override GeneralReturns 꽋()
+        protected override GeneralReturns ExecutarAcoesRecebimento()
         {
             GeneralReturns retorno;
 
-            RotaLancamentosContabeis rota = (RotaLancamentosContabeis)this.꾉();
-            this.꽄().꽀(this.LogGeral);
-            this.꾉().Log = this.LogGeral;
+            RotaLancamentosContabeis rota = (RotaLancamentosContabeis)this.ProcessarAcao();
+            this.ClienteServico().꽀(this.LogGeral);
+            this.ProcessarAcao().Log = this.LogGeral;
             retorno = rota.ProcessarLinhaAcao(DestinationType.AtendimentoOnvio);
             this.AjustarIntervalo(retorno, rota);
             return retorno;

@@ -67,9 +67,9 @@ namespace 꽋
                             TransferTables.EmpregadosOnvio,
                             TransferTables.PublicacaoPortalEmpregado
                         };
-                        // When 꼰() is false, employee actions and employee portal publication are
+                        // When ModoMonoUsuario() is false, employee actions and employee portal publication are
                         // refused, whatever the first query found.
-                        if (!this.꼰() && tabelas.Contains(acao.Tabela().Tabela()))
+                        if (!this.ModoMonoUsuario() && tabelas.Contains(acao.Tabela().Tabela()))
                         {
                             permitido = false;
                         }

@@ -6,14 +6,14 @@ namespace 꽋
         public 꽋꾅()
         {
             // Two components are registered here, once per instance, in this fixed order.
-            this.꽀(new 꽷.ProcessarAcaoOnvioServico());
-            this.꽀(new 꽋꽰());
+            this.DefinirProcessarAcao(new 꽷.ProcessarAcaoOnvioServico());
+            this.DefinirClienteServico(new 꽋꽰());
         }      
    
         /// <summary>
         /// Whether the module may run comes only from the shared check's result.
         /// </summary>
-        protected override bool 꽰()
+        protected override bool VerificaThreadPodeLogar()
         {
             bool result = InteracaoBanco.PermiteConsultarBanco();       
             return result;            

@@ -11,7 +11,7 @@ namespace 꽫
 {
     /// <summary>
     /// Base of the workers IntegrationWorkerManager starts, one per execution group: the service's
-    /// counterpart of the window's ThreadAcaoBase (058). The thread starts in 꽀(object) with its
+    /// counterpart of the window's ThreadAcaoBase (058). The thread starts in ExecutaThread(object) with its
     /// job (global::꽀.ControleDestino); each worker connects on its own connection, loads its group's transfer tables
     /// and runs its core (꼻) once per turn in mono-user mode, or until the job is stopped.
     /// </summary>

@@ -20,21 +20,21 @@ namespace 				꽷
 		private 				RequisicaoOnvioServico 					serviceClient								;
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				꽀.ProcessarAcaoServico 				꾉()							{ return eventProcessor;  }
+		protected 				꽀.ProcessarAcaoServico 				ProcessarAcao()							{ return eventProcessor;  }
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				void 				꽀(꽀.ProcessarAcaoServico 		 	 			value)	{ eventProcessor= value; }
+		protected 				void 				DefinirProcessarAcao(꽀.ProcessarAcaoServico 		 	 			value)	{ eventProcessor= value; }
 
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				RequisicaoOnvioServico   		 	 	꽄()							{ return serviceClient;  }
+		protected 				RequisicaoOnvioServico   		 	 	ClienteServico()							{ return serviceClient;  }
 		[System.Runtime.CompilerServices.SpecialName]
-		protected 				void 			    	 		꽀(RequisicaoOnvioServico 				value)	{ serviceClient= value; }
+		protected 				void 			    	 		DefinirClienteServico(RequisicaoOnvioServico 				value)	{ serviceClient= value; }
 		
-		protected 			꽀.RastreioAcoes 꾑꽏 						= 		new 꽀.RastreioAcoes (); 
+		protected 			꽀.RastreioAcoes RastreioAcoes 						= 		new 꽀.RastreioAcoes (); 
 
 		public 					IntegrationWorker 				(								)
 		{
-			this.꽀( new 꽀.ProcessarAcaoServico() 					);
-			this.꽀( new RequisicaoOnvioServico(	) 		);
+			this.DefinirProcessarAcao( new 꽀.ProcessarAcaoServico() 					);
+			this.DefinirClienteServico( new RequisicaoOnvioServico(	) 		);
 		}
 
 		protected 			override 	atendimento.Enums.GeneralReturns NucleoProcessoThread					()
@@ -45,7 +45,7 @@ namespace 				꽷
 			{
 				// The pre-check runs before the settings sync but is only consulted afterwards, so
 				// the sync still happens on cycles that will not process anything.
-				bool canRun = 꽰();
+				bool canRun = VerificaThreadPodeLogar();
 				// Company settings are refreshed only by the Global group, and only while the two
 				// RH flags are not both set, so other groups never touch them.
 				if (Argumento.GrupoExecucao() == atendimento.Enums.ExecutionGroup.Global && (AreRhSettingsEnabled() == false))
@@ -56,7 +56,7 @@ namespace 				꽷
 					if (base.VerificaVersaoCorreta() == true)
 					{
 
-						if (this.꽷() == true)
+						if (this.RealizaLogin() == true)
 						{
 							// A group already flagged in error is marked WithError and returns
 							// Error without processing; the second check skips a group already
@@ -68,11 +68,11 @@ namespace 				꽷
 									ControleStatusGrupo.AtualizarStatusGrupo	(atendimento.Enums.ExecutionGroupStatus.Started	);
 									if (Argumento.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.send)
 									{
-										result = 꽇();
+										result = ExecutarLinhasAcoes();
 									}
 									else
 									{
-										result = 꽋()							;
+										result = ExecutarAcoesRecebimento()							;
 									}
 								}
 							}
@@ -96,13 +96,13 @@ namespace 				꽷
 								if (result == atendimento.Enums.GeneralReturns.Success ||
 									result == atendimento.Enums.GeneralReturns.Warning ||
 									((Argumento.TipoGrupoExecucao() == atendimento.Enums.ExecutionGroupType.receivement) && garveliaError == false && migrationError == false) ||
-									this.꽫(result) == true)
+									this.RetornoDeveAbortarAcoes(result) == true)
 								{
 									this.Aguardar();
 								}
 								else
 								{
-									꾐();
+									AguardarAjusteErro();
 								}
 							}
 							else
@@ -152,13 +152,13 @@ namespace 				꽷
 		/// destination. Garvelia and AuditorAsis return true before preparation because they need
 		/// none.
 		/// </summary>
-		protected	virtual		bool 								 꽷()		
+		protected	virtual		bool 								 RealizaLogin()		
 		{ 
 			bool 						ok					= false						;
 
-			꽄().꽀(LogGeral)						;
-			((꽫.ClienteRestIntegracaoBase)꽄()).꽀(Conexao);
-			꽄().꽀(destinationNotifier)						;
+			ClienteServico().꽀(LogGeral)						;
+			((꽫.ClienteRestIntegracaoBase)ClienteServico()).꽀(Conexao);
+			ClienteServico().꽀(destinationNotifier)						;
 
 			if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
@@ -170,7 +170,7 @@ namespace 				꽷
 				return true;
 			}
 
-			꽄().꽀(Argumento.TipoDestino() ,false)			;
+			ClienteServico().꽀(Argumento.TipoDestino() ,false)			;
 
 
 			// The same condition is tested before and after the preparation call; when it holds
@@ -185,7 +185,7 @@ namespace 				꽷
 					    3,
 					    a.gv.꽵())			;
 			}
-			꽄().꼨()							;
+			ClienteServico().꼨()							;
 			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
 				(	Argumento.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
@@ -204,7 +204,7 @@ namespace 				꽷
 		/// only the company name, it never stops at Delete actions and passes true to the status
 		/// writer.
 		/// </summary>
-		protected	virtual		atendimento.Enums.GeneralReturns	꽀(long	angViewRecordHandle		 			, string						angEmpresaName		    				)
+		protected	virtual		atendimento.Enums.GeneralReturns	ExecutarLinhasAcoesLimitadas(long	angViewRecordHandle		 			, string						angEmpresaName		    				)
 		{
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success		    				;
 			string										sqlComand						= a.gv.꽵()						;
@@ -261,21 +261,21 @@ namespace 				꽷
 
 						// The tracker takes the row's description and returns an id that is copied
 						// into the event and the row before the send.
-						꾑꽏.IniciarRastreio(rInvoiceEventsData.TipoAcao());
+						RastreioAcoes.IniciarRastreio(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.DefinirErro(꾑꽏.Rastreio());
+						rInvoiceEventsData.DefinirErro(RastreioAcoes.Rastreio());
 
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
-						꾉().Log						= rBasicData.Log			;
-						꾉()			.Acao							= rInvoiceEventsData	;
+						ProcessarAcao().Log						= rBasicData.Log			;
+						ProcessarAcao()			.Acao							= rInvoiceEventsData	;
 
 						// Events that fail the product or installation check are not sent; their
 						// row status column is set to 0 and they count as Success so the loop
 						// continues.
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().ProcessarLinhaAcao(Argumento.TipoDestino())			;
+							result						= ProcessarAcao().ProcessarLinhaAcao(Argumento.TipoDestino())			;
 						}
 						else
 						{
@@ -297,11 +297,11 @@ namespace 				꽷
 								// From the tenth attempt on, the row is finalised as Warning or
 								// Error instead of being left for another retry.
 								if (rInvoiceEventsData.Tentativas() >= 10)
-									result = this.꽀 (EachRow, rInvoiceEventsData);
+									result = this.InsereAvisoErroNumeroTentativas (EachRow, rInvoiceEventsData);
 							}
 							else
 							{
-								this.꽀(result, EachRow, rInvoiceEventsData, rBasicData, true);
+								this.TrataRetornoClausula(result, EachRow, rInvoiceEventsData, rBasicData, true);
 								bProcTmp = Argumento.Parado();
 							}
 						}
@@ -321,7 +321,7 @@ namespace 				꽷
 						// next row reuses it.
 						rBasicData.Log.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error ||
-							this.꽫(result) == true ||
+							this.RetornoDeveAbortarAcoes(result) == true ||
 							bProcTmp)
 							break;
 					}
@@ -340,13 +340,13 @@ namespace 				꽷
 		/// <summary>
 		/// Runs the first company queue and the second only when the first returned Success.
 		/// </summary>
-		protected	virtual 	atendimento.Enums.GeneralReturns 꽇()
+		protected	virtual 	atendimento.Enums.GeneralReturns ExecutarLinhasAcoes()
 		{
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success		    							;
 
-			if (this.꽀(a.gv.꽹꽂()) == atendimento.Enums.GeneralReturns.Success)
+			if (this.ExecutarLinhasAcoes(a.gv.꽹꽂()) == atendimento.Enums.GeneralReturns.Success)
 			{
-				result									= this.꽀(a.gv.꽹꾄())				    							;
+				result									= this.ExecutarLinhasAcoes(a.gv.꽹꾄())				    							;
 			}
 
 			return										result															;
@@ -357,7 +357,7 @@ namespace 				꽷
 		/// default value. A Delete action ends the batch at once, and a successful delete clears
 		/// the continue flag so the next sleep is skipped.
 		/// </summary>
-		protected	virtual 	atendimento.Enums.GeneralReturns 꽀(	string 				angEmpresaName		    				)
+		protected	virtual 	atendimento.Enums.GeneralReturns ExecutarLinhasAcoes(	string 				angEmpresaName		    				)
 		{
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success		    				;
 			long loopcontador = 0;
@@ -429,7 +429,7 @@ namespace 				꽷
 				 
 						if (rInvoiceEventsData.TipoAcao() == atendimento.Enums.ActionType.Delete)
 						{
-							result = this.꽀(rInvoiceEventsData.CodigoAcao(), a.gv.꾔());
+							result = this.ExecutarLinhasAcoesLimitadas(rInvoiceEventsData.CodigoAcao(), a.gv.꾔());
 							if (result != atendimento.Enums.GeneralReturns.Success)
 								break;
 
@@ -440,18 +440,18 @@ namespace 				꽷
 						rInvoiceEventsData.DefinirFiltro(		     a.gv.꽹꼤()
 																+ EachRow[a.gv.꽫꾃()].ToString()									);
 
-						꾑꽏.IniciarRastreio(rInvoiceEventsData.TipoAcao());
+						RastreioAcoes.IniciarRastreio(rInvoiceEventsData.TipoAcao());
 
-						rInvoiceEventsData.DefinirErro(꾑꽏.Rastreio());
+						rInvoiceEventsData.DefinirErro(RastreioAcoes.Rastreio());
 						
 						EachRow[a.gv.꽹꽳()]							= rInvoiceEventsData.CodigoEmpresa();
 
-						꾉().Log					= rBasicData.Log			;
-						꾉()			.Acao							= rInvoiceEventsData	;
+						ProcessarAcao().Log					= rBasicData.Log			;
+						ProcessarAcao()			.Acao							= rInvoiceEventsData	;
 						
 						if (this.꽀(rInvoiceEventsData))
 						{
-							result						= 꾉().ProcessarLinhaAcao(Argumento.TipoDestino()			);
+							result						= ProcessarAcao().ProcessarLinhaAcao(Argumento.TipoDestino()			);
 						}
 						else
 						{
@@ -469,11 +469,11 @@ namespace 				꽷
 							{
 								EachRow[a.gv.꽫꽦()] 					= rInvoiceEventsData.Tentativas ();
 								if (rInvoiceEventsData.Tentativas() >= 10)
-									result = this.꽀(EachRow, rInvoiceEventsData);
+									result = this.InsereAvisoErroNumeroTentativas(EachRow, rInvoiceEventsData);
 							}
 							else
 							{
-								this.꽀(result, EachRow, rInvoiceEventsData, rBasicData, false);
+								this.TrataRetornoClausula(result, EachRow, rInvoiceEventsData, rBasicData, false);
 								// Counts rows handed to the status writer so Garvelia is notified
 								// only when at least one row was handled.
 								loopcontador++;
@@ -492,7 +492,7 @@ namespace 				꽷
 
 						rBasicData.Log.DefinirIdThread				(0									);
 						if (result == atendimento.Enums.GeneralReturns.Error || 
-							this.꽫(result) == true ||
+							this.RetornoDeveAbortarAcoes(result) == true ||
 							bProcTmp == true)
 							break;
 					}
@@ -674,7 +674,7 @@ namespace 				꽷
 		/// While the group is blocked in the database it logs and re-checks once a minute; the loop
 		/// ends when the group is released or stopped.
 		/// </summary>
-		protected void 꾐()
+		protected void AguardarAjusteErro()
 		{
 			TimeSpan span  = TimeSpan.FromMinutes(1);
   			
@@ -706,18 +706,18 @@ namespace 				꽷
 		/// Receive path: passes each configured basic-data item to the processor and stops at the
 		/// first Error or AbortRequest, or when the group is stopped.
 		/// </summary>
-		protected	virtual		atendimento.Enums.GeneralReturns 꽋()
+		protected	virtual		atendimento.Enums.GeneralReturns ExecutarAcoesRecebimento()
 		{
 			atendimento.Enums.GeneralReturns 			result							= atendimento.Enums.GeneralReturns.Success						;
 
-			꾉().CriarAcaoPadrao();
-			꾉().ControleDestino			= Argumento				;
+			ProcessarAcao().CriarAcaoPadrao();
+			ProcessarAcao().ControleDestino			= Argumento				;
 
 			foreach(꽀.DadosTabelaServico eachBasicData in ListaTabelas)
 			{
-				꾉().Acao.DefinirTabela			(eachBasicData		);
-				꾉().Log	= eachBasicData.Log	;
-				result					= 꾉().ProcessarRecebimento(Argumento.TipoDestino());
+				ProcessarAcao().Acao.DefinirTabela			(eachBasicData		);
+				ProcessarAcao().Log	= eachBasicData.Log	;
+				result					= ProcessarAcao().ProcessarRecebimento(Argumento.TipoDestino());
 
 				if (result == atendimento.Enums.GeneralReturns.Error || result == atendimento.Enums.GeneralReturns.AbortRequest)
 				{
@@ -744,16 +744,16 @@ namespace 				꽷
 
 			destinationNotifier						= new 꽫.꽫꽢(Conexao, ControleStatusGrupo, LogGeral, this);
 			companyHelper						= new 꽀.RoteadorSolicitacoes(Conexao, LogGeral, Argumento)					;
-			꾉().StatusGrupos		= ControleStatusGrupo						;
-			꾉().ClienteServico		= 꽄()			;
-			꾉().Conexao				= Conexao				;
-			꾉().Notificador			= destinationNotifier				;
-			꾉().Roteador			= companyHelper				;
-			꾉().ControleDestino			= Argumento				;
-			꾑꽏.Conexao											= Conexao				;
+			ProcessarAcao().StatusGrupos		= ControleStatusGrupo						;
+			ProcessarAcao().ClienteServico		= ClienteServico()			;
+			ProcessarAcao().Conexao				= Conexao				;
+			ProcessarAcao().Notificador			= destinationNotifier				;
+			ProcessarAcao().Roteador			= companyHelper				;
+			ProcessarAcao().ControleDestino			= Argumento				;
+			RastreioAcoes.Conexao											= Conexao				;
 
-			꾑꽏.DefinirGrupo(Argumento.GrupoExecucao()									);
-			꽄().꽀(ControleStatusGrupo);
+			RastreioAcoes.DefinirGrupo(Argumento.GrupoExecucao()									);
+			ClienteServico().꽀(ControleStatusGrupo);
 		}
 
 		/// <summary>
@@ -766,8 +766,8 @@ namespace 				꽷
 
 			if (Argumento.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
-				꾉().MontadorSelect.꽀			(꾉().Conexao				);
-				result							= !꾉().MontadorSelect.PossuiDadosPendenteTabelaPrioritaria	()						;
+				ProcessarAcao().MontadorSelect.꽀			(ProcessarAcao().Conexao				);
+				result							= !ProcessarAcao().MontadorSelect.PossuiDadosPendenteTabelaPrioritaria	()						;
 			}
 
 			return result									;
@@ -777,7 +777,7 @@ namespace 				꽷
 		/// for it. When the inbound code is missing, the outbound code is used; each failure is
 		/// only logged.
 		/// </summary>
-		protected virtual void 꽀(꽀.DadosAcaoServico			invoiceEvent, 꽀.DadosTabelaServico basicData)
+		protected virtual void InsereEnvioClausulaAdicional(꽀.DadosAcaoServico			invoiceEvent, 꽀.DadosTabelaServico basicData)
 		{
 			if (basicData.Grupo() == atendimento.Enums.ExecutionGroup.Payroll)
 			{				
@@ -854,12 +854,12 @@ namespace 				꽷
 			}
 
 		}
-		protected virtual atendimento.Enums.GeneralReturns 꽀(DataRow 	row,							꽀.DadosAcaoServico 				invoiceEvent)
+		protected virtual atendimento.Enums.GeneralReturns InsereAvisoErroNumeroTentativas(DataRow 	row,							꽀.DadosAcaoServico 				invoiceEvent)
 		{
 			
 			return 
 
-			this.꽀(row, invoiceEvent, atendimento.Enums.ExecutionGroup.Publications
+			this.InsereAvisoErroNumeroTentativas(row, invoiceEvent, atendimento.Enums.ExecutionGroup.Publications
 					, atendimento.Enums.ExecutionGroup.OnvioMessengerPublication);
 
 		}
@@ -869,7 +869,7 @@ namespace 				꽷
 		/// Warning and are reported through the warning handler; all others become an Error with
 		/// the retry count reset to 0.
 		/// </summary>
-		protected		atendimento.Enums.GeneralReturns 꽀(DataRow 			row, 					꽀.DadosAcaoServico 				invoiceEvent, atendimento.Enums.ExecutionGroup warningGroup1, atendimento.Enums.ExecutionGroup warningGroup2)
+		protected		atendimento.Enums.GeneralReturns InsereAvisoErroNumeroTentativas(DataRow 			row, 					꽀.DadosAcaoServico 				invoiceEvent, atendimento.Enums.ExecutionGroup warningGroup1, atendimento.Enums.ExecutionGroup warningGroup2)
 		{
 			System.Text.StringBuilder				friendlyMsg						= new System.Text.StringBuilder()	;
 			atendimento.Enums.GeneralReturns			result							= atendimento.Enums.GeneralReturns.Success		;
@@ -907,7 +907,7 @@ namespace 				꽷
 				row			[a.gv.꽫꽍()]	= atendimento.Enums.ActionStatus.Error;
 				result								= atendimento.Enums.GeneralReturns.Error								;
 				ControleStatusGrupo.AtualizarStatusGrupo			(atendimento.Enums.ExecutionGroupStatus	.WithError	)	;							
-				꾉().InserirErro	()					;
+				ProcessarAcao().InserirErro	()					;
 				row			[a.gv.꽫꽦()]			= 0						;
 			}
 			return result;
@@ -924,7 +924,7 @@ namespace 				꽷
 		/// the continue flag so the next cycle starts without sleeping. The last parameter only
 		/// selects which error message is logged.
 		/// </summary>
-		protected	virtual		void 				  꽀(	atendimento.Enums.GeneralReturns angInvoiceEventResult	,   	  					DataRow 			BasicRowDataBase		,  꽀.DadosAcaoServico	 	rInvoiceEventsData	
+		protected	virtual		void 				  TrataRetornoClausula(	atendimento.Enums.GeneralReturns angInvoiceEventResult	,   	  					DataRow 			BasicRowDataBase		,  꽀.DadosAcaoServico	 	rInvoiceEventsData	
 																										        , 꽀.DadosTabelaServico rBasicData															, 		bool 				WarnErrorOrAbortRequst)
 		{				
 						
@@ -964,13 +964,13 @@ namespace 				꽷
 		 		BasicRowDataBase[a.gv.꽫꽍()]					= atendimento.Enums.ActionStatus.Pending;
 				rBasicData.GravarLog			(a.gv.꽜꼴() + BasicRowDataBase[a.gv.꽫꾃()].ToString());
 
-				this.꽀						(	rInvoiceEventsData,			rBasicData)							;
+				this.InsereEnvioClausulaAdicional						(	rInvoiceEventsData,			rBasicData)							;
 				AguardarSleep 		     															= false								    ;
 				break																				;
 
 			case 			atendimento.Enums.GeneralReturns.CompanyExistsOnDA					:
 
-				this.꽀			(int.Parse(BasicRowDataBase[a.gv.꽷()].ToString()))											;
+				this.AtualizaCodigoEmpresa			(int.Parse(BasicRowDataBase[a.gv.꽷()].ToString()))											;
 				rBasicData.GravarLog			(a.gv.꽜꽗() 	+ BasicRowDataBase[a.gv.꽷()].ToString() 
 												+ a.gv.꽜꽮()									)													;
 				AguardarSleep 		     															= false								    ;
@@ -978,12 +978,12 @@ namespace 				꽷
 
 			case 			atendimento.Enums.GeneralReturns.CompanyAlterationNotFound			:
 
-				this.꽀			(BasicRowDataBase 			)																			;
+				this.AlteraAcaoParaInclusaoEmpresa			(BasicRowDataBase 			)																			;
 				AguardarSleep 		     															= false								    ;
 				break;
 
 			case 			atendimento.Enums.GeneralReturns.CompanyNotFound					:
-				this.꽫						(rInvoiceEventsData						)													;
+				this.GeraInclusaoEmpresa						(rInvoiceEventsData						)													;
 				AguardarSleep 		     															= false								    ;
 				break																				;
 
@@ -1000,13 +1000,13 @@ namespace 				꽷
 			// Every result also stores the event's value in this column and sends its id to the
 			// tracker.
 			BasicRowDataBase	    [a.gv.꽜꽣()]											= rInvoiceEventsData.SequencialEnvio	()											;
-			꾑꽏.EncerrarRastreio	                			(rInvoiceEventsData.CodigoEmpresa()													)							;
+			RastreioAcoes.EncerrarRastreio	                			(rInvoiceEventsData.CodigoEmpresa()													)							;
 		}
 		/// <summary>
 		/// These results stop a batch; the cycle uses them to choose the blocked-group wait instead
 		/// of the normal sleep.
 		/// </summary>
-		public			bool		꽫				( 				atendimento.Enums.GeneralReturns			angInvoiceEventResult	)													
+		public			bool		RetornoDeveAbortarAcoes				( 				atendimento.Enums.GeneralReturns			angInvoiceEventResult	)													
 		{				
 			return (		angInvoiceEventResult == atendimento.Enums.GeneralReturns.AbortRequest							||
 		 					angInvoiceEventResult == atendimento.Enums.GeneralReturns.Error									||
@@ -1020,7 +1020,7 @@ namespace 				꽷
 		/// Writes a registry id read from the lookup together with the view record handle. Failures
 		/// are swallowed, so the return value is always true.
 		/// </summary>
-		public			 bool		꽀	(																				long		angViewRecordHandle					)
+		public			 bool		AtualizaCodigoEmpresa	(																				long		angViewRecordHandle					)
 		{
 			System.Text.StringBuilder 	sqlComand											= new System.Text.StringBuilder	()	;
 			ODBCManager																locoODBCManager									;
@@ -1066,7 +1066,7 @@ namespace 				꽷
 			return this.꽀(angInvoiceEvent, atendimento.Enums.ExecutionGroup.Payroll
 				,atendimento.Enums.ExecutionGroup.Publications,atendimento.Enums.ExecutionGroup.OnvioMessengerPublication, a.gv.꼨꼢());
 		}
-		protected		bool			  꼰()
+		protected		bool			  ModoMonoUsuario()
 		{
 			꽀.InteracaoBancoServico oGseData = new 꽀.InteracaoBancoServico(Conexao);
 			return oGseData.ModoMonoUsuario();
@@ -1115,7 +1115,7 @@ namespace 				꽷
 						result			= tabGSE.Rows.Count > 0;
 						// Employee and portal tables are rejected here when the global check
 						// fails, sending them on to the portal lookup below.
-						if ((!this.꼰()) && 
+						if ((!this.ModoMonoUsuario()) && 
 							(angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.EmpregadosOnvio ||
 								angInvoiceEvent.Tabela().Tabela() == atendimento.Enums.TransferTables.PublicacaoPortalEmpregado ))
 						{
@@ -1211,7 +1211,7 @@ namespace 				꽷
 		/// Resets the row to Pending with the flag column set to 1 so the company alteration is
 		/// picked up again.
 		/// </summary>
-		public			void  꽀			(	DataRow 			BasicRowDataBase	)
+		public			void  AlteraAcaoParaInclusaoEmpresa			(	DataRow 			BasicRowDataBase	)
 		{
 			BasicRowDataBase[a.gv.꽫꽼()]									= 1						;
 			BasicRowDataBase[a.gv.꽫꽍()]									= atendimento.Enums.ActionStatus.Pending;
@@ -1221,7 +1221,7 @@ namespace 				꽷
 		/// For payroll events, queues a type 37 transfer row for the view record. The return value
 		/// is always true because the assignment after the catch overrides its false.
 		/// </summary>
-		public		virtual		bool				 꽫						(		꽀.DadosAcaoServico				angInvoiceEvent									)
+		public		virtual		bool				 GeraInclusaoEmpresa						(		꽀.DadosAcaoServico				angInvoiceEvent									)
 		{
 			long		 	ViewRecordHandle													;
 			bool		 	igestta																= false							;
@@ -1324,7 +1324,7 @@ namespace 				꽷
 
 				if (IsQualifiedRegistration())
 				{
-					if (this.꽷())
+					if (this.RealizaLogin())
 					{
 						allfiliais.Append(a.gv.꽜꼘()
 										+ a.gv.꽜꼣()
@@ -1345,7 +1345,7 @@ namespace 				꽷
 
 							xmlomdk9 = a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId
 										+ a.gv.꽜꼳();
-							xml = 꽄().꽀(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
+							xml = ClienteServico().꽀(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
 
 
 							this.GravarLog(a.gv.꽜꼙() + xml, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);
@@ -1673,7 +1673,7 @@ namespace 				꽷
 		}
 		
 		
-		protected virtual bool 꽰()
+		protected virtual bool VerificaThreadPodeLogar()
 		{
 			return global::꽀.LoginServico.VerificarThreadPodeLogar(Argumento.TipoDestino(), Conexao);
 		}

@@ -8,7 +8,7 @@ namespace 꽷
     /// <summary>
     /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs, the send-queue worker; IntegrationWorkerManager
     /// creates that one as a 꽫.ThreadAcaoBase worker): the base of a worker that sends a queue of transfer
-    /// actions. Its pass (꼻()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
+    /// actions. Its pass (NucleoProcessoThread()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
     /// when the core asked for it (꾑꼦, set when a send must wait before its next attempt), else
     /// for the job's interval. 꾑꼥 is the shared-session flag the core hands to its send helpers.
     /// The helpers turn a queue row into its transfer model (꽀(DataRow)), write the model's state

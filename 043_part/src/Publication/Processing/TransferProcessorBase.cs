@@ -48,22 +48,22 @@ namespace Processing
 
         protected void SetSender(SenderFactory sender)
         {
-            this.꽀((global::꽀.ProcessarAcaoServico)sender);
+            this.DefinirProcessarAcao((global::꽀.ProcessarAcaoServico)sender);
         }
 
         protected SenderFactory Sender()
         {
-            return (SenderFactory)this.꾉();
+            return (SenderFactory)this.ProcessarAcao();
         }
 
         protected void SetClient(OnvioPublicationClient client)
         {
-            this.꽀((꽷.RequisicaoOnvioServico)client);
+            this.DefinirClienteServico((꽷.RequisicaoOnvioServico)client);
         }
 
         protected OnvioPublicationClient Client()
         {
-            return (OnvioPublicationClient)this.꽄();
+            return (OnvioPublicationClient)this.ClienteServico();
         }
 
         protected void SetIsolationLevel(SybaseIsolationLevel level)
@@ -97,17 +97,17 @@ namespace Processing
 
         protected virtual bool Prepare()
         {
-            return base.꽷();
+            return base.RealizaLogin();
         }
 
-        protected override bool 꽷()
+        protected override bool RealizaLogin()
         {
             return this.Prepare();
         }
 
         protected abstract GeneralReturns ProcessQueues();
 
-        protected override GeneralReturns 꽇()
+        protected override GeneralReturns ExecutarLinhasAcoes()
         {
             this.ConfigureClient();
             GeneralReturns result = this.ProcessQueues();
@@ -135,22 +135,22 @@ namespace Processing
 
         protected virtual GeneralReturns RetryOrFail(DataRow row, QueueRecord record)
         {
-            return base.꽀(row, record);
+            return base.InsereAvisoErroNumeroTentativas(row, record);
         }
 
         protected GeneralReturns RetryOrFail(DataRow row, QueueRecord record, ExecutionGroup warningGroup1, ExecutionGroup warningGroup2)
         {
-            return this.꽀(row, record, warningGroup1, warningGroup2);
+            return this.InsereAvisoErroNumeroTentativas(row, record, warningGroup1, warningGroup2);
         }
 
         public virtual bool ResetRemoteIds(QueueRecord record)
         {
-            return base.꽫(record);
+            return base.GeraInclusaoEmpresa(record);
         }
 
         protected virtual void SyncPayrollReference(QueueRecord record, TransferDefinition definition)
         {
-            base.꽀(record, definition.Table());
+            base.InsereEnvioClausulaAdicional(record, definition.Table());
         }
     }
 }

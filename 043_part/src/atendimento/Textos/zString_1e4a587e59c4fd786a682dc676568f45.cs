@@ -499,14 +499,14 @@ namespace Atendimento.Mensagens
         /// <summary>
         /// Returns true every time, whatever the state of the instance.
         /// </summary>
-        protected override bool 꽰()
+        protected override bool VerificaThreadPodeLogar()
         {
             return true;
         }
         /// <summary>
         /// Returns true every time, whatever the state of the instance.
         /// </summary>
-        protected override bool 꽷()
+        protected override bool RealizaLogin()
         {
             return true;
         }

@@ -26,15 +26,15 @@ namespace atendimento.AtendimentoOnvio.Core
 
         protected void SetServices(CPServices pServices)
         {
-            this.꽀(pServices);
+            this.DefinirProcessarAcao(pServices);
         }
 
         protected void SetUrlShort(AbstractURLShort pUrlShort)
         {
-            this.꽀(pUrlShort);
+            this.DefinirClienteServico(pUrlShort);
         }
 
-        protected override bool 꽰()
+        protected override bool VerificaThreadPodeLogar()
         {
             return this.IsEnabled();
         }
@@ -44,14 +44,14 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>Whether a post needs no check of pending records before it is sent.</summary>
         protected abstract bool DontVerifyPending(AbstractPostInClearDatabase pInClearDatabase);
 
-        protected override ODBCManager 꽫(int parametro, long identificador = 0)
+        protected override ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
         {
             return this.GetPendingQuery(parametro, identificador);
         }
 
         protected virtual ODBCManager GetPendingQuery(int pKeyCursoParalelo, long pSequenciaAq = 0L)
         {
-            return base.꽫(pKeyCursoParalelo, pSequenciaAq);
+            return base.GeraInclusaoEmpresa(pKeyCursoParalelo, pSequenciaAq);
         }
 
         protected ODBCManager GetPendingQuery(int pKeyCursoParalelo, ActionStatus[] pStatus, string pFilter, long pSequenciaAq)
