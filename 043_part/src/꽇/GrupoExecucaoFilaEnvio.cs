@@ -13,7 +13,7 @@ namespace 꽇 {
 		/// <summary>
 		/// This is the core function that processes all the data in the send table
 		/// </summary>
-		protected override GeneralReturns 꾈() {
+		protected override GeneralReturns ProcessarFila() {
 			
 			GeneralReturns by;
 			
@@ -71,7 +71,7 @@ namespace 꽇 {
 				using (DataTable QueueTable = Queue.Tables[a.gv.꽹꾌()]) {
 				
 					foreach (DataRow DataRow in QueueTable.Rows) {
-						DataTransferModel = this.꽀(DataRow);
+						DataTransferModel = this.CriarAcao(DataRow);
 						DataTransferModel.꼻(false);
 						LogGeral.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
 						LogGeral.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Grupo());
@@ -104,15 +104,15 @@ namespace 꽇 {
 							case GeneralReturns.AbortRequest:
 							case GeneralReturns.CancelProcessingWaitNextCycle:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
-								꾑꼦 = true;
-								꾑꽆 = MinMinutesBetweeAttempts;
+								usarTempoEsperaRetorno = true;
+								tempoEsperaRetorno = MinMinutesBetweeAttempts;
 								DataRow[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)DataTransferModel).Tentativas();
 
 								// From the tenth attempt on, the result of this call replaces the
 								// cancel result, so the loop can go on to the next row instead of
 								// stopping.
 								if (((꽀.DadosAcaoServico)DataTransferModel).Tentativas() >= 10L) {
-									by = this.꽫(DataRow, DataTransferModel);
+									by = this.RegistrarErroAcao(DataRow, DataTransferModel);
 								}
 
 								break;
@@ -142,16 +142,16 @@ namespace 꽇 {
 								break;
 							case GeneralReturns.Error:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
-								base.꽫(DataTransferModel);
+								base.GravarLogErro(DataTransferModel);
 								break;
 							default:
 								DataRow[a.gv.꽫꽍()] = ActionStatus.Error;
 								((꽀.DadosAcaoServico)DataTransferModel).DefinirErro(a.gv.꽶꽯());
-								base.꽫(DataTransferModel);
+								base.GravarLogErro(DataTransferModel);
 								break;
 						}
 
-						this.꽀(DataRow, DataTransferModel);
+						this.AtualizarLinhaAcao(DataRow, DataTransferModel);
 
 						try {
 							// The data set is saved after each row, so statuses already written
@@ -189,7 +189,7 @@ namespace 꽇 {
 		
 		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
 			
-			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(꾑꼥, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
+			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
 			};
 
 			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
@@ -204,7 +204,7 @@ namespace 꽇 {
 			if (String.IsNullOrEmpty(Data2Process.꽫())) {
 				by = GeneralReturns.RecordNotFound;
 			} else {
-				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(꾑꼥, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);
+				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);
 				by = frProcessaDelete.꽇();
 			}
 

@@ -8,32 +8,32 @@ namespace 꽷
     /// <summary>
     /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs, the send-queue worker; IntegrationWorkerManager
     /// creates that one as a 꽫.ThreadAcaoBase worker): the base of a worker that sends a queue of transfer
-    /// actions. Its pass (NucleoProcessoThread()) runs the subclass's core 꾈() and then pauses: for 꾑꽆 minutes
-    /// when the core asked for it (꾑꼦, set when a send must wait before its next attempt), else
-    /// for the job's interval. 꾑꼥 is the shared-session flag the core hands to its send helpers.
-    /// The helpers turn a queue row into its transfer model (꽀(DataRow)), write the model's state
-    /// back to the row (꽀(DataRow, model)), handle an action at its tenth attempt (꽫(DataRow,
+    /// actions. Its pass (NucleoProcessoThread()) runs the subclass's core ProcessarFila() and then pauses: for tempoEsperaRetorno minutes
+    /// when the core asked for it (usarTempoEsperaRetorno, set when a send must wait before its next attempt), else
+    /// for the job's interval. usarSessaoCompartilhada is the shared-session flag the core hands to its send helpers.
+    /// The helpers turn a queue row into its transfer model (CriarAcao(DataRow)), write the model's state
+    /// back to the row (AtualizarLinhaAcao(DataRow, model)), handle an action at its tenth attempt (RegistrarErroAcao(DataRow,
     /// model): it is given up with an error, and the queue goes on) and record an action's error
-    /// (꽫(model)). The queue's column names are not known: they are
+    /// (GravarLogErro(model)). The queue's column names are not known: they are
     /// not in the project, so reading a row fails there.
     /// </summary>
     public abstract class ThreadEnvioFilaTransferencia : global::꽫.ThreadAcaoBase
     {
-        /// <summary>The core asked for a pause of 꾑꽆 minutes before the next pass.</summary>
-        protected bool 꾑꼦;
+        /// <summary>The core asked for a pause of tempoEsperaRetorno minutes before the next pass.</summary>
+        protected bool usarTempoEsperaRetorno;
 
         /// <summary>The minutes of that pause.</summary>
-        protected int 꾑꽆;
+        protected int tempoEsperaRetorno;
 
         /// <summary>The send helpers share one session for the pass.</summary>
-        protected bool 꾑꼥;
+        protected bool usarSessaoCompartilhada;
 
         /// <summary>The queue's pass: sends what is pending and returns the last row's result.</summary>
-        protected abstract GeneralReturns 꾈();
+        protected abstract GeneralReturns ProcessarFila();
 
         protected override GeneralReturns NucleoProcessoThread()
         {
-            GeneralReturns retorno = this.꾈();
+            GeneralReturns retorno = this.ProcessarFila();
             this.Aguardar();
             return retorno;
         }
@@ -45,8 +45,8 @@ namespace 꽷
             {
                 return;
             }
-            TimeSpan intervalo = this.꾑꼦 ? TimeSpan.FromMinutes(this.꾑꽆) : TimeSpan.FromMinutes(this.Argumento.IdGrupoExecucao());
-            this.꾑꼦 = false;
+            TimeSpan intervalo = this.usarTempoEsperaRetorno ? TimeSpan.FromMinutes(this.tempoEsperaRetorno) : TimeSpan.FromMinutes(this.Argumento.IdGrupoExecucao());
+            this.usarTempoEsperaRetorno = false;
             this.Argumento.DefinirParado(this.Argumento.Cancelamento().Token.WaitHandle.WaitOne(intervalo));
             this.ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
         }
@@ -63,7 +63,7 @@ namespace 꽷
         }
 
         /// <summary>The transfer model of a queue row: its action code, clause, type and attempts.</summary>
-        protected DadosAcaoOnvioServico 꽀(DataRow linha)
+        protected DadosAcaoOnvioServico CriarAcao(DataRow linha)
         {
             DadosAcaoOnvioServico modelo = new DadosAcaoOnvioServico();
             global::꽀.DadosAcaoServico acao = modelo;
@@ -75,7 +75,7 @@ namespace 꽷
         }
 
         /// <summary>Writes the model's attempts and error back to its row.</summary>
-        protected void 꽀(DataRow linha, DadosAcaoOnvioServico modelo)
+        protected void AtualizarLinhaAcao(DataRow linha, DadosAcaoOnvioServico modelo)
         {
             linha[Texto(3)] = ((global::꽀.DadosAcaoServico)modelo).Tentativas();
             linha[Texto(5)] = ((global::꽀.DadosAcaoServico)modelo).Erro();
@@ -85,15 +85,15 @@ namespace 꽷
         /// An action at its tenth attempt is given up: the row becomes an error and its error is
         /// recorded; the queue goes on (Success).
         /// </summary>
-        protected GeneralReturns 꽫(DataRow linha, DadosAcaoOnvioServico modelo)
+        protected GeneralReturns RegistrarErroAcao(DataRow linha, DadosAcaoOnvioServico modelo)
         {
             linha[Texto(4)] = ActionStatus.Error;
-            this.꽫(modelo);
+            this.GravarLogErro(modelo);
             return GeneralReturns.Success;
         }
 
         /// <summary>Records the action's error in the group's log.</summary>
-        protected void 꽫(DadosAcaoOnvioServico modelo)
+        protected void GravarLogErro(DadosAcaoOnvioServico modelo)
         {
             this.LogGeral.GravarLog(((global::꽀.DadosAcaoServico)modelo).Erro(), 1L, 0L, SolutionCodes.None);
         }
