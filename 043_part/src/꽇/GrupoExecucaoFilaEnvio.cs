@@ -33,15 +33,15 @@ namespace 꽇 {
 		private GeneralReturns ProcessSendQueue() {
 			
 			// The second pass runs only when the first pass's last result is Success.
-			GeneralReturns by = this.꽀(1);
+			GeneralReturns by = this.ProcessActionQueue(1);
 			
 			if (by == GeneralReturns.Success) {
-				by = this.꽀(2);
+				by = this.ProcessActionQueue(2);
 			}
 			return by;
 		}
 		
-		protected virtual GeneralReturns 꽀(int Action) {
+		protected virtual GeneralReturns ProcessActionQueue(int Action) {
 			
 			GeneralReturns by;
 			string BaseStatement;
@@ -61,7 +61,7 @@ namespace 꽇 {
 			base.AlteraIsolationLevel(SybaseIsolationLevel.ReadCommitted);
 			// The order clause passed here replaces the default ORDER BY in the query builder, so
 			// the default is used only by other callers.
-			BaseStatement = this.꽀(Action, null, a.gv.꽶꼡());
+			BaseStatement = this.BuildQueueQuery(Action, null, a.gv.꽶꼡());
 
 			ODBCManager ODBCManager = new ODBCManager() { CommandModel = BaseStatement, TableName = a.gv.꽹꾌() };
 			
@@ -82,13 +82,13 @@ namespace 꽇 {
 						switch (((꽀.DadosAcaoServico)DataTransferModel).TipoAcao()) {
 							case ActionType.InitialLoad:
 							case ActionType.DeleteLoadOrQueryKeys:
-								by = this.꽀(DataTransferModel);
+								by = this.ProcessInitialLoad(DataTransferModel);
 								break;
 							case ActionType.Insert:
-								by = this.꽀(DataTransferModel, out MinMinutesBetweeAttempts);
+								by = this.ProcessInsert(DataTransferModel, out MinMinutesBetweeAttempts);
 								break;
 							case ActionType.Delete:
-								by = this.꽫(DataTransferModel);
+								by = this.ProcessDelete(DataTransferModel);
 								break;
 							default:
 								by = GeneralReturns.Error;
@@ -179,7 +179,7 @@ namespace 꽇 {
 			return by;
 		}
 		
-		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process) {
+		protected virtual GeneralReturns ProcessInitialLoad(꽷.DadosAcaoOnvioServico Data2Process) {
 			
 			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { 꼨꽃 = Conexao };
 			
@@ -187,7 +187,7 @@ namespace 꽇 {
 			return frDataBase.꽀((꽀.DadosAcaoServico)Data2Process);
 		}
 		
-		protected virtual GeneralReturns 꽀(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
+		protected virtual GeneralReturns ProcessInsert(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
 			
 			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
 			};
@@ -195,7 +195,7 @@ namespace 꽇 {
 			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
 		}
 
-		protected virtual GeneralReturns 꽫(꽷.DadosAcaoOnvioServico Data2Process) {
+		protected virtual GeneralReturns ProcessDelete(꽷.DadosAcaoOnvioServico Data2Process) {
 			
 			GeneralReturns by = GeneralReturns.Error;
 
@@ -237,7 +237,7 @@ namespace 꽇 {
 		/// <param name="Action">parameter to identify the action</param>
 		/// <param name="ActionStatus">optional parameter to select according to the status</param>
 		/// <returns>return the querystring</returns>
-		protected string 꽀(int Action, ActionStatus[] ActionStatus = null, string OrderClausure = " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO") {
+		protected string BuildQueueQuery(int Action, ActionStatus[] ActionStatus = null, string OrderClausure = " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO") {
 			
 			System.Text.StringBuilder QueryStatement = new StringBuilder();
 			string ACAO, ACAO_Value, ACAO_Key;
