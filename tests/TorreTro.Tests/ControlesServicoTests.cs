@@ -168,7 +168,7 @@ public class ControlesServicoTests : IDisposable
     {
         Guid guid = Guid.NewGuid();
         꽷.DadosAcaoOnvioServico acaoOnvio = new 꽷.DadosAcaoOnvioServico();
-        acaoOnvio.꽀(guid);
+        acaoOnvio.DefinirGuidContabil(guid);
         꽀.DadosAcaoServico acao = acaoOnvio;
         acao.DefinirCodigoAcao(81L);
         acao.DefinirCodigoEmpresa(9005L);

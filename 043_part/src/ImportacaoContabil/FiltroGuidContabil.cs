@@ -46,7 +46,7 @@ namespace ImportacaoContabil
             {
                 retorno = campo +
                     a.gv.꽃꽉() +
-                    Tabela().꼻().ToString() +
+                    Tabela().GuidContabil().ToString() +
                     a.gv.꼨꽻();
             }
 
@@ -74,9 +74,9 @@ namespace ImportacaoContabil
 
             if (encontrado)
             {
-                retorno = a.gv.꽾꼦() + Tabela().꼻().ToString() + a.gv.꼨꽻();
+                retorno = a.gv.꽾꼦() + Tabela().GuidContabil().ToString() + a.gv.꼨꽻();
                 valores = new List<PredicateValue>();
-                valores.Add(new PredicateValue(a.gv.꼨꽘(), Tabela().꼻()));
+                valores.Add(new PredicateValue(a.gv.꼨꽘(), Tabela().GuidContabil()));
             }
 
             predicados = valores;
@@ -95,7 +95,7 @@ namespace ImportacaoContabil
             filtro = base.BuscarWhere(a.gv.꼨꽘());
             if (CarregarGuidOnvio(filtro))
             {
-                retorno = Tabela().꼻();
+                retorno = Tabela().GuidContabil();
             }
 
             return retorno;
@@ -206,7 +206,7 @@ namespace ImportacaoContabil
             {
                 if (tabela.Rows.Count > 0 && !(tabela.Rows[0][a.gv.꼨꽘()] is DBNull))
                 {
-                    Tabela().꽀((Guid)tabela.Rows[0][a.gv.꼨꽘()]);
+                    Tabela().DefinirGuidContabil((Guid)tabela.Rows[0][a.gv.꼨꽘()]);
                     encontrado = true;
                 }
             }

@@ -23,7 +23,7 @@ namespace ReinfServices
 
         public GeneralReturns Execute()
         {
-            Transmission = new ReinfTransmission(Connection, CurrentMessage.꽋());
+            Transmission = new ReinfTransmission(Connection, CurrentMessage.DataHoraProximaConsultaOperation());
             if (PrepareBatch() == GeneralReturns.Error)
             {
                 return GeneralReturns.Error;

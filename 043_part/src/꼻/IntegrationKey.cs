@@ -95,7 +95,7 @@ namespace 꼻
 
             ret = atendimento.Enums.GeneralReturns.Error;
             ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꼴꼢());
-            _log.꼻(true);
+            _log.DefinirPermiteReenvio(true);
 
             return ret;
         }
@@ -225,7 +225,7 @@ namespace 꼻
 
             ret = atendimento.Enums.GeneralReturns.Error;
             ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽒());
-            _log.꼻(true);
+            _log.DefinirPermiteReenvio(true);
 
             return ret;
         }
@@ -390,7 +390,7 @@ namespace 꼻
                             {
                                 int retFinal = -1;
                                 ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽿() + lStatusurl + gv.꽗꾉());
-                                _log.꼻(true);
+                                _log.DefinirPermiteReenvio(true);
 
                                 return (atendimento.Enums.GeneralReturns) retFinal;
                             }
@@ -398,7 +398,7 @@ namespace 꼻
                         else
                         {
                             ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꽄() + lStatusurl + gv.꽗꼵() + ValInKey + gv.꽗꾐());
-                            _log.꼻(true);
+                            _log.DefinirPermiteReenvio(true);
                         }
                     }
                     else
@@ -412,7 +412,7 @@ namespace 꼻
             catch (Exception e)
             {
                 ((꽀.DadosAcaoServico)_log).DefinirErro(e.Message);
-                _log.꼻(true);
+                _log.DefinirPermiteReenvio(true);
 
                 return atendimento.Enums.GeneralReturns.Error;
             }

@@ -62,7 +62,7 @@ namespace 꼻
 
             int retFinal = -1;
             ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꼦());
-            _log.꼻(true);
+            _log.DefinirPermiteReenvio(true);
 
             return (GeneralReturns) retFinal;
         }
@@ -137,7 +137,7 @@ namespace 꼻
 
             ret = GeneralReturns.Error;
             ((꽀.DadosAcaoServico)_log).DefinirErro(gv.꽗꾑());
-            _log.꼻(true);
+            _log.DefinirPermiteReenvio(true);
 
             return ret;
         }

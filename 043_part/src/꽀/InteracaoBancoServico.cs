@@ -151,7 +151,7 @@ namespace 꽀
             if (acao != null)
             {
                 global::꽷.DadosAcaoOnvioServico acaoOnvio = acao as global::꽷.DadosAcaoOnvioServico;
-                DadosAcao dados = acaoOnvio != null ? new DadosAcaoOnvio { iGuidContabil = acaoOnvio.꼻() } : new DadosAcao();
+                DadosAcao dados = acaoOnvio != null ? new DadosAcaoOnvio { iGuidContabil = acaoOnvio.GuidContabil() } : new DadosAcao();
                 dados.ilCodigoAcao = acao.CodigoAcao();
                 dados.isClausula = acao.Clausula();
                 dados.ilCodigoEmpresa = acao.CodigoEmpresa();

@@ -64,7 +64,7 @@ namespace 꽇
                             base.ExecutaThread(tabelaAtual);
                         }
                         var acao = base.CriarAcao(linha);
-                        acao.꼻(false);
+                        acao.DefinirPermiteReenvio(false);
                         // The handler is given the action's identifiers before it runs, so
                         // anything it logs can be tied to this row.
                         LogGeral.DefinirCodigoAcao(((꽀.DadosAcaoServico)acao).CodigoAcao());
@@ -102,7 +102,7 @@ namespace 꽇
                                 usarTempoEsperaRetorno = true;
                                 tempoEsperaRetorno = tempoEspera;
                                 linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
-                                acao.꼻(true);
+                                acao.DefinirPermiteReenvio(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
                                 if (((꽀.DadosAcaoServico)acao).Tentativas() > 3)
@@ -114,7 +114,7 @@ namespace 꽇
                             case atendimento.Enums.GeneralReturns.InvalidLogin:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
                                 linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
-                                acao.꼻(true);
+                                acao.DefinirPermiteReenvio(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
                                 if (((꽀.DadosAcaoServico)acao).Tentativas() > 10)
@@ -129,7 +129,7 @@ namespace 꽇
                             case atendimento.Enums.GeneralReturns.ProcessingNotStarted:
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.PendingQuery;
                                 linha[a.gv.꽫꽦()] = ((꽀.DadosAcaoServico)acao).Tentativas();
-                                acao.꼻(true);
+                                acao.DefinirPermiteReenvio(true);
 
                                 // Caso já exceda um número pré-definido de tentativas, comentaremos a ação
                                 if (((꽀.DadosAcaoServico)acao).Tentativas() > 10)
@@ -144,8 +144,8 @@ namespace 꽇
                             // The row goes back to Pending with its date and text cleared, so it
                             // is sent again from the start.
                             case atendimento.Enums.GeneralReturns.OperationNotFound:
-                                acao.꽫((string)null);
-                                acao.꽀((System.DateTime?)null);
+                                acao.DefinirOperationLocation((string)null);
+                                acao.DefinirDataHoraProximaConsultaOperation((System.DateTime?)null);
                                 linha[a.gv.꽹꽚()] = System.DateTime.MinValue;
                                 linha[a.gv.꽹꽝()] = a.gv.꽵();
                                 linha[a.gv.꽫꽍()] = atendimento.Enums.ActionStatus.Pending;
@@ -153,11 +153,11 @@ namespace 꽇
                             // Every link to the earlier remote record is cleared so the next pass
                             // inserts it as new.
                             case atendimento.Enums.GeneralReturns.ReinsertRecord:
-                                acao.꽀((string)null);
-                                acao.꽫(System.Guid.Empty);
-                                acao.꽫((string)null);
-                                acao.꽀((System.DateTime?)null);
-                                acao.꽀(false);
+                                acao.DefinirEndPoint((string)null);
+                                acao.DefinirGuidOnvio(System.Guid.Empty);
+                                acao.DefinirOperationLocation((string)null);
+                                acao.DefinirDataHoraProximaConsultaOperation((System.DateTime?)null);
+                                acao.DefinirAtualizacaoRegistro(false);
                                 linha[a.gv.꼣꼫()] = false;
                                 linha[a.gv.꼨꽣()] = System.Guid.Empty;
                                 linha[a.gv.꽹꽞()] = a.gv.꽵();

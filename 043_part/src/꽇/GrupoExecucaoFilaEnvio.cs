@@ -72,7 +72,7 @@ namespace 꽇 {
 				
 					foreach (DataRow DataRow in QueueTable.Rows) {
 						DataTransferModel = this.CriarAcao(DataRow);
-						DataTransferModel.꼻(false);
+						DataTransferModel.DefinirPermiteReenvio(false);
 						LogGeral.DefinirCodigoAcao(((꽀.DadosAcaoServico)DataTransferModel).CodigoAcao());
 						LogGeral.DefinirGrupo(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Grupo());
 						LogGeral.DefinirTabela(((꽀.DadosAcaoServico)DataTransferModel).Tabela().Tabela());
@@ -136,7 +136,7 @@ namespace 꽇 {
 								// An Insert that succeeds moves to PendingQuery only when both
 								// returned values are present; otherwise the row goes back to
 								// Pending and is sent again.
-								if (Enum.TryParse(DataRow[a.gv.꽫꽍()].ToString(), out DataStatus) && DataStatus == ActionStatus.PendingQuery && (!DataTransferModel.꽋().HasValue || String.IsNullOrEmpty(DataTransferModel.꽰()))) {
+								if (Enum.TryParse(DataRow[a.gv.꽫꽍()].ToString(), out DataStatus) && DataStatus == ActionStatus.PendingQuery && (!DataTransferModel.DataHoraProximaConsultaOperation().HasValue || String.IsNullOrEmpty(DataTransferModel.OperationLocation()))) {
 									DataRow[a.gv.꽫꽍()] = ActionStatus.Pending;
 								}
 								break;
@@ -201,7 +201,7 @@ namespace 꽇 {
 
 			// A delete with no value is treated as RecordNotFound, which marks the row Success
 			// without calling the delete handler.
-			if (String.IsNullOrEmpty(Data2Process.꽫())) {
+			if (String.IsNullOrEmpty(Data2Process.EndPoint())) {
 				by = GeneralReturns.RecordNotFound;
 			} else {
 				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);

@@ -45,7 +45,7 @@ namespace 꽇
         {
             if (this.usarSessaoCompartilhada)
             {
-                return new 꽷.ListaContasCompartilhada().꼻(base.꽷().꾈());
+                return new 꽷.ListaContasCompartilhada().꼻(base.꽷().CodigoUsuario());
             }
             return base.꽒();
         }

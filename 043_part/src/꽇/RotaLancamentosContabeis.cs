@@ -170,7 +170,7 @@ namespace 꽇
             // Signals the failure to the component before the status is classified.
             if (base.꽷() != null)
             {
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
             }
 
             // No response object means a transport failure, which is retried.

@@ -63,7 +63,7 @@ namespace 꽇
                                     // rows it reflects only the last one.
                                     if(col.Equals(a.gv.꾅꼴(),StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        this.꽫().꽀(true);
+                                        this.꽫().DefinirAtualizacaoRegistro(true);
                                     }
                                 }
                                 else
@@ -77,7 +77,7 @@ namespace 꽇
                                     }
                                     if (col.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        this.꽫().꽀(false);
+                                        this.꽫().DefinirAtualizacaoRegistro(false);
                                     }
                                 }
                             }
@@ -124,7 +124,7 @@ namespace 꽇
                     // because this assignment runs afterwards.
                     if (errs.Count > 0)
                     {
-                        this.꽫().꽀(errs);
+                        this.꽫().DefinirColunasObrigatoriasVazias(errs);
                         err = GeneralReturns.MissingRequiredFields;
                     }
                 }

@@ -96,7 +96,7 @@ namespace 꽇
                 retorno = GeneralReturns.Error;
                 // The failure flag is raised before the pending entry is written, so the error
                 // state is recorded even if GravarPendencia throws.
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 // The id is the last row reached. If the query failed before any row was read, the
                 // initial value of id is stored instead.
@@ -135,7 +135,7 @@ namespace 꽇
             else
             {
                 this.LogarRetorno(resposta, a.gv.꾇꽌());
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 this.GravarPendencia(id);
                 var status = resposta.GetStatusCode();
                 // 401 and 403 end the whole batch as Error, because credentials will not fix
@@ -229,7 +229,7 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
@@ -305,7 +305,7 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
@@ -338,7 +338,7 @@ namespace 꽇
             else
             {
                 this.LogarRetorno(resposta, a.gv.꾇꽐());
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 this.GravarPendencia(id);
                 var status = resposta.GetStatusCode(); 
 
@@ -455,7 +455,7 @@ namespace 꽇
                                 else
                                 {
                                     linha[a.gv.꽫꽍()] = atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.ErroConsulta;
-                                    base.꽷().꼻(true);
+                                    base.꽷().DefinirPermiteReenvio(true);
                                     // For one specific code, the platform's message replaces the
                                     // action message directly instead of going through
                                     // LogarRetorno.
@@ -512,7 +512,7 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().꼻(true);
+                base.꽷().DefinirPermiteReenvio(true);
                 ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
@@ -561,7 +561,7 @@ namespace 꽇
                 else
                 {
                     this.LogarRetorno(resposta, a.gv.꾇꽸());
-                    base.꽷().꼻(true);
+                    base.꽷().DefinirPermiteReenvio(true);
                     this.GravarPendencia(id);
                     var status = resposta.GetStatusCode();
                     if (status == System.Net.HttpStatusCode.Unauthorized || status == System.Net.HttpStatusCode.Forbidden)
@@ -800,11 +800,11 @@ namespace 꽇
                 else
                 {
                     // Casting to DadosAcaoOnvioServico throws InvalidCastException for actions of any other type.
-                    linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꼻();
+                    linha[a.gv.꼨꽘()] = ((꽷.DadosAcaoOnvioServico)this.Acao).GuidContabil();
                 }
                 linha[a.gv.꽫꽸()] = this.Acao.Erro();
                 linha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
-                linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
+                linha[a.gv.꼦꼶()] = ((꽷.DadosAcaoOnvioServico)this.Acao).PermiteReenvio() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(linha);
 
                 this.Conexao.UpdateDataSet(dados, gerenciador, false);

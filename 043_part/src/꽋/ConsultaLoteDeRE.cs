@@ -16,7 +16,7 @@ namespace 꽋
         {
             // Must be set before CarregarCliente, because the error log in LerPropriedades reads
             // it.
-            꾋꾃 = new EnvioDeRE(((꽫.ClienteRestIntegracaoBase)this).꽰(), 꽿꾆.꽋());
+            꾋꾃 = new EnvioDeRE(((꽫.ClienteRestIntegracaoBase)this).꽰(), 꽿꾆.DataHoraProximaConsultaOperation());
             if (CarregarCliente() == GeneralReturns.Error)
             {
                 return GeneralReturns.Error;

@@ -10,7 +10,7 @@ namespace 꽋 {
 
         public GeneralReturns TransmitirReinf() {
 
-            꾋꼴 = new 꼻.EnvioReinf(꽰(), 꽿꾆.꽋());
+            꾋꼴 = new 꼻.EnvioReinf(꽰(), 꽿꾆.DataHoraProximaConsultaOperation());
 
             if (hasErrors() == GeneralReturns.Error) {
                 return GeneralReturns.Error;

@@ -42,14 +42,14 @@ namespace 꽋
                 {
                     try
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
+                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
                     }
                     catch
                     {
                         꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
                         retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
                         retornoErro.꼘꽺.꾍꾋 = dsMessage.GetConteudo();
-                        ((꽷.꽷꽅)this).꽷().꽀(retornoErro);
+                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(retornoErro);
                     }
                 }
             }
@@ -66,7 +66,7 @@ namespace 꽋
 
         public override string 꽀(꽷.DadosAcaoOnvioServico approvingObject)
         {
-            return approvingObject.꽰();
+            return approvingObject.OperationLocation();
         }
 
         protected override 꽀.RequisicaoRestServico.EMethod 꾈()
@@ -95,7 +95,7 @@ namespace 꽋
             {
                 case System.Net.HttpStatusCode.OK:
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                        ((꽷.꽷꽅)this).꽷().DefinirDataHoraProximaConsultaOperation(new DateTime?(this.꼨(this.꽷())));
 
                         // Pending and InProgress return ProcessingNotStarted so the operation is
                         // polled again later. Any status not listed leaves the result at Success.
@@ -104,7 +104,7 @@ namespace 꽋
                             case atendimento.Enums.OperationStatus.Pending:
                             case atendimento.Enums.OperationStatus.InProgress:
                                 {
-                                    ((꽷.꽷꽅)this).꽷().DefinirFiltro(a.gv.꾕꾉() + ((꽷.꽷꽅)this).꽷().꾈().ToString() + a.gv.꾕꽄() + this.꽇().꼣꽄.ToString());
+                                    ((꽷.꽷꽅)this).꽷().DefinirFiltro(a.gv.꾕꾉() + ((꽷.꽷꽅)this).꽷().CodigoUsuario().ToString() + a.gv.꾕꽄() + this.꽇().꼣꽄.ToString());
                                     generalReturns = atendimento.Enums.GeneralReturns.ProcessingNotStarted;
                                     break;
                                 }
@@ -130,8 +130,8 @@ namespace 꽋
                     }
                 case System.Net.HttpStatusCode.InternalServerError:
                     {
-                        ((꽷.꽷꽅)this).꽷().꼻(true);
-                        ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                        ((꽷.꽷꽅)this).꽷().DefinirPermiteReenvio(true);
+                        ((꽷.꽷꽅)this).꽷().DefinirDataHoraProximaConsultaOperation(new DateTime?(this.꼨(this.꽷())));
                         generalReturns = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
                         break;
                     }

@@ -73,7 +73,7 @@ namespace 꽋
                     }
                 case System.Net.HttpStatusCode.InternalServerError:
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                        ((꽷.꽷꽅)this).꽷().DefinirDataHoraProximaConsultaOperation(new DateTime?(this.꼨(this.꽷())));
                         generalReturns = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
                         break;
                     }
@@ -98,7 +98,7 @@ namespace 꽋
 
         protected override 꽀.RequisicaoRestServico.EMethod 꾈()
         {
-            return ((꽷.꽷꽅)this).꽷().꼴();
+            return ((꽷.꽷꽅)this).꽷().MetodoOnvio();
         }
     }
 }

@@ -44,17 +44,17 @@ namespace 꽋
 
                 if (!string.IsNullOrEmpty(dsMessage.GetConteudo()))
                 {
-                    ((꽷.꽷꽅)this).꽷().꽀(new 꼻.꼻꾐());
+                    ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(new 꼻.꼻꾐());
                     try
                     {
-                        ((꽷.꽷꽅)this).꽷().꽀(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
+                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
                     }
                     catch
                     {
                         꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
                         retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
                         retornoErro.꼘꽺.꾍꾋 = dsMessage.GetConteudo();
-                        ((꽷.꽷꽅)this).꽷().꽀(retornoErro);
+                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(retornoErro);
                     }
                 }
             }
@@ -87,8 +87,8 @@ namespace 꽋
             switch (httpStatusCode)
             {
                 case System.Net.HttpStatusCode.Accepted:
-                    ((꽷.꽷꽅)this).꽷().꽫(this.꽇());
-                    ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                    ((꽷.꽷꽅)this).꽷().DefinirOperationLocation(this.꽇());
+                    ((꽷.꽷꽅)this).꽷().DefinirDataHoraProximaConsultaOperation(new DateTime?(this.꼨(this.꽷())));
                     result = atendimento.Enums.GeneralReturns.Success;
                     break;
 
@@ -110,7 +110,7 @@ namespace 꽋
                     break;
 
                 case System.Net.HttpStatusCode.InternalServerError:
-                    ((꽷.꽷꽅)this).꽷().꽀(new DateTime?(this.꼨(this.꽷())));
+                    ((꽷.꽷꽅)this).꽷().DefinirDataHoraProximaConsultaOperation(new DateTime?(this.꼨(this.꽷())));
                     result = atendimento.Enums.GeneralReturns.CancelProcessingWaitNextCycle;
                     break;
 
@@ -132,7 +132,7 @@ namespace 꽋
 
         protected override 꽀.RequisicaoRestServico.EMethod 꾈()
         {
-            return ((꽷.꽷꽅)this).꽷().꼴();
+            return ((꽷.꽷꽅)this).꽷().MetodoOnvio();
         }
     }
 }

@@ -213,7 +213,7 @@ namespace 꽷
                 odbcManager.AddArgumentsValue(gv.꽷(), linha[gv.꾃꽱()]);
                 // The row's key column and the session value from 꼻() are bound as arguments of
                 // the command put together in sb.
-                odbcManager.AddArgumentsValue(gv.꼨꽘(), (object)this._sessao.꼻());
+                odbcManager.AddArgumentsValue(gv.꼨꽘(), (object)this._sessao.GuidContabil());
 
                 ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this._conexao).ExecuteCommand(odbcManager, false);
             }

@@ -105,7 +105,7 @@ namespace 꽷
                                 // Finding this column with a value sets the flag on the DadosAcaoOnvioServico object.
                                 if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                     꽫().꽀(true);
+                                     꽫().DefinirAtualizacaoRegistro(true);
                                 }
                             }
                         }
@@ -120,7 +120,7 @@ namespace 꽷
             xml = builder.ToString();
             if (missingFields.Count > 0)
             {
-                꽫().꽀(missingFields);
+                꽫().DefinirColunasObrigatoriasVazias(missingFields);
                 result = BuildXMLResult.MissingRequiredFields;
             }
 
@@ -172,7 +172,7 @@ namespace 꽷
 
                                     if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        꽫().꽀(true);
+                                        꽫().DefinirAtualizacaoRegistro(true);
                                     }
                                 }
                                 else
@@ -187,7 +187,7 @@ namespace 꽷
                                     // one.
                                     if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        꽫().꽀(false);
+                                        꽫().DefinirAtualizacaoRegistro(false);
                                     }
                                 }
                             }
@@ -235,7 +235,7 @@ namespace 꽷
                     // A missing required field overrides every earlier result, including an abort.
                     if (missingFields.Count > 0)
                     {
-                        꽫().꽀(missingFields);
+                        꽫().DefinirColunasObrigatoriasVazias(missingFields);
                         result = GeneralReturns.MissingRequiredFields;
                     }
                 }

@@ -8,8 +8,8 @@ using 꼻;
 namespace 꽷
 {
     /// <summary>
-    /// Per-request state for an absence record sent to the HR platform; each pair of methods below
-    /// is a getter and setter over one private field, overloaded by parameter type.
+    /// An Onvio action (the window's DadosAcaoOnvio); each pair of methods below is a getter and
+    /// setter over one private field.
     /// </summary>
     public class DadosAcaoOnvioServico : 꽀.DadosAcaoServico
     {
@@ -17,25 +17,25 @@ namespace 꽷
         /// Set by the row-to-JSON conversion: true when the key column carried a non-empty value in
         /// the last row read, false when it was empty.
         /// </summary>
-        private bool hasKeyValue;
-        private string textValue;
-        private Guid inputId;
-        private Guid endpointId;
-        private Guid keyTypeId;
-        private int number;
-        private bool reloadSettings;
-        private Guid settingsId;
-        private DateTime? periodEndDate;
-        private string formPath;
-        private bool sendFullClassification;
+        private bool atualizacaoRegistro;
+        private string endPoint;
+        private Guid guidContabil;
+        private Guid guidOnvio;
+        private Guid guidChain;
+        private int codigoUsuario;
+        private bool registroConflitado;
+        private Guid onvioCoreId;
+        private DateTime? dataHoraProximaConsultaOperation;
+        private string operationLocation;
+        private bool permiteReenvio;
         /// <summary>
         /// Stays null until the conversion finds at least one empty required column; only then is
         /// the list assigned.
         /// </summary>
-        private List<꽀.DadosColunaServico> missingProperties;
-        private dranenex.DTO.ContabilArquivosDtoPreUploadV1 authentication;
-        private 꼻.꼻꾐 createRequest;
-        private 꼻.꼻꽩 deleteRequest;
+        private List<꽀.DadosColunaServico> colunasObrigatoriasVazias;
+        private dranenex.DTO.ContabilArquivosDtoPreUploadV1 retornoPublicacao;
+        private 꼻.꼻꾐 dadosErroOnvio;
+        private 꼻.꼻꽩 retornoConsultaAssincrona;
         private Guid absenceCodeId;
         private DateTime absenceStart;
         private DateTime absenceEnd;
@@ -53,220 +53,160 @@ namespace 꽷
         /// Reports whether the key column had a value, which decides between PUT and POST on
         /// insert.
         /// </summary>
-        public bool 꽀()
+        public bool AtualizacaoRegistro()
         {
-            return this.hasKeyValue;
+            return this.atualizacaoRegistro;
         }
 
-        public void 꽀(bool @as)
+        public void DefinirAtualizacaoRegistro(bool valor)
         {
-            this.hasKeyValue = @as;
+            this.atualizacaoRegistro = valor;
         }
 
-        public string 꽫()
+        public string EndPoint()
         {
-            return this.textValue;
+            return this.endPoint;
         }
 
-        public void 꽀(string @as)
+        public void DefinirEndPoint(string valor)
         {
-            this.textValue = @as;
+            this.endPoint = valor;
         }
 
-        /// <summary>
-        /// Id da Input para que seja enviada e relacionada ao Personio
-        /// </summary>
-        public Guid 꼻()
+        public Guid GuidContabil()
         {
-            return this.inputId;
+            return this.guidContabil;
         }
 
-        /// <summary>
-        /// Id da Input para que seja enviada e relacionada ao Personio
-        /// </summary>
-        public void 꽀(Guid @as)
+        public void DefinirGuidContabil(Guid valor)
         {
-            this.inputId = @as;
+            this.guidContabil = valor;
         }
 
-        public Guid 꼨()
+        public Guid GuidOnvio()
         {
-            return this.endpointId;
+            return this.guidOnvio;
         }
 
-        public void 꽫(Guid @as)
+        public void DefinirGuidOnvio(Guid valor)
         {
-            this.endpointId = @as;
+            this.guidOnvio = valor;
         }
 
-        public Guid 꽒()
+        public Guid GuidChain()
         {
-            return this.keyTypeId;
+            return this.guidChain;
         }
 
-        public void 꼻(Guid @as)
+        public void DefinirGuidChain(Guid valor)
         {
-            this.keyTypeId = @as;
+            this.guidChain = valor;
         }
 
-        public int 꾈()
+        public int CodigoUsuario()
         {
-            return this.number;
+            return this.codigoUsuario;
         }
 
-        public void 꽀(int @as)
+        public void DefinirCodigoUsuario(int valor)
         {
-            this.number = @as;
+            this.codigoUsuario = valor;
         }
 
-        /// <summary>
-        /// Indica se as configurações devem ser recarregadas:<br/>
-        /// <b>False: </b>Não recarrega as configurações<br/>
-        /// <b>True: </b>Recarrega as configurações
-        /// </summary>
-        public bool 꽷()
+        public bool RegistroConflitado()
         {
-            return this.reloadSettings;
+            return this.registroConflitado;
         }
 
-        /// <summary>
-        /// Indica se as configurações devem ser recarregadas:<br/>
-        /// <b>False: </b>Não recarrega as configurações<br/>
-        /// <b>True: </b>Recarrega as configurações
-        /// </summary>
-        public void 꽫(bool @as)
+        public void DefinirRegistroConflitado(bool valor)
         {
-            this.reloadSettings = @as;
+            this.registroConflitado = valor;
         }
 
-        /// <summary>
-        /// Id da configuração do Personio para a integração que será utilizada<br/>
-        /// 
-        /// </summary>
-        public Guid 꽇()
+        public Guid OnvioCoreId()
         {
-            return this.settingsId;
+            return this.onvioCoreId;
         }
 
-        /// <summary>
-        /// Id da configuração do Personio para a integração que será utilizada<br/>
-        /// 
-        /// </summary>
-        public void 꼨(Guid @as)
+        public void DefinirOnvioCoreId(Guid valor)
         {
-            this.settingsId = @as;
+            this.onvioCoreId = valor;
         }
 
-        /// <summary>
-        /// Data de término da apuração
-        /// </summary>
-        public DateTime? 꽋()
+        public DateTime? DataHoraProximaConsultaOperation()
         {
-            return this.periodEndDate;
+            return this.dataHoraProximaConsultaOperation;
         }
 
-        /// <summary>
-        /// Data de término da apuração
-        /// </summary>
-        public void 꽀(DateTime? @as)
+        public void DefinirDataHoraProximaConsultaOperation(DateTime? valor)
         {
-            this.periodEndDate = @as;
+            this.dataHoraProximaConsultaOperation = valor;
         }
 
-        /// <summary>
-        /// Form Path da tela do subsistema
-        /// </summary>
-        public string 꽰()
+        public string OperationLocation()
         {
-            return this.formPath;
+            return this.operationLocation;
         }
 
-        /// <summary>
-        /// Form Path da tela do subsistema
-        /// </summary>
-        public void 꽫(string @as)
+        public void DefinirOperationLocation(string valor)
         {
-            this.formPath = @as;
+            this.operationLocation = valor;
         }
 
-        /// <summary>
-        /// Indica se deve enviar toda a classificação da falta
-        /// </summary>
-        public bool 꾅()
+        public bool PermiteReenvio()
         {
-            return this.sendFullClassification;
+            return this.permiteReenvio;
         }
 
-        /// <summary>
-        /// Indica se deve enviar toda a classificação da falta
-        /// </summary>
-        public void 꼻(bool @as)
+        public void DefinirPermiteReenvio(bool valor)
         {
-            this.sendFullClassification = @as;
+            this.permiteReenvio = valor;
         }
 
         /// <summary>
         /// Lista de JsonProperties que não foram preenchidos (Utilizado para o TextJson)
         /// </summary>
-        public List<꽀.DadosColunaServico> 꼲()
+        public List<꽀.DadosColunaServico> ColunasObrigatoriasVazias()
         {
-            return this.missingProperties;
+            return this.colunasObrigatoriasVazias;
         }
 
         /// <summary>
         /// Lista de JsonProperties que não foram preenchidos (Utilizado para o TextJson)
         /// </summary>
-        public void 꽀(List<꽀.DadosColunaServico> @as)
+        public void DefinirColunasObrigatoriasVazias(List<꽀.DadosColunaServico> valor)
         {
-            this.missingProperties = @as;
+            this.colunasObrigatoriasVazias = valor;
         }
 
-        /// <summary>
-        /// Classe com todos os parâmetros necessários para autenticar junto ao Personio
-        /// </summary>
-        public dranenex.DTO.ContabilArquivosDtoPreUploadV1 꽿()
+        public dranenex.DTO.ContabilArquivosDtoPreUploadV1 RetornoPublicacao()
         {
-            return this.authentication;
+            return this.retornoPublicacao;
         }
 
-        /// <summary>
-        /// Classe com todos os parâmetros necessários para autenticar junto ao Personio
-        /// </summary>
-        public void 꽀(dranenex.DTO.ContabilArquivosDtoPreUploadV1 @as)
+        public void DefinirRetornoPublicacao(dranenex.DTO.ContabilArquivosDtoPreUploadV1 valor)
         {
-            this.authentication = @as;
+            this.retornoPublicacao = valor;
         }
 
-        /// <summary>
-        /// Classe de Request do processo de criação da INPUT no Personio
-        /// </summary>
-        public 꼻.꼻꾐 꾉()
+        public 꼻.꼻꾐 DadosErroOnvio()
         {
-            return this.createRequest;
+            return this.dadosErroOnvio;
         }
 
-        /// <summary>
-        /// Classe de Request do processo de criação da INPUT no Personio
-        /// </summary>
-        public void 꽀(꼻.꼻꾐 @as)
+        public void DefinirDadosErroOnvio(꼻.꼻꾐 valor)
         {
-            this.createRequest = @as;
+            this.dadosErroOnvio = valor;
         }
 
-        /// <summary>
-        /// Classe de Request do processo de exclusão da INPUT no Personio
-        /// </summary>
-        public 꼻.꼻꽩 꽄()
+        public 꼻.꼻꽩 RetornoConsultaAssincrona()
         {
-            return this.deleteRequest;
+            return this.retornoConsultaAssincrona;
         }
 
-        /// <summary>
-        /// Classe de Request do processo de exclusão da INPUT no Personio
-        /// </summary>
-        public void 꽀(꼻.꼻꽩 @as)
+        public void DefinirRetornoConsultaAssincrona(꼻.꼻꽩 valor)
         {
-            this.deleteRequest = @as;
+            this.retornoConsultaAssincrona = valor;
         }
 
         /// <summary>
@@ -404,7 +344,7 @@ namespace 꽷
         /// value is already present or when the base flag tested below is false, and POST
         /// otherwise. Delete always becomes DELETE.
         /// </summary>
-        public global::꽀.RequisicaoRestServico.EMethod 꼴()
+        public global::꽀.RequisicaoRestServico.EMethod MetodoOnvio()
         {
             global::꽀.RequisicaoRestServico.EMethod res;
             switch(base.TipoAcao())
@@ -413,7 +353,7 @@ namespace 꽷
                     // A record that already carries its key is sent as an overwrite (PUT) rather
                     // than a new creation, so repeating an insert does not create a duplicate
                     // record.
-                    if (this.꽀() || !base.Tabela().UsaMetodoPost())
+                    if (this.AtualizacaoRegistro() || !base.Tabela().UsaMetodoPost())
                     {
                         res = global::꽀.RequisicaoRestServico.EMethod.PUT;
                     }

@@ -164,7 +164,7 @@ namespace 꽷
                             ObterLogger().GravarLog(a.gv.꼘꽴(), 1, 0, SolutionCodes.None);
                             retorno = GeneralReturns.Error;
                             ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(a.gv.꼘꾕());
-                            ObterRequisicao().꼻(true);
+                            ObterRequisicao().DefinirPermiteReenvio(true);
                             return retorno;
                         }
 
@@ -296,7 +296,7 @@ namespace 꽷
                                             ObterLogger().GravarLog(a.gv.꼘꼽(), 1, 0, SolutionCodes.None);
                                             retorno = GeneralReturns.Error;
                                             ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(a.gv.꼘꼡());
-                                            ObterRequisicao().꼻(true);
+                                            ObterRequisicao().DefinirPermiteReenvio(true);
                                             ObterRequisicao().꽒(Guid.Empty);
                                             return retorno;
                                         }
@@ -459,7 +459,7 @@ namespace 꽷
                         ObterTipoTabela(tabelaOrigem);
                         retorno = GeneralReturns.Error;
                         ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(mensagemErro ?? string.Empty);
-                        ObterRequisicao().꼻(true);
+                        ObterRequisicao().DefinirPermiteReenvio(true);
                         return AvaliarNovaTentativa(retorno, mensagemErro ?? string.Empty);
                     }
 
@@ -480,7 +480,7 @@ namespace 꽷
             {
                 retorno = GeneralReturns.Error;
                 ((꽀.DadosAcaoServico)ObterRequisicao()).DefinirErro(ex.Message);
-                ObterRequisicao().꼻(true);
+                ObterRequisicao().DefinirPermiteReenvio(true);
                 ObterLogger().GravarLog(a.gv.꼘꽓() + ex.Message, 1, 0, SolutionCodes.None);
                 return retorno;
             }
@@ -648,7 +648,7 @@ namespace 꽷
         {
             // Retry applies only when the request allows it, the table is Payroll, and the error
             // message starts with the retryable prefix.
-            if (!ObterRequisicao().꾅() || !EhTabelaFolha() || !PermiteNovaTentativa(mensagem))
+            if (!ObterRequisicao().PermiteReenvio() || !EhTabelaFolha() || !PermiteNovaTentativa(mensagem))
             {
                 return retorno;
             }
@@ -667,7 +667,7 @@ namespace 꽷
                 ObterRequisicao().꽫(ObterRequisicao().꽍().Value);
                 // The error flag set on the failure path is cleared, so the request is picked up
                 // again in a later cycle.
-                ObterRequisicao().꼻(false);
+                ObterRequisicao().DefinirPermiteReenvio(false);
                 ObterLogger().GravarLog(
                     string.Format(a.gv.꼘꽳(), ObterRequisicao().꼠(),
                         MaximoTentativas, atraso, mensagem), 1, 0, SolutionCodes.None);

@@ -97,34 +97,34 @@ namespace 꽷
             ((꽀.DadosAcaoServico)acao).DefinirTabela(GetDadosTabela((atendimento.Enums.TransferTables)System.Convert.ToInt32(linha[a.gv.꽫꽩()])));
             if (!(linha[a.gv.꼨꽘()] is System.DBNull))
             {
-                (acao).꽀((System.Guid)linha[a.gv.꼨꽘()]);
+                (acao).DefinirGuidContabil((System.Guid)linha[a.gv.꼨꽘()]);
             }
             ((꽀.DadosAcaoServico)acao).DefinirClausula(linha[a.gv.꽫꾃()].ToString());
             ((꽀.DadosAcaoServico)acao).DefinirCodigoTabela(System.Convert.ToInt64(linha[a.gv.꾔()]));
             ((꽀.DadosAcaoServico)acao).DefinirTipoAcao((atendimento.Enums.ActionType)System.Convert.ToInt64(linha[a.gv.꽫꼠()]));
-            acao.꽀(linha[a.gv.꽹꽞()].ToString());
+            acao.DefinirEndPoint(linha[a.gv.꽹꽞()].ToString());
             ((꽀.DadosAcaoServico)acao).DefinirCodigoEmpresa(System.Convert.ToInt64(linha[a.gv.꽷()]));
             acao.DefinirSequencialEnvio(System.Convert.ToInt64(linha[a.gv.꽫꽃()]));
             // The stored attempt count is raised by one here, so an action read with 3 prior
             // attempts is handled as attempt 4.
             acao.DefinirTentativas(System.Convert.ToInt64(linha[a.gv.꽫꽦()]) + 1);
-            acao.꽀(System.Convert.ToInt32(linha[a.gv.꽃꾀()]));
+            acao.DefinirCodigoUsuario(System.Convert.ToInt32(linha[a.gv.꽃꾀()]));
             ((꽀.DadosAcaoServico)acao).DefinirStatus((atendimento.Enums.ActionStatus)System.Convert.ToInt64(linha[a.gv.꽫꽍()]));
-            acao.꽫(System.Convert.ToBoolean(linha[a.gv.꽹꼧()]));
-            acao.꽫(linha[a.gv.꽹꽝()].ToString());
-            acao.꽀(System.Convert.ToBoolean(linha[a.gv.꼣꼫()]));
+            acao.DefinirRegistroConflitado(System.Convert.ToBoolean(linha[a.gv.꽹꼧()]));
+            acao.DefinirOperationLocation(linha[a.gv.꽹꽝()].ToString());
+            acao.DefinirAtualizacaoRegistro(System.Convert.ToBoolean(linha[a.gv.꼣꼫()]));
             // A Delete with an empty value here is filled from a matching Started row, and that
             // row's values are copied back into the queue row.
-            if (((꽀.DadosAcaoServico)acao).TipoAcao() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.꽫()))
+            if (((꽀.DadosAcaoServico)acao).TipoAcao() == atendimento.Enums.ActionType.Delete && string.IsNullOrEmpty(acao.EndPoint()))
                 if (LocalizarAcaoIniciada(acao))
                 {
-                    linha[a.gv.꼨꽣()] = acao.꼨();
-                    linha[a.gv.꽹꽞()] = acao.꽫();
+                    linha[a.gv.꼨꽣()] = acao.GuidOnvio();
+                    linha[a.gv.꽹꽞()] = acao.EndPoint();
                     // An empty Guid is not copied so that it never overwrites the row's column
                     // with a blank identifier.
-                    if (acao.꽇() != System.Guid.Empty)
+                    if (acao.OnvioCoreId() != System.Guid.Empty)
                     {
-                        linha[a.gv.꽹꼜()] = acao.꽇();
+                        linha[a.gv.꽹꼜()] = acao.OnvioCoreId();
                     }
                 }
             return acao;
@@ -152,19 +152,19 @@ namespace 꽷
                 TableName = a.gv.꾈꾐()
             };
             odbc.AddArgumentsValue(a.gv.꽫꽩(), (int)((꽀.DadosAcaoServico)acao).Tabela().Tabela());
-            odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.꼻());
+            odbc.AddArgumentsValue(a.gv.꼨꽘(), acao.GuidContabil());
             odbc.AddArgumentsValue(a.gv.꽫꽍(), (int)atendimento.Enums.ActionStatus.Started);
             using (var tabela = Conexao.GetDataTable(odbc, false))
             {
                 if (tabela.Rows.Count > 0)
                 {
-                    acao.꽫((System.Guid)tabela.Rows[0][a.gv.꼨꽣()]);
-                    acao.꽀(tabela.Rows[0][a.gv.꽹꽞()].ToString());
+                    acao.DefinirGuidOnvio((System.Guid)tabela.Rows[0][a.gv.꼨꽣()]);
+                    acao.DefinirEndPoint(tabela.Rows[0][a.gv.꽹꽞()].ToString());
                     // The column may be DBNull; the cast is done only when a value is present so a
                     // missing value cannot make the cast throw.
                     if (!(tabela.Rows[0][a.gv.꽹꼜()] is System.DBNull))
                     {
-                        acao.꼨((System.Guid)tabela.Rows[0][a.gv.꽹꼜()]);
+                        acao.DefinirOnvioCoreId((System.Guid)tabela.Rows[0][a.gv.꽹꼜()]);
                     }
                     encontrada = true;
                 }
@@ -224,32 +224,32 @@ namespace 꽷
         protected void AtualizarLinhaAcao(System.Data.DataRow linha, DadosAcaoOnvioServico acao)
         {
             linha[a.gv.꽹꼼()] = System.DateTime.Now;
-            if (acao.꽒() != System.Guid.Empty)
+            if (acao.GuidChain() != System.Guid.Empty)
             {
-                linha[a.gv.꼘꼩()] = acao.꽒();
+                linha[a.gv.꼘꼩()] = acao.GuidChain();
             }
-            if (acao.꼻() != System.Guid.Empty)
+            if (acao.GuidContabil() != System.Guid.Empty)
             {
-                linha[a.gv.꼨꽘()] = acao.꼻();
+                linha[a.gv.꼨꽘()] = acao.GuidContabil();
             }
-            if (acao.꼨() != System.Guid.Empty)
+            if (acao.GuidOnvio() != System.Guid.Empty)
             {
-                linha[a.gv.꼨꽣()] = acao.꼨();
+                linha[a.gv.꼨꽣()] = acao.GuidOnvio();
             }
-            if (!string.IsNullOrEmpty(acao.꽫()))
+            if (!string.IsNullOrEmpty(acao.EndPoint()))
             {
-                linha[a.gv.꽹꽞()] = acao.꽫();
+                linha[a.gv.꽹꽞()] = acao.EndPoint();
             }
-            if (acao.꽋().HasValue && acao.꽋().GetValueOrDefault() != System.DateTime.MinValue)
+            if (acao.DataHoraProximaConsultaOperation().HasValue && acao.DataHoraProximaConsultaOperation().GetValueOrDefault() != System.DateTime.MinValue)
             {
-                linha[a.gv.꽹꽚()] = acao.꽋();
+                linha[a.gv.꽹꽚()] = acao.DataHoraProximaConsultaOperation();
             }
-            if (!string.IsNullOrEmpty(acao.꽰()))
+            if (!string.IsNullOrEmpty(acao.OperationLocation()))
             {
-                linha[a.gv.꽹꽝()] = acao.꽰();
+                linha[a.gv.꽹꽝()] = acao.OperationLocation();
             }
             // The flag is stored as 1 or 0 rather than as a bool.
-            linha[a.gv.꼣꼫()] = acao.꽀() ? 1 : 0;
+            linha[a.gv.꼣꼫()] = acao.AtualizacaoRegistro() ? 1 : 0;
         }
 
         /// <summary>
@@ -275,11 +275,11 @@ namespace 꽷
                 novaLinha[a.gv.꽫꽩()] = ((꽀.DadosAcaoServico)acao).Tabela().Tabela();
                 novaLinha[a.gv.꽫꽥()] = ((꽀.DadosAcaoServico)acao).CodigoAcao();
                 novaLinha[a.gv.꽷()] = ((꽀.DadosAcaoServico)acao).CodigoEmpresa();
-                novaLinha[a.gv.꼨꽘()] = acao.꼻();
+                novaLinha[a.gv.꼨꽘()] = acao.GuidContabil();
                 var tenantId = ObterTenantId(acao);
                 novaLinha[a.gv.꽫꽸()] = tenantId;
                 novaLinha[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
-                novaLinha[a.gv.꼦꼶()] = acao.꾅() ? 1 : 0;
+                novaLinha[a.gv.꼦꼶()] = acao.PermiteReenvio() ? 1 : 0;
                 dados.Tables[a.gv.꽇꾏()].Rows.Add(novaLinha);
                 Conexao.UpdateDataSet(dados, odbc, false);
             }
@@ -323,10 +323,10 @@ namespace 꽷
             {
                 try
                 {
-                    if (string.IsNullOrEmpty(acao.꾉().꼘꽺.꾍꾋))
+                    if (string.IsNullOrEmpty(acao.DadosErroOnvio().꼘꽺.꾍꾋))
                     {
                         // Percorre os tenantids do acoes, encerra no primeiro encontrado
-                        foreach (꼻.꼻꾐.ch item in acao.꾉().꼘꽺.꾍꽐)
+                        foreach (꼻.꼻꾐.ch item in acao.DadosErroOnvio().꼘꽺.꾍꽐)
                         {
                             if (!string.IsNullOrEmpty(item.꾍꼘))
                             {
@@ -337,7 +337,7 @@ namespace 꽷
                     }
                     else
                     {
-                        tenantId = acao.꾉().꼘꽺.꾍꾋;
+                        tenantId = acao.DadosErroOnvio().꼘꽺.꾍꾋;
                     }
                 }
                 catch (Exception)

@@ -25,15 +25,15 @@ namespace 꽷
             string strDomainMessenger = a.gv.꽵();
             // && binds tighter than ||. The block runs when the first identifier is unset, or when
             // the group is the additional-company-data group and the second identifier is unset.
-            if (this.꽷().꼻() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).Tabela().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().꼨() == System.Guid.Empty)
+            if (this.꽷().GuidContabil() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).Tabela().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().GuidOnvio() == System.Guid.Empty)
             {
                 // Both identifiers are filled in from the database only when they are found. An
                 // empty Guid leaves the current value untouched.
                 this.꽋().꽀(out gIdEmpresaV, out gIdEmpresaW);
                 if (gIdEmpresaV != System.Guid.Empty)
                 {
-                    this.꽷().꽀(gIdEmpresaV);
-                    strDomainMessenger = a.gv.꼨꽻() + this.꽷().꼻().ToString().ToUpper() + a.gv.꼨꽻();
+                    this.꽷().DefinirGuidContabil(gIdEmpresaV);
+                    strDomainMessenger = a.gv.꼨꽻() + this.꽷().GuidContabil().ToString().ToUpper() + a.gv.꼨꽻();
                 }
                 else
                 {
@@ -42,8 +42,8 @@ namespace 꽷
                 string strDomainMessenger2 = strDomainMessenger;
                 if (gIdEmpresaW != System.Guid.Empty)
                 {
-                    this.꽷().꽫(gIdEmpresaW);
-                    strDomainMessenger2 = string.Concat(a.gv.꼨꽻(), this.꽷().꼨().ToString().ToUpper(), a.gv.꼨꽻());
+                    this.꽷().DefinirGuidOnvio(gIdEmpresaW);
+                    strDomainMessenger2 = string.Concat(a.gv.꼨꽻(), this.꽷().GuidOnvio().ToString().ToUpper(), a.gv.꼨꽻());
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
@@ -165,7 +165,7 @@ namespace 꽷
                 case atendimento.Enums.DestinationType.AtendimentoOnvio:
                     // Without the key value there is nothing to delete remotely, so RecordNotFound
                     // is reported instead of calling the service.
-                    if (!string.IsNullOrEmpty(this.꽷().꽫()))
+                    if (!string.IsNullOrEmpty(this.꽷().EndPoint()))
                     {
                         result = this.꽇().꽀(a.gv.꽵(), a.gv.꼴꼾());
                         break;
@@ -306,11 +306,11 @@ namespace 꽷
                 }
                 else
                 {
-                    drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.Acao).꼻();
+                    drwRow[a.gv.꼨꽘()] = ((DadosAcaoOnvioServico)this.Acao).GuidContabil();
                 }
                 drwRow[a.gv.꽫꽸()] = this.Acao.Erro();
                 drwRow[a.gv.꽫꼚()] = global::꽀.VerificacaoVersao.VersaoAplicativo();
-                drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.Acao).꾅() ? 1 : 0;
+                drwRow[a.gv.꼦꼶()] = ((DadosAcaoOnvioServico)this.Acao).PermiteReenvio() ? 1 : 0;
                 datDSInclusaoCabeca.Tables[a.gv.꽇꾏()].Rows.Add(drwRow);
                 this.Conexao.UpdateDataSet(datDSInclusaoCabeca, manager3, false);
             }

@@ -175,17 +175,17 @@ namespace 꽷
             var generalReturn = GeneralReturns.Success;
             var warningType = WarningType.None;
 
-            if (!document.꽿().XmlFileExistsDranenex)
+            if (!document.RetornoPublicacao().XmlFileExistsDranenex)
             {
                 //Valida as condições de envio para a Caixa de Entrada OnVio Messenger Atendimento
-                if (document.꽿().XmlFileLockedDranenex)
+                if (document.RetornoPublicacao().XmlFileLockedDranenex)
                 {
                     // The column must hold a boolean. DBNull makes this cast throw.
                     forceGoNext = (bool)oRow[@"NU_IS_VIEWED_ONVIO_MESSENGER"];
 
                     // This branch always records a warning. The type depends on whether the
                     // document was already viewed.
-                    if (document.꽿().XmlPathAccessDeniedDranenex)
+                    if (document.RetornoPublicacao().XmlPathAccessDeniedDranenex)
                     {
                         warningType = forceGoNext ? WarningType.DocumentAlreadyViewedOnvioMessenger : WarningType.OnlyWarning;
                         forceContinueExecution = false;
@@ -227,7 +227,7 @@ namespace 꽷
                 }
                 else
                 {
-                    gVersioning.InserirAviso(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.꽿().XmlWarningMessageDranenex, true);
+                    gVersioning.InserirAviso(DestinationType.AtendimentoOnvio, warningType, forceContinueExecution, document.RetornoPublicacao().XmlWarningMessageDranenex, true);
                 }
 
                 generalReturn = GeneralReturns.Warning;
@@ -243,7 +243,7 @@ namespace 꽷
         private GeneralReturns gv_UploadDocumentoParaCaixaEntradaOnvioMessenger()
         {
             GeneralReturns generalReturn;
-            var json = new JObject { { gv.꾅꼴(), document.꽿().XmlFileIdDranenex }, { @"folderId", document.꽿().XmlFolderIdDranenex }, { @"name", gv.꼳꽤() } };
+            var json = new JObject { { gv.꾅꼴(), document.RetornoPublicacao().XmlFileIdDranenex }, { @"folderId", document.RetornoPublicacao().XmlFolderIdDranenex }, { @"name", gv.꼳꽤() } };
             var data = json.ToString();
             var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.RequisicaoRestServico.EMethod.POST);
 
@@ -277,7 +277,7 @@ namespace 꽷
                 {
                     // The annotation id is the document value with every occurrence of gv.꼻꼝()
                     // removed.
-                    var yearBdInsert = document.꼨().ToString().Replace(gv.꼻꼝(), @"");
+                    var yearBdInsert = document.GuidOnvio().ToString().Replace(gv.꼻꼝(), @"");
                     var json = new JObject();
                     json.Add(@"id", yearBdInsert);
                     json.Add(@"position", data);
@@ -529,7 +529,7 @@ namespace 꽷
                 if (((꽀.DadosAcaoServico)document).Tabela().Tabela() == TransferTables.PublicacaoDocumentsOnvioDranenex ||
                     ((꽀.DadosAcaoServico)document).Tabela().Tabela() == TransferTables.PublicacaoExternaDocumentsOnvioDranenex)
                 {
-                    sType = sType + gv.꼳꾒() + document.꽿().XmlNotifyDranenex.ToString().ToLower();
+                    sType = sType + gv.꼳꾒() + document.RetornoPublicacao().XmlNotifyDranenex.ToString().ToLower();
                     gestaAnnotation = gv.꼳꽞();
                 }
                 else if (ValidarDocumentosUnicos())
@@ -544,7 +544,7 @@ namespace 꽷
                 // The placeholder is replaced by the folder id with gv.꼻꼝() stripped. This must
                 // run after all suffixes are appended, so that any placeholder they contain is
                 // also replaced.
-                sType = sType.Replace(gv.꼳꼜(), document.꽿().XmlFolderIdDranenex.Replace(gv.꼻꼝(), @""));
+                sType = sType.Replace(gv.꼳꼜(), document.RetornoPublicacao().XmlFolderIdDranenex.Replace(gv.꼻꼝(), @""));
 
                 var sFile = atendimento.AtendimentoOnvio.Publicacao.Util.UtilPublicacao.getNomeArquivoTemp(gv.꾍꼽());
                 File.WriteAllBytes(sFile, bDocs);
@@ -657,7 +657,7 @@ namespace 꽷
             logger.GravarLog(gv.꾍꼼() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
 
             ((꽀.DadosAcaoServico)document).DefinirErro(ex.Message);
-            document.꼻(true);
+            document.DefinirPermiteReenvio(true);
 
             return GeneralReturns.Error;
         }

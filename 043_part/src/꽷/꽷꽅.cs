@@ -31,7 +31,7 @@ namespace 꽷
         /// <summary>
         /// The account of the job.
         /// </summary>
-        protected virtual ContaIntegracao 꽒() => new 꼻.꼻꼵().꼻(this.꽷().꾈());
+        protected virtual ContaIntegracao 꽒() => new 꼻.꼻꼵().꼻(this.꽷().CodigoUsuario());
 
         /// <summary>
         /// Reads the accounts again from the database.
@@ -72,7 +72,7 @@ namespace 꽷
         /// <summary>
         /// The path of the job's request.
         /// </summary>
-        public virtual string 꽀(DadosAcaoOnvioServico parametros) => parametros.꽫();
+        public virtual string 꽀(DadosAcaoOnvioServico parametros) => parametros.EndPoint();
 
         /// <summary>
         /// What the last answer said about the operation (read by the subclasses from its headers).

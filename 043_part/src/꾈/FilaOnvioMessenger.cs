@@ -31,7 +31,7 @@ namespace 꾈
             }
 
             ODBCManager comando = new ODBCManager { CommandModel = Texto(0) };
-            comando.AddArgumentsValue(Texto(1), parametros.꾈());
+            comando.AddArgumentsValue(Texto(1), parametros.CodigoUsuario());
             return this.conexao.ExecuteCommand(comando, false) >= 0 ? GeneralReturns.Success : GeneralReturns.Error;
         }
 

@@ -78,7 +78,7 @@ namespace Transfer
         public IEnumerable<Dependency> Dependencies()
         {
             List<Dependency> dependencies = new List<Dependency>();
-            List<global::꽀.DadosColunaServico> missing = ((꽷.DadosAcaoOnvioServico)this).꼲();
+            List<global::꽀.DadosColunaServico> missing = ((꽷.DadosAcaoOnvioServico)this).ColunasObrigatoriasVazias();
             if (missing != null)
             {
                 foreach (global::꽀.DadosColunaServico column in missing)

@@ -18,7 +18,7 @@ namespace FrameworkTecnologia.TorreTro.Entidades.Parametros
 
         public DateTime? Produto
         {
-            get { return this.Mensagem.꽋(); }
+            get { return this.Mensagem.DataHoraProximaConsultaOperation(); }
         }
 
         public string DadosOAuth
