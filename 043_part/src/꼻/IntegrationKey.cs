@@ -282,11 +282,11 @@ namespace 꼻
         private bool TryBuildIntegrationKey(out string pUrlIk)
         {
             var objGc = new 꽷.ControleXmlOnvioServico();
-            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).MontarSelectColunas(false, gv.꼨꽘());
 
             objGc.DefinirConexao(_cn);
             objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
-            objGc.꽀(_us);
+            objGc.DefinirLogger(_us);
 
             var retOrc = objGc.MontarJson(IKPI, out pUrlIk, true);
 
@@ -323,11 +323,11 @@ namespace 꼻
         private bool TryBuildIntegrationKeyHsp(out string pUrlIk, string pRecPai, System.Data.DataRow r)
         {
             var objGc = new 꽷.MontadorJsonChaveIntegracao();
-            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            string IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).MontarSelectColunas(false, gv.꼨꽘());
 
             objGc.DefinirConexao(_cn);
             objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
-            objGc.꽀(_us);
+            objGc.DefinirLogger(_us);
 
             return objGc.꽀(IKPI, out pUrlIk, pRecPai, r, true) == atendimento.Enums.GeneralReturns.Success;
         }

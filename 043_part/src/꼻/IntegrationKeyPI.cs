@@ -183,11 +183,11 @@ namespace 꼻
         private bool TryBuildIntegrationKey(DataRow row, out string pkey)
         {
             var lExecOrq = new 꽷.ControleXmlOnvioServico();
-            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).MontarSelectColunas(false, gv.꼨꽘());
 
             lExecOrq.DefinirConexao(_cn);
             lExecOrq.DefinirAcao((꽀.DadosAcaoServico)_log);
-            lExecOrq.꽀(_us);
+            lExecOrq.DefinirLogger(_us);
 
             var retOrc = lExecOrq.MontarJson(IKPI, out pkey, true);
 
@@ -215,11 +215,11 @@ namespace 꼻
         private bool TryBuildIntegrationKeyHsp(DataRow row, out string pJson, DataRow r)
         {
             var objGc = new 꽷.MontadorJsonChaveIntegracao();
-            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).꽀(false, gv.꼨꽘());
+            var IKPI = new 꽷.MontarSelectOnvioServico(_cn, (꽀.DadosAcaoServico)_log).MontarSelectColunas(false, gv.꼨꽘());
 
             objGc.DefinirConexao(_cn);
             objGc.DefinirAcao((꽀.DadosAcaoServico)_log);
-            objGc.꽀(_us);
+            objGc.DefinirLogger(_us);
 
             return objGc.꽀(IKPI, out pJson, r, true) == GeneralReturns.Success;
         }

@@ -253,9 +253,9 @@ namespace 꼻
             {
                 꽷.RequisicaoOnvioServico localContext = new 꽷.RequisicaoOnvioServico();
                 localContext.꽀(Context);
-                localContext.꽫(global::꽫.꽫꽈.꽀());
+                localContext.DefinirAgente(global::꽫.꽫꽈.꽀());
 
-                returned = localContext.꽀(
+                returned = localContext.EnviarPost(
                     global::꽀.DadosSessaoServico.UrlAtendimento,
                     a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId + a.gv.꽦꾉() + xmlModel,
                     true, false);
@@ -1372,8 +1372,8 @@ namespace 꼻
             ((꽫.ClienteRestIntegracaoBase)syncRun).꽀(dbConnection);
             syncRun.꽀(Context);
             if (global::꽀.EstadoProcesso.SessaoRenovar())
-                syncRun.꽇();
-            syncRun.꼨();
+                syncRun.DescartarSessao();
+            syncRun.GarantirSessao();
 
             return !global::꽀.EstadoProcesso.SessaoRenovar();
         }

@@ -48,7 +48,7 @@ namespace 꼻
                     {
                         campos[coluna.ColumnName] = linha[coluna];
                     }
-                    global::꽀.ResultadoOperacao resposta = this.cliente.꽀(Texto(0), JsonConvert.SerializeObject(campos), global::꽀.RequisicaoRestServico.EMethod.POST, true);
+                    global::꽀.ResultadoOperacao resposta = this.cliente.RealizarRequisicao(Texto(0), JsonConvert.SerializeObject(campos), global::꽀.RequisicaoRestServico.EMethod.POST, true);
                     if (!resposta.Sucesso())
                     {
                         return GeneralReturns.Error;

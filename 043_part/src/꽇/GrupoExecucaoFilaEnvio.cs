@@ -181,10 +181,10 @@ namespace 꽇 {
 		
 		protected virtual GeneralReturns ProcessInitialLoad(꽷.DadosAcaoOnvioServico Data2Process) {
 			
-			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { 꼨꽃 = Conexao };
+			꽷.AcaoCargaInicialOnvioServico frDataBase = new 꽷.AcaoCargaInicialOnvioServico() { Conexao = Conexao };
 			
-			frDataBase.꽀(LogGeral);
-			return frDataBase.꽀((꽀.DadosAcaoServico)Data2Process);
+			frDataBase.DefinirLog(LogGeral);
+			return frDataBase.Executar((꽀.DadosAcaoServico)Data2Process);
 		}
 		
 		protected virtual GeneralReturns ProcessInsert(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {

@@ -85,7 +85,7 @@ namespace 꽇
                     {
                         return GeneralReturns.Error;
                     }
-                    global::꽀.ResultadoOperacao retorno = this.ClienteOnvio().꽀(
+                    global::꽀.ResultadoOperacao retorno = this.ClienteOnvio().RealizarRequisicao(
                         MontarUrl(cursor),
                         string.Empty,
                         global::꽀.RequisicaoRestServico.EMethod.GET,
@@ -168,9 +168,9 @@ namespace 꽇
             global::꽀.RespostaRestServico resposta)
         {
             // Signals the failure to the component before the status is classified.
-            if (base.꽷() != null)
+            if (base.DadosAcaoOnvio() != null)
             {
-                base.꽷().DefinirPermiteReenvio(true);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
             }
 
             // No response object means a transport failure, which is retried.

@@ -33,7 +33,7 @@ namespace 꽇
                 ODBCManager odbc = new ODBCManager
                 {
                     CommandModel = @as,
-                    TableName = ((global::꽀.DadosAcaoServico)this.꽫()).Tabela().NomeTabela()
+                    TableName = ((global::꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Tabela().NomeTabela()
                 };
                 tb = ((global::꽀.ControleXmlServico)this).Conexao().GetDataTable(odbc, false);
                 try
@@ -56,14 +56,14 @@ namespace 꽇
                                 col = sp.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(line))
                                 {
-                                    line = this.꽀(line, dc.DataType.ToString(), sp, false, false);
-                                    line = this.꽒(line);
+                                    line = this.FormatarValor(line, dc.DataType.ToString(), sp, false, false);
+                                    line = this.RetirarCaracteresEspeciais(line);
                                     jo.Add(col, line);
                                     // The key flag is rewritten for every row, so after several
                                     // rows it reflects only the last one.
                                     if(col.Equals(a.gv.꾅꼴(),StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        this.꽫().DefinirAtualizacaoRegistro(true);
+                                        this.DadosAcaoOnvio().DefinirAtualizacaoRegistro(true);
                                     }
                                 }
                                 else
@@ -77,7 +77,7 @@ namespace 꽇
                                     }
                                     if (col.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        this.꽫().DefinirAtualizacaoRegistro(false);
+                                        this.DadosAcaoOnvio().DefinirAtualizacaoRegistro(false);
                                     }
                                 }
                             }
@@ -124,7 +124,7 @@ namespace 꽇
                     // because this assignment runs afterwards.
                     if (errs.Count > 0)
                     {
-                        this.꽫().DefinirColunasObrigatoriasVazias(errs);
+                        this.DadosAcaoOnvio().DefinirColunasObrigatoriasVazias(errs);
                         err = GeneralReturns.MissingRequiredFields;
                     }
                 }

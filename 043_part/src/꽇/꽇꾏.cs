@@ -96,8 +96,8 @@ namespace 꽇
                 retorno = GeneralReturns.Error;
                 // The failure flag is raised before the pending entry is written, so the error
                 // state is recorded even if GravarPendencia throws.
-                base.꽷().DefinirPermiteReenvio(true);
-                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
+                ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).DefinirErro(ex.Message);
                 // The id is the last row reached. If the query failed before any row was read, the
                 // initial value of id is stored instead.
                 this.GravarPendencia(id);
@@ -123,7 +123,7 @@ namespace 꽇
             // platform is written back to the partner control row.
             modelo.꽀(linha, out json, false);
 
-            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
+            var requisicao = this.꽷().RealizarRequisicao(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
             resposta = (꽀.RespostaRestServico)requisicao.Dados();
 
             if (requisicao.Sucesso())
@@ -135,7 +135,7 @@ namespace 꽇
             else
             {
                 this.LogarRetorno(resposta, a.gv.꾇꽌());
-                base.꽷().DefinirPermiteReenvio(true);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
                 this.GravarPendencia(id);
                 var status = resposta.GetStatusCode();
                 // 401 and 403 end the whole batch as Error, because credentials will not fix
@@ -229,8 +229,8 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().DefinirPermiteReenvio(true);
-                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
+                ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -305,8 +305,8 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().DefinirPermiteReenvio(true);
-                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
+                ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾋() + ex.Message, 1, 0, SolutionCodes.None);
@@ -327,7 +327,7 @@ namespace 꽇
             꽀.RespostaRestServico resposta;
             string json;
             modelo.GerarJson(linha, out json, false);
-            var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
+            var requisicao = this.꽷().RealizarRequisicao(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.PUT, true);
             resposta = (꽀.RespostaRestServico)requisicao.Dados();
             if (requisicao.Sucesso())
             {
@@ -338,7 +338,7 @@ namespace 꽇
             else
             {
                 this.LogarRetorno(resposta, a.gv.꾇꽐());
-                base.꽷().DefinirPermiteReenvio(true);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
                 this.GravarPendencia(id);
                 var status = resposta.GetStatusCode(); 
 
@@ -439,7 +439,7 @@ namespace 꽇
                                 // The query URL takes the stored platform id and the company
                                 // identifier from the row.
                                 string url = this.MontarUrlConsulta(linha[a.gv.꾇꾗()].ToString(), linha[a.gv.꾇꽯()].ToString());
-                                var requisicao = this.꽷().꽀(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, false);
+                                var requisicao = this.꽷().RealizarRequisicao(url, a.gv.꽵(), global::꽀.RequisicaoRestServico.EMethod.GET, false);
                                 var resposta = (꽀.RespostaRestServico)requisicao.Dados();
                                 var consulta = JsonConvert.DeserializeObject<꾈.ResultadoEnvio>(resposta.GetConteudo());
                                 // The returned code and message are written to the row before
@@ -455,7 +455,7 @@ namespace 꽇
                                 else
                                 {
                                     linha[a.gv.꽫꽍()] = atendimento.Transmissao.Threads.Acao.Onvio.BRClient.StatusEmpresa.ErroConsulta;
-                                    base.꽷().DefinirPermiteReenvio(true);
+                                    base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
                                     // For one specific code, the platform's message replaces the
                                     // action message directly instead of going through
                                     // LogarRetorno.
@@ -498,7 +498,7 @@ namespace 꽇
                     // succeeding.
                     if (this.NaoExistemEmpresasAConsultar() && this.FinalizarConsulta())
                     {
-                        base.꽇().꽀(this.ControleDestino.TipoDestino(), true);
+                        base.ControleRequisicaoOnvio().DefinirDestino(this.ControleDestino.TipoDestino(), true);
                         retorno = GeneralReturns.Success;
                     }
                     if (this.StatusGrupos.GrupoPossuiErro())
@@ -512,8 +512,8 @@ namespace 꽇
             catch (Exception ex)
             {
                 retorno = GeneralReturns.Error;
-                base.꽷().DefinirPermiteReenvio(true);
-                ((꽀.DadosAcaoServico)base.꽷()).DefinirErro(ex.Message);
+                base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
+                ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).DefinirErro(ex.Message);
                 this.GravarPendencia(id);
                 this.AtualizarStatusErro();
                 this.Log.GravarLog(a.gv.꾇꾔() + ex.Message, 1, 0, SolutionCodes.None);
@@ -543,7 +543,7 @@ namespace 꽇
 
                 string json;
                 this.ControleXml.MontarJson(comando, out json, false);
-                var requisicao = this.꽷().꽀(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
+                var requisicao = this.꽷().RealizarRequisicao(this.MontarUrl(), json, global::꽀.RequisicaoRestServico.EMethod.POST, true);
                 var resposta = (꽀.RespostaRestServico)requisicao.Dados();
 
                 if (requisicao.Sucesso())
@@ -561,7 +561,7 @@ namespace 꽇
                 else
                 {
                     this.LogarRetorno(resposta, a.gv.꾇꽸());
-                    base.꽷().DefinirPermiteReenvio(true);
+                    base.DadosAcaoOnvio().DefinirPermiteReenvio(true);
                     this.GravarPendencia(id);
                     var status = resposta.GetStatusCode();
                     if (status == System.Net.HttpStatusCode.Unauthorized || status == System.Net.HttpStatusCode.Forbidden)
@@ -730,12 +730,12 @@ namespace 꽇
         {
             // The base URL placeholder is filled from the handler setting first, then the company
             // id and identifier.
-            return ((꽀.DadosAcaoServico)base.꽷()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).Tabela().CodigoTabelaBaixar().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
+            return ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).Tabela().CodigoTabelaBaixar().ToString()).Replace(a.gv.꼫꾀(), idOnvio).Replace(a.gv.꾇꾕(), identificador);
         }
 
         private string MontarUrl()
         {
-            return ((꽀.DadosAcaoServico)base.꽷()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.꽷()).Tabela().CodigoTabelaBaixar().ToString());
+            return ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).Tabela().EndPoint().Replace(a.gv.꽋꾗(), ((꽀.DadosAcaoServico)base.DadosAcaoOnvio()).Tabela().CodigoTabelaBaixar().ToString());
         }
 
         private bool NaoExistemEmpresasAConsultar()
@@ -760,7 +760,7 @@ namespace 꽇
 
         private bool FinalizarConsulta()
         {
-            return this.꽷().꽀(a.gv.꾇꽕()
+            return this.꽷().RealizarRequisicao(a.gv.꾇꽕()
                 , a.gv.꽵()
                 , global::꽀.RequisicaoRestServico.EMethod.PUT, false).Sucesso();
         }

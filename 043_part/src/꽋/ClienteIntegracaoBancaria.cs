@@ -22,7 +22,7 @@ namespace 꽋
                 case Method.DELETE: metodo = global::꽀.RequisicaoRestServico.EMethod.DELETE; break;
                 default: metodo = global::꽀.RequisicaoRestServico.EMethod.POST; break;
             }
-            this.ultimoRetorno = this.꽀(requisicao.Endereco, requisicao.Corpo, metodo, true);
+            this.ultimoRetorno = this.RealizarRequisicao(requisicao.Endereco, requisicao.Corpo, metodo, true);
         }
 
         /// <summary>The result of the last request sent (null before the first).</summary>

@@ -11,7 +11,7 @@ namespace 꽋
     {
         public bool 꽫(string arquivoId)
         {
-            return this.꽀(Texto(0) + arquivoId, string.Empty, global::꽀.RequisicaoRestServico.EMethod.GET, true).Sucesso();
+            return this.RealizarRequisicao(Texto(0) + arquivoId, string.Empty, global::꽀.RequisicaoRestServico.EMethod.GET, true).Sucesso();
         }
 
         /// <summary>

@@ -117,10 +117,10 @@ namespace 꽋
             ((global::꽫.ClienteRestIntegracaoBase)base.ClienteServico()).꽀(ConexaoIntegracao);
             // The destination is set before the block check so any block message is logged against
             // banking payroll.
-            base.ClienteServico().꽀(DestinationType.BankingPayroll, false);
+            base.ClienteServico().DefinirDestino(DestinationType.BankingPayroll, false);
             if (ServicoBloqueado())
                 global::꽀.EventLogServico.IncluirLogFisicoErro(gv.꼚꽛() + DescricaoBloqueio(), Thread.CurrentThread.Name, gv.꾕꽫(), 3, gv.꽵());
-            base.ClienteServico().꼨();
+            base.ClienteServico().GarantirSessao();
             // ServicoBloqueado is evaluated a second time; the value returned may differ from the
             // one that drove the log line.
             return !ServicoBloqueado();

@@ -24,11 +24,11 @@ namespace 꽋
         {
             꽷.ControleXmlOnvioServico objetoRequisicaoProcessarAguardandoResposta = new 꽷.ControleXmlOnvioServico();
             var _construtorReqT_Processar = new 꽷.MontarSelectOnvioServico(this.꽰(), this.꽿꾆);
-            string jsonPostAguardandoResposta = _construtorReqT_Processar.꽀(false, a.gv.꼨꽘());
+            string jsonPostAguardandoResposta = _construtorReqT_Processar.MontarSelectColunas(false, a.gv.꼨꽘());
 
             ((꽀.ControleXmlServico)objetoRequisicaoProcessarAguardandoResposta).DefinirConexao(this.꽰());
             objetoRequisicaoProcessarAguardandoResposta.DefinirAcao((꽀.DadosAcaoServico)((꽷.꽷꽅)this).꽷());
-            objetoRequisicaoProcessarAguardandoResposta.꽀(this.꼲());
+            objetoRequisicaoProcessarAguardandoResposta.DefinirLogger(this.꼲());
 
             return objetoRequisicaoProcessarAguardandoResposta.MontarJson(jsonPostAguardandoResposta, out dsMensagemErro, true);
         }

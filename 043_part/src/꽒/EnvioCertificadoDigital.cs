@@ -699,7 +699,7 @@ namespace 꽒
             ((global::꽫.ClienteRestIntegracaoBase)resolvedor).꽀(꽫());
             // Passes true once any earlier configuration attempt failed. This lets the resolver
             // take a different path on retries.
-            resolvedor.꽀(atendimento.Enums.DestinationType.DorleVex, _tentativasConfiguracao > 0);
+            resolvedor.DefinirDestino(atendimento.Enums.DestinationType.DorleVex, _tentativasConfiguracao > 0);
             global::꽀.ResultadoOperacao resultado = resolvedor.꾅();
             // _configuracao is replaced on every client creation. Later calls that read
             // _configuracao.꾈() depend on CriarHttpClient having run first in the same cycle.

@@ -5,24 +5,24 @@ namespace 꽷
 {
     /// <summary>
     /// Written from its callers (꽇.GrupoExecucaoFilaEnvio in GrupoExecucaoFilaEnvio.cs; 꽀.ProcessarAcaoServico keeps one as its ProcessadorTransferencia): processes a transfer
-    /// action against the local database on the connection 꼨꽃, logging to the group log given by
-    /// 꽀(LogGrupo): 꽀(action) runs the action's command with its clause and returns Success when it ran.
+    /// action against the local database on the connection Conexao, logging to the group log given by
+    /// DefinirLog: Executar(action) runs the action's command with its clause and returns Success when it ran.
     /// The command is not in the project, so processing fails there (the failure
     /// is logged and Error returned).
     /// </summary>
     public class AcaoCargaInicialOnvioServico
     {
         /// <summary>The connection the action is processed on.</summary>
-        public MultiConexaoSybase 꼨꽃;
+        public MultiConexaoSybase Conexao;
 
         private global::꽀.LogGrupo log;
 
-        public void 꽀(global::꽀.LogGrupo log)
+        public void DefinirLog(global::꽀.LogGrupo log)
         {
             this.log = log;
         }
 
-        public GeneralReturns 꽀(global::꽀.DadosAcaoServico acao)
+        public GeneralReturns Executar(global::꽀.DadosAcaoServico acao)
         {
             try
             {

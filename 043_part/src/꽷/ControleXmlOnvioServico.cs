@@ -15,18 +15,18 @@ namespace 꽷
     {
         private 꽀.LogGrupo logger;
 
-        public 꽀.LogGrupo 꽀()
+        public 꽀.LogGrupo Logger()
         {
             return logger;
         }
-        public void 꽀(꽀.LogGrupo value)
+        public void DefinirLogger(꽀.LogGrupo value)
         {
             logger = value;
         }
 
-        public const string 꼱꾅="Id";
+        public const string NODE_GUID_ONVIO="Id";
 
-        protected DadosAcaoOnvioServico 꽫()
+        protected DadosAcaoOnvioServico DadosAcaoOnvio()
         {
             return (DadosAcaoOnvioServico)(object)base.Acao();
         }
@@ -48,14 +48,14 @@ namespace 꽷
 
             List<꽀.DadosColunaServico> missingFields = new List<꽀.DadosColunaServico>();
 
-            rootName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabelaDataSet();
+            rootName = ((꽀.DadosAcaoServico)DadosAcaoOnvio()).Tabela().NomeTabelaDataSet();
 
             builder.Append(a.gv.꽾꽸());
             builder.Append(a.gv.꽛() + rootName + a.gv.꽇꽼());
             ODBCManager manager = new ODBCManager
             {
                 CommandModel = command,
-                TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
+                TableName = ((꽀.DadosAcaoServico)DadosAcaoOnvio()).Tabela().NomeTabela(),
             };
             using (DataTable table = base.Conexao().GetDataTable(manager, false))
             {
@@ -64,7 +64,7 @@ namespace 꽷
                     foreach (System.Data.DataColumn dataColumn in table.Columns)
                     {
                         column = dataColumn.ToString();
-                        field = ((꽀.DadosAcaoServico)꽫()).Tabela().ColunaPorNome(column);
+                        field = ((꽀.DadosAcaoServico)DadosAcaoOnvio()).Tabela().ColunaPorNome(column);
                         if (field.TransmitirColuna())
                         {
                             // For binary columns the bytes are read as ASCII text; a null value
@@ -83,7 +83,7 @@ namespace 꽷
                             // The column type is passed so the formatter can pick the right date,
                             // string or bool handling, and escape is on because the value is
                             // placed inside XML.
-                            value = 꽀(value, dataColumn.DataType.ToString(), field, false, true);
+                            value = FormatarValor(value, dataColumn.DataType.ToString(), field, false, true);
                             if (field.ColunaBase64())
                             {
                                 value = global::꽀.CodificadorSenha.EncodeBase64(value);
@@ -100,12 +100,12 @@ namespace 꽷
                             }
                             else
                             {
-                                value = 꽒(value);
+                                value = RetirarCaracteresEspeciais(value);
                                 builder.Append(a.gv.꽾꼚() + column + a.gv.꽂() + value + a.gv.꽾꽹() + column + a.gv.꽇꽼());
                                 // Finding this column with a value sets the flag on the DadosAcaoOnvioServico object.
                                 if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                     꽫().DefinirAtualizacaoRegistro(true);
+                                     DadosAcaoOnvio().DefinirAtualizacaoRegistro(true);
                                 }
                             }
                         }
@@ -120,7 +120,7 @@ namespace 꽷
             xml = builder.ToString();
             if (missingFields.Count > 0)
             {
-                꽫().DefinirColunasObrigatoriasVazias(missingFields);
+                DadosAcaoOnvio().DefinirColunasObrigatoriasVazias(missingFields);
                 result = BuildXMLResult.MissingRequiredFields;
             }
 
@@ -148,7 +148,7 @@ namespace 꽷
                 ODBCManager manager = new ODBCManager
                 {
                     CommandModel = command,
-                    TableName = ((꽀.DadosAcaoServico)꽫()).Tabela().NomeTabela(),
+                    TableName = ((꽀.DadosAcaoServico)DadosAcaoOnvio()).Tabela().NomeTabela(),
                 };
                 using (DataTable table = base.Conexao().GetDataTable(manager, false))
                 {
@@ -166,13 +166,13 @@ namespace 꽷
                                 column = field.NomeNodeXml();
                                 if (!string.IsNullOrEmpty(value))
                                 {
-                                    value = 꽀(value, dataColumn.DataType.ToString(), field, normalize, false);
-                                    value = 꽒(value);
+                                    value = FormatarValor(value, dataColumn.DataType.ToString(), field, normalize, false);
+                                    value = RetirarCaracteresEspeciais(value);
                                     document[column] = value;
 
                                     if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        꽫().DefinirAtualizacaoRegistro(true);
+                                        DadosAcaoOnvio().DefinirAtualizacaoRegistro(true);
                                     }
                                 }
                                 else
@@ -187,7 +187,7 @@ namespace 꽷
                                     // one.
                                     if (column.Equals(a.gv.꾅꼴(), StringComparison.InvariantCultureIgnoreCase))
                                     {
-                                        꽫().DefinirAtualizacaoRegistro(false);
+                                        DadosAcaoOnvio().DefinirAtualizacaoRegistro(false);
                                     }
                                 }
                             }
@@ -235,7 +235,7 @@ namespace 꽷
                     // A missing required field overrides every earlier result, including an abort.
                     if (missingFields.Count > 0)
                     {
-                        꽫().DefinirColunasObrigatoriasVazias(missingFields);
+                        DadosAcaoOnvio().DefinirColunasObrigatoriasVazias(missingFields);
                         result = GeneralReturns.MissingRequiredFields;
                     }
                 }
@@ -249,7 +249,7 @@ namespace 꽷
 
             return result;
         }
-        public static bool 꽀(string text)
+        public static bool IsValidGUID(string text)
         {
             string pattern = a.gv.꾑꽋();
 
@@ -285,7 +285,7 @@ namespace 꽷
                     propertyName = settingsRow[a.gv.꽇꽗()].ToString();
                     query = settingsRow[a.gv.꽇꽮()].ToString();
 
-                    query = 꽀(document, query);
+                    query = AjustarJsonBloco(document, query);
                     if (base.Acao().Tabela().Tabela() == TransferTables.PublicacaoItemCusto)
                     {
                         // For cost item publishing, items already sent are checked first. If any
@@ -315,7 +315,7 @@ namespace 꽷
                                         // This call has two arguments and is a separate method
                                         // from the four-argument formatter below. The type name is
                                         // lowercased before it is passed in.
-                                        value = 꽀(value, dataColumn.DataType.ToString().ToLower());
+                                        value = FormatarValor(value, dataColumn.DataType.ToString().ToLower());
                                         item.Add(dataColumn.ToString(), value);
                                     }
                                 }
@@ -388,7 +388,7 @@ namespace 꽷
                     }
                     catch (Exception ex)
                     {
-                        꽀().GravarLog(a.gv.꽾꽽() + ex.Message, 1, 0, SolutionCodes.None);
+                        Logger().GravarLog(a.gv.꽾꽽() + ex.Message, 1, 0, SolutionCodes.None);
                     }
                 }
             }
@@ -398,7 +398,7 @@ namespace 꽷
         /// Formats one value by lowercased column type. Null or empty input is returned unchanged,
         /// and escape also applies the XML character replacements.
         /// </summary>
-        public string 꽀(string value, string typeName, 꽀.DadosColunaServico field, bool normalize = false, bool escape = false)
+        public string FormatarValor(string value, string typeName, 꽀.DadosColunaServico field, bool normalize = false, bool escape = false)
         {
             string result = a.gv.꽵();
             result = value;
@@ -458,7 +458,7 @@ namespace 꽷
         /// (the agent's ControleXml.AjustarJsonBloco, 058). Longer names go first, so a name that
         /// is the prefix of another does not replace part of the longer placeholder.
         /// </summary>
-        protected string 꽀(JObject document, string query)
+        protected string AjustarJsonBloco(JObject document, string query)
         {
             foreach (KeyValuePair<string, JToken> campo in document.OrderByDescending<KeyValuePair<string, JToken>, int>(x => x.Key.Length))
             {
@@ -471,7 +471,7 @@ namespace 꽷
         /// A value by its column type (ControleXml.formatarValor, 058): decimals with a dot, dates as
         /// MM/dd/yyyy; others unchanged.
         /// </summary>
-        public string 꽀(string value, string typeName)
+        public string FormatarValor(string value, string typeName)
         {
             string result = value;
             if (!string.IsNullOrEmpty(result))
@@ -492,7 +492,7 @@ namespace 꽷
         /// The last step of one value: characters outside letters, digits, the accented letters
         /// and the usual punctuation are removed (ControleXml.retiraCaracteresEspeciais, 058).
         /// </summary>
-        protected virtual string 꽒(string value)
+        protected virtual string RetirarCaracteresEspeciais(string value)
         {
             if (string.IsNullOrEmpty(value))
             {

@@ -49,7 +49,7 @@ namespace 꽷
                     {
                         campos[coluna.ColumnName] = linha[coluna];
                     }
-                    global::꽀.ResultadoOperacao resposta = this.cliente.꽀(Texto(0), JsonConvert.SerializeObject(campos), global::꽀.RequisicaoRestServico.EMethod.DELETE, true);
+                    global::꽀.ResultadoOperacao resposta = this.cliente.RealizarRequisicao(Texto(0), JsonConvert.SerializeObject(campos), global::꽀.RequisicaoRestServico.EMethod.DELETE, true);
                     if (!resposta.Sucesso())
                     {
                         return GeneralReturns.Error;

@@ -158,7 +158,7 @@ namespace 				꽷
 
 			ClienteServico().꽀(LogGeral)						;
 			((꽫.ClienteRestIntegracaoBase)ClienteServico()).꽀(Conexao);
-			ClienteServico().꽀(destinationNotifier)						;
+			ClienteServico().DefinirNotificador(destinationNotifier)						;
 
 			if (Argumento.TipoDestino() == atendimento.Enums.DestinationType.Garvelia)
 			{
@@ -170,7 +170,7 @@ namespace 				꽷
 				return true;
 			}
 
-			ClienteServico().꽀(Argumento.TipoDestino() ,false)			;
+			ClienteServico().DefinirDestino(Argumento.TipoDestino() ,false)			;
 
 
 			// The same condition is tested before and after the preparation call; when it holds
@@ -185,7 +185,7 @@ namespace 				꽷
 					    3,
 					    a.gv.꽵())			;
 			}
-			ClienteServico().꼨()							;
+			ClienteServico().GarantirSessao()							;
 			if ((	global::꽀.EstadoProcesso.SessaoRenovar()				) && 
 				(	Argumento.TipoDestino() == atendimento.Enums.DestinationType.DorleVex	))		
 			{
@@ -766,7 +766,7 @@ namespace 				꽷
 
 			if (Argumento.ControleFalha() && basicData.Tabela() != atendimento.Enums.TransferTables.EmpresaFolha)
 			{
-				ProcessarAcao().MontadorSelect.꽀			(ProcessarAcao().Conexao				);
+				ProcessarAcao().MontadorSelect.DefinirConexao			(ProcessarAcao().Conexao				);
 				result							= !ProcessarAcao().MontadorSelect.PossuiDadosPendenteTabelaPrioritaria	()						;
 			}
 
@@ -1345,7 +1345,7 @@ namespace 				꽷
 
 							xmlomdk9 = a.gv.꽦꽿() + global::꽀.DadosSessaoServico.SessionId
 										+ a.gv.꽜꼳();
-							xml = ClienteServico().꽀(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
+							xml = ClienteServico().EnviarPost(global::꽀.DadosSessaoServico.UrlAtendimento, xmlomdk9, true, false);
 
 
 							this.GravarLog(a.gv.꽜꼙() + xml, atendimento.Enums.ExecutionGroup.None, atendimento.Enums.TransferTables.EmpresaFolha);

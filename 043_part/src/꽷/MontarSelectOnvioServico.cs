@@ -11,10 +11,10 @@ namespace 꽷
     /// Written from its callers (ProcessarAcaoOnvioServico, ServicoIntegracaoBancaria's processors, IntegrationKey,
     /// IntegrationKeyPI, 꽇꾏.cs, 꽋꾈.cs, IntegrationWorker.cs): the select builder of the Onvio actions, in
     /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.MontarSelectServico (its ControleMontarSelect):
-    /// the record's select, optionally FIRST and with given columns (꽀(bool, string)), the
-    /// record's two company GUIDs (꽀(out, out)), the greatest value of the table's control
-    /// column (꽒()) and whether Onvio accounting entries are still pending (꽀()), on the
-    /// connection given at construction or later (꽀(conexao)).
+    /// the record's select, optionally FIRST and with given columns (MontarSelectColunas), the
+    /// record's two company GUIDs (BuscarGuidsCadastro), the greatest value of the table's control
+    /// column (BuscarMaiorValorColunaControle) and whether Onvio accounting entries are still pending (PossuiDadosPendenteTabelaPrioritaria), on the
+    /// connection given at construction or later (DefinirConexao).
     /// </summary>
     public class MontarSelectOnvioServico : global::꽀.MontarSelectServico
     {
@@ -31,7 +31,7 @@ namespace 꽷
         }
 
         /// <summary>The connection the Onvio queries run on, for a builder made without one.</summary>
-        public void 꽀(MultiConexaoSybase conexao)
+        public void DefinirConexao(MultiConexaoSybase conexao)
         {
             this.conexao = conexao;
         }
@@ -41,7 +41,7 @@ namespace 꽷
         /// primeira is set, the given columns when there are any (montarSelectColunasObrigatorias),
         /// the action's table columns otherwise.
         /// </summary>
-        public string 꽀(bool primeira, string colunas)
+        public string MontarSelectColunas(bool primeira, string colunas)
         {
             global::꽀.DadosTabelaServico tabela = this.Acao.Tabela();
             StringBuilder sql = new StringBuilder();
@@ -57,7 +57,7 @@ namespace 꽷
         /// (ControleMontarSelectOnvio.buscarGuidsCadastro); Guid.Empty for a missing row or a null
         /// column.
         /// </summary>
-        public void 꽀(out Guid guidContabil, out Guid guidOnvio)
+        public void BuscarGuidsCadastro(out Guid guidContabil, out Guid guidOnvio)
         {
             guidContabil = Guid.Empty;
             guidOnvio = Guid.Empty;
@@ -112,7 +112,7 @@ namespace 꽷
         /// (ControleMontarSelectOnvio.buscarMaiorValorColunaControle). The control column is the
         /// table's first column.
         /// </summary>
-        public object 꽒()
+        public object BuscarMaiorValorColunaControle()
         {
             global::꽀.DadosTabelaServico tabela = this.Acao.Tabela();
             string coluna = tabela.Colunas.Count > 0 ? tabela.Colunas[0].nomeColuna : "CODIGO";

@@ -2,9 +2,9 @@ namespace 꽷
 {
     public class ProcessarAcaoOnvioServico : 꽀.ProcessarAcaoServico
     {
-        protected DadosAcaoOnvioServico 꽷() => (DadosAcaoOnvioServico)this.Acao;
-        protected 꽇.AtendimentoOnvioMethods 꽇() => (꽇.AtendimentoOnvioMethods)this.ClienteServico;
-        protected MontarSelectOnvioServico 꽋() => (MontarSelectOnvioServico)this.MontadorSelect;
+        protected DadosAcaoOnvioServico DadosAcaoOnvio() => (DadosAcaoOnvioServico)this.Acao;
+        protected 꽇.AtendimentoOnvioMethods ControleRequisicaoOnvio() => (꽇.AtendimentoOnvioMethods)this.ClienteServico;
+        protected MontarSelectOnvioServico ControleMontarSelectOnvio() => (MontarSelectOnvioServico)this.MontadorSelect;
         public ProcessarAcaoOnvioServico()
         {
             this.ProcessadorTransferencia = new AcaoCargaInicialOnvioServico();
@@ -25,15 +25,15 @@ namespace 꽷
             string strDomainMessenger = a.gv.꽵();
             // && binds tighter than ||. The block runs when the first identifier is unset, or when
             // the group is the additional-company-data group and the second identifier is unset.
-            if (this.꽷().GuidContabil() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.꽷()).Tabela().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.꽷().GuidOnvio() == System.Guid.Empty)
+            if (this.DadosAcaoOnvio().GuidContabil() == System.Guid.Empty || ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Tabela().Grupo() == atendimento.Enums.ExecutionGroup.DadosAdicionaisEmpresa && this.DadosAcaoOnvio().GuidOnvio() == System.Guid.Empty)
             {
                 // Both identifiers are filled in from the database only when they are found. An
                 // empty Guid leaves the current value untouched.
-                this.꽋().꽀(out gIdEmpresaV, out gIdEmpresaW);
+                this.ControleMontarSelectOnvio().BuscarGuidsCadastro(out gIdEmpresaV, out gIdEmpresaW);
                 if (gIdEmpresaV != System.Guid.Empty)
                 {
-                    this.꽷().DefinirGuidContabil(gIdEmpresaV);
-                    strDomainMessenger = a.gv.꼨꽻() + this.꽷().GuidContabil().ToString().ToUpper() + a.gv.꼨꽻();
+                    this.DadosAcaoOnvio().DefinirGuidContabil(gIdEmpresaV);
+                    strDomainMessenger = a.gv.꼨꽻() + this.DadosAcaoOnvio().GuidContabil().ToString().ToUpper() + a.gv.꼨꽻();
                 }
                 else
                 {
@@ -42,13 +42,13 @@ namespace 꽷
                 string strDomainMessenger2 = strDomainMessenger;
                 if (gIdEmpresaW != System.Guid.Empty)
                 {
-                    this.꽷().DefinirGuidOnvio(gIdEmpresaW);
-                    strDomainMessenger2 = string.Concat(a.gv.꼨꽻(), this.꽷().GuidOnvio().ToString().ToUpper(), a.gv.꼨꽻());
+                    this.DadosAcaoOnvio().DefinirGuidOnvio(gIdEmpresaW);
+                    strDomainMessenger2 = string.Concat(a.gv.꼨꽻(), this.DadosAcaoOnvio().GuidOnvio().ToString().ToUpper(), a.gv.꼨꽻());
                 }
                 strSbCommand = new System.Text.StringBuilder();
                 strSbCommand.Length = 0;
-                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.꽷()).Tabela().Tabela()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
-                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoEmpresa().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoFilial().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.꽷()).CodigoAcao().ToString() + a.gv.꾍꽪());
+                strSbCommand.Append(a.gv.꾍꾐() + ((int)((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Tabela().Tabela()).ToString() + a.gv.꾈꽦() + strDomainMessenger);
+                strSbCommand.Append(a.gv.꾈꽦() + strDomainMessenger2 + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).CodigoEmpresa().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).CodigoFilial().ToString() + a.gv.꾈꽦() + ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).CodigoAcao().ToString() + a.gv.꾍꽪());
                 ConexoesDBODBC.Util.ODBCManager manager = new ConexoesDBODBC.Util.ODBCManager()
                 {
                     CommandModel = strSbCommand.ToString(),
@@ -136,7 +136,7 @@ namespace 꽷
                     // failed send is recorded and not silently retried.
                     int iNumCodeCallBack = eGeneralReturn == atendimento.Enums.GeneralReturns.Success ? 1 : 2;
                     manager.AddArgumentsValue(a.gv.꽗꼨(), iNumCodeCallBack);
-                    manager.AddArgumentsValue(a.gv.꼦꾏(), this.꽷().꼵());
+                    manager.AddArgumentsValue(a.gv.꼦꾏(), this.DadosAcaoOnvio().꼵());
                     ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)this.Conexao).ExecuteCommand(manager, false);
                 }
             }
@@ -144,13 +144,13 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strMensagem);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayable(string strSql)
         {
-            var oAtendimentoSaveHelper = new EnvioContasPagarBancarias(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oAtendimentoSaveHelper = new EnvioContasPagarBancarias(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>
@@ -165,9 +165,9 @@ namespace 꽷
                 case atendimento.Enums.DestinationType.AtendimentoOnvio:
                     // Without the key value there is nothing to delete remotely, so RecordNotFound
                     // is reported instead of calling the service.
-                    if (!string.IsNullOrEmpty(this.꽷().EndPoint()))
+                    if (!string.IsNullOrEmpty(this.DadosAcaoOnvio().EndPoint()))
                     {
-                        result = this.꽇().꽀(a.gv.꽵(), a.gv.꼴꼾());
+                        result = this.ControleRequisicaoOnvio().꽀(a.gv.꽵(), a.gv.꼴꼾());
                         break;
                     }
                     result = atendimento.Enums.GeneralReturns.RecordNotFound;
@@ -230,13 +230,13 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns SaveBankingAccountsPayableRemoval(string strSql)
         {
-            var oAtendimentoSaveHelper = new ExclusaoContasPagarBancarias(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oAtendimentoSaveHelper = new ExclusaoContasPagarBancarias(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         /// <summary>
@@ -247,16 +247,16 @@ namespace 꽷
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             꽀.MontadorCorpoCallback oDateDomFhWS = new 꽀.MontadorCorpoCallback();
-            eGeneralReturn = oDateDomFhWS.MontarCorpo(((꽀.DadosAcaoServico)this.꽷()).Filtro(), out string strCallBack);
+            eGeneralReturn = oDateDomFhWS.MontarCorpo(((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Filtro(), out string strCallBack);
             if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
             {
-                // The callers' 꽇().꼲() is the address of the resource the API client's last request
+                // The callers' ControleRequisicaoOnvio().꼲() is the address of the resource the API client's last request
                 // created (꽇.AtendimentoOnvioMethods.UltimoRecursoCriado); the name 꼲() is the client's log here.
-                string encontro = ((global::꽇.AtendimentoOnvioMethods)this.꽇()).UltimoRecursoCriado();
+                string encontro = ((global::꽇.AtendimentoOnvioMethods)this.ControleRequisicaoOnvio()).UltimoRecursoCriado();
                 꽀.ResultadoOperacao payload;
                 if (!string.IsNullOrEmpty(encontro))
                 {
-                    payload = this.꽇().꽀(encontro, strCallBack, global::꽀.RequisicaoRestServico.EMethod.PUT);
+                    payload = this.ControleRequisicaoOnvio().꽀(encontro, strCallBack, global::꽀.RequisicaoRestServico.EMethod.PUT);
                 }
                 else
                 {
@@ -391,7 +391,7 @@ namespace 꽷
             {
                 string strMensagem2 = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem2, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem2);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strMensagem2);
             }
             return eGeneralReturn;
         }
@@ -437,7 +437,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -465,7 +465,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -474,7 +474,7 @@ namespace 꽷
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             // The specific Conta Azul path saves without writing a local status code. The standard
             // path marks the rows itself.
-            if (((꽀.DadosAcaoServico)this.꽷()).Tabela().NomeTabela() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Tabela().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.SendContaAzulSpecific();
             }
@@ -527,7 +527,7 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
@@ -556,14 +556,14 @@ namespace 꽷
             {
                 strWhere = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strWhere, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strWhere);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strWhere);
             }
             return eGeneralReturn;
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzul()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
-            if (((꽀.DadosAcaoServico)this.꽷()).Tabela().NomeTabela() == a.gv.꾍꼠())
+            if (((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).Tabela().NomeTabela() == a.gv.꾍꼠())
             {
                 eGeneralReturn = this.RemoveContaAzulSpecific();
             }
@@ -573,7 +573,7 @@ namespace 꽷
             }
             return eGeneralReturn;
         }
-        protected atendimento.Enums.GeneralReturns 꽪()
+        protected atendimento.Enums.GeneralReturns ProcessarEnvioOnvio()
         {
             string tableName;
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
@@ -588,7 +588,7 @@ namespace 꽷
                     eGeneralReturn = this.ControleXml.MontarJson(strSql2, out tableName, false);
                     if ((int)eGeneralReturn > 0)
                     {
-                        eGeneralReturn = this.꽇().꽀(tableName);
+                        eGeneralReturn = this.ControleRequisicaoOnvio().꽀(tableName);
                     }
                     else if (eGeneralReturn != atendimento.Enums.GeneralReturns.AbortRequestDontVerifyRetry)
                     {
@@ -612,7 +612,7 @@ namespace 꽷
             {
                 string strMensagem = a.gv.꽇꼞() + ex.Message;
                 this.Log.GravarLog(strMensagem, (long)1, 0L, atendimento.Enums.SolutionCodes.None);
-                ((꽀.DadosAcaoServico)this.꽷()).DefinirErro(strMensagem);
+                ((꽀.DadosAcaoServico)this.DadosAcaoOnvio()).DefinirErro(strMensagem);
             }
             return eGeneralReturn;
         }
@@ -652,12 +652,12 @@ namespace 꽷
                     // yet. Other groups always read it.
                     if (this.ControleDestino.DataInicio() == default(System.DateTime))
                     {
-                        objValCarrousselFinaliser = this.꽋().꽒();
+                        objValCarrousselFinaliser = this.ControleMontarSelectOnvio().BuscarMaiorValorColunaControle();
                     }
                 }
                 if (this.Acao.Tabela().Grupo() != atendimento.Enums.ExecutionGroup.API)
                 {
-                    objValCarrousselFinaliser = this.꽋().꽒();
+                    objValCarrousselFinaliser = this.ControleMontarSelectOnvio().BuscarMaiorValorColunaControle();
                 }
                 // A DBNull reference for invoices falls back to the next queued value, but only if
                 // the queue table exists.
@@ -694,7 +694,7 @@ namespace 꽷
                 {
                     if (!global::꽀.EventLogServico.ModoOnline)
                     {
-                        eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
+                        eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                     }
                     else
                     {
@@ -703,7 +703,7 @@ namespace 꽷
                 }
                 else
                 {
-                    eGeneralReturn = this.꽇().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
+                    eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                 }
                 if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
@@ -717,7 +717,7 @@ namespace 꽷
                         var objWSGlobal = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
-                            objWSGlobal.꽀(this.꽇());
+                            objWSGlobal.꽀(this.ControleRequisicaoOnvio());
                         }
                     }
                     // A callback that cannot be processed turns a successful send into Error.
@@ -766,13 +766,13 @@ namespace 꽷
             else
             {
                 // Without incremental dates the full set is requested with an empty filter.
-                eGeneralReturn = this.꽇().꽀(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
+                eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
                     var objWSGlobal2 = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                     if (objWSGlobal2 != null)
                     {
-                        objWSGlobal2.꽀(this.꽇());
+                        objWSGlobal2.꽀(this.ControleRequisicaoOnvio());
                     }
                     if (!this.LeitorRespostaApi.꽀(strCallBack))
                     {
@@ -834,14 +834,14 @@ namespace 꽷
             {
                 return;
             }
-            var gravarNotificacoesJson = new 꼻.DownloadNotasApiResumo(this.Conexao, this.ControleDestino, this.꽷());
+            var gravarNotificacoesJson = new 꼻.DownloadNotasApiResumo(this.Conexao, this.ControleDestino, this.DadosAcaoOnvio());
             gravarNotificacoesJson.RegistrarResumo(dttDataInicioGeracaoJson, eGeneralReturn);
         }
         private atendimento.Enums.GeneralReturns RunNextCarrousel()
         {
             atendimento.Enums.GeneralReturns eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
             bool connectionOn = global::꽀.EventLogServico.ConexaoLigada;
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.Log, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
             {
                 if (!global::꽀.EventLogServico.ModoOnline)
@@ -886,27 +886,27 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SavePublication(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꽵(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꽵(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns SaveContaAzul(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns SaveContaAzulSpecific(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽫(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oDominioMessengerSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulSpecificRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.꽇(), this.Log, this.꽷());
+            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oDominioMessengerSaveHelper.꽫(strSql);
         }
         private bool CarrousselExists()
@@ -916,13 +916,13 @@ namespace 꽷
         }
         private object GetNextCarrousselValue()
         {
-            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.꽇(), this.Log, this.꽷());
+            var nextCarrousselProcessor = new 꼻.XmlNotaImporter(this.ControleDestino, this.Conexao, (global::꽇.AtendimentoOnvioMethods)this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return nextCarrousselProcessor.LoadMulticastParameters();
         }
         private atendimento.Enums.GeneralReturns SendOnvioMessenger()
         {
             var adapterService = new 꾈.FilaOnvioMessenger(this.Conexao);
-            return adapterService.꽀(this.MontarSelect(false, a.gv.꼨꽞()), this.꽷());
+            return adapterService.꽀(this.MontarSelect(false, a.gv.꼨꽞()), this.DadosAcaoOnvio());
         }
         private bool UpdateCarrousselQueue()
         {
@@ -1102,7 +1102,7 @@ namespace 꽷
                 }
                 this.Log.GravarLog(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string strTimestampDernierEnvoi = this.BuildLastSendTimestamp(strLibelleErreur);
-                eGeneralReturn = this.꽇().꽫(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
+                eGeneralReturn = this.ControleRequisicaoOnvio().꽫(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
                     this.Log.GravarLog(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
@@ -1130,7 +1130,7 @@ namespace 꽷
                 var xmlExtractor = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                 if (xmlExtractor != null)
                 {
-                    xmlExtractor.꽀(this.꽇());
+                    xmlExtractor.꽀(this.ControleRequisicaoOnvio());
                     return xmlExtractor.꼻();
                 }
                 this.Log.GravarLog(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);

@@ -16,14 +16,14 @@ namespace 꽷
         private string agente;
         private DestinationType destino;
 
-        public void 꽀(꽫.꽫꽢 notificador) => this.notificador = notificador;
+        public void DefinirNotificador(꽫.꽫꽢 notificador) => this.notificador = notificador;
 
-        public void 꽫(string agente) => this.agente = agente;
+        public void DefinirAgente(string agente) => this.agente = agente;
 
         /// <summary>
         /// Prepares the client for a destination; forcing it asks for a new session.
         /// </summary>
-        public void 꽀(DestinationType destino, bool forcarSessao)
+        public void DefinirDestino(DestinationType destino, bool forcarSessao)
         {
             this.destino = destino;
             if (forcarSessao)
@@ -33,9 +33,9 @@ namespace 꽷
         }
 
         /// <summary>
-        /// Discards the session, so the next 꼨() opens a new one.
+        /// Discards the session, so the next GarantirSessao() opens a new one.
         /// </summary>
-        public void 꽇()
+        public void DescartarSessao()
         {
             ContaIntegracao conta = this.꽫();
             if (conta != null)
@@ -48,7 +48,7 @@ namespace 꽷
         /// Makes sure there is a session: the account gets a token when it has none, and 꽀.EstadoProcesso is
         /// told whether the session is good.
         /// </summary>
-        public void 꼨()
+        public void GarantirSessao()
         {
             global::꽀.ResultadoOperacao sessao = this.꽫(this.꽿꾆);
             global::꽀.EstadoProcesso.DefinirSessaoRenovar(!sessao.Sucesso());
@@ -59,14 +59,14 @@ namespace 꽷
         /// session's token goes along, and a refused token is renewed and the text sent again
         /// once when repetir is set.
         /// </summary>
-        public string 꽀(string endereco, string corpo, bool autenticado, bool repetir)
+        public string EnviarPost(string endereco, string corpo, bool autenticado, bool repetir)
         {
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, global::꽀.RequisicaoRestServico.EMethod.POST, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());
             global::꽀.RespostaRestServico resposta = (global::꽀.RespostaRestServico)retorno.Dados();
             if (resposta.GetStatusCode() == HttpStatusCode.Unauthorized && repetir && conta != null && this.꼻(conta.꼨()))
             {
-                return this.꽀(endereco, corpo, autenticado, false);
+                return this.EnviarPost(endereco, corpo, autenticado, false);
             }
             return resposta.GetConteudo();
         }
@@ -76,7 +76,7 @@ namespace 꽷
         /// returns the result: it succeeds for a 2xx answer and carries the answer (꽀.RespostaRestServico) and its
         /// status code; a refused token is renewed and the request sent again once.
         /// </summary>
-        public global::꽀.ResultadoOperacao 꽀(string endereco, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, bool autenticado)
+        public global::꽀.ResultadoOperacao RealizarRequisicao(string endereco, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, bool autenticado)
         {
             ContaIntegracao conta = autenticado ? this.꽫() : null;
             global::꽀.ResultadoOperacao retorno = this.꽀(endereco, metodo, conta, string.Empty, corpo, string.Empty, a.gv.꽋꽽());

@@ -25,12 +25,12 @@ namespace Onvio
 
         public void SetDestination(DestinationType destination, bool forceSession)
         {
-            this.꽀(destination, forceSession);
+            this.DefinirDestino(destination, forceSession);
         }
 
         public void Disconnect()
         {
-            this.꼨();
+            this.GarantirSessao();
         }
 
         public void SetRules(TransferRules rules)

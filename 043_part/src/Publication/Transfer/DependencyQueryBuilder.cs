@@ -18,14 +18,14 @@ namespace Transfer
 
         public void SetConnection(MultiConexaoSybase connection)
         {
-            this.꽀(connection);
+            this.DefinirConexao(connection);
         }
 
         public void Build(string columns, out ODBCManager command)
         {
             command = new ODBCManager
             {
-                CommandModel = this.꽀(false, columns),
+                CommandModel = this.MontarSelectColunas(false, columns),
                 TableName = this.Acao.Tabela().NomeTabela()
             };
         }

@@ -22,7 +22,7 @@ namespace TransbordoUniversal
         public void inicializarObjetos(MultiConexaoSybase conexao)
         {
             this.objConexao = conexao;
-            this.꽀(conexao);
+            this.DefinirConexao(conexao);
         }
 
         public bool existeTabelaPrioritaria()
