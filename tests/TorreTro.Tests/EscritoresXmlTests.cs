@@ -13,7 +13,7 @@ public class EscritoresXmlTests
         public GeneralReturns Ler(HttpStatusCode status, string corpo)
         {
             global::꽀.ResultadoOperacao execucao = new global::꽀.ResultadoOperacao(true);
-            this.꽀(execucao, new global::꽀.RespostaRestServico(status, corpo, "mensagem", new Dictionary<string, object>()), null);
+            this.CheckServerResponse(execucao, new global::꽀.RespostaRestServico(status, corpo, "mensagem", new Dictionary<string, object>()), null);
             Assert.False(execucao.Sucesso());
             return (GeneralReturns)(int)execucao.Codigo();
         }

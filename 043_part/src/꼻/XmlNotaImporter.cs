@@ -98,7 +98,7 @@ namespace 꼻
             {
                 // The orchestrator is resolved after the query has run. On failure, its code is
                 // mapped to a GeneralReturns value and returned before any row is processed.
-                oCastIDResult = CallROrchestrator.꾅();
+                oCastIDResult = CallROrchestrator.Processo();
 
                 if (!oCastIDResult.Sucesso())
                 {
@@ -265,7 +265,7 @@ namespace 꼻
             
             using (DataTable dtSelect = mcDB.GetDataTable(oODSelect, false))
             {
-                oCastIDResult = CallROrchestrator.꾅();
+                oCastIDResult = CallROrchestrator.Processo();
 
                 if (!oCastIDResult.Sucesso())
                 {
@@ -1296,7 +1296,7 @@ namespace 꼻
 
             using (DataTable dtSelect = mcDB.GetDataTable(oODSelect, false))
             {
-                oCastIDResult = CallROrchestrator.꾅();
+                oCastIDResult = CallROrchestrator.Processo();
 
                 if (!oCastIDResult.Sucesso())
                 {

@@ -442,7 +442,7 @@ namespace 꽇
             try
             {
                 AtendimentoOnvioMethods credentialSource = new AtendimentoOnvioMethods();
-                꽀.ResultadoOperacao credentialResult = credentialSource.꾅();
+                꽀.ResultadoOperacao credentialResult = credentialSource.Processo();
 
                 if (credentialResult.Sucesso())
                 {

@@ -27,10 +27,9 @@ namespace 꽇
 
         /// <summary>
         /// The session of the job: the result carries the account with its token (꽷.ContaIntegracao), and
-        /// fails when there is none or it gets no token (the base's 꾅() is the group events;
-        /// callers reach it through ((꽫.ClienteRestIntegracaoBase)this).꾅()).
+        /// fails when there is none or it gets no token.
         /// </summary>
-        public new global::꽀.ResultadoOperacao 꾅() => base.꽫(this.꽿꾆);
+        public global::꽀.ResultadoOperacao Processo() => base.꽫(this.꽿꾆);
 
         /// <summary>
         /// The address of the resource the last successful request created (its Location
@@ -45,7 +44,7 @@ namespace 꽇
         /// resource named by the last argument. The result carries the HTTP status as its code and,
         /// when the API answered 2xx, the answer read as 꼻.RespostaUploadDocumento.
         /// </summary>
-        public global::꽀.ResultadoOperacao 꽀(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
+        public global::꽀.ResultadoOperacao EnviarDocumento(string arquivo, string identificadorDocumento, string tipo, int tipoTransferencia, string anotacao, string recurso)
         {
             global::꽀.ResultadoOperacao retorno = new global::꽀.ResultadoOperacao(false);
             꽷.ContaIntegracao conta = this.ContaComToken();
@@ -73,43 +72,43 @@ namespace 꽇
             }
             else
             {
-                this.꽀(retorno, resposta, conta);
+                this.CheckServerResponse(retorno, resposta, conta);
             }
             return retorno;
         }
 
         /// <summary>Runs the job's request (its query parameters); the answer's body is discarded.</summary>
-        public GeneralReturns 꽀(string parametros, string tipoConteudo)
+        public GeneralReturns Executar(string parametros, string tipoConteudo)
         {
             string resposta;
-            return this.꽀(out resposta, parametros, tipoConteudo);
+            return this.Executar(out resposta, parametros, tipoConteudo);
         }
 
         /// <summary>Runs the job's request with query parameters; the answer's body comes back in resposta.</summary>
-        public GeneralReturns 꽀(out string resposta, string parametros, string tipoConteudo)
+        public GeneralReturns Executar(out string resposta, string parametros, string tipoConteudo)
         {
             ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(string.Empty, out resposta, parametros, tipoConteudo, 0);
         }
 
         /// <summary>Runs the job's request with a JSON body; the answer's body comes back in resposta.</summary>
-        public GeneralReturns 꽫(out string resposta, string corpoJson, string tipoConteudo)
+        public GeneralReturns ExecutarJson(out string resposta, string corpoJson, string tipoConteudo)
         {
             ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(corpoJson, out resposta, string.Empty, tipoConteudo, 0);
         }
 
         /// <summary>Runs the job's request with a JSON body (JSON content type).</summary>
-        public GeneralReturns 꽀(string corpoJson)
+        public GeneralReturns Execute(string corpoJson)
         {
             string resposta;
-            return this.꽫(out resposta, corpoJson, "application/json");
+            return this.ExecutarJson(out resposta, corpoJson, "application/json");
         }
 
         /// <summary>Sends a data object to a resource of the API (JSON).</summary>
-        public global::꽀.ResultadoOperacao 꽀(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo)
+        public global::꽀.ResultadoOperacao DtoPost(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo)
         {
-            return this.꽀(recurso, corpo, metodo, null);
+            return this.DtoPost(recurso, corpo, metodo, null);
         }
 
         /// <summary>
@@ -117,7 +116,7 @@ namespace 꽇
         /// result succeeds on a 2xx answer and carries the answer (꽀.RespostaRestServico); a refused token is
         /// renewed and the object sent again once.
         /// </summary>
-        public global::꽀.ResultadoOperacao 꽀(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, WebHeaderCollection cabecalhos)
+        public global::꽀.ResultadoOperacao DtoPost(string recurso, string corpo, global::꽀.RequisicaoRestServico.EMethod metodo, WebHeaderCollection cabecalhos)
         {
             return this.EnviarObjeto(recurso, corpo, metodo, cabecalhos, 0);
         }
@@ -125,7 +124,7 @@ namespace 꽇
         /// <summary>
         /// The token of the account is loaded: the client can call the API.
         /// </summary>
-        public bool 꽄()
+        public bool TokenCarregado()
         {
             꽷.ContaIntegracao conta = base.꽫();
             return conta != null && conta.꾈() != null;
@@ -136,7 +135,7 @@ namespace 꽇
         /// for the status (404 RecordNotFound, 409 ConflictedInsertion, 429 RateLimitExceeded, any
         /// other Error), and the answer's text is kept as the job's error message.
         /// </summary>
-        protected virtual void 꽀(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.ContaIntegracao conta)
+        protected virtual void CheckServerResponse(global::꽀.ResultadoOperacao execucao, global::꽀.RespostaRestServico resposta, 꽷.ContaIntegracao conta)
         {
             execucao.DefinirSucesso(false);
             GeneralReturns codigo;
@@ -202,7 +201,7 @@ namespace 꽇
                     }
                     return GeneralReturns.AbortRequestDontVerifyRetry;
                 default:
-                    this.꽀(envio, retorno, conta);
+                    this.CheckServerResponse(envio, retorno, conta);
                     return global::꼻.ConversorGeneralReturns.꽀(envio.Codigo(), GeneralReturns.Error);
             }
         }
@@ -247,7 +246,7 @@ namespace 꽇
             }
             else
             {
-                this.꽀(retorno, resposta, conta);
+                this.CheckServerResponse(retorno, resposta, conta);
             }
             return retorno;
         }
@@ -276,7 +275,7 @@ namespace 꽇
         /// <summary>The account with its token, or null when there is none or it gets no token.</summary>
         private 꽷.ContaIntegracao ContaComToken()
         {
-            global::꽀.ResultadoOperacao sessao = this.꾅();
+            global::꽀.ResultadoOperacao sessao = this.Processo();
             return sessao.Sucesso() ? (꽷.ContaIntegracao)sessao.Dados() : null;
         }
 

@@ -469,7 +469,7 @@ namespace 꽋
 
         private ContaIntegracao ObterConfiguracaoCliente()
         {
-            return (ContaIntegracao)base.꾅().Dados();
+            return (ContaIntegracao)base.Processo().Dados();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace 꽋
         /// </summary>
         public ResultadoOperacao Requisitar(string url, string corpo, RequisicaoRestServico.EMethod metodo, bool renovarToken = true)
         {
-            ResultadoOperacao jo = 꾅();
+            ResultadoOperacao jo = Processo();
             if (jo.Sucesso())
             {
                 RespostaRestServico retorno;

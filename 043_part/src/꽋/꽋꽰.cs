@@ -7,12 +7,12 @@ namespace 꽋
 {
     public class 꽋꽰 : 꽇.AtendimentoOnvioMethods
     {
-        protected override void 꽀(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.ContaIntegracao account)
+        protected override void CheckServerResponse(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.ContaIntegracao account)
         {
             // The validator is built before the base call runs, so it works from the state as it
             // stood before the base handling.
             꽀.InteracaoBancoServico validator = new 꽀.InteracaoBancoServico(((꽫.ClienteRestIntegracaoBase)this).꽰());
-            base.꽀(execution, response, account);
+            base.CheckServerResponse(execution, response, account);
 
             // The callers' unqualified 꽰() here is the job's parameters (the client's 꽿꾆); the
             // base's 꽰() (as ((꽫.ClienteRestIntegracaoBase)this).꽰() above) is the connection.

@@ -700,7 +700,7 @@ namespace 꽒
             // Passes true once any earlier configuration attempt failed. This lets the resolver
             // take a different path on retries.
             resolvedor.DefinirDestino(atendimento.Enums.DestinationType.DorleVex, _tentativasConfiguracao > 0);
-            global::꽀.ResultadoOperacao resultado = resolvedor.꾅();
+            global::꽀.ResultadoOperacao resultado = resolvedor.Processo();
             // _configuracao is replaced on every client creation. Later calls that read
             // _configuracao.꾈() depend on CriarHttpClient having run first in the same cycle.
             _configuracao = (꽷.ContaIntegracao)resultado.Dados();

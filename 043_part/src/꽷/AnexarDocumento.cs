@@ -42,7 +42,7 @@ namespace 꽷
         protected override atendimento.Enums.GeneralReturns 꽀(DataRow linha)
         {
             // Verifica se o token está carregado
-            if (!this._api.꽄())
+            if (!this._api.TokenCarregado())
             {
                 this._log.GravarLog(gv.꾍꽚(), 1L, 0L, SolutionCodes.None);
                 return atendimento.Enums.GeneralReturns.Error;
@@ -115,7 +115,7 @@ namespace 꽷
 
                 // Gera os headers da requisição
                 var headers = new System.Net.WebHeaderCollection();
-                // The token is read again here, even though 꽀 already checked it with 꽄(), and a
+                // The token is read again here, even though 꽀 already checked it with TokenCarregado(), and a
                 // null token stops the request before any HTTP call is made.
                 var token = this._api.꽫();
 
@@ -129,7 +129,7 @@ namespace 꽷
                 headers.Add(gv.꽒꽦(), gv.꽋꽽());
 
                 // Solicita a URL de anexação pré-assinada
-                var resposta = this._api.꽀(gv.꾍꽑(), json, global::꽀.RequisicaoRestServico.EMethod.POST, headers);
+                var resposta = this._api.DtoPost(gv.꾍꽑(), json, global::꽀.RequisicaoRestServico.EMethod.POST, headers);
                 if (!resposta.Sucesso())
                 {
                     long codigo = resposta.Codigo();

@@ -167,7 +167,7 @@ namespace 꽷
                     // is reported instead of calling the service.
                     if (!string.IsNullOrEmpty(this.DadosAcaoOnvio().EndPoint()))
                     {
-                        result = this.ControleRequisicaoOnvio().꽀(a.gv.꽵(), a.gv.꼴꼾());
+                        result = this.ControleRequisicaoOnvio().Executar(a.gv.꽵(), a.gv.꼴꼾());
                         break;
                     }
                     result = atendimento.Enums.GeneralReturns.RecordNotFound;
@@ -256,7 +256,7 @@ namespace 꽷
                 꽀.ResultadoOperacao payload;
                 if (!string.IsNullOrEmpty(encontro))
                 {
-                    payload = this.ControleRequisicaoOnvio().꽀(encontro, strCallBack, global::꽀.RequisicaoRestServico.EMethod.PUT);
+                    payload = this.ControleRequisicaoOnvio().DtoPost(encontro, strCallBack, global::꽀.RequisicaoRestServico.EMethod.PUT);
                 }
                 else
                 {
@@ -588,7 +588,7 @@ namespace 꽷
                     eGeneralReturn = this.ControleXml.MontarJson(strSql2, out tableName, false);
                     if ((int)eGeneralReturn > 0)
                     {
-                        eGeneralReturn = this.ControleRequisicaoOnvio().꽀(tableName);
+                        eGeneralReturn = this.ControleRequisicaoOnvio().Execute(tableName);
                     }
                     else if (eGeneralReturn != atendimento.Enums.GeneralReturns.AbortRequestDontVerifyRetry)
                     {
@@ -694,7 +694,7 @@ namespace 꽷
                 {
                     if (!global::꽀.EventLogServico.ModoOnline)
                     {
-                        eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
+                        eGeneralReturn = this.ControleRequisicaoOnvio().Executar(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                     }
                     else
                     {
@@ -703,7 +703,7 @@ namespace 꽷
                 }
                 else
                 {
-                    eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
+                    eGeneralReturn = this.ControleRequisicaoOnvio().Executar(out strCallBack, strErreurLibelle, a.gv.꼴꼾());
                 }
                 if (this.Acao.Tabela().Grupo() == atendimento.Enums.ExecutionGroup.API)
                 {
@@ -766,7 +766,7 @@ namespace 꽷
             else
             {
                 // Without incremental dates the full set is requested with an empty filter.
-                eGeneralReturn = this.ControleRequisicaoOnvio().꽀(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
+                eGeneralReturn = this.ControleRequisicaoOnvio().Executar(out strCallBack, a.gv.꽵(), a.gv.꼴꼾());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
                     var objWSGlobal2 = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
@@ -1102,7 +1102,7 @@ namespace 꽷
                 }
                 this.Log.GravarLog(a.gv.꾍꽏(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 string strTimestampDernierEnvoi = this.BuildLastSendTimestamp(strLibelleErreur);
-                eGeneralReturn = this.ControleRequisicaoOnvio().꽫(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
+                eGeneralReturn = this.ControleRequisicaoOnvio().ExecutarJson(out strErreurLibelle, strTimestampDernierEnvoi, a.gv.꽋꽽());
                 if (eGeneralReturn == atendimento.Enums.GeneralReturns.Success)
                 {
                     this.Log.GravarLog(a.gv.꾍꾑(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);

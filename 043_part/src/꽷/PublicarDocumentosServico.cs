@@ -148,7 +148,7 @@ namespace 꽷
 
             data = json.ToString();
 
-            oParser = dranenexApi.꽀(@"post/document", data, global::꽀.RequisicaoRestServico.EMethod.POST);
+            oParser = dranenexApi.DtoPost(@"post/document", data, global::꽀.RequisicaoRestServico.EMethod.POST);
             if (oParser.Sucesso())
             {
                 generalReturn = GeneralReturns.Success;
@@ -245,7 +245,7 @@ namespace 꽷
             GeneralReturns generalReturn;
             var json = new JObject { { gv.꾅꼴(), document.RetornoPublicacao().XmlFileIdDranenex }, { @"folderId", document.RetornoPublicacao().XmlFolderIdDranenex }, { @"name", gv.꼳꽤() } };
             var data = json.ToString();
-            var oParser = dranenexApi.꽀(@"post/deleteDocument", data, global::꽀.RequisicaoRestServico.EMethod.POST);
+            var oParser = dranenexApi.DtoPost(@"post/deleteDocument", data, global::꽀.RequisicaoRestServico.EMethod.POST);
 
             if (oParser.Sucesso())
             {
@@ -289,7 +289,7 @@ namespace 꽷
 
                     var j = new JObject { { @"annotations", jArray } };
                     var dataUp = j.ToString();
-                    var oParser = dranenexApi.꽀(gv.꼳꼘(), dataUp, global::꽀.RequisicaoRestServico.EMethod.POST);
+                    var oParser = dranenexApi.DtoPost(gv.꼳꼘(), dataUp, global::꽀.RequisicaoRestServico.EMethod.POST);
                     if (oParser.Sucesso())
                     {
                         generalReturn = GeneralReturns.Success;
@@ -600,7 +600,7 @@ namespace 꽷
                     sbAnnotation.Append(gv.꾈꼧() + sAnnotationTag + gv.꾈꽝() + Environment.NewLine + Environment.NewLine);
                 }
 
-                var oReturn = dranenexApi.꽀(sFile, sIdDoc, sType, base.꽀(), sbAnnotation.ToString(), gv.꾉꼥());
+                var oReturn = dranenexApi.EnviarDocumento(sFile, sIdDoc, sType, base.꽀(), sbAnnotation.ToString(), gv.꾉꼥());
 
                 // The upload code is translated with Error as the fallback. Only Success stores
                 // the uploaded document and runs the reference update.
@@ -682,7 +682,7 @@ namespace 꽷
 
                 generalReturn = RegistrarTransferencia(oRow);
 
-                if (generalReturn == GeneralReturns.Success && dranenexApi.꽄())
+                if (generalReturn == GeneralReturns.Success && dranenexApi.TokenCarregado())
                 {
                     generalReturn = ValidarSincronizacaoNuvem(oRow);
                 }

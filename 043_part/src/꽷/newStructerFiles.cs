@@ -305,7 +305,7 @@ namespace 꽷 {
                     manager.AddArgumentsValue(a.gv.꽫꽸(), endereco);
                     manager.AddArgumentsValue(a.gv.꼠꽝(), envio);
                     manager.AddArgumentsValue(a.gv.꼘꼾(), (int)metodo);
-                    manager.AddArgumentsValue(a.gv.꼘꼩(), GetCliente().꾅());
+                    manager.AddArgumentsValue(a.gv.꼘꼩(), GetCliente().Processo());
                     manager.AddArgumentsValue(a.gv.꽫꽍(), situacao);
                     manager.AddArgumentsValue(a.gv.꼘꼘(), retorno);
                     GetConexao().ExecuteCommand(manager, true);
