@@ -34,25 +34,25 @@ public class EscritoresXmlTests
     {
         꽇.LeitorRespostaApi leitor = new 꽇.LeitorRespostaApi();
 
-        Assert.True(leitor.꽀("{\"message\":\"processado\",\"id\":3}"));
-        Assert.True(leitor.꽫());
-        Assert.Equal("processado", leitor.꼻());
+        Assert.True(leitor.LerResposta("{\"message\":\"processado\",\"id\":3}"));
+        Assert.True(leitor.RespostaLida());
+        Assert.Equal("processado", leitor.Mensagem());
 
-        Assert.True(leitor.꽀("<retorno><message>ok xml</message></retorno>"));
-        Assert.Equal("ok xml", leitor.꼻());
+        Assert.True(leitor.LerResposta("<retorno><message>ok xml</message></retorno>"));
+        Assert.Equal("ok xml", leitor.Mensagem());
 
         // No answer (204) is nothing to read, and counts as read.
-        Assert.True(leitor.꽀(""));
-        Assert.Equal(string.Empty, leitor.꼻());
+        Assert.True(leitor.LerResposta(""));
+        Assert.Equal(string.Empty, leitor.Mensagem());
     }
 
     [Fact]
     public void RespostaIlegivelFalha()
     {
         꽇.LeitorRespostaApi leitor = new 꽇.LeitorRespostaApi();
-        Assert.False(leitor.꽀("isto não é json {"));
-        Assert.False(leitor.꽫());
-        Assert.Equal(string.Empty, leitor.꼻());
+        Assert.False(leitor.LerResposta("isto não é json {"));
+        Assert.False(leitor.RespostaLida());
+        Assert.Equal(string.Empty, leitor.Mensagem());
     }
 }
 

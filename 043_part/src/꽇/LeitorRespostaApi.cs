@@ -6,9 +6,9 @@ namespace 꽇
 {
     /// <summary>
     /// The reader of the API's answers that an action processor (꽀.ProcessarAcaoServico's LeitorRespostaApi) keeps: it is given the
-    /// API client of the job (꽀(AtendimentoOnvioMethods)), reads the answer of each send (꽀(string): false when the
+    /// API client of the job (DefinirApi), reads the answer of each send (LerResposta: false when the
     /// answer cannot be read, which turns a successful send into an error), tells whether the last
-    /// answer was read (꽫()), and gives the message the last answer carried (꼻(), empty when
+    /// answer was read (RespostaLida), and gives the message the last answer carried (Mensagem, empty when
     /// none: the normal request then goes ahead).
     /// Written from its callers (꽷.ProcessarAcaoOnvioServico, BaseConfigurations); 꽷.RecebimentoInformacoesOnvioServico derives from it.
     /// </summary>
@@ -19,19 +19,19 @@ namespace 꽇
         private string mensagem = string.Empty;
 
         /// <summary>The message of the last answer read (its "message" member), empty when none.</summary>
-        public string 꼻() { return this.mensagem; }
+        public string Mensagem() { return this.mensagem; }
 
         /// <summary>The API client of the job the answers come from.</summary>
-        public void 꽀(AtendimentoOnvioMethods api) { this.api = api; }
+        public void DefinirApi(AtendimentoOnvioMethods api) { this.api = api; }
 
         /// <summary>The last answer was read.</summary>
-        public bool 꽫() { return this.lida; }
+        public bool RespostaLida() { return this.lida; }
 
         /// <summary>
         /// Reads an answer: an empty answer (204) is read as nothing to do; JSON or XML text is
         /// read and its message kept; anything else cannot be read.
         /// </summary>
-        public virtual bool 꽀(string resposta)
+        public virtual bool LerResposta(string resposta)
         {
             this.mensagem = string.Empty;
             this.lida = false;

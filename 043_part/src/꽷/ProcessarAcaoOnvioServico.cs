@@ -717,11 +717,11 @@ namespace 꽷
                         var objWSGlobal = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                         if (objWSGlobal != null)
                         {
-                            objWSGlobal.꽀(this.ControleRequisicaoOnvio());
+                            objWSGlobal.DefinirApi(this.ControleRequisicaoOnvio());
                         }
                     }
                     // A callback that cannot be processed turns a successful send into Error.
-                    if (!this.LeitorRespostaApi.꽀(strCallBack))
+                    if (!this.LeitorRespostaApi.LerResposta(strCallBack))
                     {
                         this.Log.GravarLog(a.gv.꾍꽮(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
@@ -772,9 +772,9 @@ namespace 꽷
                     var objWSGlobal2 = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                     if (objWSGlobal2 != null)
                     {
-                        objWSGlobal2.꽀(this.ControleRequisicaoOnvio());
+                        objWSGlobal2.DefinirApi(this.ControleRequisicaoOnvio());
                     }
-                    if (!this.LeitorRespostaApi.꽀(strCallBack))
+                    if (!this.LeitorRespostaApi.LerResposta(strCallBack))
                     {
                         eGeneralReturn = atendimento.Enums.GeneralReturns.Error;
                     }
@@ -868,7 +868,7 @@ namespace 꽷
                         if (objWSGlobal != null)
                         {
                             this.Log.GravarLog(a.gv.꾍꽦(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
-                            if (!objWSGlobal.꽫())
+                            if (!objWSGlobal.RespostaLida())
                                 this.Log.GravarLog(a.gv.꾍꽎(), 1L, 0L, atendimento.Enums.SolutionCodes.None);
                         }
                         else
@@ -1130,8 +1130,8 @@ namespace 꽷
                 var xmlExtractor = this.LeitorRespostaApi as 꽇.LeitorRespostaApi;
                 if (xmlExtractor != null)
                 {
-                    xmlExtractor.꽀(this.ControleRequisicaoOnvio());
-                    return xmlExtractor.꼻();
+                    xmlExtractor.DefinirApi(this.ControleRequisicaoOnvio());
+                    return xmlExtractor.Mensagem();
                 }
                 this.Log.GravarLog(a.gv.꾍꽟(), (long)1, 0L, atendimento.Enums.SolutionCodes.None);
                 return string.Empty;
