@@ -15,12 +15,12 @@ namespace 꽇
     /// </summary>
     public class ThreadAcaoOnvioServico : 꽷.IntegrationWorker
     {
-        protected virtual ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
+        protected virtual ODBCManager SelectAcoes(int parametro, long identificador = 0)
         {
-            return this.꽫(parametro, new[] { ActionStatus.Pending }, " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO", identificador);
+            return this.SelectAcoes(parametro, new[] { ActionStatus.Pending }, " ORDER BY ORDEM, ORIGEM_ACAO DESC, CODIGO", identificador);
         }
 
-        protected ODBCManager 꽫(int parametro, ActionStatus[] status, string ordem, long identificador)
+        protected ODBCManager SelectAcoes(int parametro, ActionStatus[] status, string ordem, long identificador)
         {
             var situacoes = new List<string>();
             foreach (ActionStatus situacao in status)

@@ -15,7 +15,7 @@ namespace 꽋
             this.DefinirProcessarAcao(new 꽇꾏());
             this.DefinirClienteServico(new 꽋꼱());
         }
-        protected override ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
+        protected override ODBCManager SelectAcoes(int parametro, long identificador = 0)
         {
             // Both Pending and WaitingPriorities actions are selected, so waiting loads are picked
             // up again once prioritization ends.
@@ -24,7 +24,7 @@ namespace 꽋
                 ActionStatus.Pending,
                 ActionStatus.WaitingPriorities
             };
-            var gerenciador = this.꽫(parametro, status, a.gv.꽶꼡(), identificador);
+            var gerenciador = this.SelectAcoes(parametro, status, a.gv.꽶꼡(), identificador);
             return gerenciador;
         }
     }

@@ -44,19 +44,19 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>Whether a post needs no check of pending records before it is sent.</summary>
         protected abstract bool DontVerifyPending(AbstractPostInClearDatabase pInClearDatabase);
 
-        protected override ODBCManager GeraInclusaoEmpresa(int parametro, long identificador = 0)
+        protected override ODBCManager SelectAcoes(int parametro, long identificador = 0)
         {
             return this.GetPendingQuery(parametro, identificador);
         }
 
         protected virtual ODBCManager GetPendingQuery(int pKeyCursoParalelo, long pSequenciaAq = 0L)
         {
-            return base.GeraInclusaoEmpresa(pKeyCursoParalelo, pSequenciaAq);
+            return base.SelectAcoes(pKeyCursoParalelo, pSequenciaAq);
         }
 
         protected ODBCManager GetPendingQuery(int pKeyCursoParalelo, ActionStatus[] pStatus, string pFilter, long pSequenciaAq)
         {
-            return this.꽫(pKeyCursoParalelo, pStatus, pFilter, pSequenciaAq);
+            return this.SelectAcoes(pKeyCursoParalelo, pStatus, pFilter, pSequenciaAq);
         }
     }
 }
