@@ -8,8 +8,8 @@ namespace 꽇
     {
         #region Campos (fields) e Propriedades (properties)
 
-        public MultiConexaoSybase 꽢꾔;
-        protected 꽫.ConfiguracaoTrabalhadorEsocial 꽢꽖 = new 꽫.ConfiguracaoTrabalhadorEsocial();
+        public MultiConexaoSybase ConexaoESocial;
+        protected 꽫.ConfiguracaoTrabalhadorEsocial ParametrosESocial = new 꽫.ConfiguracaoTrabalhadorEsocial();
 
         #endregion Campos (fields) e Propriedades (properties)
 
@@ -17,9 +17,9 @@ namespace 꽇
 
         /// <summary>
         /// Hook for subclasses to set up the execution group before anything runs. The base does
-        /// nothing, so a direct instance runs with 꽢꽖 left at its defaults.
+        /// nothing, so a direct instance runs with ParametrosESocial left at its defaults.
         /// </summary>
-        protected virtual void ExecutarLinhasAcoes(꽀.LogGrupo parametro)
+        protected virtual void DefinirParametrosESocial(꽀.LogGrupo parametro)
         {
         }
 
@@ -29,11 +29,11 @@ namespace 꽇
         /// </summary>
         private Boolean ConectarBanco()
         {
-            꽢꾔 = new MultiConexaoSybase();
+            ConexaoESocial = new MultiConexaoSybase();
             try
             {
-                꽢꾔.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).NomeConexaoGrupo((Int32)꽢꽖.꽀()));
-                꽢꾔.IsDataCenter = global::꽀.EventLogServico.DataCenter;
+                ConexaoESocial.Conectar(global::꽀.FonteDadosServico.NomeConexao(), global::꼻.꼻꼟.꽀(), global::꼻.꼻꼟.꽫(), ((꽫.ThreadAcaoBase)this).NomeConexaoGrupo((Int32)ParametrosESocial.꽀()));
+                ConexaoESocial.IsDataCenter = global::꽀.EventLogServico.DataCenter;
 
                 return true;
             }
@@ -45,7 +45,7 @@ namespace 꽇
             }
         }
 
-        private void 꽀(MultiConexaoSybase conexao)
+        private void FinalizarConexao(MultiConexaoSybase conexao)
         {
             conexao.Desconectar();
         }
@@ -55,8 +55,8 @@ namespace 꽇
             try
             {
                 // Subclass setup must run before the check below and before the connect, because
-                // the connection arguments are read from 꽢꽖.
-                ExecutarLinhasAcoes(LogGeral);
+                // the connection arguments are read from ParametrosESocial.
+                DefinirParametrosESocial(LogGeral);
 
                 if (((꽫.ThreadAcaoBase)this).ConectarBanco())
                 {
@@ -95,8 +95,8 @@ namespace 꽇
 
                     ControleStatusGrupo.AtualizarStatusGrupo(ExecutionGroupStatus.Stopped);
 
-                    꽀(Conexao);
-                    꽀(꽢꾔);
+                    FinalizarConexao(Conexao);
+                    FinalizarConexao(ConexaoESocial);
                 }
             }
             catch (Exception ex)
@@ -105,10 +105,10 @@ namespace 꽇
             }
             finally
             {
-                꽀(Conexao);
+                FinalizarConexao(Conexao);
 
-                if (꽢꾔 != null)
-                    꽀(꽢꾔);
+                if (ConexaoESocial != null)
+                    FinalizarConexao(ConexaoESocial);
 
                 // Always clears the flag, even after an exception, so the next run does not start
                 // already marked.
@@ -156,7 +156,7 @@ namespace 꽇
 
         protected override GeneralReturns NucleoProcessoThread()
         {
-            꽫.ProcessadorEventosEsocial processador = new 꽫.ProcessadorEventosEsocial(꽢꾔, Conexao, 꽢꽖, this);
+            꽫.ProcessadorEventosEsocial processador = new 꽫.ProcessadorEventosEsocial(ConexaoESocial, Conexao, ParametrosESocial, this);
             processador.꾈();
 
             Aguardar();
