@@ -87,14 +87,14 @@ namespace 꽇
         /// <summary>Runs the job's request with query parameters; the answer's body comes back in resposta.</summary>
         public GeneralReturns Executar(out string resposta, string parametros, string tipoConteudo)
         {
-            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            this.꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(string.Empty, out resposta, parametros, tipoConteudo, 0);
         }
 
         /// <summary>Runs the job's request with a JSON body; the answer's body comes back in resposta.</summary>
         public GeneralReturns ExecutarJson(out string resposta, string corpoJson, string tipoConteudo)
         {
-            ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+            this.꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.Started);
             return this.Executar(corpoJson, out resposta, string.Empty, tipoConteudo, 0);
         }
 
@@ -152,7 +152,7 @@ namespace 꽇
                     break;
                 default:
                     codigo = GeneralReturns.Error;
-                    ((꽫.ClienteRestIntegracaoBase)this).꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
+                    this.꾅()?.AtualizarStatusGrupo(ExecutionGroupStatus.WithError);
                     break;
             }
             execucao.DefinirCodigo((long)codigo);

@@ -21,7 +21,7 @@ namespace 꽋
                 !validator.EmpresaUsaPortalDoCliente(((꽀.DadosAcaoServico)this.꽿꾆).CodigoEmpresa()) &&
                 validator.RegistrarEmpresaOnvioErroIgnorado(this.꽿꾆))
             {
-                ((꽫.ClienteRestIntegracaoBase)this).꾅().AtualizarStatusGrupo(ExecutionGroupStatus.Started);
+                this.꾅().AtualizarStatusGrupo(ExecutionGroupStatus.Started);
                 // A rejected company transfer is sent back to the started state and the execution
                 // is given a retry flag and a code of -5.
                 execution.DefinirSucesso(true);
