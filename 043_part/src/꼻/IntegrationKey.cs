@@ -9,7 +9,7 @@ namespace 꼻
 {
     using gv = a.gv;
 
-    public class 꼻꼻
+    public class IntegrationKey
     {
         #region Atributos 
         
@@ -22,7 +22,7 @@ namespace 꼻
 
         #region Construtores
 
-        public 꼻꼻(꽀.ControleDestino pWs,
+        public IntegrationKey(꽀.ControleDestino pWs,
                     ConexoesDBODBC.Sybase.MultiConexaoSybase pCn,
                     꽇.AtendimentoOnvioMethods pUC,
                     꽀.LogGrupo pUs,

@@ -11,7 +11,7 @@ namespace 꼻
     using gv = a.gv;
     using GeneralReturns = atendimento.Enums.GeneralReturns;
 
-    public class 꼻꼨
+    public class IntegrationKeyPI
     {
         #region Atributos
 
@@ -25,7 +25,7 @@ namespace 꼻
 
         #region Construtores
 
-        public 꼻꼨(꽀.ControleDestino pWs,
+        public IntegrationKeyPI(꽀.ControleDestino pWs,
                      MultiConexaoSybase pCn,
                      꽇.AtendimentoOnvioMethods pUC,
                      꽀.LogGrupo pUs,

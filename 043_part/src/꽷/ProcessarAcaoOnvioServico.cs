@@ -891,22 +891,22 @@ namespace 꽷
         }
         private atendimento.Enums.GeneralReturns SaveContaAzul(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
+            var oAtendimentoSaveHelper = new 꼻.IntegrationKey(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns SaveContaAzulSpecific(string strSql)
         {
-            var oAtendimentoSaveHelper = new 꼻.꼻꼻(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
+            var oAtendimentoSaveHelper = new 꼻.IntegrationKey(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oAtendimentoSaveHelper.꽫(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
+            var oDominioMessengerSaveHelper = new 꼻.IntegrationKeyPI(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oDominioMessengerSaveHelper.꽀(strSql);
         }
         private atendimento.Enums.GeneralReturns RemoveContaAzulSpecificRecords(string strSql)
         {
-            var oDominioMessengerSaveHelper = new 꼻.꼻꼨(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
+            var oDominioMessengerSaveHelper = new 꼻.IntegrationKeyPI(this.ControleDestino, this.Conexao, this.ControleRequisicaoOnvio(), this.Log, this.DadosAcaoOnvio());
             return oDominioMessengerSaveHelper.꽫(strSql);
         }
         private bool CarrousselExists()
