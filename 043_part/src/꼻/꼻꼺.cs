@@ -7,7 +7,7 @@ namespace 꼻
 {
     /// <summary>
     /// Written from its callers (꽷.PublicarDocumentosServico in PublicarDocumentosServico.cs, 꽷.AnexarDocumento in AnexarDocumento.cs,
-    /// uds_permissions_integration_layer.cs): the base of a document publication destination, in
+    /// UdsPermissionsIntegrationLayer.cs): the base of a document publication destination, in
     /// the form of the agent's ControlePublicar (058): built with the publication type, it runs a
     /// row through the three steps in order (꽀 the checks before, 꽫 the upload, 꼻 the steps
     /// after), each only when the previous one returned Success.

@@ -10,7 +10,7 @@ using atendimento.AtendimentoOnvio.Custos.Banco;
 
 namespace 꼻
 {
-    public partial class 꼻꽪
+    public partial class UdsPermissionsIntegrationLayer
     {
         private Guid companyId;
         
@@ -374,7 +374,7 @@ namespace 꼻
             timestamp = value;
         }
 
-        public 꼻꽪()
+        public UdsPermissionsIntegrationLayer()
         {
         }
 
@@ -387,7 +387,7 @@ namespace 꼻
             Propriedades.UberAdmin
         };
 
-        public 꼻꽪(MultiConexaoSybase connection, 꽀.LogGrupo logger)
+        public UdsPermissionsIntegrationLayer(MultiConexaoSybase connection, 꽀.LogGrupo logger)
         {
             this.connection = connection;
             this.logger = logger;
