@@ -22,7 +22,7 @@ namespace 꼨
             }
             else
             {
-                configuracao = new 꼻.꼻꼵().꽒();
+                configuracao = new 꼻.ListaContasIntegracao().꽒();
             }
 
             // Each check throws its own message: missing configuration, failed check, or missing

@@ -337,7 +337,7 @@ namespace 꽇
             }
             else
             {
-                credentials = new 꼻.꼻꼵().꽒();
+                credentials = new 꼻.ListaContasIntegracao().꽒();
             }
 
             // Credentials are fetched only when none are cached; otherwise the existing value is

@@ -17,7 +17,7 @@ namespace 꽇
 	{
 		private MultiConexaoSybase conexao;
 
-		private readonly 꼻꼵 verificador;
+		private readonly ListaContasIntegracao verificador;
 
 		public MultiConexaoSybase 꾉()
 		{
@@ -31,7 +31,7 @@ namespace 꽇
 
 		public GrupoExecucaoApiFolha()
 		{
-			verificador = new 꼻꼵();
+			verificador = new ListaContasIntegracao();
 		}
 
 		protected override void ProcessoThread()

@@ -21,7 +21,7 @@ namespace 꽇
 	{
 		private MultiConexaoSybase conexao;
 
-		private readonly 꼻꼵 verificador;
+		private readonly ListaContasIntegracao verificador;
 
 		private List<Task> tarefas;
 
@@ -49,7 +49,7 @@ namespace 꽇
 
 		public GrupoExecucaoMonitorSindical()
 		{
-			verificador = new 꼻꼵();
+			verificador = new ListaContasIntegracao();
 			tarefas = new List<Task>();
 			this.DefinirInterrompido(false);
 		}

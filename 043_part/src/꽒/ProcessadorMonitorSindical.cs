@@ -1485,7 +1485,7 @@ namespace 꽒
         {
             // The token is requested again only when none is cached. Every call then uses whatever
             // token is present.
-            var autenticacao = new global::꼻.꼻꼵().꽒();
+            var autenticacao = new global::꼻.ListaContasIntegracao().꽒();
             if (autenticacao.꾈() == null)
             {
                 autenticacao.꽀((WebHeaderCollection)null, a.gv.꽒꽃());

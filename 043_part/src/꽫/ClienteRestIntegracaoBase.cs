@@ -8,7 +8,7 @@ namespace 꽫
     /// <summary>
     /// Base of the integrations' REST clients: the job's parameters, the database connection, the
     /// log and the group events they report to, the account whose token authorizes the requests
-    /// (꼻.꼻꼵's list), and the sending of a request with that token.
+    /// (꼻.ListaContasIntegracao's list), and the sending of a request with that token.
     /// </summary>
     public abstract class ClienteRestIntegracaoBase
     {
@@ -77,10 +77,10 @@ namespace 꽫
         {
             if (recarregarContas)
             {
-                new 꼻.꼻꼵().꽀(this.conexao);
+                new 꼻.ListaContasIntegracao().꽀(this.conexao);
                 recarregarContas = false;
             }
-            return new 꼻.꼻꼵().꽒();
+            return new 꼻.ListaContasIntegracao().꽒();
         }
 
         /// <summary>
@@ -105,8 +105,8 @@ namespace 꽫
         /// </summary>
         public bool 꼻(int idConta)
         {
-            new 꼻.꼻꼵().꽀(this.conexao, idConta);
-            꽷.ContaIntegracao conta = new 꼻.꼻꼵().꼻(idConta);
+            new 꼻.ListaContasIntegracao().꽀(this.conexao, idConta);
+            꽷.ContaIntegracao conta = new 꼻.ListaContasIntegracao().꼻(idConta);
             if (conta == null)
             {
                 return false;

@@ -331,7 +331,7 @@ if (timeSpan.TotalMinutes < 720)
 }
 꽷.ContaIntegracao configuracao;
 if (this.VerificarBase(this.conexao))
-configuracao = new 꼻.꼻꼵().꽒();
+configuracao = new 꼻.ListaContasIntegracao().꽒();
 else
 configuracao = new 꽷.ListaContasCompartilhada().꽒();
 if (configuracao != null && configuracao.꾈() != null && configuracao.꾅() != null)

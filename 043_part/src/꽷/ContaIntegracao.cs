@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 namespace 꽷
 {
     /// <summary>
-    /// One account of the REST integrations as the account lists (꼻.꼻꼵, ListaContasCompartilhada) read it from the
+    /// One account of the REST integrations as the account lists (꼻.ListaContasIntegracao, ListaContasCompartilhada) read it from the
     /// database: its id, name and secret, the active and pending flags, the connection it came
     /// from, and the token it gets from the integration's token service (kept until 꽿() discards
     /// it). Where the token service is and the names of its fields are

@@ -404,7 +404,7 @@ namespace 꽷
                 ContaIntegracao notificador;
                 if (modoAlternativo)
                 {
-                    notificador = new 꼻.꼻꼵().꽒();
+                    notificador = new 꼻.ListaContasIntegracao().꽒();
                 }
                 else
                 {

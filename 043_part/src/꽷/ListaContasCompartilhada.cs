@@ -4,10 +4,10 @@ namespace 꽷
 {
     /// <summary>
     /// The second account list (the shared session's, and the secondary credentials of the
-    /// payments client): the same reading as 꼻.꼻꼵 over its own table and columns, kept in the
+    /// payments client): the same reading as 꼻.ListaContasIntegracao over its own table and columns, kept in the
     /// second static list.
     /// </summary>
-    public class ListaContasCompartilhada : 꼻.꼻꼵
+    public class ListaContasCompartilhada : 꼻.ListaContasIntegracao
     {
         protected override string 꽀() => Texto(0);
 

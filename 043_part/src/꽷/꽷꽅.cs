@@ -7,7 +7,7 @@ namespace 꽷
 {
     /// <summary>
     /// Base of the remote operation requests (꽇.RequisicaoOperacaoRemota and its subclasses): the job they run
-    /// (DadosAcaoOnvioServico), the account list they log in with (꼻.꼻꼵) and the login state they keep. RequisicaoOperacaoRemota routes
+    /// (DadosAcaoOnvioServico), the account list they log in with (꼻.ListaContasIntegracao) and the login state they keep. RequisicaoOperacaoRemota routes
     /// each of these virtual members to the shared session (ListaContasCompartilhada, 꼻.LoginSessaoCompartilhada, 꼻.FormatacaoSessaoCompartilhada) when its workers
     /// share one; these are the members for a session of its own.
     /// </summary>
@@ -26,19 +26,19 @@ namespace 꽷
         /// <summary>
         /// The account the requests go out with.
         /// </summary>
-        public override ContaIntegracao 꽫() => new 꼻.꼻꼵().꽒();
+        public override ContaIntegracao 꽫() => new 꼻.ListaContasIntegracao().꽒();
 
         /// <summary>
         /// The account of the job.
         /// </summary>
-        protected virtual ContaIntegracao 꽒() => new 꼻.꼻꼵().꼻(this.꽷().CodigoUsuario());
+        protected virtual ContaIntegracao 꽒() => new 꼻.ListaContasIntegracao().꼻(this.꽷().CodigoUsuario());
 
         /// <summary>
         /// Reads the accounts again from the database.
         /// </summary>
-        protected virtual GeneralReturns 꽀(int retryCount = 0) => new 꼻.꼻꼵().꽀(this.꽰(), retryCount, true);
+        protected virtual GeneralReturns 꽀(int retryCount = 0) => new 꼻.ListaContasIntegracao().꽀(this.꽰(), retryCount, true);
 
-        protected virtual ContaIntegracao 꽫(int requestID) => new 꼻.꼻꼵().꼻(requestID);
+        protected virtual ContaIntegracao 꽫(int requestID) => new 꼻.ListaContasIntegracao().꼻(requestID);
 
         protected virtual void 꽀(bool modificouFormatacao) => this.formatacaoModificada = modificouFormatacao;
 
@@ -57,7 +57,7 @@ namespace 꽷
         /// <summary>
         /// Clears the pending flag of the account the request went out with.
         /// </summary>
-        protected virtual void 꽀(MultiConexaoSybase objetoConexao, ContaIntegracao requisicao) => new 꼻.꼻꼵().꽀(objetoConexao, requisicao, true);
+        protected virtual void 꽀(MultiConexaoSybase objetoConexao, ContaIntegracao requisicao) => new 꼻.ListaContasIntegracao().꽀(objetoConexao, requisicao, true);
 
         /// <summary>
         /// How many seconds a login waits for another one under way.

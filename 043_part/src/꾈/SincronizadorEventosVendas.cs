@@ -353,7 +353,7 @@ namespace 꾈
                     return null;
                 }
 
-                ContaIntegracao tk = new 꼻.꼻꼵().꽒();
+                ContaIntegracao tk = new 꼻.ListaContasIntegracao().꽒();
                 if (TokenValido(tk))
                 {
                     return tk.꾈();

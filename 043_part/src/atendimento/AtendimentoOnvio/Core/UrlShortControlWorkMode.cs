@@ -21,7 +21,7 @@ namespace atendimento.AtendimentoOnvio.Core
         /// <summary>The robot the worker's posts go out with (its account and the office's modules).</summary>
         protected ParameterWebhookRobot _parameters
         {
-            get { return ParameterWebhookRobot.Carregar(this.Conexao, new 꼻.꼻꼵().꽒()); }
+            get { return ParameterWebhookRobot.Carregar(this.Conexao, new 꼻.ListaContasIntegracao().꽒()); }
         }
 
         protected void SetServices(CPServices pServices)

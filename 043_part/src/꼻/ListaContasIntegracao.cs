@@ -8,7 +8,7 @@ using 꽷;
 
 namespace 꼻
 {
-    public class 꼻꼵
+    public class ListaContasIntegracao
     {
         /// <summary>
         /// These shared static caches outlive each instance, so every instance that returns them
