@@ -13,7 +13,7 @@ using gv = a.gv;
 
 namespace 꽷
 {
-    public class AnexarDocumento : 꼻.꼻꼺
+    public class AnexarDocumento : 꼻.ControlePublicar
     {
         public const string 꼱꽞 = "api/br-employee-portal/v2/onvio-bff/document";
 

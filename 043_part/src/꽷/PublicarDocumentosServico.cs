@@ -21,7 +21,7 @@ namespace 꽷
     /// the inbox rules, and 꼻 for the steps after upload. Several members rely on fields that 꽫
     /// sets, so 꽫 must run first for each row.
     /// </summary>
-    public class PublicarDocumentosServico : 꼻.꼻꼺
+    public class PublicarDocumentosServico : 꼻.ControlePublicar
     {
         private readonly 꽇.AtendimentoOnvioMethods dranenexApi;
         private readonly 꽀.LogGrupo logger;

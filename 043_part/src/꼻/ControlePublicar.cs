@@ -16,12 +16,12 @@ namespace 꼻
     /// connection write one). Where they are stored is not known: the commands are
     /// not in the project, so writing a setting fails.
     /// </summary>
-    public abstract class 꼻꼺
+    public abstract class ControlePublicar
     {
         private readonly int tipoPublicacao;
         private readonly bool?[] configuracoes = new bool?[4];
 
-        protected 꼻꼺(int tipoPublicacao)
+        protected ControlePublicar(int tipoPublicacao)
         {
             this.tipoPublicacao = tipoPublicacao;
         }
@@ -112,7 +112,7 @@ namespace 꼻
         /// </summary>
         private static string Texto(int index)
         {
-            throw new System.NotSupportedException("꼻.꼻꼺: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
+            throw new System.NotSupportedException("꼻.ControlePublicar: o valor " + index + " (SQL, endereço ou texto) não faz parte do projeto.");
         }
     }
 }
