@@ -44,15 +44,15 @@ namespace 꽋
 
                 if (!string.IsNullOrEmpty(dsMessage.GetConteudo()))
                 {
-                    ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(new 꼻.꼻꾐());
+                    ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(new 꼻.DadosErroOnvio());
                     try
                     {
-                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.꼻꾐>(dsMessage.GetConteudo()));
+                        ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(Newtonsoft.Json.JsonConvert.DeserializeObject<꼻.DadosErroOnvio>(dsMessage.GetConteudo()));
                     }
                     catch
                     {
-                        꼻.꼻꾐 retornoErro = new 꼻.꼻꾐();
-                        retornoErro.꼘꽺 = new 꼻.꼻꾐.cg();
+                        꼻.DadosErroOnvio retornoErro = new 꼻.DadosErroOnvio();
+                        retornoErro.꼘꽺 = new 꼻.DadosErroOnvio.Error();
                         retornoErro.꼘꽺.꾍꾋 = dsMessage.GetConteudo();
                         ((꽷.꽷꽅)this).꽷().DefinirDadosErroOnvio(retornoErro);
                     }

@@ -34,7 +34,7 @@ namespace 꽷
         /// </summary>
         private List<꽀.DadosColunaServico> colunasObrigatoriasVazias;
         private dranenex.DTO.ContabilArquivosDtoPreUploadV1 retornoPublicacao;
-        private 꼻.꼻꾐 dadosErroOnvio;
+        private 꼻.DadosErroOnvio dadosErroOnvio;
         private 꼻.꼻꽩 retornoConsultaAssincrona;
         private Guid absenceCodeId;
         private DateTime absenceStart;
@@ -189,12 +189,12 @@ namespace 꽷
             this.retornoPublicacao = valor;
         }
 
-        public 꼻.꼻꾐 DadosErroOnvio()
+        public 꼻.DadosErroOnvio DadosErroOnvio()
         {
             return this.dadosErroOnvio;
         }
 
-        public void DefinirDadosErroOnvio(꼻.꼻꾐 valor)
+        public void DefinirDadosErroOnvio(꼻.DadosErroOnvio valor)
         {
             this.dadosErroOnvio = valor;
         }

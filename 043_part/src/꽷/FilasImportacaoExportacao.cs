@@ -326,7 +326,7 @@ namespace 꽷
                     if (string.IsNullOrEmpty(acao.DadosErroOnvio().꼘꽺.꾍꾋))
                     {
                         // Percorre os tenantids do acoes, encerra no primeiro encontrado
-                        foreach (꼻.꼻꾐.ch item in acao.DadosErroOnvio().꼘꽺.꾍꽐)
+                        foreach (꼻.DadosErroOnvio.Errors item in acao.DadosErroOnvio().꼘꽺.꾍꽐)
                         {
                             if (!string.IsNullOrEmpty(item.꾍꼘))
                             {

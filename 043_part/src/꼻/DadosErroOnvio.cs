@@ -8,7 +8,7 @@ namespace 꼻
     /// Response body returned by the HR platform for a create request. The JSON names are fixed by
     /// the attributes, so renaming the C# members does not change serialization.
     /// </summary>
-    public class 꼻꾐
+    public class DadosErroOnvio
     {
 
         private string id;
@@ -20,10 +20,10 @@ namespace 꼻
             set { id = value; }
         }
 
-        private 꼻꾐.cg error;
+        private DadosErroOnvio.Error error;
 
         [JsonProperty("error")]
-        public 꼻꾐.cg 꼘꽺
+        public DadosErroOnvio.Error 꼘꽺
         {
             get { return error; }
             set { error = value; }
@@ -33,7 +33,7 @@ namespace 꼻
         /// Error reason strings compared against the platform's response; they must match its text
         /// exactly.
         /// </summary>
-        public static class 꼻
+        public static class Reason
         {
             public const string 꼱꾔 = "ClientNotFound";
             public const string 꼱꽢 = "EmployeeNotFound";
@@ -43,7 +43,7 @@ namespace 꼻
         /// Error envelope of the response: an HTTP status code, a message and a list of detailed
         /// errors.
         /// </summary>
-        public class cg
+        public class Error
         {
             private string id;
             private string integrationId;
@@ -54,7 +54,7 @@ namespace 꼻
             /// </summary>
             private int httpStatusCode;
             private string message;
-            private List<꼻꾐.ch> errors;
+            private List<DadosErroOnvio.Errors> errors;
 
             [JsonProperty("id")]
             public string 꾍꾂
@@ -92,7 +92,7 @@ namespace 꼻
             }
 
             [JsonProperty("errors")]
-            public List<꼻꾐.ch> 꾍꽐
+            public List<DadosErroOnvio.Errors> 꾍꽐
             {
                 get { return errors; }
                 set { errors = value; }
@@ -103,7 +103,7 @@ namespace 꼻
         /// One entry of the detailed error list, giving the domain, reason and location of the
         /// failure.
         /// </summary>
-        public class ch
+        public class Errors
         {
             private string domain;
             private string reason;
