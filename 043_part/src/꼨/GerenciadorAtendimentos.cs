@@ -805,7 +805,7 @@ namespace 꼨
                     return true;
                 }
 
-                var situacaoCliente = new 꼨꽶(conexao).꼻(codigoEmpresa.Value, identificador, conexao);
+                var situacaoCliente = new ProcessadorEventosConversa(conexao).꼻(codigoEmpresa.Value, identificador, conexao);
                 if (situacaoCliente == a.gv.꽆꽰())
                 {
                     return false;

@@ -5,10 +5,10 @@ using ConexoesDBODBC.Util;
 namespace 꼨
 {
     /// <summary>
-    /// The stored state of a document's control transaction in ControleAPI (the schema 꼨꼝 writes):
+    /// The stored state of a document's control transaction in ControleAPI (the schema ProcessadorEventosControleApi writes):
     /// GetStatus gives the WS return ("Sucesso", an error text, or empty) of the latest event of a
     /// type recorded for the transaction. Written from that caller, with its own SQL against the
-    /// table 꼨꼝 writes (ControleAPI.controleAPINFEvento).
+    /// table ProcessadorEventosControleApi writes (ControleAPI.controleAPINFEvento).
     /// </summary>
     public class clsControleAPI
     {

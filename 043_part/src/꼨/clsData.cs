@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Date correction of the controleAPI events (꼨꼝): a date the API sent in UTC is taken to the
+    /// Date correction of the controleAPI events (ProcessadorEventosControleApi): a date the API sent in UTC is taken to the
     /// local time the office's database works in; any other date is kept as it came. Written from
     /// that caller (it only keeps the result when the calendar day changed).
     /// </summary>

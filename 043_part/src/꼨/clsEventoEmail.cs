@@ -4,7 +4,7 @@ namespace 꼨
 {
     /// <summary>
     /// Tells whether an event of the document-sending API (controleAPI) belongs to the e-mail
-    /// channel, whose message date 꼨꼝 corrects before storing it. Written from that caller: an
+    /// channel, whose message date ProcessadorEventosControleApi corrects before storing it. Written from that caller: an
     /// e-mail event is one whose type names the channel ("mail" in it, any case).
     /// </summary>
     public static class clsEventoEmail

@@ -1,7 +1,7 @@
 namespace 꼨
 {
     /// <summary>
-    /// The text 꼨꼝 stores as the WS return message of a controleAPI event
+    /// The text ProcessadorEventosControleApi stores as the WS return message of a controleAPI event
     /// (controleAPINF.mensagemRetornoWS): the event's type as the API named it (empty when none).
     /// Written from that caller.
     /// </summary>

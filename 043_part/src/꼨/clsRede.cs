@@ -4,7 +4,7 @@ using ConexoesDBODBC.Sybase;
 namespace 꼨
 {
     /// <summary>
-    /// Date of the last controleAPI event received (꼨꼝 moves it forward with each event, inside
+    /// Date of the last controleAPI event received (ProcessadorEventosControleApi moves it forward with each event, inside
     /// the event's transaction). Written from that caller in the form of IntegrationPublicationLastDateRepository: one stored date, kept
     /// through RegistroMensagensRecebidas (its table is not in the project); the third argument also
     /// logs the change.

@@ -68,12 +68,12 @@ namespace 꽇
                 // constructor; the three types in the next branch go to one built without it.
                 if (tipoEvento == a.gv.꽆꼺() || tipoEvento == a.gv.꽆꽆() || tipoEvento == a.gv.꽆꼥() || tipoEvento == a.gv.꽆꼦())
                 {
-                    꼨.꼨꽶 processador = new 꼨.꼨꽶(conexao);
+                    꼨.ProcessadorEventosConversa processador = new 꼨.ProcessadorEventosConversa(conexao);
                     processador.꽀(mensagem, tipoEvento, conexao);
                 }
                 else if (tipoEvento == a.gv.꽘꽊() || tipoEvento == a.gv.꼦꾄() || tipoEvento == a.gv.꼦꼬())
                 {
-                    꼨.꼨꼝 processador = new 꼨.꼨꼝();
+                    꼨.ProcessadorEventosControleApi processador = new 꼨.ProcessadorEventosControleApi();
                     processador.꽀(mensagem, tipoEvento, conexao);
                 }
                 else

@@ -9,7 +9,7 @@ namespace 꼨
     using System.Text;
     using System.Threading;
 
-    public class 꼨꼝
+    public class ProcessadorEventosControleApi
     {
         private const string TipoAviso = "Aviso";
 

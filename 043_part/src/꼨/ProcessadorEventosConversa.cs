@@ -22,7 +22,7 @@ namespace 꼨
     /// failure so the transaction rolls back. Pending-event helpers mostly log and return false or
     /// empty, so one bad row does not stop the batch.
     /// </summary>
-    public class 꼨꽶
+    public class ProcessadorEventosConversa
     {
 
         #region VARIÁVEIS E CONSTANTES LOCAIS
@@ -46,7 +46,7 @@ namespace 꼨
         /// Construtor
         /// </summary>
         /// <param name="conn"></param>
-        public 꼨꽶(MultiConexaoSybase conn = null)
+        public ProcessadorEventosConversa(MultiConexaoSybase conn = null)
         {
             // The stored connection is never read; every method uses the conn argument passed to
             // it.
