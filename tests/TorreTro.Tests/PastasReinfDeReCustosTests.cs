@@ -76,7 +76,7 @@ public class TransmissaoDeReTests
     }
 }
 
-/// <summary>atendimento/AtendimentoOnvio: the cost module's sender and its answer handling (Costs group, 꽋.꽋꾋/꽋꼘).</summary>
+/// <summary>atendimento/AtendimentoOnvio: the cost module's sender and its answer handling (Costs group, 꽋.GrupoExecucaoCustosThreadUnica/GrupoExecucaoCustos).</summary>
 public class CustosUrlShortTests
 {
     private static AbstractPostInClearDatabase Postagem(bool registroCriado)

@@ -7,10 +7,10 @@ using Xunit;
 // folders reads its SQL, names and addresses from hidden tables and stops there (README, "043
 // TorreTro").
 
-/// <summary>Orchestration: WebSocketOrchestrator as the WebSocket groups' worker (꽋.꽋꽼) runs it.</summary>
+/// <summary>Orchestration: WebSocketOrchestrator as the WebSocket groups' worker (꽋.GrupoExecucaoWebSocketThreadUnica) runs it.</summary>
 public class WebSocketOrchestratorTests
 {
-    private sealed class Trabalhador : 꽋.꽋꽼
+    private sealed class Trabalhador : 꽋.GrupoExecucaoWebSocketThreadUnica
     {
         public GeneralReturns Passar(ExecutionGroup grupo, DestinationType destino)
         {

@@ -7,7 +7,7 @@ namespace Orchestration
     /// <summary>
     /// Base of the hosts that run orchestrators (Hosting.WebSocketOrchestratorHost), written from
     /// them and from the workers IntegrationWorkerManager starts for the orchestrated groups
-    /// (꽋.꽋꽼, 꽋.꽋꾔): a host is one of the service's integration workers (꽇.ThreadAcaoOnvioServico), with its cycle,
+    /// (꽋.GrupoExecucaoWebSocketThreadUnica, 꽋.GrupoExecucaoWebSocket): a host is one of the service's integration workers (꽇.ThreadAcaoOnvioServico), with its cycle,
     /// group status and sleep; where the worker would send or receive its group's actions, the host
     /// sets the execution's settings for its thread (its job's group, destination and control, its
     /// connection and log) and runs each registered orchestrator for the job's destination. The

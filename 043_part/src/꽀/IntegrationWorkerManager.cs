@@ -401,11 +401,11 @@ namespace 꽀
                     // second when it is false.
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽋.꽋꾋();
+                        thread = new 꽋.GrupoExecucaoCustosThreadUnica();
                     }
                     else
                     {
-                        thread = new 꽋.꽋꼘();
+                        thread = new 꽋.GrupoExecucaoCustos();
                     }
 
                     break;
@@ -456,11 +456,11 @@ namespace 꽀
                 case ExecutionGroup.ApuracaoAssistidaRecebimento:
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽋.꽋꽼();
+                        thread = new 꽋.GrupoExecucaoWebSocketThreadUnica();
                     }
                     else
                     {
-                        thread = new 꽋.꽋꾔();
+                        thread = new 꽋.GrupoExecucaoWebSocket();
                     }
 
                     break;

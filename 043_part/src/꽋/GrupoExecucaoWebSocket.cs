@@ -7,7 +7,7 @@ namespace 꽋
     /// WebSocketOrchestrator dispatches on these same groups for the OnvioWebSocket and
     /// IcebergWebSocket destinations).
     /// </summary>
-    public class 꽋꾔 : global::Hosting.WebSocketOrchestratorHost
+    public class GrupoExecucaoWebSocket : global::Hosting.WebSocketOrchestratorHost
     {
     }
 }

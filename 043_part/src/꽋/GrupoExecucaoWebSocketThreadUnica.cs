@@ -7,7 +7,7 @@ namespace 꽋
     /// WebSocketOrchestrator dispatches on these same groups for the OnvioWebSocket and
     /// IcebergWebSocket destinations).
     /// </summary>
-    public class 꽋꽼 : global::Hosting.WebSocketOrchestratorHost
+    public class GrupoExecucaoWebSocketThreadUnica : global::Hosting.WebSocketOrchestratorHost
     {
     }
 }
