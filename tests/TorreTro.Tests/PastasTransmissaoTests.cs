@@ -41,7 +41,7 @@ public class WebSocketOrchestratorTests
     }
 }
 
-/// <summary>Publication: OnvioPublicationProcessor, the publication groups' worker (꽋.꽋꽖).</summary>
+/// <summary>Publication: OnvioPublicationProcessor, the publication groups' worker (꽋.GrupoExecucaoPublicacao).</summary>
 public class OnvioPublicationProcessorTests
 {
     private static Transfer.PublicationRecord Registro(ExecutionGroup grupo)
@@ -56,7 +56,7 @@ public class OnvioPublicationProcessorTests
     [Fact]
     public void SoRegistrosDaPublicacaoGanhamErroDePublicacao()
     {
-        꽋.꽋꽖 processador = new 꽋.꽋꽖();
+        꽋.GrupoExecucaoPublicacao processador = new 꽋.GrupoExecucaoPublicacao();
 
         // Outside the publication group the caller falls back to the plain error status; marking
         // the record would reset the sender and write the group's status.

@@ -412,11 +412,11 @@ namespace 꽀
                 case ExecutionGroup.OnvioPayroll:
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽋.꽋꽐();
+                        thread = new 꽋.ThreadAcaoOnvioPublicacaoServico();
                     }
                     else
                     {
-                        thread = new 꽋.꽋꽖();
+                        thread = new 꽋.GrupoExecucaoPublicacao();
                     }
 
                     break;
@@ -424,11 +424,11 @@ namespace 꽀
                 case ExecutionGroup.OnvioMessengerPublication:
                     if (IsSingleThreadEnabled(connection))
                     {
-                        thread = new 꽋.꽋꾅();
+                        thread = new 꽋.ThreadAcaoOnvioGlobalServico();
                     }
                     else
                     {
-                        thread = new 꽋.꽋꽖();
+                        thread = new 꽋.GrupoExecucaoPublicacao();
                     }
 
                     break;

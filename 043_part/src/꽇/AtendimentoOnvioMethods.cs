@@ -11,7 +11,7 @@ namespace 꽇
     /// of the account-bound clients. It runs the job's request against the integrations API with
     /// the account's token, sends data objects (POST/PUT, with or without extra headers), uploads
     /// documents, and turns the answer's HTTP status into the job's result.
-    /// Written from its callers (꽷.ProcessarAcaoOnvioServico, 꽷.PublicarDocumentosServico, 꽷.AnexarDocumento, 꽋.꽋꽰, 꽇.꽇꾏) in the form of the readable
+    /// Written from its callers (꽷.ProcessarAcaoOnvioServico, 꽷.PublicarDocumentosServico, 꽷.AnexarDocumento, 꽋.RequisicaoOnvioGlobalServico, 꽇.꽇꾏) in the form of the readable
     /// TorreTro.Atendimento.AtendimentoOnvioMethods, whose supporting types the checkout does not
     /// hold. Where the API is (its address and the job's resource) is
     /// not in the project: the class's own table (Texto) fails at run time.

@@ -4,7 +4,7 @@ using 꽷;
 
 namespace 꽋
 {
-    public class Bootstraper : 꽋꾅
+    public class Bootstraper : ThreadAcaoOnvioGlobalServico
     {
         /// <summary>
         /// Registers the base configurations and then the second module, in that order.
@@ -12,7 +12,7 @@ namespace 꽋
         public Bootstraper()
         {
             this.DefinirProcessarAcao((ProcessarAcaoServico)new 꽇.BaseConfigurations());
-            this.DefinirClienteServico((RequisicaoOnvioServico)new 꽋꽰());
+            this.DefinirClienteServico((RequisicaoOnvioServico)new RequisicaoOnvioGlobalServico());
         }
     }
 }

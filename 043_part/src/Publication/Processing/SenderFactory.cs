@@ -5,7 +5,7 @@ namespace Processing
 {
     /// <summary>
     /// The sender of a queue processor's records (OnvioPublicationProcessor): the service's Onvio
-    /// action processor 꽷.ProcessarAcaoOnvioServico, which the worker of the same groups registers (꽋.꽋꾅). The rules
+    /// action processor 꽷.ProcessarAcaoOnvioServico, which the worker of the same groups registers (꽋.ThreadAcaoOnvioGlobalServico). The rules
     /// tie it to the record's table log, as the worker does before each send; Send runs the record
     /// against the destination; Reset starts it from an empty action; QueryBuilder selects the
     /// current record.

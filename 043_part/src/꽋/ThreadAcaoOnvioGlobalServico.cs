@@ -1,13 +1,13 @@
 namespace 꽋
 {
-    public class 꽋꾅 : 꽇.ThreadAcaoOnvioServico
+    public class ThreadAcaoOnvioGlobalServico : 꽇.ThreadAcaoOnvioServico
     {
       
-        public 꽋꾅()
+        public ThreadAcaoOnvioGlobalServico()
         {
             // Two components are registered here, once per instance, in this fixed order.
             this.DefinirProcessarAcao(new 꽷.ProcessarAcaoOnvioServico());
-            this.DefinirClienteServico(new 꽋꽰());
+            this.DefinirClienteServico(new RequisicaoOnvioGlobalServico());
         }      
    
         /// <summary>

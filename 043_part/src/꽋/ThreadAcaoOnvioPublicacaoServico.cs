@@ -7,7 +7,7 @@ namespace 꽋
     /// <summary>
     /// Classe Base dos processos do Atendimento Onvio para o Atendimento Publicacao
     /// </summary>
-    public class 꽋꽐 : 꽋꾅
+    public class ThreadAcaoOnvioPublicacaoServico : ThreadAcaoOnvioGlobalServico
     {
         /// <summary>
         /// Only PublicacaoPortalEmpregado gets the second check against company data.
@@ -153,7 +153,7 @@ namespace 꽋
             return permitido;
         }
 
-        public 꽋꽐()
+        public ThreadAcaoOnvioPublicacaoServico()
         {
 
         }

@@ -4,9 +4,9 @@ namespace 꽋
     /// Written from its caller (IntegrationWorkerManager, which creates it as the 꽫.ThreadAcaoBase worker of
     /// OnvioPayroll, OnvioPublication and OnvioMessengerPublication): the publication queue
     /// processor of those groups (Publication.OnvioPublicationProcessor, whose company check covers
-    /// these same three groups); its single-thread counterpart is 꽋.꽋꾅.
+    /// these same three groups); its single-thread counterpart is 꽋.ThreadAcaoOnvioGlobalServico.
     /// </summary>
-    public class 꽋꽖 : global::Publication.OnvioPublicationProcessor
+    public class GrupoExecucaoPublicacao : global::Publication.OnvioPublicationProcessor
     {
     }
 }

@@ -5,7 +5,7 @@ using 꽫;
 
 namespace 꽋
 {
-    public class 꽋꽰 : 꽇.AtendimentoOnvioMethods
+    public class RequisicaoOnvioGlobalServico : 꽇.AtendimentoOnvioMethods
     {
         protected override void CheckServerResponse(꽀.ResultadoOperacao execution, 꽀.RespostaRestServico response, 꽷.ContaIntegracao account)
         {
