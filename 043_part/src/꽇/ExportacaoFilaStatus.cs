@@ -73,7 +73,7 @@ namespace 꽇
                         acao.DefinirFiltro(a.gv.꽶꼮() + ((꽀.DadosAcaoServico)acao).CodigoAcao().ToString());
 
                         var controle = GetDadosTabela(tabelaAtual);
-                        var processador = new 꽋.꽋꽇(modoAlternativo, acao, Conexao, ControleStatusGrupo, LogGeral, Argumento);
+                        var processador = new 꽋.RequisicaoOperacaoConsulta(modoAlternativo, acao, Conexao, ControleStatusGrupo, LogGeral, Argumento);
 
                         int tempoEspera;
                         ret = processador.꽀(out tempoEspera);

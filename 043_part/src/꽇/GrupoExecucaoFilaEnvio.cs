@@ -189,7 +189,7 @@ namespace 꽇 {
 		
 		protected virtual GeneralReturns ProcessInsert(꽷.DadosAcaoOnvioServico Data2Process, out int MinMinutes2NextAttempt) {
 			
-			꽋.꽋꾈 frProcessaEnvioInserir = new 꽋.꽋꾈(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
+			꽋.RequisicaoOperacaoEnvio frProcessaEnvioInserir = new 꽋.RequisicaoOperacaoEnvio(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento) {
 			};
 
 			return frProcessaEnvioInserir.꽀(out MinMinutes2NextAttempt);
@@ -204,7 +204,7 @@ namespace 꽇 {
 			if (String.IsNullOrEmpty(Data2Process.EndPoint())) {
 				by = GeneralReturns.RecordNotFound;
 			} else {
-				꽋.꽋꽷 frProcessaDelete = new 꽋.꽋꽷(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);
+				꽋.RequisicaoOperacaoExclusao frProcessaDelete = new 꽋.RequisicaoOperacaoExclusao(usarSessaoCompartilhada, Data2Process, Conexao, ControleStatusGrupo, LogGeral, Argumento);
 				by = frProcessaDelete.꽇();
 			}
 

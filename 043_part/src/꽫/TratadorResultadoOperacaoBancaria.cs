@@ -5,7 +5,7 @@ using ConexoesDBODBC.Util;
 namespace 꽫
 {
     /// <summary>
-    /// Written from its caller (꽋꽇 in 꽋꽇.cs): the handler of a banking operation that
+    /// Written from its caller (RequisicaoOperacaoConsulta in RequisicaoOperacaoConsulta.cs): the handler of a banking operation that
     /// finished (Completed or Failed). 꽀(model, connection) makes one for the transfer model;
     /// 꽀(result) records the operation's final status for the model's action and returns Success
     /// for a completed operation, Error for a failed one. The update is

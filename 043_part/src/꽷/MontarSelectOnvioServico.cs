@@ -9,7 +9,7 @@ namespace 꽷
 {
     /// <summary>
     /// Written from its callers (ProcessarAcaoOnvioServico, ServicoIntegracaoBancaria's processors, IntegrationKey,
-    /// IntegrationKeyPI, 꽇꾏.cs, 꽋꾈.cs, IntegrationWorker.cs): the select builder of the Onvio actions, in
+    /// IntegrationKeyPI, 꽇꾏.cs, RequisicaoOperacaoEnvio.cs, IntegrationWorker.cs): the select builder of the Onvio actions, in
     /// the form of the agent's ControleMontarSelectOnvio (058) on 꽀.MontarSelectServico (its ControleMontarSelect):
     /// the record's select, optionally FIRST and with given columns (MontarSelectColunas), the
     /// record's two company GUIDs (BuscarGuidsCadastro), the greatest value of the table's control

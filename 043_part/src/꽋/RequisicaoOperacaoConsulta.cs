@@ -7,7 +7,7 @@ namespace 꽋
     /// Polls an operation's status with GET; on 200 it passes the parsed result on according to its
     /// status.
     /// </summary>
-    public class 꽋꽇 : 꽇.RequisicaoOperacaoRemota
+    public class RequisicaoOperacaoConsulta : 꽇.RequisicaoOperacaoRemota
     {
         private 꼻.ResultadoOperacaoBancaria resultadoOperacao;
 
@@ -15,7 +15,7 @@ namespace 꽋
 
         protected void 꽀(꼻.ResultadoOperacaoBancaria value) { this.resultadoOperacao = value; }
 
-        public 꽋꽇(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public RequisicaoOperacaoConsulta(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }

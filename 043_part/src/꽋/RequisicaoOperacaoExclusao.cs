@@ -7,9 +7,9 @@ namespace 꽋
     /// <summary>
     /// Sends a request that needs no body; only 204 NoContent counts as success.
     /// </summary>
-    public class 꽋꽷 : 꽇.RequisicaoOperacaoRemota
+    public class RequisicaoOperacaoExclusao : 꽇.RequisicaoOperacaoRemota
     {
-        public 꽋꽷(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public RequisicaoOperacaoExclusao(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }

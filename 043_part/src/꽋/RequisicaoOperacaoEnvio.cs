@@ -8,14 +8,14 @@ namespace 꽋
     /// Sends a processing request and expects 202 Accepted. It keeps the returned identifier and
     /// wait value for the follow-up query.
     /// </summary>
-    public class 꽋꾈 : 꽇.RequisicaoOperacaoRemota
+    public class RequisicaoOperacaoEnvio : 꽇.RequisicaoOperacaoRemota
     {
         private string identificador;
 
         protected string 꽇() { return this.identificador; }
         protected void 꽫(string value) { this.identificador = value; }
 
-        public 꽋꾈(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
+        public RequisicaoOperacaoEnvio(bool usarSessaoCompartilhada, 꽷.DadosAcaoOnvioServico objetoParametros, ConexoesDBODBC.Sybase.MultiConexaoSybase objetoConexao, 꽀.StatusGruposServico objetoEvento, 꽀.LogGrupo objetoRequisicao, 꽀.ControleDestino objextoConversao)
             : base(usarSessaoCompartilhada, objetoParametros, objetoConexao, objetoEvento, objetoRequisicao, objextoConversao)
         {
         }
