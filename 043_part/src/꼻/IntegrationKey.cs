@@ -65,7 +65,7 @@ namespace 꼻
 
             if (this.TryBuildIntegrationKey(out UrlIntegrationKey))
             {
-                if (new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso())
+                if (new 꽋.ClienteWusLocal(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso())
                 {
                     ret = atendimento.Enums.GeneralReturns.Success;
                     return ret;
@@ -77,7 +77,7 @@ namespace 꼻
 
             if (this.ProcessIntegrationKey(valIntegrationKey, nRecCore, name, integrationType).Equals(atendimento.Enums.GeneralReturns.Success))
             {
-                ret = this.TryBuildIntegrationKey(out UrlIntegrationKey) && new 꽋.꽋꽋(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso()
+                ret = this.TryBuildIntegrationKey(out UrlIntegrationKey) && new 꽋.ClienteWusLocal(_us, _cn).꽀(UrlIntegrationKey, nRecCore).Sucesso()
                     ? atendimento.Enums.GeneralReturns.Success
                     : atendimento.Enums.GeneralReturns.Error;
 
@@ -129,7 +129,7 @@ namespace 꼻
 
             string valXpathOld = oldValue.ToString() + xmlHonorarioSpIk.ToString() + newValue.ToString();
 
-            꽋.꽋꽋 objUD = new 꽋.꽋꽋(_us, _cn);
+            꽋.ClienteWusLocal objUD = new 꽋.ClienteWusLocal(_us, _cn);
             objUD.꽷(lComparacao, valXpathOld);
             objUD.꾈(lComparacao, valXpathOld);
 
@@ -377,7 +377,7 @@ namespace 꼻
 
                 if (urlOrq != string.Empty)
                 {
-                    var uDb = new 꽋.꽋꽋(_us, _cn);
+                    var uDb = new 꽋.ClienteWusLocal(_us, _cn);
                     var lRetorn = uDb.꼨(urlOrq);
 
                     if (lRetorn.Sucesso())

@@ -55,7 +55,7 @@ namespace 꼻
             var nRecCore = retm == null ? string.Empty : Convert.ToString(retm[gv.꽒꼰()].ToString());
 
 
-            if (retm != null && this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.꽋꽋(_us, _cn).꼨(urlIk, nRecCore).Sucesso())
+            if (retm != null && this.TryBuildIntegrationKey(retm, out var urlIk) && new 꽋.ClienteWusLocal(_us, _cn).꼨(urlIk, nRecCore).Sucesso())
             {
                 return GeneralReturns.Success;
             }
@@ -90,7 +90,7 @@ namespace 꼻
 
             var objRetorno = new 꽀.ResultadoOperacao(false);
 
-            var objUD = new 꽋.꽋꽋(_us, _cn);
+            var objUD = new 꽋.ClienteWusLocal(_us, _cn);
             objUD.꼻(lComparacao);
             objUD.꽫(lComparacao);
 

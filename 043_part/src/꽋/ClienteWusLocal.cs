@@ -15,7 +15,7 @@ using atendimento.Enums;
 
 namespace 꽋
 {
-    public class 꽋꽋 : 꽇.AtendimentoOnvioMethods
+    public class ClienteWusLocal : 꽇.AtendimentoOnvioMethods
     {
         private InstanciaWusLocal clientePrincipal;
         private InstanciaWusLocal clienteSecundario;
@@ -40,7 +40,7 @@ namespace 꽋
             this.clienteSecundario = Value;
         }
 
-        public 꽋꽋(LogGrupo Configuracao, MultiConexaoSybase MultiConexaoSybase)
+        public ClienteWusLocal(LogGrupo Configuracao, MultiConexaoSybase MultiConexaoSybase)
         {
             this.꽀(Configuracao);
             this.꽀(MultiConexaoSybase);

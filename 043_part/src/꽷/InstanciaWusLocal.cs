@@ -4,7 +4,7 @@ using System.Net;
 namespace 꽷
 {
     /// <summary>
-    /// The client of the local WUS service that ClienteWusLocal (꽋꽋) hands files to: the primary
+    /// The client of the local WUS service that ClienteWusLocal hands files to: the primary
     /// or the secondary instance, with the headers given and the account's token; when the
     /// database says access is not allowed it sends nothing. The instances' addresses are
     /// not in the project.
