@@ -25,7 +25,7 @@ namespace 꼨
             var settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, MissingMemberHandling = MissingMemberHandling.Ignore };
             var sql = new StringBuilder();
 
-            var dados = JsonConvert.DeserializeObject<꽇.꽇꽑>(json, settings);
+            var dados = JsonConvert.DeserializeObject<꽇.DocumentoTransacao>(json, settings);
             var id = dados.꾍꽅.ToString();
             var codigo = dados.꼳꽏.꾗꼠.ToString();
             var contato = dados.꼳꽏.꾗꽮.꾗꽎.꾗꼹?.ToString() ?? string.Empty;
@@ -223,7 +223,7 @@ namespace 꼨
                 }
 
                 conexao.BeginTransaction();
-                var dados = JsonConvert.DeserializeObject<꽇.꽇꽑>(texto, settings);
+                var dados = JsonConvert.DeserializeObject<꽇.DocumentoTransacao>(texto, settings);
 
                 // This check runs before the null checks below and reads only through
                 // null-conditional access, so a null payload gets through it. It applies only
@@ -421,7 +421,7 @@ namespace 꼨
         }
 
 
-        public void 꽀(꽇.꽇꽑 dados, MultiConexaoSybase conexao, 꼨꾕 empresa, long? codigoCliente = default)
+        public void 꽀(꽇.DocumentoTransacao dados, MultiConexaoSybase conexao, 꼨꾕 empresa, long? codigoCliente = default)
         {
             string identificador;
             string complemento = string.Empty;
@@ -615,7 +615,7 @@ namespace 꼨
         /// Returns (false, false) when the id is already queued, or when the contact is already
         /// queued for this type. Otherwise it returns true together with the dependent flag.
         /// </summary>
-        private (bool deveProcessar, bool dependente) VerificarDeveProcessar(꽇.꽇꽑 dados, string id, string codigo, string contato, bool ehTipo, MultiConexaoSybase conexao)
+        private (bool deveProcessar, bool dependente) VerificarDeveProcessar(꽇.DocumentoTransacao dados, string id, string codigo, string contato, bool ehTipo, MultiConexaoSybase conexao)
         {
             if (!this.NaoExisteNaFila(id, conexao))
             {
@@ -633,7 +633,7 @@ namespace 꼨
         }
 
 
-        private bool VerificarDependente(꽇.꽇꽑 dados, string codigo, MultiConexaoSybase conexao)
+        private bool VerificarDependente(꽇.DocumentoTransacao dados, string codigo, MultiConexaoSybase conexao)
         {
             var documentoDependente = dados.꼳꽏.꾗꽮.꾗꽎.꾗꽶?.ToString() ?? string.Empty;
             if (string.IsNullOrEmpty(documentoDependente))
@@ -786,7 +786,7 @@ namespace 꼨
         /// Returns false only when the stored customer status equals the value compared below. A
         /// missing company or an error counts as valid.
         /// </summary>
-        private bool ValidarCliente(꽇.꽇꽑 dados, MultiConexaoSybase conexao)
+        private bool ValidarCliente(꽇.DocumentoTransacao dados, MultiConexaoSybase conexao)
         {
             try
             {
@@ -824,7 +824,7 @@ namespace 꼨
         /// Applies only to the dependent type. Unlike ValidarCliente, a missing document, a missing
         /// company, a missing customer or an error all reject the request.
         /// </summary>
-        private bool ValidarDependente(꽇.꽇꽑 dados, MultiConexaoSybase conexao)
+        private bool ValidarDependente(꽇.DocumentoTransacao dados, MultiConexaoSybase conexao)
         {
             try
             {

@@ -6,7 +6,7 @@ using ConexoesDBODBC.Util;
 
 namespace 꽇
 {
-    public class 꽇꽑 : DocumentoBase
+    public class DocumentoTransacao : DocumentoBase
     {
         public 꼨.ConteudoTransacao 꼳꽏 { get; set; }
     }

@@ -126,14 +126,14 @@ namespace 꽇
                                     conteudoJson = descompactador.꽫(conteudoJson);
                                 }
 
-                                // Ignoring missing members lets the payload carry fields that 꽇꽑
+                                // Ignoring missing members lets the payload carry fields that DocumentoTransacao
                                 // does not declare without failing the parse.
                                 var jsonSerializerSettings = new JsonSerializerSettings
                                 {
                                     NullValueHandling = NullValueHandling.Ignore,
                                     MissingMemberHandling = MissingMemberHandling.Ignore
                                 };
-                                꽇꽑 requisicao = JsonConvert.DeserializeObject<꽇꽑>(conteudoJson, jsonSerializerSettings);
+                                DocumentoTransacao requisicao = JsonConvert.DeserializeObject<DocumentoTransacao>(conteudoJson, jsonSerializerSettings);
                                 // The transaction starts only after parsing succeeds. A bad
                                 // payload throws before any write, so there is nothing to roll
                                 // back.
