@@ -8,7 +8,7 @@ using Xunit;
 // run without a hidden table: the invoice-events service health (꼻.SaudeServicoEventos), the CBS queue walk
 // (꼻.ProcessadorApuracaoCbs.Percorrer), the ordering of an imported table (꼻.OrdenacaoTabelaImportada), the chatbot
 // cleanup row (꽫.TB_LIMPEZA_DADOS, on the columns of BETHADBA.GECHATBOT_LIMPEZA_DADOS) and the JSON
-// field helpers of the Onvio models (꽋.꽋꽀).
+// field helpers of the Onvio models (꽋.MetodosBase).
 [CollectionDefinition("SaudeEventos", DisableParallelization = true)]
 public class SaudeEventosColecao { }
 
@@ -133,7 +133,7 @@ public class LimpezaDadosTests
 
 public class CamposJsonTests
 {
-    private class Modelo : 꽋.꽋꽀
+    private class Modelo : 꽋.MetodosBase
     {
         public string Data(string s) => this.꾈(s);
         public string Fone(string s) => this.꼨(s);

@@ -20,7 +20,7 @@ namespace 꽇
 
         public 꽇꾏()
         {
-            this.ControleXml = new 꽋.꽋꽀();
+            this.ControleXml = new 꽋.MetodosBase();
         }
         public override GeneralReturns ProcessarLinhaAcao(DestinationType destino)
         {

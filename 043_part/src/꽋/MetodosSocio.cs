@@ -11,7 +11,7 @@ namespace 꽋
     /// checkout, so 꽀(row, out json, option) writes the row's non-empty columns under their own
     /// names.
     /// </summary>
-    public class MetodosSocio : 꽋꽀
+    public class MetodosSocio : MetodosBase
     {
         public GeneralReturns 꽀(DataRow linha, out string json, bool opcao = false)
         {

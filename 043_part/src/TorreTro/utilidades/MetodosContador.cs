@@ -9,7 +9,7 @@ namespace TorreTro.Utilidades
     /// <summary>
     /// Builds the support-integration JSON for one accountant from a single database row.
     /// </summary>
-    public class MetodosContador : 꽋꽀
+    public class MetodosContador : MetodosBase
     {
         /// <summary>
         /// Always returns Success or throws, so callers must handle exceptions rather than inspect

@@ -12,7 +12,7 @@ namespace 꽋
     /// (꽷.ControleXmlOnvioServico) with the field helpers the JSON models use: a date text (꾈), a phone (꼨) and a
     /// list of e-mails (꽫).
     /// </summary>
-    public class 꽋꽀 : global::꽷.ControleXmlOnvioServico
+    public class MetodosBase : global::꽷.ControleXmlOnvioServico
     {
         /// <summary>
         /// A date column as ISO text (yyyy-MM-dd); empty stays empty and a text that is not a date
