@@ -89,6 +89,20 @@ namespace BririNix.eSocial.Export.Tests
         }
 
         [Fact]
+        public void NonEmployeeChangeUnderOlderLayoutReadsWorkerNis()
+        {
+            const string doc = "88888888";
+            ImporteSocialExport.CreateImport(doc);
+            ImporteSocialExport.AddXml(Xml("evtTSVAltContr", "v2_5_00",
+                "<ideEmpregador><tpInsc>1</tpInsc><nrInsc>88888888</nrInsc></ideEmpregador><ideTrabSemVinculo><cpfTrab>555</cpfTrab><nisTrab>12026498764</nisTrab></ideTrabSemVinculo>" +
+                "<infoTSVAlteracao><dtAlteracao>2018-06-01</dtAlteracao></infoTSVAlteracao>"), doc);
+            ImporteSocialExport.RunProcessXml(doc);
+
+            Assert.False(ImporteSocialExport.HasErrorLastOperation());
+            Assert.Equal("12026498764", ImporteSocialExport.GetPropertyValueByName(1, "TRABALHADOR_NIS", doc));
+        }
+
+        [Fact]
         public void EstablishmentsAreOrderedByValidityAndRead()
         {
             string S1005(string infoEstab, string recibo) => Xml("evtTabEstab", "v_S_01_01_00",

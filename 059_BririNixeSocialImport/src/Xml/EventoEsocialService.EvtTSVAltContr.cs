@@ -699,8 +699,7 @@ namespace BririNix.eSocial.Import.Xml
 
                     return eventoContratual?.IdeEmpregador?.NrInsc ?? dadosRetorno;
                 #region TBSoc - Sindicato - NDTI
-                // Under the 2.x layouts this field reads IdeEmpregador.NrInsc, the same value as
-                // SERVICO_TRABALHO_INSCRICAO.
+                // Under the 2.x layouts this field reads the worker's NIS from IdeTrabSemVinculo.
                 case FieldsEmployee.TRABALHADOR_NIS:
                     switch (this.EventoEsocial.Versao)
                     {
@@ -711,7 +710,7 @@ namespace BririNix.eSocial.Import.Xml
                         case VersaoEsocial.V2_5_02:
                         case VersaoEsocial.V2_6_2:
                         case VersaoEsocial.V2_6_5:
-                            return eventoContratual?.IdeEmpregador?.NrInsc ?? dadosRetorno;
+                            return eventoContratual?.IdeTrabSemVinculo?.NisTrab ?? dadosRetorno;
                     }
 
                     // Empty for V3_0_9, V3_1_1 and unlisted versions.
