@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 
 namespace Parser
@@ -18,6 +21,9 @@ namespace Parser
                 {
                     bMultiplosValores = false;
 
+                    if (!Regex.IsMatch(ClausulaInd.coluna, @"^\w+(\.\w+)*\z"))
+                        throw new FormatException("coluna " + ClausulaInd.coluna);
+
                     if (Contador > 1)
                     {
                         Clausula += " and ";
@@ -33,11 +39,11 @@ namespace Parser
 
                     if (bMultiplosValores)
                     {
-                        Clausula += ClausulaInd.coluna + " in( " + ClausulaInd.valor.ToString().Replace("[", "").Replace("]", "").Replace("\r\n", "") + " )";
+                        Clausula += ClausulaInd.coluna + " in( " + new Newtonsoft.Json.Linq.JArray((ClausulaInd.valor as Newtonsoft.Json.Linq.JContainer).Select(v => new Newtonsoft.Json.Linq.JRaw(ValorSql(v)))).ToString().Replace("[", "").Replace("]", "").Replace("\r\n", "") + " )";
                     }
                     else
                     {
-                        Clausula += ClausulaInd.coluna + " = " + ClausulaInd.valor;
+                        Clausula += ClausulaInd.coluna + " = " + ValorSql(ClausulaInd.valor);
                     }
 
                     Contador++;
@@ -51,6 +57,16 @@ namespace Parser
 
 
             return Clausula;
+        }
+
+        // A number or a value already written as one SQL literal goes out as it is; any other
+        // value goes out as a SQL literal, its single quotes doubled.
+        private static string ValorSql(object valor)
+        {
+            string texto = Convert.ToString(valor, CultureInfo.InvariantCulture);
+            if (Regex.IsMatch(texto, @"^(-?[0-9]+(\.[0-9]+)?|'([^']|'')*')\z"))
+                return texto;
+            return "'" + texto.Replace("'", "''") + "'";
         }
     }
 }

@@ -60,6 +60,15 @@ public class InterfaceDLLTests
     }
 
     [Fact]
+    public void MontaWhereComTextoComoLiteralSqlESoColunasComoNome()
+    {
+        string where = InterfaceDLL.getWhere("{\"clausula\":[{\"coluna\":\"nome\",\"valor\":\"D'Avila\"},{\"coluna\":\"c.nome\",\"valor\":[\"Ana\",\"O'Neil\"]}]}");
+
+        Assert.Equal("nome = 'D''Avila' and c.nome in( 'Ana', 'O''Neil' )", Regex.Replace(where, @"\s+", " "));
+        Assert.Equal("", InterfaceDLL.getWhere("{\"clausula\":[{\"coluna\":\"codi emp\",\"valor\":1}]}"));
+    }
+
+    [Fact]
     public void GeraUrlsDoChromium()
     {
         Assert.Equal("file:///C:/temp/meu%20arquivo%231.html", InterfaceDLL.gerarUrlLocalChromium(@"C:\temp\meu arquivo#1.html"));
