@@ -121,9 +121,9 @@ namespace Renrator.Escrita.Tax.Planning
                     CalculaDebitoSaida(mes);
 				}
 
-                // Reset to zero before the credit and entry-debit steps, so those two run without
-                // any per-entry reduction.
-                PercentualReceitaBruta = new decimal (0);
+                // Reset before the credit and entry-debit steps, so those two run on the whole base
+                // without any per-entry reduction.
+                PercentualReceitaBruta = new decimal (1);
                 PercentualReducaoAliquota = new decimal (0);
 
                 // Order matters: CalculaCBS reads the accumulated debit and credit totals for this
@@ -160,8 +160,8 @@ namespace Renrator.Escrita.Tax.Planning
 
             for (int mes = InicioMesApuracao; mes <= 11; mes++)
             {
-                // Unlike Calcula, credits and entry debits are computed once per reduction entry,
-                // so with N entries they are added N times into the monthly totals.
+                // Unlike Calcula, credits and entry debits are computed for each reduction entry,
+                // each on the entry's share of the base and with its reduction.
                 foreach (PercentualReducao percentual in PercentuaisReducao)
                 {
                     PercentualReceitaBruta = percentual.PercentualReceitaBruta;
@@ -274,6 +274,8 @@ namespace Renrator.Escrita.Tax.Planning
                 totalEntrada = 0;
             }
 
+            totalEntrada = totalEntrada * PercentualReceitaBruta;
+
             //EXISTE ALIQUOTA DE REDUÇÃO DO CRÉDITO
             if (this.PercentualReducaoAliquota > 0 && "S".Equals(ReducaoAliquotaPorNcm, StringComparison.OrdinalIgnoreCase))
             {
@@ -330,6 +332,8 @@ namespace Renrator.Escrita.Tax.Planning
             {
                 debitosEntradas = 0;
             }
+
+            debitosEntradas = debitosEntradas * PercentualReceitaBruta;
 
             //EXISTE ALIQUOTA DE REDUÇÃO
             if (this.PercentualReducaoAliquota > 0 && "S".Equals(ReducaoAliquotaPorNcm, StringComparison.OrdinalIgnoreCase))

@@ -102,9 +102,8 @@ namespace Renrator.Escrita.Tax.Planning
                     CalculaDebitoSaida(i);
                 }
 
-                // Reset so that input credits and debits use the full rate and no share of the
-                // base.
-                PercentualReceitaBruta = 0m;
+                // Reset so that input credits and debits use the full rate and the whole base.
+                PercentualReceitaBruta = 1m;
                 PercentualReducaoAliquota = 0m;
 
                 CalculaCreditoEntrada(i);
@@ -124,7 +123,7 @@ namespace Renrator.Escrita.Tax.Planning
 
         /// <summary>
         /// Runs debits, credits and input debits for each reduction entry without the monthly
-        /// balance, so input credits are counted once per entry.
+        /// balance, each on the entry's share of the base.
         /// </summary>
         public void CalculaProdutoPorReducao()
         {
@@ -246,6 +245,8 @@ namespace Renrator.Escrita.Tax.Planning
                 BC = 0;
             }
 
+            BC = BC * PercentualReceitaBruta;
+
             // Unlike output debits, credits only get the rate reduction when ReducaoAliquotaPorNcm
             // is "S"; in Calcula the reduction is zero at this point anyway.
             if (this.PercentualReducaoAliquota > 0 && "S".Equals(this.ReducaoAliquotaPorNcm, StringComparison.OrdinalIgnoreCase))
@@ -300,6 +301,8 @@ namespace Renrator.Escrita.Tax.Planning
             {
                 BC = 0;
             }
+
+            BC = BC * PercentualReceitaBruta;
 
             if (this.PercentualReducaoAliquota > 0 && "S".Equals(this.ReducaoAliquotaPorNcm, StringComparison.OrdinalIgnoreCase))
             {

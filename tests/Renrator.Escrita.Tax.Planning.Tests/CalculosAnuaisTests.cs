@@ -169,6 +169,36 @@ public class CalculosAnuaisTests
     }
 
     [Fact]
+    public void ProdutoPorReducaoDivideEntradasPelaParticipacao()
+    {
+        var reducoes = new PercentualReducaoCollection();
+        var cheia = new PercentualReducao();
+        cheia.SetPercentualReceitaBruta(0.6m);
+        var reduzida = new PercentualReducao();
+        reduzida.SetPercentualReceitaBruta(0.4m);
+        reduzida.SetPercentualReducaoCBS(0.6m);
+        reduzida.SetPercentualReducaoIBS(0.6m);
+        reducoes.Add(cheia);
+        reducoes.Add(reduzida);
+        var cbs = new CalculoCBS { Ano = 2033, Imposto = Imposto(8.8m), PercentuaisReducao = reducoes };
+        var ibs = new CalculoIBS { Ano = 2033, Imposto = Imposto(8.8m), PercentuaisReducao = reducoes };
+        foreach (var calculo in new CalculoImposto[] { cbs, ibs })
+        {
+            calculo.ReceitaBrutaComercio.AdicionaReceita(1, 100000m);
+            calculo.EntradasCreditoComercio.AdicionaReceita(1, 30000m);
+            calculo.EntradasDebito.AdicionaReceita(1, 5000m);
+        }
+        cbs.CalculaProdutoPorReducao();
+        cbs.CalculaProduto();
+        ibs.CalculaProdutoPorReducao();
+        ibs.CalculaProduto();
+
+        // 6,688 on sales + 5,000 x 8.8% - 30,000 x 8.8%, as in Calcula.
+        Assert.Equal(new[] { 2640m, 440m, 4488m }, new[] { cbs.CreditoEntradas.Valores[0], cbs.DebitoEntradas.Valores[0], cbs.ValorDevedor[0] });
+        Assert.Equal(new[] { 2640m, 440m, 4488m }, new[] { ibs.CreditoEntradas.Valores[0], ibs.DebitoEntradas.Valores[0], ibs.ValorDevedor[0] });
+    }
+
+    [Fact]
     public void IbsExcluiTributosDaBaseSemReducaoInformada()
     {
         var ibs = new CalculoIBS { Ano = 2033, Imposto = Imposto(17.7m), PercentuaisReducao = new PercentualReducaoCollection(), ReduzBaseCalculoIva = "S" };
