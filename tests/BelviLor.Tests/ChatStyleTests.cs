@@ -24,4 +24,16 @@ public class ChatStyleTests
         Assert.Contains(">Despesa</h3>", html);
         Assert.DoesNotContain("### ", html);
     }
+
+    // A suggestion with an onclick sends its own text through the send button; the answer's
+    // onclick text does not become the button's script.
+    [Fact]
+    public void SugestaoComOnclick_EnviaOTextoPeloBotaoEnviar()
+    {
+        string html = ChatStyleComponents.ApplySuggestionCardStyle(
+            "<!-- SUGGESTION_CARD_START title=\"Próximos passos\" -->[{\"text\":\"Ver saldo\",\"onclick\":\"perguntar('Ver saldo')\"}]<!-- SUGGESTION_CARD_END -->");
+        Assert.Contains(">Ver saldo</span></button>", html);
+        Assert.Contains("document.getElementById('sendButton').click();", html);
+        Assert.DoesNotContain("perguntar(", html);
+    }
 }

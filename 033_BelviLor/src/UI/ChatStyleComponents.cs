@@ -741,6 +741,8 @@ namespace BelviLor.UI
 
         private static readonly string SuggestionCardContainerStyle = "margin: 0.75rem 0; padding: 0 24px; display: flex; flex-direction: column; gap: 8px; font-family: var(--fontFamily-Source-Sans-3, \"Source Sans 3\");";
         private static readonly string SuggestionButtonStyle = "display: flex; height: 24px; min-width: 24px; min-height: 24px; max-height: 24px; padding: 2px 8px; justify-content: center; align-items: center; gap: 4px; border-radius: 4px; border: 1px solid #D64000; background: #FFF; cursor: pointer; transition: all 0.2s ease; text-align: center; width: 100%; margin-bottom: 6px;";
+        /// <summary>A suggestion's click sends its text (the button's last span) as the user's message, as the page's report suggestions do.</summary>
+        private const string SuggestionButtonClickScript = "var i=document.getElementById('chatInput');if(i){var t=this.lastChild;i.value=t.innerText||t.textContent||'';document.getElementById('sendButton').click();}return false;";
         private static readonly Regex SuggestionCardBlockRegex = new Regex(
             @"<!-- SUGGESTION_CARD_START\s+title=""((?:[^""]|&quot;)*)""\s*-->\s*(.*?)\s*<!-- SUGGESTION_CARD_END -->",
             RegexOptions.Compiled | RegexOptions.Singleline);
@@ -767,7 +769,7 @@ namespace BelviLor.UI
                         string icon = DataTransformer.GetString(obj, "icon") ?? "";
                         string onclick = DataTransformer.GetString(obj, "onclick") ?? "";
                         sb.Append("<button type=\"button\" class=\"tria-suggestion-btn\" style=\"").Append(SuggestionButtonStyle).Append("\"");
-                        if (!string.IsNullOrEmpty(onclick)) sb.Append(" onclick=\"").Append(WebUtility.HtmlEncode(onclick)).Append("\"");
+                        if (!string.IsNullOrEmpty(onclick)) sb.Append(" onclick=\"").Append(SuggestionButtonClickScript).Append("\"");
                         sb.Append(">");
                         if (!string.IsNullOrEmpty(icon))
                         {
