@@ -65,6 +65,15 @@ public class ServicoBackupNuvemTests
     }
 
     [Fact]
+    public void ParadaDaThreadAuxiliar_AntesDaPrimeiraConexao()
+    {
+        // the daily helper makes its download object only at its first connection
+        var auxiliar = new BackupNuvem.Threads.ThreadAuxiliar("auxiliar");
+        auxiliar.Stop();
+        Assert.True(auxiliar.GetStopRequested());
+    }
+
+    [Fact]
     public void AgendaEnvioEParada_ConectamComOProprioLoginEParamNaTabelaDeTextos()
     {
         SybaseStandIn.Start();

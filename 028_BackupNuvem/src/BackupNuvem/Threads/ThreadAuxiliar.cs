@@ -103,7 +103,8 @@ namespace BackupNuvem.Threads
         /// necessita chamar esse método.</summary>
         public override void Stop()
         {
-            iInternetDownload.Abortar = true;
+            if (iInternetDownload != null)
+                iInternetDownload.Abortar = true;
             base.Stop();
         }
 
