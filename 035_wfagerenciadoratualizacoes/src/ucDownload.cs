@@ -419,10 +419,12 @@ namespace wfa_gerenciador_atualizacoes
 
              if ((GerenciaStatus.RealizandoDownload) && (GerenciaStatus.ServicoIniciado))
              {
-                 // This wait runs on the UI thread, so no ProgressChanged handler and no repaint
-                 // runs until the status leaves the user-paused and queue-in-progress values.
-                 while (GerenciaStatus.StatusDownload == ((int)TIPOS_STATUS_FILA.PARADO_USUARIO) || GerenciaStatus.StatusDownload == ((int)TIPOS_STATUS_FILA.FILA_ANDAMENTO))
+                 // This wait runs on the UI thread and pumps its messages, so the window keeps
+                 // repainting until the status leaves the user-paused and queue-in-progress values
+                 // or the window closes.
+                 while ((GerenciaStatus.ExecutaThread) && (GerenciaStatus.StatusDownload == ((int)TIPOS_STATUS_FILA.PARADO_USUARIO) || GerenciaStatus.StatusDownload == ((int)TIPOS_STATUS_FILA.FILA_ANDAMENTO)))
                  {
+                     Application.DoEvents();
                      Thread.Sleep(500);
                  }
              }

@@ -201,4 +201,38 @@ public class TelasTests
         Assert.Equal("copia@example.com", dados.CC);
         Assert.Equal("senha-smtp", new Criptografia.Senha().Descriptografa(Valor("select senha from atualizacoes_email")));
     }
+
+    [Fact]
+    public void PausarComDownloadEmCursoNaoCongelaAJanela()
+    {
+        int durante = 0;
+        NaJanela(janela =>
+        {
+            ConexaoSQLite.ExecutaSQL("update atualizacoes_controle set realizando_download = 1");
+            GerenciaStatus.ServicoIniciado = true;
+            // the service answers a pause two seconds later
+            var servico = new Thread(() =>
+            {
+                while (Valor("select parar_download from atualizacoes_controle") != "1") Thread.Sleep(100);
+                Thread.Sleep(2000);
+                ConexaoSQLite.ExecutaSQL("update atualizacoes_controle set parar_download = 2");
+            }) { IsBackground = true };
+            servico.Start();
+            // a timer of the window counts what it handles while the click waits for the service
+            int ticks = 0;
+            var relogio = new System.Windows.Forms.Timer { Interval = 100 };
+            relogio.Tick += (s, e) => ticks++;
+            relogio.Start();
+            Abre(janela, janela.Download);
+            var pausar = (Button)janela.Download.Controls.Find("btnPausarDownload", true)[0];
+            pausar.Enabled = true;
+            int antes = ticks;
+            pausar.PerformClick();
+            durante = ticks - antes;
+            relogio.Dispose();
+            GerenciaStatus.ServicoIniciado = false;
+            Assert.True(servico.Join(10000));
+        });
+        Assert.NotEqual(0, durante);
+    }
 }
