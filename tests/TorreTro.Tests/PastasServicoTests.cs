@@ -155,8 +155,34 @@ public class DorleVexCoreTests
     {
         DomFrame01.RotinaObj rotina = new DomFrame01.RotinaObj("123", "parceiro", "verificacao");
         string nome = DorleVexCore.Atendimento.Atendimento027.GenerateCsvFileName(rotina, "base", new DateTime(2024, 3, 31, 14, 5, 9));
-        Assert.Equal("123|base|02/2024-29-14-05-09.csv", nome);
+        Assert.Equal("123|base|02-2024-29-14-05-09.csv", nome);
         Assert.StartsWith("123|default|", DorleVexCore.Atendimento.Atendimento027.GenerateCsvFileName(rotina, string.Empty, new DateTime(2024, 3, 31)));
+    }
+
+    [Fact]
+    public void PedidoDoEnderecoDeUploadLevaNomeTokenEParceiroEmSeusCabecalhos()
+    {
+        System.Net.Sockets.TcpListener livre = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        livre.Start();
+        string endereco = "http://127.0.0.1:" + ((System.Net.IPEndPoint)livre.LocalEndpoint).Port + "/upload/";
+        livre.Stop();
+        using (System.Net.HttpListener servidor = new System.Net.HttpListener())
+        {
+            servidor.Prefixes.Add(endereco);
+            servidor.Start();
+            var recebido = servidor.GetContextAsync();
+            var envio = (System.Threading.Tasks.Task<bool>)typeof(DorleVexCore.Atendimento.Atendimento027)
+                .GetMethod("DoUploadAsync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new DorleVexCore.Atendimento.Atendimento027(), new object[] { endereco, "parceiro", "arquivo.csv", "Bearer token", "nenhum.csv" });
+            Assert.True(recebido.Wait(TimeSpan.FromSeconds(30)));
+            System.Net.HttpListenerRequest pedido = recebido.Result.Request;
+            Assert.Equal("arquivo.csv", pedido.Headers["uploadName"]);
+            Assert.Equal("Bearer token", pedido.Headers["Authorization"]);
+            Assert.Equal("dorlevex-dev-parceiro", pedido.Headers["partner-id"]);
+            recebido.Result.Response.StatusCode = 404;
+            recebido.Result.Response.Close();
+            Assert.False(envio.Result);
+        }
     }
 
     [Fact]

@@ -115,9 +115,7 @@ namespace DorleVexCore.Atendimento
 
         /// <summary>
         /// Example: referenceDate 31/03 at 14:05:09 gives a month of 02, day clamped to 28 or 29,
-        /// and a file name like "&lt;id&gt;|&lt;db&gt;|02/2024-29-14-05-09.csv". The '/' in the
-        /// formatted date becomes a subfolder under Path.Combine, and File.WriteAllText fails if
-        /// that folder is missing, so Execute returns false.
+        /// and a file name like "&lt;id&gt;|&lt;db&gt;|02-2024-29-14-05-09.csv".
         /// </summary>
         internal static string GenerateCsvFileName(RotinaObj obj, string databaseName, DateTime referenceDate)
         {
@@ -191,7 +189,7 @@ namespace DorleVexCore.Atendimento
         {
             try
             {
-                Path2ClientContext context = await PostClientPath2(baseUrl, partnerId, fileName, authToken);
+                Path2ClientContext context = await PostClientPath2(baseUrl, fileName, authToken, partnerId);
 
                 // A missing context or URI means there is nowhere to send the file, so it is
                 // treated as a failure rather than an exception.
@@ -226,9 +224,9 @@ namespace DorleVexCore.Atendimento
         }
 
         /// <summary>
-        /// Argument order matters: DoUploadAsync passes (baseUrl, partnerId, fileName, authToken).
-        /// So path1 is the URL, the "uploadName" header gets the partner id, and the partner-id
-        /// header is built from the file name.
+        /// DoUploadAsync passes (baseUrl, fileName, authToken, partnerId): path1 is the URL, the
+        /// "uploadName" header gets the file name, and the partner-id header is built from the
+        /// partner id.
         /// </summary>
         private async Task<Path2ClientContext> PostClientPath2(string path1, string uploadName, string authToken, string path2)
         {
@@ -383,7 +381,7 @@ namespace DorleVexCore.Atendimento
             DateTime result = new DateTime(targetDate.Year, targetDate.Month, day, 0, 0, 0, DateTimeKind.Local)
                 .Add(sourceDate.TimeOfDay);
 
-            return result.ToString("MM/yyyy-dd-HH-mm-ss");
+            return result.ToString("MM-yyyy-dd-HH-mm-ss");
         }
 
         public void Cleanup()
