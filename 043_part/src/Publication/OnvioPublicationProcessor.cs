@@ -1265,11 +1265,11 @@ namespace Publication {
         // throws, so the catch returns false.
         columns.Length = columns.Length - 1;
         builder.Build(columns.ToString(), out command);
-        queued = true;
         using (DataTable dataTable = this.Connection.GetDataTable(command, false))
         {
           if (dataTable.Rows.Count > 0)
           {
+            queued = true;
             dependencyRow = dataTable.Rows[0];
             index = 0;
             foreach (Dependency dependency in record.Dependencies())
