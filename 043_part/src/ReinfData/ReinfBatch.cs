@@ -129,8 +129,8 @@ namespace ReinfData
         }
 
         /// <summary>
-        /// Only storage type 1, a certificate kept as file bytes, is handled. Any other type leaves
-        /// SignedXml null but still returns true, and BuildRequestBody then throws on the Replace.
+        /// Only storage type 1, a certificate kept as file bytes, is handled. Any other type is not
+        /// signed and returns false.
         /// </summary>
         private bool Sign()
         {
@@ -159,6 +159,9 @@ namespace ReinfData
                         signed = false;
                         Logger.GravarLog(StringTable.SignError() + Event.GetEventCode().ToString() + StringTable.SignErrorDetail() + Event.GetTransmission().GetCode().ToString() + StringTable.MessageSeparator() + ex.Message, 1, 0, atendimento.Enums.SolutionCodes.None);
                     }
+                    break;
+                default:
+                    signed = false;
                     break;
             }
             return signed;
