@@ -214,3 +214,19 @@ public class MonitorSessaoBancoTests
         }
     }
 }
+
+/// <summary>TorreTro/Sincronizadores/Garvelia: the checkpoints of each invoice feed kept on a company's row.</summary>
+public class UltimaConsultaImportacaoTests
+{
+    [Fact]
+    public void ConsultaDeNotasDeServicoFicaNoMarcoDasNotasDeServico()
+    {
+        var marcos = new TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidades.ContabilUltimaConsultaImportacaoEntity();
+        marcos.UltimaConsultaNotasSaida = "2024-01-02 03:04:05.000";
+
+        marcos.DefinirUltimaConsultaNotasServico("2024-05-06 07:08:09.000");
+
+        Assert.Equal("2024-05-06 07:08:09.000", marcos.UltimaConsultaNotasServico);
+        Assert.Equal("2024-01-02 03:04:05.000", marcos.UltimaConsultaNotasSaida);
+    }
+}

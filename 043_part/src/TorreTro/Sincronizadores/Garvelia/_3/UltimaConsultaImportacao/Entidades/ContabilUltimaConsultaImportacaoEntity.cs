@@ -196,12 +196,9 @@ namespace TorreTro.Sincronizadores.Garvelia._3.UltimaConsultaImportacao.Entidade
             this.UltimaConsultaNotasConsumidorSaida = data == default ? null : string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd HH:mm:ss.fff}", data);
         }
 
-        /// <summary>
-        /// This assigns UltimaConsultaNotasSaida, not UltimaConsultaNotasServico.
-        /// </summary>
         public void DefinirUltimaConsultaNotasServico(string ultimaConsulta)
         {
-            this.UltimaConsultaNotasSaida = ultimaConsulta;
+            this.UltimaConsultaNotasServico = ultimaConsulta;
         }
 
         public void DefinirUltimaConsultaNotasInutilizadass(string ultimaConsulta)
