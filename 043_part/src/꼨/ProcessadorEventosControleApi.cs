@@ -208,7 +208,7 @@ namespace 꼨
         /// </summary>
         private (bool insert, bool updateState) VerificarInsercao(DadosEvento dadosEvento, MultiConexaoSybase conexao)
         {
-            (bool results, bool semStatus) eventos = this.ConsultarEventos(dadosEvento.TransactionId, dadosEvento.DocumentoId, dadosEvento.Destinatario, dadosEvento.TipoDocumento, conexao);
+            (bool results, bool semStatus) eventos = this.ConsultarEventos(dadosEvento.TransactionId, dadosEvento.DocumentoId, dadosEvento.Destinatario, dadosEvento.TipoDocumento, dadosEvento.RetornoWs, conexao);
             // Both flags false tells the caller to skip the insert, but the caller still updates
             // the event date and commits.
             if (!eventos.results || !eventos.semStatus) return (false, false);
@@ -247,7 +247,7 @@ namespace 꼨
         /// non-Viagem/Pedido documents that already have a Status event.
         /// </summary>
         private (bool results, bool semStatus) ConsultarEventos(
-            string transactionId, string documentoId, string destinatario, string tipoDocumento, MultiConexaoSybase conexao)
+            string transactionId, string documentoId, string destinatario, string tipoDocumento, string retornoWs, MultiConexaoSybase conexao)
         {
             bool ehViagemPedido = tipoDocumento == "Viagem" || tipoDocumento == "Pedido";
             StringBuilder sql = new StringBuilder();
@@ -263,7 +263,7 @@ namespace 꼨
             consulta.AddArgumentsValue("@documentId", documentoId);
             consulta.AddArgumentsValue("@destinatario", destinatario);
             if (ehViagemPedido)
-                consulta.AddArgumentsValue("@retornoWS", transactionId);
+                consulta.AddArgumentsValue("@retornoWS", retornoWs);
             using (DataTable eventos = conexao.GetDataTable(consulta, true))
             {
                 bool temErro = false;
@@ -281,7 +281,8 @@ namespace 꼨
                         temStatus = true;
                 }
                 // Any Error or Sent event already recorded for this transaction, document and
-                // recipient marks the incoming event as a duplicate.
+                // recipient (and, for Viagem and Pedido, WS return) marks the incoming event as a
+                // duplicate.
                 bool results = !temErro && !temEnvio;
                 // For Viagem and Pedido documents an earlier Status event never blocks insertion;
                 // semStatus is always true for them.
