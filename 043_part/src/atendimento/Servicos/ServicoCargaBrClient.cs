@@ -127,7 +127,7 @@ namespace atendimento.Servicos
                 Natureza = this.Dado(dataTable, "NATUREZA"),
                 ComplementoEndereco = this.Dado(dataTable, "COMPLEMENTO"),
                 Numero = this.Dado(dataTable, "NUMERO"),
-                Logradouro = this.NaturezaJuridha(dataTable),
+                Logradouro = this.Dado(dataTable, "LOGRADOURO"),
                 Origem = this.Dado(dataTable, "ORIGEM"),
                 OrigemDados = this.Dado(dataTable, a.gv.꽴꼠()),
                 OrigemDadosEsocial = this.Dado(dataTable, "ORIGEMCODIGO")
