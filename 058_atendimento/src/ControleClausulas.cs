@@ -5,6 +5,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace atendimento
 {
@@ -33,6 +34,8 @@ namespace atendimento
                     {
                         lsWhere.Append(" and ");
                     }
+                    if (!Regex.IsMatch(clClausula.coluna, @"^\w+(\.\w+)*\z"))
+                        throw new FormatException("coluna " + clClausula.coluna);
                    
                     if (clClausula.valor.GetType().FullName.ToLower().Contains("array"))
                     {
@@ -49,9 +52,9 @@ namespace atendimento
                     }
 
                     if (hasColumn)
-                        lsWhere.Append(clClausula.coluna + " in( " + clClausula.valor.ToString().Replace("[","").Replace("]","").Replace("\r\n","") + " )");
+                        lsWhere.Append(clClausula.coluna + " in( " + new JArray((clClausula.valor as JContainer).Select(v => v.Type == JTokenType.String ? new JRaw(getValorSql(v)) : v)).ToString().Replace("[","").Replace("]","").Replace("\r\n","") + " )");
                     else
-                        lsWhere.Append(clClausula.coluna + " = " + clClausula.valor);
+                        lsWhere.Append(clClausula.coluna + " = " + getValorSql(clClausula.valor));
                     liQt++;
                 }
                 leRet = GeneralReturns.Success;
@@ -63,6 +66,18 @@ namespace atendimento
             }
             asWhere = lsWhere.ToString();
             return leRet;
+        }
+
+        /// <summary>
+        /// A value that is not text, or text that is a number or one SQL literal, goes out as it
+        /// is; any other text goes out as a SQL literal, its single quotes doubled.
+        /// </summary>
+        private static string getValorSql(object aoValor)
+        {
+            string lsValor = aoValor.ToString();
+            if (!(aoValor is string || (aoValor is JValue ljValor && ljValor.Type == JTokenType.String)) || Regex.IsMatch(lsValor, @"^(-?[0-9]+([.,][0-9]+)?|'([^']|'')*')\z"))
+                return lsValor;
+            return "'" + lsValor.Replace("'", "''") + "'";
         }
 
         /// <summary>

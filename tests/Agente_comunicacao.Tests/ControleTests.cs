@@ -74,6 +74,14 @@ public class ControleTests
     }
 
     [Fact]
+    public void ClausulaWhereEscreveTextoComoLiteral()
+    {
+        var clausulas = new ControleClausulas { iGravaLog = new GravaLog(), iDadosTabela = new DadosTabela() };
+        Assert.Equal(atendimento.Enums.GeneralReturns.Success, clausulas.getClausulaWhere("{\"clausula\":[{\"coluna\":\"CODI_EMP\",\"valor\":1},{\"coluna\":\"NOME_EMP\",\"valor\":\"'Empresa Modelo Ltda'\"},{\"coluna\":\"APELIDO\",\"valor\":\"D'Avila\"}]}", out string where));
+        Assert.Equal("CODI_EMP = 1 and NOME_EMP = 'Empresa Modelo Ltda' and APELIDO = 'D''Avila'", where);
+    }
+
+    [Fact]
     public void VersaoDesejadaDezEhMaisNovaQueAAtual()
     {
         var conexao = new ConexoesDBODBC.MultiConexaoSybase();
