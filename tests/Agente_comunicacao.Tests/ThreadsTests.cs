@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
@@ -31,6 +32,33 @@ public class ThreadsTests
                 p.Kill();
             p.WaitForExit();
             return saida.Result + erros.Result;
+        }
+    }
+
+    [Fact]
+    public void RelatorioDeVersaoMaisNovaQueOSistemaEstaDesatualizado()
+    {
+        SybaseStandIn.Start();
+        var conexao = new ConexoesDBODBC.MultiConexaoSybase();
+        conexao.conectar(SybaseStandIn.Dsn, SybaseStandIn.Usuario, SybaseStandIn.Senha, "ThreadsTests");
+        // The report is added inside a transaction that is rolled back, so no other session sees it.
+        conexao.executaSQL("BEGIN");
+        try
+        {
+            string guid = Guid.NewGuid().ToString();
+            conexao.executaSQL("INSERT INTO bethadba.gechatbot_relatorios (codigo, guid_relatorio, relatorio, tempo_limite_execucao, versao_contabil) VALUES (-58, '" + guid + "', 'Teste', 300, '999999')");
+            Type tipo = typeof(atendimento.Chatbot.SituacaoRelatorio).Assembly.GetType("atendimento.Chatbot.ThreadTarefas");
+            object tarefas = Activator.CreateInstance(tipo, true);
+            tipo.GetField("iConexao", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tarefas, conexao);
+            object dados = tipo.GetMethod("buscaDadosRelatorio", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tarefas, new object[] { guid });
+            var situacao = (atendimento.Chatbot.SituacaoRelatorio)dados.GetType().GetProperty("Situacao").GetValue(dados);
+            Assert.NotEqual(atendimento.Chatbot.SituacaoRelatorio.Inexistente, situacao);
+            Assert.Equal(atendimento.Chatbot.SituacaoRelatorio.Desatualizado, situacao);
+        }
+        finally
+        {
+            conexao.executaSQL("ROLLBACK");
+            conexao.desconectar();
         }
     }
 

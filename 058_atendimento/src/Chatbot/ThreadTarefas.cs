@@ -204,7 +204,7 @@ namespace atendimento.Chatbot
         /// <summary>
         /// Looks up the report by GUID. If there is no row, Codigo is null and the report is
         /// Inexistente. If the installed version is older than the report's VERSAO_CONTABIL, it is
-        /// also Inexistente. On a query error, the default object is returned.
+        /// Desatualizado. On a query error, the default object is returned.
         /// </summary>
         private DadosRelatorioChatbot buscaDadosRelatorio(string guidRelatorio)
         {
@@ -234,7 +234,7 @@ namespace atendimento.Chatbot
                         }
                         else
                         {
-                            drc.Situacao = SituacaoRelatorio.Inexistente;
+                            drc.Situacao = SituacaoRelatorio.Desatualizado;
                         }
                     }
                     else

@@ -20,7 +20,7 @@ namespace atendimento.Chatbot
     {
         OK = 0,
         Inexistente = -1,
-        Desatualizado = -1
+        Desatualizado = -2
     }
 
     public static class ConstantesChatbot
