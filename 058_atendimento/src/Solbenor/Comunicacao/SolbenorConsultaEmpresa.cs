@@ -307,9 +307,10 @@ namespace atendimento.Solbenor.Comunicacao
             novaConsultaDao.UltimaConsultaDadosLiberadosProdutoPagamento = retornoBuscaDadosLiberadosProdutoPagamento.DataConsulta;
             novaConsultaDao.UltimaVersaoConsultaProdutoPagamentos = retornoBuscaDadosLiberadosProdutoPagamento.VersaoRevisaoConsulta;
 
-            // Sales invoices are queried after the four released-data queries; voided invoices are
-            // never queried here, so their date is not advanced by this method.
+            // Sales invoices and then voided invoices are queried after the four released-data
+            // queries, each from its own last date.
             novaConsultaDao.SetUltimaConsultaNotasSaida(BuscaNotasSaida(credenciais, ultimaConsultaDao.GetUltimaConsultaNotasSaida()));
+            novaConsultaDao.SetUltimaConsultaNotasInutilizadas(BuscaNotasInutilizadas(credenciais, ultimaConsultaDao.GetUltimaConsultaNotasInutilizadas()));
 
             // Receives both the old and new control rows so the update can locate the existing
             // record.
