@@ -136,25 +136,6 @@ namespace atendimento.Servicos
             return oEndereco;
         }
 
-        /// <summary>
-        /// Returns "31" followed by the CNPJ only when the read value equals "777"; every other
-        /// case, including empty input, yields "".
-        /// </summary>
-        private string NaturezaJuridha(DataTable dataTable)
-        {
-            var naturezaJuridica = this.Dado(dataTable, a.gv.꽴꼠());
-            var cnpj = this.Dado(dataTable, "CNPJ");
-
-            if (string.IsNullOrEmpty(naturezaJuridica) || string.IsNullOrEmpty(cnpj))
-            {
-                return "";
-            }
-            else if (naturezaJuridica.ToUpper().Equals("777"))
-                return "31" + cnpj;
-
-            return "";
-        }
-
         private Models.EmpresaBrClientModel Empresa(DataTable dataTable)
         { //Função chamadas para preencher a entidade principal de criação de empresa
             var oEmpresa = new Models.EmpresaBrClientModel
