@@ -111,9 +111,9 @@ namespace Renrator.Escrita.Tax.Planning
         public override void Calcula()
         {
             VerificaMesEstouroLimiteEstadual();
-            // Rebuilt on every run so that values from an earlier Calcula are not added twice;
-            // ValorDevedor is not reset here.
+            // Rebuilt on every run so that values from an earlier Calcula are not added twice.
             ValoresARecolherPorAnexoCollection = new ValoresARecolherPorAnexoCollection();
+            ValorDevedor = new decimal[MesesAno];
             ProcessarReceitasPorAnexo();
             ProcessarImpostosDestacados();
             ProcessarCBSeIBS();

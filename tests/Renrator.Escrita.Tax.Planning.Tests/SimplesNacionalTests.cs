@@ -62,6 +62,21 @@ public class SimplesNacionalTests
     }
 
     [Fact]
+    public void CalcularDeNovoNaoSomaOValorDevedorAnterior()
+    {
+        var calc = NovoCalculo();
+        Receita(calc, 1, 20000m);
+        calc.ReceitaBrutaTotais.ReceitaBrutaComercioAnoAnterior.AdicionaReceita(12, 200000m);
+        calc.ReceitaBrutaTotais.ReceitaBrutaComercioInternoAnoAnterior.AdicionaReceita(12, 200000m);
+        calc.ReceitaBrutaTotais.Calcular();
+
+        calc.Calcula();
+        calc.Calcula();
+
+        Assert.Equal(866m, calc.ValorDevedor[0]);
+    }
+
+    [Fact]
     public void ReceitaDoAnoAnteriorAcimaDoSublimiteCobraIcmsPorFora()
     {
         var calc = NovoCalculo();
