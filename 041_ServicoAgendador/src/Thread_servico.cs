@@ -6,8 +6,8 @@ namespace ServicoAgendador
 {
 	#region thread_servico
 	/// <summary>
-	/// Base for a worker loop: Executar runs Executar_acao, then waits ilSegundosAguardar seconds,
-	/// until ibParar is set; subclasses override Executar_acao.
+	/// Base for a worker loop: Executar runs Executar_acao, then waits until the clock turns the next
+	/// multiple of ilSegundosAguardar seconds, until ibParar is set; subclasses override Executar_acao.
 	/// </summary>
 	public class Thread_servico
     {
@@ -24,7 +24,9 @@ namespace ServicoAgendador
 		//Verifica a cada segundo se já é hora de parar de aguardar.
 		private void Aguardar()
 		{
-			ilSegundosParado = 0;
+			// Counts from the seconds already past in the current interval, so the wait ends at its turn
+			// on the clock (the next minute for 60) and the cycles don't drift past it.
+			ilSegundosParado = ilSegundosAguardar > 0 ? (long)DateTime.Now.TimeOfDay.TotalSeconds % ilSegundosAguardar : 0;
 			while (true)
 			{
 				// Exact equality ends the wait, so a zero interval returns at once and a negative
@@ -44,8 +46,8 @@ namespace ServicoAgendador
             while (true)
             {
                 Executar_acao();
-                // The wait starts after the action ends, so a 60 second interval plus a long
-                // action makes each cycle longer than a minute.
+                // The wait ends at the next turn of the interval, so only an action longer than the
+                // interval makes a cycle longer than it.
                 Aguardar();
                 if (ibParar == true)
                 {

@@ -53,4 +53,21 @@ public class ServicoAgendadorTests
             "AcoesADM.exe: ®1.2#Contabil#Agendador#/bkp/c#S#N#S#/bkp/z#N#1440000#N#8#3#N#S",
             "AcoesADM.exe: ®1.2#Contabil#Agendador#/bkp/m#N#N#N##N#1440000#N#8#N#N#S" }, linhas);
     }
+
+    class CicloRegistrado : ServicoAgendador.Thread_servico
+    {
+        public System.Collections.Generic.List<DateTime> Inicios = new System.Collections.Generic.List<DateTime>();
+        public override long Executar_acao() { Inicios.Add(DateTime.Now); if (Inicios.Count == 3) SetParar(true); return 1; }
+    }
+
+    [Fact]
+    public void CicloRecomecaNaViradaDoIntervaloSemSeDeslocar()
+    {
+        while (DateTime.Now.TimeOfDay.TotalSeconds % 3 < 1.5) Thread.Sleep(50);
+        var ciclo = new CicloRegistrado();
+        ciclo.SetSegundosAguardar(3);
+        ciclo.Executar();
+        // Started 1.5 s or more into an interval; each later cycle starts within a second of the next turn.
+        Assert.All(ciclo.Inicios.GetRange(1, 2), inicio => Assert.True(inicio.TimeOfDay.TotalSeconds % 3 < 1.2, inicio.ToString("HH:mm:ss.fff")));
+    }
 }
