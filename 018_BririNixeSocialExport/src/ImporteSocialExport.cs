@@ -84,7 +84,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 ImporteSocialExport.SetLog("Iniciando processamento de XMLs", "");
 
@@ -120,7 +120,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 // The count is logged before it is returned, so every size query leaves a trace
                 // line.
@@ -149,7 +149,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 // The format string is fixed, so callers can parse the result positionally
                 // regardless of the machine's culture settings.
@@ -178,7 +178,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetEvento(evt);
 
@@ -200,7 +200,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetEventoMovto(id_movto);
 
@@ -279,7 +279,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 // new int[1] is {0}, so this is the same as calling the array variant with index
                 // "0".
@@ -331,7 +331,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetValueByNameField(id_event, field, index);
 
@@ -408,7 +408,7 @@ namespace BririNix.eSocial.Export
 
                 arr.ForEach(x => idx.Add(int.Parse(x)));
 
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 // Looked up by movement id rather than by event order.
                 string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetValueByNameFieldMovto(id_event, field, idx.ToArray());
@@ -458,7 +458,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 int count = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetSizeByNameField(id_event, field);
 
@@ -506,7 +506,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 int count = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetSizeByNameFieldMovto(id_movto, field);
 
@@ -553,7 +553,7 @@ namespace BririNix.eSocial.Export
         /// </summary>
         private static string GetVersaoEvento(int id_event, string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetVersionEvent(id_event);
 
@@ -571,7 +571,7 @@ namespace BririNix.eSocial.Export
         /// </summary>
         private static string GetVersaoEventoByMovto(int id_movto, string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetVersionEventByMovto(id_movto);
 
@@ -599,7 +599,7 @@ namespace BririNix.eSocial.Export
                 {
                     // The fallback happens only after the empty-XML check, so an empty XML never
                     // triggers Create.
-                    string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                    string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                     // An unknown document is created on demand. Create also makes it the current
                     // Document and clears the shared log, so a first add for a new doc wipes
@@ -644,7 +644,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 string value = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetNumeroRecibo(evt);
 
@@ -696,7 +696,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.SetNumeroRecibo(recibo, evt);
 
@@ -724,7 +724,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 ImportXmleSocialService srvc_import = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService;
 
@@ -761,7 +761,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 ImporteSocialExport.SocialEventoList.ForEach(delegate (ManagerImport e)
                 {
@@ -784,7 +784,7 @@ namespace BririNix.eSocial.Export
         {
             string value = string.Empty;
 
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             ImportXmleSocialService srvc_import = ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService;
 
@@ -827,7 +827,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.SetIdMovto(id_event, id_movto);
             }
@@ -860,7 +860,7 @@ namespace BririNix.eSocial.Export
         {
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 return ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.GetVersionEventInitial();
             }
@@ -880,7 +880,7 @@ namespace BririNix.eSocial.Export
         /// </summary>
         public static void ConverterOrderToMovto(string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.ConverterOrderMovto();
         }
@@ -900,7 +900,7 @@ namespace BririNix.eSocial.Export
 
             try
             {
-                string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+                string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
                 // A matching entry with a null SocialService yields an empty string through ?. and
                 // ??. A missing entry still throws and lands in the catch.
@@ -925,7 +925,7 @@ namespace BririNix.eSocial.Export
         /// <summary>
         /// Resets the entry for doc. It trims the key, drops the old entry with its loaded XMLs,
         /// clears the shared log and adds a fresh ManagerImport. Only the trimmed key is stored,
-        /// while lookups elsewhere compare doc exactly as passed.
+        /// and lookups elsewhere trim doc the same way.
         /// </summary>
         private static void Create(string doc)
         {
@@ -1033,7 +1033,7 @@ namespace BririNix.eSocial.Export
         /// </summary>
         private static int GetLastAltContratual(string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             var s = ImporteSocialExport.SocialEventoList
                 .Find(x => x.Document == doc_current).SocialService;
@@ -1049,7 +1049,7 @@ namespace BririNix.eSocial.Export
 
         private static int GetLastAltCadastral(string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             var s = ImporteSocialExport.SocialEventoList
                 .Find(x => x.Document == doc_current).SocialService;
@@ -1065,7 +1065,7 @@ namespace BririNix.eSocial.Export
 
         private static int GetAdmissao(string doc)
         {
-            string doc_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.Document;
+            string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
             var s = ImporteSocialExport.SocialEventoList
                 .Find(x => x.Document == doc_current).SocialService;
@@ -1144,7 +1144,7 @@ namespace BririNix.eSocial.Export
 
                 if (!String.IsNullOrEmpty(xmlBase64))
                 {
-                    string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator : ImporteSocialExport.AggregatorService;
+                    string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator.Trim() : ImporteSocialExport.AggregatorService;
 
                     // FirstOrDefault returns null for an unknown aggregator, and the dereference
                     // then throws into the catch, which sets the error flag.
@@ -1180,7 +1180,7 @@ namespace BririNix.eSocial.Export
 
                 if (!String.IsNullOrEmpty(ImporteSocialExport.AggregatorService))
                 {
-                    string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator : ImporteSocialExport.AggregatorService;
+                    string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator.Trim() : ImporteSocialExport.AggregatorService;
 
                     // The key is passed both to Find and to OrderEvents, so the service orders the
                     // events for that key.
@@ -1209,7 +1209,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator : ImporteSocialExport.AggregatorService;
+                string aggregator_current = !string.IsNullOrEmpty(aggregator) ? aggregator.Trim() : ImporteSocialExport.AggregatorService;
 
                 int tam = ImporteSocialExport.EstabObraServicesList.Find(x => x.AggregatorCurrent == aggregator_current).GetSize();
 
@@ -1236,7 +1236,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string aggregator_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.AggregatorService;
+                string aggregator_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.AggregatorService;
 
                 string value = ImporteSocialExport.EstabObraServicesList.Find(x => x.AggregatorCurrent == aggregator_current).GetField(id_event, field);
 
@@ -1264,7 +1264,7 @@ namespace BririNix.eSocial.Export
             {
                 ImporteSocialExport.ErrorLastOperation = false;
 
-                string aggregator_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.AggregatorService;
+                string aggregator_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.AggregatorService;
 
                 string value = ImporteSocialExport.EstabObraServicesList.Find(x => x.AggregatorCurrent == aggregator_current).GetVersionEvent(index);
 
@@ -1294,7 +1294,7 @@ namespace BririNix.eSocial.Export
 
                 if (!String.IsNullOrEmpty(ImporteSocialExport.AggregatorService))
                 {
-                    string aggregator_current = !string.IsNullOrEmpty(doc) ? doc : ImporteSocialExport.AggregatorService;
+                    string aggregator_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.AggregatorService;
 
                     ImporteSocialExport.EstabObraServicesList.ForEach(x => x.Process(aggregator_current));
                 }

@@ -163,6 +163,17 @@ namespace BririNix.eSocial.Export.Tests
         }
 
         [Fact]
+        public void DocumentKeyWithSpacesKeepsItsEntry()
+        {
+            const string doc = " 12121212 ";
+            ImporteSocialExport.AddXml(Admissao, doc);
+            ImporteSocialExport.AddXml(Admissao, doc);
+
+            Assert.False(ImporteSocialExport.HasErrorLastOperation());
+            Assert.Equal(2, ImporteSocialExport.GetLength(doc));
+        }
+
+        [Fact]
         public void BadInputIsRefused()
         {
             const string doc = "44444444";
