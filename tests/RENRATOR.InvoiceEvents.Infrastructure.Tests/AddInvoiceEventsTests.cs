@@ -76,6 +76,25 @@ public class AddInvoiceEventsTests : IClassFixture<Banco>
         Assert.Equal(1, Banco.Situacao(emp, 1, 211124));
     }
 
+    [Fact]
+    public void Resposta_ilegivel_devolve_o_evento_para_envio()
+    {
+        const int emp = 9403;
+        Banco.Empresa(emp);
+        Banco.Evento(emp, 1, 211124, emp, Banco.Chave(emp));
+        SendEventResult resultado = Enviar(emp, new SemCStat());
+
+        Assert.False(resultado.Success);
+        Assert.Equal(EventOutcome.TransientError, resultado.Outcome);
+        Assert.Equal(1, Banco.Situacao(emp, 1, 211124));
+    }
+
+    private sealed class SemCStat : ISoapClient
+    {
+        public Task<string> SendAsync(string envelope, EnvironmentType environment) => Task.FromResult(
+            "<retEnvEvento versao=\"1.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><idLote>1</idLote><tpAmb>2</tpAmb></retEnvEvento>");
+    }
+
     private sealed class Paralisado : ISoapClient
     {
         public Task<string> SendAsync(string envelope, EnvironmentType environment) => Task.FromResult(

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using RENRATOR.InvoiceEvents.Application.Exceptions;
+using RENRATOR.InvoiceEvents.Application.Models;
 using RENRATOR.InvoiceEvents.Application.Ports;
 using RENRATOR.InvoiceEvents.Domain.Entities;
 using RENRATOR.InvoiceEvents.Domain.Enums;
@@ -95,7 +96,17 @@ public class SendEventUseCase
             return FailNonTerminal(key, statusCode: 0, description: ex.Message, outcome: EventOutcome.TechnicalError);
         }
 
-        var parsed = _responseParser.Parse(responseXml);
+        ParsedEventResponse parsed;
+        try
+        {
+            parsed = _responseParser.Parse(responseXml);
+        }
+        catch (Exception ex)
+        {
+            // An answer the parser cannot read is retried like a failed send.
+            return FailNonTerminal(key, statusCode: 0, description: ex.Message, outcome: EventOutcome.TechnicalError);
+        }
+
         var outcome = _classifier.Classify(parsed.StatusCode);
 
         // These outcomes are retryable, so the event goes back to Pending without saving the
