@@ -122,6 +122,14 @@ public class MiniOrmTests
     }
 
     [Fact]
+    public void EnumNuloNoBancoViraNulo()
+    {
+        Entidade e = new Entidade();
+        e.LoadFromRow(Linha(1, "x", DBNull.Value, DBNull.Value, "x"));
+        Assert.Null(e.Situacao);
+    }
+
+    [Fact]
     public void ColunaAusenteDeixaAPropriedadeComoEstava()
     {
         DataTable t = new DataTable();

@@ -289,15 +289,15 @@ namespace 꽷
         }
 
         /// <summary>
-        /// Enums are parsed from text only under a Nullable type; a DBNull in an enum column
-        /// reaches Enum.Parse as text. A plain non-nullable type is returned unchanged.
+        /// Enums are parsed from text only under a Nullable type; a DBNull becomes null, in an enum
+        /// column too. A plain non-nullable type is returned unchanged.
         /// </summary>
         private object ConvertValue(System.Type type, object value)
         {
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Nullable<>))
             {
                 System.Type underlyingType = System.Nullable.GetUnderlyingType(type);
-                if (underlyingType.IsEnum)
+                if (underlyingType.IsEnum && !(value is DBNull))
                 {
                     value = Enum.Parse(underlyingType, value.ToString(), true);
                 }
