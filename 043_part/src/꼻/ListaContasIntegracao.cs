@@ -69,14 +69,14 @@ namespace 꼻
                     secret = global::꽀.CodificadorSenha.Decodificar(secret);
 
                     account = 꼻(accountId);
-                    // An account that is already cached is replaced only when its name, secret or
-                    // pending flag has changed; a change to the active flag alone does not replace
-                    // it.
+                    // An account that is already cached is replaced only when its name, secret,
+                    // pending flag or active flag has changed.
                     if (account != null)
                     {
                         if (!account.꽷().Equals(name, StringComparison.InvariantCulture) ||
                             !account.꽇().Equals(secret, StringComparison.InvariantCulture) ||
-                            account.꽋() != pending)
+                            account.꽋() != pending ||
+                            account.꽒() != active)
                         {
                             // The old entry is removed before the new one is added, so each id
                             // keeps one entry instead of two.
