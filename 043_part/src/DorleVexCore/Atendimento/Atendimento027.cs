@@ -82,7 +82,10 @@ namespace DorleVexCore.Atendimento
                 if (!Directory.Exists(tempDirectory))
                     Directory.CreateDirectory(tempDirectory);
 
-                filePath = Path.Combine(tempDirectory, GenerateCsvFileName(obj, databaseName, referenceDate));
+                // The upload keeps the name with its '|' separators; the local copy gets '_' in
+                // their place, since '|' is not valid in a Windows file name.
+                string fileName = GenerateCsvFileName(obj, databaseName, referenceDate);
+                filePath = Path.Combine(tempDirectory, fileName.Replace(SEPARATOR, "_"));
 
                 GenerateCsvFile(dataTable, filePath);
 
@@ -96,7 +99,7 @@ namespace DorleVexCore.Atendimento
                 return DoUploadAsync(
                     GetPathUploadBaseUrl(),
                     obj.PartnerId(),
-                    Path.GetFileName(filePath),
+                    fileName,
                     authToken,
                     filePath)
                     .GetAwaiter().GetResult();
@@ -146,10 +149,10 @@ namespace DorleVexCore.Atendimento
                 if (!Directory.Exists(tempDirectory))
                     Directory.CreateDirectory(tempDirectory);
 
-                filePath = Path.Combine(tempDirectory,
-                    RotinaObj.EmpresaDistinta.Identificador() + SEPARATOR +
+                string fileName = RotinaObj.EmpresaDistinta.Identificador() + SEPARATOR +
                     NormalizeForFileName(databaseName) + SEPARATOR +
-                    FormatMonthYear(referenceDate, DateTime.Now) + ".csv");
+                    FormatMonthYear(referenceDate, DateTime.Now) + ".csv";
+                filePath = Path.Combine(tempDirectory, fileName.Replace(SEPARATOR, "_"));
 
                 GenerateCsvFile(dataTable, filePath);
 
@@ -161,7 +164,7 @@ namespace DorleVexCore.Atendimento
                 return DoUploadAsync(
                     GetPathUploadBaseUrl(),
                     RotinaObj.EmpresaDistinta.PartnerId(),
-                    Path.GetFileName(filePath),
+                    fileName,
                     authToken,
                     filePath)
                     .GetAwaiter().GetResult();
