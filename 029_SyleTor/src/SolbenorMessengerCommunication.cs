@@ -309,8 +309,9 @@ namespace SyleTor
             {
                 CreateChatbotLog("Error on get version from report: " + ex.Message, null, ChatbotLogType.Error);
             }
-            bool validVersion = CheckContabilVersion(versionMetadata.Version);
-            ChatbotReport chatbotReport = GetChatbotReport(dranenexMessage.WorkId, versionMetadata.Version);
+            // An unreadable workload goes on as one without a version.
+            bool validVersion = CheckContabilVersion(versionMetadata?.Version);
+            ChatbotReport chatbotReport = GetChatbotReport(dranenexMessage.WorkId, versionMetadata?.Version);
             List<ChatbotReport> childrenReports = null;
             // The report is treated as multi-report only if at least one child report row is
             // actually found.

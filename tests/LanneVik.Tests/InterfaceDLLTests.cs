@@ -133,6 +133,26 @@ public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
     }
 
     [Fact]
+    public void MensagemComVersaoIlegivelViraAcao()
+    {
+        Guid uuid = Guid.NewGuid();
+        JObject message = Message(uuid, "7e0c5d1a-7a37-4c53-9a4e-2f1c0f1e0a01");
+        message["metadata"]["work_load"] = "sem versão";
+        Start();
+        try
+        {
+            // With no version to compare, the known report answers the client with the processing error.
+            Assert.Equal("There was a processing error.", Poll("contabil", "SELECT e.mensagem_motivo FROM bethadba.gechatbot_acoes a JOIN bethadba.gechatbot_acoes_erro e USING (guid_acao) WHERE a.guid_externo = @p0 AND a.situacao = 3", uuid));
+        }
+        finally
+        {
+            Stop();
+            lock (standins.Socket.Messages) standins.Socket.Messages.Remove(message);
+            Sql("contabil", "DELETE FROM bethadba.gechatbot_acoes_erro WHERE guid_acao IN (SELECT guid_acao FROM bethadba.gechatbot_acoes WHERE guid_externo = @p0); DELETE FROM bethadba.gechatbot_acoes WHERE guid_externo = @p0", uuid);
+        }
+    }
+
+    [Fact]
     public void RespostaPreencheOModeloEIgnorarVaiAoSocket()
     {
         Start();
