@@ -508,7 +508,8 @@ namespace SyleTor
                     propertyValue = "";
                 }
                 bool validateLayout = !string.IsNullOrEmpty(propertyValue.Trim());
-                responseMessege = responseMessege.Replace("{" + property.Name + "}", propertyValue);
+                // The value is escaped, so a text such as "Souza & Filhos" keeps the XML valid.
+                responseMessege = responseMessege.Replace("{" + property.Name + "}", System.Security.SecurityElement.Escape(propertyValue));
                 responseMessege = responseMessege.Replace(trueLayout, property.Name + "=\"" + validateLayout + "\"");
                 responseMessege = responseMessege.Replace(falseLayout, property.Name + "=\"" + (!validateLayout) + "\"");
             }

@@ -153,6 +153,17 @@ public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
     }
 
     [Fact]
+    public void RespostaComEComercialNoCampoVaiAoSocket()
+    {
+        Start();
+        Frame(f => (string)f["action"] == "OFFSET");
+        Guid uuid = Guid.NewGuid();
+        Assert.True(Exports.SendMessageResponse(uuid.ToString(), "{\"nome\":\"Souza & Filhos <Ltda>\"}", "<mensagem>Empresa: {nome}</mensagem>", "{}", 1));
+        Assert.Equal("Empresa: Souza & Filhos <Ltda>" + Environment.NewLine, (string)Frame(f => (string)f["action"] == "UPDATE")["update"]["response"]);
+        Stop();
+    }
+
+    [Fact]
     public void RespostaPreencheOModeloEIgnorarVaiAoSocket()
     {
         Start();
