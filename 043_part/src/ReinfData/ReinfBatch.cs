@@ -147,12 +147,16 @@ namespace ReinfData
                         // different codes do not overwrite each other's temporary certificate.
                         string certificateFile = tempPath + StringTable.TempFilePrefix() + Transmission.GetCode().ToString() + StringTable.TempFileExtension();
                         File.WriteAllBytes(certificateFile, Transmission.GetCertificate().GetArquivo());
-
-                        SignedXml = SignXml(certificateFile, Transmission.GetCertificate().GetSenhaArquivo(), signatureTag, Event.GetSignatureId(), StringTable.SignatureOption1(), StringTable.SignatureOption2(), StringTable.SignatureOption3());
-
-                        // Runs only when signing succeeds; if SignXml throws, the certificate file
-                        // stays in the temp folder.
-                        File.Delete(certificateFile);
+                        try
+                        {
+                            SignedXml = SignXml(certificateFile, Transmission.GetCertificate().GetSenhaArquivo(), signatureTag, Event.GetSignatureId(), StringTable.SignatureOption1(), StringTable.SignatureOption2(), StringTable.SignatureOption3());
+                        }
+                        finally
+                        {
+                            // The file holds the private key, so it is removed whether signing
+                            // succeeds or throws.
+                            File.Delete(certificateFile);
+                        }
                     }
                     catch (Exception ex)
                     {
