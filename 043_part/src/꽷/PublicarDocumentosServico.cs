@@ -366,21 +366,29 @@ namespace 꽷
                             sbUpdateProtocolDranenexFG.Append(gv.꼳꼳());
 
                             ((ConexaoDBODBC)connectionLayer).BeginTransaction();
+                            try
+                            {
+                                var odbcManager = new ODBCManager() { CommandModel = sbCommand.ToString() };
+                                odbcManager.AddArgumentsValue(gv.꾍꼯(), JsonConvert.SerializeObject(generalData));
+                                odbcManager.AddArgumentsValue(gv.꼳꽗(), oRow[gv.꼳꽗()]);
+                                ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManager, true);
 
-                            var odbcManager = new ODBCManager() { CommandModel = sbCommand.ToString() };
-                            odbcManager.AddArgumentsValue(gv.꾍꼯(), JsonConvert.SerializeObject(generalData));
-                            odbcManager.AddArgumentsValue(gv.꼳꽗(), oRow[gv.꼳꽗()]);
-                            ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManager, true);
+                                var odbcManagerV2 = new ODBCManager() {CommandModel = sbInsert.ToString()};
+                                ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManagerV2, true);
 
-                            var odbcManagerV2 = new ODBCManager() {CommandModel = sbInsert.ToString()};
-                            ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManagerV2, true);
+                                var odbcManagerV3 = new ODBCManager() { CommandModel = sbUpdateProtocolDranenexFG.ToString() };
+                                odbcManagerV3.AddArgumentsValue(gv.꼳꽣(), guId);
+                                odbcManagerV3.AddArgumentsValue(gv.꼳꼙(), oRow[gv.꼨꽘()]);
+                                ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManagerV3, true);
 
-                            var odbcManagerV3 = new ODBCManager() { CommandModel = sbUpdateProtocolDranenexFG.ToString() };
-                            odbcManagerV3.AddArgumentsValue(gv.꼳꽣(), guId);
-                            odbcManagerV3.AddArgumentsValue(gv.꼳꼙(), oRow[gv.꼨꽘()]);
-                            ((ConexaoDBODBC)connectionLayer).ExecuteCommand(odbcManagerV3, true);
-
-                            ((ConexaoDBODBC)connectionLayer).CommitTransaction();
+                                ((ConexaoDBODBC)connectionLayer).CommitTransaction();
+                            }
+                            catch
+                            {
+                                // The shared connection must not stay in the open transaction.
+                                ((ConexaoDBODBC)connectionLayer).RollbackTransaction();
+                                throw;
+                            }
 
                             // The result tells the caller the annotation is waiting for a later
                             // upload, not finished.
