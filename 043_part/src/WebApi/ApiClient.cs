@@ -152,8 +152,8 @@ namespace WebApi
                 headers.Add(Recursos.Textos.Authorization(), Recursos.Textos.Bearer() + credential.Token().ToString());
                 LastResult = Post(Recursos.Textos.PathAccessKey(), Recursos.Textos.DefaultValue(), headers, false, true);
 
-                // ToResult stores a TokenResponse for every 200 or 202 response, so this check
-                // fails only when the token request itself was not OK or Accepted.
+                // ToResult stores a TokenResponse for a 200 or 202 answer to this path, so this
+                // check fails only when the token request itself was not OK or Accepted.
                 if (LastResult.Data() is TokenResponse)
                 {
                     AccessToken = ((TokenResponse)LastResult.Data()).Token;
@@ -203,7 +203,7 @@ namespace WebApi
                     request.SetAccept(Recursos.Textos.ApplicationJson());
                     RestResponse response = request.Execute(Recursos.Textos.DefaultValue());
 
-                    LastResult = ToResult(response);
+                    LastResult = ToResult(response, path == Recursos.Textos.PathAccessKey());
 
                     if (!LastResult.IsSuccess())
                     {
@@ -288,7 +288,7 @@ namespace WebApi
             return request;
         }
 
-        private Result ToResult(RestResponse response)
+        private Result ToResult(RestResponse response, bool isTokenRequest)
         {
             Result result = new Result(false);
             string message = Recursos.Textos.DefaultValue();
@@ -302,10 +302,9 @@ namespace WebApi
             {
                 case HttpStatusCode.OK:
                 case HttpStatusCode.Accepted:
-                    // Every OK or Accepted body is read as a TokenResponse, even for calls that
-                    // are not token requests; a non-JSON body throws here and is caught in
-                    // Execute.
-                    result.SetData(JsonConvert.DeserializeObject<TokenResponse>(response.Content()));
+                    // Only the access-key answer is read as a TokenResponse (a non-JSON one throws
+                    // here and is caught in Execute); any other body is kept as received.
+                    result.SetData(isTokenRequest ? (object)JsonConvert.DeserializeObject<TokenResponse>(response.Content()) : response.Content());
                     result.SetSuccess(true);
                     break;
                 // Created counts as success but carries no data.
