@@ -89,36 +89,39 @@ namespace 꽒
     {
         /// <summary>
         /// Executa <paramref name="by"/> repetidamente até retornar 0 linhas afetadas;
-        /// ignora <see cref="System.Data.Odbc.OdbcException"/> com código de erro nativo -17002.
+        /// ignora <see cref="System.Data.Odbc.OdbcException"/> com código de erro nativo -17002, repetindo o comando.
         /// </summary>
         public static void ExecutarComRetentativa(this ConexoesDBODBC.Sybase.MultiConexaoSybase @as, ConexoesDBODBC.Util.ODBCManager by, System.Threading.CancellationToken ci, System.Func<int, bool> @do = null)
         {
             var rowsAffected = 0;
+            var repetir = false;
             do
             {
                 try
                 {
                     rowsAffected = ((ConexoesDBODBC.ConexoesDBBase.ConexaoDBODBC)@as).ExecuteCommand(by, false);
+                    repetir = false;
                 }
                 catch (System.Exception exception) when (exception is System.Data.Odbc.OdbcException)
                 {
                     // Only the first error in the collection is checked; any other native code is
                     // rethrown.
                     var odbcException = exception as System.Data.Odbc.OdbcException;
-                    // When error -17002 is swallowed, rowsAffected keeps the count from the
-                    // previous pass. If that count was positive, the loop tries the command again;
-                    // on the first pass it stays 0, so the loop stops.
+                    // When error -17002 is swallowed, the command did not run, so the loop tries it
+                    // again, on the first pass as on the later ones; rowsAffected keeps the count
+                    // from the previous pass.
                     if (!(odbcException.Errors[0]?.NativeError == -17002))
                         throw;
+                    repetir = true;
                 }
                 // The callback can end the loop early after any pass; when it is absent, the loop
-                // runs until no rows are affected or cancellation is requested.
+                // runs until a pass that ran affects no rows or cancellation is requested.
                 if (@do != null && !@do.Invoke(rowsAffected))
                 {
                     break;
                 }
             }
-            while (rowsAffected > 0 && !ci.IsCancellationRequested);
+            while ((rowsAffected > 0 || repetir) && !ci.IsCancellationRequested);
             // This throws after the loop when cancellation was requested, even when the last
             // delete already succeeded.
             ci.ThrowIfCancellationRequested();
