@@ -41,6 +41,9 @@ namespace 꼨
             catch (Exception e)
             {
                 global::꽀.EventLogServico.IncluirLog(a.gv.꼫꼯() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼿(), a.gv.꼣(), multiConexaoSybase);
+                // A payload that was not saved reaches the caller, which would otherwise lose the
+                // receipt.
+                throw;
             }
         }
 
