@@ -172,6 +172,35 @@ public class AgenteTests
         }
     }
 
+    [Fact]
+    public void RequestLockRowIsTakenByOneOfTwoAgentsPollingAtOnce()
+    {
+        Sql("DELETE FROM bethadba.gechatbot_controle_requisicoes");
+        var first = new Dispatcher(); var second = new Dispatcher();
+        first.Connected(); second.Connected();
+        try
+        {
+            // both find no row at the same moment: one takes it, the other waits for it (interval 10 s less 5)
+            var together = new Barrier(2);
+            Func<Dispatcher, System.Threading.Tasks.Task<double>> poll = d => System.Threading.Tasks.Task.Run(() =>
+            {
+                together.SignalAndWait();
+                var watch = Stopwatch.StartNew();
+                try { d.Call("WaitForRequestControl"); }
+                catch (TargetInvocationException) { }   // a failure's log line reads a.i, which stops here where the agent goes on
+                return watch.Elapsed.TotalSeconds;
+            });
+            double[] seconds = new[] { poll(first), poll(second) }.Select(t => t.Result).OrderBy(s => s).ToArray();
+            Assert.True(seconds[0] < 3);
+            Assert.InRange(seconds[1], 4.5, 15);
+        }
+        finally
+        {
+            first.Disconnected(); second.Disconnected();
+            Sql("DELETE FROM bethadba.gechatbot_controle_requisicoes");
+        }
+    }
+
     private static object DwSql(string sql) => Sql(sql, "chatbotdw");
 
     [Fact]

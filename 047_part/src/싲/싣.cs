@@ -452,13 +452,22 @@ namespace 싲
                     else
                     {
                         // The lock is a single row with a fixed id of 1. Whether the row exists is
-                        // what decides who holds the lock.
-                        GetDatabase().GetChatbotRequestControls().InsertOrUpdate(new ChatbotRequestControl()
+                        // what decides who holds the lock. It is taken with a plain insert: when two
+                        // agents find no row at the same moment, the key lets only one insert it,
+                        // and the other keeps waiting.
+                        ODBCManager odbcManager = new ODBCManager();
+                        odbcManager.CommandModel = "INSERT INTO BETHADBA.GECHATBOT_CONTROLE_REQUISICOES (I_SEQUENCIAL, DATA_ATUALIZACAO) VALUES (?, ?)";
+                        odbcManager.AddArgumentsValue("I_SEQUENCIAL", 1);
+                        odbcManager.AddArgumentsValue("DATA_ATUALIZACAO", DateTime.Now);
+                        try
                         {
-                            Id = 1,
-                            UpdateDateTime = DateTime.Now
-                        });
-                        break;
+                            ((ConexaoDBODBC)GetDatabase().Connection).ExecuteCommand(odbcManager, false);
+                            break;
+                        }
+                        catch (System.Data.Odbc.OdbcException ex) when (ex.Errors.Count > 0 && ex.Errors[0].SQLState.StartsWith("23"))
+                        {
+                            Thread.Sleep(1000);
+                        }
                     }
                 }
             }
