@@ -21,7 +21,7 @@ namespace EFIntegration.PGSQL
         }
 
         /// <summary>
-        /// Returns false on any failure instead of throwing, so the caller cannot see the cause.
+        /// Throws on any failure, so that the caller can report its cause.
         /// </summary>
         public bool TestConnection()
         {
@@ -33,7 +33,7 @@ namespace EFIntegration.PGSQL
             }
             catch (Exception)
             {
-                return false;
+                throw;
             }
         }
 
