@@ -103,6 +103,31 @@ public class EditorTests
     }
 
     [Fact]
+    public void FecharESalvarNoModoWebEsperaOSalvamento()
+    {
+        string lsPasta = Pasta();
+        string lsArquivo = Path.Combine(lsPasta, "efd.txt");
+        // large enough for the save to be still writing when the close goes on
+        File.WriteAllText(lsArquivo, string.Concat(Enumerable.Repeat(Efd, 20000)));
+        ParametrosInicializacao lParametros = Parametros(lsArquivo);
+        lParametros.ibDominioWEB = true;
+        var mensagens = Janela.Rodar(() => new frmEditor(lParametros), janela =>
+        {
+            Carregado(janela).ReplaceSelection("W");
+            Janela.Resposta = DialogResult.Yes;   // "Deseja salvar o arquivo?"
+            try
+            {
+                janela.Close();
+                Janela.Esperar(() => !janela.Visible);
+            }
+            finally { Janela.Resposta = null; }
+        });
+        Assert.Equal(new[] { "Visualizar Arquivos" }, mensagens);
+        string lsCopia = Directory.GetFiles(lsPasta, "efd_*.txt").Single();
+        Assert.Equal(new FileInfo(lsArquivo).Length + 1, new FileInfo(lsCopia).Length);
+    }
+
+    [Fact]
     public void LayoutQueNaoSeDecifraDeixaOEditorSemLayout()
     {
         string lsExecutavel = Pasta();

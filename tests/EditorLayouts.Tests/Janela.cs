@@ -12,13 +12,16 @@ using Xunit;
 // Runs each test's window on one UI thread with a message loop, as the editor's process has. Mono
 // posts every await's continuation to the thread that made the first WinForms control, so that
 // thread is started before any test makes a control (Iniciar). A timer hands each modal window
-// (message box, dialog) to the test's aoModal, or closes it; the captions of the closed ones are
-// kept.
+// (message box, dialog) to the test's aoModal, or answers or closes it; the captions of the ones it
+// answers or closes are kept.
 internal static class Janela
 {
     private static Control fila;
     private static Action<Form> tratarModal;
     private static List<string> mensagens;
+
+    // the answer given to message boxes; none closes them
+    public static DialogResult? Resposta;
 
     public static void Iniciar() => Fila();
 
@@ -44,7 +47,7 @@ internal static class Janela
                         else
                         {
                             mensagens.Add(f.Text);
-                            f.Close();
+                            if (Resposta.HasValue) f.DialogResult = Resposta.Value; else f.Close();
                         }
                     }
                 };

@@ -1056,7 +1056,7 @@ namespace EditorLayouts.Editor
         /// </summary>
         /// <param name="asCaminho">Caminho do arquivo que será salvo</param>
         /// <param name="abSalvarComo">Caso seja "SalvarComo" a dialog abrira o explorer no caminho solicitado</param>
-        private async void salvar(string asCaminho, bool abSalvarComo = false)
+        private async Task salvar(string asCaminho, bool abSalvarComo = false)
         {
             // A plain save does nothing when there are no changes. Save As always proceeds.
             if (abSalvarComo || this.ibOcorreuAlteracao)
@@ -1268,14 +1268,18 @@ namespace EditorLayouts.Editor
             return lsCaminho;
         }
 
-        private void frmEditor_FormClosing(object sender, FormClosingEventArgs e)
+        private async void frmEditor_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (ibOcorreuAlteracao)
             {
                 DialogResult llDialogResult = MessageBox.Show("O arquivo não foi salvo deste a última alteração \n Deseja salvar o arquivo?", TITULO_EDITOR, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (llDialogResult == System.Windows.Forms.DialogResult.Yes)
                 {
-                    salvar(getCaminhoSalvar());
+                    // The close waits for the save: it is cancelled here and made again once the
+                    // save has ended, which asks again if the file is still not saved.
+                    e.Cancel = true;
+                    await salvar(getCaminhoSalvar());
+                    Close();
                 }
                 else if (llDialogResult == System.Windows.Forms.DialogResult.Cancel)
                 {
