@@ -128,6 +128,38 @@ public class EditorTests
     }
 
     [Fact]
+    public void AbrirOutroArquivoSalvaComONomeEAPastaDele()
+    {
+        string lsArquivo = Path.Combine(Pasta(), "efd.txt");
+        File.WriteAllText(lsArquivo, Efd);
+        string lsOutraPasta = Pasta();
+        string lsOutro = Path.Combine(lsOutraPasta, "outro.txt");
+        File.WriteAllText(lsOutro, "|0000|OUTRO|\r\n");
+        ParametrosInicializacao lParametros = Parametros(lsArquivo);
+        lParametros.ibPermiteNovo = true;
+        string lsTitulo = null;
+        Janela.Rodar(() => new frmEditor(lParametros), janela =>
+        {
+            Carregado(janela).ReplaceSelection("X");
+            Janela.Menu(janela, "tsmiAbrir");
+            Scintilla editor = Janela.Editor(janela);
+            Janela.Esperar(() => editor.Text.Contains("OUTRO") && !Application.OpenForms.OfType<frmCarregando>().Any());
+            lsTitulo = janela.Text;
+            editor.ReplaceSelection("Z");
+            Janela.Menu(janela, "tsmiSalvar");
+            Janela.Esperar(() => Directory.GetFiles(lsOutraPasta, "outro_*.txt").Length == 1);
+        }, dialogo =>
+        {
+            // the file name box of the open dialog, then its Open button
+            dialogo.Controls.OfType<ComboBox>().Single(c => c.Text == "efd.txt").Text = lsOutro;
+            dialogo.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+        });
+        Assert.StartsWith("Visualizar Arquivos " + lsOutro, lsTitulo);
+        Assert.Equal("Z|0000|OUTRO|\r\n", File.ReadAllText(Directory.GetFiles(lsOutraPasta, "outro_*.txt").Single()));
+        Assert.Single(Directory.GetFiles(Path.GetDirectoryName(lsArquivo)));
+    }
+
+    [Fact]
     public void LayoutQueNaoSeDecifraDeixaOEditorSemLayout()
     {
         string lsExecutavel = Pasta();

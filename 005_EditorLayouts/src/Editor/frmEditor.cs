@@ -998,6 +998,11 @@ namespace EditorLayouts.Editor
         {
             if (ofdArquivo.ShowDialog() != System.Windows.Forms.DialogResult.Cancel)
             {
+                // The opened file becomes the current one: saves and the title take its folder
+                // and name, and it starts with no changes.
+                isCaminhoArquivo = Path.GetDirectoryName(ofdArquivo.FileName);
+                isNomeArquivo = Path.GetFileName(ofdArquivo.FileName);
+                ibOcorreuAlteracao = false;
                 abrirArquivo(ofdArquivo.FileName);
             }
         }
