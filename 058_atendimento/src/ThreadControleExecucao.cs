@@ -137,7 +137,10 @@ namespace atendimento
                 try
                 {
                     // Preenche variavel de URL
-                    isUrlAtendimento = DadosSessao.isUrlAtendimento;
+                    if (DadosSessao.isUrlAtendimento != "")
+                    {
+                        isUrlAtendimento = DadosSessao.isUrlAtendimento;
+                    }
 
                     // Inicia Webrequest
                     RequisicaoWeb = (HttpWebRequest)WebRequest.Create(isUrlAtendimento);

@@ -74,6 +74,42 @@ public class ControleTests
     }
 
     [Fact]
+    public void PingComUrlDaSessaoVaziaUsaOEnderecoPadrao()
+    {
+        // The thread's default address is an outside server; here it points at a listener that
+        // answers 200.
+        var ouvinte = new TcpListener(IPAddress.Loopback, 0);
+        ouvinte.Start();
+        var conexao = new ConexoesDBODBC.MultiConexaoSybase();
+        conexao.conectar(SybaseStandIn.Dsn, SybaseStandIn.Usuario, SybaseStandIn.Senha, "ControleTests");
+        try
+        {
+            Task.Run(() =>
+            {
+                using (var cliente = ouvinte.AcceptTcpClient())
+                {
+                    var fluxo = cliente.GetStream();
+                    var leitor = new StreamReader(fluxo, Encoding.ASCII);
+                    while (!string.IsNullOrEmpty(leitor.ReadLine())) { }
+                    var resposta = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                    fluxo.Write(resposta, 0, resposta.Length);
+                }
+            });
+            DadosSessao.isUrlAtendimento = "";
+            Type tipo = typeof(DadosSessao).Assembly.GetType("atendimento.ThreadControleExecucao");
+            object controle = Activator.CreateInstance(tipo);
+            tipo.GetField("isUrlAtendimento", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, "http://127.0.0.1:" + ((IPEndPoint)ouvinte.LocalEndpoint).Port + "/login.html");
+            tipo.GetField("iInteracaoBanco", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, new InteracaoBanco(conexao));
+            Assert.Equal(1L, tipo.GetMethod("verificaStatusInternetDorleVex", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controle, null));
+        }
+        finally
+        {
+            ouvinte.Stop();
+            conexao.desconectar();
+        }
+    }
+
+    [Fact]
     public void ClausulaWhereEscreveTextoComoLiteral()
     {
         var clausulas = new ControleClausulas { iGravaLog = new GravaLog(), iDadosTabela = new DadosTabela() };
