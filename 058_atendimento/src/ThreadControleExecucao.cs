@@ -213,10 +213,12 @@ namespace atendimento
                 }
                 catch (Solbenor.Exceptions.TLSException fe)
                 {
+                    llretorno = 0;
                     ControleEventLog.of_incluir_log(fe.Message.Replace("%mensagem_ambiente%", "Ocorreu um erro de conexão na comunicação com o ONVIO Atendimento"), "Erro");
                 }
                 catch (Exception poException)
                 {
+                    llretorno = 0;
                     ControleEventLog.of_incluir_log("Erro ao testar conexão com o ONVIO Atendimento: " + poException.Message, "Erro");
                 }
             }
