@@ -32,7 +32,7 @@ namespace atendimento
         /// </summary>      
         public ThreadControleExecucao()
         {            
-            if (DadosSessao.isUrlAtendimento != "")
+            if (!string.IsNullOrEmpty(DadosSessao.isUrlAtendimento))
             {
                 isUrlAtendimento = DadosSessao.isUrlAtendimento;
             }
@@ -137,7 +137,7 @@ namespace atendimento
                 try
                 {
                     // Preenche variavel de URL
-                    if (DadosSessao.isUrlAtendimento != "")
+                    if (!string.IsNullOrEmpty(DadosSessao.isUrlAtendimento))
                     {
                         isUrlAtendimento = DadosSessao.isUrlAtendimento;
                     }

@@ -86,21 +86,26 @@ public class ControleTests
         {
             Task.Run(() =>
             {
-                using (var cliente = ouvinte.AcceptTcpClient())
-                {
-                    var fluxo = cliente.GetStream();
-                    var leitor = new StreamReader(fluxo, Encoding.ASCII);
-                    while (!string.IsNullOrEmpty(leitor.ReadLine())) { }
-                    var resposta = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
-                    fluxo.Write(resposta, 0, resposta.Length);
-                }
+                for (int i = 0; i < 2; i++)
+                    using (var cliente = ouvinte.AcceptTcpClient())
+                    {
+                        var fluxo = cliente.GetStream();
+                        var leitor = new StreamReader(fluxo, Encoding.ASCII);
+                        while (!string.IsNullOrEmpty(leitor.ReadLine())) { }
+                        var resposta = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        fluxo.Write(resposta, 0, resposta.Length);
+                    }
             });
-            DadosSessao.isUrlAtendimento = "";
             Type tipo = typeof(DadosSessao).Assembly.GetType("atendimento.ThreadControleExecucao");
-            object controle = Activator.CreateInstance(tipo);
-            tipo.GetField("isUrlAtendimento", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, "http://127.0.0.1:" + ((IPEndPoint)ouvinte.LocalEndpoint).Port + "/login.html");
-            tipo.GetField("iInteracaoBanco", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, new InteracaoBanco(conexao));
-            Assert.Equal(1L, tipo.GetMethod("verificaStatusInternetDorleVex", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controle, null));
+            // An empty setting, and none at all (nothing has set it yet).
+            foreach (string url in new[] { "", null })
+            {
+                DadosSessao.isUrlAtendimento = url;
+                object controle = Activator.CreateInstance(tipo);
+                tipo.GetField("isUrlAtendimento", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, "http://127.0.0.1:" + ((IPEndPoint)ouvinte.LocalEndpoint).Port + "/login.html");
+                tipo.GetField("iInteracaoBanco", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, new InteracaoBanco(conexao));
+                Assert.Equal(1L, tipo.GetMethod("verificaStatusInternetDorleVex", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controle, null));
+            }
         }
         finally
         {
