@@ -73,10 +73,8 @@ namespace wfa_gerenciador_atualizacoes
             // Needed because the progress handler looks up the selected row with Rows.Find on
             // i_sequencial.
             resultadoHistorico.PrimaryKey = new DataColumn[] { resultadoHistorico.Columns["i_sequencial"] };
-            // This runs on the worker thread while touching a UI control.
-            btnRefazerDownload.Enabled = resultadoHistorico.Rows.Count > 0;
-            // Rebinding the grid happens in ProgressChanged, which runs on the thread that started
-            // the worker, not here.
+            // Rebinding the grid and enabling the repeat button happen in ProgressChanged, which
+            // runs on the thread that started the worker, not here.
             bgwHistorico.ReportProgress(1);
         }
 
@@ -239,6 +237,7 @@ namespace wfa_gerenciador_atualizacoes
 
                 DataRow Row;
 
+                btnRefazerDownload.Enabled = resultadoHistorico.Rows.Count > 0;
 
                 int PosicaoPrimeiroItemDisplayed = dgwHistorico.FirstDisplayedScrollingRowIndex;
 
@@ -378,7 +377,7 @@ namespace wfa_gerenciador_atualizacoes
 
             int.TryParse(TotalHistorico, out Total);
 
-            // The button is only ever turned off here; atualizaHistorico turns it back on once
+            // The button is only ever turned off here; the progress handler turns it back on once
             // rows exist.
             if (Total == 0) btnRefazerDownload.Enabled = false;
         }

@@ -235,4 +235,27 @@ public class TelasTests
         });
         Assert.NotEqual(0, durante);
     }
+
+    [Fact]
+    public void HistoricoContinuaAtualizandoDepoisDeUmDownloadConcluido()
+    {
+        var contagens = new List<int>();
+        Control.CheckForIllegalCrossThreadCalls = true;
+        try
+        {
+            NaJanela(janela =>
+            {
+                Abre(janela, janela.Historico);
+                foreach (string sql in new[] { "insert into atualizacoes_download_prox_downloads (codigo_sistema, nome_sistema, versao, status) values (1, 'Contabil', '10.1', 1)", "delete from atualizacoes_download_prox_downloads" })
+                {
+                    int esperado = contagens.Count == 0 ? 1 : 0;
+                    ConexaoSQLite.ExecutaSQL(sql);
+                    for (int i = 0; i < 600 && janela.Historico.resultadoHistorico?.Rows.Count != esperado; i++, Thread.Sleep(20)) Application.DoEvents();
+                    contagens.Add(janela.Historico.resultadoHistorico.Rows.Count);
+                }
+            });
+        }
+        finally { Control.CheckForIllegalCrossThreadCalls = false; }
+        Assert.Equal(new[] { 1, 0 }, contagens);
+    }
 }
