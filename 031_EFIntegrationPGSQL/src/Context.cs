@@ -25,16 +25,9 @@ namespace EFIntegration.PGSQL
         /// </summary>
         public bool TestConnection()
         {
-            try
-            {
-                Database.Connection.Open();
-                Database.Connection.Close();
-                return true;
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            Database.Connection.Open();
+            Database.Connection.Close();
+            return true;
         }
 
         public DbSet<ChatbotActions> Acoes { get; set; }
