@@ -752,8 +752,7 @@ namespace BririNix.eSocial.Export
         public static void SetNumeroReciboDefaultImportacaoA(string recibo) => ImporteSocialExport.SetNumeroReciboDefault(recibo, doc: string.Empty);
 
         /// <summary>
-        /// Applies the receipt to every loaded document's service, not only to doc or the current
-        /// Document.
+        /// Applies the receipt to the service of doc, or of the current Document when doc is empty.
         /// </summary>
         private static void SetNumeroReciboDefault(string recibo, string doc)
         {
@@ -763,10 +762,7 @@ namespace BririNix.eSocial.Export
 
                 string doc_current = !string.IsNullOrEmpty(doc) ? doc.Trim() : ImporteSocialExport.Document;
 
-                ImporteSocialExport.SocialEventoList.ForEach(delegate (ManagerImport e)
-                {
-                    e.SocialService.SetNumeroReciboDefault(recibo);
-                });
+                ImporteSocialExport.SocialEventoList.Find(x => x.Document == doc_current).SocialService.SetNumeroReciboDefault(recibo);
             }
             catch (Exception ex)
             {

@@ -89,6 +89,24 @@ namespace BririNix.eSocial.Export.Tests
         }
 
         [Fact]
+        public void DefaultReceiptGoesOnlyToItsDocument()
+        {
+            string inicio = Xml("evtTSVInicio", "v_S_01_01_00", "<trabalhador><cpfTrab>555</cpfTrab></trabalhador><infoTSVInicio><dtInicio>2023-02-01</dtInicio></infoTSVInicio>");
+            foreach (string doc in new[] { "13131313", "14141414" })
+            {
+                ImporteSocialExport.CreateImport(doc);
+                ImporteSocialExport.AddXml(inicio, doc);
+                ImporteSocialExport.RunProcessXml(doc);
+                ImporteSocialExport.ConverterOrderToMovto(doc);
+            }
+
+            ImporteSocialExport.SetNumeroReciboDefaultImportacao("7.7.7", "13131313");
+            Assert.False(ImporteSocialExport.HasErrorLastOperation());
+            Assert.Equal("7.7.7", ImporteSocialExport.GetNumeroRecibo(1, "13131313"));
+            Assert.Equal("", ImporteSocialExport.GetNumeroRecibo(1, "14141414"));
+        }
+
+        [Fact]
         public void NonEmployeeChangeUnderOlderLayoutReadsWorkerNis()
         {
             const string doc = "88888888";
