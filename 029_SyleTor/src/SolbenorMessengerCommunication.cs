@@ -331,7 +331,8 @@ namespace SyleTor
                         reportParam.Append("," + child.ChildReport);
                     }
                 }
-                childrenReports = DbContext.ChatbotReport.Get("CODIGO IN(" + reportParam.ToString() + ")");
+                // With no child rows there is no list to query, and the report is a normal one.
+                childrenReports = reportParam.Length == 0 ? new List<ChatbotReport>() : DbContext.ChatbotReport.Get("CODIGO IN(" + reportParam.ToString() + ")");
                 if (childrenReports.Count > 0)
                 {
                     isMultiReport = true;

@@ -153,6 +153,27 @@ public class InterfaceDLLTests : IClassFixture<InterfaceDLLTests.Standins>
     }
 
     [Fact]
+    public void RelatorioMultiploSemSubRelatoriosViraAcaoNormal()
+    {
+        Guid uuid = Guid.NewGuid(), report = Guid.NewGuid();
+        int code = new Random().Next(100000, int.MaxValue);
+        Sql("contabil", "INSERT INTO bethadba.gechatbot_relatorios VALUES (@p0, @p1, 'Consolidado', 1, 300, '105100', 1)", code, report);
+        JObject message = Message(uuid, report.ToString());
+        Start();
+        try
+        {
+            Assert.NotNull(Poll("contabil", "SELECT guid_acao FROM bethadba.gechatbot_acoes WHERE guid_externo = @p0 AND situacao = 0 AND tipo_acao = 0", uuid));
+        }
+        finally
+        {
+            Stop();
+            lock (standins.Socket.Messages) standins.Socket.Messages.Remove(message);
+            Sql("contabil", "DELETE FROM bethadba.gechatbot_acoes WHERE guid_externo = @p0; DELETE FROM bethadba.gechatbot_relatorios WHERE codigo = @p1", uuid, code);
+            Sql("chatbotdw", "DELETE FROM \"BETHADBA\".\"GECHATBOT_ACOES\" WHERE \"GUID_EXTERNO\" = @p0", uuid);
+        }
+    }
+
+    [Fact]
     public void RespostaComEComercialNoCampoVaiAoSocket()
     {
         Start();
