@@ -179,11 +179,12 @@ namespace 꽋
             }
             bool naoAutorizado;
             GeneralReturns retorno = EnviarRequisicao(endereco, token, out naoAutorizado);
-            // A 401 gets exactly one more attempt. The result of that second attempt is returned
-            // whatever it is.
+            // A 401 gets exactly one more attempt, with the account's token renewed. The result of
+            // that second attempt is returned whatever it is.
             if (naoAutorizado)
             {
-                string tokenPadrao = base.꾅();
+                global::꽷.ContaIntegracao conta = this.꽫();
+                string tokenPadrao = conta != null && ((꽫.ClienteRestIntegracaoBase)this).꼻(conta.꼨()) ? base.꾅() : null;
                 if (!string.IsNullOrEmpty(tokenPadrao))
                 {
                     ((꽫.ClienteRestIntegracaoBase)this).꼲().GravarLog("Empresa Codigo " + 꾋꾃.꽀().ToString() + " tentando enviar pacote de solicitacao com autenticação por token padrão", 1, 0, SolutionCodes.None);
