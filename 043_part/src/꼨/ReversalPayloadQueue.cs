@@ -37,6 +37,9 @@ namespace 꼨
             catch (Exception e)
             {
                 global::꽀.EventLogServico.IncluirLog(a.gv.꼫꾁() + e.Message, System.Threading.Thread.CurrentThread.Name, a.gv.꼫꼭(), a.gv.꼣(), multiConexaoSybase);
+                // A payload that was not saved reaches the caller, which would otherwise lose the
+                // reversal.
+                throw;
             }
 
         }
