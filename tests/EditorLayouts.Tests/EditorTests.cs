@@ -78,6 +78,20 @@ public class EditorTests
     }
 
     [Fact]
+    public void SalvarSemArquivoCarregadoGravaOTextoDigitado()
+    {
+        string lsPasta = Pasta();
+        string lsArquivo = Path.Combine(lsPasta, "efd.txt");   // not there: nothing is loaded
+        Janela.Rodar(() => new frmEditor(Parametros(lsArquivo)), janela =>
+        {
+            Janela.Editor(janela).ReplaceSelection("X");
+            Janela.Menu(janela, "tsmiSalvar");
+            Janela.Esperar(() => Directory.GetFiles(lsPasta, "efd_*.txt").Length == 1 && !janela.Text.StartsWith("* "));
+        });
+        Assert.Equal("X", File.ReadAllText(Directory.GetFiles(lsPasta, "efd_*.txt").Single()));
+    }
+
+    [Fact]
     public void ModoWebTrabalhaNumaCopiaNaPastaTemporaria()
     {
         string lsPasta = Pasta();

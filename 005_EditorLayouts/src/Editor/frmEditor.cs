@@ -58,7 +58,7 @@ namespace EditorLayouts.Editor
         private bool ibCarregandoArquivo { get; set; }
         private Scintilla iEditorTextoScintilla { get; set; }
         private ControladorProcura iControladorProcura { get; set; }
-        private System.Text.Encoding iEncoding { get; set; }
+        private System.Text.Encoding iEncoding { get; set; } = System.Text.Encoding.Default;
 
         #endregion Atributos
 
