@@ -57,7 +57,8 @@ namespace ConexoesDB
         }
 
         /// <summary>
-        /// Returns an empty table when the query fails or yields no result set.
+        /// Returns null when the query fails or yields no result set, so a failure is not read as a
+        /// query that found no rows.
         /// </summary>
         public static DataTable SelectSQL(string as_comando)
         {
@@ -76,6 +77,7 @@ namespace ConexoesDB
             }
             catch (Exception)
             {
+                tabela_select = null;
             }
             return tabela_select;
         }
