@@ -25,6 +25,17 @@ public class ChatStyleTests
         Assert.DoesNotContain("### ", html);
     }
 
+    // A title whose text has two lines stays one block (its second line is no list item cut out
+    // of the title's div), while a "- " line of free text still becomes a list.
+    [Fact]
+    public void TituloComDuasLinhas_FicaInteiro()
+    {
+        string html = ChatStyleText.ApplyStyles("<!-- TITLE_BLOCK_START -->\nResumo\n- Receita\n<!-- TITLE_BLOCK_END -->\nTexto\n- Despesa");
+        Assert.Contains(">Resumo<br/>- Receita</div>", html);
+        Assert.DoesNotContain("</div></li>", html);
+        Assert.Contains(">Despesa</li></ul>", html);
+    }
+
     // A suggestion with an onclick sends its own text through the send button; the answer's
     // onclick text does not become the button's script.
     [Fact]

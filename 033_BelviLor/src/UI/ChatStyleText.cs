@@ -586,10 +586,14 @@ namespace BelviLor.UI
         private static string ConvertFreeformListsToHtml(string html)
         {
             if (string.IsNullOrEmpty(html)) return html;
-            string normalized = html.Replace("\r\n", "\n").Replace("\r", "\n")
-                .Replace("<br/>", "\n").Replace("<br />", "\n").Replace("<br>", "\n");
+            string[] lines = html.Replace("\r\n", "\n").Replace("\r", "\n").Split('\n');
+            // <br/> inside a styled block (title, alert, section) keeps the block whole; only free text splits on it.
+            for (int i = 0; i < lines.Length; i++)
+                if (!StartsWithBlockTag(lines[i].TrimStart()))
+                    lines[i] = lines[i].Replace("<br/>", "\n").Replace("<br />", "\n").Replace("<br>", "\n");
+            string normalized = string.Join("\n", lines);
             if (normalized.IndexOf('\n') < 0) return html;
-            string[] lines = normalized.Split('\n');
+            lines = normalized.Split('\n');
             var sb = new System.Text.StringBuilder();
             var bulletList = new List<string>();
             var numberedList = new List<string>();
