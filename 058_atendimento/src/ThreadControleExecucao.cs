@@ -501,75 +501,82 @@ namespace atendimento
             Solbenor.SolbenorHttpRequester requisitante = new Solbenor.SolbenorHttpRequester();
             Solbenor.Contabil.SolbenorDadosContabil banco = new Solbenor.Contabil.SolbenorDadosContabil(iConexao);
 
-            // Realiza a verificação caso seja nulo ou o tempo de verificação tenha passado do limite
-            if (!idtUltimaConsultaSessaoSieg.HasValue || DateTime.Now.Subtract(idtUltimaConsultaSessaoSieg.Value).TotalMinutes >= 720)
+            try
             {
-                // Realiza consulta junto a SIEg sobre o status da conexão da Sessão e do TrApiActivated
-                AtendimentoSolbenor.SolbenorCredentialsUsuario ec;
-                if (isAtendimentoOnvio(iConexao))
-                    ec = (new AtendimentoOnvio.ControleSessoesOnvio().getUsuarioSupervisor());
-                else
-                    ec = (new AtendimentoSolbenor.SolbenorDALegado.ControleSessoesSolbenorDALegado().getUsuarioSupervisor());
-
-                if (ec != null && ec.LongToken != null && ec.dadosSessionSolbenor != null)
+                // Realiza a verificação caso seja nulo ou o tempo de verificação tenha passado do limite
+                if (!idtUltimaConsultaSessaoSieg.HasValue || DateTime.Now.Subtract(idtUltimaConsultaSessaoSieg.Value).TotalMinutes >= 720)
                 {
-                    requisicao = requisitante.NewRestRequest(Solbenor.SolbenorEnvironment.sessionBaseAddress,
-                        "/api/br-invoice-integration/v1/companies/status", RequisicaoRESTFul.EMethod.GET, ec.LongToken);
-                    requisicao.ContentType = "application/json";
-                    resposta = requisicao.ExecutaRequisicao("");
-                    if (resposta.StatusCode == System.Net.HttpStatusCode.OK)
+                    // Realiza consulta junto a SIEg sobre o status da conexão da Sessão e do TrApiActivated
+                    AtendimentoSolbenor.SolbenorCredentialsUsuario ec;
+                    if (isAtendimentoOnvio(iConexao))
+                        ec = (new AtendimentoOnvio.ControleSessoesOnvio().getUsuarioSupervisor());
+                    else
+                        ec = (new AtendimentoSolbenor.SolbenorDALegado.ControleSessoesSolbenorDALegado().getUsuarioSupervisor());
+
+                    if (ec != null && ec.LongToken != null && ec.dadosSessionSolbenor != null)
                     {
-                        AtendimentoSolbenor.API.DadosSessaoSieg objetoDeserializado = Newtonsoft.Json.JsonConvert.DeserializeObject<AtendimentoSolbenor.API.DadosSessaoSieg>(resposta.Conteudo);
-
-                        // Realiza a atualização dos dados do objeto deserializado no banco de dados.
-                        AtendimentoSolbenor.API.DadosSessaoSieg DadosConsulta = new AtendimentoSolbenor.API.DadosSessaoSieg();
-                                            
-                        DadosConsulta.chave = 1;
-                        using (DataTable listaregistrosSessao = iConexao.getDadosSelect(DadosConsulta.GetSelectSQL(), "DadosSessaoSieg"))
+                        requisicao = requisitante.NewRestRequest(Solbenor.SolbenorEnvironment.sessionBaseAddress,
+                            "/api/br-invoice-integration/v1/companies/status", RequisicaoRESTFul.EMethod.GET, ec.LongToken);
+                        requisicao.ContentType = "application/json";
+                        resposta = requisicao.ExecutaRequisicao("");
+                        if (resposta.StatusCode == System.Net.HttpStatusCode.OK)
                         {
-                            bool realizarupdate = false;
-                            if (listaregistrosSessao.Rows.Count > 0)
+                            AtendimentoSolbenor.API.DadosSessaoSieg objetoDeserializado = Newtonsoft.Json.JsonConvert.DeserializeObject<AtendimentoSolbenor.API.DadosSessaoSieg>(resposta.Conteudo);
+
+                            // Realiza a atualização dos dados do objeto deserializado no banco de dados.
+                            AtendimentoSolbenor.API.DadosSessaoSieg DadosConsulta = new AtendimentoSolbenor.API.DadosSessaoSieg();
+                                            
+                            DadosConsulta.chave = 1;
+                            using (DataTable listaregistrosSessao = iConexao.getDadosSelect(DadosConsulta.GetSelectSQL(), "DadosSessaoSieg"))
                             {
-                                // Leitura do select para preenchimento do valor do DadosConsulta
-                                DadosConsulta.ReadDataRow(listaregistrosSessao.Rows[0]);
-
-                                // Verificação dos dados obtidos e atualização do banco caso preciso
-                                if (DadosConsulta.TrApiActivated != objetoDeserializado.TrApiActivated)
+                                bool realizarupdate = false;
+                                if (listaregistrosSessao.Rows.Count > 0)
                                 {
-                                    if (objetoDeserializado.TrApiActivated == null)
-                                        objetoDeserializado.TrApiActivated = false;
+                                    // Leitura do select para preenchimento do valor do DadosConsulta
+                                    DadosConsulta.ReadDataRow(listaregistrosSessao.Rows[0]);
 
-                                    realizarupdate = true;
-                                    DadosConsulta.TrApiActivated = objetoDeserializado.TrApiActivated;
-                                }
+                                    // Verificação dos dados obtidos e atualização do banco caso preciso
+                                    if (DadosConsulta.TrApiActivated != objetoDeserializado.TrApiActivated)
+                                    {
+                                        if (objetoDeserializado.TrApiActivated == null)
+                                            objetoDeserializado.TrApiActivated = false;
+
+                                        realizarupdate = true;
+                                        DadosConsulta.TrApiActivated = objetoDeserializado.TrApiActivated;
+                                    }
                                 
-                                if (DadosConsulta.ValidCredentials != objetoDeserializado.ValidCredentials)
-                                {
-                                    if (objetoDeserializado.ValidCredentials == null)
-                                        objetoDeserializado.ValidCredentials = false;
+                                    if (DadosConsulta.ValidCredentials != objetoDeserializado.ValidCredentials)
+                                    {
+                                        if (objetoDeserializado.ValidCredentials == null)
+                                            objetoDeserializado.ValidCredentials = false;
 
-                                    realizarupdate = true;
-                                    DadosConsulta.ValidCredentials = objetoDeserializado.ValidCredentials;
+                                        realizarupdate = true;
+                                        DadosConsulta.ValidCredentials = objetoDeserializado.ValidCredentials;
+                                    }
+
+                                    // Caso haja algum valor diferente insere os dados no banco atual.
+                                    if (realizarupdate)
+                                        banco.AtualizaDados(DadosConsulta);
                                 }
+                                // Caso não haja o registro então o banco é inserido com os valores existentes.
+                                else
+                                {
+                                    DadosConsulta.TrApiActivated = objetoDeserializado.TrApiActivated;
+                                    DadosConsulta.ValidCredentials = objetoDeserializado.ValidCredentials;
 
-                                // Caso haja algum valor diferente insere os dados no banco atual.
-                                if (realizarupdate)
-                                    banco.AtualizaDados(DadosConsulta);
-                            }
-                            // Caso não haja o registro então o banco é inserido com os valores existentes.
-                            else
-                            {
-                                DadosConsulta.TrApiActivated = objetoDeserializado.TrApiActivated;
-                                DadosConsulta.ValidCredentials = objetoDeserializado.ValidCredentials;
-
-                                banco.InsereDados(DadosConsulta);
+                                    banco.InsereDados(DadosConsulta);
+                                }
                             }
                         }
-                    }
 
-                    idtUltimaConsultaSessaoSieg = DateTime.Now;
-                } // Fim if ec != null e Token diferente de nulo
-            } // Fim if tempo de verificação
+                        idtUltimaConsultaSessaoSieg = DateTime.Now;
+                    } // Fim if ec != null e Token diferente de nulo
+                } // Fim if tempo de verificação
+            }
+            catch (Exception poException)
+            {
+                ControleEventLog.of_incluir_log("Erro ao verificar status da sessão do SIEG: " + poException.Message, "Erro");
+            }
         } // Fim da sub-rotina verificaStatusSessaoSieg
     }
 }

@@ -115,6 +115,20 @@ public class ControleTests
     }
 
     [Fact]
+    public void SessaoSiegComConexaoPerdidaNaoEncerraOControle()
+    {
+        // The control thread's connection is lost: the session check fails on its database query
+        // and returns to the loop.
+        var conexao = new ConexoesDBODBC.MultiConexaoSybase();
+        conexao.conectar(SybaseStandIn.Dsn, SybaseStandIn.Usuario, SybaseStandIn.Senha, "ControleTests");
+        conexao.desconectar();
+        Type tipo = typeof(DadosSessao).Assembly.GetType("atendimento.ThreadControleExecucao");
+        object controle = Activator.CreateInstance(tipo);
+        tipo.GetField("iConexao", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controle, conexao);
+        tipo.GetMethod("verificaStatusSessaoSieg", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controle, null);
+    }
+
+    [Fact]
     public void ClausulaWhereEscreveTextoComoLiteral()
     {
         var clausulas = new ControleClausulas { iGravaLog = new GravaLog(), iDadosTabela = new DadosTabela() };
