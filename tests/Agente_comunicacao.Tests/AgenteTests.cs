@@ -140,6 +140,8 @@ public class AgenteTests
     {
         const int intocado = 99;
         using var grupos = SybaseStandIn.Reservar("bethadba.geatendimentogrupoexecucao");
+        // The control thread deletes and rewrites the machine's state row: 043's state test waits.
+        using var estado = SybaseStandIn.Reservar("bethadba.geatendimento_status_servico");
         Consulta("UPDATE bethadba.geatendimentogrupoexecucao SET status = " + intocado);
         string eventos = Path.Combine(Path.GetTempPath(), "agente-eventos-" + Guid.NewGuid().ToString("N"));
         var linhas = Executar("transmitir", "120000", intocado.ToString(), eventos).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);

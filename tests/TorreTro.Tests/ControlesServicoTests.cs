@@ -93,6 +93,8 @@ public class ControlesServicoTests : IDisposable
     public void EstadoDaMaquinaEmUmaLinha()
     {
         꽀.StatusServicoMaquina estado = new 꽀.StatusServicoMaquina(this.conexao);
+        // The agent's control thread (058's tests) rewrites the whole table: none runs while the lock is held.
+        using (SybaseStandIn.Reservar("bethadba.geatendimento_status_servico"))
         try
         {
             estado.GravarStatus(new[] { 1 }, new[] { "1" }, "maquina-teste");
