@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -586,14 +587,11 @@ namespace BelviLor.UI
         private static string ConvertFreeformListsToHtml(string html)
         {
             if (string.IsNullOrEmpty(html)) return html;
-            string[] lines = html.Replace("\r\n", "\n").Replace("\r", "\n").Split('\n');
             // <br/> inside a styled block (title, alert, section) keeps the block whole; only free text splits on it.
-            for (int i = 0; i < lines.Length; i++)
-                if (!StartsWithBlockTag(lines[i].TrimStart()))
-                    lines[i] = lines[i].Replace("<br/>", "\n").Replace("<br />", "\n").Replace("<br>", "\n");
-            string normalized = string.Join("\n", lines);
+            string normalized = string.Join("\n", html.Replace("\r\n", "\n").Replace("\r", "\n").Split('\n')
+                .Select(line => StartsWithBlockTag(line.TrimStart()) ? line : line.Replace("<br/>", "\n").Replace("<br />", "\n").Replace("<br>", "\n")));
             if (normalized.IndexOf('\n') < 0) return html;
-            lines = normalized.Split('\n');
+            string[] lines = normalized.Split('\n');
             var sb = new System.Text.StringBuilder();
             var bulletList = new List<string>();
             var numberedList = new List<string>();
